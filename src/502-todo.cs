@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using DevExpress.Xpf.Bars;
+using PortfolioManager.BusinessModel;
+
+public sealed class DrawdownCalculator : TradeCurrencyValuation<Preferences>
+{
+	protected override Preferences CreateState()
+	{
+		return new Preferences();
+	}
+
+	/// <summary>
+	/// Tracks a running peak of the summed values and returns the current drop below it as a
+	/// percent. While IsEnabled is true, the first total seeds the peak and clears the flag. After
+	/// that the peak only rises. With peak 200 and total 150 the result is 25. A total at or above
+	/// the peak, or a zero peak, gives 0.
+	/// </summary>
+	protected override double CalculateLossPercent(Preferences state, DateTime date, double[] values)
+	{
+		double total = values.Sum();
+		if (state.IsEnabled())
+		{
+			state.SetThreshold(total);
+			state.SetEnabled(false);
+		}
+		else if (total > state.GetThreshold())
+		{
+			state.SetThreshold(total);
+		}
+		double drawdown = state.GetThreshold() - total;
+		double percent = 0d;
+		if (drawdown > 0d && state.GetThreshold() != 0d)
+		{
+			percent = 100d * drawdown / state.GetThreshold();
+		}
+		return percent;
+	}
+
+	protected override Money GetProfitLoss(TradeBase trade)
+	{
+		return trade.ProfitLoss;
+	}
+}
+
+public sealed class BarItemClickController : TradeListPage
+{
+	private readonly WeakEventHandler<ItemClickEventArgs> _itemClickHandler;
+
+	public BarItemClickController(Window window, ViewContext2 context) : base(window, context)
+	{
+		// Clicking the toolbar button reloads the list through Refresh.
+		_itemClickHandler = new WeakEventHandler<ItemClickEventArgs>(new EventHandler<ItemClickEventArgs>((sender, e) => Refresh()));
+		InitializeBar();
+	}
+
+	private void InitializeBar()
+	{
+		GetMainBarView().AddBar(StringResolver.Get(-997585749), StringResolver.Get(-997585766), 0);
+		// The button gets the same first and fourth keys that were passed to AddBar, so the bar is
+		// added before it.
+		GetMainBarView().AddButton(
+			StringResolver.Get(-997585749),
+			StringResolver.Get(-997585536),
+			StringResolver.Get(-997576280),
+			StringResolver.Get(-997585766),
+			StringResolver.Get(-997584281),
+			_itemClickHandler);
+	}
+
+	protected override OptionalValue<IEnumerable<object>> CreateDataSource()
+	{
+		// Items are concatenated in this order: securities, contacts, notes, budget items, then
+		// reminders.
+		LazyDataContext dataContext = new LazyDataContext(GetContext3().GetDataSource(), false, false);
+		InstrumentFormulaCollection<object> items = new InstrumentFormulaCollection<object>();
+		items.AddRange(dataContext.GetSecurityDirectory().GetSecurities());
+		items.AddRange(dataContext.GetContactManager().GetContacts());
+		items.AddRange(dataContext.GetNoteManager().GetNotes());
+		items.AddRange(dataContext.GetBudgetManager().GetItems());
+		items.AddRange(dataContext.GetReminderManager().GetItems());
+		OptionalValue<IEnumerable<object>> result = items;
+		return result;
+	}
+
+	protected override void ProcessLoadedItems(OptionalValue<IEnumerable<object>> items)
+	{
+		// The base call runs even when no value was produced. Item views are added only when one
+		// is present.
+		base.ProcessLoadedItems(items);
+		if (!items.HasValue())
+		{
+			return;
+		}
+		foreach (object item in items.Value)
+		{
+			AddItemView(item);
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using System.Linq;
+using PortfolioManager.BusinessModel;
+using PortfolioManager.DatabaseModel;
+
+public sealed class AccountFilter : BusinessModelCollection<Account>
+{
+    /// <summary>
+    /// Each filter call adds one more predicate; the array is captured by reference, so later
+    /// changes to it affect matching.
+    /// </summary>
+    public void FilterByAccountObjects(ModelKey<AccountObject>[] accountObjects)
+    {
+        AddFilter(account =>
+            accountObjects.Contains(account.AccountObject.TypeSafeAccountObjectID));
+    }
+
+    public void FilterByNames(string[] names)
+    {
+        AddFilter(account => names.Contains(account.Name));
+    }
+
+    public void FilterOpenAccounts()
+    {
+        FilterByStatus(AccountStatusType.Open);
+    }
+
+    public void FilterClosedAccounts()
+    {
+        FilterByStatus(AccountStatusType.Closed);
+    }
+
+    public void FilterByStatus(AccountStatusType status)
+    {
+        AddFilter(account => account.Status == status);
+    }
+}

@@ -1,0 +1,43 @@
+using PortfolioManager.BusinessModel;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Formula.Core;
+
+public sealed class AccountFunction : IFunction
+{
+    public static string Name => PortfolioManager.Language.Keys.IncludeCommandName;
+
+    public static string Description => PortfolioManager.Language.Keys.IncludeCommandDescription;
+
+    public static string[] ParameterNames => new[] { PortfolioManager.Language.Keys.IncludeParameterName };
+
+    /// <summary>
+    /// The state is captured at creation, so each evaluation uses the session and cache held at
+    /// that time.
+    /// </summary>
+    public static System.Delegate CreateEvaluateDelegate(IBusinessModelState state) =>
+        new System.Func<ModelKey<AccountObject>, Account>(c => Evaluate(state, c));
+
+    /// <summary>
+    /// Turns an account key into an Account; throws on null state or key, on an invalid key, and on
+    /// a key the session does not find.
+    /// </summary>
+    public static Account Evaluate(IBusinessModelState state, ModelKey<AccountObject> obj)
+    {
+        bool isNull = state == null;
+        if (isNull)
+            throw new System.ArgumentNullException(nameof(state), "The state cannot be null when evaluating the function Include!");
+        bool isNullSource = obj == null;
+        if (isNullSource)
+            throw new System.ArgumentNullException(nameof(obj), "The account object cannot be null when evaluating the function Include!");
+        bool isValidSource = obj.IsValid;
+        if (!isValidSource)
+            throw new System.Exception("The account object is not valid to be evaluated in the function Include!");
+        // Only keys the current session can find are resolved; others throw rather than return
+        // null.
+        bool result = state.Session.TryGetObject(obj, out AccountObject accountObject);
+
+        if (result)
+            return state.BusinessModelCache.GetObject(state, accountObject);
+        throw new System.Exception($"For the accountObject network call no valid object for the id was found: {obj.Oid}");
+    }
+}

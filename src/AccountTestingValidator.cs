@@ -1,0 +1,16 @@
+using FluentValidation;
+using PortfolioManager.DatabaseModel.Formula;
+
+public sealed class AccountTestingValidator : TestingValueValidator<AccountTestingValueObject>
+{
+    public AccountTestingValidator()
+    {
+        // Rules here run only when validation asks for this rule set by name, not by default.
+        RuleSet(nameof(PortfolioManager.DatabaseModel.TradingNote.TradingNoteObject.VpnString), () =>
+        {
+            // A missing value is reported under the account name, so the error matches the field
+            // the user edits.
+            RuleFor(x => x.Value).NotNull().WithName(nameof(PortfolioManager.DatabaseModel.TradingNote.TradingNoteObject.VpnAccountName));
+        });
+    }
+}

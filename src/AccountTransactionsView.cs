@@ -1,0 +1,108 @@
+using PortfolioManager.DatabaseModel;
+using System;
+using System.Collections.Generic;
+using Views;
+
+public sealed partial class AccountTransactionsView : DataSourceBase
+{
+	private readonly DeferredValue<IObjectRepository<AccountTransactionObject>> accountTransactionObjectsLazy;
+	private readonly AccountObject accountObject;
+
+	/// <summary>
+	/// Reads an account's transactions for editing, resolving the account in this source's unit of
+	/// work first.
+	/// </summary>
+	public AccountTransactionsView(IUnitOfWorkProvider unitOfWorkProvider, bool visibleOnly, AccountObject accountObject) : base(unitOfWorkProvider, visibleOnly)
+	{
+		this.accountObject = GetModelObject<AccountObject>(accountObject);
+		// The repository is deferred, so no query runs until GetTransactions is first called.
+		this.accountTransactionObjectsLazy = _Create(unitOfWorkProvider, this.accountObject);
+
+		RegisterWeakListener(ReloadTrigger.ReloadAccountTransactions);
+	}
+
+	private static ModelObjectFactory<AccountTransactionObject> _CreateFactory(AccountObject accountObjectArgument)
+	{
+		// New transactions start in the account's currency with source and target equal and rate
+		// one, which is a no-op conversion.
+		return new ModelObjectFactory<AccountTransactionObject>((unitOfWork, factoryArguments) =>
+		{
+			AccountTransactionObject accountTransactionObject = new AccountTransactionObject(unitOfWork);
+			// The account is looked up again in the new object's unit of work, so the transaction
+			// never references an object from another session.
+			AccountObject accountObject = DataSourceBase.GetModelObject<AccountObject>(unitOfWork, accountObjectArgument);
+			accountTransactionObject.AccountObject = accountObject;
+			accountTransactionObject.CurrencyConversionRateObject = new CurrencyConversionRateObject(unitOfWork);
+			accountTransactionObject.CurrencyConversionRateObject.SourceCurrencyObject = accountObject.CurrencyObject;
+			accountTransactionObject.CurrencyConversionRateObject.TargetCurrencyObject = accountObject.CurrencyObject;
+			accountTransactionObject.CurrencyConversionRateObject.ConversionRate = decimal.One;
+			return accountTransactionObject;
+		});
+	}
+
+	private DeferredValue<IObjectRepository<AccountTransactionObject>> _Create(IUnitOfWorkProvider accountTransactionObjectManagerArgument, AccountObject accountObjectArgument)
+	{
+		Func<IObjectRepository<AccountTransactionObject>> result = () =>
+		{
+			IObjectRepository<AccountTransactionObject> value = accountTransactionObjectManagerArgument.GetObjectsByCriteria<AccountTransactionObject>(session => _GetFilter(session, accountObjectArgument));
+
+			value.AddMapping(typeof(AccountTransactionObject), _CreateFactory(accountObjectArgument));
+
+			// Both removal and change rerun the check, so a rate edited while the currencies match
+			// is pushed back to one.
+			value.AddItemRemovedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
+			value.AddItemChangedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
+
+			BindRefresh<AccountTransactionObject>(value, new ReloadTrigger[] { ReloadTrigger.ReloadAccountTransactions });
+
+			return value;
+		};
+		return new DeferredValue<IObjectRepository<AccountTransactionObject>>(result);
+	}
+
+	private void _RecalculateConversionRate(object sender, ValueEventArgs<AccountTransactionObject> args)
+	{
+		CurrencyConversionRateObject currencyConversionRateObject = args.GetValue().CurrencyConversionRateObject;
+		// Reference comparison on the model objects. The rate is reset only when both sides are
+		// the same currency instance, and otherwise left as entered.
+		if ((object)currencyConversionRateObject.SourceCurrencyObject == (object)currencyConversionRateObject.TargetCurrencyObject)
+			currencyConversionRateObject.ConversionRate = decimal.One;
+	}
+
+	public IObjectRepository<AccountTransactionObject> GetTransactions()
+	{
+		return accountTransactionObjectsLazy.Value;
+	}
+	public IModelHolder<AccountTransactionObject> CreateTransactionQuery()
+	{
+		return GetContext2().GetObjectSet<AccountTransactionObject>(GetTransactions());
+	}
+	public IModelCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionView(AccountTransactionObject fromObject)
+	{
+		return GetContext2().GetCollectionView<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
+	}
+	public IObjectCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionReader(AccountTransactionObject fromObject)
+	{
+		return GetContext2().GetChildCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
+	}
+	public static ChangeLogWriter<AccountTransactionObject> CreateUserTransactionList(UserObject userObject, IObjectEvents<AccountTransactionObject> objectEvents)
+	{
+		return new ChangeLogWriter<AccountTransactionObject>(userObject, false, StringResolver.Get(-997518631), objectEvents);
+	}
+	public IEnumerable<AccountTransactionObject> EnumerateTransactions(bool includeAll, ITimeValidator timeValidator)
+	{
+		return _EnumerateTransactions(includeAll, accountObject, timeValidator);
+	}
+
+	/// <summary>
+	/// The filter is cleared only if the repository already exists, so a change notification never
+	/// forces the deferred query to run.
+	/// </summary>
+	public override void OnRelevantChange()
+	{
+		if (accountTransactionObjectsLazy.HasValue())
+			GetTransactions().ClearFilter();
+
+		RaiseChanged(this, EventArgs.Empty);
+	}
+}

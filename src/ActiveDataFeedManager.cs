@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Threading;
+using PortfolioManager.Controller;
+using PortfolioManager.DataFeed.Core.Plugin;
+using PortfolioManager.DatabaseModel;
+
+public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
+{
+	bool IsDisposed;
+	int ObserverId;
+	readonly LookupTable DataFeedMap;
+	readonly DataFeedScheduler Scheduler;
+	readonly DataFeedManager FeedManager;
+
+	public ActiveDataFeedManager
+	(
+		ModelKey<UserObject> userKey,
+		Dispatcher dispatcher,
+		IDataFeedHost host
+	)
+		: base
+		(
+			host,
+			userKey,
+			dispatcher
+		)
+	{
+		DataFeedMap = new LookupTable();
+		Scheduler = new DataFeedScheduler(userKey, dispatcher, host);
+		FeedManager = new DataFeedManager(userKey, dispatcher, host);
+	}
+
+	void SetupRequestedDataFeeds(LazyDataContext context, LookupTable map)
+	{
+		var dfs = context.GetTransactionManager().ActiveDataFeeds;
+		// Feeds sharing market, exact feed type and manual flag form one group; each group is
+		// ordered by ascending Priority, so the lowest number runs first.
+		var group = dfs.GroupBy(a => new TripleKey2<MarketObjectWrapper, ExactDataFeedType, bool>
+				(
+					a.DataFeedSettings.CommonSettings.MarketInfo.MarketKey,
+					a.DataFeedPluginInfo.ExactDataFeedType,
+					a.DataFeedSettings.CommonSettings.IsManual
+				))
+			.Select(a => a.OrderBy(b => b.DataFeedSettings.CommonSettings.Priority));
+
+		// Routes are rebuilt from scratch, so groups from an earlier refresh do not survive.
+		map.GetRoutes().Clear();
+
+		foreach (var o in group)
+		{
+			// GroupBy never yields empty groups, so First is safe; the first feed supplies the
+			// settings shared by the whole group.
+			var o2 = o.First();
+
+			// ObserverId keeps increasing across refreshes, so a group key is never reused within
+			// one manager.
+			var key = new DataFeedGroupKey(ObserverId++);
+			var scheduler = new DataFeedScheduler2(GetDispatcher(), key, o2.DataFeedSettings.CommonSettings.MarketInfo,
+				o2.DataFeedPluginInfo.DataFeedDataType, o2.DataFeedPluginInfo.ExactDataFeedType, o2.DataFeedSettings.CommonSettings.IsManual);
+
+			foreach (var o3 in o)
+			{
+				var feed = new EventDrivenFeedManager
+				(
+					GetOptions(),
+					key,
+					o3.DataFeedPluginInfo,
+					o3.DataFeedSettings
+				);
+				scheduler.Enqueue(feed);
+			}
+
+			// Advances the scheduler to its first feed before the group becomes visible in the
+			// route table.
+			scheduler.NextFeedStatus();
+			map.GetRoutes().Add(key, scheduler);
+		}
+	}
+
+	public void Refresh()
+	{
+		AssertIsNotDisposed();
+
+		// Order matters: scheduled work is cleared before the routes are rebuilt, then the new
+		// routes are initialized and registered.
+		Scheduler.ClearAll();
+		FeedManager.StartIntradayFeeds(DataFeedMap);
+
+		var context = new LazyDataContext(GetUserObjects(), false, false);
+		SetupRequestedDataFeeds(context, DataFeedMap);
+
+		FeedManager.InitializeFeeds(DataFeedMap);
+		Scheduler.RegisterFeeds(DataFeedMap);
+	}
+
+	public void StopFeed(DataFeedGroupKey a)
+	{
+		AssertIsNotDisposed();
+
+		DataFeedScheduler2 result;
+		// An unknown key is reported through Fatal rather than thrown.
+		if (GetRouteTable().TryGetValue(a, out result))
+		{
+			var mode = result.GetCurrentFeed().DataFeedPluginInfo.DataFeedPluginType;
+			switch (mode)
+			{
+				case ExecutionMode.TaskDriven:
+					Scheduler.RunAction(a);
+					break;
+				case ExecutionMode.EventDriven:
+					FeedManager.StartAllFeedPlugins(result.GetCurrentFeed());
+					break;
+				default:
+					throw new InvalidEnumException(mode, StringResolver.GetString(-997514161));
+			}
+		}
+		else
+		{
+			var msg = string.Format(StringResolver.GetString(-997514191), a);
+			GetState().Fatal(msg, StringResolver.GetString(-997514230), StringResolver.GetString(-997514161), 116);
+		}
+	}
+
+	public void PauseFeeds()
+	{
+		AssertIsNotDisposed();
+
+		Scheduler.RunAutomaticActions();
+		FeedManager.InitializeDailyFeeds(DataFeedMap);
+	}
+
+	public void ResumeFeeds()
+	{
+		AssertIsNotDisposed();
+
+		Scheduler.ResumeAll();
+		FeedManager.StartIntradayFeeds(DataFeedMap);
+	}
+
+	public void SuspendFeeds()
+	{
+		AssertIsNotDisposed();
+
+		Scheduler.PauseAll();
+		FeedManager.StopIntradayFeeds(DataFeedMap);
+	}
+
+	public bool TryStop(DataFeedGroupKey result)
+	{
+		AssertIsNotDisposed();
+
+		DataFeedScheduler2 scheduler;
+		if (DataFeedMap.GetRoutes().TryGetValue(result, out scheduler))
+		{
+			scheduler.Reset();
+			return UpdateState(scheduler, out EventDrivenFeedManager _, out FeedState _, out bool _);
+		}
+
+		// A key with no group counts as blocked, matching what UpdateState reports for it.
+		return true;
+	}
+
+	public bool QueryState(DataFeedGroupKey a)
+	{
+		AssertIsNotDisposed();
+
+		return UpdateState(a, out EventDrivenFeedManager _, out FeedState _, out bool _);
+	}
+
+	public bool QueryState(DataFeedScheduler2 a)
+	{
+		AssertIsNotDisposed();
+
+		return UpdateState(a, out EventDrivenFeedManager _, out FeedState _, out bool _);
+	}
+
+	public bool UpdateState(DataFeedGroupKey result, out EventDrivenFeedManager a, out FeedState b, out bool c)
+	{
+		AssertIsNotDisposed();
+
+		DataFeedScheduler2 scheduler;
+		if (DataFeedMap.GetRoutes().TryGetValue(result, out scheduler))
+		{
+			return UpdateState(scheduler, out a, out b, out c);
+		}
+
+		// With no scheduler for the key, the outputs report no feed, Enabled and blocked.
+		a = null;
+		b = FeedState.Enabled;
+		c = true;
+
+		return true;
+	}
+
+	public bool UpdateState(DataFeedScheduler2 a, out EventDrivenFeedManager b, out FeedState c, out bool d)
+	{
+		AssertIsNotDisposed();
+
+		// The blocked flag is read before NextFeedStatus so the change it causes can be detected
+		// below.
+		d = a.IsBlocked();
+		c = a.NextFeedStatus();
+		b = a.GetCurrentFeed();
+
+		// On Success the previous feed is handed back before the new one is started; otherwise
+		// only a change in the blocked flag triggers the manual handlers.
+		if (c == FeedState.Success)
+		{
+			OnPreviousFeedFinished(a.GetDispatcher(), a.GetPreviousFeed());
+			OnCurrentFeedStarted(a.GetDispatcher(), b);
+		}
+		else if (!d && a.IsBlocked())
+			FeedingOnManualEnabled(a.GetDispatcher(), b);
+		else if (d && !a.IsBlocked())
+			FeedingOnManualDisabled(a.GetDispatcher(), b);
+
+		// Returns the blocked state after the step, not the one read at the start.
+		return a.IsBlocked();
+	}
+
+	void FeedingOnManualEnabled(DataFeedGroupKey a, EventDrivenFeedManager b)
+	{
+		// Only intraday feeds react to manual toggling; daily feeds are left alone.
+		if (b.DataFeedPluginInfo.DataFeedDataType != DataFeedDataType.Intraday)
+			return;
+
+		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven)
+			FeedManager.StartFeedPlugins(b);
+		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.TaskDriven)
+			Scheduler.ResumeTimer(a);
+	}
+
+	void FeedingOnManualDisabled(DataFeedGroupKey a, EventDrivenFeedManager b)
+	{
+		if (b.DataFeedPluginInfo.DataFeedDataType != DataFeedDataType.Intraday)
+			return;
+
+		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven)
+			FeedManager.StopFeedPlugins(b);
+		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.TaskDriven)
+			Scheduler.PauseTimer(a);
+	}
+
+	void OnPreviousFeedFinished(DataFeedGroupKey a, EventDrivenFeedManager b)
+	{
+		// Event-driven plugins are restarted only for intraday feeds; task-driven feeds are
+		// unregistered whatever their data type.
+		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven &&
+		    b.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.Intraday)
+			FeedManager.StartFeedPlugins(b);
+		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.TaskDriven)
+			Scheduler.Unregister(a);
+	}
+
+	void OnCurrentFeedStarted(DataFeedGroupKey a, EventDrivenFeedManager b)
+	{
+		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven &&
+		    b.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.Intraday)
+			FeedManager.StopFeedPlugins(b);
+		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.TaskDriven)
+			Scheduler.Register(a, b);
+	}
+
+	public Dictionary<DataFeedGroupKey, DataFeedScheduler2> GetRouteTable()
+	{
+		return DataFeedMap.GetRoutes();
+	}
+
+	void AssertIsNotDisposed()
+	{
+		if (IsDisposed)
+			throw new ObjectDisposedException(GetType().FullName);
+	}
+
+	public void Dispose()
+	{
+		Dispose(true);
+		GC.SuppressFinalize(this);
+	}
+
+	/// <summary>
+	/// Repeated calls do nothing once IsDisposed is set; only the scheduler is disposed here.
+	/// </summary>
+	void Dispose(bool disposing)
+	{
+		if (IsDisposed)
+			return;
+
+		if (disposing)
+		{
+			Scheduler.Dispose();
+		}
+
+		IsDisposed = true;
+	}
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Threading;
+using PortfolioManager.DatabaseModel;
+using Views;
+
+public abstract class AlertResultsViewModel : ViewModelBase<IEnumerable<AlertResultObject>> {
+    private readonly AlertGridView _gridView;
+    private readonly IDataSource _dataSource;
+    private readonly ViewContext2 _host;
+    private readonly ObservableList<AlertResultObject> _results;
+
+    protected ViewContext2 GetHost() {
+        return _host;
+    }
+
+    protected ObservableList<AlertResultObject> GetResults() {
+        return _results;
+    }
+
+    /// <summary>
+    /// An empty value leaves the grid as it is rather than clearing it.
+    /// </summary>
+    protected override void SetViewState(OptionalValue<IEnumerable<AlertResultObject>> value) {
+        base.SetViewState(value);
+        if(!value.HasValue) {
+            return;
+        }
+
+        // Background priority lets pending UI work finish before the grid is refilled.
+        GetDispatcher().BeginInvoke(new Action(() => {
+            // Begin/End bracket the replace and best-fit so the grid redraws once instead of per
+            // row.
+            _gridView.BeginGridUpdate();
+            GetResults().ReplaceAll(value.Value);
+            _gridView.BestFitAllColumns();
+            _gridView.EndGridUpdate();
+        }), DispatcherPriority.Background);
+    }
+}

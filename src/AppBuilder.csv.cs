@@ -1,0 +1,74 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+
+public sealed partial class InstrumentOutputFieldList : DataSourceBase {
+    /// <summary>
+    /// Created on first GetOutputFields call, so the query does not run until the list is actually
+    /// needed.
+    /// </summary>
+    private readonly DeferredValue<IObjectRepository<OutputFieldFormulaObject>> outputFields;
+
+    public InstrumentOutputFieldList(IUnitOfWorkProvider unitOfWorkProvider, bool notCloning, InstrumentFormulaObject o) :
+        base(unitOfWorkProvider, notCloning) {
+        outputFields = CreateList(GetContext2(), o);
+    }
+
+    /// <summary>
+    /// Factory for new rows: each one is linked to the formula within the caller's unit of work and
+    /// takes its Order from OrderingHelper.GetNextOrder over the current collection.
+    /// </summary>
+    static ObjectFactory<OutputFieldFormulaObject> NewInstance(InstrumentFormulaObject instrumentFormulaObject) {
+        return (unitOfWork, StubCollection, identities) => new OutputFieldFormulaObject(unitOfWork) {
+            InstrumentFormulaObject = DataSourceBase.GetModelObject<InstrumentFormulaObject>(unitOfWork, instrumentFormulaObject),
+            Order = OrderingHelper.GetNextOrder<OutputFieldFormulaObject>(StubCollection) };
+    }
+
+    DeferredValue<IObjectRepository<OutputFieldFormulaObject>> CreateList(IUnitOfWorkProvider unitOfWorkProvider, InstrumentFormulaObject o) {
+        return new DeferredValue<IObjectRepository<OutputFieldFormulaObject>>(() => {
+            IObjectRepository<OutputFieldFormulaObject> outputField = unitOfWorkProvider.GetObjectsByCriteria<OutputFieldFormulaObject>(unitOfWork => CreateOutputFieldCriteria(unitOfWork, o));
+            // Registered before the repository is handed out, so rows created through it are built
+            // by NewInstance rather than left without a formula or Order.
+            outputField.AddMapping(typeof(OutputFieldFormulaObject), NewInstance(o));
+            // Ascending by Order, so the list shows fields in their stored sequence.
+            outputField.ApplySort(nameof(OutputFieldFormulaObject.Order), ListSortDirection.Ascending);
+            return outputField;
+        });
+    }
+
+    public IObjectRepository<OutputFieldFormulaObject> GetOutputFields() {
+        return outputFields.Value;
+    }
+
+    public IModelHolder<OutputFieldFormulaObject> GetOutputFieldsView() {
+        return GetContext2().GetObjectSet<OutputFieldFormulaObject>(GetOutputFields());
+    }
+
+    public IModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindPreviousOutputField(OutputFieldFormulaObject item) {
+        return GetContext2().GetModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
+    }
+
+    public IObjectCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindNextOutputField(OutputFieldFormulaObject item) {
+        return GetContext2().GetChildCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
+    }
+
+    public void AddOutputField(OutputFieldFormulaObject item) {
+        OrderingHelper.MoveUp<OutputFieldFormulaObject>(GetOutputFields(), item);
+    }
+
+    public void RemoveOutputField(OutputFieldFormulaObject item) {
+        OrderingHelper.MoveDown<OutputFieldFormulaObject>(GetOutputFields(), item);
+    }
+
+    /// <summary>
+    /// HasValue is checked first so that clearing the filter never forces the deferred query to
+    /// load; the change event is raised either way.
+    /// </summary>
+    public override void OnRelevantChange() {
+        if(outputFields.HasValue())
+            GetOutputFields().ClearFilter();
+        RaiseChanged(this, EventArgs.Empty);
+    }
+}

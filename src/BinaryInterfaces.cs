@@ -1,0 +1,91 @@
+using System;
+
+/// <summary>
+/// Reads data in blocks. Call HasMoreBlocks before ReadBlock, and use Reset to start over.
+/// </summary>
+public interface IChunkReader : IDisposable {
+	void Flush();
+
+	void Reset();
+
+	bool HasMoreBlocks();
+
+	byte[] ReadBlock();
+}
+
+public interface IPerformanceCounters {
+	void RecordEvent(IBinaryReader reader);
+
+	void SaveEvents(IBinaryWriter writer);
+
+	long GetTotalBytes();
+
+	long GetPeakCount();
+
+	long GetElapsedTicks();
+}
+
+/// <summary>
+/// A block cipher transform. Call Initialize before TransformBlock. Its int result is what
+/// TransformBlock returns, and GetBlockSize gives the block length.
+/// </summary>
+internal interface ICipherTransform {
+	string GetCipherName();
+
+	void Initialize(bool forEncryption, CipherParameters parameters);
+
+	int GetBlockSize();
+
+	bool SupportsPartialBlocks();
+
+	int TransformBlock(byte[] input, int inputOffset, byte[] output, int outputOffset);
+
+	void Reset();
+}
+
+/// <summary>
+/// Reads and writes records of type T with an identifier and a version, so a reader can tell
+/// formats apart.
+/// </summary>
+public interface IVersionedRecord<T> {
+	Guid GetIdentifier();
+
+	Version Version {
+		get;
+	}
+
+	long GetSize();
+
+	DateTime GetTimestamp(T item);
+
+	T Read(IBinaryReader reader);
+
+	void Write(IBinaryWriter writer, T item);
+}
+
+/// <summary>
+/// Reads items one at a time and reports progress as a current count against a total.
+/// </summary>
+internal interface IBatchEnumerator<T> {
+	T ReadNext();
+
+	void Close();
+
+	long GetRowCount();
+
+	long GetTotalCount();
+
+	void ReportProgress(long current, long total, string message);
+}
+
+internal interface IMigrationRunner<T> {
+	void RunMigration(ValueBinding<T> binding);
+}
+
+internal interface IStringPairSink {
+	void WriteEntry(string key, string value);
+}
+
+public interface IStringCallback {
+	void RegisterCallback(System.Action<string> callback);
+}

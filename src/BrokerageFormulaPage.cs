@@ -1,0 +1,47 @@
+using System;
+using PortfolioManager.DatabaseModel;
+
+public sealed class BrokerageFormulaPage : FormulaEditorBase<buj>
+{
+    private readonly IObjectRepository<BrokerageFormulaObject> designTimeBrokerageFormulas;
+    private readonly ChangeLogWriter<BrokerageFormulaObject> designTimeBrokerageFormulaView;
+
+    /// <summary>
+    /// The new formula object is made by a static helper because instance fields cannot be used
+    /// before the base constructor has run.
+    /// </summary>
+    public BrokerageFormulaPage(buj session,
+                                ViewContext2 viewContext,
+                                IObjectRepository<BrokerageFormulaObject> formulas)
+        : base(session,
+               viewContext,
+               formulas.__n5f962cba41dffed27b65e0a2(),
+               CreateBrokerageFormulaObject(formulas))
+    {
+        this.designTimeBrokerageFormulas = formulas;
+        // This runs after the base constructor, so it can use Session, BrokerageFormulaObject and
+        // GetFormulaService, which are available from the base type.
+        this.designTimeBrokerageFormulaView = BrokerageFormulaQueries.edx(Session.UserObject,
+                                                                          this.designTimeBrokerageFormulas,
+                                                                          BrokerageFormulaObject,
+                                                                          GetFormulaService().mvf());
+    }
+
+    public override String Title
+    {
+        get
+        {
+            var retVal = "Brokerage Formulas";
+
+            return retVal;
+        }
+    }
+
+    /// <summary>
+    /// Static so it can be called from the constructor's base-call arguments.
+    /// </summary>
+    private static BrokerageFormulaObject CreateBrokerageFormulaObject(IObjectRepository<BrokerageFormulaObject> formulas)
+    {
+        return formulas.CreateObject<BrokerageFormulaObject>();
+    }
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+
+/// <summary>
+/// Data source for brokerage formulas. The shared repository is built on first use and is refreshed
+/// when ReloadBrokerageFormulas changes are raised.
+/// </summary>
+public sealed class BrokerageFormulaQueries : DataSourceBase
+{
+    private readonly DeferredValue<IObjectRepository<BrokerageFormulaObject>> lazyAllBrokerageFormulas;
+
+    public BrokerageFormulaQueries(IUnitOfWorkProvider provider, bool isLiveMode)
+        : base(provider, isLiveMode)
+    {
+        // Deferred so that no query runs until GetFormulaList is first called.
+        this.lazyAllBrokerageFormulas = this.CreateLazyAllBrokerageFormulas(provider);
+        this.RegisterWeakListener(Views.DataChangeKind.ReloadBrokerageFormulas);
+    }
+
+    private static ModelObjectFactory<BrokerageFormulaObject> GetLoaderFunc()
+    {
+        return (unitOfWork, arguments) => new BrokerageFormulaObject(unitOfWork);
+    }
+
+    private DeferredValue<IObjectRepository<BrokerageFormulaObject>> CreateLazyAllBrokerageFormulas(IUnitOfWorkProvider provider)
+    {
+        return new DeferredValue<IObjectRepository<BrokerageFormulaObject>>(() =>
+        {
+            IObjectRepository<BrokerageFormulaObject> collection = provider.GetObjects<BrokerageFormulaObject>();
+            // New items in this repository are built from the unit of work alone; the loader
+            // ignores its arguments.
+            collection.AddMapping(typeof(BrokerageFormulaObject), GetLoaderFunc());
+            this.BindRefresh(collection, new[] { Views.DataChangeKind.ReloadBrokerageFormulas });
+            return collection;
+        });
+    }
+
+    public IObjectRepository<BrokerageFormulaObject> GetFormulaList()
+    {
+        return this.lazyAllBrokerageFormulas.Value;
+    }
+
+    public IModelHolder<BrokerageFormulaObject> CreateFormulaQuery()
+    {
+        return this.GetContext2().GetObjectSet<BrokerageFormulaObject>(this.GetFormulaList());
+    }
+
+    public IObjectCollection<BrokerageFormulaObject, BrokerageFormulaObject> ResolveFormula(BrokerageFormulaObject obj)
+    {
+        return this.GetContext2().GetChildCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
+    }
+
+    public IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> ResolveFormulaMapping(BrokerageFormulaObject obj)
+    {
+        return this.GetContext2().GetMappedCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
+    }
+
+    public static ChangeLogWriter<BrokerageFormulaObject> CreateFormulaSession(UserObject user, IObjectEvents<BrokerageFormulaObject> events)
+    {
+        return new ChangeLogWriter<BrokerageFormulaObject>(
+            user,
+            true,
+            "BrokerageFormulas",
+            events);
+    }
+
+    /// <summary>
+    /// This is the same session as CreateFormulaSession, but it also records a new-item event that
+    /// links obj to the TradeExpenseFormulas through "Reference".
+    /// </summary>
+    public static ChangeLogWriter<BrokerageFormulaObject> CreateFormulaSessionWithValue(
+        UserObject user,
+        IObjectEvents<BrokerageFormulaObject> events,
+        BrokerageFormulaObject obj,
+        IObjectRepository<TradeExpenseFormulaObject> formulas)
+    {
+        ChangeLogWriter<BrokerageFormulaObject> list = CreateFormulaSession(user, events);
+        list.AddNewItemEvent<TradeExpenseFormulaObject>(obj, "TradeExpenseFormulas", "Reference", formulas);
+        return list;
+    }
+
+    public static IEnumerable<BrokerageFormulaObject> QueryFormulasByName(
+        UnitOfWork uow,
+        bool isLiveMode,
+        string name)
+    {
+        // Names are not treated as unique here. Sorting by CreatedAt puts the earliest-created
+        // formula with this name first.
+        return new XPQuery<BrokerageFormulaObject>(uow, isLiveMode)
+            .Where(p => p.Name == name)
+            .OrderBy(p => p.CreatedAt);
+    }
+
+    /// <summary>
+    /// Returns false and sets brokerageFormula to null when no formula has that name. If several
+    /// match, the oldest one is returned.
+    /// </summary>
+    public static bool TryFindFormulaByName(UnitOfWork uow, bool isLiveMode, string name, out BrokerageFormulaObject brokerageFormula)
+    {
+        IEnumerable<BrokerageFormulaObject> collection = QueryFormulasByName(
+            uow,
+            isLiveMode,
+            name);
+
+        brokerageFormula = collection.FirstOrDefault();
+        return brokerageFormula != null;
+    }
+
+    public static bool FormulaExistsByName(UnitOfWork uow, bool isLiveMode, string name)
+    {
+        BrokerageFormulaObject formula;
+        return TryFindFormulaByName(uow, isLiveMode, name, out formula);
+    }
+
+    public override void OnRelevantChange()
+    {
+        // The filter is cleared only if the repository already exists. Calling GetFormulaList
+        // otherwise would force a load just to clear it.
+        if (this.lazyAllBrokerageFormulas.HasValue())
+        {
+            this.GetFormulaList().ClearFilter();
+        }
+
+        // Listeners are notified even when nothing had been loaded yet.
+        this.RaiseChanged(this, EventArgs.Empty);
+    }
+}

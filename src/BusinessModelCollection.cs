@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Windows.Threading;
+using PortfolioManager.BusinessModel;
+using PortfolioManager.Util.Binding;
+
+/// <summary>
+/// Holds business records behind a bindable view, narrows them with queued filters, and can return
+/// to earlier states through a stack of snapshots.
+/// </summary>
+public abstract class BusinessModelCollection<T> : BindableObject where T : IBusinessModelMember
+{
+	private readonly InstrumentFormulaCollection<FilterRule> mFilterPredicates;
+	private readonly Stack<Snapshot> mStates;
+	private readonly IBusinessModelState mBusinessModelState;
+	private readonly SortableBindingList<T> mBusinessModels;
+	private readonly BindableList<T> mObservableBusinessModels;
+	
+	protected BusinessModelCollection(IBusinessModelState businessModelState)
+	{
+		this.mBusinessModelState = businessModelState;
+		this.mStates = new Stack<Snapshot>();
+		this.mBusinessModels = new SortableBindingList<T>();
+		this.mObservableBusinessModels = new BindableList<T>(this.mBusinessModels);
+		this.mFilterPredicates = new InstrumentFormulaCollection<FilterRule>();
+	}
+
+	public IBusinessModelState BusinessModelState
+	{
+		get
+		{
+			return mBusinessModelState;
+		}
+	}
+
+	public BindableList<T> BusinessModels
+	{
+		get { return this.mObservableBusinessModels; }
+	}
+
+	/// <summary>
+	/// Every record in the collection carries a membership count: it goes up on entry and down when
+	/// a filter or rollback removes the record.
+	/// </summary>
+	private static void AddToBeginEditMembershipCount(IEnumerable<T> models)
+	{
+		foreach (T model in models)
+		{
+			T member = model;
+			member.BusinessModelListMembershipCount++;
+		}
+	}
+
+	private static void AddToEndEditMembershipCount(IEnumerable<T> models)
+	{
+		foreach (T model in models)
+		{
+			T member = model;
+			member.BusinessModelListMembershipCount--;
+		}
+	}
+
+	/// <summary>
+	/// The count is raised before the records are added, so every item in the list is already
+	/// counted.
+	/// </summary>
+	protected void AddRange(IEnumerable<T> models)
+	{
+		AddToBeginEditMembershipCount(models);
+		mBusinessModels.AddRange(models);
+	}
+
+	protected void Add2(T model)
+	{
+		AddToBeginEditMembershipCount(new[] { model });
+		mBusinessModels.Add(model);
+	}
+
+	public void AddFilter(Func<T, bool> predicate)
+	{
+		var filterPredicate = new FilterRule(predicate);
+		mFilterPredicates.Add(filterPredicate);
+	}
+
+	public void ApplyFilters()
+	{
+		// A record is kept only when every queued predicate accepts it, and an empty filter list
+		// keeps them all.
+		var filterContext = GetFilterContext(mFilterPredicates, this.mBusinessModels);
+		this.mBusinessModels.ResetItems(filterContext.GetMatched());
+		// Only records that were dropped lose a membership count, and kept records keep the one
+		// they have.
+		AddToEndEditMembershipCount(filterContext.GetUnmatched());
+
+		// Filters are used once, so the next ApplyFilters starts with none unless more are added.
+		mFilterPredicates.Clear();
+	}
+
+	/// <summary>
+	/// Checking a record stops at the first predicate that rejects it, so later predicates never
+	/// see it.
+	/// </summary>
+	private static PartitionResult GetFilterContext(IReadOnlyList<FilterRule> predicates, IEnumerable<T> businessModels)
+	{
+		var filterContext = new PartitionResult();
+		foreach (var businessModel in businessModels)
+		{
+			var result = true;
+			foreach (var predicate in predicates)
+			{
+				if (!predicate.GetPredicate()(businessModel))
+				{
+					result = false;
+					break;
+				}
+			}
+
+			if (result)
+			{
+				filterContext.GetMatched().Add(businessModel);
+			}
+			else
+			{
+				filterContext.GetUnmatched().Add(businessModel);
+			}
+		}
+		return filterContext;
+	}
+
+	/// <summary>
+	/// Snapshots stack, so nested BeginTransaction calls unwind in reverse order through Rollback.
+	/// </summary>
+	public void BeginTransaction()
+	{
+		var state = new Snapshot(mBusinessModels, mFilterPredicates);
+		mStates.Push(state);
+	}
+
+	/// <summary>
+	/// With no snapshot on the stack nothing happens, and no error is raised.
+	/// </summary>
+	public void Rollback()
+	{
+		if (mStates.Count > 0)
+		{
+			var lastState = mStates.Pop();
+
+			// Counts are lowered for the current records before they are raised for the restored
+			// ones, so a record in both sets ends with the same count.
+			AddToEndEditMembershipCount(this.BusinessModels);
+			AddToBeginEditMembershipCount(lastState.BusinessModels);
+
+			mBusinessModels.ResetItems(lastState.BusinessModels);
+			mFilterPredicates.Clear();
+			// The restored filters are the ones queued when the snapshot was taken, not yet
+			// applied.
+			mFilterPredicates.AddRange(lastState.GetFilters());
+		}
+	}
+
+	public void Commit()
+	{
+	}
+
+	/// <summary>
+	/// After the collection changes thread, each record is attached to the new dispatcher as well.
+	/// </summary>
+	protected override void OnTransitionFromThread(Dispatcher predispatcher, ConditionalWeakTable<IDispatcherAware, object> databaseObjects)
+	{
+		base.OnTransitionFromThread(predispatcher, databaseObjects);
+
+		foreach (var businessModel in this.BusinessModels)
+		{
+			businessModel.Attach(predispatcher);
+		}
+	}
+
+	private sealed class Snapshot
+	{
+		private readonly InstrumentFormulaCollection<T> mBusinessModels;
+		private readonly InstrumentFormulaCollection<FilterRule> mFilterPredicates;
+
+		public Snapshot(IEnumerable<T> businessModels, IEnumerable<FilterRule> filterPredicates)
+		{
+			// Both sequences are taken through AsReusable when the snapshot is built, not read
+			// later.
+			mBusinessModels = CollectionExtensions.AsReusable(businessModels);
+			mFilterPredicates = CollectionExtensions.AsReusable(filterPredicates);
+		}
+
+		public InstrumentFormulaCollection<T> BusinessModels
+		{
+			get { return this.mBusinessModels; }
+		}
+
+		public InstrumentFormulaCollection<FilterRule> GetFilters()
+		{
+			return this.mFilterPredicates;
+		}
+	}
+
+	private sealed class FilterRule
+	{
+		private readonly Func<T, bool> mFunction;
+
+		public FilterRule(Func<T, bool> function)
+		{
+			this.mFunction = function;
+		}
+
+		public Func<T, bool> GetPredicate()
+		{
+			return this.mFunction;
+		}
+	}
+
+	/// <summary>
+	/// Sorts records into those that pass every filter and those that fail one.
+	/// </summary>
+	public sealed class PartitionResult
+	{
+		private readonly InstrumentFormulaCollection<T> failed;
+		private readonly InstrumentFormulaCollection<T> passed;
+
+		public PartitionResult()
+		{
+			this.failed = new InstrumentFormulaCollection<T>();
+			this.passed = new InstrumentFormulaCollection<T>();
+		}
+
+		public InstrumentFormulaCollection<T> GetUnmatched()
+		{
+			return this.failed;
+		}
+
+		public InstrumentFormulaCollection<T> GetMatched()
+		{
+			return this.passed;
+		}
+	}
+}

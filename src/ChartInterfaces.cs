@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// A host for a WPF chart element that can be refreshed.
+/// </summary>
+public interface IChartHost {
+	void RefreshChart();
+
+	System.Windows.UIElement Chart {
+		get;
+	}
+}
+
+/// <summary>
+/// The Load methods return OptionalValue&lt;Failure&gt;, so a failure comes back as a value and not
+/// as an exception.
+/// </summary>
+public interface IChartPresenter : IChartHost {
+	OptionalValue<Failure> LoadQuotesForSymbols(string name, IEnumerable<CategorizedValue<double>> values);
+
+	OptionalValue<Failure> LoadQuotes(string name);
+
+	OptionalValue<Failure> LoadAllQuotes();
+}
+
+/// <summary>
+/// Like IChartPresenter, but BeginLoad returns an IDisposable that marks the end of a load when
+/// disposed.
+/// </summary>
+public interface IChartLoader : IChartHost {
+	OptionalValue<Failure> LoadQuotesForSymbols(string name, IEnumerable<TrackedValue<double>> values);
+
+	OptionalValue<Failure> LoadQuotes(string name);
+
+	OptionalValue<Failure> LoadAllQuotes();
+
+	IDisposable BeginLoad();
+}

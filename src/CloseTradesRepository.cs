@@ -1,0 +1,511 @@
+#region Using Directives
+
+using System; // For Exception class
+using System.Collections.Generic; // For Generic types
+using System.Linq; // For LINQ Where extension method
+using DevExpress.Data.Filtering; // For criteria operator
+using DevExpress.Xpo; // For UnitOfWork class
+using PortfolioManager.BusinessModel.UserSellQuantity; // For UserSellQuantitiesList class
+using PortfolioManager.DatabaseModel; // For CloseTradeQuantity & related classes
+using PortfolioManager.DatabaseModel.TradingNote;
+using Views;
+
+#endregion
+
+public sealed partial class CloseTradesRepository : DataSourceBase
+{
+    #region Private Fields
+
+    private readonly DeferredValue<IObjectRepository<CloseTradeBaseObject>> m_CloseTradeObjects;
+
+    private DeferredValue<UnitOfWorkList<CloseTradeBaseObject>> m_ActiveCloseTradeObjects;
+
+    private DeferredValue<UnitOfWorkList<CloseTradeBaseObject>> m_TargetCloseTradeObjects;
+
+    #endregion
+
+    #region Constructors
+
+    public CloseTradesRepository(IUnitOfWorkProvider eUnitOfWork, bool bLoadImmediately, UserObject user)
+        : base(eUnitOfWork, bLoadImmediately)
+    {
+        // Loading is deferred; the handlers and creators below are attached only when the trades
+        // are first requested.
+        m_CloseTradeObjects = GetCloseTradesLazy(eUnitOfWork, user);
+        CreateFilteredDataCollections(eUnitOfWork, user);
+
+        // Reload requests for close trades reach this repository through a weak listener, so the
+        // listener does not keep it alive.
+        RegisterWeakListener(RefreshReason.ReloadCloseTrades);
+    }
+
+    #endregion
+
+    #region Private Methods
+
+    private DeferredValue<IObjectRepository<CloseTradeBaseObject>> GetCloseTradesLazy(
+        IUnitOfWorkProvider eUnitOfWork,
+        UserObject eUser)
+    {
+        var eLoader = new CloseTradeLoader
+        {
+            owner = this,
+            userObject = eUser,
+            dataSource = eUnitOfWork
+        };
+
+        return new DeferredValue<IObjectRepository<CloseTradeBaseObject>>(eLoader.LoadCloseTrades);
+    }
+
+    private void CreateFilteredDataCollections(IUnitOfWorkProvider eUnitOfWork, UserObject eUser)
+    {
+        // Both subsets are deferred and built only on first access, each with its own unit of work
+        // taken from the provider.
+        m_ActiveCloseTradeObjects = CalculateCloseTradeObjectSubsetLazy(eUnitOfWork, eUser, true);
+        m_TargetCloseTradeObjects = CalculateCloseTradeObjectSubsetLazy(eUnitOfWork, eUser, false);
+    }
+
+    private static DeferredValue<UnitOfWorkList<CloseTradeBaseObject>> CalculateCloseTradeObjectSubsetLazy(
+        IUnitOfWorkProvider eUnitOfWork,
+        UserObject eUser,
+        bool bIsPrimary)
+    {
+        var eTradeSetFactory = new TradeSetFactory
+        {
+            dataSource = eUnitOfWork,
+            user = eUser,
+            isPrimary = bIsPrimary
+        };
+
+        return new DeferredValue<UnitOfWorkList<CloseTradeBaseObject>>(eTradeSetFactory.CreateTradeSet);
+    }
+
+    private static ModelObjectFactory<CloseTradeBaseObject> GetCloseTradeShareCreator(UserObject user)
+    {
+        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (testUnitOfWork, key) =>
+        {
+            // The key must hold exactly the matching open trade type; any other argument is
+            // rejected before a close trade is created in the unit of work.
+            if (StaWindowHelper.ArgumentsMatch(false, key, new Type[] { typeof(OpenShareTradeObject) }) == false)
+            {
+                throw new ArgumentException(StringResolver.GetString(-997518449));
+            }
+
+            var testCloseTradeShareObject = new CloseShareTradeObject(testUnitOfWork);
+
+            // The open trade is fetched into the factory's unit of work so the copied ticker,
+            // account and rate objects belong to the same session as the new close trade.
+            var testOpenTradeShareObject = GetModelObject(testUnitOfWork, (OpenShareTradeObject) key[0]);
+
+            CloseTradeObjectsGetCloseTradeFunction(testUnitOfWork, user, testCloseTradeShareObject,
+                testOpenTradeShareObject);
+
+
+            return testCloseTradeShareObject;
+        };
+
+        return eCloseTradeFactory;
+    }
+
+    private static ModelObjectFactory<CloseTradeBaseObject> GetCloseTradeShareMarginCreator(UserObject user)
+    {
+        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (eTestUnitOfWork, eKey) =>
+        {
+            if (StaWindowHelper.ArgumentsMatch(false, eKey, new Type[] { typeof(OpenShareMarginTradeObject) }) == false)
+            {
+                throw new ArgumentException(StringResolver.GetString(-997519317));
+            }
+
+            var eTestCloseTradeShareObject = new CloseShareMarginTradeObject(eTestUnitOfWork);
+
+            var eTestOpenTradeShareObject = GetModelObject(eTestUnitOfWork, (OpenShareMarginTradeObject) eKey[0]);
+
+            CloseTradeObjectsGetCloseTradeFunction(eTestUnitOfWork, user, eTestCloseTradeShareObject,
+                eTestOpenTradeShareObject);
+
+            return eTestCloseTradeShareObject;
+        };
+
+        return eCloseTradeFactory;
+    }
+
+    private static ModelObjectFactory<CloseTradeBaseObject> GetCloseTradeFuturesCreator(UserObject user)
+    {
+        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (testUnitOfWork, key) =>
+        {
+            if (StaWindowHelper.ArgumentsMatch(false, key, new Type[] { typeof(OpenFuturesTradeObject) }) == false)
+            {
+                throw new ArgumentException(StringResolver.GetString(-997519155));
+            }
+
+            var testCloseTradeShareObject = new CloseFuturesTradeObject(testUnitOfWork);
+
+            var testOpenTradeShareObject = GetModelObject(testUnitOfWork, (OpenFuturesTradeObject) key[0]);
+
+            CloseTradeObjectsGetCloseTradeFunction(testUnitOfWork, user, testCloseTradeShareObject,
+                testOpenTradeShareObject);
+
+            return testCloseTradeShareObject;
+        };
+
+        return eCloseTradeFactory;
+    }
+
+    private static ModelObjectFactory<CloseTradeBaseObject> GetCloseTradeForexCreator(UserObject user)
+    {
+        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (testUnitOfWork, key) =>
+        {
+            if (StaWindowHelper.ArgumentsMatch(false, key, new Type[] { typeof(OpenForexTradeObject) }) == false)
+            {
+                throw new ArgumentException(StringResolver.GetString(-997518340));
+            }
+
+            var eTestCloseTradeForexObject = new CloseForexTradeObject(testUnitOfWork);
+
+            var eTestOpenTradeForexObject = GetModelObject(testUnitOfWork, (OpenForexTradeObject) key[0]);
+
+            CloseTradeObjectsGetCloseTradeFunction(testUnitOfWork, user, eTestCloseTradeForexObject,
+                eTestOpenTradeForexObject);
+
+            return eTestCloseTradeForexObject;
+        };
+
+        return eCloseTradeFactory;
+    }
+
+    private static void CloseTradeObjectsGetCloseTradeFunction(UnitOfWork testUnitOfWork, UserObject user,
+        CloseTradeBaseObject testCloseTrade, OpenTradeBaseObject testOpenTrade)
+    {
+        testCloseTrade.UserObject = GetModelObject(testUnitOfWork, user);
+        testCloseTrade.TickerBaseObject = testOpenTrade.TickerBaseObject;
+        testCloseTrade.AccountObject = testOpenTrade.AccountObject;
+
+        // The close trade gets its own conversion rate object copied field by field from the open
+        // trade, so later edits to one rate never change the other.
+        testCloseTrade.CurrencyConversionRateObject = new CurrencyConversionRateObject(testUnitOfWork);
+        testCloseTrade.CurrencyConversionRateObject.SourceCurrencyObject = testOpenTrade.CurrencyConversionRateObject.SourceCurrencyObject;
+        testCloseTrade.CurrencyConversionRateObject.ConversionRate = testOpenTrade.CurrencyConversionRateObject.ConversionRate;
+        testCloseTrade.CurrencyConversionRateObject.TargetCurrencyObject = testOpenTrade.CurrencyConversionRateObject.TargetCurrencyObject;
+    }
+
+    private void CloseTradeObjects_MasterDataChanged(object sender, ValueEventArgs<CloseTradeBaseObject> e)
+    {
+        // Collects every quantity of every open trade this close trade draws on, not only the
+        // covered ones, because reallocating a sale shifts what remains on the sibling quantities
+        // too.
+        var eOpenTradeQuantities = e.GetValue().CloseTradeQuantityObjects
+            .SelectMany(eQuantity => eQuantity.OpenTradeQuantityObject.OpenTradeBaseObject.OpenTradeQuantityObjects);
+
+        // Sold quantities are allocated before the limits are set, since the limits are derived
+        // from what has been sold.
+        OpenTradeAllocator.AllocateSoldQuantities(eOpenTradeQuantities);
+        OpenTradeAllocator.SetQuantityLimits(eOpenTradeQuantities);
+        OpenTradeAllocator.ResetIdentityConversionRate(e.GetValue());
+    }
+
+    #endregion Private Methods
+
+    #region Public API - Methods
+
+    public IObjectRepository<CloseTradeBaseObject> GetCloseTrades()
+    {
+        return m_CloseTradeObjects.Value;
+    }
+
+    public SortableBindingList<CloseTradeBaseObject> GetCloseTradeCollection()
+    {
+        return GetCloseTrades().DatabaseModelObjectCollection;
+    }
+
+    public SortableBindingList<CloseTradeBaseObject> GetPrimaryTrades()
+    {
+        return m_ActiveCloseTradeObjects.Value.GetBindingList();
+    }
+
+    public SortableBindingList<CloseTradeBaseObject> GetSecondaryTrades()
+    {
+        return m_TargetCloseTradeObjects.Value.GetBindingList();
+    }
+
+    public IModelHolder<CloseTradeBaseObject> CreateCloseTradeQuery()
+    {
+        return GetContext2().GetObjectSet<CloseTradeBaseObject>(GetCloseTrades());
+    }
+
+    public IObjectCollection<CloseTradeBaseObject, T> CreateTypedCloseTrades<T>(T testCloseTrade)
+        where T : CloseTradeBaseObject
+    {
+        return GetContext2().GetChildCollection<CloseTradeBaseObject, T>(GetCloseTrades(), testCloseTrade);
+    }
+
+    public IModelCollection<CloseTradeBaseObject, T> CreateTypedCloseTradeSet<T>(T testCloseTrade)
+        where T : CloseTradeBaseObject
+    {
+        return GetContext2().GetModelCollection<CloseTradeBaseObject, T>(GetCloseTrades(), testCloseTrade);
+    }
+
+    public override void OnRelevantChange()
+    {
+        // Only sets that were already loaded are refreshed; untouched deferred values stay
+        // unloaded and will load fresh data later.
+        if (m_CloseTradeObjects.HasValue())
+        {
+            GetCloseTrades().ClearFilter();
+        }
+
+        if (m_ActiveCloseTradeObjects.HasValue())
+        {
+            m_ActiveCloseTradeObjects.Value.Refresh();
+        }
+
+        if (m_TargetCloseTradeObjects.HasValue())
+        {
+            m_TargetCloseTradeObjects.Value.Refresh();
+        }
+
+        // Listeners are notified even when nothing had been loaded yet.
+        RaiseChanged(this, EventArgs.Empty);
+    }
+
+    #endregion Public API - Methods
+
+    #region Public Static Methods
+
+    public static void AssignTickerToCloseTrades(
+        ModelKey<UserObject> eUserMasterDataSelection, 
+        ModelKey<TickerBaseObject> eTickerMasterDataSelection,
+        ModelKey<TickerBaseObject> eCurrenciesMasterDataSelection,
+        DateTime eDate,
+        bool bSwingTradeOnly)
+    {
+        // A separate unit of work keeps this bulk reassignment apart from any session the UI holds
+        // open, so it commits on its own and other sessions see the change only after they reload.
+        var eSourceSession = new UnitOfWork();
+
+        try
+        {
+            // The trades are reassigned to the ticker picked by the third key, not the second; the
+            // second key only selects which trades move. Nothing is changed when that ticker
+            // cannot be found in this session.
+            if (LazyDataContext.TryGetObject(eSourceSession, eCurrenciesMasterDataSelection, out TickerBaseObject eTicker) == false)
+            {
+                throw new BusinessModelException(string.Format(StringResolver.GetString(-997521188), StringResolver.GetString(-997519024)));
+            }
+
+            var eCloseTrades = new XPQuery<CloseTradeBaseObject>(eSourceSession);
+
+            // The swing-trade flag widens the match to every user's trades for this ticker, so
+            // with it set the user key is ignored entirely; ticker and the date bound still apply,
+            // and the date is inclusive.
+            var eFilteredTrades = eCloseTrades.Where(testTradeBase =>
+                (testTradeBase.UserObject.Oid == eUserMasterDataSelection.Oid || bSwingTradeOnly == true)
+                && testTradeBase.TickerBaseObject.Oid == eTickerMasterDataSelection.Oid
+                && testTradeBase.TransactionDateTime >= eDate);
+
+            foreach (var eFilterTrade in eFilteredTrades)
+            {
+                eFilterTrade.TickerBaseObject = eTicker;
+            }
+
+            // All matched trades are committed together; if the commit throws, the finally block
+            // still disposes the session and none of the reassignments are saved.
+            eSourceSession.CommitChanges();
+        }
+        finally
+        {
+            ((IDisposable)eSourceSession).Dispose();
+        }
+    }
+
+    private static void ReloadCloseTradeQuantity(UnitOfWork eUnitOfWork, CloseTradeBaseObject testDbObject,
+        UserSellQuantitiesList selectedData)
+    {
+        foreach (var eUserSellQuantity in selectedData.BusinessModels)
+        {
+            if (eUserSellQuantity is EditUserSellQuantity)
+            {
+                var eEditUserSellQuantity = (EditUserSellQuantity) eUserSellQuantity;
+
+                var eCloseTradeQuantity = eEditUserSellQuantity.CloseTradeQuantityObject;
+
+                // A quantity of zero removes the close quantity row instead of storing zero, so an
+                // edited line set to nothing stops covering its open trade.
+                if (eEditUserSellQuantity.QuantityToSell == 0)
+                {
+                    eCloseTradeQuantity.DeleteFromSession();
+                }
+                else
+                {
+                    eCloseTradeQuantity.Quantity = eEditUserSellQuantity.QuantityToSell;
+                }
+
+                // The open trade is read through the close quantity even after it has been deleted
+                // from the session, and its quantities are reallocated so the sold totals and
+                // limits reflect the edit.
+                var eCoveredOpenTradeQuantities = eCloseTradeQuantity.OpenTradeQuantityObject.OpenTradeBaseObject.OpenTradeQuantityObjects;
+                OpenTradeAllocator.AllocateSoldQuantities(eCoveredOpenTradeQuantities);
+                OpenTradeAllocator.SetQuantityLimits(eCoveredOpenTradeQuantities);
+            }
+            else if (eUserSellQuantity is NewUserSellQuantity)
+            {
+                // New lines with zero or negative quantity are skipped, so no empty close quantity
+                // rows are created.
+                if (eUserSellQuantity.QuantityToSell > 0)
+                {
+                    var eNewCloseQuantityObject = new CloseTradeQuantityObject(eUnitOfWork) { Quantity = eUserSellQuantity.QuantityToSell, CloseTradeBaseObject = testDbObject };
+
+                    // The new row is attached on the open trade's side so it is linked to both the
+                    // open quantity it covers and this close trade.
+                    eUserSellQuantity.OpenTradeQuantityObject.CloseTradeQuantityObjects.Add(eNewCloseQuantityObject);
+                }
+            }
+            else
+            {
+                // Only edit and new sell quantities are handled; any other kind stops the whole
+                // loop, and lines already processed keep their changes in the unit of work.
+                throw new Exception(string.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997518997), eUserSellQuantity.GetType()));
+            }
+        }
+    }
+
+    public static void ApplySellQuantities(CloseTradeBaseObject testDbObject,
+        UserSellQuantitiesList selectedData)
+    {
+        ReloadCloseTradeQuantity(testDbObject.UnitOfWork, testDbObject, selectedData);
+    }
+
+    /// <summary>
+    /// This overload takes no sell quantities and leaves the trade unchanged.
+    /// </summary>
+    public static void ApplySellQuantities(CloseTradeBaseObject testDbObject)
+    {
+    }
+
+    /// <summary>
+    /// Runs the same update as ApplySellQuantities; both write the edited quantities into the close
+    /// trade's own unit of work.
+    /// </summary>
+    public static void RefreshSellQuantities(CloseTradeBaseObject testDbObject,
+        UserSellQuantitiesList selectedData)
+    {
+        ReloadCloseTradeQuantity(testDbObject.UnitOfWork, testDbObject, selectedData);
+    }
+
+    public static ChangeLogWriter<T> CreateTradeSelection<T>(UserObject user, IObjectEvents<T> testEvents)
+        where T : CloseTradeBaseObject
+    {
+        return new ChangeLogWriter<T>(user, false, StringResolver.GetString(-997519047), testEvents);
+    }
+
+    /// <summary>
+    /// Extends the basic change log writer with the trade's expenses and trading notes, so changes
+    /// to those are logged against the close trade.
+    /// </summary>
+    public static ChangeLogWriter<T> CreateTradeSelection<T>(UserObject user, IObjectEvents<T> testEvents,
+        T testCloseTrade, IObjectRepository<TradeExpenseObject> testExpenses,
+        IObjectRepository<TradingNoteObject> testTradingNotes)
+        where T : CloseTradeBaseObject
+    {
+        var eChangeLogWriter = CreateTradeSelection(user, testEvents);
+
+        eChangeLogWriter.AddAssociation<TradeExpenseObject>(testCloseTrade, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), testExpenses);
+        eChangeLogWriter.AddAssociation<TradingNoteObject>(testCloseTrade, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), testTradingNotes);
+
+        return eChangeLogWriter;
+    }
+
+    #endregion Public Static Methods
+
+    #region Type-safe access to methods
+
+    /// <summary>
+    /// The open trade is passed as the single key argument the registered share creator expects;
+    /// the other typed helpers follow the same pattern for their trade types.
+    /// </summary>
+    public static CloseShareTradeObject CreateCloseShareTrade(IObjectRepository<CloseTradeBaseObject> testCloseTrades,
+        OpenShareTradeObject testOpenTrade)
+    {
+        return testCloseTrades.CreateObject<CloseShareTradeObject>(new object[] { testOpenTrade });
+    }
+
+    public static CloseShareMarginTradeObject CreateCloseShareMarginTrade(
+        IObjectRepository<CloseTradeBaseObject> testCloseTrades, OpenShareMarginTradeObject testOpenTrade)
+    {
+        return testCloseTrades.CreateObject<CloseShareMarginTradeObject>(new object[] { testOpenTrade });
+    }
+
+    public static CloseFuturesTradeObject CreateCloseFuturesTrade(IObjectRepository<CloseTradeBaseObject> testCloseTrades, OpenFuturesTradeObject testOpenTrade)
+    {
+        return testCloseTrades.CreateObject<CloseFuturesTradeObject>(new object[] { testOpenTrade });
+    }
+
+    public static CloseForexTradeObject CreateCloseForexTrade(IObjectRepository<CloseTradeBaseObject> testCloseTrades, OpenForexTradeObject testOpenTrade)
+    {
+        return testCloseTrades.CreateObject<CloseForexTradeObject>(new object[] { testOpenTrade });
+    }
+
+    #endregion Type-safe access to methods
+
+    #region Nested Types
+
+    private sealed partial class TradeSetFactory
+    {
+        public IUnitOfWorkProvider dataSource;
+
+        public UserObject user;
+
+        public bool isPrimary;
+
+        internal UnitOfWorkList<CloseTradeBaseObject> CreateTradeSet()
+        {
+            var eUnitOfWork = dataSource.GetUnitOfWork();
+
+            Func<UnitOfWork, XPQuery<CloseTradeBaseObject>, IQueryable<CloseTradeBaseObject>> eFilterFunction = FilterTrades;
+
+            // The set is filtered by the given function and then fully loaded at once, so the
+            // binding list holds every matching trade from the start.
+            var eTradeSet = new UnitOfWorkList<CloseTradeBaseObject>(eUnitOfWork, eFilterFunction);
+
+            eTradeSet.LoadAndMarkAll();
+
+            return eTradeSet;
+        }
+    }
+
+    private sealed partial class CloseTradeLoader
+    {
+        public UserObject userObject;
+
+        public IUnitOfWorkProvider dataSource;
+
+        public CloseTradesRepository owner;
+
+        internal IObjectRepository<CloseTradeBaseObject> LoadCloseTrades()
+        {
+            Func<UnitOfWork, CriteriaOperator> eCriteriaFunction = GetUserCriteria;
+
+            var eCurrentCloseTradeObjects = dataSource.GetObjectsByCriteria<CloseTradeBaseObject>(eCriteriaFunction);
+
+            // Each concrete close trade type is mapped to its creator, so CreateObject for that
+            // type receives the matching open trade as its key.
+            eCurrentCloseTradeObjects.AddMapping(typeof(CloseShareTradeObject), GetCloseTradeShareCreator(userObject));
+            eCurrentCloseTradeObjects.AddMapping(typeof(CloseShareMarginTradeObject), GetCloseTradeShareMarginCreator(userObject));
+            eCurrentCloseTradeObjects.AddMapping(typeof(CloseFuturesTradeObject), GetCloseTradeFuturesCreator(userObject));
+            eCurrentCloseTradeObjects.AddMapping(typeof(CloseForexTradeObject), GetCloseTradeForexCreator(userObject));
+
+            // Adding, changing and removing a close trade all run the same reallocation, keeping
+            // the open trades' sold quantities in step with every kind of change.
+            eCurrentCloseTradeObjects.AddItemRemovedHandler(new EventHandler<ValueEventArgs<CloseTradeBaseObject>>(owner.CloseTradeObjects_MasterDataChanged));
+            eCurrentCloseTradeObjects.AddItemChangedHandler(new EventHandler<ValueEventArgs<CloseTradeBaseObject>>(owner.CloseTradeObjects_MasterDataChanged));
+            eCurrentCloseTradeObjects.AddItemAddedHandler(new EventHandler<ValueEventArgs<CloseTradeBaseObject>>(owner.CloseTradeObjects_MasterDataChanged));
+
+            // The loaded repository is tied to the close trade reload reason, so a reload
+            // refreshes it as well.
+            owner.BindRefresh(eCurrentCloseTradeObjects, new[] { RefreshReason.ReloadCloseTrades });
+
+            return eCurrentCloseTradeObjects;
+        }
+    }
+
+    #endregion Nested Types
+}

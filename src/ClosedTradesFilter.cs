@@ -1,0 +1,41 @@
+using System;
+using PortfolioManager.UI.ViewPanel.Grid.Pivot.Trade;
+
+/// <summary>
+/// Copies the panel's filter values at construction, so later changes on the panel do not reach
+/// this object.
+/// </summary>
+public sealed class ClosedTradesFilter
+{
+    private readonly Boolean showAll;
+    private readonly DateTime beginDateTime;
+    private readonly DateTime endDateTime;
+
+    public ClosedTradesFilter(ClosedTradesPivotGridViewPanelModel other)
+    {
+        this.showAll = other.ShowAll;
+        this.beginDateTime = other.BeginDateTime;
+        this.endDateTime = other.EndDateTime;
+    }
+
+    public Boolean GetShowAll()
+    {
+        var value = this.showAll;
+
+        return value;
+    }
+
+    public DateTime GetBeginDate()
+    {
+        var value = this.beginDateTime;
+
+        return value;
+    }
+
+    public DateTime GetEndDate()
+    {
+        var value = this.endDateTime;
+
+        return value;
+    }
+}

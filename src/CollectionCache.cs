@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+public sealed class CollectionCache : EntityMapBase<System.Collections.IEnumerable>
+{
+    /// <summary>
+    /// Keys are reference holders, so lookups depend on how IReferenceHolder implements equality
+    /// and hashing.
+    /// </summary>
+    private readonly Dictionary<IReferenceHolder<object>, Registry> _associationDictionary;
+
+    public CollectionCache(Type objectType, string command) : base(objectType, command)
+    {
+        _associationDictionary = new Dictionary<IReferenceHolder<object>, Registry>();
+    }
+
+    /// <summary>
+    /// Returns the live dictionary, so callers' changes alter the cache itself.
+    /// </summary>
+    public Dictionary<IReferenceHolder<object>, Registry> GetEntries()
+    {
+        return _associationDictionary;
+    }
+}

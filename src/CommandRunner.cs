@@ -1,0 +1,45 @@
+using System.Data;
+using System.Data.Common;
+
+internal sealed class CommandRunner : ConnectionCommand
+{
+    private string tableName = StringResolver.GetString(-997590695);
+
+    public CommandRunner(DbConnection connection)
+      : base(connection)
+    {
+    }
+
+    public string GetTableName() => tableName;
+
+    public void SetTableName(string value) => tableName = value;
+
+    protected override void BeginOperation()
+    {
+        // Runs the statement that starts the operation on the given table.
+        using (DbCommand command = GetConnection().CreateCommand())
+        {
+            // The server-side wait is the configured timeout in whole seconds, and the client
+            // timeout is switched off so the server timeout is the only limit.
+            command.CommandText = string.Format(StringResolver.GetString(-997589993), (object)GetTableName(), (object)(int)GetCommandTimeout().TotalSeconds);
+            command.CommandTimeout = 0;
+            command.ExecuteNonQuery();
+        }
+    }
+
+    protected override void __necac17dab27848e5000997af()
+    {
+        using (DbCommand dbCommand = GetConnection().CreateCommand())
+        {
+            // Ends the operation on the same table name that BeginOperation used.
+            dbCommand.CommandText = string.Format(StringResolver.GetString(-997589783), (object)GetTableName());
+            dbCommand.ExecuteNonQuery();
+        }
+    }
+
+    protected override string __n84b6a583b9e94dfef73e6b06() => string.Format(StringResolver.GetString(-997589816), (object)pfa());
+
+    protected override string BuildInsertQuery() => string.Format(StringResolver.GetString(-997589745), (object)pfa());
+
+    protected override string BuildDeleteQuery() => string.Format(StringResolver.GetString(-997589560), (object)pfa());
+}

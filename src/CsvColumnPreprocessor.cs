@@ -1,0 +1,27 @@
+using PortfolioManager.DatabaseModel.ImportTransaction;
+
+/// <summary>
+/// Import-wizard step that reuses the generic column editor to edit each column's preprocessing
+/// code.
+/// </summary>
+public sealed class CsvColumnPreprocessor : CsvDataColumnEditorViewModel<CsvImportWizardModel>
+{
+    private readonly IModelObjectSource<CsvDataColumnObject> columns;
+
+    public override string Title
+    {
+        get
+        {
+            return StringResolver.GetString(-997539318);
+        }
+    }
+
+    public CsvColumnPreprocessor(CsvImportWizardModel wizard, ViewContext2 context, IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> columns)
+        : base(wizard, context, columns.GetItems(), columns.GetChildren(), columns.SelectedItem())
+    {
+        this.columns = columns;
+        // Points the shared editor at the preprocessing-code property; without this call the base
+        // editor would not know which column property to edit.
+        this.GetModel().SetEditedProperty(CsvDataColumnObject.PreprocessingCode);
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using DevExpress.Xpo;
+using DevExpress.Data.Filtering;
+
+using CsvDataColumnObject = PortfolioManager.DatabaseModel.ImportTransaction.CsvDataColumnObject;
+using CsvDataTemplateObject = PortfolioManager.DatabaseModel.ImportTransaction.CsvDataTemplateObject;
+
+public sealed partial class CsvDataColumnCollection : DataSourceBase
+{
+    private readonly DeferredValue<IObjectRepository<CsvDataColumnObject>> columns;
+
+    /// <summary>
+    /// The column list is not queried here; it loads on first use of GetColumns.
+    /// </summary>
+    public CsvDataColumnCollection(IUnitOfWorkProvider provider, bool flag, CsvDataTemplateObject csvDataTemplateObject) : base(provider, flag)
+    {
+        columns = CreateColumnsLoader(provider, csvDataTemplateObject);
+    }
+
+    /// <summary>
+    /// Each new column created through the repository is attached to this template, taken from the
+    /// unit of work that creates it.
+    /// </summary>
+    private static ModelObjectFactory<CsvDataColumnObject> CreateColumnFactory(CsvDataTemplateObject csvDataTemplateObject) => new ModelObjectFactory<CsvDataColumnObject>((unitOfWork, arguments) => new CsvDataColumnObject(unitOfWork)
+    {
+        CsvDataTemplateObject = GetModelObject(unitOfWork, csvDataTemplateObject),
+    });
+
+    private DeferredValue<IObjectRepository<CsvDataColumnObject>> CreateColumnsLoader(IUnitOfWorkProvider provider, CsvDataTemplateObject csvDataTemplateObject)
+    {
+        var loader = new CsvDataColumnLoader();
+        loader.Template = csvDataTemplateObject;
+        loader.Session = provider;
+        return new DeferredValue<IObjectRepository<CsvDataColumnObject>>(new Func<IObjectRepository<CsvDataColumnObject>>(loader.LoadColumns));
+    }
+
+    /// <summary>
+    /// The first call runs the loader; later calls return the same repository.
+    /// </summary>
+    public IObjectRepository<CsvDataColumnObject> GetColumns() => columns.Value;
+
+    public IModelHolder<CsvDataColumnObject> GetColumnsView() => GetContext2().GetObjectSet<CsvDataColumnObject>(GetColumns());
+
+    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject newCsvDataColumnObject) => GetContext2().GetReferenceCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), newCsvDataColumnObject);
+
+    public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnCriteria(CsvDataColumnObject deletedCsvDataColumnObject) => GetContext2().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), deletedCsvDataColumnObject);
+
+    /// <summary>
+    /// Only clears the filter if the columns were already loaded, so a change notice never forces a
+    /// load.
+    /// </summary>
+    public override void OnRelevantChange()
+    {
+        if (columns.HasValue())
+        {
+            GetColumns().ClearFilter();
+        }
+        RaiseChanged(this, EventArgs.Empty);
+    }
+
+    private sealed partial class CsvDataColumnLoader
+    {
+        public CsvDataTemplateObject Template;
+
+        public IUnitOfWorkProvider Session;
+
+        /// <summary>
+        /// The query is built per unit of work through CreateCriteria, and the factory mapping is
+        /// added before the repository is handed out.
+        /// </summary>
+        internal IObjectRepository<CsvDataColumnObject> LoadColumns()
+        {
+            Func<UnitOfWork, CriteriaOperator> criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
+            IObjectRepository<CsvDataColumnObject> dataSet = Session.GetObjectsByCriteria<CsvDataColumnObject>(criteria);
+            dataSet.AddMapping(typeof(CsvDataColumnObject), CreateColumnFactory(Template));
+            return dataSet;
+        }
+    }
+
+    private sealed class CsvImportState
+    {
+        public UnitOfWork Session;
+
+        public CsvDataColumnLoader Context;
+    }
+}

@@ -1,0 +1,102 @@
+using PortfolioManager.DatabaseModel;
+
+using System;
+using System.ComponentModel;
+
+public sealed partial class CustomGridColumnsModel : DataSourceBase
+{
+    readonly DeferredValue<IObjectRepository<PortfolioManager.DatabaseModel.CustomGridColumnObject>> columns;
+
+    public CustomGridColumnsModel(IUnitOfWorkProvider session, bool refreshOnWrite, PortfolioManager.DatabaseModel.CustomGridObject customGridObject)
+        : base(session, refreshOnWrite)
+    {
+        // The columns are loaded lazily; only the loader state is captured here.
+        this.columns = this.CreateLazyColumns(this.GetContext2(), customGridObject);
+    }
+
+    private static ObjectFactory<PortfolioManager.DatabaseModel.CustomGridColumnObject> CreateColumnFactory(PortfolioManager.DatabaseModel.CustomGridObject customGridObject)
+    {
+        // New columns are tied to this grid and given the next order value in the container, so
+        // they append after existing columns.
+        return new ObjectFactory<PortfolioManager.DatabaseModel.CustomGridColumnObject>((session, container, objects) =>
+            new PortfolioManager.DatabaseModel.CustomGridColumnObject(session)
+            {
+                CustomGridObject = DataSourceBase.GetModelObject<PortfolioManager.DatabaseModel.CustomGridObject>(session, customGridObject),
+                Order = OrderingHelper.GetNextOrder<PortfolioManager.DatabaseModel.CustomGridColumnObject>(container)
+            });
+    }
+
+    DeferredValue<IObjectRepository<PortfolioManager.DatabaseModel.CustomGridColumnObject>> CreateLazyColumns(IUnitOfWorkProvider session, PortfolioManager.DatabaseModel.CustomGridObject customGridObject)
+    {
+        ColumnLoader loader = new ColumnLoader();
+        loader.customGridObject = customGridObject;
+        loader.context = session;
+        return new DeferredValue<IObjectRepository<PortfolioManager.DatabaseModel.CustomGridColumnObject>>(loader.LoadColumns);
+    }
+
+    #region Public methods
+    public IObjectRepository<PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumns()
+    {
+        return this.columns.Value;
+    }
+
+    public IModelHolder<PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnList()
+    {
+        return this.GetContext2().GetObjectSet<PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns());
+    }
+
+    public IModelCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject, PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnLookup(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
+    {
+        return this.GetContext2().__n5f0d87bdabe30e74a88a5b3e<PortfolioManager.DatabaseModel.CustomGridColumnObject,
+            PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
+    }
+
+    public IObjectCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject, PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnSource(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
+    {
+        return this.GetContext2().GetChildCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject,
+            PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
+    }
+
+    public void AddColumn(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
+    {
+        // AddColumn only calls MoveUp on the existing column; it does not create one.
+        OrderingHelper.MoveUp<PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
+    }
+
+    public void RemoveColumn(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
+    {
+        // RemoveColumn only calls MoveDown; it does not delete the column.
+        OrderingHelper.MoveDown<PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
+    }
+    #endregion
+
+    public override void OnRelevantChange()
+    {
+        // The HasValue check stops a change notification from forcing the deferred column load.
+        if (columns.HasValue())
+        {
+            this.GetColumns().ClearFilter();
+        }
+        this.RaiseChanged(this, EventArgs.Empty);
+    }
+
+    private sealed partial class ColumnLoader
+    {
+        public PortfolioManager.DatabaseModel.CustomGridObject customGridObject;
+        public IUnitOfWorkProvider context;
+
+        internal IObjectRepository<PortfolioManager.DatabaseModel.CustomGridColumnObject> LoadColumns()
+        {
+            Func<DevExpress.Xpo.UnitOfWork, DevExpress.Data.Filtering.CriteriaOperator> criteria = this.ude;
+            var customGridColumnObjects = this.context.GetObjectsByCriteria<PortfolioManager.DatabaseModel.CustomGridColumnObject>(criteria);
+            // The factory mapping must be registered before new objects are created through this
+            // repository.
+            customGridColumnObjects.AddMapping(typeof(PortfolioManager.DatabaseModel.CustomGridColumnObject), CustomGridColumnsModel.CreateColumnFactory(this.customGridObject));
+            // The columns are sorted ascending on one property so that their display follows the
+            // stored order.
+            customGridColumnObjects.DatabaseModelObjectCollection.gpn(StringResolver.GetString(-997517824),
+                ListSortDirection.Ascending);
+            return customGridColumnObjects;
+        }
+    }
+}

@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PortfolioManager.DatabaseModel;
+using DevExpress.Xpo;
+using Views;
+
+/// <summary>
+/// Exposes the current user's custom grid views and resets the stored layout of each view as it is
+/// added.
+/// </summary>
+public sealed class CustomGridViewController : DataSourceBase
+{
+	#region Volatile properties
+
+	private readonly UserObject _user;
+
+	private readonly DeferredValue<IObjectRepository<CustomGridObject>> _customGridObjects;
+
+	#endregion
+
+	#region ctor
+
+	public CustomGridViewController(IUnitOfWorkProvider w, bool manageSubscription, UserObject user)
+		: base(w, manageSubscription)
+	{
+		// The user object is fetched through the base class rather than stored as passed in.
+		_user = GetModelObject<UserObject>(user);
+
+		// fetch data
+		_customGridObjects = LazyInitializerCreatedXpCollectionProvider(w);
+
+		// register for global update events
+		RegisterWeakListener(EventTopicNames.ReloadCustomGridViews);
+	}
+
+	#endregion
+
+	#region initializers
+
+	private static ModelObjectFactory<CustomGridObject> CreateCustomGridObject
+	{
+		get { return new ModelObjectFactory<CustomGridObject>((uow, args) => new CustomGridObject(uow)); }
+	}
+
+	/// <summary>
+	/// Nothing is queried until GetCustomGridViews first reads the value.
+	/// </summary>
+	private DeferredValue<IObjectRepository<CustomGridObject>> LazyInitializerCreatedXpCollectionProvider(IUnitOfWorkProvider w)
+	{
+		return new DeferredValue<IObjectRepository<CustomGridObject>>(() =>
+			{
+				var result = w.GetObjects<CustomGridObject>();
+
+				result.AddMapping(typeof(CustomGridObject), CreateCustomGridObject);
+
+				// When a view is added, the Standard layout stored for it under the key
+				// "CustomGridObject {Oid}" is marked for deletion, so the grid opens without an
+				// old layout.
+				result.AddItemAddedHandler((sender, changedEventArg) =>
+				{
+					var layoutStore = new LayoutStore(GetContext2(), false, _user, LayoutType.Standard,
+						string.Format("CustomGridObject {0}", changedEventArg.GetValue().TypeSafeCustomGridObjectID.Oid));
+					layoutStore.MarkCurrentForDeletion();
+				});
+
+				// Reloads the collection whenever ReloadCustomGridViews is raised.
+				BindRefresh<CustomGridObject>(result, new[] { EventTopicNames.ReloadCustomGridViews });
+
+				return result;
+			});
+	}
+
+	public IObjectRepository<CustomGridObject> GetCustomGridViews()
+	{
+		return _customGridObjects.Value;
+	}
+
+	public IModelHolder<CustomGridObject> GetCustomGridObjectView()
+	{
+		return GetContext2().GetObjectSet<CustomGridObject>(GetCustomGridViews());
+	}
+
+	public IObjectCollection<CustomGridObject, CustomGridObject> LookupCustomGridObject(CustomGridObject customGridObject)
+	{
+		return GetContext2().GetChildCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
+	}
+
+	public IModelCollection<CustomGridObject, CustomGridObject> RelateCustomGridObject(CustomGridObject customGridObject)
+	{
+		return GetContext2().GetRelatedCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
+	}
+
+	#endregion
+
+	#region Selection
+
+	public static ChangeLogWriter<CustomGridObject> CreateGridViewState(UserObject user, IObjectEvents<CustomGridObject> objectEvents)
+	{
+		return new ChangeLogWriter<CustomGridObject>(user, false, "SelectedCustomGridObject", objectEvents);
+	}
+
+	public static ChangeLogWriter<CustomGridObject> CreateGridViewState(UserObject user, IObjectEvents<CustomGridObject> objectEvents,
+		CustomGridObject currentValue, IObjectRepository<CustomGridColumnObject> customGridColumns)
+	{
+		var o = CreateGridViewState(user, objectEvents);
+
+		o.AddAssociation<CustomGridColumnObject>(currentValue, "CurrentCustomGridObject", "CurrentCustomGridObjectDataSource", customGridColumns);
+
+		return o;
+	}
+
+	public static IEnumerable<CustomGridObject> QueryCustomGridObjects(UnitOfWork unitOfWork, bool inTransaction, string ownerAffected)
+	{
+		return
+			new XPQuery<CustomGridObject>(unitOfWork, inTransaction)
+				.Where(o => o.Name == ownerAffected)
+				.OrderBy(o => o.CreatedAt);
+	}
+
+	/// <summary>
+	/// Several views can share a name; the one with the earliest CreatedAt is returned, and false
+	/// means none matched.
+	/// </summary>
+	public static bool TryGetCustomGridObject(UnitOfWork unitOfWork, bool inTransaction, string ownerAffected, out CustomGridObject result)
+	{
+		var enumerable = QueryCustomGridObjects(unitOfWork, inTransaction, ownerAffected);
+		result = enumerable.FirstOrDefault();
+		return result != null;
+	}
+
+	#endregion
+
+	public override void OnRelevantChange()
+	{
+		// Only clears the filter if the collection was already created, so a change notice never
+		// triggers the first load.
+		if (_customGridObjects.HasValue())
+			GetCustomGridViews().ClearFilter();
+
+		// Listeners are notified even when the collection has not been loaded.
+		RaiseChanged(this, EventArgs.Empty);
+	}
+}

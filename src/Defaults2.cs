@@ -1,0 +1,8 @@
+/// <summary>
+/// These are shared defaults for formulas, created once when the class is first used.
+/// </summary>
+internal static class Defaults2
+{
+    public static readonly FormulaValue DefaultKind = FormulaValue.Default;
+    public static readonly string DefaultLabel = StringResolver.GetString(-997470170);
+}

@@ -1,0 +1,31 @@
+using System;
+
+internal sealed class DelegateFormulaFunction : ArgumentFunction
+{
+	private readonly Func<FormulaValue, FormulaValue[], FormulaValue> function;
+
+	/// <summary>
+	/// The engine registers a single variadic parameter of any type, so argument counts are checked
+	/// by the delegate.
+	/// </summary>
+	public DelegateFormulaFunction(FormulaEngine engine, Func<FormulaValue, FormulaValue[], FormulaValue> function, int argumentCount)
+		: base(engine, null, null, false)
+	{
+		this.function = function;
+		SetResultType(engine.GetTypeRegistry().GetAnyType());
+		AddParameter(StringResolver.GetString(-997473114), (FormulaValue)argumentCount, false, false, false);
+		SetVariadic(true);
+	}
+
+	public override FormulaValue Invoke(FormulaValue context, FormulaValue[] arguments)
+	{
+		try
+		{
+			return function(context, arguments);
+		}
+		catch (InvalidCastException)
+		{
+			throw new ValidationFailedException(GetSignature().ToDisplayString());
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using System.Linq.Expressions;
+using System.Windows;
+
+public static class DependencyObjectExtensions
+{
+  /// <summary>
+  /// Writes the value only while the property still has its default source, so a local, style or
+  /// binding value is never overwritten; the return reports whether the write happened.
+  /// </summary>
+  public static bool SetValueIfDefault<T>(this DependencyObject dependencyProperty, DependencyProperty source, T value)
+  {
+    if (DependencyPropertyHelper.GetValueSource(dependencyProperty, source).BaseValueSource == BaseValueSource.Default)
+    {
+      dependencyProperty.SetValue(source, value);
+      return true;
+    }
+
+    return false;
+  }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Windows.Threading;
+
+/// <summary>
+/// Immutable record of a piece of background work: the factory that produces a value, the callback
+/// that receives it, and the dispatcher tied to them.
+/// </summary>
+public sealed class DispatchedWorkItem
+{
+    private readonly BackgroundTaskKey owner;
+    private readonly string description;
+    private readonly DateTime createdAt;
+    private readonly int priority;
+    private readonly Func<object> valueFactory;
+    private readonly Action<object> callback;
+    private readonly Dispatcher dispatcher;
+
+    public DispatchedWorkItem(Dispatcher dispatcher, BackgroundTaskKey owner, string description, int priority, Func<object> valueFactory, Action<object> callback)
+    {
+        this.dispatcher = dispatcher;
+        this.owner = owner;
+        this.description = description;
+        this.valueFactory = valueFactory;
+        this.callback = callback;
+        // Local time of construction, not time of queueing or of running.
+        this.createdAt = DateTime.Now;
+        this.priority = priority;
+    }
+
+    public BackgroundTaskKey GetOwner()
+    {
+        return this.owner;
+    }
+
+    public string Description
+    {
+        get { return this.description; }
+    }
+
+    public DateTime CreatedAt
+    {
+        get { return this.createdAt; }
+    }
+
+    public int GetPriority()
+    {
+        return this.priority;
+    }
+
+    public Func<object> GetValueFactory()
+    {
+        return this.valueFactory;
+    }
+
+    public Action<object> GetCallback()
+    {
+        return this.callback;
+    }
+
+    public Dispatcher GetDispatcher()
+    {
+        return this.dispatcher;
+    }
+}

@@ -1,0 +1,12 @@
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Validation.Validator.DatabaseModel;
+using PortfolioManager.ViewModel;
+
+public sealed class DividendQueryFactory : IncomeCollectionViewModel<DividendObject, DividendObject> {
+    public static ChangeLogWriter<DividendObject> CreateDividendQuery(UserObject user,
+        IObjectEvents<DividendObject> objectEvents) {
+        // The changes are logged under the "DividendObject.CreateOrUpdate" operation name.
+        return new ChangeLogWriter<DividendObject>(user, false, "DividendObject.CreateOrUpdate", objectEvents);
+    }
+}

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System;
+using System.Diagnostics;
+
+/// <summary>
+/// Immutable single-value wrapper whose equality and hash follow the wrapped value, so two wrappers
+/// of equal values match as dictionary keys.
+/// </summary>
+internal sealed class EntryWrapper<T0>
+{
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private readonly T0 value;
+
+    [DebuggerHidden]
+    public EntryWrapper(T0 value)
+    {
+        this.value = value;
+    }
+
+    public T0 CompatibleDomainEntries
+    {
+        get
+        {
+            var l = this;
+            return l.value;
+        }
+    }
+
+    [DebuggerHidden]
+    public override bool Equals(object other)
+    {
+        EntryWrapper<T0> l = default;
+        // Only another EntryWrapper of the same T0 can be equal; null or any other type gives
+        // false.
+        if ((object)(l = other as EntryWrapper<T0>) != null)
+        {
+            return EqualityComparer<T0>.Default.Equals(value, l.value);
+        }
+
+        return false;
+    }
+
+    [DebuggerHidden]
+    public override int GetHashCode()
+    {
+        // A fixed seed plus the value's hash keeps equal values hashing alike; a null value hashes
+        // through the default comparer.
+        return -246167931
+            + EqualityComparer<T0>.Default.GetHashCode(this.value);
+    }
+
+    [DebuggerHidden]
+    public override string ToString()
+    {
+        IFormatProvider cs = null;
+        string nu = StringResolver.GetString(-997482554);
+        object[] pl = new object[1];
+        T0 l = value;
+        // A null value is passed as null, so the format still succeeds.
+        pl[0] = l != null ? l.ToString() : null;
+        return String.Format(cs, nu, pl);
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Drawing.Imaging;
+using System.IO;
+using Views;
+
+/// <summary>
+/// Holds everything for an error report e-mail, including a desktop screenshot taken when the model
+/// is built.
+/// </summary>
+public sealed class ErrorReportModel {
+    private readonly FileLabelFormatter _formatter;
+    private readonly string _subject;
+    private readonly string _template;
+    private readonly string _toEmail;
+    private readonly bool _isSendEnabled;
+    private readonly int _batchSize;
+    private readonly OptionalValue<Credentials> _recipients;
+    private readonly string _signature;
+    private readonly string _fromEmail;
+    private readonly Exception _reportedException;
+    private readonly string _logText;
+    private readonly string _screenshotPath;
+
+    public ErrorReportModel(Exception exception) {
+        _formatter = new FileLabelFormatter();
+        // Format string: {0} takes the image source and {1} the text body.
+        _subject = "<h1>Email Subject</h1>\r\n            <p>Test</p>\r\n            <p><img src=\'{0}\'/></p>\r\n            <p>{1}</p>";
+        _template = AppInfo.ProductName;
+        _toEmail = "PortfolioManager";
+        _isSendEnabled = true;
+        _batchSize = 25;
+        _recipients = ProviderHolder.Provider;
+        _signature = "John Doe";
+        _fromEmail = "requestor@test.com";
+        _reportedException = exception;
+        _logText = FileLabelFormatter.FormatStatus(AppSettingsStore.Instance.DeveloperGeneralSettings.MaxLogEntries);
+        try {
+            // The file name is built from Subject, so the HTML subject text ends up in the temp
+            // file name; characters invalid in paths throw here and land in the catch.
+            _screenshotPath = string.Format("{0}{1}_testImage.png", Path.GetTempPath(), Subject);
+            // Captures the whole desktop at construction time, so the screenshot shows the screen
+            // as it was when the report was opened.
+            ScreenCapture.SaveDesktop(GetScreenshotPath(), ImageFormat.Png);
+        } catch (Exception ex) {
+            // An empty path means no screenshot; consumers should check before attaching it.
+            _screenshotPath = string.Empty;
+            _formatter.WriteToTelemetry(StringResolver.GetString(-997514580), ex, StringResolver.GetString(-997514609), StringResolver.GetString(-997479237), 89);
+        }
+    }
+
+    public string Subject {
+        get { return _subject; }
+    }
+
+    public string Template {
+        get { return _template; }
+    }
+
+    public string GetToEmail() {
+        return _toEmail;
+    }
+
+    public bool GetSendEnabled() {
+        return _isSendEnabled;
+    }
+
+    public int GetBatchSize() {
+        return _batchSize;
+    }
+
+    public OptionalValue<Credentials> GetRecipients() {
+        return _recipients;
+    }
+
+    public string GetSignature() {
+        return _signature;
+    }
+
+    public string FromEmail {
+        get { return _fromEmail; }
+    }
+
+    public Exception Exception {
+        get { return _reportedException; }
+    }
+
+    public string LogText {
+        get { return _logText; }
+    }
+
+    public string GetScreenshotPath() {
+        return _screenshotPath;
+    }
+}

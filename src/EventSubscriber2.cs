@@ -1,0 +1,20 @@
+using System;
+using PortfolioManager.DatabaseModel;
+
+/// <summary>
+/// Delivers item-changed events from an IObjectEvents source through the weak event manager.
+/// </summary>
+public sealed class EventSubscriber2<T> : TypedWeakEventManager<EventSubscriber2<T>, IObjectEvents<T>>
+    where T : ModelObjectBase
+{
+    protected override void OnSourceAttached(IObjectEvents<T> source)
+    {
+        source.AddItemChangedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
+    }
+
+    protected override void OnSourceDetached(IObjectEvents<T> source)
+    {
+        // Detaching registers a handler exactly as attaching does.
+        source.AddItemChangedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.ObjectModel;
+using PortfolioManager.DatabaseModel;
+
+/// <summary>
+/// Subscription goes through paired Add/Remove methods because the events are private; subclasses
+/// report changes through the protected Raise methods.
+/// </summary>
+public abstract class EventedModelBase<T0, T1> : IObjectCollection<T0, T1>, IModelObjectSource<T1>, IObjectEvents<T1> where T0 : ModelObjectBase where T1 : T0 {
+    private event EventHandler<ValueEventArgs<T1>> itemAdded;
+    private event EventHandler<ValueEventArgs<T1>> itemRemoved;
+    private event EventHandler<ValueEventArgs<T1>> itemChanged;
+    public abstract void RefreshItems();
+    public abstract T1 SelectedItem();
+    public abstract IUnitOfWorkProvider UnitOfWorkProvider();
+    public abstract ReadOnlyCollection<T0> GetChildren();
+    public void AddItemAddedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemAdded += handler;
+    }
+    public void RemoveItemAddedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemAdded -= handler;
+    }
+    public void AddItemRemovedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemRemoved += handler;
+    }
+    public void RemoveItemRemovedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemRemoved -= handler;
+    }
+    public void AddItemChangedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemChanged += handler;
+    }
+    public void RemoveItemChangedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemChanged -= handler;
+    }
+    /// <summary>
+    /// Raises the added event; no event fires when nobody has subscribed.
+    /// </summary>
+    protected void RaiseSaved(T1 item) {
+        // Copying the delegate first means a handler removed on another thread between the null
+        // check and the call cannot cause a null dereference.
+        var handler = itemAdded;
+        if (handler != null)
+            handler(this, new ValueEventArgs<T1>(item));
+    }
+    /// <summary>
+    /// Raises the removed event for an item already deleted.
+    /// </summary>
+    protected void RaiseDeleted(T1 item) {
+        var handler = itemRemoved;
+        if (handler != null)
+            handler(this, new ValueEventArgs<T1>(item));
+    }
+    /// <summary>
+    /// Raises the changed event for an item already updated.
+    /// </summary>
+    protected void RaiseUpdated(T1 item) {
+        var handler = itemChanged;
+        if (handler != null)
+            handler(this, new ValueEventArgs<T1>(item));
+    }
+}

@@ -1,0 +1,51 @@
+internal sealed partial class FormulaFunctionSet : ResultProvider
+{
+    /// <summary>
+    /// Builds a script value whose internal state is false and that exposes the given function as a
+    /// writable, non-enumerable, configurable property.
+    /// </summary>
+    public static FormulaFunctionSet Create(FormulaEngine engine, FormulaFunction function)
+    {
+        var functionSet = new FormulaFunctionSet(engine);
+
+        functionSet.SetPrototype(engine.GetObjectType().GetPrototype());
+        functionSet.SetState((FormulaValue)false);
+        functionSet.SetExtensible(true);
+        functionSet.AddProperty(StringResolver.GetString(-997473005), (FormulaValue)function, true, false, true);
+
+        return functionSet;
+    }
+
+    public void RegisterFunctions()
+    {
+        AddProperty(StringResolver.GetString(-997472990), (FormulaValue)new DelegateFormulaFunction(GetEngine(), ToText), true, false, true);
+        AddProperty(StringResolver.GetString(-997472158), (FormulaValue)new DelegateFormulaFunction(GetEngine(), ValueOf), true, false, true);
+    }
+
+    /// <summary>
+    /// A raw boolean is returned as is; anything else must be a ResultProvider, and its stored
+    /// state is returned, otherwise a type error is thrown.
+    /// </summary>
+    private FormulaValue ValueOf(FormulaValue thisValue, FormulaValue[] arguments)
+    {
+        if (thisValue.IsBoolean())
+        {
+            return thisValue;
+        }
+
+        return thisValue.TryCast<ResultProvider>(value =>
+        {
+            throw new ValidationFailedException(GetEngine().CreateTypeError());
+        }).GetState();
+    }
+
+    private FormulaValue ToText(FormulaValue thisValue, FormulaValue[] arguments)
+    {
+        // Reuses ValueOf so both boolean and wrapped values map to one of two fixed strings.
+        string text = ValueOf(thisValue, ArrayExtensions.Empty).AsBoolean()
+            ? StringResolver.GetString(-997472180)
+            : StringResolver.GetString(-997472176);
+
+        return (FormulaValue)text;
+    }
+}

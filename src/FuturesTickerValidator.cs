@@ -1,0 +1,26 @@
+using FluentValidation;
+
+using PortfolioManager.DatabaseModel;
+
+public sealed class FuturesTickerValidator : TickerValidator<FuturesTickerObject>
+{
+    public FuturesTickerValidator()
+    {
+        RuleSet(RuleSets.Extended, () =>
+            {
+                RuleFor(_ => _.SelectedCurrencyObject)
+                    .NotNull()
+                    .WithName(PropertyNames.Currency);
+                // An unset tick value is allowed; a set one must be above zero, so 0 and negatives
+                // fail.
+                RuleFor(_ => _.TickValue)
+                    .GreaterThan(0)
+                    .WithName(PropertyNames.TickValue)
+                    .When(_ => _.TickValue.HasValue);
+                RuleFor(_ => _.TickSize)
+                    .GreaterThan(0)
+                    .WithName(PropertyNames.TickSize)
+                    .When(_ => _.TickSize.HasValue);
+            });
+    }
+}

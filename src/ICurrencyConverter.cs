@@ -1,0 +1,10 @@
+using PortfolioManager.BusinessModel;
+using System;
+
+/// <summary>
+/// Converts money into a currency at the given time.
+/// </summary>
+public interface ICurrencyConverter
+{
+    Money ConvertMoney(Money money, Currency currency, DateTime dateTime);
+}

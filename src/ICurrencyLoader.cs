@@ -1,0 +1,9 @@
+using PortfolioManager.DatabaseModel;
+
+/// <summary>
+/// Fills a repository with currency objects.
+/// </summary>
+public interface ICurrencyLoader : IDispatcherHost
+{
+    void LoadCurrencies(IObjectRepository<CurrencyObject> currencies);
+}

@@ -1,0 +1,9 @@
+public interface ILabelCommandSource {
+	string LabelClickCommandParameterPropertyPath {
+		get;
+	}
+
+	System.Windows.Input.ICommand LabelClickCommand {
+		get;
+	}
+}

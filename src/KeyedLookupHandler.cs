@@ -1,0 +1,23 @@
+#region
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+#endregion
+public sealed class KeyedLookupHandler<T0> :
+  SettingEditor<T0, string>,
+  ISettingStringValue,
+  ISettingEditable2,
+  IEditableObject
+{
+  private static Func<string, IReadOnlyDictionary<string, object>, ValidationResult2> WithLengthLimit(Func<string, IReadOnlyDictionary<string, object>, ValidationResult2> inner)
+  {
+    return (value, context) =>
+    {
+      if (value.Length > 256)
+      {
+        return new ValidationResult2(StringResolver.GetString(-997544070));
+      }
+      return inner(value, context);
+    };
+  }
+}

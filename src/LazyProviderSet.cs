@@ -1,0 +1,54 @@
+using System;
+
+/// <summary>
+/// Holds deferred factories for quote sources; each factory runs only when its getter is first
+/// read.
+/// </summary>
+public sealed class LazyProviderSet {
+    private readonly DeferredValue<QuoteSnapshot<IOpenInterestQuote>> openInterestSnapshot;
+    private readonly DeferredValue<QuoteSnapshot<IRealtimeQuote>> realtimeSnapshot;
+    private readonly DeferredValue<QuoteSnapshot<IQuote>> quoteSnapshot;
+    private readonly DeferredValue<OptionalValue<IOpenInterestQuote>> openInterestOptional;
+    private readonly DeferredValue<OptionalValue<IRealtimeQuote>> realtimeOptional;
+    private readonly DeferredValue<OptionalValue<IQuote>> quoteOptional;
+    private readonly DeferredValue<FeedDescriptor> feedDescriptor;
+
+    public LazyProviderSet(Func<QuoteSnapshot<IOpenInterestQuote>> createOpenInterestSnapshot, Func<QuoteSnapshot<IRealtimeQuote>> createRealtimeSnapshot, Func<QuoteSnapshot<IQuote>> createQuoteSnapshot, Func<OptionalValue<IOpenInterestQuote>> createOpenInterestOptional, Func<OptionalValue<IRealtimeQuote>> createRealtimeOptional, Func<OptionalValue<IQuote>> createQuoteOptional, Func<FeedDescriptor> createFeedDescriptor) {
+        // Each factory is wrapped in a lambda, so it is called on first access rather than here.
+        openInterestSnapshot = new DeferredValue<QuoteSnapshot<IOpenInterestQuote>>(() => createOpenInterestSnapshot());
+        realtimeSnapshot = new DeferredValue<QuoteSnapshot<IRealtimeQuote>>(() => createRealtimeSnapshot());
+        quoteSnapshot = new DeferredValue<QuoteSnapshot<IQuote>>(() => createQuoteSnapshot());
+        openInterestOptional = new DeferredValue<OptionalValue<IOpenInterestQuote>>(() => createOpenInterestOptional());
+        realtimeOptional = new DeferredValue<OptionalValue<IRealtimeQuote>>(() => createRealtimeOptional());
+        quoteOptional = new DeferredValue<OptionalValue<IQuote>>(() => createQuoteOptional());
+        feedDescriptor = new DeferredValue<FeedDescriptor>(() => createFeedDescriptor());
+    }
+
+    public QuoteSnapshot<IOpenInterestQuote> GetAzCfz() {
+        return openInterestSnapshot.Value;
+    }
+
+    public QuoteSnapshot<IRealtimeQuote> GetAzHv() {
+        return realtimeSnapshot.Value;
+    }
+
+    public QuoteSnapshot<IQuote> GetAzBjp() {
+        return quoteSnapshot.Value;
+    }
+
+    public OptionalValue<IOpenInterestQuote> GetBnzCfz() {
+        return openInterestOptional.Value;
+    }
+
+    public OptionalValue<IRealtimeQuote> GetBnzHv() {
+        return realtimeOptional.Value;
+    }
+
+    public OptionalValue<IQuote> GetBnzBjp() {
+        return quoteOptional.Value;
+    }
+
+    public FeedDescriptor GetAqo() {
+        return feedDescriptor.Value;
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+
+public sealed class LicenseRegistry
+{
+    private readonly InstrumentFormulaCollection<TypeBinding> _typeBindings;
+    private readonly InstrumentFormulaCollection<ArgumentSpec> _argumentSpecs;
+    private readonly InstrumentFormulaCollection<TypeMatcher> _typeMatchers;
+
+    public LicenseRegistry()
+    {
+        _typeBindings = new InstrumentFormulaCollection<TypeBinding>();
+        _argumentSpecs = new InstrumentFormulaCollection<ArgumentSpec>();
+        _typeMatchers = new InstrumentFormulaCollection<TypeMatcher>();
+    }
+
+    public void AddRule(bool isRequired, string name, Type type)
+    {
+        var intendedPropertyTypeData = new ArgumentSpec(isRequired, name, type);
+        _argumentSpecs.Add(intendedPropertyTypeData);
+    }
+
+    public void AddTypeRule(bool isRequired, string name, Type type, Type[] types)
+    {
+        var constructorParameterData = new TypeBinding(isRequired, name, type, types);
+        _typeBindings.Add(constructorParameterData);
+    }
+
+    public void AddMemberRule(TypeMatcher filterOperator)
+    {
+        _typeMatchers.Add(filterOperator);
+    }
+
+    /// <summary>
+    /// A type passes only if some matcher accepts it and it has every registered property and
+    /// method. With no matchers, Any is false and every type is rejected.
+    /// </summary>
+    public bool IsAllowed(Type type)
+    {
+        bool result = _typeMatchers.Any(f => f.IsAllowed(type));
+        if (!result)
+        {
+            return false;
+        }
+
+        result = ReflectionHelper.HasProperties(type, _argumentSpecs.ToArray()) && ReflectionHelper.HasMethods(type, _typeBindings.ToArray());
+        return result;
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using Views;
+
+/// <summary>
+/// Immutable event payload; Data returns the caller's array without copying it.
+/// </summary>
+public sealed class MessageEventArgs :
+    EventArgs
+{
+    private readonly DataContextEvent message;
+    private readonly string[] data;
+
+    public MessageEventArgs(DataContextEvent message, string[] data)
+    {
+        this.message = message;
+        this.data = data;
+    }
+
+    public DataContextEvent Message { get { return message; } }
+    public string[] Data { get { return data; } }
+}

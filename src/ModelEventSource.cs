@@ -1,0 +1,102 @@
+/// <summary>
+/// Base for model editors that publish add, remove and change notifications for items of type T0.
+/// </summary>
+public abstract class ModelEventSource<T0> : IModelObjectSource<T0>, IObjectEvents<T0> where T0 : PortfolioManager.DatabaseModel.ModelObjectBase {
+    public abstract void RefreshItems();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public abstract IUnitOfWorkProvider UnitOfWorkProvider();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public abstract T0 SelectedItem();
+    private System.EventHandler<ValueEventArgs<T0>> itemAddedHandlers;
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void AddItemAddedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemAddedHandlers;
+        System.EventHandler<ValueEventArgs<T0>> previous;
+        do {
+            previous = current;
+            System.EventHandler<ValueEventArgs<T0>> combined = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Combine(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref itemAddedHandlers, combined, previous);
+        } while (current != previous);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void RemoveItemAddedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemAddedHandlers;
+        System.EventHandler<ValueEventArgs<T0>> previous;
+        do {
+            previous = current;
+            System.EventHandler<ValueEventArgs<T0>> remaining = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Remove(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref itemAddedHandlers, remaining, previous);
+        } while (current != previous);
+    }
+    private System.EventHandler<ValueEventArgs<T0>> itemRemovedHandlers;
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void AddItemRemovedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemRemovedHandlers;
+        System.EventHandler<ValueEventArgs<T0>> previous;
+        do {
+            previous = current;
+            System.EventHandler<ValueEventArgs<T0>> combined = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Combine(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref itemRemovedHandlers, combined, previous);
+        } while (current != previous);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void RemoveItemRemovedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemRemovedHandlers;
+        System.EventHandler<ValueEventArgs<T0>> previous;
+        do {
+            previous = current;
+            System.EventHandler<ValueEventArgs<T0>> remaining = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Remove(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref itemRemovedHandlers, remaining, previous);
+        } while (current != previous);
+    }
+    private System.EventHandler<ValueEventArgs<T0>> itemChangedHandlers;
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void AddItemChangedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemChangedHandlers;
+        System.EventHandler<ValueEventArgs<T0>> previous;
+        do {
+            previous = current;
+            System.EventHandler<ValueEventArgs<T0>> combined = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Combine(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref itemChangedHandlers, combined, previous);
+        } while (current != previous);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void RemoveItemChangedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemChangedHandlers;
+        System.EventHandler<ValueEventArgs<T0>> previous;
+        do {
+            previous = current;
+            System.EventHandler<ValueEventArgs<T0>> remaining = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Remove(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref itemChangedHandlers, remaining, previous);
+        } while (current != previous);
+    }
+
+    /// <summary>
+    /// The field is copied to a local first, so a handler removed on another thread cannot turn it
+    /// null between the check and the call.
+    /// </summary>
+    protected void RaiseChanged(T0 item) {
+        // RaiseChanged fires the added handlers, RaiseInserted the removed handlers and
+        // RaiseDeleted the changed handlers, so subscribers get exactly these pairings.
+        System.EventHandler<ValueEventArgs<T0>> handlers = itemAddedHandlers;
+        if (handlers != null) handlers(this, new ValueEventArgs<T0>(item));
+    }
+
+    protected void RaiseInserted(T0 item) {
+        System.EventHandler<ValueEventArgs<T0>> handlers = itemRemovedHandlers;
+        if (handlers != null) handlers(this, new ValueEventArgs<T0>(item));
+    }
+
+    protected void RaiseDeleted(T0 item) {
+        System.EventHandler<ValueEventArgs<T0>> handlers = itemChangedHandlers;
+        if (handlers != null) handlers(this, new ValueEventArgs<T0>(item));
+    }
+}

@@ -1,0 +1,35 @@
+using PortfolioManager.DatabaseModel;
+
+public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHolder<T>, IModelObjectCollection<T>, IObjectRepository<T>, IObjectEvents<T>
+    where T : ModelObjectBase {
+    private readonly InstrumentFormulaCollection<T> pendingItems;
+    private readonly WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> unitOfWorkChangedHandler;
+    private readonly IObjectRepository<T> repository;
+
+    public INestedSession GetModel() {
+        return (INestedSession)GetSession();
+    }
+
+    public IObjectRepository<T> GetItems() {
+        return repository;
+    }
+
+    private void OnObjectAdded(object sender, ValueEventArgs<T> e) {
+        pendingItems.Add(e.GetValue());
+    }
+
+    /// <summary>
+    /// On a unit-of-work change, each pending item's parent in the current unit of work is removed
+    /// from the repository, then the pending list is cleared.
+    /// </summary>
+    private void OnUnitOfWorkChanged(object sender, ValueEventArgs<IUnitOfWorkProvider> e) {
+        using (InstrumentFormulaCollection<T>.HandlerSetEnumerator enumerator = pendingItems.GetHandlerEnumerator()) {
+            while (enumerator.MoveNext()) {
+                T item = enumerator.Current;
+                T parent = GetModel().CurrentUnitOfWork().GetParentObject<T>(item);
+                repository.RemoveItem(parent);
+            }
+        }
+        pendingItems.Clear();
+    }
+}

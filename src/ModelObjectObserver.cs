@@ -1,0 +1,101 @@
+using System;
+using System.ComponentModel;
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+
+/// <summary>
+/// Watches one model object: stamps UpdatedAt on every property change and reports inserted,
+/// changed or deleted records from session save events.
+/// </summary>
+public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : ModelObjectBase, INotifyPropertyChanged {
+    private readonly IUnitOfWorkProvider _model;
+    private readonly T _modelObject;
+    private readonly WeakEventHandler<PropertyChangedEventArgs> _propertyChangedEventHandler;
+    private readonly WeakEventHandler<ObjectManipulationEventArgs> _savingEventHandler;
+    private readonly WeakEventHandler<ObjectManipulationEventArgs> _savedEventHandler;
+    private readonly WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> _detachRequestedEventHandler;
+    private readonly WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> _attachRequestedEventHandler;
+
+    public ModelObjectObserver(IUnitOfWorkProvider model, T modelObject) {
+        _model = model;
+        _modelObject = modelObject;
+        // Every PropertyChanged, including ones on UpdatedAt itself, resets the stamp to local
+        // time.
+        _propertyChangedEventHandler = new WeakEventHandler<PropertyChangedEventArgs>((o, args) => {
+            _modelObject.UpdatedAt = DateTime.Now;
+        });
+
+        _savingEventHandler = new WeakEventHandler<ObjectManipulationEventArgs>(OnObjectSaving);
+        _savedEventHandler = new WeakEventHandler<ObjectManipulationEventArgs>((sender, e) => {
+            // Session events fire for every object in the session, so only this observer's object
+            // is handled.
+            if(_modelObject != e.Object) {
+                return;
+            }
+
+            // An object still new in the session at this point is reported as inserted; any other
+            // saved object is reported as deleted.
+            if(_model.GetSession().IsNewObject(_modelObject)) {
+                RaiseInserted(_modelObject);
+                return;
+            }
+
+            RaiseDeleted(_modelObject);
+        });
+
+        _detachRequestedEventHandler = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnDetachRequested);
+        _attachRequestedEventHandler = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnAttachRequested);
+
+        // Handlers are built before attaching so no event can reach a null handler.
+        AttachEventHandlers();
+    }
+
+    private void AttachEventHandlers() {
+        AttachEventHandlerOnPropertyChangedEvent();
+        // Session listeners are registered against the session current at construction; a later
+        // session from the provider is not subscribed.
+        TypedWeakEventManager<SessionDeletionMonitor, Session>.RegisterListener(UnitOfWorkProvider.GetSession(), _savingEventHandler);
+        TypedWeakEventManager<SessionSaveHook, Session>.RegisterListener(UnitOfWorkProvider.GetSession(), _savedEventHandler);
+        // Detach and attach requests only toggle the PropertyChanged subscription, so session
+        // events keep arriving while detached.
+        TypedWeakEventManager<EventSubscriber, IUnitOfWorkProvider>.RegisterListener(UnitOfWorkProvider, _detachRequestedEventHandler);
+        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(UnitOfWorkProvider, _attachRequestedEventHandler);
+    }
+
+    private void AttachEventHandlerOnPropertyChangedEvent() {
+        TypedWeakEventManager<PropertyChangedSubscriber, INotifyPropertyChanged>.RegisterListener(_modelObject, _propertyChangedEventHandler);
+    }
+
+    private void DetachEventHandlerOnPropertyChangedEvent() {
+        TypedWeakEventManager<PropertyChangedSubscriber, INotifyPropertyChanged>.UnregisterListener(_modelObject, _propertyChangedEventHandler);
+    }
+
+    private void OnObjectSaving(object sender, ObjectManipulationEventArgs args) {
+        if(_modelObject != args.Object) {
+            return;
+        }
+
+        RaiseChanged(_modelObject);
+    }
+
+    private void OnDetachRequested(object sender, ValueEventArgs<IUnitOfWorkProvider> args) {
+        DetachEventHandlerOnPropertyChangedEvent();
+    }
+
+    private void OnAttachRequested(object sender, ValueEventArgs<IUnitOfWorkProvider> args) {
+        AttachEventHandlerOnPropertyChangedEvent();
+    }
+
+    public override void RefreshItems() {
+        // Refreshing deletes the observed object from its session.
+        _modelObject.DeleteFromSession();
+    }
+
+    public override T SelectedItem {
+        get { return _modelObject; }
+    }
+
+    public override IUnitOfWorkProvider UnitOfWorkProvider {
+        get { return _model; }
+    }
+}

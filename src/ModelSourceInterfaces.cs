@@ -1,0 +1,45 @@
+/// <summary>
+/// The new keyword hides the CurrentItem of an inherited interface with a typed version.
+/// </summary>
+internal interface IItemProvider<T> : IValueResolver, IRefreshable {
+	new T CurrentItem();
+}
+
+public interface IModelObjectSource<T> : IObjectEvents<T> where T : PortfolioManager.DatabaseModel.ModelObjectBase {
+	void RefreshItems();
+
+	T SelectedItem();
+}
+
+/// <summary>
+/// GetItems returns the repository view of the same collection.
+/// </summary>
+public interface IModelObjectCollection<T> : IObjectRepository<T>, IObjectEvents<T> where T : PortfolioManager.DatabaseModel.ModelObjectBase {
+	IObjectRepository<T> GetItems();
+}
+
+internal interface IObjectProvider {
+	object GetContext();
+}
+
+internal interface IIndexedSource {
+	FunctionSignature GetItemAt();
+
+	int Count {
+		get;
+	}
+}
+
+internal interface IExpenseSource {
+	System.Collections.Generic.IEnumerable<ReleaseInfo> GetExpenses();
+}
+
+internal interface IPortfolioSource {
+	DataKind GetAccountSource();
+
+	FormulaValue GetPositionSummary();
+}
+
+public interface IRecordCounter {
+	int GetRecordCount();
+}

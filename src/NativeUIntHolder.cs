@@ -1,0 +1,99 @@
+using System;
+
+internal sealed class NativeUIntHolder : ValueNode
+{
+    private nuint itemsCount;
+
+    public nuint GetValue4()
+    {
+        return itemsCount;
+    }
+
+    public void SetValue(nuint a)
+    {
+        itemsCount = a;
+    }
+
+    /// <summary>
+    /// The copy gets the same number and value type but is a separate node, so later changes to
+    /// either do not affect the other.
+    /// </summary>
+    public override ValueNode Clone()
+    {
+        NativeUIntHolder a = new NativeUIntHolder();
+        a.SetValue(itemsCount);
+        a.SetValueType(GetValueType());
+        return a;
+    }
+
+    public override object GetValue()
+    {
+        return GetValue4();
+    }
+
+    public override void SetValue(object value)
+    {
+        SetValue((nuint)value);
+    }
+
+    /// <summary>
+    /// Kind 4 identifies this holder; CopyFrom matches on the same code to copy another native
+    /// unsigned holder directly.
+    /// </summary>
+    public override int GetKind()
+    {
+        return 4;
+    }
+
+    /// <summary>
+    /// Converts from other node kinds by casting through an unsigned type; negative or fractional
+    /// sources wrap or truncate instead of failing, because the casts are unchecked by default.
+    /// </summary>
+    public override ValueNode CopyFrom(ValueNode value)
+    {
+        SetValueType(value.GetValueType());
+        switch (value.GetKind())
+        {
+            case 4:
+                SetValue(((NativeUIntHolder)value).GetValue4());
+                break;
+            case 7:
+                SetValue((nuint)(uint)((ByteValue)value).GetByte());
+                break;
+            case 21:
+                SetValue((nuint)(ulong)((IntegerValue)value).GetValue9());
+                break;
+            case 18:
+                SetValue((nuint)(uint)((UShortValue)value).GetValue2());
+                break;
+            case 22:
+                SetValue((nuint)((UnsignedIntegerValue)value).GetValue12());
+                break;
+            case 6:
+                SetValue((nuint)(ulong)((Int64Value)value).GetValue5());
+                break;
+            case 5:
+                SetValue((nuint)((UnsignedLongValue)value).GetValue10());
+                break;
+            case 16:
+                SetValue((nuint)((ArraySource)value).GetRawValue());
+                break;
+            case 8:
+                // Floating values are truncated toward zero by the cast to ulong, so 3.9 becomes
+                // 3.
+                SetValue((nuint)(ulong)((SingleValue2)value).GetValue11());
+                break;
+            case 12:
+                SetValue((nuint)Convert.ToUInt64((object)((EnumHolder)value).GetEnum()));
+                break;
+            case 2:
+                SetValue((nuint)(ulong)((DoubleValueNode)value).GetValue6());
+                break;
+            default:
+                // Any kind not listed throws, although the value type has already been copied from
+                // the source by then.
+                throw new ArgumentOutOfRangeException();
+        }
+        return this;
+    }
+}

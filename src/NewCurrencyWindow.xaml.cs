@@ -1,0 +1,37 @@
+using PortfolioManager.DatabaseModel;
+using System.Windows.Threading;
+using Views;
+
+/// <summary>
+/// Dialog that sets its own view model as the DataContext and hands the view model its dispatcher
+/// and close action.
+/// </summary>
+[ViewName("NewCurrency")]
+public sealed class NewCurrencyWindow : BaseWindow, dl, IViewLifecycle2, IDispatcherHost
+{
+	private readonly CurrencyPickerViewModel mContext;
+
+	public NewCurrencyWindow(IObjectRepository<CurrencyObject> businessModels)
+	{
+		this.mContext = new CurrencyPickerViewModel(this, businessModels);
+		DataContext = this.GetViewModel();
+	}
+
+	public CurrencyPickerViewModel GetViewModel()
+	{
+		return this.mContext;
+	}
+
+	Dispatcher IDispatcherHost.Dispatcher
+	{
+		get { return this.Dispatcher; }
+	}
+
+	/// <summary>
+	/// Lets the view model close the window without holding a reference to the WPF type.
+	/// </summary>
+	void IDispatcherHost.Close()
+	{
+		Close();
+	}
+}

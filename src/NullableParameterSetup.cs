@@ -1,0 +1,27 @@
+/// <summary>
+/// The first argument is the migration's ordering key.
+/// </summary>
+[VersionInfo(201703231702L, null)]
+public sealed class NullableParameterSetup : MigrationBase
+{
+	#region The Methods
+
+	/// <summary>
+	/// Applies the helper with a null int to each of the three named tables.
+	/// </summary>
+	protected override void ExecuteUp()
+	{
+		this.__nb258e92468e4248e8bd4dbea("FormulaObject", default(int?));
+		this.__nb258e92468e4248e8bd4dbea("DefaultContextStore", default(int?));
+		this.__nb258e92468e4248e8bd4dbea("DefaultPerformanceReport", default(int?));
+	}
+
+	/// <summary>
+	/// Left empty, so rolling back this migration changes nothing.
+	/// </summary>
+	protected override void ExecuteDown()
+	{
+	}
+
+	#endregion The Methods
+}

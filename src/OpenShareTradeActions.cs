@@ -1,0 +1,78 @@
+using System.Windows;
+using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Editors;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.UI.Controller.Trade.Entry.OpenCloseShare.Common;
+using PortfolioManager.UI.Window.Trade.Entry.Common;
+using PortfolioManager.Util.PropertyChangedLinker;
+using Views;
+
+/// <summary>
+/// Static helpers shared by the open-share-trade windows; every method acts only through the
+/// IOpenShareTradeWindow passed in.
+/// </summary>
+public sealed class OpenShareTradeActions
+{
+    public static void SetDefaultMarketObject(IOpenShareTradeWindow window)
+    {
+        window.SelectedMarketObject = window.This.Session.UserObject.DefaultOrdinaryMarketObject;
+    }
+
+    public static void LinkSelectedMarketObject(PropertyChangedLinks linker, IOpenShareTradeWindow window)
+    {
+        // The ticker list is rebuilt only when a market is selected; clearing the market leaves
+        // the previous ticker controller in place.
+        linker.WatchShallow(window, _ => _.SelectedMarketObject, () =>
+            {
+                return window.SelectedMarketObject != null;
+            },
+            () => window.StockTickerAsTickerController = new TickerCollection<StockTickerObject, TickerBaseObject>(
+                window.This.Session.GetSessionProvider(), false, window.SelectedMarketObject, TickerRepository.CreateStockTicker));
+    }
+
+    public static void ConfirmAndApplyStockTicker(IOpenShareTradeWindow window, ProcessNewValueEventArgs e)
+    {
+        MessageBoxResult dialogBoxResult = DXMessageBox.Show(window.This,
+            ShareTradeResources.NewTickerEntered, ShareTradeResources.NewTickerEntryTitle,
+            MessageBoxButton.YesNo, MessageBoxImage.Question);
+
+        if (dialogBoxResult == MessageBoxResult.Yes)
+        {
+            // Work happens in a nested session so the new ticker becomes visible to the window
+            // only once it is fetched back through GetParentObject below.
+            INestedSession session = window.This.Session.GetSessionProvider().CreateQueryHandle();
+            var stateContext = new LazyDataContext(window.This.PortfolioManagerState.GetDataLayer(), (IUnitOfWorkProvider)session, false);
+
+            NewStockTickerWindow tickerWindow;
+            DialogHelper.TryShowDialog<NewStockTickerWindow>(() =>
+            {
+                var newWindow = new NewStockTickerWindow(window.This.PortfolioManagerState,
+                    stateContext.GetTickerFactory().GetTickers(), e.DisplayText);
+
+                if (window.SelectedMarketObject != null)
+                {
+                    // The selected market belongs to the outer session, so it is re-fetched inside
+                    // the nested unit of work before being assigned to the new ticker.
+                    MarketObject marketObject = session.CurrentUnitOfWork().GetNestedObject<MarketObject>(window.SelectedMarketObject);
+                    newWindow.StockTickerObject.MarketObject = marketObject;
+                }
+
+                return newWindow;
+            }, out tickerWindow, window.This);
+
+            // On cancel the nested session is left as it is and the trade's ticker stays
+            // unchanged.
+            if (!tickerWindow.CancelClicked)
+            {
+                var newCreatedSt = session.CurrentUnitOfWork().GetParentObject<StockTickerObject>(tickerWindow.StockTickerObject);
+                window.StockTickerAsTickerController.GetTickers().RefreshData(newCreatedSt);
+
+                window.OpenTradeBaseObject.TickerBaseObject = newCreatedSt;
+            }
+
+            // Set only after a Yes answer; on No the event stays unhandled, so the typed text is
+            // not accepted as a ticker.
+            e.Handled = true;
+        }
+    }
+}

@@ -1,0 +1,69 @@
+#region Using Directives
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+
+#endregion
+
+public sealed partial class OpenTradeQueryBuilder : DataSourceBase
+{
+    #region Static Members
+    /// <summary>
+    /// Returns each ticker once where the user has a settled share or share-margin trade dated
+    /// before the day of lastSoldDateTime, which is either unsold (SoldStatus 0) or last sold on or
+    /// after that day.
+    /// </summary>
+    public static IEnumerable<StockTickerObject> GetTickersWithOpenTrades(bool a, UserObject user, DateTime lastSoldDateTime)
+    {
+        XPQuery<StockTickerObject> stbo = new XPQuery<StockTickerObject>(user.UnitOfWork, a);
+        XPQuery<OpenTradeBaseObject> otbo = new XPQuery<OpenTradeBaseObject>(user.UnitOfWork, a);
+
+        // The join gives one row per matching trade, so a ticker with three open trades appears
+        // three times here.
+        var result = from otbo1 in otbo
+            join tbo in stbo on otbo1.TickerBaseObject equals tbo
+            where otbo1.UserObject == user
+                  && otbo1.IsPending == false
+                  && otbo1.IsIncomePending == false
+                  && otbo1.TransactionDateTime.Date < lastSoldDateTime.Date
+                  && ((otbo1.CurrentOpenTradeQuantityObject.SoldStatus == 0) || (otbo1.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
+                  && (otbo1 is OpenShareTradeObject || otbo1 is OpenShareMarginTradeObject)
+            select new { otbo = otbo1, tbo = tbo };
+
+        // Distinct collapses those repeated tickers into one entry each.
+        return result.Select(a1 => a1.tbo).Distinct();
+    }
+
+    /// <summary>
+    /// Uses the same filter as above, limited to the given ticker.
+    /// </summary>
+    public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool a, UserObject user, TickerBaseObject tickerBaseObject, DateTime lastSoldDateTime, bool includePending)
+    {
+        XPQuery<OpenTradeBaseObject> otbo = new XPQuery<OpenTradeBaseObject>(user.UnitOfWork, a);
+
+        var result = from otbo1 in otbo
+            where otbo1.UserObject == user
+                  && otbo1.IsPending == false
+                  && otbo1.IsIncomePending == false
+                  && otbo1.TransactionDateTime.Date < lastSoldDateTime
+                  && ((otbo1.CurrentOpenTradeQuantityObject.SoldStatus == 0) || (otbo1.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
+                  && (otbo1 is OpenShareTradeObject || otbo1 is OpenShareMarginTradeObject)
+                  && otbo1.TickerBaseObject == tickerBaseObject
+            select otbo1;
+
+        // The query is deferred and runs against the database only when enumerated.
+        return result;
+    }
+    #endregion
+
+    public IEnumerable<TickerBaseObject> GetTickers(bool a)
+    {
+        bool b = a;
+
+        // Passes the flag on along with this instance's user.
+        return this.GetTickers(b, this.user);
+    }
+}

@@ -1,0 +1,159 @@
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+
+public sealed partial class OpenTradeQueryBuilder : DataSourceBase
+{
+    /// <summary>
+    /// Returns the user's non-pending open trades that match the filters, plus the trades reached
+    /// through matching close quantities, each trade only once.
+    /// </summary>
+    private static IEnumerable<OpenTradeBaseObject> BuildOpenTradeQuery2(UnitOfWork unitOfWork, bool value, UserObject userObject, ITradeFilter data)
+    {
+        Expression<Func<OpenTradeBaseObject, bool>> predicateOpenTradeBase = o =>
+            o.UserObject.Oid == userObject.Oid &&
+            o.IsPending == false &&
+            o.IsIncomePending == false;
+        Expression<Func<CloseTradeQuantityObject, bool>> predicateCloseTradeQuantity = o =>
+            o.CloseTradeBaseObject.UserObject.Oid == userObject.Oid &&
+            o.CloseTradeBaseObject.IsPending == false;
+        Expression<Func<TradeGroupObject, bool>> tradeGroup = default(Expression<Func<TradeGroupObject, bool>>);
+        Expression<Func<TradeGroupUnionObject, bool>> tradeGroupUnion = default(Expression<Func<TradeGroupUnionObject, bool>>);
+        Expression<Func<SymbolObject, bool>> symbol = default(Expression<Func<SymbolObject, bool>>);
+        // Filters of the same kind are accumulated. Watch list, trade group and union filters
+        // start as null, which means no filter of that kind was selected.
+        foreach (SourceDescriptor range in data.AllFilters())
+        {
+            switch (range.GetKind())
+            {
+                case SourceDescriptor.SourceKind.WatchList:
+                    // The symbol condition is not folded into either predicate. It is passed
+                    // separately to both queries below.
+                    symbol = Aggregation(symbol, range);
+                    break;
+                case SourceDescriptor.SourceKind.TradeGroup:
+                    tradeGroup = TradeGroupAggregation(tradeGroup, range);
+                    break;
+                case SourceDescriptor.SourceKind.TradeGroupUnion:
+                    tradeGroupUnion = TradeGroupUnionAggregation(tradeGroupUnion, range);
+                    break;
+                case SourceDescriptor.SourceKind.Position:
+                    predicateOpenTradeBase = FilterOpenTradesByPositionType(predicateOpenTradeBase, range);
+                    break;
+                case SourceDescriptor.SourceKind.Instrument:
+                    predicateOpenTradeBase = FilterOpenTradesByInstrumentType(predicateOpenTradeBase, range);
+                    break;
+                case SourceDescriptor.SourceKind.Ticker:
+                    // Ticker narrows both the open-trade and the close-quantity side, so both
+                    // queries see the same tickers.
+                    predicateOpenTradeBase = TickerScopeFunc(predicateOpenTradeBase, range);
+                    predicateCloseTradeQuantity = CloseTickerScopeFunc(predicateCloseTradeQuantity, range);
+                    break;
+                case SourceDescriptor.SourceKind.DataRange:
+                    // A disabled range adds no condition, leaving both predicates without any date
+                    // limit.
+                    if (range.GetDataRange().IsEnabled(true))
+                    {
+                        DateTime? fromDate = range.GetDataRange().From;
+                        DateTime? toDate = range.GetDataRange().To;
+                        // An open trade qualifies if it was opened no later than toDate and either
+                        // its current quantity's SoldStatus is not 1 or it has a close after
+                        // fromDate. The fromDate test is strict, while the close-quantity test
+                        // below includes fromDate.
+                        predicateOpenTradeBase = ExpressionComposer.And<OpenTradeBaseObject>(predicateOpenTradeBase,
+                            o =>
+                                o.TransactionDateTime <= toDate &&
+                                ((int)o.CurrentOpenTradeQuantityObject.SoldStatus != 1 ||
+                                 o.OpenTradeQuantityObjects.Any(
+                                     m =>
+                                         m.CloseTradeQuantityObjects.Any(
+                                             p =>
+                                                 p.CloseTradeBaseObject.TransactionDateTime >
+                                                 fromDate))));
+                        // Only closes dated between fromDate and toDate, both ends included, feed
+                        // the second query.
+                        predicateCloseTradeQuantity = ExpressionComposer.And<CloseTradeQuantityObject>(predicateCloseTradeQuantity,
+                            o =>
+                                o.CloseTradeBaseObject.TransactionDateTime >= fromDate &&
+                                o.CloseTradeBaseObject.TransactionDateTime <= toDate);
+                    }
+                    break;
+                default:
+                    throw new InvalidEnumException(range.GetKind(), StringResolver.GetString(-997516966));
+                // TradeStatus is accepted here but adds no condition. Its place after default does
+                // not matter in a C# switch.
+                case SourceDescriptor.SourceKind.TradeStatus:
+                    break;
+            }
+        }
+        // The union filter is merged into the trade group filter before that filter is applied. A
+        // union selection therefore only narrows the results through the trade's trade groups.
+        tradeGroup = ApplyTradeGroupUnionFilter(tradeGroup, tradeGroupUnion);
+        predicateOpenTradeBase = ApplyTradeGroupFilter(predicateOpenTradeBase, tradeGroup);
+        IQueryable<OpenTradeBaseObject> first = QueryOpenTradesWithSymbols(unitOfWork, value, predicateOpenTradeBase, symbol);
+        IQueryable<OpenTradeBaseObject> second = QueryOpenTrades(unitOfWork, value, predicateCloseTradeQuantity, symbol);
+        // Concat keeps a trade returned by both queries twice. DistinctBy on Oid drops the repeat.
+        return
+            CollectionExtensions.DistinctBy(Queryable.Concat(first, second), o => o.Oid);
+    }
+
+    /// <summary>
+    /// Returns range unchanged when no union filter was given. When both exist, they are ANDed, so
+    /// a group must satisfy both.
+    /// </summary>
+    private static Expression<Func<TradeGroupObject, bool>> ApplyTradeGroupUnionFilter(Expression<Func<TradeGroupObject, bool>> range, Expression<Func<TradeGroupUnionObject, bool>> another)
+    {
+        if (another != null)
+        {
+            Expression<Func<Func<TradeGroupUnionObject, bool>, TradeGroupObject, bool>> expression =
+                (p, o) => o.TradeGroupUnionObjects.Any(p);
+            // Substitutes the union predicate for parameter p. The result is a single expression
+            // over TradeGroupObject that the query provider can translate, rather than a call to a
+            // compiled delegate.
+            Expression<Func<TradeGroupObject, bool>> andAnother = ExpressionComposer.ReplaceParameter<Func<Func<TradeGroupUnionObject, bool>, TradeGroupObject, bool>, Func<TradeGroupObject, bool>>(expression, expression.Parameters[0], another);
+            if (range != null)
+                return ExpressionComposer.And<TradeGroupObject>(range, andAnother);
+            return andAnother;
+        }
+        return range;
+    }
+
+    /// <summary>
+    /// Adds the condition that the open trade has at least one trade group matching another. A null
+    /// another leaves range unchanged.
+    /// </summary>
+    private static Expression<Func<OpenTradeBaseObject, bool>> ApplyTradeGroupFilter(Expression<Func<OpenTradeBaseObject, bool>> range, Expression<Func<TradeGroupObject, bool>> another)
+    {
+        if (another != null)
+        {
+            Expression<Func<Func<TradeGroupObject, bool>, OpenTradeBaseObject, bool>> expression =
+                (p, o) => o.TradeGroupObjects.Any(p);
+            Expression<Func<OpenTradeBaseObject, bool>> andAnother = ExpressionComposer.ReplaceParameter<Func<Func<TradeGroupObject, bool>, OpenTradeBaseObject, bool>, Func<OpenTradeBaseObject, bool>>(expression, expression.Parameters[0], another);
+            if (range != null)
+                return ExpressionComposer.And<OpenTradeBaseObject>(range, andAnother);
+            return andAnother;
+        }
+        return range;
+    }
+
+    /// <summary>
+    /// Same as the overload above, but reaches the trade groups through the close quantity's open
+    /// quantity and its open trade.
+    /// </summary>
+    private static Expression<Func<CloseTradeQuantityObject, bool>> ApplyTradeGroupFilter(Expression<Func<CloseTradeQuantityObject, bool>> range, Expression<Func<TradeGroupObject, bool>> another)
+    {
+        if (another != null)
+        {
+            Expression<Func<Func<TradeGroupObject, bool>, CloseTradeQuantityObject, bool>> expression =
+                (p, o) => o.OpenTradeQuantityObject.OpenTradeBaseObject.TradeGroupObjects.Any(p);
+            Expression<Func<CloseTradeQuantityObject, bool>> andAnother = ExpressionComposer.ReplaceParameter<Func<Func<TradeGroupObject, bool>, CloseTradeQuantityObject, bool>, Func<CloseTradeQuantityObject, bool>>(expression, expression.Parameters[0], another);
+            if (range != null)
+                return ExpressionComposer.And<CloseTradeQuantityObject>(range, andAnother);
+            return andAnother;
+        }
+        return range;
+    }
+}

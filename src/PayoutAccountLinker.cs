@@ -1,0 +1,37 @@
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Util.PropertyChangedLinker;
+
+public sealed class PayoutAccountLinker
+{
+	/// <summary>
+	/// Sets the account of the payout to the default account of the user.
+	/// </summary>
+	public static void SetDefaultAccount(ICurrencyConversionView importeditvm)
+	{
+		importeditvm.PayoutObject.AccountObject = importeditvm.This.Session.UserObject.DefaultAccountObject;
+	}
+
+	/// <summary>
+	/// If the account of the payout is changed, the target currency follows the currency of the account and the text reports the source and target currency.
+	/// </summary>
+	public static void LinkPayoutAccount(PropertyChangedLinks propertyChangedLinks, ICurrencyConversionView editcashtransaction)
+	{
+		// Runs only while the payout has an account; clearing the account leaves the conversion
+		// unchanged.
+		propertyChangedLinks.WatchShallow(editcashtransaction.PayoutObject, payout => payout.AccountObject,
+			() => editcashtransaction.PayoutObject.AccountObject != null,
+			() =>
+			{
+				// The target currency is set first, so the check and the message below read the
+				// new account's currency.
+				editcashtransaction.PayoutObject.CurrencyConversionRateObject.TargetCurrencyObject = editcashtransaction.PayoutObject.AccountObject.CurrencyObject;
+				CurrencyObject sourcecurrencyobject = editcashtransaction.PayoutObject.CurrencyConversionRateObject.SourceCurrencyObject;
+				CurrencyObject targetcurrencyobject = editcashtransaction.PayoutObject.CurrencyConversionRateObject.TargetCurrencyObject;
+
+				// Rate entry is enabled only when source and target differ, since converting a
+				// currency to itself needs no rate.
+				editcashtransaction.IsCurrencyConversionRateTextBoxEnabled = sourcecurrencyobject != targetcurrencyobject;
+				editcashtransaction.CurrencyTextBox = $"Currency {sourcecurrencyobject.Code} will be converted to {targetcurrencyobject.Code}";
+			});
+	}
+}

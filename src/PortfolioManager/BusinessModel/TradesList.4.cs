@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PortfolioManager.BusinessModel;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Util;
+
+namespace PortfolioManager.BusinessModel
+{
+
+    /// <summary>
+    /// A collection of trades.
+    /// </summary>
+    public partial class TradesList : BusinessModelCollection<TradeBase>
+    {
+
+        #region Calculated Properties
+
+        public IReadOnlyDictionary<Currency, decimal?> AssetMarketExposureAllocationPercentByCurrency => this.abcd.Value;
+
+        public IReadOnlyDictionary<Market, decimal?> AssetMarketExposureAllocationPercentByMarket => this.abce.Value;
+
+        public IReadOnlyDictionary<InstrumentType, Money> AssetMarginAllocationAmountByInstrumentType => this.LazyMoneyByInstrumentType.Value;
+
+        public IReadOnlyDictionary<Currency, Money> AssetMarginAllocationAmountByCurrency => this.LazyMoneyByCurrency.Value;
+
+        public IReadOnlyDictionary<Market, Money> AssetMarginAllocationAmountByMarket => this.abch.Value;
+
+        public IReadOnlyDictionary<PortfolioManager.DatabaseModel.InstrumentType, Money> AssetMarketExposureAllocationAmountByInstrumentType => this.abci.Value;
+
+        public IReadOnlyDictionary<Currency, Money> AssetMarketExposureAllocationAmountByCurrency => this.LazyExpensesByCurrency.Value;
+
+        public IReadOnlyDictionary<Market, Money> AssetMarketExposureAllocationAmountByMarket => this.abck.Value;
+
+        public Money TotalTradeExpenseAmount => this.abcl.Value;
+
+        public Money TotalBrokerageTradeExpenseAmount => this.LazyUnrealizedProfitLoss.Value;
+
+        public Money TotalMarginTradeExpenseAmount => this.LazyDividendIncome.Value;
+
+        public Money TotalOtherTradeExpenseAmount => this.abco.Value;
+
+        public Money AverageBuyTradeExpenseAmount => this.LazyCommissionPaid.Value;
+
+        public Money TotalBuyTradeExpenseAmount => this.LazyTaxPaid.Value;
+
+        public Money TotalBuyBrokerageTradeExpenseAmount => this.abcr.Value;
+
+        public Money TotalBuyMarginTradeExpenseAmount => this.abcs.Value;
+
+        public Money TotalBuyOtherTradeExpenseAmount => this.abct.Value;
+
+        public Money AverageSellTradeExpenseAmount => this.abcu.Value;
+
+        public Money TotalSellTradeExpenseAmount => this.LazyPortfolioValue.Value;
+
+        public Money TotalSellBrokerageTradeExpenseAmount => this.LazyNetInvestment.Value;
+
+        public Money TotalSellMarginTradeExpenseAmount => this.LazyGrossProfit.Value;
+
+        public Money TotalSellOtherTradeExpenseAmount => this.abcy.Value;
+
+        private ITimeValidator CollectBuyDateTimes()
+        {
+            var orderedList = new DateRange();
+            foreach (var item in this.BusinessModels)
+            {
+                // Each trade's buy time is added one at a time. The first argument passed to
+                // ApplyDates is false for every call.
+                orderedList.ApplyDates(false, new DateTime[] { item.BuyDateTime });
+            }
+            return orderedList;
+        }
+
+        private ITimeValidator CollectSelectedSellDateTimes()
+        {
+            var orderedList = new DateRange();
+            foreach (var item in this.BusinessModels)
+            {
+                orderedList.ApplyDates(false, new DateTime[] { item.SelectedSellDateTime });
+            }
+            return orderedList;
+        }
+
+        private void LinkSellDateTimeRange()
+        {
+            // SellDateTimeRange is recomputed only when some trade's SelectedSellDateTime changes.
+            // The reset clears LazySellTradeExpenses, so any cache tied to that range must be
+            // cleared in ResetSellDateTimeRange.
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, DateTime, ITimeValidator>(this, x => x.BusinessModels.qcw().SelectedSellDateTime, this.ResetSellDateTimeRange, () => this.SellDateTimeRange);
+        }
+
+        private void ResetSellDateTimeRange()
+        {
+            this.LazySellTradeExpenses.Reset();
+        }
+
+        private int CountBreakEvenTrades()
+        {
+            int count = 0;
+            foreach (var tradeBase in this.BusinessModels)
+            {
+                // A trade is break-even only when its profit is exactly zero. The break-even,
+                // profitable and losing counts use ==, > and <, so each trade falls in exactly one
+                // of them and they add up to Count.
+                if (tradeBase.ProfitLoss.Value == 0m)
+                    count++;
+            }
+
+            return count;
+        }
+
+        private void LinkBreakEvenTradesCount()
+        {
+            // Any trade's ProfitLoss change clears the cached count, so it is rebuilt on the next
+            // read instead of being updated in place.
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, int>(this, x => x.BusinessModels.qcw().ProfitLoss, () => this.abar.Reset(), () => this.BreakEvenTradesCount);
+        }
+
+        private void ResetBreakEvenTradesCount()
+        {
+            this.abar.Reset();
+        }
+
+        private int CountProfitableTrades()
+        {
+            int count = 0;
+            foreach (var tradeBase in this.BusinessModels)
+            {
+                if (tradeBase.ProfitLoss.Value > 0m)
+                    count++;
+            }
+
+            return count;
+        }
+
+        private void LinkProfitableTradesCount()
+        {
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, int>(this, x => x.BusinessModels.qcw().ProfitLoss, this.ResetProfitableTradesCount, () => this.ProfitableTradesCount);
+        }
+
+        private void ResetProfitableTradesCount()
+        {
+            this.abas.Reset();
+        }
+
+        private int CountLosingTrades()
+        {
+            int count = 0;
+            foreach (var tradeBase in this.BusinessModels)
+            {
+                if (tradeBase.ProfitLoss.Value < 0m)
+                    count++;
+            }
+
+            return count;
+        }
+
+        private void LinkLosingTradesCount()
+        {
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, int>(this, x => x.BusinessModels.qcw().ProfitLoss, () => this.abat.Reset(), () => this.LosingTradesCount);
+        }
+
+        private void ResetLosingTradesCount()
+        {
+            this.abat.Reset();
+        }
+
+        private decimal? CalculateAverageDaysHeld()
+        {
+            int daysHeldTotal = 0;
+            foreach (var tradeBase in this.BusinessModels)
+            {
+                // This sum is an int and is not checked for overflow, so a very large total of
+                // days would wrap before being converted to decimal.
+                daysHeldTotal += tradeBase.DaysHeld;
+            }
+
+            // The divisor is the whole collection, so every trade counts, whatever its result. For
+            // example, trades held 3, 5 and 10 days give 18 / 3 = 6. An empty list divides by
+            // zero, which is handed to SafeDivide and gives a nullable result.
+            return DecimalMath.SafeDivide(Convert.ToDecimal(daysHeldTotal), Convert.ToDecimal(this.Count));
+        }
+
+        private void LinkAverageDaysHeld()
+        {
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, int, decimal?>(this, x => x.BusinessModels.qcw().DaysHeld, () => this.abau.Reset(), () => this.AverageDaysHeld);
+        }
+
+        private void ResetAverageDaysHeld()
+        {
+            this.abau.Reset();
+        }
+
+        private decimal? CalculateBreakEvenAverageDaysHeld()
+        {
+            int daysHeldTotal = 0;
+            int number = 0;
+            foreach (var tradeBase in this.BusinessModels)
+            {
+                if (tradeBase.ProfitLoss.Value == 0m)
+                {
+                    daysHeldTotal += tradeBase.DaysHeld;
+                    number++;
+                }
+            }
+
+            // Only break-even trades are summed and counted. When none exist the divisor is zero,
+            // which SafeDivide receives, and the result is nullable.
+            return DecimalMath.SafeDivide(Convert.ToDecimal(daysHeldTotal), Convert.ToDecimal(number));
+        }
+
+        private void LinkBreakEvenAverageDaysHeld()
+        {
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, int, decimal?>(this, x => x.BusinessModels.qcw().DaysHeld, () => this.abav.Reset(), () => this.BreakEvenAverageDaysHeld);
+            // Break-even membership depends on ProfitLoss as well as DaysHeld, so both are
+            // watched. A trade moving into or out of zero profit changes the divisor even when no
+            // holding period changes.
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, decimal?>(this, x => x.BusinessModels.qcw().ProfitLoss, this.ClearBreakEvenAverageDaysHeld, () => this.BreakEvenAverageDaysHeld);
+        }
+
+        private void ResetBreakEvenAverageDaysHeld()
+        {
+            this.abav.Reset();
+        }
+
+        private void ClearBreakEvenAverageDaysHeld()
+        {
+            this.abav.Reset();
+        }
+
+        private decimal? CalculateProfitableAverageDaysHeld()
+        {
+            int daysHeldTotal = 0;
+            int number = 0;
+            foreach (var tradeBase in this.BusinessModels)
+            {
+                if (tradeBase.ProfitLoss.Value > 0m)
+                {
+                    daysHeldTotal += tradeBase.DaysHeld;
+                    number++;
+                }
+            }
+
+            // Only trades with a positive result are counted. For example, winners held 4 and 8
+            // days give 12 / 2 = 6, and with no winners the divisor is zero.
+            return DecimalMath.SafeDivide(Convert.ToDecimal(daysHeldTotal), Convert.ToDecimal(number));
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,54 @@
+namespace PortfolioManager.DatabaseModel.Formula
+{
+    using DevExpress.Xpo;
+
+    /// <summary>
+    /// Represents a Saved value for a Bool typed parameter.
+    /// <seealso cref="SavedValueObject"/>
+    /// </summary>
+    public sealed class BoolSavedValueObject : SavedValueObject
+    {
+        private TypeSafeId<BoolSavedValueObject> typeSafeBoolSavedValueObjectId;
+        private BoolParameterObject boolParameterObject;
+        private bool value;
+
+        #region Private Methods
+
+        public override void AfterConstruction()
+        {
+            base.AfterConstruction();
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The id is converted on first access and then cached for the life of this instance.
+        /// </summary>
+        [NonPersistent]
+        public TypeSafeId<BoolSavedValueObject> TypeSafeBoolSavedValueObjectID => this.typeSafeBoolSavedValueObjectId ??= (TypeSafeId<BoolSavedValueObject>)this;
+
+        /// <summary>
+        /// The associated bool parameter object.
+        /// </summary>
+        [Association("BoolParameterObject-BoolSavedValueObjects")]
+        public BoolParameterObject BoolParameterObject
+        {
+            get => this.boolParameterObject;
+            set => this.SetPropertyValue(nameof(this.BoolParameterObject), ref this.boolParameterObject, value);
+        }
+
+        /// <summary>
+        /// The actual bool value this saved value represents.
+        /// </summary>
+        public bool Value
+        {
+            get => this.value;
+            set => SetPropertyValue(nameof(Value), ref this.value, value);
+        }
+
+        /// <summary>
+        /// Return a generic object representation of the <see cref="Value"/>.
+        /// </summary>
+        public override object ValueAsObject => this.Value;
+    }
+}

@@ -1,0 +1,42 @@
+namespace PortfolioManager.DatabaseModel.Formula
+{
+    using DevExpress.Xpo;
+
+    /// <summary>
+    /// Object ot hold a static Bool value used for a testing the saved value.
+    /// </summary>
+    public sealed class BoolTestingValueObject : TestingValueObject
+    {
+        private TypeSafeId<BoolTestingValueObject> typeSafeBoolTestingValueObjectId;
+        private bool value;
+
+        #region Private Methods
+
+        public override void AfterConstruction()
+        {
+            base.AfterConstruction();
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The id is converted on first access and then cached for the life of this instance.
+        /// </summary>
+        [NonPersistent]
+        public TypeSafeId<BoolTestingValueObject> TypeSafeBoolTestingValueObjectID => this.typeSafeBoolTestingValueObjectId ??= (TypeSafeId<BoolTestingValueObject>)this;
+
+        /// <summary>
+        /// The value to test with.
+        /// </summary>
+        public bool Value
+        {
+            get => this.value;
+            set => SetPropertyValue(nameof(this.Value), ref this.value, value);
+        }
+
+        /// <summary>
+        /// Get the bool testing object as an object.
+        /// </summary>
+        public override object ValueAsObject => this.Value;
+    }
+}

@@ -1,0 +1,67 @@
+using DevExpress.Xpo;
+using System;
+using System.Collections.Generic;
+
+namespace PortfolioManager.DatabaseModel.Formula
+{
+    /// <summary>
+    /// Trade Group Parameter
+    /// </summary>
+    public sealed class TradeGroupParameterObject : ParameterObject
+    {
+        public override void AfterConstruction()
+        {
+            base.AfterConstruction();
+        }
+
+        /// <summary>
+        /// Type Safe TradeGroupParameterObject Object ID.
+        /// </summary>
+        [NonPersistent]
+        public TypeSafeId<TradeGroupParameterObject> TypeSafeTradeGroupParameterObjectID
+        {
+            get
+            {
+                // Built from this object on first use and cached; the attribute keeps it out of
+                // the database.
+                if (m_TypeSafeTradeGroupParameterObjectID == null)
+                    m_TypeSafeTradeGroupParameterObjectID = this;
+
+                return m_TypeSafeTradeGroupParameterObjectID;
+            }
+        }
+
+        /// <summary>
+        /// Trade Group Saved Value Objects (Aggregated).
+        /// </summary>
+        [Aggregated]
+        [Association("TradeGroupParameterObject-TradeGroupSavedValueObjects")]
+        public IList<TradeGroupSavedValueObject> TradeGroupSavedValueObjects
+        {
+            // Aggregated, so deleting this parameter also deletes its saved values.
+            get { return GetList<TradeGroupSavedValueObject>("TradeGroupSavedValueObjects"); }
+        }
+
+        /// <summary>
+        /// Default Value as Object.
+        /// </summary>
+        public override object DefaultValueAsObject
+        {
+            // Boxes the shared default ID so callers can work without knowing the element type.
+            get { return DefaultValue; }
+        }
+
+        /// <summary>
+        /// Default ObjectID.
+        /// </summary>
+        [NonPersistent]
+        public TypeSafeId<TradeGroupObject> DefaultValue
+        {
+            // The cast throws InvalidCastException if the shared instance is not a TypeSafeId of
+            // TradeGroupObject.
+            get { return (TypeSafeId<TradeGroupObject>)SharedInstanceHolder.GetInstance(); }
+        }
+
+        TypeSafeId<TradeGroupParameterObject> m_TypeSafeTradeGroupParameterObjectID;
+    }
+}

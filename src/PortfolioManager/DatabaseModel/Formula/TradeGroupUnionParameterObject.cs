@@ -1,0 +1,67 @@
+using DevExpress.Xpo;
+using System;
+using System.Collections.Generic;
+
+namespace PortfolioManager.DatabaseModel.Formula
+{
+    /// <summary>
+    /// Trade Group Union Parameter
+    /// </summary>
+    public sealed class TradeGroupUnionParameterObject : ParameterObject
+    {
+        public override void AfterConstruction()
+        {
+            base.AfterConstruction();
+        }
+
+        /// <summary>
+        /// Type Safe TradeGroupUnionParameterObject Object ID.
+        /// </summary>
+        [NonPersistent]
+        public TypeSafeId<TradeGroupUnionParameterObject> TypeSafeTradeGroupParameterObjectID
+        {
+            get
+            {
+                // The ID wrapper is built lazily and cached; the property name does not follow the
+                // class name.
+                if (m_TypeSafeTradeGroupParameterObjectID == null)
+                    m_TypeSafeTradeGroupParameterObjectID = this;
+
+                return m_TypeSafeTradeGroupParameterObjectID;
+            }
+        }
+
+        /// <summary>
+        /// Trade Group Union Saved Value Objects (Aggregated).
+        /// </summary>
+        [Aggregated]
+        [Association("TradeGroupUnionParameterObject-TradeGroupUnionSavedValueObjects")]
+        public IList<TradeGroupUnionSavedValueObject> TradeGroupUnionSavedValueObjects
+        {
+            // Aggregated, so the saved values are deleted together with this parameter.
+            get { return GetList<TradeGroupUnionSavedValueObject>("TradeGroupUnionSavedValueObjects"); }
+        }
+
+        /// <summary>
+        /// Default Value as Object.
+        /// </summary>
+        public override object DefaultValueAsObject
+        {
+            // Exposes the typed default as an object for generic callers.
+            get { return DefaultValue; }
+        }
+
+        /// <summary>
+        /// Default ObjectID.
+        /// </summary>
+        [NonPersistent]
+        public TypeSafeId<TradeGroupUnionObject> DefaultValue
+        {
+            // The cast throws InvalidCastException if the shared instance is not a TypeSafeId of
+            // TradeGroupUnionObject.
+            get { return (TypeSafeId<TradeGroupUnionObject>)SharedInstanceHolder.GetInstance(); }
+        }
+
+        TypeSafeId<TradeGroupUnionParameterObject> m_TypeSafeTradeGroupParameterObjectID;
+    }
+}

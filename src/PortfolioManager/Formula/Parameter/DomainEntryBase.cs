@@ -1,0 +1,14 @@
+using PortfolioManager.Util;
+
+namespace PortfolioManager.Formula.Parameter
+{
+    /// <summary>
+    /// Formula domain with a short name and a fully qualified name.
+    /// </summary>
+    public abstract class DomainEntryBase : TypeSafeIntKeyBase
+    {
+        public abstract string DomainName { get; }
+
+        public abstract string FullDomainName { get; }
+    }
+}

@@ -1,0 +1,110 @@
+using PortfolioManager.DatabaseModel;
+using System;
+using System.Linq.Expressions;
+using System.Windows.Input;
+using GalaSoft.MvvmLight.CommandWpf;
+
+/// <summary>
+///     Portfolio management.
+/// </summary>
+namespace PortfolioManager.Presenter.Account
+{
+    /// <summary>
+    ///     Displays portfolio account transactions.
+    /// </summary>
+    public class AccountTransactionsPresenter : PortfolioViewModelBase<IAccountTransactionView>
+    {
+        private readonly AccountObject accountObject;
+        private readonly AccountTransactionsView accountTransactionObjectOperations;
+        private AccountTransactionObject selectedAccountTransactionObject;
+
+        /// <summary>
+        /// The transaction list is scoped to the given account and built once here, so it keeps
+        /// that account for the presenter's lifetime.
+        /// </summary>
+        public AccountTransactionsPresenter(IAccountTransactionView view, ViewContext2 portfolioManagerState,
+            AccountObject accountObject)
+            : base(view, portfolioManagerState, false, true)
+        {
+            this.accountObject = accountObject;
+            this.accountTransactionObjectOperations = new AccountTransactionsView(
+                Session.GetPortfolioManagerModel(), false, this.accountObject);
+            this.AccountTransactionCommand = new RelayCommand(this.OnAccountTransactionCommandExecute);
+            // Editing needs a valid selection; the open-positions event fires after the window
+            // call so listeners see the changed data.
+            this.EditAccountTransactionCommand = new RelayCommand(() =>
+            {
+                if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAccountTransactionObject))
+                    return;
+                var operation =
+                    this.accountTransactionObjectOperations.CreateTransactionView(
+                        this.SelectedAccountTransactionObject);
+                GetModel().ShowBulkTransactionWindow(this.PortfolioManagerState, operation);
+                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            });
+            // Deletion first checks the selection and then asks for confirmation; leaving either
+            // check unconfirmed makes the command do nothing.
+            this.DeleteAccountTransactionCommand = new RelayCommand(() =>
+            {
+                if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAccountTransactionObject))
+                    return;
+                if (!ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
+                    return;
+                // The user transaction list is created before the selected item is passed to the
+                // transaction collection, and this order is kept.
+                AccountTransactionsView.CreateUserTransactionList(
+                    Session.UserObject, this.accountTransactionObjectOperations.GetTransactions());
+                this.accountTransactionObjectOperations.GetTransactions().AddItem(this.SelectedAccountTransactionObject);
+                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            });
+            this.CloseCommand =
+                new RelayCommand(() => GetModel().CloseView());
+        }
+
+        /// <summary>
+        /// Reads through the operations object on each access, so the binding follows whatever
+        /// collection it currently holds.
+        /// </summary>
+        public SortableBindingList<AccountTransactionObject> AccountTransactionObjects
+            => this.accountTransactionObjectOperations.GetTransactions().DatabaseModelObjectCollection;
+
+        /// <summary>
+        ///     The selected account transaction.
+        /// </summary>
+        public AccountTransactionObject SelectedAccountTransactionObject
+        {
+            get { return this.selectedAccountTransactionObject; }
+            set
+            {
+                // Passes the previous selection in a holder alongside the new value.
+                this.SetProperty(ref this.selectedAccountTransactionObject, value,
+                    new Func<string>(this.GetSelectedAccountTransactionObjectPropertyName),
+                    new SelectedTransactionHolder<AccountTransactionObject>(this.SelectedAccountTransactionObject));
+            }
+        }
+
+        public ICommand AccountTransactionCommand { get; }
+
+        public ICommand EditAccountTransactionCommand { get; }
+
+        public ICommand DeleteAccountTransactionCommand { get; }
+
+        public ICommand CloseCommand { get; }
+
+        /// <summary>
+        /// Adding a transaction needs no selection; the event is raised once the window call
+        /// returns.
+        /// </summary>
+        private void OnAccountTransactionCommandExecute()
+        {
+            var operation = this.accountTransactionObjectOperations.CreateTransactionQuery();
+            GetModel().ShowTransactionWindow(this.PortfolioManagerState, operation);
+            Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+        }
+
+        private string GetSelectedAccountTransactionObjectPropertyName()
+        {
+            return this.GetPropertyName(() => this.SelectedAccountTransactionObject);
+        }
+    }
+}

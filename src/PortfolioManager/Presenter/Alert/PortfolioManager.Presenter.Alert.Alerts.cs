@@ -1,0 +1,124 @@
+using PortfolioManager.DatabaseModel;
+using System;
+using System.Linq.Expressions;
+using System.Windows.Input;
+using GalaSoft.MvvmLight.CommandWpf;
+
+/// <summary>
+///     Portfolio management.
+/// </summary>
+namespace PortfolioManager.Presenter.Alert
+{
+    /// <summary>
+    ///     Displays alerts.
+    /// </summary>
+    public class AlertsPresenter : PortfolioViewModelBase<IAlertView>
+    {
+        private AlertObject selectedAlertObject;
+
+        public AlertsPresenter(IAlertView view, ViewContext2 portfolioManagerState)
+            : base(view, portfolioManagerState, false, true)
+        {
+            this.NewAlertCommand = new RelayCommand(this.OnNewAlertCommandExecute);
+            this.EditAlertCommand = new RelayCommand(this.OnEditAlertCommandExecute);
+            // Deleting needs a valid selection and confirmation; the alert request is created
+            // before the selected alert is passed to the collection.
+            this.DeleteAlertCommand = new RelayCommand(() =>
+            {
+                if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
+                    return;
+                if (!ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
+                    return;
+                AlertSource.CreateAlertRequest(
+                    Session.UserObject, Session.GetAlertSource().GetAlertCollection());
+                Session.GetAlertSource().GetAlertCollection().AddItem(this.SelectedAlertObject);
+                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            });
+            // Activate and Deactivate are sent without checking the alert's current state, so a
+            // repeated toggle still raises the event.
+            this.ActivateAlertCommand = new RelayCommand(() =>
+            {
+                if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
+                    return;
+                Session.GetAlertSource().Activate(this.SelectedAlertObject);
+                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            });
+            this.DeactivateAlertCommand = new RelayCommand(() =>
+            {
+                if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
+                    return;
+                Session.GetAlertSource().Deactivate(this.SelectedAlertObject);
+                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            });
+            // Opening parameter setup changes no data here, so no open-positions event is raised.
+            this.SetupParametersCommand = new RelayCommand(() =>
+            {
+                if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
+                    return;
+                GetModel().OpenSetupAlertParametersView(this.PortfolioManagerState, this.SelectedAlertObject);
+            });
+        }
+
+        public ICommand NewAlertCommand { get; }
+
+        public ICommand EditAlertCommand { get; }
+
+        public ICommand DeleteAlertCommand { get; }
+
+        public ICommand ActivateAlertCommand { get; }
+
+        public ICommand DeactivateAlertCommand { get; }
+
+        public ICommand SetupParametersCommand { get; }
+
+        /// <summary>
+        /// Reads the session's alert source on each access, so this list follows the shared alert
+        /// collection.
+        /// </summary>
+        public SortableBindingList<AlertObject> AlertObjects
+            => Session.GetAlertSource().GetAlertCollection().DatabaseModelObjectCollection;
+
+        /// <summary>
+        ///     The selected alert.
+        /// </summary>
+        public AlertObject SelectedAlertObject
+        {
+            get { return this.selectedAlertObject; }
+            set
+            {
+                // Passes the previous selection in a holder alongside the new value.
+                this.SetProperty(ref this.selectedAlertObject, value,
+                    new Func<string>(this.GetSelectedAlertObjectPropertyName),
+                    new AlertSelection<AlertObject>(this.SelectedAlertObject));
+            }
+        }
+
+        /// <summary>
+        /// A new alert needs no selection; the event follows the window call.
+        /// </summary>
+        private void OnNewAlertCommandExecute()
+        {
+            var operation = Session.GetAlertSource().QueryAlerts();
+            GetModel().ShowAlertWindow(this.PortfolioManagerState, operation);
+            Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+        }
+
+        /// <summary>
+        /// Editing works on the alerts selected for the chosen alert and refreshes listeners after
+        /// the window call.
+        /// </summary>
+        private void OnEditAlertCommandExecute()
+        {
+            if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
+                return;
+            var operation = Session.GetAlertSource().SelectAlerts(this.SelectedAlertObject);
+            GetModel().ShowAlertSet(this.PortfolioManagerState, operation);
+            Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+        }
+
+        private string GetSelectedAlertObjectPropertyName()
+        {
+            return this.GetPropertyName(() => this.SelectedAlertObject);
+        }
+    }
+}

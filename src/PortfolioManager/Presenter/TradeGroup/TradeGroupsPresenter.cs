@@ -1,0 +1,66 @@
+using System.Windows.Input;
+using GalaSoft.MvvmLight.CommandWpf;
+using PortfolioManager.DatabaseModel;
+
+namespace PortfolioManager.Presenter.TradeGroup
+{
+    public class TradeGroupsPresenter : PortfolioViewModelBase<ITradeGroupView2>
+    {
+        TradeGroupObject _SelectedTradeGroupObject;
+        readonly ICommand _NewCommand;
+        readonly ICommand _EditCommand;
+        readonly ICommand _DeleteCommand;
+
+        public TradeGroupsPresenter(ITradeGroupView2 view, ViewContext2 portfolioManagerState) : base(view, portfolioManagerState, false, true)
+        {
+            _NewCommand = new RelayCommand(() =>
+            {
+                IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateTradeGroupQuery();
+                GetModel().SetTradeGroups(PortfolioManagerState, tuoSynchronizer);
+                Session.GetTradeGroupRepository().GetContext2().Reload();
+            });
+
+            _EditCommand = new RelayCommand(() =>
+            {
+                if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject))
+                {
+                    IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateGroupChain(SelectedTradeGroupObject);
+                    GetModel().SetTradeGroupMap(PortfolioManagerState, tuoSynchronizer);
+                    Session.GetTradeGroupRepository().GetContext2().Reload();
+                }
+            });
+
+            _DeleteCommand = new RelayCommand(() =>
+            {
+                if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
+                {
+                    TradeGroupRepository.CreateGroupSearch(Session.UserObject, Session.GetTradeGroupRepository().GetGroups());
+                    Session.GetTradeGroupRepository().GetGroups().AddItem(SelectedTradeGroupObject);
+                    Session.GetTradeGroupRepository().GetContext2().Reload();
+                }
+            });
+        }
+
+        public SortableBindingList<TradeGroupObject> TradeGroupObjects
+        {
+            get
+            {
+                SortableBindingList<TradeGroupObject> tradeGroupObjects = Session.GetTradeGroupRepository().GetGroups().DatabaseModelObjectCollection;
+                return tradeGroupObjects;
+            }
+        }
+
+        public TradeGroupObject SelectedTradeGroupObject
+        {
+            get { return _SelectedTradeGroupObject; }
+            set
+            {
+                SetProperty(ref _SelectedTradeGroupObject, value, () => PropertyName(() => SelectedTradeGroupObject), new { SelectedTradeGroupObject });
+            }
+        }
+
+        public ICommand NewTradeGroupCommand { get { return _NewCommand; } }
+        public ICommand EditTradeGroupCommand { get { return _EditCommand; } }
+        public ICommand DeleteTradeGroupCommand { get { return _DeleteCommand; } }
+    }
+}

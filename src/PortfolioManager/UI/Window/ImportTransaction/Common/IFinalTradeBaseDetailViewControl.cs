@@ -1,0 +1,17 @@
+using PortfolioManager.ImportTransaction.Core.TradeModel.Final;
+using System.ComponentModel;
+
+namespace PortfolioManager.UI.Window.ImportTransaction.Common
+{
+    /// <summary>
+    /// Detail view of one imported trade, with its currency and entry state.
+    /// </summary>
+    public interface IFinalTradeBaseDetailViewControl : INotifyPropertyChanged
+    {
+        TradeBase TradeBase { get; }
+
+        TradeCurrencyViewModel CurrencyState { get; }
+
+        TradeEntryState UserInterfaceState { get; }
+    }
+}

@@ -1,0 +1,1231 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+
+namespace PortfolioManager.Util.PropertyChangedLinker
+{
+	public sealed class PropertyChangedLinks
+	{
+		private enum PathStepKind
+		{
+			Property = 0,
+			EnumerableProperty = 1
+		}
+		private sealed class PropertyPathStep
+		{
+			private readonly Type declaringType;
+			private readonly string propertyName;
+			private readonly PathStepKind kind;
+			private PropertyPathStep next;
+			public PropertyPathStep(Type declaringType, string propertyName, PathStepKind kind)
+			{
+				this.declaringType = declaringType;
+				this.propertyName = propertyName;
+				this.kind = kind;
+			}
+			public Type DeclaringType()
+			{
+				return this.declaringType;
+			}
+			public string PropertyName()
+			{
+				return this.propertyName;
+			}
+			public PathStepKind Kind()
+			{
+				return this.kind;
+			}
+			public PropertyPathStep Next()
+			{
+				return this.next;
+			}
+			public void SetNext(PropertyPathStep next)
+			{
+				this.next = next;
+			}
+		}
+
+		/// <summary>
+		/// Both delegates are weak, so the event sources hold no strong reference to this instance.
+		/// </summary>
+		private readonly WeakEventHandler<NotifyCollectionChangedEventArgs> CollectionChangedDelegate;
+		private readonly WeakEventHandler<PropertyChangedEventArgs> PropertyChangedDelegate;
+		/// <summary>
+		/// Getters are cached per declaring type and property name, so reflection runs once for
+		/// each pair.
+		/// </summary>
+		private readonly Dictionary<Tuple<Type, string>, Func<object, object>> PropertyGetters;
+		/// <summary>
+		/// Nodes are keyed by weak reference holders. One node exists per live watched object or
+		/// collection, however many paths reach it.
+		/// </summary>
+		private readonly Dictionary<IReferenceHolder<object>, SessionState> PropertyNodes;
+		private readonly Dictionary<IReferenceHolder<IEnumerable>, ChangeTracker> EnumerablePropertyNodes;
+		private readonly Action<string> ItemRemover;
+		private readonly Action<string> RemoveItemSilent;
+		private readonly HashSet<string>[] stopBlocks;
+		private int currentStopBlock;
+
+		public int EnumerablePropertyNodeCount
+		{
+			get
+			{
+				return this.EnumerablePropertyNodes.Count;
+			}
+		}
+
+		public int PropertyNodeCount
+		{
+			get
+			{
+				return this.PropertyNodes.Count;
+			}
+		}
+
+		public PropertyChangedLinks(Action<string> onItemRemove)
+		{
+			this.CollectionChangedDelegate = new WeakEventHandler<NotifyCollectionChangedEventArgs>(new EventHandler<NotifyCollectionChangedEventArgs>(this.OnCollectionChanged));
+			// This handles PropertyChanged for any object this instance has retained. The handler
+			// is wrapped in a WeakEventHandler and registered through a weak event manager, so the
+			// source objects do not keep this instance alive.
+			this.PropertyChangedDelegate = new WeakEventHandler<PropertyChangedEventArgs>(new EventHandler<PropertyChangedEventArgs>(delegate(object sender, PropertyChangedEventArgs args)
+			{
+				WeakItemReference<object> weak = new WeakItemReference<object>(sender);
+				ObjectNodeRef nodeRef = new ObjectNodeRef((IReferenceHolder<object>)weak);
+				SessionState node;
+				// Every object that raises here was retained by RetainNode, which creates its node
+				// before subscribing. A missing node therefore throws.
+				if (!this.TryGetNode(nodeRef, out node))
+				{
+					throw new Exception(StringResolver.GetString(-997607353));
+				}
+				foreach (IStringCallback current in node.GetItems())
+				{
+					current.Notify(this.RemoveItemSilent);
+				}
+				// By the common INotifyPropertyChanged convention, a null or blank property name
+				// means all properties may have changed, so every watched property on the node is
+				// refreshed.
+				if (string.IsNullOrWhiteSpace(args.PropertyName))
+				{
+					foreach (KeyValuePair<string, PropertyEntry> current2 in node.GetEntries())
+					{
+						PropertyEntry value = current2.Value;
+						foreach (IStringCallback current3 in value.GetCallbacks())
+						{
+							current3.Notify(this.RemoveItemSilent);
+						}
+						foreach (ColumnMap current4 in value.GetPropertyLinks())
+						{
+							// The property may now hold a different object. The link is therefore
+							// detached from its old target, reattached by reading the property
+							// again, and its whole subtree is signalled, in that order. Signalling
+							// before reattaching would miss callbacks on the new target.
+							this.DetachProperty(current4);
+							this.AttachProperty<object>(nodeRef.GetReference(), current4);
+							this.SignalChanged(current4);
+						}
+						foreach (CollectionCache current5 in value.GetEnumerableLinks())
+						{
+							this.DetachEnumerable(current5);
+							this.AttachEnumerable(weak, current5);
+							this.SignalChanged(current5);
+						}
+					}
+				}
+				else
+				{
+					PropertyEntry value2;
+					if (node.GetEntries().TryGetValue(args.PropertyName, out value2))
+					{
+						foreach (IStringCallback current6 in value2.GetCallbacks())
+						{
+							current6.Notify(this.RemoveItemSilent);
+						}
+						foreach (ColumnMap current7 in value2.GetPropertyLinks())
+						{
+							this.DetachProperty(current7);
+							this.AttachProperty<object>(nodeRef.GetReference(), current7);
+							this.SignalChanged(current7);
+						}
+						foreach (CollectionCache current8 in value2.GetEnumerableLinks())
+						{
+							this.DetachEnumerable(current8);
+							this.AttachEnumerable(weak, current8);
+							this.SignalChanged(current8);
+						}
+					}
+				}
+				this.StopBlock();
+			}));
+			this.PropertyGetters = new Dictionary<Tuple<Type, string>, Func<object, object>>();
+			this.PropertyNodes = new Dictionary<IReferenceHolder<object>, SessionState>();
+			this.EnumerablePropertyNodes = new Dictionary<IReferenceHolder<IEnumerable>, ChangeTracker>();
+			this.currentStopBlock = 0;
+			// There is one pending-name set per nesting level of change handling. The limit of ten
+			// is enforced in RemoveItemRange.
+			this.stopBlocks = new HashSet<string>[10];
+			for (int i = 0; i < 10; i++)
+			{
+				this.stopBlocks[i] = new HashSet<string>();
+			}
+			this.RemoveItemSilent = new Action<string>(this.RemoveItemRange);
+			this.ItemRemover = onItemRemove;
+		}
+		/// <summary>
+		/// Instead of raising right away, a callback hands over its name here. The name is stored
+		/// in the set for the current nesting level, and StopBlock delivers it once the change has
+		/// been fully propagated. At most ten levels are supported, and going deeper throws.
+		/// </summary>
+		private void RemoveItemRange(string item)
+		{
+			if (this.currentStopBlock >= 10)
+			{
+				throw new Exception(StringResolver.GetString(-997606466));
+			}
+			this.stopBlocks[this.currentStopBlock].Add(item);
+		}
+		/// <summary>
+		/// This runs after each change event has been handled. Raising the level first means that
+		/// any events triggered by ItemRemover while the collected names are being delivered record
+		/// into the next set, not into the one being drained. The level is restored afterwards.
+		/// Level 0 is the outermost event.
+		/// </summary>
+		private void StopBlock()
+		{
+			int stopBlockLevel = this.currentStopBlock++;
+			if (stopBlockLevel > 0)
+			{
+				this.ResolveStopRangeNested(stopBlockLevel);
+			}
+			else
+			{
+				this.ResolveStopRangeUpper();
+			}
+			this.currentStopBlock--;
+		}
+		/// <summary>
+		/// A nested level delivers only the names that no outer level still holds, so the outermost
+		/// delivery sends each name once. For example, if level 0 holds {"Total"} and level 1 holds
+		/// {"Total","Count"}, then only "Count" is delivered here, and "Total" stays in level 1.
+		/// </summary>
+		private void ResolveStopRangeNested(int cl)
+		{
+			HashSet<string> hashSet = this.stopBlocks[cl];
+			foreach (string item in hashSet.ToList<string>())
+			{
+				bool flag = false;
+				for (int i = 0; i < cl; i++)
+				{
+					if (this.stopBlocks[i].Contains(item))
+					{
+						flag = true;
+						break;
+					}
+				}
+				if (!flag)
+				{
+					hashSet.Remove(item);
+					this.ItemRemover.Invoke(item);
+				}
+			}
+		}
+		/// <summary>
+		/// The outermost level delivers everything it holds. Each name is removed before
+		/// ItemRemover runs, so that nested events raised by the caller do not treat it as still
+		/// pending.
+		/// </summary>
+		private void ResolveStopRangeUpper()
+		{
+			HashSet<string> hashSet = this.stopBlocks[0];
+			foreach (string s in hashSet.ToList<string>())
+			{
+				hashSet.Remove(s);
+				this.ItemRemover.Invoke(s);
+			}
+		}
+		/// <summary>
+		/// The node found is cached on the reference wrapper, so later lookups through the same
+		/// wrapper skip the dictionary.
+		/// </summary>
+		private bool TryGetNode(ObjectNodeRef wo, out SessionState pcn)
+		{
+			if (wo.GetState() != null)
+			{
+				pcn = wo.GetState();
+				return true;
+			}
+			if (this.PropertyNodes.TryGetValue(wo.GetReference(), out pcn))
+			{
+				wo.SetState(pcn);
+				return true;
+			}
+			pcn = null;
+			return false;
+		}
+		private bool TryGetNode(DataSourceHolder wo, out ChangeTracker enpcn)
+		{
+			if (wo.GetSelectedItem() != null)
+			{
+				enpcn = wo.GetSelectedItem();
+				return true;
+			}
+			if (this.EnumerablePropertyNodes.TryGetValue(wo.GetSource(), out enpcn))
+			{
+				wo.SetSelectedItem(enpcn);
+				return true;
+			}
+			enpcn = null;
+			return false;
+		}
+		private ChangeTracker GetOrCreateNode(DataSourceHolder wo)
+		{
+			if (wo.GetSelectedItem() != null)
+			{
+				return wo.GetSelectedItem();
+			}
+			ChangeTracker changeTracker;
+			if (!this.EnumerablePropertyNodes.TryGetValue(wo.GetSource(), out changeTracker))
+			{
+				changeTracker = new ChangeTracker();
+				this.EnumerablePropertyNodes.Add(wo.GetSource(), changeTracker);
+			}
+			wo.SetSelectedItem(changeTracker);
+			return changeTracker;
+		}
+		private SessionState GetOrCreateNode(ObjectNodeRef wo)
+		{
+			if (wo.GetState() != null)
+			{
+				return wo.GetState();
+			}
+			SessionState sessionState;
+			if (!this.PropertyNodes.TryGetValue(wo.GetReference(), out sessionState))
+			{
+				sessionState = new SessionState();
+				this.PropertyNodes.Add(wo.GetReference(), sessionState);
+			}
+			wo.SetState(sessionState);
+			return sessionState;
+		}
+		private static PropertyEntry GetOrCreateLinkCollection(SessionState node, string PropertyName)
+		{
+			PropertyEntry propertyEntry;
+			if (!node.GetEntries().TryGetValue(PropertyName, out propertyEntry))
+			{
+				propertyEntry = new PropertyEntry();
+				node.GetEntries().Add(PropertyName, propertyEntry);
+			}
+			return propertyEntry;
+		}
+		private void AddCallback(ObjectNodeRef node, IStringCallback callback)
+		{
+			this.GetOrCreateNode(node).GetItems().Add(callback);
+		}
+		private void AddCallback(ObjectNodeRef node, string PropertyName, IStringCallback callback)
+		{
+			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), PropertyName).GetCallbacks().Add(callback);
+		}
+		private void AddLink(ObjectNodeRef node, ColumnMap link)
+		{
+			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), link.TableName).GetPropertyLinks().Add(link);
+		}
+		private void AddLink(ObjectNodeRef node, CollectionCache link)
+		{
+			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), link.TableName).GetEnumerableLinks().Add(link);
+		}
+		private void AddLink(DataSourceHolder node, CollectionCache link)
+		{
+			this.GetOrCreateNode(node).GetItems().Add(link);
+		}
+		private void AddCallback(ColumnMap link, IStringCallback callback)
+		{
+			link.PendingItems.Add(callback);
+			if (link.GetMapping() != null)
+			{
+				ObjectNodeRef linkedNode = new ObjectNodeRef(link.GetMapping());
+				this.AddCallback(linkedNode, callback);
+			}
+		}
+		private void AddCallback(CollectionCache link, IStringCallback callback)
+		{
+			link.PendingItems.Add(callback);
+		}
+		private void AddBinding(ColumnMap link, string PropertyName, IStringCallback callback)
+		{
+			link.Bindings.Add(PropertyName, callback);
+			if (link.GetMapping() != null)
+			{
+				ObjectNodeRef linkedNode = new ObjectNodeRef(link.GetMapping());
+				this.AddCallback(linkedNode, PropertyName, callback);
+			}
+		}
+		private void AddBinding(CollectionCache link, string PropertyName, IStringCallback callback)
+		{
+			link.Bindings.Add(PropertyName, callback);
+			foreach (IReferenceHolder<object> current in link.GetEntries().Keys)
+			{
+				ObjectNodeRef linkedNode = new ObjectNodeRef(current);
+				this.AddCallback(linkedNode, PropertyName, callback);
+			}
+		}
+		private bool RemoveLink(DataSourceHolder node, CollectionCache link)
+		{
+			ChangeTracker changeTracker;
+			return this.TryGetNode(node, out changeTracker) && changeTracker.GetItems().Remove(link);
+		}
+		private bool RemoveLink(ObjectNodeRef node, CollectionCache link)
+		{
+			SessionState sessionState;
+			PropertyEntry propertyEntry;
+			return this.TryGetNode(node, out sessionState) && sessionState.GetEntries().TryGetValue(link.TableName, out propertyEntry) && propertyEntry.GetEnumerableLinks().Remove(link);
+		}
+		private bool RemoveLink(ObjectNodeRef node, ColumnMap link)
+		{
+			SessionState sessionState;
+			PropertyEntry propertyEntry;
+			return this.TryGetNode(node, out sessionState) && sessionState.GetEntries().TryGetValue(link.TableName, out propertyEntry) && propertyEntry.GetPropertyLinks().Remove(link);
+		}
+		private bool RemoveCallback(ObjectNodeRef node, string PropertyName, IStringCallback callback)
+		{
+			SessionState sessionState;
+			PropertyEntry propertyEntry;
+			return this.TryGetNode(node, out sessionState) && sessionState.GetEntries().TryGetValue(PropertyName, out propertyEntry) && propertyEntry.GetCallbacks().Remove(callback);
+		}
+		private bool RemoveCallback(ObjectNodeRef node, IStringCallback callback)
+		{
+			SessionState sessionState;
+			return this.TryGetNode(node, out sessionState) && sessionState.GetItems().Remove(callback);
+		}
+		private Func<object, object> GetPropertyGetter(Type tWhere, string PropertyName)
+		{
+			Tuple<Type, string> key = new Tuple<Type, string>(tWhere, PropertyName);
+			Func<object, object> func;
+			if (!this.PropertyGetters.TryGetValue(key, out func))
+			{
+				func = ReflectionHelper.CreateGetter<object>(tWhere, PropertyName);
+				this.PropertyGetters.Add(key, func);
+			}
+			return func;
+		}
+		/// <summary>
+		/// This reads the link's property from the source and records a weak reference to the
+		/// result as the link's mapping. The mapping is cleared when the source is gone, when the
+		/// value is null, or when the value is not a PathLinkT. Callers test GetMapping()
+		/// afterwards to decide whether anything was attached.
+		/// </summary>
+		private PathLinkT GetFromSource<ParentValueT, PathLinkT>(IReferenceHolder<ParentValueT> source, EntityMapBase<PathLinkT> link) where ParentValueT : class where PathLinkT : class
+		{
+			ParentValueT target;
+			if (!source.TryGetItem(out target))
+			{
+				link.SetMapping(null);
+				return default(PathLinkT);
+			}
+			object obj = link.KeyAccessor.Invoke((object)target);
+			if (obj != null && obj is PathLinkT)
+			{
+				PathLinkT pathLinkT = (PathLinkT)obj;
+				link.SetMapping(new WeakHolder<PathLinkT>(pathLinkT));
+				return pathLinkT;
+			}
+			link.SetMapping(null);
+			return default(PathLinkT);
+		}
+		/// <summary>
+		/// At the root only one enumerable link per property name is shared, and it is the one with
+		/// no parent (Lookup is null). Links with a parent belong to a nested path. The return
+		/// value is true when an existing link was reused, which tells the caller that it is
+		/// already attached.
+		/// </summary>
+		private bool TryGetOrCreateNextNode(ObjectNodeRef node, Type tWhere, string PropertyName, out CollectionCache child)
+		{
+			PropertyEntry orCreateLinkCollection = PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), PropertyName);
+			HashSet<CollectionCache> enumerableLinks = orCreateLinkCollection.GetEnumerableLinks();
+			child = enumerableLinks.Where((CollectionCache w) => w.Lookup == null).FirstOrDefault<CollectionCache>();
+			if (child != null)
+			{
+				return true;
+			}
+			child = new CollectionCache(tWhere, PropertyName);
+			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
+			orCreateLinkCollection.GetEnumerableLinks().Add(child);
+			return false;
+		}
+		private bool TryGetOrCreateNextNode(ColumnMap node, Type tWhere, string PropertyName, out CollectionCache child)
+		{
+			if (this.TryGetOrCreateRelation(node, tWhere, PropertyName, out child))
+			{
+				child.Lookup = Either.Left<ColumnMap, CollectionCache>(node);
+				return true;
+			}
+			return false;
+		}
+		private bool TryGetOrCreateNextNode(CollectionCache node, Type tWhere, string PropertyName, out CollectionCache child)
+		{
+			if (this.TryGetOrCreateRelation(node, tWhere, PropertyName, out child))
+			{
+				child.Lookup = Either.Right<ColumnMap, CollectionCache>(node);
+				return true;
+			}
+			return false;
+		}
+		/// <summary>
+		/// A child relation under a parent link is shared by name. A false result means it was just
+		/// created and still has to be attached.
+		/// </summary>
+		private bool TryGetOrCreateRelation(IMetadataProvider node, Type tWhere, string PropertyName, out CollectionCache child)
+		{
+			if (node.RelationsByName.TryGetValue(PropertyName, out child))
+			{
+				return true;
+			}
+			child = new CollectionCache(tWhere, PropertyName);
+			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
+			node.RelationsByName.Add(PropertyName, child);
+			return false;
+		}
+		private bool TryGetOrCreateNextNode(ObjectNodeRef node, Type tWhere, string PropertyName, out ColumnMap child)
+		{
+			PropertyEntry orCreateLinkCollection = PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), PropertyName);
+			HashSet<ColumnMap> propertyLinks = orCreateLinkCollection.GetPropertyLinks();
+			child = propertyLinks.Where((ColumnMap w) => w.Lookup == null).FirstOrDefault<ColumnMap>();
+			if (child != null)
+			{
+				return true;
+			}
+			child = new ColumnMap(tWhere, PropertyName);
+			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
+			orCreateLinkCollection.GetPropertyLinks().Add(child);
+			return false;
+		}
+		private bool TryGetOrCreateNextNode(ColumnMap node, Type tWhere, string PropertyName, out ColumnMap child)
+		{
+			if (node.ColumnsByName.TryGetValue(PropertyName, out child))
+			{
+				return true;
+			}
+			child = new ColumnMap(tWhere, PropertyName);
+			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
+			child.Lookup = Either.Left<ColumnMap, CollectionCache>(node);
+			node.ColumnsByName.Add(child.TableName, child);
+			return false;
+		}
+		private bool TryGetOrCreateNextNode(CollectionCache node, Type tWhere, string PropertyName, out ColumnMap child)
+		{
+			if (node.ColumnsByName.TryGetValue(PropertyName, out child))
+			{
+				return true;
+			}
+			child = new ColumnMap(tWhere, PropertyName);
+			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
+			child.Lookup = Either.Right<ColumnMap, CollectionCache>(node);
+			node.ColumnsByName.Add(child.TableName, child);
+			return false;
+		}
+		/// <summary>
+		/// This undoes everything AttachItems did for one collection item: it removes callbacks and
+		/// bindings from the item, detaches each per-item clone, and drops the retain count taken
+		/// on the item.
+		/// </summary>
+		private void DetachEntry(CollectionCache cache, ObjectNodeRef nodeRef, Registry registry)
+		{
+			using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = cache.PendingItems.GetHandlerEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					this.RemoveCallback(nodeRef, enumerator.Current);
+				}
+			}
+			foreach (KeyValuePair<string, IReadOnlyCollection<IStringCallback>> current in cache.Bindings)
+			{
+				foreach (IStringCallback current2 in current.Value)
+				{
+					this.RemoveCallback(nodeRef, current.Key, current2);
+				}
+			}
+			foreach (KeyValuePair<string, ColumnMap> current3 in registry.GetVariables())
+			{
+				this.RemoveLink(nodeRef, current3.Value);
+				this.DetachProperty(current3.Value);
+			}
+			foreach (KeyValuePair<string, CollectionCache> current4 in registry.GetFunctions())
+			{
+				this.RemoveLink(nodeRef, current4.Value);
+				this.DetachEnumerable(current4.Value);
+			}
+			this.ReleaseNode(nodeRef);
+		}
+		/// <summary>
+		/// Each item gets its own clones of the collection link's children, because each item holds
+		/// different nested objects and so needs its own mappings. An item that is already present,
+		/// such as a duplicate in the list, only has its revision raised. Revision therefore counts
+		/// extra occurrences: 0 means the item appears once.
+		/// </summary>
+		private void AttachItems(CollectionCache cache, IEnumerable items)
+		{
+			foreach (object current in items)
+			{
+				ObjectNodeRef nodeRef = new ObjectNodeRef(current);
+				Registry registry;
+				if (cache.GetEntries().TryGetValue(nodeRef.GetReference(), out registry))
+				{
+					int count = registry.GetRevision();
+					registry.SetRevision(count + 1);
+					continue;
+				}
+				registry = new Registry();
+				this.RetainNode(nodeRef);
+				foreach (KeyValuePair<string, ColumnMap> current2 in cache.ColumnsByName)
+				{
+					ColumnMap columnMap = this.ClonePropertyNode(current2.Value);
+					registry.GetVariables().Add(current2.Key, columnMap);
+					this.AddLink(nodeRef, columnMap);
+					this.AttachProperty<object>(nodeRef.GetReference(), columnMap);
+				}
+				foreach (KeyValuePair<string, CollectionCache> current3 in cache.RelationsByName)
+				{
+					CollectionCache collectionCache = this.CloneEnumerable(current3.Value);
+					registry.GetFunctions().Add(current3.Key, collectionCache);
+					this.AddLink(nodeRef, collectionCache);
+					this.AttachEnumerable(nodeRef.GetReference(), collectionCache);
+				}
+				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = cache.PendingItems.GetHandlerEnumerator())
+				{
+					while (enumerator.MoveNext())
+					{
+						this.AddCallback(nodeRef, enumerator.Current);
+					}
+				}
+				foreach (KeyValuePair<string, IReadOnlyCollection<IStringCallback>> current4 in cache.Bindings)
+				{
+					foreach (IStringCallback current5 in current4.Value)
+					{
+						this.AddCallback(nodeRef, current4.Key, current5);
+					}
+				}
+				cache.GetEntries().Add(nodeRef.GetReference(), registry);
+			}
+		}
+		/// <summary>
+		/// This is a reference count. The collection is subscribed on the first retain, when the
+		/// version is 0, and each retain adds one. ReleaseNode must be called once for each retain.
+		/// </summary>
+		private void RetainNode(DataSourceHolder holder)
+		{
+			ChangeTracker changeTracker = this.GetOrCreateNode(holder);
+			IEnumerable target;
+			if (changeTracker.GetVersion() == 0 && holder.GetSource().TryGetItem(out target) && target is INotifyCollectionChanged)
+			{
+				INotifyCollectionChanged notifyCollectionChanged = (INotifyCollectionChanged)target;
+				TypedWeakEventManager<SubscriptionForwarder, INotifyCollectionChanged>.RegisterListener(notifyCollectionChanged, this.CollectionChangedDelegate);
+			}
+			int count = changeTracker.GetVersion();
+			changeTracker.SetVersion(count + 1);
+		}
+		/// <summary>
+		/// On the last release the listener is removed and the node dropped. Otherwise the count is
+		/// lowered by one. The return value is false if no node exists.
+		/// </summary>
+		private bool ReleaseNode(DataSourceHolder holder)
+		{
+			ChangeTracker changeTracker;
+			if (!this.TryGetNode(holder, out changeTracker))
+			{
+				return false;
+			}
+			if (changeTracker.GetVersion() == 1)
+			{
+				IEnumerable target;
+				if (holder.GetSource().TryGetItem(out target) && target is INotifyCollectionChanged)
+				{
+					TypedWeakEventManager<SubscriptionForwarder, INotifyCollectionChanged>.UnregisterListener((INotifyCollectionChanged)target, this.CollectionChangedDelegate);
+				}
+				return this.EnumerablePropertyNodes.Remove(holder.GetSource());
+			}
+			int count = changeTracker.GetVersion();
+			changeTracker.SetVersion(count - 1);
+			return true;
+		}
+		/// <summary>
+		/// Entries are detached before the collection itself is released and the mapping cleared.
+		/// This order matters because each entry has its own retains to undo.
+		/// </summary>
+		private void DetachEnumerable(CollectionCache link)
+		{
+			if (link.GetMapping() != null)
+			{
+				DataSourceHolder holder = new DataSourceHolder(link.GetMapping());
+				foreach (KeyValuePair<IReferenceHolder<object>, Registry> current in link.GetEntries())
+				{
+					ObjectNodeRef nodeRef = new ObjectNodeRef(current.Key);
+					this.DetachEntry(link, nodeRef, current.Value);
+				}
+				this.RemoveLink(holder, link);
+				this.ReleaseNode(holder);
+				link.GetEntries().Clear();
+				link.SetMapping(null);
+			}
+		}
+		private void AttachEnumerableToEntries(CollectionCache parent, CollectionCache link)
+		{
+			foreach (KeyValuePair<IReferenceHolder<object>, Registry> current in parent.GetEntries())
+			{
+				CollectionCache collectionCache = this.CloneEnumerable(link);
+				current.Value.GetFunctions().Add(collectionCache.TableName, collectionCache);
+				this.AttachEnumerable(current.Key, collectionCache);
+			}
+		}
+		/// <summary>
+		/// The link registers on the collection's node before the items are attached. This way
+		/// later Add, Remove or Reset events on the collection find this link.
+		/// </summary>
+		private void AttachEnumerable(IReferenceHolder<object> source, CollectionCache link)
+		{
+			IEnumerable enumerable = this.GetFromSource<object, IEnumerable>(source, link);
+			if (link.GetMapping() != null)
+			{
+				DataSourceHolder holder = new DataSourceHolder(link.GetMapping());
+				this.AddLink(holder, link);
+				this.RetainNode(holder);
+				this.AttachItems(link, enumerable);
+			}
+		}
+		/// <summary>
+		/// This is the same reference counting as for collections, counted in SessionState's value.
+		/// The object is subscribed on the first retain, and only if it implements
+		/// INotifyPropertyChanged.
+		/// </summary>
+		private void RetainNode(ObjectNodeRef nodeRef)
+		{
+			SessionState sessionState = this.GetOrCreateNode(nodeRef);
+			object target;
+			if (sessionState.GetValue() == 0 && nodeRef.GetReference().TryGetItem(out target) && target is INotifyPropertyChanged)
+			{
+				INotifyPropertyChanged notifyPropertyChanged = (INotifyPropertyChanged)target;
+				TypedWeakEventManager<PropertyChangedSubscriber, INotifyPropertyChanged>.RegisterListener(notifyPropertyChanged, this.PropertyChangedDelegate);
+			}
+			int count = sessionState.GetValue();
+			sessionState.SetValue(count + 1);
+		}
+		private bool ReleaseNode(ObjectNodeRef nodeRef)
+		{
+			SessionState sessionState;
+			if (!this.TryGetNode(nodeRef, out sessionState))
+			{
+				return false;
+			}
+			if (sessionState.GetValue() == 1)
+			{
+				object target;
+				if (nodeRef.GetReference().TryGetItem(out target) && target is INotifyPropertyChanged)
+				{
+					TypedWeakEventManager<PropertyChangedSubscriber, INotifyPropertyChanged>.UnregisterListener((INotifyPropertyChanged)target, this.PropertyChangedDelegate);
+				}
+				return this.PropertyNodes.Remove(nodeRef.GetReference());
+			}
+			int count = sessionState.GetValue();
+			sessionState.SetValue(count - 1);
+			return true;
+		}
+		/// <summary>
+		/// This recursively undoes AttachProperty on the current target. Children are detached
+		/// before the target is released, and the mapping is cleared last. A link with no mapping
+		/// is left unchanged.
+		/// </summary>
+		private void DetachProperty(ColumnMap link)
+		{
+			if (link.GetMapping() != null)
+			{
+				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
+				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = link.PendingItems.GetHandlerEnumerator())
+				{
+					while (enumerator.MoveNext())
+					{
+						this.RemoveCallback(nodeRef, enumerator.Current);
+					}
+				}
+				foreach (KeyValuePair<string, IReadOnlyCollection<IStringCallback>> current in link.Bindings)
+				{
+					foreach (IStringCallback current2 in current.Value)
+					{
+						this.RemoveCallback(nodeRef, current.Key, current2);
+					}
+				}
+				foreach (ColumnMap current3 in link.ColumnsByName.Values)
+				{
+					this.RemoveLink(nodeRef, current3);
+					this.DetachProperty(current3);
+				}
+				foreach (CollectionCache current4 in link.RelationsByName.Values)
+				{
+					this.RemoveLink(nodeRef, current4);
+					this.DetachEnumerable(current4);
+				}
+				this.ReleaseNode(nodeRef);
+				link.SetMapping(null);
+			}
+		}
+		private void AttachPropertyToEntries(CollectionCache parent, ColumnMap link)
+		{
+			foreach (KeyValuePair<IReferenceHolder<object>, Registry> current in parent.GetEntries())
+			{
+				ColumnMap columnMap = this.ClonePropertyNode(link);
+				current.Value.GetVariables().Add(columnMap.TableName, columnMap);
+				this.AttachProperty<object>(current.Key, columnMap);
+			}
+		}
+		/// <summary>
+		/// Attaching reads the property, retains the resulting object, and then moves this link's
+		/// callbacks, bindings and child links onto it, recursing down the path. If the value is
+		/// null or of the wrong type, nothing is attached.
+		/// </summary>
+		private void AttachProperty<T>(IReferenceHolder<T> source, ColumnMap link) where T : class
+		{
+			this.GetFromSource<T, object>(source, link);
+			if (link.GetMapping() != null)
+			{
+				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
+				this.RetainNode(nodeRef);
+				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = link.PendingItems.GetHandlerEnumerator())
+				{
+					while (enumerator.MoveNext())
+					{
+						this.AddCallback(nodeRef, enumerator.Current);
+					}
+				}
+				foreach (KeyValuePair<string, IReadOnlyCollection<IStringCallback>> current in link.Bindings)
+				{
+					foreach (IStringCallback current2 in current.Value)
+					{
+						this.AddCallback(nodeRef, current.Key, current2);
+					}
+				}
+				foreach (ColumnMap current3 in link.ColumnsByName.Values)
+				{
+					this.AddLink(nodeRef, current3);
+					this.AttachProperty<object>(nodeRef.GetReference(), current3);
+				}
+				foreach (CollectionCache current4 in link.RelationsByName.Values)
+				{
+					this.AddLink(nodeRef, current4);
+					this.AttachEnumerable(link.GetMapping(), current4);
+				}
+			}
+		}
+		private ColumnMap ClonePropertyNode(ColumnMap origin)
+		{
+			ColumnMap columnMap = new ColumnMap(origin.EntityType, origin.TableName);
+			this.CloneLinks(columnMap, origin);
+			return columnMap;
+		}
+		private CollectionCache CloneEnumerable(CollectionCache origin)
+		{
+			CollectionCache collectionCache = new CollectionCache(origin.EntityType, origin.TableName);
+			this.CloneLinks(collectionCache, origin);
+			return collectionCache;
+		}
+		/// <summary>
+		/// This copies the accessor, the callbacks and the bindings, and deep-clones the child
+		/// links. The clones start with no mapping and are attached separately.
+		/// </summary>
+		private void CloneLinks(IMetadataProvider node, IMetadataProvider origin)
+		{
+			node.KeyAccessor = origin.KeyAccessor;
+			node.PendingItems.AddAll(origin.PendingItems);
+			foreach (KeyValuePair<string, IReadOnlyCollection<IStringCallback>> current in origin.Bindings)
+			{
+				node.Bindings.AddRange(current.Key, current.Value);
+			}
+			foreach (KeyValuePair<string, ColumnMap> current2 in origin.ColumnsByName)
+			{
+				ColumnMap value = this.ClonePropertyNode(current2.Value);
+				node.ColumnsByName.Add(current2.Key, value);
+			}
+			foreach (KeyValuePair<string, CollectionCache> current3 in origin.RelationsByName)
+			{
+				CollectionCache value2 = this.CloneEnumerable(current3.Value);
+				node.RelationsByName.Add(current3.Key, value2);
+			}
+		}
+		/// <summary>
+		/// This notifies this link's callbacks and bindings, then every descendant's, because a
+		/// change at this level can change any value further down the path.
+		/// </summary>
+		private void SignalChanged(IMetadataProvider node)
+		{
+			using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = node.PendingItems.GetHandlerEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					enumerator.Current.Notify(this.RemoveItemSilent);
+				}
+			}
+			foreach (IReadOnlyCollection<IStringCallback> current in node.Bindings.Values)
+			{
+				foreach (IStringCallback current2 in current)
+				{
+					current2.Notify(this.RemoveItemSilent);
+				}
+			}
+			foreach (ColumnMap current3 in node.ColumnsByName.Values)
+			{
+				this.SignalChanged(current3);
+			}
+			foreach (CollectionCache current4 in node.RelationsByName.Values)
+			{
+				this.SignalChanged(current4);
+			}
+		}
+		/// <summary>
+		/// Every item removed must have been attached before. An unknown item throws. If the item
+		/// still has duplicates (revision above 0), only the count is lowered. The entry is
+		/// detached only when its last occurrence leaves.
+		/// </summary>
+		private void HandleEnumerableRemove(ChangeTracker node, IEnumerable items)
+		{
+			foreach (CollectionCache current in node.GetItems())
+			{
+				foreach (object current2 in items)
+				{
+					ObjectNodeRef nodeRef = new ObjectNodeRef(current2);
+					Registry registry;
+					if (!current.GetEntries().TryGetValue(nodeRef.GetReference(), out registry))
+					{
+						throw new Exception(StringResolver.GetString(-997607335));
+					}
+					if (registry.GetRevision() == 0)
+					{
+						this.DetachEntry(current, nodeRef, registry);
+						current.GetEntries().Remove(nodeRef.GetReference());
+					}
+					else
+					{
+						int count = registry.GetRevision();
+						registry.SetRevision(count - 1);
+					}
+				}
+			}
+		}
+		private void HandleEnumerableReset(ChangeTracker node)
+		{
+			foreach (CollectionCache current in node.GetItems())
+			{
+				foreach (KeyValuePair<IReferenceHolder<object>, Registry> current2 in current.GetEntries())
+				{
+					ObjectNodeRef nodeRef = new ObjectNodeRef(current2.Key);
+					this.DetachEntry(current, nodeRef, current2.Value);
+				}
+				current.GetEntries().Clear();
+			}
+		}
+		private void HandleEnumerableAdd(ChangeTracker node, IEnumerable items)
+		{
+			foreach (CollectionCache current in node.GetItems())
+			{
+				this.AttachItems(current, items);
+			}
+		}
+		/// <summary>
+		/// If the collection has no node, nothing is updated, but pending names are still delivered
+		/// by StopBlock.
+		/// </summary>
+		private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
+		{
+			IEnumerable enumerable = (IEnumerable)sender;
+			WeakItemReference<IEnumerable> key = new WeakItemReference<IEnumerable>(enumerable);
+			ChangeTracker changeTracker;
+			if (this.EnumerablePropertyNodes.TryGetValue((IReferenceHolder<IEnumerable>)key, out changeTracker))
+			{
+				if (args.Action == NotifyCollectionChangedAction.Add)
+				{
+					this.HandleEnumerableAdd(changeTracker, args.NewItems);
+				}
+				else if (args.Action == NotifyCollectionChangedAction.Remove)
+				{
+					this.HandleEnumerableRemove(changeTracker, args.OldItems);
+				}
+				else if (args.Action == NotifyCollectionChangedAction.Replace)
+				{
+					this.HandleEnumerableRemove(changeTracker, args.OldItems);
+					this.HandleEnumerableAdd(changeTracker, args.NewItems);
+				}
+				else if (args.Action == NotifyCollectionChangedAction.Reset)
+				{
+					this.HandleEnumerableReset(changeTracker);
+					this.HandleEnumerableAdd(changeTracker, enumerable);
+				}
+				// Every link on the collection is signalled once, whatever the action was.
+				foreach (CollectionCache current in changeTracker.GetItems())
+				{
+					this.SignalChanged(current);
+				}
+			}
+			this.StopBlock();
+		}
+		private static PropertyPathStep ParsePath(Expression expr)
+		{
+			PropertyPathStep step = null;
+			bool afterEnumerable = false;
+			while (expr.NodeType != ExpressionType.Parameter)
+			{
+				if (expr is MemberExpression)
+				{
+					MemberExpression memberExpression = (MemberExpression)expr;
+					PropertyInfo propertyInfo = memberExpression.Member as PropertyInfo;
+					if (propertyInfo == null)
+					{
+						throw new Exception(StringResolver.GetString(-997607398));
+					}
+					PropertyPathStep current;
+					if (afterEnumerable && propertyInfo.PropertyType.GetInterfaces().Contains(typeof(IEnumerable)))
+					{
+						current = new PropertyPathStep(propertyInfo.DeclaringType, propertyInfo.Name, PathStepKind.EnumerableProperty);
+					}
+					else
+					{
+						current = new PropertyPathStep(propertyInfo.DeclaringType, propertyInfo.Name, PathStepKind.Property);
+					}
+					if (step != null)
+					{
+						current.SetNext(step);
+					}
+					step = current;
+					expr = memberExpression.Expression;
+					afterEnumerable = false;
+				}
+				else if (!afterEnumerable && expr is MethodCallExpression)
+				{
+					MethodCallExpression methodCallExpression = (MethodCallExpression)expr;
+					if (methodCallExpression.Method.Name != CollectionExtensions.GetCachedName())
+					{
+						throw new Exception(StringResolver.GetString(-997607176));
+					}
+					expr = methodCallExpression.Arguments[0];
+					afterEnumerable = true;
+				}
+				else
+				{
+					throw new Exception(StringResolver.GetString(-997607218));
+				}
+			}
+			return step;
+		}
+		/// <summary>
+		/// The source object is retained for the lifetime of the watch. A null step, meaning the
+		/// expression returns the parameter itself, puts the callback on the source object.
+		/// </summary>
+		private void Watch<T, SrcT>(T source, Expression<Func<T, SrcT>> expr, bool deep, IStringCallback callback)
+		{
+			ObjectNodeRef nodeRef = new ObjectNodeRef((object)source);
+			this.RetainNode(nodeRef);
+			PropertyPathStep step = PropertyChangedLinks.ParsePath(expr.Body);
+			this.AddPath(nodeRef.GetReference(), step, deep, callback);
+		}
+		/// <summary>
+		/// In shallow mode the last property is watched by name on its owner instead of being
+		/// followed into its value. In deep mode every step becomes a link, and the callback sits
+		/// on the final value and everything beneath it.
+		/// </summary>
+		private void AddPath(IReferenceHolder<object> source, PropertyPathStep step, bool deep, IStringCallback callback)
+		{
+			ObjectNodeRef nodeRef = new ObjectNodeRef(source);
+			if (step == null)
+			{
+				this.AddCallback(nodeRef, callback);
+				return;
+			}
+			if (!deep && step.Next() == null)
+			{
+				this.AddCallback(nodeRef, step.PropertyName(), callback);
+				return;
+			}
+			if (step.Kind() == PathStepKind.Property)
+			{
+				ColumnMap child;
+				bool existed = this.TryGetOrCreateNextNode(nodeRef, step.DeclaringType(), step.PropertyName(), out child);
+				// The rest of the path is built before a newly created link is attached, so the
+				// attach pushes the complete subtree onto the target at once. A reused link is
+				// already attached, and the recursion registers the new parts onto it.
+				this.AddPath(child, step.Next(), deep, callback);
+				if (!existed)
+				{
+					this.AttachProperty<object>(nodeRef.GetReference(), child);
+				}
+			}
+			else if (step.Kind() == PathStepKind.EnumerableProperty)
+			{
+				CollectionCache child2;
+				bool existed2 = this.TryGetOrCreateNextNode(nodeRef, step.DeclaringType(), step.PropertyName(), out child2);
+				this.AddPath(child2, step.Next(), deep, callback);
+				if (!existed2)
+				{
+					this.AttachEnumerable(nodeRef.GetReference(), child2);
+				}
+			}
+			else
+			{
+				throw new InvalidEnumException((Enum)step.Kind(), StringResolver.GetString(-997607261));
+			}
+		}
+		private void AddPath(ColumnMap parent, PropertyPathStep step, bool deep, IStringCallback callback)
+		{
+			if (step == null)
+			{
+				this.AddCallback(parent, callback);
+				return;
+			}
+			if (!deep && step.Next() == null)
+			{
+				this.AddBinding(parent, step.PropertyName(), callback);
+				return;
+			}
+			if (step.Kind() == PathStepKind.Property)
+			{
+				ColumnMap child;
+				bool existed = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child);
+				this.AddPath(child, step.Next(), deep, callback);
+				// If the parent currently points at nothing, the new child is only recorded in the
+				// tree. It is attached later, when the parent is attached.
+				if (existed || parent.GetMapping() == null)
+				{
+					return;
+				}
+				ObjectNodeRef nodeRef = new ObjectNodeRef(parent.GetMapping());
+				this.AddLink(nodeRef, child);
+				this.AttachProperty<object>(parent.GetMapping(), child);
+			}
+			else if (step.Kind() == PathStepKind.EnumerableProperty)
+			{
+				CollectionCache child2;
+				bool existed2 = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child2);
+				this.AddPath(child2, step.Next(), deep, callback);
+				if (!existed2 && parent.GetMapping() != null)
+				{
+					ObjectNodeRef nodeRef2 = new ObjectNodeRef(parent.GetMapping());
+					this.AddLink(nodeRef2, child2);
+					this.AttachEnumerable(parent.GetMapping(), child2);
+				}
+			}
+			else
+			{
+				throw new InvalidEnumException((Enum)step.Kind(), StringResolver.GetString(-997607261));
+			}
+		}
+		private void AddPath(CollectionCache parent, PropertyPathStep step, bool deep, IStringCallback callback)
+		{
+			if (step == null)
+			{
+				this.AddCallback(parent, callback);
+				return;
+			}
+			if (!deep && step.Next() == null)
+			{
+				this.AddBinding(parent, step.PropertyName(), callback);
+				return;
+			}
+			if (step.Kind() == PathStepKind.Property)
+			{
+				ColumnMap child;
+				bool existed = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child);
+				this.AddPath(child, step.Next(), deep, callback);
+				// Under a collection, the new child is cloned into each current item entry rather
+				// than attached once. The template itself stays unattached and serves for items
+				// added later.
+				if (!existed && parent.GetMapping() != null)
+				{
+					this.AttachPropertyToEntries(parent, child);
+				}
+			}
+			else if (step.Kind() == PathStepKind.EnumerableProperty)
+			{
+				CollectionCache child2;
+				bool existed2 = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child2);
+				this.AddPath(child2, step.Next(), deep, callback);
+				if (!existed2 && parent.GetMapping() != null)
+				{
+					this.AttachEnumerableToEntries(parent, child2);
+				}
+			}
+			else
+			{
+				throw new InvalidEnumException((Enum)step.Kind(), StringResolver.GetString(-997607261));
+			}
+		}
+		/// <summary>
+		/// Deep watches fire when anything at or below the end of the path changes. Shallow watches
+		/// fire only when the final property itself is reported as changed.
+		/// </summary>
+		public void WatchDeep<T, SrcT>(T source, Expression<Func<T, SrcT>> expr, Action action)
+		{
+			CompletionNotifier callback = new CompletionNotifier(action);
+			this.Watch<T, SrcT>(source, expr, true, callback);
+		}
+		public void WatchDeep<T, SrcT>(T source, Expression<Func<T, SrcT>> expr, Func<bool> condition, Action action)
+		{
+			ConditionalAction2 callback = new ConditionalAction2(condition, action);
+			this.Watch<T, SrcT>(source, expr, true, callback);
+		}
+		public void WatchDeep<T, SrcT, DestT>(T source, Expression<Func<T, SrcT>> expr, Func<bool> condition, Action action, Expression<Func<DestT>> condDest)
+		{
+			string name = ReflectionHelper.GetMemberName<DestT>(condDest);
+			ConditionalRunner callback = new ConditionalRunner(condition, action, name);
+			this.Watch<T, SrcT>(source, expr, true, callback);
+		}
+		public void WatchDeep<T, SrcT, DestT>(T source, Expression<Func<T, SrcT>> expr, Action action, Expression<Func<DestT>> condDest)
+		{
+			string name = ReflectionHelper.GetMemberName<DestT>(condDest);
+			DeferredCallback callback = new DeferredCallback(action, name);
+			this.Watch<T, SrcT>(source, expr, true, callback);
+		}
+		public void WatchDeep<T, SrcT, DestT>(T source, Expression<Func<T, SrcT>> expr, Expression<Func<DestT>> condDest)
+		{
+			StringPublisher callback = new StringPublisher(ReflectionHelper.GetMemberName<DestT>(condDest));
+			this.Watch<T, SrcT>(source, expr, true, callback);
+		}
+		public void WatchDeep<T, SrcT, DestT>(T source, Expression<Func<T, SrcT>> expr, Func<bool> condition, Expression<Func<DestT>> condDest)
+		{
+			string name = ReflectionHelper.GetMemberName<DestT>(condDest);
+			ConditionalAction callback = new ConditionalAction(condition, name);
+			this.Watch<T, SrcT>(source, expr, true, callback);
+		}
+		public void WatchShallow<T, SrcT>(T source, Expression<Func<T, SrcT>> expr, Action action)
+		{
+			CompletionNotifier callback = new CompletionNotifier(action);
+			this.Watch<T, SrcT>(source, expr, false, callback);
+		}
+		public void WatchShallow<T, SrcT>(T source, Expression<Func<T, SrcT>> expr, Func<bool> condition, Action action)
+		{
+			ConditionalAction2 callback = new ConditionalAction2(condition, action);
+			this.Watch<T, SrcT>(source, expr, false, callback);
+		}
+		public void WatchShallow<T, SrcT, DestT>(T source, Expression<Func<T, SrcT>> expr, Func<bool> condition, Action action, Expression<Func<DestT>> condDest)
+		{
+			string name = ReflectionHelper.GetMemberName<DestT>(condDest);
+			ConditionalRunner callback = new ConditionalRunner(condition, action, name);
+			this.Watch<T, SrcT>(source, expr, false, callback);
+		}
+		public void WatchShallow<T, SrcT, DestT>(T source, Expression<Func<T, SrcT>> expr, Action action, Expression<Func<DestT>> condDest)
+		{
+			string name = ReflectionHelper.GetMemberName<DestT>(condDest);
+			DeferredCallback callback = new DeferredCallback(action, name);
+			this.Watch<T, SrcT>(source, expr, false, callback);
+		}
+		public void WatchShallow<T, SrcT, DestT>(T source, Expression<Func<T, SrcT>> expr, Expression<Func<DestT>> condDest)
+		{
+			StringPublisher callback = new StringPublisher(ReflectionHelper.GetMemberName<DestT>(condDest));
+			this.Watch<T, SrcT>(source, expr, false, callback);
+		}
+		public void WatchShallow<T, SrcT, DestT>(T source, Expression<Func<T, SrcT>> expr, Func<bool> condition, Expression<Func<DestT>> condDest)
+		{
+			string name = ReflectionHelper.GetMemberName<DestT>(condDest);
+			ConditionalAction callback = new ConditionalAction(condition, name);
+			this.Watch<T, SrcT>(source, expr, false, callback);
+		}
+	}
+}

@@ -1,0 +1,99 @@
+using PortfolioManager.DatabaseModel;
+using System.Windows.Input;
+
+/// <summary>
+/// Base view model
+/// </summary>
+public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : ICollectionView
+{
+    readonly ViewContext2 gui;
+    readonly LazyDataContext sessionSettings;
+    readonly ICommand showNewFormulaViewCommand, showNewCurrencyViewCommand;
+
+    /// <summary>
+    /// The constructor is private, so only code inside this class can create an instance.
+    /// </summary>
+    private PortfolioViewModelBase(T object2ApplySettings, ViewContext2 gui, LazyDataContext sessionSettings)
+        : base(object2ApplySettings)
+    {
+        this.gui = gui;
+        this.sessionSettings = sessionSettings;
+        this.showNewFormulaViewCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() =>
+        {
+            // The list is read through a new session, but the save runs on Session, the session
+            // held by this view model, so the two can differ.
+            LazyDataContext session = new LazyDataContext(PortfolioManagerState.CurrentUser(), false, false);
+            GetModel().SetFormulaList(PortfolioManagerState, session.GetDividendManager().GetAll());
+            Session.GetDividendManager().Save();
+        });
+
+        this.showNewCurrencyViewCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(showNewCurrencyView);
+    }
+
+    /// <summary>
+    /// Gets the GUI.
+    /// </summary>
+    /// <value>The GUI.</value>
+    public ViewContext2 PortfolioManagerState { get { return gui;  } }
+
+
+   /// <summary>
+   /// Gets the current user session.
+   /// </summary>
+   /// <value>
+   /// The current user session.
+   /// </value>
+    public LazyDataContext Session
+    {
+        get { return sessionSettings; }
+    }
+
+    /// <summary>
+    /// Shows the new formula view command.
+    /// </summary>
+    /// <value>The new formula view command.</value>
+    public ICommand ShowNewFormulaViewCommand
+    {
+        get
+        {
+            return showNewFormulaViewCommand;
+        }
+    }
+
+    /// <summary>
+    /// Shows the new currency view command.
+    /// </summary>
+    /// <value>The new currency view command.</value>
+    public ICommand ShowNewCurrencyViewCommand
+    {
+        get
+        {
+            return showNewCurrencyViewCommand;
+        }
+    }
+
+    /// <summary>
+    /// Follows the same pattern as the formula command: read exchange rates from a new session,
+    /// hand them to the model, then save through the held Session.
+    /// </summary>
+    private void showNewCurrencyView()
+    {
+        LazyDataContext session = new LazyDataContext(PortfolioManagerState.CurrentUser(), false, false);
+        GetModel().SetCurrencyList(session.GetExchangeRateManager().GetAll());
+        Session.GetExchangeRateManager().Save();
+    }
+
+    /// <summary>
+    /// The two createSession overloads differ only by argument types; with a bool in the second
+    /// position the compiler picks the overload that takes two bools.
+    /// </summary>
+    private static LazyDataContext createSession(ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool isCurrencyDifferent)
+    {
+        return new LazyDataContext(gui.CurrentUser(), unitOfWorkProvider, isCurrencyDifferent);
+    }
+    
+    private static LazyDataContext createSession(ViewContext2 gui, bool isCurrencyDifferent, bool convert2CurrentCurrency)
+    {
+        return new LazyDataContext(gui.CurrentUser(), isCurrencyDifferent, convert2CurrentCurrency);
+    }
+}

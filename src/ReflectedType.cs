@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+
+/// <summary>
+/// Exposes a .NET type to the formula engine. Calling it builds an instance, and member lookups use
+/// the type's accessors, then enum names.
+/// </summary>
+internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObjectProvider
+{
+    private readonly Dictionary<string, BindingBase> members = new Dictionary<string, BindingBase>();
+    private Type targetType;
+    private TypeBinder memberProvider;
+
+    private ReflectedType(FormulaEngine engine) : base(engine, null, null, false)
+    {
+    }
+
+    public Type GetTargetType() => this.targetType;
+
+    private void SetTargetType(Type value) => this.targetType = value;
+
+    public TypeBinder GetMemberProvider() => this.memberProvider;
+
+    private void SetMemberProvider(TypeBinder value) => this.memberProvider = value;
+
+    public object GetContext => GetTargetType();
+
+    public static ReflectedType Create(FormulaEngine engine, Type type)
+    {
+        ReflectedType context = new ReflectedType(engine);
+        context.SetTargetType(type);
+        context.SetMemberProvider(engine.pmj(type));
+        context.huf(false);
+        context.huh(engine.pkm().uku());
+        context.hur(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
+        context.hur(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)engine.pkl().tki(), false, false, false);
+        return context;
+    }
+
+    public override FormulaValue Invoke(FormulaValue self, FormulaValue[] args)
+    {
+        return (FormulaValue)this.Resolve(args);
+    }
+
+    public ScriptObject Resolve(FormulaValue[] args)
+    {
+        // A struct needs no declared parameterless constructor, so with no arguments it gets its
+        // default instance from Activator.
+        if (args.Length == 0 && GetTargetType().IsValueType)
+        {
+            object target = Activator.CreateInstance(GetTargetType());
+            return ValueConverter2.hsp(hud(), FormulaValue.lgv(hud(), target));
+        }
+        // Candidates are tried in the order returned. The first one that converts and invokes
+        // without throwing wins.
+        foreach (ExpressionState candidate in GetMemberProvider().GetConstructors2().dto(hud(), args))
+        {
+            object[] invokeArguments = new object[candidate.Arguments.Length];
+            ParameterInfo[] parameters = candidate.Method.mmq;
+            try
+            {
+                for (int i = 0; i < candidate.Arguments.Length; i++)
+                {
+                    Type parameterType = parameters[i].ParameterType;
+                    // FormulaValue parameters take the argument as is. Other types are converted
+                    // with the invariant culture, so results don't depend on the user's locale.
+                    if (parameterType == typeof(FormulaValue))
+                    {
+                        invokeArguments[i] = candidate.Arguments[i];
+                    }
+                    else
+                    {
+                        IFormatConverter typeConverter = hud().pkg();
+                        invokeArguments[i] = typeConverter.ConvertValue(candidate.Arguments[i].lgw(), parameterType, CultureInfo.InvariantCulture);
+                    }
+                }
+                object created = candidate.Method.mmp.qew(hud(), null, invokeArguments.ToArray());
+                return ValueConverter2.hsp(hud(), FormulaValue.lgv(hud(), created));
+            }
+            catch
+            {
+                // Any conversion or constructor failure moves on to the next candidate. The
+                // exception is discarded.
+                continue;
+            }
+        }
+        // Reached when there are no candidates or every one threw.
+        throw new ValidationFailedException(hud().pla(), "cannot find candidates for calling member function");
+    }
+
+    public override bool TrySetMemberValue(string name, BindingBase binding, bool strict)
+    {
+        // Members can't be set or deleted. In strict mode that throws; otherwise it reports false.
+        if (strict)
+        {
+            throw new ValidationFailedException(hud().pla(), StringResolver.GetString(-997458231));
+        }
+        return false;
+    }
+
+    public override bool TryDeleteMember(string name, bool strict)
+    {
+        if (strict)
+        {
+            throw new ValidationFailedException(hud().pla(), StringResolver.GetString(-997458280));
+        }
+        return false;
+    }
+
+    public override void SetMemberValue(string name, FormulaValue value, bool strict)
+    {
+        if (this.__n18212bff200f02b60fa7ed2e(name))
+        {
+            GetMember(name).Value = value;
+            return;
+        }
+        if (strict)
+        {
+            throw new ValidationFailedException(hud().pla());
+        }
+    }
+
+    public override BindingBase GetMember(string name)
+    {
+        BindingBase binding;
+        if (GetMemberProvider().TryGetAccessor(hud(), name, out binding))
+        {
+            IDataSink sink = binding as IDataSink;
+            if (sink != null)
+            {
+                // The target handed to the accessor is the Type itself, not an instance.
+                sink.SetTarget(GetContext);
+            }
+            return binding;
+        }
+        if (this.members.TryGetValue(name, out binding))
+        {
+            return binding;
+        }
+        if (GetTargetType().IsEnum)
+        {
+            Array values = Enum.GetValues(GetTargetType());
+            Array names = Enum.GetNames(GetTargetType());
+            for (int i = 0; i < values.Length; i++)
+            {
+                // Enum names match case-sensitively.
+                if (((string) names.GetValue(i)) == name)
+                {
+                    // Unboxing to int requires the enum's underlying type to be int.
+                    binding = new BindingBase((FormulaValue)(int)values.GetValue(i), false, false, false);
+                    return AddMember(name, binding);
+                }
+            }
+        }
+        // Unknown names return this binding rather than throwing.
+        return BindingBase.ftr;
+    }
+
+    public override bool HasMember(string name)
+    {
+        // Enum names join the member cache only after GetMember has resolved them once.
+        if (GetMemberProvider().HasAccessor(name) || this.members.ContainsKey(name))
+        {
+            return true;
+        }
+        return base.HasMember(name);
+    }
+
+    private BindingBase AddMember(string name, BindingBase binding)
+    {
+        // Dictionary.Add throws on a duplicate name. GetMember calls this only after the cache
+        // lookup missed.
+        this.members.Add(name, binding);
+        return binding;
+    }
+
+    public override string Name => StringResolver.GetString(-997458313);
+}

@@ -1,0 +1,60 @@
+internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
+{
+    private readonly IPositionSource positionSource;
+    private readonly ScriptObject resultObject;
+
+    public ScriptObject GetResultObject() => resultObject;
+
+    public override FormulaValue Invoke(FormulaValue target, FormulaValue[] arguments)
+    {
+        FormulaValue resultType;
+        // The scope is disposed on every path, including the early return and the rethrow.
+        using (new ThreadBoundScope(IsAggregate(), true))
+        {
+            // While a bound scope is active the target is used as given. Otherwise a default
+            // target is replaced by the engine's object, and an unconverted target is converted
+            // first.
+            if (ThreadBoundScope.IsActive())
+                resultType = target;
+            else if (target == Defaults2.DefaultKind || target == Defaults3.DefaultSeverity)
+                resultType = (FormulaValue)(ScriptObject)hud().pkk();
+            else if (!target.lfz())
+                resultType = (FormulaValue)ValueConverter2.hsp(hud(), target);
+            else
+                resultType = target;
+            ProviderChain chain = ProviderChain.CreateRoot(hud(), Category());
+            string name = positionSource.Document != null ? positionSource.Document.label : StringResolver.GetString(-997469293);
+            // Every call set up here is torn down in the finally block, whatever the outcome.
+            hud().plh(chain, chain, resultType, name);
+            try
+            {
+                hud().pmi((bov)1, positionSource.GetItems(), positionSource.__n13f3025bbaad31c20d160e50(), this, arguments);
+                ex outcome = hud().pmb(positionSource.__n761c18d269d2bc3eda94ccec());
+                // Outcome 4 becomes a validation exception, 5 rethrows the captured exception, and
+                // 3 returns a value. Any other outcome falls through to the default kind.
+                if (outcome.ece() == (bds)4)
+                    throw new ValidationFailedException(outcome.eci(), outcome.ecg());
+                else if (outcome.ece() == (bds)5)
+                    outcome.ech().Throw();
+                else if (outcome.ece() == (bds)3)
+                    return outcome.eci();
+            }
+            finally
+            {
+                hud().pli();
+            }
+            return Defaults2.DefaultKind;
+        }
+    }
+
+    public ScriptObject Resolve(FormulaValue[] arguments)
+    {
+        ScriptObject session = __n19486bcce410bb5255cef56f(StringResolver.GetString(-997472913)).lgk<ScriptObject>();
+        ScriptObject target = new ScriptObject(hud());
+        target.huf(true);
+        target.huh(session ?? hud().pkl().tki());
+        ScriptObject result = Invoke((FormulaValue)target, arguments).lgk<ScriptObject>();
+        // When the call yields no object, the target built here is returned.
+        return result ?? target;
+    }
+}

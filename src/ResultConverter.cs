@@ -1,0 +1,8 @@
+/// <summary>
+/// Ignores its target and arguments and always yields the default value.
+/// </summary>
+internal sealed class ResultConverter : ArgumentFunction {
+	public override FormulaValue Invoke(FormulaValue target, FormulaValue[] arguments) {
+		return Defaults2.DefaultKind;
+	}
+}

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// Each entry uses IsClosed as "writable" and IsShort as "removable"; Ticker holds the value.
+/// </summary>
+internal sealed class SettingsStore : SettingsStoreBase {
+    private readonly IDictionary<string, TaxLot> entries = new Dictionary<string, TaxLot>();
+
+    public SettingsStore(FormulaEngine aModel) : base(aModel) { }
+
+    public override bool ContainsKey(string aKey) {
+        return entries.ContainsKey(aKey);
+    }
+
+    /// <summary>
+    /// Despite its name, this adds a new writable entry holding the default value; Add throws if
+    /// the key already exists.
+    /// </summary>
+    public override void SetBool(string aKey, bool aRemovable = false) {
+        TaxLot entry = new TaxLot();
+        entry.Ticker = Defaults2.DefaultKind;
+        entry.IsShort = aRemovable;
+        entry.IsClosed = true;
+        entries.Add(aKey, entry);
+    }
+
+    /// <summary>
+    /// Writes to an entry that is not writable are ignored unless aThrowIfReadOnly is set.
+    /// </summary>
+    public override void SetObject(string aKey, FormulaValue aValue, bool aThrowIfReadOnly) {
+        // The indexer throws KeyNotFoundException for an unknown key, here and in GetObject and
+        // UpdateValue.
+        TaxLot entry = entries[aKey];
+        if (entry.IsClosed) {
+            entry.Ticker = aValue;
+            return;
+        }
+        if (aThrowIfReadOnly)
+            throw new ValidationFailedException(GetEngine().GetAssignLocation(), StringResolver.GetString(-997459254));
+    }
+
+    public override FormulaValue GetObject(string aKey, bool aThrowIfUnset) {
+        TaxLot entry = entries[aKey];
+        // Only a non-writable entry still at the default counts as unset; a writable entry returns
+        // its value even if it is the default.
+        if (!entry.IsClosed && entry.Ticker == Defaults2.DefaultKind) {
+            if (aThrowIfUnset)
+                throw new ValidationFailedException(GetEngine().GetReadLocation(), StringResolver.GetString(-997459312));
+            return Defaults2.DefaultKind;
+        }
+        return entry.Ticker;
+    }
+
+    public override bool RemoveKey(string aKey) {
+        TaxLot entry;
+        // A missing key reports success, as if already removed.
+        if (!entries.TryGetValue(aKey, out entry))
+            return true;
+        if (!entry.IsShort)
+            return false;
+        entries.Remove(aKey);
+        return true;
+    }
+
+    public override FormulaValue GetRootObject() {
+        return Defaults2.DefaultKind;
+    }
+
+    /// <summary>
+    /// Adds a read-only, non-removable entry with no value; UpdateValue is the only way to give it
+    /// one.
+    /// </summary>
+    public void AddUnsetEntry(string aKey) {
+        TaxLot entry = new TaxLot();
+        entry.Ticker = Defaults2.DefaultKind;
+        entry.IsClosed = false;
+        entry.IsShort = false;
+        entries.Add(aKey, entry);
+    }
+
+    public void UpdateValue(string aKey, FormulaValue aValue) {
+        entries[aKey].Ticker = aValue;
+    }
+
+    public override string[] GetKeys() {
+        return entries.Keys.ToArray();
+    }
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// An abstract key-value store. The create flag of GetObject and the overwrite flag of SetObject
+/// control whether missing keys are added and existing keys replaced.
+/// </summary>
+internal abstract class SettingsStoreBase : ScriptObject {
+	public abstract bool ContainsKey(string key);
+
+	public abstract void SetBool(string key, bool value);
+
+	public abstract void SetObject(string key, FormulaValue value, bool overwrite);
+
+	public abstract FormulaValue GetObject(string key, bool create);
+
+	public abstract bool RemoveKey(string key);
+
+	public abstract FormulaValue GetRootObject();
+
+	public abstract string[] GetKeys();
+}

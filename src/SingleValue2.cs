@@ -1,0 +1,95 @@
+using System;
+
+internal sealed class SingleValue2 : ValueNode
+{
+    private float _value;
+
+    public float GetValue11()
+    {
+        return _value;
+    }
+
+    public void SetValue(float value)
+    {
+        _value = value;
+    }
+
+    public override object GetValue()
+    {
+        return GetValue11();
+    }
+
+    public override void SetValue(object value)
+    {
+        SetValue(Convert.ToSingle(value));
+    }
+
+    public override ValueNode Clone()
+    {
+        var copy = new SingleValue2();
+        copy.SetValue(_value);
+        copy.SetValueType(GetValueType());
+        return copy;
+    }
+
+    public override int GetKind()
+    {
+        // Kind 8 marks a float node; CopyFrom matches on these kind codes, so this value must stay
+        // unique.
+        return 8;
+    }
+
+    /// <summary>
+    /// Takes the source's value type as well, then converts its value to float by its kind; an
+    /// unknown kind throws ArgumentOutOfRangeException.
+    /// </summary>
+    public override ValueNode CopyFrom(ValueNode source)
+    {
+        SetValueType(source.GetValueType());
+        switch (source.GetKind())
+        {
+            case 8:
+                SetValue(((SingleValue2)source).GetValue11());
+                break;
+            case 7:
+                SetValue(((ByteValue)source).GetByte());
+                break;
+            case 20:
+                SetValue(((Int16Value)source).GetShort());
+                break;
+            case 21:
+                SetValue(((IntegerValue)source).GetValue9());
+                break;
+            case 6:
+                SetValue(((Int64Value)source).GetValue5());
+                break;
+            case 17:
+                SetValue(((CharValue)source).GetChar());
+                break;
+            case 18:
+                SetValue(((UShortValue)source).GetValue2());
+                break;
+            case 22:
+                // Large integer and double sources lose precision when stored as float.
+                SetValue((float)((UnsignedIntegerValue)source).GetValue12());
+                break;
+            case 5:
+                SetValue((float)((UnsignedLongValue)source).GetValue10());
+                break;
+            case 2:
+                SetValue((float)((DoubleValueNode)source).GetValue6());
+                break;
+            case 12:
+                // Convert.ToSingle turns the enum into its underlying numeric value.
+                SetValue(Convert.ToSingle(((EnumHolder)source).GetEnum()));
+                break;
+            case 16:
+                SetValue((float)((ArraySource)source).GetNumericValue());
+                break;
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+
+        return this;
+    }
+}

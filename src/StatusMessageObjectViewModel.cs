@@ -1,0 +1,140 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+using FluentValidation;
+using PortfolioManager.Core;
+using PortfolioManager.DatabaseModel;
+using Views;
+
+public sealed partial class StatusMessageService : DataSourceBase
+{
+    /// <summary>
+    /// Built lazily on first access, so no query runs until the messages are first read or changed.
+    /// </summary>
+    private readonly DeferredValue<IObjectRepository<StatusMessageObject>> editableViewModel;
+
+    public StatusMessageService(IUnitOfWorkProvider unitOfWorkProvider, bool isCancelable, UserObject userObject) : base(unitOfWorkProvider, isCancelable)
+    {
+        editableViewModel = CreateObservable(unitOfWorkProvider, userObject);
+        RegisterWeakListener(ReloadNotification.ReloadStatusMessages);
+    }
+    
+    private static ModelObjectFactory<StatusMessageObject> CreateGetNewObject(UserObject userObject)
+    {
+        return new ModelObjectFactory<StatusMessageObject>((uow, pk) => new StatusMessageObject(uow)
+        {
+            UserObject = GetModelObject(uow, userObject)
+        });
+    }
+
+    /// <summary>
+    /// Runs once, on first access: queries this user's messages, makes new objects belong to the
+    /// user, and sorts them descending so the newest come first.
+    /// </summary>
+    private DeferredValue<IObjectRepository<StatusMessageObject>> CreateObservable(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
+    {
+        return new DeferredValue<IObjectRepository<StatusMessageObject>>(() =>
+            {
+                Func<UnitOfWork, CriteriaOperator> critaria = uow => CreateStatusMessageCriteria(uow, userObject);
+                var result = unitOfWorkProvider.GetObjectsByCriteria<StatusMessageObject>(critaria);
+                // Without this mapping, objects created through the repository would not be tied
+                // to the user whose messages are loaded.
+                result.AddMapping(typeof(StatusMessageObject), CreateGetNewObject(userObject));
+                result.ApplySort(StringResolver.GetString(-997515693), ListSortDirection.Descending);
+                BindRefresh(result, new ReloadNotification[1]);
+                return result;
+            }
+        );
+    }
+
+    private IObjectRepository<StatusMessageObject> GetEditableObservable()
+    {
+        return editableViewModel.Value;
+    }
+
+    public SortableBindingList<StatusMessageObject> StatusMessageObjects => GetEditableObservable().DatabaseModelObjectCollection;
+
+    public void MarkAllForDeletion()
+    {
+        foreach (var progress in GetEditableObservable().DatabaseModelObjectCollection)
+        {
+            if(progress.IsMarkedForDeletion)
+                continue;
+            progress.IsMarkedForDeletion = true;
+        }
+    }
+
+    public void UnmarkAllForDeletion()
+    {
+        foreach (var statusMessageObject in GetEditableObservable().DatabaseModelObjectCollection)
+        {
+            if (!statusMessageObject.IsMarkedForDeletion)
+                continue;
+            statusMessageObject.IsMarkedForDeletion = false;
+        }
+    }
+    
+    public void DeleteMarkedStatusMessages()
+    {
+        // Takes the marked items before handing them on; after the reload the collection reflects
+        // the database again.
+        var items= GetEditableObservable().DatabaseModelObjectCollection.Where(a => a.IsMarkedForDeletion).AsReusable();           
+        GetEditableObservable().AddItem(items);
+        // Reloads the provider so the shown list is rebuilt from the database once marked items
+        // are handed on.
+        GetEditableObservable().GetUnitOfWorkProvider().Reload();
+    }
+
+    public void CreateStatusMessage(bool isPublic, MessageType messageType, string message)
+    {
+        CreateStatusMessage(isPublic, messageType, message, string.Empty);
+    }
+
+    public void CreateStatusMessage(bool isPublic, MessageType messageType, string message, string data)
+    {
+        var obj = GetEditableObservable().CreateObject<StatusMessageObject>(new object[0]);
+        obj.IsPublic = isPublic;
+        obj.MessageType = messageType;
+        obj.Message = message;
+        obj.Data = data;
+    }
+
+    public override void OnRelevantChange()
+    {
+        // Checks HasValue first so a change notification never forces the lazy query to run just
+        // to clear a filter.
+        if(editableViewModel.HasValue())
+            GetEditableObservable().ClearFilter();
+        RaiseChanged(this, EventArgs.Empty);
+    }
+}
+
+public sealed class CurrencyConversionMapValidator : FluentValidation.AbstractValidator<CurrencyConversionMapObject>
+{       
+    public CurrencyConversionMapValidator()
+    {
+        base.RuleSet(StringResolver.GetString(-997508982), () =>
+            {
+                RuleFor(x => x.SourceCurrencyObject).NotNull().WithName("SourceCurrencyObject");
+                // NotEqual makes a mapping from a currency to itself fail, so source and target
+                // must differ.
+                RuleFor(x => x.TargetCurrencyObject).NotNull().NotEqual(y => y.SourceCurrencyObject).WithName("TargetCurrencyObject");
+                           
+                RuleFor(x => x.CurrencyConversionFormulaObject).NotNull().WithName("CurrencyConversionFormulaObject");
+                // A null formula fails here as well as in the NotNull rule above, so a missing
+                // formula yields both errors.
+                RuleFor(a => a.CurrencyConversionFormulaObject).Must(a =>
+                {
+                    if (a == null)
+                        return false;
+                    // The formula's base domain entry must match the catalog's secondary entry.
+                    var be = DomainCatalog.GetInstance().GetSecondaryEntry();
+                    return DomainCatalog.IsSameDomain(be, a.BaseDomainEntry);
+                }).WithMessage("CurrencyConversionFormulaObject");
+                RuleFor(x => x.CurrencyPairTickerObject).NotNull().WithName("CurrencyPairTickerObject");
+            }
+        );
+    }
+}

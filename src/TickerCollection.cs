@@ -1,0 +1,136 @@
+using System;
+
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+
+using PortfolioManager.DatabaseModel;
+
+using Views;
+
+
+/// <summary>
+/// T0 is the concrete ticker type held; T1 is the base type the repository is typed by.
+/// </summary>
+public sealed class TickerCollection<T0, T1> : DataSourceBase
+    where T0 : T1
+    where T1 : TickerBaseObject
+{
+    private readonly DeferredValue<IObjectRepository<T1>> _ViewModelCollection;
+
+    private readonly Func<UnitOfWork, T0> _selector;
+
+    /// <summary>
+    /// Initializes a new instance of the TickerCollection class.
+    /// </summary>
+    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool isInManipulatorMode, Func<UnitOfWork, T0> selector)
+        : base(unitOfWork, isInManipulatorMode)
+    {
+        _selector = selector;
+        // The repository is built lazily on first access to GetTickers, not in the constructor.
+        _ViewModelCollection = CreateViewModelCollection(unitOfWork);
+        RegisterWeakListener(ActionOnModifiableCollection.ReloadTickers);
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the TickerCollection class limited to the tickers of a market.
+    /// </summary>
+    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool isInManipulatorMode, MarketObject market, Func<UnitOfWork, T0> selector)
+        : base(unitOfWork, isInManipulatorMode)
+    {
+        _selector = selector;
+        _ViewModelCollection = CreateTickerByMarketViewModelCollection(unitOfWork, market);
+        RegisterWeakListener(ActionOnModifiableCollection.ReloadTickers);
+    }
+
+    private DeferredValue<IObjectRepository<T1>> CreateViewModelCollection(IUnitOfWorkProvider unitOfWork)
+    {
+        return new DeferredValue<IObjectRepository<T1>>(() =>
+        {
+            // Deleted tickers are excluded and only instances of T0 are loaded, even though the
+            // query runs over T1.
+            Func<UnitOfWork, CriteriaOperator> selector = uow => (new XPQuery<T1>((Session) uow)).TransformExpression(currency => currency.MarkedForDeletion == false && currency is T0);
+            IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(selector);
+            result.AddMapping(typeof(T0), new ModelObjectFactory<T1>(OnCreateViewModel));
+            result.AddItemAddedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerAdded));
+            BindRefresh(result, new[] { ActionOnModifiableCollection.ReloadTickers });
+            return result;
+        });
+    }
+
+    private DeferredValue<IObjectRepository<T1>> CreateTickerByMarketViewModelCollection(IUnitOfWorkProvider unitOfWork, MarketObject market)
+    {
+        return new DeferredValue<IObjectRepository<T1>>(() =>
+        {
+            Func<UnitOfWork, CriteriaOperator> selector = uow =>
+                new XPQuery<T1>((Session) uow).TransformExpression(currency =>
+                    currency.MarkedForDeletion == false && currency.MarketObject == market && currency is T0);
+
+            IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(selector);
+            // New tickers created through this collection are assigned the market, reloaded in the
+            // unit of work in which the ticker is created.
+            result.AddMapping(typeof(T0), new ModelObjectFactory<T1>((uow, arguments) => { var tbo = (TickerBaseObject) (object) _selector(uow);
+                                                   tbo.MarketObject = GetModelObject<MarketObject>(uow, market);
+                                                   return (T1) (object) tbo; }));
+            result.AddItemAddedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerAdded));
+            BindRefresh(result, new[] { ActionOnModifiableCollection.ReloadTickers });
+            return result;
+        });
+    }
+
+    private static void OnTickerAdded(Object sender, ValueEventArgs<T1> e)
+    {
+        // Each ticker added to the repository is published so other views can react.
+        EventHelper.Publish((TickerBaseObject) e.GetValue());
+    }
+
+    public IObjectRepository<T1> GetTickers()
+    {
+        return this._ViewModelCollection.Value;
+    }
+
+    public IModelHolder<T1> CreateView()
+    {
+        return GetContext2().GetObjectSet<T1>(GetTickers());
+    }
+
+    public IObjectCollection<T1, T1> LookupTicker(T1 viewModel)
+    {
+        return GetContext2().GetChildCollection<T1, T1>(GetTickers(), viewModel);
+    }
+
+    public IModelCollection<T1, T1> GetTickerEntry(T1 viewModel)
+    {
+        return GetContext2().GetCreateEntityOperation<T1, T1>(GetTickers(), viewModel);
+    }
+
+    /// <summary>
+    /// Marks all selected tickers for deletion and clears their selection.
+    /// </summary>
+    public void MarkSelectedForDeletion()
+    {
+        // Selection is cleared as well, so a repeated call does nothing more to the same items.
+        foreach (T1 item in GetTickers().DatabaseModelObjectCollection)
+        {
+            if (item.IsSelected == false) continue;
+            item.IsSelected = false;
+            item.MarkedForDeletion = true;
+        }
+    }
+
+    public override void OnRelevantChange()
+    {
+        // Checking HasValue avoids building the repository just to clear a filter that cannot
+        // exist yet.
+        if (_ViewModelCollection.HasValue() == true)
+        {
+            GetTickers().ClearFilter();
+        }
+        // Listeners are notified even when the repository was never built.
+        RaiseChanged(this, System.EventArgs.Empty);
+    }
+
+    private T1 OnCreateViewModel(UnitOfWork unitOfWork, Object[] selector)
+    {
+        return (T1) (object) _selector(unitOfWork);
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+using Views;
+
+/// <summary>
+/// Data source for one user's trade group unions, with open and closed views over a single lazily
+/// loaded repository.
+/// </summary>
+public sealed class TradeGroupUnionCatalog : DataSourceBase
+{
+    readonly DeferredValue<FilteredView<TradeGroupUnionObject>> _active2TradeGroupUnionObjectsLazy;
+    readonly DeferredValue<FilteredView<TradeGroupUnionObject>> _inactive2TradeGroupUnionObjectsLazy;
+    readonly DeferredValue<IObjectRepository<TradeGroupUnionObject>> _original2TradeGroupUnionObjectsLazy;
+
+    public TradeGroupUnionCatalog(IUnitOfWorkProvider unitOfWorkProvider, bool internalConnection, UserObject userObject) : base(unitOfWorkProvider, internalConnection)
+    {
+        // The repository must be created before the views, because both view factories read it
+        // through GetAllUnions when first evaluated.
+        _original2TradeGroupUnionObjectsLazy = _getOriginal2TradeGroupUnionObjects(unitOfWorkProvider, userObject);
+        _active2TradeGroupUnionObjectsLazy = _getActive2TradeGroupUnionLazy();
+        _inactive2TradeGroupUnionObjectsLazy = _getInactive2TradeGroupUnionLazy();
+        // Weak registration, so this catalog does not stay alive merely because it listens for the
+        // reload signal.
+        RegisterWeakListener(ETransferObject.ReloadTradeGroupUnions);
+    }
+
+    /// <summary>
+    /// New unions are linked to the owning user, resolved inside the unit of work that creates
+    /// them.
+    /// </summary>
+    static ModelObjectFactory<TradeGroupUnionObject> _createTradeGroupUnionFactory(UserObject userObject)
+    {
+        return new ModelObjectFactory<TradeGroupUnionObject>((unitOfWork, objects) =>
+        new TradeGroupUnionObject(unitOfWork)
+        {
+            UserObject = GetModelObject<UserObject>(unitOfWork, userObject)
+        });
+    }
+
+    DeferredValue<IObjectRepository<TradeGroupUnionObject>> _getOriginal2TradeGroupUnionObjects(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
+    {
+        return new DeferredValue<IObjectRepository<TradeGroupUnionObject>>(() =>
+        {
+            // A null criteria applies no server-side filter, so the repository loads every union
+            // it can reach.
+            Func<UnitOfWork, CriteriaOperator> criteriaOperatorFunc = unitOfWork => null;
+
+            var tradeGroupUnionObjects = unitOfWorkProvider.GetObjectsByCriteria<TradeGroupUnionObject>(criteriaOperatorFunc);
+            tradeGroupUnionObjects.AddMapping(typeof(TradeGroupUnionObject), _createTradeGroupUnionFactory(userObject));
+            // Binding refresh to ReloadTradeGroupUnions lets the repository reload itself when
+            // that signal is raised.
+            BindRefresh(tradeGroupUnionObjects, new[] { ETransferObject.ReloadTradeGroupUnions });
+
+            return tradeGroupUnionObjects;
+        });
+    }
+
+    /// <summary>
+    /// Reading either view forces the shared repository to load first.
+    /// </summary>
+    public SortableBindingList<TradeGroupUnionObject> ActiveTradeGroupUnionObjects => _active2TradeGroupUnionObjectsLazy.Value.GetFiltered();
+
+    public SortableBindingList<TradeGroupUnionObject> InactiveTradeGroupUnionObjects => _inactive2TradeGroupUnionObjectsLazy.Value.GetFiltered();
+
+    public IObjectRepository<TradeGroupUnionObject> GetAllUnions()
+    {
+        return _original2TradeGroupUnionObjectsLazy.Value;
+    }
+
+    DeferredValue<FilteredView<TradeGroupUnionObject>> _getActive2TradeGroupUnionLazy()
+    {
+        return new DeferredValue<FilteredView<TradeGroupUnionObject>>(() =>
+        {
+            // Only Open unions pass this view; unions in any other status appear in neither view
+            // unless they are Closed.
+            return new FilteredView<TradeGroupUnionObject>(tradeGroupUnion => tradeGroupUnion.Status == TradeGroupUnionStatusType.Open, GetAllUnions().DatabaseModelObjectCollection);
+        });
+    }
+    
+    DeferredValue<FilteredView<TradeGroupUnionObject>> _getInactive2TradeGroupUnionLazy()
+    {
+        return new DeferredValue<FilteredView<TradeGroupUnionObject>>(() =>
+        {
+            return new FilteredView<TradeGroupUnionObject>(tradeGroupUnion => tradeGroupUnion.Status == TradeGroupUnionStatusType.Closed, GetAllUnions().DatabaseModelObjectCollection);
+        });
+    }
+
+    public IModelHolder<TradeGroupUnionObject> GetUnionSource()
+    {
+        var unitOfWorkProvider = GetContext2();
+
+        return unitOfWorkProvider.GetObjectSet(GetAllUnions());
+    }
+
+    public IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> GetUnionProjection(TradeGroupUnionObject tradeGroupUnionObject)
+    {
+        var unitOfWorkProvider = GetContext2();
+
+        return unitOfWorkProvider.PersistUnitOfWorkTransaction(GetAllUnions(), tradeGroupUnionObject);
+    }
+
+    public IObjectCollection<TradeGroupUnionObject, TradeGroupUnionObject> GetUnionLookup(TradeGroupUnionObject tradeGroupUnionObject)
+    {
+        var unitOfWorkProvider = GetContext2();
+
+        return unitOfWorkProvider.GetChildCollection(GetAllUnions(), tradeGroupUnionObject);
+    }
+
+    public static ChangeLogWriter<TradeGroupUnionObject> CreateUnionRequest(UserObject userObject, IObjectEvents<TradeGroupUnionObject> viewable)
+    {
+        return new ChangeLogWriter<TradeGroupUnionObject>(userObject, false, "TradeGroupUnion already exists", viewable);
+    }
+
+    /// <summary>
+    /// Returns every union of the given owner with exactly this name, oldest first, so duplicates
+    /// are still listed.
+    /// </summary>
+    public static IEnumerable<TradeGroupUnionObject> QueryUnionsByOwnerAndName(UnitOfWork unitOfWork, bool internalConnection, ModelKey<UserObject> userObject, string name)
+    {
+        return new XPQuery<TradeGroupUnionObject>(unitOfWork, internalConnection)
+               .Where(tradeGroupUnion => tradeGroupUnion.UserObject.Oid == userObject.Oid && tradeGroupUnion.Name == name)
+               .OrderBy(tradeGroupUnion => tradeGroupUnion.CreatedAt);
+    }
+
+    /// <summary>
+    /// When duplicates exist, the earliest created one is returned; false with a null out value
+    /// when none match.
+    /// </summary>
+    public static bool TryGetUnionByOwnerAndName(UnitOfWork unitOfWork, bool internalConnection, ModelKey<UserObject> userObject, string name, out TradeGroupUnionObject tradeUnionObject)
+    {
+        var tradeGroupUnionObjects = QueryUnionsByOwnerAndName(unitOfWork, internalConnection, userObject, name);
+
+        tradeUnionObject = tradeGroupUnionObjects.FirstOrDefault();
+
+        return tradeUnionObject != null;
+    }
+
+    public override void OnRelevantChange()
+    {
+        // The check avoids loading the repository just to clear its filter when nothing has read
+        // it yet.
+        if (_original2TradeGroupUnionObjectsLazy.HasValue())
+            GetAllUnions().ClearFilter();
+
+        // Listeners are notified even when nothing was loaded.
+        RaiseChanged(this, EventArgs.Empty);
+    }
+}

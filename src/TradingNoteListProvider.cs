@@ -1,0 +1,238 @@
+using System;
+using System.ComponentModel;
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.DatabaseModel.TradingNote;
+using Views;
+
+public sealed partial class TradingNoteListProvider : DataSourceBase
+{
+    /// <summary>
+    /// Set once in each constructor; each constructor chooses the owner the notes are filtered by.
+    /// </summary>
+    private readonly DeferredValue<IObjectRepository<TradingNoteObject>>
+        _tradingNoteSessionBridge;
+
+    /// <summary>
+    /// Reading this property triggers the deferred query on first use.
+    /// </summary>
+    public IObjectRepository<TradingNoteObject>
+        TradingNotesSession => _tradingNoteSessionBridge.Value;
+
+    public TradingNoteListProvider(IUnitOfWorkProvider session, bool initXpo,
+        UserObject userObject
+    ) : base(session, initXpo)
+    {
+        _tradingNoteSessionBridge =
+            InitXpoLazySessionTradingNotes(session, userObject);
+        // Registers for the same trigger the repository reloads on, so OnRelevantChange runs when
+        // notes change.
+        RegisterWeakListener(RefreshTrigger.ReloadTradingNotes);
+    }
+
+
+    public TradingNoteListProvider(IUnitOfWorkProvider session, bool initXpo,
+        OpenTradeBaseObject openTradeBaseObject
+    ) : base(session, initXpo)
+    {
+        _tradingNoteSessionBridge =
+            InitXpoLazySessionTradingNotes(
+                session, openTradeBaseObject);
+        RegisterWeakListener(RefreshTrigger.ReloadTradingNotes);
+    }
+
+    public TradingNoteListProvider(IUnitOfWorkProvider session, bool initXpo,
+        CloseTradeBaseObject closeTradeBaseObject
+    ) : base(session, initXpo)
+    {
+        _tradingNoteSessionBridge =
+            InitXpoLazySessionTradingNotes(
+                session, closeTradeBaseObject);
+        RegisterWeakListener(RefreshTrigger.ReloadTradingNotes);
+    }
+
+    private DeferredValue<IObjectRepository<TradingNoteObject>>
+        InitXpoLazySessionTradingNotes(
+            IUnitOfWorkProvider session, UserObject userObject)
+    {
+        // Deferred so the database query runs on first access to TradingNotesSession, not when the
+        // provider is constructed.
+        return new DeferredValue<IObjectRepository<TradingNoteObject>>(() =>
+        {
+            var sessionLinqBridge =
+                session.GetObjectsByCriteria<TradingNoteObject>(
+                    work => IsAddedByUser(work, userObject));
+
+            // The mapping makes rows added through the list come from the factory below, so a new
+            // note is linked to this user and not left without an owner.
+            sessionLinqBridge.AddMapping(typeof(TradingNoteObject),
+                CreateInlineObjectCreateNewFilter(userObject));
+            // Sorting by Oid descending shows the newest notes first, assuming Oid grows with each
+            // insert.
+            sessionLinqBridge.ApplySort(
+                nameof(TradingNoteObject.Oid),
+                ListSortDirection.Descending
+            );
+            // Reloading on ReloadTradingNotes keeps this list in step with notes changed
+            // elsewhere.
+            BindRefresh(sessionLinqBridge,
+                new[] { RefreshTrigger.ReloadTradingNotes }
+            );
+            return sessionLinqBridge;
+        });
+    }
+
+    private static ModelObjectFactory<TradingNoteObject> CreateInlineObjectCreateNewFilter(
+        UserObject userObject)
+    {
+        return new ModelObjectFactory<TradingNoteObject>(
+            delegate(UnitOfWork work, object[] objects)
+            {
+                var tradingNoteObject = new TradingNoteObject(work);
+                // The user is fetched again in the new note's unit of work, because objects from
+                // another session cannot be assigned across units of work.
+                tradingNoteObject.UserObject =
+                    GetModelObject<UserObject>(work, userObject);
+                // Notes created from the account list belong to no trade, so the owner type is
+                // None.
+                tradingNoteObject.TradingNoteOwnerType =
+                    TradingNoteOwnerType.None;
+                return tradingNoteObject;
+            });
+    }
+
+    private DeferredValue<IObjectRepository<TradingNoteObject>>
+        InitXpoLazySessionTradingNotes(IUnitOfWorkProvider session,
+            CloseTradeBaseObject closeTradeBaseObject)
+    {
+        return new DeferredValue<IObjectRepository<TradingNoteObject>>(() =>
+        {
+            // Only notes attached to this closed trade are listed.
+            var sessionLinqBridge =
+                session.GetObjectsByCriteria<TradingNoteObject>(
+                    work => IsUsedAtCloseTrade(work, closeTradeBaseObject));
+            sessionLinqBridge.AddMapping(typeof(TradingNoteObject),
+                CreateInlineObjectCreateNewFilter(closeTradeBaseObject)
+            );
+            sessionLinqBridge.ApplySort(
+                nameof(TradingNoteObject.Oid),
+                ListSortDirection.Descending
+            );
+            BindRefresh(sessionLinqBridge,
+                new[] { RefreshTrigger.ReloadTradingNotes }
+            );
+            return sessionLinqBridge;
+        });
+    }
+
+    private static ModelObjectFactory<TradingNoteObject> CreateInlineObjectCreateNewFilter(
+        CloseTradeBaseObject closeTradeBaseObject)
+    {
+        return new ModelObjectFactory<TradingNoteObject>(
+            delegate(UnitOfWork work, object[] objects)
+            {
+                // The trade is fetched again in the unit of work that creates the note, and the
+                // note's user is taken from that trade so both stay consistent.
+                var closeTradeObject =
+                    GetModelObject<CloseTradeBaseObject>(work,
+                        closeTradeBaseObject);
+
+                var tradingNoteObject = new TradingNoteObject(work);
+                tradingNoteObject.UserObject = closeTradeObject.UserObject;
+                tradingNoteObject.TradingNoteOwnerType =
+                    TradingNoteOwnerType.CloseTrade;
+                tradingNoteObject.CloseTradeBaseObject = closeTradeObject;
+                return tradingNoteObject;
+            });
+    }
+
+    private DeferredValue<IObjectRepository<TradingNoteObject>>
+        InitXpoLazySessionTradingNotes(IUnitOfWorkProvider session,
+            OpenTradeBaseObject openTradeBaseObject)
+    {
+        return new DeferredValue<IObjectRepository<TradingNoteObject>>(() =>
+        {
+            // Only notes attached to this open trade are listed.
+            var sessionLinqBridge =
+                session.GetObjectsByCriteria<TradingNoteObject>(
+                    work => IsUsedAtOpenTrade(work, openTradeBaseObject));
+            sessionLinqBridge.AddMapping(typeof(TradingNoteObject),
+                CreateInlineObjectCreateNewFilter(openTradeBaseObject)
+            );
+            sessionLinqBridge.ApplySort(
+                nameof(TradingNoteObject.Oid),
+                ListSortDirection.Descending
+            );
+            BindRefresh(sessionLinqBridge,
+                new[] { RefreshTrigger.ReloadTradingNotes }
+            );
+            return sessionLinqBridge;
+        });
+    }
+
+    private static ModelObjectFactory<TradingNoteObject> CreateInlineObjectCreateNewFilter(
+        OpenTradeBaseObject openTradeBaseObject)
+    {
+        return new ModelObjectFactory<TradingNoteObject>(
+            delegate(UnitOfWork work, object[] objects)
+            {
+                // Same as for closed trades: the note takes its user from the open trade as loaded
+                // in this unit of work.
+                var openTradeObject =
+                    GetModelObject<OpenTradeBaseObject>(work,
+                        openTradeBaseObject);
+
+                var tradingNoteObject = new TradingNoteObject(work);
+                tradingNoteObject.UserObject = openTradeObject.UserObject;
+                tradingNoteObject.TradingNoteOwnerType =
+                    TradingNoteOwnerType.OpenTrade;
+                tradingNoteObject.OpenTradeBaseObject = openTradeObject;
+                return tradingNoteObject;
+            });
+    }
+
+    public IModelHolder<TradingNoteObject> CreateTradingNotesCollection()
+    {
+        return GetContext2().GetObjectSet<TradingNoteObject>(TradingNotesSession);
+    }
+
+    public IModelCollection<TradingNoteObject, TradingNoteObject> CreateTradingNoteLink(
+        TradingNoteObject tradingNoteObject)
+    {
+        return GetContext2().RefreshSessionIList<TradingNoteObject, TradingNoteObject>(
+            TradingNotesSession, tradingNoteObject);
+    }
+
+    public IObjectCollection<TradingNoteObject, TradingNoteObject> CreateTradingNoteView(
+        TradingNoteObject tradingNoteObject)
+    {
+        return GetContext2().GetChildCollection<TradingNoteObject, TradingNoteObject>(
+            TradingNotesSession, tradingNoteObject);
+    }
+
+
+    public static ChangeLogWriter<TradingNoteObject>
+        CreateTradingNoteSnapshot(UserObject userObject,
+            IObjectEvents<TradingNoteObject> tradingNoteEvents
+        )
+    {
+        // The false flag and fixed text are passed as given; the writer records note changes under
+        // this user.
+        return new ChangeLogWriter<TradingNoteObject>(userObject,
+            false, "Lorem ipsum", tradingNoteEvents);
+    }
+
+    public override void OnRelevantChange()
+    {
+        // The repository is created only on first read, so checking HasValue avoids building the
+        // query just to clear its filter on a change nobody has viewed yet.
+        if (_tradingNoteSessionBridge.HasValue())
+        {
+            TradingNotesSession.ClearFilter();
+        }
+
+        // Listeners are notified even when the list was never loaded, so bound views can still
+        // re-read.
+        RaiseChanged(this, EventArgs.Empty);
+    }
+}

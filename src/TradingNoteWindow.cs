@@ -1,0 +1,32 @@
+using System.Windows.Threading;
+
+[ViewName("NewTradingNote")]
+public sealed class TradingNoteWindow : Views.dje_q5N4SNQL3PC9822BBE6U65CE4ZUH4F2YE5XRJ7XQC3UARVRG6EQTJV29PR57N3FE6LUFD2WZSVKZABVJ7DFJ73Q8WXTJACPXKNS4VK22_ejd, PageContext, IFormulaCollectionView, ICollectionView, IDispatcherHost
+{
+
+    private readonly TradingNoteDetailsPage _viewModel;
+    public TradingNoteWindow(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.TradingNote.TradingNoteObject> repository)
+    {
+        // The view model is given this window, so the window is in use before DataContext is set.
+        this._viewModel = new TradingNoteDetailsPage(this, context, repository);
+        this.DataContext = this.GetViewModel();
+    }
+
+    public TradingNoteDetailsPage GetViewModel()
+    {
+        return _viewModel;
+    }
+
+    Dispatcher IDispatcherHost.Dispatcher
+    {
+        get { return this.Dispatcher; }
+    }
+
+    /// <summary>
+    /// Closes the window when the view model asks through the host interface.
+    /// </summary>
+    void IDispatcherHost.__n730df079d1773cada314de43()
+    {
+        this.Close();
+    }
+}

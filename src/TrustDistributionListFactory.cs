@@ -1,0 +1,13 @@
+using PortfolioManager.DatabaseModel;
+
+public sealed class TrustDistributionListFactory : IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>
+{
+    /// <summary>
+    /// The false flag and "Trust Distribution" label are passed through to the change log writer as
+    /// given.
+    /// </summary>
+    public static ChangeLogWriter<TrustDistributionObject> CreateQuery(UserObject userObject, IObjectEvents<TrustDistributionObject> objectEvents)
+    {
+        return new ChangeLogWriter<TrustDistributionObject>(userObject, false, "Trust Distribution", objectEvents);
+    }
+}

@@ -1,0 +1,373 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+
+/// <summary>
+/// Keeps the user list for the settings pages and holds the static helpers that set or clear one
+/// user's default market, account, brokerage formula and instrument formulas.
+/// </summary>
+public sealed class UserManager : DataSourceBase
+{
+	#region Fields
+
+	private readonly DeferredValue<IObjectRepository<UserObject>> _xpData;
+
+	#endregion
+
+	#region Constructors
+
+	public UserManager(IUnitOfWorkProvider application, bool designMode) : base(application, designMode)
+	{
+		// The repository is built on the first GetUsers call, not here, so creating the manager
+		// costs no query.
+		_xpData = CreateUsersLazyPointer(application);
+
+		RegisterWeakListener(Views.ModelEvent.ReloadUsers);
+	}
+
+	#endregion
+
+	#region Properties
+
+	private DeferredValue<IObjectRepository<UserObject>> CreateUsersLazyPointer(IUnitOfWorkProvider a)
+	{
+		return new DeferredValue<IObjectRepository<UserObject>>(() =>
+		{
+			var users = a.GetObjects<UserObject>();
+
+			// Objects that the repository creates are built as UserObject in the unit of work it
+			// passes in.
+			users.AddMapping(typeof(UserObject), new ModelObjectFactory<UserObject>((uow, args) => new UserObject(uow)));
+
+			// The ReloadUsers event refreshes this repository once it exists.
+			BindRefresh(users, new[] { Views.ModelEvent.ReloadUsers });
+
+			return users;
+		});
+	}
+
+	#endregion
+
+	#region Methods
+
+	/// <summary>
+	/// Only the first user found with the flag is cleared, so this relies on at most one user being
+	/// default. If the user passed in is already default, the flag is cleared and then set again.
+	/// </summary>
+	public void SetDefaultUser(UserObject user)
+	{
+		foreach (var u in GetUsers().DatabaseModelObjectCollection)
+		{
+			if (u.IsDefault)
+			{
+				u.IsDefault = false;
+				break;
+			}
+		}
+		user.IsDefault = true;
+	}
+
+	/// <summary>
+	/// Only the flag is cleared, so afterwards no user may be default.
+	/// </summary>
+	public void ResetDefaultFlag(UserObject user)
+	{
+		user.IsDefault = false;
+	}
+
+	public IModelHolder<UserObject> QueryUsers()
+	{
+		return GetContext2().GetObjectSet<UserObject>(GetUsers());
+	}
+
+	public IObjectCollection<UserObject, UserObject> ResolveUser(UserObject user)
+	{
+		return GetContext2().GetChildCollection<UserObject, UserObject>(GetUsers(), user);
+	}
+
+	public IModelCollection<UserObject, UserObject> ResolveUserItems(UserObject user)
+	{
+		return GetContext2().GetChildModels<UserObject, UserObject>(GetUsers(), user);
+	}
+
+	public IObjectRepository<UserObject> GetUsers()
+	{
+		return _xpData.Value;
+	}
+
+	/// <summary>
+	/// Сбросить стандартный рынок
+	/// </summary>
+	public static void ClearDefaultMarket(UserObject c, MarketObject item)
+	{
+		switch (item.MarketType)
+		{
+			case MarketType.Ordinary:
+
+				SetDefaultOrdinaryMarket(c, null);
+				break;
+			case MarketType.FX:
+
+				SetDefaultFxMarket(c, null);
+				break;
+			default:
+				throw new InvalidEnumException(item.MarketType, StringResolver.GetString(-997515356));
+		}
+	}
+
+	/// <summary>
+	/// Сбросить стандартный счет
+	/// </summary>
+	public static void ClearDefaultAccount(UserObject c)
+	{
+		SetDefaultAccount(c, null);
+	}
+
+	/// <summary>
+	/// Сбросить стандартную формулу брокерской комиссии
+	/// </summary>
+	public static void ClearDefaultBrokerage(UserObject c)
+	{
+		SetDefaultBrokerageFormula(c, null);
+	}
+
+	/// <summary>
+	/// Сбросить стандартную формулу инструмента
+	/// </summary>
+	public static void ClearDefaultInstrument(UserObject c, InstrumentFormulaObject item)
+	{
+		switch (item.InstrumentType)
+		{
+			case InstrumentType.Share:
+
+				SetDefaultShareInstrument(c, null);
+				break;
+			case InstrumentType.ShareMargin:
+
+				SetDefaultShareMarginInstrument(c, null);
+				break;
+			case InstrumentType.Futures:
+
+				SetDefaultFuturesInstrument(c, null);
+				break;
+			case InstrumentType.Forex:
+
+				SetDefaultForexInstrument(c, null);
+				break;
+			default:
+				throw new InvalidEnumException(item.InstrumentType, StringResolver.GetString(-997515387));
+		}
+	}
+
+	/// <summary>
+	/// Задать стандартный рынок
+	/// </summary>
+	public static void SetDefaultMarket(UserObject c, MarketObject item)
+	{
+		switch (item.MarketType)
+		{
+			case MarketType.Ordinary:
+
+				SetDefaultOrdinaryMarket(c, item);
+				break;
+			case MarketType.FX:
+
+				SetDefaultFxMarket(c, item);
+				break;
+			default:
+				throw new InvalidEnumException(item.MarketType, StringResolver.GetString(-997516196));
+		}
+	}
+
+	/// <summary>
+	/// Задать стандартный рынок для вкладки Обычного рынка
+	/// </summary>
+	private static void SetDefaultOrdinaryMarket(UserObject c, MarketObject item)
+	{
+		// Null is allowed and empties the slot. A market of another type is rejected so it cannot
+		// fill this slot.
+		if (item != null && item.MarketType != MarketType.Ordinary)
+			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516251), StringResolver.GetString(-997516266), StringResolver.GetString(-997516039)), StringResolver.GetString(-997516042));
+
+		var oldItem = c.DefaultOrdinaryMarketObject;
+		c.DefaultOrdinaryMarketObject = item;
+		// Both the new item and the replaced item are notified, so each can update its default
+		// state. Null is skipped on either side.
+		if (item != null) item.OnIsDefaultForCurrentUserChanged();
+		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
+	}
+
+	/// <summary>
+	/// Задать стандартный рынок для вкладки Форекс
+	/// </summary>
+	private static void SetDefaultFxMarket(UserObject c, MarketObject item)
+	{
+		if (item != null && item.MarketType != MarketType.FX)
+			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516251), StringResolver.GetString(-997516266), StringResolver.GetString(-997516061)), StringResolver.GetString(-997516070));
+
+		var oldItem = c.DefaultFxMarketObject;
+		c.DefaultFxMarketObject = item;
+		if (item != null) item.OnIsDefaultForCurrentUserChanged();
+		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
+	}
+
+	/// <summary>
+	/// Задать стандартные счет
+	/// </summary>
+	public static void SetDefaultAccount(UserObject c, AccountObject item)
+	{
+		// Null empties the slot. There is no type check because there is only one account slot.
+		var oldItem = c.DefaultAccountObject;
+		c.DefaultAccountObject = item;
+		if (item != null) item.OnIsDefaultForCurrentUserChanged();
+		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
+	}
+
+	/// <summary>
+	/// Задать стандартные формулы брокерской комиссии
+	/// </summary>
+	public static void SetDefaultBrokerageFormula(UserObject c, BrokerageFormulaObject item)
+	{
+		var oldItem = c.DefaultBrokerageFormulaObject;
+		c.DefaultBrokerageFormulaObject = item;
+		if (item != null) item.OnIsDefaultForCurrentUserChanged();
+		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
+	}
+
+	/// <summary>
+	/// Задать стандартные формулы инструментов
+	/// </summary>
+	public static void SetDefaultInstrument(UserObject c, InstrumentFormulaObject item)
+	{
+		switch (item.InstrumentType)
+		{
+			case InstrumentType.Share:
+
+				SetDefaultShareInstrument(c, item);
+				break;
+			case InstrumentType.ShareMargin:
+
+				SetDefaultShareMarginInstrument(c, item);
+				break;
+			case InstrumentType.Futures:
+
+				SetDefaultFuturesInstrument(c, item);
+				break;
+			case InstrumentType.Forex:
+
+				SetDefaultForexInstrument(c, item);
+				break;
+			default:
+				throw new InvalidEnumException(item.InstrumentType, StringResolver.GetString(-997516073));
+		}
+	}
+
+	/// <summary>
+	/// Задать стандартные формулы инструментов для вкладки Акции
+	/// </summary>
+	public static void SetDefaultShareInstrument(UserObject c, InstrumentFormulaObject item)
+	{
+		// Null is allowed. An instrument formula of another type is rejected so it cannot fill the
+		// share slot.
+		if (item != null && item.InstrumentType != InstrumentType.Share)
+			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516113), StringResolver.GetString(-997516147), StringResolver.GetString(-997515920)), StringResolver.GetString(-997515924));
+
+		var oldItem = c.DefaultShareInstrumentFormulaObject;
+		c.DefaultShareInstrumentFormulaObject = item;
+		if (item != null) item.OnIsDefaultForCurrentUserChanged();
+		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
+	}
+
+	/// <summary>
+	/// Задать стандартные формулы инструментов для вкладки Акции в Марже
+	/// </summary>
+	public static void SetDefaultShareMarginInstrument(UserObject c, InstrumentFormulaObject item)
+	{
+		if (item != null && item.InstrumentType != InstrumentType.ShareMargin)
+			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516113), StringResolver.GetString(-997516147), StringResolver.GetString(-997515943)), StringResolver.GetString(-997515957));
+
+		var oldItem = c.DefaultShareMarginInstrumentFormulaObject;
+		c.DefaultShareMarginInstrumentFormulaObject = item;
+		if (item != null) item.OnIsDefaultForCurrentUserChanged();
+		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
+	}
+
+	/// <summary>
+	/// Задать стандартные формулы инструментов для вкладки Фьючерсы
+	/// </summary>
+	public static void SetDefaultFuturesInstrument(UserObject c, InstrumentFormulaObject item)
+	{
+		if (item != null && item.InstrumentType != InstrumentType.Futures)
+			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516113), StringResolver.GetString(-997516147), StringResolver.GetString(-997515964)), StringResolver.GetString(-997515982));
+
+		var oldItem = c.DefaultFuturesInstrumentFormulaObject;
+		c.DefaultFuturesInstrumentFormulaObject = item;
+		if (item != null) item.OnIsDefaultForCurrentUserChanged();
+		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
+	}
+
+	/// <summary>
+	/// Задать стандартные формулы инструментов для вкладки Форекс
+	/// </summary>
+	public static void SetDefaultForexInstrument(UserObject c, InstrumentFormulaObject item)
+	{
+		if (item != null && item.InstrumentType != InstrumentType.Forex)
+			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516113), StringResolver.GetString(-997516147), StringResolver.GetString(-997515985)), StringResolver.GetString(-997516005));
+
+		var oldItem = c.DefaultForexInstrumentFormulaObject;
+		c.DefaultForexInstrumentFormulaObject = item;
+		if (item != null) item.OnIsDefaultForCurrentUserChanged();
+		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
+	}
+
+	/// <summary>
+	/// Returns the first user with IsDefault set. If none has it, user is null and the result is
+	/// false.
+	/// </summary>
+	public static bool HasDefaultUser(UnitOfWork session, bool designMode, out UserObject user)
+	{
+		IQueryable<UserObject> users = new XPQuery<UserObject>(session, designMode);
+		users = users.Where(p => p.IsDefault == true);
+
+		user = users.FirstOrDefault();
+		return user != null;
+	}
+
+	public static IEnumerable<UserObject> FindUsersByName(UnitOfWork session, bool designMode, string name)
+	{
+		IQueryable<UserObject> users = new XPQuery<UserObject>(session, designMode);
+		users = users.Where(p => p.Name == name);
+		// Users are sorted by CreatedAt, so among duplicate names TryFindUserByName gets the
+		// oldest. The query runs only when it is enumerated.
+		users = users.OrderBy(p => p.CreatedAt);
+
+		return users;
+	}
+
+	public static bool TryFindUserByName(UnitOfWork session, bool designMode, string name, out UserObject user)
+	{
+		var users = FindUsersByName(session, designMode, name);
+
+		// With no match, user is null and the result is false.
+		user = users.FirstOrDefault();
+		return user != null;
+	}
+
+	#endregion
+
+	#region Overrides
+
+	public override void OnRelevantChange()
+	{
+		// A repository that was never loaded is left unloaded; only one that exists has its filter
+		// cleared. Listeners are notified either way.
+		if (_xpData.HasValue())
+			GetUsers().ClearFilter();
+
+		RaiseChanged(this, EventArgs.Empty);
+	}
+
+	#endregion
+}

@@ -1,0 +1,20 @@
+using PortfolioManager;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.ViewModel;
+using Utility.Wpf;
+
+public sealed class UserViewModel : CurrencyEditorViewModelBase<IPresenter> {
+    private readonly IObjectRepository<UserObject> repository;
+    private readonly UserObject userObject;
+
+    public UserViewModel(IPresenter presenter, IObjectRepository<UserObject> repository)
+        : base(presenter, repository.GetSession()) {
+        this.repository = repository;
+        // The user object is created once, here, and UserObject always returns this same instance.
+        userObject = repository.CreateObject<UserObject>();
+    }
+
+    public override string Title => StringResolver.GetString(-997538733);
+
+    public override UserObject UserObject => userObject;
+}

@@ -1,0 +1,19 @@
+public sealed class ValidatorRegistry
+{
+    private readonly InstrumentFormulaCollection<IWindowDescriptor> _validators;
+
+    /// <summary>
+    /// The two descriptors are added once at construction, in this order.
+    /// </summary>
+    public ValidatorRegistry()
+    {
+        _validators = new InstrumentFormulaCollection<IWindowDescriptor>();
+        Validators.Add(new ExpenseMenuEntry());
+        Validators.Add(new ReportDescriptor());
+    }
+
+    /// <summary>
+    /// The collection is exposed as is, so callers can add or remove entries.
+    /// </summary>
+    public InstrumentFormulaCollection<IWindowDescriptor> Validators => _validators;
+}

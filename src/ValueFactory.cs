@@ -1,0 +1,4 @@
+/// <summary>
+/// Computes a value from the calculation context.
+/// </summary>
+internal delegate ValueResult ValueFactory(object sender, CalculationContextArgs args);

@@ -1,0 +1,7 @@
+internal sealed class ValueWrapper21
+{
+    /// <summary>
+    /// Wraps a plain value in an EvaluationResult&lt;T&gt;.
+    /// </summary>
+    public static EvaluationResult<T> Wrap<T>(T value) => new EvaluationResult<T>(value);
+}

@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using PortfolioManager.DatabaseModel;
+
+/// <summary>
+/// Gives a view's Dispatcher, which is used to reach the WPF UI thread, and lets callers set or
+/// reset the cursor.
+/// </summary>
+public interface IDispatcherHost {
+	System.Windows.Threading.Dispatcher Dispatcher {
+		get;
+	}
+
+	IMessageBoxService GetSelectionState();
+
+	void ResetCursor();
+
+	void SetCursor(System.Windows.Input.Cursor cursor);
+}
+
+/// <summary>
+/// The base of the collection views. Derived views add their own lists and maps.
+/// </summary>
+public interface ICollectionView : IDispatcherHost {
+	void SetFormulaList(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.Formula.FormulaObject> formulas);
+
+	void SetCurrencyList(IObjectRepository<CurrencyObject> currencies);
+}
+
+public interface IFormulaCollectionView : ICollectionView, IDispatcherHost {
+	string GetDisplayText();
+}
+
+/// <summary>
+/// Each view takes a repository of items and a map or source built over the same item type.
+/// </summary>
+public interface IGridColumnView : ICollectionView, IDispatcherHost {
+	void SetColumnItems(ViewContext2 context, IObjectRepository<CustomGridColumnObject> columns);
+
+	void SetColumnMap(ViewContext2 context, IObjectCollection<CustomGridColumnObject, CustomGridColumnObject> columnMap);
+}
+
+public interface IObjectSettingsDialogView : ICollectionView, IDispatcherHost {
+	void SetObjectSettings(PortfolioManager.ObjectSetting.IObjectSettings settings);
+
+	void SetPluginSettings(PortfolioManager.DataFeed.Core.Plugin.Setting.ICustomPluginSettings settings);
+}
+
+public interface IObjectSettingsPageView : ICollectionView, IDispatcherHost {
+	void SetObjectSettingsEditor(PortfolioManager.ObjectSetting.IObjectSettings settings);
+
+	void SetPluginSettingsEditor(PortfolioManager.DataFeed.Core.Plugin.Setting.ICustomPluginSettings settings);
+}
+
+public interface ITradeExpenseFormulaView : ICollectionView, IDispatcherHost {
+	void SetTradeExpenseFormulas(ViewContext2 context, IObjectRepository<TradeExpenseFormulaObject> formulas);
+
+	void SetTradeExpenseFormulaMap(ViewContext2 context, IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> formulaMap);
+}
+
+public interface ITradeGroupView2 : ICollectionView, IDispatcherHost {
+	void SetTradeGroups(ViewContext2 context, IObjectRepository<TradeGroupObject> tradeGroups);
+
+	void SetTradeGroupMap(ViewContext2 context, IModelObjectSource<TradeGroupObject> tradeGroupSource);
+}
+
+/// <summary>
+/// TryResolveName and TryResolveAlias return false when nothing is found. The result is then left
+/// to the out-parameter rules.
+/// </summary>
+public interface IImportErrorView : ICollectionView, IDispatcherHost {
+	void SetCustomGridList(ViewContext2 context, IObjectRepository<CustomGridObject> customGrids);
+
+	void SetCustomGridSet(ViewContext2 context, IModelObjectSource<CustomGridObject> customGridSource);
+
+	void SetCustomGridItem(ViewContext2 context, ModelKey<CustomGridObject> customGridKey);
+
+	void ShowErrors(PortfolioManager.Util.Errors errors);
+
+	void ShowMessages(IEnumerable<OperationOutcome> outcomes);
+
+	bool TryResolveName(string first, string second, out string result);
+
+	bool TryResolveAlias(string name, out string result);
+}
+
+public interface ICurrencyCollectionView : IDispatcherHost {
+	void SetCurrencyList(IObjectRepository<CurrencyObject> currencies);
+
+	void SetCurrencyMap(IModelObjectSource<CurrencyObject> currencySource);
+}
+
+public interface IUserCollectionView : IDispatcherHost {
+	void ClearUsers();
+
+	void SetUserList(IObjectRepository<UserObject> users);
+
+	void SetUserSource(IModelObjectSource<UserObject> userSource);
+
+	/// <summary>
+	/// Checks the given user against the supplied license information.
+	/// </summary>
+	bool IsUserLicensed(ModelKey<UserObject> userKey, LicenseInfo licenseInfo);
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using PortfolioManager.DatabaseModel.Formula;
+using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
+
+namespace Views
+{
+	[DialogKey("NewAccountParameter")]
+	public sealed partial class AccountParameterWindow : SessionWindowBase
+	{
+		private readonly IRepository<ParameterObject> _repository;
+		private readonly AccountParameterObject _parameterObject;
+
+		public AccountParameterWindow(DialogOwner owner, IRepository<ParameterObject> repository)
+			: base(owner, repository.GetSession())
+		{
+			_repository = repository;
+			// The new parameter is created in the repository's session, so closing without
+			// committing leaves it unsaved.
+			_parameterObject = repository.CreateObject<AccountParameterObject>(Array.Empty<object>());
+			InitializeComponent();
+		}
+
+		public AccountParameterObject ParameterObject
+		{
+			get { return _parameterObject; }
+		}
+
+		private void CloseButton_Click(object sender, RoutedEventArgs e)
+		{
+			Close();
+		}
+
+		private void ValidateButton_Click(object sender, RoutedEventArgs e)
+		{
+			// Validation checks the new parameter against every parameter already in the
+			// repository.
+			var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>)_repository.DatabaseModelObjectCollection, ParameterObject);
+			if (!validator.Errors.HasErrors)
+			{
+				// Changes are committed only when validation reports no errors; the window then
+				// closes.
+				Session.GetCurrent().CommitChanges();
+				Close();
+				return;
+			}
+
+			// On errors the window stays open so the input can be corrected.
+			ValidationHelper.ShowValidationErrors(this, validator.Errors);
+		}
+	}
+}

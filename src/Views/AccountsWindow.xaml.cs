@@ -1,0 +1,52 @@
+using System.Windows;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Presenter.Account;
+
+namespace Views
+{
+	[ViewName("Accounts")]
+	public sealed partial class AccountsWindow : IAccountView, ICollectionView, IDispatcherHost
+	{
+		private readonly PortfolioManager.Presenter.Account.AccountsPresenter presenter;
+
+		public AccountsWindow(ViewContext2 context)
+		{
+			InitializeComponent();
+			presenter = new PortfolioManager.Presenter.Account.AccountsPresenter(this, context);
+			DataContext = GetPresenter();
+		}
+
+		public PortfolioManager.Presenter.Account.AccountsPresenter GetPresenter()
+		{
+			return presenter;
+		}
+
+		public void ShowAccountHistory(ViewContext2 context, IObjectRepository<AccountObject> accountCollection)
+		{
+			DialogHelper.ShowOwnedDialog(() => new AccountHistoryWindow(context, accountCollection), this);
+		}
+
+		public void ShowAccountSet(ViewContext2 context, IModelObjectSource<AccountObject> accountSet)
+		{
+			DialogHelper.ShowOwnedDialog(() => new AccountViewerWindow(context, accountSet), this);
+		}
+
+		public void ShowAccount(ViewContext2 context, AccountObject account)
+		{
+			DialogHelper.ShowOwnedDialog(() => new AccountEditorWindow(context, account), this);
+		}
+
+		System.Windows.Threading.Dispatcher IDispatcherHost.Dispatcher
+		{
+			get
+			{
+				return Dispatcher;
+			}
+		}
+
+		void IDispatcherHost.CloseWindow()
+		{
+			Close();
+		}
+	}
+}

@@ -1,0 +1,82 @@
+namespace Views {
+    [DialogKey("CrashReport")]
+    public sealed class CrashReportDialog : LoggingWindowBase, IImageViewer, IWindowHost, System.Windows.Markup.IComponentConnector {
+        private readonly PortfolioManager.Presenter.CrashReport.CrashReportPresenter presenter;
+        internal System.Windows.Controls.Image screenshotImage;
+        private bool contentLoaded;
+
+        public CrashReportDialog(ErrorReportModel crashReport, System.Windows.Window owner = null) {
+            if (owner != null) {
+                this.Owner = owner;
+                this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
+            }
+            else {
+                this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
+            }
+            this.InitializeComponent();
+            presenter = new PortfolioManager.Presenter.CrashReport.CrashReportPresenter(this, crashReport);
+            this.DataContext = GetPresenter();
+        }
+
+        public PortfolioManager.Presenter.CrashReport.CrashReportPresenter GetPresenter() => presenter;
+
+        public void SetScreenshot(System.Windows.Media.Imaging.BitmapImage img) => screenshotImage.Source = img;
+
+        public bool TryGetSavePath(string first, string second, out string path) {
+            bool accepted = true;
+            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog {
+                DefaultExt = ResourceLocator.Resolve(-997567193),
+                Filter = ResourceLocator.Resolve(-997567216),
+                FileName = string.Format(ResourceLocator.Resolve(-997541136), first, second),
+            };
+            if (dialog.ShowDialog() == accepted) {
+                path = dialog.FileName;
+                return true;
+            }
+            else {
+                path = null;
+                return false;
+            }
+        }
+
+        public System.IDisposable ShowLoadingIndicator() {
+            LoadingWindow loadWindow = new LoadingWindow {
+                LoadingMessage = ResourceLocator.Resolve(-997566980)
+            };
+            loadWindow.Show();
+            return new WindowScope(loadWindow);
+        }
+
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.Diagnostics.DebuggerNonUserCode]
+        public void InitializeComponent() {
+            if (this.contentLoaded) {
+                return;
+            }
+            this.contentLoaded = true;
+            System.Uri resourceLocator = new System.Uri(ResourceLocator.Resolve(-997566993), System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocator);
+        }
+
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.Diagnostics.DebuggerNonUserCode]
+        internal System.Delegate CreateEventDelegate(System.Type delegateType, string handler) {
+            return System.Delegate.CreateDelegate(delegateType, this, handler);
+        }
+
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.Diagnostics.DebuggerNonUserCode]
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            if (connectionId == 1) {
+                this.screenshotImage = (System.Windows.Controls.Image)target;
+            }
+            else {
+                this.contentLoaded = true;
+            }
+        }
+
+        System.Windows.Threading.Dispatcher IWindowHost.Dispatcher => Dispatcher;
+        void IWindowHost.CloseWindow() => Close();
+    }
+}

@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.Windows.Threading;
+using Microsoft.Win32;
+using PortfolioManager.DatabaseModel.ImportTransaction;
+using PortfolioManager.Presenter.CsvDataTemplate;
+using PortfolioManager.Util;
+
+namespace Views
+{
+    /// <summary>
+    /// Interaction logic for CsvDataTemplate.xaml
+    /// </summary>
+    [DialogKey("CsvDataTemplates")]
+    public sealed partial class CsvDataTemplate : IPageContent, IViewContract, IBindableView, IWindowHost {
+
+        private readonly CsvDataTemplatesPresenter _mPresenter;
+        /// <summary>
+        /// Builds the presenter after InitializeComponent so the XAML elements exist, then binds
+        /// the window to that same presenter as its data context.
+        /// </summary>
+        public CsvDataTemplate(DialogOwner dialogOwner) {
+            InitializeComponent();
+            _mPresenter = new CsvDataTemplatesPresenter(this, dialogOwner);
+            DataContext = Vm();
+        }
+
+        public CsvDataTemplatesPresenter Vm() {
+            return _mPresenter;
+        }
+
+        public void AddDataTemplateDialog(DialogOwner dialogOwner, IRepository<CsvDataTemplateObject> repository)
+        {
+            // The window is built inside a factory so the dialog service creates it only when it
+            // shows the dialog, owned by this window.
+            DialogService.ShowOwnedDialog(() => new TemplateWindow(dialogOwner, repository), this);
+        }
+
+        public void EditDataTemplateDialog(DialogOwner dialogOwner, IObservableList<CsvDataTemplateObject> templates)
+        {
+            DialogService.ShowOwnedDialog(() => new ImportWindow(dialogOwner, templates), this);
+        }
+
+        public void ShowErrorPopup(Errors errors) {
+            DialogService.ShowOwnedDialog(() => new ErrorsView2(errors), this);
+        }
+
+        public void ShowProcessedSummaryPopup(IEnumerable<ErrorItem> summaries) {
+            DialogService.ShowOwnedDialog(() => new SummaryPostImportProcessing(summaries), this);
+        }
+
+        /// <summary>
+        /// Returns true with the chosen path only when the user confirms; on cancel the path is
+        /// null and false is returned.
+        /// </summary>
+        public bool ShowSaveFileDialog(string title, string subtitle, out string fileName)
+        {
+            const string extension = ".json";
+            // The title doubles as the suggested file name, and the .json extension is added when
+            // the user types none.
+            SaveFileDialog sfd = new SaveFileDialog
+            {
+                Title = title,
+                Filter = $"json Files (*{extension})|*{extension}",
+                FileName = title,
+                DefaultExt = extension
+            };
+
+            // ShowDialog returns a nullable bool, so only an explicit true counts as confirmation.
+            if (sfd.ShowDialog() == true) {
+                fileName = sfd.FileName;
+                return true;
+            }
+
+            fileName = null;
+            return false;
+        }
+
+        public bool ShowOpenFileDialog(string title, out string fileName)
+        {
+            OpenFileDialog ofd = new OpenFileDialog
+            {
+                Title = title,
+                Filter = "json Files (*.json)|*.json"
+            };
+            if (ofd.ShowDialog() == true)
+            {
+                fileName = ofd.FileName;
+                return true;
+            }
+
+            fileName = null;
+            return false;
+        }
+
+        /// <summary>
+        /// Explicit implementation hands the window's own dispatcher to the presenter for UI-thread
+        /// work.
+        /// </summary>
+        Dispatcher IWindowHost.Dispatcher => Dispatcher;
+
+        void IWindowHost.CloseWindow() {
+            Close();
+        }
+    }
+}

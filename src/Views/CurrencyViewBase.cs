@@ -1,0 +1,39 @@
+using DevExpress.Xpf.Docking;
+using PortfolioManager;
+using PortfolioManager.BusinessControl.Login;
+using PortfolioManager.Common;
+using PortfolioManager.Constants;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Dependency;
+using PortfolioManager.GlobalEvent;
+using PortfolioManager.Main;
+using PortfolioManager.Validation.Validator.DatabaseModel;
+using System.Windows;
+using System.Windows.Threading;
+
+namespace Views {
+    public abstract partial class CurrencyViewBase : LoggingWindowBase, ICurrencyLoader, IDispatcherHost {
+        protected CurrencyViewBase() {
+            this.InitializeComponent();
+        }
+
+        public void LoadCurrencies(IObjectRepository<CurrencyObject> repository) {
+            // The dialog is created lazily and owned by this view, so it opens over it for the
+            // given repository.
+            DialogHelper.ShowOwnedDialog(() => new
+                    NewCurrencyWindow(repository), this);
+        }
+
+        Dispatcher IDispatcherHost.Dispatcher {
+            get {
+                // Exposes the window's own dispatcher so callers can marshal work onto this view's
+                // UI thread.
+                return base.Dispatcher;
+            }
+        }
+
+        void IDispatcherHost.__n730df079d1773cada314de43() {
+            this.Close();
+        }
+    }
+}

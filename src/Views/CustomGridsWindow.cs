@@ -1,0 +1,273 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Threading;
+using Microsoft.Win32;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Presenter.CustomGrid;
+
+namespace Views
+{
+    [ViewName("CustomGrids")]
+    public sealed class CustomGridsWindow :
+            WindowLauncher,
+            IImportErrorView,
+            ICollectionView,
+            IDispatcherHost,
+            System.Windows.Markup.IComponentConnector
+    {
+        private readonly CustomGridsPresenter presenter;
+        private bool userContentLoaded;
+
+        public CustomGridsWindow(ViewContext2 window)
+        {
+            this.InitializeComponent();
+            this.presenter = new CustomGridsPresenter(this, window);
+            this.DataContext = this.GetPresenter();
+        }
+
+        public CustomGridsPresenter GetPresenter()
+        {
+            return this.presenter;
+        }
+
+        public void SetCustomGridList(ViewContext2 window, IObjectRepository<CustomGridObject> repository)
+        {
+            DialogHelper.ShowOwnedDialog(() => new NewCustomGridWindow(window, repository), this);
+        }
+
+        public void SetCustomGridSet(ViewContext2 window, IModelObjectSource<CustomGridObject> source)
+        {
+            DialogHelper.ShowOwnedDialog(() => new CustomGridEditWindow(window, source), this);
+        }
+
+        public void SetCustomGridItem(ViewContext2 window, ModelKey<CustomGridObject> item)
+        {
+            DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(window, item), this);
+        }
+
+        public void ShowErrors(PortfolioManager.Util.Errors errors)
+        {
+            DialogHelper.ShowOwnedDialog(() => new ErrorsView2(errors), this);
+        }
+
+        public void ShowMessages(IEnumerable<OperationOutcome> rows)
+        {
+            DialogHelper.ShowOwnedDialog(() => new MessagesWindow(rows), this);
+        }
+
+        public bool TryResolveName(string title, string fileName, out string outputFileName)
+        {
+            bool saveAs = true;
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.Title = title;
+            dialog.Filter = StringResolver.GetString(-997566057);
+            dialog.FileName = fileName;
+            dialog.DefaultExt = StringResolver.GetString(-997475774);
+
+            var dialogResult = dialog.ShowDialog();
+
+            if (dialogResult == true)
+            {
+                outputFileName = dialog.FileName;
+                return saveAs;
+            }
+
+            outputFileName = (string)null;
+            return !saveAs;
+        }
+
+        public bool TryOpenFileName(string title, out string outputFileName)
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Title = title;
+            dialog.Filter = StringResolver.GetString(-997566057);
+
+            var dialogResult = dialog.ShowDialog();
+
+            if (dialogResult == true)
+            {
+                outputFileName = dialog.FileName;
+                return true;
+            }
+
+            outputFileName = (string)null;
+            return false;
+        }
+
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode] public void InitializeComponent()
+        {
+            if (this.userContentLoaded)
+            {
+                return;
+            }
+
+            this.userContentLoaded = true;
+            Uri resourceLocator = new Uri(StringResolver.GetString(-997564802), UriKind.Relative);
+            Application.LoadComponent(this, resourceLocator);
+        }
+
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode] internal
+        Delegate CreateEventHandler(Type delegateType, string handler)
+        {
+            return Delegate.CreateDelegate(delegateType, this, handler);
+        }
+
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode, System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            this.userContentLoaded = true;
+        }
+
+        Dispatcher IDispatcherHost.Dispatcher
+        {
+            get
+            {
+                return this.Dispatcher;
+            }
+        }
+
+        void IDispatcherHost.Close()
+        {
+            this.Close();
+        }
+    }
+
+    public sealed class DocumentPreviewWindow5 :
+            DevExpress.Xpf.Core.DXWindow,
+            System.Windows.Markup.IComponentConnector
+    {
+        private readonly ReportPrinter<FuturesMarginTrade> report;
+        private readonly bool isWatermarkBarItemEnabled;
+        internal DevExpress.Xpf.Printing.DocumentPreviewControl PreviewControl;
+        private bool userContentLoaded;
+
+        private DocumentPreviewWindow5(
+                bool isPrintOnly,
+                string fileName, 
+                string tempPath,
+                IReadOnlyList<FuturesMarginTrade> badItems)
+        {
+            this.report = new ReportPrinter<FuturesMarginTrade>(fileName, tempPath, badItems);
+            this.isWatermarkBarItemEnabled = !isPrintOnly;
+            this.InitializeComponent();
+            this.DataContext = this;
+            this.report.ShowPreview(
+                this.PreviewControl, 
+                this.Resources, 
+                StringResolver.GetString(-997587938),
+                StringResolver.GetString(-997587955),
+                StringResolver.GetString(-997587716)
+                );
+            if (isPrintOnly)
+            {
+                this.report.SetTitle(StringResolver.GetString(-997587278));
+            }
+
+            this.report.BuildDocument();
+        }
+
+        public bool IsWatermarkBarItemEnabled
+        {
+            get
+            {
+                return this.isWatermarkBarItemEnabled;
+            }
+        }
+
+        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")] public void InitializeComponent()
+        {
+            if (this.userContentLoaded)
+            {
+                return;
+            }
+
+            this.userContentLoaded = true;
+            Uri resourceLocator = new Uri(StringResolver.GetString(-997587459), UriKind.Relative);
+            Application.LoadComponent(this, resourceLocator);
+        }
+
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode, System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            if (connectionId == 1)
+            {
+                this.PreviewControl = (DevExpress.Xpf.Printing.DocumentPreviewControl)target;
+                return;
+            }
+
+            this.userContentLoaded = true;
+        }
+    }
+
+    public sealed class PayoutSelectionControl : 
+            NotifyingUserControl,
+            System.Windows.Markup.IComponentConnector
+    {
+        private bool userContentLoaded;
+
+        public PayoutSelectionControl()
+        {
+            this.InitializeComponent();
+        }
+
+        public static readonly DependencyProperty PayoutObjectsProperty = DependencyProperty.Register(StringResolver.GetString(-997508694), typeof(IEnumerable<PayoutObject>), typeof(PayoutSelectionControl));
+
+        public static readonly DependencyProperty SelectedPayoutObjectProperty = DependencyProperty.Register(StringResolver.GetString(-997556604), typeof(PayoutObject), typeof(PayoutSelectionControl), new FrameworkPropertyMetadata((object)null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public IEnumerable<PayoutObject> PayoutObjects
+        {
+            get
+            {
+                return (IEnumerable<PayoutObject>)this.GetValue(PayoutObjectsProperty);
+            }
+            set
+            {
+                this.SetValue(PayoutObjectsProperty, value);
+            }
+        }
+
+        public PayoutObject SelectedPayoutObject
+        {
+            get
+            {
+                return (PayoutObject)this.GetValue(SelectedPayoutObjectProperty);
+            }
+            set
+            {
+                this.SetValue(SelectedPayoutObjectProperty, value);
+            }
+        }
+
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode] public void InitializeComponent()
+        {
+            if (this.userContentLoaded)
+            {
+                return;
+            }
+
+            this.userContentLoaded = true;
+            Uri resourceLocator = new Uri(StringResolver.GetString(-997556383), UriKind.Relative);
+            Application.LoadComponent(this, resourceLocator);
+        }
+
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode, System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)] 
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            this.userContentLoaded = true;
+        }
+    }
+
+    public sealed class PayoutObjectRegistration : 
+            MarketObjectPicker
+    {
+        private static readonly DependencyRegistry2 registry;
+
+        static PayoutObjectRegistration()
+        {
+            registry = new DependencyRegistry2(typeof(PayoutObjectRegistration), MarketObjectPicker.MarketObjectsProperty, new DependencyProperty[] { MarketObjectPicker.SelectedMarketObjectProperty });
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.Xpf.Core;
+
+namespace Views {
+    public sealed class DocumentPreviewWindow2 : DevExpress.Xpf.Core.DXWindow, System.Windows.Markup.IComponentConnector {
+        private readonly ReportPrinter<ShareMarginTrade> reportPrinter;
+        private readonly bool isWatermarkBarItemEnabled;
+        internal DevExpress.Xpf.Printing.DocumentPreviewControl previewControl;
+        private bool contentLoaded;
+
+        private DocumentPreviewWindow2(bool lockWatermark, string title, string gridDataSourceName, IReadOnlyList<ShareMarginTrade> columns) {
+            reportPrinter = new ReportPrinter<ShareMarginTrade>(title, gridDataSourceName, columns);
+            this.isWatermarkBarItemEnabled = !lockWatermark;
+            this.InitializeComponent();
+            this.DataContext = this;
+            this.reportPrinter.ShowPreview(previewControl, this.Resources, ResourceLocator.Resolve(-997587938), ResourceLocator.Resolve(-997587955), ResourceLocator.Resolve(-997587716));
+            if (lockWatermark) {
+                this.reportPrinter.SetTitle(ResourceLocator.Resolve(-997587278));
+            }
+            this.reportPrinter.BuildDocument();
+        }
+
+        public bool IsWatermarkBarItemEnabled => this.isWatermarkBarItemEnabled;
+
+        [System.Diagnostics.DebuggerNonUserCode] 
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent() {
+            if (contentLoaded) {
+                return;
+            }
+            contentLoaded = true;
+            System.Uri resourceLocator = new System.Uri(ResourceLocator.Resolve(-997586365), System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocator);
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode]
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            if (connectionId == 1) {
+                previewControl = (DevExpress.Xpf.Printing.DocumentPreviewControl)target;
+            }
+            else {
+                contentLoaded = true;
+            }
+        }
+    }
+}

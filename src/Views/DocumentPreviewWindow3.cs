@@ -1,0 +1,44 @@
+#region
+
+using System.Collections.Generic;
+using DevExpress.Xpf.Core;
+
+#endregion
+
+namespace Views
+{
+    public sealed partial class DocumentPreviewWindow3 : DXWindow
+    {
+        #region Fields
+
+        private readonly ReportPrinter<ForexMarginTrade> _reportPrinter;
+
+        #endregion
+
+        #region Properties
+
+        public bool IsWatermarkBarItemEnabled { get; }
+
+        #endregion
+
+        #region Constructors
+
+        private DocumentPreviewWindow3(bool hasPollingStarted, string title, string barName, IReadOnlyList<ForexMarginTrade> fileBinaryObjects)
+        {
+            _reportPrinter = new ReportPrinter<ForexMarginTrade>(title, barName, fileBinaryObjects);
+            // The watermark bar item is enabled only while polling has not started.
+            IsWatermarkBarItemEnabled = !hasPollingStarted;
+
+            InitializeComponent();
+            DataContext = this;
+            // The preview is attached before the title override and the document build, so both
+            // act on the control shown in this window.
+            _reportPrinter.ShowPreview(PreviewControl, Resources, "DxWindow", "WatermarkBar", "WatermarkBarItem");
+            if (hasPollingStarted)
+                _reportPrinter.SetTitle("Preview");
+            _reportPrinter.BuildDocument();
+        }
+
+        #endregion
+    }
+}

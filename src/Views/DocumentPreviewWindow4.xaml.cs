@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+
+namespace Views
+{
+    public sealed partial class DocumentPreviewWindow4
+    {
+        readonly ReportPrinter<ShareMarginTrade> mExportDataHandler;
+
+        readonly bool mIsWatermarkBarItemVisible;
+        /// <summary>
+        /// Returns the inverse of the constructor flag, so the item is enabled exactly when it is
+        /// not visible.
+        /// </summary>
+        public bool IsWatermarkBarItemEnabled => !mIsWatermarkBarItemVisible;
+
+        /// <summary>
+        /// Private, so the window can only be built from within this class.
+        /// </summary>
+        private DocumentPreviewWindow4(bool isWatermarkBarItemVisible, string sqlQueryString, string resultType, IReadOnlyList<ShareMarginTrade> resultData)
+        {
+            mExportDataHandler = new ReportPrinter<ShareMarginTrade>(sqlQueryString, resultType, resultData);
+
+            mIsWatermarkBarItemVisible = isWatermarkBarItemVisible;
+
+            // Must run before ShowPreview, which needs previewControl and Resources to be created
+            // by InitializeComponent.
+            InitializeComponent();
+
+            // The window is its own DataContext so that XAML can bind IsWatermarkBarItemEnabled.
+            DataContext = this;
+
+            mExportDataHandler.ShowPreview(previewControl, Resources,
+                "NAME_COLUMN_NAME",
+                "PURCHASED_DATE_COLUMN_NAME", 
+                "TICKER_COLUMN_NAME");
+
+            if (isWatermarkBarItemVisible)
+            {
+                mExportDataHandler.SetTitle(@"IdDisableWatermarksBarItem");
+            }
+
+            // Runs last so the preview setup and any title are applied before the document is
+            // built.
+            mExportDataHandler.BuildDocument();
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using PortfolioManager.DatabaseModel.Formula;
+using System;
+using System.Windows;
+
+namespace Views
+{
+	[ViewName("Formulas")]
+	public sealed partial class FormulasView : ViewControlBase
+	{
+		public FormulasView(ViewContext2 context) : base(context, true)
+		{
+			InitializeComponent();
+		}
+
+		public SortableBindingList<FormulaObject> FormulaObjects
+		{
+			get
+			{
+				// Each read goes back to the repository, so the tree binds to the collection it
+				// currently holds rather than a copy kept by the view.
+				return Session.GetFormulaRepository().Formulas().DatabaseModelObjectCollection;
+			}
+		}
+
+		public FormulaObject SelectedFormulaObject
+		{
+			get
+			{
+				return this.selectedFormulaObject;
+			}
+			set
+			{
+				// The holder is built from SelectedFormulaObject before the field is assigned, so
+				// it carries the previous selection.
+				this.SetProperty<FormulaObject, FormulaObjectHolder<FormulaObject>>(ref this.selectedFormulaObject, value, new Func<string>(this.GetSelectedFormulaObjectPropertyName), new FormulaObjectHolder<FormulaObject>(SelectedFormulaObject));
+			}
+		}
+
+		private string GetSelectedFormulaObjectPropertyName()
+		{
+			return this.GetPropertyName<FormulaObject>(() => this.SelectedFormulaObject);
+		}
+
+		private void addButton_Click(object sender, RoutedEventArgs e)
+		{
+			IModelHolder<FormulaObject> formulaQuery = Session.GetFormulaRepository().GetFormulaQuery();
+			DialogHelper.ShowOwnedDialog(() => new PageView(this.PortfolioManagerState, formulaQuery), this);
+			// Runs once ShowOwnedDialog returns, so views are refreshed after the dialog's work.
+			Session.GetWorkspace().RefreshViews();
+		}
+
+		private void deleteButton_Click(object sender, RoutedEventArgs e)
+		{
+			if (ValidationHelpers.ValidateFormula(this, SelectedFormulaObject))
+			{
+				if (ValidationHelpers.ConfirmYesNo(this))
+				{
+					FormulaRepository.CreateFormulaSet(Session.UserObject, (IObjectEvents<FormulaObject>)Session.GetFormulaRepository().Formulas());
+					Session.GetFormulaRepository().Formulas().AddItem(SelectedFormulaObject);
+					Session.GetWorkspace().RefreshViews();
+				}
+			}
+		}
+
+		private void editButton_Click(object sender, RoutedEventArgs e)
+		{
+			// Editing goes ahead only when ValidateFormula accepts the current selection, which
+			// can be null.
+			if (ValidationHelpers.ValidateFormula(this, SelectedFormulaObject))
+			{
+				IModelCollection<FormulaObject, FormulaObject> formulaLinkQuery = Session.GetFormulaRepository().GetFormulaLinkQuery(SelectedFormulaObject);
+				DialogHelper.ShowOwnedDialog(() => new EditFormulaObjectWindow(this.PortfolioManagerState, formulaLinkQuery), this);
+				Session.GetWorkspace().RefreshViews();
+			}
+		}
+
+		private void formulaTreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+		{
+			// 'as' yields null for a node that is not a FormulaObject, which clears the selection
+			// instead of throwing.
+			this.SelectedFormulaObject = (this.formulaTreeView.SelectedItem as FormulaObject);
+		}
+
+		private FormulaObject selectedFormulaObject;
+	}
+}

@@ -1,0 +1,66 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Validation.Validator.DatabaseModel;
+using PortfolioManager.WpfApplicationManager;
+#pragma warning disable 1591
+namespace Views
+{
+    [SuppressMessage( "ReSharper", "UnusedMember.Global" )]
+    [ViewName( "NewFuturesTicker" )]
+    public sealed partial class FuturesTickerWindow : SessionWindowBase
+    {
+        private readonly IObjectRepository<TickerBaseObject> _tickerCollection;
+        private readonly FuturesTickerObject _futuresTickerObject;
+        private readonly ChangeLogWriter<TickerBaseObject> _tickerSelector;
+        /// <summary>
+        /// Starts true so that any close other than a successful save, including the title bar
+        /// button, reads as cancelled.
+        /// </summary>
+        private bool _cancelClicked = true;
+
+        public FuturesTickerWindow( ViewContext2 parentWindow, IObjectRepository<TickerBaseObject> tickerCollection, string symbol )
+            : base( parentWindow, tickerCollection.CreateNew() )
+        {
+            _tickerCollection = tickerCollection;
+            _futuresTickerObject = tickerCollection.CreateObject<FuturesTickerObject>();
+            // The symbol passed by the caller is preset on the new ticker.
+            _futuresTickerObject.Symbol = symbol;
+            _tickerSelector = TickerRepository.CreateTickerSelector<TickerBaseObject>( Session.UserObject, tickerCollection );
+            InitializeComponent();
+        }
+
+        public FuturesTickerObject FuturesTickerObject => _futuresTickerObject;
+
+        /// <summary>
+        /// Market and currency lists come from the session and feed the window's selection lists.
+        /// </summary>
+        public SortableBindingList<MarketObject> MarketObjects => Session.CurrentSession.OrdinaryMarketObjects;
+
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GlobalReferenceManager.CurrencyReferenceManager.DatabaseModelObjectCollection;
+
+        public bool CancelClicked { get => _cancelClicked; private set => _cancelClicked = value; }
+
+        private void CancelButton_OnClick( object sender, RoutedEventArgs e )
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick( object sender, RoutedEventArgs e )
+        {
+            // The second argument is passed on to the validator unchanged.
+            var validator = new FuturesTickerObjectValidator( FuturesTickerObject, true );
+            if ( !validator.Errors.HasErrors )
+            {
+                // Commit comes before clearing CancelClicked, so it only turns false after the
+                // commit has returned without throwing.
+                Session.CurrentUnitOfWork.CommitChanges();
+                CancelClicked = false;
+                Close();
+                return;
+            }
+
+            ValidationHelpers.ShowValidationErrors( this, validator.Errors );
+        }
+    }
+}

@@ -1,0 +1,231 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.Xpo;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Util;
+
+namespace Views
+{
+    /// <summary>
+    /// Interaction logic for InstrumentFormulaObjectEditor.xaml
+    /// </summary>
+    [ViewName("InstrumentFormulas")]
+    public sealed partial class InstrumentFormulaWindow : ManagedWindowBase
+    {
+        private InstrumentFormulaObject _selectedInstrumentFormulaObject;
+
+        /// <summary>
+        /// The window's state object is handed to the base class, and the dialogs opened from here
+        /// reuse it as PortfolioManagerState.
+        /// </summary>
+        public InstrumentFormulaWindow(ViewContext2 portfolioManagerState) : base(portfolioManagerState, true)
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// A list containing all instrument formula objects.
+        /// </summary>
+        public SortableBindingList<InstrumentFormulaObject> InstrumentFormulaObjects => Session.InstrumentFormulas().GetFormulaSet().DatabaseModelObjectCollection;
+
+        /// <summary>
+        /// Gets/sets the currently selected object.
+        /// </summary>
+        public InstrumentFormulaObject SelectedInstrumentFormulaObject { get => _selectedInstrumentFormulaObject; set => this.SetProperty(ref _selectedInstrumentFormulaObject, value, () => this.GetPropertyName(() => SelectedInstrumentFormulaObject), new InstrumentFormulaBox<InstrumentFormulaObject>(SelectedInstrumentFormulaObject)); }
+
+        private void buttonAdd_Click(object sender, RoutedEventArgs e)
+        {
+            var formulaView = Session.InstrumentFormulas().CreateFormulaView();
+            DialogHelper.ShowOwnedDialog(() => new FormulaEditorWindow(PortfolioManagerState, formulaView), this);
+            // The commit runs once the dialog call returns, with no check of how the dialog was
+            // closed.
+            Session.UnitOfWork().CommitChanges();
+        }
+
+        private void buttonEdit_Click(object sender, RoutedEventArgs e)
+        {
+            // Validation gates every action on the selection; when it fails, nothing is opened or
+            // committed.
+            if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject))
+            {
+                DialogHelper.ShowOwnedDialog(() => new InstrumentFormulaEditorWindow(PortfolioManagerState, Session.InstrumentFormulas().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
+                Session.UnitOfWork().CommitChanges();
+            }
+        }
+
+        private void buttonRemove_Click(object sender, RoutedEventArgs e)
+        {
+            if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject))
+            {
+                // Nothing is changed or committed unless the user answers yes.
+                if (ValidationHelpers.ConfirmYesNo(this))
+                {
+                    InstrumentFormulaCache.CreateFormulaRecord(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)Session.InstrumentFormulas().GetFormulaSet());
+                    Session.InstrumentFormulas().GetFormulaSet().AddItem(SelectedInstrumentFormulaObject);
+                    Session.UnitOfWork().CommitChanges();
+                }
+            }
+        }
+
+        private void buttonMakeDefault_Click(object sender, RoutedEventArgs e)
+        {
+            // Acts only when the selection is not already the user's default, so pressing the
+            // button again does nothing and commits nothing.
+            if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject) && SelectedInstrumentFormulaObject.IsDefaultForCurrentUser == false)
+            {
+                UserManager.SetDefaultInstrument(Session.UserObject, SelectedInstrumentFormulaObject);
+                Session.UnitOfWork().CommitChanges();
+            }
+        }
+
+        private void buttonMakeUnDefault_Click(object sender, RoutedEventArgs e)
+        {
+            // Acts only when the selection is currently the user's default; otherwise nothing is
+            // cleared or committed.
+            if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject) && SelectedInstrumentFormulaObject.IsDefaultForCurrentUser)
+            {
+                UserManager.ClearDefaultInstrument(Session.UserObject, SelectedInstrumentFormulaObject);
+                Session.UnitOfWork().CommitChanges();
+            }
+        }
+
+        private void ImportData(object sender, RoutedEventArgs e)
+        {
+            if (TryImportCSVFile("Select Import File", out string path))
+            {
+                var file = System.IO.File.ReadAllText(path);
+
+                // Do takes an errors callback and a conflicts callback; each opens its dialog only
+                // when it has something to show, so a clean import opens no dialog.
+                FormulaXml
+                    .ReadInstrumentFormula(PortfolioManagerState.ImportContext(), file)
+                    .Do(
+                        errors =>
+                        {
+                            if (errors.HasErrors)
+                            {
+                                DisplayImportErrors(errors);
+                            }
+                        }, 
+                        conflicts =>
+                        {
+                            if (conflicts.Any())
+                            {
+                                DisplayConflicts(conflicts);
+                            }
+                        }
+                    );
+                
+                // This runs whenever a file was chosen, after both import callbacks, whether or
+                // not errors or conflicts were reported.
+                Session.InstrumentFormulas().OnRelevantChange();
+            }
+        }
+
+        private void DisplayImportErrors(Errors errors)
+        {
+            DialogHelper.ShowOwnedDialog(
+                () => new ErrorsView2(errors), 
+                this
+            );
+        }
+
+        private void DisplayConflicts(IEnumerable<OperationOutcome> conflicts)
+        {
+            DialogHelper.ShowOwnedDialog(
+                () => new CreatedInstrumentFormulaConflictEditor(conflicts),
+                this
+            );
+        }
+
+        private bool TrySelectExportPath(string title, string defaultFileName, out string path)
+        {
+            // Names the dialog result that counts as accepted; the same value is returned on
+            // success.
+            const bool result = true;
+            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog
+            {
+                Title = title,
+                Filter = "CSV files (*.csv)|*.csv",
+                FileName = defaultFileName,
+                DefaultExt = ".csv"
+            };
+
+            bool? dialogResult = dialog.ShowDialog();
+            // ShowDialog returns a nullable bool, so comparing with true treats both false and
+            // null as a cancel.
+            if (dialogResult == result)
+            {
+                path = dialog.FileName;
+                return result;
+            }
+
+            // On cancel the out path is null, so callers must check the return value before using
+            // it.
+            path = null;
+            return false;
+        }
+
+        private bool TryImportCSVFile(string title, out string path)
+        {
+            // Names the dialog result that counts as a chosen file; the same value is returned on
+            // success.
+            const bool result = true;
+            Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog
+            {
+                Title = title,
+                Filter = "CSV files (*.csv)|*.csv"
+            };
+
+            bool? dialogResult = dialog.ShowDialog();
+            // Same check as the export dialog: only an explicit true counts as a chosen file;
+            // false and null both count as cancelled.
+            if (dialogResult == result)
+            {
+                path = dialog.FileName;
+                return result;
+            }
+
+            path = null;
+            return false;
+        }
+
+        private void buttonExportInstrumentFormula_Click(object sender, RoutedEventArgs e)
+        {
+            if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject))
+            {
+                // The export text is built before the save dialog opens, so it is produced even
+                // when the user then cancels.
+                string exportText = FormulaXml.WriteInstrumentFormula(Session, SelectedInstrumentFormulaObject);
+                
+                // The suggested file name is the formula name plus the extension, e.g. a formula
+                // named "Rates" gives "Rates.csv".
+                string defaultFileName = SelectedInstrumentFormulaObject.Name + ".csv";
+                if (TrySelectExportPath("Export Instrument Formula", defaultFileName, out string path))
+                {
+                    System.IO.File.WriteAllText(path, exportText);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Backs the Details button; it opens an object editor for the selected formula's typed ID
+        /// and does not write a file.
+        /// </summary>
+        private void buttonExportInstrumentFormulaUsage_Click(object sender, RoutedEventArgs e)
+        {
+            if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject))
+            {
+                DialogHelper.ShowOwnedDialog(
+                    () => new ObjectEditorWindow(
+                        PortfolioManagerState, 
+                        SelectedInstrumentFormulaObject.TypeSafeInstrumentFormulaObjectID
+                    ),
+                    this
+                );
+            }
+        }
+    }
+}

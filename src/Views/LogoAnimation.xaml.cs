@@ -1,0 +1,13 @@
+namespace Views
+{
+    public sealed partial class LogoAnimation : NotifyingUserControl
+    {
+        /// <summary>
+        /// Logo control whose storyboard starts when Loaded fires.
+        /// </summary>
+        public LogoAnimation()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using DevExpress.Xpf.Core;
+using PortfolioManager.DatabaseModel.Formula;
+using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace Views
+{
+    /// <summary>
+    /// Interaction logic for NewDoubleParameter.xaml
+    /// </summary>
+    [ViewName("NewDoubleParameter")]
+    public sealed class NewDoubleParameter : SessionWindowBase, IComponentConnector
+    {
+        private readonly IObjectRepository<ParameterObject> _parameterResolver;
+
+        private readonly DoubleParameterObject _parameterObject;
+
+        internal Button CancelButton;
+
+        internal Button OkButton;
+
+        private bool _contentLoaded;
+
+        public NewDoubleParameter(ViewContext2 context, IObjectRepository<ParameterObject> parameterResolver)
+            : base(context, parameterResolver.GetWindowTitle())
+        {
+            _parameterResolver = parameterResolver;
+            _parameterObject   = parameterResolver.CreateObject<DoubleParameterObject>();
+            InitializeComponent();
+        }
+
+        public DoubleParameterObject ParameterObject => _parameterObject;
+
+        [DebuggerNonUserCode]
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+            {
+                return;
+            }
+            _contentLoaded = true;
+            var resourceLocator = new Uri("/PortfolioManager;component/ui/dialogs/newdoubleparameter.xaml", UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocator);
+        }
+        
+        [DebuggerNonUserCode]
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        internal Delegate ResolveEventHandler(Type delegateType, string handler)
+        {
+            return Delegate.CreateDelegate(delegateType, this, handler);
+        }
+        
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [DebuggerNonUserCode]
+        void IComponentConnector.Connect(int connectionId, object target)
+        {
+            switch (connectionId)
+            {
+                case 1:
+                    CancelButton = ((Button)(target));
+                    CancelButton.Click += delegate
+                    {
+                        Close();
+                    };
+                    return;
+                case 2:
+                    OkButton = ((Button)(target));
+                    OkButton.Click += delegate
+                    {
+                        var validator = new ParameterObjectValidator(_parameterResolver.DatabaseModelObjectCollection, ParameterObject);
+
+                        if (!validator.Errors.HasErrors)
+                        {
+                            Session.GetUnitOfWork().CommitChanges();
+                            Close();
+                        }
+                        else
+                        {
+                            ValidationHelpers.ShowValidationErrors(this, validator.Errors);
+                        }
+                    };
+                    return;
+            }
+            _contentLoaded = true;
+        }
+    }
+}

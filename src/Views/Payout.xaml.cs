@@ -1,0 +1,95 @@
+using System.ComponentModel;
+using System.Windows;
+using PortfolioManager.BusinessModel;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Presentation.Util;
+using PortfolioManager.Presentation.Views;
+using PortfolioManager.Util.PropertyChangedLinker;
+using PortfolioManager.Validation.Validator.DatabaseModel;
+using PortfolioManager.ViewModel;
+
+namespace Views
+{
+    [ViewName("NewPayout")]
+    public sealed partial class PayoutEditWindow : SessionWindowBase, ICurrencyConversionView, INotifyPropertyChanged
+    {
+        private readonly PayoutObject _PayoutObject;
+        private readonly IObjectRepository<PayoutObject> _PayoutRepository;
+        private readonly ChangeLogWriter<PayoutObject> _AccountPayout;
+        private readonly PropertyChangedLinks _PropertyChangedLinks;
+
+        /// <summary>
+        /// Order matters: the payout object, payout query and property links must exist before the
+        /// account linker runs, and the defaults are set before InitializeComponent so bindings
+        /// read them on load.
+        /// </summary>
+        public PayoutEditWindow(ViewContext2 parentWindow, IObjectRepository<PayoutObject> payoutRepository) : base(parentWindow, payoutRepository.GetSession())
+        {
+            _PayoutRepository = payoutRepository;
+            _PayoutObject = payoutRepository.CreateObject<PayoutObject>();
+            // Change log of payouts for the session's user, built on the same repository as the
+            // new payout object.
+            _AccountPayout = PayoutCollection.CreatePayoutQuery(Session.UserObject, payoutRepository);
+            _PropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
+            PayoutAccountLinker.LinkPayoutAccount(_PropertyChangedLinks, this);
+            // Picks an initial account once the account links are in place.
+            PayoutAccountLinker.SetDefaultAccount(this);
+
+            // USD is the starting currency shown; this goes through SetWithNotify before any
+            // binding exists.
+            CurrencyTextBox = Core.USD;
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Commits the session transaction only when validation finds no errors; otherwise the
+        /// window stays open and lists the errors.
+        /// </summary>
+        private void ButtonOK_OnClick(object sender, RoutedEventArgs e)
+        {
+            var validator = new PayoutObjectValidator(PayoutObject);
+
+            if (validator.Errors.HasErrors == false)
+            {
+                Session.SessionTransaction.CommitTransaction();
+                Close();
+                return;
+            }
+
+            ValidationHelpers.ShowValidationErrors(this, validator.Errors);
+        }
+
+        /// <summary>
+        /// Closes without committing the session transaction.
+        /// </summary>
+        private void CloseButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        #region Properties
+
+        public SessionWindowBase This => this;
+
+        public SortableBindingList<AccountObject> AccountObjects => Session.ActiveBusinessModelState.ActiveAccountObjects;
+
+        public PayoutObject PayoutObject => _PayoutObject;
+
+        private string _CurrencyTextBox;
+
+        public string CurrencyTextBox
+        {
+            get { return _CurrencyTextBox; }
+            set { this.SetWithNotify(value, ref _CurrencyTextBox); }
+        }
+
+        private bool _IsCurrencyConversionRateTextBoxEnabled;
+
+        public bool IsCurrencyConversionRateTextBoxEnabled
+        {
+            get { return _IsCurrencyConversionRateTextBoxEnabled; }
+            set { this.SetWithNotify(value, ref _IsCurrencyConversionRateTextBoxEnabled); }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Markup;
+using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Printing;
+
+namespace Views
+{
+    public sealed class ReportPreviewWindow : DXWindow, IComponentConnector
+    {
+        private readonly ReportPrinter<ForexMarginTrade> _reportPrinter;
+        private readonly bool _isPinning;
+        internal DocumentPreviewControl PreviewControl;
+        private bool _contentLoaded;
+
+        private ReportPreviewWindow(bool isPinningReport, string reportSectionLiteral, string reportName,
+            IReadOnlyList<ForexMarginTrade> reportSectionDataSources)
+        {
+            _reportPrinter = new ReportPrinter<ForexMarginTrade>(reportSectionLiteral, reportName, reportSectionDataSources);
+            _isPinning = !isPinningReport;
+            InitializeComponent();
+            base.DataContext = this;
+
+            _reportPrinter.ShowPreview(PreviewControl, base.Resources, reportSectionLiteral, reportName,
+                UtilityFunc.currentDir + "/Reports");
+            if (isPinningReport)
+            {
+                _reportPrinter.SetTitle("changeLog");
+            }
+
+            _reportPrinter.BuildDocument();
+        }
+
+        public bool IsWatermarkBarItemEnabled
+        {
+            get { return _isPinning; }
+        }
+
+        [DebuggerNonUserCode]
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent()
+        {
+            if (!this._contentLoaded)
+            {
+                this._contentLoaded = true;
+                Uri resourceLocater = new Uri("Controls/PortfolioReportView.xaml", UriKind.Relative);
+                Application.LoadComponent(this, resourceLocater);
+            }
+        }
+
+        [DebuggerNonUserCode]
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        void IComponentConnector.Connect(int connectionId, object target)
+        {
+            switch (connectionId)
+            {
+                case 1:
+                    this.PreviewControl = (DocumentPreviewControl) target;
+                    break;
+                default:
+                    this._contentLoaded = true;
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using PortfolioManager.BusinessModel;
+using System.Collections.Generic;
+
+namespace Views
+{
+    public partial class ShareTradePreviewWindow : DevExpress.Xpf.Core.DXWindow
+    {
+        private readonly ReportPrinter<ShareTrade> previewWindowViewModel;
+
+        private readonly bool isWatermarkBarItemEnabled;
+
+        private ShareTradePreviewWindow(
+            bool printSampleEnabled,
+            string parameterJsonString,
+            string reportJsonString,
+            IReadOnlyList<ShareTrade> tradeCollection)
+        {
+            previewWindowViewModel = new ReportPrinter<ShareTrade>(
+                parameterJsonString,
+                reportJsonString,
+                tradeCollection);
+
+            // The watermark bar item is offered only when the preview is not already a sample.
+            isWatermarkBarItemEnabled = !printSampleEnabled;
+
+            InitializeComponent();
+            DataContext = this;
+
+            previewWindowViewModel.ShowPreview(
+                DocumentPreview,
+                this.Resources,
+                "Lock",
+                "UserEditable",
+                "Unlock");
+
+            if (printSampleEnabled)
+            {
+                // Sample mode replaces the title before the document is built, so the sample title
+                // appears in the output.
+                previewWindowViewModel.SetTitle("FAIR RallaNia.com - SAMPLE");
+            }
+
+            // Built last, after the preview target and title are set.
+            previewWindowViewModel.BuildDocument();
+        }
+
+        public bool IsWatermarkBarItemEnabled => isWatermarkBarItemEnabled;
+    }
+}

@@ -1,0 +1,53 @@
+using System.Windows;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.Validation.Validator.DatabaseModel;
+
+namespace Views
+{
+    /// <summary>
+    /// Interaction logic for EditStockTickerViewModelCommand.xaml
+    /// </summary>
+    [ViewName("EditStockTicker")]
+    public sealed partial class StockTickerEditWindow : SessionWindowBase
+    {
+        private readonly IModelObjectSource<StockTickerObject> _command;
+        private readonly ChangeLogWriter<StockTickerObject> _waitableCommand;
+        public StockTickerObject StockTickerObject => _command.SelectedItem();
+        public StockTickerEditWindow(ViewContext2 command, IModelObjectSource<StockTickerObject> execution) : base(command, execution.GetObject())
+        {
+            _command = execution;
+            _waitableCommand = TickerRepository.CreateTickerSelector<StockTickerObject>(Session.UserObject, execution);
+            InitializeComponent();
+        }
+
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.UOW().GetNestedUoW().DatabaseModelObjectCollection;
+
+        private void _cancel_Click(object sender, RoutedEventArgs e)
+        {
+            // Closes without committing, so pending edits are not saved here.
+            Close();
+        }
+
+        private void _save_Click(object sender, RoutedEventArgs e)
+        {
+            
+            // Validation runs on the selected ticker before anything is written; the second
+            // argument is passed as true and its meaning lies in the validator.
+            var validator = new StockTickerObjectValidator(this.StockTickerObject, true);
+            if (!validator.Errors.HasErrors)
+            {
+                // Changes are committed only when the validator reports no errors, and the window
+                // closes only after the commit returns.
+                Session.GetUnitOfWork().CommitChanges();
+                Close();
+            }
+            else
+            {
+                // On errors the window stays open with the edits uncommitted, so the user can
+                // correct them.
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
+            }
+        }
+        
+    }
+}

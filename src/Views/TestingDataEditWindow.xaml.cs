@@ -1,0 +1,80 @@
+using System.Windows;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.DatabaseModel.Formula;
+using PortfolioManager.Formula.Parameter;
+using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
+
+namespace Views
+{
+    [DialogKey("NewTestingData")]
+    public sealed partial class TestingDataEditWindow : SessionWindowBase
+    {
+        private readonly IRepository<TestingDataObject> _repository;
+
+        private readonly TestingDataObject _TestingDataObject;
+
+        /// <summary>
+        /// The new entry is created through the repository with the parent as its only constructor
+        /// argument, and the window joins the repository's session, so saving happens in that
+        /// session.
+        /// </summary>
+        public TestingDataEditWindow(DialogOwner owner, IRepository<TestingDataObject> repository, DomainEntryBase parent) : base(owner, repository.GetSession())
+        {
+            _repository = repository;
+            _TestingDataObject = repository.CreateObject<TestingDataObject>(new object[] { parent });
+            
+            // InitializeComponent runs after the entry exists, so bindings to TestingDataObject
+            // find it at load time.
+            this.InitializeComponent();
+        }
+
+        public TestingDataObject TestingDataObject =>
+            this._TestingDataObject;
+
+        public ObjectCollection<MarketObject> MarketObjects =>
+            Session.DatabaseModelMarket.Manager.DatabaseModelObjectCollection;
+
+        public ObjectCollection<TickerBaseObject> TickerBaseObjects =>
+            Session.DatabaseModelTickerBase.Manager.DatabaseModelObjectCollection;
+
+        /// <summary>
+        /// Account and trade group lists offer only active objects, unlike the full market, ticker,
+        /// currency and watch list collections.
+        /// </summary>
+        public ObjectCollection<AccountObject> AccountObjects =>
+            Session.Account.ActiveAccountObjects;
+
+        public ObjectCollection<TradeGroupObject> TradeGroupObjects =>
+            Session.TradeGroup.ActiveTradeGroupObjects;
+
+        public ObjectCollection<CurrencyObject> CurrencyObjects =>
+            Session.DatabaseModelCurrency.Manager.DatabaseModelObjectCollection;
+
+        public ObjectCollection<WatchListObject> WatchListObjects =>
+            Session.DatabaseModelWatchList.Manager.DatabaseModelObjectCollection;
+
+        private void Btn_Cancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void Btn_OK_Click(object sender, RoutedEventArgs e)
+        {
+            // Validation runs on every OK click; the window stays open until the entry has no
+            // errors.
+            TestingDataObjectValidator testingDataObjectValidator = new TestingDataObjectValidator(this.TestingDataObject, true);
+
+            if (!testingDataObjectValidator.Errors.HasErrors)
+            {
+                // Changes are written and accepted through the session's edit collection, not
+                // through _repository.
+                Session.EditDatabaseModelObjectCollection.UpdateAndAcceptChanges();
+                this.Close();
+            }
+            else
+            {
+                ValidationHelper.ShowValidationErrors(this, testingDataObjectValidator.Errors);
+            }
+        }
+    }
+}

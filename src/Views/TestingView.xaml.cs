@@ -1,0 +1,90 @@
+using System.Linq;
+using System.Linq.Expressions;
+using System.Windows;
+using System.Windows.Controls;
+using PortfolioManager.DatabaseModel.Formula;
+
+namespace Views
+{    
+    [ViewName("TestingData")]
+    public sealed partial class TestingDataWindow : ViewBase
+    {        
+        public TestingDataWindow(ViewContext2 portfolioManagerState) : base(portfolioManagerState, false)
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// The collection is fetched again on every read; the tree binds to it through the ViewBase
+        /// ancestor.
+        /// </summary>
+        public SortableBindingList<TestingDataObject> TestingDataObjects => Session.TestingData().GetDataCollection().DatabaseModelObjectCollection;
+
+        private TestingDataObject _selectedTestingDataObject;
+        public TestingDataObject SelectedTestingDataObject
+        {
+            get { return _selectedTestingDataObject; }
+            // The holder is built from the getter before assignment, so it carries the previous
+            // selection, not the new value.
+            set { this.SetProperty(ref _selectedTestingDataObject, value, () => this.GetPropertyName(() => SelectedTestingDataObject), new SelectedTestingDataHolder<TestingDataObject>(SelectedTestingDataObject)); }
+        }
+        
+        private void Add(object sender, RoutedEventArgs e)
+        {
+            DomainEntrySelectionWindow selectionWindow;
+            if (DialogHelper.TryShowDialog(() => new DomainEntrySelectionWindow(), out selectionWindow, this) && selectionWindow.WasOkClicked)
+            {
+                var repository = Session.TestingData().CreateDataAccess();
+                DialogHelper.ShowOwnedDialog(() => new NewTestingDataWindow(PortfolioManagerState, repository, selectionWindow.SelectedDomainEntry), this);
+
+                // Runs after the entry dialog closes, whatever the user did there; it is reached
+                // only when the source entry was confirmed with OK.
+                Session.UnitOfWork().SaveChanges();
+            }
+        }
+
+        private void CloneItem(object sender, RoutedEventArgs e)
+        {
+            TestingDataObject clonedTestingDataObject;
+            // A null or invalid selection stops here, before any data access is created.
+            if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject))
+            {
+                IModelHolder<TestingDataObject> editEntity = Session.TestingData().CreateDataAccess();
+                // Work on a copy held in a nested unit of work so that edits made in the dialog
+                // stay apart from the parent session until that nested work is committed.
+                clonedTestingDataObject = editEntity.GetModel().NestedUnitOfWork().GetNestedObject<TestingDataObject>(SelectedTestingDataObject);
+                var targetObject = TestingDataProvider.LoadTestingData(editEntity, clonedTestingDataObject);
+
+                DialogHelper.ShowOwnedDialog(() => new TestingDataObjectWindow(PortfolioManagerState, Session.TestingData().Resolve((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);
+
+                Session.UnitOfWork().SaveChanges();
+            }
+        }
+
+        private void Remove(object sender, RoutedEventArgs e)
+        {
+            if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject)
+                && ValidationHelpers.ConfirmYesNo(this))
+            {
+                Session.TestingData().GetDataCollection().AddItem(SelectedTestingDataObject);
+                Session.UnitOfWork().SaveChanges();
+            }
+        }
+
+        private void Preview(object sender, RoutedEventArgs e)
+        {
+            if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject))
+            {
+                DialogHelper.ShowOwnedDialog(() => new TestingDataObjectWindow(PortfolioManagerState, Session.TestingData().Lookup(SelectedTestingDataObject)), this);
+                Session.UnitOfWork().SaveChanges();
+            }
+        }
+
+        private void TestingDataTree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            // The "as" cast yields null when the selected node is not a TestingDataObject, so the
+            // edit, delete and preview handlers then receive a null selection.
+            SelectedTestingDataObject = TestingDataTree.SelectedItem as TestingDataObject;
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System.Windows;
+using System.Windows.Controls;
+using PortfolioManager.DatabaseModel;
+
+namespace Views {
+    [DialogKey("SelectTickerType")]
+    public sealed class TickerTypeDialog : TickerDialogBase, System.Windows.Markup.IComponentConnector {
+        private readonly IRepository<PortfolioManager.DatabaseModel.TickerBaseObject> tickerRepository;
+        private readonly string gridId;
+        private PortfolioManager.DatabaseModel.TickerType tickerType;
+        internal System.Windows.Controls.Button cancelButton;
+        internal System.Windows.Controls.Button confirmButton;
+        private bool contentLoaded;
+
+        public TickerTypeDialog(DialogOwner state, IRepository<PortfolioManager.DatabaseModel.TickerBaseObject> baseTickerList, string gridId) : base(state, baseTickerList.GetItems()) {
+            tickerRepository = baseTickerList;
+            this.gridId = gridId;
+            this.InitializeComponent();
+        }
+
+        private void OnConfirmClick(object sender, RoutedEventArgs e) {
+            switch (TickerType) {
+                case PortfolioManager.DatabaseModel.TickerType.Stock:
+                    DialogService.ShowOwnedDialog(CreateStockTickerDialog, this);
+                    break;
+                case PortfolioManager.DatabaseModel.TickerType.CurrencyPair:
+                    DialogService.ShowOwnedDialog(() => new CurrencyPairTickerDialog(PortfolioManagerState, tickerRepository, gridId), this);
+                    break;
+                case PortfolioManager.DatabaseModel.TickerType.Futures:
+                    DialogService.ShowOwnedDialog(CreateFuturesTickerDialog, this);
+                    break;
+                default:
+                    throw new InvalidEnumException(TickerType, ResourceLocator.Resolve(-997561997));
+            }
+            this.Close();
+        }
+        public PortfolioManager.DatabaseModel.TickerType TickerType {
+            get => tickerType;
+            set => tickerType = value;
+        }
+
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.Diagnostics.DebuggerNonUserCode]
+        public void InitializeComponent() {
+            if (this.contentLoaded) {
+                return;
+            }
+            this.contentLoaded = true;
+            System.Uri resourceLocator = new System.Uri(ResourceLocator.Resolve(-997616360), System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocator);
+        }
+
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.Diagnostics.DebuggerNonUserCode]
+        internal System.Delegate CreateEventDelegate(System.Type delegateType, string handler) {
+            return System.Delegate.CreateDelegate(delegateType, this, handler);
+        }
+
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.Diagnostics.DebuggerNonUserCode]
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            switch (connectionId) {
+                case 1:
+                    this.cancelButton = (System.Windows.Controls.Button)target;
+                    this.cancelButton.Click += new System.Windows.RoutedEventHandler(
+                        delegate (object sender, System.Windows.RoutedEventArgs e) {
+                            this.Close();
+                        }
+                    );
+                    break;
+                case 2:
+                    this.confirmButton = (System.Windows.Controls.Button)target;
+                    this.confirmButton.Click += new System.Windows.RoutedEventHandler(this.OnConfirmClick);
+                    break;
+
+                default:
+                    this.contentLoaded = true;
+                    break;
+            }
+        }
+
+        private Window CreateStockTickerDialog() {
+            return new StockTickerDialog(PortfolioManagerState, tickerRepository, gridId);
+        }
+
+        private Window CreateFuturesTickerDialog() {
+            return new FuturesTickerWindow(PortfolioManagerState, tickerRepository, gridId);
+        }
+    }
+}

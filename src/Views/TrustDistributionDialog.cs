@@ -1,0 +1,153 @@
+using System.Windows;
+using PortfolioManager.DatabaseModel;
+
+namespace Views
+{
+    [ViewName("TrustDistributionDistributions")]
+    public sealed partial class TrustDistributionDialog : PortfolioDialogBase
+    {
+        /// <summary>
+        /// Backs the open-trades list and the open-trade add, edit and delete handlers; built from
+        /// the distribution cast to IncomeBaseObject.
+        /// </summary>
+        private readonly OpenTradeQueryBuilder viewModel;
+        /// <summary>
+        /// Backs the payouts list and the payout add, edit and delete handlers.
+        /// </summary>
+        private readonly PayoutCollection trustDistributionPayoutViewModel;
+
+        private readonly TrustDistributionObject trustDistributionObject;
+
+        public TrustDistributionDialog(ViewContext2 context, ModelKey<TrustDistributionObject> trustDistributionKey)
+            : base(context, true)
+        {
+            // The constructor throws unless the key resolves to a distribution, so every handler
+            // below can rely on trustDistributionObject being set.
+            if (!Session.DefaultInitializationChecks<TrustDistributionObject>(trustDistributionKey, out trustDistributionObject))
+            {
+                throw new BusinessModelException(StringResolver.GetString(-997556315));
+            }
+
+            // Both collections are built before InitializeComponent, so bindings to PayoutObjects
+            // and OpenTradeBaseObjects find them already in place.
+            viewModel = new OpenTradeQueryBuilder(Session.GetSession(), false, Session.UserObject, (IncomeBaseObject)trustDistributionObject);
+            trustDistributionPayoutViewModel = new PayoutCollection(Session.GetSession(), false, trustDistributionObject);
+
+            this.InitializeComponent();
+        }
+
+        private void OpenPayoutButton_Click(object sender, RoutedEventArgs e)
+        {
+            IModelHolder<PayoutObject> payouts = trustDistributionPayoutViewModel.GetPayoutCollection();
+            DialogHelper.ShowOwnedDialog(() => new PayoutEditWindow(PortfolioManagerState, payouts), this);
+            // Runs after the modal sub-dialog closes, so the list shows whatever the user saved or
+            // cancelled.
+            trustDistributionPayoutViewModel.GetContext2().Reload();
+        }
+
+        private void EditPayoutButton_Click(object sender, RoutedEventArgs e)
+        {
+            // Does nothing unless validation of the selected payout passes, so the edit window
+            // only opens with a selection that passed the check.
+            if (ValidationHelpers.ValidatePayout(this, SelectedPayoutObject))
+            {
+                IModelCollection<PayoutObject, PayoutObject> payoutItems = trustDistributionPayoutViewModel.QueryPayoutItems(SelectedPayoutObject);
+                DialogHelper.ShowOwnedDialog(() => new PayoutEditWindow2(PortfolioManagerState, payoutItems), this);
+                trustDistributionPayoutViewModel.GetContext2().Reload();
+            }
+        }
+
+        private void DeletePayoutButton_Click(object sender, RoutedEventArgs e)
+        {
+            // Both checks must pass in order: the selection is validated first, and the yes/no
+            // prompt is shown only after that.
+            if (ValidationHelpers.ValidatePayout(this, SelectedPayoutObject) && ValidationHelpers.ConfirmYesNo(this))
+            {
+                // Runs before the removal from the same payout collection; keep this order when
+                // changing the delete step.
+                PayoutCollection.CreatePayoutQuery(Session.UserObject, trustDistributionPayoutViewModel.GetPayouts());
+                trustDistributionPayoutViewModel.GetPayouts().Remove(SelectedPayoutObject);
+                // Reloads after removal so the grid no longer lists the deleted payout.
+                trustDistributionPayoutViewModel.GetContext2().Reload();
+            }
+        }
+
+        private void AddOpenTradeButton_Click(object sender, RoutedEventArgs e)
+        {
+            IModelHolder<OpenTradeBaseObject> openTrades = viewModel.GetOpenTradesQuery();
+            DialogHelper.ShowOwnedDialog(() => new OpenTradeWindow(PortfolioManagerState, openTrades), this);
+            viewModel.GetContext2().Reload();
+        }
+
+        private void EditOpenTradeButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (ValidationHelpers.ValidateOpenTradeBase(this, SelectedOpenTradeBaseObject))
+            {
+                IModelCollection<OpenTradeBaseObject, OpenTradeBaseObject> openTradeItems = viewModel.GetTypedOpenTrades<OpenTradeBaseObject>(SelectedOpenTradeBaseObject);
+                DialogHelper.ShowOwnedDialog(() => new OpenTradeEditWindow(PortfolioManagerState, openTradeItems), this);
+                viewModel.GetContext2().Reload();
+            }
+        }
+
+        private void DeleteOpenTradeButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (ValidationHelpers.ValidateOpenTradeBase(this, SelectedOpenTradeBaseObject) && ValidationHelpers.ConfirmYesNo(this))
+            {
+                // Mirrors the payout delete: this call on the open-trade collection comes before
+                // the removal.
+                OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)viewModel.GetAllOpenTrades());
+                viewModel.GetAllOpenTrades().Remove(SelectedOpenTradeBaseObject);
+                viewModel.GetContext2().Reload();
+            }
+        }
+
+        private void CloseButton_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        public SortableBindingList<PayoutObject> PayoutObjects
+        {
+            get
+            {
+                return this.trustDistributionPayoutViewModel.GetPayouts().DatabaseModelObjectCollection;
+            }
+        }
+
+        PayoutObject payoutObject;
+        public PayoutObject SelectedPayoutObject
+        {
+            get
+            {
+                return payoutObject;
+            }
+            set
+            {
+                // Raises change notification with the property name, so bound controls track the
+                // current selection.
+                this.SetProperty(ref payoutObject, value, () => this.GetPropertyName(() => SelectedPayoutObject), new { SelectedPayoutObject });
+            }
+        }
+
+        public SortableBindingList<OpenTradeBaseObject> OpenTradeBaseObjects
+        {
+            get
+            {
+                return this.viewModel.GetAllOpenTrades().DatabaseModelObjectCollection;
+            }
+        }
+
+        OpenTradeBaseObject openTradeBaseObject;
+        public OpenTradeBaseObject SelectedOpenTradeBaseObject
+        {
+            get
+            {
+                return openTradeBaseObject;
+            }
+            set
+            {
+                this.SetProperty(ref openTradeBaseObject, value, () => this.GetPropertyName(() => SelectedOpenTradeBaseObject), new { SelectedOpenTradeBaseObject });
+            }
+        }
+    }
+}

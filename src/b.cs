@@ -1,0 +1,753 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using PortfolioManager.DatabaseModel;
+using PortfolioManager.UI.Window.SelectTradeFilter;
+
+public sealed class TradesFilterSnapshot
+{
+    private readonly bool isWatchListSelected;
+    private readonly ModelKey<WatchListObject> selectedWatchListObjectId;
+    private readonly bool isTradeGroupSelected;
+    private readonly IList<ModelKey<TradeGroupObject>> selectedTradeGroupObjectIds;
+    private readonly bool isTradeGroupUnionSelected;
+    private readonly IList<ModelKey<TradeGroupUnionObject>> selectedTradeGroupUnionObjectIds;
+    private readonly bool isPositionTypeSelected;
+    private readonly PositionType selectedPositionType;
+    private readonly bool isInstrumentTypeSelected;
+    private readonly InstrumentType selectedInstrumentType;
+
+    public TradesFilterSnapshot(TradesFilterModel model)
+    {
+        isWatchListSelected = model.IsWatchListSelected;
+        selectedWatchListObjectId = model.SelectedWatchListObjectID;
+        isTradeGroupSelected = model.IsTradeGroupSelected;
+        // The list reference is copied, not its items. Later changes to the model's list still
+        // show through this snapshot.
+        selectedTradeGroupObjectIds = model.SelectedTradeGroupObjectIDs;
+        isTradeGroupUnionSelected = model.IsTradeGroupUnionSelected;
+        selectedTradeGroupUnionObjectIds = model.SelectedTradeGroupUnionObjectIDs;
+        isPositionTypeSelected = model.IsPositionTypeSelected;
+        selectedPositionType = model.SelectedPositionType;
+        isInstrumentTypeSelected = model.IsInstrumentTypeSelected;
+        selectedInstrumentType = model.SelectedInstrumentType;
+    }
+
+    public bool GetIsWatchListSelected()
+    {
+        return isWatchListSelected;
+    }
+
+    public ModelKey<WatchListObject> GetSelectedWatchListObjectId()
+    {
+        return selectedWatchListObjectId;
+    }
+
+    public bool GetIsTradeGroupSelected()
+    {
+        return isTradeGroupSelected;
+    }
+
+    public IList<ModelKey<TradeGroupObject>> GetSelectedTradeGroupObjectIds()
+    {
+        return selectedTradeGroupObjectIds;
+    }
+
+    public bool GetIsTradeGroupUnionSelected()
+    {
+        return isTradeGroupUnionSelected;
+    }
+
+    public IList<ModelKey<TradeGroupUnionObject>> GetSelectedTradeGroupUnionObjectIds()
+    {
+        return selectedTradeGroupUnionObjectIds;
+    }
+
+    public bool GetIsPositionTypeSelected()
+    {
+        return isPositionTypeSelected;
+    }
+
+    public PositionType GetSelectedPositionType()
+    {
+        return selectedPositionType;
+    }
+
+    public bool GetIsInstrumentTypeSelected()
+    {
+        return isInstrumentTypeSelected;
+    }
+
+    public InstrumentType SelectedInstrumentType
+    {
+        get
+        {
+            return selectedInstrumentType;
+        }
+    }
+
+    /// <summary>
+    /// Adds one filter condition for each selected trade group and each selected trade group union.
+    /// Watch list, position type and instrument type add one condition each, only when selected.
+    /// With nothing selected, the filter is left untouched.
+    /// </summary>
+    public void ApplyFilters(TradeFilter filter)
+    {
+        if (GetIsTradeGroupSelected())
+        {
+            foreach (ModelKey<TradeGroupObject> tradeGroupId in GetSelectedTradeGroupObjectIds())
+            {
+                filter.AddFilter(SourceDescriptor.FromTradeGroups(tradeGroupId));
+            }
+        }
+        if (GetIsTradeGroupUnionSelected())
+        {
+            foreach (ModelKey<TradeGroupUnionObject> tradeGroupUnionId in GetSelectedTradeGroupUnionObjectIds())
+            {
+                filter.AddFilter(SourceDescriptor.FromTradeGroupUnions(tradeGroupUnionId));
+            }
+        }
+        if (GetIsWatchListSelected())
+        {
+            filter.AddFilter(SourceDescriptor.FromWatchLists(GetSelectedWatchListObjectId()));
+        }
+        if (GetIsPositionTypeSelected())
+        {
+            filter.AddFilter(SourceDescriptor.FromPosition(GetSelectedPositionType()));
+        }
+        if (GetIsInstrumentTypeSelected())
+        {
+            filter.AddFilter(SourceDescriptor.FromInstrument(SelectedInstrumentType));
+        }
+    }
+}
+
+public abstract class InstrumentBase
+{
+    private readonly string symbol;
+
+    public abstract FeedDescriptor GetFeedDescriptor();
+
+    public abstract void Apply(int index, IDescribedTicker ticker);
+
+    public abstract void Apply(IDescribedTicker ticker);
+
+    protected InstrumentBase(string symbol)
+    {
+        this.symbol = symbol;
+    }
+
+    public string Symbol
+    {
+        get
+        {
+            return symbol;
+        }
+    }
+}
+
+internal sealed class FieldKindParser : ComponentBase
+{
+    public FieldKind primaryKind;
+    public ComponentBase secondaryKind;
+    public ComponentBase tertiaryKind;
+
+    /// <summary>
+    /// Matches text exactly and case-sensitively against the resolved names, trying them in order,
+    /// so the first equal entry wins. Unknown text, including null, throws
+    /// ArgumentOutOfRangeException with the text appended to the message.
+    /// </summary>
+    public static FieldKind ParseFieldKind(string text)
+    {
+        if (text == StringResolver.GetString(-997467258))
+        {
+            return FieldKind.Kind0;
+        }
+        if (text == StringResolver.GetString(-997469681))
+        {
+            return FieldKind.Kind1;
+        }
+        if (text == StringResolver.GetString(-997478712))
+        {
+            return FieldKind.Kind2;
+        }
+        if (text == StringResolver.GetString(-997466559))
+        {
+            return FieldKind.Kind3;
+        }
+        if (text == StringResolver.GetString(-997467026))
+        {
+            return FieldKind.Kind4;
+        }
+        if (text == StringResolver.GetString(-997467034))
+        {
+            return FieldKind.Kind5;
+        }
+        if (text == StringResolver.GetString(-997467055))
+        {
+            return FieldKind.Kind6;
+        }
+        if (text == StringResolver.GetString(-997467064))
+        {
+            return FieldKind.Kind7;
+        }
+        if (text == StringResolver.GetString(-997467072))
+        {
+            return FieldKind.Kind8;
+        }
+        if (text == StringResolver.GetString(-997467077))
+        {
+            return FieldKind.Kind9;
+        }
+        if (text == StringResolver.GetString(-997467085))
+        {
+            return FieldKind.Kind10;
+        }
+        if (text == StringResolver.GetString(-997467094))
+        {
+            return FieldKind.Kind11;
+        }
+        if (text == StringResolver.GetString(-997467100))
+        {
+            return FieldKind.Kind12;
+        }
+        if (text == StringResolver.GetString(-997478704))
+        {
+            return FieldKind.Kind13;
+        }
+        if (text == StringResolver.GetString(-997467106))
+        {
+            return FieldKind.Kind14;
+        }
+        if (text == StringResolver.GetString(-997467114))
+        {
+            return FieldKind.Kind15;
+        }
+        if (text == StringResolver.GetString(-997467122))
+        {
+            return FieldKind.Kind16;
+        }
+        if (text == StringResolver.GetString(-997466887))
+        {
+            return FieldKind.Kind17;
+        }
+        if (text == StringResolver.GetString(-997466896))
+        {
+            return FieldKind.Kind18;
+        }
+        if (text == StringResolver.GetString(-997466902))
+        {
+            return FieldKind.Kind19;
+        }
+        if (text == StringResolver.GetString(-997466915))
+        {
+            return FieldKind.Kind20;
+        }
+        throw new ArgumentOutOfRangeException(StringResolver.GetString(-997466924) + text);
+    }
+}
+
+public abstract class MigrationBase : IMigrationRunner<DbConnection>
+{
+    private DbConnection connection;
+    private IErrorReporter connectionScope;
+    private DbTransaction transaction;
+
+    protected abstract void ExecuteUp();
+
+    protected abstract void ExecuteDown();
+
+    private readonly bool useTransaction = true;
+
+    protected MigrationBase()
+    {
+    }
+
+    protected virtual bool UseTransaction()
+    {
+        return useTransaction;
+    }
+
+    protected DbConnection GetConnection()
+    {
+        return connection;
+    }
+
+    private void SetConnection(DbConnection value)
+    {
+        connection = value;
+    }
+
+    protected IErrorReporter GetConnectionScope()
+    {
+        return connectionScope;
+    }
+
+    private void SetConnectionScope(IErrorReporter value)
+    {
+        connectionScope = value;
+    }
+
+    protected DbTransaction GetTransaction()
+    {
+        return transaction;
+    }
+
+    private void SetTransaction(DbTransaction value)
+    {
+        transaction = value;
+    }
+
+    /// <summary>
+    /// Each statement is reported to the connection scope before it runs. That throws if
+    /// RunMigration has not set the scope yet.
+    /// </summary>
+    protected virtual void ExecuteCommand(string sql, int? timeout)
+    {
+        if (GetConnectionScope() == null)
+        {
+            throw new InvalidOperationException(StringResolver.GetString(-997654240));
+        }
+        GetConnectionScope().OnMessage(sql);
+        using (DbCommand command = CreateCommand2(sql, timeout))
+        {
+            command.ExecuteNonQuery();
+        }
+    }
+
+    protected virtual DbCommand CreateCommand2(string sql, int? timeout)
+    {
+        if (GetConnection() == null)
+        {
+            throw new InvalidOperationException(StringResolver.GetString(-997654109));
+        }
+        DbCommand command = GetConnection().CreateCommand();
+        command.CommandText = sql;
+        command.Transaction = GetTransaction();
+        // With no timeout given, the command keeps the provider's default CommandTimeout.
+        if (timeout.HasValue)
+        {
+            command.CommandTimeout = timeout.Value;
+        }
+        return command;
+    }
+
+    /// <summary>
+    /// Stores the connection and the reporter first, because ExecuteCommand and CreateCommand2 read
+    /// them through the getters. A context value of 0 runs ExecuteUp, and any other value runs
+    /// ExecuteDown.
+    /// </summary>
+    void IMigrationRunner<DbConnection>.RunMigration(ValueBinding<DbConnection> binding)
+    {
+        SetConnection(binding.GetValue());
+        SetConnectionScope(binding.GetOwner());
+        if (UseTransaction())
+        {
+            // The Serializable isolation level keeps the schema changes of one migration isolated
+            // from concurrent sessions until commit.
+            DbTransaction newTransaction = binding.GetValue().BeginTransaction(IsolationLevel.Serializable);
+            // The transaction is stored before the migration body runs so that every command built
+            // by CreateCommand2 enlists in it.
+            SetTransaction(newTransaction);
+            using (newTransaction)
+            {
+                try
+                {
+                    if ((int)binding.GetContext() == 0)
+                    {
+                        ExecuteUp();
+                    }
+                    else
+                    {
+                        ExecuteDown();
+                    }
+                    GetTransaction().Commit();
+                    // Returning here skips the non-transactional path below, so the migration body
+                    // never runs twice.
+                    return;
+                }
+                catch
+                {
+                    // Any exception from the body or from Commit rolls back and is rethrown
+                    // unchanged. The caller sees the original failure.
+                    GetTransaction()?.Rollback();
+                    throw;
+                }
+                finally
+                {
+                    // Clearing the transaction in finally means commands created later, outside
+                    // this run, are not attached to a completed transaction.
+                    SetTransaction(null);
+                }
+            }
+        }
+        // This path is reached only when UseTransaction returns false. Commands then run with a
+        // null Transaction, and each statement stands alone.
+        if ((int)binding.GetContext() == 0)
+        {
+            ExecuteUp();
+            return;
+        }
+        ExecuteDown();
+    }
+}
+
+public sealed class MessageKey : IEqualityComparer<MessageKey>, IComparable<MessageKey>
+{
+    private readonly UniqueKey messageGroup;
+    private readonly string[] symbols;
+    private readonly Views.MessageType messageType;
+    private bool isHashed;
+
+    public MessageKey(UniqueKey messageGroup, Views.MessageType messageType, string[] symbols)
+    {
+        this.messageGroup = messageGroup;
+        this.symbols = symbols;
+        this.messageType = messageType;
+        SetIsHashed(true);
+    }
+
+    public UniqueKey GetMessageGroup()
+    {
+        return messageGroup;
+    }
+
+    public string[] GetSymbols()
+    {
+        return symbols;
+    }
+
+    public Views.MessageType MessageType
+    {
+        get
+        {
+            return messageType;
+        }
+    }
+
+    public bool HasNoMessageGroup()
+    {
+        return (object)GetMessageGroup() == null;
+    }
+
+    public bool GetIsHashed()
+    {
+        return isHashed;
+    }
+
+    public void SetIsHashed(bool value)
+    {
+        isHashed = value;
+    }
+
+    /// <summary>
+    /// This uses the same three parts as AreEqual: message type, symbols and group. So equal keys
+    /// hash equally. Symbols are joined without a separator, so {"AB","C"} and {"A","BC"} hash the
+    /// same, but they still compare unequal.
+    /// </summary>
+    public override int GetHashCode()
+    {
+        int typeHash = MessageType.GetHashCode();
+        int symbolsHash = GetSymbols().Length != 0 ? string.Concat(GetSymbols()).GetHashCode() : 0;
+        UniqueKey group = GetMessageGroup();
+        // A null message group contributes 0 instead of calling GetHashCode on null.
+        return HashCombiner.Combine(typeHash, symbolsHash, FunctionalExtensions.MapOrDefault<UniqueKey, int>(group, key => key.GetHashCode(), 0));
+    }
+
+    private static bool AreEqual(MessageKey first, MessageKey second)
+    {
+        if ((object)first == (object)second)
+        {
+            return true;
+        }
+        if ((object)first == null || (object)second == null)
+        {
+            return false;
+        }
+        // Symbols are compared in order. The same symbols in a different order make keys unequal.
+        // The group is compared with UniqueKey's != operator.
+        if (first.MessageType != second.MessageType || first.GetSymbols().Count() != second.GetSymbols().Count() || first.GetMessageGroup() != second.GetMessageGroup())
+        {
+            return false;
+        }
+        for (int i = 0; i < first.GetSymbols().Count(); i++)
+        {
+            if (first.GetSymbols()[i] != second.GetSymbols()[i])
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    public override bool Equals(object obj)
+    {
+        // The exact type check keeps Equals symmetric. MessageKey is sealed, so this matches only
+        // MessageKey instances.
+        if (obj != null && GetType() == obj.GetType())
+        {
+            MessageKey other = (MessageKey)obj;
+            return AreEqual(this, other);
+        }
+        return false;
+    }
+
+    public static bool operator ==(MessageKey first, MessageKey second)
+    {
+        return AreEqual(first, second);
+    }
+
+    public static bool operator !=(MessageKey first, MessageKey second)
+    {
+        return !AreEqual(first, second);
+    }
+
+    /// <summary>
+    /// This orders keys by message type and then by the joined symbols. The message group is
+    /// ignored, so keys that differ only by group compare as 0 while Equals returns false. A null
+    /// other sorts first.
+    /// </summary>
+    public int CompareTo(MessageKey other)
+    {
+        if ((object)other == null)
+        {
+            return 1;
+        }
+        if (MessageType < other.MessageType)
+        {
+            return -1;
+        }
+        if (MessageType > other.MessageType)
+        {
+            return 1;
+        }
+        string ownSymbols = string.Join(string.Empty, GetSymbols());
+        string otherSymbols = string.Join(string.Empty, other.GetSymbols());
+        return ownSymbols.CompareTo(otherSymbols);
+    }
+
+    public bool Equals(MessageKey first, MessageKey second)
+    {
+        return AreEqual(first, second);
+    }
+
+    public int GetHashCode(MessageKey key)
+    {
+        if ((object)key == null)
+        {
+            return 0;
+        }
+        return key.GetHashCode();
+    }
+}
+
+public static class BinarySearchHelper
+{
+    public static int BinarySearchList<TItem>(IList<TItem> items, Func<TItem, int> comparer)
+    {
+        // The value and target are unused here. The comparer receives only the list item, so it
+        // must return the sign of item relative to the sought key. Indexes stay below items.Count,
+        // so Convert.ToInt32 does not overflow.
+        return (int)BinarySearchRange<TItem>(default(TItem), 0L, (long)items.Count, true, false, index => items[Convert.ToInt32(index)], (item, target) => comparer(item));
+    }
+
+    /// <summary>
+    /// Binary search over the index range [start, start + length). The range must be sorted
+    /// ascending by compare, or descending when descending is true. It returns the index of a
+    /// match, or the bitwise complement of the insertion point when there is no match. Example: for
+    /// items {10, 20, 30} with value 25 and no match, start ends at 2, so the result is ~2 = -3.
+    /// </summary>
+    public static long BinarySearchRange<T>(T value, long start, long length, bool returnAnyMatch, bool descending, Func<long, T> getItem, Func<T, T, int> compare)
+    {
+        if (length < 0L)
+        {
+            throw new ArgumentOutOfRangeException(StringResolver.GetString(-997605583), (object)length, StringResolver.GetString(-997605590));
+        }
+        if (start < 0L)
+        {
+            throw new ArgumentOutOfRangeException(StringResolver.GetString(-997605606), (object)start, StringResolver.GetString(-997605609));
+        }
+        // end is inclusive. With length 0, end is start - 1, so the loop never runs and the result
+        // is ~start.
+        long end = start + length - 1L;
+        while (start <= end)
+        {
+            // This takes the midpoint as an offset from start rather than as (start + end) / 2, so
+            // the sum cannot overflow near long.MaxValue. Example: start 4, end 9 gives 4 + (5 >>
+            // 1) = 6.
+            long middle = start + ((end - start) >> 1);
+            T item = getItem(middle);
+            int result = compare(item, value);
+            if (descending)
+            {
+                // Negating the result lets the same narrowing steps serve a range sorted in
+                // descending order.
+                result = -result;
+            }
+            if (result == 0)
+            {
+                if (returnAnyMatch)
+                {
+                    return middle;
+                }
+                // When returnAnyMatch is false, the search keeps narrowing toward the first match.
+                // Once start has reached the matching middle, nothing smaller is left to check.
+                if (start == middle)
+                {
+                    return middle;
+                }
+                // end keeps the match (middle, not middle - 1) so the first matching index stays
+                // inside the range. The start == middle check above ends the loop when only that
+                // index is left.
+                end = middle;
+            }
+            else if (result < 0)
+            {
+                start = middle + 1L;
+            }
+            else
+            {
+                end = middle - 1L;
+            }
+        }
+        // The complement is always negative for start >= 0, which tells "not found" apart from
+        // every valid index. ~result gives back the insertion point.
+        return ~start;
+    }
+}
+
+public sealed class TradeGroupUnionPage2 : TradeGroupEditorBase<TradeGroupUnionPageModel>
+{
+    private readonly IModelObjectSource<TradeGroupUnionObject> source;
+    private readonly ChangeLogWriter<TradeGroupUnionObject> changeLogWriter;
+
+    /// <summary>
+    /// The base class receives the source's items and its current selection at construction time.
+    /// </summary>
+    public TradeGroupUnionPage2(TradeGroupUnionPageModel model, ViewContext2 context, IModelObjectSource<TradeGroupUnionObject> source) : base(model, context, source.Items(), source.SelectedItem())
+    {
+        this.source = source;
+        changeLogWriter = TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, source);
+    }
+
+    public override string Title
+    {
+        get
+        {
+            return StringResolver.GetString(-997537845);
+        }
+    }
+
+    public override bool IsSelectStatusVisible
+    {
+        get
+        {
+            return true;
+        }
+    }
+}
+
+public sealed class TradeGroupPage : TradeGroupEditorViewModel<TradeGroupPageModel>
+{
+    private readonly IModelObjectSource<TradeGroupObject> source;
+    private readonly ChangeLogWriter<TradeGroupObject> changeLogWriter;
+
+    public TradeGroupPage(TradeGroupPageModel model, ViewContext2 context, IModelObjectSource<TradeGroupObject> source) : base(model, context, source.Items(), source.SelectedItem())
+    {
+        this.source = source;
+        changeLogWriter = TradeGroupRepository.CreateGroupSearch(Session.UserObject, source);
+    }
+
+    public override string Title
+    {
+        get
+        {
+            return StringResolver.GetString(-997537796);
+        }
+    }
+
+    public override bool IsSelectStatusVisible
+    {
+        get
+        {
+            return true;
+        }
+    }
+}
+
+public sealed class NavigationHistory
+{
+    private readonly DispatchedList<StatusMessage> entries;
+
+    public NavigationHistory()
+    {
+        entries = new DispatchedList<StatusMessage>();
+    }
+
+    public DispatchedList<StatusMessage> GetEntries()
+    {
+        return entries;
+    }
+
+    public void ClearHistory()
+    {
+        GetEntries().Clear();
+    }
+
+    /// <summary>
+    /// New entries go in at index 0, so the list stays newest-first. This method records a warning.
+    /// </summary>
+    public void PushWatchList(string text)
+    {
+        StatusMessage message = StatusMessage.CreateWarning(text);
+        GetEntries().Insert(0, message);
+    }
+
+    /// <summary>
+    /// This records an info message at the top of the list.
+    /// </summary>
+    public void PushTradeGroup(string text)
+    {
+        StatusMessage message = StatusMessage.CreateInfo(text);
+        GetEntries().Insert(0, message);
+    }
+
+    /// <summary>
+    /// This records an error message at the top of the list.
+    /// </summary>
+    public void PushPosition(string text)
+    {
+        StatusMessage message = StatusMessage.CreateError(text);
+        GetEntries().Insert(0, message);
+    }
+}
+
+public sealed class CategorizedValue<T0>
+{
+    private readonly string category;
+    private readonly T0 value;
+
+    public CategorizedValue(string category, T0 value)
+    {
+        this.category = category;
+        this.value = value;
+    }
+
+    public string Category
+    {
+        get
+        {
+            return category;
+        }
+    }
+
+    public T0 Value
+    {
+        get
+        {
+            return value;
+        }
+    }
+}

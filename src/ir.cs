@@ -1,0 +1,546 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed partial class FunctionLibrary : ArgumentFunction
+{
+    public static FunctionLibrary Create(FormulaEngine engine)
+    {
+        FunctionLibrary library = new FunctionLibrary(engine);
+        // The library object itself is an extensible function whose prototype is the object
+        // prototype. Its count property is fixed at 0 and is read-only, hidden and not
+        // configurable.
+        library.SetExtensible(true);
+        library.SetPrototype(engine.ObjectConstructor().PrototypeObject());
+        library.AddProperty(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
+        return library;
+    }
+
+    public void RegisterFunctions()
+    {
+        // The methods are writable and configurable but not enumerable. The second number passed
+        // to the delegates for apply, call and bind is their declared argument count.
+        AddProperty(StringResolver.GetString(-997473005), (FormulaValue)(ScriptObject)Engine().FunctionConstructor(), true, false, true);
+        AddProperty(StringResolver.GetString(-997472990), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(Engine(), FunctionToString), true, false, true);
+        AddProperty(StringResolver.GetString(-997469196), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(Engine(), Apply, 2), true, false, true);
+        AddProperty(StringResolver.GetString(-997469216), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(Engine(), Call, 1), true, false, true);
+        AddProperty(StringResolver.GetString(-997469219), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(Engine(), Bind, 1), true, false, true);
+    }
+
+    private FormulaValue Bind(FormulaValue thisValue, FormulaValue[] arguments)
+    {
+        // Bind, apply and call each reject a non-callable this through their own handler. All four
+        // handlers throw the engine's TypeError.
+        IExpressionEvaluator target = thisValue.TryCast<IExpressionEvaluator>(ThrowBindTypeError);
+        FormulaValue boundThis = ArrayExtensions.GetAt(arguments, 0);
+        CompositeFilter bound = new CompositeFilter(Engine());
+        bound.SetExtensible(true);
+        bound.SetPrimary(thisValue);
+        bound.SetSecondary(boundThis);
+        // Every bind argument after the first is stored as a leading argument. The first is kept
+        // separately as the bound this.
+        bound.SetChildren(arguments.Skip(1).ToArray());
+        bound.SetPrototype(Engine().FunctionConstructor().FunctionPrototype());
+        ArgumentFunction targetFunction = target as ArgumentFunction;
+        if (targetFunction != null)
+        {
+            // The bound function's count is the target's own count minus the arguments fixed by
+            // bind. The first argument is the bound this, so it is not counted. A three-count
+            // target bound with this plus one argument gives 3 - (2 - 1) = 2. Math.Max keeps the
+            // result from going below zero.
+            double length = ValueConverter2.ToNumber(targetFunction.Get(StringResolver.GetString(-997473114))) - (arguments.Length - 1);
+            bound.AddProperty(StringResolver.GetString(-997473114), (FormulaValue)Math.Max(length, 0d), false, false, false);
+        }
+        else
+        {
+            bound.AddProperty(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
+        }
+        ArgumentFunction thrower = Engine().FunctionConstructor().ThrowTypeErrorFunction();
+        // Both accessors of these two properties are the engine's throw-type-error function and
+        // are not configurable. Reading or writing them on a bound function always raises a type
+        // error.
+        bound.DefineOwnProperty(StringResolver.GetString(-997473152), new BindingBase((FormulaValue)(ScriptObject)thrower, (FormulaValue)(ScriptObject)thrower, false, false), false);
+        bound.DefineOwnProperty(StringResolver.GetString(-997473098), new BindingBase((FormulaValue)(ScriptObject)thrower, (FormulaValue)(ScriptObject)thrower, false, false), false);
+        return (FormulaValue)(ScriptObject)bound;
+    }
+
+    private FormulaValue FunctionToString(FormulaValue thisValue, FormulaValue[] arguments)
+    {
+        // Only function objects have a text form here. Any other this value is a TypeError.
+        if (!thisValue.Is<ArgumentFunction>())
+            throw new ValidationFailedException(Engine().TypeError(), StringResolver.GetString(-997469226));
+        return (FormulaValue)string.Format(StringResolver.GetString(-997469258), Array.Empty<object>());
+    }
+
+    private FormulaValue Apply(FormulaValue thisValue, FormulaValue[] arguments)
+    {
+        IExpressionEvaluator function = thisValue.TryCast<IExpressionEvaluator>(ThrowApplyTypeError);
+        FormulaValue thisArgument = ArrayExtensions.GetAt(arguments, 0);
+        FormulaValue argumentArray = ArrayExtensions.GetAt(arguments, 1);
+        // Either of the two default values as the argument array means "no arguments". In that
+        // case the function is invoked with an empty list, and the array type check is not run.
+        if (argumentArray == Defaults3.DefaultSeverity || argumentArray == Defaults2.DefaultKind)
+            return function.Invoke(thisArgument, ArrayExtensions.Empty);
+        ScriptObject arrayObject = argumentArray.TryCast<ScriptObject>(ThrowArrayTypeError);
+        // The item count is read from the object's property and converted to UInt32, so a
+        // fractional or negative value is folded by that conversion before the loop. Items are
+        // then fetched by their decimal index names, 0 through count - 1.
+        uint length = ValueConverter2.ToUInt32(arrayObject.Get(StringResolver.GetString(-997473114)));
+        List<FormulaValue> values = new List<FormulaValue>();
+        for (int index = 0; index < length; index++)
+        {
+            FormulaValue item = arrayObject.Get(index.ToString());
+            values.Add(item);
+        }
+        return function.Invoke(thisArgument, values.ToArray());
+    }
+
+    private FormulaValue Call(FormulaValue thisValue, FormulaValue[] arguments)
+    {
+        IExpressionEvaluator function = thisValue.TryCast<IExpressionEvaluator>(ThrowCallTypeError);
+        FormulaValue thisArgument = ArrayExtensions.GetAt(arguments, 0);
+        // With no arguments at all, the empty array is passed through unchanged. Otherwise the
+        // first argument is the this value and is removed from the list handed to the function.
+        FormulaValue[] callArguments = arguments.Length == 0 ? arguments : arguments.Skip(1).ToArray();
+        return function.Invoke(thisArgument, callArguments);
+    }
+
+    /// <summary>
+    /// Calling the library object directly ignores its arguments and returns the default value.
+    /// </summary>
+    public override FormulaValue Invoke(FormulaValue thisValue, FormulaValue[] arguments)
+    {
+        return Defaults2.DefaultKind;
+    }
+
+    private void ThrowBindTypeError(FormulaValue value)
+    {
+        throw new ValidationFailedException(Engine().TypeError());
+    }
+
+    private void ThrowApplyTypeError(FormulaValue value)
+    {
+        throw new ValidationFailedException(Engine().TypeError());
+    }
+
+    private void ThrowArrayTypeError(FormulaValue value)
+    {
+        throw new ValidationFailedException(Engine().TypeError());
+    }
+
+    private void ThrowCallTypeError(FormulaValue value)
+    {
+        throw new ValidationFailedException(Engine().TypeError());
+    }
+}
+
+internal sealed class ValueHolder3<T0>
+{
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    private readonly T0 heldValue;
+
+    [System.Diagnostics.DebuggerHidden]
+    public ValueHolder3(T0 value)
+    {
+        heldValue = value;
+    }
+
+    public T0 Value
+    {
+        get { return heldValue; }
+    }
+
+    [System.Diagnostics.DebuggerHidden]
+    public override bool Equals(object obj)
+    {
+        // Equality needs the exact same generic holder type. A different holder type or null is
+        // never equal.
+        ValueHolder3<T0> other = obj as ValueHolder3<T0>;
+        if (other != null)
+            return EqualityComparer<T0>.Default.Equals(heldValue, other.heldValue);
+        return false;
+    }
+
+    [System.Diagnostics.DebuggerHidden]
+    public override int GetHashCode()
+    {
+        // Each holder type adds its own constant. As a result, two different holder types wrapping
+        // equal values usually hash differently, while Equals compares only the held values.
+        return -358444112 + EqualityComparer<T0>.Default.GetHashCode(heldValue);
+    }
+
+    [System.Diagnostics.DebuggerHidden]
+    public override string ToString()
+    {
+        object[] formatArguments = new object[1];
+        T0 current = heldValue;
+        // A null held value is formatted as null, not as the text of a default value.
+        formatArguments[0] = current != null ? current.ToString() : null;
+        return string.Format(null, StringResolver.GetString(-997486342), formatArguments);
+    }
+}
+
+internal sealed class ValueWrapper<T0>
+{
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    private readonly T0 wrappedValue;
+
+    [System.Diagnostics.DebuggerHidden]
+    public ValueWrapper(T0 value)
+    {
+        wrappedValue = value;
+    }
+
+    public T0 Value
+    {
+        get { return wrappedValue; }
+    }
+
+    [System.Diagnostics.DebuggerHidden]
+    public override bool Equals(object obj)
+    {
+        ValueWrapper<T0> other = obj as ValueWrapper<T0>;
+        if (other != null)
+            return EqualityComparer<T0>.Default.Equals(wrappedValue, other.wrappedValue);
+        return false;
+    }
+
+    [System.Diagnostics.DebuggerHidden]
+    public override int GetHashCode()
+    {
+        return -870050830 + EqualityComparer<T0>.Default.GetHashCode(wrappedValue);
+    }
+
+    [System.Diagnostics.DebuggerHidden]
+    public override string ToString()
+    {
+        object[] formatArguments = new object[1];
+        T0 current = wrappedValue;
+        formatArguments[0] = current != null ? current.ToString() : null;
+        return string.Format(null, StringResolver.GetString(-997483477), formatArguments);
+    }
+}
+
+internal sealed class EvaluationException : Exception
+{
+    private readonly string causeText;
+    private readonly string detail;
+
+    internal EvaluationException(IIndexedSource source, string detail) : base(StringResolver.GetString(-997458115))
+    {
+        this.detail = detail;
+        // The source is turned into text when the exception is built, so later changes to the
+        // source do not change the reported cause.
+        causeText = source.ToString();
+    }
+
+    public string CauseText()
+    {
+        return causeText;
+    }
+
+    public string Detail()
+    {
+        return detail;
+    }
+}
+
+internal sealed class UShortValue : ValueNode
+{
+    private ushort storedValue;
+
+    public ushort GetValue2()
+    {
+        return storedValue;
+    }
+
+    public void SetValue(ushort value)
+    {
+        storedValue = value;
+    }
+
+    public override object GetValue()
+    {
+        return GetValue2();
+    }
+
+    /// <summary>
+    /// Numeric inputs use unchecked casts, so out-of-range values wrap rather than fail. For
+    /// example, the int 70000 stores 4464, and -1 stores 65535. Float and double values are
+    /// truncated toward zero first. Other types go through Convert.ToUInt16, which throws
+    /// OverflowException when the value is out of range.
+    /// </summary>
+    public override void SetValue(object value)
+    {
+        if (value is short)
+        {
+            SetValue((ushort)(short)value);
+            return;
+        }
+        if (value is int)
+        {
+            SetValue((ushort)(int)value);
+            return;
+        }
+        if (value is long)
+        {
+            SetValue((ushort)(long)value);
+            return;
+        }
+        if (value is uint)
+        {
+            SetValue((ushort)(uint)value);
+            return;
+        }
+        if (value is ulong)
+        {
+            SetValue((ushort)(ulong)value);
+            return;
+        }
+        if (value is float)
+        {
+            SetValue((ushort)(float)value);
+            return;
+        }
+        if (value is double)
+        {
+            SetValue((ushort)(double)value);
+            return;
+        }
+        SetValue(Convert.ToUInt16(value));
+    }
+
+    public override ValueNode Clone()
+    {
+        UShortValue copy = new UShortValue();
+        copy.SetValue(storedValue);
+        // The copy carries the same value type as well as the number.
+        copy.SetValueType(GetValueType());
+        return copy;
+    }
+
+    public override int GetKind()
+    {
+        return 18;
+    }
+
+    /// <summary>
+    /// The value type is copied before the kind check. So even an unsupported source, which raises
+    /// ArgumentOutOfRangeException, has already changed the value type.
+    /// </summary>
+    public override ValueNode CopyFrom(ValueNode source)
+    {
+        SetValueType(source.GetValueType());
+        switch (source.GetKind())
+        {
+            case 3:
+                // The boolean maps to 1 or 0.
+                SetValue(Convert.ToByte(((BooleanValue)source).GetValue8()));
+                break;
+            case 7:
+                SetValue(((ByteValue)source).GetByte());
+                break;
+            case 20:
+                SetValue((ushort)((Int16Value)source).GetShort());
+                break;
+            case 21:
+                SetValue((ushort)((IntegerValue)source).GetValue9());
+                break;
+            case 17:
+                SetValue((ushort)((CharValue)source).GetChar());
+                break;
+            case 18:
+                SetValue(((UShortValue)source).GetValue2());
+                break;
+            case 22:
+                SetValue((ushort)((UnsignedIntegerValue)source).GetValue12());
+                break;
+            case 6:
+                SetValue((ushort)((Int64Value)source).GetValue5());
+                break;
+            case 5:
+                SetValue((ushort)((UnsignedLongValue)source).GetValue10());
+                break;
+            case 12:
+                // The enum and array-length cases use Convert and therefore throw on overflow. The
+                // other integer cases wrap silently.
+                SetValue(Convert.ToUInt16(((EnumHolder)source).GetEnum()));
+                break;
+            case 16:
+                SetValue(Convert.ToUInt16(((ArraySource)source).GetLength()));
+                break;
+            case 19:
+                // The handle is narrowed to int first, then to ushort, so only its low 16 bits are
+                // kept.
+                SetValue((ushort)(int)((NativeHandleValue)source).GetHandle());
+                break;
+            case 4:
+                SetValue((ushort)(uint)((NativeUIntHolder)source).GetValue4());
+                break;
+            case 8:
+                SetValue((ushort)((SingleValue2)source).GetValue11());
+                break;
+            case 2:
+                SetValue((ushort)((DoubleValueNode)source).GetValue6());
+                break;
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+        return this;
+    }
+}
+
+public sealed class Registry
+{
+    private int revision;
+    private readonly Dictionary<string, ColumnMap> variables;
+    private readonly Dictionary<string, CollectionCache> functions;
+
+    public Registry()
+    {
+        SetRevision(0);
+        variables = new Dictionary<string, ColumnMap>();
+        functions = new Dictionary<string, CollectionCache>();
+    }
+
+    public int GetRevision()
+    {
+        return revision;
+    }
+
+    public void SetRevision(int value)
+    {
+        revision = value;
+    }
+
+    public Dictionary<string, ColumnMap> GetVariables()
+    {
+        return variables;
+    }
+
+    public Dictionary<string, CollectionCache> GetFunctions()
+    {
+        return functions;
+    }
+}
+
+public sealed class AlertViewModel : AlertViewModelBase<AlertContext>
+{
+    private readonly IModelObjectSource<PortfolioManager.DatabaseModel.AlertObject> source;
+    private readonly ChangeLogWriter<PortfolioManager.DatabaseModel.AlertObject> changeLog;
+
+    public AlertViewModel(AlertContext context, ViewContext2 viewContext, IModelObjectSource<PortfolioManager.DatabaseModel.AlertObject> source)
+        : base(context, viewContext, source.Items(), source.SelectedItem())
+    {
+        this.source = source;
+        // The change log is tied to the current session user and to this source.
+        changeLog = AlertSource.CreateAlertRequest(Session.UserObject, this.source);
+    }
+
+    public override string Title => StringResolver.GetString(-997544123);
+}
+
+public sealed class NullAwareTypeConverter : CsvHelper.TypeConversion.DefaultTypeConverter
+{
+    private readonly string[] nullValues;
+    private readonly Type targetType;
+    private readonly Type underlyingType;
+    private readonly CsvHelper.TypeConversion.ITypeConverter innerConverter;
+
+    public NullAwareTypeConverter(Type type, params string[] nullValues)
+    {
+        targetType = type;
+        this.nullValues = nullValues;
+        underlyingType = Nullable.GetUnderlyingType(type);
+        // Only Nullable<T> types are accepted. Any other type has no underlying type and is
+        // rejected here.
+        if (UnderlyingType() == null)
+            throw new ArgumentException(StringResolver.GetString(-997612137));
+        innerConverter = CsvHelper.TypeConversion.TypeConverterFactory.GetConverter(UnderlyingType());
+    }
+
+    public Type TargetType()
+    {
+        return targetType;
+    }
+
+    public Type UnderlyingType()
+    {
+        return underlyingType;
+    }
+
+    public CsvHelper.TypeConversion.ITypeConverter InnerConverter()
+    {
+        return innerConverter;
+    }
+
+    public override object ConvertFromString(CsvHelper.TypeConversion.TypeConverterOptions options, string text)
+    {
+        // Null, an empty string, or an exact case-sensitive match with one of the configured
+        // markers all read as null. Any other text is parsed by the underlying type's converter.
+        if (string.IsNullOrEmpty(text))
+            return null;
+        foreach (string nullValue in nullValues)
+        {
+            if (nullValue == text)
+                return null;
+        }
+        return InnerConverter().ConvertFromString(options, text);
+    }
+
+    /// <summary>
+    /// Writing goes straight to the underlying converter, so a null value is written in whatever
+    /// way that converter writes it, never as one of the markers.
+    /// </summary>
+    public override string ConvertToString(CsvHelper.TypeConversion.TypeConverterOptions options, object value) => InnerConverter().ConvertToString(options, value);
+
+    public override bool CanConvertFrom(Type type) => type == typeof(string);
+}
+
+[ViewName("EditUser")]
+public sealed class EditUserWindow : Views.CurrencyViewBase, ItemOwner, ICurrencyLoader, IDispatcherHost
+{
+    private readonly UserObjectItem viewModel;
+
+    public EditUserWindow(IModelObjectSource<PortfolioManager.DatabaseModel.UserObject> source)
+    {
+        // The view model receives this window, so it can close the window and reach the dispatcher
+        // through IDispatcherHost.
+        viewModel = new UserObjectItem(this, source);
+        DataContext = ViewModel();
+    }
+
+    public UserObjectItem ViewModel()
+    {
+        return viewModel;
+    }
+
+    System.Windows.Threading.Dispatcher IDispatcherHost.Dispatcher => Dispatcher;
+
+    void IDispatcherHost.Close()
+    {
+        Close();
+    }
+}
+
+public abstract class DateRangeBase : ObservableModelBase
+{
+    private readonly DateRange range;
+
+    protected DateRangeBase()
+    {
+        range = new DateRange();
+    }
+
+    protected ITimeValidator Buffer()
+    {
+        return range;
+    }
+
+    public void AddDates(DateTime[] dates)
+    {
+        // The dates are applied to the shared range with the flag set to true, and every call adds
+        // to that same range.
+        range.ApplyDates(true, dates);
+    }
+}
