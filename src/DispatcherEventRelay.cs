@@ -85,7 +85,7 @@ public sealed class DispatcherEventRelay
 		_state = state;
 	}
 
-	public void Raise(Views.MessageKind kind, string[] args)
+	public void Raise(Views.ReloadRequestType kind, string[] args)
 	{
 		// Copied to a local so a concurrent removal cannot null the field between the check and
 		// the call.

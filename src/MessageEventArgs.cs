@@ -7,15 +7,15 @@ using Views;
 public sealed class MessageEventArgs :
     EventArgs
 {
-    private readonly DataContextEvent message;
+    private readonly ReloadRequestType message;
     private readonly string[] data;
 
-    public MessageEventArgs(DataContextEvent message, string[] data)
+    public MessageEventArgs(ReloadRequestType message, string[] data)
     {
         this.message = message;
         this.data = data;
     }
 
-    public DataContextEvent Message { get { return message; } }
+    public ReloadRequestType Message { get { return message; } }
     public string[] Data { get { return data; } }
 }

@@ -4,6 +4,13 @@ using System.ComponentModel;
 
 public sealed partial class NotifyingReadOnlyCollection<T> : ReadOnlyCollection<T>, INotifyCollectionChanged, INotifyPropertyChanged
 {
+    public NotifyingReadOnlyCollection(ObservableList<T> list)
+        : base(list)
+    {
+        ((INotifyCollectionChanged)list).CollectionChanged += HandleCollectionChanged;
+        ((INotifyPropertyChanged)list).PropertyChanged += HandlePropertyChanged;
+    }
+
     /// <summary>
     /// Explicit interface events forward to protected events, so only this class and its subclasses
     /// can raise them, while binding clients can still subscribe.

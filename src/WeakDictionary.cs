@@ -67,9 +67,9 @@ public sealed class WeakDictionary<T0, T1>
     {
         OptionalValue<T1> result = Lookup(key);
 
-        // When nothing is found, value is whatever Ok returns on an empty result.
-        value = result.Ok();
+        // When nothing is found, value is the default of T1.
+        value = result.HasValue() ? result.Value : default(T1);
 
-        return result.IsSome();
+        return result.HasValue();
     }
 }

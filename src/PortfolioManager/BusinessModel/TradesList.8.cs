@@ -18,7 +18,7 @@ namespace PortfolioManager.BusinessModel
             var result = new Dictionary<InstrumentType, TradesList>();
 
             foreach (var trades in BusinessModels)
-                dictionary.AddToCompositeObject(trades.InstrumentType, trades);
+                dictionary.Add(trades.InstrumentType, trades);
 
             foreach (var entry in dictionary)
                 result.Add(entry.Key, new TradesList(BusinessModelState, BaseCurrency, entry.Value));
@@ -47,7 +47,7 @@ namespace PortfolioManager.BusinessModel
             var result = new Dictionary<Currency, TradesList>();
 
             foreach (var trades in BusinessModels)
-                dictionary.AddToCompositeObject(trades.BuyCurrencyConversionRate.SourceCurrency, trades);
+                dictionary.Add(trades.BuyCurrencyConversionRate.SourceCurrency, trades);
 
             foreach (var entry in dictionary)
                 result.Add(entry.Key, new TradesList(BusinessModelState, entry.Key, entry.Value));
@@ -70,7 +70,7 @@ namespace PortfolioManager.BusinessModel
             var result = new Dictionary<Market, TradesList>();
 
             foreach (var trades in BusinessModels)
-                dictionary.AddToCompositeObject(trades.Ticker.Market, trades);
+                dictionary.Add(trades.Ticker.Market, trades);
 
             foreach (var entry in dictionary)
                 result.Add(entry.Key, new TradesList(BusinessModelState, entry.Key.Currency, entry.Value));

@@ -70,7 +70,7 @@ namespace PortfolioManager.Collection
                         // contents.
                         m_groupByObject.Clear();
                         AddGroups(m_groupByObject, m_objects);
-                        m_objectsByGroup.ClearOrOrphanItems();
+                        m_objectsByGroup.Clear();
                         AddObjects(m_objectsByGroup, m_objects);
                     }
                     else if (ea.ListChangedType == ListChangedType.ItemChanged)
@@ -119,7 +119,7 @@ namespace PortfolioManager.Collection
                 var group = m_groupDelegate(modelObject);
                 groupedModelObjects.Add(group, modelObject);
             }
-            objectsByGroup.AddItems(groupedModelObjects);
+            objectsByGroup.AddRange(groupedModelObjects);
         }
 
         private void AddGroups(Dictionary<TemporaryKey, GroupT> groupByObject, IEnumerable<ObjectT> modelObjects)
@@ -140,7 +140,7 @@ namespace PortfolioManager.Collection
 
         private void RemoveObject(GroupT group, ObjectT modelObject)
         {
-            m_objectsByGroup.RemoveObservableK(group, modelObject);
+            m_objectsByGroup.Remove(group, modelObject);
         }
 
         private void AddObject(ObjectT modelObject)
@@ -151,7 +151,7 @@ namespace PortfolioManager.Collection
 
         private void AddObject(GroupT group, ObjectT modelObject)
         {
-            m_objectsByGroup.AddObservableK(group, modelObject);
+            m_objectsByGroup.Add(group, modelObject);
         }
     }
 }

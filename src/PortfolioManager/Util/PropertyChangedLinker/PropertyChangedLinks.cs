@@ -535,7 +535,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private void DetachEntry(CollectionCache cache, ObjectNodeRef nodeRef, Registry registry)
 		{
-			using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = cache.PendingItems.GetHandlerEnumerator())
+			using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = cache.PendingItems.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -595,7 +595,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					this.AddLink(nodeRef, collectionCache);
 					this.AttachEnumerable(nodeRef.GetReference(), collectionCache);
 				}
-				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = cache.PendingItems.GetHandlerEnumerator())
+				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = cache.PendingItems.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -743,7 +743,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			if (link.GetMapping() != null)
 			{
 				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
-				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = link.PendingItems.GetHandlerEnumerator())
+				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = link.PendingItems.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -792,7 +792,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			{
 				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
 				this.RetainNode(nodeRef);
-				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = link.PendingItems.GetHandlerEnumerator())
+				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = link.PendingItems.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -837,7 +837,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		private void CloneLinks(IMetadataProvider node, IMetadataProvider origin)
 		{
 			node.KeyAccessor = origin.KeyAccessor;
-			node.PendingItems.AddAll(origin.PendingItems);
+			node.PendingItems.AddRange(origin.PendingItems);
 			foreach (KeyValuePair<string, IReadOnlyCollection<IStringCallback>> current in origin.Bindings)
 			{
 				node.Bindings.AddRange(current.Key, current.Value);
@@ -859,7 +859,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private void SignalChanged(IMetadataProvider node)
 		{
-			using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = node.PendingItems.GetHandlerEnumerator())
+			using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = node.PendingItems.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{

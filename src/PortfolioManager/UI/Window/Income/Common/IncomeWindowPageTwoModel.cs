@@ -49,7 +49,7 @@ namespace PortfolioManager.UI.Window.Income.Common
             foreach (var item in openTrades)
             {
                 openTrade = item;
-                map.oft((TickerObjectId)openTrade.TickerBaseObject, openTrade);
+                map.Add((TickerObjectId)openTrade.TickerBaseObject, openTrade);
             }
             return map;
         }
