@@ -14,7 +14,7 @@ public sealed class DeferredCallback : IStringCallback
     /// <summary>
     /// Runs the stored action first, then hands the stored text to the callback.
     /// </summary>
-    public void __nb258e92468e4248e8bd4dbea(Action<string> par)
+    public void Notify(Action<string> par)
     {
         _action();
         par(_t);

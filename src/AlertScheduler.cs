@@ -13,7 +13,7 @@ using Views;
 /// </summary>
 public sealed class AlertScheduler
 {
-	private readonly BackgroundTaskKey backgroundTaskId;
+	private readonly StringKey backgroundTaskId;
 	private readonly ViewContext2 executionContext;
 	private readonly WeakEventHandler<MessageEventArgs> settingsWeakEventListener;
 
@@ -21,7 +21,7 @@ public sealed class AlertScheduler
 	{
 		// One key is created per instance and reused by every scan request, so the background
 		// queue can tell repeated requests from this scheduler apart from those of others.
-		backgroundTaskId = new BackgroundTaskKey(Guid.NewGuid().ToString());
+		backgroundTaskId = new StringKey(Guid.NewGuid().ToString());
 		this.executionContext = executionContext;
 
 		// Eleven reload messages share this one handler, so any of them leads to the same full

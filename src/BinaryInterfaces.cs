@@ -87,5 +87,5 @@ internal interface IStringPairSink {
 }
 
 public interface IStringCallback {
-	void RegisterCallback(System.Action<string> callback);
+	void Notify(System.Action<string> callback);
 }

@@ -15,7 +15,7 @@ public sealed class ConditionalAction : IStringCallback
     /// The action runs only when the condition holds at call time, and it receives the stored
     /// status message.
     /// </summary>
-    public void StartBackgroundTask(Action<string> action)
+    public void Notify(Action<string> action)
     {
         if (ExecutableFunc.Invoke())
             action(StatusMessage);

@@ -14,7 +14,7 @@ public sealed class ConditionalAction2 : IStringCallback
 	/// <summary>
 	/// The callback is never invoked; only the condition decides whether the action runs.
 	/// </summary>
-	public void Execute(Action<string> callback)
+	public void Notify(Action<string> callback)
 	{
 		if(m_Condition()) {
 			m_Action();

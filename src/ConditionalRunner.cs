@@ -16,7 +16,7 @@ public sealed class ConditionalRunner : IStringCallback
 	/// <summary>
 	/// Does nothing when the item is not open; otherwise closes it first, then passes its id.
 	/// </summary>
-	public void Run(Action<string> callback)
+	public void Notify(Action<string> callback)
 	{
 		if (_isOpenFunc())
 		{

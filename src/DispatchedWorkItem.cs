@@ -7,7 +7,7 @@ using System.Windows.Threading;
 /// </summary>
 public sealed class DispatchedWorkItem
 {
-    private readonly BackgroundTaskKey owner;
+    private readonly StringKey owner;
     private readonly string description;
     private readonly DateTime createdAt;
     private readonly int priority;
@@ -15,7 +15,7 @@ public sealed class DispatchedWorkItem
     private readonly Action<object> callback;
     private readonly Dispatcher dispatcher;
 
-    public DispatchedWorkItem(Dispatcher dispatcher, BackgroundTaskKey owner, string description, int priority, Func<object> valueFactory, Action<object> callback)
+    public DispatchedWorkItem(Dispatcher dispatcher, StringKey owner, string description, int priority, Func<object> valueFactory, Action<object> callback)
     {
         this.dispatcher = dispatcher;
         this.owner = owner;
@@ -27,7 +27,7 @@ public sealed class DispatchedWorkItem
         this.priority = priority;
     }
 
-    public BackgroundTaskKey GetOwner()
+    public StringKey GetOwner()
     {
         return this.owner;
     }

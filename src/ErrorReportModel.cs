@@ -44,7 +44,7 @@ public sealed class ErrorReportModel {
         } catch (Exception ex) {
             // An empty path means no screenshot; consumers should check before attaching it.
             _screenshotPath = string.Empty;
-            _formatter.WriteToTelemetry(StringResolver.GetString(-997514580), ex, StringResolver.GetString(-997514609), StringResolver.GetString(-997479237), 89);
+            _formatter.LogError(StringResolver.GetString(-997514580), ex, StringResolver.GetString(-997514609), StringResolver.GetString(-997479237), 89);
         }
     }
 

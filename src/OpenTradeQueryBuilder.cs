@@ -1,3 +1,4 @@
+using PropertyChangedLinker = PortfolioManager.Util.PropertyChangedLinker;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -21,6 +21,14 @@ public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<T
         values.Add(value);
     }
 
+    public void AddRange(TKey key, IEnumerable<TValue> values)
+    {
+        foreach (var value in values)
+        {
+            Add(key, value);
+        }
+    }
+
     public IReadOnlyCollection<TValue> this[TKey key] => items[key];
 
     public IEnumerable<TKey> Keys => items.Keys;

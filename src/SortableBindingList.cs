@@ -229,6 +229,15 @@ public sealed class SortableBindingList<T> : IndexedList<T>, IBindingList, IList
             while ((object)_ItemChanged != (object)ItemChanged_);
         }
     }
+    public void AddItemChanged(SettingChangedHandler handler)
+    {
+        ItemChanged += handler;
+    }
+
+    public void RemoveItemChanged(SettingChangedHandler handler)
+    {
+        ItemChanged -= handler;
+    }
     #endregion EventHandlers
 
     #region List Changed
@@ -1014,6 +1023,8 @@ public sealed class SortableBindingList<T> : IndexedList<T>, IBindingList, IList
     {
         observableModel.RaisePropertyChanged(propertyName);
     }
+
+    string IObservableObject.GetPropertyName<PropertyT>(Expression<Func<PropertyT>> expression) => GetMemberName(expression);
 
     public string GetMemberName<PropertyT>(Expression<Func<PropertyT>> expression)
     {

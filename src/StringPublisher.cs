@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Holds a fixed string and hands it to any callback passed to Publish.
+/// Holds a fixed string and hands it to any callback passed to Notify.
 /// </summary>
 public sealed class StringPublisher : IStringCallback
 {
@@ -20,7 +20,7 @@ public sealed class StringPublisher : IStringCallback
     /// <summary>
     /// The same stored value is passed on every call; a null callback throws.
     /// </summary>
-    public void Publish(Action<string> callback)
+    public void Notify(Action<string> callback)
     {
         callback(_value);
     }

@@ -55,7 +55,7 @@ public sealed class TimeSeries<T> : IDisposable
         catch (Exception ex)
         {
             string message = string.Format(StringResolver.GetString(-997536956), path, ex.Message);
-            formatter.Log(message, StringResolver.GetString(-997536782), StringResolver.GetString(-997479237), 99);
+            formatter.LogError(message, StringResolver.GetString(-997536782), StringResolver.GetString(-997479237), 99);
             // Truncating before rewriting headers discards every stored record, so a damaged
             // header costs the whole file.
             store.SetLength(0L);
@@ -67,7 +67,7 @@ public sealed class TimeSeries<T> : IDisposable
         if (!IsLengthConsistent())
         {
             string message = string.Format(StringResolver.GetString(-997536896), path);
-            formatter.Log(message, StringResolver.GetString(-997536782), StringResolver.GetString(-997479237), 108);
+            formatter.LogError(message, StringResolver.GetString(-997536782), StringResolver.GetString(-997479237), 108);
             header.Reset();
             store.SetLength(0L);
             WriteHeaders();

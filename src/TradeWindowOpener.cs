@@ -68,7 +68,7 @@ public sealed class TradeWindowOpener {
       // The same warning path is used in every method here; only the resource keys and the
       // trailing number differ between call sites.
       var logger = new FileLabelFormatter();
-      logger.write_warning_here(StringResolver.GetString(-997580188), StringResolver.GetString(-997580233), StringResolver.GetString(-997580110), 130);
+      logger.LogWarning(StringResolver.GetString(-997580188), StringResolver.GetString(-997580233), StringResolver.GetString(-997580110), 130);
     }
   }
 
@@ -88,7 +88,7 @@ public sealed class TradeWindowOpener {
     }
     else {
       var logger = new FileLabelFormatter();
-      logger.write_warning_here(StringResolver.GetString(-997580144), StringResolver.GetString(-997580233), StringResolver.GetString(-997579934), 171);
+      logger.LogWarning(StringResolver.GetString(-997580144), StringResolver.GetString(-997580233), StringResolver.GetString(-997579934), 171);
     }
   }
 
@@ -111,7 +111,7 @@ public sealed class TradeWindowOpener {
     }
     else {
       var logger = new FileLabelFormatter();
-      logger.write_warning_here(StringResolver.GetString(-997580188), StringResolver.GetString(-997580233), StringResolver.GetString(-997579965), 192);
+      logger.LogWarning(StringResolver.GetString(-997580188), StringResolver.GetString(-997580233), StringResolver.GetString(-997579965), 192);
     }
   }
 
@@ -128,7 +128,7 @@ public sealed class TradeWindowOpener {
     }
     else {
       var logger = new FileLabelFormatter();
-      logger.write_warning_here(StringResolver.GetString(-997580144), StringResolver.GetString(-997580233), StringResolver.GetString(-997579991), 213);
+      logger.LogWarning(StringResolver.GetString(-997580144), StringResolver.GetString(-997580233), StringResolver.GetString(-997579991), 213);
     }
   }
 }

@@ -131,6 +131,15 @@ internal sealed partial class UIntKeyedDictionary<T> : IDictionary<uint, T> {
     Add(item.Key, item.Value);
   }
 
+  public bool Contains(KeyValuePair<uint, T> item) {
+    T value;
+    return TryGetValue(item.Key, out value) && EqualityComparer<T>.Default.Equals(value, item.Value);
+  }
+
+  public bool Remove(KeyValuePair<uint, T> item) {
+    return Contains(item) && Remove(item.Key);
+  }
+
   public void Clear() {
     if (isSparse) {
       dictionary.Clear();

@@ -51,7 +51,7 @@ public sealed class VersionRecord : IPerformanceCounters
     /// </summary>
     public long GetElapsedTicks() => GetPeakCount() - GetTotalBytes();
 
-    public void Save(IBinaryWriter writer)
+    public void SaveEvents(IBinaryWriter writer)
     {
         SetBegin(writer.GetPosition());
         writer.WriteInt(WorkspaceVersionSignature);

@@ -1,3 +1,4 @@
+using PropertyChangedLinker = PortfolioManager.Util.PropertyChangedLinker;
 using System;
 using System.Windows;
 using System.Windows.Threading;

@@ -500,7 +500,7 @@ public sealed class TradeGroupUnionPage2 : TradeGroupEditorBase<TradeGroupUnionP
     }
 }
 
-public sealed class TradeGroupPage : TradeGroupEditorViewModel<TradeGroupPageModel>
+public sealed class TradeGroupPage : TradeGroupEditorBase<TradeGroupPageModel>
 {
     private readonly IModelObjectSource<TradeGroupObject> source;
     private readonly ChangeLogWriter<TradeGroupObject> changeLogWriter;

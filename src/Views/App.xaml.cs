@@ -7,7 +7,7 @@ namespace Views
 {
     public sealed partial class MainApplication : Application
     {
-        private DefaultLogger _logger;
+        private FileLabelFormatter _logger;
 
         /// <summary>
         /// Creates the logger before the handlers are attached, because every handler writes
@@ -15,7 +15,7 @@ namespace Views
         /// </summary>
         private void App_Startup(object sender, StartupEventArgs e)
         {
-            _logger = new DefaultLogger();
+            _logger = new FileLabelFormatter();
 
             // Handlers are attached before any initialization so failures during theme, splash or
             // data setup are logged and reported.

@@ -1,3 +1,4 @@
+using PropertyChangedLinker = PortfolioManager.Util.PropertyChangedLinker;
 namespace Views
 {
   using DevExpress.Xpf.Core;

@@ -23,7 +23,7 @@ namespace Views
             }
             catch (Exception exception)
             {
-                GetLogger().Error("Your cloud is power-cycled by your provider unexpectedly or you are just trying to disconnect from the Internet while you are operating this program.",
+                GetLogger().LogError("Your cloud is power-cycled by your provider unexpectedly or you are just trying to disconnect from the Internet while you are operating this program.",
                         exception,
                         "PortfolioManager/UI/Window/ImportTransaction/Base/TransactionWindowBase.cs",
                         "wtj",

@@ -33,7 +33,7 @@ namespace Views
             var comment = string.Format("at ({0}) created.", windowTypeName);
             // The creation entry is written before the lifecycle handlers are attached, so it
             // always appears first.
-            GetLogger().Debug(comment, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 30);
+            GetLogger().LogInfo(comment, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 30);
 
             Loaded += OnWindowLoaded;
             Closed += OnWindowClosed;
@@ -42,7 +42,7 @@ namespace Views
             Unloaded += (a, b) =>
             {
                 var c = string.Format("at ({0}) collected by GC.", windowTypeName);
-                GetLogger().Debug(c, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 54);
+                GetLogger().LogInfo(c, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 54);
             };
         }
 
@@ -62,13 +62,13 @@ namespace Views
         private void OnWindowLoaded(object sender, RoutedEventArgs e)
         {
             var o = string.Format("at ({0}) loaded.", windowTypeName);
-            GetLogger().Debug(o, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 42);
+            GetLogger().LogInfo(o, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 42);
         }
 
         private void OnWindowClosed(object sender, EventArgs e)
         {
             var o = string.Format("at ({0}) closed.", windowTypeName);
-            GetLogger().Debug(o, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 48);
+            GetLogger().LogInfo(o, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 48);
         }
 
         void IDispatcherHost.CloseWindow()

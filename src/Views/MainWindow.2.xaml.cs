@@ -54,7 +54,7 @@ namespace Views
             }
             catch (Exception ex)
             {
-                GetLogger().Error(StringResolver.GetString(-997618418), ex, StringResolver.GetString(-997618204), StringResolver.GetString(-997528989), 57);
+                GetLogger().LogError(StringResolver.GetString(-997618418), ex, StringResolver.GetString(-997618204), StringResolver.GetString(-997528989), 57);
 
                 ErrorDialog dialog = new ErrorDialog(StringResolver.GetString(-997617036), ex, null);
                 dialog.ShowDialog();

@@ -125,7 +125,7 @@ namespace Views
             if (m_shutdownFlag.TrySet() == false)
                 return;
 
-            GetLogger().LogMessage(StringResolver.GetString(-997620069), StringResolver.GetString(-997619859), StringResolver.GetString(-997619963), 214);
+            GetLogger().LogInfo(StringResolver.GetString(-997620069), StringResolver.GetString(-997619859), StringResolver.GetString(-997619963), 214);
 
             // stop data feed
             PortfolioManagerState.GetDataFeedEngine().StopAllDataFeed();
@@ -139,7 +139,7 @@ namespace Views
             // save backup database
             Session.GetSessionProvider().TryToSaveBackupAccessDatabase();
 
-            GetLogger().LogMessage(StringResolver.GetString(-997619732), StringResolver.GetString(-997619859), StringResolver.GetString(-997619963), 232);
+            GetLogger().LogInfo(StringResolver.GetString(-997619732), StringResolver.GetString(-997619859), StringResolver.GetString(-997619963), 232);
         }
 
 

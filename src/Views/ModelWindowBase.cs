@@ -46,7 +46,7 @@ namespace Views
             {
                 // A failure here is logged and shown in a modal error dialog so it is not lost
                 // while the window is closing.
-                GetLogger().Error(StringResolver.GetString(-997616930), ex, StringResolver.GetString(-997616969), StringResolver.GetString(-997528989), 48);
+                GetLogger().LogError(StringResolver.GetString(-997616930), ex, StringResolver.GetString(-997616969), StringResolver.GetString(-997528989), 48);
 
                 ErrorDialog dialog = new ErrorDialog(StringResolver.GetString(-997616831), ex, null);
                 dialog.ShowDialog();

@@ -18,14 +18,14 @@ namespace PortfolioManager.Threading {
         private readonly MarketHoursTimer taskQueueTimer;
         private readonly TaskFactory taskFactory;
         private readonly ConcurrentQueue<DispatchedWorkItem> backgroundTasksQueue;
-        private readonly HashSet<BackgroundTaskKey> backgroundTaskDescriptions;
+        private readonly HashSet<StringKey> backgroundTaskDescriptions;
         private readonly DispatchedList<DispatchedWorkItem> backgroundTasksObservableCollection;
         private string statusMessage;
 
         public BackgroundTaskQueue() {
             dispatcher = Dispatcher.CurrentDispatcher;
             backgroundTasksQueue = new ConcurrentQueue<DispatchedWorkItem>();
-            backgroundTaskDescriptions = new HashSet<BackgroundTaskKey>();
+            backgroundTaskDescriptions = new HashSet<StringKey>();
             backgroundTasksObservableCollection = new DispatchedList<DispatchedWorkItem>();
             taskFactory = new TaskFactory();
             // Polls once a second, so a job's delay is honoured only to within about a second of
@@ -53,7 +53,7 @@ namespace PortfolioManager.Threading {
             CheckIfDisposed();
 
             var id = Guid.NewGuid();
-            var backgroundTaskID = new BackgroundTaskKey(id.ToString());
+            var backgroundTaskID = new StringKey(id.ToString());
             AddTask(backgroundTaskID, description, 0, task, null);
         }
 
@@ -61,7 +61,7 @@ namespace PortfolioManager.Threading {
             CheckIfDisposed();
 
             var id = Guid.NewGuid();
-            var backgroundTaskID = new BackgroundTaskKey(id.ToString());
+            var backgroundTaskID = new StringKey(id.ToString());
             AddTask(backgroundTaskID, description, 0, task, taskCompleted);
         }
 
@@ -69,7 +69,7 @@ namespace PortfolioManager.Threading {
             CheckIfDisposed();
 
             var id = Guid.NewGuid();
-            var backgroundTaskID = new BackgroundTaskKey(id.ToString());
+            var backgroundTaskID = new StringKey(id.ToString());
             AddTask(backgroundTaskID, description, secondsDelay, task, null);
         }
 
@@ -77,16 +77,16 @@ namespace PortfolioManager.Threading {
             CheckIfDisposed();
 
             var id = Guid.NewGuid();
-            var backgroundTaskID = new BackgroundTaskKey(id.ToString());
+            var backgroundTaskID = new StringKey(id.ToString());
             AddTask(backgroundTaskID, description, secondsDelay, task, taskCompleted);
         }
 
-        public void AddTask(BackgroundTaskKey backgroundTaskID, string description, int secondsDelay, Action task) {
+        public void AddTask(StringKey backgroundTaskID, string description, int secondsDelay, Action task) {
             CheckIfDisposed();
             AddTask(backgroundTaskID, description, secondsDelay, task, null);
         }
 
-        public void AddTask(BackgroundTaskKey backgroundTaskID, string description, int secondsDelay, Action task,
+        public void AddTask(StringKey backgroundTaskID, string description, int secondsDelay, Action task,
                             Action taskCompleted) {
             CheckIfDisposed();
 
@@ -108,18 +108,18 @@ namespace PortfolioManager.Threading {
         public void AddTask<T>(string description, Func<T> task, Action<T> taskCompleted) {
             CheckIfDisposed();
             var id = Guid.NewGuid();
-            var backgroundTaskID = new BackgroundTaskKey(id.ToString());
+            var backgroundTaskID = new StringKey(id.ToString());
             AddTask(backgroundTaskID, description, 0, task, taskCompleted);
         }
 
         public void AddTask<T>(string description, int secondsDelay, Func<T> task, Action<T> taskCompleted) {
             CheckIfDisposed();
             var id = Guid.NewGuid();
-            var backgroundTaskID = new BackgroundTaskKey(id.ToString());
+            var backgroundTaskID = new StringKey(id.ToString());
             AddTask(backgroundTaskID, description, secondsDelay, task, taskCompleted);
         }
 
-        public void AddTask<T>(BackgroundTaskKey backgroundTaskID, string description, int secondsDelay, Func<T> task,
+        public void AddTask<T>(StringKey backgroundTaskID, string description, int secondsDelay, Func<T> task,
                                Action<T> taskCompleted) {
             CheckIfDisposed();
 

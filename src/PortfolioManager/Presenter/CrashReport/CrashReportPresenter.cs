@@ -197,7 +197,7 @@ namespace PortfolioManager.Presenter.CrashReport
                 }
                 catch (Exception ex)
                 {
-                    new FileLabelFormatter().LogException(nameof(CrashReportPresenter), ex, nameof(this.ClearScreenshot), "CrashReportPresenter.cs", 121);
+                    new FileLabelFormatter().LogError(nameof(CrashReportPresenter), ex, nameof(this.ClearScreenshot), "CrashReportPresenter.cs", 121);
                 }
         }
 
