@@ -11,7 +11,7 @@ using PortfolioManager.DatabaseModel;
 public sealed class AccountTransaction2 : BusinessModelItem, IAccountTransaction, IBusinessModelMember, IDispatcherAware
 {
     private readonly AccountObject _accountDto;
-    private readonly EntityKey _accountKey;
+    private readonly ModelKey<AccountObject> _accountKey;
 
     private readonly long _transactionId;
 

@@ -4,6 +4,11 @@ using System.ComponentModel;
 public sealed class EnumSettingProperty<TSource, TEnum> : SettingEditor<TSource, TEnum>, ISettingStringEditable, ISettingEditable2, IEditableObject
     where TEnum : struct
 {
+    public EnumSettingProperty(string title, string description, string propertyName, Func<TSource, TEnum> getter, Action<TSource, TEnum> setter, TEnum initialValue, Func<TEnum, System.Collections.Generic.IReadOnlyDictionary<string, object>, ValidationResult2> validator)
+        : base(title, description, propertyName, getter, setter, initialValue, validator)
+    {
+    }
+
     public string SettingPropertyValueAsString
     {
         get

@@ -5,10 +5,15 @@ using System.ComponentModel;
 #endregion
 public sealed class KeyedLookupHandler<T0> :
   SettingEditor<T0, string>,
-  ISettingStringValue,
+  ISettingText,
   ISettingEditable2,
   IEditableObject
 {
+  public KeyedLookupHandler(string title, string description, string propertyName, Func<T0, string> getter, Action<T0, string> setter, string initialValue, Func<string, IReadOnlyDictionary<string, object>, ValidationResult2> validator)
+    : base(title, description, propertyName, getter, setter, initialValue, WithLengthLimit(validator))
+  {
+  }
+
   private static Func<string, IReadOnlyDictionary<string, object>, ValidationResult2> WithLengthLimit(Func<string, IReadOnlyDictionary<string, object>, ValidationResult2> inner)
   {
     return (value, context) =>

@@ -1,4 +1,5 @@
 using FluentValidation;
+using PortfolioManager.DatabaseModel;
 using PortfolioManager.ImportTransaction.Core.TradeModel.Final;
 
 /// <summary>

@@ -100,6 +100,11 @@ public sealed class StateBag
 
 public sealed class FilePathProperty<T0> : SettingEditor<T0, string>, IStringSetting2, ISettingEditable2, IEditableObject
 {
+    public FilePathProperty(string title, string description, string propertyName, Func<T0, string> getter, Action<T0, string> setter, string initialValue, Func<string, IReadOnlyDictionary<string, object>, ValidationResult2> validator)
+        : base(title, description, propertyName, getter, setter, initialValue, CreatePathValidator(validator))
+    {
+    }
+
     /// <summary>
     /// Wraps a validator: path-format problems and files that do not exist are rejected before the
     /// wrapped validator is called.

@@ -54,7 +54,7 @@ public sealed class WeakHolder<T> : IReferenceHolder<T> where T : class
     }
 }
 
-public sealed class SelectionProperty<TItem, TRoot> : SettingEditor<TItem, TRoot>, ISettingEditable, ISettingEditable2, IEditableObject
+public sealed class SelectionProperty<TItem, TRoot> : SettingEditor<TItem, TRoot>, ISettingStringEditable, ISettingEditable2, IEditableObject
 {
     private readonly Func<TRoot, string> _displayValueGetter;
     private readonly IEnumerable<TRoot> _items;

@@ -1,6 +1,4 @@
 using FluentValidation;
-using PortfolioManager.Application;
-using PortfolioManager.ContractModel;
 using PortfolioManager.DatabaseModel;
 
 public sealed class TradeGroupUnionObjectValidator2 : AbstractValidator<TradeGroupUnionObject>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PortfolioManager.Database;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Util;
 

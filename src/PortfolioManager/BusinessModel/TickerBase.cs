@@ -1,6 +1,5 @@
 using System.Windows.Threading;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.BusinessModel.TradesModel;
 using PortfolioManager.Util.Binding;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;

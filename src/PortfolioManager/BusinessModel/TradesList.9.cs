@@ -1,5 +1,4 @@
 using System;
-using PortfolioManager.CommonUtility;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Util;
 

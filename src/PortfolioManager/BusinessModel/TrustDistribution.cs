@@ -1,6 +1,5 @@
 using FirebirdSql.Data.FirebirdClient;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.Util.TradeExport;
 
 namespace PortfolioManager.BusinessModel
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using PortfolioManager.CustomDataConversion;
 using PortfolioManager.DatabaseModel.ImportTransaction;
-using PortfolioManager.UI.Generic;
 
 namespace PortfolioManager.Validation.Validator.DatabaseModel.ImportTransaction
 {

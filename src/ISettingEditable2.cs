@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A registered setting as the settings collection and its validator see it: its labels, its
+/// current value, the check against the values of all settings, and the copy to and from the
+/// object that holds the setting.
+/// </summary>
+public interface ISettingEditable2
+{
+    string Title { get; }
+
+    string Description { get; }
+
+    string SettingPropertyName { get; }
+
+    object SettingPropertyValueAsObject { get; }
+
+    ValidationResult2 Validate(IReadOnlyDictionary<string, object> values);
+
+    void ApplyValue(object target);
+
+    void SetValueFromObject(object target);
+}
