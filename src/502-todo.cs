@@ -7,7 +7,7 @@ using PortfolioManager.BusinessModel;
 
 public sealed class DrawdownCalculator : TradeCurrencyValuation<Preferences>
 {
-	protected override Preferences CreateState()
+	protected override Preferences CreateContext()
 	{
 		return new Preferences();
 	}
@@ -18,7 +18,7 @@ public sealed class DrawdownCalculator : TradeCurrencyValuation<Preferences>
 	/// that the peak only rises. With peak 200 and total 150 the result is 25. A total at or above
 	/// the peak, or a zero peak, gives 0.
 	/// </summary>
-	protected override double CalculateLossPercent(Preferences state, DateTime date, double[] values)
+	protected override double CalculateAggregate(Preferences state, DateTime date, double[] values)
 	{
 		double total = values.Sum();
 		if (state.IsEnabled())
@@ -39,7 +39,7 @@ public sealed class DrawdownCalculator : TradeCurrencyValuation<Preferences>
 		return percent;
 	}
 
-	protected override Money GetProfitLoss(TradeBase trade)
+	protected override Money CreateTradeRecord(TradeBase trade)
 	{
 		return trade.ProfitLoss;
 	}

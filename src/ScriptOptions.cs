@@ -116,7 +116,7 @@ public sealed class FilePathProperty<T0> : SettingEditor<T0, string>, IStringSet
             var failure = PathValidator.ValidatePath(path);
             if (failure.IsPresent())
             {
-                if (failure.Value.GetKind() == ValidationFailureKind.Error)
+                if (failure.Value.GetKind() == ValidationFailureKind.ErrorMessage)
                 {
                     return new ValidationResult2(failure.Value.ErrorMessage);
                 }

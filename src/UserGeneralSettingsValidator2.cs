@@ -33,7 +33,7 @@ public sealed class UserGeneralSettingsValidator2 : AbstractValidator<IReadOnlyU
     {
         Failure failure = PathValidator.ValidatePath(path).Value;
 
-        if (failure.GetKind() == ValidationFailureKind.Message)
+        if (failure.GetKind() == ValidationFailureKind.ErrorMessage)
             return failure.ErrorMessage;
 
         if (failure.GetKind() == ValidationFailureKind.Exception)
