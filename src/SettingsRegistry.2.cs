@@ -17,7 +17,7 @@ public sealed partial class SettingsRegistry<T>
     {
         // Registering without a validator uses one that accepts every value, and the same holds
         // for every short overload below.
-        AddIntegerSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.Valid());
+        AddIntegerSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.CreateEmpty());
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ public sealed partial class SettingsRegistry<T>
     /// <param name="defaultValue">The default value.</param>
     public void AddStringSetting(string settingRegistrationKey, string settingName, string settingKey, Func<T, string> getter, Action<T,string> setter, string defaultValue)
     {
-        AddStringSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.Valid());
+        AddStringSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.CreateEmpty());
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ public sealed partial class SettingsRegistry<T>
     /// <param name="defaultValue">if set to <c>true</c> [default value].</param>
     public void AddBooleanSetting(string settingRegistrationKey, string settingName, string settingKey, Func<T, bool> getter, Action<T, bool> setter, bool defaultValue)
     {
-        AddBooleanSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.Valid());
+        AddBooleanSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.CreateEmpty());
     }
 
 
@@ -119,7 +119,7 @@ public sealed partial class SettingsRegistry<T>
     /// <param name="defaultValue">The default value.</param>
     public void AddDoubleSetting(string settingRegistrationKey, string settingName, string settingKey, Func<T, double> getter, Action<T, double> setter, double defaultValue)
     {
-        AddDoubleSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.Valid());
+        AddDoubleSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.CreateEmpty());
     }
 
     /// <summary>
@@ -150,7 +150,7 @@ public sealed partial class SettingsRegistry<T>
     /// <param name="defaultValue">The default value.</param>
     public void AddFloatSetting(string settingRegistrationKey, string settingName, string settingKey, Func<T, float> getter, Action<T,float> setter, float defaultValue)
     {
-        AddFloatSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.Valid());
+        AddFloatSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.CreateEmpty());
     }
 
     /// <summary>
@@ -181,7 +181,7 @@ public sealed partial class SettingsRegistry<T>
     /// <param name="defaultValue">The default value.</param>
     public void AddDateTimeSetting(string settingRegistrationKey, string settingName, string settingKey, Func<T, DateTime> getter, Action<T, DateTime> setter, DateTime defaultValue)
     {
-        AddDateTimeSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.Valid());
+        AddDateTimeSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.CreateEmpty());
     }
 
     /// <summary>
@@ -214,7 +214,7 @@ public sealed partial class SettingsRegistry<T>
     /// <param name="defaultValue">The default value.</param>
     public void AddEnumSetting<EnumPropertyT>(string settingRegistrationKey, string settingName, string settingKey, Func<T, EnumPropertyT> getter, Action<T, EnumPropertyT> setter, EnumPropertyT defaultValue) where EnumPropertyT : struct
     {
-        AddEnumSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a,b) => ValidationResult2.Valid());
+        AddEnumSetting(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a,b) => ValidationResult2.CreateEmpty());
     }
 
     /// <summary>
@@ -248,7 +248,7 @@ public sealed partial class SettingsRegistry<T>
     /// <param name="defaultValue">The default value.</param>
     public void AddStringSettingWithCheck(string settingRegistrationKey, string settingName, string settingKey, Func<T, string> getter, Action<T, string> setter, string defaultValue)
     {
-        AddStringSettingWithCheck(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.Valid());
+        AddStringSettingWithCheck(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.CreateEmpty());
     }
 
     /// <summary>
@@ -281,7 +281,7 @@ public sealed partial class SettingsRegistry<T>
     /// <param name="defaultValue">The default value.</param>
     public void AddStringSettingWithRule(string settingRegistrationKey, string settingName, string settingKey, Func<T, string> getter, Action<T, string> setter, string defaultValue)
     {
-        AddStringSettingWithRule(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.Valid());
+        AddStringSettingWithRule(settingRegistrationKey, settingName, settingKey, getter, setter, defaultValue, (a, b) => ValidationResult2.CreateEmpty());
     }
 
     /// <summary>
@@ -324,7 +324,7 @@ public sealed partial class SettingsRegistry<T>
     {
         // orderExpression is an expression tree rather than a delegate, so it can be inspected as
         // well as compiled; nameExpression is a plain delegate that gives display text.
-        AddSelectItemSetting(settingRegistrationKey, settingName, settingKey, getter, setter, selectableValues, defaultValue, orderExpression, nameExpression, (a,b) => ValidationResult2.Valid());
+        AddSelectItemSetting(settingRegistrationKey, settingName, settingKey, getter, setter, selectableValues, defaultValue, orderExpression, nameExpression, (a,b) => ValidationResult2.CreateEmpty());
     }
 
     /// <summary>

@@ -23,9 +23,9 @@ namespace PortfolioManager.Validation.Validator.ObjectSetting
                 // Every setting is checked, so several errors can be collected under the same
                 // message.
                 var validatePropertyExecution = objectSettingsValidation.Validate(dictionary);
-                if (validatePropertyExecution.HasError)
+                if (validatePropertyExecution.HasText)
                 {
-                    this.AddError(errorMessage, validatePropertyExecution.ErrorMessage);
+                    this.AddError(errorMessage, validatePropertyExecution.Text);
                 }
             }
         }
