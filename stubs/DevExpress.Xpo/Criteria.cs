@@ -33,9 +33,20 @@ namespace DevExpress.Data.Filtering
 
         internal abstract object Eval(EvalContext context);
 
+        private static readonly Dictionary<string, CriteriaOperator> parsed = new Dictionary<string, CriteriaOperator>();
+
+        /// <summary>Parses criteria text; <c>?</c> marks take the parameters in order.</summary>
         public static CriteriaOperator Parse(string criteria, params object[] parameters)
         {
-            return new CriteriaParser(criteria, parameters ?? new object[0]).ParseAll();
+            // Texts without parameters give immutable trees, so each is parsed once.
+            if (parameters != null && parameters.Length > 0) return new CriteriaParser(criteria, parameters).ParseAll();
+            lock (parsed) {
+                CriteriaOperator result;
+                if (criteria != null && parsed.TryGetValue(criteria, out result)) return result;
+                result = new CriteriaParser(criteria, new object[0]).ParseAll();
+                if (criteria != null) parsed[criteria] = result;
+                return result;
+            }
         }
 
         /// <summary>A later function of the same name replaces the earlier one.</summary>

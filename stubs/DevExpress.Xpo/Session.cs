@@ -146,7 +146,7 @@ namespace DevExpress.Xpo
                 foreach (var stored in store.GetAll(type)) {
                     if (stored.Deleted) continue;
                     var obj = Materialize(stored);
-                    if (!obj.IsDeleted && !newObjects.Contains(obj)) result.Add(obj);
+                    if (!obj.IsDeleted) result.Add(obj);
                 }
             }
             if (inTransaction) result.AddRange(newObjects.Where(o => type.IsInstanceOfType(o) && !o.IsDeleted));
