@@ -1,10 +1,3 @@
-/// <summary>
-/// The new keyword hides the CurrentItem of an inherited interface with a typed version.
-/// </summary>
-internal interface IItemProvider<T> : IValueResolver, IRefreshable {
-	new T CurrentItem();
-}
-
 public interface IModelObjectSource<T> : IObjectEvents<T> where T : PortfolioManager.DatabaseModel.ModelObjectBase {
 	void RefreshItems();
 
