@@ -42,7 +42,7 @@ internal sealed class BoxedValue : ValueNode
     /// <summary>
     /// Kind 13 marks this class, and CopyFrom relies on it to cast the source to BoxedValue.
     /// </summary>
-    public override int GetValueKind()
+    public override int GetKind()
     {
         return 13;
     }
@@ -51,7 +51,7 @@ internal sealed class BoxedValue : ValueNode
     {
         // The value type is copied first, whichever branch then sets the value.
         SetValueType(source.GetValueType());
-        switch (source.GetValueKind())
+        switch (source.GetKind())
         {
             case 13:
                 if (GetValue3() != null)
@@ -80,7 +80,7 @@ internal sealed class BoxedValue : ValueNode
                 break;
             case 16:
                 // Kind 16 is cast to ArraySource.
-                SetValue2(((ArraySource)source).mnf());
+                SetValue2(((ArraySource)source).GetRawValue());
                 break;
             default:
                 SetValue2(source.GetValue());

@@ -69,4 +69,15 @@ internal sealed partial class ByteList : IByteStream, IDisposable
 			size++;
 		}
 	}
+	
+	// The encoding of the stored bytes is not in the first commit: they are kept as given.
+	private static byte Encode(byte value, int index)
+	{
+		return value;
+	}
+	
+	private static byte Decode(byte value, int index)
+	{
+		return value;
+	}
 }

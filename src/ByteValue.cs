@@ -121,7 +121,7 @@ internal sealed class ByteValue : ValueNode
                 break;
             case 16:
                 // Convert.ToByte throws when the data cannot be converted to a byte.
-                SetByte(Convert.ToByte(((ArraySource)other).GetData()));
+                SetByte(Convert.ToByte(((ArraySource)other).GetRawValue()));
                 break;
             default:
                 throw new ArgumentOutOfRangeException();

@@ -22,7 +22,7 @@ internal sealed class CharItem : ValueNode {
     this.SetValue(Convert.ToChar(value));
   }
 
-  public override int GetValueKind() {
+  public override int GetKind() {
     return 23;
   }
 
@@ -34,7 +34,7 @@ internal sealed class CharItem : ValueNode {
   /// </summary>
   public override ValueNode CopyFrom(ValueNode source) {
     this.SetValueType(source.GetValueType());
-    switch (source.GetValueKind()) {
+    switch (source.GetKind()) {
       default:
         throw new ArgumentOutOfRangeException();
       case 3:
@@ -69,7 +69,7 @@ internal sealed class CharItem : ValueNode {
         this.SetValue(Convert.ToChar(((ArraySource) source).GetRawValue()));
         break;
       case 17:
-        this.SetValue((char) ((CharValue) source).GetRawValue());
+        this.SetValue((char) ((CharValue) source).GetChar());
         break;
       case 7:
         this.SetValue((char) ((ByteValue) source).GetByte());

@@ -32,18 +32,18 @@ internal sealed class EnumHolder : ValueNode {
         SetEnum((Enum) Enum.Parse(GetEnum().GetType(), value.ToString()));
     }
 
-    public override int GetTypeId() {
+    public override int GetKind() {
         return 12;
     }
 
-    public override ValueNode SetVariable(ValueNode other) {
+    public override ValueNode CopyFrom(ValueNode other) {
         // The value type is copied before the switch, so it is changed even when conversion then
         // throws.
         SetValueType(other.GetValueType());
 
         // Each case casts to the holder class matching its type id, so an id and its class must
         // stay paired; any other id throws and leaves the value unchanged.
-        switch (other.GetTypeId()) {
+        switch (other.GetKind()) {
             case 12: {
                 Type enumType = _value.GetType();
                 Enum enumValue = ((EnumHolder) other).GetEnum();
@@ -90,7 +90,7 @@ internal sealed class EnumHolder : ValueNode {
                 break;
             }
             case 16: {
-                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((ArraySource) other).GetElement()));
+                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((ArraySource) other).GetRawValue()));
                 break;
             }
             default: {

@@ -43,5 +43,5 @@ internal sealed class GridFilterState : ByteProvider
 	/// Kind tag 1 identifies this state type among other ByteProvider kinds; changing it breaks
 	/// matching.
 	/// </summary>
-	public override byte Kind => 1;
+	public override byte GetKind() => 1;
 }

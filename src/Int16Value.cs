@@ -53,7 +53,7 @@ internal sealed class Int16Value : ValueNode
 		return serializer;
 	}
 
-	public override int GetTypeCode()
+	public override int GetKind()
 	{
 		return 20;
 	}
@@ -66,9 +66,9 @@ internal sealed class Int16Value : ValueNode
 	{
 		SetValueType(sourceSerializer.GetValueType());
 
-		// The cases are keyed on the source's GetTypeCode; a new value class needs its code added
+		// The cases are keyed on the source's GetKind; a new value class needs its code added
 		// here or copying from it throws.
-		switch (sourceSerializer.GetTypeCode())
+		switch (sourceSerializer.GetKind())
 		{
 			case 3:
 				SetShort(System.Convert.ToByte(((BooleanValue)sourceSerializer).GetValue8()));
@@ -110,7 +110,7 @@ internal sealed class Int16Value : ValueNode
 				SetShort((short)(int)(System.IntPtr)((NativeHandleValue)sourceSerializer).GetHandle());
 				break;
 			case 16:
-				SetShort(System.Convert.ToInt16(((ArraySource)sourceSerializer).GetSourceValue()));
+				SetShort(System.Convert.ToInt16(((ArraySource)sourceSerializer).GetRawValue()));
 				break;
 			default:
 				// Thrown for any type code that has no case above.

@@ -1,5 +1,5 @@
 /// <summary>
-/// Two plain integer slots; Value always reports 4 whatever the slots hold.
+/// Two plain integer slots; GetKind always reports 4 whatever the slots hold.
 /// </summary>
 internal sealed class IntegerStateHolder : ByteProvider {
     private int _firstValue;
@@ -21,7 +21,7 @@ internal sealed class IntegerStateHolder : ByteProvider {
         _secondValue = value;
     }
 
-    public override byte Value {
-        get { return 4; }
+    public override byte GetKind() {
+        return 4;
     }
 }

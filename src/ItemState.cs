@@ -17,15 +17,15 @@ internal sealed class ItemState : UnsupportedValueBase
         _state = value;
     }
 
-    public override int NodeKind
+    public override int GetKind()
     {
-        get { return 9; }
+        return 9;
     }
 
     public override ValueNode CopyFrom(ValueNode source)
     {
         SetValueType(source.GetValueType());
-        int kind = source.NodeKind;
+        int kind = source.GetKind();
         // Copying is allowed only from another kind-9 node; any other kind throws.
         if (kind == 9)
         {

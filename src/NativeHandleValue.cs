@@ -40,7 +40,7 @@ sealed class NativeHandleValue : ValueNode
 	    SetHandle((IntPtr)value);
 	}
 
-	public override int GetTypeCode()
+	public override int GetKind()
 	{
 	    return 19;
 	}
@@ -49,10 +49,10 @@ sealed class NativeHandleValue : ValueNode
 	/// The value type is taken from the source before the switch, so it has already changed when an
 	/// unsupported kind throws.
 	/// </summary>
-	public override ValueNode ConvertFrom(ValueNode source)
+	public override ValueNode CopyFrom(ValueNode source)
 	{
 	    SetValueType(source.GetValueType());
-		switch (source.GetTypeCode())
+		switch (source.GetKind())
 	    {
 	        case 19:
 	            SetHandle(((NativeHandleValue)source).GetHandle());
@@ -86,7 +86,7 @@ sealed class NativeHandleValue : ValueNode
 	            SetHandle((IntPtr)(long)((UnsignedLongValue)source).GetValue10());
 	            break;
 	        case 16:
-	            SetHandle((IntPtr)((ArraySource)source).GetAddress());
+	            SetHandle((IntPtr)((ArraySource)source).GetRawValue());
 	            break;
 	        case 8:
 	            // Floating values are truncated toward zero through long before they become a

@@ -58,5 +58,8 @@ internal static partial class ResourceAssemblyResolver
         private volatile Assembly assembly;
 
         internal AssemblyEntry(string name) => this.name = name;
+
+        // The embedded assemblies are not in the first commit, so none is ever loaded.
+        internal Assembly GetAssembly() => assembly;
     }
 }

@@ -84,7 +84,7 @@ internal sealed class SingleValue2 : ValueNode
                 SetValue(Convert.ToSingle(((EnumHolder)source).GetEnum()));
                 break;
             case 16:
-                SetValue((float)((ArraySource)source).GetNumericValue());
+                SetValue((float)((ArraySource)source).GetRawValue());
                 break;
             default:
                 throw new ArgumentOutOfRangeException();

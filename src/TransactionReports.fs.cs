@@ -565,9 +565,9 @@ public sealed class ReportPrinter2 : IDisposable
 		ManifestResourceProvider.GetEngine().Execute(ManifestResourceProvider.GetResourceStream(), "g@(>nOcYci", new object[] { this, window });
 	}
 
-	public LicenseResult GetResult()
+	public PortfolioManager.License.AuthenticatedLicenseStatusType GetResult()
 	{
-		return (LicenseResult)ManifestResourceProvider.GetEngine().Evaluate(ManifestResourceProvider.GetResourceStream(), "_\\SQ(OcYci", new object[] { this });
+		return (PortfolioManager.License.AuthenticatedLicenseStatusType)ManifestResourceProvider.GetEngine().Evaluate(ManifestResourceProvider.GetResourceStream(), "_\\SQ(OcYci", new object[] { this });
 	}
 
 	protected void Notify()

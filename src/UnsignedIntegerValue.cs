@@ -81,7 +81,7 @@ internal sealed class UnsignedIntegerValue : ValueNode
     #endregion
 
     #region Type
-    public override int GetTypeIndex()
+    public override int GetKind()
     {
         return 22;
     }
@@ -92,11 +92,11 @@ internal sealed class UnsignedIntegerValue : ValueNode
     /// Takes on the source node's value type, then converts its value by type index; unlisted
     /// indexes throw ArgumentOutOfRangeException.
     /// </summary>
-    public override ValueNode Cast(ValueNode valueNode)
+    public override ValueNode CopyFrom(ValueNode valueNode)
     {
         SetValueType(valueNode.GetValueType());
 
-        switch (valueNode.GetTypeIndex())
+        switch (valueNode.GetKind())
         {
             case 3:
                 // A boolean becomes 1 or 0.
@@ -131,7 +131,7 @@ internal sealed class UnsignedIntegerValue : ValueNode
                 break;
             case 16:
                 // The text must parse as an unsigned integer, or Convert throws.
-                SetValue(Convert.ToUInt32(((ArraySource)valueNode).GetText()));
+                SetValue(Convert.ToUInt32(((ArraySource)valueNode).GetRawValue()));
                 break;
             case 19:
                 // The handle is cast to int first, so it is cut to its low 32 bits before becoming

@@ -59,7 +59,7 @@ internal sealed class UnsignedLongValue : ValueNode {
     /// The source's value type is taken before its value is read, so if the kind is unsupported the
     /// type has already changed when the exception is thrown.
     /// </summary>
-    public override ValueNode AssignFrom(ValueNode source) {
+    public override ValueNode CopyFrom(ValueNode source) {
         SetValueType(source.GetValueType());
         switch (source.GetKind()) {
         case 3:
@@ -76,7 +76,7 @@ internal sealed class UnsignedLongValue : ValueNode {
             SetValue((ulong)((IntegerValue)source).GetValue9());
             break;
         case 17:
-            SetValue((ulong)((CharValue)source).GetSByte());
+            SetValue((ulong)((CharValue)source).GetChar());
             break;
         case 18:
             SetValue(((UShortValue)source).GetValue2());

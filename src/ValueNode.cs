@@ -8,9 +8,9 @@ internal abstract class ValueNode
 
     public abstract void SetValue(object value);
 
-    public abstract int GetSize();
+    public abstract int GetKind();
 
-    public abstract ValueNode Combine(ValueNode other);
+    public abstract ValueNode CopyFrom(ValueNode other);
 
     public abstract ValueNode Clone();
 

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 
-namespace PortfolioManager
-{
     /// <summary>
     /// Numeric node storing a double; kind code 2 identifies it to the conversion switch below.
     /// </summary>
@@ -43,7 +41,7 @@ namespace PortfolioManager
         }
 
         [SpecialName]
-        public override int __n8783fdef8c98638e54886a11()
+        public override int GetKind()
         {
             return 2;
         }
@@ -53,10 +51,10 @@ namespace PortfolioManager
         /// source kind code. Kinds not listed throw ArgumentOutOfRangeException, and this node
         /// keeps the new value type it already took.
         /// </summary>
-        public override ValueNode __nb8e7d3c140565c7e4f4fecf4(ValueNode source)
+        public override ValueNode CopyFrom(ValueNode source)
         {
             this.SetValueType(source.GetValueType());
-            switch (source.__n8783fdef8c98638e54886a11())
+            switch (source.GetKind())
             {
                 case 2:
                     // Same kind, so the double is copied with no conversion.
@@ -91,11 +89,11 @@ namespace PortfolioManager
                 case 16:
                     // The explicit cast converts whatever numeric type this returns into the
                     // double stored here.
-                    this.SetValue((double)((ArraySource)source).mnf());
+                    this.SetValue((double)((ArraySource)source).GetRawValue());
                     break;
                 case 17:
                     // The character's numeric code is what gets stored.
-                    this.SetValue(((CharValue)source).jkx());
+                    this.SetValue(((CharValue)source).GetChar());
                     break;
                 case 18:
                     this.SetValue(((UShortValue)source).GetValue2());
@@ -115,4 +113,3 @@ namespace PortfolioManager
 
         private double value;
     }
-}
