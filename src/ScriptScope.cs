@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
 
-public sealed class SelectionProperty<TItem, TRoot> : SettingEditor<TItem, TRoot>, ISettingEditable, ISettingEditable2, IEditableObject
+public sealed class SelectionProperty<TItem, TRoot> : SettingEditor<TItem, TRoot>, ISettingStringEditable, ISettingEditable2, IEditableObject
 {
     private readonly Func<TRoot, string> _displayValueGetter;
     private readonly IEnumerable<TRoot> _items;
