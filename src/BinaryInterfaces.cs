@@ -32,7 +32,7 @@ public interface IPerformanceCounters {
 internal interface ICipherTransform {
 	string GetCipherName();
 
-	void Initialize(bool forEncryption, CipherParameters parameters);
+	void Initialize(bool forEncryption, Org.BouncyCastle.Crypto.ICipherParameters parameters);
 
 	int GetBlockSize();
 
@@ -86,6 +86,3 @@ internal interface IStringPairSink {
 	void WriteEntry(string key, string value);
 }
 
-public interface IStringCallback {
-	void Notify(System.Action<string> callback);
-}

@@ -8,7 +8,7 @@ public sealed class RefCountedScope
 
 	public RefCountedScope(bool keepOnError)
 	{
-		_flag = new OneShotFlag();
+		_flag = new OneShotFlag(false);
 		_counter = 0;
 		_keepOnError = keepOnError;
 	}

@@ -41,7 +41,7 @@ internal sealed class DictionaryMerger {
 
         foreach (var fDictionary in pDictionaries)
             foreach (var fKeyValuePair in fDictionary)
-                fResult.Add(fKeyValuePair.Key, fKeyValuePair.Value);
+                fResult.AddRange(fKeyValuePair.Key, fKeyValuePair.Value);
 
         return fResult;
     }

@@ -1,0 +1,3 @@
+public interface IStringCallback {
+	void Notify(System.Action<string> callback);
+}
