@@ -99,7 +99,7 @@ public sealed class AlertScheduler
 		foreach (TradeBase tradeBase in activeTrades.BusinessModels)
 		{
 			Dictionary<string, object> evaluationContext = new Dictionary<string, object>();
-			TradeExportMapper.AddTradeFields(tradeBase, ChartSeriesFactory.Wrap(evaluationContext));
+			TradeExportMapper.AddTradeFields(tradeBase, ChartSeriesFactory.Yield(evaluationContext));
 
 			// The first evaluation error stops this alert's loop, so an error is reported once
 			// rather than for every row.
@@ -126,7 +126,7 @@ public sealed class AlertScheduler
 		foreach (TradeGroup tradeGroup in tradeGroups.BusinessModels)
 		{
 			Dictionary<string, object> evaluationContext = new Dictionary<string, object>();
-			TradeGroupExporter.FillTradeRows(tradeGroup, ChartSeriesFactory.Wrap(evaluationContext));
+			TradeGroupExporter.FillTradeRows(tradeGroup, ChartSeriesFactory.Yield(evaluationContext));
 
 			if (!EvaluateAlert(operationContext, alertObject, evalConditionProcessor, evalMessageProcessor, evaluationContext))
 				break;
@@ -149,7 +149,7 @@ public sealed class AlertScheduler
 		foreach (Account account in accounts.BusinessModels)
 		{
 			Dictionary<string, object> evaluationContext = new Dictionary<string, object>();
-			AccountExporter.FillAccountRows(account, ChartSeriesFactory.Wrap(evaluationContext));
+			AccountExporter.FillAccountRows(account, ChartSeriesFactory.Yield(evaluationContext));
 
 			if (!EvaluateAlert(operationContext, alertObject, evalConditionProcessor, evalMessageProcessor, evaluationContext))
 				break;

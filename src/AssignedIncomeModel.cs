@@ -36,7 +36,7 @@ public sealed class AssignedIncomeModel : BusinessModelItem
 		{
 			// The list holds the single open trade of this assignment, priced in the income
 			// ticker's currency.
-			TradesList trades = new TradesList(BusinessModelState, AssignedIncomeQuantityObject.IncomeBaseObject.StockTickerObject.CurrencyObject, ChartSeriesFactory.Enumerate<OpenTradeBaseObject>(AssignedIncomeQuantityObject.OpenTradeBaseObject));
+			TradesList trades = new TradesList(BusinessModelState, AssignedIncomeQuantityObject.IncomeBaseObject.StockTickerObject.CurrencyObject, ChartSeriesFactory.Yield<OpenTradeBaseObject>(AssignedIncomeQuantityObject.OpenTradeBaseObject));
 
 			// The filter on the open trade id must be added before ApplyFilters, otherwise the
 			// list is left unfiltered.

@@ -91,7 +91,7 @@ public sealed class BindableList<T> : ReadOnlyCollection<T>, IBindingList, ISett
 
   void IBindingList.ApplySort(PropertyDescriptor property, ListSortDirection direction)
   {
-    list.ApplySort(property, direction);
+    list.Sort(property, direction);
   }
 
   int IBindingList.Find(PropertyDescriptor property, object key)

@@ -135,7 +135,7 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
 
             // Each column's calculated output is read right after writing the record with that
             // column's parameters, so this write must stay before the read on the next line.
-            DividendRecordWriter.WriteDividendRecords( business, ChartSeriesFactory.ConvertTo<ObservableDictionary<string, object>>( column.Parameters ) );
+            DividendRecordWriter.WriteDividendRecords( business, ChartSeriesFactory.Yield<ObservableDictionary<string, object>>( column.Parameters ) );
             calculatedOutput[ index ] = column.CalculatedOutput;
         }
         return calculatedOutput;

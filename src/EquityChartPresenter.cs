@@ -185,7 +185,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 						Label = StringResolver.GetString( -997585888 ), Points = balanceList
 					};
 
-					return ResultFactory.Success<IEnumerable<SeriesData>>( ChartSeriesFactory.ToSequence( balanceSeries ) );
+					return ResultFactory.Success<IEnumerable<SeriesData>>( ChartSeriesFactory.Yield( balanceSeries ) );
 				}
 
 				ThrowMessage( MessageType.Info, StringResolver.GetString( -997584165 ) );

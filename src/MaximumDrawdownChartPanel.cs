@@ -228,7 +228,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
                         Label = StringResolver.GetString(-997584704),
                         Points = points
                     };
-                    return ResultFactory.Success<IEnumerable<SeriesData>>(ChartSeriesFactory.Single(series));
+                    return ResultFactory.Success<IEnumerable<SeriesData>>(ChartSeriesFactory.Yield(series));
                 }
 
                 ShowMessage(MessageType.Info, StringResolver.GetString(-997584165));

@@ -33,7 +33,7 @@ public sealed class OperationOutcome
     /// </summary>
     private OperationOutcome(Failure failure)
     {
-        if (failure.GetKind() == ValidationFailureKind.Message)
+        if (failure.GetKind() == ValidationFailureKind.ErrorMessage)
         {
             _kind = MessageKind.Message;
             _messageType = MessageType.Error;

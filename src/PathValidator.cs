@@ -17,7 +17,7 @@ public static class PathValidator
         OptionalValue<Failure> failure = ValidatePath(path);
         if (failure.HasValue())
         {
-            if (failure.Value.GetKind() == ValidationFailureKind.Message)
+            if (failure.Value.GetKind() == ValidationFailureKind.ErrorMessage)
             {
                 throw new ArgumentException(failure.Value.ErrorMessage, StringResolver.GetString(-997608522));
             }

@@ -8,7 +8,17 @@ using System.Collections.Generic;
 /// </summary>
 public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<TKey, IReadOnlyCollection<TValue>>
 {
-    private readonly Dictionary<TKey, List<TValue>> items = new Dictionary<TKey, List<TValue>>();
+    private readonly Dictionary<TKey, List<TValue>> items;
+
+    public PropertyDependencyTree()
+    {
+        items = new Dictionary<TKey, List<TValue>>();
+    }
+
+    public PropertyDependencyTree(int capacity)
+    {
+        items = new Dictionary<TKey, List<TValue>>(capacity);
+    }
 
     public void Add(TKey key, TValue value)
     {
@@ -27,6 +37,36 @@ public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<T
         {
             Add(key, value);
         }
+    }
+
+    /// <summary>
+    /// Removes the key with all its values.
+    /// </summary>
+    public bool Remove(TKey key)
+    {
+        return items.Remove(key);
+    }
+
+    /// <summary>
+    /// Removes one value of the key; the key goes when its last value does.
+    /// </summary>
+    public bool Remove(TKey key, TValue value)
+    {
+        List<TValue> values;
+        if (!items.TryGetValue(key, out values) || !values.Remove(value))
+        {
+            return false;
+        }
+        if (values.Count == 0)
+        {
+            items.Remove(key);
+        }
+        return true;
+    }
+
+    public void Clear()
+    {
+        items.Clear();
     }
 
     public IReadOnlyCollection<TValue> this[TKey key] => items[key];

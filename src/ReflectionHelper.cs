@@ -151,7 +151,7 @@ public static class ReflectionHelper {
 				throw new ArgumentException(StringResolver.GetString(-997607282));
 			}
 		}
-		return parts.qzc();
+		return parts.ToArray();
 	}
 
 	public static string GetMemberName<ObjectT, PropertyT>(Expression<Func<ObjectT, PropertyT>> expression) {

@@ -102,7 +102,7 @@ public sealed class SortedObservableCollection<T> : System.Collections.Generic.I
 
     public System.Collections.Generic.IEnumerator<T> GetEnumerator()
     {
-        return (System.Collections.Generic.IEnumerator<T>)this.items.qyt();
+        return (System.Collections.Generic.IEnumerator<T>)this.items.GetEnumerator();
     }
 
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()

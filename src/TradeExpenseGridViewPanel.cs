@@ -139,7 +139,7 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
             CustomGridColumn column = list[i];
             // Fills the column's parameters for this expense, after which CalculatedOutput holds
             // that column's value for the row; the two steps must stay in this order.
-            TradeExpenseExporter.FillExportRows(tradeExpense, ChartSeriesFactory.ToReadOnlyList<ObservableDictionary<string, object>>(column.Parameters));
+            TradeExpenseExporter.FillExportRows(tradeExpense, ChartSeriesFactory.Yield<ObservableDictionary<string, object>>(column.Parameters));
             tickerColumnParameters[i] = column.CalculatedOutput;
         }
         return tickerColumnParameters;

@@ -191,7 +191,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
             // The trade's fields are loaded into the column's parameters before reading
             // CalculatedOutput, so the output reflects this trade; the columns are reused for
             // every trade.
-            TradeExportMapper.AddTradeFields(trade, ChartSeriesFactory.ToEnumerable(column.Parameters));
+            TradeExportMapper.AddTradeFields(trade, ChartSeriesFactory.Yield(column.Parameters));
 
             reflectionResult[k] = column.CalculatedOutput;
         }

@@ -154,7 +154,7 @@ public sealed class TrustDistributionPanel : CustomGridBase<TrustDistribution>
             // Each column's parameters are refilled from the current row before its output is
             // read, so CalculatedOutput reflects this row; the order of these two steps matters.
             TrustDistributionExporter.FillDictionaries(detail,
-                ChartSeriesFactory.Cast<ObservableDictionary<string, object>>(item.Parameters));
+                ChartSeriesFactory.Yield<ObservableDictionary<string, object>>(item.Parameters));
             cells[i] = item.CalculatedOutput;
         }
 

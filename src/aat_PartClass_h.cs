@@ -74,7 +74,7 @@ public sealed class TradeWindowService
 		Dictionary<string, object> theNewStatePropertiesDictionary = new Dictionary<string, object>();
 		// The close-trade rows fill this one dictionary, which the expense calculation then reads
 		// as its new state properties.
-		TradeExportRows.WriteCloseTradeRows(window.CloseTradeBaseObject, window.UserSellQuantitiesList, window.OpenTradeBaseObject, ChartSeriesFactory.ToEnumerable<Dictionary<string, object>>(theNewStatePropertiesDictionary));
+		TradeExportRows.WriteCloseTradeRows(window.CloseTradeBaseObject, window.UserSellQuantitiesList, window.OpenTradeBaseObject, ChartSeriesFactory.Yield<Dictionary<string, object>>(theNewStatePropertiesDictionary));
 		TradeWindowHelper.CalculateTradeExpenses(window.This, window.This.PortfolioManagerState, window.OpenTradeBaseObject.BrokerageFormulaObject.TradeExpenseFormulaObjects, window.TradeExpensesSession, theNewStatePropertiesDictionary, new object[] { window.CloseTradeBaseObject.CurrencyConversionRateObject });
 	}
 }

@@ -55,7 +55,7 @@ namespace PortfolioManager.BusinessModel
             // so this first fill does not trigger a refresh.
             TradeExportRows.WriteTradeRows(
                 _tradeBase,
-                ChartSeriesFactory.ToEnumerable(Parameters));
+                ChartSeriesFactory.Yield(Parameters));
 
             Parameters.CollectionChanged
                 += Parameters_CollectionChanged;

@@ -35,7 +35,7 @@ namespace PortfolioManager.Util.Binding
 
     protected BindableObject()
     {
-      this._propertyChangedLinks = new PropertyChangedLinks(this);
+      this._propertyChangedLinks = new PropertyChangedLinks(this.RaisePropertyChanged);
       this._propertyChangedEventHandlerData = new ConcurrentDictionary<PropertyChangedEventHandler, Dispatcher>();
       var objectType = this.GetType();
       // InitializePropertyDependencyTree runs here, from the base constructor and before derived

@@ -27,7 +27,7 @@ namespace PortfolioManager.Util.Binding
       _observableModel.InitializeDependencies();
       // The links object is created after the observable model, so its constructor sees dependency
       // setup already done.
-      _propertyChangedLinks = new PropertyChangedLinks(this);
+      _propertyChangedLinks = new PropertyChangedLinks(this.RaisePropertyChanged);
     }
 
     protected PropertyChangedLinks GetPropertyChangedLinks()
