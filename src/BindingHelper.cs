@@ -1,6 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Windows;
 
 public sealed class BindingHelper
 {	

@@ -11,6 +11,11 @@ public sealed class DispatchedList<T> :
     SnapshotCollectionBase<T>, 
     IList<T>, System.Collections.IList
 {
+    public DispatchedList()
+        : base(new T[0])
+    {
+    }
+
 	public void AddRange(IEnumerable<T> items)
     {
         WriteCollection(x => x.AddRange(items));

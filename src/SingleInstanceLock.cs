@@ -11,7 +11,7 @@ internal sealed class SingleInstanceLock : IDisposable
     public SingleInstanceLock(string progressDialogTag)
     {
         // The name is shared machine-wide, so every process with the same tag waits on one mutex.
-        var mutexName = StringResolver.Get(-997649871) + progressDialogTag;
+        var mutexName = StringResolver.GetString(-997649871) + progressDialogTag;
         // Everyone gets full control, so processes running as other users can open and wait on the
         // same mutex.
         var securityRule = new System.Security.AccessControl.MutexAccessRule(
@@ -23,7 +23,7 @@ internal sealed class SingleInstanceLock : IDisposable
         var securitySettings = new System.Security.AccessControl.MutexSecurity();
         securitySettings.AddAccessRule(securityRule);
 
-        bool mutexWasCreated;
+        bool mutexWasCreated = false;
         // The lock is not taken here; TryAcquire takes it.
         _cleanupMutex = new Mutex(false, mutexName, out mutexWasCreated, securitySettings);
         _isOwned = false;
