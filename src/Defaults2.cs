@@ -4,5 +4,5 @@
 internal static class Defaults2
 {
     public static readonly FormulaValue DefaultKind = FormulaValue.Default;
-    public static readonly string DefaultLabel = StringResolver.GetString(-997470170);
+    public static string DefaultLabel => StringResolver.GetString(-997470170);
 }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using PortfolioManager;
 
 /// <summary>
 /// Control flow travels upward as result values rather than exceptions. Each result has a kind

@@ -7,6 +7,8 @@ public class ModelBase
     public int[] Codes;
     public CurrencyPair2 Config;
 
+    public FormulaNodeKind NodeKind => Context;
+
     /// <summary>
     /// Throws InvalidCastException when this instance is not a T.
     /// </summary>

@@ -11,10 +11,6 @@ public interface IModelObjectCollection<T> : IObjectRepository<T>, IObjectEvents
 	IObjectRepository<T> GetItems();
 }
 
-internal interface IObjectProvider {
-	object GetContext();
-}
-
 internal interface IIndexedSource {
 	FunctionSignature GetItemAt();
 
@@ -25,12 +21,6 @@ internal interface IIndexedSource {
 
 internal interface IExpenseSource {
 	System.Collections.Generic.IEnumerable<ReleaseInfo> GetExpenses();
-}
-
-internal interface IPortfolioSource {
-	DataKind GetAccountSource();
-
-	FormulaValue GetPositionSummary();
 }
 
 public interface IRecordCounter {

@@ -1,3 +1,5 @@
+using PortfolioManager;
+
 internal sealed class ProviderChain
 {
     private readonly SettingsStoreBase descriptor;

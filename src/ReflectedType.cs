@@ -26,7 +26,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
 
     private void SetMemberProvider(TypeBinder value) => this.memberProvider = value;
 
-    public object GetContext => GetTargetType();
+    public object GetContext() => GetTargetType();
 
     public static ReflectedType Create(FormulaEngine engine, Type type)
     {
@@ -56,7 +56,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         }
         // Candidates are tried in the order returned. The first one that converts and invokes
         // without throwing wins.
-        foreach (ExpressionState candidate in GetMemberProvider().GetConstructors2().dto(hud(), args))
+        foreach (ExpressionState candidate in GetMemberProvider().GetConstructors2().GetCandidates(hud(), args))
         {
             object[] invokeArguments = new object[candidate.Arguments.Length];
             ParameterInfo[] parameters = candidate.Method.mmq;
@@ -91,7 +91,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         throw new ValidationFailedException(hud().pla(), "cannot find candidates for calling member function");
     }
 
-    public override bool TrySetMemberValue(string name, BindingBase binding, bool strict)
+    public override bool TrySetEntry(string name, BindingBase binding, bool strict)
     {
         // Members can't be set or deleted. In strict mode that throws; otherwise it reports false.
         if (strict)
@@ -101,7 +101,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         return false;
     }
 
-    public override bool TryDeleteMember(string name, bool strict)
+    public override bool SetFlag(string name, bool strict)
     {
         if (strict)
         {
@@ -110,11 +110,11 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         return false;
     }
 
-    public override void SetMemberValue(string name, FormulaValue value, bool strict)
+    public override void SetValue(string name, FormulaValue value, bool strict)
     {
         if (this.__n18212bff200f02b60fa7ed2e(name))
         {
-            GetMember(name).Value = value;
+            Get(name).Value = value;
             return;
         }
         if (strict)
@@ -123,7 +123,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         }
     }
 
-    public override BindingBase GetMember(string name)
+    public override BindingBase Get(string name)
     {
         BindingBase binding;
         if (GetMemberProvider().TryGetAccessor(hud(), name, out binding))
@@ -132,7 +132,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
             if (sink != null)
             {
                 // The target handed to the accessor is the Type itself, not an instance.
-                sink.SetTarget(GetContext);
+                sink.SetTarget(GetContext());
             }
             return binding;
         }
@@ -159,14 +159,14 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         return BindingBase.ftr;
     }
 
-    public override bool HasMember(string name)
+    public override bool ContainsKey(string name)
     {
         // Enum names join the member cache only after GetMember has resolved them once.
         if (GetMemberProvider().HasAccessor(name) || this.members.ContainsKey(name))
         {
             return true;
         }
-        return base.HasMember(name);
+        return base.ContainsKey(name);
     }
 
     private BindingBase AddMember(string name, BindingBase binding)
@@ -177,5 +177,5 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         return binding;
     }
 
-    public override string Name => StringResolver.GetString(-997458313);
+    public override string Name() => StringResolver.GetString(-997458313);
 }

@@ -1,7 +1,18 @@
+using System.Linq;
+using bds = ResultKind;
+using bov = DeclarationKind;
+using ex = EvaluationResult2;
+
 internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
 {
     private readonly IPositionSource positionSource;
     private readonly ScriptObject resultObject;
+
+    public RemoteCallInvoker(FormulaEngine engine, IPositionSource source, ProviderChain scope, bool strict)
+        : base(engine, source.Documents.Select(parameter => parameter.label).ToArray(), scope, strict)
+    {
+        positionSource = source;
+    }
 
     public ScriptObject GetResultObject() => resultObject;
 

@@ -3,6 +3,9 @@
 /// control whether missing keys are added and existing keys replaced.
 /// </summary>
 internal abstract class SettingsStoreBase : ScriptObject {
+	protected SettingsStoreBase(FormulaEngine engine) : base(engine) {
+	}
+
 	public abstract bool ContainsKey(string key);
 
 	public abstract void SetBool(string key, bool value);

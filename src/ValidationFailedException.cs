@@ -9,19 +9,29 @@ internal sealed class ValidationFailedException : Exception
 
 	private readonly OptionalValue<CurrencyPair2> currencyPair;
 
-	internal ValidationFailedException(FormulaFunction function, OptionalValue<CurrencyPair2> currencyPair)
+	internal ValidationFailedException(IExpressionFactory function)
+		: this(function, default(OptionalValue<CurrencyPair2>))
+	{
+	}
+
+	internal ValidationFailedException(IExpressionFactory function, string message)
+		: this(function, default(OptionalValue<CurrencyPair2>), message)
+	{
+	}
+
+	internal ValidationFailedException(IExpressionFactory function, OptionalValue<CurrencyPair2> currencyPair)
 		: base(string.Empty)
 	{
 		// The result comes from invoking the function with no arguments, while the exception
 		// message stays empty.
-		this.result = (FormulaValue)function.Invoke(ArrayExtensions.Empty);
+		this.result = (FormulaValue)function.Resolve(ArrayExtensions.Empty);
 		this.currencyPair = currencyPair;
 	}
 
-	internal ValidationFailedException(FormulaFunction function, OptionalValue<CurrencyPair2> currencyPair, string message)
+	internal ValidationFailedException(IExpressionFactory function, OptionalValue<CurrencyPair2> currencyPair, string message)
 		: base(message)
 	{
-		this.result = (FormulaValue)function.Invoke(new FormulaValue[] { (FormulaValue)message });
+		this.result = (FormulaValue)function.Resolve(new FormulaValue[] { (FormulaValue)message });
 		this.currencyPair = currencyPair;
 	}
 

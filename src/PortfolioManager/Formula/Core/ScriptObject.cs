@@ -1,0 +1,366 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+/// <summary>
+/// A callable script value: a function object or a .NET function exposed to formulas.
+/// </summary>
+internal interface IExpressionEvaluator
+{
+    FormulaValue Invoke(FormulaValue thisObject, FormulaValue[] arguments);
+}
+
+/// <summary>
+/// A script value that builds new objects when called with new.
+/// </summary>
+internal interface IExpressionFactory
+{
+    ScriptObject Resolve(FormulaValue[] arguments);
+}
+
+/// <summary>
+/// An object of the formula engine: named bindings, a parent (prototype) and an extensible flag.
+/// Reading a member walks the parent chain; writing one respects the bindings' flags.
+/// </summary>
+public class ScriptObject
+{
+    private readonly Dictionary<string, BindingBase> bindings = new Dictionary<string, BindingBase>();
+    private FormulaEngine engine;
+    private ScriptObject prototype;
+    private bool extensible;
+    private bool builtIn;
+
+    public ScriptObject()
+    {
+    }
+
+    public ScriptObject(FormulaEngine engine)
+    {
+        this.engine = engine;
+    }
+
+    public FormulaEngine GetEngine() => engine;
+    public FormulaEngine hud() => engine;
+    public FormulaEngine Engine() => engine;
+
+    /// <summary>The engine's current position, for errors raised by this object.</summary>
+    public FormulaEngine Context() => engine;
+
+    public ScriptObject Prototype() => prototype;
+    public ScriptObject GetPrototype() => prototype;
+    public ScriptObject Parent() => prototype;
+    public ScriptObject GetParent() => prototype;
+    public ScriptObject hug() => prototype;
+
+    public void SetPrototype(ScriptObject value) => prototype = value;
+    public void Initialize(ScriptObject value) => prototype = value;
+    public void SetResultType(ScriptObject value) => prototype = value;
+    public void huh(ScriptObject value) => prototype = value;
+
+    public bool IsExtensible() => extensible;
+    public void SetExtensible(bool value) => extensible = value;
+    public void huf(bool value) => extensible = value;
+    public void SetVariadic(bool value) => extensible = value;
+
+    /// <summary>The engine, whose type error a failed conversion of arguments raises.</summary>
+    public FormulaEngine GetSignature() => engine;
+
+    public bool IsBuiltIn() => builtIn;
+    public void SetIsBuiltIn(bool value) => builtIn = value;
+
+    /// <summary>The class name of the object; the other name members fall back to it in turn.</summary>
+    public virtual string KindName => "Object";
+    public virtual string Name() => KindName;
+    public virtual string GetDisplayName() => Name();
+    public virtual string GetName() => GetDisplayName();
+
+    protected virtual void EnsureLoaded()
+    {
+    }
+
+    public IEnumerable<KeyValuePair<string, BindingBase>> GetOwnProperties()
+    {
+        EnsureLoaded();
+        return bindings;
+    }
+
+    public IEnumerable<KeyValuePair<string, BindingBase>> OwnProperties() => GetOwnProperties();
+
+    /// <summary>The object's own binding of a name, or BindingBase.Undefined.</summary>
+    public virtual BindingBase Get(string name) => GetProperty(name);
+
+    public virtual BindingBase GetProperty(string name)
+    {
+        EnsureLoaded();
+        BindingBase binding;
+        return bindings.TryGetValue(name, out binding) ? binding : BindingBase.Undefined;
+    }
+
+    public virtual BindingBase GetById(uint index) => Get(index.ToString(CultureInfo.InvariantCulture));
+
+    public BindingBase GetOwnProperty(string name) => Get(name);
+    public BindingBase FindBinding(string name) => Get(name);
+
+    /// <summary>The binding of a name on the object or its nearest parent that has it.</summary>
+    public BindingBase GetBinding(string name)
+    {
+        for (ScriptObject current = this; current != null; current = current.prototype)
+        {
+            BindingBase binding = current.Get(name);
+            if (!ReferenceEquals(binding, BindingBase.Undefined))
+            {
+                return binding;
+            }
+        }
+
+        return BindingBase.Undefined;
+    }
+
+    public static BindingBase hui(ScriptObject target, string name) => target.GetBinding(name);
+
+    public virtual bool ContainsKey(string name) => !ReferenceEquals(Get(name), BindingBase.Undefined);
+    public bool __n83ef65af67354fca6c0698cd(string name) => ContainsKey(name);
+
+    public bool HasProperty(string name) => !ReferenceEquals(GetBinding(name), BindingBase.Undefined);
+
+    /// <summary>The value of a member: a data binding's value, a getter's result or undefined.</summary>
+    public virtual FormulaValue GetMember(string name)
+    {
+        BindingBase binding = GetBinding(name);
+        if (ReferenceEquals(binding, BindingBase.Undefined))
+        {
+            return FormulaValue.Undefined;
+        }
+
+        if (binding.IsAccessor())
+        {
+            IExpressionEvaluator getter = binding.GetGetter() == null ? null : binding.GetGetter().As<IExpressionEvaluator>();
+            return getter == null ? FormulaValue.Undefined : getter.Invoke(new FormulaValue(this), ArrayExtensions.Empty);
+        }
+
+        return binding.Value ?? FormulaValue.Undefined;
+    }
+
+    public virtual FormulaValue GetMember(uint index) => GetMember(index.ToString(CultureInfo.InvariantCulture));
+    public FormulaValue __n19486bcce410bb5255cef56f(string name) => GetMember(name);
+
+    /// <summary>Whether a write of the name would be taken.</summary>
+    public virtual bool CanPut(string name)
+    {
+        BindingBase own = Get(name);
+        if (!ReferenceEquals(own, BindingBase.Undefined))
+        {
+            if (own.IsAccessor())
+            {
+                return own.GetSetter() != null && !own.GetSetter().IsUndefined();
+            }
+
+            return own.IsWritable();
+        }
+
+        BindingBase inherited = prototype == null ? BindingBase.Undefined : prototype.GetBinding(name);
+        if (ReferenceEquals(inherited, BindingBase.Undefined))
+        {
+            return extensible;
+        }
+
+        if (inherited.IsAccessor())
+        {
+            return inherited.GetSetter() != null && !inherited.GetSetter().IsUndefined();
+        }
+
+        return extensible && inherited.IsWritable();
+    }
+
+    public bool __n18212bff200f02b60fa7ed2e(string name) => CanPut(name);
+
+    /// <summary>Writes a member; a refused write throws a type error when strict.</summary>
+    public virtual void SetValue(string name, FormulaValue value, bool strict)
+    {
+        if (!CanPut(name))
+        {
+            if (strict)
+            {
+                throw new ValidationFailedException(engine.GetTypeError());
+            }
+
+            return;
+        }
+
+        BindingBase own = Get(name);
+        if (!ReferenceEquals(own, BindingBase.Undefined) && own.IsData())
+        {
+            own.Value = value;
+            return;
+        }
+
+        BindingBase binding = GetBinding(name);
+        if (!ReferenceEquals(binding, BindingBase.Undefined) && binding.IsAccessor())
+        {
+            binding.GetSetter().As<IExpressionEvaluator>().Invoke(new FormulaValue(this), new[] { value });
+            return;
+        }
+
+        TrySetEntry(name, new BindingBase(value, true, true, true), strict);
+    }
+
+    public void Put(string name, FormulaValue value, bool strict) => SetValue(name, value, strict);
+
+    public virtual void SetById(uint index, FormulaValue value, bool strict) => SetValue(index.ToString(CultureInfo.InvariantCulture), value, strict);
+
+    /// <summary>Defines or replaces an own binding; refused on a closed object or a fixed binding.</summary>
+    public virtual bool TrySetEntry(string name, BindingBase binding, bool strict)
+    {
+        BindingBase current = Get(name);
+        if (ReferenceEquals(current, BindingBase.Undefined))
+        {
+            if (!extensible)
+            {
+                if (strict) throw new ValidationFailedException(engine.GetTypeError());
+                return false;
+            }
+
+            bindings[name] = binding;
+            return true;
+        }
+
+        if (!current.IsConfigurable() && !(current.IsData() && current.IsWritable() && binding.IsData()))
+        {
+            if (strict) throw new ValidationFailedException(engine.GetTypeError());
+            return false;
+        }
+
+        if (current.IsData() && binding.IsData() && !current.IsConfigurable())
+        {
+            current.Value = binding.Value;
+            return true;
+        }
+
+        bindings[name] = binding;
+        return true;
+    }
+
+    public bool DefineOwnProperty(string name, BindingBase binding, bool strict) => TrySetEntry(name, binding, strict);
+    public bool __n86e5d8ee787c9b2fddda0aca(string name, BindingBase binding, bool strict) => TrySetEntry(name, binding, strict);
+
+    public virtual bool TrySetById(uint index, BindingBase binding, bool strict) => TrySetEntry(index.ToString(CultureInfo.InvariantCulture), binding, strict);
+
+    /// <summary>Removes an own binding; a fixed one is kept (and throws when strict).</summary>
+    public virtual bool SetFlag(string name, bool strict)
+    {
+        BindingBase current = Get(name);
+        if (ReferenceEquals(current, BindingBase.Undefined))
+        {
+            return true;
+        }
+
+        if (current.IsConfigurable())
+        {
+            bindings.Remove(name);
+            return true;
+        }
+
+        if (strict)
+        {
+            throw new ValidationFailedException(engine.GetTypeError());
+        }
+
+        return false;
+    }
+
+    public bool Delete(string name, bool strict) => SetFlag(name, strict);
+
+    public virtual bool SetFlagById(uint index, bool strict) => SetFlag(index.ToString(CultureInfo.InvariantCulture), strict);
+
+    /// <summary>Adds a data binding directly, with no checks.</summary>
+    public void DefineProperty(string name, FormulaValue value, bool writable, bool enumerable, bool configurable)
+    {
+        bindings[name] = new BindingBase(value, writable, enumerable, configurable);
+    }
+
+    public void DefineProperty(string name, BindingBase binding) => bindings[name] = binding;
+    public void hur(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
+    public void hur(uint index, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(index.ToString(CultureInfo.InvariantCulture), value, writable, enumerable, configurable);
+    public void AddProperty(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
+    public void AddParameter(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
+
+    /// <summary>The default value of the object: the result of its own conversion, else its text.</summary>
+    public virtual FormulaValue GetDefaultValue(ConversionHint hint)
+    {
+        return "[object " + GetName() + "]";
+    }
+}
+
+/// <summary>
+/// A binding of a script object's member: a value with writable, enumerable and configurable
+/// flags, or a getter and setter pair. Undefined (also NotFound, Empty, ftr) stands for no binding.
+/// </summary>
+public class BindingBase
+{
+    public static readonly BindingBase Undefined = new BindingBase(null, (bool?)null, null, null);
+    public static readonly BindingBase NotFound = Undefined;
+    public static readonly BindingBase Empty = Undefined;
+    public static readonly BindingBase ftr = Undefined;
+
+    private FormulaValue value;
+    private readonly FormulaValue getter;
+    private readonly FormulaValue setter;
+    private bool? writable;
+    private bool? enumerable;
+    private bool? configurable;
+
+    protected BindingBase()
+    {
+    }
+
+    public BindingBase(FormulaValue value, bool? writable, bool? enumerable, bool? configurable)
+    {
+        this.value = value;
+        this.writable = writable;
+        this.enumerable = enumerable;
+        this.configurable = configurable;
+    }
+
+    public BindingBase(FormulaValue getter, FormulaValue setter, bool? enumerable, bool? configurable)
+    {
+        this.getter = getter;
+        this.setter = setter;
+        this.enumerable = enumerable;
+        this.configurable = configurable;
+    }
+
+    public virtual FormulaValue Value
+    {
+        get { return value; }
+        set { this.value = value; }
+    }
+
+    public FormulaValue GetGetter() => getter;
+    public FormulaValue GetSetter() => setter;
+    public FormulaValue fua() => setter;
+
+    public bool IsAccessor() => getter != null || setter != null;
+    public bool fui() => IsAccessor();
+    public bool IsData() => !IsAccessor();
+    public bool fuj() => IsData();
+
+    public bool? GetWritable() => writable;
+    public bool? fue() => writable;
+    public bool IsWritable() => writable.HasValue && writable.Value;
+    public void SetCanWrite(bool? value) => writable = value;
+    public void SetWritable(bool? value) => writable = value;
+    public void SetIndexed(bool value) => writable = value;
+
+    public bool? IsEnumerable() => enumerable;
+    public bool? GetBoolean() => enumerable;
+
+    public bool IsConfigurable() => configurable.HasValue && configurable.Value;
+    public void fuh(bool? value) => configurable = value;
+
+    /// <summary>Converts a formula value to a .NET type for a CLR member.</summary>
+    public static object ConvertValue(FormulaEngine engine, FormulaValue value, Type type)
+    {
+        return engine.GetConverter().Convert(value.GetValue(), type, CultureInfo.InvariantCulture);
+    }
+}
