@@ -43,7 +43,7 @@ public sealed class FunctionRegistry
             string name = StaticPropertyReader2.GetStaticName(type);
             string description = StaticPropertyReader2.GetStaticDescription(type);
             string[] array = StaticPropertyReader2.GetStaticStringArray(type);
-            // Each function type must declare public Evaluate and Create methods. If either is
+            // Each function type must declare public Evaluate and CreateEvaluateDelegate methods. If either is
             // missing, GetMethod returns null and registration fails with a
             // NullReferenceException.
             MethodInfo method = type.GetMethod("Evaluate");
@@ -55,7 +55,7 @@ public sealed class FunctionRegistry
                 where !parameter.ParameterType.IsAssignableFrom(typeof(IBusinessModelState))
                 select parameter.ParameterType);
             Type returnType = method.ReturnType;
-            MethodInfo createMethod = type.GetMethod("Create");
+            MethodInfo createMethod = type.GetMethod("CreateEvaluateDelegate");
             FunctionInfo value = new FunctionInfo(name, description, returnType, parameterTypes, array, FunctionRegistry.CreateFactory(createMethod));
             // Add throws on a duplicate name, so two function types with the same static name stop
             // startup.
