@@ -2,6 +2,11 @@ using System.Linq;
 
 internal sealed class CompositeFilter : ArgumentFunction, IExpressionFactory
 {
+    public CompositeFilter(FormulaEngine engine)
+        : base(engine, null, null, false)
+    {
+    }
+
     private FormulaValue primary;
     private FormulaValue secondary;
     private FormulaValue[] children;

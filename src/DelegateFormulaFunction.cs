@@ -8,7 +8,7 @@ internal sealed class DelegateFormulaFunction : ArgumentFunction
 	/// The engine registers a single variadic parameter of any type, so argument counts are checked
 	/// by the delegate.
 	/// </summary>
-	public DelegateFormulaFunction(FormulaEngine engine, Func<FormulaValue, FormulaValue[], FormulaValue> function, int argumentCount)
+	public DelegateFormulaFunction(FormulaEngine engine, Func<FormulaValue, FormulaValue[], FormulaValue> function, int argumentCount = 0)
 		: base(engine, null, null, false)
 	{
 		this.function = function;

@@ -3,6 +3,11 @@
 /// </summary>
 internal class DetailedItemEntry : ScriptObject, IPortfolioSource
 {
+    public DetailedItemEntry(FormulaEngine engine)
+        : base(engine)
+    {
+    }
+
   private FormulaValue detail;
 
   public override string GetLabel() => StringResolver.GetString(-997469671);

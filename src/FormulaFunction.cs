@@ -1,5 +1,10 @@
 internal sealed partial class FormulaFunction : ArgumentFunction, IExpressionFactory
 {
+    public FormulaFunction(FormulaEngine engine)
+        : base(engine, null, null, false)
+    {
+    }
+
     #region Fields
     private FormulaFunctionSet _model;
     #endregion

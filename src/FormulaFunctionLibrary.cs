@@ -2,6 +2,11 @@ using System.Text.RegularExpressions;
 
 internal sealed partial class FormulaFunctionLibrary : RegexMatcher
 {
+    public FormulaFunctionLibrary(FormulaEngine engine)
+        : base(engine)
+    {
+    }
+
     /// <summary>
     /// The constructor is stored as a writable, configurable property that is not enumerable. The
     /// library inherits from the engine's object prototype.

@@ -1,5 +1,10 @@
 internal sealed partial class FormulaFunctionSet : ResultProvider
 {
+    public FormulaFunctionSet(FormulaEngine engine)
+        : base(engine)
+    {
+    }
+
     /// <summary>
     /// Builds a script value whose internal state is false and that exposes the given function as a
     /// writable, non-enumerable, configurable property.

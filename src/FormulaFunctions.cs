@@ -1,5 +1,10 @@
 internal sealed partial class FormulaFunctions : ScriptObject
 {
+    public FormulaFunctions(FormulaEngine engine)
+        : base(engine)
+    {
+    }
+
     public override string GetFunctionName()
     {
         return StringResolver.GetString(-997470142);

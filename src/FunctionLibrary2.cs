@@ -3,6 +3,11 @@ using System.Globalization;
 
 internal sealed partial class FunctionLibrary2 : DetailedItemEntry
 {
+    public FunctionLibrary2(FormulaEngine engine)
+        : base(engine)
+    {
+    }
+
 	public static FunctionLibrary2 Create(FormulaEngine engine, FormulaOptions options)
 	{
 		var express = new FunctionLibrary2(engine);

@@ -1,6 +1,11 @@
 using System;
 
 internal sealed partial class FunctionRegistry2 : ScriptObject {
+    public FunctionRegistry2(FormulaEngine engine)
+        : base(engine)
+    {
+    }
+
     public static FunctionRegistry2 Create(FormulaEngine engine, ScriptScope scope) {
         FunctionRegistry2 registry = new FunctionRegistry2(engine);
         registry.SetIsBuiltIn(true);
@@ -26,7 +31,7 @@ internal sealed partial class FunctionRegistry2 : ScriptObject {
             // Calls the object's own property registered above rather than this lambda, so a
             // script object can override it; if that property is not an evaluator, validation
             // fails.
-            return target.GetProperty(StringResolver.GetString(-997472990)).As<IExpressionEvaluator>(new Action<FormulaValue>(value => {
+            return target.Get(StringResolver.GetString(-997472990)).As<IExpressionEvaluator>(new Action<FormulaValue>(value => {
                 throw new ValidationFailedException(GetEngine().GetErrorContext());
             })).Invoke(target, ArrayExtensions.Empty);
         })), true, false, true);

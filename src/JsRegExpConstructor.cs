@@ -3,6 +3,11 @@ using System.Text.RegularExpressions;
 
 internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressionFactory
 {
+    public JsRegExpConstructor(FormulaEngine engine)
+        : base(engine, null, null, false)
+    {
+    }
+
 	private FormulaFunctionLibrary context;
 
 	public static JsRegExpConstructor Create(FormulaEngine engine)

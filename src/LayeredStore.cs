@@ -116,24 +116,24 @@ internal sealed class LayeredStore : ScriptObject
     public override BindingBase GetById(uint index)
     {
         EnsureLoaded();
-        return Get(index.ToString(CultureInfo.InvariantCulture));
+        return GetProperty(index.ToString(CultureInfo.InvariantCulture));
     }
 
-    public override BindingBase Get(string index)
+    public override BindingBase GetProperty(string index)
     {
         EnsureLoaded();
         // When the key exists locally and also in the fallback, the returned binding has its value
         // replaced by the fallback's value, so settings-store reads win over local values.
         if (!IsReadOnly() && GetFallback() != null)
         {
-            BindingBase v = base.Get(index);
+            BindingBase v = base.GetProperty(index);
             if ((object)v == (object)BindingBase.ftr)
                 return v;
-            if ((object)GetFallback().Get(index) != (object)BindingBase.ftr)
+            if ((object)GetFallback().GetProperty(index) != (object)BindingBase.ftr)
                 v.Value = GetFallback().__n19486bcce410bb5255cef56f(index);
             return v;
         }
-        return base.Get(index);
+        return base.GetProperty(index);
     }
 
     public override void SetById(
@@ -158,7 +158,7 @@ internal sealed class LayeredStore : ScriptObject
         }
         else
         {
-            BindingBase current = Get(indexString);
+            BindingBase current = GetProperty(indexString);
             // Bindings where fuj is true are replaced by a plain binding with unset flags rather
             // than being written through.
             if (current.fuj())

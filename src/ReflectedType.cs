@@ -114,7 +114,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
     {
         if (this.__n18212bff200f02b60fa7ed2e(name))
         {
-            Get(name).Value = value;
+            GetProperty(name).Value = value;
             return;
         }
         if (strict)
@@ -123,7 +123,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         }
     }
 
-    public override BindingBase Get(string name)
+    public override BindingBase GetProperty(string name)
     {
         BindingBase binding;
         if (GetMemberProvider().TryGetAccessor(hud(), name, out binding))

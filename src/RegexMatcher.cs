@@ -2,6 +2,11 @@ using System.Text.RegularExpressions;
 
 internal class RegexMatcher : ScriptObject
 {
+    public RegexMatcher(FormulaEngine engine)
+        : base(engine)
+    {
+    }
+
     private Regex regex;
     private string name;
     private string code;

@@ -6,6 +6,11 @@ using System.Text;
 /// </summary>
 class ResultProvider : ScriptObject, IPortfolioSource
 {
+    public ResultProvider(FormulaEngine engine)
+        : base(engine)
+    {
+    }
+
     FormulaValue state;
 
     public override string GetName()

@@ -41,7 +41,7 @@ internal sealed class SettingsAdapter : SettingsStoreBase
     {
         if (this.property.HasProperty(key))
         {
-            return this.property.GetMember(key);
+            return this.property.Get(key);
         }
 
         if (throwIfMissing)

@@ -13,7 +13,7 @@ public sealed class FormulaEngine
     private readonly FormulaOptions options = new FormulaOptions();
     private readonly ScriptObject globalObject;
     private readonly ProviderChain globalScope;
-    private readonly ObjectSet objectSet;
+    private readonly ScriptScope objectSet;
     private readonly FunctionSet functionSet;
     private readonly ArraySet arraySet;
     private readonly Stack<ScopeContext> contexts = new Stack<ScopeContext>();
@@ -37,7 +37,7 @@ public sealed class FormulaEngine
             configure(options);
         }
 
-        objectSet = new ObjectSet(this);
+        objectSet = new ScriptScope(this);
         functionSet = new FunctionSet(this);
         arraySet = new ArraySet(this);
         globalObject = new ScriptObject(this);
@@ -56,14 +56,17 @@ public sealed class FormulaEngine
     internal ScriptObject pkk() => globalObject;
     internal ScriptObject GetGlobalObject() => globalObject;
     internal ProviderChain pjj => globalScope;
-    internal ObjectSet pkl() => objectSet;
-    internal ObjectSet GetObjectConstructor() => objectSet;
+    internal ScriptScope pkl() => objectSet;
+    internal ScriptScope GetObjectConstructor() => objectSet;
+    internal ScriptScope GetObjectType() => objectSet;
+    internal ArraySet GetArrayConstructor() => arraySet;
+    internal FunctionSet GetFunction() => functionSet;
     internal FunctionSet pkm() => functionSet;
     internal FunctionSet GetSettings() => functionSet;
     internal FunctionSet GetFunctions() => functionSet;
     internal FunctionSet GetTypeRegistry() => functionSet;
     internal ArraySet GetRuntime() => arraySet;
-    internal ErrorFunction ToDisplayString() => GetTypeError();
+    internal IExpressionFactory ToDisplayString() => GetTypeError();
     internal FormulaTypeConverter GetConverter() => converter;
     internal IFormatConverter pkg() => converter;
     internal IFormatConverter GetFormatConverter() => converter;
@@ -87,21 +90,22 @@ public sealed class FormulaEngine
     internal TypeBinder GetTypeCache(Type type) => pmj(type);
 
     // The error functions: each makes an error object of its kind.
-    internal ErrorFunction GetTypeError() => new ErrorFunction(this, "TypeError");
-    internal ErrorFunction TypeError() => GetTypeError();
-    internal ErrorFunction CreateTypeError() => GetTypeError();
-    internal ErrorFunction pla() => GetTypeError();
-    internal ErrorFunction GetContext() => GetTypeError();
-    internal ErrorFunction GetErrorContext() => GetTypeError();
-    internal ErrorFunction GetSyntaxError() => new ErrorFunction(this, "SyntaxError");
-    internal ErrorFunction ReadOnlyViolation() => GetSyntaxError();
-    internal ErrorFunction GetRangeError() => new ErrorFunction(this, "RangeError");
-    internal ErrorFunction GetReferenceError() => new ErrorFunction(this, "ReferenceError");
-    internal ErrorFunction GetAssignLocation() => GetTypeError();
-    internal ErrorFunction GetReadLocation() => GetReferenceError();
-    internal ErrorFunction GetLocation() => new ErrorFunction(this, "Error");
-    internal ErrorFunction CreateError() => GetLocation();
-    internal ErrorFunction Location() => GetLocation();
+    internal IExpressionFactory GetTypeError() => new ErrorFunction(this, "TypeError");
+    internal IExpressionFactory TypeError() => GetTypeError();
+    internal IExpressionFactory GetErrorMessage() => GetTypeError();
+    internal IExpressionFactory CreateTypeError() => GetTypeError();
+    internal IExpressionFactory pla() => GetTypeError();
+    internal IExpressionFactory GetContext() => GetTypeError();
+    internal IExpressionFactory GetErrorContext() => GetTypeError();
+    internal IExpressionFactory GetSyntaxError() => new ErrorFunction(this, "SyntaxError");
+    internal IExpressionFactory ReadOnlyViolation() => GetSyntaxError();
+    internal IExpressionFactory GetRangeError() => new ErrorFunction(this, "RangeError");
+    internal IExpressionFactory GetReferenceError() => new ErrorFunction(this, "ReferenceError");
+    internal IExpressionFactory GetAssignLocation() => GetTypeError();
+    internal IExpressionFactory GetReadLocation() => GetReferenceError();
+    internal IExpressionFactory GetLocation() => new ErrorFunction(this, "Error");
+    internal IExpressionFactory CreateError() => GetLocation();
+    internal IExpressionFactory Location() => GetLocation();
 
     /// <summary>Registers a .NET type (its constructors, static members or enum names) under a name.</summary>
     public void AddFunction(string name, Type type)
@@ -377,6 +381,15 @@ public sealed class FormulaEngine
         }
 
         baseValue.AsObject().SetValue(reference.GetName(), value, reference.GetFlag());
+    }
+
+    /// <summary>The value of a binding: its value, or its getter's result.</summary>
+    internal FormulaValue GetValue(BindingBase binding)
+    {
+        if (ReferenceEquals(binding, BindingBase.Undefined)) return FormulaValue.Undefined;
+        if (!binding.IsAccessor()) return binding.Value ?? FormulaValue.Undefined;
+        IExpressionEvaluator getter = binding.GetGetter() == null ? null : binding.GetGetter().As<IExpressionEvaluator>();
+        return getter == null ? FormulaValue.Undefined : getter.Invoke(FormulaValue.Undefined, ArrayExtensions.Empty);
     }
 
     internal void SetVariable(PortfolioManager.CachedItemRequest reference, FormulaValue value) => Assign(reference, value);
@@ -740,17 +753,22 @@ internal sealed class FormulaTypeConverter : IFormatConverter
 }
 
 /// <summary>The engine's object constructor: the prototype of plain objects, and making them.</summary>
-internal sealed class ObjectSet
+internal sealed class ScriptScope : ArgumentFunction, IExpressionFactory
 {
     private readonly FormulaEngine engine;
     private readonly ScriptObject prototype;
 
-    public ObjectSet(FormulaEngine engine)
+    public ScriptScope(FormulaEngine engine)
+        : base(engine, null, null, false)
     {
         this.engine = engine;
         prototype = new ScriptObject(engine);
         prototype.SetExtensible(true);
     }
+
+    public override FormulaValue Invoke(FormulaValue thisObject, FormulaValue[] arguments) => (FormulaValue)Construct(arguments);
+
+    public ScriptObject Resolve(FormulaValue[] arguments) => Construct(arguments);
 
     public ScriptObject tki() => prototype;
     public ScriptObject GetPrototype() => prototype;
@@ -866,7 +884,7 @@ internal sealed class ArraySet
 
     public FormulaValue CreateArray(FormulaValue[] items)
     {
-        FormulaArray array = new FormulaArray(engine);
+        FunctionBuilder array = new FunctionBuilder(engine);
         array.SetPrototype(prototype);
         FormulaValue value = (FormulaValue)array;
         Push(value, items);
@@ -875,21 +893,23 @@ internal sealed class ArraySet
 
     public ArraySet GetArrayOperations() => this;
 
+    public ScriptObject Resolve(FormulaValue[] items) => CreateArray(items).AsObject();
+
     public void Push(FormulaValue array, FormulaValue[] items)
     {
         foreach (FormulaValue item in items)
         {
-            array.As<FormulaArray>().Add(item);
+            array.As<FunctionBuilder>().Add(item);
         }
     }
 }
 
 /// <summary>An ordered list of values whose members are their indexes.</summary>
-internal sealed class FormulaArray : ScriptObject
+internal sealed class FunctionBuilder : ScriptObject
 {
     private readonly List<FormulaValue> items = new List<FormulaValue>();
 
-    public FormulaArray(FormulaEngine engine)
+    public FunctionBuilder(FormulaEngine engine)
         : base(engine)
     {
         SetExtensible(true);

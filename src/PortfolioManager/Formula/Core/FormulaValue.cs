@@ -105,6 +105,8 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
     /// <summary>An error object made by one of the engine's error functions.</summary>
     public bool IsError() => reference is ErrorObject;
 
+    public bool ToBoolean() => ValueConverter2.ToBoolean(this);
+
     public bool GetBoolean()
     {
         if (kind != DataKind.Boolean) throw new ArgumentException("The value is not a boolean");
@@ -129,7 +131,7 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
 
     public decimal AsDecimal() => GetDecimal();
     public bool AsBoolean() => GetBoolean();
-    public bool IsArray() => reference is FormulaArray;
+    public bool IsArray() => reference is FunctionBuilder;
 
     public decimal GetDecimal()
     {
@@ -163,6 +165,12 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
 
     public bool Is<T>() where T : class => reference is T;
 
+    public T TryCast<T>(Action<FormulaValue> otherwise = null) where T : class => As<T>(otherwise);
+
+    public bool IsDefined() => !IsUndefined();
+    public bool IsEmpty() => IsUndefined();
+    public decimal ToDecimal() => ValueConverter2.ToDecimal(this);
+
     // Names the callers use for the members above.
     public bool lfz() => IsObject();
     public bool lgi() => IsUndefined();
@@ -192,7 +200,7 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
                 if (wrapper != null) return wrapper.GetContext();
                 IPortfolioSource primitive = reference as IPortfolioSource;
                 if (primitive != null && primitive.GetPositionSummary() != (FormulaValue)null) return primitive.GetPositionSummary().GetValue();
-                FormulaArray array = reference as FormulaArray;
+                FunctionBuilder array = reference as FunctionBuilder;
                 if (array != null) return array.GetItems().Select(item => item.GetValue()).ToArray();
                 PrimitiveObject held = reference as PrimitiveObject;
                 if (held != null) return held.GetPrimitive().GetValue();
@@ -206,7 +214,7 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
     /// <summary>Turns a .NET value into a formula value; other objects are wrapped for member access.</summary>
     public static FormulaValue FromObject(FormulaEngine engine, object value)
     {
-        if (value is FormulaArray) return new FormulaValue((ScriptObject)value);
+        if (value is FunctionBuilder) return new FormulaValue((ScriptObject)value);
         if (value == null) return Null;
         FormulaValue formulaValue = value as FormulaValue;
         if (formulaValue != null) return formulaValue;
@@ -253,7 +261,7 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
     public static implicit operator FormulaValue(int value) => new FormulaValue((double)value);
     public static implicit operator FormulaValue(uint value) => new FormulaValue((double)value);
     public static implicit operator FormulaValue(string value) => new FormulaValue(value);
-    public static explicit operator FormulaValue(ScriptObject value) => new FormulaValue(value);
+    public static implicit operator FormulaValue(ScriptObject value) => new FormulaValue(value);
 
     public static bool operator ==(FormulaValue left, FormulaValue right)
     {

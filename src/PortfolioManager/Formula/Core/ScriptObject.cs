@@ -46,6 +46,7 @@ public class ScriptObject
 
     /// <summary>The engine's current position, for errors raised by this object.</summary>
     public FormulaEngine Context() => engine;
+    public FormulaEngine GetContext() => engine;
 
     public ScriptObject Prototype() => prototype;
     public ScriptObject GetPrototype() => prototype;
@@ -62,6 +63,7 @@ public class ScriptObject
     public void SetExtensible(bool value) => extensible = value;
     public void huf(bool value) => extensible = value;
     public void SetVariadic(bool value) => extensible = value;
+    public void SetReadOnly(bool value) => extensible = value;
 
     /// <summary>The engine, whose type error a failed conversion of arguments raises.</summary>
     public FormulaEngine GetSignature() => engine;
@@ -73,7 +75,12 @@ public class ScriptObject
     public virtual string KindName => "Object";
     public virtual string Name() => KindName;
     public virtual string GetDisplayName() => Name();
-    public virtual string GetName() => GetDisplayName();
+    public virtual string GetTypeName() => GetDisplayName();
+    public virtual string Label => GetTypeName();
+    public virtual string GetFunctionName() => Label;
+    public virtual string GetLabel() => GetFunctionName();
+    public virtual string GetName() => GetLabel();
+    public string GetClassName() => GetName();
 
     protected virtual void EnsureLoaded()
     {
@@ -88,8 +95,6 @@ public class ScriptObject
     public IEnumerable<KeyValuePair<string, BindingBase>> OwnProperties() => GetOwnProperties();
 
     /// <summary>The object's own binding of a name, or BindingBase.Undefined.</summary>
-    public virtual BindingBase Get(string name) => GetProperty(name);
-
     public virtual BindingBase GetProperty(string name)
     {
         EnsureLoaded();
@@ -97,17 +102,17 @@ public class ScriptObject
         return bindings.TryGetValue(name, out binding) ? binding : BindingBase.Undefined;
     }
 
-    public virtual BindingBase GetById(uint index) => Get(index.ToString(CultureInfo.InvariantCulture));
+    public virtual BindingBase GetById(uint index) => GetProperty(index.ToString(CultureInfo.InvariantCulture));
 
-    public BindingBase GetOwnProperty(string name) => Get(name);
-    public BindingBase FindBinding(string name) => Get(name);
+    public BindingBase GetOwnProperty(string name) => GetProperty(name);
+    public BindingBase FindBinding(string name) => GetProperty(name);
 
     /// <summary>The binding of a name on the object or its nearest parent that has it.</summary>
     public BindingBase GetBinding(string name)
     {
         for (ScriptObject current = this; current != null; current = current.prototype)
         {
-            BindingBase binding = current.Get(name);
+            BindingBase binding = current.GetProperty(name);
             if (!ReferenceEquals(binding, BindingBase.Undefined))
             {
                 return binding;
@@ -119,7 +124,7 @@ public class ScriptObject
 
     public static BindingBase hui(ScriptObject target, string name) => target.GetBinding(name);
 
-    public virtual bool ContainsKey(string name) => !ReferenceEquals(Get(name), BindingBase.Undefined);
+    public virtual bool ContainsKey(string name) => !ReferenceEquals(GetProperty(name), BindingBase.Undefined);
     public bool __n83ef65af67354fca6c0698cd(string name) => ContainsKey(name);
 
     public bool HasProperty(string name) => !ReferenceEquals(GetBinding(name), BindingBase.Undefined);
@@ -144,11 +149,12 @@ public class ScriptObject
 
     public virtual FormulaValue GetMember(uint index) => GetMember(index.ToString(CultureInfo.InvariantCulture));
     public FormulaValue __n19486bcce410bb5255cef56f(string name) => GetMember(name);
+    public FormulaValue Get(string name) => GetMember(name);
 
     /// <summary>Whether a write of the name would be taken.</summary>
     public virtual bool CanPut(string name)
     {
-        BindingBase own = Get(name);
+        BindingBase own = GetProperty(name);
         if (!ReferenceEquals(own, BindingBase.Undefined))
         {
             if (own.IsAccessor())
@@ -188,7 +194,7 @@ public class ScriptObject
             return;
         }
 
-        BindingBase own = Get(name);
+        BindingBase own = GetProperty(name);
         if (!ReferenceEquals(own, BindingBase.Undefined) && own.IsData())
         {
             own.Value = value;
@@ -212,7 +218,7 @@ public class ScriptObject
     /// <summary>Defines or replaces an own binding; refused on a closed object or a fixed binding.</summary>
     public virtual bool TrySetEntry(string name, BindingBase binding, bool strict)
     {
-        BindingBase current = Get(name);
+        BindingBase current = GetProperty(name);
         if (ReferenceEquals(current, BindingBase.Undefined))
         {
             if (!extensible)
@@ -249,7 +255,7 @@ public class ScriptObject
     /// <summary>Removes an own binding; a fixed one is kept (and throws when strict).</summary>
     public virtual bool SetFlag(string name, bool strict)
     {
-        BindingBase current = Get(name);
+        BindingBase current = GetProperty(name);
         if (ReferenceEquals(current, BindingBase.Undefined))
         {
             return true;
@@ -280,6 +286,9 @@ public class ScriptObject
     }
 
     public void DefineProperty(string name, BindingBase binding) => bindings[name] = binding;
+    public void SetValue(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
+    public bool DefineOwnProperty(uint index, BindingBase binding, bool strict) => TrySetById(index, binding, strict);
+    public void SetMember(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void hur(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void hur(uint index, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(index.ToString(CultureInfo.InvariantCulture), value, writable, enumerable, configurable);
     public void AddProperty(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);

@@ -393,3 +393,11 @@ internal sealed class TaxLot
     public bool IsShort;
     public bool IsClosed;
 }
+
+/// <summary>Whether the region being stepped through is included (RuleResolver).</summary>
+internal enum ValueResult
+{
+    Undecided,
+    Included,
+    Excluded
+}

@@ -5,6 +5,7 @@ using System.Globalization;
 public enum ConversionHint
 {
     None,
+    Default = None,
     Number,
     String
 }
