@@ -643,9 +643,11 @@ namespace DevExpress.Data.Filtering.Helpers
             System.Reflection.PropertyInfo property;
             lock (properties) {
                 if (!properties.TryGetValue(key, out property)) {
-                    property = type.GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
-                        .Where(p => p.Name == name && p.GetIndexParameters().Length == 0)
-                        .OrderBy(p => p.DeclaringType == type ? 0 : 1).FirstOrDefault();
+                    // The most derived declaration wins over ones it hides.
+                    for (var t = type; t != null && property == null; t = t.BaseType) {
+                        property = t.GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly)
+                            .FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
+                    }
                     properties[key] = property;
                 }
             }

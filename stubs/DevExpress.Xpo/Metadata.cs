@@ -60,6 +60,8 @@ namespace DevExpress.Xpo.Metadata
     {
         private readonly List<Attribute> addedAttributes = new List<Attribute>();
         private List<XPMemberInfo> members;
+        private List<XPMemberInfo> persistentProperties;
+        private List<XPMemberInfo> collectionProperties;
         private Dictionary<string, XPMemberInfo> byName;
 
         internal XPClassInfo(Type type) { ClassType = type; }
@@ -102,9 +104,21 @@ namespace DevExpress.Xpo.Metadata
 
         public ICollection<XPMemberInfo> Members => GetMembers();
 
-        public ICollection<XPMemberInfo> PersistentProperties => GetMembers().Where(m => m.IsPersistent).ToList();
+        public ICollection<XPMemberInfo> PersistentProperties
+        {
+            get {
+                GetMembers();
+                return persistentProperties;
+            }
+        }
 
-        public ICollection<XPMemberInfo> CollectionProperties => GetMembers().Where(m => m.IsAssociationList).ToList();
+        public ICollection<XPMemberInfo> CollectionProperties
+        {
+            get {
+                GetMembers();
+                return collectionProperties;
+            }
+        }
 
         public XPMemberInfo KeyProperty => GetMembers().FirstOrDefault(m => m.IsKey);
 
@@ -149,6 +163,8 @@ namespace DevExpress.Xpo.Metadata
                     }
                 }
                 byName = names;
+                persistentProperties = list.Where(m => m.IsPersistent).ToList();
+                collectionProperties = list.Where(m => m.IsAssociationList).ToList();
                 members = list;
                 return members;
             }

@@ -79,7 +79,9 @@ namespace DevExpress.Xpo
 
         public Session Session { get; }
 
-        public XPClassInfo ClassInfo => XPDictionary.Get(GetType());
+        private XPClassInfo classInfo;
+
+        public XPClassInfo ClassInfo => classInfo ?? (classInfo = XPDictionary.Get(GetType()));
 
         public bool IsLoading { get; internal set; }
 
@@ -202,11 +204,6 @@ namespace DevExpress.Xpo
                 XPBaseCollection collection;
                 return collections.TryGetValue(propertyName, out collection) && collection.IsLoaded ? collection : null;
             }
-        }
-
-        internal void ForgetCollections()
-        {
-            lock (collections) collections.Clear();
         }
 
         internal bool IsMemberModified(string name) => oldValues.ContainsKey(name);

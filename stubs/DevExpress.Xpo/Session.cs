@@ -133,11 +133,6 @@ namespace DevExpress.Xpo
 
         public bool IsNewObject(object theObject) => newObjects.Contains((PersistentBase)theObject);
 
-        public bool IsObjectToSave(object theObject) =>
-            newObjects.Contains((PersistentBase)theObject) || changedObjects.Contains((PersistentBase)theObject);
-
-        public bool IsObjectToDelete(object theObject) => deletedObjects.Contains((PersistentBase)theObject);
-
         /// <summary>Objects of the type (and its subclasses) the session sees, deleted ones left out.</summary>
         internal virtual IEnumerable<PersistentBase> GetObjects(Type type, bool inTransaction)
         {
@@ -168,8 +163,6 @@ namespace DevExpress.Xpo
             var obj = LoadByKey(Convert.ToInt64(id));
             return obj != null && !obj.IsDeleted && classInfo.ClassType.IsInstanceOfType(obj) ? obj : null;
         }
-
-        public object GetObjectByKey(Type classType, object id) => GetObjectByKey(GetClassInfo(classType), id);
 
         public ICollection GetObjectsByKey(XPClassInfo classInfo, ICollection idCollection, bool alwaysGetFromDb)
         {
@@ -320,7 +313,6 @@ namespace DevExpress.Xpo
             Apply(obj, stored);
             changedObjects.Remove(obj);
             if (deletedObjects.Remove(obj)) obj.IsDeleted = stored.Deleted;
-            obj.ForgetCollections();
         }
 
         /// <summary>Removes the objects kept hidden by deferred deletion from the store.</summary>
@@ -365,18 +357,6 @@ namespace DevExpress.Xpo
         }
 
         public void CommitTransaction() => CommitChanges();
-
-        /// <summary>Drops the uncommitted changes: new objects are forgotten, changed and deleted ones read again.</summary>
-        public virtual void RollbackTransaction()
-        {
-            foreach (var obj in newObjects) { obj.IsDeleted = true; instances.Remove(obj); }
-            var reread = changedObjects.Concat(deletedObjects).ToList();
-            newObjects.Clear();
-            changedObjects.Clear();
-            deletedObjects.Clear();
-            foreach (var obj in reread) Reload(obj);
-            foreach (var obj in instances) obj.ForgetCollections();
-        }
 
         public void Dispose()
         {
@@ -494,7 +474,6 @@ namespace DevExpress.Xpo
             obj.ClearModifications();
             changedObjects.Remove(obj);
             if (deletedObjects.Remove(obj)) obj.IsDeleted = source.IsDeleted;
-            obj.ForgetCollections();
         }
 
         private object ToParent(object value)
