@@ -72,8 +72,8 @@ namespace DevExpress.Xpo
         public event ObjectManipulationEventHandler ObjectSaving;
         public event ObjectManipulationEventHandler ObjectDeleting;
 
-        protected void RaiseBeforeCommit() => BeforeCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
-        protected void RaiseAfterCommit() => AfterCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+        internal void RaiseBeforeCommit() => BeforeCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+        internal void RaiseAfterCommit() => AfterCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         internal void RaiseAfterCommitNested(Session nested) => AfterCommitNestedUnitOfWork?.Invoke(this, new SessionManipulationEventArgs(nested));
         protected void RaiseSaving(PersistentBase obj)
         {
