@@ -255,6 +255,16 @@ namespace DevExpress.Xpo.Metadata
             return associatedMember;
         }
 
+        /// <summary>The collection of the association on the given class, for a reference member whose referenced object may be of a subclass.</summary>
+        internal XPMemberInfo GetAssociatedCollection(XPClassInfo referencedClass)
+        {
+            var name = AssociationName;
+            if (name == null || ReferenceType == null) return null;
+            if (referencedClass == ReferenceType) return GetAssociatedMember();
+            return referencedClass.CollectionProperties.FirstOrDefault(m => m.AssociationName == name && m.ElementType.IsAssignableFrom(Owner.ClassType))
+                ?? GetAssociatedMember();
+        }
+
         public bool HasAttribute(Type attributeType) => property.IsDefined(attributeType, true);
 
         public Attribute GetAttributeInfo(Type attributeType) =>

@@ -144,10 +144,13 @@ namespace DevExpress.Xpo
             if (IsLoading) return true;
             var member = ClassInfo.GetMember(propertyName);
             if (member != null && member.ReferenceType != null) {
-                var other = member.GetAssociatedMember();
-                if (other != null) {
-                    (oldValue as PersistentBase)?.GetLoadedCollection(other.Name)?.InternalRemove(this);
-                    (newValue as PersistentBase)?.GetLoadedCollection(other.Name)?.InternalAdd(this);
+                if (oldValue is PersistentBase oldOwner) {
+                    var other = member.GetAssociatedCollection(oldOwner.ClassInfo);
+                    if (other != null) oldOwner.GetLoadedCollection(other.Name)?.InternalRemove(this);
+                }
+                if (newValue is PersistentBase newOwner) {
+                    var other = member.GetAssociatedCollection(newOwner.ClassInfo);
+                    if (other != null) newOwner.GetLoadedCollection(other.Name)?.InternalAdd(this);
                 }
             }
             if (member == null || member.IsPersistent) Session.MarkChanged(this, propertyName, oldValue);

@@ -295,8 +295,9 @@ namespace DevExpress.Xpo
                 }
             }
             foreach (var member in obj.ClassInfo.PersistentProperties) {
-                var other = member.ReferenceType != null ? member.GetAssociatedMember() : null;
-                if (other != null) (member.GetValue(obj) as PersistentBase)?.GetLoadedCollection(other.Name)?.InternalRemove(obj);
+                var owner = member.ReferenceType != null ? member.GetValue(obj) as PersistentBase : null;
+                var other = owner != null ? member.GetAssociatedCollection(owner.ClassInfo) : null;
+                if (other != null) owner.GetLoadedCollection(other.Name)?.InternalRemove(obj);
             }
             changedObjects.Remove(obj);
             if (!newObjects.Remove(obj)) deletedObjects.Add(obj);
