@@ -329,7 +329,8 @@ namespace DevExpress.Xpo
         {
             RaiseBeforeCommit();
             foreach (var obj in newObjects.Concat(changedObjects).ToList()) RaiseSaving(obj);
-            var saved = newObjects.Concat(changedObjects).Where(o => !o.IsDeleted).Distinct().ToList();
+            // A changed object with no key was taken off the save list while new: it stays unsaved.
+            var saved = newObjects.Concat(changedObjects.Where(o => KeyOf(o) >= 0)).Where(o => !o.IsDeleted).Distinct().ToList();
             foreach (var obj in newObjects.ToList()) {
                 if (obj.IsDeleted) continue;
                 long key = store.NextKey();
@@ -342,7 +343,7 @@ namespace DevExpress.Xpo
                     var value = member.GetValue(obj);
                     if (value is PersistentBase reference) {
                         long key = KeyOf(reference);
-                        value = key >= 0 && !reference.IsDeleted ? new StoredReference(key) : null;
+                        value = key >= 0 ? new StoredReference(key) : null;
                     }
                     values[member.Name] = value;
                 }
