@@ -83,7 +83,7 @@ namespace DevExpress.Xpo
         public ThreadSafeDataLayer(XPDictionary dictionary, IDataStore provider, params Assembly[] persistentObjectsAssemblies)
             : base(dictionary, provider)
         {
-            if (persistentObjectsAssemblies != null && persistentObjectsAssemblies.Length > 0) dictionary.CollectClassInfos(persistentObjectsAssemblies);
+            if (persistentObjectsAssemblies != null && persistentObjectsAssemblies.Length > 0) Dictionary.CollectClassInfos(persistentObjectsAssemblies);
         }
     }
 

@@ -265,6 +265,22 @@ namespace DevExpress.Xpo.Metadata
                 ?? GetAssociatedMember();
         }
 
+        private ValueConverter converter;
+        private bool converterResolved;
+
+        /// <summary>The converter named by the member's ValueConverter attribute, if any.</summary>
+        internal ValueConverter Converter
+        {
+            get {
+                if (!converterResolved) {
+                    var attribute = (ValueConverterAttribute)GetAttributeInfo(typeof(ValueConverterAttribute));
+                    if (attribute != null) converter = (ValueConverter)Activator.CreateInstance(attribute.ConverterType);
+                    converterResolved = true;
+                }
+                return converter;
+            }
+        }
+
         public bool HasAttribute(Type attributeType) => property.IsDefined(attributeType, true);
 
         public Attribute GetAttributeInfo(Type attributeType) =>

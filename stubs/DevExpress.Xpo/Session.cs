@@ -219,6 +219,7 @@ namespace DevExpress.Xpo
                     object value;
                     if (!stored.Values.TryGetValue(member.Name, out value)) continue;
                     if (value is StoredReference reference) value = LoadByKey(reference.Key);
+                    else if (member.Converter != null) value = member.Converter.ConvertFromStorageType(value);
                     member.SetValue(obj, value);
                 }
             } finally {
@@ -344,6 +345,9 @@ namespace DevExpress.Xpo
                     if (value is PersistentBase reference) {
                         long key = KeyOf(reference);
                         value = key >= 0 ? new StoredReference(key) : null;
+                    } else if (member.Converter != null) {
+                        // Stored as the converter gives it; read back through it.
+                        value = member.Converter.ConvertToStorageType(value);
                     }
                     values[member.Name] = value;
                 }
