@@ -53,7 +53,7 @@ namespace DevExpress.Xpf.Bars
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
 
-    public class ItemClickEventArgs : EventArgs
+    public class ItemClickEventArgs : RoutedEventArgs
     {
     }
 

@@ -14,12 +14,27 @@ namespace DevExpress.Xpf.Core
     /// <summary>Message box. No box is shown here: each call answers as a box closed unanswered.</summary>
     public static class DXMessageBox
     {
+        public static MessageBoxResult Show(FrameworkElement owner, string messageBoxText, string caption, MessageBoxButton button)
+        {
+            return MessageBoxResult.None;
+        }
+
         public static MessageBoxResult Show(FrameworkElement owner, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
         {
             return MessageBoxResult.None;
         }
 
+        public static MessageBoxResult Show(FrameworkElement owner, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult)
+        {
+            return MessageBoxResult.None;
+        }
+
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
+        {
+            return MessageBoxResult.None;
+        }
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult)
         {
             return MessageBoxResult.None;
         }

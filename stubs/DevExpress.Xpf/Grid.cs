@@ -142,7 +142,7 @@ namespace DevExpress.Xpf.Grid
         public string FieldName { get; set; }
         public object Header { get; set; }
         public BindingBase Binding { get; set; }
-        public DataTemplate DisplayTemplate { get; set; }
+        public ControlTemplate DisplayTemplate { get; set; }
         public Style PrintCellStyle { get; set; }
         public Style HeaderStyle { get; set; }
         /// <summary>A DevExpress.Data.UnboundColumnType value.</summary>
