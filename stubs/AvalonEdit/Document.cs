@@ -1,7 +1,5 @@
 // Stand-in for ICSharpCode.AvalonEdit.Document (AvalonEdit's text document, segments and lines).
 // Written from the program's callers only.
-using System;
-
 namespace ICSharpCode.AvalonEdit.Document
 {
     /// <summary>A run of text given by its start offset and length.</summary>
@@ -9,7 +7,6 @@ namespace ICSharpCode.AvalonEdit.Document
     {
         int Offset { get; }
         int Length { get; }
-        int EndOffset { get; }
     }
 
     /// <summary>One line of a document, without its line break.</summary>
@@ -23,26 +20,17 @@ namespace ICSharpCode.AvalonEdit.Document
 
         public int Offset { get; private set; }
         public int Length { get; private set; }
-        public int EndOffset { get { return Offset + Length; } }
     }
 
-    /// <summary>The text of an editor; a change raises <see cref="TextChanged"/>.</summary>
+    /// <summary>The text of an editor.</summary>
     public class TextDocument
     {
         string text = string.Empty;
 
-        public event EventHandler TextChanged;
-
         public string Text
         {
             get { return text; }
-            set
-            {
-                text = value ?? string.Empty;
-                EventHandler handler = TextChanged;
-                if (handler != null)
-                    handler(this, EventArgs.Empty);
-            }
+            set { text = value ?? string.Empty; }
         }
 
         public int TextLength { get { return text.Length; } }

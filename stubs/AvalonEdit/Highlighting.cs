@@ -81,7 +81,6 @@ namespace ICSharpCode.AvalonEdit.Highlighting.Xshd
 
     public class XshdColor : XshdElement
     {
-        public string Name { get; set; }
     }
 
     /// <summary>Words drawn in one color.</summary>

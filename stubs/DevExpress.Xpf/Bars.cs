@@ -37,11 +37,7 @@ namespace DevExpress.Xpf.Bars
 
     public enum BarContainerType
     {
-        None,
-        Top,
-        Bottom,
-        Left,
-        Right
+        Top
     }
 
     /// <summary>Where a bar is docked.</summary>

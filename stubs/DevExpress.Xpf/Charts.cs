@@ -9,23 +9,17 @@ namespace DevExpress.Xpf.Charts
 {
     public enum PrintSizeMode
     {
-        None,
-        Stretch,
-        Zoom
+        Stretch
     }
 
     public enum ScaleType
     {
-        Auto,
         Qualitative,
-        Numerical,
         DateTime
     }
 
     public enum ResolveOverlappingMode
     {
-        None,
-        Default,
         HideOverlapped
     }
 

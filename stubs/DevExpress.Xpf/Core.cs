@@ -87,7 +87,6 @@ namespace DevExpress.Xpf.Core
 
     public enum BestFitMode
     {
-        Default,
         Smart
     }
 }

@@ -17,10 +17,7 @@ namespace DevExpress.Xpf.Grid
 {
     public enum AutoGenerateColumnsMode
     {
-        None,
-        AddNew,
-        KeepOld,
-        RemoveOld
+        None
     }
 
     public class ItemsSourceChangedEventArgs : EventArgs
@@ -176,7 +173,6 @@ namespace DevExpress.Xpf.Grid
 
     public enum BestFitArea
     {
-        None,
         All
     }
 
@@ -205,7 +201,6 @@ namespace DevExpress.Xpf.Grid
 
     public enum ShowSearchPanelMode
     {
-        Default,
         Always,
         Never
     }

@@ -13,7 +13,6 @@ namespace DevExpress.Xpf.PivotGrid
     {
         RowArea,
         ColumnArea,
-        FilterArea,
         DataArea
     }
 

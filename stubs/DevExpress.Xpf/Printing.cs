@@ -95,10 +95,7 @@ namespace DevExpress.XtraPrinting
 {
     public enum DirectionMode
     {
-        Horizontal,
-        ForwardDiagonal,
-        Vertical,
-        BackwardDiagonal
+        ForwardDiagonal
     }
 
     /// <summary>What a link's document is printed with.</summary>

@@ -10,7 +10,6 @@ namespace DevExpress.Xpf.Ribbon
 {
     public enum RibbonStyle
     {
-        Office2007,
         Office2010
     }
 
