@@ -37,11 +37,7 @@ namespace DevExpress.Xpf.Bars
 
     public enum BarContainerType
     {
-        None,
-        Top,
-        Bottom,
-        Left,
-        Right
+        Top
     }
 
     /// <summary>Where a bar is docked.</summary>
@@ -53,7 +49,7 @@ namespace DevExpress.Xpf.Bars
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
 
-    public class ItemClickEventArgs : EventArgs
+    public class ItemClickEventArgs : RoutedEventArgs
     {
     }
 
