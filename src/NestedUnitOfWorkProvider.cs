@@ -7,6 +7,11 @@ public sealed class NestedUnitOfWorkProvider
     /// <summary>
     /// Always reports loaded, so nothing is fetched lazily for this model.
     /// </summary>
+    public NestedUnitOfWorkProvider(PersistentModelBase parent)
+        : base(CreateNestedUnitOfWork(parent.GetUnitOfWork()))
+    {
+    }
+
     public override bool IsLoaded
     {
         get { return true; }

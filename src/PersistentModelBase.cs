@@ -29,20 +29,20 @@ public abstract class PersistentModelBase : IDisposable, IUnitOfWorkProvider
         _uow = uow;
         // Commit events can also fire for nested sessions of this unit of work; the session check
         // keeps those from raising BeforeChange here.
-        UnitOfWork.BeforeCommitTransaction += (o, s) =>
+        GetUnitOfWork().BeforeCommitTransaction += (o, s) =>
         {
             // Only a commit of this model's own unit of work raises BeforeChange; commits of
             // nested units of work are ignored.
-            if (s.Session == UnitOfWork)
+            if (s.Session == GetUnitOfWork())
                 OnBeforeChange(this, new ValueEventArgs<IUnitOfWorkProvider>(this));
         };
         // The handlers stay subscribed for the life of the unit of work and capture this model, so
         // the unit of work keeps the model reachable.
-        UnitOfWork.AfterCommitTransaction += (o, s) =>
+        GetUnitOfWork().AfterCommitTransaction += (o, s) =>
         {
             // As above, AfterChange is raised only for this model's own unit of work, after its
             // transaction has been committed.
-            if (s.Session == UnitOfWork)
+            if (s.Session == GetUnitOfWork())
                 OnAfterChange(this, new ValueEventArgs<IUnitOfWorkProvider>(this));
         };
     }
@@ -54,9 +54,9 @@ public abstract class PersistentModelBase : IDisposable, IUnitOfWorkProvider
     /// <summary>
     /// Gets the unit of work of this model.
     /// </summary>
-    public UnitOfWork UnitOfWork
+    public UnitOfWork GetUnitOfWork()
     {
-        get { return _uow; }
+        return _uow;
     }
 
     /// <summary>
@@ -207,7 +207,7 @@ public abstract class PersistentModelBase : IDisposable, IUnitOfWorkProvider
         {
             if (disposing)
             {
-                UnitOfWork.Dispose();
+                GetUnitOfWork().Dispose();
             }
             // Set even when disposing is false, so ThrowIfDisposed fails afterwards on either
             // path.

@@ -2,10 +2,11 @@ using DevExpress.Xpo;
 
 public sealed class SessionCommitter : PersistentModelBase
 {
-	public override bool IsLoaded()
+	public SessionCommitter(bool trackModifications) : base(CreateUnitOfWork(trackModifications))
 	{
-		return false;
 	}
+
+	public override bool IsLoaded => false;
 
 	private static UnitOfWork CreateUnitOfWork(bool trackModifications)
 	{
@@ -19,10 +20,10 @@ public sealed class SessionCommitter : PersistentModelBase
 		ThrowIfDisposed();
 		// Commits only when a transaction is open, purging deleted objects first so they are
 		// removed rather than kept marked.
-		if (GetSession().InTransaction)
+		if (GetUnitOfWork().InTransaction)
 		{
-			GetSession().PurgeDeletedObjects();
-			GetSession().CommitChanges();
+			GetUnitOfWork().PurgeDeletedObjects();
+			GetUnitOfWork().CommitChanges();
 		}
 	}
 }

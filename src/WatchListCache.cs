@@ -55,7 +55,7 @@ public sealed class WatchListCache : DataSourceBase
             BindRefresh<WatchListObject>(returnValue, ruleSet =>
             {
                 ruleSet.SetEnabled(false);
-                ruleSet.SetKeySelector(el => el.TypeSafeWatchListObjectID.ToArray());
+                ruleSet.SetKeySelector(el => el.TypeSafeWatchListObjectID.ToStringArray());
             }, new[] { SchemaEvent.ReloadWatchList });
 
             return returnValue;

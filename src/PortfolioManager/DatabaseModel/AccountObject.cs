@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel
     public class AccountObject : ModelObjectSelfValidate
     {
         [NonPersistent]
-        public TypeSafeId<AccountObject> TypeSafeAccountObjectID
+        public ModelKey<AccountObject> TypeSafeAccountObjectID
         {
             get
             {
@@ -285,7 +285,7 @@ namespace PortfolioManager.DatabaseModel
 
         #region Private fields
         [NonPersistent]
-        private TypeSafeId<AccountObject> typeSafeAccountObjectID;
+        private ModelKey<AccountObject> typeSafeAccountObjectID;
 
         private UserObject userObject;
         private CurrencyObject currencyObject;

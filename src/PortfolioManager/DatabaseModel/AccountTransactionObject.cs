@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel
     public class AccountTransactionObject : ModelObjectBase
     {
         [NonPersistent]
-        public TypeSafeId<AccountTransactionObject> TypeSafeAccountTransactionObjectID
+        public ModelKey<AccountTransactionObject> TypeSafeAccountTransactionObjectID
         {
             get
             {
@@ -156,7 +156,7 @@ namespace PortfolioManager.DatabaseModel
 
         #region Private fields
         [NonPersistent]
-        private TypeSafeId<AccountTransactionObject> typeSafeAccountTransactionObjectID;
+        private ModelKey<AccountTransactionObject> typeSafeAccountTransactionObjectID;
 
         private decimal amount;
 

@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class AlertObject : ModelObjectBase
     {
-        private TypeSafeId<AlertObject> _typeSafeAlertObjectId;
+        private ModelKey<AlertObject> _typeSafeAlertObjectId;
         private UserObject _userObject;
         private AlertType _alertType;
         private bool _active;
@@ -30,7 +30,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<AlertObject> TypeSafeAlertObjectID
+        public ModelKey<AlertObject> TypeSafeAlertObjectID
         {
             get
             {

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class AlertResultObject : ModelObjectBase
     {
-        private TypeSafeId<AlertResultObject> _typeSafeAlertResultObjectId;
+        private ModelKey<AlertResultObject> _typeSafeAlertResultObjectId;
         private bool _markForDeletion;
         private UserObject _userObject;
         private AlertObject _alertObject;
@@ -21,7 +21,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<AlertResultObject> TypeSafeAlertResultObjectID
+        public ModelKey<AlertResultObject> TypeSafeAlertResultObjectID
         {
             get
             {

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class AssignedIncomeQuantityObject : ModelObjectBase
     {
-        private TypeSafeId<AssignedIncomeQuantityObject> _typeSafeAssignedIncomeQuantityObjectId;
+        private ModelKey<AssignedIncomeQuantityObject> _typeSafeAssignedIncomeQuantityObjectId;
         private OpenTradeBaseObject _openTradeBaseObject;
         private IncomeBaseObject _incomeBaseObject;
         private decimal _quantity;
@@ -22,7 +22,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<AssignedIncomeQuantityObject> TypeSafeAssignedIncomeQuantityObjectID
+        public ModelKey<AssignedIncomeQuantityObject> TypeSafeAssignedIncomeQuantityObjectID
         {
             get
             {

@@ -11,7 +11,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class BrokerageFormulaObject : ModelObjectBase
     {
-        private TypeSafeId<BrokerageFormulaObject> _typeSafeBrokerageFormulaObjectId;
+        private ModelKey<BrokerageFormulaObject> _typeSafeBrokerageFormulaObjectId;
         private string _name;
         private string _description;
 
@@ -26,7 +26,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<BrokerageFormulaObject> TypeSafeBrokerageFormulaObjectID
+        public ModelKey<BrokerageFormulaObject> TypeSafeBrokerageFormulaObjectID
         {
             get
             {

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class CloseForexTradeObject : CloseMarginTradeBaseObject
     {
-        private TypeSafeId<CloseForexTradeObject> _typeSafeCloseForexTradeObjectId;
+        private ModelKey<CloseForexTradeObject> _typeSafeCloseForexTradeObjectId;
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -16,7 +16,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<CloseForexTradeObject> TypeSafeCloseForexTradeObjectID
+        public ModelKey<CloseForexTradeObject> TypeSafeCloseForexTradeObjectID
         {
             get
             {

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class CloseFuturesTradeObject : CloseMarginTradeBaseObject
     {
-        private TypeSafeId<CloseFuturesTradeObject> _typeSafeCloseFuturesTradeObjectId;
+        private ModelKey<CloseFuturesTradeObject> _typeSafeCloseFuturesTradeObjectId;
 
         public override void AfterConstruction()
         {
@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<CloseFuturesTradeObject> TypeSafeCloseFuturesTradeObjectID
+        public ModelKey<CloseFuturesTradeObject> TypeSafeCloseFuturesTradeObjectID
         {
             get
             {

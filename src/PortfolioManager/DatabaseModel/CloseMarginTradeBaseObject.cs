@@ -9,7 +9,7 @@ namespace PortfolioManager.DatabaseModel
     [NonPersistent]
     public abstract class CloseMarginTradeBaseObject : CloseTradeBaseObject
     {
-        private TypeSafeId<CloseMarginTradeBaseObject> _typeSafeCloseMarginTradeBaseObjectId;
+        private ModelKey<CloseMarginTradeBaseObject> _typeSafeCloseMarginTradeBaseObjectId;
        
         public override void AfterConstruction()
         {
@@ -19,7 +19,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<CloseMarginTradeBaseObject> TypeSafeCloseMarginTradeBaseObjectID
+        public ModelKey<CloseMarginTradeBaseObject> TypeSafeCloseMarginTradeBaseObjectID
         {
             get
             {

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class CloseShareMarginTradeObject : CloseMarginTradeBaseObject
     {
-        private TypeSafeId<CloseShareMarginTradeObject> _typeSafeCloseShareMarginTradeObjectId;
+        private ModelKey<CloseShareMarginTradeObject> _typeSafeCloseShareMarginTradeObjectId;
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -16,7 +16,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<CloseShareMarginTradeObject> TypeSafeCloseShareMarginTradeObjectID
+        public ModelKey<CloseShareMarginTradeObject> TypeSafeCloseShareMarginTradeObjectID
         {
             get
             {

@@ -8,7 +8,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class CloseShareTradeObject : CloseTradeBaseObject
     {
-        private TypeSafeId<CloseShareTradeObject> _typeSafeCloseShareTradeObjectId;
+        private ModelKey<CloseShareTradeObject> _typeSafeCloseShareTradeObjectId;
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<CloseShareTradeObject> TypeSafeCloseShareTradeObjectID
+        public ModelKey<CloseShareTradeObject> TypeSafeCloseShareTradeObjectID
         {
             get
             {

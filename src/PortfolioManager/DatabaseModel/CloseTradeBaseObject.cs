@@ -14,7 +14,7 @@ namespace PortfolioManager.DatabaseModel {
     /// </summary>
     public abstract class CloseTradeBaseObject : ModelObjectBase, ITradeObject, System.ComponentModel.INotifyPropertyChanged {
         
-        private TypeSafeId<CloseTradeBaseObject> typeSafeId;
+        private ModelKey<CloseTradeBaseObject> typeSafeId;
         
         private UserObject userObject;
         
@@ -54,11 +54,11 @@ namespace PortfolioManager.DatabaseModel {
         }
         
         [NonPersistentAttribute()]
-        public TypeSafeId<CloseTradeBaseObject> TypeSafeCloseTradeBaseObjectID {
+        public ModelKey<CloseTradeBaseObject> TypeSafeCloseTradeBaseObjectID {
             get {
                 // Built lazily and cached; the cast from this object runs only on the first read.
                 if (((object)this.typeSafeId == null)) {
-                    this.typeSafeId = ((TypeSafeId<CloseTradeBaseObject>)(this));
+                    this.typeSafeId = ((ModelKey<CloseTradeBaseObject>)(this));
                 }
                 return this.typeSafeId;
             }

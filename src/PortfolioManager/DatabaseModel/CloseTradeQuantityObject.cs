@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel {
     /// </summary>
     public class CloseTradeQuantityObject : ModelObjectBase {
         
-        private TypeSafeId<CloseTradeQuantityObject> typeSafeId;
+        private ModelKey<CloseTradeQuantityObject> typeSafeId;
         
         private OpenTradeQuantityObject openTradeQuantityObject;
         
@@ -28,10 +28,10 @@ namespace PortfolioManager.DatabaseModel {
         }
         
         [NonPersistentAttribute()]
-        public TypeSafeId<CloseTradeQuantityObject> TypeSafeCloseTradeQuantityObjectID {
+        public ModelKey<CloseTradeQuantityObject> TypeSafeCloseTradeQuantityObjectID {
             get {
                 if (((object)this.typeSafeId == null)) {
-                    this.typeSafeId = ((TypeSafeId<CloseTradeQuantityObject>)(this));
+                    this.typeSafeId = ((ModelKey<CloseTradeQuantityObject>)(this));
                 }
                 return this.typeSafeId;
             }

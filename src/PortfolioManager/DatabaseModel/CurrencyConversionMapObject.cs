@@ -13,7 +13,7 @@ namespace PortfolioManager.DatabaseModel {
     /// </summary>
     public class CurrencyConversionMapObject : ModelObjectBase {
         
-        private TypeSafeId<CurrencyConversionMapObject> typeSafeId;
+        private ModelKey<CurrencyConversionMapObject> typeSafeId;
         
         private CurrencyObject sourceCurrencyObject;
         
@@ -31,10 +31,10 @@ namespace PortfolioManager.DatabaseModel {
         }
         
         [NonPersistentAttribute()]
-        public TypeSafeId<CurrencyConversionMapObject> TypeSafeCurrencyConversionMapObjectID {
+        public ModelKey<CurrencyConversionMapObject> TypeSafeCurrencyConversionMapObjectID {
             get {
                 if (((object)this.typeSafeId == null)) {
-                    this.typeSafeId = ((TypeSafeId<CurrencyConversionMapObject>)(this));
+                    this.typeSafeId = ((ModelKey<CurrencyConversionMapObject>)(this));
                 }
                 return this.typeSafeId;
             }

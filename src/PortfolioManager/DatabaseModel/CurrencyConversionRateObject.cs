@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CurrencyConversionRateObject : ModelObjectBase, ICurrencyRateBinding
     {
-        private TypeSafeId<CurrencyConversionRateObject> typeSafeCurrencyConversionRateObjectID;
+        private ModelKey<CurrencyConversionRateObject> typeSafeCurrencyConversionRateObjectID;
 
         /// <summary>
         /// New rates start at 1, so an unset rate leaves amounts unchanged instead of zeroing them.
@@ -27,7 +27,7 @@ namespace PortfolioManager.DatabaseModel
         /// Not stored; it is built from this object on first read and then cached in the field.
         /// </summary>
         [NonPersistent()]
-        public TypeSafeId<CurrencyConversionRateObject> TypeSafeCurrencyConversionRateObjectID
+        public ModelKey<CurrencyConversionRateObject> TypeSafeCurrencyConversionRateObjectID
         {
             get
             {

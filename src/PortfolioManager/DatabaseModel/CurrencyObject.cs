@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CurrencyObject : ModelObjectBase
     {
-        private TypeSafeId<CurrencyObject> typeSafeCurrencyObjectID;
+        private ModelKey<CurrencyObject> typeSafeCurrencyObjectID;
 
         /// <summary>
         /// Empty strings rather than null for the text fields, and 2 decimal places for display by
@@ -31,7 +31,7 @@ namespace PortfolioManager.DatabaseModel
         /// Not stored; it is built from this object on first read and then cached.
         /// </summary>
         [NonPersistent()]
-        public TypeSafeId<CurrencyObject> TypeSafeCurrencyObjectID
+        public ModelKey<CurrencyObject> TypeSafeCurrencyObjectID
         {
             get
             {

@@ -9,7 +9,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CurrencyPairTickerObject : TickerBaseObject, IEditableCurrencyPairInfo, ITickerInfoData, IReadOnlyTickerInfoData, ICurrencyPairInfo
     {
-        private TypeSafeId<CurrencyPairTickerObject> typeSafeCurrencyPairTickerObjectID;
+        private ModelKey<CurrencyPairTickerObject> typeSafeCurrencyPairTickerObjectID;
 
         public override void AfterConstruction()
         {
@@ -19,7 +19,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent()]
-        public TypeSafeId<CurrencyPairTickerObject> TypeSafeCurrencyPairTickerObjectID
+        public ModelKey<CurrencyPairTickerObject> TypeSafeCurrencyPairTickerObjectID
         {
             get
             {

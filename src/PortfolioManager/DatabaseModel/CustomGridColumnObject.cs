@@ -10,15 +10,15 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CustomGridColumnObject : ModelObjectBase, ITradeExpenseFormula
     {
-        TypeSafeId<CustomGridColumnObject> typeSafeId;
+        ModelKey<CustomGridColumnObject> typeSafeId;
         [NonPersistent]
-        public TypeSafeId<CustomGridColumnObject> TypeSafeCustomGridColumnObjectID
+        public ModelKey<CustomGridColumnObject> TypeSafeCustomGridColumnObjectID
         {
             get
             {
                 // The cast result is cached in the field, so the conversion runs only on first
                 // access; the property is non-persistent and never stored.
-                return typeSafeId == null ? typeSafeId = (TypeSafeId<CustomGridColumnObject>)this : typeSafeId;
+                return typeSafeId == null ? typeSafeId = (ModelKey<CustomGridColumnObject>)this : typeSafeId;
             }
         }
 

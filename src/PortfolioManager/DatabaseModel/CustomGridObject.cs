@@ -9,14 +9,14 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CustomGridObject : ModelObjectBase
     {
-        TypeSafeId<CustomGridObject> typeSafeId;
+        ModelKey<CustomGridObject> typeSafeId;
         [NonPersistent]
-        public TypeSafeId<CustomGridObject> TypeSafeCustomGridObjectID
+        public ModelKey<CustomGridObject> TypeSafeCustomGridObjectID
         {
             get
             {
                 // Lazily cached like the column's ID; the cast happens once per instance.
-                return typeSafeId == null ? typeSafeId = (TypeSafeId<CustomGridObject>)this : typeSafeId;
+                return typeSafeId == null ? typeSafeId = (ModelKey<CustomGridObject>)this : typeSafeId;
             }
         }
 

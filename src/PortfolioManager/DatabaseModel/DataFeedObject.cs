@@ -10,14 +10,14 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class DataFeedObject : ModelObjectBase
     {
-        TypeSafeId<DataFeedObject> typeSafeId;
+        ModelKey<DataFeedObject> typeSafeId;
         [NonPersistent]
-        public TypeSafeId<DataFeedObject> TypeSafeDataFeedObjectID
+        public ModelKey<DataFeedObject> TypeSafeDataFeedObjectID
         {
             get
             {
                 // Cached on first access and not persisted.
-                return typeSafeId == null ? typeSafeId = (TypeSafeId<DataFeedObject>)this : typeSafeId;
+                return typeSafeId == null ? typeSafeId = (ModelKey<DataFeedObject>)this : typeSafeId;
             }
         }
 

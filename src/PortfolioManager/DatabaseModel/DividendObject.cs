@@ -5,7 +5,7 @@ namespace PortfolioManager.DatabaseModel
 {
     public class DividendObject : IncomeBaseObject
     {
-        private TypeSafeId<DividendObject> typeSafeDividendObjectId;
+        private ModelKey<DividendObject> typeSafeDividendObjectId;
         private decimal companyTaxPercentRate;
         private decimal percentFranked;
         private decimal withHoldingTax;
@@ -20,7 +20,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<DividendObject> TypeSafeDividendObjectID => this.typeSafeDividendObjectId ??= (TypeSafeId<DividendObject>)this;
+        public ModelKey<DividendObject> TypeSafeDividendObjectID => this.typeSafeDividendObjectId ??= (ModelKey<DividendObject>)this;
 
         [DbType("decimal(18, 6)")]
         public decimal CompanyTaxPercentRate { get => this.companyTaxPercentRate; set => this.SetPropertyValue(nameof(this.CompanyTaxPercentRate), ref this.companyTaxPercentRate, value); }

@@ -13,20 +13,20 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class FuturesTickerObject : TickerBaseObject, ITickSizeInfo, ITickerInfoData, IReadOnlyTickerInfoData, IFuturesInfo
     {
-        private TypeSafeId<FuturesTickerObject> _typeSafeFuturesTickerObjectID;
+        private ModelKey<FuturesTickerObject> _typeSafeFuturesTickerObjectID;
         private bool isCurrencyDifferent;
         private CurrencyObject theDifferentCurrencyObject;
         private decimal? tickValue;
         private decimal? tickSize;
 
         [NonPersistent()]
-        public TypeSafeId<FuturesTickerObject> TypeSafeFuturesTickerObjectID
+        public ModelKey<FuturesTickerObject> TypeSafeFuturesTickerObjectID
         {
             get
             {
                 if (this._typeSafeFuturesTickerObjectID == null)
                 {
-                    this._typeSafeFuturesTickerObjectID = (TypeSafeId<FuturesTickerObject>)this;
+                    this._typeSafeFuturesTickerObjectID = (ModelKey<FuturesTickerObject>)this;
                 }
 
                 return this._typeSafeFuturesTickerObjectID;

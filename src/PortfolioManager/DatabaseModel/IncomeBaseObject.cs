@@ -23,8 +23,8 @@ namespace PortfolioManager.DatabaseModel
 
         #region NonPersisted Properties
         [NonPersistent]
-        public TypeSafeId<IncomeBaseObject> TypeSafeIncomeBaseObjectID => _typeSafeIncomeBaseObjectID ?? (_typeSafeIncomeBaseObjectID = (TypeSafeId<IncomeBaseObject>)this);
-        private TypeSafeId<IncomeBaseObject> _typeSafeIncomeBaseObjectID;
+        public ModelKey<IncomeBaseObject> TypeSafeIncomeBaseObjectID => _typeSafeIncomeBaseObjectID ?? (_typeSafeIncomeBaseObjectID = (ModelKey<IncomeBaseObject>)this);
+        private ModelKey<IncomeBaseObject> _typeSafeIncomeBaseObjectID;
         #endregion
 
         #region Persisted Properties

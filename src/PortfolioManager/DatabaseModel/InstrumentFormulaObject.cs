@@ -20,8 +20,8 @@ namespace PortfolioManager.DatabaseModel
 
         #region NonPersisted Properties
         [NonPersistent]
-        public TypeSafeId<InstrumentFormulaObject> TypeSafeInstrumentFormulaObjectID => _typeSafeInstrumentFormulaObjectID ?? (_typeSafeInstrumentFormulaObjectID = (TypeSafeId<InstrumentFormulaObject>)this);
-        private TypeSafeId<InstrumentFormulaObject> _typeSafeInstrumentFormulaObjectID;
+        public ModelKey<InstrumentFormulaObject> TypeSafeInstrumentFormulaObjectID => _typeSafeInstrumentFormulaObjectID ?? (_typeSafeInstrumentFormulaObjectID = (ModelKey<InstrumentFormulaObject>)this);
+        private ModelKey<InstrumentFormulaObject> _typeSafeInstrumentFormulaObjectID;
         #endregion
 
         #region Persisted Properties

@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel
 	/// </summary>
 	public class LayoutCategoryObject  : ModelObjectBase  {
 		
-		private TypeSafeId<LayoutCategoryObject> typeSafeLayoutCategoryObjectId;
+		private ModelKey<LayoutCategoryObject> typeSafeLayoutCategoryObjectId;
 		
 		public override void AfterConstruction() {
 			base.AfterConstruction();
@@ -22,7 +22,7 @@ namespace PortfolioManager.DatabaseModel
 		}
 		
 		[NonPersistent]
-		public TypeSafeId<LayoutCategoryObject> TypeSafeLayoutCategoryObjectID { get { if ( typeSafeLayoutCategoryObjectId == null )  typeSafeLayoutCategoryObjectId = (TypeSafeId<LayoutCategoryObject>)this;  return typeSafeLayoutCategoryObjectId; } }
+		public ModelKey<LayoutCategoryObject> TypeSafeLayoutCategoryObjectID { get { if ( typeSafeLayoutCategoryObjectId == null )  typeSafeLayoutCategoryObjectId = (ModelKey<LayoutCategoryObject>)this;  return typeSafeLayoutCategoryObjectId; } }
 		/// <summary>
 		/// The association name must match the one on LayoutObject.LayoutCategoryObject, or XPO
 		/// cannot pair the two ends.

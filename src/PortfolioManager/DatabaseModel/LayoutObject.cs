@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel
 	/// </summary>
 	public class LayoutObject  : ModelObjectBase  {
 		
-		private TypeSafeId<LayoutObject> typeSafeLayoutObjectId;
+		private ModelKey<LayoutObject> typeSafeLayoutObjectId;
 		
 		public override void AfterConstruction() {
 			base.AfterConstruction();
@@ -20,7 +20,7 @@ namespace PortfolioManager.DatabaseModel
 		}
 		
 		[NonPersistent]
-		public TypeSafeId<LayoutObject> TypeSafeLayoutObjectID { get { if ( typeSafeLayoutObjectId == null )  typeSafeLayoutObjectId = (TypeSafeId<LayoutObject>)this;  return typeSafeLayoutObjectId; } }
+		public ModelKey<LayoutObject> TypeSafeLayoutObjectID { get { if ( typeSafeLayoutObjectId == null )  typeSafeLayoutObjectId = (ModelKey<LayoutObject>)this;  return typeSafeLayoutObjectId; } }
 		
 		private LayoutCategoryObject layoutCategoryObject;
 		/// <summary>

@@ -15,14 +15,14 @@ namespace PortfolioManager.DatabaseModel
 	/// </summary>
 	public class MarketObject : ModelObjectBase {
 
-		private TypeSafeId<MarketObject> typeSafeMarketObjectId;
+		private ModelKey<MarketObject> typeSafeMarketObjectId;
 		
 		public override void AfterConstruction() {
 			base.AfterConstruction();
 		}
 		
 		[NonPersistent]
-		public TypeSafeId<MarketObject> TypeSafeMarketObjectID { get { if ( typeSafeMarketObjectId == null )  typeSafeMarketObjectId = (TypeSafeId<MarketObject>)this;  return typeSafeMarketObjectId; } }
+		public ModelKey<MarketObject> TypeSafeMarketObjectID { get { if ( typeSafeMarketObjectId == null )  typeSafeMarketObjectId = (ModelKey<MarketObject>)this;  return typeSafeMarketObjectId; } }
 		
 		[Association(@"DefaultOrdinaryMarketObject-DefaultOrdinaryMarketUserObjects")]
 		public IList<UserObject> DefaultOrdinaryMarketUserObjects { get { return GetList<UserObject>("DefaultOrdinaryMarketUserObjects"); } }

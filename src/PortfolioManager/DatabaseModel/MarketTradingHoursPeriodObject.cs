@@ -9,7 +9,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class MarketTradingHoursPeriodObject : ModelObjectBase
     {
-        private TypeSafeId<MarketTradingHoursPeriodObject> _typeSafeMarketTradingHoursPeriodObjectID;
+        private ModelKey<MarketTradingHoursPeriodObject> _typeSafeMarketTradingHoursPeriodObjectID;
 
         public override void AfterConstruction()
         {
@@ -21,7 +21,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<MarketTradingHoursPeriodObject> TypeSafeMarketTradingHoursPeriodObjectID {
+        public ModelKey<MarketTradingHoursPeriodObject> TypeSafeMarketTradingHoursPeriodObjectID {
             get {
                 // Built lazily on first read from the implicit conversion of this object; the
                 // field is not persisted and is rebuilt after every load.

@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class MarketTradingHoursTemplateObject : ModelObjectBase
     {
-        private TypeSafeId<MarketTradingHoursTemplateObject> _typeSafeMarketTradingHoursTemplateObjectID;
+        private ModelKey<MarketTradingHoursTemplateObject> _typeSafeMarketTradingHoursTemplateObjectID;
 
         public override void AfterConstruction() {
             base.AfterConstruction();
@@ -19,7 +19,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<MarketTradingHoursTemplateObject> TypeSafeMarketTradingHoursTemplateObjectID {
+        public ModelKey<MarketTradingHoursTemplateObject> TypeSafeMarketTradingHoursTemplateObjectID {
             get {
                 if (ReferenceEquals(_typeSafeMarketTradingHoursTemplateObjectID, null)) {
                     _typeSafeMarketTradingHoursTemplateObjectID = this;

@@ -5,19 +5,19 @@ namespace PortfolioManager.DatabaseModel {
 	/// An open forex trade.
 	/// </summary>
 	public sealed class OpenForexTradeObject : OpenMarginTradeBaseObject {
-		private TypeSafeId<OpenForexTradeObject> database_typeSafeOpenForexTradeObjectID;
+		private ModelKey<OpenForexTradeObject> database_typeSafeOpenForexTradeObjectID;
 		private decimal lotSize;
 
 		/// <summary>
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<OpenForexTradeObject> TypeSafeOpenForexTradeObjectID {
+		public ModelKey<OpenForexTradeObject> TypeSafeOpenForexTradeObjectID {
 			get {
 				// The id is created once from this object. The cast to object bypasses any ==
 				// overload.
 				if ((object)this.database_typeSafeOpenForexTradeObjectID == null) {
-					this.database_typeSafeOpenForexTradeObjectID = (TypeSafeId<OpenForexTradeObject>)this;
+					this.database_typeSafeOpenForexTradeObjectID = (ModelKey<OpenForexTradeObject>)this;
 				}
 				return this.database_typeSafeOpenForexTradeObjectID;
 			}

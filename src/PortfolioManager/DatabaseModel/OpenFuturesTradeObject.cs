@@ -5,7 +5,7 @@ namespace PortfolioManager.DatabaseModel {
 	/// An open futures trade.
 	/// </summary>
 	public sealed class OpenFuturesTradeObject : OpenMarginTradeBaseObject {
-		private TypeSafeId<OpenFuturesTradeObject> database_typeSafeOpenFuturesTradeObjectID;
+		private ModelKey<OpenFuturesTradeObject> database_typeSafeOpenFuturesTradeObjectID;
 		private decimal tickValue;
 		private decimal tickSize;
 
@@ -13,12 +13,12 @@ namespace PortfolioManager.DatabaseModel {
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<OpenFuturesTradeObject> TypeSafeOpenFuturesTradeObjectID {
+		public ModelKey<OpenFuturesTradeObject> TypeSafeOpenFuturesTradeObjectID {
 			get {
 				// The id is lazily built from this object and cached. The object cast avoids an
 				// overloaded ==.
 				if ((object)this.database_typeSafeOpenFuturesTradeObjectID == null) {
-					this.database_typeSafeOpenFuturesTradeObjectID = (TypeSafeId<OpenFuturesTradeObject>)this;
+					this.database_typeSafeOpenFuturesTradeObjectID = (ModelKey<OpenFuturesTradeObject>)this;
 				}
 				return this.database_typeSafeOpenFuturesTradeObjectID;
 			}

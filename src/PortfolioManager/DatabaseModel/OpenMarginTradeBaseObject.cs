@@ -6,7 +6,7 @@ namespace PortfolioManager.DatabaseModel {
 	/// </summary>
 	[NonPersistent]
 	public abstract class OpenMarginTradeBaseObject : OpenTradeBaseObject {
-		private TypeSafeId<OpenMarginTradeBaseObject> database_typeSafeOpenMarginTradeBaseObjectID;
+		private ModelKey<OpenMarginTradeBaseObject> database_typeSafeOpenMarginTradeBaseObjectID;
 		private bool isFixedMargin;
 		private decimal leverageOrMarginPerContract;
 
@@ -14,12 +14,12 @@ namespace PortfolioManager.DatabaseModel {
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<OpenMarginTradeBaseObject> TypeSafeOpenMarginTradeBaseObjectID {
+		public ModelKey<OpenMarginTradeBaseObject> TypeSafeOpenMarginTradeBaseObjectID {
 			get {
 				// The id is built on first read from this object. The object cast bypasses a
 				// custom == operator.
 				if ((object)this.database_typeSafeOpenMarginTradeBaseObjectID == null) {
-					this.database_typeSafeOpenMarginTradeBaseObjectID = (TypeSafeId<OpenMarginTradeBaseObject>)this;
+					this.database_typeSafeOpenMarginTradeBaseObjectID = (ModelKey<OpenMarginTradeBaseObject>)this;
 				}
 				return this.database_typeSafeOpenMarginTradeBaseObjectID;
 			}

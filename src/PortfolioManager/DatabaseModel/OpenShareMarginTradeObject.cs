@@ -5,18 +5,18 @@ namespace PortfolioManager.DatabaseModel {
 	/// An open trade for shares with margin.
 	/// </summary>
 	public sealed class OpenShareMarginTradeObject : OpenMarginTradeBaseObject {
-		private TypeSafeId<OpenShareMarginTradeObject> database_typeSafeOpenShareMarginTradeObjectID;
+		private ModelKey<OpenShareMarginTradeObject> database_typeSafeOpenShareMarginTradeObjectID;
 
 		/// <summary>
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<OpenShareMarginTradeObject> TypeSafeOpenShareMarginTradeObjectID {
+		public ModelKey<OpenShareMarginTradeObject> TypeSafeOpenShareMarginTradeObjectID {
 			get {
 				// The id is created lazily from this object. The object cast avoids a custom
 				// equality operator.
 				if ((object)this.database_typeSafeOpenShareMarginTradeObjectID == null) {
-					this.database_typeSafeOpenShareMarginTradeObjectID = (TypeSafeId<OpenShareMarginTradeObject>)this;
+					this.database_typeSafeOpenShareMarginTradeObjectID = (ModelKey<OpenShareMarginTradeObject>)this;
 				}
 				return this.database_typeSafeOpenShareMarginTradeObjectID;
 			}

@@ -5,7 +5,7 @@ namespace PortfolioManager.DatabaseModel {
 	/// An open share trade without margin.
 	/// </summary>
 	public sealed class OpenShareTradeObject : OpenTradeBaseObject {
-		private TypeSafeId<OpenShareTradeObject> database_typeSafeOpenShareTradeObjectID;
+		private ModelKey<OpenShareTradeObject> database_typeSafeOpenShareTradeObjectID;
 		private IncomeBaseObject incomeBaseObject;
 		private OpenShareTradeTransactionType transactionType;
 
@@ -13,12 +13,12 @@ namespace PortfolioManager.DatabaseModel {
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<OpenShareTradeObject> TypeSafeOpenShareTradeObjectID {
+		public ModelKey<OpenShareTradeObject> TypeSafeOpenShareTradeObjectID {
 			get {
 				// The id is cached after the first read and built from this object. The object
 				// cast skips an overloaded ==.
 				if ((object)this.database_typeSafeOpenShareTradeObjectID == null) {
-					this.database_typeSafeOpenShareTradeObjectID = (TypeSafeId<OpenShareTradeObject>)this;
+					this.database_typeSafeOpenShareTradeObjectID = (ModelKey<OpenShareTradeObject>)this;
 				}
 				return this.database_typeSafeOpenShareTradeObjectID;
 			}

@@ -21,10 +21,10 @@ namespace PortfolioManager.DatabaseModel
         }
 
         /// <summary>
-        /// Used to set a typesafe OpenTradeBaseObject for <see cref="TypeSafeId{T}"/>.
+        /// Used to set a typesafe OpenTradeBaseObject for <see cref="ModelKey{T}"/>.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<OpenTradeBaseObject> TypeSafeOpenTradeBaseObjectID
+        public ModelKey<OpenTradeBaseObject> TypeSafeOpenTradeBaseObjectID
         {
             // Created lazily from this instance on first access and cached for the object's
             // lifetime.
@@ -38,7 +38,7 @@ namespace PortfolioManager.DatabaseModel
                 return this._TypeSafeOpenTradeBaseObjectID;
             }
         }
-        private TypeSafeId<OpenTradeBaseObject> _TypeSafeOpenTradeBaseObjectID;
+        private ModelKey<OpenTradeBaseObject> _TypeSafeOpenTradeBaseObjectID;
 
         /// <summary>
         /// Every open trade counts as a buy, whatever its PositionType.

@@ -22,7 +22,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<OpenTradeQuantityObject> TypeSafeOpenTradeQuantityObjectID
+        public ModelKey<OpenTradeQuantityObject> TypeSafeOpenTradeQuantityObjectID
         {
             get
             {
@@ -33,7 +33,7 @@ namespace PortfolioManager.DatabaseModel
             }
         }
 
-        private TypeSafeId<OpenTradeQuantityObject> typeSafeOpenTradeQuantityObjectID;
+        private ModelKey<OpenTradeQuantityObject> typeSafeOpenTradeQuantityObjectID;
 
         [Association("OpenTradeBaseObject-OpenTradeQuantityObjects")]
         public OpenTradeBaseObject OpenTradeBaseObject

@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<OpenTradeSplitQuantityObject> TypeSafeOpenTradeSplitQuantityObjectID
+        public ModelKey<OpenTradeSplitQuantityObject> TypeSafeOpenTradeSplitQuantityObjectID
         {
             get
             {
@@ -26,7 +26,7 @@ namespace PortfolioManager.DatabaseModel
             }
         }
 
-        private TypeSafeId<OpenTradeSplitQuantityObject> typeSafeOpenTradeSplitQuantityObjectID;
+        private ModelKey<OpenTradeSplitQuantityObject> typeSafeOpenTradeSplitQuantityObjectID;
 
         public DateTime SplitEffectiveDateTime
         {

@@ -19,7 +19,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<OutputFieldFormulaObject> TypeSafeOutputFieldFormulaObjectID
+        public ModelKey<OutputFieldFormulaObject> TypeSafeOutputFieldFormulaObjectID
         {
             get
             {
@@ -30,7 +30,7 @@ namespace PortfolioManager.DatabaseModel
             }
         }
 
-        private TypeSafeId<OutputFieldFormulaObject> typeSafeOutputFieldFormulaObjectID;
+        private ModelKey<OutputFieldFormulaObject> typeSafeOutputFieldFormulaObjectID;
 
         /// <summary>
         /// Aggregated, so deleting this field also deletes its saved values.

@@ -16,7 +16,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<PayoutObject> TypeSafePayoutObjectID
+        public ModelKey<PayoutObject> TypeSafePayoutObjectID
         {
             get
             {
@@ -98,7 +98,7 @@ namespace PortfolioManager.DatabaseModel
             }
         }
         #region Private variables...
-        private TypeSafeId<PayoutObject> _typeSafePayoutObjectID;
+        private ModelKey<PayoutObject> _typeSafePayoutObjectID;
 
         private IncomeBaseObject _incomeBaseObject;
         private CurrencyConversionRateObject _currencyConversionRateObject;

@@ -16,7 +16,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<StatusMessageObject> TypeSafeStatusMessageObjectID
+        public ModelKey<StatusMessageObject> TypeSafeStatusMessageObjectID
         {
             get
             {
@@ -122,7 +122,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         #region Private variables...
-        private TypeSafeId<StatusMessageObject> _typeSafeStatusMessageObjectID;
+        private ModelKey<StatusMessageObject> _typeSafeStatusMessageObjectID;
 
         private bool _isMarkedForDeletion;
         private UserObject _userObject;

@@ -23,7 +23,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<StockTickerObject> TypeSafeStockTickerObjectID
+        public ModelKey<StockTickerObject> TypeSafeStockTickerObjectID
         {
             get
             {
@@ -161,7 +161,7 @@ namespace PortfolioManager.DatabaseModel
             DividendInfoData.CopyNonNullFields(this, readOnlyStockInfoData);
         }       
         #region Private variables...
-        private TypeSafeId<StockTickerObject> _typeSafeStockTickerObjectID;
+        private ModelKey<StockTickerObject> _typeSafeStockTickerObjectID;
 
         private bool _isCurrencyDifferent;
         private CurrencyObject _theDifferentCurrencyObject;

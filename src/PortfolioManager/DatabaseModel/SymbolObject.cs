@@ -15,7 +15,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<SymbolObject> TypeSafeSymbolObjectID
+        public ModelKey<SymbolObject> TypeSafeSymbolObjectID
         {
             get
             {
@@ -73,7 +73,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         #region Private variables...
-        private TypeSafeId<SymbolObject> _typeSafeSymbolObjectID;
+        private ModelKey<SymbolObject> _typeSafeSymbolObjectID;
 
         private WatchListObject _watchListObject;
         private MarketObject _marketObject;

@@ -14,7 +14,7 @@ namespace PortfolioManager.DatabaseModel
     [Indices("Symbol")]
     public abstract class TickerBaseObject : ModelObjectBase, ITickerInfoData, IReadOnlyTickerInfoData
     {
-        private TypeSafeId<TickerBaseObject> typeSafeID;
+        private ModelKey<TickerBaseObject> typeSafeID;
         private bool isSelected;
         private bool markedForDeletion;
         private MarketObject marketObject;
@@ -26,7 +26,7 @@ namespace PortfolioManager.DatabaseModel
         /// This property is type safe for TickerBaseObject.TickerBaseObjectID
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TickerBaseObject> TypeSafeTickerBaseObjectID
+        public ModelKey<TickerBaseObject> TypeSafeTickerBaseObjectID
         {
             get
             {
@@ -36,7 +36,7 @@ namespace PortfolioManager.DatabaseModel
                 {
                     // Built lazily on first read and cached, so every later read returns the same
                     // instance for this object.
-                    typeSafeID = (TypeSafeId<TickerBaseObject>)this;
+                    typeSafeID = (ModelKey<TickerBaseObject>)this;
                 }
                 return typeSafeID;
             }

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel
 {
     public class TradeExpenseFormulaObject : ModelObjectBase, ITradeExpenseFormula
     {
-        private TypeSafeId<TradeExpenseFormulaObject> typeSafeID;
+        private ModelKey<TradeExpenseFormulaObject> typeSafeID;
         private BrokerageFormulaObject brokerageFormulaObject;
         private string name;
         private string description;
@@ -35,7 +35,7 @@ namespace PortfolioManager.DatabaseModel
         /// This property is type safe for a trade expense formula object
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeExpenseFormulaObject> TypeSafeTradeExpenseFormulaObjectID
+        public ModelKey<TradeExpenseFormulaObject> TypeSafeTradeExpenseFormulaObjectID
         {
             get
             {
@@ -43,7 +43,7 @@ namespace PortfolioManager.DatabaseModel
                 // only once.
                 if ((object)typeSafeID == null)
                 {
-                    typeSafeID = (TypeSafeId<TradeExpenseFormulaObject>)this;
+                    typeSafeID = (ModelKey<TradeExpenseFormulaObject>)this;
                 }
                 return typeSafeID;
             }

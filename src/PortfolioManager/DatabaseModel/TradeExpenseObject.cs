@@ -17,17 +17,17 @@ namespace PortfolioManager.DatabaseModel
             base.AfterConstruction();
         }
 
-        TypeSafeId<TradeExpenseObject> typeSafeTradeExpenseObjectID;
+        ModelKey<TradeExpenseObject> typeSafeTradeExpenseObjectID;
 
         [NonPersistent]
-        public TypeSafeId<TradeExpenseObject> TypeSafeTradeExpenseObjectID
+        public ModelKey<TradeExpenseObject> TypeSafeTradeExpenseObjectID
         {
             get
             {
                 // Built lazily on first read and cached for the life of this instance. It is
                 // NonPersistent, so it is never stored and each loaded instance creates its own.
                 if (typeSafeTradeExpenseObjectID == null)
-                    typeSafeTradeExpenseObjectID = (TypeSafeId<TradeExpenseObject>)this;
+                    typeSafeTradeExpenseObjectID = (ModelKey<TradeExpenseObject>)this;
 
                 return typeSafeTradeExpenseObjectID;
             }

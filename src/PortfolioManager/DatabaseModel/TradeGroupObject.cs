@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class TradeGroupObject : ModelObjectBase
     {
-        private TypeSafeId<TradeGroupObject> m_TypeSafeTradeGroupObjectID;
+        private ModelKey<TradeGroupObject> m_TypeSafeTradeGroupObjectID;
 
         private UserObject m_UserObject;
         private CurrencyObject m_CurrencyObject;
@@ -29,7 +29,7 @@ namespace PortfolioManager.DatabaseModel
             Status = TradeGroupStatusType.Open;
         }
 
-        [NonPersistent] public TypeSafeId<TradeGroupObject> TypeSafeTradeGroupObjectID
+        [NonPersistent] public ModelKey<TradeGroupObject> TypeSafeTradeGroupObjectID
         {
             get
             {

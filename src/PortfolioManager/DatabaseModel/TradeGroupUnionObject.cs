@@ -11,7 +11,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class TradeGroupUnionObject : ModelObjectBase
     {
-        private TypeSafeId<TradeGroupUnionObject> m_TypeSafeTradeGroupUnionObjectID;
+        private ModelKey<TradeGroupUnionObject> m_TypeSafeTradeGroupUnionObjectID;
 
         private XPCollection<OpenTradeBaseObject> m_OpenTradeBaseObjects;
         private UserObject m_UserObject;
@@ -28,7 +28,7 @@ namespace PortfolioManager.DatabaseModel
             Status = TradeGroupUnionStatusType.Open;
         }
 
-        [NonPersistent] public TypeSafeId<TradeGroupUnionObject> TypeSafeTradeGroupUnionObjectID
+        [NonPersistent] public ModelKey<TradeGroupUnionObject> TypeSafeTradeGroupUnionObjectID
         {
             get
             {

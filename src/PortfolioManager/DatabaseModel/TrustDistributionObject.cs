@@ -8,7 +8,7 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class TrustDistributionObject : IncomeBaseObject
     {
-        private TypeSafeId<TrustDistributionObject> _TypeSafeTrustDistributionObjectID;
+        private ModelKey<TrustDistributionObject> _TypeSafeTrustDistributionObjectID;
 
         private decimal fTotalGrossDistribution;
         private decimal fTaxAssessableIncome;
@@ -27,12 +27,12 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<TrustDistributionObject> TypeSafeTrustDistributionObjectID
+        public ModelKey<TrustDistributionObject> TypeSafeTrustDistributionObjectID
         {
             get
             {
                 // Built once on first read and cached, like the other type-safe IDs.
-                return this._TypeSafeTrustDistributionObjectID ?? (this._TypeSafeTrustDistributionObjectID = (TypeSafeId<TrustDistributionObject>)this);
+                return this._TypeSafeTrustDistributionObjectID ?? (this._TypeSafeTrustDistributionObjectID = (ModelKey<TrustDistributionObject>)this);
             }
         }
         

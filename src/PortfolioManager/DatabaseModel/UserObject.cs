@@ -14,7 +14,7 @@ namespace PortfolioManager.DatabaseModel
     //
     public class UserObject : ModelObjectBase
     {
-        private TypeSafeId<UserObject> typeSafeUserObjectId;
+        private ModelKey<UserObject> typeSafeUserObjectId;
         private CurrencyObject currencyObject;
         private MarketObject defaultOrdinaryMarketObject;
         private MarketObject defaultFxMarketObject;
@@ -47,7 +47,7 @@ namespace PortfolioManager.DatabaseModel
         /// The id wrapper is cached on first read and never stored in the database.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<UserObject> TypeSafeUserObjectID
+        public ModelKey<UserObject> TypeSafeUserObjectID
         {
             get
             {

@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel
     //
     public class WatchListObject : ModelObjectBase
     {
-        private TypeSafeId<WatchListObject> typeSafeWatchListObjectId;
+        private ModelKey<WatchListObject> typeSafeWatchListObjectId;
         private string name;
         private string description;
 
@@ -31,7 +31,7 @@ namespace PortfolioManager.DatabaseModel
         /// Cached and not persisted, the same way as the user's type-safe id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<WatchListObject> TypeSafeWatchListObjectID
+        public ModelKey<WatchListObject> TypeSafeWatchListObjectID
         {
             get
             {

@@ -8,7 +8,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class AccountParameterObject : ParameterObject
     {
-        private TypeSafeId<AccountParameterObject> typeSafeAccountParameterObjectId;
+        private ModelKey<AccountParameterObject> typeSafeAccountParameterObjectId;
 
         #region Private Methods
 
@@ -23,13 +23,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<AccountParameterObject> TypeSafeAccountParameterObjectID => this.typeSafeAccountParameterObjectId ??= (TypeSafeId<AccountParameterObject>)this;
+        public ModelKey<AccountParameterObject> TypeSafeAccountParameterObjectID => this.typeSafeAccountParameterObjectId ??= (ModelKey<AccountParameterObject>)this;
 
         /// <summary>
         /// Default value for this account
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<AccountObject> DefaultValue => (TypeSafeId<AccountObject>)SharedInstanceHolder.GetInstance();
+        public ModelKey<AccountObject> DefaultValue => (ModelKey<AccountObject>)SharedInstanceHolder.GetInstance();
 
         /// <summary>
         /// Saved values for a collection of accounts

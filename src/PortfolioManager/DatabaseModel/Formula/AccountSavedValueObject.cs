@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class AccountSavedValueObject : SavedValueObject
     {
-        private TypeSafeId<AccountSavedValueObject> typeSafeAccountSavedValueObjectId;
+        private ModelKey<AccountSavedValueObject> typeSafeAccountSavedValueObjectId;
         private AccountParameterObject accountParameterObject;
         private AccountObject value;
 
@@ -24,7 +24,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<AccountSavedValueObject> TypeSafeAccountSavedValueObjectID => this.typeSafeAccountSavedValueObjectId ??= (TypeSafeId<AccountSavedValueObject>)this;
+        public ModelKey<AccountSavedValueObject> TypeSafeAccountSavedValueObjectID => this.typeSafeAccountSavedValueObjectId ??= (ModelKey<AccountSavedValueObject>)this;
 
         /// <summary>
         /// Account pool of values.

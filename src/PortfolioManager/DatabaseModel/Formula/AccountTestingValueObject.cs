@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class AccountTestingValueObject : TestingValueObject
     {
-        private TypeSafeId<AccountTestingValueObject> typeSafeAccountTestingValueObjectId;
+        private ModelKey<AccountTestingValueObject> typeSafeAccountTestingValueObjectId;
         private AccountObject value;
 
         #region Private Methods
@@ -23,7 +23,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<AccountTestingValueObject> TypeSafeAccountTestingValueObjectID => this.typeSafeAccountTestingValueObjectId ??= (TypeSafeId<AccountTestingValueObject>)this;
+        public ModelKey<AccountTestingValueObject> TypeSafeAccountTestingValueObjectID => this.typeSafeAccountTestingValueObjectId ??= (ModelKey<AccountTestingValueObject>)this;
 
         /// <summary>
         /// The account value to test with.

@@ -8,7 +8,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class BoolParameterObject : ParameterObject
     {
-        private TypeSafeId<BoolParameterObject> typeSafeBoolParameterObjectId;
+        private ModelKey<BoolParameterObject> typeSafeBoolParameterObjectId;
         private bool defaultValue;
 
         #region Private Methods
@@ -24,7 +24,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<BoolParameterObject> TypeSafeBoolParameterObjectID => this.typeSafeBoolParameterObjectId ??= (TypeSafeId<BoolParameterObject>)this;
+        public ModelKey<BoolParameterObject> TypeSafeBoolParameterObjectID => this.typeSafeBoolParameterObjectId ??= (ModelKey<BoolParameterObject>)this;
 
         /// <summary>
         /// A bool default value.

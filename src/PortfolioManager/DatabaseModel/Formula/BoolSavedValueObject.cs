@@ -8,7 +8,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class BoolSavedValueObject : SavedValueObject
     {
-        private TypeSafeId<BoolSavedValueObject> typeSafeBoolSavedValueObjectId;
+        private ModelKey<BoolSavedValueObject> typeSafeBoolSavedValueObjectId;
         private BoolParameterObject boolParameterObject;
         private bool value;
 
@@ -25,7 +25,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<BoolSavedValueObject> TypeSafeBoolSavedValueObjectID => this.typeSafeBoolSavedValueObjectId ??= (TypeSafeId<BoolSavedValueObject>)this;
+        public ModelKey<BoolSavedValueObject> TypeSafeBoolSavedValueObjectID => this.typeSafeBoolSavedValueObjectId ??= (ModelKey<BoolSavedValueObject>)this;
 
         /// <summary>
         /// The associated bool parameter object.

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class BoolTestingValueObject : TestingValueObject
     {
-        private TypeSafeId<BoolTestingValueObject> typeSafeBoolTestingValueObjectId;
+        private ModelKey<BoolTestingValueObject> typeSafeBoolTestingValueObjectId;
         private bool value;
 
         #region Private Methods
@@ -23,7 +23,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<BoolTestingValueObject> TypeSafeBoolTestingValueObjectID => this.typeSafeBoolTestingValueObjectId ??= (TypeSafeId<BoolTestingValueObject>)this;
+        public ModelKey<BoolTestingValueObject> TypeSafeBoolTestingValueObjectID => this.typeSafeBoolTestingValueObjectId ??= (ModelKey<BoolTestingValueObject>)this;
 
         /// <summary>
         /// The value to test with.

@@ -8,7 +8,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class CurrencyParameterObject : ParameterObject
     {
-        private TypeSafeId<CurrencyParameterObject> typeSafeCurrencyParameterObjectId;
+        private ModelKey<CurrencyParameterObject> typeSafeCurrencyParameterObjectId;
 
         #region Private Methods
 
@@ -23,14 +23,14 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<CurrencyParameterObject> TypeSafeCurrencyParameterObjectID => this.typeSafeCurrencyParameterObjectId ??= (TypeSafeId<CurrencyParameterObject>)this;
+        public ModelKey<CurrencyParameterObject> TypeSafeCurrencyParameterObjectID => this.typeSafeCurrencyParameterObjectId ??= (ModelKey<CurrencyParameterObject>)this;
 
 
         /// <summary>
         /// Default value for this Currency
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<CurrencyObject> DefaultValue => (TypeSafeId<CurrencyObject>)SharedInstanceHolder.GetInstance();
+        public ModelKey<CurrencyObject> DefaultValue => (ModelKey<CurrencyObject>)SharedInstanceHolder.GetInstance();
 
         /// <summary>
         /// Saved values for a collection of Currencys

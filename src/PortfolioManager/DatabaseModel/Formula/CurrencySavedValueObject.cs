@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class CurrencySavedValueObject : SavedValueObject
     {
-        private TypeSafeId<CurrencySavedValueObject> typeSafeCurrencySavedValueObjectId;
+        private ModelKey<CurrencySavedValueObject> typeSafeCurrencySavedValueObjectId;
         private CurrencyParameterObject currencyParameterObject;
         private CurrencyObject value;
 
@@ -24,7 +24,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<CurrencySavedValueObject> TypeSafeCurrencySavedValueObjectID => this.typeSafeCurrencySavedValueObjectId ??= (TypeSafeId<CurrencySavedValueObject>)this;
+        public ModelKey<CurrencySavedValueObject> TypeSafeCurrencySavedValueObjectID => this.typeSafeCurrencySavedValueObjectId ??= (ModelKey<CurrencySavedValueObject>)this;
 
         /// <summary>
         /// Currency pool of values.

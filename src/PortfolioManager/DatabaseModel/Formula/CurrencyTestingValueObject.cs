@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class CurrencyTestingValueObject : TestingValueObject, ITestingValueSource
     {
-        private TypeSafeId<CurrencyTestingValueObject> typeSafeCurrencyTestingValueObjectId;
+        private ModelKey<CurrencyTestingValueObject> typeSafeCurrencyTestingValueObjectId;
         private CurrencyObject value;
 
         #region Private Methods
@@ -23,7 +23,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<CurrencyTestingValueObject> TypeSafeCurrencyTestingValueObjectID => this.typeSafeCurrencyTestingValueObjectId ??= (TypeSafeId<CurrencyTestingValueObject>)this;
+        public ModelKey<CurrencyTestingValueObject> TypeSafeCurrencyTestingValueObjectID => this.typeSafeCurrencyTestingValueObjectId ??= (ModelKey<CurrencyTestingValueObject>)this;
 
         /// <summary>
         /// The Currency value to test with.

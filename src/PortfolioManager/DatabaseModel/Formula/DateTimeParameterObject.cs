@@ -9,7 +9,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DateTimeParameterObject : ParameterObject
     {
-        private TypeSafeId<DateTimeParameterObject> typeSafeDateTimeParameterObjectId;
+        private ModelKey<DateTimeParameterObject> typeSafeDateTimeParameterObjectId;
         private DateTime defaultValue;
 
         #region Private Methods
@@ -25,7 +25,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The id is converted on first access and then cached for the life of this instance.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<DateTimeParameterObject> TypeSafeDateTimeParameterObjectID => this.typeSafeDateTimeParameterObjectId ??= (TypeSafeId<DateTimeParameterObject>)this;
+        public ModelKey<DateTimeParameterObject> TypeSafeDateTimeParameterObjectID => this.typeSafeDateTimeParameterObjectId ??= (ModelKey<DateTimeParameterObject>)this;
 
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Cached once built, so every read of the typed id returns the same instance for this
         /// object.
         /// </summary>
-        private TypeSafeId<DateTimeSavedValueObject> id;
+        private ModelKey<DateTimeSavedValueObject> id;
         private DateTimeParameterObject _DateTimeParameterObject;
         private DateTime _Value;
 
@@ -24,7 +24,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DateTimeSavedValueObject> TypeSafeDateTimeSavedValueObjectID
+        public ModelKey<DateTimeSavedValueObject> TypeSafeDateTimeSavedValueObjectID
         {
             get
             {
@@ -32,7 +32,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 // defined on TypeSafeId is not used here.
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DateTimeSavedValueObject>)this;
+                    id = (ModelKey<DateTimeSavedValueObject>)this;
                 }
                 return id;
             }

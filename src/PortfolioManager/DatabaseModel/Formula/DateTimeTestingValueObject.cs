@@ -14,7 +14,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Cached once built, so every read of the typed id returns the same instance for this
         /// object.
         /// </summary>
-        private TypeSafeId<DateTimeTestingValueObject> id;
+        private ModelKey<DateTimeTestingValueObject> id;
         private DateTime _Value;
 
         public override void AfterConstruction()
@@ -23,7 +23,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DateTimeTestingValueObject> TypeSafeDateTimeTestingValueObjectID
+        public ModelKey<DateTimeTestingValueObject> TypeSafeDateTimeTestingValueObjectID
         {
             get
             {
@@ -31,7 +31,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 // defined on TypeSafeId is not used here.
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DateTimeTestingValueObject>)this;
+                    id = (ModelKey<DateTimeTestingValueObject>)this;
                 }
                 return id;
             }

@@ -9,7 +9,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DecimalParameterObject : ParameterObject
     {
-        private TypeSafeId<DecimalParameterObject> id;
+        private ModelKey<DecimalParameterObject> id;
         private decimal _DefaultValue;
         private decimal _MaxValue;
         private decimal _MinValue;
@@ -20,13 +20,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DecimalParameterObject> TypeSafeDecimalParameterObjectID
+        public ModelKey<DecimalParameterObject> TypeSafeDecimalParameterObjectID
         {
             get
             {
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DecimalParameterObject>)this;
+                    id = (ModelKey<DecimalParameterObject>)this;
                 }
                 return id;
             }

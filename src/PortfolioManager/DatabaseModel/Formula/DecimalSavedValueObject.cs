@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DecimalSavedValueObject : SavedValueObject
     {
-        private TypeSafeId<DecimalSavedValueObject> id;
+        private ModelKey<DecimalSavedValueObject> id;
         private DecimalParameterObject _DecimalParameterObject;
         private decimal _Value;
 
@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DecimalSavedValueObject> TypeSafeDecimalSavedValueObjectID
+        public ModelKey<DecimalSavedValueObject> TypeSafeDecimalSavedValueObjectID
         {
             get
             {
@@ -25,7 +25,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 // defined on TypeSafeId is not used here.
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DecimalSavedValueObject>)this;
+                    id = (ModelKey<DecimalSavedValueObject>)this;
                 }
                 return id;
             }

@@ -11,7 +11,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Cached once built, so every read of the typed id returns the same instance for this
         /// object.
         /// </summary>
-        private TypeSafeId<DecimalTestingValueObject> id;
+        private ModelKey<DecimalTestingValueObject> id;
         private decimal _Value;
 
         public override void AfterConstruction()
@@ -20,7 +20,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DecimalTestingValueObject> TypeSafeDecimalTestingValueObjectID
+        public ModelKey<DecimalTestingValueObject> TypeSafeDecimalTestingValueObjectID
         {
             get
             {
@@ -28,7 +28,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 // defined on TypeSafeId is not used here.
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DecimalTestingValueObject>)this;
+                    id = (ModelKey<DecimalTestingValueObject>)this;
                 }
                 return id;
             }

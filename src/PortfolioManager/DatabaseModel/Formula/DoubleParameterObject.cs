@@ -9,7 +9,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DoubleParameterObject : ParameterObject
     {
-        private TypeSafeId<DoubleParameterObject> id;
+        private ModelKey<DoubleParameterObject> id;
         private double _DefaultValue;
         private double _MaxValue;
         private double _MinValue;
@@ -20,13 +20,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DoubleParameterObject> TypeSafeDoubleParameterObjectID
+        public ModelKey<DoubleParameterObject> TypeSafeDoubleParameterObjectID
         {
             get
             {
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DoubleParameterObject>)this;
+                    id = (ModelKey<DoubleParameterObject>)this;
                 }
                 return id;
             }

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DoubleSavedValueObject : SavedValueObject
     {
-        private TypeSafeId<DoubleSavedValueObject> id;
+        private ModelKey<DoubleSavedValueObject> id;
         private DoubleParameterObject _DoubleParameterObject;
         private double _Value;
 
@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DoubleSavedValueObject> TypeSafeDoubleSavedValueObjectID
+        public ModelKey<DoubleSavedValueObject> TypeSafeDoubleSavedValueObjectID
         {
             get
             {
@@ -25,7 +25,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 // defined on TypeSafeId is not used here.
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DoubleSavedValueObject>)this;
+                    id = (ModelKey<DoubleSavedValueObject>)this;
                 }
                 return id;
             }

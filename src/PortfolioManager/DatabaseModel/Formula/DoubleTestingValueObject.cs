@@ -11,7 +11,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Cached once built, so every read of the typed id returns the same instance for this
         /// object.
         /// </summary>
-        private TypeSafeId<DoubleTestingValueObject> id;
+        private ModelKey<DoubleTestingValueObject> id;
         private double _Value;
 
         public override void AfterConstruction()
@@ -20,7 +20,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DoubleTestingValueObject> TypeSafeDoubleTestingValueObjectID
+        public ModelKey<DoubleTestingValueObject> TypeSafeDoubleTestingValueObjectID
         {
             get
             {
@@ -28,7 +28,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 // defined on TypeSafeId is not used here.
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DoubleTestingValueObject>)this;
+                    id = (ModelKey<DoubleTestingValueObject>)this;
                 }
                 return id;
             }

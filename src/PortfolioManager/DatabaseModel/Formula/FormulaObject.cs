@@ -16,7 +16,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Built lazily on first read of TypeSafeFormulaObjectID and then reused for the life of
         /// this instance.
         /// </summary>
-        private TypeSafeId<FormulaObject> typeSafeFormulaObjectId;
+        private ModelKey<FormulaObject> typeSafeFormulaObjectId;
 
         private string name;
 
@@ -45,7 +45,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe formula object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<FormulaObject> TypeSafeFormulaObjectID
+        public ModelKey<FormulaObject> TypeSafeFormulaObjectID
         {
             get
             {
@@ -55,7 +55,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 {
                     // The conversion from this object runs once; later reads return the cached id
                     // without converting again.
-                    this.typeSafeFormulaObjectId = (TypeSafeId<FormulaObject>)this;
+                    this.typeSafeFormulaObjectId = (ModelKey<FormulaObject>)this;
                 }
 
                 return this.typeSafeFormulaObjectId;

@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// <summary>
         /// Created on first read of TypeSafeIncludeObjectID and kept for this instance.
         /// </summary>
-        private TypeSafeId<IncludeObject> typeSafeIncludeObjectId;
+        private ModelKey<IncludeObject> typeSafeIncludeObjectId;
 
         private FormulaObject formulaObject;
 
@@ -34,13 +34,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe include object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<IncludeObject> TypeSafeIncludeObjectID
+        public ModelKey<IncludeObject> TypeSafeIncludeObjectID
         {
             get
             {
                 if (ReferenceEquals(this.typeSafeIncludeObjectId, null))
                 {
-                    this.typeSafeIncludeObjectId = (TypeSafeId<IncludeObject>)this;
+                    this.typeSafeIncludeObjectId = (ModelKey<IncludeObject>)this;
                 }
 
                 return this.typeSafeIncludeObjectId;

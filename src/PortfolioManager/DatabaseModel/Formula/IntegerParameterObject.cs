@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// <summary>
         /// Cached on first read of TypeSafeIntegerParameterObjectID.
         /// </summary>
-        private TypeSafeId<IntegerParameterObject> typeSafeIntegerParameterObjectId;
+        private ModelKey<IntegerParameterObject> typeSafeIntegerParameterObjectId;
 
         private int defaultValue;
 
@@ -34,13 +34,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe integer parameter object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<IntegerParameterObject> TypeSafeIntegerParameterObjectID
+        public ModelKey<IntegerParameterObject> TypeSafeIntegerParameterObjectID
         {
             get
             {
                 if (ReferenceEquals(this.typeSafeIntegerParameterObjectId, null))
                 {
-                    this.typeSafeIntegerParameterObjectId = (TypeSafeId<IntegerParameterObject>)this;
+                    this.typeSafeIntegerParameterObjectId = (ModelKey<IntegerParameterObject>)this;
                 }
 
                 return this.typeSafeIntegerParameterObjectId;

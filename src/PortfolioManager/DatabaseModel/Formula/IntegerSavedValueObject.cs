@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// <summary>
         /// Cached on first read of TypeSafeIntegerSavedValueObjectID.
         /// </summary>
-        private TypeSafeId<IntegerSavedValueObject> typeSafeIntegerSavedValueObjectId;
+        private ModelKey<IntegerSavedValueObject> typeSafeIntegerSavedValueObjectId;
 
         private IntegerParameterObject integerParameterObject;
 
@@ -30,13 +30,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe integer saved value object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<IntegerSavedValueObject> TypeSafeIntegerSavedValueObjectID
+        public ModelKey<IntegerSavedValueObject> TypeSafeIntegerSavedValueObjectID
         {
             get
             {
                 if (ReferenceEquals(this.typeSafeIntegerSavedValueObjectId, null))
                 {
-                    this.typeSafeIntegerSavedValueObjectId = (TypeSafeId<IntegerSavedValueObject>)this;
+                    this.typeSafeIntegerSavedValueObjectId = (ModelKey<IntegerSavedValueObject>)this;
                 }
 
                 return this.typeSafeIntegerSavedValueObjectId;

@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// <summary>
         /// Cached on first read of TypeSafeIntegerTestingValueObjectID.
         /// </summary>
-        private TypeSafeId<IntegerTestingValueObject> typeSafeIntegerTestingValueObjectId;
+        private ModelKey<IntegerTestingValueObject> typeSafeIntegerTestingValueObjectId;
 
         private int value;
 
@@ -28,13 +28,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe integer testing value object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<IntegerTestingValueObject> TypeSafeIntegerTestingValueObjectID
+        public ModelKey<IntegerTestingValueObject> TypeSafeIntegerTestingValueObjectID
         {
             get
             {
                 if (ReferenceEquals(this.typeSafeIntegerTestingValueObjectId, null))
                 {
-                    this.typeSafeIntegerTestingValueObjectId = (TypeSafeId<IntegerTestingValueObject>)this;
+                    this.typeSafeIntegerTestingValueObjectId = (ModelKey<IntegerTestingValueObject>)this;
                 }
 
                 return this.typeSafeIntegerTestingValueObjectId;

@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// <summary>
         /// Cached on first read of TypeSafeMarketParameterObjectID.
         /// </summary>
-        private TypeSafeId<MarketParameterObject> typeSafeMarketParameterObjectId;
+        private ModelKey<MarketParameterObject> typeSafeMarketParameterObjectId;
 
         /// <summary>
         /// The after construction.
@@ -28,13 +28,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe market parameter object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<MarketParameterObject> TypeSafeMarketParameterObjectID
+        public ModelKey<MarketParameterObject> TypeSafeMarketParameterObjectID
         {
             get
             {
                 if (ReferenceEquals(this.typeSafeMarketParameterObjectId, null))
                 {
-                    this.typeSafeMarketParameterObjectId = (TypeSafeId<MarketParameterObject>)this;
+                    this.typeSafeMarketParameterObjectId = (ModelKey<MarketParameterObject>)this;
                 }
 
                 return this.typeSafeMarketParameterObjectId;
@@ -72,11 +72,11 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the default value.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<MarketObject> DefaultValue
+        public ModelKey<MarketObject> DefaultValue
         {
             get
             {
-                return (TypeSafeId<MarketObject>)SharedInstanceHolder.GetInstance();
+                return (ModelKey<MarketObject>)SharedInstanceHolder.GetInstance();
             }
         }
 

@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// <summary>
         /// Cached on first read of TypeSafeMarketSavedValueObjectID.
         /// </summary>
-        private TypeSafeId<MarketSavedValueObject> typeSafeMarketSavedValueObjectId;
+        private ModelKey<MarketSavedValueObject> typeSafeMarketSavedValueObjectId;
 
         private MarketParameterObject marketParameterObject;
 
@@ -30,13 +30,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe market saved value object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<MarketSavedValueObject> TypeSafeMarketSavedValueObjectID
+        public ModelKey<MarketSavedValueObject> TypeSafeMarketSavedValueObjectID
         {
             get
             {
                 if (ReferenceEquals(this.typeSafeMarketSavedValueObjectId, null))
                 {
-                    this.typeSafeMarketSavedValueObjectId = (TypeSafeId<MarketSavedValueObject>)this;
+                    this.typeSafeMarketSavedValueObjectId = (ModelKey<MarketSavedValueObject>)this;
                 }
 
                 return this.typeSafeMarketSavedValueObjectId;

@@ -10,7 +10,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// <summary>
         /// Cached on first read of TypeSafeMarketTestingValueObjectID.
         /// </summary>
-        private TypeSafeId<MarketTestingValueObject> typeSafeMarketTestingValueObjectId;
+        private ModelKey<MarketTestingValueObject> typeSafeMarketTestingValueObjectId;
 
         private MarketObject value;
 
@@ -28,13 +28,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe market testing value object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<MarketTestingValueObject> TypeSafeMarketTestingValueObjectID
+        public ModelKey<MarketTestingValueObject> TypeSafeMarketTestingValueObjectID
         {
             get
             {
                 if (ReferenceEquals(this.typeSafeMarketTestingValueObjectId, null))
                 {
-                    this.typeSafeMarketTestingValueObjectId = (TypeSafeId<MarketTestingValueObject>)this;
+                    this.typeSafeMarketTestingValueObjectId = (ModelKey<MarketTestingValueObject>)this;
                 }
 
                 return this.typeSafeMarketTestingValueObjectId;

@@ -14,7 +14,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Cached on first read of TypeSafeParameterObjectID and never reset, so every later read
       /// returns the same wrapper instance.
       /// </summary>
-      private TypeSafeId<ParameterObject> _typeSafeParameterObjectID;
+      private ModelKey<ParameterObject> _typeSafeParameterObjectID;
       private FormulaObject _formulaObject;
       private string _name;
       private string _description;
@@ -41,7 +41,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<ParameterObject> TypeSafeParameterObjectID
+      public ModelKey<ParameterObject> TypeSafeParameterObjectID
       {
          get
          {

@@ -13,7 +13,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// <summary>
       /// Cached on first read of TypeSafeSavedValueObjectID and kept for the life of the instance.
       /// </summary>
-      private TypeSafeId<SavedValueObject> _typeSafeSavedValueObjectID;
+      private ModelKey<SavedValueObject> _typeSafeSavedValueObjectID;
       private UserObject _userObject;
       private OutputFieldFormulaObject _outputFieldFormulaObject;
       private CustomGridColumnObject _customGridColumnObject;
@@ -45,7 +45,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<SavedValueObject> TypeSafeSavedValueObjectID
+      public ModelKey<SavedValueObject> TypeSafeSavedValueObjectID
       {
          get
          {

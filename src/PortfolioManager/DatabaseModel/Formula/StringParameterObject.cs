@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Cached on first read of TypeSafeStringParameterObjectID and kept for the life of the
       /// instance.
       /// </summary>
-      private TypeSafeId<StringParameterObject> _typeSafeStringParameterObjectID;
+      private ModelKey<StringParameterObject> _typeSafeStringParameterObjectID;
       private string _defaultValue;
 
       /// <summary>
@@ -31,7 +31,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<StringParameterObject> TypeSafeStringParameterObjectID
+      public ModelKey<StringParameterObject> TypeSafeStringParameterObjectID
       {
          get
          {

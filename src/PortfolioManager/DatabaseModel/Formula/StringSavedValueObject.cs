@@ -11,7 +11,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Cached on first read of TypeSafeStringSavedValueObjectID and kept for the life of the
       /// instance.
       /// </summary>
-      private TypeSafeId<StringSavedValueObject> _typeSafeStringSavedValueObjectID;
+      private ModelKey<StringSavedValueObject> _typeSafeStringSavedValueObjectID;
       private StringParameterObject _stringParameterObject;
       private string _value;
 
@@ -31,7 +31,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<StringSavedValueObject> TypeSafeStringSavedValueObjectID
+      public ModelKey<StringSavedValueObject> TypeSafeStringSavedValueObjectID
       {
          get
          {

@@ -11,7 +11,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Cached on first read of TypeSafeStringTestingValueObjectID and kept for the life of the
       /// instance.
       /// </summary>
-      private TypeSafeId<StringTestingValueObject> _typeSafeStringTestingValueObjectID;
+      private ModelKey<StringTestingValueObject> _typeSafeStringTestingValueObjectID;
       private string _value;
 
       /// <summary>
@@ -30,7 +30,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<StringTestingValueObject> TypeSafeStringTestingValueObjectID
+      public ModelKey<StringTestingValueObject> TypeSafeStringTestingValueObjectID
       {
          get
          {

@@ -14,7 +14,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// <summary>
       /// Cached on first read of TypeSafeTestingDataObjectID and kept for the life of the instance.
       /// </summary>
-      private TypeSafeId<TestingDataObject> _typeSafeTestingDataObjectID;
+      private ModelKey<TestingDataObject> _typeSafeTestingDataObjectID;
       private string _name;
       private int _domainKey;
       private string _description;
@@ -35,7 +35,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<TestingDataObject> TypeSafeTestingDataObjectID
+      public ModelKey<TestingDataObject> TypeSafeTestingDataObjectID
       {
          get
          {

@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Cached on first read of TypeSafeTestingValueObjectID and kept for the life of the
       /// instance.
       /// </summary>
-      private TypeSafeId<TestingValueObject> _typeSafeTestingValueObjectID;
+      private ModelKey<TestingValueObject> _typeSafeTestingValueObjectID;
       private TestingDataObject _testingDataObject;
       private string _name;
 
@@ -35,7 +35,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<TestingValueObject> TypeSafeTestingValueObjectID
+      public ModelKey<TestingValueObject> TypeSafeTestingValueObjectID
       {
          get
          {

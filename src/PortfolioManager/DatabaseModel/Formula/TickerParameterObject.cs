@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Cached on first read of TypeSafeTickerParameterObjectID and kept for the life of the
       /// instance.
       /// </summary>
-      private TypeSafeId<TickerParameterObject> _typeSafeTickerParameterObjectID;
+      private ModelKey<TickerParameterObject> _typeSafeTickerParameterObjectID;
 
       /// <summary>
       /// This method is automatically called after constructing a persistent object.
@@ -26,7 +26,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<TickerParameterObject> TypeSafeTickerParameterObjectID
+      public ModelKey<TickerParameterObject> TypeSafeTickerParameterObjectID
       {
          get
          {
@@ -65,14 +65,14 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets the default ticker value.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<TickerBaseObject> DefaultValue
+      public ModelKey<TickerBaseObject> DefaultValue
       {
          get
          {
             // Every ticker parameter returns the instance held by SharedInstanceHolder, cast to a
             // ticker ID; the cast throws InvalidCastException when that instance is of another
             // type.
-            return (TypeSafeId<TickerBaseObject>)SharedInstanceHolder.GetInstance();
+            return (ModelKey<TickerBaseObject>)SharedInstanceHolder.GetInstance();
          }
       }
    }

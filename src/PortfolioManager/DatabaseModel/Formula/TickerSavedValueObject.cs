@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TickerSavedValueObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TickerSavedValueObject> TypeSafeTickerSavedValueObjectID
+        public ModelKey<TickerSavedValueObject> TypeSafeTickerSavedValueObjectID
         {
             get
             {
@@ -67,7 +67,7 @@ namespace PortfolioManager.DatabaseModel.Formula
             set { this.SetPropertyValue("Value", ref m_Value, value); }
         }
 
-        TypeSafeId<TickerSavedValueObject> m_TypeSafeTickerSavedValueObjectID;
+        ModelKey<TickerSavedValueObject> m_TypeSafeTickerSavedValueObjectID;
         TickerParameterObject m_TickerParameterObject;
         /// <summary>
         /// Hides the base field of the same name so this class keeps its own strongly typed

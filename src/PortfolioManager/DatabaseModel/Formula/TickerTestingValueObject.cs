@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TickerTestingValueObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TickerTestingValueObject> TypeSafeTickerTestingValueObjectID
+        public ModelKey<TickerTestingValueObject> TypeSafeTickerTestingValueObjectID
         {
             get
             {
@@ -53,7 +53,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         // Type Safe Object ID.
-        TypeSafeId<TickerTestingValueObject> m_TypeSafeTickerTestingValueObjectID;
+        ModelKey<TickerTestingValueObject> m_TypeSafeTickerTestingValueObjectID;
         new TickerBaseObject m_Value;
     }
 }

@@ -18,7 +18,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupParameterObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupParameterObject> TypeSafeTradeGroupParameterObjectID
+        public ModelKey<TradeGroupParameterObject> TypeSafeTradeGroupParameterObjectID
         {
             get
             {
@@ -55,13 +55,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Default ObjectID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupObject> DefaultValue
+        public ModelKey<TradeGroupObject> DefaultValue
         {
             // The cast throws InvalidCastException if the shared instance is not a TypeSafeId of
             // TradeGroupObject.
-            get { return (TypeSafeId<TradeGroupObject>)SharedInstanceHolder.GetInstance(); }
+            get { return (ModelKey<TradeGroupObject>)SharedInstanceHolder.GetInstance(); }
         }
 
-        TypeSafeId<TradeGroupParameterObject> m_TypeSafeTradeGroupParameterObjectID;
+        ModelKey<TradeGroupParameterObject> m_TypeSafeTradeGroupParameterObjectID;
     }
 }

@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupSavedValueObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupSavedValueObject> TypeSafeTradeGroupSavedValueObjectID
+        public ModelKey<TradeGroupSavedValueObject> TypeSafeTradeGroupSavedValueObjectID
         {
             get
             {
@@ -66,7 +66,7 @@ namespace PortfolioManager.DatabaseModel.Formula
             set { this.SetPropertyValue("Value", ref m_Value, value); }
         }
 
-        TypeSafeId<TradeGroupSavedValueObject> m_TypeSafeTradeGroupSavedValueObjectID;
+        ModelKey<TradeGroupSavedValueObject> m_TypeSafeTradeGroupSavedValueObjectID;
         TradeGroupParameterObject m_TradeGroupParameterObject;
         /// <summary>
         /// Hides the base field so the typed value has its own storage.

@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupTestingValueObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupTestingValueObject> TypeSafeTradeGroupTestingValueObjectID
+        public ModelKey<TradeGroupTestingValueObject> TypeSafeTradeGroupTestingValueObjectID
         {
             get
             {
@@ -52,7 +52,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         // Type Safe Object ID.
-        TypeSafeId<TradeGroupTestingValueObject> m_TypeSafeTradeGroupTestingValueObjectID;
+        ModelKey<TradeGroupTestingValueObject> m_TypeSafeTradeGroupTestingValueObjectID;
         new TradeGroupObject m_Value;
     }
 }

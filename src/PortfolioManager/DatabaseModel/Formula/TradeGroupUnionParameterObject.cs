@@ -18,7 +18,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupUnionParameterObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupUnionParameterObject> TypeSafeTradeGroupParameterObjectID
+        public ModelKey<TradeGroupUnionParameterObject> TypeSafeTradeGroupParameterObjectID
         {
             get
             {
@@ -55,13 +55,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Default ObjectID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupUnionObject> DefaultValue
+        public ModelKey<TradeGroupUnionObject> DefaultValue
         {
             // The cast throws InvalidCastException if the shared instance is not a TypeSafeId of
             // TradeGroupUnionObject.
-            get { return (TypeSafeId<TradeGroupUnionObject>)SharedInstanceHolder.GetInstance(); }
+            get { return (ModelKey<TradeGroupUnionObject>)SharedInstanceHolder.GetInstance(); }
         }
 
-        TypeSafeId<TradeGroupUnionParameterObject> m_TypeSafeTradeGroupParameterObjectID;
+        ModelKey<TradeGroupUnionParameterObject> m_TypeSafeTradeGroupParameterObjectID;
     }
 }

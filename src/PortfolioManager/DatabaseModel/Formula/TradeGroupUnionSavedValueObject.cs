@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupUnionSavedValueObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupUnionSavedValueObject> TypeSafeTradeGroupUnionSavedValueObjectID
+        public ModelKey<TradeGroupUnionSavedValueObject> TypeSafeTradeGroupUnionSavedValueObjectID
         {
             get
             {
@@ -65,7 +65,7 @@ namespace PortfolioManager.DatabaseModel.Formula
             set { this.SetPropertyValue("Value", ref m_Value, value); }
         }
 
-        TypeSafeId<TradeGroupUnionSavedValueObject> m_TypeSafeTradeGroupUnionSavedValueObjectID;
+        ModelKey<TradeGroupUnionSavedValueObject> m_TypeSafeTradeGroupUnionSavedValueObjectID;
         TradeGroupUnionParameterObject m_TradeGroupUnionParameterObject;
         /// <summary>
         /// Hides the base field so the typed value has its own storage.

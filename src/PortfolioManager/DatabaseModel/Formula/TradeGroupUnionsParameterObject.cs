@@ -18,7 +18,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupUnionsParameterObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupUnionsParameterObject> TypeSafeTradeGroupUnionsParameterObjectID
+        public ModelKey<TradeGroupUnionsParameterObject> TypeSafeTradeGroupUnionsParameterObjectID
         {
             get
             {
@@ -33,7 +33,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// The default is one shared empty array, so it must never be changed in place, because
         /// every parameter returns it.
         /// </summary>
-        private static readonly TypeSafeId<TradeGroupUnionObject>[] m_DefaultValue = new TypeSafeId<TradeGroupUnionObject>[0];
+        private static readonly ModelKey<TradeGroupUnionObject>[] m_DefaultValue = new ModelKey<TradeGroupUnionObject>[0];
 
         /// <summary>
         /// TradeGroupUnionsSavedValueObjects property.
@@ -58,12 +58,12 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Default ObjectID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupUnionObject>[] DefaultValue
+        public ModelKey<TradeGroupUnionObject>[] DefaultValue
         {
             // Always returns the same empty array; an empty value means no unions are chosen.
             get { return m_DefaultValue; }
         }
 
-        TypeSafeId<TradeGroupUnionsParameterObject> m_TypeSafeTradeGroupUnionsParameterObjectID;
+        ModelKey<TradeGroupUnionsParameterObject> m_TypeSafeTradeGroupUnionsParameterObjectID;
     }
 }

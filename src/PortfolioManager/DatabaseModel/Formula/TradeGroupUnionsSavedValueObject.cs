@@ -18,7 +18,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupUnionsSavedValueObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupUnionsSavedValueObject> TypeSafeTradeGroupUnionsSavedValueObjectID
+        public ModelKey<TradeGroupUnionsSavedValueObject> TypeSafeTradeGroupUnionsSavedValueObjectID
         {
             get
             {
@@ -81,7 +81,7 @@ namespace PortfolioManager.DatabaseModel.Formula
             get { return GetList<TradeGroupUnionToTradeGroupUnionsSavedValueLinkObject>("TradeGroupUnionToTradeGroupUnionsSavedValueLinkObjects"); }
         }
 
-        TypeSafeId<TradeGroupUnionsSavedValueObject> m_TypeSafeTradeGroupUnionsSavedValueObjectID;
+        ModelKey<TradeGroupUnionsSavedValueObject> m_TypeSafeTradeGroupUnionsSavedValueObjectID;
         TradeGroupUnionsParameterObject m_TradeGroupUnionsParameterObject;
     }
 }

@@ -11,10 +11,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupsParameterObject : ParameterObject
     {
-        private TypeSafeId<TradeGroupsParameterObject> _TypeSafeTradeGroupsParameterObjectID;
+        private ModelKey<TradeGroupsParameterObject> _TypeSafeTradeGroupsParameterObjectID;
 
         [NonPersistent()]
-        public TypeSafeId<TradeGroupsParameterObject> TypeSafeTradeGroupsParameterObjectID
+        public ModelKey<TradeGroupsParameterObject> TypeSafeTradeGroupsParameterObjectID
         {
             get
             {
@@ -22,7 +22,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 // return the same object.
                 if (this._TypeSafeTradeGroupsParameterObjectID == null)
                 {
-                    this._TypeSafeTradeGroupsParameterObjectID = (TypeSafeId<TradeGroupsParameterObject>)this;
+                    this._TypeSafeTradeGroupsParameterObjectID = (ModelKey<TradeGroupsParameterObject>)this;
                 }
 
                 return this._TypeSafeTradeGroupsParameterObjectID;
@@ -54,13 +54,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// <summary>
         /// One shared empty array serves as the default, so callers must not write into it.
         /// </summary>
-        private static readonly TypeSafeId<TradeGroupObject>[] EMPTY_ARRAY = new TypeSafeId<TradeGroupObject>[0];
+        private static readonly ModelKey<TradeGroupObject>[] EMPTY_ARRAY = new ModelKey<TradeGroupObject>[0];
 
         /// <summary>
         /// The default is always an empty selection: no trade groups.
         /// </summary>
         [NonPersistent()]
-        public TypeSafeId<TradeGroupObject>[] DefaultValue
+        public ModelKey<TradeGroupObject>[] DefaultValue
         {
             get
             {

@@ -9,17 +9,17 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupsSavedValueObject : SavedValueObject
     {
-        private TypeSafeId<TradeGroupsSavedValueObject> _TypeSafeTradeGroupsSavedValueObjectID;
+        private ModelKey<TradeGroupsSavedValueObject> _TypeSafeTradeGroupsSavedValueObjectID;
         private TradeGroupsParameterObject _TradeGroupsParameterObject;
 
         [NonPersistent()]
-        public TypeSafeId<TradeGroupsSavedValueObject> TypeSafeTradeGroupsSavedValueObjectID
+        public ModelKey<TradeGroupsSavedValueObject> TypeSafeTradeGroupsSavedValueObjectID
         {
             get
             {
                 if (this._TypeSafeTradeGroupsSavedValueObjectID == null)
                 {
-                    this._TypeSafeTradeGroupsSavedValueObjectID = (TypeSafeId<TradeGroupsSavedValueObject>)this;
+                    this._TypeSafeTradeGroupsSavedValueObjectID = (ModelKey<TradeGroupsSavedValueObject>)this;
                 }
 
                 return this._TypeSafeTradeGroupsSavedValueObjectID;

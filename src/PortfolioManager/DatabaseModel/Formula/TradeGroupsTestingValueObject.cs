@@ -13,16 +13,16 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupsTestingValueObject : TestingValueObject
     {
-        private TypeSafeId<TradeGroupsTestingValueObject> _TypeSafeTradeGroupsTestingValueObjectID;
+        private ModelKey<TradeGroupsTestingValueObject> _TypeSafeTradeGroupsTestingValueObjectID;
 
         [NonPersistent()]
-        public TypeSafeId<TradeGroupsTestingValueObject> TypeSafeTradeGroupsTestingValueObjectID
+        public ModelKey<TradeGroupsTestingValueObject> TypeSafeTradeGroupsTestingValueObjectID
         {
             get
             {
                 if (this._TypeSafeTradeGroupsTestingValueObjectID == null)
                 {
-                    this._TypeSafeTradeGroupsTestingValueObjectID = (TypeSafeId<TradeGroupsTestingValueObject>)this;
+                    this._TypeSafeTradeGroupsTestingValueObjectID = (ModelKey<TradeGroupsTestingValueObject>)this;
                 }
 
                 return this._TypeSafeTradeGroupsTestingValueObjectID;

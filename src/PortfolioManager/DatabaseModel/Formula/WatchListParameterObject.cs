@@ -9,16 +9,16 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class WatchListParameterObject : ParameterObject
     {
-        private TypeSafeId<WatchListParameterObject> _TypeSafeWatchListParameterObjectID;
+        private ModelKey<WatchListParameterObject> _TypeSafeWatchListParameterObjectID;
 
         [NonPersistent()]
-        public TypeSafeId<WatchListParameterObject> TypeSafeWatchListParameterObjectID
+        public ModelKey<WatchListParameterObject> TypeSafeWatchListParameterObjectID
         {
             get
             {
                 if (this._TypeSafeWatchListParameterObjectID == null)
                 {
-                    this._TypeSafeWatchListParameterObjectID = (TypeSafeId<WatchListParameterObject>)this;
+                    this._TypeSafeWatchListParameterObjectID = (ModelKey<WatchListParameterObject>)this;
                 }
 
                 return this._TypeSafeWatchListParameterObjectID;
@@ -52,11 +52,11 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// each read.
         /// </summary>
         [NonPersistent()]
-        public TypeSafeId<WatchListObject> DefaultValue
+        public ModelKey<WatchListObject> DefaultValue
         {
             get
             {
-                return (TypeSafeId<WatchListObject>)SharedInstanceHolder.GetInstance();
+                return (ModelKey<WatchListObject>)SharedInstanceHolder.GetInstance();
             }
         }
     }

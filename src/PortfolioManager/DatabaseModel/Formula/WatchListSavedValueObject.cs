@@ -9,18 +9,18 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class WatchListSavedValueObject : SavedValueObject
     {
-        private TypeSafeId<WatchListSavedValueObject> _TypeSafeWatchListSavedValueObjectID;
+        private ModelKey<WatchListSavedValueObject> _TypeSafeWatchListSavedValueObjectID;
         private WatchListParameterObject _WatchListParameterObject;
         private WatchListObject _Value;
 
         [NonPersistent()]
-        public TypeSafeId<WatchListSavedValueObject> TypeSafeWatchListSavedValueObjectID
+        public ModelKey<WatchListSavedValueObject> TypeSafeWatchListSavedValueObjectID
         {
             get
             {
                 if (this._TypeSafeWatchListSavedValueObjectID == null)
                 {
-                    this._TypeSafeWatchListSavedValueObjectID = (TypeSafeId<WatchListSavedValueObject>)this;
+                    this._TypeSafeWatchListSavedValueObjectID = (ModelKey<WatchListSavedValueObject>)this;
                 }
 
                 return this._TypeSafeWatchListSavedValueObjectID;

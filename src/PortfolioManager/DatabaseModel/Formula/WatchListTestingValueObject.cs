@@ -10,17 +10,17 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class WatchListTestingValueObject : TestingValueObject
     {
-        private TypeSafeId<WatchListTestingValueObject> _TypeSafeWatchListTestingValueObjectID;
+        private ModelKey<WatchListTestingValueObject> _TypeSafeWatchListTestingValueObjectID;
         private WatchListObject _Value;
 
         [NonPersistent()]
-        public TypeSafeId<WatchListTestingValueObject> TypeSafeWatchListTestingValueObjectID
+        public ModelKey<WatchListTestingValueObject> TypeSafeWatchListTestingValueObjectID
         {
             get
             {
                 if (this._TypeSafeWatchListTestingValueObjectID == null)
                 {
-                    this._TypeSafeWatchListTestingValueObjectID = (TypeSafeId<WatchListTestingValueObject>)this;
+                    this._TypeSafeWatchListTestingValueObjectID = (ModelKey<WatchListTestingValueObject>)this;
                 }
 
                 return this._TypeSafeWatchListTestingValueObjectID;

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.ImportTransaction
     /// </summary>
     public class CsvDataColumnObject : ModelObjectBase
     {
-        private TypeSafeId<CsvDataColumnObject> _TypeSafeCsvDataColumnObjectID;
+        private ModelKey<CsvDataColumnObject> _TypeSafeCsvDataColumnObjectID;
         private CsvDataTemplateObject csvDataTemplateObject;
         private bool useColumnName;
         private int columnIndex;
@@ -18,13 +18,13 @@ namespace PortfolioManager.DatabaseModel.ImportTransaction
         private string preprocessingCode;
 
         [NonPersistent()]
-        public TypeSafeId<CsvDataColumnObject> TypeSafeCsvDataColumnObjectID
+        public ModelKey<CsvDataColumnObject> TypeSafeCsvDataColumnObjectID
         {
             get
             {
                 if (this._TypeSafeCsvDataColumnObjectID == null)
                 {
-                    this._TypeSafeCsvDataColumnObjectID = (TypeSafeId<CsvDataColumnObject>)this;
+                    this._TypeSafeCsvDataColumnObjectID = (ModelKey<CsvDataColumnObject>)this;
                 }
 
                 return this._TypeSafeCsvDataColumnObjectID;

@@ -31,8 +31,8 @@ namespace PortfolioManager.DatabaseModel.ImportTransaction
 
         #region NonPersisted Properties
         [NonPersistent]
-        public TypeSafeId<CsvDataTemplateObject> TypeSafeCsvDataTemplateObjectID => _typeSafeCsvDataTemplateObjectID ?? (_typeSafeCsvDataTemplateObjectID = (TypeSafeId<CsvDataTemplateObject>)this);
-        private TypeSafeId<CsvDataTemplateObject> _typeSafeCsvDataTemplateObjectID;
+        public ModelKey<CsvDataTemplateObject> TypeSafeCsvDataTemplateObjectID => _typeSafeCsvDataTemplateObjectID ?? (_typeSafeCsvDataTemplateObjectID = (ModelKey<CsvDataTemplateObject>)this);
+        private ModelKey<CsvDataTemplateObject> _typeSafeCsvDataTemplateObjectID;
         #endregion
 
         #region Persisted Properties

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
     /// </summary>
     public sealed class BoolSavedSettingValueObject : SavedSettingValueBaseObject
     {
-        private TypeSafeId<BoolSavedSettingValueObject> _typeSafeBoolSavedSettingValueObjectID;
+        private ModelKey<BoolSavedSettingValueObject> _typeSafeBoolSavedSettingValueObjectID;
 
         public override void AfterConstruction()
         {
@@ -15,7 +15,7 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
         }
 
         [NonPersistent]
-        public TypeSafeId<BoolSavedSettingValueObject> TypeSafeBoolSavedSettingValueObjectID {
+        public ModelKey<BoolSavedSettingValueObject> TypeSafeBoolSavedSettingValueObjectID {
             get {
                 // Built lazily on first read; not persisted, so it is rebuilt after each load.
                 if (ReferenceEquals(_typeSafeBoolSavedSettingValueObjectID, null)) {

@@ -9,7 +9,7 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
     /// </summary>
     public sealed class DateTimeSavedSettingValueObject : SavedSettingValueBaseObject
     {
-        private TypeSafeId<DateTimeSavedSettingValueObject> _typeSafeDateTimeSavedSettingValueObjectID;
+        private ModelKey<DateTimeSavedSettingValueObject> _typeSafeDateTimeSavedSettingValueObjectID;
 
         public override void AfterConstruction()
         {
@@ -17,7 +17,7 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
         }
 
         [NonPersistent]
-        public TypeSafeId<DateTimeSavedSettingValueObject> TypeSafeDateTimeSavedSettingValueObjectID {
+        public ModelKey<DateTimeSavedSettingValueObject> TypeSafeDateTimeSavedSettingValueObjectID {
             get {
                 // Built lazily on first read; not persisted, so it is rebuilt after each load.
                 if (ReferenceEquals(_typeSafeDateTimeSavedSettingValueObjectID, null)) {

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
     /// </summary>
     public sealed class DirectoryPathSavedSettingValueObject : SavedSettingValueBaseObject
     {
-        private TypeSafeId<DirectoryPathSavedSettingValueObject> _typeSafeDirectoryPathSavedSettingValueObjectID;
+        private ModelKey<DirectoryPathSavedSettingValueObject> _typeSafeDirectoryPathSavedSettingValueObjectID;
 
         public override void AfterConstruction()
         {
@@ -15,7 +15,7 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
         }
 
         [NonPersistent]
-        public TypeSafeId<DirectoryPathSavedSettingValueObject> TypeSafeDirectoryPathSavedSettingValueObjectID {
+        public ModelKey<DirectoryPathSavedSettingValueObject> TypeSafeDirectoryPathSavedSettingValueObjectID {
             get {
                 // Built lazily on first read; not persisted, so it is rebuilt after each load.
                 if (ReferenceEquals(_typeSafeDirectoryPathSavedSettingValueObjectID, null)) {

@@ -5,19 +5,19 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type double.
 	/// </summary>
 	public sealed class DoubleSavedSettingValueObject : SavedSettingValueBaseObject {
-		private TypeSafeId<DoubleSavedSettingValueObject> database_typeSafeDoubleSavedSettingValueObjectID;
+		private ModelKey<DoubleSavedSettingValueObject> database_typeSafeDoubleSavedSettingValueObjectID;
 		private double value;
 
 		/// <summary>
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<DoubleSavedSettingValueObject> TypeSafeDoubleSavedSettingValueObjectID {
+		public ModelKey<DoubleSavedSettingValueObject> TypeSafeDoubleSavedSettingValueObjectID {
 			get {
 				// The id is built from this object on first read and cached. The cast must go
 				// through object so that any == overload on the id type is not used.
 				if ((object)this.database_typeSafeDoubleSavedSettingValueObjectID == null) {
-					this.database_typeSafeDoubleSavedSettingValueObjectID = (TypeSafeId<DoubleSavedSettingValueObject>)this;
+					this.database_typeSafeDoubleSavedSettingValueObjectID = (ModelKey<DoubleSavedSettingValueObject>)this;
 				}
 				return this.database_typeSafeDoubleSavedSettingValueObjectID;
 			}

@@ -5,19 +5,19 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type string.
 	/// </summary>
 	public sealed class EnumSavedSettingValueObject : SavedSettingValueBaseObject {
-		private TypeSafeId<EnumSavedSettingValueObject> database_typeSafeEnumSavedSettingValueObjectID;
+		private ModelKey<EnumSavedSettingValueObject> database_typeSafeEnumSavedSettingValueObjectID;
 		private string value;
 
 		/// <summary>
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<EnumSavedSettingValueObject> TypeSafeEnumSavedSettingValueObjectID {
+		public ModelKey<EnumSavedSettingValueObject> TypeSafeEnumSavedSettingValueObjectID {
 			get {
 				// The id is created once from this object and reused. The object cast skips any ==
 				// overload on the id type.
 				if ((object)this.database_typeSafeEnumSavedSettingValueObjectID == null) {
-					this.database_typeSafeEnumSavedSettingValueObjectID = (TypeSafeId<EnumSavedSettingValueObject>)this;
+					this.database_typeSafeEnumSavedSettingValueObjectID = (ModelKey<EnumSavedSettingValueObject>)this;
 				}
 				return this.database_typeSafeEnumSavedSettingValueObjectID;
 			}

@@ -5,19 +5,19 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type string.
 	/// </summary>
 	public sealed class FilePathSavedSettingValueObject : SavedSettingValueBaseObject {
-		private TypeSafeId<FilePathSavedSettingValueObject> database_typeSafeFilePathSavedSettingValueObjectID;
+		private ModelKey<FilePathSavedSettingValueObject> database_typeSafeFilePathSavedSettingValueObjectID;
 		private string value;
 
 		/// <summary>
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<FilePathSavedSettingValueObject> TypeSafeFilePathSavedSettingValueObjectID {
+		public ModelKey<FilePathSavedSettingValueObject> TypeSafeFilePathSavedSettingValueObjectID {
 			get {
 				// The id is created lazily from this object. Comparing through object avoids a
 				// custom equality operator.
 				if ((object)this.database_typeSafeFilePathSavedSettingValueObjectID == null) {
-					this.database_typeSafeFilePathSavedSettingValueObjectID = (TypeSafeId<FilePathSavedSettingValueObject>)this;
+					this.database_typeSafeFilePathSavedSettingValueObjectID = (ModelKey<FilePathSavedSettingValueObject>)this;
 				}
 				return this.database_typeSafeFilePathSavedSettingValueObjectID;
 			}

@@ -5,19 +5,19 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type float.
 	/// </summary>
 	public sealed class FloatSavedSettingValueObject : SavedSettingValueBaseObject {
-		private TypeSafeId<FloatSavedSettingValueObject> database_typeSafeFloatSavedSettingValueObjectID;
+		private ModelKey<FloatSavedSettingValueObject> database_typeSafeFloatSavedSettingValueObjectID;
 		private float value;
 
 		/// <summary>
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<FloatSavedSettingValueObject> TypeSafeFloatSavedSettingValueObjectID {
+		public ModelKey<FloatSavedSettingValueObject> TypeSafeFloatSavedSettingValueObjectID {
 			get {
 				// The id is built once from this object. The object cast bypasses any == overload
 				// on the id type.
 				if ((object)this.database_typeSafeFloatSavedSettingValueObjectID == null) {
-					this.database_typeSafeFloatSavedSettingValueObjectID = (TypeSafeId<FloatSavedSettingValueObject>)this;
+					this.database_typeSafeFloatSavedSettingValueObjectID = (ModelKey<FloatSavedSettingValueObject>)this;
 				}
 				return this.database_typeSafeFloatSavedSettingValueObjectID;
 			}

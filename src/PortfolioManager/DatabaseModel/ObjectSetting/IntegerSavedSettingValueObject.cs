@@ -5,19 +5,19 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type int.
 	/// </summary>
 	public sealed class IntegerSavedSettingValueObject : SavedSettingValueBaseObject {
-		private TypeSafeId<IntegerSavedSettingValueObject> database_typeSafeIntegerSavedSettingValueObjectID;
+		private ModelKey<IntegerSavedSettingValueObject> database_typeSafeIntegerSavedSettingValueObjectID;
 		private int value;
 
 		/// <summary>
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<IntegerSavedSettingValueObject> TypeSafeIntegerSavedSettingValueObjectID {
+		public ModelKey<IntegerSavedSettingValueObject> TypeSafeIntegerSavedSettingValueObjectID {
 			get {
 				// The id is cached after first use and built from this object. The object cast
 				// avoids an overloaded ==.
 				if ((object)this.database_typeSafeIntegerSavedSettingValueObjectID == null) {
-					this.database_typeSafeIntegerSavedSettingValueObjectID = (TypeSafeId<IntegerSavedSettingValueObject>)this;
+					this.database_typeSafeIntegerSavedSettingValueObjectID = (ModelKey<IntegerSavedSettingValueObject>)this;
 				}
 				return this.database_typeSafeIntegerSavedSettingValueObjectID;
 			}

@@ -5,7 +5,7 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The base class for all saved value base objects.
 	/// </summary>
 	public abstract class SavedSettingValueBaseObject : ModelObjectBase {
-		private TypeSafeId<SavedSettingValueBaseObject> database_typeSafeSavedSettingValueBaseObjectID;
+		private ModelKey<SavedSettingValueBaseObject> database_typeSafeSavedSettingValueBaseObjectID;
 		private ObjectSettingObject objectSetting;
 		private string settingPropertyName;
 
@@ -13,12 +13,12 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<SavedSettingValueBaseObject> TypeSafeSavedSettingValueBaseObjectID {
+		public ModelKey<SavedSettingValueBaseObject> TypeSafeSavedSettingValueBaseObjectID {
 			get {
 				// The id is created on first read from this object and kept. The object cast skips
 				// any == overload.
 				if ((object)this.database_typeSafeSavedSettingValueBaseObjectID == null) {
-					this.database_typeSafeSavedSettingValueBaseObjectID = (TypeSafeId<SavedSettingValueBaseObject>)this;
+					this.database_typeSafeSavedSettingValueBaseObjectID = (ModelKey<SavedSettingValueBaseObject>)this;
 				}
 				return this.database_typeSafeSavedSettingValueBaseObjectID;
 			}

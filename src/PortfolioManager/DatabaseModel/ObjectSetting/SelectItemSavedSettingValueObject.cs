@@ -5,19 +5,19 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type string.
 	/// </summary>
 	public sealed class SelectItemSavedSettingValueObject : SavedSettingValueBaseObject {
-		private TypeSafeId<SelectItemSavedSettingValueObject> database_typeSafeSelectItemSavedSettingValueObjectID;
+		private ModelKey<SelectItemSavedSettingValueObject> database_typeSafeSelectItemSavedSettingValueObjectID;
 		private string value;
 
 		/// <summary>
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<SelectItemSavedSettingValueObject> TypeSafeSelectItemSavedSettingValueObjectID {
+		public ModelKey<SelectItemSavedSettingValueObject> TypeSafeSelectItemSavedSettingValueObjectID {
 			get {
 				// The id is built lazily from this object. The cast to object bypasses a custom
 				// equality operator.
 				if ((object)this.database_typeSafeSelectItemSavedSettingValueObjectID == null) {
-					this.database_typeSafeSelectItemSavedSettingValueObjectID = (TypeSafeId<SelectItemSavedSettingValueObject>)this;
+					this.database_typeSafeSelectItemSavedSettingValueObjectID = (ModelKey<SelectItemSavedSettingValueObject>)this;
 				}
 				return this.database_typeSafeSelectItemSavedSettingValueObjectID;
 			}

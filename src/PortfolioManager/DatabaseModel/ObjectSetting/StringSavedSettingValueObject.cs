@@ -5,19 +5,19 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type string.
 	/// </summary>
 	public sealed class StringSavedSettingValueObject : SavedSettingValueBaseObject {
-		private TypeSafeId<StringSavedSettingValueObject> database_typeSafeStringSavedSettingValueObjectID;
+		private ModelKey<StringSavedSettingValueObject> database_typeSafeStringSavedSettingValueObjectID;
 		private string value;
 
 		/// <summary>
 		/// The type safe object id.
 		/// </summary>
 		[NonPersistent]
-		public TypeSafeId<StringSavedSettingValueObject> TypeSafeStringSavedSettingValueObjectID {
+		public ModelKey<StringSavedSettingValueObject> TypeSafeStringSavedSettingValueObjectID {
 			get {
 				// The id is cached on first access and built from this object. The object
 				// comparison avoids an overloaded ==.
 				if ((object)this.database_typeSafeStringSavedSettingValueObjectID == null) {
-					this.database_typeSafeStringSavedSettingValueObjectID = (TypeSafeId<StringSavedSettingValueObject>)this;
+					this.database_typeSafeStringSavedSettingValueObjectID = (ModelKey<StringSavedSettingValueObject>)this;
 				}
 				return this.database_typeSafeStringSavedSettingValueObjectID;
 			}

@@ -9,7 +9,7 @@ namespace PortfolioManager.DatabaseModel.TradingNote
     /// </summary>
     public class TradingNoteObject : ModelObjectBase
     {
-        private TypeSafeId<TradingNoteObject> _TypeSafeTradingNoteObjectID;
+        private ModelKey<TradingNoteObject> _TypeSafeTradingNoteObjectID;
 
         private UserObject fUserObject;
         private TradingNoteOwnerType fTradingNoteOwnerType;
@@ -33,10 +33,10 @@ namespace PortfolioManager.DatabaseModel.TradingNote
         }
 
         [NonPersistent]
-        public TypeSafeId<TradingNoteObject> TypeSafeTradingNoteObjectID {
+        public ModelKey<TradingNoteObject> TypeSafeTradingNoteObjectID {
             get {
                 // Built once on first read and cached; not stored in the database.
-                return this._TypeSafeTradingNoteObjectID ?? (this._TypeSafeTradingNoteObjectID = (TypeSafeId<TradingNoteObject>)this);
+                return this._TypeSafeTradingNoteObjectID ?? (this._TypeSafeTradingNoteObjectID = (ModelKey<TradingNoteObject>)this);
             }
         }
 
