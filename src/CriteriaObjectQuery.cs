@@ -20,7 +20,7 @@ public sealed class CriteriaObjectQuery<RepositoryType> :
     /// <summary>
     /// Builds the criteria against the given unit of work so it can depend on that session.
     /// </summary>
-    public IEnumerable<RepositoryType> LoadObjects(UnitOfWork unitOfWork, XPClassInfo classInfo)
+    public IEnumerable<RepositoryType> GetList(UnitOfWork unitOfWork, XPClassInfo classInfo)
     {
         var criteria = constructCriteria(unitOfWork);
 

@@ -22,7 +22,7 @@ public sealed class CurrentUserIdFunction : ICustomFunctionOperatorFormattable, 
 	/// </summary>
 	public object Evaluate(params object[] operands) => GetUser().Oid;
 
-	public string Name => "userObject";
+	public string Name => "CurrentUserObjectId";
 
 	public Type ResultType(params Type[] operands) => typeof(long);
 

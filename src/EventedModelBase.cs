@@ -12,7 +12,7 @@ public abstract class EventedModelBase<T0, T1> : IObjectCollection<T0, T1>, IMod
     private event EventHandler<ValueEventArgs<T1>> itemChanged;
     public abstract void RefreshItems();
     public abstract T1 SelectedItem();
-    public abstract IUnitOfWorkProvider UnitOfWorkProvider();
+    public abstract IUnitOfWorkProvider GetUnitOfWorkProvider();
     public abstract ReadOnlyCollection<T0> GetChildren();
     public void AddItemAddedHandler(EventHandler<ValueEventArgs<T1>> handler) {
         itemAdded += handler;

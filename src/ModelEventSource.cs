@@ -5,7 +5,7 @@ public abstract class ModelEventSource<T0> : IModelObjectSource<T0>, IObjectEven
     public abstract void RefreshItems();
 
     [System.Runtime.CompilerServices.SpecialName]
-    public abstract IUnitOfWorkProvider UnitOfWorkProvider();
+    public abstract IUnitOfWorkProvider GetUnitOfWorkProvider();
 
     [System.Runtime.CompilerServices.SpecialName]
     public abstract T0 SelectedItem();

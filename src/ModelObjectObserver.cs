@@ -54,12 +54,12 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
         AttachEventHandlerOnPropertyChangedEvent();
         // Session listeners are registered against the session current at construction; a later
         // session from the provider is not subscribed.
-        TypedWeakEventManager<SessionDeletionMonitor, Session>.RegisterListener(UnitOfWorkProvider.GetSession(), _savingEventHandler);
-        TypedWeakEventManager<SessionSaveHook, Session>.RegisterListener(UnitOfWorkProvider.GetSession(), _savedEventHandler);
+        TypedWeakEventManager<SessionDeletionMonitor, Session>.RegisterListener(GetUnitOfWorkProvider().GetUnitOfWork(), _savingEventHandler);
+        TypedWeakEventManager<SessionSaveHook, Session>.RegisterListener(GetUnitOfWorkProvider().GetUnitOfWork(), _savedEventHandler);
         // Detach and attach requests only toggle the PropertyChanged subscription, so session
         // events keep arriving while detached.
-        TypedWeakEventManager<EventSubscriber, IUnitOfWorkProvider>.RegisterListener(UnitOfWorkProvider, _detachRequestedEventHandler);
-        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(UnitOfWorkProvider, _attachRequestedEventHandler);
+        TypedWeakEventManager<EventSubscriber, IUnitOfWorkProvider>.RegisterListener(GetUnitOfWorkProvider(), _detachRequestedEventHandler);
+        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(GetUnitOfWorkProvider(), _attachRequestedEventHandler);
     }
 
     private void AttachEventHandlerOnPropertyChangedEvent() {
@@ -91,11 +91,11 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
         _modelObject.DeleteFromSession();
     }
 
-    public override T SelectedItem {
-        get { return _modelObject; }
+    public override T SelectedItem() {
+        return _modelObject;
     }
 
-    public override IUnitOfWorkProvider UnitOfWorkProvider {
-        get { return _model; }
+    public override IUnitOfWorkProvider GetUnitOfWorkProvider() {
+        return _model;
     }
 }

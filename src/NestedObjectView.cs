@@ -77,7 +77,7 @@ public sealed class NestedObjectView<T_collectionType, T_modelType> : EventedMod
             if(ReferenceEquals(iDatabaseModelObject_ForUpdates, e.Object)) {
                 // A save of an object the session still marks as new is reported as a deletion,
                 // otherwise as an update.
-                if(iDatabase.CurrentSession.IsNewObject(iDatabaseModelObject_ForUpdates)) {
+                if(iDatabase.CurrentUnitOfWork.IsNewObject(iDatabaseModelObject_ForUpdates)) {
                     base.RaiseDeleted(iDatabaseModelObject_ForUpdates);
                 } else {
                     base.RaiseUpdated(iDatabaseModelObject_ForUpdates);
@@ -104,16 +104,16 @@ public sealed class NestedObjectView<T_collectionType, T_modelType> : EventedMod
         NotificationReceiverSet();
 
         TypedWeakEventManager<SessionDeletionMonitor, Session>.RegisterListener(
-            UnitOfWorkProvider.CurrentSession, objectManipulationEventHandler);
+            iDatabase.CurrentUnitOfWork, objectManipulationEventHandler);
 
         TypedWeakEventManager<SessionSaveHook, Session>.RegisterListener(
-            UnitOfWorkProvider.CurrentSession, saveObjectManipulationEventHandler);
+            iDatabase.CurrentUnitOfWork, saveObjectManipulationEventHandler);
 
         TypedWeakEventManager<EventSubscriber, IUnitOfWorkProvider>.RegisterListener(
-            UnitOfWorkProvider, historyEventDisableEventHandler);
+            GetUnitOfWorkProvider(), historyEventDisableEventHandler);
 
         TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(
-            UnitOfWorkProvider, historyEventReEnableEventHandler);
+            GetUnitOfWorkProvider(), historyEventReEnableEventHandler);
     }
 
     private void NotificationReceiverSet() {
@@ -137,23 +137,23 @@ public sealed class NestedObjectView<T_collectionType, T_modelType> : EventedMod
         iDatabaseModelObject_ForUpdates.DeleteFromSession();
     }
 
-    public override T_modelType SelectedItem
+    public override T_modelType SelectedItem()
     {
-        get { return iDatabaseModelObject_ForUpdates; }
+        return iDatabaseModelObject_ForUpdates;
     }
 
-    public override ReadOnlyCollection<T_collectionType> GetChildren
+    public override ReadOnlyCollection<T_collectionType> GetChildren()
     {
-        get { return cachedOtherObjects.Value; }
+        return cachedOtherObjects.Value;
     }
 
-    public override IUnitOfWorkProvider UnitOfWorkProvider
+    public override IUnitOfWorkProvider GetUnitOfWorkProvider()
     {
-        get { return iDatabase; }
+        return iDatabase;
     }
 
-    public INestedSession GetModel
+    public INestedSession GetModel()
     {
-        get { return iDatabase; }
+        return iDatabase;
     }
 }

@@ -199,7 +199,7 @@ public sealed class UnitOfWorkList<T> : IDisposable
 
     private void LoadQueriedObjects()
     {
-        IEnumerable<T> queried = GetDataSource().GetObjects(_unitOfWork, _classInfo);
+        IEnumerable<T> queried = GetDataSource().GetList(_unitOfWork, _classInfo);
         ReplaceQueriedObjects(queried);
     }
 

@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 
 namespace PortfolioManager.DatabaseModel
 {

@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 
 namespace PortfolioManager.DatabaseModel
 {

@@ -7,7 +7,7 @@ namespace PortfolioManager.DatabaseModel
     /// <summary>
     /// Ticker for a currency pair; it adds base and term currencies to the common ticker data.
     /// </summary>
-    public class CurrencyPairTickerObject : TickerBaseObject, IEditableCurrencyPairInfo, ITickerInfoData, IReadOnlyTickerInfoData, ICurrencyPairInfo
+    public class CurrencyPairTickerObject : TickerBaseObject, IEditableCurrencyPairInfo, IDescribedRecord, IDescribedTicker, ICurrencyPairInfo
     {
         private ModelKey<CurrencyPairTickerObject> typeSafeCurrencyPairTickerObjectID;
 
@@ -80,7 +80,7 @@ namespace PortfolioManager.DatabaseModel
         /// </summary>
         public override CurrencyObject CurrencyObject => TermCurrencyObject;
 
-        public override void Update(IReadOnlyTickerInfoData readOnlyTickerInfoData)
+        public override void Update(IDescribedTicker readOnlyTickerInfoData)
         {
             // The cast throws InvalidCastException if the data passed in does not also implement
             // ICurrencyPairInfo.
@@ -96,7 +96,7 @@ namespace PortfolioManager.DatabaseModel
         /// A copy of the pair data, not this persistent object, is returned, so edits to it do not
         /// touch the stored ticker until Update is called.
         /// </summary>
-        public override ITickerInfoData CreateTickerInfoDataCopy()
+        public override IDescribedRecord CreateTickerInfoDataCopy()
         {
             return CreateCurrencyPairInfoDataCopy();
         }

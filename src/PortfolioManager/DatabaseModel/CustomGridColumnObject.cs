@@ -8,7 +8,7 @@ namespace PortfolioManager.DatabaseModel
     /// <summary>
     /// Contains user-generated grid columns which can be added to a user grid
     /// </summary>
-    public class CustomGridColumnObject : ModelObjectBase, ITradeExpenseFormula
+    public class CustomGridColumnObject : ModelObjectBase, IOrderable
     {
         ModelKey<CustomGridColumnObject> typeSafeId;
         [NonPersistent]

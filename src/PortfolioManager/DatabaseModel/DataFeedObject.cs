@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using System;
-using PortfolioManager.DatabaseModel.Communication;
 using DevExpress.Data.Filtering;
 
 namespace PortfolioManager.DatabaseModel

@@ -1,8 +1,4 @@
 using DevExpress.Xpo;
-using PortfolioManager.DatabaseModel.AssetManagement;
-using PortfolioManager.DatabaseModel.Logic;
-using PortfolioManager.DatabaseModel.PortfolioManagement;
-using PortfolioManager.DatabaseModel.Trading;
 using AutoMapper;
 
 namespace PortfolioManager.DatabaseModel
@@ -11,7 +7,7 @@ namespace PortfolioManager.DatabaseModel
     /// Futures ticker that carries tick size and tick value and may be quoted in a currency other
     /// than its market's.
     /// </summary>
-    public class FuturesTickerObject : TickerBaseObject, ITickSizeInfo, ITickerInfoData, IReadOnlyTickerInfoData, IFuturesInfo
+    public class FuturesTickerObject : TickerBaseObject, ITickSizeInfo, IDescribedRecord, IDescribedTicker, IFuturesInfo
     {
         private ModelKey<FuturesTickerObject> _typeSafeFuturesTickerObjectID;
         private bool isCurrencyDifferent;
@@ -91,7 +87,7 @@ namespace PortfolioManager.DatabaseModel
             set { base.SetPropertyValue("TickSize", ref this.tickSize, value); }
         }
 
-        public override ITickerInfoData CreateTickerInfoDataCopy()
+        public override IDescribedRecord CreateTickerInfoDataCopy()
         {
             return this.CreateFuturesInfoDataCopy();
         }
@@ -107,7 +103,7 @@ namespace PortfolioManager.DatabaseModel
             return futuresInfoData;
         }
 
-        public override void Update(IReadOnlyTickerInfoData readOnlyTickerInfoData)
+        public override void Update(IDescribedTicker readOnlyTickerInfoData)
         {
             // The cast throws for data that does not implement IFuturesInfo.
             this.Update((IFuturesInfo)readOnlyTickerInfoData);

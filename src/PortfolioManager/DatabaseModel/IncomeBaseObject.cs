@@ -105,7 +105,7 @@ namespace PortfolioManager.DatabaseModel
         private bool _hasIsPendingChanged;
 
         [Indexed]
-        [ValueConverter(typeof(DateTimeValueConverter))]
+        [ValueConverter(typeof(DateTimeStorageConverter))]
         public DateTime ExIncomeDate
         {
             get => _exIncomeDate;
@@ -114,7 +114,7 @@ namespace PortfolioManager.DatabaseModel
         private DateTime _exIncomeDate;
 
         [Indexed]
-        [ValueConverter(typeof(DateTimeValueConverter))]
+        [ValueConverter(typeof(DateTimeStorageConverter))]
         public DateTime IncomePaymentDate
         {
             get => _incomePaymentDate;

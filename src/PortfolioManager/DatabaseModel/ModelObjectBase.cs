@@ -9,7 +9,6 @@ using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using JetBrains.Annotations;
-using PortfolioManager.Model.DatabaseLayer.Objects;
 using PortfolioManager.Util.PropertyChangedLinker;
 
 namespace PortfolioManager.DatabaseModel
@@ -25,6 +24,13 @@ namespace PortfolioManager.DatabaseModel
     {
         public class FieldsClass : PersistentBase.FieldsClass
         {
+            public FieldsClass()
+            {
+            }
+
+            public FieldsClass(string propertyName) : base(propertyName)
+            {
+            }
 
             /// <summary>
             /// Lets criteria refer to these members by name, with a nested prefix when reached

@@ -8,7 +8,7 @@ namespace PortfolioManager.DatabaseModel
     /// A named output field of a formula, owning the values saved for it; it can belong to a
     /// formula, an instrument formula, or both.
     /// </summary>
-    public class OutputFieldFormulaObject : ModelObjectBase, ITradeExpenseFormula
+    public class OutputFieldFormulaObject : ModelObjectBase, IOrderable
     {
         public override void AfterConstruction()
         {

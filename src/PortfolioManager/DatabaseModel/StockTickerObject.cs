@@ -15,7 +15,7 @@ namespace PortfolioManager.DatabaseModel
     /// Stock ticker with dividend dates and rate, whose currency comes from its market unless a
     /// differing currency is chosen.
     /// </summary>
-    public class StockTickerObject : TickerBaseObject, IDividendTrade, ITickerInfoData, IReadOnlyTickerInfoData, IDividendStockInfo
+    public class StockTickerObject : TickerBaseObject, IDividendTrade, IDescribedRecord, IDescribedTicker, IDividendStockInfo
     {
         public override void AfterConstruction()
         {
@@ -135,7 +135,7 @@ namespace PortfolioManager.DatabaseModel
         /// Returns the dividend copy so that callers of the base method get the stock-specific
         /// fields as well.
         /// </summary>
-        public override ITickerInfoData CreateTickerInfoDataCopy ()
+        public override IDescribedRecord CreateTickerInfoDataCopy ()
         {
  	        return CreateStockInfoDataCopy();
         }
@@ -149,7 +149,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
 
-        public override void Update (IReadOnlyTickerInfoData readOnlyTickerInfoData)
+        public override void Update (IDescribedTicker readOnlyTickerInfoData)
         {
             // The cast throws InvalidCastException when the argument is not an IDividendStockInfo.
             Update((IDividendStockInfo)readOnlyTickerInfoData);

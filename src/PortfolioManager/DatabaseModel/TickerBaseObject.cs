@@ -12,7 +12,7 @@ namespace PortfolioManager.DatabaseModel
     /// Symbol property itself.
     /// </summary>
     [Indices("Symbol")]
-    public abstract class TickerBaseObject : ModelObjectBase, ITickerInfoData, IReadOnlyTickerInfoData
+    public abstract class TickerBaseObject : ModelObjectBase, IDescribedRecord, IDescribedTicker
     {
         private ModelKey<TickerBaseObject> typeSafeID;
         private bool isSelected;
@@ -116,7 +116,7 @@ namespace PortfolioManager.DatabaseModel
         /// _BIN_AI value will get added to the collation to compare non-unicode text columns
         /// https://firebirdsql.org/file/documentation/release_notes/html/en/2_1/rlsnotes210.html#rnfb210-converters-collations
         /// </summary>
-        [Indexed(nameof(MarketObject), Unique = true), Size(32), ValueConverter(typeof(SymbolValueConverter))]
+        [Indexed(nameof(MarketObject), Unique = true), Size(32), ValueConverter(typeof(UpperCaseStringConverter))]
         public string Symbol
         {
             get { return symbol; }
@@ -158,13 +158,13 @@ namespace PortfolioManager.DatabaseModel
         /// <summary>
         /// Create a new copy of the ticker info data of this TickerBaseObject.
         /// </summary>
-        public abstract ITickerInfoData CreateTickerInfoDataCopy();
+        public abstract IDescribedRecord CreateTickerInfoDataCopy();
 
         /// <summary>
-        /// Update the data in this object to what is found in an IReadOnlyTickerInfoData.
+        /// Update the data in this object to what is found in an IDescribedTicker.
         /// </summary>
         /// <param name="readOnlyTickerInfoData">The ticker info data to copy the values from</param>
-        public abstract void Update(IReadOnlyTickerInfoData readOnlyTickerInfoData);
+        public abstract void Update(IDescribedTicker readOnlyTickerInfoData);
         #endregion
 
         public static FieldsClass Fields => fields;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace PortfolioManager.DatabaseModel
 {
-    public class TradeExpenseFormulaObject : ModelObjectBase, ITradeExpenseFormula
+    public class TradeExpenseFormulaObject : ModelObjectBase, IOrderable
     {
         private ModelKey<TradeExpenseFormulaObject> typeSafeID;
         private BrokerageFormulaObject brokerageFormulaObject;

@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class TradeGroupToOpenTradeLinkObject : ModelObjectManyToManyLinkBase
     {
+        public TradeGroupToOpenTradeLinkObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private TradeGroupObject m_TradeGroupObject;
         private OpenTradeBaseObject m_OpenTradeBaseObject;
 

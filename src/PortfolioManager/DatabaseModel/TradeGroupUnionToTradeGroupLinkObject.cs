@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class TradeGroupUnionToTradeGroupLinkObject : ModelObjectManyToManyLinkBase
     {
+        public TradeGroupUnionToTradeGroupLinkObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private TradeGroupUnionObject m_TradeGroupUnionObject;
         private TradeGroupObject m_TradeGroupObject;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.ComponentModel.DataAnnotations;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel.Formula;
 

@@ -5,7 +5,7 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// <summary>
     /// The include object.
     /// </summary>
-    public class IncludeObject : ModelObjectBase, ITradeExpenseFormula
+    public class IncludeObject : ModelObjectBase, IOrderable
     {
         /// <summary>
         /// Created on first read of TypeSafeIncludeObjectID and kept for this instance.

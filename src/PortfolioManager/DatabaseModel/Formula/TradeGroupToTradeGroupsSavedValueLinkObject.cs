@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupToTradeGroupsSavedValueLinkObject : ModelObjectManyToManyLinkBase
     {
+        public TradeGroupToTradeGroupsSavedValueLinkObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();

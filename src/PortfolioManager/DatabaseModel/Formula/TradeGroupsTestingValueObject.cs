@@ -1,7 +1,4 @@
 using DevExpress.Xpo;
-using PortfolioManager.DatabaseModel.Import;
-using PortfolioManager.DatabaseModel.Logic;
-using PortfolioManager.DatabaseModel.PortfolioManagement;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,7 +1,5 @@
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel.Formula;
-using PortfolioManager.DatabaseModel.Import;
-using PortfolioManager.DatabaseModel.Logic;
 
 namespace PortfolioManager.DatabaseModel.Formula
 {
