@@ -63,7 +63,7 @@ public sealed partial class AlertSource : DataSourceBase
         GetContext2().GetChildCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
 
     public IModelCollection<AlertObject, AlertObject> SelectAlerts(AlertObject alertObject) =>
-        GetContext2().GetModelCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
+        GetContext2().GetNestedCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
 
     public static ChangeLogWriter<AlertObject> CreateAlertRequest(UserObject user, IObjectEvents<AlertObject> events) =>
         new ChangeLogWriter<AlertObject>(user, false, StringResolver.GetString(-997518659), events);

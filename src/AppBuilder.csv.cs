@@ -47,7 +47,7 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
     }
 
     public IModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindPreviousOutputField(OutputFieldFormulaObject item) {
-        return GetContext2().GetModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
+        return GetContext2().GetNestedCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
     }
 
     public IObjectCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindNextOutputField(OutputFieldFormulaObject item) {

@@ -241,7 +241,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
     public IModelCollection<CloseTradeBaseObject, T> CreateTypedCloseTradeSet<T>(T testCloseTrade)
         where T : CloseTradeBaseObject
     {
-        return GetContext2().GetModelCollection<CloseTradeBaseObject, T>(GetCloseTrades(), testCloseTrade);
+        return GetContext2().GetNestedCollection<CloseTradeBaseObject, T>(GetCloseTrades(), testCloseTrade);
     }
 
     public override void OnRelevantChange()

@@ -45,7 +45,7 @@ public sealed class CurrencySource : DataSourceBase {
 	}
 
 	public IModelCollection<CurrencyObject, CurrencyObject> GetCurrencyCollection(CurrencyObject currency) {
-		return GetContext2().GetModelCollection<CurrencyObject, CurrencyObject>(GetCurrencyHolder(), currency);
+		return GetContext2().GetNestedCollection<CurrencyObject, CurrencyObject>(GetCurrencyHolder(), currency);
 	}
 
 	public IObjectRepository<CurrencyObject> GetCurrencyHolder() {

@@ -17,7 +17,7 @@ public sealed class CurrencyObjectSerializer : ObjectXmlSerializer
     {
         // Without a supplied object, a new currency object is created in the context's current
         // session and filled by ReadXml.
-        CurrencyObject = new CurrencyObject(context.GetSessionProvider().GetSession());
+        CurrencyObject = new CurrencyObject(context.GetSessionProvider().GetUnitOfWork());
     }
 
     public CurrencyObjectSerializer(LazyDataContext context, CurrencyObject co) : base(context)

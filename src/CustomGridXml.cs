@@ -76,7 +76,7 @@ public sealed class CustomGridXml
             // Each column's formula is imported through the getter and setter, so a column can end
             // up pointing at a different formula object than the one it was read with.
             ImportHelper.ImportFormulas<CustomGridColumnObject>(
-                context.GetSessionProvider().GetSession(), messages,
+                context.GetSessionProvider().GetUnitOfWork(), messages,
                 customGridObject.CustomGridColumnObjects,
                 key => key.FormulaObject,
                 (key, obj) => key.FormulaObject = obj);

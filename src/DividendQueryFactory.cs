@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Validation.Validator.DatabaseModel;
-using PortfolioManager.ViewModel;
 
 public sealed class DividendQueryFactory : IncomeCollectionViewModel<DividendObject, DividendObject> {
     public static ChangeLogWriter<DividendObject> CreateDividendQuery(UserObject user,

@@ -117,8 +117,8 @@ public sealed class FormulaRepository : DataSourceBase
   /// </summary>
   public ICollection GetFormulasByKeys(IEnumerable<int> keys)
   {
-    XPClassInfo classInfo = GetContext2().GetSession().GetClassInfo<FormulaObject>();
-    return GetContext2().GetSession().GetObjectsByKey(classInfo, keys.ToArray(), false);
+    XPClassInfo classInfo = GetContext2().GetUnitOfWork().GetClassInfo<FormulaObject>();
+    return GetContext2().GetUnitOfWork().GetObjectsByKey(classInfo, keys.ToArray(), false);
   }
 
   /// <summary>

@@ -166,7 +166,7 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
 
     public IModelCollection<TIncomeBaseObject, TIncomeBaseObject> CreateIndex(TIncomeBaseObject selectedItem)
     {
-        return GetContext2().GetModelCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
+        return GetContext2().GetNestedCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
     }
 
     public IEnumerable<TIncomeBaseObject> GetFilteredIncomes(bool isFilteredByIsPending, ITimeValidator timeValidator)

@@ -6,8 +6,16 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
     private readonly WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> unitOfWorkChangedHandler;
     private readonly IObjectRepository<T> repository;
 
+    public ModelObjectCollection(INestedSession session, IObjectRepository<T> repository) : base(session) {
+        this.repository = repository;
+        pendingItems = new InstrumentFormulaCollection<T>();
+        unitOfWorkChangedHandler = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnUnitOfWorkChanged);
+        AddItemAddedHandler(OnObjectAdded);
+        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(session, unitOfWorkChangedHandler);
+    }
+
     public INestedSession GetModel() {
-        return (INestedSession)GetSession();
+        return (INestedSession)GetUnitOfWorkProvider();
     }
 
     public IObjectRepository<T> GetItems() {
@@ -26,7 +34,7 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
         using (InstrumentFormulaCollection<T>.HandlerSetEnumerator enumerator = pendingItems.GetHandlerEnumerator()) {
             while (enumerator.MoveNext()) {
                 T item = enumerator.Current;
-                T parent = GetModel().CurrentUnitOfWork().GetParentObject<T>(item);
+                T parent = GetModel().CurrentUnitOfWork.GetParentObject<T>(item);
                 repository.RemoveItem(parent);
             }
         }

@@ -35,7 +35,7 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
 
             // An object still new in the session at this point is reported as inserted; any other
             // saved object is reported as deleted.
-            if(_model.GetSession().IsNewObject(_modelObject)) {
+            if(_model.GetUnitOfWork().IsNewObject(_modelObject)) {
                 RaiseInserted(_modelObject);
                 return;
             }

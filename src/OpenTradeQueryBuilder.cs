@@ -9,7 +9,7 @@ using PortfolioManager.Util;
 public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 {
     private UserObject user;
-    private PropertyChangedLinker.PropertyChangedLinks propertyChangedLinks;
+    private PortfolioManager.Util.PropertyChangedLinker.PropertyChangedLinks propertyChangedLinks;
 
     private DeferredValue<IObjectRepository<OpenTradeBaseObject>> PendingTrades;
     private DeferredValue<UnitOfWorkList<OpenTradeBaseObject>> ShareTrades;

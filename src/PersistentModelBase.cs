@@ -227,6 +227,14 @@ public abstract class PersistentModelBase : IDisposable, IUnitOfWorkProvider
     /// Occurs after the changes are committed.
     /// </summary>
     public event EventHandler<ValueEventArgs<IUnitOfWorkProvider>> AfterChange;
+    public void AddBeforeChange(EventHandler<ValueEventArgs<IUnitOfWorkProvider>> handler) => BeforeChange += handler;
+
+    public void RemoveBeforeChange(EventHandler<ValueEventArgs<IUnitOfWorkProvider>> handler) => BeforeChange -= handler;
+
+    public void AddAfterChange(EventHandler<ValueEventArgs<IUnitOfWorkProvider>> handler) => AfterChange += handler;
+
+    public void RemoveAfterChange(EventHandler<ValueEventArgs<IUnitOfWorkProvider>> handler) => AfterChange -= handler;
+
     /// <summary>
     /// Raises the BeforeChange event.
     /// </summary>

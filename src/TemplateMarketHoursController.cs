@@ -102,7 +102,7 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     {
         // Despite the method name, this only returns a model collection of the template; nothing
         // is deleted here.
-        return this.GetContext2().GetModelCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject>(this.GetTemplates(), marketTradingHoursTemplateObject);
+        return this.GetContext2().GetNestedCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject>(this.GetTemplates(), marketTradingHoursTemplateObject);
     }
 
     /// <summary>

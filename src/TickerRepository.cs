@@ -206,7 +206,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <returns>The ticker collection.</returns>
     public IModelCollection<TickerBaseObject, T> QueryTickerSet<T>(T ticker) where T : TickerBaseObject
     {
-        return this.GetContext2().GetModelCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
+        return this.GetContext2().GetNestedCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
     }
 
     /// <summary>Creates the change log writer for tickers.</summary>

@@ -51,7 +51,7 @@ public sealed partial class TradeExpenseCollection : DataSourceBase
 
 	public IModelCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> CreateFilteredView(TradeExpenseFormulaObject item)
 	{
-		return GetContext2().GetModelCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject>(GetExpenses(), item);
+		return GetContext2().GetNestedCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject>(GetExpenses(), item);
 	}
 
 	public IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> CreateSortedView(TradeExpenseFormulaObject item)

@@ -226,7 +226,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	
 	public IModelCollection<TradeExpenseObject, TradeExpenseObject> CreateExpenseView(TradeExpenseObject tradeExpenseObject)
 	{
-		return GetContext2().GetModelCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
+		return GetContext2().GetNestedCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
 	}
 	
 	public IObjectCollection<TradeExpenseObject, TradeExpenseObject> CreateExpenseProjection(TradeExpenseObject tradeExpenseObject)

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
 {
     public class AccountObject : ModelObjectSelfValidate
     {
+        public AccountObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         [NonPersistent]
         public ModelKey<AccountObject> TypeSafeAccountObjectID
         {

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
 {
     public class AccountTransactionObject : ModelObjectBase
     {
+        public AccountTransactionObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         [NonPersistent]
         public ModelKey<AccountTransactionObject> TypeSafeAccountTransactionObjectID
         {

@@ -10,6 +10,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class AlertObject : ModelObjectBase
     {
+        public AlertObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<AlertObject> _typeSafeAlertObjectId;
         private UserObject _userObject;
         private AlertType _alertType;

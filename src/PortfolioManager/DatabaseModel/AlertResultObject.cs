@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class AlertResultObject : ModelObjectBase
     {
+        public AlertResultObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<AlertResultObject> _typeSafeAlertResultObjectId;
         private bool _markForDeletion;
         private UserObject _userObject;

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class AssignedIncomeQuantityObject : ModelObjectBase
     {
+        public AssignedIncomeQuantityObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<AssignedIncomeQuantityObject> _typeSafeAssignedIncomeQuantityObjectId;
         private OpenTradeBaseObject _openTradeBaseObject;
         private IncomeBaseObject _incomeBaseObject;

@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class BrokerageFormulaObject : ModelObjectBase
     {
+        public BrokerageFormulaObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<BrokerageFormulaObject> _typeSafeBrokerageFormulaObjectId;
         private string _name;
         private string _description;

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class CloseForexTradeObject : CloseMarginTradeBaseObject
     {
+        public CloseForexTradeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CloseForexTradeObject> _typeSafeCloseForexTradeObjectId;
         public override void AfterConstruction()
         {

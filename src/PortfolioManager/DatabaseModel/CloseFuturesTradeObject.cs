@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class CloseFuturesTradeObject : CloseMarginTradeBaseObject
     {
+        public CloseFuturesTradeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CloseFuturesTradeObject> _typeSafeCloseFuturesTradeObjectId;
 
         public override void AfterConstruction()

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
     [NonPersistent]
     public abstract class CloseMarginTradeBaseObject : CloseTradeBaseObject
     {
+        protected CloseMarginTradeBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CloseMarginTradeBaseObject> _typeSafeCloseMarginTradeBaseObjectId;
        
         public override void AfterConstruction()

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class CloseShareMarginTradeObject : CloseMarginTradeBaseObject
     {
+        public CloseShareMarginTradeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CloseShareMarginTradeObject> _typeSafeCloseShareMarginTradeObjectId;
         public override void AfterConstruction()
         {

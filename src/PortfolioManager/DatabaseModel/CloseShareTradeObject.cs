@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class CloseShareTradeObject : CloseTradeBaseObject
     {
+        public CloseShareTradeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CloseShareTradeObject> _typeSafeCloseShareTradeObjectId;
         public override void AfterConstruction()
         {

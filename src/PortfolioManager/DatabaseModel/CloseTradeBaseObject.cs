@@ -13,6 +13,10 @@ namespace PortfolioManager.DatabaseModel {
     /// subclasses supply InstrumentType, which is never stored.
     /// </summary>
     public abstract class CloseTradeBaseObject : ModelObjectBase, ITradeObject, System.ComponentModel.INotifyPropertyChanged {
+        protected CloseTradeBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         
         private ModelKey<CloseTradeBaseObject> typeSafeId;
         
@@ -228,6 +232,14 @@ namespace PortfolioManager.DatabaseModel {
         /// where such a member exists.
         /// </summary>
         public sealed class FieldsClass : ModelObjectBase.FieldsClass {
+            public FieldsClass()
+            {
+            }
+
+            public FieldsClass(string propertyName) : base(propertyName)
+            {
+            }
+
             
             public ModelObjectBase.FieldsClass UserObject {
                 get {

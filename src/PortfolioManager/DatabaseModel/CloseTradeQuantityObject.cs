@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel {
     /// position this close consumes. A close spread across several opens has one row per open.
     /// </summary>
     public class CloseTradeQuantityObject : ModelObjectBase {
+        public CloseTradeQuantityObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         
         private ModelKey<CloseTradeQuantityObject> typeSafeId;
         

@@ -12,6 +12,10 @@ namespace PortfolioManager.DatabaseModel {
     /// here decides which one takes precedence.
     /// </summary>
     public class CurrencyConversionMapObject : ModelObjectBase {
+        public CurrencyConversionMapObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         
         private ModelKey<CurrencyConversionMapObject> typeSafeId;
         

@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CurrencyConversionRateObject : ModelObjectBase, ICurrencyRateBinding
     {
+        public CurrencyConversionRateObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CurrencyConversionRateObject> typeSafeCurrencyConversionRateObjectID;
 
         /// <summary>

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CurrencyObject : ModelObjectBase
     {
+        public CurrencyObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CurrencyObject> typeSafeCurrencyObjectID;
 
         /// <summary>

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CurrencyPairTickerObject : TickerBaseObject, IEditableCurrencyPairInfo, IDescribedRecord, IDescribedTicker, ICurrencyPairInfo
     {
+        public CurrencyPairTickerObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CurrencyPairTickerObject> typeSafeCurrencyPairTickerObjectID;
 
         public override void AfterConstruction()

@@ -10,6 +10,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CustomGridColumnObject : ModelObjectBase, IOrderable
     {
+        public CustomGridColumnObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         ModelKey<CustomGridColumnObject> typeSafeId;
         [NonPersistent]
         public ModelKey<CustomGridColumnObject> TypeSafeCustomGridColumnObjectID

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CustomGridObject : ModelObjectBase
     {
+        public CustomGridObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         ModelKey<CustomGridObject> typeSafeId;
         [NonPersistent]
         public ModelKey<CustomGridObject> TypeSafeCustomGridObjectID

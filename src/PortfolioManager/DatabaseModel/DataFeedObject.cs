@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class DataFeedObject : ModelObjectBase
     {
+        public DataFeedObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         ModelKey<DataFeedObject> typeSafeId;
         [NonPersistent]
         public ModelKey<DataFeedObject> TypeSafeDataFeedObjectID

@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel
 {
     public class DividendObject : IncomeBaseObject
     {
+        public DividendObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<DividendObject> typeSafeDividendObjectId;
         private decimal companyTaxPercentRate;
         private decimal percentFranked;

@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel
     [Persistent("lI1LGhFIBVBbah")]
     public class EvaluationDataObject : LightModelObjectBase 
     {
+        public EvaluationDataObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private string evaluationId;
         private byte[] data;
 

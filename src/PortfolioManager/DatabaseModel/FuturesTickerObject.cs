@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class FuturesTickerObject : TickerBaseObject, ITickSizeInfo, IDescribedRecord, IDescribedTicker, IFuturesInfo
     {
+        public FuturesTickerObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<FuturesTickerObject> _typeSafeFuturesTickerObjectID;
         private bool isCurrencyDifferent;
         private CurrencyObject theDifferentCurrencyObject;

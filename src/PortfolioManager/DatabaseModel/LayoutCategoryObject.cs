@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel
 	/// deleting the category deletes them too.
 	/// </summary>
 	public class LayoutCategoryObject  : ModelObjectBase  {
+	    public LayoutCategoryObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		
 		private ModelKey<LayoutCategoryObject> typeSafeLayoutCategoryObjectId;
 		

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
 	/// A saved screen layout that belongs to one category.
 	/// </summary>
 	public class LayoutObject  : ModelObjectBase  {
+	    public LayoutObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		
 		private ModelKey<LayoutObject> typeSafeLayoutObjectId;
 		

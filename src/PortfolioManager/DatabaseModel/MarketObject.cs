@@ -14,6 +14,10 @@ namespace PortfolioManager.DatabaseModel
 	/// deleting a market deletes the aggregated children.
 	/// </summary>
 	public class MarketObject : ModelObjectBase {
+	    public MarketObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 
 		private ModelKey<MarketObject> typeSafeMarketObjectId;
 		

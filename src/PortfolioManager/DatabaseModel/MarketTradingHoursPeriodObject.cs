@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class MarketTradingHoursPeriodObject : ModelObjectBase
     {
+        public MarketTradingHoursPeriodObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<MarketTradingHoursPeriodObject> _typeSafeMarketTradingHoursPeriodObjectID;
 
         public override void AfterConstruction()

@@ -10,6 +10,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class MarketTradingHoursTemplateObject : ModelObjectBase
     {
+        public MarketTradingHoursTemplateObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<MarketTradingHoursTemplateObject> _typeSafeMarketTradingHoursTemplateObjectID;
 
         public override void AfterConstruction() {

@@ -135,7 +135,7 @@ namespace PortfolioManager.DatabaseModel
         public object Evaluate(CriteriaOperator expression)
         {
             var evaluatorcontext = ClassInfo.GetEvaluatorContextDescriptor();
-            return new ExpressionEvaluator(evaluatorcontext, expression, Session.CaseSensitive, Session.Dictionary.CustomFunctionOperators).Evaluate(this);
+            return new DevExpress.Data.Filtering.Helpers.ExpressionEvaluator(evaluatorcontext, expression, Session.CaseSensitive, Session.Dictionary.CustomFunctionOperators).Evaluate(this);
         }
 
         /// <summary>

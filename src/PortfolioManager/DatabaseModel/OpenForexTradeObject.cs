@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel {
 	/// An open forex trade.
 	/// </summary>
 	public sealed class OpenForexTradeObject : OpenMarginTradeBaseObject {
+	    public OpenForexTradeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<OpenForexTradeObject> database_typeSafeOpenForexTradeObjectID;
 		private decimal lotSize;
 

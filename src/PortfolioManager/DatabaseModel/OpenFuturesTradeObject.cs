@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel {
 	/// An open futures trade.
 	/// </summary>
 	public sealed class OpenFuturesTradeObject : OpenMarginTradeBaseObject {
+	    public OpenFuturesTradeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<OpenFuturesTradeObject> database_typeSafeOpenFuturesTradeObjectID;
 		private decimal tickValue;
 		private decimal tickSize;

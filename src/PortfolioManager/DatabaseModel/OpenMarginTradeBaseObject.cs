@@ -6,6 +6,10 @@ namespace PortfolioManager.DatabaseModel {
 	/// </summary>
 	[NonPersistent]
 	public abstract class OpenMarginTradeBaseObject : OpenTradeBaseObject {
+	    protected OpenMarginTradeBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<OpenMarginTradeBaseObject> database_typeSafeOpenMarginTradeBaseObjectID;
 		private bool isFixedMargin;
 		private decimal leverageOrMarginPerContract;

@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel {
 	/// An open trade for shares with margin.
 	/// </summary>
 	public sealed class OpenShareMarginTradeObject : OpenMarginTradeBaseObject {
+	    public OpenShareMarginTradeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<OpenShareMarginTradeObject> database_typeSafeOpenShareMarginTradeObjectID;
 
 		/// <summary>

@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel {
 	/// An open share trade without margin.
 	/// </summary>
 	public sealed class OpenShareTradeObject : OpenTradeBaseObject {
+	    public OpenShareTradeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<OpenShareTradeObject> database_typeSafeOpenShareTradeObjectID;
 		private IncomeBaseObject incomeBaseObject;
 		private OpenShareTradeTransactionType transactionType;

@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel
 {
     public abstract class OpenTradeBaseObject : ModelObjectBase, ITradeObject
     {
+        protected OpenTradeBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -191,6 +195,14 @@ namespace PortfolioManager.DatabaseModel
         /// </summary>
         public new sealed class FieldsClass : ModelObjectBase.FieldsClass
         {
+            public FieldsClass()
+            {
+            }
+
+            public FieldsClass(string propertyName) : base(propertyName)
+            {
+            }
+
             public OperandProperty PositionType => new OperandProperty(GetNestedName(nameof(PositionType)));
             public ModelObjectBase.FieldsClass UserObject => new ModelObjectBase.FieldsClass(GetNestedName(nameof(UserObject)));
 

@@ -17,6 +17,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class StockTickerObject : TickerBaseObject, IDividendTrade, IDescribedRecord, IDescribedTicker, IDividendStockInfo
     {
+        public StockTickerObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();

@@ -14,6 +14,10 @@ namespace PortfolioManager.DatabaseModel
     [Indices("Symbol")]
     public abstract class TickerBaseObject : ModelObjectBase, IDescribedRecord, IDescribedTicker
     {
+        protected TickerBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<TickerBaseObject> typeSafeID;
         private bool isSelected;
         private bool markedForDeletion;
@@ -174,6 +178,14 @@ namespace PortfolioManager.DatabaseModel
         /// </summary>
         public sealed class FieldsClass : ModelObjectBase.FieldsClass
         {
+            public FieldsClass()
+            {
+            }
+
+            public FieldsClass(string propertyName) : base(propertyName)
+            {
+            }
+
             public OperandProperty MarkedForDeletion => new OperandProperty(GetNestedName(nameof(MarkedForDeletion)));
             public OperandProperty TickerTestingValueObjects => new OperandProperty(GetNestedName(nameof(TickerBaseObject.TickerTestingValueObjects)));
             public OperandProperty TickerSavedValueObjects => new OperandProperty(GetNestedName(nameof(TickerBaseObject.TickerSavedValueObjects)));

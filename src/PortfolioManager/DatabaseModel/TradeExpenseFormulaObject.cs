@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel
 {
     public class TradeExpenseFormulaObject : ModelObjectBase, IOrderable
     {
+        public TradeExpenseFormulaObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<TradeExpenseFormulaObject> typeSafeID;
         private BrokerageFormulaObject brokerageFormulaObject;
         private string name;

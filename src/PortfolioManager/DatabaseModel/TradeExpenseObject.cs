@@ -10,6 +10,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class TradeExpenseObject : ModelObjectBase
     {
+        public TradeExpenseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
 
         public override void AfterConstruction()
         {

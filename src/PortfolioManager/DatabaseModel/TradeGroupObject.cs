@@ -10,6 +10,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class TradeGroupObject : ModelObjectBase
     {
+        public TradeGroupObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<TradeGroupObject> m_TypeSafeTradeGroupObjectID;
 
         private UserObject m_UserObject;

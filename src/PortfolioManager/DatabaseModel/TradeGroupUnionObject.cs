@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class TradeGroupUnionObject : ModelObjectBase
     {
+        public TradeGroupUnionObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<TradeGroupUnionObject> m_TypeSafeTradeGroupUnionObjectID;
 
         private XPCollection<OpenTradeBaseObject> m_OpenTradeBaseObjects;

@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class TrustDistributionObject : IncomeBaseObject
     {
+        public TrustDistributionObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<TrustDistributionObject> _TypeSafeTrustDistributionObjectID;
 
         private decimal fTotalGrossDistribution;

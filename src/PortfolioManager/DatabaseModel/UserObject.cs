@@ -13,6 +13,10 @@ namespace PortfolioManager.DatabaseModel
     //
     public class UserObject : ModelObjectBase
     {
+        public UserObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<UserObject> typeSafeUserObjectId;
         private CurrencyObject currencyObject;
         private MarketObject defaultOrdinaryMarketObject;

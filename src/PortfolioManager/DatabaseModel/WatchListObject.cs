@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel
     //
     public class WatchListObject : ModelObjectBase
     {
+        public WatchListObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<WatchListObject> typeSafeWatchListObjectId;
         private string name;
         private string description;

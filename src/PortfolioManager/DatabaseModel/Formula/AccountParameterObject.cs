@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class AccountParameterObject : ParameterObject
     {
+        public AccountParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<AccountParameterObject> typeSafeAccountParameterObjectId;
 
         #region Private Methods

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class AccountSavedValueObject : SavedValueObject
     {
+        public AccountSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<AccountSavedValueObject> typeSafeAccountSavedValueObjectId;
         private AccountParameterObject accountParameterObject;
         private AccountObject value;

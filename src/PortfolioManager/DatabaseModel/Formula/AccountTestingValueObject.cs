@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class AccountTestingValueObject : TestingValueObject
     {
+        public AccountTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<AccountTestingValueObject> typeSafeAccountTestingValueObjectId;
         private AccountObject value;
 

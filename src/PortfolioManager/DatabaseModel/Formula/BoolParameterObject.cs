@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class BoolParameterObject : ParameterObject
     {
+        public BoolParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<BoolParameterObject> typeSafeBoolParameterObjectId;
         private bool defaultValue;
 

@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class BoolSavedValueObject : SavedValueObject
     {
+        public BoolSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<BoolSavedValueObject> typeSafeBoolSavedValueObjectId;
         private BoolParameterObject boolParameterObject;
         private bool value;

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class BoolTestingValueObject : TestingValueObject
     {
+        public BoolTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<BoolTestingValueObject> typeSafeBoolTestingValueObjectId;
         private bool value;
 

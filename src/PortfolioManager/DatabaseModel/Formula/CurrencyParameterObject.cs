@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class CurrencyParameterObject : ParameterObject
     {
+        public CurrencyParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CurrencyParameterObject> typeSafeCurrencyParameterObjectId;
 
         #region Private Methods

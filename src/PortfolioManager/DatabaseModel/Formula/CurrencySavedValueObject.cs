@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class CurrencySavedValueObject : SavedValueObject
     {
+        public CurrencySavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CurrencySavedValueObject> typeSafeCurrencySavedValueObjectId;
         private CurrencyParameterObject currencyParameterObject;
         private CurrencyObject value;

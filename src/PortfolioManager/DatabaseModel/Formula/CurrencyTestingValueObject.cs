@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class CurrencyTestingValueObject : TestingValueObject, ITestingValueSource
     {
+        public CurrencyTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CurrencyTestingValueObject> typeSafeCurrencyTestingValueObjectId;
         private CurrencyObject value;
 

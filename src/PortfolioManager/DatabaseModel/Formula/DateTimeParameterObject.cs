@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DateTimeParameterObject : ParameterObject
     {
+        public DateTimeParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<DateTimeParameterObject> typeSafeDateTimeParameterObjectId;
         private DateTime defaultValue;
 

@@ -10,6 +10,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DateTimeTestingValueObject : TestingValueObject
     {
+        public DateTimeTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached once built, so every read of the typed id returns the same instance for this
         /// object.

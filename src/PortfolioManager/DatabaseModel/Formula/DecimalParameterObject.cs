@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DecimalParameterObject : ParameterObject
     {
+        public DecimalParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<DecimalParameterObject> id;
         private decimal _DefaultValue;
         private decimal _MaxValue;

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DecimalSavedValueObject : SavedValueObject
     {
+        public DecimalSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<DecimalSavedValueObject> id;
         private DecimalParameterObject _DecimalParameterObject;
         private decimal _Value;

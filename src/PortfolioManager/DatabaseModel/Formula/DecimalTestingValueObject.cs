@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DecimalTestingValueObject : TestingValueObject
     {
+        public DecimalTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached once built, so every read of the typed id returns the same instance for this
         /// object.

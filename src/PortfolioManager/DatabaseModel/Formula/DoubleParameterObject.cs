@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DoubleParameterObject : ParameterObject
     {
+        public DoubleParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<DoubleParameterObject> id;
         private double _DefaultValue;
         private double _MaxValue;

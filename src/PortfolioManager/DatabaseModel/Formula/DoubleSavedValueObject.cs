@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DoubleSavedValueObject : SavedValueObject
     {
+        public DoubleSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<DoubleSavedValueObject> id;
         private DoubleParameterObject _DoubleParameterObject;
         private double _Value;

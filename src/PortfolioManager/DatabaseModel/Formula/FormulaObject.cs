@@ -12,6 +12,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public class FormulaObject : ModelObjectBase
     {
+        public FormulaObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Built lazily on first read of TypeSafeFormulaObjectID and then reused for the life of
         /// this instance.

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public class IncludeObject : ModelObjectBase, IOrderable
     {
+        public IncludeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Created on first read of TypeSafeIncludeObjectID and kept for this instance.
         /// </summary>

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class IntegerParameterObject : ParameterObject
     {
+        public IntegerParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached on first read of TypeSafeIntegerParameterObjectID.
         /// </summary>

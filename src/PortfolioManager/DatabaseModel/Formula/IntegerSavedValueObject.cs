@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class IntegerSavedValueObject : SavedValueObject
     {
+        public IntegerSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached on first read of TypeSafeIntegerSavedValueObjectID.
         /// </summary>

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class IntegerTestingValueObject : TestingValueObject
     {
+        public IntegerTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached on first read of TypeSafeIntegerTestingValueObjectID.
         /// </summary>

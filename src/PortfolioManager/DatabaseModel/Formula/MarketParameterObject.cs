@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class MarketParameterObject : ParameterObject
     {
+        public MarketParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached on first read of TypeSafeMarketParameterObjectID.
         /// </summary>

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class MarketSavedValueObject : SavedValueObject
     {
+        public MarketSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached on first read of TypeSafeMarketSavedValueObjectID.
         /// </summary>

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -10,6 +11,10 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public abstract class ParameterObject : ModelObjectBase, IParameterDefinition
    {
+       protected ParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeParameterObjectID and never reset, so every later read
       /// returns the same wrapper instance.

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -10,6 +11,10 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public abstract class SavedValueObject : ModelObjectBase, ISavedValueSource
    {
+       protected SavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeSavedValueObjectID and kept for the life of the instance.
       /// </summary>

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -7,6 +8,10 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public sealed class StringSavedValueObject : SavedValueObject
    {
+       public StringSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeStringSavedValueObjectID and kept for the life of the
       /// instance.

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -7,6 +8,10 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public sealed class StringTestingValueObject : TestingValueObject
    {
+       public StringTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeStringTestingValueObjectID and kept for the life of the
       /// instance.

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using PortfolioManager.Formula.Parameter;
 using System;
 using System.Collections.Generic;
@@ -11,6 +12,10 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public class TestingDataObject : ModelObjectBase
    {
+       public TestingDataObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeTestingDataObjectID and kept for the life of the instance.
       /// </summary>

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -8,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public abstract class TestingValueObject : ModelObjectBase, ITestingValueSource
    {
+       protected TestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeTestingValueObjectID and kept for the life of the
       /// instance.

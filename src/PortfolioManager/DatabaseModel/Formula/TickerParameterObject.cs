@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using System.Collections.Generic;
 using Xpo = DevExpress.Xpo;
 
@@ -8,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public sealed class TickerParameterObject : ParameterObject
    {
+       public TickerParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeTickerParameterObjectID and kept for the life of the
       /// instance.

@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupsParameterObject : ParameterObject
     {
+        public TradeGroupsParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<TradeGroupsParameterObject> _TypeSafeTradeGroupsParameterObjectID;
 
         [NonPersistent()]

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupsSavedValueObject : SavedValueObject
     {
+        public TradeGroupsSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<TradeGroupsSavedValueObject> _TypeSafeTradeGroupsSavedValueObjectID;
         private TradeGroupsParameterObject _TradeGroupsParameterObject;
 

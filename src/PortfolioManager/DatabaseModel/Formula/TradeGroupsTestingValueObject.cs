@@ -10,6 +10,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupsTestingValueObject : TestingValueObject
     {
+        public TradeGroupsTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<TradeGroupsTestingValueObject> _TypeSafeTradeGroupsTestingValueObjectID;
 
         [NonPersistent()]

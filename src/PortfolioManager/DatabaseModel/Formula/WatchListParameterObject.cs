@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class WatchListParameterObject : ParameterObject
     {
+        public WatchListParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<WatchListParameterObject> _TypeSafeWatchListParameterObjectID;
 
         [NonPersistent()]

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class WatchListSavedValueObject : SavedValueObject
     {
+        public WatchListSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<WatchListSavedValueObject> _TypeSafeWatchListSavedValueObjectID;
         private WatchListParameterObject _WatchListParameterObject;
         private WatchListObject _Value;

@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class WatchListTestingValueObject : TestingValueObject
     {
+        public WatchListTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<WatchListTestingValueObject> _TypeSafeWatchListTestingValueObjectID;
         private WatchListObject _Value;
 

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.ImportTransaction
     /// </summary>
     public class CsvDataColumnObject : ModelObjectBase
     {
+        public CsvDataColumnObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<CsvDataColumnObject> _TypeSafeCsvDataColumnObjectID;
         private CsvDataTemplateObject csvDataTemplateObject;
         private bool useColumnName;

@@ -10,6 +10,10 @@ namespace PortfolioManager.DatabaseModel.ImportTransaction
     /// </summary>
     public class CsvDataTemplateObject : ModelObjectBase
     {
+        public CsvDataTemplateObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();

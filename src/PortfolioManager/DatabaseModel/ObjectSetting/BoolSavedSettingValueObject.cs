@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
     /// </summary>
     public sealed class BoolSavedSettingValueObject : SavedSettingValueBaseObject
     {
+        public BoolSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<BoolSavedSettingValueObject> _typeSafeBoolSavedSettingValueObjectID;
 
         public override void AfterConstruction()

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
     /// </summary>
     public sealed class DateTimeSavedSettingValueObject : SavedSettingValueBaseObject
     {
+        public DateTimeSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<DateTimeSavedSettingValueObject> _typeSafeDateTimeSavedSettingValueObjectID;
 
         public override void AfterConstruction()

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
     /// </summary>
     public sealed class DirectoryPathSavedSettingValueObject : SavedSettingValueBaseObject
     {
+        public DirectoryPathSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<DirectoryPathSavedSettingValueObject> _typeSafeDirectoryPathSavedSettingValueObjectID;
 
         public override void AfterConstruction()

@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type double.
 	/// </summary>
 	public sealed class DoubleSavedSettingValueObject : SavedSettingValueBaseObject {
+	    public DoubleSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<DoubleSavedSettingValueObject> database_typeSafeDoubleSavedSettingValueObjectID;
 		private double value;
 

@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type string.
 	/// </summary>
 	public sealed class EnumSavedSettingValueObject : SavedSettingValueBaseObject {
+	    public EnumSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<EnumSavedSettingValueObject> database_typeSafeEnumSavedSettingValueObjectID;
 		private string value;
 

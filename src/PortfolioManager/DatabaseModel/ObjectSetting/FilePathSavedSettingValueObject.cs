@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type string.
 	/// </summary>
 	public sealed class FilePathSavedSettingValueObject : SavedSettingValueBaseObject {
+	    public FilePathSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<FilePathSavedSettingValueObject> database_typeSafeFilePathSavedSettingValueObjectID;
 		private string value;
 

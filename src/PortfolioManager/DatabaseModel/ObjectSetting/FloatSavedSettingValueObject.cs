@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type float.
 	/// </summary>
 	public sealed class FloatSavedSettingValueObject : SavedSettingValueBaseObject {
+	    public FloatSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<FloatSavedSettingValueObject> database_typeSafeFloatSavedSettingValueObjectID;
 		private float value;
 

@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type int.
 	/// </summary>
 	public sealed class IntegerSavedSettingValueObject : SavedSettingValueBaseObject {
+	    public IntegerSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<IntegerSavedSettingValueObject> database_typeSafeIntegerSavedSettingValueObjectID;
 		private int value;
 

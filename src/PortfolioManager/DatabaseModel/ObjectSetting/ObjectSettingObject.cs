@@ -6,6 +6,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// Setting object for a custom object.
 	/// </summary>
 	public class ObjectSettingObject : ModelObjectBase {
+	    public ObjectSettingObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private string objectID;
 
 		/// <summary>

@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The base class for all saved value base objects.
 	/// </summary>
 	public abstract class SavedSettingValueBaseObject : ModelObjectBase {
+	    protected SavedSettingValueBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<SavedSettingValueBaseObject> database_typeSafeSavedSettingValueBaseObjectID;
 		private ObjectSettingObject objectSetting;
 		private string settingPropertyName;

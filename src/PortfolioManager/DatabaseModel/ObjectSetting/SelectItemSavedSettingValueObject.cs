@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type string.
 	/// </summary>
 	public sealed class SelectItemSavedSettingValueObject : SavedSettingValueBaseObject {
+	    public SelectItemSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<SelectItemSavedSettingValueObject> database_typeSafeSelectItemSavedSettingValueObjectID;
 		private string value;
 

@@ -5,6 +5,10 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting {
 	/// The saved setting object for the value type string.
 	/// </summary>
 	public sealed class StringSavedSettingValueObject : SavedSettingValueBaseObject {
+	    public StringSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		private ModelKey<StringSavedSettingValueObject> database_typeSafeStringSavedSettingValueObjectID;
 		private string value;
 

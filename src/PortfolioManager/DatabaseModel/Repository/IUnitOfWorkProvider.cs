@@ -33,7 +33,11 @@ public interface IUnitOfWorkProvider
 
     IModelObjectSource<T> GetValueCollection<T>(T obj) where T : ModelObjectBase;
 
-    event EventHandler<ValueEventArgs<IUnitOfWorkProvider>> BeforeChange;
+    void AddBeforeChange(EventHandler<ValueEventArgs<IUnitOfWorkProvider>> handler);
 
-    event EventHandler<ValueEventArgs<IUnitOfWorkProvider>> AfterChange;
+    void RemoveBeforeChange(EventHandler<ValueEventArgs<IUnitOfWorkProvider>> handler);
+
+    void AddAfterChange(EventHandler<ValueEventArgs<IUnitOfWorkProvider>> handler);
+
+    void RemoveAfterChange(EventHandler<ValueEventArgs<IUnitOfWorkProvider>> handler);
 }

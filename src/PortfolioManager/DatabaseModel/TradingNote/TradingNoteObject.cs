@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.TradingNote
     /// </summary>
     public class TradingNoteObject : ModelObjectBase
     {
+        public TradingNoteObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         private ModelKey<TradingNoteObject> _TypeSafeTradingNoteObjectID;
 
         private UserObject fUserObject;
