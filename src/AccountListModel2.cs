@@ -19,7 +19,7 @@ public sealed class AccountListModel2 : DataSourceBase
     accounts = CreateAccountRepository(provider, user);
     activeAccounts = CreateActiveView(accounts);
     inactiveAccounts = CreateInactiveView(accounts);
-    RegisterWeakListener(ChangeTopic.ReloadAccounts);
+    RegisterWeakListener(ReloadRequestType.ReloadAccounts);
   }
   [NotNull]
   DeferredValue<IObjectRepository<AccountObject>> CreateAccountRepository([NotNull] IUnitOfWorkProvider provider, [NotNull] UserObject user)
@@ -44,7 +44,7 @@ public sealed class AccountListModel2 : DataSourceBase
           user.Oid));
         repository.AddMapping(typeof(AccountObject), factory);
         // A ReloadAccounts change refreshes the repository once it exists.
-        BindRefresh(repository, ChangeTopic.ReloadAccounts);
+        BindRefresh(repository, ReloadRequestType.ReloadAccounts);
         return repository;
       }
     );
@@ -100,7 +100,7 @@ public sealed class AccountListModel2 : DataSourceBase
   [NotNull]
   public IModelCollection<AccountObject, AccountObject> ResolveAccountPair(AccountObject account)
   {
-    return GetContext2().GetLinkedCollection<AccountObject, AccountObject>(GetAllAccounts(),
+    return GetContext2().GetNestedCollection<AccountObject, AccountObject>(GetAllAccounts(),
       account);
   }
   [NotNull]

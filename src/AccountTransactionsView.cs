@@ -18,7 +18,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 		// The repository is deferred, so no query runs until GetTransactions is first called.
 		this.accountTransactionObjectsLazy = _Create(unitOfWorkProvider, this.accountObject);
 
-		RegisterWeakListener(ReloadTrigger.ReloadAccountTransactions);
+		RegisterWeakListener(ReloadRequestType.ReloadAccountTransactions);
 	}
 
 	private static ModelObjectFactory<AccountTransactionObject> _CreateFactory(AccountObject accountObjectArgument)
@@ -53,7 +53,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 			value.AddItemRemovedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
 			value.AddItemChangedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
 
-			BindRefresh<AccountTransactionObject>(value, new ReloadTrigger[] { ReloadTrigger.ReloadAccountTransactions });
+			BindRefresh<AccountTransactionObject>(value, new ReloadRequestType[] { ReloadRequestType.ReloadAccountTransactions });
 
 			return value;
 		};
@@ -79,7 +79,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	}
 	public IModelCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionView(AccountTransactionObject fromObject)
 	{
-		return GetContext2().GetCollectionView<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
+		return GetContext2().GetNestedCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
 	}
 	public IObjectCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionReader(AccountTransactionObject fromObject)
 	{

@@ -16,7 +16,7 @@ public sealed partial class AlertResultsModel : DataSourceBase
         _lazyAlertResults = CreateLazyAlertResult(unitOfWorkProvider, user);
 
         // The model listens for the same reload event that the loaded repository binds to.
-        RegisterWeakListener(Views.Repository_EventsMethods.ReloadAlertResults);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadAlertResults);
     }
 
     static ModelObjectFactory<AlertResultObject> CreatePersistentUserAlert(UserObject user) => 
@@ -81,7 +81,7 @@ public sealed partial class AlertResultsModel : DataSourceBase
             // passed in.
             alertResults.AddMapping(typeof(AlertResultObject), CreatePersistentUserAlert(user));
             // Binding here ties refresh to the first load, so it happens once per model.
-            owner.BindRefresh<AlertResultObject>(alertResults, new[] { Views.Repository_EventsMethods.ReloadAlertResults });
+            owner.BindRefresh<AlertResultObject>(alertResults, new[] { Views.ReloadRequestType.ReloadAlertResults });
             return alertResults;
         }
     }

@@ -20,7 +20,7 @@ public sealed partial class AlertSource : DataSourceBase
         // repository is built in the constructor and the active view filters that already-built
         // collection.
         _activeAlertObjectsRepository = CreateActiveAlertRepository(GetAlertCollection());
-        RegisterWeakListener(Views.ChangeKind.ReloadAlerts);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadAlerts);
     }
 
     /// <summary>
@@ -38,7 +38,7 @@ public sealed partial class AlertSource : DataSourceBase
                 alertObjectsRepository.AddMapping(typeof(AlertObject), CreateXpcAlertObjectRepository(user));
                 // After a ReloadAlerts change the repository refreshes itself, on top of the weak
                 // listener registered in the constructor.
-                BindRefresh<AlertObject>(alertObjectsRepository, new[] { Views.ChangeKind.ReloadAlerts });
+                BindRefresh<AlertObject>(alertObjectsRepository, new[] { Views.ReloadRequestType.ReloadAlerts });
                 return alertObjectsRepository;
             });
         return repository;

@@ -17,7 +17,7 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
     {
         // Deferred so that no query runs until GetFormulaList is first called.
         this.lazyAllBrokerageFormulas = this.CreateLazyAllBrokerageFormulas(provider);
-        this.RegisterWeakListener(Views.DataChangeKind.ReloadBrokerageFormulas);
+        this.RegisterWeakListener(Views.ReloadRequestType.ReloadBrokerageFormulas);
     }
 
     private static ModelObjectFactory<BrokerageFormulaObject> GetLoaderFunc()
@@ -33,7 +33,7 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
             // New items in this repository are built from the unit of work alone; the loader
             // ignores its arguments.
             collection.AddMapping(typeof(BrokerageFormulaObject), GetLoaderFunc());
-            this.BindRefresh(collection, new[] { Views.DataChangeKind.ReloadBrokerageFormulas });
+            this.BindRefresh(collection, new[] { Views.ReloadRequestType.ReloadBrokerageFormulas });
             return collection;
         });
     }
@@ -55,7 +55,7 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
 
     public IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> ResolveFormulaMapping(BrokerageFormulaObject obj)
     {
-        return this.GetContext2().GetMappedCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
+        return this.GetContext2().GetNestedCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
     }
 
     public static ChangeLogWriter<BrokerageFormulaObject> CreateFormulaSession(UserObject user, IObjectEvents<BrokerageFormulaObject> events)

@@ -36,7 +36,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
         // Reload requests for close trades reach this repository through a weak listener, so the
         // listener does not keep it alive.
-        RegisterWeakListener(RefreshReason.ReloadCloseTrades);
+        RegisterWeakListener(ReloadRequestType.ReloadCloseTrades);
     }
 
     #endregion
@@ -501,7 +501,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
             // The loaded repository is tied to the close trade reload reason, so a reload
             // refreshes it as well.
-            owner.BindRefresh(eCurrentCloseTradeObjects, new[] { RefreshReason.ReloadCloseTrades });
+            owner.BindRefresh(eCurrentCloseTradeObjects, new[] { ReloadRequestType.ReloadCloseTrades });
 
             return eCurrentCloseTradeObjects;
         }

@@ -41,7 +41,7 @@ public sealed partial class CsvDataColumnCollection : DataSourceBase
 
     public IModelHolder<CsvDataColumnObject> GetColumnsView() => GetContext2().GetObjectSet<CsvDataColumnObject>(GetColumns());
 
-    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject newCsvDataColumnObject) => GetContext2().GetReferenceCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), newCsvDataColumnObject);
+    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject newCsvDataColumnObject) => GetContext2().GetNestedCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), newCsvDataColumnObject);
 
     public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnCriteria(CsvDataColumnObject deletedCsvDataColumnObject) => GetContext2().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), deletedCsvDataColumnObject);
 

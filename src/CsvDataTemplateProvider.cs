@@ -19,7 +19,7 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
 
         // Subscribes weakly to the reload event so OnRelevantChange runs without the event source
         // keeping this provider alive.
-        RegisterWeakListener(ViewModelUpdateEvent.ReloadCsvDataTemplates);
+        RegisterWeakListener(ReloadRequestType.ReloadCsvDataTemplates);
     }
 
     private DeferredValue<IObjectRepository<CsvDataTemplateObject>> CreateAllCsvDataTemplatesLookup()
@@ -41,7 +41,7 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
 
             // Binding to ReloadCsvDataTemplates makes the shared repository refresh when templates
             // are reloaded elsewhere.
-            BindRefresh<CsvDataTemplateObject>(repository, new[] { ViewModelUpdateEvent.ReloadCsvDataTemplates });
+            BindRefresh<CsvDataTemplateObject>(repository, new[] { ReloadRequestType.ReloadCsvDataTemplates });
 
             return repository;
         });
@@ -69,7 +69,7 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
 
     public IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> CreateTemplateResolver(CsvDataTemplateObject template)
     {
-        return GetContext2().GetChildModels<CsvDataTemplateObject, CsvDataTemplateObject>(GetTemplates(), template);
+        return GetContext2().GetNestedCollection<CsvDataTemplateObject, CsvDataTemplateObject>(GetTemplates(), template);
     }
 
     public static ChangeLogWriter<CsvDataTemplateObject> CreateTemplateTransaction(UserObject loggedInUser, IObjectEvents<CsvDataTemplateObject> events)

@@ -21,7 +21,7 @@ public sealed class CurrencyConversionMapProvider : DataSourceBase
 			CreateCurrencyConversionMapsLazyAccess(_UnitOfWorkProvider);
 		// Listens for the same reload event the repository is bound to, so OnRelevantChange runs
 		// when conversion maps change.
-		RegisterWeakListener(EventApplicationResource.ReloadCurrencyConversionMaps);
+		RegisterWeakListener(ReloadRequestType.ReloadCurrencyConversionMaps);
 	}
 
 	private DeferredValue<IObjectRepository<CurrencyConversionMapObject>>
@@ -41,7 +41,7 @@ public sealed class CurrencyConversionMapProvider : DataSourceBase
 					  new ModelObjectFactory<CurrencyConversionMapObject>(
 						  (unitOfWork, args) => new CurrencyConversionMapObject(unitOfWork)));
 				  BindRefresh(repository,
-					  new[] { EventApplicationResource.ReloadCurrencyConversionMaps });
+					  new[] { ReloadRequestType.ReloadCurrencyConversionMaps });
 				  return repository;
 			  };
 		DeferredValue<IObjectRepository<CurrencyConversionMapObject>> CurrencyConversionMapsLazyAccess
@@ -71,7 +71,7 @@ public sealed class CurrencyConversionMapProvider : DataSourceBase
 		CurrencyConversionMapObject map)
 	{
 		return GetContext2()
-			.GetChildModelCollection<CurrencyConversionMapObject, CurrencyConversionMapObject>(GetMaps(), map);
+			.GetNestedCollection<CurrencyConversionMapObject, CurrencyConversionMapObject>(GetMaps(), map);
 	}
 
 	public static ChangeLogWriter<CurrencyConversionMapObject> CreateUserMapView(UserObject user,

@@ -9,7 +9,7 @@ public sealed class CurrencySource : DataSourceBase {
 	public CurrencySource(IUnitOfWorkProvider provider, bool autoRefresh)
 		: base(provider, autoRefresh) {
 		this.currencyRepository = CreateCurrencyRepository(provider);
-		RegisterWeakListener(DataFeedViews.EntityUpdateEvents.ReloadCurrencies);
+		RegisterWeakListener(Views.ReloadRequestType.ReloadCurrencies);
 	}
 
 	private DeferredValue<IObjectRepository<CurrencyObject>> CreateCurrencyRepository(IUnitOfWorkProvider provider) {
@@ -20,7 +20,7 @@ public sealed class CurrencySource : DataSourceBase {
 			repository.AddMapping(typeof(CurrencyObject), new ModelObjectFactory<CurrencyObject>((session, args) => new CurrencyObject(session)));
 			repository.AddItemRemovedHandler(new EventHandler<ValueEventArgs<CurrencyObject>>(OnCurrencyChanged));
 			repository.AddItemChangedHandler(new EventHandler<ValueEventArgs<CurrencyObject>>(OnCurrencyChanged));
-			BindRefresh<CurrencyObject>(repository, new[] { DataFeedViews.EntityUpdateEvents.ReloadCurrencies });
+			BindRefresh<CurrencyObject>(repository, new[] { Views.ReloadRequestType.ReloadCurrencies });
 			return repository;
 		});
 		return result;

@@ -47,7 +47,7 @@ public sealed partial class CustomGridColumnsModel : DataSourceBase
 
     public IModelCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject, PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnLookup(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
     {
-        return this.GetContext2().__n5f0d87bdabe30e74a88a5b3e<PortfolioManager.DatabaseModel.CustomGridColumnObject,
+        return this.GetContext2().GetNestedCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject,
             PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
     }
 

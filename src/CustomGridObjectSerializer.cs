@@ -30,7 +30,7 @@ public sealed class CustomGridObjectSerializer : ObjectXmlSerializer
     {
         // A nested session keeps the new grid's changes apart from the parent session until they
         // are committed.
-        _CustomGridObject = new CustomGridObject(dataContext.GetSessionProvider().Nested());
+        _CustomGridObject = new CustomGridObject(dataContext.GetSessionProvider().GetUnitOfWork());
     }
 
 

@@ -31,7 +31,7 @@ public sealed class CustomGridViewController : DataSourceBase
 		_customGridObjects = LazyInitializerCreatedXpCollectionProvider(w);
 
 		// register for global update events
-		RegisterWeakListener(EventTopicNames.ReloadCustomGridViews);
+		RegisterWeakListener(ReloadRequestType.ReloadCustomGridViews);
 	}
 
 	#endregion
@@ -65,7 +65,7 @@ public sealed class CustomGridViewController : DataSourceBase
 				});
 
 				// Reloads the collection whenever ReloadCustomGridViews is raised.
-				BindRefresh<CustomGridObject>(result, new[] { EventTopicNames.ReloadCustomGridViews });
+				BindRefresh<CustomGridObject>(result, new[] { ReloadRequestType.ReloadCustomGridViews });
 
 				return result;
 			});
@@ -88,7 +88,7 @@ public sealed class CustomGridViewController : DataSourceBase
 
 	public IModelCollection<CustomGridObject, CustomGridObject> RelateCustomGridObject(CustomGridObject customGridObject)
 	{
-		return GetContext2().GetRelatedCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
+		return GetContext2().GetNestedCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
 	}
 
 	#endregion

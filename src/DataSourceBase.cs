@@ -8,9 +8,9 @@ public abstract class DataSourceBase : ContextScopeBase
 {
     private readonly IUnitOfWorkProvider unitOfWorkProvider;
     private readonly WeakEventHandler<MessageEventArgs> messageListener;
-    private readonly HashSet<MessageKind> subscribedMessages;
+    private readonly HashSet<ReloadRequestType> subscribedMessages;
     private readonly NestedSessionTracker sessionTracker;
-    private readonly PropertyDependencyTree<MessageKind, string[]> pendingRefreshes;
+    private readonly PropertyDependencyTree<ReloadRequestType, string[]> pendingRefreshes;
     private bool notificationsEnabled;
     private readonly bool subscribeToMessages;
 
@@ -24,7 +24,7 @@ public abstract class DataSourceBase : ContextScopeBase
         logWriter = new FileLabelFormatter();
         unitOfWorkProvider = provider;
         subscribeToMessages = subscribe;
-        subscribedMessages = new HashSet<MessageKind>();
+        subscribedMessages = new HashSet<ReloadRequestType>();
         messageListener = new WeakEventHandler<MessageEventArgs>(OnMessageReceived);
         sessionTracker = new NestedSessionTracker();
         // Flushes queued refreshes whenever a tracked session reports a change. While
@@ -35,7 +35,7 @@ public abstract class DataSourceBase : ContextScopeBase
             if (notificationsEnabled)
                 FlushRefreshes();
         });
-        pendingRefreshes = new PropertyDependencyTree<MessageKind, string[]>();
+        pendingRefreshes = new PropertyDependencyTree<ReloadRequestType, string[]>();
         notificationsEnabled = true;
     }
 
@@ -128,7 +128,7 @@ public abstract class DataSourceBase : ContextScopeBase
         notificationsEnabled = enabled;
     }
 
-    protected void MarkForRefresh(MessageKind message)
+    protected void MarkForRefresh(ReloadRequestType message)
     {
         QueueRefresh(true, new string[0], message);
     }
@@ -137,7 +137,7 @@ public abstract class DataSourceBase : ContextScopeBase
     /// The message is always recorded locally, even when bus subscription is off, so
     /// OnMessageReceived still filters on it.
     /// </summary>
-    protected void RegisterWeakListener(MessageKind message)
+    protected void RegisterWeakListener(ReloadRequestType message)
     {
         if (subscribeToMessages)
             MessageBus.GetInstance().Subscribe(message, GetContext(), messageListener, false);
@@ -154,7 +154,7 @@ public abstract class DataSourceBase : ContextScopeBase
     /// Any add, remove or change queues every listed message with an empty key set, and only the
     /// first queuing per message counts until a flush.
     /// </summary>
-    protected void BindRefresh<T>(IObjectRepository<T> repository, params MessageKind[] messages) where T : ModelObjectBase
+    protected void BindRefresh<T>(IObjectRepository<T> repository, params ReloadRequestType[] messages) where T : ModelObjectBase
     {
         EventHandler<ValueEventArgs<T>> handler = CreateRefreshHandler<T>(messages);
         repository.AddItemAddedHandler(handler);
@@ -168,7 +168,7 @@ public abstract class DataSourceBase : ContextScopeBase
     /// configure edits a fresh rule set. The primary, secondary and tertiary predicates gate add,
     /// remove and change events respectively, and the key selector supplies the keys to publish.
     /// </summary>
-    protected void BindRefresh<T>(IObjectRepository<T> repository, Action<RecordRuleSet<T>> configure, params MessageKind[] messages) where T : ModelObjectBase
+    protected void BindRefresh<T>(IObjectRepository<T> repository, Action<RecordRuleSet<T>> configure, params ReloadRequestType[] messages) where T : ModelObjectBase
     {
         var rules = new RecordRuleSet<T>();
         configure(rules);
@@ -178,7 +178,7 @@ public abstract class DataSourceBase : ContextScopeBase
         sessionTracker.TrackSession(repository.GetUnitOfWorkProvider().GetUnitOfWork());
     }
 
-    private EventHandler<ValueEventArgs<T>> CreateRefreshHandler<T>(bool skipExisting, Func<T, string[]> keySelector, Func<T, bool> filter, params MessageKind[] messages) where T : ModelObjectBase
+    private EventHandler<ValueEventArgs<T>> CreateRefreshHandler<T>(bool skipExisting, Func<T, string[]> keySelector, Func<T, bool> filter, params ReloadRequestType[] messages) where T : ModelObjectBase
     {
         return delegate(object sender, ValueEventArgs<T> e)
         {
@@ -187,7 +187,7 @@ public abstract class DataSourceBase : ContextScopeBase
         };
     }
 
-    private EventHandler<ValueEventArgs<T>> CreateRefreshHandler<T>(params MessageKind[] messages) where T : ModelObjectBase
+    private EventHandler<ValueEventArgs<T>> CreateRefreshHandler<T>(params ReloadRequestType[] messages) where T : ModelObjectBase
     {
         return delegate(object sender, ValueEventArgs<T> e)
         {
@@ -200,9 +200,9 @@ public abstract class DataSourceBase : ContextScopeBase
     /// already pending is left as it is, so repeated changes before a flush collapse into one
     /// refresh for that message.
     /// </summary>
-    private void QueueRefresh(bool skipExisting, string[] keys, params MessageKind[] messages)
+    private void QueueRefresh(bool skipExisting, string[] keys, params ReloadRequestType[] messages)
     {
-        foreach (MessageKind message in messages)
+        foreach (ReloadRequestType message in messages)
             if (!(skipExisting && pendingRefreshes.ContainsKey(message)))
                 pendingRefreshes.Add(message, keys);
     }

@@ -79,7 +79,7 @@ public sealed class FormulaParameterCache : DataSourceBase
     {
         var unitOfWorkProvider = GetContext2();
 
-        return unitOfWorkProvider.PersistUnitOfWorkTransaction(GetParameters(), parameterObject);
+        return unitOfWorkProvider.GetNestedCollection(GetParameters(), parameterObject);
     }
 
     public IObjectCollection<ParameterObject, TParameterObject> GetParameterMapping<TParameterObject>(TParameterObject parameterObject) where TParameterObject : ParameterObject

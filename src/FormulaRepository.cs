@@ -26,7 +26,7 @@ public sealed class FormulaRepository : DataSourceBase
 
     // Listens for the same invalidation event that the cache is bound to, so a reload also reaches
     // OnRelevantChange.
-    RegisterWeakListener(InvalidationEvent.ReloadFormulas);
+    RegisterWeakListener(ReloadRequestType.ReloadFormulas);
   }
 
   private FormulaObject CreateFormula(UnitOfWork unitOfWork, object[] p) {
@@ -44,7 +44,7 @@ public sealed class FormulaRepository : DataSourceBase
                                                                  // unit of work passed in; the extra arguments are
                                                                  // ignored.
                                                                  ret.AddMapping(typeof(FormulaObject), new ModelObjectFactory<FormulaObject>(CreateFormula));
-                                                                 BindRefresh(ret, new[] { InvalidationEvent.ReloadFormulas });
+                                                                 BindRefresh(ret, new[] { ReloadRequestType.ReloadFormulas });
                                                                  return ret;});
   }
 
@@ -81,7 +81,7 @@ public sealed class FormulaRepository : DataSourceBase
   }
 
   public IModelCollection<FormulaObject, FormulaObject> GetFormulaLinkQuery(FormulaObject formulaObject) {
-    return GetContext2().GetChildCollectionQuery<FormulaObject, FormulaObject>(Formulas(), formulaObject);
+    return GetContext2().GetNestedCollection<FormulaObject, FormulaObject>(Formulas(), formulaObject);
   }
 
   public static ChangeLogWriter<FormulaObject> CreateFormulaSet(UserObject currentUserObject, IObjectEvents<FormulaObject> listOfFormulasBeingEdited)

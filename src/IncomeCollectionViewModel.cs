@@ -32,7 +32,7 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
         incomes = CreateIncomes(unitOfWorkProvider, userObject);
         // Both lists are deferred; each builds its own unit of work the first time it is read.
         SetupIncomeLists(unitOfWorkProvider, userObject);
-        RegisterWeakListener(EventArgsConstant.ReloadIncomes);
+        RegisterWeakListener(ReloadRequestType.ReloadIncomes);
     }
 
     private DeferredValue<IObjectRepository<TIncomeBaseObject>> CreateIncomes(
@@ -66,7 +66,7 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
     {
         return new DeferredValue<UnitOfWorkList<TIncomeBaseObject>>(() =>
         {
-            UnitOfWork unitOfWork = unitOfWorkProvider.CreateUnitOfWork();
+            UnitOfWork unitOfWork = unitOfWorkProvider.GetUnitOfWork();
             var incomeList = new UnitOfWorkList<TIncomeBaseObject>(unitOfWork,
                 (UnitOfWork session, XPQuery<TIncomeBaseObject> query) =>
                     QueryIncomes(session, query, userObject, isActive));
@@ -187,7 +187,7 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
 
     private void MarkIncomesForReload()
     {
-        MarkForRefresh(EventArgsConstant.ReloadIncomes);
+        MarkForRefresh(ReloadRequestType.ReloadIncomes);
     }
 
     private static void ApplyIncomeFilters(RecordRuleSet<TIncomeBaseObject> rules)

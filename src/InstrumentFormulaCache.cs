@@ -21,7 +21,7 @@ public sealed class InstrumentFormulaCache :
         // call.
         instrumentFormulas = LoadInstrumentFormulas(unitOfWorkProvider);
 
-        RegisterWeakListener(DataContextEvent.ReloadInstrumentFormulas);
+        RegisterWeakListener(ReloadRequestType.ReloadInstrumentFormulas);
     }
 
     private DeferredValue<IObjectRepository<InstrumentFormulaObject>> LoadInstrumentFormulas(IUnitOfWorkProvider unitOfWorkProvider)
@@ -36,7 +36,7 @@ public sealed class InstrumentFormulaCache :
             loadedEntities.AddMapping(typeof(InstrumentFormulaObject), new ModelObjectFactory<InstrumentFormulaObject>((unitOfWork, arguments) => new InstrumentFormulaObject(unitOfWork)));
 
             // Binds the loaded set to the same reload event the constructor listens for.
-            BindRefresh(loadedEntities, new[] { DataContextEvent.ReloadInstrumentFormulas });
+            BindRefresh(loadedEntities, new[] { ReloadRequestType.ReloadInstrumentFormulas });
 
             return loadedEntities;
         });
@@ -63,7 +63,7 @@ public sealed class InstrumentFormulaCache :
 
     public IModelCollection<InstrumentFormulaObject, InstrumentFormulaObject> PrepareFormulaDelete(InstrumentFormulaObject instrumentFormula)
     {
-        return GetContext2().GetDeletionCollection<InstrumentFormulaObject, InstrumentFormulaObject>(GetFormulaSet(), instrumentFormula);
+        return GetContext2().GetNestedCollection<InstrumentFormulaObject, InstrumentFormulaObject>(GetFormulaSet(), instrumentFormula);
     }
 
     public static ChangeLogWriter<InstrumentFormulaObject> CreateFormulaRecord(UserObject user, IObjectEvents<InstrumentFormulaObject> provider)

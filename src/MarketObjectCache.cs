@@ -19,7 +19,7 @@ public sealed class MarketObjectCache : DataSourceBase {
         this.ordinaryMarkets = LoadMarkets(this.markets, MarketType.Ordinary);
         this.fxMarkets = LoadMarkets(this.markets, MarketType.FX);
 
-        this.RegisterWeakListener(Views.RefreshTopic.ReloadMarkets);
+        this.RegisterWeakListener(Views.ReloadRequestType.ReloadMarkets);
     }
 
     DeferredValue<IObjectRepository<MarketObject>> LoadMarkets(IUnitOfWorkProvider unitOfWork) {
@@ -28,7 +28,7 @@ public sealed class MarketObjectCache : DataSourceBase {
             // repository excludes them as well.
             var loadedMarkets = unitOfWork.GetObjectsByCriteria<MarketObject>(session => new XPQuery<MarketObject>(session).TransformExpression(x => x.MarkedForDeletion == false));
             loadedMarkets.AddMapping(typeof(MarketObject), new ModelObjectFactory<MarketObject>((session, args) => new MarketObject(session)));
-            this.BindRefresh<MarketObject>(loadedMarkets, new[] { Views.RefreshTopic.ReloadMarkets });
+            this.BindRefresh<MarketObject>(loadedMarkets, new[] { Views.ReloadRequestType.ReloadMarkets });
             return loadedMarkets;
         });
     }
@@ -90,7 +90,7 @@ public sealed class MarketObjectCache : DataSourceBase {
 
     public IModelCollection<MarketObject, MarketObject> CreateMarketLookup(MarketObject market) {
         var unitOfWork = this.GetContext2();
-        return unitOfWork.GetLookupCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
+        return unitOfWork.GetNestedCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
     }
 
     public static ChangeLogWriter<MarketObject> CreateMarketRequest(UserObject user, IObjectEvents<MarketObject> events) {

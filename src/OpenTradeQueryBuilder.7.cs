@@ -100,7 +100,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
     private void RequestReload()
     {
-        MarkForRefresh(Views.RefreshReason.ReloadOpenTrades);
+        MarkForRefresh(Views.ReloadRequestType.ReloadOpenTrades);
     }
 
     private sealed class IncomeCriteriaFactory
@@ -158,7 +158,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         /// </summary>
         internal UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject> GetTrades()
         {
-            UnitOfWork unitOfWork = this.Session.CreateUnitOfWork();
+            UnitOfWork unitOfWork = this.Session.GetUnitOfWork();
             var queryBuilder = this.QueryBuilder;
             if (queryBuilder == null)
             {
@@ -250,7 +250,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         /// </summary>
         internal UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject> GetTrades()
         {
-            UnitOfWork unitOfWork = this.Session.CreateUnitOfWork();
+            UnitOfWork unitOfWork = this.Session.GetUnitOfWork();
             var queryBuilder = this.QueryBuilder;
             if (queryBuilder == null)
             {
@@ -343,7 +343,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                 this.CriteriaBuilder = criteriaBuilder;
             }
 
-            UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject> trades = new UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>(this.Session.CreateUnitOfWork(), criteriaBuilder);
+            UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject> trades = new UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>(this.Session.GetUnitOfWork(), criteriaBuilder);
             trades.LoadAndMarkAll();
             return trades;
         }

@@ -260,7 +260,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
     public IModelCollection<OpenTradeBaseObject, T> GetTypedOpenTrades<T>(T openTrade) where T : OpenTradeBaseObject
     {
-        return GetContext2().GetTypedCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
+        return GetContext2().GetNestedCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
     }
 
     public IObjectCollection<OpenTradeBaseObject, T> GetTypedOpenTradeView<T>(T openTrade) where T : OpenTradeBaseObject

@@ -54,7 +54,7 @@ public sealed partial class PayoutCollection : DataSourceBase
 
 	public IModelCollection<PayoutObject, PayoutObject> QueryPayoutItems(PayoutObject payout)
 	{
-		return this.GetContext2().__n5f0d87bdabe30e74a88a5b3e<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
+		return this.GetContext2().GetNestedCollection<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
 	}
 
 	public IObjectCollection<PayoutObject, PayoutObject> QueryPayoutValues(PayoutObject payout)

@@ -18,7 +18,7 @@ public sealed partial class StatusMessageService : DataSourceBase
     public StatusMessageService(IUnitOfWorkProvider unitOfWorkProvider, bool isCancelable, UserObject userObject) : base(unitOfWorkProvider, isCancelable)
     {
         editableViewModel = CreateObservable(unitOfWorkProvider, userObject);
-        RegisterWeakListener(ReloadNotification.ReloadStatusMessages);
+        RegisterWeakListener(ReloadRequestType.ReloadStatusMessages);
     }
     
     private static ModelObjectFactory<StatusMessageObject> CreateGetNewObject(UserObject userObject)

@@ -252,7 +252,7 @@ public sealed class TestingDataProvider : DataSourceBase
     public IModelCollection<TestingDataObject, TestingDataObject> Lookup(TestingDataObject test)
     {
         var context = GetContext2();
-        var testingDataObjects = context.GetLookupCollection<TestingDataObject, TestingDataObject>(GetDataCollection(), test);
+        var testingDataObjects = context.GetNestedCollection<TestingDataObject, TestingDataObject>(GetDataCollection(), test);
 
         return testingDataObjects;
     }

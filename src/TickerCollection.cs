@@ -100,7 +100,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
 
     public IModelCollection<T1, T1> GetTickerEntry(T1 viewModel)
     {
-        return GetContext2().GetCreateEntityOperation<T1, T1>(GetTickers(), viewModel);
+        return GetContext2().GetNestedCollection<T1, T1>(GetTickers(), viewModel);
     }
 
     /// <summary>

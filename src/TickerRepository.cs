@@ -32,7 +32,7 @@ public sealed partial class TickerRepository : DataSourceBase
         this.tickerContainerLazy = this.GetTickerContainerLazy(dataLayer);
         // The listener is registered for the ReloadTickers trigger, the same trigger the loaded
         // collection is bound to.
-        this.RegisterWeakListener(RefreshTrigger.ReloadTickers);
+        this.RegisterWeakListener(ReloadRequestType.ReloadTickers);
     }
 
     /// <inheritdoc />
@@ -47,7 +47,7 @@ public sealed partial class TickerRepository : DataSourceBase
         // This repository is limited to one market. Tickers it creates are tied to that market
         // through MarketTickerContext.
         this.tickerContainerLazy = this.GetTickerContainerLazy(dataLayer, marketObject);
-        this.RegisterWeakListener(RefreshTrigger.ReloadTickers);
+        this.RegisterWeakListener(ReloadRequestType.ReloadTickers);
     }
 
     /// <summary>
@@ -102,7 +102,7 @@ public sealed partial class TickerRepository : DataSourceBase
 
             // This binding ties the collection to ReloadTickers, the same trigger used for the
             // listener registration.
-            this.BindRefresh(tickerModelContainer, new[] { RefreshTrigger.ReloadTickers });
+            this.BindRefresh(tickerModelContainer, new[] { ReloadRequestType.ReloadTickers });
 
             return tickerModelContainer;
         });
@@ -443,7 +443,7 @@ public sealed partial class TickerRepository : DataSourceBase
 
             tickerModelContainer.AddItemAddedHandler(OnTickerAdded);
 
-            this.repository.BindRefresh(tickerModelContainer, new[] { RefreshTrigger.ReloadTickers });
+            this.repository.BindRefresh(tickerModelContainer, new[] { ReloadRequestType.ReloadTickers });
 
             return tickerModelContainer;
         }

@@ -26,7 +26,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		
 		// Registered weakly so this source can still be collected while the reload event source
 		// lives on.
-		RegisterWeakListener(ReloadEvents.ReloadTradeExpenses);
+		RegisterWeakListener(ReloadRequestType.ReloadTradeExpenses);
 	}
 	
 	/// <summary>
@@ -38,7 +38,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		mTradeExpensesSession = GetTradeExpensesSessionLazy(sessionProvider, openTradeBaseObject);
 		InitializeSubSessionLazies(sessionProvider, openTradeBaseObject);
 		
-		RegisterWeakListener(ReloadEvents.ReloadTradeExpenses);
+		RegisterWeakListener(ReloadRequestType.ReloadTradeExpenses);
 	}
 	
 	public TradeExpenseSessions(IUnitOfWorkProvider sessionProvider, Boolean isTrackingSession, CloseTradeBaseObject closeTradeBaseObject) : base(sessionProvider, isTrackingSession)
@@ -46,7 +46,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		mTradeExpensesSession = GetTradeExpensesSessionLazy(sessionProvider, closeTradeBaseObject);
 		InitializeSubSessionLazies(sessionProvider, closeTradeBaseObject);
 		
-		RegisterWeakListener(ReloadEvents.ReloadTradeExpenses);
+		RegisterWeakListener(ReloadRequestType.ReloadTradeExpenses);
 	}
 	
 	private static ModelObjectFactory<TradeExpenseObject> CreateNewTradeExpenseObjectDelegate(UserObject userObject)
@@ -297,7 +297,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			// Binding here means the repository refreshes on ReloadTradeExpenses as well as
 			// through OnRelevantChange.
-			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadEvents.ReloadTradeExpenses });
+			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
 	}
@@ -315,7 +315,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		/// </summary>
 		internal UnitOfWorkList<TradeExpenseObject> Query()
 		{
-			var unitOfWork = sessionProvider.CreateUnitOfWork();
+			var unitOfWork = sessionProvider.GetUnitOfWork();
 			// The filter is built once and kept in the field, so a filter set beforehand takes
 			// precedence over BuildQuery.
 			if (queryFilter == null)
@@ -421,7 +421,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		
 		internal UnitOfWorkList<TradeExpenseObject> Query()
 		{
-			var unitOfWork = sessionProvider.CreateUnitOfWork();
+			var unitOfWork = sessionProvider.GetUnitOfWork();
 			if (queryFilter == null)
 			{
 				queryFilter = new Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>>(BuildQuery);
@@ -441,7 +441,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		
 		internal UnitOfWorkList<TradeExpenseObject> Query()
 		{
-			var unitOfWork = sessionProvider.CreateUnitOfWork();
+			var unitOfWork = sessionProvider.GetUnitOfWork();
 			if (queryFilter == null)
 			{
 				queryFilter = new Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>>(BuildQuery);
@@ -465,7 +465,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(user));
 			proxyCollection.AddItemRemovedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
-			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadEvents.ReloadTradeExpenses });
+			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
 	}
@@ -483,7 +483,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(closeTradeBase));
 			proxyCollection.AddItemRemovedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
-			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadEvents.ReloadTradeExpenses });
+			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
 	}

@@ -42,7 +42,7 @@ public sealed class TradeGroupRepository : DataSourceBase
 
         // Lets a ReloadTradeGroups refresh reach OnRelevantChange without this repository being
         // kept alive by the listener.
-        RegisterWeakListener(Views.RefreshTrigger.ReloadTradeGroups);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadTradeGroups);
     }
 
     /// <summary>
@@ -69,7 +69,7 @@ public sealed class TradeGroupRepository : DataSourceBase
             var result = x;
             // The collection is bound to the same trigger as the repository, so a reload reaches
             // both.
-            BindRefresh(result, new[] { Views.RefreshTrigger.ReloadTradeGroups });
+            BindRefresh(result, new[] { Views.ReloadRequestType.ReloadTradeGroups });
             return result;
         });
     }
@@ -105,7 +105,7 @@ public sealed class TradeGroupRepository : DataSourceBase
     /// </summary>
     public IModelHolder<TradeGroupObject> CreateTradeGroupQuery() => GetContext2().GetObjectSet<TradeGroupObject>(GetGroups());
     public IObjectCollection<TradeGroupObject, TradeGroupObject> CreateGroupLink(TradeGroupObject dataObject) => GetContext2().GetChildCollection<TradeGroupObject, TradeGroupObject>(GetGroups(), dataObject);
-    public IModelCollection<TradeGroupObject, TradeGroupObject> CreateGroupChain(TradeGroupObject dataObject) => GetContext2().GetRelatedCollection<TradeGroupObject, TradeGroupObject>(GetGroups(), dataObject);
+    public IModelCollection<TradeGroupObject, TradeGroupObject> CreateGroupChain(TradeGroupObject dataObject) => GetContext2().GetNestedCollection<TradeGroupObject, TradeGroupObject>(GetGroups(), dataObject);
 
 
     public static ChangeLogWriter<TradeGroupObject> CreateGroupSearch(UserObject userObject, IObjectEvents<TradeGroupObject> items) =>

@@ -25,7 +25,7 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
         _inactive2TradeGroupUnionObjectsLazy = _getInactive2TradeGroupUnionLazy();
         // Weak registration, so this catalog does not stay alive merely because it listens for the
         // reload signal.
-        RegisterWeakListener(ETransferObject.ReloadTradeGroupUnions);
+        RegisterWeakListener(ReloadRequestType.ReloadTradeGroupUnions);
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
             tradeGroupUnionObjects.AddMapping(typeof(TradeGroupUnionObject), _createTradeGroupUnionFactory(userObject));
             // Binding refresh to ReloadTradeGroupUnions lets the repository reload itself when
             // that signal is raised.
-            BindRefresh(tradeGroupUnionObjects, new[] { ETransferObject.ReloadTradeGroupUnions });
+            BindRefresh(tradeGroupUnionObjects, new[] { ReloadRequestType.ReloadTradeGroupUnions });
 
             return tradeGroupUnionObjects;
         });
@@ -100,7 +100,7 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
     {
         var unitOfWorkProvider = GetContext2();
 
-        return unitOfWorkProvider.PersistUnitOfWorkTransaction(GetAllUnions(), tradeGroupUnionObject);
+        return unitOfWorkProvider.GetNestedCollection(GetAllUnions(), tradeGroupUnionObject);
     }
 
     public IObjectCollection<TradeGroupUnionObject, TradeGroupUnionObject> GetUnionLookup(TradeGroupUnionObject tradeGroupUnionObject)

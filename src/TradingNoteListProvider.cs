@@ -27,7 +27,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
             InitXpoLazySessionTradingNotes(session, userObject);
         // Registers for the same trigger the repository reloads on, so OnRelevantChange runs when
         // notes change.
-        RegisterWeakListener(RefreshTrigger.ReloadTradingNotes);
+        RegisterWeakListener(ReloadRequestType.ReloadTradingNotes);
     }
 
 
@@ -38,7 +38,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
         _tradingNoteSessionBridge =
             InitXpoLazySessionTradingNotes(
                 session, openTradeBaseObject);
-        RegisterWeakListener(RefreshTrigger.ReloadTradingNotes);
+        RegisterWeakListener(ReloadRequestType.ReloadTradingNotes);
     }
 
     public TradingNoteListProvider(IUnitOfWorkProvider session, bool initXpo,
@@ -48,7 +48,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
         _tradingNoteSessionBridge =
             InitXpoLazySessionTradingNotes(
                 session, closeTradeBaseObject);
-        RegisterWeakListener(RefreshTrigger.ReloadTradingNotes);
+        RegisterWeakListener(ReloadRequestType.ReloadTradingNotes);
     }
 
     private DeferredValue<IObjectRepository<TradingNoteObject>>
@@ -76,7 +76,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
             // Reloading on ReloadTradingNotes keeps this list in step with notes changed
             // elsewhere.
             BindRefresh(sessionLinqBridge,
-                new[] { RefreshTrigger.ReloadTradingNotes }
+                new[] { ReloadRequestType.ReloadTradingNotes }
             );
             return sessionLinqBridge;
         });
@@ -119,7 +119,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
                 ListSortDirection.Descending
             );
             BindRefresh(sessionLinqBridge,
-                new[] { RefreshTrigger.ReloadTradingNotes }
+                new[] { ReloadRequestType.ReloadTradingNotes }
             );
             return sessionLinqBridge;
         });
@@ -164,7 +164,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
                 ListSortDirection.Descending
             );
             BindRefresh(sessionLinqBridge,
-                new[] { RefreshTrigger.ReloadTradingNotes }
+                new[] { ReloadRequestType.ReloadTradingNotes }
             );
             return sessionLinqBridge;
         });
@@ -199,7 +199,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
     public IModelCollection<TradingNoteObject, TradingNoteObject> CreateTradingNoteLink(
         TradingNoteObject tradingNoteObject)
     {
-        return GetContext2().RefreshSessionIList<TradingNoteObject, TradingNoteObject>(
+        return GetContext2().GetNestedCollection<TradingNoteObject, TradingNoteObject>(
             TradingNotesSession, tradingNoteObject);
     }
 

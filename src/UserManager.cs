@@ -89,7 +89,7 @@ public sealed class UserManager : DataSourceBase
 
 	public IModelCollection<UserObject, UserObject> ResolveUserItems(UserObject user)
 	{
-		return GetContext2().GetChildModels<UserObject, UserObject>(GetUsers(), user);
+		return GetContext2().GetNestedCollection<UserObject, UserObject>(GetUsers(), user);
 	}
 
 	public IObjectRepository<UserObject> GetUsers()

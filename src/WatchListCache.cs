@@ -27,7 +27,7 @@ public sealed class WatchListCache : DataSourceBase
         m_WatchListsQueryLazy = InitQuery(unitOfWorkProvider);
 
         // Weak registration, so this cache does not keep itself alive through the event source.
-        RegisterWeakListener(SchemaEvent.ReloadWatchLists);
+        RegisterWeakListener(ReloadRequestType.ReloadWatchLists);
     }
 
     /// <summary>
@@ -48,7 +48,7 @@ public sealed class WatchListCache : DataSourceBase
             returnValue.AddMapping(typeof(WatchListObject), new ModelObjectFactory<WatchListObject>(CreateWatchList));
 
             // A full reload refreshes the whole repository.
-            BindRefresh<WatchListObject>(returnValue, new[] { SchemaEvent.ReloadWatchLists });
+            BindRefresh<WatchListObject>(returnValue, new[] { ReloadRequestType.ReloadWatchLists });
 
             // A single-list reload matches changed objects by their ID array instead of reloading
             // everything.
@@ -56,7 +56,7 @@ public sealed class WatchListCache : DataSourceBase
             {
                 ruleSet.SetEnabled(false);
                 ruleSet.SetKeySelector(el => el.TypeSafeWatchListObjectID.ToStringArray());
-            }, new[] { SchemaEvent.ReloadWatchList });
+            }, new[] { ReloadRequestType.ReloadWatchList });
 
             return returnValue;
         });
@@ -79,7 +79,7 @@ public sealed class WatchListCache : DataSourceBase
 
     public IModelCollection<WatchListObject, WatchListObject> ProjectWatchListSet(WatchListObject exampleObject)
     {
-        return GetContext2().GetChildCollectionAsync<WatchListObject, WatchListObject>(GetWatchLists(), exampleObject);
+        return GetContext2().GetNestedCollection<WatchListObject, WatchListObject>(GetWatchLists(), exampleObject);
     }
 
     /// <summary>
