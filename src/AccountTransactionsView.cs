@@ -87,7 +87,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	}
 	public static ChangeLogWriter<AccountTransactionObject> CreateUserTransactionList(UserObject userObject, IObjectEvents<AccountTransactionObject> objectEvents)
 	{
-		return new ChangeLogWriter<AccountTransactionObject>(userObject, false, StringResolver.Get(-997518631), objectEvents);
+		return new ChangeLogWriter<AccountTransactionObject>(userObject, false, StringResolver.GetString(-997518631), objectEvents);
 	}
 	public IEnumerable<AccountTransactionObject> EnumerateTransactions(bool includeAll, ITimeValidator timeValidator)
 	{

@@ -456,6 +456,12 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
         public bool isPrimary;
 
+        /// <summary>
+        /// The user's settled close trades for the primary set, the pending ones for the other.
+        /// </summary>
+        private IQueryable<CloseTradeBaseObject> FilterTrades(UnitOfWork unitOfWork, XPQuery<CloseTradeBaseObject> query) =>
+            query.Where(trade => trade.UserObject.Oid == user.Oid && trade.IsPending != isPrimary);
+
         internal UnitOfWorkList<CloseTradeBaseObject> CreateTradeSet()
         {
             var eUnitOfWork = dataSource.GetUnitOfWork();
@@ -479,6 +485,9 @@ public sealed partial class CloseTradesRepository : DataSourceBase
         public IUnitOfWorkProvider dataSource;
 
         public CloseTradesRepository owner;
+
+        private CriteriaOperator GetUserCriteria(UnitOfWork unitOfWork) =>
+            new BinaryOperator("UserObject.Oid", userObject.Oid);
 
         internal IObjectRepository<CloseTradeBaseObject> LoadCloseTrades()
         {

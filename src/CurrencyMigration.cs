@@ -8,7 +8,7 @@ public sealed class CurrencyMigration : MigrationBase
 	{
 		var tableName = "KEY_CURRENCY_OBJECTS";
 		int? args = null;
-		this.CreateField(tableName, args);
+		this.ExecuteCommand(tableName, args);
 	}
 
 	protected override void ExecuteDown()

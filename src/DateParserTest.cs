@@ -11,9 +11,9 @@ public sealed class DateParserTest : MigrationBase
         // The typed null value is passed with the first script; the second script is first wrapped
         // by the formatter.
         int? value = null;
-        migration.ExecuteSql(StringResolver.GetString(-997552500), value);
+        migration.ExecuteCommand(StringResolver.GetString(-997552500), value);
 
-        migration.ExecuteSql(StringFormatter.FormatWrapped(StringResolver.GetString(-997552923)), null);
+        migration.ExecuteCommand(StringFormatter.FormatWrapped(StringResolver.GetString(-997552923)), null);
 
     }
 

@@ -89,7 +89,7 @@ using System.Text;
     /// Clears rather than deletes: the value becomes null and any lookup falls back to its default.
     /// </summary>
     void Reset(string key) {
-      UpdateSomeValue(key, null);
+      ExecuteCommand(key, null);
     }
 
     /// <summary>

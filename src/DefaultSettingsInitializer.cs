@@ -11,19 +11,19 @@ public sealed class DefaultSettingsInitializer : MigrationBase
 
         // The first table gets its set of steps, built from resolved SQL templates and names, and
         // both tables are handled in the same pattern.
-        ExecuteSql(StringFormatter.FormatOneItem(StringResolver.GetString(-997551655)), null);
-        ExecuteSql(StringFormatter.FormatThreeValues(firstTable, StringResolver.GetString(-997551711), StringResolver.GetString(-997496174)), null);
+        ExecuteCommand(StringFormatter.FormatOneItem(StringResolver.GetString(-997551655)), null);
+        ExecuteCommand(StringFormatter.FormatThreeValues(firstTable, StringResolver.GetString(-997551711), StringResolver.GetString(-997496174)), null);
         // The JoinWithPrefix statements use the value column or label from the step before them,
         // so these steps must stay in order.
-        ExecuteSql(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997551726), firstTable, new[] { StringResolver.GetString(-997496174) }), null);
-        ExecuteSql(StringFormatter.FormatThreeLabels(firstTable, StringResolver.GetString(-997501265), StringResolver.GetString(-997550488)), null);
-        ExecuteSql(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550504), firstTable, new[] { StringResolver.GetString(-997501265) }), null);
+        ExecuteCommand(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997551726), firstTable, new[] { StringResolver.GetString(-997496174) }), null);
+        ExecuteCommand(StringFormatter.FormatThreeLabels(firstTable, StringResolver.GetString(-997501265), StringResolver.GetString(-997550488)), null);
+        ExecuteCommand(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550504), firstTable, new[] { StringResolver.GetString(-997501265) }), null);
 
-        ExecuteSql(StringFormatter.FormatOneItem(StringResolver.GetString(-997550529)), null);
-        ExecuteSql(StringFormatter.FormatThreeValues(secondTable, StringResolver.GetString(-997550349), StringResolver.GetString(-997495849)), null);
-        ExecuteSql(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550369), secondTable, new[] { StringResolver.GetString(-997495849) }), null);
-        ExecuteSql(StringFormatter.FormatThreeLabels(secondTable, StringResolver.GetString(-997495831), StringResolver.GetString(-997550488)), null);
-        ExecuteSql(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550411), secondTable, new[] { StringResolver.GetString(-997495831) }), null);
+        ExecuteCommand(StringFormatter.FormatOneItem(StringResolver.GetString(-997550529)), null);
+        ExecuteCommand(StringFormatter.FormatThreeValues(secondTable, StringResolver.GetString(-997550349), StringResolver.GetString(-997495849)), null);
+        ExecuteCommand(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550369), secondTable, new[] { StringResolver.GetString(-997495849) }), null);
+        ExecuteCommand(StringFormatter.FormatThreeLabels(secondTable, StringResolver.GetString(-997495831), StringResolver.GetString(-997550488)), null);
+        ExecuteCommand(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550411), secondTable, new[] { StringResolver.GetString(-997495831) }), null);
     }
 
     /// <summary>

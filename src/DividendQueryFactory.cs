@@ -3,6 +3,10 @@ using PortfolioManager.DatabaseModel;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 
 public sealed class DividendQueryFactory : IncomeCollectionViewModel<DividendObject, DividendObject> {
+    public DividendQueryFactory(IUnitOfWorkProvider unitOfWorkProvider, bool isDuplicate, UserObject userObject)
+        : base(unitOfWorkProvider, isDuplicate, userObject, unitOfWork => new DividendObject(unitOfWork)) {
+    }
+
     public static ChangeLogWriter<DividendObject> CreateDividendQuery(UserObject user,
         IObjectEvents<DividendObject> objectEvents) {
         // The changes are logged under the "DividendObject.CreateOrUpdate" operation name.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.UI.Window.Income.Common;
@@ -40,6 +41,37 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
     {
         return new DeferredValue<IObjectRepository<TIncomeBaseObject>>(
             () => CreateIncomeRepository(unitOfWorkProvider, userObject));
+    }
+
+    /// <summary>
+    /// The user's incomes; new ones are made by the income function and belong to the user.
+    /// </summary>
+    private IObjectRepository<TIncomeBaseObject> CreateIncomeRepository(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
+    {
+        IObjectRepository<TIncomeBaseObject> repository = unitOfWorkProvider.GetObjectsByCriteria<TIncomeBaseObject>(
+            unitOfWork => new BinaryOperator("UserObject.Oid", userObject.Oid));
+        repository.AddMapping(typeof(TIncomeObject), CreateIncomeFactory(userObject, incomeFunc));
+        BindRefresh(repository, ApplyIncomeFilters, ReloadRequestType.ReloadIncomes);
+        return repository;
+    }
+
+    /// <summary>
+    /// The user's settled incomes for the active list, the pending ones for the other.
+    /// </summary>
+    private static IQueryable<TIncomeBaseObject> QueryIncomes(UnitOfWork session, XPQuery<TIncomeBaseObject> query,
+        UserObject userObject, bool isActive)
+    {
+        return query.Where(income => income.UserObject.Oid == userObject.Oid && income.IsPending != isActive);
+    }
+
+    /// <summary>
+    /// The user's incomes paid within the range, leaving pending ones out when asked to.
+    /// </summary>
+    private IEnumerable<TIncomeBaseObject> FilterIncomes(bool isFilteredByIsPending, UserObject userObject, ITimeValidator timeValidator)
+    {
+        return GetIncomes().DatabaseModelObjectCollection.Where(income => income.UserObject == userObject
+            && !(isFilteredByIsPending && income.IsPending)
+            && timeValidator.IsWithinRange(income.IncomePaymentDate));
     }
 
     private static ModelObjectFactory<TIncomeBaseObject> CreateIncomeFactory(UserObject userObject,

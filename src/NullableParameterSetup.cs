@@ -11,9 +11,9 @@ public sealed class NullableParameterSetup : MigrationBase
 	/// </summary>
 	protected override void ExecuteUp()
 	{
-		this.__nb258e92468e4248e8bd4dbea("FormulaObject", default(int?));
-		this.__nb258e92468e4248e8bd4dbea("DefaultContextStore", default(int?));
-		this.__nb258e92468e4248e8bd4dbea("DefaultPerformanceReport", default(int?));
+		this.ExecuteCommand("FormulaObject", default(int?));
+		this.ExecuteCommand("DefaultContextStore", default(int?));
+		this.ExecuteCommand("DefaultPerformanceReport", default(int?));
 	}
 
 	/// <summary>

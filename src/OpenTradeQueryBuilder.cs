@@ -25,7 +25,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         InitializeTradeLists(unitOfWorkProvider, this.user);
         // Listens weakly for ReloadOpenTrades so this builder does not keep itself alive through
         // the event.
-        RegisterWeakListener(Views.RefreshEvent.ReloadOpenTrades);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadOpenTrades);
     }
 
     public OpenTradeQueryBuilder(IUnitOfWorkProvider unitOfWorkProvider, bool isRunningInDesignMode, UserObject user, IncomeBaseObject income)
@@ -34,7 +34,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         InitializeUser(user);
         InitializeOpenTrades(unitOfWorkProvider, this.user, income);
         InitializeTradeLists(unitOfWorkProvider, this.user, income);
-        RegisterWeakListener(Views.RefreshEvent.ReloadOpenTrades);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadOpenTrades);
     }
 
     private void InitializeUser(UserObject user)
@@ -43,7 +43,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         // query and factory below uses this copy, not the caller's object.
         this.user = GetModelObject(user);
 
-        propertyChangedLinks = new PropertyChangedLinker.PropertyChangedLinks(OidSelectorCache.Instance.RejectUnsupported);
+        propertyChangedLinks = new PortfolioManager.Util.PropertyChangedLinker.PropertyChangedLinks(OidSelectorCache.Instance.RejectUnsupported);
     }
 
     private void InitializeOpenTrades(IUnitOfWorkProvider unitOfWorkProvider, UserObject user)

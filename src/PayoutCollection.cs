@@ -89,6 +89,9 @@ public sealed partial class PayoutCollection : DataSourceBase
 		/// The mapping and handlers are attached once, when the loader first runs, so every new
 		/// payout goes through CreatePayout and every edit through OnPayoutChanged.
 		/// </summary>
+		private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+			new BinaryOperator("IncomeBaseObject.Oid", Income.Oid);
+
 		internal IObjectRepository<PayoutObject> LoadPayouts()
 		{
 			Func<UnitOfWork, CriteriaOperator> criteria = new Func<UnitOfWork, CriteriaOperator>(this.CreateCriteria);

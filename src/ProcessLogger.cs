@@ -10,16 +10,16 @@ public sealed class ProcessLogger : IStateTransitionHandler, IErrorReporter
 
     public ProcessLogger()
     {
-        _log = LogManager.GetLogger(StringResolver.Get(-997554624));
+        _log = LogManager.GetLogger(StringResolver.GetString(-997554624));
     }
 
     public void OnEnterWith(ReleaseInfo release, ChangeEventArgs direction)
     {
         // Picks one of two texts depending on whether direction equals its default value.
         string directionText = direction == default(ChangeEventArgs)
-            ? StringResolver.Get(-997554659)
-            : StringResolver.Get(-997554643);
-        _log.Info(string.Format(StringResolver.Get(-997554675), release.Version, release.GetName(), directionText));
+            ? StringResolver.GetString(-997554659)
+            : StringResolver.GetString(-997554643);
+        _log.Info(string.Format(StringResolver.GetString(-997554675), release.Version, release.GetName(), directionText));
     }
 
     /// <summary>
@@ -32,17 +32,17 @@ public sealed class ProcessLogger : IStateTransitionHandler, IErrorReporter
     public void OnFailedWith(Exception exception, ReleaseInfo release, ChangeEventArgs direction)
     {
         // Only the exception message is logged, not its stack trace or inner exceptions.
-        _log.Error(string.Format(StringResolver.Get(-997554434), release.Version, release.GetName(), exception.Message));
+        _log.Error(string.Format(StringResolver.GetString(-997554434), release.Version, release.GetName(), exception.Message));
     }
 
     public void OnEnter(ReleaseInfo from, ReleaseInfo to)
     {
-        _log.Info(string.Format(StringResolver.Get(-997554471), from.Version, from.GetName(), to.Version, to.GetName()));
+        _log.Info(string.Format(StringResolver.GetString(-997554471), from.Version, from.GetName(), to.Version, to.GetName()));
     }
 
     public void OnLeave(ReleaseInfo from, ReleaseInfo to)
     {
-        _log.Info(StringResolver.Get(-997554509));
+        _log.Info(StringResolver.GetString(-997554509));
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ public sealed class ProcessLogger : IStateTransitionHandler, IErrorReporter
     /// </summary>
     public void OnFailed(Exception exception, ReleaseInfo from, ReleaseInfo to)
     {
-        _log.Error(string.Format(StringResolver.Get(-997554516), to.Version, to.GetName()));
+        _log.Error(string.Format(StringResolver.GetString(-997554516), to.Version, to.GetName()));
     }
 
     public void OnInfo(string message)
@@ -61,6 +61,6 @@ public sealed class ProcessLogger : IStateTransitionHandler, IErrorReporter
     public void OnMessage(string message)
     {
         // Prefixes the message with a fixed text, unlike OnInfo.
-        _log.Info(StringResolver.Get(-997554308) + message);
+        _log.Info(StringResolver.GetString(-997554308) + message);
     }
 }

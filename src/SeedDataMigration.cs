@@ -10,13 +10,13 @@ public sealed class SeedDataMigration : MigrationBase
         // Null default means the new column gets no default value.
         int? defaultValue = null;
 
-        BuildAddPropertyUp(sqlBetType, defaultValue);
+        ExecuteCommand(sqlBetType, defaultValue);
 
-        BuildAddPropertyUp(StringResolver.GetString(-997554873), null);
+        ExecuteCommand(StringResolver.GetString(-997554873), null);
 
-        BuildAddPropertyUp(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997553423), StringResolver.GetString(-997508025), new[] { StringResolver.GetString(-997553449) }), null);
+        ExecuteCommand(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997553423), StringResolver.GetString(-997508025), new[] { StringResolver.GetString(-997553449) }), null);
 
-        BuildAddPropertyUp(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997553468), StringResolver.GetString(-997508025), new[] { StringResolver.GetString(-997511652) }), null);
+        ExecuteCommand(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997553468), StringResolver.GetString(-997508025), new[] { StringResolver.GetString(-997511652) }), null);
     }
 
     /// <summary>

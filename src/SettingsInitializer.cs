@@ -8,7 +8,7 @@ public sealed class SettingsInitializer : MigrationBase
     {
         string statement = StringFormatter.FormatThreeLabels(StringResolver.GetString(-997508706), StringResolver.GetString(-997506879), StringResolver.GetString(-997552619));
         // The statement is run with a default timeout value.
-        Execute(statement, default(int?));
+        ExecuteCommand(statement, default(int?));
     }
 
     /// <summary>

@@ -12,13 +12,13 @@ public sealed class SettingsSeedMigration : MigrationBase
         // step.
         int? commandTimeout = null;
 
-        ExecuteNonQuery(sql, commandTimeout);
+        ExecuteCommand(sql, commandTimeout);
 
-        ExecuteNonQuery(StringFormatter.FormatWrapped(StringResolver.GetString(-997549614)), commandTimeout);
+        ExecuteCommand(StringFormatter.FormatWrapped(StringResolver.GetString(-997549614)), commandTimeout);
 
         // Passing the current transaction makes this insert commit or roll back together with the
         // two statements above.
-        GetConnection().Execute(StringResolver.GetString(-997549636), new TypeAssemblyKey<string, string>(StringResolver.GetString(-997548538), StringResolver.GetString(-997548340)), GetTransaction());
+        GetConnection().ExecuteCommand(StringResolver.GetString(-997549636), new TypeAssemblyKey<string, string>(StringResolver.GetString(-997548538), StringResolver.GetString(-997548340)), GetTransaction());
     }
 
     protected override void ExecuteDown()

@@ -13,15 +13,15 @@ public sealed class SettingsSeeder2 : MigrationBase
     /// </summary>
     protected override void ExecuteUp()
     {
-        this.ExecuteSql(StringFormatter.FormatThreeLabels(StringResolver.GetString(-997550453), StringResolver.GetString(-997500968), StringResolver.GetString(-997550222)), null);
-        this.ExecuteSql(StringFormatter.FormatThreeValues(StringResolver.GetString(-997550453), StringResolver.GetString(-997550240), StringResolver.GetString(-997501179)), null);
-        this.ExecuteSql(StringFormatter.FormatThreeValues(StringResolver.GetString(-997550453), StringResolver.GetString(-997507420), StringResolver.GetString(-997507870)), null);
-        this.ExecuteSql(StringFormatter.FormatThreeLabels(StringResolver.GetString(-997550453), StringResolver.GetString(-997507351), StringResolver.GetString(-997550252)), null);
-        this.ExecuteSql(StringFormatter.FormatFiveValues(StringResolver.GetString(-997550453), StringResolver.GetString(-997507351), StringResolver.GetString(-997550269), StringResolver.GetString(-997507351), StringResolver.GetString(-997554084)), null);
-        this.ExecuteSql(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550311), StringResolver.GetString(-997550453), new string[] { StringResolver.GetString(-997507351) }), null);
-        this.ExecuteSql(StringFormatter.FormatThreeLabels(StringResolver.GetString(-997507923), StringResolver.GetString(-997507351), StringResolver.GetString(-997550252)), null);
-        this.ExecuteSql(StringFormatter.FormatFiveValues(StringResolver.GetString(-997507923), StringResolver.GetString(-997507351), StringResolver.GetString(-997550081), StringResolver.GetString(-997507351), StringResolver.GetString(-997554084)), null);
-        this.ExecuteSql(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550123), StringResolver.GetString(-997507923), new string[] { StringResolver.GetString(-997507351) }), null);
+        this.ExecuteCommand(StringFormatter.FormatThreeLabels(StringResolver.GetString(-997550453), StringResolver.GetString(-997500968), StringResolver.GetString(-997550222)), null);
+        this.ExecuteCommand(StringFormatter.FormatThreeValues(StringResolver.GetString(-997550453), StringResolver.GetString(-997550240), StringResolver.GetString(-997501179)), null);
+        this.ExecuteCommand(StringFormatter.FormatThreeValues(StringResolver.GetString(-997550453), StringResolver.GetString(-997507420), StringResolver.GetString(-997507870)), null);
+        this.ExecuteCommand(StringFormatter.FormatThreeLabels(StringResolver.GetString(-997550453), StringResolver.GetString(-997507351), StringResolver.GetString(-997550252)), null);
+        this.ExecuteCommand(StringFormatter.FormatFiveValues(StringResolver.GetString(-997550453), StringResolver.GetString(-997507351), StringResolver.GetString(-997550269), StringResolver.GetString(-997507351), StringResolver.GetString(-997554084)), null);
+        this.ExecuteCommand(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550311), StringResolver.GetString(-997550453), new string[] { StringResolver.GetString(-997507351) }), null);
+        this.ExecuteCommand(StringFormatter.FormatThreeLabels(StringResolver.GetString(-997507923), StringResolver.GetString(-997507351), StringResolver.GetString(-997550252)), null);
+        this.ExecuteCommand(StringFormatter.FormatFiveValues(StringResolver.GetString(-997507923), StringResolver.GetString(-997507351), StringResolver.GetString(-997550081), StringResolver.GetString(-997507351), StringResolver.GetString(-997554084)), null);
+        this.ExecuteCommand(StringFormatter.JoinWithPrefix(StringResolver.GetString(-997550123), StringResolver.GetString(-997507923), new string[] { StringResolver.GetString(-997507351) }), null);
     }
 
     /// <summary>

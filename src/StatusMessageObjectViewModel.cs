@@ -43,7 +43,7 @@ public sealed partial class StatusMessageService : DataSourceBase
                 // to the user whose messages are loaded.
                 result.AddMapping(typeof(StatusMessageObject), CreateGetNewObject(userObject));
                 result.ApplySort(StringResolver.GetString(-997515693), ListSortDirection.Descending);
-                BindRefresh(result, new ReloadNotification[1]);
+                BindRefresh(result, new ReloadRequestType[1]);
                 return result;
             }
         );

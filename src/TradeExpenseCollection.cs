@@ -89,6 +89,9 @@ public sealed partial class TradeExpenseCollection : DataSourceBase
 
 		public IUnitOfWorkProvider Source;
 
+		private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+			new BinaryOperator("BrokerageFormulaObject.Oid", BrokerageFormula.Oid);
+
 		internal IObjectRepository<TradeExpenseFormulaObject> CreateSortedSource()
 		{
 			Func<UnitOfWork, CriteriaOperator> criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);

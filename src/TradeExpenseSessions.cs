@@ -297,7 +297,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			// Binding here means the repository refreshes on ReloadTradeExpenses as well as
 			// through OnRelevantChange.
-			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadRequestType.ReloadTradeExpenses });
+			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
 	}
@@ -465,7 +465,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(user));
 			proxyCollection.AddItemRemovedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
-			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadRequestType.ReloadTradeExpenses });
+			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
 	}
@@ -483,7 +483,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(closeTradeBase));
 			proxyCollection.AddItemRemovedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
-			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadRequestType.ReloadTradeExpenses });
+			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
 	}

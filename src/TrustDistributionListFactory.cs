@@ -2,6 +2,11 @@ using PortfolioManager.DatabaseModel;
 
 public sealed class TrustDistributionListFactory : IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>
 {
+    public TrustDistributionListFactory(IUnitOfWorkProvider unitOfWorkProvider, bool isDuplicate, UserObject userObject)
+        : base(unitOfWorkProvider, isDuplicate, userObject, unitOfWork => new TrustDistributionObject(unitOfWork))
+    {
+    }
+
     /// <summary>
     /// The false flag and "Trust Distribution" label are passed through to the change log writer as
     /// given.

@@ -30,6 +30,16 @@ public sealed class UnitOfWorkList<T> : IDisposable
 
     private IObjectQuery<T> _dataSource;
 
+    public UnitOfWorkList(UnitOfWork unitOfWork, Func<UnitOfWork, XPQuery<T>, IQueryable<T>> queryFunction)
+        : this(unitOfWork, new XpoQueryCache<T>(queryFunction))
+    {
+    }
+
+    public UnitOfWorkList(UnitOfWork unitOfWork, Func<UnitOfWork, CriteriaOperator> queryFunction)
+        : this(unitOfWork, new CriteriaObjectQuery<T>(queryFunction))
+    {
+    }
+
     public UnitOfWorkList(UnitOfWork unitOfWork, IObjectQuery<T> queryFunction)
     {
         _isLoaded = false;

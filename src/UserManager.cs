@@ -24,7 +24,7 @@ public sealed class UserManager : DataSourceBase
 		// costs no query.
 		_xpData = CreateUsersLazyPointer(application);
 
-		RegisterWeakListener(Views.ModelEvent.ReloadUsers);
+		RegisterWeakListener(Views.ReloadRequestType.ReloadUsers);
 	}
 
 	#endregion
@@ -42,7 +42,7 @@ public sealed class UserManager : DataSourceBase
 			users.AddMapping(typeof(UserObject), new ModelObjectFactory<UserObject>((uow, args) => new UserObject(uow)));
 
 			// The ReloadUsers event refreshes this repository once it exists.
-			BindRefresh(users, new[] { Views.ModelEvent.ReloadUsers });
+			BindRefresh(users, new[] { Views.ReloadRequestType.ReloadUsers });
 
 			return users;
 		});
