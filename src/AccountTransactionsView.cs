@@ -1,6 +1,9 @@
 using PortfolioManager.DatabaseModel;
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
 using Views;
 
 public sealed partial class AccountTransactionsView : DataSourceBase
@@ -39,6 +42,16 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 			return accountTransactionObject;
 		});
 	}
+
+	private static CriteriaOperator _GetFilter(UnitOfWork session, AccountObject accountObject) =>
+		new BinaryOperator("AccountObject.Oid", accountObject.Oid);
+
+	/// <summary>
+	/// The account's transactions, all of them or only those dated within the range.
+	/// </summary>
+	private IEnumerable<AccountTransactionObject> _EnumerateTransactions(bool includeAll, AccountObject accountObject, ITimeValidator timeValidator) =>
+		GetTransactions().DatabaseModelObjectCollection.Where(transaction => transaction.AccountObject == accountObject
+			&& (includeAll || timeValidator.IsWithinRange(transaction.TransactionDate)));
 
 	private DeferredValue<IObjectRepository<AccountTransactionObject>> _Create(IUnitOfWorkProvider accountTransactionObjectManagerArgument, AccountObject accountObjectArgument)
 	{

@@ -73,6 +73,9 @@ public sealed partial class AlertResultsModel : DataSourceBase
         public IUnitOfWorkProvider session;
         public AlertResultsModel owner;
 
+        private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+            new BinaryOperator("UserObject.Oid", user.Oid);
+
         internal IObjectRepository<AlertResultObject> LoadAlertResults()
         {
             Func<UnitOfWork, CriteriaOperator> criteria = CreateCriteria;

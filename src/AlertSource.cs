@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 
@@ -30,11 +31,14 @@ public sealed partial class AlertSource : DataSourceBase
     private static ModelObjectFactory<AlertObject> CreateXpcAlertObjectRepository(UserObject user) => new ModelObjectFactory<AlertObject>(
         (unitOfWork, args) => new AlertObject(unitOfWork) { UserObject = GetModelObject<UserObject>(unitOfWork, user) } );
 
+    private static CriteriaOperator CreateCriteriaBySecurity(UnitOfWork unitOfWork, UserObject user) =>
+        new BinaryOperator("UserObject.Oid", user.Oid);
+
     private DeferredValue<IObjectRepository<AlertObject>> CreateAlertRepository(IUnitOfWorkProvider unitOfWorkFactory, UserObject user) {
         DeferredValue<IObjectRepository<AlertObject>> repository = new DeferredValue<IObjectRepository<AlertObject>>(
             () => {
                 IObjectRepository<AlertObject> alertObjectsRepository = unitOfWorkFactory.GetObjectsByCriteria<AlertObject>(
-                    CreateCriteriaBySecurity);
+                    unitOfWork => CreateCriteriaBySecurity(unitOfWork, user));
                 alertObjectsRepository.AddMapping(typeof(AlertObject), CreateXpcAlertObjectRepository(user));
                 // After a ReloadAlerts change the repository refreshes itself, on top of the weak
                 // listener registered in the constructor.

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 
@@ -25,6 +26,9 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
             InstrumentFormulaObject = DataSourceBase.GetModelObject<InstrumentFormulaObject>(unitOfWork, instrumentFormulaObject),
             Order = OrderingHelper.GetNextOrder<OutputFieldFormulaObject>(StubCollection) };
     }
+
+    static CriteriaOperator CreateOutputFieldCriteria(UnitOfWork unitOfWork, InstrumentFormulaObject instrumentFormulaObject) =>
+        new BinaryOperator("InstrumentFormulaObject.Oid", instrumentFormulaObject.Oid);
 
     DeferredValue<IObjectRepository<OutputFieldFormulaObject>> CreateList(IUnitOfWorkProvider unitOfWorkProvider, InstrumentFormulaObject o) {
         return new DeferredValue<IObjectRepository<OutputFieldFormulaObject>>(() => {

@@ -68,6 +68,9 @@ public sealed partial class CsvDataColumnCollection : DataSourceBase
         /// The query is built per unit of work through CreateCriteria, and the factory mapping is
         /// added before the repository is handed out.
         /// </summary>
+        private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+            new BinaryOperator("CsvDataTemplateObject.Oid", Template.Oid);
+
         internal IObjectRepository<CsvDataColumnObject> LoadColumns()
         {
             Func<UnitOfWork, CriteriaOperator> criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);

@@ -240,6 +240,19 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	}
 	
 	/// <summary>
+	/// The expenses of the loaded repository, or of both sub-lists, dated within the range; with a
+	/// user given, only that user's.
+	/// </summary>
+	private IEnumerable<TradeExpenseObject> EnumerateExpenses(Boolean useStore, UserObject userObject, ITimeValidator timeValidator)
+	{
+		IEnumerable<TradeExpenseObject> expenses = useStore
+			? (IEnumerable<TradeExpenseObject>)TradeExpensesSession.DatabaseModelObjectCollection
+			: mFirstTradeExpensesSubSession.Value.GetBindingList().Concat(mSecondTradeExpensesSubSession.Value.GetBindingList());
+		return expenses.Where(expense => (userObject == null || expense.UserObject == userObject)
+			&& timeValidator.IsWithinRange(expense.TransactionDateTime));
+	}
+	
+	/// <summary>
 	/// Only lists already loaded are refreshed; touching Value on an unloaded one would run its
 	/// query just to refresh it.
 	/// </summary>
@@ -284,6 +297,9 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public IUnitOfWorkProvider sessionProvider;
 		public TradeExpenseSessions owner;
 		
+		private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+			new BinaryOperator("OpenTradeBaseObject.Oid", openTradeBase.Oid);
+		
 		/// <summary>
 		/// Creates the repository, registers the factory used for new items, hooks the rate
 		/// normalisation, and ties reloads to the trade-expense reload event.
@@ -308,6 +324,13 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public UserObject user;
 		public Boolean isOwned;
 		public Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>> queryFilter;
+		
+		/// <summary>
+		/// The first list holds the expenses booked in the owner's own account, the second those
+		/// booked in another account.
+		/// </summary>
+		private IQueryable<TradeExpenseObject> BuildQuery(UnitOfWork unitOfWork, XPQuery<TradeExpenseObject> query) =>
+			query.Where(expense => expense.UserObject.Oid == user.Oid && expense.IsAccountDifferent != isOwned);
 		
 		/// <summary>
 		/// Each call opens a new unit of work, so every sub-list has its own session apart from the
@@ -419,6 +442,13 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public Boolean isOwned;
 		public Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>> queryFilter;
 		
+		/// <summary>
+		/// The first list holds the expenses booked in the owner's own account, the second those
+		/// booked in another account.
+		/// </summary>
+		private IQueryable<TradeExpenseObject> BuildQuery(UnitOfWork unitOfWork, XPQuery<TradeExpenseObject> query) =>
+			query.Where(expense => expense.CloseTradeBaseObject.Oid == closeTradeBase.Oid && expense.IsAccountDifferent != isOwned);
+		
 		internal UnitOfWorkList<TradeExpenseObject> Query()
 		{
 			var unitOfWork = sessionProvider.GetUnitOfWork();
@@ -439,6 +469,13 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public Boolean isOwned;
 		public Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>> queryFilter;
 		
+		/// <summary>
+		/// The first list holds the expenses booked in the owner's own account, the second those
+		/// booked in another account.
+		/// </summary>
+		private IQueryable<TradeExpenseObject> BuildQuery(UnitOfWork unitOfWork, XPQuery<TradeExpenseObject> query) =>
+			query.Where(expense => expense.OpenTradeBaseObject.Oid == openTradeBase.Oid && expense.IsAccountDifferent != isOwned);
+		
 		internal UnitOfWorkList<TradeExpenseObject> Query()
 		{
 			var unitOfWork = sessionProvider.GetUnitOfWork();
@@ -458,6 +495,9 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public IUnitOfWorkProvider sessionProvider;
 		public TradeExpenseSessions owner;
 		
+		private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+			new BinaryOperator("UserObject.Oid", user.Oid);
+		
 		internal IObjectRepository<TradeExpenseObject> Load()
 		{
 			var criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
@@ -475,6 +515,9 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public CloseTradeBaseObject closeTradeBase;
 		public IUnitOfWorkProvider sessionProvider;
 		public TradeExpenseSessions owner;
+		
+		private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+			new BinaryOperator("CloseTradeBaseObject.Oid", closeTradeBase.Oid);
 		
 		internal IObjectRepository<TradeExpenseObject> Load()
 		{
