@@ -85,16 +85,19 @@ public sealed partial class CustomGridColumnsModel : DataSourceBase
         public PortfolioManager.DatabaseModel.CustomGridObject customGridObject;
         public IUnitOfWorkProvider context;
 
+        private DevExpress.Data.Filtering.CriteriaOperator CreateCriteria(DevExpress.Xpo.UnitOfWork unitOfWork) =>
+            new DevExpress.Data.Filtering.BinaryOperator("CustomGridObject.Oid", customGridObject.Oid);
+
         internal IObjectRepository<PortfolioManager.DatabaseModel.CustomGridColumnObject> LoadColumns()
         {
-            Func<DevExpress.Xpo.UnitOfWork, DevExpress.Data.Filtering.CriteriaOperator> criteria = this.ude;
+            Func<DevExpress.Xpo.UnitOfWork, DevExpress.Data.Filtering.CriteriaOperator> criteria = this.CreateCriteria;
             var customGridColumnObjects = this.context.GetObjectsByCriteria<PortfolioManager.DatabaseModel.CustomGridColumnObject>(criteria);
             // The factory mapping must be registered before new objects are created through this
             // repository.
             customGridColumnObjects.AddMapping(typeof(PortfolioManager.DatabaseModel.CustomGridColumnObject), CustomGridColumnsModel.CreateColumnFactory(this.customGridObject));
             // The columns are sorted ascending on one property so that their display follows the
             // stored order.
-            customGridColumnObjects.DatabaseModelObjectCollection.gpn(StringResolver.GetString(-997517824),
+            customGridColumnObjects.ApplySort(StringResolver.GetString(-997517824),
                 ListSortDirection.Ascending);
             return customGridColumnObjects;
         }

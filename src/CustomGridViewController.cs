@@ -59,7 +59,7 @@ public sealed class CustomGridViewController : DataSourceBase
 				// old layout.
 				result.AddItemAddedHandler((sender, changedEventArg) =>
 				{
-					var layoutStore = new LayoutStore(GetContext2(), false, _user, LayoutType.Standard,
+					var layoutStore = new LayoutStore(GetContext2(), false, _user, LayoutType.BasicGridView,
 						string.Format("CustomGridObject {0}", changedEventArg.GetValue().TypeSafeCustomGridObjectID.Oid));
 					layoutStore.MarkCurrentForDeletion();
 				});

@@ -31,7 +31,7 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
     /// from the repository, then the pending list is cleared.
     /// </summary>
     private void OnUnitOfWorkChanged(object sender, ValueEventArgs<IUnitOfWorkProvider> e) {
-        using (InstrumentFormulaCollection<T>.HandlerSetEnumerator enumerator = pendingItems.GetHandlerEnumerator()) {
+        using (InstrumentFormulaCollection<T>.HandlerSetEnumerator enumerator = pendingItems.GetEnumerator()) {
             while (enumerator.MoveNext()) {
                 T item = enumerator.Current;
                 T parent = GetModel().CurrentUnitOfWork.GetParentObject<T>(item);

@@ -67,7 +67,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
         TypedWeakEventManager<EventSubscriber2<T>, IObjectEvents<T>>.RegisterListener(this.observableCollection, this.collectionModifiedHandler);
         // The unit of work is fetched again at detach time, so GetUnitOfWork must return the same
         // instance for the unregister to match this register.
-        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(this.observableCollection.GetUnitOfWork(), this.transactionCompleteHandler);
+        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(this.observableCollection.GetUnitOfWorkProvider(), this.transactionCompleteHandler);
     }
 
     private void detachEvents()
@@ -75,7 +75,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
         TypedWeakEventManager<EventForwarder<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionChangedHandler);
         TypedWeakEventManager<ModelEventForwarder<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionSavedHandler);
         TypedWeakEventManager<EventSubscriber2<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionModifiedHandler);
-        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.UnregisterListener(this.observableCollection.GetUnitOfWork(), this.transactionCompleteHandler);
+        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.UnregisterListener(this.observableCollection.GetUnitOfWorkProvider(), this.transactionCompleteHandler);
     }
 
     private void transactionCompleteWeakEventHandler(object sender, ValueEventArgs<IUnitOfWorkProvider> e)
@@ -372,7 +372,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
             var marketObject = (MarketObject)item;
             switch (marketObject.MarketType)
             {
-                case MarketType.Equity:
+                case MarketType.Ordinary:
                     return $"{marketObject.Name} <{marketObject.CurrencyObject.Code}>";
                 case MarketType.FX:
                     return marketObject.Name;

@@ -64,6 +64,6 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         bool b = a;
 
         // Passes the flag on along with this instance's user.
-        return this.GetTickers(b, this.user);
+        return GetTickers(b, this.user);
     }
 }

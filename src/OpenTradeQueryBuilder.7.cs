@@ -103,6 +103,80 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         MarkForRefresh(Views.ReloadRequestType.ReloadOpenTrades);
     }
 
+    private sealed class CloseQuantityHolder
+    {
+        public CloseTradeQuantityObject CloseQuantity;
+
+        public SymbolObject Symbol;
+    }
+
+    private sealed class OpenTradeSymbolHolder
+    {
+        public OpenTradeBaseObject OpenTrade;
+
+        public SymbolObject Symbol;
+    }
+
+    private sealed class ShareTradesCriteriaContext
+    {
+#pragma warning disable 649
+        public global::PortfolioManager.DatabaseModel.UserObject User;
+#pragma warning restore 649
+
+        internal CriteriaOperator BuildCriteria(UnitOfWork session) =>
+            new BinaryOperator("UserObject.Oid", User.Oid);
+    }
+
+    /// <summary>
+    /// Loads the open trades the criteria select, with a factory per trade type for new ones, and
+    /// refreshes them on ReloadOpenTrades.
+    /// </summary>
+    private sealed class AllOpenTradesContext
+    {
+#pragma warning disable 649
+        public OpenTradeQueryBuilder Owner;
+
+        public IUnitOfWorkProvider DataStore;
+
+        public Func<UnitOfWork, CriteriaOperator> CriteriaFactory;
+
+        public Tuple<Type, ModelObjectFactory<OpenTradeBaseObject>>[] TypeHandlers;
+#pragma warning restore 649
+
+        internal IObjectRepository<OpenTradeBaseObject> GetTrades()
+        {
+            IObjectRepository<OpenTradeBaseObject> trades = DataStore.GetObjectsByCriteria<OpenTradeBaseObject>(CriteriaFactory);
+            foreach (var handler in TypeHandlers)
+            {
+                trades.AddMapping(handler.Item1, handler.Item2);
+            }
+            Owner.BindRefresh(trades, Views.ReloadRequestType.ReloadOpenTrades);
+            return trades;
+        }
+    }
+
+    /// <summary>
+    /// The share trades the income's criteria select, loaded at once in the provider's unit of work.
+    /// </summary>
+    private sealed class IncomeShareTradesLoaderContext
+    {
+#pragma warning disable 649
+        public global::PortfolioManager.DatabaseModel.UserObject User;
+
+        public global::PortfolioManager.DatabaseModel.IncomeBaseObject Income;
+
+        public IUnitOfWorkProvider Session;
+#pragma warning restore 649
+
+        internal UnitOfWorkList<OpenTradeBaseObject> BuildTradeQuery()
+        {
+            var criteria = new IncomeCriteriaFactory { User = User, IncomeBase = Income };
+            var trades = new UnitOfWorkList<OpenTradeBaseObject>(Session.GetUnitOfWork(), criteria.BuildCriteria);
+            trades.LoadAndMarkAll();
+            return trades;
+        }
+    }
+
     private sealed class IncomeCriteriaFactory
     {
 #pragma warning disable 649
@@ -151,6 +225,12 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
         public Func<UnitOfWork, XPQuery<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>, IQueryable<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>> QueryBuilder;
 #pragma warning restore 649
+
+        /// <summary>
+        /// The user's share trades.
+        /// </summary>
+        private IQueryable<OpenTradeBaseObject> BuildQuery(UnitOfWork session, XPQuery<OpenTradeBaseObject> query) =>
+            query.Where(trade => trade.UserObject.Oid == User.Oid && trade is OpenShareTradeObject);
 
         /// <summary>
         /// Each call opens a new unit of work and a new list, so the returned list owns its own
@@ -243,6 +323,14 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
         public Func<UnitOfWork, XPQuery<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>, IQueryable<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>> QueryBuilder;
 #pragma warning restore 649
+
+        /// <summary>
+        /// The user's share margin trades when the flag is set, their forex trades otherwise.
+        /// </summary>
+        private IQueryable<OpenTradeBaseObject> BuildQuery(UnitOfWork session, XPQuery<OpenTradeBaseObject> query) =>
+            IncludeClosed
+                ? query.Where(trade => trade.UserObject.Oid == User.Oid && trade is OpenShareMarginTradeObject)
+                : query.Where(trade => trade.UserObject.Oid == User.Oid && trade is OpenForexTradeObject);
 
         /// <summary>
         /// Same loading pattern as OpenTradeQueryHolder: a fresh unit of work per call and a query

@@ -277,7 +277,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     {
         var changeLogWriter = new ChangeLogWriter<T>(user,
                                                      false,
-                                                     nameof(UserObject.OpenTrades),
+                                                     nameof(UserObject.OpenTradeBaseObjects),
                                                      objectEvents);
 
         changeLogWriter.AddFieldMapping(

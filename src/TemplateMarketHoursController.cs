@@ -31,7 +31,7 @@ public sealed class TemplateMarketHoursController : DataSourceBase
 
         // Listening for the same reload command that the repository binds to means
         // OnRelevantChange runs on reload even before the templates were ever loaded.
-        this.RegisterWeakListener(PortfolioManagerCommand.ReloadMarketTradingHoursTemplates);
+        this.RegisterWeakListener(Views.ReloadRequestType.ReloadMarketTradingHoursTemplates);
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ public sealed class TemplateMarketHoursController : DataSourceBase
                 xpoCollection.AddMapping(typeof(MarketTradingHoursTemplateObject), new ModelObjectFactory<MarketTradingHoursTemplateObject>((unitOfWork, arguments) => new MarketTradingHoursTemplateObject(unitOfWork)));
 
                 // Link to command
-                this.BindRefresh(xpoCollection, new[] { PortfolioManagerCommand.ReloadMarketTradingHoursTemplates });
+                this.BindRefresh(xpoCollection, new[] { Views.ReloadRequestType.ReloadMarketTradingHoursTemplates });
 
                 // The collection is returned only after the factory mapping and refresh binding
                 // are in place, so the first caller sees a fully wired repository.

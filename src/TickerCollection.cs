@@ -28,7 +28,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
         _selector = selector;
         // The repository is built lazily on first access to GetTickers, not in the constructor.
         _ViewModelCollection = CreateViewModelCollection(unitOfWork);
-        RegisterWeakListener(ActionOnModifiableCollection.ReloadTickers);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadTickers);
     }
 
     /// <summary>
@@ -39,7 +39,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
     {
         _selector = selector;
         _ViewModelCollection = CreateTickerByMarketViewModelCollection(unitOfWork, market);
-        RegisterWeakListener(ActionOnModifiableCollection.ReloadTickers);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadTickers);
     }
 
     private DeferredValue<IObjectRepository<T1>> CreateViewModelCollection(IUnitOfWorkProvider unitOfWork)
@@ -52,7 +52,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
             IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(selector);
             result.AddMapping(typeof(T0), new ModelObjectFactory<T1>(OnCreateViewModel));
             result.AddItemAddedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerAdded));
-            BindRefresh(result, new[] { ActionOnModifiableCollection.ReloadTickers });
+            BindRefresh(result, new[] { Views.ReloadRequestType.ReloadTickers });
             return result;
         });
     }
@@ -72,7 +72,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
                                                    tbo.MarketObject = GetModelObject<MarketObject>(uow, market);
                                                    return (T1) (object) tbo; }));
             result.AddItemAddedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerAdded));
-            BindRefresh(result, new[] { ActionOnModifiableCollection.ReloadTickers });
+            BindRefresh(result, new[] { Views.ReloadRequestType.ReloadTickers });
             return result;
         });
     }
@@ -80,7 +80,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
     private static void OnTickerAdded(Object sender, ValueEventArgs<T1> e)
     {
         // Each ticker added to the repository is published so other views can react.
-        EventHelper.Publish((TickerBaseObject) e.GetValue());
+        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, new[] { e.GetValue().Symbol });
     }
 
     public IObjectRepository<T1> GetTickers()

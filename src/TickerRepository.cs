@@ -115,7 +115,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <param name="e">The event arguments holding the ticker.</param>
     private static void OnTickerAdded(object sender, ValueEventArgs<TickerBaseObject> e)
     {
-        EventHelper.Publish(e.GetValue());
+        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, new[] { e.GetValue().Symbol });
     }
 
     /// <summary>Gets the tickers.</summary>
@@ -350,7 +350,7 @@ public sealed partial class TickerRepository : DataSourceBase
             ticker.MarkedForDeletion == false &&
             ticker.OpenTradeBaseObjects.Any(openTradeBaseObject =>
                 openTradeBaseObject.IsPending == false &&
-                openTradeBaseObject.CurrentOpenTradeQuantityObject.SoldStatus == SoldStatus.NotSold &&
+                openTradeBaseObject.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None &&
                 (openTradeBaseObject is OpenShareTradeObject || openTradeBaseObject is OpenShareMarginTradeObject)));
     }
 
@@ -429,6 +429,9 @@ public sealed partial class TickerRepository : DataSourceBase
         public IUnitOfWorkProvider session;
 
         public TickerRepository repository;
+
+        private CriteriaOperator BuildMarketCriteria(UnitOfWork unitOfWork) =>
+            new BinaryOperator("MarketObject.Oid", MarketObject.Oid);
 
         internal IObjectRepository<TickerBaseObject> LoadTickers()
         {

@@ -60,7 +60,7 @@ public sealed class TradeGroupRepository : DataSourceBase
         {
             // Restricts the loaded groups to those whose UserObject reference matches this user's
             // Oid.
-            Func<UnitOfWork, CriteriaOperator> criteriaOperatorMethodDelegate = foo => DatabaseModelObject.PersistentCriteriaEqualsOidForPersistentClass(foo, typeof(UserObject), user.Oid);
+            Func<UnitOfWork, CriteriaOperator> criteriaOperatorMethodDelegate = foo => new BinaryOperator("UserObject.Oid", user.Oid);
 
             var x = unitOfWorkProvider.GetObjectsByCriteria<TradeGroupObject>(criteriaOperatorMethodDelegate);
 

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.TradingNote;
@@ -7,6 +8,15 @@ using Views;
 
 public sealed partial class TradingNoteListProvider : DataSourceBase
 {
+    private static CriteriaOperator IsAddedByUser(UnitOfWork unitOfWork, UserObject userObject) =>
+        new BinaryOperator("UserObject.Oid", userObject.Oid);
+
+    private static CriteriaOperator IsUsedAtOpenTrade(UnitOfWork unitOfWork, OpenTradeBaseObject openTradeBaseObject) =>
+        new BinaryOperator("OpenTradeBaseObject.Oid", openTradeBaseObject.Oid);
+
+    private static CriteriaOperator IsUsedAtCloseTrade(UnitOfWork unitOfWork, CloseTradeBaseObject closeTradeBaseObject) =>
+        new BinaryOperator("CloseTradeBaseObject.Oid", closeTradeBaseObject.Oid);
+
     /// <summary>
     /// Set once in each constructor; each constructor chooses the owner the notes are filtered by.
     /// </summary>

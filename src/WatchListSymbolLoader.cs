@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 using Views;
 
@@ -24,6 +26,9 @@ public sealed partial class WatchListSymbolLoader : DataSourceBase
                 GetModelObject<WatchListObject>(uow, associatedWatchListObject)
         });
 
+    static CriteriaOperator GetSymbolObjectsCriteria(UnitOfWork unitOfWork, WatchListObject watchListObject) =>
+        new BinaryOperator("WatchListObject.Oid", watchListObject.Oid);
+
     DeferredValue<IObjectRepository<SymbolObject>> CreateSymbolObjects(IUnitOfWorkProvider unitOfWorkFactory, WatchListObject associatedWatchListObject)
         => new DeferredValue<IObjectRepository<SymbolObject>>(() =>
         {
@@ -41,9 +46,9 @@ public sealed partial class WatchListSymbolLoader : DataSourceBase
                     ruleSet =>
                     {
                         ruleSet.SetEnabled(true);
-                        ruleSet.SetKeySelector(symbolObject => symbolObject.WatchListObject.TypeSafeWatchListObjectID.ToKeys());
+                        ruleSet.SetKeySelector(symbolObject => symbolObject.WatchListObject.TypeSafeWatchListObjectID.ToStringArray());
                     },
-                    new[] { UpdatedObjectInfo.ReloadWatchList });
+                    new[] { Views.ReloadRequestType.ReloadWatchList });
             return xpoSubsetCollection;
         });
 

@@ -2,7 +2,8 @@ using System;
 using PortfolioManager.DatabaseModel;
 
 /// <summary>
-/// Paired subscribe/unsubscribe methods for the add, remove and change notices of a model source.
+/// Paired subscribe/unsubscribe methods for the add, remove and change notices of a model source,
+/// and the provider whose unit of work holds its objects.
 /// </summary>
 public interface IObjectEvents<T> where T : ModelObjectBase
 {
@@ -12,4 +13,6 @@ public interface IObjectEvents<T> where T : ModelObjectBase
     void RemoveItemRemovedHandler(EventHandler<ValueEventArgs<T>> handler);
     void AddItemChangedHandler(EventHandler<ValueEventArgs<T>> handler);
     void RemoveItemChangedHandler(EventHandler<ValueEventArgs<T>> handler);
+
+    IUnitOfWorkProvider GetUnitOfWorkProvider();
 }
