@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.UI.Window.Income.Common;
@@ -32,7 +33,7 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
         incomes = CreateIncomes(unitOfWorkProvider, userObject);
         // Both lists are deferred; each builds its own unit of work the first time it is read.
         SetupIncomeLists(unitOfWorkProvider, userObject);
-        RegisterWeakListener(EventArgsConstant.ReloadIncomes);
+        RegisterWeakListener(ReloadRequestType.ReloadIncomes);
     }
 
     private DeferredValue<IObjectRepository<TIncomeBaseObject>> CreateIncomes(
@@ -40,6 +41,37 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
     {
         return new DeferredValue<IObjectRepository<TIncomeBaseObject>>(
             () => CreateIncomeRepository(unitOfWorkProvider, userObject));
+    }
+
+    /// <summary>
+    /// The user's incomes; new ones are made by the income function and belong to the user.
+    /// </summary>
+    private IObjectRepository<TIncomeBaseObject> CreateIncomeRepository(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
+    {
+        IObjectRepository<TIncomeBaseObject> repository = unitOfWorkProvider.GetObjectsByCriteria<TIncomeBaseObject>(
+            unitOfWork => new BinaryOperator("UserObject.Oid", userObject.Oid));
+        repository.AddMapping(typeof(TIncomeObject), CreateIncomeFactory(userObject, incomeFunc));
+        BindRefresh(repository, ApplyIncomeFilters, ReloadRequestType.ReloadIncomes);
+        return repository;
+    }
+
+    /// <summary>
+    /// The user's settled incomes for the active list, the pending ones for the other.
+    /// </summary>
+    private static IQueryable<TIncomeBaseObject> QueryIncomes(UnitOfWork session, XPQuery<TIncomeBaseObject> query,
+        UserObject userObject, bool isActive)
+    {
+        return query.Where(income => income.UserObject.Oid == userObject.Oid && income.IsPending != isActive);
+    }
+
+    /// <summary>
+    /// The user's incomes paid within the range, leaving pending ones out when asked to.
+    /// </summary>
+    private IEnumerable<TIncomeBaseObject> FilterIncomes(bool isFilteredByIsPending, UserObject userObject, ITimeValidator timeValidator)
+    {
+        return GetIncomes().DatabaseModelObjectCollection.Where(income => income.UserObject == userObject
+            && !(isFilteredByIsPending && income.IsPending)
+            && timeValidator.IsWithinRange(income.IncomePaymentDate));
     }
 
     private static ModelObjectFactory<TIncomeBaseObject> CreateIncomeFactory(UserObject userObject,
@@ -66,7 +98,7 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
     {
         return new DeferredValue<UnitOfWorkList<TIncomeBaseObject>>(() =>
         {
-            UnitOfWork unitOfWork = unitOfWorkProvider.CreateUnitOfWork();
+            UnitOfWork unitOfWork = unitOfWorkProvider.GetUnitOfWork();
             var incomeList = new UnitOfWorkList<TIncomeBaseObject>(unitOfWork,
                 (UnitOfWork session, XPQuery<TIncomeBaseObject> query) =>
                     QueryIncomes(session, query, userObject, isActive));
@@ -166,7 +198,7 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
 
     public IModelCollection<TIncomeBaseObject, TIncomeBaseObject> CreateIndex(TIncomeBaseObject selectedItem)
     {
-        return GetContext2().GetModelCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
+        return GetContext2().GetNestedCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
     }
 
     public IEnumerable<TIncomeBaseObject> GetFilteredIncomes(bool isFilteredByIsPending, ITimeValidator timeValidator)
@@ -187,7 +219,7 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
 
     private void MarkIncomesForReload()
     {
-        MarkForRefresh(EventArgsConstant.ReloadIncomes);
+        MarkForRefresh(ReloadRequestType.ReloadIncomes);
     }
 
     private static void ApplyIncomeFilters(RecordRuleSet<TIncomeBaseObject> rules)

@@ -10,7 +10,7 @@ using PortfolioManager.Util;
 public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 {
     private UserObject user;
-    private PropertyChangedLinker.PropertyChangedLinks propertyChangedLinks;
+    private PortfolioManager.Util.PropertyChangedLinker.PropertyChangedLinks propertyChangedLinks;
 
     private DeferredValue<IObjectRepository<OpenTradeBaseObject>> PendingTrades;
     private DeferredValue<UnitOfWorkList<OpenTradeBaseObject>> ShareTrades;
@@ -26,7 +26,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         InitializeTradeLists(unitOfWorkProvider, this.user);
         // Listens weakly for ReloadOpenTrades so this builder does not keep itself alive through
         // the event.
-        RegisterWeakListener(Views.RefreshEvent.ReloadOpenTrades);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadOpenTrades);
     }
 
     public OpenTradeQueryBuilder(IUnitOfWorkProvider unitOfWorkProvider, bool isRunningInDesignMode, UserObject user, IncomeBaseObject income)
@@ -35,7 +35,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         InitializeUser(user);
         InitializeOpenTrades(unitOfWorkProvider, this.user, income);
         InitializeTradeLists(unitOfWorkProvider, this.user, income);
-        RegisterWeakListener(Views.RefreshEvent.ReloadOpenTrades);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadOpenTrades);
     }
 
     private void InitializeUser(UserObject user)
@@ -44,7 +44,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         // query and factory below uses this copy, not the caller's object.
         this.user = GetModelObject(user);
 
-        propertyChangedLinks = new PropertyChangedLinker.PropertyChangedLinks(OidSelectorCache.Instance.RejectUnsupported);
+        propertyChangedLinks = new PortfolioManager.Util.PropertyChangedLinker.PropertyChangedLinks(OidSelectorCache.Instance.RejectUnsupported);
     }
 
     private void InitializeOpenTrades(IUnitOfWorkProvider unitOfWorkProvider, UserObject user)
@@ -261,7 +261,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
     public IModelCollection<OpenTradeBaseObject, T> GetTypedOpenTrades<T>(T openTrade) where T : OpenTradeBaseObject
     {
-        return GetContext2().GetTypedCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
+        return GetContext2().GetNestedCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
     }
 
     public IObjectCollection<OpenTradeBaseObject, T> GetTypedOpenTradeView<T>(T openTrade) where T : OpenTradeBaseObject
@@ -278,7 +278,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     {
         var changeLogWriter = new ChangeLogWriter<T>(user,
                                                      false,
-                                                     nameof(UserObject.OpenTrades),
+                                                     nameof(UserObject.OpenTradeBaseObjects),
                                                      objectEvents);
 
         changeLogWriter.AddFieldMapping(

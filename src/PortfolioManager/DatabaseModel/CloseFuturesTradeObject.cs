@@ -7,7 +7,11 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class CloseFuturesTradeObject : CloseMarginTradeBaseObject
     {
-        private TypeSafeId<CloseFuturesTradeObject> _typeSafeCloseFuturesTradeObjectId;
+        public CloseFuturesTradeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<CloseFuturesTradeObject> _typeSafeCloseFuturesTradeObjectId;
 
         public override void AfterConstruction()
         {
@@ -17,7 +21,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<CloseFuturesTradeObject> TypeSafeCloseFuturesTradeObjectID
+        public ModelKey<CloseFuturesTradeObject> TypeSafeCloseFuturesTradeObjectID
         {
             get
             {

@@ -9,7 +9,11 @@ namespace PortfolioManager.DatabaseModel
     [NonPersistent]
     public abstract class CloseMarginTradeBaseObject : CloseTradeBaseObject
     {
-        private TypeSafeId<CloseMarginTradeBaseObject> _typeSafeCloseMarginTradeBaseObjectId;
+        protected CloseMarginTradeBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<CloseMarginTradeBaseObject> _typeSafeCloseMarginTradeBaseObjectId;
        
         public override void AfterConstruction()
         {
@@ -19,7 +23,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<CloseMarginTradeBaseObject> TypeSafeCloseMarginTradeBaseObjectID
+        public ModelKey<CloseMarginTradeBaseObject> TypeSafeCloseMarginTradeBaseObjectID
         {
             get
             {

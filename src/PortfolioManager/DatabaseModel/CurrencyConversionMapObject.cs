@@ -12,8 +12,12 @@ namespace PortfolioManager.DatabaseModel {
     /// here decides which one takes precedence.
     /// </summary>
     public class CurrencyConversionMapObject : ModelObjectBase {
+        public CurrencyConversionMapObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         
-        private TypeSafeId<CurrencyConversionMapObject> typeSafeId;
+        private ModelKey<CurrencyConversionMapObject> typeSafeId;
         
         private CurrencyObject sourceCurrencyObject;
         
@@ -31,10 +35,10 @@ namespace PortfolioManager.DatabaseModel {
         }
         
         [NonPersistentAttribute()]
-        public TypeSafeId<CurrencyConversionMapObject> TypeSafeCurrencyConversionMapObjectID {
+        public ModelKey<CurrencyConversionMapObject> TypeSafeCurrencyConversionMapObjectID {
             get {
                 if (((object)this.typeSafeId == null)) {
-                    this.typeSafeId = ((TypeSafeId<CurrencyConversionMapObject>)(this));
+                    this.typeSafeId = ((ModelKey<CurrencyConversionMapObject>)(this));
                 }
                 return this.typeSafeId;
             }

@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 
 namespace PortfolioManager.DatabaseModel
 {
@@ -12,7 +11,11 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class CurrencyConversionRateObject : ModelObjectBase, ICurrencyRateBinding
     {
-        private TypeSafeId<CurrencyConversionRateObject> typeSafeCurrencyConversionRateObjectID;
+        public CurrencyConversionRateObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<CurrencyConversionRateObject> typeSafeCurrencyConversionRateObjectID;
 
         /// <summary>
         /// New rates start at 1, so an unset rate leaves amounts unchanged instead of zeroing them.
@@ -27,7 +30,7 @@ namespace PortfolioManager.DatabaseModel
         /// Not stored; it is built from this object on first read and then cached in the field.
         /// </summary>
         [NonPersistent()]
-        public TypeSafeId<CurrencyConversionRateObject> TypeSafeCurrencyConversionRateObjectID
+        public ModelKey<CurrencyConversionRateObject> TypeSafeCurrencyConversionRateObjectID
         {
             get
             {

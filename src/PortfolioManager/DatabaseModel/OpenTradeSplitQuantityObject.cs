@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class OpenTradeSplitQuantityObject : OpenTradeQuantityObject
     {
+        public OpenTradeSplitQuantityObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -17,7 +21,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<OpenTradeSplitQuantityObject> TypeSafeOpenTradeSplitQuantityObjectID
+        public ModelKey<OpenTradeSplitQuantityObject> TypeSafeOpenTradeSplitQuantityObjectID
         {
             get
             {
@@ -26,7 +30,7 @@ namespace PortfolioManager.DatabaseModel
             }
         }
 
-        private TypeSafeId<OpenTradeSplitQuantityObject> typeSafeOpenTradeSplitQuantityObjectID;
+        private ModelKey<OpenTradeSplitQuantityObject> typeSafeOpenTradeSplitQuantityObjectID;
 
         public DateTime SplitEffectiveDateTime
         {

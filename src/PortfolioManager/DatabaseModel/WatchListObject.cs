@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.ComponentModel.DataAnnotations;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel.Formula;
 
@@ -12,7 +11,11 @@ namespace PortfolioManager.DatabaseModel
     //
     public class WatchListObject : ModelObjectBase
     {
-        private TypeSafeId<WatchListObject> typeSafeWatchListObjectId;
+        public WatchListObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<WatchListObject> typeSafeWatchListObjectId;
         private string name;
         private string description;
 
@@ -31,7 +34,7 @@ namespace PortfolioManager.DatabaseModel
         /// Cached and not persisted, the same way as the user's type-safe id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<WatchListObject> TypeSafeWatchListObjectID
+        public ModelKey<WatchListObject> TypeSafeWatchListObjectID
         {
             get
             {

@@ -7,11 +7,15 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DecimalTestingValueObject : TestingValueObject
     {
+        public DecimalTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached once built, so every read of the typed id returns the same instance for this
         /// object.
         /// </summary>
-        private TypeSafeId<DecimalTestingValueObject> id;
+        private ModelKey<DecimalTestingValueObject> id;
         private decimal _Value;
 
         public override void AfterConstruction()
@@ -20,7 +24,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DecimalTestingValueObject> TypeSafeDecimalTestingValueObjectID
+        public ModelKey<DecimalTestingValueObject> TypeSafeDecimalTestingValueObjectID
         {
             get
             {
@@ -28,7 +32,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 // defined on TypeSafeId is not used here.
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DecimalTestingValueObject>)this;
+                    id = (ModelKey<DecimalTestingValueObject>)this;
                 }
                 return id;
             }

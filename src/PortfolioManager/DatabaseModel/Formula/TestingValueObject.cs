@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -8,11 +9,15 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public abstract class TestingValueObject : ModelObjectBase, ITestingValueSource
    {
+       protected TestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeTestingValueObjectID and kept for the life of the
       /// instance.
       /// </summary>
-      private TypeSafeId<TestingValueObject> _typeSafeTestingValueObjectID;
+      private ModelKey<TestingValueObject> _typeSafeTestingValueObjectID;
       private TestingDataObject _testingDataObject;
       private string _name;
 
@@ -35,7 +40,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<TestingValueObject> TypeSafeTestingValueObjectID
+      public ModelKey<TestingValueObject> TypeSafeTestingValueObjectID
       {
          get
          {

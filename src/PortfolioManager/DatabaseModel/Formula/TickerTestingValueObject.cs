@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TickerTestingValueObject : TestingValueObject
     {
+        public TickerTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -17,7 +21,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TickerTestingValueObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TickerTestingValueObject> TypeSafeTickerTestingValueObjectID
+        public ModelKey<TickerTestingValueObject> TypeSafeTickerTestingValueObjectID
         {
             get
             {
@@ -53,7 +57,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         // Type Safe Object ID.
-        TypeSafeId<TickerTestingValueObject> m_TypeSafeTickerTestingValueObjectID;
+        ModelKey<TickerTestingValueObject> m_TypeSafeTickerTestingValueObjectID;
         new TickerBaseObject m_Value;
     }
 }

@@ -9,16 +9,20 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class WatchListParameterObject : ParameterObject
     {
-        private TypeSafeId<WatchListParameterObject> _TypeSafeWatchListParameterObjectID;
+        public WatchListParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<WatchListParameterObject> _TypeSafeWatchListParameterObjectID;
 
         [NonPersistent()]
-        public TypeSafeId<WatchListParameterObject> TypeSafeWatchListParameterObjectID
+        public ModelKey<WatchListParameterObject> TypeSafeWatchListParameterObjectID
         {
             get
             {
                 if (this._TypeSafeWatchListParameterObjectID == null)
                 {
-                    this._TypeSafeWatchListParameterObjectID = (TypeSafeId<WatchListParameterObject>)this;
+                    this._TypeSafeWatchListParameterObjectID = (ModelKey<WatchListParameterObject>)this;
                 }
 
                 return this._TypeSafeWatchListParameterObjectID;
@@ -52,11 +56,11 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// each read.
         /// </summary>
         [NonPersistent()]
-        public TypeSafeId<WatchListObject> DefaultValue
+        public ModelKey<WatchListObject> DefaultValue
         {
             get
             {
-                return (TypeSafeId<WatchListObject>)SharedInstanceHolder.GetInstance();
+                return (ModelKey<WatchListObject>)SharedInstanceHolder.GetInstance();
             }
         }
     }

@@ -10,6 +10,10 @@ namespace PortfolioManager.DatabaseModel.ImportTransaction
     /// </summary>
     public class CsvDataTemplateObject : ModelObjectBase
     {
+        public CsvDataTemplateObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -31,8 +35,8 @@ namespace PortfolioManager.DatabaseModel.ImportTransaction
 
         #region NonPersisted Properties
         [NonPersistent]
-        public TypeSafeId<CsvDataTemplateObject> TypeSafeCsvDataTemplateObjectID => _typeSafeCsvDataTemplateObjectID ?? (_typeSafeCsvDataTemplateObjectID = (TypeSafeId<CsvDataTemplateObject>)this);
-        private TypeSafeId<CsvDataTemplateObject> _typeSafeCsvDataTemplateObjectID;
+        public ModelKey<CsvDataTemplateObject> TypeSafeCsvDataTemplateObjectID => _typeSafeCsvDataTemplateObjectID ?? (_typeSafeCsvDataTemplateObjectID = (ModelKey<CsvDataTemplateObject>)this);
+        private ModelKey<CsvDataTemplateObject> _typeSafeCsvDataTemplateObjectID;
         #endregion
 
         #region Persisted Properties
