@@ -46,7 +46,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 			.Select(a => a.OrderBy(b => b.DataFeedSettings.CommonSettings.Priority));
 
 		// Routes are rebuilt from scratch, so groups from an earlier refresh do not survive.
-		map.GetRoutes().Clear();
+		map.GetEntries().Clear();
 
 		foreach (var o in group)
 		{
@@ -75,7 +75,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 			// Advances the scheduler to its first feed before the group becomes visible in the
 			// route table.
 			scheduler.NextFeedStatus();
-			map.GetRoutes().Add(key, scheduler);
+			map.GetEntries().Add(key, scheduler);
 		}
 	}
 
@@ -106,7 +106,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 			var mode = result.GetCurrentFeed().DataFeedPluginInfo.DataFeedPluginType;
 			switch (mode)
 			{
-				case ExecutionMode.TaskDriven:
+				case ExecutionMode.Standard:
 					Scheduler.RunAction(a);
 					break;
 				case ExecutionMode.EventDriven:
@@ -152,7 +152,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		AssertIsNotDisposed();
 
 		DataFeedScheduler2 scheduler;
-		if (DataFeedMap.GetRoutes().TryGetValue(result, out scheduler))
+		if (DataFeedMap.GetEntries().TryGetValue(result, out scheduler))
 		{
 			scheduler.Reset();
 			return UpdateState(scheduler, out EventDrivenFeedManager _, out FeedState _, out bool _);
@@ -181,14 +181,14 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		AssertIsNotDisposed();
 
 		DataFeedScheduler2 scheduler;
-		if (DataFeedMap.GetRoutes().TryGetValue(result, out scheduler))
+		if (DataFeedMap.GetEntries().TryGetValue(result, out scheduler))
 		{
 			return UpdateState(scheduler, out a, out b, out c);
 		}
 
 		// With no scheduler for the key, the outputs report no feed, Enabled and blocked.
 		a = null;
-		b = FeedState.Enabled;
+		b = FeedState.NoDataFeedFound;
 		c = true;
 
 		return true;
@@ -206,7 +206,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 
 		// On Success the previous feed is handed back before the new one is started; otherwise
 		// only a change in the blocked flag triggers the manual handlers.
-		if (c == FeedState.Success)
+		if (c == FeedState.RepeatPreviousSetting)
 		{
 			OnPreviousFeedFinished(a.GetDispatcher(), a.GetPreviousFeed());
 			OnCurrentFeedStarted(a.GetDispatcher(), b);
@@ -228,7 +228,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 
 		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven)
 			FeedManager.StartFeedPlugins(b);
-		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.TaskDriven)
+		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
 			Scheduler.ResumeTimer(a);
 	}
 
@@ -239,7 +239,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 
 		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven)
 			FeedManager.StopFeedPlugins(b);
-		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.TaskDriven)
+		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
 			Scheduler.PauseTimer(a);
 	}
 
@@ -250,7 +250,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven &&
 		    b.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.Intraday)
 			FeedManager.StartFeedPlugins(b);
-		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.TaskDriven)
+		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
 			Scheduler.Unregister(a);
 	}
 
@@ -259,13 +259,13 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven &&
 		    b.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.Intraday)
 			FeedManager.StopFeedPlugins(b);
-		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.TaskDriven)
+		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
 			Scheduler.Register(a, b);
 	}
 
 	public Dictionary<DataFeedGroupKey, DataFeedScheduler2> GetRouteTable()
 	{
-		return DataFeedMap.GetRoutes();
+		return DataFeedMap.GetEntries();
 	}
 
 	void AssertIsNotDisposed()

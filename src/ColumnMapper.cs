@@ -60,7 +60,7 @@ public sealed class ColumnMapper
 		{
 			switch (fieldType)
 			{
-				case FieldType.Instrument:
+				case FieldType.TransactionType:
 					AssignColumnToFieldMap(
 						columnToFieldMaps,
 						fieldType,

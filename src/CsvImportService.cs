@@ -114,7 +114,7 @@ public sealed class CsvImportService
     /// Builds a table from CSV text; any exception while reading is returned as a Failure instead
     /// of being thrown.
     /// </summary>
-    public static EvaluationResult<DataTable> ParseCsv(string fileText, CsvConfiguration config)
+    public static EvaluationResult<DataTable> ParseCsv(string fileText, CsvHelper.Configuration.Configuration config)
     {
         EvaluationResult<DataTable> output;
         var csvReader = new CsvReader(new StringReader(fileText), config);
@@ -123,7 +123,7 @@ public sealed class CsvImportService
         try
         {
             // Input with no records yields a Failure rather than an empty table.
-            if (csvReader.Read() == false)
+            if (csvReader.Read() == false || (config.HasHeaderRecord && !(csvReader.ReadHeader() && csvReader.Read())))
             {
                 return new Failure(StringResolver.GetString(-997494213));
             }
@@ -132,7 +132,7 @@ public sealed class CsvImportService
             // table that has no columns.
             if (config.HasHeaderRecord)
             {
-                foreach (string h in csvReader.FieldHeaders)
+                foreach (string h in csvReader.Context.HeaderRecord)
                 {
                     dataTable.Columns.Add(h);
                 }
@@ -142,7 +142,7 @@ public sealed class CsvImportService
             // before reading again.
             do
             {
-                dataTable.LoadDataRow(csvReader.CurrentRecord, LoadOption.Upsert);
+                dataTable.LoadDataRow(csvReader.Context.Record, LoadOption.Upsert);
             } while (csvReader.Read());
 
             output = ValueWrapper21.Wrap(dataTable);

@@ -26,7 +26,7 @@ public sealed class CurrencyPairModel : InstrumentBase
         return alert.GetValue();
     }
 
-    public override FeedDescriptor Descriptor => GetPair();
+    public override FeedDescriptor GetFeedDescriptor() => GetPair();
 
     public override void Apply(int messageCount, IDescribedTicker item)
     {

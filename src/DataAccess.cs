@@ -30,7 +30,7 @@ public sealed class DataAccess
 
     public static DataAccess GetInstance() { return _instance; }
 
-    public TimeSeries<IOpenInterestQuote> GetOrAddCfz(string name)
+    public TimeSeries<IOpenInterestQuote> GetEndOfDaySeries(string name)
     {
         Func<string, TimeSeries<IOpenInterestQuote>> getValueFactory = CreateOpenInterestSeries;
 
@@ -39,7 +39,7 @@ public sealed class DataAccess
         return result;
     }
 
-    public TimeSeries<IRealtimeQuote> GetOrAddHv(string name)
+    public TimeSeries<IRealtimeQuote> GetRealtimeSeries(string name)
     {
         Func<string, TimeSeries<IRealtimeQuote>> getValueFactory = CreateRealtimeSeries;
 
@@ -48,7 +48,7 @@ public sealed class DataAccess
         return result;
     }
 
-    public TimeSeries<IQuote> GetOrAddBjp(string name)
+    public TimeSeries<IQuote> GetTickSeries(string name)
     {
         Func<string, TimeSeries<IQuote>> getValueFactory = CreateQuoteSeries;
 

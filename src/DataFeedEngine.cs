@@ -64,7 +64,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                 DataFeedGroupKey key2;
                 DataFeedGroupKey key;
                 DataFeedGroupKey instanceKey;
-                DataFeedUpdateKind type = command.GetCommandType();
+                DataFeedUpdateKind type = command.GetRequestType();
                 switch (type) {
                     case DataFeedUpdateKind.UpdateDataFeeds:
                         GetDataFeedInstanceManager().Refresh();
@@ -90,18 +90,18 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                         break;
 
                     case DataFeedUpdateKind.UpdateDataFeedInstancePool:
-                        instanceKey = new DataFeedGroupKey(command.GetInstanceKey());
+                        instanceKey = new DataFeedGroupKey(command.GetRequestId());
                         GetDataFeedInstanceManager().QueryState(instanceKey);
                         break;
 
                     case DataFeedUpdateKind.RunDataFeed:
-                        key = new DataFeedGroupKey(command.GetInstanceKey());
+                        key = new DataFeedGroupKey(command.GetRequestId());
                         GetDataFeedInstanceManager().StopFeed(key);
                         UpdateDataFeedStatusTypeEnabled(key);
                         break;
 
                     case DataFeedUpdateKind.EnableDataFeed:
-                        key2 = new DataFeedGroupKey(command.GetInstanceKey());
+                        key2 = new DataFeedGroupKey(command.GetRequestId());
                         // If TryStop fails, the status is set to Enabled. If it succeeds, only a
                         // message is pushed.
                         if (!GetDataFeedInstanceManager().TryStop(key2))
@@ -120,7 +120,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                         // These kinds are never enqueued by this engine and are rejected. The
                         // exception ends the timer callback, and the remaining commands stay
                         // queued.
-                        throw new InvalidEnumException(command.GetCommandType(), StringResolver.GetString(-997515017));
+                        throw new InvalidEnumException(command.GetRequestType(), StringResolver.GetString(-997515017));
                 }
             }
             // This is reached only when every command was applied without throwing.
@@ -143,26 +143,26 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
             // An event delivered after Dispose throws instead of queueing work that would never
             // run.
             this.ThrowIfDisposed();
-            EngineCommand item = EngineCommand.CreateUpdateDataRequirements();
+            EngineCommand item = EngineCommand.CreateDataRequirementsUpdate();
             this.GetCommandQueue().Enqueue(item);
         }));
         tradesOpenedUpdateEventHandler = new WeakEventHandler<EventArgs>(new EventHandler<EventArgs>(this.TradesOpenedUpdateEventHandler));
         currencyConversionMapsUpdateEventHandler = new WeakEventHandler<EventArgs>(new EventHandler<EventArgs>(delegate(object s, EventArgs e2)
         {
             this.ThrowIfDisposed();
-            EngineCommand item = EngineCommand.CreateUpdateDataRequirements();
+            EngineCommand item = EngineCommand.CreateDataRequirementsUpdate();
             this.GetCommandQueue().Enqueue(item);
         }));
         dataFeedsUpdateEventHandler = new WeakEventHandler<EventArgs>(new EventHandler<EventArgs>(delegate(object s, EventArgs e2)
         {
             this.ThrowIfDisposed();
-            EngineCommand item = EngineCommand.CreateUpdateDataFeeds();
+            EngineCommand item = EngineCommand.CreateDataFeedsUpdate();
             this.GetCommandQueue().Enqueue(item);
         }));
         tickersUpdateEventHandler = new WeakEventHandler<EventArgs>(new EventHandler<EventArgs>(delegate(object s, EventArgs e2)
         {
             this.ThrowIfDisposed();
-            EngineCommand item = EngineCommand.CreateUpdateTickers();
+            EngineCommand item = EngineCommand.CreateTickersUpdate();
             this.GetCommandQueue().Enqueue(item);
         }));
         DataFeedEngineMessages.PushTradeGroup(StringResolver.GetString(-997514362));
@@ -217,7 +217,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
     private void TradesOpenedUpdateEventHandler(object sender, EventArgs e)
     {
         this.ThrowIfDisposed();
-        EngineCommand item = EngineCommand.CreateUpdateDataRequirements();
+        EngineCommand item = EngineCommand.CreateDataRequirementsUpdate();
         this.GetCommandQueue().Enqueue(item);
     }
 
@@ -356,7 +356,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
     public void DisableDataFeed(DataFeedGroupKey a)
     {
         this.ThrowIfDisposed();
-        EngineCommand item = EngineCommand.CreateDisableDataFeed(a);
+        EngineCommand item = EngineCommand.CreateRunDataFeedUpdate(a);
         this.GetCommandQueue().Enqueue(item);
         this.UpdateDataFeedStatusTypePending(a);
     }
@@ -367,7 +367,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
     public void EnableDataFeed(DataFeedGroupKey a)
     {
         this.ThrowIfDisposed();
-        EngineCommand item = EngineCommand.CreateEnableDataFeed(a);
+        EngineCommand item = EngineCommand.CreateEnableDataFeedUpdate(a);
         this.GetCommandQueue().Enqueue(item);
         this.UpdateDataFeedStatusTypeRunning(a);
     }
@@ -392,7 +392,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                 {
                     a(dataFeedPartitionTaskSettings, dataFeedBase, clientContext.GetChannel());
                     // Success is set only after the action returns without throwing.
-                    dataFeedPartitionTaskSettings.GetDataProvider().SetSuccess(true);
+                    dataFeedPartitionTaskSettings.GetDataProvider().ReleaseReference(false);
                 }
             }
             catch (Exception ex)
@@ -403,7 +403,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                 // A failed download moves the instance to its next sequence before the request is
                 // marked unsuccessful.
                 dataFeedInstanceInfo.NextSequence();
-                dataFeedPartitionTaskSettings.GetDataProvider().SetSuccess(false);
+                dataFeedPartitionTaskSettings.GetDataProvider().ReleaseReference(true);
             }
             // This runs after both the success and the failure path, so a feed taken from the pool
             // is always returned, even when an exception is thrown.
@@ -467,7 +467,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                     this.UpdateDataFeedStatusTypeDisabled(dataFeedPartitionTaskSetings.GetSession());
                     this.ProcessDataFeedInstanceFailed(dataFeedInstanceInfo);
                 }
-                dataFeedPartitionTaskSetings.GetDataProvider().SetSuccess(false);
+                dataFeedPartitionTaskSetings.GetDataProvider().ReleaseReference(true);
             }
             else
             {
@@ -500,7 +500,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                 {
                     // The download goes ahead after a retry, and the message tells the user it has
                     // been scheduled again.
-                    if (feedState == FeedState.Retrying)
+                    if (feedState == FeedState.RepeatPreviousSetting)
                     {
                         this.ProcessDataFeedInstanceScheduledToRunAgain(dataFeedInstanceInfo);
                     }
@@ -514,8 +514,8 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                                 {
                                     // The download window runs from the latest stored end of day
                                     // quote up to the request's end date.
-                                    IOpenInterestQuote[] quotes = ((EndOfDayDataFeedBase)b).GetQuotes(source.GetTickerSource(), source.GetEndOfDayQuotes().GetLatest(), request.GetEndDate(), request.GetStartDate());
-                                    source.GetEndOfDayQuotes().AddQuotes(quotes);
+                                    IOpenInterestQuote[] quotes = ((EndOfDayDataFeedBase)b).GetQuotes(source.GetTickerSource(), source.GetEndOfDayQuotes().GetLatestQuote(), request.GetEndDate(), request.GetStartDate());
+                                    source.GetEndOfDayQuotes().AddRange(quotes);
                                     MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, request.GetParser().ToStringArray());
                                 };
                                 Task item = this.dataFeedCommandTaskFactory.StartNew(this.ActionWrapper(action), new object[]
@@ -592,7 +592,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         OptionalValue<IQuote> result;
 
         TickDataFeedBase tickDataFeedBase = (TickDataFeedBase)b;
-        OptionalValue<IQuote> currentExtremeTick = o.GetTickQuotes().GetLatest();
+        OptionalValue<IQuote> currentExtremeTick = o.GetTickQuotes().GetLatestQuote();
         InstrumentBase assetInfo = o.GetTickerSource();
         OptionalValue<IQuote> currentExtremeTick2 = currentExtremeTick;
         DateTime dateTime;
@@ -611,7 +611,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         }
         IQuote[] ticks = tickDataFeedBase.GetTicks(assetInfo, result, dateTime, DateTime.Now);
 
-        o.GetTickQuotes().AddQuotes(ticks);
+        o.GetTickQuotes().AddRange(ticks);
         MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, a.GetParser().ToStringArray());
     }
 
@@ -620,7 +620,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         OptionalValue<IRealtimeQuote> result;
 
         RealtimeDataFeedBase realtimeDataFeedBase = (RealtimeDataFeedBase)b;
-        OptionalValue<IRealtimeQuote> currentExtremeRealtimeQuote = o.GetRealtimeQuotes().GetLatest();
+        OptionalValue<IRealtimeQuote> currentExtremeRealtimeQuote = o.GetRealtimeQuotes().GetLatestQuote();
         InstrumentBase assetInfo = o.GetTickerSource();
         OptionalValue<IRealtimeQuote> currentExtremeRealtimeQuote2 = currentExtremeRealtimeQuote;
         DateTime dateTime;
@@ -638,7 +638,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         }
         IRealtimeQuote[] realtimeQuotes = realtimeDataFeedBase.GetQuotes(assetInfo, result, dateTime, DateTime.Now);
 
-        o.GetRealtimeQuotes().AddQuotes(realtimeQuotes);
+        o.GetRealtimeQuotes().AddRange(realtimeQuotes);
         MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, a.GetParser().ToStringArray());
     }
 
@@ -651,7 +651,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         ClientContext clientContext;
         if (this.GetDataFeedMap().TryGetValue(b.GetSource(), out clientContext))
         {
-            clientContext.GetChannel().GetEndOfDayQuotes().AddQuotes(b.EndOfDayQuotes);
+            clientContext.GetChannel().GetEndOfDayQuotes().AddRange(b.EndOfDayQuotes);
             MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, b.GetSource().ToStringArray());
         }
         else
@@ -665,7 +665,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         ClientContext clientContext;
         if (this.GetDataFeedMap().TryGetValue(b.GetSource(), out clientContext))
         {
-            clientContext.GetChannel().GetRealtimeQuotes().AddQuotes(b.RealtimeQuotes);
+            clientContext.GetChannel().GetRealtimeQuotes().AddRange(b.RealtimeQuotes);
             MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, b.GetSource().ToStringArray());
         }
         else
@@ -679,7 +679,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         ClientContext clientContext;
         if (this.GetDataFeedMap().TryGetValue(b.GetSource(), out clientContext))
         {
-            clientContext.GetChannel().GetTickQuotes().AddQuotes(b.TickQuotes);
+            clientContext.GetChannel().GetTickQuotes().AddRange(b.TickQuotes);
             MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, b.GetSource().ToStringArray());
         }
         else

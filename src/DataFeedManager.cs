@@ -11,6 +11,10 @@ using PortfolioManager.DatabaseModel;
 
 public sealed class DataFeedManager : UserViewModelBase
 {
+	public DataFeedManager(ModelKey<UserObject> user, System.Windows.Threading.Dispatcher dispatcher, IDataFeedHost host) : base(host, user, dispatcher)
+	{
+	}
+
 	/// <summary>
 	/// Prepares every feed of every group, the current one first and then each pending one, without
 	/// regard to blocked or manual flags.
@@ -55,12 +59,12 @@ public sealed class DataFeedManager : UserViewModelBase
 		// market key; otherwise every ticker in the map is fetched.
 		if (eventDrivenFeed.MarketInfo.IsFiltered())
 		{
-			a0s = GetOptions().GetCommodityMarketMap().
+			a0s = GetOptions().GetDataFeedMap().
 				Where(a => (ModelKey<MarketObject>)a.Value.GetContext() == (ModelKey<MarketObject>)eventDrivenFeed.MarketInfo.Value.MarketKey);
 		}
 		else
 		{
-			a0s = GetOptions().GetCommodityMarketMap();
+			a0s = GetOptions().GetDataFeedMap();
 		}
 
 		foreach (KeyValuePair<TickerObjectId, ClientContext> item in a0s)
@@ -73,12 +77,12 @@ public sealed class DataFeedManager : UserViewModelBase
 			// for tick.
 			if (dataFeedBaseType.IsSubclassOf(typeof(EndOfDayDataFeedBase)) == true)
 			{
-				if (serviceContainer.GetQuoteService().IsEnabled())
+				if (serviceContainer.GetQuoteService().IsFlagged())
 				{
-					var ratePair = tickerDataSource.GetEndOfDayQuotes().GetRatePair();
+					var ratePair = tickerDataSource.GetEndOfDayQuotes().GetDateRange();
 
 					foreach (ITimeValidator subscribedEventItem in
-						serviceContainer.GetQuoteService().FilterEndOfDaySubscriptions((ITimeValidator)ratePair.GetBaseRate()))
+						serviceContainer.GetQuoteService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
 					{
 						// Only subscriptions reporting ordered are fetched; the scheduled local
 						// and UTC times must both have values here or the Value access throws.
@@ -87,48 +91,48 @@ public sealed class DataFeedManager : UserViewModelBase
 							eventDrivenFeed.FetchData(
 								item.Key,
 								tickerDataSource.GetTickerSource(),
-								subscribedEventItem.ScheduledDateTime.Value,
-								subscribedEventItem.ScheduledDateTimeUtc.Value);
+								subscribedEventItem.StartDate.Value,
+								subscribedEventItem.EndDate.Value);
 						}
 					}
 				}
 			}
 			else if (dataFeedBaseType.IsSubclassOf(typeof(RealtimeDataFeedBase)) == true)
 			{
-				if (serviceContainer.GetImportService().IsEnabled())
+				if (serviceContainer.GetImportService().IsFlagged())
 				{
-					var ratePair = tickerDataSource.GetRealtimeQuotes().GetRatePair();
+					var ratePair = tickerDataSource.GetRealtimeQuotes().GetDateRange();
 
 					foreach (ITimeValidator subscribedEventItem in
-						serviceContainer.GetImportService().FilterRealtimeSubscriptions((ITimeValidator)ratePair.GetBaseRate()))
+						serviceContainer.GetImportService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
 					{
 						if (subscribedEventItem.IsOrdered(true) == true)
 						{
 							eventDrivenFeed.FetchData(
 								item.Key,
 								tickerDataSource.GetTickerSource(),
-								subscribedEventItem.ScheduledDateTime.Value,
-								subscribedEventItem.ScheduledDateTimeUtc.Value);
+								subscribedEventItem.StartDate.Value,
+								subscribedEventItem.EndDate.Value);
 						}
 					}
 				}
 			}
 			else if (dataFeedBaseType.IsSubclassOf(typeof(TickDataFeedBase)) == true)
 			{
-				if (serviceContainer.GetUserService().IsEnabled())
+				if (serviceContainer.GetUserService().IsFlagged())
 				{
-					var ratePair = tickerDataSource.GetTickQuotes().GetRatePair();
+					var ratePair = tickerDataSource.GetTickQuotes().GetDateRange();
 
 					foreach (ITimeValidator subscribedEventItem in
-						serviceContainer.GetUserService().FilterTickSubscriptions((ITimeValidator)ratePair.GetBaseRate()))
+						serviceContainer.GetUserService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
 					{
 						if (subscribedEventItem.IsOrdered(true) == true)
 						{
 							eventDrivenFeed.FetchData(
 								item.Key,
 								tickerDataSource.GetTickerSource(),
-								subscribedEventItem.ScheduledDateTime.Value,
-								subscribedEventItem.ScheduledDateTimeUtc.Value);
+								subscribedEventItem.StartDate.Value,
+								subscribedEventItem.EndDate.Value);
 						}
 					}
 				}
@@ -204,7 +208,7 @@ public sealed class DataFeedManager : UserViewModelBase
 			{
 				try
 				{
-					item.MigrateAutomatedEodAndIntraday();
+					item.StartFeed();
 				}
 				catch (Exception ex)
 				{
@@ -241,7 +245,7 @@ public sealed class DataFeedManager : UserViewModelBase
 			{
 				try
 				{
-					item.PopulateIfEventDrivenIntradayDataFeed();
+					item.StopFeed();
 				}
 				catch (Exception ex)
 				{
@@ -281,7 +285,7 @@ public sealed class DataFeedManager : UserViewModelBase
 				a.Value.GetCurrentFeed().DataFeedPluginInfo.DataFeedPluginType ==
 				(ExecutionMode.EventDriven) &&
 				(a.Value.GetCurrentFeed().DataFeedPluginInfo.DataFeedDataType ==
-				DataFeedDataType.EndOfDay))
+				DataFeedDataType.Historical))
 			{
 				InitializeDailyFeedPlugins(
 					a.Value.GetCurrentFeed());
@@ -336,7 +340,7 @@ public sealed class DataFeedManager : UserViewModelBase
 					// End-of-day managers initialise their feeds while all other data types are
 					// reset; the cast matching the branch throws inside the try and is reported
 					// like any other failure.
-					if (feedManager.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.EndOfDay)
+					if (feedManager.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.Historical)
 					{
 						((HistoricalFeedBase)item).Initialize();
 					}

@@ -57,7 +57,7 @@ public sealed class EndOfDayDataFeed : EndOfDayDataFeedBase
 			{
 				if (EntryFolder.IsValidDataFolder(directories[i].FullName))
 				{
-					return ValidationResult2.Success();
+					return ValidationResult2.CreateEmpty();
 				}
 			}
 		}
@@ -65,7 +65,7 @@ public sealed class EndOfDayDataFeed : EndOfDayDataFeedBase
 		{
 			return new ValidationResult2(StringResolver.GetString(-997511351));
 		}
-		return ValidationResult2.Success();
+		return ValidationResult2.CreateEmpty();
 	}
 
 	public bool IsEnabled()
@@ -123,7 +123,7 @@ public sealed class EndOfDayDataFeed : EndOfDayDataFeedBase
 		{
 			return quotes;
 		}
-		DateTime? start = range.Start;
+		DateTime? start = range.StartDate;
 		int index = start.HasValue ? reader.FindIndexByDate(start.Value) : 0;
 		// A negative index is the complement of the insertion point, so -3 starts at record 2, the
 		// first bar after the start date.

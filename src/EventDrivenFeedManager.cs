@@ -57,7 +57,7 @@ public sealed class EventDrivenFeedManager : ContextBase
 
 		// Only Synchronous and EventDriven are accepted. Any other plugin type throws after the
 		// info and settings have already been stored.
-		if(dataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Synchronous) {
+		if(dataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard) {
 			UpdateSynchronousDataFeed(dataFeedPluginInfo, dataFeedSettings);
 			return;
 		}
@@ -80,7 +80,7 @@ public sealed class EventDrivenFeedManager : ContextBase
 				// while the error code is at least the new count.
 				int numberOfRequestAttempts = NextSequence();
 				if(e.Code() >= numberOfRequestAttempts) {
-					var command = EngineCommand.Create(m_DataFeedGroupKey);
+					var command = EngineCommand.CreateFeedInstancePoolUpdate(m_DataFeedGroupKey);
 					dataFeedHost.GetCommandQueue().Enqueue(command);
 				}
 			});
@@ -89,7 +89,7 @@ public sealed class EventDrivenFeedManager : ContextBase
 				// A warning overwrites the counter with its code and always queues a re-request
 				// command.
 				SetDataFeedIdCounter(e.Code());
-				var command = EngineCommand.Create(m_DataFeedGroupKey);
+				var command = EngineCommand.CreateFeedInstancePoolUpdate(m_DataFeedGroupKey);
 				dataFeedHost.GetCommandQueue().Enqueue(command);
 			});
 			Type dataFeedType = dataFeedBase.GetType();

@@ -4,7 +4,7 @@
 public sealed class FuturesInfoHolder : InstrumentBase
 {
 	private readonly ITickSizeInfo futuresInfo;
-	private readonly ResettableLazy<FuturesDescriptor> info;
+	private readonly ResettableLazy<FuturesInfoHolder2> info;
 	private readonly ReadWriteLockManager lockManager;
 
 	public FuturesInfoHolder(string symbol, IFuturesInfo futuresInfo) : base(symbol)
@@ -12,10 +12,10 @@ public sealed class FuturesInfoHolder : InstrumentBase
 		this.futuresInfo = futuresInfo.CreateFuturesInfoDataCopy();
 		lockManager = new ReadWriteLockManager();
 		// The descriptor is rebuilt lazily from the copy under the same lock that guards updates.
-		info = new ResettableLazy<FuturesDescriptor>(lockManager, index => new FuturesDescriptor(index, Symbol, this.futuresInfo));
+		info = new ResettableLazy<FuturesInfoHolder2>(lockManager, index => new FuturesInfoHolder2(index, Symbol, this.futuresInfo));
 	}
 
-	public FuturesDescriptor GetInfo()
+	public FuturesInfoHolder2 GetInfo()
 	{
 		return info.GetValue();
 	}

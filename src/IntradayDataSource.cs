@@ -2,7 +2,7 @@ public abstract class IntradayDataSource : EventDrivenFeedPlugin {
   private readonly OneShotFlag busyFlag;
 
   public IntradayDataSource() {
-    this.busyFlag = new OneShotFlag();
+    this.busyFlag = new OneShotFlag(false);
   }
 
   public static PortfolioManager.DataFeed.Core.Plugin.DataFeedDataType DataFeedDataType {

@@ -52,8 +52,8 @@ public sealed class DateRangeOverlapChecker : DateRangeBase
 
         // Both ends are rounded down to whole seconds before comparing, so values that differ only
         // below one second count as equal.
-        DateTime regionDateTimeFrom = DateTimeExtensions.RoundDownToInterval(region.aeiu.Value, TimeSpan.TicksPerSecond);
-        DateTime bufferDateTimeFrom = DateTimeExtensions.RoundDownToInterval(Buffer().aeiu.Value, TimeSpan.TicksPerSecond);
+        DateTime regionDateTimeFrom = DateTimeExtensions.RoundDownToInterval(region.StartDate.Value, TimeSpan.TicksPerSecond);
+        DateTime bufferDateTimeFrom = DateTimeExtensions.RoundDownToInterval(Buffer().StartDate.Value, TimeSpan.TicksPerSecond);
         // This is true only when the region starts at or before the buffer and ends at or after
         // it, which means the region contains the buffer. Partial overlap returns false.
         if (regionDateTimeFrom > bufferDateTimeFrom)
@@ -61,8 +61,8 @@ public sealed class DateRangeOverlapChecker : DateRangeBase
             return false;
         }
 
-        DateTime regionDateTimeTo = DateTimeExtensions.RoundDownToInterval(region.aeiv.Value, TimeSpan.TicksPerSecond);
-        DateTime bufferDateTimeTo = DateTimeExtensions.RoundDownToInterval(Buffer().aeiv.Value, TimeSpan.TicksPerSecond);
+        DateTime regionDateTimeTo = DateTimeExtensions.RoundDownToInterval(region.EndDate.Value, TimeSpan.TicksPerSecond);
+        DateTime bufferDateTimeTo = DateTimeExtensions.RoundDownToInterval(Buffer().EndDate.Value, TimeSpan.TicksPerSecond);
         if (regionDateTimeTo < bufferDateTimeTo)
         {
             return false;
@@ -95,14 +95,14 @@ public sealed class DateRangeOverlapChecker : DateRangeBase
         }
 
         // задний бортик
-        if (DateTimeExtensions.RoundDownToInterval(region.aeiv.Value, TimeSpan.TicksPerSecond) < DateTimeExtensions.RoundDownToInterval(Buffer().aeiv.Value, TimeSpan.TicksPerSecond))
+        if (DateTimeExtensions.RoundDownToInterval(region.EndDate.Value, TimeSpan.TicksPerSecond) < DateTimeExtensions.RoundDownToInterval(Buffer().EndDate.Value, TimeSpan.TicksPerSecond))
         {
             // The region's end is rounded down to whole seconds and then moved forward by the
             // offset, so the missing span does not repeat the region's last point.
-            DateTime hindDateTimeFrom = DateTimeExtensions.RoundDownToInterval(region.aeiv.Value, TimeSpan.TicksPerSecond).Add(DateOffsets.gii());
+            DateTime hindDateTimeFrom = DateTimeExtensions.RoundDownToInterval(region.EndDate.Value, TimeSpan.TicksPerSecond).Add(DateOffsets.gii());
             // When the region ends before the buffer ends, the span after the region's end up to
             // the buffer's end is still missing, so it is added first.
-            DateTime hindDateTimeTo = DateTimeExtensions.RoundDownToInterval(Buffer().aeiv.Value, TimeSpan.TicksPerSecond);
+            DateTime hindDateTimeTo = DateTimeExtensions.RoundDownToInterval(Buffer().EndDate.Value, TimeSpan.TicksPerSecond);
 
             DateRange regionHind = new DateRange(hindDateTimeFrom, hindDateTimeTo);
 
@@ -111,12 +111,12 @@ public sealed class DateRangeOverlapChecker : DateRangeBase
         }
 
         // передний бортик
-        if (region.aeiu > Buffer().aeiu)
+        if (region.StartDate > Buffer().StartDate)
         {
-            DateTime beginningDateTimeFrom = DateTimeExtensions.RoundDownToInterval(Buffer().aeiu.Value, TimeSpan.TicksPerSecond);
+            DateTime beginningDateTimeFrom = DateTimeExtensions.RoundDownToInterval(Buffer().StartDate.Value, TimeSpan.TicksPerSecond);
             // The offset is subtracted from the region's start so the missing span stops just
             // before the region begins.
-            DateTime beginningDateTimeTo = DateTimeExtensions.RoundDownToInterval(region.aeiu.Value, TimeSpan.TicksPerSecond).Subtract(DateOffsets.gii());
+            DateTime beginningDateTimeTo = DateTimeExtensions.RoundDownToInterval(region.StartDate.Value, TimeSpan.TicksPerSecond).Subtract(DateOffsets.gii());
 
             DateRange regionBeginning = new DateRange(beginningDateTimeFrom, beginningDateTimeTo);
 
@@ -203,8 +203,8 @@ public sealed class QuoteLoader
         if (region.IsOrdered(true))
         {
             quotesList.ApplyRange(
-                region.aeiu.Value,
-                region.aeiv.Value
+                region.StartDate.Value,
+                region.EndDate.Value
             );
         }
 
@@ -277,11 +277,11 @@ public sealed class QuoteLoader
         switch (tickerQuotesType)
         {
             case PortfolioManager.TickerDataUtil.TickerQuotesType.EndOfDay:
-                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetAzCfz().dpk());
+                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetAzCfz().GetQuotes());
             case PortfolioManager.TickerDataUtil.TickerQuotesType.Realtime:
-                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetAzHv().dpk());
+                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetAzHv().GetQuotes());
             case PortfolioManager.TickerDataUtil.TickerQuotesType.Tick:
-                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetAzBjp().dpk());
+                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetAzBjp().GetQuotes());
             default:
                 // Types other than the three handled cases throw instead of returning an empty
                 // series.

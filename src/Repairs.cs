@@ -33,12 +33,12 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             // instruments added after registration are included.
             foreach (KeyValuePair<TickerObjectId, ClientContext> pair in instruments.Where(item => (ModelKey<MarketObject>)item.Value.GetContext() == (ModelKey<MarketObject>)market))
             {
-                CurrencyRatePair ratePair = pair.Value.GetChannel().GetSettings().GetRatePair();
+                CurrencyRatePair ratePair = pair.Value.GetChannel().GetEndOfDayQuotes().GetDateRange();
                 ServiceContainer services = pair.Value.GetSession();
                 // A request is built only when quote downloads are enabled, the base rate is not
                 // yet current and the scope is active; if any check fails, the instrument adds
                 // nothing to the queue.
-                if (services.GetQuoteService().IsEnabled() && !services.GetQuoteService().IsUpToDate((ITimeValidator)ratePair.GetBaseRate()) && services.GetQuoteService().GetScope().IsActive())
+                if (services.GetQuoteService().IsFlagged() && !services.GetQuoteService().IsUpToDate((ITimeValidator)ratePair.GetBaseRate()) && services.GetQuoteService().GetTracker().IsActive())
                 {
                     foreach (ITimeValidator range in services.GetQuoteService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
                     {
@@ -46,11 +46,11 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
                         // enqueued request has both Start and End read through .Value.
                         if (range.IsOrdered(true))
                         {
-                            DownloadRequest request = DownloadRequest.CreateEndOfDayRequest(feedKey, pair.Key, services.GetQuoteService().GetScope(), range.Start.Value, range.End.Value);
+                            DownloadRequest request = DownloadRequest.CreateEndOfDayRequest(feedKey, pair.Key, services.GetQuoteService().GetTracker(), range.StartDate.Value, range.EndDate.Value);
                             // Each queued request takes one reference on the quote scope, taken
                             // alongside the enqueue; whoever dequeues the request is left to
                             // release it.
-                            services.GetQuoteService().GetScope().AddReference();
+                            services.GetQuoteService().GetTracker().AddReference();
                             pendingUpdates.Enqueue(request);
                         }
                     }
@@ -66,10 +66,10 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             foreach (KeyValuePair<TickerObjectId, ClientContext> pair in instruments.Where(item => (ModelKey<MarketObject>)item.Value.GetContext() == (ModelKey<MarketObject>)market))
             {
                 ServiceContainer services = pair.Value.GetSession();
-                if (services.GetTradeService().IsEnabled() && services.GetTradeService().GetScope().IsActive())
+                if (services.GetTradeService().IsFlagged() && services.GetTradeService().GetTracker().IsActive())
                 {
-                    DownloadRequest request = DownloadRequest.CreateTickerInfoRequest(feedKey, pair.Key, services.GetTradeService().GetScope());
-                    services.GetTradeService().GetScope().AddReference();
+                    DownloadRequest request = DownloadRequest.CreateTickerInfoRequest(feedKey, pair.Key, services.GetTradeService().GetTracker());
+                    services.GetTradeService().GetTracker().AddReference();
                     pendingUpdates.Enqueue(request);
                 }
             }
@@ -83,10 +83,10 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             foreach (KeyValuePair<TickerObjectId, ClientContext> pair in instruments.Where(item => (ModelKey<MarketObject>)item.Value.GetContext() == (ModelKey<MarketObject>)market))
             {
                 ServiceContainer services = pair.Value.GetSession();
-                if (services.GetImportService().IsEnabled() && services.GetImportService().GetScope().IsActive())
+                if (services.GetImportService().IsFlagged() && services.GetImportService().GetTracker().IsActive())
                 {
-                    DownloadRequest request = DownloadRequest.CreateRealtimeRequest(feedKey, pair.Key, services.GetImportService().GetScope());
-                    services.GetImportService().GetScope().AddReference();
+                    DownloadRequest request = DownloadRequest.CreateRealtimeRequest(feedKey, pair.Key, services.GetImportService().GetTracker());
+                    services.GetImportService().GetTracker().AddReference();
                     pendingUpdates.Enqueue(request);
                 }
             }
@@ -100,10 +100,10 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             foreach (KeyValuePair<TickerObjectId, ClientContext> pair in instruments.Where(item => (ModelKey<MarketObject>)item.Value.GetContext() == (ModelKey<MarketObject>)market))
             {
                 ServiceContainer services = pair.Value.GetSession();
-                if (services.GetUserService().IsEnabled() && services.GetUserService().GetScope().IsActive())
+                if (services.GetUserService().IsFlagged() && services.GetUserService().GetTracker().IsActive())
                 {
-                    DownloadRequest request = DownloadRequest.CreateTickRequest(feedKey, pair.Key, services.GetUserService().GetScope());
-                    services.GetUserService().GetScope().AddReference();
+                    DownloadRequest request = DownloadRequest.CreateTickRequest(feedKey, pair.Key, services.GetUserService().GetTracker());
+                    services.GetUserService().GetTracker().AddReference();
                     pendingUpdates.Enqueue(request);
                 }
             }
@@ -187,7 +187,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             {
                 continue;
             }
-            if (pair.Value.GetCurrentFeed().DataFeedPluginInfo.DataFeedPluginType == DataFeedPluginType.Polling)
+            if (pair.Value.GetCurrentFeed().DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
             {
                 Register(pair.Key, pair.Value.GetCurrentFeed());
             }
@@ -353,7 +353,7 @@ public class CastValueConverter<T> : IValueConverter
     }
 }
 
-public sealed class YahooEndOfDayRecordMap : CsvClassMap<PortfolioManager.DataFeed.Plugin.Yahoo.YahooEndOfDay.YahooEndOfDayRecord>
+public sealed class YahooEndOfDayRecordMap : ClassMap<PortfolioManager.DataFeed.Plugin.Yahoo.YahooEndOfDay.YahooEndOfDayRecord>
 {
     /// <summary>
     /// A single fixed culture is used for every column so that parsing does not depend on the
@@ -365,12 +365,12 @@ public sealed class YahooEndOfDayRecordMap : CsvClassMap<PortfolioManager.DataFe
     {
         // The date column takes both the fixed culture and an explicit format string, so dates are
         // parsed against that format.
-        Map(record => record.Date).Name(StringResolver.GetString(-997470711)).TypeConverterOption(RecordCulture).TypeConverterOption(StringResolver.GetString(-997472042));
-        Map(record => record.Open).Name(StringResolver.GetString(-997511783)).TypeConverterOption(RecordCulture);
-        Map(record => record.High).Name(StringResolver.GetString(-997511790)).TypeConverterOption(RecordCulture);
-        Map(record => record.Low).Name(StringResolver.GetString(-997511793)).TypeConverterOption(RecordCulture);
-        Map(record => record.Close).Name(StringResolver.GetString(-997510535)).TypeConverterOption(RecordCulture);
-        Map(record => record.Volume).Name(StringResolver.GetString(-997510539)).TypeConverterOption(RecordCulture);
-        Map(record => record.AdjClose).Name(StringResolver.GetString(-997510560)).TypeConverterOption(RecordCulture);
+        Map(record => record.Date).Name(StringResolver.GetString(-997470711)).TypeConverterOption.CultureInfo(RecordCulture).TypeConverterOption.Format(StringResolver.GetString(-997472042));
+        Map(record => record.Open).Name(StringResolver.GetString(-997511783)).TypeConverterOption.CultureInfo(RecordCulture);
+        Map(record => record.High).Name(StringResolver.GetString(-997511790)).TypeConverterOption.CultureInfo(RecordCulture);
+        Map(record => record.Low).Name(StringResolver.GetString(-997511793)).TypeConverterOption.CultureInfo(RecordCulture);
+        Map(record => record.Close).Name(StringResolver.GetString(-997510535)).TypeConverterOption.CultureInfo(RecordCulture);
+        Map(record => record.Volume).Name(StringResolver.GetString(-997510539)).TypeConverterOption.CultureInfo(RecordCulture);
+        Map(record => record.AdjClose).Name(StringResolver.GetString(-997510560)).TypeConverterOption.CultureInfo(RecordCulture);
     }
 }

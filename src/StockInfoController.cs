@@ -38,7 +38,7 @@ public sealed class StockInfoController : InstrumentBase
     /// Gets the stock info object.
     /// </summary>
     /// <returns>Returns the <see cref="StockInfoSnapshot"/> object.</returns>
-    public override FeedDescriptor GetInfo()
+    public override FeedDescriptor GetFeedDescriptor()
     {
         return GetStockInfo();
     }

@@ -12,6 +12,10 @@ using PortfolioManager.DatabaseModel;
 /// </summary>
 public sealed class SubscriptionPlanner : UserViewModelBase
 {
+    public SubscriptionPlanner(ModelKey<UserObject> user, System.Windows.Threading.Dispatcher dispatcher, IDataFeedHost host) : base(host, user, dispatcher)
+    {
+    }
+
     #region Private Method
 
     /// <summary>
@@ -21,8 +25,8 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     private static void SetEndOfDayCore(ServiceContainer serviceContainer)
     {
         var utcNow = DateTime.UtcNow;
-        serviceContainer.GetTradeService().SetEnabled(true);
-        serviceContainer.GetQuoteService().SetEnabled(true);
+        serviceContainer.GetTradeService().SetFlagged(true);
+        serviceContainer.GetQuoteService().SetFlagged(true);
         serviceContainer.GetQuoteService().SetPeriod(new DateTime[] { utcNow.AddYears(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfYearsOfEndOfDayDataToDownload), DateTime.MaxValue });
     }
 
@@ -47,10 +51,10 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         var utcNow = DateTime.UtcNow;
         SubscriptionPlanner.SetEndOfDayCore(serviceContainer);
 
-        serviceContainer.GetImportService().SetEnabled(true);
+        serviceContainer.GetImportService().SetFlagged(true);
         serviceContainer.GetImportService().SetPeriod(new DateTime[] { utcNow.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfRealtimeDataToDownload), DateTime.MaxValue });
 
-        serviceContainer.GetUserService().SetEnabled(true);
+        serviceContainer.GetUserService().SetFlagged(true);
         serviceContainer.GetUserService().SetPeriod(new DateTime[] { utcNow.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfTickDataToDownload), DateTime.MaxValue });
     }
 
@@ -77,10 +81,10 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         // An unsold trade gets open-ended windows and skips the per-close periods below.
         if (openTradeBaseObject.CurrentOpenTradeQuantityObject.SoldStatus == SoldStatusType.No)
         {
-            serviceContainer.GetUserService().SetEnabled(true);
+            serviceContainer.GetUserService().SetFlagged(true);
             serviceContainer.GetUserService().SetPeriod(new DateTime[] { MathHelpers.Max(from, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
 
-            serviceContainer.GetImportService().SetEnabled(true);
+            serviceContainer.GetImportService().SetFlagged(true);
             serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(end, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
 
             return;
@@ -125,7 +129,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         var dataFeedEngineModeType = AppSettingsStore.Instance.UserDataFeedSettings.DataFeedEngineModeType;
 
         HashSet<TickerObjectId> symbolSet;
-        if (dataFeedEngineModeType == DataFeedEngineModeType.BackTest)
+        if (dataFeedEngineModeType == DataFeedEngineModeType.Smart)
         {
             symbolSet = this.LoadBackTestSymbolSet();
         }
@@ -136,9 +140,9 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         else { throw new InvalidEnumException(dataFeedEngineModeType, StringResolver.GetString(-997512264)); }
 
         // The ToArray takes a snapshot so that entries can be removed while the loop runs.
-        foreach (var symbol in ((IEnumerable<TickerObjectId>)this.GetOptions().GetWorkingSymbolDictionary().Keys).Except(symbolSet).ToArray())
+        foreach (var symbol in ((IEnumerable<TickerObjectId>)this.GetOptions().GetDataFeedMap().Keys).Except(symbolSet).ToArray())
         {
-            if (!(this.GetOptions().GetWorkingSymbolDictionary().Remove(symbol))) { this.GetState().LogFatal(StringResolver.GetString(-997512283), StringResolver.GetString(-997513117), StringResolver.GetString(-997512264), 147); }
+            if (!(this.GetOptions().GetDataFeedMap().Remove(symbol))) { this.GetState().LogFatal(StringResolver.GetString(-997512283), StringResolver.GetString(-997513117), StringResolver.GetString(-997512264), 147); }
         }
     }
 
@@ -166,7 +170,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         {
             var tickerObject = otbo_1.TickerBaseObject;
             var symbol = (TickerObjectId)tickerObject;
-            var clientContext = this.GetOptions().GetWorkingSymbolDictionary().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
+            var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
             {
                 clientContext.SetChannel(SubscriptionPlanner.DetermineDataSource(tickerObject));
@@ -189,7 +193,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         {
             var currencyPairTickerObject = ccmo_1.CurrencyPairTickerObject;
             var symbol = (TickerObjectId)(TickerBaseObject)currencyPairTickerObject;
-            var clientContext = this.GetOptions().GetWorkingSymbolDictionary().GetOrCreate(symbol, (MarketObjectWrapper)currencyPairTickerObject.MarketObject);
+            var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)currencyPairTickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
             {
                 clientContext.SetChannel(SubscriptionPlanner.DetermineDataSource(currencyPairTickerObject));
@@ -200,7 +204,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         foreach (var tickerObject in db.GetTickerFactory().GetTickers().DatabaseModelObjectCollection)
         {
             var symbol = (TickerObjectId)tickerObject;
-            var clientContext = this.GetOptions().GetWorkingSymbolDictionary().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
+            var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
             {
                 clientContext.SetChannel(SubscriptionPlanner.DetermineDataSource(tickerObject));
@@ -224,7 +228,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         foreach (var tickerObject in db.GetTickerFactory().GetTickers().DatabaseModelObjectCollection)
         {
             var symbol = (TickerObjectId)tickerObject;
-            var clientContext = this.GetOptions().GetWorkingSymbolDictionary().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
+            var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
             {
                 clientContext.SetChannel(SubscriptionPlanner.DetermineDataSource(tickerObject));
@@ -290,11 +294,11 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     {
         EvaluationResult<LazyProviderSet> result;
         ClientContext clientContext;
-        if (this.GetOptions().GetWorkingSymbolDictionary().TryGetValue(symbol, out clientContext))
+        if (this.GetOptions().GetDataFeedMap().TryGetValue(symbol, out clientContext))
         {
-            clientContext.GetChannel().GetEndOfDayQuotes().Purge();
-            clientContext.GetChannel().GetRealtimeQuotes().Purge();
-            clientContext.GetChannel().GetTickQuotes().Purge();
+            clientContext.GetChannel().GetEndOfDayQuotes().Refresh();
+            clientContext.GetChannel().GetRealtimeQuotes().Refresh();
+            clientContext.GetChannel().GetTickQuotes().Refresh();
             result = new EvaluationResult<LazyProviderSet>(clientContext.GetChannel().CreateDataSource());
         }
         else
@@ -312,9 +316,9 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     public EvaluationResult<LazyProviderSet> ResolveRequest(TickerObjectId symbol, ITimeValidator timeValidator)
     {
         ClientContext clientContext;
-        if (this.GetOptions().GetWorkingSymbolDictionary().TryGetValue(symbol, out clientContext))
+        if (this.GetOptions().GetDataFeedMap().TryGetValue(symbol, out clientContext))
         {
-            var ratePair = clientContext.GetChannel().GetEndOfDayQuotes().GetCoverage();
+            var ratePair = clientContext.GetChannel().GetEndOfDayQuotes().GetDateRange();
             var baseGap = SubscriptionPlanner.DetermineGap(timeValidator, ratePair.GetBaseRate());
             var quoteGap = SubscriptionPlanner.DetermineGap(timeValidator, ratePair.GetQuoteRate());
             // baseGap measures the cache's coverage and quoteGap the requested coverage, each
@@ -322,23 +326,23 @@ public sealed class SubscriptionPlanner : UserViewModelBase
             // cache is purged.
             if (baseGap < quoteGap || !ratePair.GetQuoteRate().IsOrdered(false))
             {
-                clientContext.GetChannel().GetEndOfDayQuotes().Purge();
+                clientContext.GetChannel().GetEndOfDayQuotes().Refresh();
             }
 
-            ratePair = clientContext.GetChannel().GetRealtimeQuotes().GetCoverage();
+            ratePair = clientContext.GetChannel().GetRealtimeQuotes().GetDateRange();
             baseGap = SubscriptionPlanner.DetermineGap(timeValidator, ratePair.GetBaseRate());
             quoteGap = SubscriptionPlanner.DetermineGap(timeValidator, ratePair.GetQuoteRate());
             if (baseGap < quoteGap || !ratePair.GetQuoteRate().IsOrdered(false))
             {
-                clientContext.GetChannel().GetRealtimeQuotes().Purge();
+                clientContext.GetChannel().GetRealtimeQuotes().Refresh();
             }
 
-            ratePair = clientContext.GetChannel().GetTickQuotes().GetCoverage();
+            ratePair = clientContext.GetChannel().GetTickQuotes().GetDateRange();
             baseGap = SubscriptionPlanner.DetermineGap(timeValidator, ratePair.GetBaseRate());
             quoteGap = SubscriptionPlanner.DetermineGap(timeValidator, ratePair.GetQuoteRate());
             if (baseGap < quoteGap || !ratePair.GetQuoteRate().IsOrdered(false))
             {
-                clientContext.GetChannel().GetTickQuotes().Purge();
+                clientContext.GetChannel().GetTickQuotes().Refresh();
             }
 
             return new EvaluationResult<LazyProviderSet>(clientContext.GetChannel().CreateDataSource());
@@ -374,14 +378,14 @@ public sealed class SubscriptionPlanner : UserViewModelBase
             return gap;
         }
 
-        if (available.Start > required.Start)
+        if (available.StartDate > required.StartDate)
         {
-            gap = gap.Add(available.Start.Value - required.Start.Value);
+            gap = gap.Add(available.StartDate.Value - required.StartDate.Value);
         }
 
-        if (available.End < required.End)
+        if (available.EndDate < required.EndDate)
         {
-            gap = gap.Add(required.End.Value - available.End.Value);
+            gap = gap.Add(required.EndDate.Value - available.EndDate.Value);
         }
 
         return gap;

@@ -87,29 +87,29 @@ public sealed class TickerDataSource
             new Func<QuoteSnapshot<IRealtimeQuote>>(GetRealtimeSnapshot),
             new Func<QuoteSnapshot<IQuote>>(GetTickSnapshot),
             new Func<OptionalValue<IOpenInterestQuote>>(GetLatestEndOfDayQuote),
-            new Func<OptionalValue<IRealtimeQuote>>(() => GetRealtimeQuotes().GetLatest()),
-            new Func<OptionalValue<IQuote>>(() => GetTickQuotes().GetLatest()),
+            new Func<OptionalValue<IRealtimeQuote>>(() => GetRealtimeQuotes().GetLatestQuote()),
+            new Func<OptionalValue<IQuote>>(() => GetTickQuotes().GetLatestQuote()),
             new Func<FeedDescriptor>(GetFeed));
     }
 
     private QuoteSnapshot<IOpenInterestQuote> GetEndOfDaySnapshot()
     {
-        return GetEndOfDayQuotes().GetSnapshot();
+        return GetEndOfDayQuotes().GetPage();
     }
 
     private QuoteSnapshot<IRealtimeQuote> GetRealtimeSnapshot()
     {
-        return GetRealtimeQuotes().GetSnapshot();
+        return GetRealtimeQuotes().GetPage();
     }
 
     private QuoteSnapshot<IQuote> GetTickSnapshot()
     {
-        return GetTickQuotes().GetSnapshot();
+        return GetTickQuotes().GetPage();
     }
 
     private OptionalValue<IOpenInterestQuote> GetLatestEndOfDayQuote()
     {
-        return GetEndOfDayQuotes().GetLatest();
+        return GetEndOfDayQuotes().GetLatestQuote();
     }
 
     /// <summary>

@@ -110,3 +110,47 @@ public interface IDescribedValue {
 
 	string GetNormalizedValue();
 }
+
+/// <summary>
+/// Ticker information every feed can deliver: the description.
+/// </summary>
+public interface IDescribedTicker {
+	string Description {
+		get;
+	}
+}
+
+/// <summary>
+/// Read-only dividend information of a stock; CreateStockInfoDataCopy gives an editable copy.
+/// </summary>
+public interface IDividendStockInfo : IDescribedTicker {
+	DateTime? DividendPayDate {
+		get;
+	}
+
+	DateTime? ExDividendDate {
+		get;
+	}
+
+	decimal? DividendRatePerUnit {
+		get;
+	}
+
+	IDividendTrade CreateStockInfoDataCopy();
+}
+
+/// <summary>
+/// Read-only tick size and tick value of a futures contract; CreateFuturesInfoDataCopy gives an
+/// editable copy.
+/// </summary>
+public interface IFuturesInfo : IDescribedTicker {
+	decimal? TickSize {
+		get;
+	}
+
+	decimal? TickValue {
+		get;
+	}
+
+	ITickSizeInfo CreateFuturesInfoDataCopy();
+}

@@ -14,7 +14,7 @@ public sealed class TimeSeries<T> : IDisposable
     private readonly OneShotFlag disposedFlag;
     private readonly FileLabelFormatter formatter;
     private readonly ReadWriteLockManager lockManager;
-    private readonly BlockStore store;
+    private readonly BinaryPayloadStream store;
     private readonly IVersionedRecord<T> recordFormat;
     private readonly VersionRecord versionRecord;
     private readonly StorageHeader<T> header;
@@ -41,8 +41,8 @@ public sealed class TimeSeries<T> : IDisposable
 
         header = new StorageHeader<T>(recordFormat);
         PathValidator.EnsurePath(path);
-        store = new BlockStore(path);
-        if (store.IsEmpty())
+        store = new BinaryPayloadStream(new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read));
+        if (store.GetLength() == 0L)
         {
             WriteHeaders();
             return;
@@ -130,7 +130,7 @@ public sealed class TimeSeries<T> : IDisposable
     private void FlushHeader()
     {
         // Seeks past the version record so only the storage header is rewritten in place.
-        store.Seek(header.GetTotalBytes());
+        store.SetPosition(header.GetTotalBytes());
         header.WriteTo(store);
     }
 
@@ -181,12 +181,12 @@ public sealed class TimeSeries<T> : IDisposable
 
     private void SeekToIndex(long index)
     {
-        store.Seek(GetOffset(index));
+        store.SetPosition(GetOffset(index));
     }
 
     private void SeekToEnd()
     {
-        store.Seek(GetOffset(header.Count));
+        store.SetPosition(GetOffset(header.Count));
     }
 
     private ITimeValidator CreateRange(long fromIndex, long toIndex)

@@ -477,7 +477,7 @@ public sealed class TradeImportWriter
     {
         switch (a)
         {
-            case CloseTradeAssignmentStrategyType.LatestFirst:
+            case CloseTradeAssignmentStrategyType.NewestFirst:
                 {
                     return b.OrderByDescending(x => x.TransactionDateTime);
                 }

@@ -6,7 +6,6 @@ using System.Net;
 using CsvHelper;
 using CsvHelper.Configuration;
 using PortfolioManager.Common;
-using PortfolioManager.DataFeed.Core.Data;
 using PortfolioManager.DataFeed.Core.Plugin;
 using PortfolioManager.DataFeed.Core.Plugin.Setting;
 using PortfolioManager.DataFeed.Core.Plugin.Standard;
@@ -37,7 +36,7 @@ public sealed class YahooEndOfDayFeed : EndOfDayDataFeedBase
     /// <summary>
     /// The configuration.
     /// </summary>
-    private readonly CsvConfiguration _configuration;
+    private readonly CsvHelper.Configuration.Configuration _configuration;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="YahooEndOfDayFeed"/> class.
@@ -46,14 +45,14 @@ public sealed class YahooEndOfDayFeed : EndOfDayDataFeedBase
     {
         // The client is created once and reused by every GetQuotes call on this instance.
         _webClient = new WebClient();
-        _configuration = new CsvConfiguration();
+        _configuration = new CsvHelper.Configuration.Configuration();
         // The record map decides which CSV columns fill YahooEndOfDayRecord, so header names in
         // the download must match it.
         _configuration.RegisterClassMap<YahooEndOfDayRecordMap>();
         _configuration.HasHeaderRecord = true;
         // Blank lines in the download are skipped instead of being read as records.
-        _configuration.SkipEmptyRecords = true;
-        _configuration.TrimFields = true;
+        _configuration.ShouldSkipRecord = record => Array.TrueForAll(record, string.IsNullOrEmpty);
+        _configuration.TrimOptions = TrimOptions.Trim;
     }
 
     /// <summary>

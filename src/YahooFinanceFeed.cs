@@ -11,7 +11,7 @@ using YahooStockInfoRecord = PortfolioManager.DataFeed.Plugin.Yahoo.YahooStockIn
 /// </summary>
 public sealed class YahooFinanceFeed : PortfolioManager.DataFeed.Core.Plugin.Standard.TickerInfoDataDataFeedBase
 {
-    private readonly CsvConfiguration csvConfiguration;
+    private readonly CsvHelper.Configuration.Configuration csvConfiguration;
     private readonly UriTemplate uriTemplate;
     private readonly Uri baseUri;
     private readonly WebClient webClient;
@@ -22,13 +22,13 @@ public sealed class YahooFinanceFeed : PortfolioManager.DataFeed.Core.Plugin.Sta
         this.webClient = new System.Net.WebClient();
         this.uriTemplate = new System.UriTemplate("stockList/{symbol}/info");
         this.baseUri = new System.Uri("https://query.yahooapis.com/v1/public/yql");
-        this.csvConfiguration = new CsvConfiguration();
+        this.csvConfiguration = new CsvHelper.Configuration.Configuration();
         this.csvConfiguration.RegisterClassMap<YahooStockInfoRecordMap>();
         // Records are mapped by position because the response carries no header row; blank lines
         // are skipped and fields are trimmed before conversion.
         this.csvConfiguration.HasHeaderRecord = false;
-        this.csvConfiguration.SkipEmptyRecords = true;
-        this.csvConfiguration.TrimFields = true;
+        this.csvConfiguration.ShouldSkipRecord = record => System.Array.TrueForAll(record, string.IsNullOrEmpty);
+        this.csvConfiguration.TrimOptions = CsvHelper.Configuration.TrimOptions.Trim;
     }
 
 

@@ -3,7 +3,7 @@ using System.Globalization;
 using CsvHelper.Configuration;
 using PortfolioManager.DataFeed.Plugin.Yahoo;
 
-public sealed class YahooStockInfoRecordMap : CsvClassMap<YahooStockInfoData.YahooStockInfoRecord>
+public sealed class YahooStockInfoRecordMap : ClassMap<PortfolioManager.DataFeed.Plugin.Yahoo.YahooStockInfoData.YahooStockInfoRecord>
 {
     /// <summary>
     /// A fixed en-US culture keeps number and date parsing independent of the machine's regional
@@ -19,9 +19,9 @@ public sealed class YahooStockInfoRecordMap : CsvClassMap<YahooStockInfoData.Yah
         var dateConverter = new NullAwareTypeConverter(typeof(DateTime?), new[] { StringResolver.GetString(-997508176) });
 
         Map(m => m.StockName);
-        Map(m => m.DividendRatePerUnit).TypeConverter(decimalConverter).TypeConverterOption(_cultureInfo);
+        Map(m => m.DividendRatePerUnit).TypeConverter(decimalConverter).TypeConverterOption.CultureInfo(_cultureInfo);
         // The extra option sets the exact date format string for the two date columns.
-        Map(m => m.ExDividendDate).TypeConverter(dateConverter).TypeConverterOption(_cultureInfo).TypeConverterOption(StringResolver.GetString(-997508182));
-        Map(m => m.DividendPayDate).TypeConverter(dateConverter).TypeConverterOption(_cultureInfo).TypeConverterOption(StringResolver.GetString(-997508182));
+        Map(m => m.ExDividendDate).TypeConverter(dateConverter).TypeConverterOption.CultureInfo(_cultureInfo).TypeConverterOption.Format(StringResolver.GetString(-997508182));
+        Map(m => m.DividendPayDate).TypeConverter(dateConverter).TypeConverterOption.CultureInfo(_cultureInfo).TypeConverterOption.Format(StringResolver.GetString(-997508182));
     }
 }

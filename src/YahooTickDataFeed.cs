@@ -19,7 +19,7 @@ public sealed class YahooTickDataFeed : TickDataFeedBase
     readonly UriTemplate _uriTemplate;
     readonly Uri _baseUri;
 
-    readonly CsvConfiguration _csvConfiguration;
+    readonly CsvHelper.Configuration.Configuration _csvConfiguration;
 
     readonly WebClient _webClient;
 
@@ -36,14 +36,14 @@ public sealed class YahooTickDataFeed : TickDataFeedBase
         _uriTemplate = new UriTemplate("quote/download/{?s}");
         _baseUri = new Uri("http://finance.yahoo.com");
 
-        _csvConfiguration = new CsvConfiguration();
+        _csvConfiguration = new CsvHelper.Configuration.Configuration();
 
         _csvConfiguration.RegisterClassMap<YahooTickRecordMap>();
 
         // The CSV has no header row, so columns are bound by position through YahooTickRecordMap.
         _csvConfiguration.HasHeaderRecord = false;
-        _csvConfiguration.SkipEmptyRecords = true;
-        _csvConfiguration.TrimFields = true;
+        _csvConfiguration.ShouldSkipRecord = record => Array.TrueForAll(record, string.IsNullOrEmpty);
+        _csvConfiguration.TrimOptions = TrimOptions.Trim;
     }
 
     public static IDataFeedSettings GetSettings()

@@ -11,7 +11,7 @@ using CsvHelper.Configuration;
 /// <summary>
 /// Maps the columns of a tick file to tick records.
 /// </summary>
-public sealed class YahooTickRecordMap : CsvClassMap<YahooTickRecord>
+public sealed class YahooTickRecordMap : ClassMap<YahooTickRecord>
 {
     /// <summary>
     /// A fixed culture keeps parsing of decimals and dates independent of the machine's regional
@@ -32,32 +32,32 @@ public sealed class YahooTickRecordMap : CsvClassMap<YahooTickRecord>
 
         this.Map(r => r.Last)
             .TypeConverter(nullableDoubleConverter)
-            .TypeConverterOption(_YahooTickCultureInfo);
+            .TypeConverterOption.CultureInfo(_YahooTickCultureInfo);
 
         this.Map(r => r.LastSize)
             .TypeConverter(nullableDoubleConverter)
-            .TypeConverterOption(_YahooTickCultureInfo);
+            .TypeConverterOption.CultureInfo(_YahooTickCultureInfo);
 
         this.Map(r => r.Ask)
             .TypeConverter(nullableDoubleConverter)
-            .TypeConverterOption(_YahooTickCultureInfo);
+            .TypeConverterOption.CultureInfo(_YahooTickCultureInfo);
 
         this.Map(r => r.AskSize)
             .TypeConverter(nullableDoubleConverter)
-            .TypeConverterOption(_YahooTickCultureInfo);
+            .TypeConverterOption.CultureInfo(_YahooTickCultureInfo);
 
         this.Map(r => r.Bid)
             .TypeConverter(nullableDoubleConverter)
-            .TypeConverterOption(_YahooTickCultureInfo);
+            .TypeConverterOption.CultureInfo(_YahooTickCultureInfo);
 
         this.Map(r => r.BidSize)
             .TypeConverter(nullableDoubleConverter)
-            .TypeConverterOption(_YahooTickCultureInfo);
+            .TypeConverterOption.CultureInfo(_YahooTickCultureInfo);
 
 
         // Volume has no null-aware converter, so a null token in this column fails the read.
         this.Map(r => r.Volume)
-            .TypeConverterOption(_YahooTickCultureInfo);
+            .TypeConverterOption.CultureInfo(_YahooTickCultureInfo);
 
         // Date and time sit in columns 7 and 8 and are joined before parsing; a 12-hour time with
         // AM/PM must match the format exactly or ParseExact throws.

@@ -456,7 +456,7 @@ public sealed class NullAwareTypeConverter : CsvHelper.TypeConversion.DefaultTyp
         // rejected here.
         if (UnderlyingType() == null)
             throw new ArgumentException(StringResolver.GetString(-997612137));
-        innerConverter = CsvHelper.TypeConversion.TypeConverterFactory.GetConverter(UnderlyingType());
+        innerConverter = new CsvHelper.TypeConversion.TypeConverterCache().GetConverter(UnderlyingType());
     }
 
     public Type TargetType()
@@ -474,7 +474,7 @@ public sealed class NullAwareTypeConverter : CsvHelper.TypeConversion.DefaultTyp
         return innerConverter;
     }
 
-    public override object ConvertFromString(CsvHelper.TypeConversion.TypeConverterOptions options, string text)
+    public override object ConvertFromString(string text, CsvHelper.IReaderRow row, CsvHelper.Configuration.MemberMapData memberMapData)
     {
         // Null, an empty string, or an exact case-sensitive match with one of the configured
         // markers all read as null. Any other text is parsed by the underlying type's converter.
@@ -485,16 +485,16 @@ public sealed class NullAwareTypeConverter : CsvHelper.TypeConversion.DefaultTyp
             if (nullValue == text)
                 return null;
         }
-        return InnerConverter().ConvertFromString(options, text);
+        return InnerConverter().ConvertFromString(text, row, memberMapData);
     }
 
     /// <summary>
     /// Writing goes straight to the underlying converter, so a null value is written in whatever
     /// way that converter writes it, never as one of the markers.
     /// </summary>
-    public override string ConvertToString(CsvHelper.TypeConversion.TypeConverterOptions options, object value) => InnerConverter().ConvertToString(options, value);
+    public override string ConvertToString(object value, CsvHelper.IWriterRow row, CsvHelper.Configuration.MemberMapData memberMapData) => InnerConverter().ConvertToString(value, row, memberMapData);
 
-    public override bool CanConvertFrom(Type type) => type == typeof(string);
+    public bool CanConvertFrom(Type type) => type == typeof(string);
 }
 
 [ViewName("EditUser")]

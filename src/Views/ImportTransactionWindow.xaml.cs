@@ -125,7 +125,7 @@ namespace Views
             page1Model.LoadingMessage = message;
         }
 
-        private static Task<EvaluationResult<DataTable>> LoadDataTableAsync(ICsvSourcePlugin csvSourcePlugin, CsvConfiguration csvConfiguration, CancellationToken cancellationToken, Action<string> showBusy)
+        private static Task<EvaluationResult<DataTable>> LoadDataTableAsync(ICsvSourcePlugin csvSourcePlugin, CsvHelper.Configuration.Configuration csvConfiguration, CancellationToken cancellationToken, Action<string> showBusy)
         {
             // The plugin is run on an STA thread. Sources such as the clipboard need that
             // apartment state.
@@ -167,14 +167,13 @@ namespace Views
                 // These defaults apply when no template is selected: invariant culture, comments
                 // allowed, blank lines and empty records skipped, fields and headers trimmed, and
                 // a header row expected.
-                var csvConfiguration = new CsvConfiguration
+                var csvConfiguration = new CsvHelper.Configuration.Configuration
                 {
                     CultureInfo = System.Globalization.CultureInfo.InvariantCulture,
                     AllowComments = true,
                     IgnoreBlankLines = true,
-                    SkipEmptyRecords = true,
-                    TrimFields = true,
-                    TrimHeaders = true,
+                    ShouldSkipRecord = record => Array.TrueForAll(record, string.IsNullOrEmpty),
+                    TrimOptions = TrimOptions.Trim,
                     HasHeaderRecord = true,
                 };
 

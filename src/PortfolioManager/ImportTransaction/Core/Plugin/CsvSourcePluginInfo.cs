@@ -1,7 +1,6 @@
 namespace PortfolioManager.ImportTransaction.Core.Plugin
 {
    using System;
-   using TransactionSource.Core.Plugin;
    using ObjectSetting;
 
    public class CsvSourcePluginInfo

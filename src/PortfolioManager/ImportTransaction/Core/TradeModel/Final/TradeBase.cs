@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using System.Threading;
 using PortfolioManager.Util.Binding;
 using PortfolioManager.Validation.Validator;
+using PortfolioManager.ImportTransaction.Core.TradeModel.Interface;
 
 namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
 {

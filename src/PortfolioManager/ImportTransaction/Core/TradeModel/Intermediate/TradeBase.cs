@@ -1,5 +1,6 @@
 using System;
 using PortfolioManager.DatabaseModel;
+using PortfolioManager.ImportTransaction.Core.TradeModel.Interface;
 
 namespace PortfolioManager.ImportTransaction.Core.TradeModel.Intermediate {
 	/// <summary>

@@ -1,0 +1,9 @@
+namespace PortfolioManager.ImportTransaction.Core.TradeModel.Intermediate
+{
+    /// <summary>
+    /// Closing side of an intermediate trade row.
+    /// </summary>
+    public abstract class CloseTradeBase : TradeBase
+    {
+    }
+}
