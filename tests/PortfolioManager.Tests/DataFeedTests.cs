@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+namespace PortfolioManager.Tests
+{
+    /// <summary>
+    /// The data feeds: the local end-of-day files (MetaStock layout: Microsoft Binary Format singles,
+    /// dates packed as numbers) read through the program's own readers.
+    /// </summary>
+    public class DataFeedTests : IDisposable
+    {
+        private readonly string directory = Path.Combine(Path.GetTempPath(), "feed-tests-" + Guid.NewGuid().ToString("N"));
+
+        public DataFeedTests()
+        {
+            Directory.CreateDirectory(directory);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(directory, true);
+        }
+
+        /// <summary>
+        /// An IEEE single as a Microsoft Binary Format single: the exponent moves to the last byte
+        /// (biased by two more), the sign to the top bit of the third.
+        /// </summary>
+        private static byte[] Mbf(float value)
+        {
+            byte[] ieee = BitConverter.GetBytes(value);
+            if (value == 0f)
+            {
+                return new byte[4];
+            }
+            int exponent = ((ieee[3] & 0x7F) << 1) | (ieee[2] >> 7);
+            return new[] { ieee[0], ieee[1], (byte)((ieee[3] & 0x80) | (ieee[2] & 0x7F)), (byte)(exponent + 2) };
+        }
+
+        private string WriteFile(IEnumerable<byte[]> parts)
+        {
+            string path = Path.Combine(directory, Guid.NewGuid().ToString("N"));
+            using (var stream = File.Create(path))
+            {
+                foreach (byte[] part in parts)
+                {
+                    stream.Write(part, 0, part.Length);
+                }
+            }
+            return path;
+        }
+
+        [Fact]
+        public void PriceRecordReadsDateAndPricesFromBinaryFormatSingles()
+        {
+            // yymmdd with the year counted from 1900: 1170119 is 19 January 2017.
+            string path = WriteFile(new[] { Mbf(1170119f), Mbf(10.5f), Mbf(12.25f), Mbf(-3.75f), Mbf(11f), Mbf(150000f), Mbf(0f) });
+
+            PriceBar bar;
+            using (var reader = new BinaryFileReader(path))
+            {
+                bar = new MarketSnapshotReader(reader).GetSnapshot();
+            }
+
+            Assert.Equal(new DateTime(2017, 1, 19), bar.Timestamp);
+            Assert.Equal(10.5f, bar.Open);
+            Assert.Equal(12.25f, bar.High);
+            Assert.Equal(-3.75f, bar.Low);
+            Assert.Equal(11f, bar.Close);
+            Assert.Equal(150000f, bar.Volume);
+            Assert.Equal(0f, bar.Change);
+        }
+
+        [Fact]
+        public void PackedDatesTakeFourDigitYearsAsGivenAndRejectInvalidDays()
+        {
+            string path = WriteFile(new[] { BitConverter.GetBytes(20160229), BitConverter.GetBytes(970119), BitConverter.GetBytes(20170230) });
+
+            using (var reader = new BinaryFileReader(path))
+            {
+                Assert.Equal(new DateTime(2016, 2, 29), reader.ReadDateFromInt32());
+                Assert.Equal(new DateTime(1997, 1, 19), reader.ReadDateFromInt32());
+                Assert.Throws<ArgumentOutOfRangeException>(() => reader.ReadDateFromInt32());
+            }
+        }
+
+        [Fact]
+        public void FixedStringsStopAtNulAndTrimmedStringsAtTheFirstSpace()
+        {
+            byte[] field = new byte[8];
+            System.Text.Encoding.ASCII.GetBytes("AB C\0xyz").CopyTo(field, 0);
+            string path = WriteFile(new[] { field, field, new byte[] { 42 } });
+
+            using (var reader = new BinaryFileReader(path))
+            {
+                Assert.Equal("AB C", reader.ReadFixedString(8));
+                Assert.Equal("AB", reader.ReadTrimmedString(8));
+                // Both readers leave the reader at the end of their field.
+                Assert.Equal(42, reader.ReadByte());
+            }
+        }
+    }
+}
