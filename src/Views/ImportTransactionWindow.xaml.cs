@@ -256,7 +256,7 @@ namespace Views
                 return;
             }
 
-            var csvSourcePlugin = new CsvFileSourcePlugin(_page1Model.SelectedFilePath);
+            var csvSourcePlugin = new CsvFileSourcePlugin2(_page1Model.SelectedFilePath);
             await LoadCsvAsync(csvSourcePlugin);
         }
 
@@ -531,7 +531,7 @@ namespace Views
             // problems. The automatic assigner runs only when every trade and expense is valid.
             if (!HasFinalTradeErrors())
             {
-                var closeTradeAssigner = new CloseTradeAssigner(Page5Model.SelectedCloseTradeAssignmentStrategyType);
+                var closeTradeAssigner = new OpenTradeAssigner(Page5Model.SelectedCloseTradeAssignmentStrategyType);
                 closeTradeAssigner.AddOpenTrades(FinalTradesModel.OpenTrades);
                 closeTradeAssigner.AssignCloseTrades(FinalTradesModel.CloseTrades);
 
