@@ -17,10 +17,7 @@ namespace DevExpress.Xpf.Grid
 {
     public enum AutoGenerateColumnsMode
     {
-        None,
-        AddNew,
-        KeepOld,
-        RemoveOld
+        None
     }
 
     public class ItemsSourceChangedEventArgs : EventArgs
@@ -142,7 +139,7 @@ namespace DevExpress.Xpf.Grid
         public string FieldName { get; set; }
         public object Header { get; set; }
         public BindingBase Binding { get; set; }
-        public DataTemplate DisplayTemplate { get; set; }
+        public ControlTemplate DisplayTemplate { get; set; }
         public Style PrintCellStyle { get; set; }
         public Style HeaderStyle { get; set; }
         /// <summary>A DevExpress.Data.UnboundColumnType value.</summary>
@@ -176,7 +173,6 @@ namespace DevExpress.Xpf.Grid
 
     public enum BestFitArea
     {
-        None,
         All
     }
 
@@ -205,7 +201,6 @@ namespace DevExpress.Xpf.Grid
 
     public enum ShowSearchPanelMode
     {
-        Default,
         Always,
         Never
     }
