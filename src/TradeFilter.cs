@@ -53,7 +53,7 @@ public sealed class TradeFilter : ITradeFilter
 
 	public bool HasFilters(SourceDescriptor.SourceKind kind)
 	{
-		return filters.HasValues(kind);
+		return filters.ContainsKey(kind);
 	}
 
 	public void AddFilterRange(IEnumerable<SourceDescriptor> sources)
@@ -82,7 +82,7 @@ public sealed class TradeFilter : ITradeFilter
 			filters.SetValue(source.GetKind(), source);
 			return;
 		}
-		filters.AddValue(source.GetKind(), source);
+		filters.Add(source.GetKind(), source);
 	}
 
 	public TradeFilter Clone()
