@@ -34,6 +34,7 @@ namespace PortfolioManager.DatabaseModel
         public static string CsvDataTemplateNameIsNotUnique => GetString("CsvDataTemplateNameIsNotUnique");
         public static string CsvDataTemplateNewType => GetString("CsvDataTemplateNewType");
         public static string CsvDataTemplateObjectValidatorType => GetString("CsvDataTemplateObjectValidatorType");
+        public static string DividendType => GetString("DividendType");
         public static string InstrumentFormulaNameIsNotUnique => GetString("InstrumentFormulaNameIsNotUnique");
         public static string InstrumentFormulaNewType => GetString("InstrumentFormulaNewType");
         public static string InstrumentFormulaType => GetString("InstrumentFormulaType");
@@ -47,6 +48,9 @@ namespace PortfolioManager.DatabaseModel
         public static string MarketTradingHoursTemplateObjectValidatorTradingHoursTimesOverlap => GetString("MarketTradingHoursTemplateObjectValidatorTradingHoursTimesOverlap");
         public static string MarketTradingHoursTemplateType => GetString("MarketTradingHoursTemplateType");
         public static string MarketType => GetString("MarketType");
+        public static string OpenForexTradeType => GetString("OpenForexTradeType");
+        public static string OpenFuturesTradeType => GetString("OpenFuturesTradeType");
+        public static string OpenShareMarginTradeType => GetString("OpenShareMarginTradeType");
         public static string OutputFieldFormulaNewType => GetString("OutputFieldFormulaNewType");
         public static string OutputFieldFormulaType => GetString("OutputFieldFormulaType");
         public static string TickerSymbolIsNotUnique => GetString("TickerSymbolIsNotUnique");

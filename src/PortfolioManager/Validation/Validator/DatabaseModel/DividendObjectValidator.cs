@@ -14,6 +14,15 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel
     {
         #region Constructor
 
+        ///<summary>
+        ///     Checking the rules of <paramref name="dividendObject" /> (DividendObjectValidator2)
+        ///</summary>
+        ///<param name="dividendObject"></param>
+        public DividendObjectValidator(DividendObject dividendObject)
+        {
+            ValidateAndCollect<DividendObject, DividendObjectValidator2>(Constants.DividendType, dividendObject, new[] { "Dividend" });
+        }
+
 
 
 
