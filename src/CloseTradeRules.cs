@@ -1,8 +1,9 @@
 using PortfolioManager.DatabaseModel;
 
 /// <summary>
-/// Base of the rules of a closing trade object, run by CloseTradeBaseObjectValidator.
+/// The rules of a closing trade object, run by CloseTradeBaseObjectValidator before it checks the
+/// sell quantities; a trade type with rules of its own derives from it.
 /// </summary>
-public abstract class CloseTradeRules<T> : ValidatorBase3<T> where T : CloseTradeBaseObject
+public class CloseTradeRules<T> : ValidatorBase3<T> where T : CloseTradeBaseObject
 {
 }

@@ -27,6 +27,10 @@ namespace PortfolioManager.DatabaseModel
             return GetResourceManager().GetString(name, CultureInfo.CurrentUICulture);
         }
 
+        public static string CloseForexTradeType => GetString("CloseForexTradeType");
+        public static string CloseFuturesTradeType => GetString("CloseFuturesTradeType");
+        public static string CloseShareMarginTradeType => GetString("CloseShareMarginTradeType");
+        public static string CloseShareTradeType => GetString("CloseShareTradeType");
         public static string CsvDataColumnFieldTypeIsNotUnique => GetString("CsvDataColumnFieldTypeIsNotUnique");
         public static string CsvDataColumnIndexIsNotUnique => GetString("CsvDataColumnIndexIsNotUnique");
         public static string CsvDataColumnNameIsNotUnique => GetString("CsvDataColumnNameIsNotUnique");
