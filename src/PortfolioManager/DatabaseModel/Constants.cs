@@ -57,6 +57,8 @@ namespace PortfolioManager.DatabaseModel
         public static string OpenShareMarginTradeType => GetString("OpenShareMarginTradeType");
         public static string OutputFieldFormulaNewType => GetString("OutputFieldFormulaNewType");
         public static string OutputFieldFormulaType => GetString("OutputFieldFormulaType");
+        public static string StockSplitType => GetString("StockSplitType");
+        public static string TickerChangeType => GetString("TickerChangeType");
         public static string TickerSymbolIsNotUnique => GetString("TickerSymbolIsNotUnique");
         public static string TradeExpenseFormulaNameIsNotUnique => GetString("TradeExpenseFormulaNameIsNotUnique");
         public static string TradeExpenseFormulaNewType => GetString("TradeExpenseFormulaNewType");
