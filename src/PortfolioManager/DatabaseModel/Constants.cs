@@ -39,6 +39,7 @@ namespace PortfolioManager.DatabaseModel
         public static string CsvDataTemplateNewType => GetString("CsvDataTemplateNewType");
         public static string CsvDataTemplateObjectValidatorType => GetString("CsvDataTemplateObjectValidatorType");
         public static string DividendType => GetString("DividendType");
+        public static string InputTickerSymbolsType => GetString("InputTickerSymbolsType");
         public static string InstrumentFormulaNameIsNotUnique => GetString("InstrumentFormulaNameIsNotUnique");
         public static string InstrumentFormulaNewType => GetString("InstrumentFormulaNewType");
         public static string InstrumentFormulaType => GetString("InstrumentFormulaType");
@@ -73,6 +74,7 @@ namespace PortfolioManager.DatabaseModel
         public static string TradeGroupUnionNewType => GetString("TradeGroupUnionNewType");
         public static string TradeGroupUnionObjectValidatorNameIsNotUnique => GetString("TradeGroupUnionObjectValidatorNameIsNotUnique");
         public static string TradeGroupUnionType => GetString("TradeGroupUnionType");
+        public static string TradesFilterType => GetString("TradesFilterType");
         public static string TradingNoteNewType => GetString("TradingNoteNewType");
         public static string TradingNoteType => GetString("TradingNoteType");
         public static string TrustDistributionObjectValidatorMessage => GetString("TrustDistributionObjectValidatorMessage");
