@@ -27,17 +27,17 @@ public sealed class AlertScheduler
 		// Eleven reload messages share this one handler, so any of them leads to the same full
 		// scan.
 		settingsWeakEventListener = new WeakEventHandler<MessageEventArgs>(OnReloadMessage);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadAlerts, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadFormulas, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadAccounts, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadTradeGroups, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadTrustDistributions, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadIncomes, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadAccountTransactions, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadTickers, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadTicker, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadOpenTrades, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadCloseTrades, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAlerts, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadFormulas, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAccounts, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTradeGroups, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTrustDistributions, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadIncomes, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAccountTransactions, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTickers, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTicker, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadOpenTrades, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadCloseTrades, settingsWeakEventListener, true);
 	}
 
 	private void OnReloadMessage(object sender, MessageEventArgs args)

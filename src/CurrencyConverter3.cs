@@ -58,7 +58,7 @@ public sealed class CurrencyConverter3 : BusinessModelItem
 
         // Failed or non-numeric results yield a Money in the target currency with no amount
         // instead of throwing.
-        if (calculationResult.GetStatus() == EvaluationStatus.Succeeded && calculationResult.Value.IsNumeric())
+        if (calculationResult.GetKind() == ResultState.Success && calculationResult.Value.IsNumeric())
         {
             decimal? marketValue;
             if (calculationResult.Value.IsDouble())

@@ -73,8 +73,8 @@ namespace PortfolioManager.BusinessModel
                                                        // A failed evaluation, or one without a number,
                                                        // falls through to an amount with no value instead
                                                        // of throwing.
-                                                       if (evaluationResult.GetStatus()
-                                                           == EvaluationStatus.Success)
+                                                       if (evaluationResult.GetKind()
+                                                           == ResultState.Success)
                                                        {
                                                            var formulaValue =
                                                                evaluationResult.Value;

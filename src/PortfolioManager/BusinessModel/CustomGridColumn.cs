@@ -88,7 +88,7 @@ namespace PortfolioManager.BusinessModel {
             // returned instead, so the output is always a string or a formatted value, never an
             // exception.
             EvaluationResult<FormulaValue> output = formulaRunner.Evaluate((IReadOnlyDictionary<string, object>) Parameters);
-            if (output.GetOutcome() == EvaluationOutcome.Success)
+            if (output.GetKind() == ResultState.Success)
                 return TradeValueExtensions.FormatValue(output.Value);
             return output.GetError().ToString();
         }

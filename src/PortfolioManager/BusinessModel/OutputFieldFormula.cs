@@ -115,7 +115,7 @@ namespace PortfolioManager.BusinessModel
         {
             var evaluateValueOrErrorResult = expressionEvaluator.Evaluate(Parameters);
 
-            return evaluateValueOrErrorResult.GetResultType() == EvaluationResultType.Value
+            return evaluateValueOrErrorResult.GetKind() == ResultState.Success
                 ? TradeValueExtensions.FormatValue(evaluateValueOrErrorResult.Value)
                 : (object)evaluateValueOrErrorResult.GetError().ToString();
         }

@@ -274,7 +274,7 @@ namespace PortfolioManager.BusinessModel
             LazyTenWorstPercentProfitLoss = new DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>>(() =>
             {
                 // Lowest ten by percent P/L, via the cached selector, for the worst-trade list.
-                return TakeLowestTrades(10, DelegateCache.TradeTupleSelectors.GetPercentProfitLoss);
+                return TakeLowestTrades(10, trade => trade.PercentProfitLoss);
             }, LinkTenWorstPercentProfitLoss);
 
             LazyTenBestProfitLoss = new DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>>(() =>

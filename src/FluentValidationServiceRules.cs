@@ -1,0 +1,10 @@
+/// <summary>
+/// Names of the rule sets of the validators.
+/// </summary>
+public static class FluentValidationServiceRules
+{
+    public static class RuleSets
+    {
+        public const string Create = nameof(Create);
+    }
+}
