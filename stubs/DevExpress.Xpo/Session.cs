@@ -72,8 +72,8 @@ namespace DevExpress.Xpo
         public event ObjectManipulationEventHandler ObjectSaving;
         public event ObjectManipulationEventHandler ObjectDeleting;
 
-        protected void RaiseBeforeCommit() => BeforeCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
-        protected void RaiseAfterCommit() => AfterCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+        internal void RaiseBeforeCommit() => BeforeCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+        internal void RaiseAfterCommit() => AfterCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         internal void RaiseAfterCommitNested(Session nested) => AfterCommitNestedUnitOfWork?.Invoke(this, new SessionManipulationEventArgs(nested));
         protected void RaiseSaving(PersistentBase obj)
         {
@@ -133,11 +133,6 @@ namespace DevExpress.Xpo
 
         public bool IsNewObject(object theObject) => newObjects.Contains((PersistentBase)theObject);
 
-        public bool IsObjectToSave(object theObject) =>
-            newObjects.Contains((PersistentBase)theObject) || changedObjects.Contains((PersistentBase)theObject);
-
-        public bool IsObjectToDelete(object theObject) => deletedObjects.Contains((PersistentBase)theObject);
-
         /// <summary>Objects of the type (and its subclasses) the session sees, deleted ones left out.</summary>
         internal virtual IEnumerable<PersistentBase> GetObjects(Type type, bool inTransaction)
         {
@@ -168,8 +163,6 @@ namespace DevExpress.Xpo
             var obj = LoadByKey(Convert.ToInt64(id));
             return obj != null && !obj.IsDeleted && classInfo.ClassType.IsInstanceOfType(obj) ? obj : null;
         }
-
-        public object GetObjectByKey(Type classType, object id) => GetObjectByKey(GetClassInfo(classType), id);
 
         public ICollection GetObjectsByKey(XPClassInfo classInfo, ICollection idCollection, bool alwaysGetFromDb)
         {
@@ -226,6 +219,7 @@ namespace DevExpress.Xpo
                     object value;
                     if (!stored.Values.TryGetValue(member.Name, out value)) continue;
                     if (value is StoredReference reference) value = LoadByKey(reference.Key);
+                    else if (member.Converter != null) value = member.Converter.ConvertFromStorageType(value);
                     member.SetValue(obj, value);
                 }
             } finally {
@@ -302,8 +296,9 @@ namespace DevExpress.Xpo
                 }
             }
             foreach (var member in obj.ClassInfo.PersistentProperties) {
-                var other = member.ReferenceType != null ? member.GetAssociatedMember() : null;
-                if (other != null) (member.GetValue(obj) as PersistentBase)?.GetLoadedCollection(other.Name)?.InternalRemove(obj);
+                var owner = member.ReferenceType != null ? member.GetValue(obj) as PersistentBase : null;
+                var other = owner != null ? member.GetAssociatedCollection(owner.ClassInfo) : null;
+                if (other != null) owner.GetLoadedCollection(other.Name)?.InternalRemove(obj);
             }
             changedObjects.Remove(obj);
             if (!newObjects.Remove(obj)) deletedObjects.Add(obj);
@@ -320,7 +315,6 @@ namespace DevExpress.Xpo
             Apply(obj, stored);
             changedObjects.Remove(obj);
             if (deletedObjects.Remove(obj)) obj.IsDeleted = stored.Deleted;
-            obj.ForgetCollections();
         }
 
         /// <summary>Removes the objects kept hidden by deferred deletion from the store.</summary>
@@ -336,7 +330,8 @@ namespace DevExpress.Xpo
         {
             RaiseBeforeCommit();
             foreach (var obj in newObjects.Concat(changedObjects).ToList()) RaiseSaving(obj);
-            var saved = newObjects.Concat(changedObjects).Where(o => !o.IsDeleted).Distinct().ToList();
+            // A changed object with no key was taken off the save list while new: it stays unsaved.
+            var saved = newObjects.Concat(changedObjects.Where(o => KeyOf(o) >= 0)).Where(o => !o.IsDeleted).Distinct().ToList();
             foreach (var obj in newObjects.ToList()) {
                 if (obj.IsDeleted) continue;
                 long key = store.NextKey();
@@ -349,7 +344,10 @@ namespace DevExpress.Xpo
                     var value = member.GetValue(obj);
                     if (value is PersistentBase reference) {
                         long key = KeyOf(reference);
-                        value = key >= 0 && !reference.IsDeleted ? new StoredReference(key) : null;
+                        value = key >= 0 ? new StoredReference(key) : null;
+                    } else if (member.Converter != null) {
+                        // Stored as the converter gives it; read back through it.
+                        value = member.Converter.ConvertToStorageType(value);
                     }
                     values[member.Name] = value;
                 }
@@ -365,18 +363,6 @@ namespace DevExpress.Xpo
         }
 
         public void CommitTransaction() => CommitChanges();
-
-        /// <summary>Drops the uncommitted changes: new objects are forgotten, changed and deleted ones read again.</summary>
-        public virtual void RollbackTransaction()
-        {
-            foreach (var obj in newObjects) { obj.IsDeleted = true; instances.Remove(obj); }
-            var reread = changedObjects.Concat(deletedObjects).ToList();
-            newObjects.Clear();
-            changedObjects.Clear();
-            deletedObjects.Clear();
-            foreach (var obj in reread) Reload(obj);
-            foreach (var obj in instances) obj.ForgetCollections();
-        }
 
         public void Dispose()
         {
@@ -494,7 +480,6 @@ namespace DevExpress.Xpo
             obj.ClearModifications();
             changedObjects.Remove(obj);
             if (deletedObjects.Remove(obj)) obj.IsDeleted = source.IsDeleted;
-            obj.ForgetCollections();
         }
 
         private object ToParent(object value)
