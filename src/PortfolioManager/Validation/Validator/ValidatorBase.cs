@@ -110,12 +110,12 @@ namespace PortfolioManager.Validation.Validator
 
         protected void AddError(string errorMessage, string info)
         {
-            this._errors.AddError(errorMessage, info);
+            this._errors.AddError(errorMessage, new Failure(info));
         }
 
         protected void AddError(string errorMessage, Exception exception)
         {
-            this._errors.AddError(errorMessage, exception);
+            this._errors.AddError(errorMessage, new Failure(exception));
         }
 
         #endregion
