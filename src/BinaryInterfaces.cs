@@ -26,24 +26,6 @@ public interface IPerformanceCounters {
 }
 
 /// <summary>
-/// A block cipher transform. Call Initialize before TransformBlock. Its int result is what
-/// TransformBlock returns, and GetBlockSize gives the block length.
-/// </summary>
-internal interface ICipherTransform {
-	string GetCipherName();
-
-	void Initialize(bool forEncryption, CipherParameters parameters);
-
-	int GetBlockSize();
-
-	bool SupportsPartialBlocks();
-
-	int TransformBlock(byte[] input, int inputOffset, byte[] output, int outputOffset);
-
-	void Reset();
-}
-
-/// <summary>
 /// Reads and writes records of type T with an identifier and a version, so a reader can tell
 /// formats apart.
 /// </summary>
@@ -80,10 +62,6 @@ internal interface IBatchEnumerator<T> {
 
 internal interface IMigrationRunner<T> {
 	void RunMigration(ValueBinding<T> binding);
-}
-
-internal interface IStringPairSink {
-	void WriteEntry(string key, string value);
 }
 
 public interface IStringCallback {

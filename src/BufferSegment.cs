@@ -8,6 +8,11 @@ internal sealed class BufferSegment : CipherParameters
     private readonly CipherParameters baseParameters;
     private readonly byte[] bytes;
 
+    public BufferSegment(CipherParameters baseParameters, byte[] buffer)
+        : this(baseParameters, buffer, 0, buffer.Length)
+    {
+    }
+
     public BufferSegment(CipherParameters baseParameters, byte[] buffer, int offset, int length)
     {
         if (baseParameters == null)

@@ -21,14 +21,14 @@ internal sealed class EncryptorAdapter : BlockTransform
     /// <summary>
     /// Reports the input block size, which can differ from the output block size.
     /// </summary>
-    public override int GetBlockSize => this.transformer.InputBlockSize;
+    public override int GetBlockSize() => this.transformer.InputBlockSize;
 
     public override int TransformBlock(byte[] inputBuffer, int inputOffset, int inputCount, byte[] outputBuffer, int outputOffset)
     {
         return this.transformer.TransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
     }
 
-    public override byte[] __nbea36c2c2a2692afcfb866f5(byte[] inputBuffer, int inputOffset, int inputCount)
+    public override byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount)
     {
         return this.transformer.TransformFinalBlock(inputBuffer, inputOffset, inputCount);
     }

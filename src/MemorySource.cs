@@ -142,7 +142,7 @@ internal sealed class MemorySource : ICipherTransform
     /// <summary>
     /// Callers must supply whole 16-byte blocks. No padding is done here.
     /// </summary>
-    public bool IsPartialBlockOkay()
+    public bool SupportsPartialBlocks()
     {
         return false;
     }

@@ -17,6 +17,10 @@ internal sealed class Pkcs7Padding : IStreamDigest
     /// <param name="input">Block to pad</param>
     /// <param name="offset">Offset the padding starts at</param>
     /// <returns>Number of bytes added</returns>
+    public void Reset()
+    {
+    }
+
     public int Update(byte[] input, int offset)
     {
         // An offset equal to the length gives a pad value of 0 and writes nothing; callers need

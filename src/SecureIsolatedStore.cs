@@ -71,7 +71,7 @@ internal sealed class SecureIsolatedStore : LicenseBase
 	/// <summary>
 	/// Each override passes this instance first so the embedded routine can reach its fields.
 	/// </summary>
-	protected override void HandleValue(string value)
+	protected override void Apply(string value)
 	{
 		object[] array = new object[]
 		{

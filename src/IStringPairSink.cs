@@ -1,0 +1,3 @@
+internal interface IStringPairSink {
+	void WriteEntry(string key, string value);
+}
