@@ -15,6 +15,11 @@ internal sealed class SecureIsolatedStore : LicenseBase
 
 	private static byte[] storedVector;
 
+	public SecureIsolatedStore(string name, bool system)
+		: base(name, system)
+	{
+	}
+
 	/// <summary>
 	/// Runs once before any other member of this type is used.
 	/// </summary>

@@ -17,6 +17,11 @@ internal sealed partial class SymmetricCipher : IDisposable {
     /// </summary>
     private bool _initPending;
     private System.Security.Cryptography.SymmetricAlgorithm _cachedAlgorithm;
+    /// <summary>
+    /// Stands in SymmetricProvider once the lookup found no provider type.
+    /// </summary>
+    private sealed class LoadFailedMarker {
+    }
 
     public SymmetricCipher() {
         // Runs the setter, which also sets _initPending, so the first transform always configures
