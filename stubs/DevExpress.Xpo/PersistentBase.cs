@@ -79,7 +79,9 @@ namespace DevExpress.Xpo
 
         public Session Session { get; }
 
-        public XPClassInfo ClassInfo => XPDictionary.Get(GetType());
+        private XPClassInfo classInfo;
+
+        public XPClassInfo ClassInfo => classInfo ?? (classInfo = XPDictionary.Get(GetType()));
 
         public bool IsLoading { get; internal set; }
 
@@ -142,10 +144,13 @@ namespace DevExpress.Xpo
             if (IsLoading) return true;
             var member = ClassInfo.GetMember(propertyName);
             if (member != null && member.ReferenceType != null) {
-                var other = member.GetAssociatedMember();
-                if (other != null) {
-                    (oldValue as PersistentBase)?.GetLoadedCollection(other.Name)?.InternalRemove(this);
-                    (newValue as PersistentBase)?.GetLoadedCollection(other.Name)?.InternalAdd(this);
+                if (oldValue is PersistentBase oldOwner) {
+                    var other = member.GetAssociatedCollection(oldOwner.ClassInfo);
+                    if (other != null) oldOwner.GetLoadedCollection(other.Name)?.InternalRemove(this);
+                }
+                if (newValue is PersistentBase newOwner) {
+                    var other = member.GetAssociatedCollection(newOwner.ClassInfo);
+                    if (other != null) newOwner.GetLoadedCollection(other.Name)?.InternalAdd(this);
                 }
             }
             if (member == null || member.IsPersistent) Session.MarkChanged(this, propertyName, oldValue);
@@ -202,11 +207,6 @@ namespace DevExpress.Xpo
                 XPBaseCollection collection;
                 return collections.TryGetValue(propertyName, out collection) && collection.IsLoaded ? collection : null;
             }
-        }
-
-        internal void ForgetCollections()
-        {
-            lock (collections) collections.Clear();
         }
 
         internal bool IsMemberModified(string name) => oldValues.ContainsKey(name);
