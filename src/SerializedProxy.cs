@@ -6,6 +6,11 @@ using System.IO;
 /// </summary>
 public sealed class SerializedProxy : ResourceLicenseProvider
 {
+	public SerializedProxy(DocumentSettings settings, string text, bool allowExceptions)
+		: base(settings, text, allowExceptions)
+	{
+	}
+
 	public override string GetLicenseText()
 	{
 		object[] array = new object[1]
