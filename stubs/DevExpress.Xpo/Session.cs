@@ -37,10 +37,10 @@ namespace DevExpress.Xpo
         private readonly InMemoryDataStore store;
         private readonly Dictionary<long, PersistentBase> identityMap = new Dictionary<long, PersistentBase>();
         /// <summary>Every object of the session: loaded, mapped or new.</summary>
-        protected internal readonly List<PersistentBase> instances = new List<PersistentBase>();
-        protected internal readonly List<PersistentBase> newObjects = new List<PersistentBase>();
-        protected internal readonly List<PersistentBase> changedObjects = new List<PersistentBase>();
-        protected internal readonly List<PersistentBase> deletedObjects = new List<PersistentBase>();
+        internal readonly List<PersistentBase> instances = new List<PersistentBase>();
+        internal readonly ObjectSet newObjects = new ObjectSet();
+        internal readonly ObjectSet changedObjects = new ObjectSet();
+        internal readonly ObjectSet deletedObjects = new ObjectSet();
 
         public Session() : this(XpoDefault.DataLayer) { }
 
@@ -368,6 +368,34 @@ namespace DevExpress.Xpo
         {
             IsDisposed = true;
         }
+    }
+
+    /// <summary>Objects in the order they were added, each once.</summary>
+    internal sealed class ObjectSet : IEnumerable<PersistentBase>
+    {
+        private readonly List<PersistentBase> list = new List<PersistentBase>();
+        private readonly HashSet<PersistentBase> set = new HashSet<PersistentBase>();
+
+        public int Count => list.Count;
+
+        public bool Contains(PersistentBase obj) => set.Contains(obj);
+
+        public void Add(PersistentBase obj)
+        {
+            if (set.Add(obj)) list.Add(obj);
+        }
+
+        public bool Remove(PersistentBase obj) => set.Remove(obj) && list.Remove(obj);
+
+        public void Clear()
+        {
+            list.Clear();
+            set.Clear();
+        }
+
+        public IEnumerator<PersistentBase> GetEnumerator() => list.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class UnitOfWork : Session
