@@ -1,6 +1,9 @@
 using PortfolioManager.DatabaseModel;
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
 using Views;
 
 public sealed partial class AccountTransactionsView : DataSourceBase
@@ -18,7 +21,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 		// The repository is deferred, so no query runs until GetTransactions is first called.
 		this.accountTransactionObjectsLazy = _Create(unitOfWorkProvider, this.accountObject);
 
-		RegisterWeakListener(ReloadTrigger.ReloadAccountTransactions);
+		RegisterWeakListener(ReloadRequestType.ReloadAccountTransactions);
 	}
 
 	private static ModelObjectFactory<AccountTransactionObject> _CreateFactory(AccountObject accountObjectArgument)
@@ -40,6 +43,16 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 		});
 	}
 
+	private static CriteriaOperator _GetFilter(UnitOfWork session, AccountObject accountObject) =>
+		new BinaryOperator("AccountObject.Oid", accountObject.Oid);
+
+	/// <summary>
+	/// The account's transactions, all of them or only those dated within the range.
+	/// </summary>
+	private IEnumerable<AccountTransactionObject> _EnumerateTransactions(bool includeAll, AccountObject accountObject, ITimeValidator timeValidator) =>
+		GetTransactions().DatabaseModelObjectCollection.Where(transaction => transaction.AccountObject == accountObject
+			&& (includeAll || timeValidator.IsWithinRange(transaction.TransactionDate)));
+
 	private DeferredValue<IObjectRepository<AccountTransactionObject>> _Create(IUnitOfWorkProvider accountTransactionObjectManagerArgument, AccountObject accountObjectArgument)
 	{
 		Func<IObjectRepository<AccountTransactionObject>> result = () =>
@@ -53,7 +66,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 			value.AddItemRemovedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
 			value.AddItemChangedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
 
-			BindRefresh<AccountTransactionObject>(value, new ReloadTrigger[] { ReloadTrigger.ReloadAccountTransactions });
+			BindRefresh<AccountTransactionObject>(value, new ReloadRequestType[] { ReloadRequestType.ReloadAccountTransactions });
 
 			return value;
 		};
@@ -79,7 +92,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	}
 	public IModelCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionView(AccountTransactionObject fromObject)
 	{
-		return GetContext2().GetCollectionView<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
+		return GetContext2().GetNestedCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
 	}
 	public IObjectCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionReader(AccountTransactionObject fromObject)
 	{
@@ -87,7 +100,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	}
 	public static ChangeLogWriter<AccountTransactionObject> CreateUserTransactionList(UserObject userObject, IObjectEvents<AccountTransactionObject> objectEvents)
 	{
-		return new ChangeLogWriter<AccountTransactionObject>(userObject, false, StringResolver.Get(-997518631), objectEvents);
+		return new ChangeLogWriter<AccountTransactionObject>(userObject, false, StringResolver.GetString(-997518631), objectEvents);
 	}
 	public IEnumerable<AccountTransactionObject> EnumerateTransactions(bool includeAll, ITimeValidator timeValidator)
 	{

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 
@@ -26,6 +27,9 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
             Order = OrderingHelper.GetNextOrder<OutputFieldFormulaObject>(StubCollection) };
     }
 
+    static CriteriaOperator CreateOutputFieldCriteria(UnitOfWork unitOfWork, InstrumentFormulaObject instrumentFormulaObject) =>
+        new BinaryOperator("InstrumentFormulaObject.Oid", instrumentFormulaObject.Oid);
+
     DeferredValue<IObjectRepository<OutputFieldFormulaObject>> CreateList(IUnitOfWorkProvider unitOfWorkProvider, InstrumentFormulaObject o) {
         return new DeferredValue<IObjectRepository<OutputFieldFormulaObject>>(() => {
             IObjectRepository<OutputFieldFormulaObject> outputField = unitOfWorkProvider.GetObjectsByCriteria<OutputFieldFormulaObject>(unitOfWork => CreateOutputFieldCriteria(unitOfWork, o));
@@ -47,7 +51,7 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
     }
 
     public IModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindPreviousOutputField(OutputFieldFormulaObject item) {
-        return GetContext2().GetModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
+        return GetContext2().GetNestedCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
     }
 
     public IObjectCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindNextOutputField(OutputFieldFormulaObject item) {

@@ -54,7 +54,7 @@ public sealed partial class PayoutCollection : DataSourceBase
 
 	public IModelCollection<PayoutObject, PayoutObject> QueryPayoutItems(PayoutObject payout)
 	{
-		return this.GetContext2().__n5f0d87bdabe30e74a88a5b3e<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
+		return this.GetContext2().GetNestedCollection<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
 	}
 
 	public IObjectCollection<PayoutObject, PayoutObject> QueryPayoutValues(PayoutObject payout)
@@ -89,6 +89,9 @@ public sealed partial class PayoutCollection : DataSourceBase
 		/// The mapping and handlers are attached once, when the loader first runs, so every new
 		/// payout goes through CreatePayout and every edit through OnPayoutChanged.
 		/// </summary>
+		private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+			new BinaryOperator("IncomeBaseObject.Oid", Income.Oid);
+
 		internal IObjectRepository<PayoutObject> LoadPayouts()
 		{
 			Func<UnitOfWork, CriteriaOperator> criteria = new Func<UnitOfWork, CriteriaOperator>(this.CreateCriteria);

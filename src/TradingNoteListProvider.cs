@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.TradingNote;
@@ -7,6 +8,15 @@ using Views;
 
 public sealed partial class TradingNoteListProvider : DataSourceBase
 {
+    private static CriteriaOperator IsAddedByUser(UnitOfWork unitOfWork, UserObject userObject) =>
+        new BinaryOperator("UserObject.Oid", userObject.Oid);
+
+    private static CriteriaOperator IsUsedAtOpenTrade(UnitOfWork unitOfWork, OpenTradeBaseObject openTradeBaseObject) =>
+        new BinaryOperator("OpenTradeBaseObject.Oid", openTradeBaseObject.Oid);
+
+    private static CriteriaOperator IsUsedAtCloseTrade(UnitOfWork unitOfWork, CloseTradeBaseObject closeTradeBaseObject) =>
+        new BinaryOperator("CloseTradeBaseObject.Oid", closeTradeBaseObject.Oid);
+
     /// <summary>
     /// Set once in each constructor; each constructor chooses the owner the notes are filtered by.
     /// </summary>
@@ -27,7 +37,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
             InitXpoLazySessionTradingNotes(session, userObject);
         // Registers for the same trigger the repository reloads on, so OnRelevantChange runs when
         // notes change.
-        RegisterWeakListener(RefreshTrigger.ReloadTradingNotes);
+        RegisterWeakListener(ReloadRequestType.ReloadTradingNotes);
     }
 
 
@@ -38,7 +48,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
         _tradingNoteSessionBridge =
             InitXpoLazySessionTradingNotes(
                 session, openTradeBaseObject);
-        RegisterWeakListener(RefreshTrigger.ReloadTradingNotes);
+        RegisterWeakListener(ReloadRequestType.ReloadTradingNotes);
     }
 
     public TradingNoteListProvider(IUnitOfWorkProvider session, bool initXpo,
@@ -48,7 +58,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
         _tradingNoteSessionBridge =
             InitXpoLazySessionTradingNotes(
                 session, closeTradeBaseObject);
-        RegisterWeakListener(RefreshTrigger.ReloadTradingNotes);
+        RegisterWeakListener(ReloadRequestType.ReloadTradingNotes);
     }
 
     private DeferredValue<IObjectRepository<TradingNoteObject>>
@@ -76,7 +86,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
             // Reloading on ReloadTradingNotes keeps this list in step with notes changed
             // elsewhere.
             BindRefresh(sessionLinqBridge,
-                new[] { RefreshTrigger.ReloadTradingNotes }
+                new[] { ReloadRequestType.ReloadTradingNotes }
             );
             return sessionLinqBridge;
         });
@@ -119,7 +129,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
                 ListSortDirection.Descending
             );
             BindRefresh(sessionLinqBridge,
-                new[] { RefreshTrigger.ReloadTradingNotes }
+                new[] { ReloadRequestType.ReloadTradingNotes }
             );
             return sessionLinqBridge;
         });
@@ -164,7 +174,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
                 ListSortDirection.Descending
             );
             BindRefresh(sessionLinqBridge,
-                new[] { RefreshTrigger.ReloadTradingNotes }
+                new[] { ReloadRequestType.ReloadTradingNotes }
             );
             return sessionLinqBridge;
         });
@@ -199,7 +209,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
     public IModelCollection<TradingNoteObject, TradingNoteObject> CreateTradingNoteLink(
         TradingNoteObject tradingNoteObject)
     {
-        return GetContext2().RefreshSessionIList<TradingNoteObject, TradingNoteObject>(
+        return GetContext2().GetNestedCollection<TradingNoteObject, TradingNoteObject>(
             TradingNotesSession, tradingNoteObject);
     }
 

@@ -60,6 +60,8 @@ namespace DevExpress.Xpo.Metadata
     {
         private readonly List<Attribute> addedAttributes = new List<Attribute>();
         private List<XPMemberInfo> members;
+        private List<XPMemberInfo> persistentProperties;
+        private List<XPMemberInfo> collectionProperties;
         private Dictionary<string, XPMemberInfo> byName;
 
         internal XPClassInfo(Type type) { ClassType = type; }
@@ -102,9 +104,21 @@ namespace DevExpress.Xpo.Metadata
 
         public ICollection<XPMemberInfo> Members => GetMembers();
 
-        public ICollection<XPMemberInfo> PersistentProperties => GetMembers().Where(m => m.IsPersistent).ToList();
+        public ICollection<XPMemberInfo> PersistentProperties
+        {
+            get {
+                GetMembers();
+                return persistentProperties;
+            }
+        }
 
-        public ICollection<XPMemberInfo> CollectionProperties => GetMembers().Where(m => m.IsAssociationList).ToList();
+        public ICollection<XPMemberInfo> CollectionProperties
+        {
+            get {
+                GetMembers();
+                return collectionProperties;
+            }
+        }
 
         public XPMemberInfo KeyProperty => GetMembers().FirstOrDefault(m => m.IsKey);
 
@@ -149,6 +163,8 @@ namespace DevExpress.Xpo.Metadata
                     }
                 }
                 byName = names;
+                persistentProperties = list.Where(m => m.IsPersistent).ToList();
+                collectionProperties = list.Where(m => m.IsAssociationList).ToList();
                 members = list;
                 return members;
             }
@@ -237,6 +253,32 @@ namespace DevExpress.Xpo.Metadata
             }
             associatedResolved = true;
             return associatedMember;
+        }
+
+        /// <summary>The collection of the association on the given class, for a reference member whose referenced object may be of a subclass.</summary>
+        internal XPMemberInfo GetAssociatedCollection(XPClassInfo referencedClass)
+        {
+            var name = AssociationName;
+            if (name == null || ReferenceType == null) return null;
+            if (referencedClass == ReferenceType) return GetAssociatedMember();
+            return referencedClass.CollectionProperties.FirstOrDefault(m => m.AssociationName == name && m.ElementType.IsAssignableFrom(Owner.ClassType))
+                ?? GetAssociatedMember();
+        }
+
+        private ValueConverter converter;
+        private bool converterResolved;
+
+        /// <summary>The converter named by the member's ValueConverter attribute, if any.</summary>
+        internal ValueConverter Converter
+        {
+            get {
+                if (!converterResolved) {
+                    var attribute = (ValueConverterAttribute)GetAttributeInfo(typeof(ValueConverterAttribute));
+                    if (attribute != null) converter = (ValueConverter)Activator.CreateInstance(attribute.ConverterType);
+                    converterResolved = true;
+                }
+                return converter;
+            }
         }
 
         public bool HasAttribute(Type attributeType) => property.IsDefined(attributeType, true);

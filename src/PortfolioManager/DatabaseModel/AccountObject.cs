@@ -9,8 +9,12 @@ namespace PortfolioManager.DatabaseModel
 {
     public class AccountObject : ModelObjectSelfValidate
     {
+        public AccountObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         [NonPersistent]
-        public TypeSafeId<AccountObject> TypeSafeAccountObjectID
+        public ModelKey<AccountObject> TypeSafeAccountObjectID
         {
             get
             {
@@ -285,7 +289,7 @@ namespace PortfolioManager.DatabaseModel
 
         #region Private fields
         [NonPersistent]
-        private TypeSafeId<AccountObject> typeSafeAccountObjectID;
+        private ModelKey<AccountObject> typeSafeAccountObjectID;
 
         private UserObject userObject;
         private CurrencyObject currencyObject;

@@ -7,7 +7,11 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public sealed class AssignedIncomeQuantityObject : ModelObjectBase
     {
-        private TypeSafeId<AssignedIncomeQuantityObject> _typeSafeAssignedIncomeQuantityObjectId;
+        public AssignedIncomeQuantityObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<AssignedIncomeQuantityObject> _typeSafeAssignedIncomeQuantityObjectId;
         private OpenTradeBaseObject _openTradeBaseObject;
         private IncomeBaseObject _incomeBaseObject;
         private decimal _quantity;
@@ -22,7 +26,7 @@ namespace PortfolioManager.DatabaseModel
         #region Clones System
 
         [NonPersistent]
-        public TypeSafeId<AssignedIncomeQuantityObject> TypeSafeAssignedIncomeQuantityObjectID
+        public ModelKey<AssignedIncomeQuantityObject> TypeSafeAssignedIncomeQuantityObjectID
         {
             get
             {

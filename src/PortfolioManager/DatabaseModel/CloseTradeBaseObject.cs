@@ -13,8 +13,12 @@ namespace PortfolioManager.DatabaseModel {
     /// subclasses supply InstrumentType, which is never stored.
     /// </summary>
     public abstract class CloseTradeBaseObject : ModelObjectBase, ITradeObject, System.ComponentModel.INotifyPropertyChanged {
+        protected CloseTradeBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         
-        private TypeSafeId<CloseTradeBaseObject> typeSafeId;
+        private ModelKey<CloseTradeBaseObject> typeSafeId;
         
         private UserObject userObject;
         
@@ -54,11 +58,11 @@ namespace PortfolioManager.DatabaseModel {
         }
         
         [NonPersistentAttribute()]
-        public TypeSafeId<CloseTradeBaseObject> TypeSafeCloseTradeBaseObjectID {
+        public ModelKey<CloseTradeBaseObject> TypeSafeCloseTradeBaseObjectID {
             get {
                 // Built lazily and cached; the cast from this object runs only on the first read.
                 if (((object)this.typeSafeId == null)) {
-                    this.typeSafeId = ((TypeSafeId<CloseTradeBaseObject>)(this));
+                    this.typeSafeId = ((ModelKey<CloseTradeBaseObject>)(this));
                 }
                 return this.typeSafeId;
             }
@@ -228,6 +232,14 @@ namespace PortfolioManager.DatabaseModel {
         /// where such a member exists.
         /// </summary>
         public sealed class FieldsClass : ModelObjectBase.FieldsClass {
+            public FieldsClass()
+            {
+            }
+
+            public FieldsClass(string propertyName) : base(propertyName)
+            {
+            }
+
             
             public ModelObjectBase.FieldsClass UserObject {
                 get {

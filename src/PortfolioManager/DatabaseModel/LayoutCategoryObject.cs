@@ -11,8 +11,12 @@ namespace PortfolioManager.DatabaseModel
 	/// deleting the category deletes them too.
 	/// </summary>
 	public class LayoutCategoryObject  : ModelObjectBase  {
+	    public LayoutCategoryObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		
-		private TypeSafeId<LayoutCategoryObject> typeSafeLayoutCategoryObjectId;
+		private ModelKey<LayoutCategoryObject> typeSafeLayoutCategoryObjectId;
 		
 		public override void AfterConstruction() {
 			base.AfterConstruction();
@@ -22,7 +26,7 @@ namespace PortfolioManager.DatabaseModel
 		}
 		
 		[NonPersistent]
-		public TypeSafeId<LayoutCategoryObject> TypeSafeLayoutCategoryObjectID { get { if ( typeSafeLayoutCategoryObjectId == null )  typeSafeLayoutCategoryObjectId = (TypeSafeId<LayoutCategoryObject>)this;  return typeSafeLayoutCategoryObjectId; } }
+		public ModelKey<LayoutCategoryObject> TypeSafeLayoutCategoryObjectID { get { if ( typeSafeLayoutCategoryObjectId == null )  typeSafeLayoutCategoryObjectId = (ModelKey<LayoutCategoryObject>)this;  return typeSafeLayoutCategoryObjectId; } }
 		/// <summary>
 		/// The association name must match the one on LayoutObject.LayoutCategoryObject, or XPO
 		/// cannot pair the two ends.

@@ -10,13 +10,17 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class PayoutObject : ModelObjectBase
     {
+        public PayoutObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
         }
 
         [NonPersistent]
-        public TypeSafeId<PayoutObject> TypeSafePayoutObjectID
+        public ModelKey<PayoutObject> TypeSafePayoutObjectID
         {
             get
             {
@@ -98,7 +102,7 @@ namespace PortfolioManager.DatabaseModel
             }
         }
         #region Private variables...
-        private TypeSafeId<PayoutObject> _typeSafePayoutObjectID;
+        private ModelKey<PayoutObject> _typeSafePayoutObjectID;
 
         private IncomeBaseObject _incomeBaseObject;
         private CurrencyConversionRateObject _currencyConversionRateObject;

@@ -5,9 +5,13 @@ using System.Collections.Generic;
 
 namespace PortfolioManager.DatabaseModel
 {
-    public class TradeExpenseFormulaObject : ModelObjectBase, ITradeExpenseFormula
+    public class TradeExpenseFormulaObject : ModelObjectBase, IOrderable
     {
-        private TypeSafeId<TradeExpenseFormulaObject> typeSafeID;
+        public TradeExpenseFormulaObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<TradeExpenseFormulaObject> typeSafeID;
         private BrokerageFormulaObject brokerageFormulaObject;
         private string name;
         private string description;
@@ -35,7 +39,7 @@ namespace PortfolioManager.DatabaseModel
         /// This property is type safe for a trade expense formula object
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeExpenseFormulaObject> TypeSafeTradeExpenseFormulaObjectID
+        public ModelKey<TradeExpenseFormulaObject> TypeSafeTradeExpenseFormulaObjectID
         {
             get
             {
@@ -43,7 +47,7 @@ namespace PortfolioManager.DatabaseModel
                 // only once.
                 if ((object)typeSafeID == null)
                 {
-                    typeSafeID = (TypeSafeId<TradeExpenseFormulaObject>)this;
+                    typeSafeID = (ModelKey<TradeExpenseFormulaObject>)this;
                 }
                 return typeSafeID;
             }

@@ -7,11 +7,15 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DoubleTestingValueObject : TestingValueObject
     {
+        public DoubleTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached once built, so every read of the typed id returns the same instance for this
         /// object.
         /// </summary>
-        private TypeSafeId<DoubleTestingValueObject> id;
+        private ModelKey<DoubleTestingValueObject> id;
         private double _Value;
 
         public override void AfterConstruction()
@@ -20,7 +24,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DoubleTestingValueObject> TypeSafeDoubleTestingValueObjectID
+        public ModelKey<DoubleTestingValueObject> TypeSafeDoubleTestingValueObjectID
         {
             get
             {
@@ -28,7 +32,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 // defined on TypeSafeId is not used here.
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DoubleTestingValueObject>)this;
+                    id = (ModelKey<DoubleTestingValueObject>)this;
                 }
                 return id;
             }

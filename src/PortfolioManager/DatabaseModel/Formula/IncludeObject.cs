@@ -5,12 +5,16 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// <summary>
     /// The include object.
     /// </summary>
-    public class IncludeObject : ModelObjectBase, ITradeExpenseFormula
+    public class IncludeObject : ModelObjectBase, IOrderable
     {
+        public IncludeObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Created on first read of TypeSafeIncludeObjectID and kept for this instance.
         /// </summary>
-        private TypeSafeId<IncludeObject> typeSafeIncludeObjectId;
+        private ModelKey<IncludeObject> typeSafeIncludeObjectId;
 
         private FormulaObject formulaObject;
 
@@ -34,13 +38,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe include object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<IncludeObject> TypeSafeIncludeObjectID
+        public ModelKey<IncludeObject> TypeSafeIncludeObjectID
         {
             get
             {
                 if (ReferenceEquals(this.typeSafeIncludeObjectId, null))
                 {
-                    this.typeSafeIncludeObjectId = (TypeSafeId<IncludeObject>)this;
+                    this.typeSafeIncludeObjectId = (ModelKey<IncludeObject>)this;
                 }
 
                 return this.typeSafeIncludeObjectId;

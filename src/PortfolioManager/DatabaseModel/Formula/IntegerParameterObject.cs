@@ -9,10 +9,14 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class IntegerParameterObject : ParameterObject
     {
+        public IntegerParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Cached on first read of TypeSafeIntegerParameterObjectID.
         /// </summary>
-        private TypeSafeId<IntegerParameterObject> typeSafeIntegerParameterObjectId;
+        private ModelKey<IntegerParameterObject> typeSafeIntegerParameterObjectId;
 
         private int defaultValue;
 
@@ -34,13 +38,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe integer parameter object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<IntegerParameterObject> TypeSafeIntegerParameterObjectID
+        public ModelKey<IntegerParameterObject> TypeSafeIntegerParameterObjectID
         {
             get
             {
                 if (ReferenceEquals(this.typeSafeIntegerParameterObjectId, null))
                 {
-                    this.typeSafeIntegerParameterObjectId = (TypeSafeId<IntegerParameterObject>)this;
+                    this.typeSafeIntegerParameterObjectId = (ModelKey<IntegerParameterObject>)this;
                 }
 
                 return this.typeSafeIntegerParameterObjectId;

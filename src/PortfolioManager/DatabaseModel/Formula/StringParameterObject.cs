@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using System.Collections.Generic;
 using Xpo = DevExpress.Xpo;
 
@@ -8,11 +9,15 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public sealed class StringParameterObject : ParameterObject
    {
+       public StringParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeStringParameterObjectID and kept for the life of the
       /// instance.
       /// </summary>
-      private TypeSafeId<StringParameterObject> _typeSafeStringParameterObjectID;
+      private ModelKey<StringParameterObject> _typeSafeStringParameterObjectID;
       private string _defaultValue;
 
       /// <summary>
@@ -31,7 +36,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<StringParameterObject> TypeSafeStringParameterObjectID
+      public ModelKey<StringParameterObject> TypeSafeStringParameterObjectID
       {
          get
          {

@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupTestingValueObject : TestingValueObject
     {
+        public TradeGroupTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -17,7 +21,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupTestingValueObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupTestingValueObject> TypeSafeTradeGroupTestingValueObjectID
+        public ModelKey<TradeGroupTestingValueObject> TypeSafeTradeGroupTestingValueObjectID
         {
             get
             {
@@ -52,7 +56,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         // Type Safe Object ID.
-        TypeSafeId<TradeGroupTestingValueObject> m_TypeSafeTradeGroupTestingValueObjectID;
+        ModelKey<TradeGroupTestingValueObject> m_TypeSafeTradeGroupTestingValueObjectID;
         new TradeGroupObject m_Value;
     }
 }

@@ -1,7 +1,4 @@
 using DevExpress.Xpo;
-using PortfolioManager.DatabaseModel.Import;
-using PortfolioManager.DatabaseModel.Logic;
-using PortfolioManager.DatabaseModel.PortfolioManagement;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -13,16 +10,20 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupsTestingValueObject : TestingValueObject
     {
-        private TypeSafeId<TradeGroupsTestingValueObject> _TypeSafeTradeGroupsTestingValueObjectID;
+        public TradeGroupsTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<TradeGroupsTestingValueObject> _TypeSafeTradeGroupsTestingValueObjectID;
 
         [NonPersistent()]
-        public TypeSafeId<TradeGroupsTestingValueObject> TypeSafeTradeGroupsTestingValueObjectID
+        public ModelKey<TradeGroupsTestingValueObject> TypeSafeTradeGroupsTestingValueObjectID
         {
             get
             {
                 if (this._TypeSafeTradeGroupsTestingValueObjectID == null)
                 {
-                    this._TypeSafeTradeGroupsTestingValueObjectID = (TypeSafeId<TradeGroupsTestingValueObject>)this;
+                    this._TypeSafeTradeGroupsTestingValueObjectID = (ModelKey<TradeGroupsTestingValueObject>)this;
                 }
 
                 return this._TypeSafeTradeGroupsTestingValueObjectID;

@@ -1,7 +1,5 @@
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel.Formula;
-using PortfolioManager.DatabaseModel.Import;
-using PortfolioManager.DatabaseModel.Logic;
 
 namespace PortfolioManager.DatabaseModel.Formula
 {
@@ -10,17 +8,21 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class WatchListTestingValueObject : TestingValueObject
     {
-        private TypeSafeId<WatchListTestingValueObject> _TypeSafeWatchListTestingValueObjectID;
+        public WatchListTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<WatchListTestingValueObject> _TypeSafeWatchListTestingValueObjectID;
         private WatchListObject _Value;
 
         [NonPersistent()]
-        public TypeSafeId<WatchListTestingValueObject> TypeSafeWatchListTestingValueObjectID
+        public ModelKey<WatchListTestingValueObject> TypeSafeWatchListTestingValueObjectID
         {
             get
             {
                 if (this._TypeSafeWatchListTestingValueObjectID == null)
                 {
-                    this._TypeSafeWatchListTestingValueObjectID = (TypeSafeId<WatchListTestingValueObject>)this;
+                    this._TypeSafeWatchListTestingValueObjectID = (ModelKey<WatchListTestingValueObject>)this;
                 }
 
                 return this._TypeSafeWatchListTestingValueObjectID;
