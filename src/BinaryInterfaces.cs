@@ -63,7 +63,3 @@ internal interface IBatchEnumerator<T> {
 internal interface IMigrationRunner<T> {
 	void RunMigration(ValueBinding<T> binding);
 }
-
-public interface IStringCallback {
-	void RegisterCallback(System.Action<string> callback);
-}
