@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using PortfolioManager.Util.Binding;
+using Xunit;
+
+namespace PortfolioManager.Tests
+{
+    public class CoreTests
+    {
+        // The message bus, the property-change links (PropertyChangedLinks, Errors) and the change
+        // log all attach through WPF's WeakEventManager, which Mono's WindowsBase does not
+        // implement (GetCurrentManager throws NotImplementedException), so they are not run here.
+
+        private sealed class Position : SimpleBindableObject
+        {
+            private decimal price;
+            private int quantity;
+
+            public decimal Price { get { return price; } set { SetProperty3(ref price, value, nameof(Price)); } }
+
+            public int Quantity { get { return quantity; } set { SetProperty3(ref quantity, value, nameof(Quantity)); } }
+
+            public decimal Value => Price * Quantity;
+
+            [Label("Quantity")]
+            public string Caption => Quantity + " shares";
+
+            public override void InitializePropertyDependencyTree(PropertyDependencyTree<string, string> tree)
+            {
+                base.InitializePropertyDependencyTree(tree);
+                AddPropertyDependency(tree, () => Value, () => Price);
+                AddPropertyDependency(tree, () => Value, () => Quantity);
+            }
+        }
+
+        private static List<string> Raised(INotifyPropertyChanged source)
+        {
+            var names = new List<string>();
+            source.PropertyChanged += (sender, e) => names.Add(e.PropertyName);
+            return names;
+        }
+
+        [Fact]
+        public void AChangedPropertyAlsoAnnouncesThePropertiesThatDependOnIt()
+        {
+            var position = new Position();
+            var raised = Raised(position);
+
+            position.Price = 10m;
+            Assert.Equal(new[] { "Price", "Value" }, raised);
+
+            raised.Clear();
+            position.Quantity = 3;
+            Assert.Contains("Value", raised);
+            Assert.Contains("Caption", raised);
+            Assert.Equal("Quantity", raised[0]);
+
+            raised.Clear();
+            position.Price = 10m;
+            Assert.Empty(raised);
+        }
+
+        [Fact]
+        public void ASortedListPlacesNewItemsInOrderAndAnnouncesChangedItems()
+        {
+            var first = new Position { Price = 5m };
+            // Built empty: the constructor taking a list stops at a hidden string (argument check).
+            var list = new SortableBindingList<Position> { first, new Position { Price = 1m } };
+            var changes = new List<string>();
+            list.ListChanged += (sender, e) => changes.Add(e.ListChangedType + "@" + e.NewIndex);
+
+            list.Sort((x, y) => x.Price.CompareTo(y.Price));
+            Assert.Equal(new[] { 1m, 5m }, new[] { list[0].Price, list[1].Price });
+
+            changes.Clear();
+            list.Add(new Position { Price = 3m });
+            Assert.Equal(new[] { 1m, 3m, 5m }, new[] { list[0].Price, list[1].Price, list[2].Price });
+            Assert.Equal("ItemAdded@1", changes[0]);
+
+            changes.Clear();
+            first.Quantity = 2;
+            Assert.Contains("ItemChanged@2", changes);
+        }
+
+        [Fact]
+        public void ADateRangeOnlyOrdersAndContainsWithBothEndsSet()
+        {
+            var open = new DateRange(new DateTime(2020, 1, 1), null);
+            Assert.False(open.IsOrdered(true));
+            Assert.False(open.IsWithinRange(new DateTime(2021, 1, 1)));
+
+            var range = new DateRange(new DateTime(2020, 1, 1), new DateTime(2020, 12, 31));
+            Assert.True(range.IsOrdered(false));
+            Assert.True(range.IsWithinRange(new DateTime(2020, 12, 31)));
+            Assert.False(range.IsWithinRange(new DateTime(2021, 1, 1)));
+            Assert.False(new DateRange(new DateTime(2021, 1, 1), new DateTime(2020, 1, 1)).IsOrdered(true));
+            Assert.False(new DateRange(DateTime.MinValue, new DateTime(2020, 1, 1)).IsOrdered(false));
+            Assert.True(new DateRange(DateTime.MinValue, new DateTime(2020, 1, 1)).IsOrdered(true));
+        }
+
+        [Fact]
+        public void ApplyingDatesOnlyWidensARange()
+        {
+            var range = new DateRange(new DateTime(2020, 3, 1), new DateTime(2020, 6, 1));
+
+            range.ApplyDates(false, new[] { new DateTime(2020, 4, 1), DateTime.MaxValue });
+            Assert.Equal(new DateTime(2020, 3, 1), range.StartDate);
+            Assert.Equal(new DateTime(2020, 6, 1), range.EndDate);
+
+            range.ApplyDates(false, new DateRange(new DateTime(2019, 1, 1), new DateTime(2020, 5, 1)));
+            Assert.Equal(new DateTime(2019, 1, 1), range.StartDate);
+            Assert.Equal(new DateTime(2020, 6, 1), range.EndDate);
+
+            var empty = new DateRange();
+            empty.ApplyDates(false, new[] { new DateTime(2020, 2, 1), new DateTime(2020, 1, 1) });
+            Assert.Equal(new DateTime(2020, 1, 1), empty.StartDate);
+            Assert.Equal(new DateTime(2020, 2, 1), empty.EndDate);
+        }
+    }
+}
