@@ -1,4 +1,7 @@
 using System;
+using ExecutionResult = EvaluationResult2;
+using ExecutionStatus = ResultKind;
+using InvocationMode = DeclarationKind;
 
 /// <summary>
 /// Runs another script file as a function call, with argument 0 the file name and optional argument
@@ -47,7 +50,7 @@ internal sealed class InvocationProxy : ArgumentFunction {
                         providers = ProviderChain.CreateRoot(GetEngine(), GetEngine().GetProviders().GetRoot());
                         GetEngine().PushScope(providers, providers, GetEngine().GetProviders().GetScopeObject(), StringResolver.GetString(-997473178));
                     }
-                    GetEngine().PrepareInvocation(InvocationMode.Function, models.GetItems(), models.GetEntryModel(), this, aArgument);
+                    GetEngine().PrepareInvocation(InvocationMode.Function, models.GetItems(), models.GetSecondaryItems(), this, aArgument);
                     ExecutionResult result = GetEngine().Execute(models);
                     if (result.GetStatus() == ExecutionStatus.Failed)
                         throw new ValidationFailedException(result.GetValue(), result.GetMessage());

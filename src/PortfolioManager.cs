@@ -135,44 +135,6 @@ public sealed class DateRangeOverlapChecker : DateRangeBase
     }
 }
 
-internal sealed class FunctionSignature
-{
-    private readonly FormulaValue head;
-    private readonly string name;
-    private readonly FormulaValue[] arguments;
-
-    public FunctionSignature(FormulaValue caption, string name, FormulaValue[] tokens)
-    {
-        this.head = caption;
-        this.name = name;
-        this.arguments = tokens;
-    }
-
-    public FormulaValue GetHead() { return head; }
-
-    public string GetName() { return name; }
-
-    public FormulaValue[] GetArguments() { return arguments; }
-
-    public override string ToString()
-    {
-        StringBuilder stringBuilder = new StringBuilder(GetName() + StringResolver.GetString(-997461226));
-        // A separator goes between arguments only, not after the last one, and the closing
-        // parenthesis is appended after the loop. With no arguments the output is the name, the
-        // opening text and ')'.
-        for (int ii = 0; ii < GetArguments().Length; ++ii)
-        {
-            stringBuilder.Append(GetArguments()[ii].ToString());
-            if (ii < GetArguments().Length - 1)
-            {
-                stringBuilder.Append(StringResolver.GetString(-997460523));
-            }
-        }
-        stringBuilder.Append(')');
-        return stringBuilder.ToString();
-    }
-}
-
 public sealed class QuoteLoader
 {
     public static bool TryGetQuotes(DataFeedFacade dataFeed, TickerObjectId tickerId, 

@@ -52,9 +52,9 @@ public static class RequestHelper
     {
         // A failed evaluation passes its failure through unchanged; a success with a non-text
         // value becomes a new failure.
-        if (result.GetState() == ResultState.Failed)
+        if (result.GetKind() == ResultState.Failure)
         {
-            return result.GetFailure();
+            return result.GetError();
         }
 
         FormulaValue value = result.Value;
@@ -84,9 +84,9 @@ public static class RequestHelper
     private static EvaluationResult<decimal> ToDecimalResult(
         EvaluationResult<FormulaValue> result)
     {
-        if (result.GetState() == ResultState.Failed)
+        if (result.GetKind() == ResultState.Failure)
         {
-            return result.GetFailure();
+            return result.GetError();
         }
 
         FormulaValue value = result.Value;

@@ -61,6 +61,12 @@ public sealed class FormulaEngine
     internal ScriptScope GetObjectType() => objectSet;
     internal ArraySet GetArrayConstructor() => arraySet;
     internal FunctionSet GetFunction() => functionSet;
+    internal FunctionSet GetSession() => functionSet;
+    internal ProviderChain RootScope => globalScope;
+    internal ScopeContext GetProviders() => Scopes();
+    internal void PushScope(ProviderChain scope, ProviderChain variables, FormulaValue thisValue, string name) => plh(scope, variables, thisValue, name);
+    internal void PopScope() => pli();
+    internal void PrepareInvocation(DeclarationKind kind, IList<ChartSeriesNode> functions, IList<ItemGroup2> variables, ArgumentFunction function, FormulaValue[] arguments) => pmi(kind, functions, variables, function, arguments);
     internal FunctionSet pkm() => functionSet;
     internal FunctionSet GetSettings() => functionSet;
     internal FunctionSet GetFunctions() => functionSet;
@@ -812,6 +818,7 @@ internal sealed class FunctionSet
     public ScriptObject GetPrototypeObject() => prototype;
     public ScriptObject GetResultType() => prototype;
     public ScriptObject GetAnyType() => prototype;
+    public ScriptObject GetUser() => prototype;
 
     /// <summary>The function that throws a type error whenever it is called.</summary>
     public UnsupportedFunction uky()

@@ -53,6 +53,8 @@ internal sealed class ScopeContext
     public void SetCurrent(ProviderChain value) => current = value;
 
     public ProviderChain Variables() => variables;
+    public ProviderChain GetRoot() => current;
+    public FormulaValue GetScopeObject() => ThisValue;
 
     public bool IsStrict() => strict;
 }

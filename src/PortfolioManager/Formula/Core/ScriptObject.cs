@@ -56,6 +56,7 @@ public class ScriptObject
 
     public void SetPrototype(ScriptObject value) => prototype = value;
     public void Initialize(ScriptObject value) => prototype = value;
+    public void SetOwner(ScriptObject value) => prototype = value;
     public void SetResultType(ScriptObject value) => prototype = value;
     public void huh(ScriptObject value) => prototype = value;
 
@@ -288,6 +289,7 @@ public class ScriptObject
     public void DefineProperty(string name, BindingBase binding) => bindings[name] = binding;
     public void SetValue(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public bool DefineOwnProperty(uint index, BindingBase binding, bool strict) => TrySetById(index, binding, strict);
+    public void DefineConstant(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void SetMember(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void hur(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void hur(uint index, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(index.ToString(CultureInfo.InvariantCulture), value, writable, enumerable, configurable);

@@ -338,7 +338,9 @@ internal enum ResultKind
     Continue,
     Return,
     Throw,
-    Error
+    Error,
+    Failed = Throw,
+    Faulted = Error
 }
 
 /// <summary>
@@ -375,6 +377,9 @@ internal sealed class EvaluationResult2
     public FormulaValue eci() => GetValue();
     public OptionalValue<CurrencyPair2> ecg() => location != null ? location : default(OptionalValue<CurrencyPair2>);
     public ExceptionDispatchInfo ech() => errorInfo;
+    public ResultKind GetStatus() => kind;
+    public OptionalValue<CurrencyPair2> GetMessage() => ecg();
+    public ExceptionDispatchInfo GetDispatchInfo() => errorInfo;
 
     public static EvaluationResult2 Normal() => new EvaluationResult2(ResultKind.Normal, null, null);
     public static EvaluationResult2 Normal(FormulaValue value) => new EvaluationResult2(ResultKind.Normal, value, null);
