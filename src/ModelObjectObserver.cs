@@ -35,7 +35,7 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
 
             // An object still new in the session at this point is reported as inserted; any other
             // saved object is reported as deleted.
-            if(_model.GetSession().IsNewObject(_modelObject)) {
+            if(_model.GetUnitOfWork().IsNewObject(_modelObject)) {
                 RaiseInserted(_modelObject);
                 return;
             }
@@ -54,12 +54,12 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
         AttachEventHandlerOnPropertyChangedEvent();
         // Session listeners are registered against the session current at construction; a later
         // session from the provider is not subscribed.
-        TypedWeakEventManager<SessionDeletionMonitor, Session>.RegisterListener(UnitOfWorkProvider.GetSession(), _savingEventHandler);
-        TypedWeakEventManager<SessionSaveHook, Session>.RegisterListener(UnitOfWorkProvider.GetSession(), _savedEventHandler);
+        TypedWeakEventManager<SessionDeletionMonitor, Session>.RegisterListener(GetUnitOfWorkProvider().GetUnitOfWork(), _savingEventHandler);
+        TypedWeakEventManager<SessionSaveHook, Session>.RegisterListener(GetUnitOfWorkProvider().GetUnitOfWork(), _savedEventHandler);
         // Detach and attach requests only toggle the PropertyChanged subscription, so session
         // events keep arriving while detached.
-        TypedWeakEventManager<EventSubscriber, IUnitOfWorkProvider>.RegisterListener(UnitOfWorkProvider, _detachRequestedEventHandler);
-        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(UnitOfWorkProvider, _attachRequestedEventHandler);
+        TypedWeakEventManager<EventSubscriber, IUnitOfWorkProvider>.RegisterListener(GetUnitOfWorkProvider(), _detachRequestedEventHandler);
+        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(GetUnitOfWorkProvider(), _attachRequestedEventHandler);
     }
 
     private void AttachEventHandlerOnPropertyChangedEvent() {
@@ -91,11 +91,11 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
         _modelObject.DeleteFromSession();
     }
 
-    public override T SelectedItem {
-        get { return _modelObject; }
+    public override T SelectedItem() {
+        return _modelObject;
     }
 
-    public override IUnitOfWorkProvider UnitOfWorkProvider {
-        get { return _model; }
+    public override IUnitOfWorkProvider GetUnitOfWorkProvider() {
+        return _model;
     }
 }

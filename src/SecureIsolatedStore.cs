@@ -15,6 +15,11 @@ internal sealed class SecureIsolatedStore : LicenseBase
 
 	private static byte[] storedVector;
 
+	public SecureIsolatedStore(string name, bool system)
+		: base(name, system)
+	{
+	}
+
 	/// <summary>
 	/// Runs once before any other member of this type is used.
 	/// </summary>
@@ -71,7 +76,7 @@ internal sealed class SecureIsolatedStore : LicenseBase
 	/// <summary>
 	/// Each override passes this instance first so the embedded routine can reach its fields.
 	/// </summary>
-	protected override void HandleValue(string value)
+	protected override void Apply(string value)
 	{
 		object[] array = new object[]
 		{

@@ -18,7 +18,7 @@ public sealed partial class StatusMessageService : DataSourceBase
     public StatusMessageService(IUnitOfWorkProvider unitOfWorkProvider, bool isCancelable, UserObject userObject) : base(unitOfWorkProvider, isCancelable)
     {
         editableViewModel = CreateObservable(unitOfWorkProvider, userObject);
-        RegisterWeakListener(ReloadNotification.ReloadStatusMessages);
+        RegisterWeakListener(ReloadRequestType.ReloadStatusMessages);
     }
     
     private static ModelObjectFactory<StatusMessageObject> CreateGetNewObject(UserObject userObject)
@@ -33,6 +33,9 @@ public sealed partial class StatusMessageService : DataSourceBase
     /// Runs once, on first access: queries this user's messages, makes new objects belong to the
     /// user, and sorts them descending so the newest come first.
     /// </summary>
+    private static CriteriaOperator CreateStatusMessageCriteria(UnitOfWork unitOfWork, UserObject userObject) =>
+        new BinaryOperator("UserObject.Oid", userObject.Oid);
+
     private DeferredValue<IObjectRepository<StatusMessageObject>> CreateObservable(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
     {
         return new DeferredValue<IObjectRepository<StatusMessageObject>>(() =>
@@ -43,7 +46,7 @@ public sealed partial class StatusMessageService : DataSourceBase
                 // to the user whose messages are loaded.
                 result.AddMapping(typeof(StatusMessageObject), CreateGetNewObject(userObject));
                 result.ApplySort(StringResolver.GetString(-997515693), ListSortDirection.Descending);
-                BindRefresh(result, new ReloadNotification[1]);
+                BindRefresh(result, new ReloadRequestType[1]);
                 return result;
             }
         );

@@ -32,7 +32,7 @@ public sealed partial class TickerRepository : DataSourceBase
         this.tickerContainerLazy = this.GetTickerContainerLazy(dataLayer);
         // The listener is registered for the ReloadTickers trigger, the same trigger the loaded
         // collection is bound to.
-        this.RegisterWeakListener(RefreshTrigger.ReloadTickers);
+        this.RegisterWeakListener(ReloadRequestType.ReloadTickers);
     }
 
     /// <inheritdoc />
@@ -47,7 +47,7 @@ public sealed partial class TickerRepository : DataSourceBase
         // This repository is limited to one market. Tickers it creates are tied to that market
         // through MarketTickerContext.
         this.tickerContainerLazy = this.GetTickerContainerLazy(dataLayer, marketObject);
-        this.RegisterWeakListener(RefreshTrigger.ReloadTickers);
+        this.RegisterWeakListener(ReloadRequestType.ReloadTickers);
     }
 
     /// <summary>
@@ -102,7 +102,7 @@ public sealed partial class TickerRepository : DataSourceBase
 
             // This binding ties the collection to ReloadTickers, the same trigger used for the
             // listener registration.
-            this.BindRefresh(tickerModelContainer, new[] { RefreshTrigger.ReloadTickers });
+            this.BindRefresh(tickerModelContainer, new[] { ReloadRequestType.ReloadTickers });
 
             return tickerModelContainer;
         });
@@ -115,7 +115,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <param name="e">The event arguments holding the ticker.</param>
     private static void OnTickerAdded(object sender, ValueEventArgs<TickerBaseObject> e)
     {
-        EventHelper.Publish(e.GetValue());
+        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, new[] { e.GetValue().Symbol });
     }
 
     /// <summary>Gets the tickers.</summary>
@@ -206,7 +206,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <returns>The ticker collection.</returns>
     public IModelCollection<TickerBaseObject, T> QueryTickerSet<T>(T ticker) where T : TickerBaseObject
     {
-        return this.GetContext2().GetModelCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
+        return this.GetContext2().GetNestedCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
     }
 
     /// <summary>Creates the change log writer for tickers.</summary>
@@ -350,7 +350,7 @@ public sealed partial class TickerRepository : DataSourceBase
             ticker.MarkedForDeletion == false &&
             ticker.OpenTradeBaseObjects.Any(openTradeBaseObject =>
                 openTradeBaseObject.IsPending == false &&
-                openTradeBaseObject.CurrentOpenTradeQuantityObject.SoldStatus == SoldStatus.NotSold &&
+                openTradeBaseObject.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None &&
                 (openTradeBaseObject is OpenShareTradeObject || openTradeBaseObject is OpenShareMarginTradeObject)));
     }
 
@@ -430,6 +430,9 @@ public sealed partial class TickerRepository : DataSourceBase
 
         public TickerRepository repository;
 
+        private CriteriaOperator BuildMarketCriteria(UnitOfWork unitOfWork) =>
+            new BinaryOperator("MarketObject.Oid", MarketObject.Oid);
+
         internal IObjectRepository<TickerBaseObject> LoadTickers()
         {
             var tickerModelContainer = this.session.GetObjectsByCriteria<TickerBaseObject>(
@@ -443,7 +446,7 @@ public sealed partial class TickerRepository : DataSourceBase
 
             tickerModelContainer.AddItemAddedHandler(OnTickerAdded);
 
-            this.repository.BindRefresh(tickerModelContainer, new[] { RefreshTrigger.ReloadTickers });
+            this.repository.BindRefresh(tickerModelContainer, new[] { ReloadRequestType.ReloadTickers });
 
             return tickerModelContainer;
         }

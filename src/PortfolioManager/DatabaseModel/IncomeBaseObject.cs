@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public abstract class IncomeBaseObject : ModelObjectBase
     {
+        protected IncomeBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -23,8 +27,8 @@ namespace PortfolioManager.DatabaseModel
 
         #region NonPersisted Properties
         [NonPersistent]
-        public TypeSafeId<IncomeBaseObject> TypeSafeIncomeBaseObjectID => _typeSafeIncomeBaseObjectID ?? (_typeSafeIncomeBaseObjectID = (TypeSafeId<IncomeBaseObject>)this);
-        private TypeSafeId<IncomeBaseObject> _typeSafeIncomeBaseObjectID;
+        public ModelKey<IncomeBaseObject> TypeSafeIncomeBaseObjectID => _typeSafeIncomeBaseObjectID ?? (_typeSafeIncomeBaseObjectID = (ModelKey<IncomeBaseObject>)this);
+        private ModelKey<IncomeBaseObject> _typeSafeIncomeBaseObjectID;
         #endregion
 
         #region Persisted Properties
@@ -105,7 +109,7 @@ namespace PortfolioManager.DatabaseModel
         private bool _hasIsPendingChanged;
 
         [Indexed]
-        [ValueConverter(typeof(DateTimeValueConverter))]
+        [ValueConverter(typeof(DateTimeStorageConverter))]
         public DateTime ExIncomeDate
         {
             get => _exIncomeDate;
@@ -114,7 +118,7 @@ namespace PortfolioManager.DatabaseModel
         private DateTime _exIncomeDate;
 
         [Indexed]
-        [ValueConverter(typeof(DateTimeValueConverter))]
+        [ValueConverter(typeof(DateTimeStorageConverter))]
         public DateTime IncomePaymentDate
         {
             get => _incomePaymentDate;

@@ -8,8 +8,12 @@ namespace PortfolioManager.DatabaseModel
     /// A named output field of a formula, owning the values saved for it; it can belong to a
     /// formula, an instrument formula, or both.
     /// </summary>
-    public class OutputFieldFormulaObject : ModelObjectBase, ITradeExpenseFormula
+    public class OutputFieldFormulaObject : ModelObjectBase, IOrderable
     {
+        public OutputFieldFormulaObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -19,7 +23,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<OutputFieldFormulaObject> TypeSafeOutputFieldFormulaObjectID
+        public ModelKey<OutputFieldFormulaObject> TypeSafeOutputFieldFormulaObjectID
         {
             get
             {
@@ -30,7 +34,7 @@ namespace PortfolioManager.DatabaseModel
             }
         }
 
-        private TypeSafeId<OutputFieldFormulaObject> typeSafeOutputFieldFormulaObjectID;
+        private ModelKey<OutputFieldFormulaObject> typeSafeOutputFieldFormulaObjectID;
 
         /// <summary>
         /// Aggregated, so deleting this field also deletes its saved values.

@@ -7,6 +7,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class StatusMessageObject : ModelObjectBase
     {
+        public StatusMessageObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -16,7 +20,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<StatusMessageObject> TypeSafeStatusMessageObjectID
+        public ModelKey<StatusMessageObject> TypeSafeStatusMessageObjectID
         {
             get
             {
@@ -122,7 +126,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         #region Private variables...
-        private TypeSafeId<StatusMessageObject> _typeSafeStatusMessageObjectID;
+        private ModelKey<StatusMessageObject> _typeSafeStatusMessageObjectID;
 
         private bool _isMarkedForDeletion;
         private UserObject _userObject;

@@ -10,7 +10,11 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class TradeGroupObject : ModelObjectBase
     {
-        private TypeSafeId<TradeGroupObject> m_TypeSafeTradeGroupObjectID;
+        public TradeGroupObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<TradeGroupObject> m_TypeSafeTradeGroupObjectID;
 
         private UserObject m_UserObject;
         private CurrencyObject m_CurrencyObject;
@@ -29,7 +33,7 @@ namespace PortfolioManager.DatabaseModel
             Status = TradeGroupStatusType.Open;
         }
 
-        [NonPersistent] public TypeSafeId<TradeGroupObject> TypeSafeTradeGroupObjectID
+        [NonPersistent] public ModelKey<TradeGroupObject> TypeSafeTradeGroupObjectID
         {
             get
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.ComponentModel.DataAnnotations;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel.TradingNote;
 using PortfolioManager.DatabaseModel.Formula;
@@ -14,7 +13,11 @@ namespace PortfolioManager.DatabaseModel
     //
     public class UserObject : ModelObjectBase
     {
-        private TypeSafeId<UserObject> typeSafeUserObjectId;
+        public UserObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<UserObject> typeSafeUserObjectId;
         private CurrencyObject currencyObject;
         private MarketObject defaultOrdinaryMarketObject;
         private MarketObject defaultFxMarketObject;
@@ -47,7 +50,7 @@ namespace PortfolioManager.DatabaseModel
         /// The id wrapper is cached on first read and never stored in the database.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<UserObject> TypeSafeUserObjectID
+        public ModelKey<UserObject> TypeSafeUserObjectID
         {
             get
             {

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -7,11 +8,15 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public sealed class StringSavedValueObject : SavedValueObject
    {
+       public StringSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeStringSavedValueObjectID and kept for the life of the
       /// instance.
       /// </summary>
-      private TypeSafeId<StringSavedValueObject> _typeSafeStringSavedValueObjectID;
+      private ModelKey<StringSavedValueObject> _typeSafeStringSavedValueObjectID;
       private StringParameterObject _stringParameterObject;
       private string _value;
 
@@ -31,7 +36,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<StringSavedValueObject> TypeSafeStringSavedValueObjectID
+      public ModelKey<StringSavedValueObject> TypeSafeStringSavedValueObjectID
       {
          get
          {

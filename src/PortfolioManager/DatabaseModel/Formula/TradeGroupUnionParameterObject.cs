@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupUnionParameterObject : ParameterObject
     {
+        public TradeGroupUnionParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -18,7 +22,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupUnionParameterObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupUnionParameterObject> TypeSafeTradeGroupParameterObjectID
+        public ModelKey<TradeGroupUnionParameterObject> TypeSafeTradeGroupParameterObjectID
         {
             get
             {
@@ -55,13 +59,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Default ObjectID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupUnionObject> DefaultValue
+        public ModelKey<TradeGroupUnionObject> DefaultValue
         {
             // The cast throws InvalidCastException if the shared instance is not a TypeSafeId of
             // TradeGroupUnionObject.
-            get { return (TypeSafeId<TradeGroupUnionObject>)SharedInstanceHolder.GetInstance(); }
+            get { return (ModelKey<TradeGroupUnionObject>)SharedInstanceHolder.GetInstance(); }
         }
 
-        TypeSafeId<TradeGroupUnionParameterObject> m_TypeSafeTradeGroupParameterObjectID;
+        ModelKey<TradeGroupUnionParameterObject> m_TypeSafeTradeGroupParameterObjectID;
     }
 }

@@ -9,6 +9,10 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class TradeGroupUnionsSavedValueObject : SavedValueObject
     {
+        public TradeGroupUnionsSavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -18,7 +22,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Type Safe TradeGroupUnionsSavedValueObject Object ID.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TradeGroupUnionsSavedValueObject> TypeSafeTradeGroupUnionsSavedValueObjectID
+        public ModelKey<TradeGroupUnionsSavedValueObject> TypeSafeTradeGroupUnionsSavedValueObjectID
         {
             get
             {
@@ -81,7 +85,7 @@ namespace PortfolioManager.DatabaseModel.Formula
             get { return GetList<TradeGroupUnionToTradeGroupUnionsSavedValueLinkObject>("TradeGroupUnionToTradeGroupUnionsSavedValueLinkObjects"); }
         }
 
-        TypeSafeId<TradeGroupUnionsSavedValueObject> m_TypeSafeTradeGroupUnionsSavedValueObjectID;
+        ModelKey<TradeGroupUnionsSavedValueObject> m_TypeSafeTradeGroupUnionsSavedValueObjectID;
         TradeGroupUnionsParameterObject m_TradeGroupUnionsParameterObject;
     }
 }

@@ -7,7 +7,11 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
     /// </summary>
     public sealed class DirectoryPathSavedSettingValueObject : SavedSettingValueBaseObject
     {
-        private TypeSafeId<DirectoryPathSavedSettingValueObject> _typeSafeDirectoryPathSavedSettingValueObjectID;
+        public DirectoryPathSavedSettingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<DirectoryPathSavedSettingValueObject> _typeSafeDirectoryPathSavedSettingValueObjectID;
 
         public override void AfterConstruction()
         {
@@ -15,7 +19,7 @@ namespace PortfolioManager.DatabaseModel.ObjectSetting
         }
 
         [NonPersistent]
-        public TypeSafeId<DirectoryPathSavedSettingValueObject> TypeSafeDirectoryPathSavedSettingValueObjectID {
+        public ModelKey<DirectoryPathSavedSettingValueObject> TypeSafeDirectoryPathSavedSettingValueObjectID {
             get {
                 // Built lazily on first read; not persisted, so it is rebuilt after each load.
                 if (ReferenceEquals(_typeSafeDirectoryPathSavedSettingValueObjectID, null)) {
