@@ -7,6 +7,10 @@ namespace PortfolioManager.Formula.Parameter
     /// </summary>
     public abstract class DomainEntryBase : TypeSafeIntKeyBase
     {
+        protected DomainEntryBase(int key) : base(key)
+        {
+        }
+
         public abstract string DomainName { get; }
 
         public abstract string FullDomainName { get; }
