@@ -18,6 +18,7 @@ public sealed class FormulaEngine
     private readonly ArraySet arraySet;
     private readonly Stack<ScopeContext> contexts = new Stack<ScopeContext>();
     private readonly Dictionary<Type, TypeBinder> typeBinders = new Dictionary<Type, TypeBinder>();
+    private readonly Dictionary<string, Type> typesByPath = new Dictionary<string, Type>();
     private readonly ExpressionEvaluator statements;
     private readonly FormulaTypeConverter converter = new FormulaTypeConverter();
     private FormulaValue result = FormulaValue.Undefined;
@@ -61,6 +62,7 @@ public sealed class FormulaEngine
     internal ScriptScope GetObjectType() => objectSet;
     internal ArraySet GetArrayConstructor() => arraySet;
     internal FunctionSet GetFunction() => functionSet;
+    internal FunctionSet GetFunctionObject() => functionSet;
     internal FunctionSet GetSession() => functionSet;
     internal ProviderChain RootScope => globalScope;
     internal ScopeContext GetProviders() => Scopes();
@@ -93,7 +95,8 @@ public sealed class FormulaEngine
         return binder;
     }
 
-    internal TypeBinder GetTypeCache(Type type) => pmj(type);
+    /// <summary>The .NET types found by path so far; a null entry marks a path searched in vain.</summary>
+    internal Dictionary<string, Type> GetTypeCache() => typesByPath;
 
     // The error functions: each makes an error object of its kind.
     internal IExpressionFactory GetTypeError() => new ErrorFunction(this, "TypeError");
@@ -111,6 +114,7 @@ public sealed class FormulaEngine
     internal IExpressionFactory GetReadLocation() => GetReferenceError();
     internal IExpressionFactory GetLocation() => new ErrorFunction(this, "Error");
     internal IExpressionFactory CreateError() => GetLocation();
+    internal IExpressionFactory GetErrorPrototype() => GetTypeError();
     internal IExpressionFactory Location() => GetLocation();
 
     /// <summary>Registers a .NET type (its constructors, static members or enum names) under a name.</summary>

@@ -80,7 +80,8 @@ public class ScriptObject
     public virtual string Label => GetTypeName();
     public virtual string GetFunctionName() => Label;
     public virtual string GetLabel() => GetFunctionName();
-    public virtual string GetName() => GetLabel();
+    public virtual string GetDisplayKind() => GetLabel();
+    public virtual string GetName() => GetDisplayKind();
     public string GetClassName() => GetName();
 
     protected virtual void EnsureLoaded()
