@@ -72,25 +72,25 @@ public sealed class DataFeedFacade : IDisposable
         return this.Engine.GetTickerManager().ResolveRequest(hostName, symbol, validator);
     }
 
-    public void StartFeed()
+    public void InitializeDataFeeds()
     {
         this.ThrowIfDisposed();
         this.Engine.Start();
     }
 
-    public void StopFeed()
+    public void StopAllDataFeed()
     {
         this.ThrowIfDisposed();
         this.Engine.Stop();
     }
 
-    public void Subscribe(DataFeedGroupKey group)
+    public void AddDataFeed(DataFeedGroupKey group)
     {
         this.ThrowIfDisposed();
         this.Engine.EnableDataFeed(group);
     }
 
-    public void Unsubscribe(DataFeedGroupKey group)
+    public void RemoveDataFeed(DataFeedGroupKey group)
     {
         this.ThrowIfDisposed();
         this.Engine.DisableDataFeed(group);

@@ -57,7 +57,7 @@ public sealed class DataFeedManager : UserViewModelBase
 		IEnumerable<KeyValuePair<TickerObjectId, ClientContext>> a0s;
 		// A filtered market restricts the tickers to those whose context key equals the plugin's
 		// market key; otherwise every ticker in the map is fetched.
-		if (eventDrivenFeed.MarketInfo.IsFiltered())
+		if (eventDrivenFeed.MarketInfo.HasValue())
 		{
 			a0s = GetOptions().GetDataFeedMap().
 				Where(a => (ModelKey<MarketObject>)a.Value.GetContext() == (ModelKey<MarketObject>)eventDrivenFeed.MarketInfo.Value.MarketKey);

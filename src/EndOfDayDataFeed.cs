@@ -105,7 +105,7 @@ public sealed class EndOfDayDataFeed : EndOfDayDataFeedBase
 						InstrumentFormulaCollection<IOpenInterestQuote> value = ReadQuotes(MarketInfo, reader, item.Value.DateRange);
 						if (value.Count > 0)
 						{
-							OnEndOfDayQuotesReceived(item.Key, value.ToReadOnlyList());
+							OnEndOfDayQuotesReceived(item.Key, value.ToArray());
 						}
 						// Later folders are never tried for this symbol, even when this folder
 						// gave no quotes in the range.

@@ -259,7 +259,7 @@ public sealed class QuoteLoader
         if (operationResult.pux() == ResultState.Success)
         {
             OptionalValue<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote> quoteResult = TryGenerateQuote(tickerQuotesType, operationResult.Value);
-            if (quoteResult.pet())
+            if (quoteResult.HasValue())
             {
                 quote = quoteResult.Value;
 

@@ -174,9 +174,9 @@ public sealed class YahooEndOfDayFeed : EndOfDayDataFeedBase
             YahooEndOfDayRecord yahooEndOfDayRecord = csvReader.GetRecord<YahooEndOfDayRecord>();
 
             // The record date is converted to UTC with the market time zone only when
-            // MarketInfo.IsAustralian() holds; otherwise it is used as read. The fields passed as
+            // a market is set; otherwise it is used as read. The fields passed as
             // 0 are not filled from the download.
-            EndOfDayQuote eodQuote = new EndOfDayQuote(yahooEndOfDayRecord.Close, yahooEndOfDayRecord.Open, yahooEndOfDayRecord.High, yahooEndOfDayRecord.Low, yahooEndOfDayRecord.Volume, 0, MarketInfo.IsAustralian() ? TimeZoneInfo.ConvertTimeToUtc(yahooEndOfDayRecord.Date, MarketInfo.Value.TimeZoneInfo) : yahooEndOfDayRecord.Date, 0, 0, QuoteStatus.New);
+            EndOfDayQuote eodQuote = new EndOfDayQuote(yahooEndOfDayRecord.Close, yahooEndOfDayRecord.Open, yahooEndOfDayRecord.High, yahooEndOfDayRecord.Low, yahooEndOfDayRecord.Volume, 0, MarketInfo.HasValue() ? TimeZoneInfo.ConvertTimeToUtc(yahooEndOfDayRecord.Date, MarketInfo.Value.TimeZoneInfo) : yahooEndOfDayRecord.Date, 0, 0, QuoteStatus.New);
             quotesList.Add(eodQuote);
         }
 

@@ -121,7 +121,7 @@ public sealed class YahooFinanceFeed : PortfolioManager.DataFeed.Core.Plugin.Sta
                 yahooStockInfoData.DividendPayDate = stockInfoRecord.DividendPayDate.Value;
             }
 
-            return yahooStockInfoData;
+            return ResultFactory.Success<IDescribedTicker>(yahooStockInfoData);
         }
 
         // The data-feed plugin does not provide valid data for the given symbol/isin.
