@@ -13,7 +13,7 @@ using Views;
 /// </summary>
 public sealed class AlertScheduler
 {
-	private readonly BackgroundTaskKey backgroundTaskId;
+	private readonly StringKey backgroundTaskId;
 	private readonly ViewContext2 executionContext;
 	private readonly WeakEventHandler<MessageEventArgs> settingsWeakEventListener;
 
@@ -21,23 +21,23 @@ public sealed class AlertScheduler
 	{
 		// One key is created per instance and reused by every scan request, so the background
 		// queue can tell repeated requests from this scheduler apart from those of others.
-		backgroundTaskId = new BackgroundTaskKey(Guid.NewGuid().ToString());
+		backgroundTaskId = new StringKey(Guid.NewGuid().ToString());
 		this.executionContext = executionContext;
 
 		// Eleven reload messages share this one handler, so any of them leads to the same full
 		// scan.
 		settingsWeakEventListener = new WeakEventHandler<MessageEventArgs>(OnReloadMessage);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadAlerts, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadFormulas, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadAccounts, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadTradeGroups, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadTrustDistributions, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadIncomes, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadAccountTransactions, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadTickers, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadTicker, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadOpenTrades, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(WeakActionId.ReloadCloseTrades, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAlerts, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadFormulas, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAccounts, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTradeGroups, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTrustDistributions, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadIncomes, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAccountTransactions, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTickers, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTicker, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadOpenTrades, settingsWeakEventListener, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadCloseTrades, settingsWeakEventListener, true);
 	}
 
 	private void OnReloadMessage(object sender, MessageEventArgs args)

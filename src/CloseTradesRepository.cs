@@ -36,7 +36,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
         // Reload requests for close trades reach this repository through a weak listener, so the
         // listener does not keep it alive.
-        RegisterWeakListener(RefreshReason.ReloadCloseTrades);
+        RegisterWeakListener(ReloadRequestType.ReloadCloseTrades);
     }
 
     #endregion
@@ -241,7 +241,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
     public IModelCollection<CloseTradeBaseObject, T> CreateTypedCloseTradeSet<T>(T testCloseTrade)
         where T : CloseTradeBaseObject
     {
-        return GetContext2().GetModelCollection<CloseTradeBaseObject, T>(GetCloseTrades(), testCloseTrade);
+        return GetContext2().GetNestedCollection<CloseTradeBaseObject, T>(GetCloseTrades(), testCloseTrade);
     }
 
     public override void OnRelevantChange()
@@ -456,6 +456,12 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
         public bool isPrimary;
 
+        /// <summary>
+        /// The user's settled close trades for the primary set, the pending ones for the other.
+        /// </summary>
+        private IQueryable<CloseTradeBaseObject> FilterTrades(UnitOfWork unitOfWork, XPQuery<CloseTradeBaseObject> query) =>
+            query.Where(trade => trade.UserObject.Oid == user.Oid && trade.IsPending != isPrimary);
+
         internal UnitOfWorkList<CloseTradeBaseObject> CreateTradeSet()
         {
             var eUnitOfWork = dataSource.GetUnitOfWork();
@@ -480,6 +486,9 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
         public CloseTradesRepository owner;
 
+        private CriteriaOperator GetUserCriteria(UnitOfWork unitOfWork) =>
+            new BinaryOperator("UserObject.Oid", userObject.Oid);
+
         internal IObjectRepository<CloseTradeBaseObject> LoadCloseTrades()
         {
             Func<UnitOfWork, CriteriaOperator> eCriteriaFunction = GetUserCriteria;
@@ -501,7 +510,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
             // The loaded repository is tied to the close trade reload reason, so a reload
             // refreshes it as well.
-            owner.BindRefresh(eCurrentCloseTradeObjects, new[] { RefreshReason.ReloadCloseTrades });
+            owner.BindRefresh(eCurrentCloseTradeObjects, new[] { ReloadRequestType.ReloadCloseTrades });
 
             return eCurrentCloseTradeObjects;
         }

@@ -26,7 +26,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		
 		// Registered weakly so this source can still be collected while the reload event source
 		// lives on.
-		RegisterWeakListener(ReloadEvents.ReloadTradeExpenses);
+		RegisterWeakListener(ReloadRequestType.ReloadTradeExpenses);
 	}
 	
 	/// <summary>
@@ -38,7 +38,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		mTradeExpensesSession = GetTradeExpensesSessionLazy(sessionProvider, openTradeBaseObject);
 		InitializeSubSessionLazies(sessionProvider, openTradeBaseObject);
 		
-		RegisterWeakListener(ReloadEvents.ReloadTradeExpenses);
+		RegisterWeakListener(ReloadRequestType.ReloadTradeExpenses);
 	}
 	
 	public TradeExpenseSessions(IUnitOfWorkProvider sessionProvider, Boolean isTrackingSession, CloseTradeBaseObject closeTradeBaseObject) : base(sessionProvider, isTrackingSession)
@@ -46,7 +46,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		mTradeExpensesSession = GetTradeExpensesSessionLazy(sessionProvider, closeTradeBaseObject);
 		InitializeSubSessionLazies(sessionProvider, closeTradeBaseObject);
 		
-		RegisterWeakListener(ReloadEvents.ReloadTradeExpenses);
+		RegisterWeakListener(ReloadRequestType.ReloadTradeExpenses);
 	}
 	
 	private static ModelObjectFactory<TradeExpenseObject> CreateNewTradeExpenseObjectDelegate(UserObject userObject)
@@ -226,7 +226,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	
 	public IModelCollection<TradeExpenseObject, TradeExpenseObject> CreateExpenseView(TradeExpenseObject tradeExpenseObject)
 	{
-		return GetContext2().GetModelCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
+		return GetContext2().GetNestedCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
 	}
 	
 	public IObjectCollection<TradeExpenseObject, TradeExpenseObject> CreateExpenseProjection(TradeExpenseObject tradeExpenseObject)
@@ -237,6 +237,19 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	public IEnumerable<TradeExpenseObject> EnumerateExpenses(Boolean useStore, ITimeValidator timeValidator)
 	{
 		return EnumerateExpenses(useStore, mUserObject, timeValidator);
+	}
+	
+	/// <summary>
+	/// The expenses of the loaded repository, or of both sub-lists, dated within the range; with a
+	/// user given, only that user's.
+	/// </summary>
+	private IEnumerable<TradeExpenseObject> EnumerateExpenses(Boolean useStore, UserObject userObject, ITimeValidator timeValidator)
+	{
+		IEnumerable<TradeExpenseObject> expenses = useStore
+			? (IEnumerable<TradeExpenseObject>)TradeExpensesSession.DatabaseModelObjectCollection
+			: mFirstTradeExpensesSubSession.Value.GetBindingList().Concat(mSecondTradeExpensesSubSession.Value.GetBindingList());
+		return expenses.Where(expense => (userObject == null || expense.UserObject == userObject)
+			&& timeValidator.IsWithinRange(expense.TransactionDateTime));
 	}
 	
 	/// <summary>
@@ -284,6 +297,9 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public IUnitOfWorkProvider sessionProvider;
 		public TradeExpenseSessions owner;
 		
+		private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+			new BinaryOperator("OpenTradeBaseObject.Oid", openTradeBase.Oid);
+		
 		/// <summary>
 		/// Creates the repository, registers the factory used for new items, hooks the rate
 		/// normalisation, and ties reloads to the trade-expense reload event.
@@ -297,7 +313,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			// Binding here means the repository refreshes on ReloadTradeExpenses as well as
 			// through OnRelevantChange.
-			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadEvents.ReloadTradeExpenses });
+			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
 	}
@@ -310,12 +326,19 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>> queryFilter;
 		
 		/// <summary>
+		/// The first list holds the expenses booked in the owner's own account, the second those
+		/// booked in another account.
+		/// </summary>
+		private IQueryable<TradeExpenseObject> BuildQuery(UnitOfWork unitOfWork, XPQuery<TradeExpenseObject> query) =>
+			query.Where(expense => expense.UserObject.Oid == user.Oid && expense.IsAccountDifferent != isOwned);
+		
+		/// <summary>
 		/// Each call opens a new unit of work, so every sub-list has its own session apart from the
 		/// main repository.
 		/// </summary>
 		internal UnitOfWorkList<TradeExpenseObject> Query()
 		{
-			var unitOfWork = sessionProvider.CreateUnitOfWork();
+			var unitOfWork = sessionProvider.GetUnitOfWork();
 			// The filter is built once and kept in the field, so a filter set beforehand takes
 			// precedence over BuildQuery.
 			if (queryFilter == null)
@@ -419,9 +442,16 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public Boolean isOwned;
 		public Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>> queryFilter;
 		
+		/// <summary>
+		/// The first list holds the expenses booked in the owner's own account, the second those
+		/// booked in another account.
+		/// </summary>
+		private IQueryable<TradeExpenseObject> BuildQuery(UnitOfWork unitOfWork, XPQuery<TradeExpenseObject> query) =>
+			query.Where(expense => expense.CloseTradeBaseObject.Oid == closeTradeBase.Oid && expense.IsAccountDifferent != isOwned);
+		
 		internal UnitOfWorkList<TradeExpenseObject> Query()
 		{
-			var unitOfWork = sessionProvider.CreateUnitOfWork();
+			var unitOfWork = sessionProvider.GetUnitOfWork();
 			if (queryFilter == null)
 			{
 				queryFilter = new Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>>(BuildQuery);
@@ -439,9 +469,16 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public Boolean isOwned;
 		public Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>> queryFilter;
 		
+		/// <summary>
+		/// The first list holds the expenses booked in the owner's own account, the second those
+		/// booked in another account.
+		/// </summary>
+		private IQueryable<TradeExpenseObject> BuildQuery(UnitOfWork unitOfWork, XPQuery<TradeExpenseObject> query) =>
+			query.Where(expense => expense.OpenTradeBaseObject.Oid == openTradeBase.Oid && expense.IsAccountDifferent != isOwned);
+		
 		internal UnitOfWorkList<TradeExpenseObject> Query()
 		{
-			var unitOfWork = sessionProvider.CreateUnitOfWork();
+			var unitOfWork = sessionProvider.GetUnitOfWork();
 			if (queryFilter == null)
 			{
 				queryFilter = new Func<UnitOfWork, XPQuery<TradeExpenseObject>, IQueryable<TradeExpenseObject>>(BuildQuery);
@@ -458,6 +495,9 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public IUnitOfWorkProvider sessionProvider;
 		public TradeExpenseSessions owner;
 		
+		private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+			new BinaryOperator("UserObject.Oid", user.Oid);
+		
 		internal IObjectRepository<TradeExpenseObject> Load()
 		{
 			var criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
@@ -465,7 +505,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(user));
 			proxyCollection.AddItemRemovedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
-			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadEvents.ReloadTradeExpenses });
+			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
 	}
@@ -476,6 +516,9 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		public IUnitOfWorkProvider sessionProvider;
 		public TradeExpenseSessions owner;
 		
+		private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+			new BinaryOperator("CloseTradeBaseObject.Oid", closeTradeBase.Oid);
+		
 		internal IObjectRepository<TradeExpenseObject> Load()
 		{
 			var criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
@@ -483,7 +526,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(closeTradeBase));
 			proxyCollection.AddItemRemovedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
-			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadEvents[] { ReloadEvents.ReloadTradeExpenses });
+			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
 	}

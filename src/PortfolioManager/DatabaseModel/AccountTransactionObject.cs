@@ -9,8 +9,12 @@ namespace PortfolioManager.DatabaseModel
 {
     public class AccountTransactionObject : ModelObjectBase
     {
+        public AccountTransactionObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         [NonPersistent]
-        public TypeSafeId<AccountTransactionObject> TypeSafeAccountTransactionObjectID
+        public ModelKey<AccountTransactionObject> TypeSafeAccountTransactionObjectID
         {
             get
             {
@@ -156,7 +160,7 @@ namespace PortfolioManager.DatabaseModel
 
         #region Private fields
         [NonPersistent]
-        private TypeSafeId<AccountTransactionObject> typeSafeAccountTransactionObjectID;
+        private ModelKey<AccountTransactionObject> typeSafeAccountTransactionObjectID;
 
         private decimal amount;
 

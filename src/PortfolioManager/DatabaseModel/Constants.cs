@@ -27,6 +27,10 @@ namespace PortfolioManager.DatabaseModel
             return GetResourceManager().GetString(name, CultureInfo.CurrentUICulture);
         }
 
+        public static string CloseForexTradeType => GetString("CloseForexTradeType");
+        public static string CloseFuturesTradeType => GetString("CloseFuturesTradeType");
+        public static string CloseShareMarginTradeType => GetString("CloseShareMarginTradeType");
+        public static string CloseShareTradeType => GetString("CloseShareTradeType");
         public static string CsvDataColumnFieldTypeIsNotUnique => GetString("CsvDataColumnFieldTypeIsNotUnique");
         public static string CsvDataColumnIndexIsNotUnique => GetString("CsvDataColumnIndexIsNotUnique");
         public static string CsvDataColumnNameIsNotUnique => GetString("CsvDataColumnNameIsNotUnique");
@@ -34,6 +38,8 @@ namespace PortfolioManager.DatabaseModel
         public static string CsvDataTemplateNameIsNotUnique => GetString("CsvDataTemplateNameIsNotUnique");
         public static string CsvDataTemplateNewType => GetString("CsvDataTemplateNewType");
         public static string CsvDataTemplateObjectValidatorType => GetString("CsvDataTemplateObjectValidatorType");
+        public static string DividendType => GetString("DividendType");
+        public static string InputTickerSymbolsType => GetString("InputTickerSymbolsType");
         public static string InstrumentFormulaNameIsNotUnique => GetString("InstrumentFormulaNameIsNotUnique");
         public static string InstrumentFormulaNewType => GetString("InstrumentFormulaNewType");
         public static string InstrumentFormulaType => GetString("InstrumentFormulaType");
@@ -47,8 +53,13 @@ namespace PortfolioManager.DatabaseModel
         public static string MarketTradingHoursTemplateObjectValidatorTradingHoursTimesOverlap => GetString("MarketTradingHoursTemplateObjectValidatorTradingHoursTimesOverlap");
         public static string MarketTradingHoursTemplateType => GetString("MarketTradingHoursTemplateType");
         public static string MarketType => GetString("MarketType");
+        public static string OpenForexTradeType => GetString("OpenForexTradeType");
+        public static string OpenFuturesTradeType => GetString("OpenFuturesTradeType");
+        public static string OpenShareMarginTradeType => GetString("OpenShareMarginTradeType");
         public static string OutputFieldFormulaNewType => GetString("OutputFieldFormulaNewType");
         public static string OutputFieldFormulaType => GetString("OutputFieldFormulaType");
+        public static string StockSplitType => GetString("StockSplitType");
+        public static string TickerChangeType => GetString("TickerChangeType");
         public static string TickerSymbolIsNotUnique => GetString("TickerSymbolIsNotUnique");
         public static string TradeExpenseFormulaNameIsNotUnique => GetString("TradeExpenseFormulaNameIsNotUnique");
         public static string TradeExpenseFormulaNewType => GetString("TradeExpenseFormulaNewType");
@@ -63,6 +74,7 @@ namespace PortfolioManager.DatabaseModel
         public static string TradeGroupUnionNewType => GetString("TradeGroupUnionNewType");
         public static string TradeGroupUnionObjectValidatorNameIsNotUnique => GetString("TradeGroupUnionObjectValidatorNameIsNotUnique");
         public static string TradeGroupUnionType => GetString("TradeGroupUnionType");
+        public static string TradesFilterType => GetString("TradesFilterType");
         public static string TradingNoteNewType => GetString("TradingNoteNewType");
         public static string TradingNoteType => GetString("TradingNoteType");
         public static string TrustDistributionObjectValidatorMessage => GetString("TrustDistributionObjectValidatorMessage");

@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using System;
-using PortfolioManager.DatabaseModel.Communication;
 using DevExpress.Data.Filtering;
 
 namespace PortfolioManager.DatabaseModel
@@ -10,14 +9,18 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class DataFeedObject : ModelObjectBase
     {
-        TypeSafeId<DataFeedObject> typeSafeId;
+        public DataFeedObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        ModelKey<DataFeedObject> typeSafeId;
         [NonPersistent]
-        public TypeSafeId<DataFeedObject> TypeSafeDataFeedObjectID
+        public ModelKey<DataFeedObject> TypeSafeDataFeedObjectID
         {
             get
             {
                 // Cached on first access and not persisted.
-                return typeSafeId == null ? typeSafeId = (TypeSafeId<DataFeedObject>)this : typeSafeId;
+                return typeSafeId == null ? typeSafeId = (ModelKey<DataFeedObject>)this : typeSafeId;
             }
         }
 

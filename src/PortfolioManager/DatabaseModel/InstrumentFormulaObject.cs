@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class InstrumentFormulaObject : ModelObjectBase
     {
+        public InstrumentFormulaObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -20,8 +24,8 @@ namespace PortfolioManager.DatabaseModel
 
         #region NonPersisted Properties
         [NonPersistent]
-        public TypeSafeId<InstrumentFormulaObject> TypeSafeInstrumentFormulaObjectID => _typeSafeInstrumentFormulaObjectID ?? (_typeSafeInstrumentFormulaObjectID = (TypeSafeId<InstrumentFormulaObject>)this);
-        private TypeSafeId<InstrumentFormulaObject> _typeSafeInstrumentFormulaObjectID;
+        public ModelKey<InstrumentFormulaObject> TypeSafeInstrumentFormulaObjectID => _typeSafeInstrumentFormulaObjectID ?? (_typeSafeInstrumentFormulaObjectID = (ModelKey<InstrumentFormulaObject>)this);
+        private ModelKey<InstrumentFormulaObject> _typeSafeInstrumentFormulaObjectID;
         #endregion
 
         #region Persisted Properties

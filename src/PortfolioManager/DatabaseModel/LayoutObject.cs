@@ -9,8 +9,12 @@ namespace PortfolioManager.DatabaseModel
 	/// A saved screen layout that belongs to one category.
 	/// </summary>
 	public class LayoutObject  : ModelObjectBase  {
+	    public LayoutObject(UnitOfWork unitOfWork) : base(unitOfWork)
+	    {
+	    }
+
 		
-		private TypeSafeId<LayoutObject> typeSafeLayoutObjectId;
+		private ModelKey<LayoutObject> typeSafeLayoutObjectId;
 		
 		public override void AfterConstruction() {
 			base.AfterConstruction();
@@ -20,7 +24,7 @@ namespace PortfolioManager.DatabaseModel
 		}
 		
 		[NonPersistent]
-		public TypeSafeId<LayoutObject> TypeSafeLayoutObjectID { get { if ( typeSafeLayoutObjectId == null )  typeSafeLayoutObjectId = (TypeSafeId<LayoutObject>)this;  return typeSafeLayoutObjectId; } }
+		public ModelKey<LayoutObject> TypeSafeLayoutObjectID { get { if ( typeSafeLayoutObjectId == null )  typeSafeLayoutObjectId = (ModelKey<LayoutObject>)this;  return typeSafeLayoutObjectId; } }
 		
 		private LayoutCategoryObject layoutCategoryObject;
 		/// <summary>

@@ -8,6 +8,10 @@ namespace PortfolioManager.DatabaseModel
 {
     public abstract class OpenTradeBaseObject : ModelObjectBase, ITradeObject
     {
+        protected OpenTradeBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -21,10 +25,10 @@ namespace PortfolioManager.DatabaseModel
         }
 
         /// <summary>
-        /// Used to set a typesafe OpenTradeBaseObject for <see cref="TypeSafeId{T}"/>.
+        /// Used to set a typesafe OpenTradeBaseObject for <see cref="ModelKey{T}"/>.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<OpenTradeBaseObject> TypeSafeOpenTradeBaseObjectID
+        public ModelKey<OpenTradeBaseObject> TypeSafeOpenTradeBaseObjectID
         {
             // Created lazily from this instance on first access and cached for the object's
             // lifetime.
@@ -38,7 +42,7 @@ namespace PortfolioManager.DatabaseModel
                 return this._TypeSafeOpenTradeBaseObjectID;
             }
         }
-        private TypeSafeId<OpenTradeBaseObject> _TypeSafeOpenTradeBaseObjectID;
+        private ModelKey<OpenTradeBaseObject> _TypeSafeOpenTradeBaseObjectID;
 
         /// <summary>
         /// Every open trade counts as a buy, whatever its PositionType.
@@ -191,6 +195,14 @@ namespace PortfolioManager.DatabaseModel
         /// </summary>
         public new sealed class FieldsClass : ModelObjectBase.FieldsClass
         {
+            public FieldsClass()
+            {
+            }
+
+            public FieldsClass(string propertyName) : base(propertyName)
+            {
+            }
+
             public OperandProperty PositionType => new OperandProperty(GetNestedName(nameof(PositionType)));
             public ModelObjectBase.FieldsClass UserObject => new ModelObjectBase.FieldsClass(GetNestedName(nameof(UserObject)));
 

@@ -9,13 +9,17 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class SymbolObject : ModelObjectBase
     {
+        public SymbolObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
         }
 
         [NonPersistent]
-        public TypeSafeId<SymbolObject> TypeSafeSymbolObjectID
+        public ModelKey<SymbolObject> TypeSafeSymbolObjectID
         {
             get
             {
@@ -73,7 +77,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         #region Private variables...
-        private TypeSafeId<SymbolObject> _typeSafeSymbolObjectID;
+        private ModelKey<SymbolObject> _typeSafeSymbolObjectID;
 
         private WatchListObject _watchListObject;
         private MarketObject _marketObject;

@@ -12,9 +12,13 @@ namespace PortfolioManager.DatabaseModel
     /// Symbol property itself.
     /// </summary>
     [Indices("Symbol")]
-    public abstract class TickerBaseObject : ModelObjectBase, ITickerInfoData, IReadOnlyTickerInfoData
+    public abstract class TickerBaseObject : ModelObjectBase, IDescribedRecord, IDescribedTicker
     {
-        private TypeSafeId<TickerBaseObject> typeSafeID;
+        protected TickerBaseObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<TickerBaseObject> typeSafeID;
         private bool isSelected;
         private bool markedForDeletion;
         private MarketObject marketObject;
@@ -26,7 +30,7 @@ namespace PortfolioManager.DatabaseModel
         /// This property is type safe for TickerBaseObject.TickerBaseObjectID
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<TickerBaseObject> TypeSafeTickerBaseObjectID
+        public ModelKey<TickerBaseObject> TypeSafeTickerBaseObjectID
         {
             get
             {
@@ -36,7 +40,7 @@ namespace PortfolioManager.DatabaseModel
                 {
                     // Built lazily on first read and cached, so every later read returns the same
                     // instance for this object.
-                    typeSafeID = (TypeSafeId<TickerBaseObject>)this;
+                    typeSafeID = (ModelKey<TickerBaseObject>)this;
                 }
                 return typeSafeID;
             }
@@ -116,7 +120,7 @@ namespace PortfolioManager.DatabaseModel
         /// _BIN_AI value will get added to the collation to compare non-unicode text columns
         /// https://firebirdsql.org/file/documentation/release_notes/html/en/2_1/rlsnotes210.html#rnfb210-converters-collations
         /// </summary>
-        [Indexed(nameof(MarketObject), Unique = true), Size(32), ValueConverter(typeof(SymbolValueConverter))]
+        [Indexed(nameof(MarketObject), Unique = true), Size(32), ValueConverter(typeof(UpperCaseStringConverter))]
         public string Symbol
         {
             get { return symbol; }
@@ -158,13 +162,13 @@ namespace PortfolioManager.DatabaseModel
         /// <summary>
         /// Create a new copy of the ticker info data of this TickerBaseObject.
         /// </summary>
-        public abstract ITickerInfoData CreateTickerInfoDataCopy();
+        public abstract IDescribedRecord CreateTickerInfoDataCopy();
 
         /// <summary>
-        /// Update the data in this object to what is found in an IReadOnlyTickerInfoData.
+        /// Update the data in this object to what is found in an IDescribedTicker.
         /// </summary>
         /// <param name="readOnlyTickerInfoData">The ticker info data to copy the values from</param>
-        public abstract void Update(IReadOnlyTickerInfoData readOnlyTickerInfoData);
+        public abstract void Update(IDescribedTicker readOnlyTickerInfoData);
         #endregion
 
         public static FieldsClass Fields => fields;
@@ -174,6 +178,14 @@ namespace PortfolioManager.DatabaseModel
         /// </summary>
         public sealed class FieldsClass : ModelObjectBase.FieldsClass
         {
+            public FieldsClass()
+            {
+            }
+
+            public FieldsClass(string propertyName) : base(propertyName)
+            {
+            }
+
             public OperandProperty MarkedForDeletion => new OperandProperty(GetNestedName(nameof(MarkedForDeletion)));
             public OperandProperty TickerTestingValueObjects => new OperandProperty(GetNestedName(nameof(TickerBaseObject.TickerTestingValueObjects)));
             public OperandProperty TickerSavedValueObjects => new OperandProperty(GetNestedName(nameof(TickerBaseObject.TickerSavedValueObjects)));

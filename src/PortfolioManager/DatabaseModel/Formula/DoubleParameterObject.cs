@@ -9,7 +9,11 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public sealed class DoubleParameterObject : ParameterObject
     {
-        private TypeSafeId<DoubleParameterObject> id;
+        public DoubleParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        private ModelKey<DoubleParameterObject> id;
         private double _DefaultValue;
         private double _MaxValue;
         private double _MinValue;
@@ -20,13 +24,13 @@ namespace PortfolioManager.DatabaseModel.Formula
         }
 
         [NonPersistent]
-        public TypeSafeId<DoubleParameterObject> TypeSafeDoubleParameterObjectID
+        public ModelKey<DoubleParameterObject> TypeSafeDoubleParameterObjectID
         {
             get
             {
                 if ((object)id == null)
                 {
-                    id = (TypeSafeId<DoubleParameterObject>)this;
+                    id = (ModelKey<DoubleParameterObject>)this;
                 }
                 return id;
             }

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -10,10 +11,14 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public abstract class SavedValueObject : ModelObjectBase, ISavedValueSource
    {
+       protected SavedValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeSavedValueObjectID and kept for the life of the instance.
       /// </summary>
-      private TypeSafeId<SavedValueObject> _typeSafeSavedValueObjectID;
+      private ModelKey<SavedValueObject> _typeSafeSavedValueObjectID;
       private UserObject _userObject;
       private OutputFieldFormulaObject _outputFieldFormulaObject;
       private CustomGridColumnObject _customGridColumnObject;
@@ -45,7 +50,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<SavedValueObject> TypeSafeSavedValueObjectID
+      public ModelKey<SavedValueObject> TypeSafeSavedValueObjectID
       {
          get
          {

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using PortfolioManager.Formula.Parameter;
 using System;
 using System.Collections.Generic;
@@ -11,10 +12,14 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public class TestingDataObject : ModelObjectBase
    {
+       public TestingDataObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeTestingDataObjectID and kept for the life of the instance.
       /// </summary>
-      private TypeSafeId<TestingDataObject> _typeSafeTestingDataObjectID;
+      private ModelKey<TestingDataObject> _typeSafeTestingDataObjectID;
       private string _name;
       private int _domainKey;
       private string _description;
@@ -35,7 +40,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<TestingDataObject> TypeSafeTestingDataObjectID
+      public ModelKey<TestingDataObject> TypeSafeTestingDataObjectID
       {
          get
          {
