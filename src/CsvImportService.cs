@@ -70,7 +70,7 @@ public sealed class CsvImportService
                     EvaluationResult<string> result = RequestHelper.QueryString(preprocessor, processingObject.PreprocessingCode);
                     // On failure the cell keeps its original value and the error is filed under
                     // the zero-based row index.
-                    if (result.GetState() == ResultState.Failed)
+                    if (result.GetKind() == ResultState.Failure)
                     {
                         Errors rowErrors;
                         // A row's Errors entry is created only on its first failure, so rows

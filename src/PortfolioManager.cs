@@ -190,7 +190,7 @@ public sealed class QuoteLoader
         EvaluationResult<LazyProviderSet> operationResult = dataFeed.QueryByRequestWithOptions(tickerId, region);
         // On error the out value is set to null and false is returned, so callers must check the
         // result before using the series.
-        if (operationResult.pux() == ResultState.Error)
+        if (operationResult.GetKind() == ResultState.Failure)
         {
             quotesList = null;
             return false;
@@ -215,7 +215,7 @@ public sealed class QuoteLoader
         PortfolioManager.TickerDataUtil.TickerQuotesType tickerQuotesType, out QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote> quotesList)
     {
         EvaluationResult<LazyProviderSet> operationResult = dataFeed.QueryByRequest(tickerId);
-        if (operationResult.pux() == ResultState.Error)
+        if (operationResult.GetKind() == ResultState.Failure)
         {
             quotesList = null;
             return false;
@@ -229,7 +229,7 @@ public sealed class QuoteLoader
     public static bool TryGetTickerData(DataFeedFacade dataFeed, TickerObjectId tickerId, out IDescribedTicker tickerData)
     {
         EvaluationResult<LazyProviderSet> operationResult = dataFeed.QueryByRequest(tickerId);
-        if (operationResult.pux() == ResultState.Error)
+        if (operationResult.GetKind() == ResultState.Failure)
         {
             tickerData = null;
             return false;
@@ -256,7 +256,7 @@ public sealed class QuoteLoader
     /// </summary>
     private static bool TryResult(EvaluationResult<LazyProviderSet> operationResult, PortfolioManager.TickerDataUtil.TickerQuotesType tickerQuotesType, out PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote quote)
     {
-        if (operationResult.pux() == ResultState.Success)
+        if (operationResult.GetKind() == ResultState.Success)
         {
             OptionalValue<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote> quoteResult = TryGenerateQuote(tickerQuotesType, operationResult.Value);
             if (quoteResult.HasValue())

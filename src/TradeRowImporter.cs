@@ -53,7 +53,7 @@ public sealed class TradeRowImporter
 			// no trade type can be chosen, so the row is skipped entirely and no trade is added.
 			var parsedTransactionType = GetTransactionType(fieldTypeToColumnToFieldMap, currentDataRow);
 
-			if (parsedTransactionType.GetState() == ResultState.Success)
+			if (parsedTransactionType.GetKind() == ResultState.Success)
 				transactionType = parsedTransactionType.Value;
 			else
 			{
@@ -70,9 +70,9 @@ public sealed class TradeRowImporter
 
 			var parsedInstantType = GetInstrumentType(fieldTypeToColumnToFieldMap, currentDataRow);
 
-			if (parsedInstantType.GetState() == ResultState.Success && parsedInstantType.Value.HasValue())
+			if (parsedInstantType.GetKind() == ResultState.Success && parsedInstantType.Value.HasValue())
 				instrumentType = parsedInstantType.Value.Value;
-			else if (parsedInstantType.GetState() == ResultState.Error)
+			else if (parsedInstantType.GetKind() == ResultState.Failure)
 				AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.InstrumentType,
 					parsedInstantType.GetFailure());
 			
@@ -237,14 +237,14 @@ public sealed class TradeRowImporter
 
 		var parsedMarket = GetParsedNullableString(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Market);
 
-		if (parsedMarket.GetState() == ResultState.Success)
+		if (parsedMarket.GetKind() == ResultState.Success)
 		{
 			if (parsedMarket.Value.HasValue())
 				tradeBase.Market = parsedMarket.Value.Value;
 			else
 				tradeBase.Market = defaultMarket;
 		}
-		else if (parsedMarket.GetState() == ResultState.Error)
+		else if (parsedMarket.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Market, parsedMarket.GetFailure());
 
 		
@@ -260,7 +260,7 @@ public sealed class TradeRowImporter
 	{
 		var parsedSymbol = GetParsedString(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Symbol);
 
-		if (parsedSymbol.GetState() == ResultState.Success)
+		if (parsedSymbol.GetKind() == ResultState.Success)
 			tradeBase.Symbol = parsedSymbol.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Symbol, parsedSymbol.GetFailure());
@@ -268,7 +268,7 @@ public sealed class TradeRowImporter
 		var parsedTransactionDateTime = GetParsedDateTime(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TransactionDateTime);
 
-		if (parsedTransactionDateTime.GetState() == ResultState.Success)
+		if (parsedTransactionDateTime.GetKind() == ResultState.Success)
 			tradeBase.TransactionDateTime = parsedTransactionDateTime.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TransactionDateTime,
@@ -276,14 +276,14 @@ public sealed class TradeRowImporter
 
 		var parsedPrice = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Price);
 
-		if (parsedPrice.GetState() == ResultState.Success)
+		if (parsedPrice.GetKind() == ResultState.Success)
 			tradeBase.Price = parsedPrice.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Price, parsedPrice.GetFailure());
 
 		var parsedQuantity = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Quantity);
 
-		if (parsedQuantity.GetState() == ResultState.Success)
+		if (parsedQuantity.GetKind() == ResultState.Success)
 			tradeBase.Quantity = parsedQuantity.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Quantity, parsedQuantity.GetFailure());
@@ -293,9 +293,9 @@ public sealed class TradeRowImporter
 
 		// When no rate is given, CurrencyConversionRate keeps whatever value the trade object
 		// already holds.
-		if (parsedCurrencyConversionRate.GetState() == ResultState.Success && parsedCurrencyConversionRate.Value.HasValue())
+		if (parsedCurrencyConversionRate.GetKind() == ResultState.Success && parsedCurrencyConversionRate.Value.HasValue())
 			tradeBase.CurrencyConversionRate = parsedCurrencyConversionRate.Value.Value;
-		else if (parsedCurrencyConversionRate.GetState() == ResultState.Error)
+		else if (parsedCurrencyConversionRate.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TradeCurrencyConversionRate,
 				parsedCurrencyConversionRate.GetFailure());
 
@@ -304,7 +304,7 @@ public sealed class TradeRowImporter
 
 		// Each expense kind is added at most once per row, and only when its cell holds a number.
 		// A value of 0 still adds an expense with Amount 0.
-		if (parsedBrokerageExpense.GetState() == ResultState.Success && parsedBrokerageExpense.Value.HasValue())
+		if (parsedBrokerageExpense.GetKind() == ResultState.Success && parsedBrokerageExpense.Value.HasValue())
 		{
 			var tradeExpense = new TradeExpense
 			{
@@ -313,7 +313,7 @@ public sealed class TradeRowImporter
 			};
 			tradeBase.TradeExpenses.Add(tradeExpense);
 		}
-		else if (parsedBrokerageExpense.GetState() == ResultState.Error)
+		else if (parsedBrokerageExpense.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.BrokerageExpenses,
 				parsedBrokerageExpense.GetFailure());
 
@@ -321,7 +321,7 @@ public sealed class TradeRowImporter
 		var parsedMarginExpenses = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.MarginExpenses);
 
-		if (parsedMarginExpenses.GetState() == ResultState.Success && parsedMarginExpenses.Value.HasValue())
+		if (parsedMarginExpenses.GetKind() == ResultState.Success && parsedMarginExpenses.Value.HasValue())
 		{
 			var tradeExpense = new TradeExpense
 			{
@@ -330,7 +330,7 @@ public sealed class TradeRowImporter
 			};
 			tradeBase.TradeExpenses.Add(tradeExpense);
 		}
-		else if (parsedMarginExpenses.GetState() == ResultState.Error)
+		else if (parsedMarginExpenses.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.MarginExpenses,
 				parsedMarginExpenses.GetFailure());
 
@@ -338,7 +338,7 @@ public sealed class TradeRowImporter
 		var parsedOtherExpense = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.OtherExpenses);
 
-		if (parsedOtherExpense.GetState() == ResultState.Success && parsedOtherExpense.Value.HasValue())
+		if (parsedOtherExpense.GetKind() == ResultState.Success && parsedOtherExpense.Value.HasValue())
 		{
 			var tradeExpense = new TradeExpense
 			{
@@ -347,18 +347,18 @@ public sealed class TradeRowImporter
 			};
 			tradeBase.TradeExpenses.Add(tradeExpense);
 		}
-		else if (parsedOtherExpense.GetState() == ResultState.Error)
+		else if (parsedOtherExpense.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.OtherExpenses,
 				parsedOtherExpense.GetFailure());
 
 		var parsedNote = GetParsedNullableString(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Note);
-		if (parsedNote.GetState() == ResultState.Success && parsedNote.Value.HasValue())
+		if (parsedNote.GetKind() == ResultState.Success && parsedNote.Value.HasValue())
 		{
 			var tradeNote = new TradingNote();
 			tradeNote.Text = parsedNote.Value.Value;
 			tradeBase.TradingNotes.Add(tradeNote);
 		}
-		else if (parsedNote.GetState() == ResultState.Error)
+		else if (parsedNote.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Note, parsedNote.GetFailure());
 		
 	}
@@ -374,14 +374,14 @@ public sealed class TradeRowImporter
 	{
 		var parsedPositionType = GetParsedPositionType(fieldTypeToColumnToFieldMap, currentDataRow);
 		
-		if (parsedPositionType.GetState() == ResultState.Success)
+		if (parsedPositionType.GetKind() == ResultState.Success)
 		{
 			if (parsedPositionType.Value.HasValue())
 				tradeBase.PositionType = parsedPositionType.Value.Value;
 			else
 				tradeBase.PositionType = defaultPositionType;	
 		}
-		else if (parsedPositionType.GetState() == ResultState.Error)
+		else if (parsedPositionType.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.PositionType,
 				parsedPositionType.GetFailure());
 	}
@@ -396,7 +396,7 @@ public sealed class TradeRowImporter
 	{
 		var parsedIsFixedMargin = GetParsedBool(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.IsFixedMargin);
 
-		if (parsedIsFixedMargin.GetState() == ResultState.Success)
+		if (parsedIsFixedMargin.GetKind() == ResultState.Success)
 			tradeBase.IsFixedMargin = parsedIsFixedMargin.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.IsFixedMargin,
@@ -404,7 +404,7 @@ public sealed class TradeRowImporter
 		var parsedLeverageOrMargin = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.LeverageOrMarginPerContract);
 
-		if (parsedLeverageOrMargin.GetState() == ResultState.Success)
+		if (parsedLeverageOrMargin.GetKind() == ResultState.Success)
 			tradeBase.LeverageOrMarginPerContract = parsedLeverageOrMargin.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.LeverageOrMarginPerContract,
@@ -418,7 +418,7 @@ public sealed class TradeRowImporter
 		var parsedTickSize = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TickSize);
 
-		if (parsedTickSize.GetState() == ResultState.Success)
+		if (parsedTickSize.GetKind() == ResultState.Success)
 			tradeBase.TickSize = parsedTickSize.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TickSize,
@@ -427,7 +427,7 @@ public sealed class TradeRowImporter
 		var parsedTickValue = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TickValue);
 
-		if (parsedTickValue.GetState() == ResultState.Success)
+		if (parsedTickValue.GetKind() == ResultState.Success)
 			tradeBase.TickValue = parsedTickValue.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TickValue,
@@ -441,7 +441,7 @@ public sealed class TradeRowImporter
 		var parsedLotSize = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.LotSize);
 
-		if (parsedLotSize.GetState() == ResultState.Success)
+		if (parsedLotSize.GetKind() == ResultState.Success)
 			tradeBase.LotSize = parsedLotSize.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.LotSize,
