@@ -46,7 +46,7 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
     {
         // The filter is copied so that the Closed filter below is added to the copy returned by
         // Copy(), not to the object the caller passed in.
-        this.tradeSource = tradeFilter.Copy();
+        this.tradeSource = tradeFilter.Clone();
         this.tradeSource.AddFilter(SourceDescriptor.FromFilterMode(TradeFilterModeType.Closed));
 
         closedTradesGridViewPanelModel = new ClosedTradesGridViewPanelModel();

@@ -27,7 +27,7 @@ public sealed class ClosedTradesPivotPanel : BoundGridWindow<TradeBase, Instance
 	{
 		// Works on a copy so adding the closed-mode filter below does not change the caller's
 		// filter.
-		TradeFilterSelector = tradeFilter.CreateCopy();
+		TradeFilterSelector = tradeFilter.Clone();
 		TradeFilterSelector.AddFilter(SourceDescriptor.FromFilterMode(TradeFilterModeType.Closed));
 
 		PivotModel = new ClosedTradesPivotGridViewPanelModel();

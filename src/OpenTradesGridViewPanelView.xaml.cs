@@ -50,7 +50,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
     {
         // The incoming filter is converted first, and then one open-state mode is added. Which
         // mode is added depends on initiallyOpenedTradesOnly, which also picks the panel title.
-        this.tradeFilter = tradeFilter.ToTradeFilter();
+        this.tradeFilter = tradeFilter.Clone();
         if (initiallyOpenedTradesOnly)
         {
             this.tradeFilter.AddFilter(SourceDescriptor.FromFilterMode(TradeFilterModeType.InitialOpen));

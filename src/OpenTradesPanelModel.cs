@@ -34,7 +34,7 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
       mainWindow,
       viewContext,
       isInitialOpen ? StringResolver.GetString(-997577644) : StringResolver.GetString(-997577608)) {
-    TradeFilterSource = tradeFilter.CreateTradeFilter();
+    TradeFilterSource = tradeFilter.Clone();
 
     if (isInitialOpen) {
       TradeFilterSource.AddFilter(SourceDescriptor.FromFilterMode(TradeFilterModeType.InitialOpen));
