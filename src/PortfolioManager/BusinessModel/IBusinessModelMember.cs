@@ -1,9 +1,10 @@
 namespace PortfolioManager.BusinessModel
 {
     /// <summary>
-    /// An item of the business model; the business model lists count how many of them hold it.
+    /// An item of the business model; the business model lists count how many of them hold it,
+    /// and attach it to their dispatcher when they change thread.
     /// </summary>
-    public interface IBusinessModelMember
+    public interface IBusinessModelMember : IDispatcherAware
     {
         IBusinessModelState BusinessModelState { get; }
 
