@@ -59,7 +59,7 @@ public sealed class CurrencyConverter2 : ICurrencyConverter
             CurrencyConversionMapObject map;
             if (CurrencyConversionMapProvider.TryFindByCurrencyPair(state.Session.mpx().__nffed8c78654153ab82e0bf89(), false, from.Code, to.Code, out map))
             {
-                converter = state.BusinessModelCache.gvf(state, map);
+                converter = state.BusinessModelCache.GetOrCreateCurrencyConversionMap(state, map);
                 converters.Add(key, converter);
                 return true;
             }

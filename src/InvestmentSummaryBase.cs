@@ -23,7 +23,7 @@ public abstract class InvestmentSummaryBase<T> : BusinessModelCollection<T> wher
     {
         // The base currency is resolved before any total can be read, because every calculation
         // converts into it.
-        this.baseCurrency = businessModelState.BusinessModelCache.GetBusinessModel(baseCurrencyObject);
+        this.baseCurrency = businessModelState.BusinessModelCache.GetOrCreateCurrency(baseCurrencyObject);
         this.AddRange(initialBusinessModels);
 
         // Each total is computed only when first read. The watch resets it whenever any entry's

@@ -235,7 +235,7 @@ public sealed class TradeCollector
 
         // A trade already built for this opening is reused, so the same TradeBase instance is
         // shared across reports, and later filters or quote settings do not rebuild it.
-        if (businessModelState.BusinessModelCache.GetOpenTradeBases().TryGetValue(openTradeBaseObject.TypeSafeOpenTradeBaseObjectID, out tradeBase))
+        if (businessModelState.BusinessModelCache.GetOpenTrades().TryGetValue(openTradeBaseObject.TypeSafeOpenTradeBaseObjectID, out tradeBase))
         {
             tradeBases.Add(tradeBase);
 
@@ -319,7 +319,7 @@ public sealed class TradeCollector
             tradeBases.Add(tradeBase);
 
             // The cache key is the opening's ID, matching the lookup at the top of this method.
-            businessModelState.BusinessModelCache.UpdateTradeBase(openTradeBaseObject.TypeSafeOpenTradeBaseObjectID, tradeBase);
+            businessModelState.BusinessModelCache.RegisterCloseTradeQuantity(openTradeBaseObject.TypeSafeOpenTradeBaseObjectID, tradeBase);
         }
     }
 
@@ -406,7 +406,7 @@ public sealed class TradeCollector
 
             tradeBases.Add(tradeBase);
 
-            businessModelState.BusinessModelCache.UpdateTradeBase(closeTradeQuantityObject.TypeSafeCloseTradeQuantityObjectID, tradeBase);
+            businessModelState.BusinessModelCache.RegisterCloseTradeQuantity(closeTradeQuantityObject.TypeSafeCloseTradeQuantityObjectID, tradeBase);
         }
     }
 }

@@ -53,7 +53,7 @@ public sealed class TransactionBuilder
 	{
 		// A payout keeps its own stored conversion rate rather than an identity rate, because its
 		// amount is not converted here.
-		var aCurrencyConversionRate = aBusinessModelState.BusinessModelCache.gvw(aBusinessModelState, aPayoutObject.CurrencyConversionRateObject);
+		var aCurrencyConversionRate = aBusinessModelState.BusinessModelCache.GetOrCreateCurrencyConversionRate(aBusinessModelState, aPayoutObject.CurrencyConversionRateObject);
 		string aTransactionComments;
 		DateTime aTransactionDateTime;
 		// Only dividends and trust distributions are supported. Any other income type throws,

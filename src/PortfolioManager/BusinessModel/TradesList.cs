@@ -79,7 +79,7 @@ namespace PortfolioManager.BusinessModel
 		public TradesList(IBusinessModelState businessModelState, CurrencyObject baseCurrencyObject, IEnumerable<OpenTradeBaseObject> openTradeBaseObjects)
 			: base(businessModelState)
 		{
-			this.baseCurrency = businessModelState.BusinessModelCache.GetCurrency(baseCurrencyObject);
+			this.baseCurrency = businessModelState.BusinessModelCache.GetOrCreateCurrency(baseCurrencyObject);
 			// Builds trades from the given stored open trades, using the state's own trade filter
 			// list rather than a filter passed in.
 			var tradeBaseObjects = TradeCollector.BuildTrades(businessModelState, businessModelState.TradeFilterList, openTradeBaseObjects);
@@ -97,7 +97,7 @@ namespace PortfolioManager.BusinessModel
 		public TradesList(IBusinessModelState businessModelState, CurrencyObject baseCurrencyObject, ITradeFilter tradeFilterList)
 			: base(businessModelState)
 		{
-			this.baseCurrency = businessModelState.BusinessModelCache.GetCurrency(baseCurrencyObject);
+			this.baseCurrency = businessModelState.BusinessModelCache.GetOrCreateCurrency(baseCurrencyObject);
 			var tradeBaseObjects = GetFilteredTrades(businessModelState, tradeFilterList);
 			ApplyTradeExpenses(tradeBaseObjects, tradeFilterList);
 			this.AddRange(tradeBaseObjects);
