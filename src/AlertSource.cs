@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 
@@ -20,7 +21,7 @@ public sealed partial class AlertSource : DataSourceBase
         // repository is built in the constructor and the active view filters that already-built
         // collection.
         _activeAlertObjectsRepository = CreateActiveAlertRepository(GetAlertCollection());
-        RegisterWeakListener(Views.ChangeKind.ReloadAlerts);
+        RegisterWeakListener(Views.ReloadRequestType.ReloadAlerts);
     }
 
     /// <summary>
@@ -30,15 +31,18 @@ public sealed partial class AlertSource : DataSourceBase
     private static ModelObjectFactory<AlertObject> CreateXpcAlertObjectRepository(UserObject user) => new ModelObjectFactory<AlertObject>(
         (unitOfWork, args) => new AlertObject(unitOfWork) { UserObject = GetModelObject<UserObject>(unitOfWork, user) } );
 
+    private static CriteriaOperator CreateCriteriaBySecurity(UnitOfWork unitOfWork, UserObject user) =>
+        new BinaryOperator("UserObject.Oid", user.Oid);
+
     private DeferredValue<IObjectRepository<AlertObject>> CreateAlertRepository(IUnitOfWorkProvider unitOfWorkFactory, UserObject user) {
         DeferredValue<IObjectRepository<AlertObject>> repository = new DeferredValue<IObjectRepository<AlertObject>>(
             () => {
                 IObjectRepository<AlertObject> alertObjectsRepository = unitOfWorkFactory.GetObjectsByCriteria<AlertObject>(
-                    CreateCriteriaBySecurity);
+                    unitOfWork => CreateCriteriaBySecurity(unitOfWork, user));
                 alertObjectsRepository.AddMapping(typeof(AlertObject), CreateXpcAlertObjectRepository(user));
                 // After a ReloadAlerts change the repository refreshes itself, on top of the weak
                 // listener registered in the constructor.
-                BindRefresh<AlertObject>(alertObjectsRepository, new[] { Views.ChangeKind.ReloadAlerts });
+                BindRefresh<AlertObject>(alertObjectsRepository, new[] { Views.ReloadRequestType.ReloadAlerts });
                 return alertObjectsRepository;
             });
         return repository;
@@ -63,7 +67,7 @@ public sealed partial class AlertSource : DataSourceBase
         GetContext2().GetChildCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
 
     public IModelCollection<AlertObject, AlertObject> SelectAlerts(AlertObject alertObject) =>
-        GetContext2().GetModelCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
+        GetContext2().GetNestedCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
 
     public static ChangeLogWriter<AlertObject> CreateAlertRequest(UserObject user, IObjectEvents<AlertObject> events) =>
         new ChangeLogWriter<AlertObject>(user, false, StringResolver.GetString(-997518659), events);

@@ -41,7 +41,7 @@ public sealed partial class CsvDataColumnCollection : DataSourceBase
 
     public IModelHolder<CsvDataColumnObject> GetColumnsView() => GetContext2().GetObjectSet<CsvDataColumnObject>(GetColumns());
 
-    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject newCsvDataColumnObject) => GetContext2().GetReferenceCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), newCsvDataColumnObject);
+    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject newCsvDataColumnObject) => GetContext2().GetNestedCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), newCsvDataColumnObject);
 
     public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnCriteria(CsvDataColumnObject deletedCsvDataColumnObject) => GetContext2().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), deletedCsvDataColumnObject);
 
@@ -68,6 +68,9 @@ public sealed partial class CsvDataColumnCollection : DataSourceBase
         /// The query is built per unit of work through CreateCriteria, and the factory mapping is
         /// added before the repository is handed out.
         /// </summary>
+        private CriteriaOperator CreateCriteria(UnitOfWork unitOfWork) =>
+            new BinaryOperator("CsvDataTemplateObject.Oid", Template.Oid);
+
         internal IObjectRepository<CsvDataColumnObject> LoadColumns()
         {
             Func<UnitOfWork, CriteriaOperator> criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);

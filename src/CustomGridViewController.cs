@@ -31,7 +31,7 @@ public sealed class CustomGridViewController : DataSourceBase
 		_customGridObjects = LazyInitializerCreatedXpCollectionProvider(w);
 
 		// register for global update events
-		RegisterWeakListener(EventTopicNames.ReloadCustomGridViews);
+		RegisterWeakListener(ReloadRequestType.ReloadCustomGridViews);
 	}
 
 	#endregion
@@ -59,13 +59,13 @@ public sealed class CustomGridViewController : DataSourceBase
 				// old layout.
 				result.AddItemAddedHandler((sender, changedEventArg) =>
 				{
-					var layoutStore = new LayoutStore(GetContext2(), false, _user, LayoutType.Standard,
+					var layoutStore = new LayoutStore(GetContext2(), false, _user, LayoutType.BasicGridView,
 						string.Format("CustomGridObject {0}", changedEventArg.GetValue().TypeSafeCustomGridObjectID.Oid));
 					layoutStore.MarkCurrentForDeletion();
 				});
 
 				// Reloads the collection whenever ReloadCustomGridViews is raised.
-				BindRefresh<CustomGridObject>(result, new[] { EventTopicNames.ReloadCustomGridViews });
+				BindRefresh<CustomGridObject>(result, new[] { ReloadRequestType.ReloadCustomGridViews });
 
 				return result;
 			});
@@ -88,7 +88,7 @@ public sealed class CustomGridViewController : DataSourceBase
 
 	public IModelCollection<CustomGridObject, CustomGridObject> RelateCustomGridObject(CustomGridObject customGridObject)
 	{
-		return GetContext2().GetRelatedCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
+		return GetContext2().GetNestedCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
 	}
 
 	#endregion

@@ -76,13 +76,13 @@ public sealed class CustomGridXml
             // Each column's formula is imported through the getter and setter, so a column can end
             // up pointing at a different formula object than the one it was read with.
             ImportHelper.ImportFormulas<CustomGridColumnObject>(
-                context.GetSessionProvider().GetSession(), messages,
+                context.GetSessionProvider().GetUnitOfWork(), messages,
                 customGridObject.CustomGridColumnObjects,
                 key => key.FormulaObject,
                 (key, obj) => key.FormulaObject = obj);
             // A single commit covers all formulas, and it runs only after every formula has been
             // imported.
-            context.GetSessionProvider().CommitTransaction();
+            context.GetSessionProvider().Reload();
             OperationOutcome message = new OperationOutcome(MessageType.Info, StringResolver.GetString(-997494991));
             messages.Add(message);
             return Either.Right<Errors, IEnumerable<OperationOutcome>>(messages);

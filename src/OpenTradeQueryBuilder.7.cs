@@ -100,7 +100,81 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
     private void RequestReload()
     {
-        MarkForRefresh(Views.RefreshReason.ReloadOpenTrades);
+        MarkForRefresh(Views.ReloadRequestType.ReloadOpenTrades);
+    }
+
+    private sealed class CloseQuantityHolder
+    {
+        public CloseTradeQuantityObject CloseQuantity;
+
+        public SymbolObject Symbol;
+    }
+
+    private sealed class OpenTradeSymbolHolder
+    {
+        public OpenTradeBaseObject OpenTrade;
+
+        public SymbolObject Symbol;
+    }
+
+    private sealed class ShareTradesCriteriaContext
+    {
+#pragma warning disable 649
+        public global::PortfolioManager.DatabaseModel.UserObject User;
+#pragma warning restore 649
+
+        internal CriteriaOperator BuildCriteria(UnitOfWork session) =>
+            new BinaryOperator("UserObject.Oid", User.Oid);
+    }
+
+    /// <summary>
+    /// Loads the open trades the criteria select, with a factory per trade type for new ones, and
+    /// refreshes them on ReloadOpenTrades.
+    /// </summary>
+    private sealed class AllOpenTradesContext
+    {
+#pragma warning disable 649
+        public OpenTradeQueryBuilder Owner;
+
+        public IUnitOfWorkProvider DataStore;
+
+        public Func<UnitOfWork, CriteriaOperator> CriteriaFactory;
+
+        public Tuple<Type, ModelObjectFactory<OpenTradeBaseObject>>[] TypeHandlers;
+#pragma warning restore 649
+
+        internal IObjectRepository<OpenTradeBaseObject> GetTrades()
+        {
+            IObjectRepository<OpenTradeBaseObject> trades = DataStore.GetObjectsByCriteria<OpenTradeBaseObject>(CriteriaFactory);
+            foreach (var handler in TypeHandlers)
+            {
+                trades.AddMapping(handler.Item1, handler.Item2);
+            }
+            Owner.BindRefresh(trades, Views.ReloadRequestType.ReloadOpenTrades);
+            return trades;
+        }
+    }
+
+    /// <summary>
+    /// The share trades the income's criteria select, loaded at once in the provider's unit of work.
+    /// </summary>
+    private sealed class IncomeShareTradesLoaderContext
+    {
+#pragma warning disable 649
+        public global::PortfolioManager.DatabaseModel.UserObject User;
+
+        public global::PortfolioManager.DatabaseModel.IncomeBaseObject Income;
+
+        public IUnitOfWorkProvider Session;
+#pragma warning restore 649
+
+        internal UnitOfWorkList<OpenTradeBaseObject> BuildTradeQuery()
+        {
+            var criteria = new IncomeCriteriaFactory { User = User, IncomeBase = Income };
+            var trades = new UnitOfWorkList<OpenTradeBaseObject>(Session.GetUnitOfWork(), criteria.BuildCriteria);
+            trades.LoadAndMarkAll();
+            return trades;
+        }
     }
 
     private sealed class IncomeCriteriaFactory
@@ -153,12 +227,18 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 #pragma warning restore 649
 
         /// <summary>
+        /// The user's share trades.
+        /// </summary>
+        private IQueryable<OpenTradeBaseObject> BuildQuery(UnitOfWork session, XPQuery<OpenTradeBaseObject> query) =>
+            query.Where(trade => trade.UserObject.Oid == User.Oid && trade is OpenShareTradeObject);
+
+        /// <summary>
         /// Each call opens a new unit of work and a new list, so the returned list owns its own
         /// session. The query builder is created once from BuildQuery and cached on first use.
         /// </summary>
         internal UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject> GetTrades()
         {
-            UnitOfWork unitOfWork = this.Session.CreateUnitOfWork();
+            UnitOfWork unitOfWork = this.Session.GetUnitOfWork();
             var queryBuilder = this.QueryBuilder;
             if (queryBuilder == null)
             {
@@ -245,12 +325,20 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 #pragma warning restore 649
 
         /// <summary>
+        /// The user's share margin trades when the flag is set, their forex trades otherwise.
+        /// </summary>
+        private IQueryable<OpenTradeBaseObject> BuildQuery(UnitOfWork session, XPQuery<OpenTradeBaseObject> query) =>
+            IncludeClosed
+                ? query.Where(trade => trade.UserObject.Oid == User.Oid && trade is OpenShareMarginTradeObject)
+                : query.Where(trade => trade.UserObject.Oid == User.Oid && trade is OpenForexTradeObject);
+
+        /// <summary>
         /// Same loading pattern as OpenTradeQueryHolder: a fresh unit of work per call and a query
         /// builder cached after the first call.
         /// </summary>
         internal UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject> GetTrades()
         {
-            UnitOfWork unitOfWork = this.Session.CreateUnitOfWork();
+            UnitOfWork unitOfWork = this.Session.GetUnitOfWork();
             var queryBuilder = this.QueryBuilder;
             if (queryBuilder == null)
             {
@@ -343,7 +431,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                 this.CriteriaBuilder = criteriaBuilder;
             }
 
-            UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject> trades = new UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>(this.Session.CreateUnitOfWork(), criteriaBuilder);
+            UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject> trades = new UnitOfWorkList<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>(this.Session.GetUnitOfWork(), criteriaBuilder);
             trades.LoadAndMarkAll();
             return trades;
         }

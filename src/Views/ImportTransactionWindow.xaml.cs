@@ -125,7 +125,7 @@ namespace Views
             page1Model.LoadingMessage = message;
         }
 
-        private static Task<EvaluationResult<DataTable>> LoadDataTableAsync(ICsvSourcePlugin csvSourcePlugin, CsvConfiguration csvConfiguration, CancellationToken cancellationToken, Action<string> showBusy)
+        private static Task<EvaluationResult<DataTable>> LoadDataTableAsync(ICsvSourcePlugin csvSourcePlugin, CsvHelper.Configuration.Configuration csvConfiguration, CancellationToken cancellationToken, Action<string> showBusy)
         {
             // The plugin is run on an STA thread. Sources such as the clipboard need that
             // apartment state.
@@ -167,14 +167,13 @@ namespace Views
                 // These defaults apply when no template is selected: invariant culture, comments
                 // allowed, blank lines and empty records skipped, fields and headers trimmed, and
                 // a header row expected.
-                var csvConfiguration = new CsvConfiguration
+                var csvConfiguration = new CsvHelper.Configuration.Configuration
                 {
                     CultureInfo = System.Globalization.CultureInfo.InvariantCulture,
                     AllowComments = true,
                     IgnoreBlankLines = true,
-                    SkipEmptyRecords = true,
-                    TrimFields = true,
-                    TrimHeaders = true,
+                    ShouldSkipRecord = record => Array.TrueForAll(record, string.IsNullOrEmpty),
+                    TrimOptions = TrimOptions.Trim,
                     HasHeaderRecord = true,
                 };
 
@@ -257,7 +256,7 @@ namespace Views
                 return;
             }
 
-            var csvSourcePlugin = new CsvFileSourcePlugin(_page1Model.SelectedFilePath);
+            var csvSourcePlugin = new CsvFileSourcePlugin2(_page1Model.SelectedFilePath);
             await LoadCsvAsync(csvSourcePlugin);
         }
 
@@ -532,7 +531,7 @@ namespace Views
             // problems. The automatic assigner runs only when every trade and expense is valid.
             if (!HasFinalTradeErrors())
             {
-                var closeTradeAssigner = new CloseTradeAssigner(Page5Model.SelectedCloseTradeAssignmentStrategyType);
+                var closeTradeAssigner = new OpenTradeAssigner(Page5Model.SelectedCloseTradeAssignmentStrategyType);
                 closeTradeAssigner.AddOpenTrades(FinalTradesModel.OpenTrades);
                 closeTradeAssigner.AssignCloseTrades(FinalTradesModel.CloseTrades);
 

@@ -11,8 +11,12 @@ namespace PortfolioManager.DatabaseModel {
     /// position this close consumes. A close spread across several opens has one row per open.
     /// </summary>
     public class CloseTradeQuantityObject : ModelObjectBase {
+        public CloseTradeQuantityObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         
-        private TypeSafeId<CloseTradeQuantityObject> typeSafeId;
+        private ModelKey<CloseTradeQuantityObject> typeSafeId;
         
         private OpenTradeQuantityObject openTradeQuantityObject;
         
@@ -28,10 +32,10 @@ namespace PortfolioManager.DatabaseModel {
         }
         
         [NonPersistentAttribute()]
-        public TypeSafeId<CloseTradeQuantityObject> TypeSafeCloseTradeQuantityObjectID {
+        public ModelKey<CloseTradeQuantityObject> TypeSafeCloseTradeQuantityObjectID {
             get {
                 if (((object)this.typeSafeId == null)) {
-                    this.typeSafeId = ((TypeSafeId<CloseTradeQuantityObject>)(this));
+                    this.typeSafeId = ((ModelKey<CloseTradeQuantityObject>)(this));
                 }
                 return this.typeSafeId;
             }

@@ -8,17 +8,21 @@ namespace PortfolioManager.DatabaseModel
     /// <summary>
     /// Contains user-generated grid columns which can be added to a user grid
     /// </summary>
-    public class CustomGridColumnObject : ModelObjectBase, ITradeExpenseFormula
+    public class CustomGridColumnObject : ModelObjectBase, IOrderable
     {
-        TypeSafeId<CustomGridColumnObject> typeSafeId;
+        public CustomGridColumnObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
+        ModelKey<CustomGridColumnObject> typeSafeId;
         [NonPersistent]
-        public TypeSafeId<CustomGridColumnObject> TypeSafeCustomGridColumnObjectID
+        public ModelKey<CustomGridColumnObject> TypeSafeCustomGridColumnObjectID
         {
             get
             {
                 // The cast result is cached in the field, so the conversion runs only on first
                 // access; the property is non-persistent and never stored.
-                return typeSafeId == null ? typeSafeId = (TypeSafeId<CustomGridColumnObject>)this : typeSafeId;
+                return typeSafeId == null ? typeSafeId = (ModelKey<CustomGridColumnObject>)this : typeSafeId;
             }
         }
 

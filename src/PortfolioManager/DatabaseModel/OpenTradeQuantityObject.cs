@@ -11,6 +11,10 @@ namespace PortfolioManager.DatabaseModel
     /// </summary>
     public class OpenTradeQuantityObject : ModelObjectBase
     {
+        public OpenTradeQuantityObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
@@ -22,7 +26,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
         [NonPersistent]
-        public TypeSafeId<OpenTradeQuantityObject> TypeSafeOpenTradeQuantityObjectID
+        public ModelKey<OpenTradeQuantityObject> TypeSafeOpenTradeQuantityObjectID
         {
             get
             {
@@ -33,7 +37,7 @@ namespace PortfolioManager.DatabaseModel
             }
         }
 
-        private TypeSafeId<OpenTradeQuantityObject> typeSafeOpenTradeQuantityObjectID;
+        private ModelKey<OpenTradeQuantityObject> typeSafeOpenTradeQuantityObjectID;
 
         [Association("OpenTradeBaseObject-OpenTradeQuantityObjects")]
         public OpenTradeBaseObject OpenTradeBaseObject

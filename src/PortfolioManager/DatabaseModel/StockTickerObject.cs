@@ -15,15 +15,19 @@ namespace PortfolioManager.DatabaseModel
     /// Stock ticker with dividend dates and rate, whose currency comes from its market unless a
     /// differing currency is chosen.
     /// </summary>
-    public class StockTickerObject : TickerBaseObject, IDividendTrade, ITickerInfoData, IReadOnlyTickerInfoData, IDividendStockInfo
+    public class StockTickerObject : TickerBaseObject, IDividendTrade, IDescribedRecord, IDescribedTicker, IDividendStockInfo
     {
+        public StockTickerObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         public override void AfterConstruction()
         {
             base.AfterConstruction();
         }
 
         [NonPersistent]
-        public TypeSafeId<StockTickerObject> TypeSafeStockTickerObjectID
+        public ModelKey<StockTickerObject> TypeSafeStockTickerObjectID
         {
             get
             {
@@ -135,7 +139,7 @@ namespace PortfolioManager.DatabaseModel
         /// Returns the dividend copy so that callers of the base method get the stock-specific
         /// fields as well.
         /// </summary>
-        public override ITickerInfoData CreateTickerInfoDataCopy ()
+        public override IDescribedRecord CreateTickerInfoDataCopy ()
         {
  	        return CreateStockInfoDataCopy();
         }
@@ -149,7 +153,7 @@ namespace PortfolioManager.DatabaseModel
         }
 
 
-        public override void Update (IReadOnlyTickerInfoData readOnlyTickerInfoData)
+        public override void Update (IDescribedTicker readOnlyTickerInfoData)
         {
             // The cast throws InvalidCastException when the argument is not an IDividendStockInfo.
             Update((IDividendStockInfo)readOnlyTickerInfoData);
@@ -161,7 +165,7 @@ namespace PortfolioManager.DatabaseModel
             DividendInfoData.CopyNonNullFields(this, readOnlyStockInfoData);
         }       
         #region Private variables...
-        private TypeSafeId<StockTickerObject> _typeSafeStockTickerObjectID;
+        private ModelKey<StockTickerObject> _typeSafeStockTickerObjectID;
 
         private bool _isCurrencyDifferent;
         private CurrencyObject _theDifferentCurrencyObject;

@@ -12,11 +12,15 @@ namespace PortfolioManager.DatabaseModel.Formula
     /// </summary>
     public class FormulaObject : ModelObjectBase
     {
+        public FormulaObject(UnitOfWork unitOfWork) : base(unitOfWork)
+        {
+        }
+
         /// <summary>
         /// Built lazily on first read of TypeSafeFormulaObjectID and then reused for the life of
         /// this instance.
         /// </summary>
-        private TypeSafeId<FormulaObject> typeSafeFormulaObjectId;
+        private ModelKey<FormulaObject> typeSafeFormulaObjectId;
 
         private string name;
 
@@ -45,7 +49,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         /// Gets the type safe formula object id.
         /// </summary>
         [NonPersistent]
-        public TypeSafeId<FormulaObject> TypeSafeFormulaObjectID
+        public ModelKey<FormulaObject> TypeSafeFormulaObjectID
         {
             get
             {
@@ -55,7 +59,7 @@ namespace PortfolioManager.DatabaseModel.Formula
                 {
                     // The conversion from this object runs once; later reads return the cached id
                     // without converting again.
-                    this.typeSafeFormulaObjectId = (TypeSafeId<FormulaObject>)this;
+                    this.typeSafeFormulaObjectId = (ModelKey<FormulaObject>)this;
                 }
 
                 return this.typeSafeFormulaObjectId;

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -10,11 +11,15 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public abstract class ParameterObject : ModelObjectBase, IParameterDefinition
    {
+       protected ParameterObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeParameterObjectID and never reset, so every later read
       /// returns the same wrapper instance.
       /// </summary>
-      private TypeSafeId<ParameterObject> _typeSafeParameterObjectID;
+      private ModelKey<ParameterObject> _typeSafeParameterObjectID;
       private FormulaObject _formulaObject;
       private string _name;
       private string _description;
@@ -41,7 +46,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<ParameterObject> TypeSafeParameterObjectID
+      public ModelKey<ParameterObject> TypeSafeParameterObjectID
       {
          get
          {

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 using Xpo = DevExpress.Xpo;
 
 namespace PortfolioManager.DatabaseModel.Formula
@@ -7,11 +8,15 @@ namespace PortfolioManager.DatabaseModel.Formula
    /// </summary>
    public sealed class StringTestingValueObject : TestingValueObject
    {
+       public StringTestingValueObject(UnitOfWork unitOfWork) : base(unitOfWork)
+       {
+       }
+
       /// <summary>
       /// Cached on first read of TypeSafeStringTestingValueObjectID and kept for the life of the
       /// instance.
       /// </summary>
-      private TypeSafeId<StringTestingValueObject> _typeSafeStringTestingValueObjectID;
+      private ModelKey<StringTestingValueObject> _typeSafeStringTestingValueObjectID;
       private string _value;
 
       /// <summary>
@@ -30,7 +35,7 @@ namespace PortfolioManager.DatabaseModel.Formula
       /// Gets self as typesafe ID.
       /// </summary>
       [Xpo.NonPersistent]
-      public TypeSafeId<StringTestingValueObject> TypeSafeStringTestingValueObjectID
+      public ModelKey<StringTestingValueObject> TypeSafeStringTestingValueObjectID
       {
          get
          {
