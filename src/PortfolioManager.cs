@@ -135,44 +135,6 @@ public sealed class DateRangeOverlapChecker : DateRangeBase
     }
 }
 
-internal sealed class FunctionSignature
-{
-    private readonly FormulaValue head;
-    private readonly string name;
-    private readonly FormulaValue[] arguments;
-
-    public FunctionSignature(FormulaValue caption, string name, FormulaValue[] tokens)
-    {
-        this.head = caption;
-        this.name = name;
-        this.arguments = tokens;
-    }
-
-    public FormulaValue GetHead() { return head; }
-
-    public string GetName() { return name; }
-
-    public FormulaValue[] GetArguments() { return arguments; }
-
-    public override string ToString()
-    {
-        StringBuilder stringBuilder = new StringBuilder(GetName() + StringResolver.GetString(-997461226));
-        // A separator goes between arguments only, not after the last one, and the closing
-        // parenthesis is appended after the loop. With no arguments the output is the name, the
-        // opening text and ')'.
-        for (int ii = 0; ii < GetArguments().Length; ++ii)
-        {
-            stringBuilder.Append(GetArguments()[ii].ToString());
-            if (ii < GetArguments().Length - 1)
-            {
-                stringBuilder.Append(StringResolver.GetString(-997460523));
-            }
-        }
-        stringBuilder.Append(')');
-        return stringBuilder.ToString();
-    }
-}
-
 public sealed class QuoteLoader
 {
     public static bool TryGetQuotes(DataFeedFacade dataFeed, TickerObjectId tickerId, 
@@ -190,7 +152,7 @@ public sealed class QuoteLoader
         EvaluationResult<LazyProviderSet> operationResult = dataFeed.QueryByRequestWithOptions(tickerId, region);
         // On error the out value is set to null and false is returned, so callers must check the
         // result before using the series.
-        if (operationResult.pux() == ResultState.Error)
+        if (operationResult.GetKind() == ResultState.Failure)
         {
             quotesList = null;
             return false;
@@ -215,7 +177,7 @@ public sealed class QuoteLoader
         PortfolioManager.TickerDataUtil.TickerQuotesType tickerQuotesType, out QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote> quotesList)
     {
         EvaluationResult<LazyProviderSet> operationResult = dataFeed.QueryByRequest(tickerId);
-        if (operationResult.pux() == ResultState.Error)
+        if (operationResult.GetKind() == ResultState.Failure)
         {
             quotesList = null;
             return false;
@@ -229,7 +191,7 @@ public sealed class QuoteLoader
     public static bool TryGetTickerData(DataFeedFacade dataFeed, TickerObjectId tickerId, out IDescribedTicker tickerData)
     {
         EvaluationResult<LazyProviderSet> operationResult = dataFeed.QueryByRequest(tickerId);
-        if (operationResult.pux() == ResultState.Error)
+        if (operationResult.GetKind() == ResultState.Failure)
         {
             tickerData = null;
             return false;
@@ -256,10 +218,10 @@ public sealed class QuoteLoader
     /// </summary>
     private static bool TryResult(EvaluationResult<LazyProviderSet> operationResult, PortfolioManager.TickerDataUtil.TickerQuotesType tickerQuotesType, out PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote quote)
     {
-        if (operationResult.pux() == ResultState.Success)
+        if (operationResult.GetKind() == ResultState.Success)
         {
             OptionalValue<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote> quoteResult = TryGenerateQuote(tickerQuotesType, operationResult.Value);
-            if (quoteResult.pet())
+            if (quoteResult.HasValue())
             {
                 quote = quoteResult.Value;
 
