@@ -11,6 +11,8 @@ namespace PortfolioManager.Tests
         // The message bus, the property-change links (PropertyChangedLinks, Errors) and the change
         // log all attach through WPF's WeakEventManager, which Mono's WindowsBase does not
         // implement (GetCurrentManager throws NotImplementedException), so they are not run here.
+        // The background task queue stops at a hidden string as it is built (its DispatchedList
+        // checks its argument with a hidden message).
 
         private sealed class Position : SimpleBindableObject
         {
