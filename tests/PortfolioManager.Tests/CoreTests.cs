@@ -119,5 +119,29 @@ namespace PortfolioManager.Tests
             Assert.Equal(new DateTime(2020, 1, 1), empty.StartDate);
             Assert.Equal(new DateTime(2020, 2, 1), empty.EndDate);
         }
+    
+
+        private static SortableKey At(DayOfWeek day, int hour)
+        {
+            return new SortableKey((SortKey)day, TimeSpan.FromHours(hour));
+        }
+
+        [Fact]
+        public void TradingHoursSpanDaysAcrossTheWeekendAndKeepTheirBorders()
+        {
+            // Friday 22:00 to Monday 06:00, as a market open over the weekend.
+            var hours = new WeekTimeRange(DayOfWeek.Friday, TimeSpan.FromHours(22), DayOfWeek.Monday, TimeSpan.FromHours(6));
+
+            Assert.True(hours.Contains(At(DayOfWeek.Saturday, 12)));
+            Assert.True(hours.Contains(At(DayOfWeek.Sunday, 0)));
+            Assert.False(hours.Contains(At(DayOfWeek.Thursday, 12)));
+            Assert.False(hours.Contains(At(DayOfWeek.Friday, 21)));
+            Assert.False(hours.Contains(At(DayOfWeek.Monday, 7)));
+
+            Assert.True(hours.Contains(At(DayOfWeek.Friday, 22)));
+            Assert.False(hours.ContainsOpen(At(DayOfWeek.Friday, 22)));
+            Assert.True(hours.Contains(At(DayOfWeek.Monday, 6)));
+            Assert.False(hours.ContainsOpen(At(DayOfWeek.Monday, 6)));
+        }
     }
 }
