@@ -283,8 +283,19 @@ namespace DevExpress.Xpo.Metadata
 
         public bool HasAttribute(Type attributeType) => property.IsDefined(attributeType, true);
 
-        public Attribute GetAttributeInfo(Type attributeType) =>
-            (Attribute)property.GetCustomAttributes(attributeType, true).FirstOrDefault();
+        private readonly Dictionary<Type, Attribute> attributes = new Dictionary<Type, Attribute>();
+
+        public Attribute GetAttributeInfo(Type attributeType)
+        {
+            lock (attributes) {
+                Attribute attribute;
+                if (!attributes.TryGetValue(attributeType, out attribute)) {
+                    attribute = (Attribute)property.GetCustomAttributes(attributeType, true).FirstOrDefault();
+                    attributes[attributeType] = attribute;
+                }
+                return attribute;
+            }
+        }
 
         public object GetValue(object theObject) => property.GetValue(theObject, null);
 
