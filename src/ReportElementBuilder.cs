@@ -2,6 +2,11 @@ using System;
 
 internal sealed partial class ReportElementBuilder : ArgumentFunction, IExpressionFactory
 {
+    public ReportElementBuilder(FormulaEngine engine)
+        : base(engine, null, null, false)
+    {
+    }
+
     private TextNormalizer m_RootElement;
 
     /// <summary>

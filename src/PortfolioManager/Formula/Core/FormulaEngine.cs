@@ -63,6 +63,7 @@ public sealed class FormulaEngine
     internal ArraySet GetArrayConstructor() => arraySet;
     internal FunctionSet GetFunction() => functionSet;
     internal FunctionSet GetFunctionObject() => functionSet;
+    internal FunctionSet GetFunctionConstructor() => functionSet;
     internal FunctionSet GetSession() => functionSet;
     internal ProviderChain RootScope => globalScope;
     internal ScopeContext GetProviders() => Scopes();

@@ -47,6 +47,7 @@ public class ScriptObject
     /// <summary>The engine's current position, for errors raised by this object.</summary>
     public FormulaEngine Context() => engine;
     public FormulaEngine GetContext() => engine;
+    public FormulaEngine GetContentHandle() => engine;
 
     public ScriptObject Prototype() => prototype;
     public ScriptObject GetPrototype() => prototype;
