@@ -1,3 +1,4 @@
+using QueryNode2 = ItemSequence;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -277,7 +278,7 @@ internal sealed class RuleResolver
             // Add never meets a duplicate key.
             if (!values.ContainsKey(key))
             {
-                chain.GetItem().Lookup(key, false).OnValue<IExpressionEvaluator>(value => values.Add(key, value));
+                chain.GetItem().GetObject(key, false).OnValue<IExpressionEvaluator>(value => values.Add(key, value));
             }
         }
     }

@@ -144,6 +144,13 @@ public sealed class FormulaEngine
     /// <summary>The value of the last statement the last Evaluate ran.</summary>
     public FormulaValue GetResult() => result;
 
+    internal FormulaValue Evaluate() => result;
+
+    /// <summary>Runs formula text (a step hook's condition) and returns the engine for its result.</summary>
+    internal FormulaEngine Compile(string code) => Evaluate(code);
+
+    internal ScopeContext GetScope() => Scopes();
+
     /// <summary>
     /// Parses and runs formula text. A syntax error throws ParseException; a value thrown by the
     /// formula and not caught leaves as ValidationFailedException.

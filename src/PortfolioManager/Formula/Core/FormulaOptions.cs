@@ -54,6 +54,7 @@ internal sealed class ScopeContext
 
     public ProviderChain Variables() => variables;
     public ProviderChain GetRoot() => current;
+    public ProviderChain GetProviderChain() => current;
     public FormulaValue GetScopeObject() => ThisValue;
 
     public bool IsStrict() => strict;

@@ -168,6 +168,7 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
     public T TryCast<T>(Action<FormulaValue> otherwise = null) where T : class => As<T>(otherwise);
 
     public bool IsDefined() => !IsUndefined();
+    public T OnValue<T>(Action<FormulaValue> otherwise) where T : class => As<T>(otherwise);
     public bool IsEmpty() => IsUndefined();
     public decimal ToDecimal() => ValueConverter2.ToDecimal(this);
 

@@ -99,6 +99,9 @@ public sealed class SourcePosition
 
     public int Code { get; }
     public int Name { get; }
+
+    public int Line => Code;
+    public int Column => Name;
 }
 
 /// <summary>Where a syntax node stands in the formula text.</summary>
@@ -107,6 +110,10 @@ public sealed class CurrencyPair2
     public SourcePosition BaseCurrency;
     public SourcePosition QuoteCurrency;
     public string Source;
+
+    /// <summary>The start and end, under the names the step hooks use.</summary>
+    public SourcePosition From => BaseCurrency;
+    public SourcePosition To => QuoteCurrency ?? BaseCurrency;
 }
 
 /// <summary>A node that has a text value (an identifier's name or a literal's text).</summary>
@@ -165,6 +172,8 @@ public class Expression2 : ModelBase
     public string Text;
 
     public CurrencyPair2 Position => Config;
+
+    public CurrencyPair2 Range => Config;
 }
 
 /// <summary>A comment found in the formula text.</summary>
