@@ -18,7 +18,7 @@ namespace PortfolioManager.Tests
             public decimal Commission(decimal rate, decimal minimum) => Math.Max(Price * Quantity * rate, minimum);
         }
 
-        private static FormulaValue Run(string code, Action<FormulaEngine> setup = null, Action<FormulaOptions> options = null)
+        private static FormulaValue Run(string code, Action<FormulaEngine> setup = null, Action<FormulaEngineOptions> options = null)
         {
             var engine = new FormulaEngine(options);
             setup?.Invoke(engine);

@@ -10,7 +10,7 @@ using System.Linq;
 /// </summary>
 public sealed class FormulaEngine
 {
-    private readonly FormulaOptions options = new FormulaOptions();
+    private readonly FormulaEngineOptions options = new FormulaEngineOptions();
     private readonly ScriptObject globalObject;
     private readonly ProviderChain globalScope;
     private readonly ScriptScope objectSet;
@@ -31,7 +31,7 @@ public sealed class FormulaEngine
     {
     }
 
-    public FormulaEngine(Action<FormulaOptions> configure)
+    public FormulaEngine(Action<FormulaEngineOptions> configure)
     {
         if (configure != null)
         {
@@ -49,8 +49,8 @@ public sealed class FormulaEngine
         statements = new ExpressionEvaluator(this);
     }
 
-    internal FormulaOptions Options() => options;
-    internal FormulaOptions GetOptions() => options;
+    internal FormulaEngineOptions Options() => options;
+    internal FormulaEngineOptions GetOptions() => options;
 
     internal ScopeContext Scopes() => contexts.Peek();
 

@@ -56,6 +56,24 @@ public class ScriptObject
     public ScriptObject hug() => prototype;
 
     public void SetPrototype(ScriptObject value) => prototype = value;
+
+    /// <summary>
+    /// Gives the object a new parent (null for none). Refused (false) when the object is closed
+    /// or the new parent would have the object above itself.
+    /// </summary>
+    public FormulaValue Evaluate(FormulaValue parent)
+    {
+        ScriptObject next = parent.IsObject() ? parent.AsObject() : null;
+        if (ReferenceEquals(next, prototype)) return true;
+        if (!extensible) return false;
+        for (ScriptObject current = next; current != null; current = current.prototype)
+        {
+            if (ReferenceEquals(current, this)) return false;
+        }
+
+        prototype = next;
+        return true;
+    }
     public void Initialize(ScriptObject value) => prototype = value;
     public void SetOwner(ScriptObject value) => prototype = value;
     public void SetResultType(ScriptObject value) => prototype = value;

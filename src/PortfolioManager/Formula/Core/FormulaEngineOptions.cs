@@ -4,7 +4,7 @@ using System;
 /// The settings of one formula engine: strict mode, the statement and recursion limits, and
 /// whether formulas may declare their own functions.
 /// </summary>
-public sealed class FormulaOptions
+public sealed class FormulaEngineOptions
 {
     /// <summary>0 means no limit.</summary>
     public int MaxNumberOfStatementIterations { get; set; }
