@@ -16,6 +16,8 @@ namespace PortfolioManager.Tests
             public string Symbol { get; set; }
 
             public decimal Commission(decimal rate, decimal minimum) => Math.Max(Price * Quantity * rate, minimum);
+
+            public override string ToString() => Quantity + " at " + Price;
         }
 
         private static FormulaValue Run(string code, Action<FormulaEngine> setup = null, Action<FormulaEngineOptions> options = null)
@@ -53,6 +55,9 @@ namespace PortfolioManager.Tests
             Action<FormulaEngine> setup = e => e.AddTemporaryVariable("trade", trade);
             Assert.Equal(12.75m, Run("trade.commission(0.005, 1)", setup).GetDecimal());
             Assert.Equal(20m, Run("trade.Commission(0.001, 20)", setup).GetDecimal());
+            // A wrapped object stands for its own text; an enum value for its number.
+            Assert.Equal("Trade: 100 at 25.50", Run("'Trade: ' + trade", setup).GetText());
+            Assert.True(Run("day == 5", e => e.AddTemporaryVariable("day", DayOfWeek.Friday)).GetBoolean());
         }
 
         [Fact]

@@ -238,7 +238,7 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
             case TypeCode.UInt32:
             case TypeCode.Int64:
             case TypeCode.UInt64:
-                if (value.GetType().IsEnum) break;
+                // Enum values become their numbers, as ReflectedType gives enum names.
                 return Convert.ToDouble(value, CultureInfo.InvariantCulture);
         }
 

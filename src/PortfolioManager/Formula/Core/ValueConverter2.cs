@@ -155,6 +155,15 @@ internal static class ValueConverter2
     public static FormulaValue ToPrimitive(FormulaValue value, ConversionHint hint)
     {
         if (!value.IsObject()) return value;
+
+        // A wrapped .NET object stands for its own text.
+        IObjectProvider wrapper = value.As<IObjectProvider>();
+        if (wrapper != null && wrapper.GetContext() != null)
+        {
+            IFormattable formattable = wrapper.GetContext() as IFormattable;
+            return formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : wrapper.GetContext().ToString();
+        }
+
         return value.AsObject().GetDefaultValue(hint);
     }
 
