@@ -136,6 +136,8 @@ public sealed class FormulaEngine
         globalObject.DefineProperty(name, FormulaValue.FromObject(this, value), true, true, true);
     }
 
+    public void SetVariable(string name, object value) => AddTemporaryVariable(name, value);
+
     public void RemoveTemporaryVariable(string name)
     {
         globalObject.Delete(name, false);
