@@ -130,6 +130,8 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
     public double AsNumber() => GetDouble();
 
     public decimal AsDecimal() => GetDecimal();
+    public double AsDouble() => GetDouble();
+    public bool IsNumeric() => kind == DataKind.Number || kind == DataKind.Decimal;
     public bool AsBoolean() => GetBoolean();
     public bool IsArray() => reference is FunctionBuilder;
 
