@@ -10,7 +10,7 @@ using System.Linq;
 /// </summary>
 public sealed class FormulaEngine
 {
-    private readonly FormulaOptions options = new FormulaOptions();
+    private readonly FormulaEngineOptions options = new FormulaEngineOptions();
     private readonly ScriptObject globalObject;
     private readonly ProviderChain globalScope;
     private readonly ScriptScope objectSet;
@@ -31,7 +31,7 @@ public sealed class FormulaEngine
     {
     }
 
-    public FormulaEngine(Action<FormulaOptions> configure)
+    public FormulaEngine(Action<FormulaEngineOptions> configure)
     {
         if (configure != null)
         {
@@ -49,8 +49,8 @@ public sealed class FormulaEngine
         statements = new ExpressionEvaluator(this);
     }
 
-    internal FormulaOptions Options() => options;
-    internal FormulaOptions GetOptions() => options;
+    internal FormulaEngineOptions Options() => options;
+    internal FormulaEngineOptions GetOptions() => options;
 
     internal ScopeContext Scopes() => contexts.Peek();
 
@@ -63,6 +63,7 @@ public sealed class FormulaEngine
     internal ArraySet GetArrayConstructor() => arraySet;
     internal FunctionSet GetFunction() => functionSet;
     internal FunctionSet GetFunctionObject() => functionSet;
+    internal FunctionSet GetFunctionConstructor() => functionSet;
     internal FunctionSet GetSession() => functionSet;
     internal ProviderChain RootScope => globalScope;
     internal ScopeContext GetProviders() => Scopes();
@@ -135,6 +136,8 @@ public sealed class FormulaEngine
         globalObject.DefineProperty(name, FormulaValue.FromObject(this, value), true, true, true);
     }
 
+    public void SetVariable(string name, object value) => AddTemporaryVariable(name, value);
+
     public void RemoveTemporaryVariable(string name)
     {
         globalObject.Delete(name, false);
@@ -142,6 +145,13 @@ public sealed class FormulaEngine
 
     /// <summary>The value of the last statement the last Evaluate ran.</summary>
     public FormulaValue GetResult() => result;
+
+    internal FormulaValue Evaluate() => result;
+
+    /// <summary>Runs formula text (a step hook's condition) and returns the engine for its result.</summary>
+    internal FormulaEngine Compile(string code) => Evaluate(code);
+
+    internal ScopeContext GetScope() => Scopes();
 
     /// <summary>
     /// Parses and runs formula text. A syntax error throws ParseException; a value thrown by the
