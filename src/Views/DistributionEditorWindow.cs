@@ -6,7 +6,6 @@
 
         using PortfolioManager.DatabaseModel;
         using PortfolioManager.UI.Window.Income.Common;
-        using PortfolioManager.Utilities.Object_Extension_Methods;
         using PortfolioManager.Validation.Validator.DatabaseModel;
 
         [ViewName("EditTrustDistribution")]

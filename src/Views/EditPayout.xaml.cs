@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Enums;
-using PortfolioManager.Util.FileLinker;
 using PortfolioManager.Util.PropertyChangedLinker;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 

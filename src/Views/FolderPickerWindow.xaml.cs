@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using CommonHelpers;
-using PortfolioManager.Util.WpfExtensions;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
 

@@ -4,7 +4,6 @@ using PortfolioManager.UI.Command;
 using PortfolioManager.UI.View.Grid;
 using PortfolioManager.UI.Window.MarketTradingHoursTemplate.Common;
 using PortfolioManager.Util;
-using PortfolioManager.Util.Extension;
 using PortfolioManager.Util.PropertyChangedLinker;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 using System;

@@ -8,9 +8,7 @@ using PortfolioManager.UI.Window.Common;
 using PortfolioManager.UI.Window.ImportTransaction.Common;
 using System.Windows;
 using PortfolioManager.Util;
-using PortfolioManager.Util.Extensions;
 using PortfolioManager.Util.PropertyChangedLinker;
-using PortfolioManager.Util.UI;
 
 namespace Views
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.UI.Window.SelectTradeFilter;
 using PortfolioManager.Util;
-using PortfolioManager.Util.PropertyChangedExtensions;
 using PortfolioManager.Util.PropertyChangedLinker;
 using PortfolioManager.Validation.Validator.UI.Window.SelectTradeFilter;
 

@@ -1,7 +1,6 @@
     namespace Views
     {
         using PortfolioManager.DatabaseModel.Formula;
-        using PortfolioManager.Utilities.Object_Extension_Methods;
         using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
 
         [ViewName("NewTradeGroupUnionParameter")]

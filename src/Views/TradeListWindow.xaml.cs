@@ -6,7 +6,6 @@ using LogLevel = CommonHelpers.LogLevel;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Util;
 using PortfolioManager.Util.PropertyChangedLinker;
-using PortfolioManager.Util.WpfExtensions;
 
 
 namespace Views

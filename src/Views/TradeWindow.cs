@@ -4,7 +4,6 @@ using PortfolioManager.BusinessModel;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Presentation.Util;
 using PortfolioManager.Presentation.Views.Interfaces;
-using PortfolioManager.Util.Extensions;
 using PortfolioManager.ViewModel;
 
 namespace Views
