@@ -33,7 +33,7 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    }
 
    private void SubscribeToMessages() {
-      MessageBus.GetInstance().Subscribe(Views.MessageKind.AlertResultsChanged, GetUniqueKey(), reloadHandler, true);
+      MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadAlertResults, GetUniqueKey(), reloadHandler, true);
    }
 
    private void CreateHandlers() {

@@ -94,8 +94,8 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
     {
         // Both open-trade and closed-trade changes reload this list, because a closed trade shows
         // data from both its opening and closing side.
-        MessageBus.GetInstance().Subscribe(MessageType.OpenTradesChanged, GetContext(), tradesChangedHandler, true);
-        MessageBus.GetInstance().Subscribe(MessageType.ClosedTradesChanged, GetContext(), tradesChangedHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadOpenTrades, GetContext(), tradesChangedHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadCloseTrades, GetContext(), tradesChangedHandler, true);
     }
 
     private void InitializeHandlers()

@@ -152,7 +152,7 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
     private void OnAppMessageEvent( object sender, MessageEventArgs e )
     {
         // Only the income reload message triggers a reload; all other app messages are ignored.
-        if( e.Message == MessageId.ReloadIncomes )
+        if( e.Message == Views.ReloadRequestType.ReloadIncomes )
         {
             LoadView();
         }

@@ -343,11 +343,11 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         this.ResumeCommandExecution();
         // Message bus subscriptions are made last, so reload events cannot queue commands before
         // the engine has been prepared.
-        MessageBus.GetInstance().Subscribe(this.dispatcher, ApplicationNotificationEvents.ReloadCloseTrades, this.GetContext(), this.tradesClosedUpdateEventHandler, true);
-        MessageBus.GetInstance().Subscribe(this.dispatcher, ApplicationNotificationEvents.ReloadOpenTrades, this.GetContext(), this.tradesOpenedUpdateEventHandler, true);
-        MessageBus.GetInstance().Subscribe(this.dispatcher, ApplicationNotificationEvents.ReloadCurrencyConversionMaps, this.GetContext(), this.currencyConversionMapsUpdateEventHandler, true);
-        MessageBus.GetInstance().Subscribe(this.dispatcher, ApplicationNotificationEvents.ReloadDataFeeds, this.GetContext(), this.dataFeedsUpdateEventHandler, true);
-        MessageBus.GetInstance().Subscribe(this.dispatcher, ApplicationNotificationEvents.ReloadTickers, this.GetContext(), this.tickersUpdateEventHandler, true);
+        MessageBus.GetInstance().Subscribe(this.dispatcher, Views.ReloadRequestType.ReloadCloseTrades, this.GetContext(), this.tradesClosedUpdateEventHandler, true);
+        MessageBus.GetInstance().Subscribe(this.dispatcher, Views.ReloadRequestType.ReloadOpenTrades, this.GetContext(), this.tradesOpenedUpdateEventHandler, true);
+        MessageBus.GetInstance().Subscribe(this.dispatcher, Views.ReloadRequestType.ReloadCurrencyConversionMaps, this.GetContext(), this.currencyConversionMapsUpdateEventHandler, true);
+        MessageBus.GetInstance().Subscribe(this.dispatcher, Views.ReloadRequestType.ReloadDataFeeds, this.GetContext(), this.dataFeedsUpdateEventHandler, true);
+        MessageBus.GetInstance().Subscribe(this.dispatcher, Views.ReloadRequestType.ReloadTickers, this.GetContext(), this.tickersUpdateEventHandler, true);
     }
 
     /// <summary>
@@ -516,7 +516,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                                     // quote up to the request's end date.
                                     IOpenInterestQuote[] quotes = ((EndOfDayDataFeedBase)b).GetQuotes(source.GetTickerSource(), source.GetEndOfDayQuotes().GetLatestQuote(), request.GetEndDate(), request.GetStartDate());
                                     source.GetEndOfDayQuotes().AddRange(quotes);
-                                    MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, request.GetParser().ToStringArray());
+                                    MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, request.GetParser().ToStringArray());
                                 };
                                 Task item = this.dataFeedCommandTaskFactory.StartNew(this.ActionWrapper(action), new object[]
                                 {
@@ -538,7 +538,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                                     if (tickerInfoData.HasValue())
                                     {
                                         source.GetTickerSource().Apply(tickerInfoData.Value);
-                                        MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, request.GetParser().ToStringArray());
+                                        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, request.GetParser().ToStringArray());
                                     }
                                 };
                                 Task item = this.dataFeedCommandTaskFactory.StartNew(this.ActionWrapper(action), new object[]
@@ -612,7 +612,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         IQuote[] ticks = tickDataFeedBase.GetTicks(assetInfo, result, dateTime, DateTime.Now);
 
         o.GetTickQuotes().AddRange(ticks);
-        MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, a.GetParser().ToStringArray());
+        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, a.GetParser().ToStringArray());
     }
 
     private void DownloadRealtimeData(DownloadRequest a, DataFeedBase b, TickerDataSource o)
@@ -639,7 +639,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         IRealtimeQuote[] realtimeQuotes = realtimeDataFeedBase.GetQuotes(assetInfo, result, dateTime, DateTime.Now);
 
         o.GetRealtimeQuotes().AddRange(realtimeQuotes);
-        MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, a.GetParser().ToStringArray());
+        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, a.GetParser().ToStringArray());
     }
 
     /// <summary>
@@ -652,7 +652,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         if (this.GetDataFeedMap().TryGetValue(b.GetSource(), out clientContext))
         {
             clientContext.GetChannel().GetEndOfDayQuotes().AddRange(b.EndOfDayQuotes);
-            MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, b.GetSource().ToStringArray());
+            MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, b.GetSource().ToStringArray());
         }
         else
         {
@@ -666,7 +666,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         if (this.GetDataFeedMap().TryGetValue(b.GetSource(), out clientContext))
         {
             clientContext.GetChannel().GetRealtimeQuotes().AddRange(b.RealtimeQuotes);
-            MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, b.GetSource().ToStringArray());
+            MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, b.GetSource().ToStringArray());
         }
         else
         {
@@ -680,7 +680,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         if (this.GetDataFeedMap().TryGetValue(b.GetSource(), out clientContext))
         {
             clientContext.GetChannel().GetTickQuotes().AddRange(b.TickQuotes);
-            MessageBus.GetInstance().Publish(ApplicationNotificationEvents.ReloadTicker, b.GetSource().ToStringArray());
+            MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, b.GetSource().ToStringArray());
         }
         else
         {

@@ -96,10 +96,10 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
 
     private void SubscribeToMessages()
     {
-        MessageBus.GetInstance().Subscribe(BusMessage.ReloadOpenTrades, GetContext(), WeakEventMessageReceivedEventHandler, true);
-        MessageBus.GetInstance().Subscribe(BusMessage.ReloadCloseTrades, GetContext(), WeakEventMessageReceivedEventHandler, true);
-        MessageBus.GetInstance().Subscribe(BusMessage.ReloadTickers, GetContext(), WeakEventMessageReceivedEventHandler, true);
-        MessageBus.GetInstance().Subscribe(BusMessage.ReloadTicker, GetContext(), WeakEventMessageReceivedEventHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadOpenTrades, GetContext(), WeakEventMessageReceivedEventHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadCloseTrades, GetContext(), WeakEventMessageReceivedEventHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTickers, GetContext(), WeakEventMessageReceivedEventHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, GetContext(), WeakEventMessageReceivedEventHandler, true);
     }
 
     private void SetupEventHandlers()
@@ -293,11 +293,11 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
     {
         // Changes to trades or to the whole ticker set can add or remove rows, so these messages
         // rebuild the whole view.
-        if ((e.Message == BusMessage.ReloadOpenTrades) || (e.Message == BusMessage.ReloadCloseTrades) || (e.Message == BusMessage.ReloadTickers))
+        if ((e.Message == Views.ReloadRequestType.ReloadOpenTrades) || (e.Message == Views.ReloadRequestType.ReloadCloseTrades) || (e.Message == Views.ReloadRequestType.ReloadTickers))
         {
             LoadView();
         }
-        else if (e.Message == BusMessage.ReloadTicker)
+        else if (e.Message == Views.ReloadRequestType.ReloadTicker)
         {
             DoReloadTicker(e);
         }

@@ -98,8 +98,8 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
     // ReloadTrades is subscribed but HandleReceivedMessage ignores it; only ReloadOpenTrades and
     // ReloadTicker cause work.
     MessageBus.GetInstance().Subscribe(NotificationMessages.ReloadTrades, this.GetContext(), this.ribbonViewUpdateListener, true);
-    MessageBus.GetInstance().Subscribe(NotificationMessages.ReloadOpenTrades, this.GetContext(), this.ribbonViewUpdateListener, true);
-    MessageBus.GetInstance().Subscribe(NotificationMessages.ReloadTicker, this.GetContext(), this.ribbonViewUpdateListener, true);
+    MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadOpenTrades, this.GetContext(), this.ribbonViewUpdateListener, true);
+    MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, this.GetContext(), this.ribbonViewUpdateListener, true);
   }
 
   private void SetupEventHandler() {
@@ -327,12 +327,12 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
   }
 
   private void HandleReceivedMessage(object sender, MessageEventArgs e) {
-    if (e.Message == NotificationMessages.ReloadOpenTrades) {
+    if (e.Message == Views.ReloadRequestType.ReloadOpenTrades) {
       this.LoadView();
       return;
     }
 
-    if (e.Message == NotificationMessages.ReloadTicker) {
+    if (e.Message == Views.ReloadRequestType.ReloadTicker) {
       this.HandleReloadTicker(e);
     }
 

@@ -54,7 +54,7 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
     {
         // Subscribes through a weak handler, so the bus does not keep this panel alive after it is
         // closed.
-        MessageBus.GetInstance().Subscribe(Message.ReloadTrustDistributions, GetContext(), _messageReceivedWeakEventHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTrustDistributions, GetContext(), _messageReceivedWeakEventHandler, true);
     }
 
     private void CreateEventHandlers()
@@ -156,7 +156,7 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
     private void Singleton_MessageReceived(object sender, MessageEventArgs message)
     {
         // Only the reload message triggers a reload; other messages are ignored.
-        if (message.Message == Message.ReloadTrustDistributions)
+        if (message.Message == Views.ReloadRequestType.ReloadTrustDistributions)
         {
             LoadView();
         }

@@ -56,10 +56,10 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
     {
         // All four subscriptions share one weak handler, so the bus does not keep the panel alive
         // after it closes.
-        MessageBus.GetInstance().Subscribe(ReloadMessage.ReloadOpenTrades, GetContext(), _reloadMessageChange, true);
-        MessageBus.GetInstance().Subscribe(ReloadMessage.ReloadCloseTrades, GetContext(), _reloadMessageChange, true);
-        MessageBus.GetInstance().Subscribe(ReloadMessage.ReloadTickers, GetContext(), _reloadMessageChange, true);
-        MessageBus.GetInstance().Subscribe(ReloadMessage.ReloadTicker, GetContext(), _reloadMessageChange, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadOpenTrades, GetContext(), _reloadMessageChange, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadCloseTrades, GetContext(), _reloadMessageChange, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTickers, GetContext(), _reloadMessageChange, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, GetContext(), _reloadMessageChange, true);
     }
 
     private void CreateHandlers()
@@ -73,12 +73,12 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
     {
         // Trade and ticker-list reloads rebuild every row; a single-ticker reload only
         // recalculates that ticker's rows.
-        if (e.Message == ReloadMessage.ReloadOpenTrades
-            || e.Message == ReloadMessage.ReloadCloseTrades
-            || e.Message == ReloadMessage.ReloadTickers)
+        if (e.Message == Views.ReloadRequestType.ReloadOpenTrades
+            || e.Message == Views.ReloadRequestType.ReloadCloseTrades
+            || e.Message == Views.ReloadRequestType.ReloadTickers)
             LoadView();
 
-        else if (e.Message == ReloadMessage.ReloadTicker)
+        else if (e.Message == Views.ReloadRequestType.ReloadTicker)
             RaiseReloadTicker(e);
     }
 

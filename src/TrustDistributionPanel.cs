@@ -48,7 +48,7 @@ public sealed class TrustDistributionPanel : CustomGridBase<TrustDistribution>
     #region Methods
     private void SubscribeMessages()
     {
-        MessageBus.GetInstance().Subscribe(MessageKind.ReloadTrustDistributions, GetContext(), _messageHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTrustDistributions, GetContext(), _messageHandler, true);
     }
 
     private void CreateMessengerDelegates()
@@ -165,7 +165,7 @@ public sealed class TrustDistributionPanel : CustomGridBase<TrustDistribution>
     {
         // The filter is kept even though only this kind is subscribed, so other message kinds
         // never trigger a reload.
-        if (e.Message == MessageKind.ReloadTrustDistributions)
+        if (e.Message == Views.ReloadRequestType.ReloadTrustDistributions)
         {
             LoadView();
         }

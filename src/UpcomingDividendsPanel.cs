@@ -46,8 +46,8 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
    private void SubscribeToAggregateEvents()
    {
       // Both reload messages are routed to one handler, which tells them apart by message type.
-      MessageBus.GetInstance().Subscribe(EventAggregatorMessages.ReloadTickers, GetContext(), _workspaceMessageReceivedHandler, true);
-      MessageBus.GetInstance().Subscribe(EventAggregatorMessages.ReloadTicker, GetContext(), _workspaceMessageReceivedHandler, true);
+      MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTickers, GetContext(), _workspaceMessageReceivedHandler, true);
+      MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, GetContext(), _workspaceMessageReceivedHandler, true);
    }
 
    /// <summary>
@@ -174,11 +174,11 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
    /// <param name="message">The <see cref="MessageEventArgs"/>.</param>
    private void OnWorkspaceMessageReceived(object sender, MessageEventArgs message)
    {
-      if (message.Message == EventAggregatorMessages.ReloadTickers)
+      if (message.Message == Views.ReloadRequestType.ReloadTickers)
       {
          LoadView();
       }
-      else if (message.Message == EventAggregatorMessages.ReloadTicker)
+      else if (message.Message == Views.ReloadRequestType.ReloadTicker)
       {
          HandleMessageReloadTicker(message);
       }

@@ -38,9 +38,9 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
     private void SubscribeMessages()
     {
         // All three messages share one handler; OnMessage dispatches on the message type.
-        MessageBus.GetInstance().Subscribe(AppMessage.ReloadTickers, GetUniqueKey(), messageHandler, true);
-        MessageBus.GetInstance().Subscribe(AppMessage.ReloadTicker, GetUniqueKey(), messageHandler, true);
-        MessageBus.GetInstance().Subscribe(AppMessage.ReloadWatchList, GetUniqueKey(), messageHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTickers, GetUniqueKey(), messageHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, GetUniqueKey(), messageHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadWatchList, GetUniqueKey(), messageHandler, true);
     }
 
     private void CreateHandlers() {
@@ -144,11 +144,11 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
 
     private void OnMessage(object a, MessageEventArgs b)
     {
-        if (b.Message == AppMessage.ReloadTickers) {
+        if (b.Message == Views.ReloadRequestType.ReloadTickers) {
             Reload();
-        } else if (b.Message == AppMessage.ReloadWatchList) {
+        } else if (b.Message == Views.ReloadRequestType.ReloadWatchList) {
             OnReloadWatchList(b);
-        } else if (b.Message == AppMessage.ReloadTicker) {
+        } else if (b.Message == Views.ReloadRequestType.ReloadTicker) {
             OnReloadTicker(b);
         }
     }

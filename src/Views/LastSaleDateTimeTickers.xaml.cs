@@ -116,7 +116,7 @@ namespace Views
                     }
                     // Reload is published once, after all selected tickers are processed, and only
                     // if at least one was selected.
-                    MessageBus.GetInstance().Publish(NotificationMessage.ReloadTickers);
+                    MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTickers);
                 }
             }
         }
