@@ -143,5 +143,23 @@ namespace PortfolioManager.Tests
             Assert.True(hours.Contains(At(DayOfWeek.Monday, 6)));
             Assert.False(hours.ContainsOpen(At(DayOfWeek.Monday, 6)));
         }
+    
+
+        // The bus holds each distinct message once for a paused context; MessageKey decides what
+        // is distinct.
+        [Fact]
+        public void HeldMessagesAreTheSameOnlyWithTheSameSenderMessageAndSymbolsInOrder()
+        {
+            var sender = UniqueKey.Create();
+            var key = new MessageKey(sender, Views.ReloadRequestType.ReloadTicker, new[] { "A", "B" });
+
+            Assert.True(key.Equals(new MessageKey(sender, Views.ReloadRequestType.ReloadTicker, new[] { "A", "B" })));
+            Assert.False(key.Equals(new MessageKey(sender, Views.ReloadRequestType.ReloadTicker, new[] { "B", "A" })));
+            Assert.False(key.Equals(new MessageKey(sender, Views.ReloadRequestType.ReloadTickers, new[] { "A", "B" })));
+            var otherSender = new MessageKey(UniqueKey.Create(), Views.ReloadRequestType.ReloadTicker, new[] { "A", "B" });
+            Assert.False(key.Equals(otherSender));
+            Assert.Equal(0, key.CompareTo(otherSender));
+            Assert.True(new MessageKey(null, Views.ReloadRequestType.ReloadDataFeeds, new string[0]).CompareTo(key) < 0);
+        }
     }
 }
