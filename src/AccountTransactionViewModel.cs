@@ -86,6 +86,6 @@ public abstract class AccountTransactionViewModel<T> : PortfolioViewModelBase<T>
 			return;
 		}
 
-		ValidationHelper.ShowErrors(this.GetModel().GetView(), errors);
+		ValidationHelper.ShowErrors(this.GetModel().GetSelectionState(), errors);
 	}
 }

@@ -1,7 +1,5 @@
 using PortfolioManager;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.ViewModel;
-using Utility.Wpf;
 
 public sealed class AccountTransactionsViewModel : AccountTransactionViewModel<AccountTransactionsHost> {
     private readonly IObjectRepository<AccountTransactionObject> repository;

@@ -32,7 +32,7 @@ public sealed class NewCsvDataColumnWindow : ViewWindowBase, IDialogView, IStrin
         get { return base.Dispatcher; }
     }
 
-    void IDispatcherHost.CloseWindow()
+    void IDispatcherHost.Close()
     {
         this.Close();
     }

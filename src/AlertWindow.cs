@@ -30,7 +30,7 @@ public sealed class AlertWindow : DialogWindowBase2, IAlertPresenter, IAlertView
 	}
 
 	//! ---------------------------------------------------------------------
-	void IDispatcherHost.CloseView()
+	void IDispatcherHost.Close()
 	{
 		// Lets the view model close the dialog through the interface.
 		Close();

@@ -110,7 +110,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                             // no error path leaves the editor closed; a grid
                                                             // that fails validation keeps the tab open with the
                                                             // user's input in place.
-                                                            this.GetModel().CloseNewTab();
+                                                            this.GetModel().Close();
                                                             return;
                                                         }
 
@@ -121,7 +121,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                     });
 
                 // cancel command
-                this.cancelCommand = new RelayCommand(() => this.GetModel().CloseNewTab());
+                this.cancelCommand = new RelayCommand(() => this.GetModel().Close());
 
                 //--> new custom column command
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using PortfolioManager.Core;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.DatabaseModel.Repository;
 using PortfolioManager.Presenter.DataFeed.Common;
 using PortfolioManager.Util.PropertyChangedLinker;
 

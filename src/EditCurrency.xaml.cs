@@ -58,7 +58,7 @@ public sealed class CurrencyEditView : BaseWindow, CurrencyOwner, IViewLifecycle
     get { return Dispatcher; }
   }
 
-  void IDispatcherHost.CloseDataWindow()
+  void IDispatcherHost.Close()
   {
     Close();
   }

@@ -28,7 +28,7 @@ public sealed class EditTradeGroupWindow : ComponentWindowBase, TradeGroupPageMo
     /// </summary>
     Dispatcher IDispatcherHost.Dispatcher => Dispatcher;
 
-    void IDispatcherHost.CloseView()
+    void IDispatcherHost.Close()
     {
         Close();
     }

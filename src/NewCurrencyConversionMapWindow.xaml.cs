@@ -24,7 +24,7 @@ public sealed partial class CurrencyConversionMapWindow : ValidatedWindowBase, I
 
     Dispatcher IDispatcherHost.Dispatcher => this.Dispatcher;
 
-    void IDispatcherHost.CloseWindow() {
+    void IDispatcherHost.Close() {
         this.Close();
     }
 }

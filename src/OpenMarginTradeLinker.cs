@@ -1,4 +1,5 @@
 using PortfolioManager.Util.PropertyChangedLinker;
+using PortfolioManager.UI.Window.Trade.Entry.Common;
 
 public sealed class OpenMarginTradeLinker
 {

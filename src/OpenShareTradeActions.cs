@@ -2,7 +2,6 @@ using System.Windows;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.UI.Controller.Trade.Entry.OpenCloseShare.Common;
 using PortfolioManager.UI.Window.Trade.Entry.Common;
 using PortfolioManager.Util.PropertyChangedLinker;
 using Views;

@@ -46,7 +46,7 @@ public sealed class TradeExpenseFormulaWindow : PortfolioManagerWindow, ICompone
         }
     }
 
-    void IDispatcherHost.CloseWindow()
+    void IDispatcherHost.Close()
     {
         this.Close();
     }

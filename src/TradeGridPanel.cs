@@ -5,7 +5,6 @@ using DevExpress.Xpf.Bars;
 using PortfolioManager.BusinessModel;
 using PortfolioManager.Core;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.Language;
 using PortfolioManager.TickerDataUtil;
 using PortfolioManager.UI.ViewPanel.Grid.Basic.Custom;
 using PortfolioManager.UI.Window.SelectTradeFilter;

@@ -2,13 +2,9 @@ using PropertyChangedLinker = PortfolioManager.Util.PropertyChangedLinker;
 using System.Collections.Generic;
 using System.Linq;
 using PortfolioManager.BusinessModel;
-using PortfolioManager.Common.Session;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.Parameters.DatabaseModel;
-using PortfolioManager.UI.Util;
 using PortfolioManager.UI.Window.Trade.Entry.Common;
 using PortfolioManager.Util;
-using UtilLibrary;
 
 /// <summary>
 /// Wires an open-trade window so that its formula parameters, currencies and expenses follow the

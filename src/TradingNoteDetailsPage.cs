@@ -1,4 +1,3 @@
-using PortfolioManager.Common.UI.ViewModels.Authentication;
 using PortfolioManager.DatabaseModel.TradingNote;
 
 public sealed class TradingNoteDetailsPage : TradingNoteEditor2<PageContext>

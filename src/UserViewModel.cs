@@ -1,7 +1,5 @@
 using PortfolioManager;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.ViewModel;
-using Utility.Wpf;
 
 public sealed class UserViewModel : CurrencyEditorViewModelBase<IPresenter> {
     private readonly IObjectRepository<UserObject> repository;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using PortfolioManager.DatabaseModel;
 
 /// <summary>
-/// Gives a view's Dispatcher, which is used to reach the WPF UI thread, and lets callers set or
+/// Gives a view's Dispatcher, which is used to reach the WPF UI thread, and lets callers close it, set or
 /// reset the cursor.
 /// </summary>
 public interface IDispatcherHost {
@@ -11,6 +11,8 @@ public interface IDispatcherHost {
 	}
 
 	IMessageBoxService GetSelectionState();
+
+	void Close();
 
 	void ResetCursor();
 

@@ -76,7 +76,7 @@ namespace Views
         /// Lets the presenter close this window through IDispatcherHost without holding a Window
         /// reference.
         /// </summary>
-        void IDispatcherHost.CloseWindow()
+        void IDispatcherHost.Close()
         {
             Close();
         }

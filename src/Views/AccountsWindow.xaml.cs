@@ -44,7 +44,7 @@ namespace Views
 			}
 		}
 
-		void IDispatcherHost.CloseWindow()
+		void IDispatcherHost.Close()
 		{
 			Close();
 		}

@@ -25,7 +25,7 @@ namespace Views
 
         Dispatcher IDispatcherHost.Dispatcher => Dispatcher;
 
-        void IDispatcherHost.CloseWindow()
+        void IDispatcherHost.Close()
         {
             Close();
         }

@@ -128,7 +128,7 @@ namespace Views
             get { return Dispatcher; }
         }
 
-        void IDispatcherHost.CloseView()
+        void IDispatcherHost.Close()
         {
             Close();
         }

@@ -20,7 +20,7 @@ namespace Views
         /// <summary>
         /// Lets a host close this view without a reference to the window type.
         /// </summary>
-        void IDispatcherHost.CloseView()
+        void IDispatcherHost.Close()
         {
             Close();
         }

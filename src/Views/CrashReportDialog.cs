@@ -1,6 +1,6 @@
 namespace Views {
     [DialogKey("CrashReport")]
-    public sealed class CrashReportDialog : LoggingWindowBase, IImageViewer, IWindowHost, System.Windows.Markup.IComponentConnector {
+    public sealed class CrashReportDialog : LoggingWindowBase, IImageViewer, IDispatcherHost, System.Windows.Markup.IComponentConnector {
         private readonly PortfolioManager.Presenter.CrashReport.CrashReportPresenter presenter;
         internal System.Windows.Controls.Image screenshotImage;
         private bool contentLoaded;
@@ -76,7 +76,7 @@ namespace Views {
             }
         }
 
-        System.Windows.Threading.Dispatcher IWindowHost.Dispatcher => Dispatcher;
-        void IWindowHost.CloseWindow() => Close();
+        System.Windows.Threading.Dispatcher IDispatcherHost.Dispatcher => Dispatcher;
+        void IDispatcherHost.Close() => Close();
     }
 }

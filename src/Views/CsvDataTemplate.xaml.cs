@@ -11,7 +11,7 @@ namespace Views
     /// Interaction logic for CsvDataTemplate.xaml
     /// </summary>
     [DialogKey("CsvDataTemplates")]
-    public sealed partial class CsvDataTemplate : IPageContent, IViewContract, IBindableView, IWindowHost {
+    public sealed partial class CsvDataTemplate : IPageContent, IViewContract, ICollectionView, IDispatcherHost {
 
         private readonly CsvDataTemplatesPresenter _mPresenter;
         /// <summary>
@@ -96,9 +96,9 @@ namespace Views
         /// Explicit implementation hands the window's own dispatcher to the presenter for UI-thread
         /// work.
         /// </summary>
-        Dispatcher IWindowHost.Dispatcher => Dispatcher;
+        Dispatcher IDispatcherHost.Dispatcher => Dispatcher;
 
-        void IWindowHost.CloseWindow() {
+        void IDispatcherHost.Close() {
             Close();
         }
     }

@@ -3,7 +3,7 @@ using System.Windows.Threading;
 using PortfolioManager.Presentation;
 
 namespace Views {
-	public abstract partial class DialogWindowBase : IParameterEditor, IBindableView, IWindowHost {
+	public abstract partial class DialogWindowBase : IParameterEditor, ICollectionView, IDispatcherHost {
 		protected DialogWindowBase() {
 			InitializeComponent();
 		}
@@ -11,9 +11,9 @@ namespace Views {
 		/// <summary>
 		/// Exposes the window's dispatcher through the host interface.
 		/// </summary>
-		Dispatcher IWindowHost.Dispatcher => Dispatcher;
+		Dispatcher IDispatcherHost.Dispatcher => Dispatcher;
 
-		void IWindowHost.CloseWindow() {
+		void IDispatcherHost.Close() {
 			// Closing through the interface closes this dialog window.
 			Close();
 		}

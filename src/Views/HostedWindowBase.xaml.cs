@@ -2,7 +2,7 @@ using System.Windows.Threading;
 
 namespace Views
 {
-	public abstract partial class HostedWindowBase : IPageContent, IActivatable, IBindableView, IWindowHost
+	public abstract partial class HostedWindowBase : IPageContent, IActivatable, ICollectionView, IDispatcherHost
 	{
 		/// <summary>
 		/// Hosted windows are loaded from their XAML in the constructor.
@@ -14,14 +14,14 @@ namespace Views
 
 		/// <summary>
 		/// Explicit implementation exposes the control's own dispatcher to callers holding an
-		/// IWindowHost.
+		/// IDispatcherHost.
 		/// </summary>
-		Dispatcher IWindowHost.Dispatcher
+		Dispatcher IDispatcherHost.Dispatcher
 		{
 			get { return Dispatcher; }
 		}
 
-		void IWindowHost.Close()
+		void IDispatcherHost.Close()
 		{
 			Close();
 		}

@@ -71,7 +71,7 @@ namespace Views
             GetLogger().LogInfo(o, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 48);
         }
 
-        void IDispatcherHost.CloseWindow()
+        void IDispatcherHost.Close()
         {
             Close();
         }

@@ -38,7 +38,7 @@ namespace Views {
                 return Dispatcher;
             }
         }
-        void IDispatcherHost.CloseView() {
+        void IDispatcherHost.Close() {
             Close();
         }
     }
@@ -81,7 +81,7 @@ namespace Views {
                 return Dispatcher;
             }
         }
-        void IDispatcherHost.CloseView() {
+        void IDispatcherHost.Close() {
             Close();
         }
     }

@@ -34,7 +34,7 @@ namespace Views
         /// <summary>
         /// Lets the presenter close the window once a backup is chosen or the choice is cancelled.
         /// </summary>
-        void IDispatcherHost.CloseView()
+        void IDispatcherHost.Close()
         {
             Close();
         }

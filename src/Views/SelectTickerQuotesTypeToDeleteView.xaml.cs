@@ -14,7 +14,7 @@ namespace Views
     /// Interaction logic for SelectTickerQuotesTypeToDeleteView.xaml
     /// </summary>
     [DialogKey("SelectTickerQuotesTypeToDelete")]
-    public sealed partial class SelectTickerQuotesTypeToDeleteView : LoggingWindowBase, IPresentedView, IWindowHost
+    public sealed partial class SelectTickerQuotesTypeToDeleteView : LoggingWindowBase, IPresentedView, IDispatcherHost
     {
         private readonly SelectTickerQuotesTypeToDeletePresenter _presenter;
 
@@ -30,11 +30,11 @@ namespace Views
 
         public SelectTickerQuotesTypeToDeletePresenter GetPresenter() => _presenter;
 
-        Dispatcher IWindowHost.Dispatcher => Dispatcher;
+        Dispatcher IDispatcherHost.Dispatcher => Dispatcher;
 
         /// <summary>
         /// Explicit implementation routes the host's close request to the window's own Close.
         /// </summary>
-        void IWindowHost.Close() => Close();
+        void IDispatcherHost.Close() => Close();
     }
 }

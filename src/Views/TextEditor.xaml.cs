@@ -6,7 +6,7 @@ using ICSharpCode.AvalonEdit.Indentation;
 using ICSharpCode.AvalonEdit.Search;
 
 namespace Views {
-	public abstract partial class TextEditorWindow : IFormulaCollectionView, IBindableView, IWindowHost {
+	public abstract partial class TextEditorWindow : IFormulaCollectionView, ICollectionView, IDispatcherHost {
 		protected TextEditorWindow() {
 			InitializeComponent();
 		}
@@ -20,9 +20,9 @@ namespace Views {
 		/// Explicit implementation exposes the window's own dispatcher to callers holding only the
 		/// interface.
 		/// </summary>
-		Dispatcher IWindowHost.Dispatcher => Dispatcher;
+		Dispatcher IDispatcherHost.Dispatcher => Dispatcher;
 
-		void IWindowHost.CloseWindow() {
+		void IDispatcherHost.Close() {
 			Close();
 		}
 	}

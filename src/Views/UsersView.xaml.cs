@@ -114,7 +114,7 @@ namespace Views
             get { return Dispatcher; }
         }
 
-        void IDispatcherHost.CloseView()
+        void IDispatcherHost.Close()
         {
             Close();
         }

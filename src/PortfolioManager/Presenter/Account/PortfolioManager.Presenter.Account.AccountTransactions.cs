@@ -58,7 +58,7 @@ namespace PortfolioManager.Presenter.Account
                 Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
             });
             this.CloseCommand =
-                new RelayCommand(() => GetModel().CloseView());
+                new RelayCommand(() => GetModel().Close());
         }
 
         /// <summary>

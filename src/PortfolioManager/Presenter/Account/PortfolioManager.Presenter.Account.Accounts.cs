@@ -82,7 +82,7 @@ namespace PortfolioManager.Presenter.Account
         private void OnNewAccountCommandExecute()
         {
             var operation = Session.GetAccountListModel().GetAccountDataSource();
-            GetModel().ShowAccountWindow(this.PortfolioManagerState, operation);
+            GetModel().ShowAccountHistory(this.PortfolioManagerState, operation);
             Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
         }
 

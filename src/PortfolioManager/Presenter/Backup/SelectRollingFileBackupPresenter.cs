@@ -23,7 +23,7 @@ namespace PortfolioManager.Presenter.Backup
             : base(view)
         {
             this.backupFileItems = CreateBackupFileItems(rollingFileBackup);
-            this.cancelCommand = new RelayCommand(() => this.GetModel().CloseDialog());
+            this.cancelCommand = new RelayCommand(() => this.GetModel().Close());
             this.okCommand = new RelayCommand(this.SelectBackup);
         }
 
@@ -92,7 +92,7 @@ namespace PortfolioManager.Presenter.Backup
             if (this.SelectedBackupFileItem != null)
             {
                 this.CancelClicked = false;
-                this.GetModel().CloseDialog();
+                this.GetModel().Close();
             }
             else
             {

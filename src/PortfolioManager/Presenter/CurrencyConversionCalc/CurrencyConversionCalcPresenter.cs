@@ -39,12 +39,12 @@ namespace PortfolioManager.Presenter.CurrencyConversionCalc
             {
                 WasOkClicked = true;
                 // WasOkClicked is set before closing so the caller sees it once the modal returns.
-                GetModel().CloseActiveDialogView();
+                GetModel().Close();
             });
             _cancelCommand = new RelayCommand(() =>
             {
                 // Cancel closes without touching WasOkClicked, leaving it false.
-                GetModel().CloseActiveDialogView();
+                GetModel().Close();
             });
         }
 

@@ -1,6 +1,4 @@
-using PortfolioManager.Model.License;
 using PortfolioManager.Util.PropertyChangedLinker;
-using PortfolioManager.View;
 using System;
 using System.ComponentModel;
 using System.Windows;

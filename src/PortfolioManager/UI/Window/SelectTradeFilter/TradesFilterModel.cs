@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Util.Binding;
-using PortfolioManager.Utility.Extensions;
 
 namespace PortfolioManager.UI.Window.SelectTradeFilter
 {

@@ -1,6 +1,4 @@
 using DevExpress.Xpo;
-using PortfolioManager.Model.Data;
-using PortfolioManager.Model.Database;
 using PortfolioManager.Util;
 using PortfolioManager.Util.Binding;
 using System;

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing.Imaging;
 using DevExpress.Xpo;
-using PortfolioManager.Model.Data;
-using PortfolioManager.Model.Database;
 using PortfolioManager.Util;
 using PortfolioManager.Util.Binding;
 

@@ -1,6 +1,4 @@
 using System;
-using PortfolioManager.Model.Data;
-using PortfolioManager.Model.Database;
 using PortfolioManager.Util.Binding;
 
 namespace PortfolioManager.UI.ViewPanel.Grid.Basic.Dividend

@@ -1,7 +1,5 @@
 using System.Linq.Expressions;
 using System.Windows;
-using PortfolioManager.Model.BrokerageAccounts;
-using PortfolioManager.Model.Currencies;
 using PortfolioManager.Util.Binding;
 
 namespace PortfolioManager.UI.Window.Trade.Entry.Common

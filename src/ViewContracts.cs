@@ -1,0 +1,183 @@
+/*
+ * View contracts the view models and presenters are written against; each window implements the
+ * one of its view model (see the implementing lists of the windows).
+ */
+
+using System.Collections.Generic;
+using PortfolioManager.DatabaseModel;
+
+public interface IAccountEntity : ICollectionView, IDispatcherHost {
+}
+
+public interface IValidatable : IAccountEntity, ICollectionView, IDispatcherHost {
+}
+
+public interface IDataBindable : IAccountEntity, ICollectionView, IDispatcherHost {
+}
+
+public interface IActivatable : ICollectionView, IDispatcherHost {
+}
+
+public interface AccountTransactionsHost : IActivatable, ICollectionView, IDispatcherHost {
+}
+
+public interface Tab : IActivatable, ICollectionView, IDispatcherHost {
+}
+
+public interface IStringSetting : ICollectionView, IDispatcherHost {
+}
+
+public interface IntermediateAssistantWindow : IStringSetting, ICollectionView, IDispatcherHost {
+}
+
+public interface CsvImportWizardModel : IStringSetting, ICollectionView, IDispatcherHost {
+}
+
+public interface ICsvColumnView : ICollectionView, IDispatcherHost {
+}
+
+public interface IEditorView : ICsvColumnView, ICollectionView, IDispatcherHost {
+}
+
+public interface IViewContract : ICsvColumnView, ICollectionView, IDispatcherHost {
+}
+
+public interface IDataBound : ICollectionView, IDispatcherHost {
+}
+
+public interface IViewContent : IDataBound, ICollectionView, IDispatcherHost {
+}
+
+public interface IDialogHost : IDataBound, ICollectionView, IDispatcherHost {
+}
+
+public interface IParameterEditor : ICollectionView, IDispatcherHost {
+}
+
+public interface ViewContext : IParameterEditor, ICollectionView, IDispatcherHost {
+}
+
+public interface IAlertView2 : ICollectionView, IDispatcherHost {
+}
+
+public interface IAlertPresenter : IAlertView2, ICollectionView, IDispatcherHost {
+}
+
+public interface IEditableEntity : ICollectionView, IDispatcherHost {
+}
+
+public interface CurrencyMapView : IEditableEntity, ICollectionView, IDispatcherHost {
+}
+
+public interface PageContext2 : ITradeExpenseFormulaView, ICollectionView, IDispatcherHost {
+}
+
+public interface buj : ITradeExpenseFormulaView, ICollectionView, IDispatcherHost {
+}
+
+public interface PageContext : IFormulaCollectionView, ICollectionView, IDispatcherHost {
+}
+
+public interface IRenamable : IFormulaCollectionView, ICollectionView, IDispatcherHost {
+}
+
+public interface ItemOwner : ICurrencyLoader, IDispatcherHost {
+}
+
+public interface IPresenter : ICurrencyLoader, IDispatcherHost {
+}
+
+public interface GridOwner : IGridColumnView, ICollectionView, IDispatcherHost {
+}
+
+public interface ITradeGroupView : ICollectionView, IDispatcherHost {
+	void ShowNewTradeGroupUnion(ViewContext2 context, IModelHolder<TradeGroupUnionObject> unions);
+
+	void BindUnionCollection(ViewContext2 context, IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> unionSource);
+}
+
+public interface IAccountView : ICollectionView, IDispatcherHost {
+	void ShowAccountHistory(ViewContext2 context, IObjectRepository<AccountObject> accountCollection);
+
+	void ShowAccountSet(ViewContext2 context, IModelObjectSource<AccountObject> accountSet);
+
+	void ShowAccount(ViewContext2 context, AccountObject account);
+}
+
+public interface IAccountTransactionView : ICollectionView, IDispatcherHost {
+	void ShowTransactionWindow(ViewContext2 viewContext, IObjectRepository<AccountTransactionObject> repository);
+
+	void ShowBulkTransactionWindow(ViewContext2 viewContext, IModelObjectSource<AccountTransactionObject> source);
+}
+
+public interface IBrokerageFormulaView : ICollectionView, IDispatcherHost {
+	void ShowFormulaEditor(ViewContext2 viewContext, IObjectRepository<BrokerageFormulaObject> repository);
+
+	void ShowShareMarginEditor(ViewContext2 viewContext, IModelObjectSource<BrokerageFormulaObject> shareMargins);
+
+	void ShowBrokerageEditor(ViewContext2 viewContext, ModelKey<BrokerageFormulaObject> key);
+
+	void ShowErrors(PortfolioManager.Util.Errors errors);
+
+	void ShowTrades(IEnumerable<OperationOutcome> items);
+
+	bool ShowSaveFileDialog(string title, string fileName, out string filePath);
+
+	bool ShowOpenFileDialog(string title, out string filePath);
+}
+
+public interface IJournalView : ICollectionView, IDispatcherHost {
+	void ShowDataFeedWindow(ViewContext2 view, DataFeedManager2 manager);
+
+	void ShowActiveFeedWindow(ViewContext2 view, DataFeedManager2 manager, PortfolioManager.Controller.ActiveDataFeed dataFeed);
+}
+
+public interface IAlertView : ICollectionView, IDispatcherHost {
+	void ShowAlertWindow(ViewContext2 context, IModelHolder<AlertObject> alerts);
+
+	void ShowAlertSet(ViewContext2 context, IModelCollection<AlertObject, AlertObject> alertSource);
+
+	void OpenSetupAlertParametersView(ViewContext2 context, AlertObject alert);
+}
+
+public interface ICsvTemplateView : ICollectionView, IDispatcherHost {
+}
+
+public interface ISelectBackupView : IDispatcherHost {
+}
+
+public interface IImageViewer : IDispatcherHost {
+	void SetScreenshot(System.Windows.Media.Imaging.BitmapImage img);
+
+	bool TryGetSavePath(string first, string second, out string path);
+
+	System.IDisposable ShowLoadingIndicator();
+}
+
+public interface IPresentedView : IDispatcherHost {
+}
+
+public interface IViewModelHost : IDispatcherHost {
+}
+
+public interface IViewHost : IDispatcherHost {
+}
+
+public interface CurrencyConversionCalcView : IDispatcherHost {
+}
+
+public interface EvaluationView : IDispatcherHost {
+}
+
+public interface IStringResolver : IDispatcherHost {
+}
+
+public interface CommandContext : IDispatcherHost {
+}
+
+/// <summary>
+/// A panel the document area opens; it loads its data when shown.
+/// </summary>
+public interface IDataRequest {
+	void LoadView();
+}
