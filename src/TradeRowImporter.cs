@@ -58,7 +58,7 @@ public sealed class TradeRowImporter
 			else
 			{
 				AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TransactionType,
-					parsedTransactionType.GetFailure());
+					parsedTransactionType.GetError());
 
 				continue;
 			}
@@ -74,7 +74,7 @@ public sealed class TradeRowImporter
 				instrumentType = parsedInstantType.Value.Value;
 			else if (parsedInstantType.GetKind() == ResultState.Failure)
 				AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.InstrumentType,
-					parsedInstantType.GetFailure());
+					parsedInstantType.GetError());
 			
 
 			if (instrumentType == InstrumentType.Share)
@@ -245,7 +245,7 @@ public sealed class TradeRowImporter
 				tradeBase.Market = defaultMarket;
 		}
 		else if (parsedMarket.GetKind() == ResultState.Failure)
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Market, parsedMarket.GetFailure());
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Market, parsedMarket.GetError());
 
 		
 	}
@@ -263,7 +263,7 @@ public sealed class TradeRowImporter
 		if (parsedSymbol.GetKind() == ResultState.Success)
 			tradeBase.Symbol = parsedSymbol.Value;
 		else
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Symbol, parsedSymbol.GetFailure());
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Symbol, parsedSymbol.GetError());
 
 		var parsedTransactionDateTime = GetParsedDateTime(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TransactionDateTime);
@@ -272,21 +272,21 @@ public sealed class TradeRowImporter
 			tradeBase.TransactionDateTime = parsedTransactionDateTime.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TransactionDateTime,
-				parsedTransactionDateTime.GetFailure());
+				parsedTransactionDateTime.GetError());
 
 		var parsedPrice = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Price);
 
 		if (parsedPrice.GetKind() == ResultState.Success)
 			tradeBase.Price = parsedPrice.Value;
 		else
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Price, parsedPrice.GetFailure());
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Price, parsedPrice.GetError());
 
 		var parsedQuantity = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Quantity);
 
 		if (parsedQuantity.GetKind() == ResultState.Success)
 			tradeBase.Quantity = parsedQuantity.Value;
 		else
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Quantity, parsedQuantity.GetFailure());
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Quantity, parsedQuantity.GetError());
 
 		var parsedCurrencyConversionRate = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TradeCurrencyConversionRate);
@@ -297,7 +297,7 @@ public sealed class TradeRowImporter
 			tradeBase.CurrencyConversionRate = parsedCurrencyConversionRate.Value.Value;
 		else if (parsedCurrencyConversionRate.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TradeCurrencyConversionRate,
-				parsedCurrencyConversionRate.GetFailure());
+				parsedCurrencyConversionRate.GetError());
 
 		var parsedBrokerageExpense = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.BrokerageExpenses);
@@ -315,7 +315,7 @@ public sealed class TradeRowImporter
 		}
 		else if (parsedBrokerageExpense.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.BrokerageExpenses,
-				parsedBrokerageExpense.GetFailure());
+				parsedBrokerageExpense.GetError());
 
 
 		var parsedMarginExpenses = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
@@ -332,7 +332,7 @@ public sealed class TradeRowImporter
 		}
 		else if (parsedMarginExpenses.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.MarginExpenses,
-				parsedMarginExpenses.GetFailure());
+				parsedMarginExpenses.GetError());
 
 
 		var parsedOtherExpense = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
@@ -349,7 +349,7 @@ public sealed class TradeRowImporter
 		}
 		else if (parsedOtherExpense.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.OtherExpenses,
-				parsedOtherExpense.GetFailure());
+				parsedOtherExpense.GetError());
 
 		var parsedNote = GetParsedNullableString(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Note);
 		if (parsedNote.GetKind() == ResultState.Success && parsedNote.Value.HasValue())
@@ -359,7 +359,7 @@ public sealed class TradeRowImporter
 			tradeBase.TradingNotes.Add(tradeNote);
 		}
 		else if (parsedNote.GetKind() == ResultState.Failure)
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Note, parsedNote.GetFailure());
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Note, parsedNote.GetError());
 		
 	}
 
@@ -383,7 +383,7 @@ public sealed class TradeRowImporter
 		}
 		else if (parsedPositionType.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.PositionType,
-				parsedPositionType.GetFailure());
+				parsedPositionType.GetError());
 	}
 
 	/// <summary>
@@ -400,7 +400,7 @@ public sealed class TradeRowImporter
 			tradeBase.IsFixedMargin = parsedIsFixedMargin.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.IsFixedMargin,
-				parsedIsFixedMargin.GetFailure());
+				parsedIsFixedMargin.GetError());
 		var parsedLeverageOrMargin = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.LeverageOrMarginPerContract);
 
@@ -408,7 +408,7 @@ public sealed class TradeRowImporter
 			tradeBase.LeverageOrMarginPerContract = parsedLeverageOrMargin.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.LeverageOrMarginPerContract,
-				parsedLeverageOrMargin.GetFailure());
+				parsedLeverageOrMargin.GetError());
 	}
 
 	private static void						SetOpenFutures(Dictionary<int, Errors> errors,
@@ -422,7 +422,7 @@ public sealed class TradeRowImporter
 			tradeBase.TickSize = parsedTickSize.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TickSize,
-				parsedTickSize.GetFailure());
+				parsedTickSize.GetError());
 
 		var parsedTickValue = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TickValue);
@@ -431,7 +431,7 @@ public sealed class TradeRowImporter
 			tradeBase.TickValue = parsedTickValue.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TickValue,
-				parsedTickValue.GetFailure());
+				parsedTickValue.GetError());
 	}
 
 	private static void						SetOpenForex(Dictionary<int, Errors> errors,
@@ -445,7 +445,7 @@ public sealed class TradeRowImporter
 			tradeBase.LotSize = parsedLotSize.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.LotSize,
-				parsedLotSize.GetFailure());
+				parsedLotSize.GetError());
 	}
 
 	/// <summary>
