@@ -119,7 +119,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		else
 		{
 			var msg = string.Format(StringResolver.GetString(-997514191), a);
-			GetState().Fatal(msg, StringResolver.GetString(-997514230), StringResolver.GetString(-997514161), 116);
+			GetState().LogError(msg, StringResolver.GetString(-997514230), StringResolver.GetString(-997514161), 116);
 		}
 	}
 

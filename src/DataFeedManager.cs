@@ -217,7 +217,7 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to migrate automated intraday: {0}",
 						dataFeedPluginName);
 
-					GetState().Error(
+					GetState().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
@@ -254,7 +254,7 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to populate if event driven intraday: {0}",
 						dataFeedPluginName);
 
-					GetState().Error(
+					GetState().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
@@ -313,7 +313,7 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to populate event and intraday data feed: {0}",
 						dataFeedPluginName);
 
-					GetState().Error(
+					GetState().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
@@ -356,7 +356,7 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to populate event and intraday data feed: {0}",
 						dataFeedPluginName);
 
-					GetState().Error(
+					GetState().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),

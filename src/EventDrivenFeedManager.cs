@@ -122,7 +122,7 @@ public sealed class EventDrivenFeedManager : ContextBase
 			for(int i = 0 ; i < GetFeeds().Count ; i++) {
 				DataFeedBase d;
 				if(!GetFeeds().TryTake(out d)) {
-					GetState().Log("Error", "Error: Dispose method failed", "DataFeedRequester", 152);
+					GetState().LogInfo("Error", "Error: Dispose method failed", "DataFeedRequester", 152);
 				}
 			}
 		}

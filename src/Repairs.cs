@@ -267,7 +267,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
         }
         // An unknown key is logged rather than thrown, so callers get no signal that nothing ran.
         string message = string.Format(StringResolver.GetString(-997512471), key);
-        GetState().Log(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997514161), 348);
+        GetState().LogInfo(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997514161), 348);
     }
 
     public bool ResumeTimer(DataFeedGroupKey key)
@@ -280,7 +280,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             return true;
         }
         string message = string.Format(StringResolver.GetString(-997512408), key);
-        GetState().Log(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997513790), 365);
+        GetState().LogInfo(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997513790), 365);
         // Returns false and logs when the key has no timer, which is always the case for
         // end-of-day, ticker info and manual feeds.
         return false;
@@ -296,7 +296,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             return true;
         }
         string message = string.Format(StringResolver.GetString(-997512408), key);
-        GetState().Log(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997513851), 383);
+        GetState().LogInfo(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997513851), 383);
         return false;
     }
 

@@ -142,7 +142,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         // The ToArray takes a snapshot so that entries can be removed while the loop runs.
         foreach (var symbol in ((IEnumerable<TickerObjectId>)this.GetOptions().GetDataFeedMap().Keys).Except(symbolSet).ToArray())
         {
-            if (!(this.GetOptions().GetDataFeedMap().Remove(symbol))) { this.GetState().LogFatal(StringResolver.GetString(-997512283), StringResolver.GetString(-997513117), StringResolver.GetString(-997512264), 147); }
+            if (!(this.GetOptions().GetDataFeedMap().Remove(symbol))) { this.GetState().LogError(StringResolver.GetString(-997512283), StringResolver.GetString(-997513117), StringResolver.GetString(-997512264), 147); }
         }
     }
 
