@@ -360,7 +360,7 @@ namespace Views
                 {
                     var pluginKey = new CsvSourcePluginKey(_page1Model.SelectedCsvSourcePluginInfo);
                     var settingsWriter = new PluginSettingsWriter(Session.GetDataService(), pluginKey, false);
-                    settingsWriter.DeserializeSettings(_page1Model.SelectedCsvSourcePluginInfo.Settings.Value.Settings);
+                    settingsWriter.AssignSettings(_page1Model.SelectedCsvSourcePluginInfo.Settings.Value.Settings);
                     settingsWriter.SaveAsync().Forget();
                 }
             }
