@@ -19,7 +19,7 @@ public sealed class DateRangeCoverage : DateRangeBase
         }
 
         // Both ends are inclusive, so a target sharing an endpoint still counts as covered.
-        if (targetRange.ToDate > Buffer().ToDate || targetRange.FromDate < Buffer().FromDate)
+        if (targetRange.EndDate > Buffer().EndDate || targetRange.StartDate < Buffer().StartDate)
         {
             return false;
         }
@@ -51,14 +51,14 @@ public sealed class DateRangeCoverage : DateRangeBase
             return ranges;
         }
 
-        if (targetRange.FromDate < Buffer().FromDate)
+        if (targetRange.StartDate < Buffer().StartDate)
         {
-            ranges.Add(new DateRange(targetRange.FromDate, Buffer().FromDate));
+            ranges.Add(new DateRange(targetRange.StartDate, Buffer().StartDate));
         }
 
-        if (targetRange.ToDate > Buffer().ToDate)
+        if (targetRange.EndDate > Buffer().EndDate)
         {
-            ranges.Add(new DateRange(Buffer().ToDate, targetRange.ToDate));
+            ranges.Add(new DateRange(Buffer().EndDate, targetRange.EndDate));
         }
 
         return ranges;

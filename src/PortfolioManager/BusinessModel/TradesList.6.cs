@@ -258,14 +258,14 @@ namespace PortfolioManager.BusinessModel
         {
             // An annual rate needs both the earliest buy and the latest sell; without either there
             // is no term, so the result is null.
-            if (BuyDateTimeRange.aeiu.HasValue && SellDateTimeRange.aeiv.HasValue)
+            if (BuyDateTimeRange.StartDate.HasValue && SellDateTimeRange.EndDate.HasValue)
             {
                 // The trailing null is the fallback result passed to InvokeOrFallback.
                 return MathHelpers.InvokeOrFallback<decimal>(() =>
                 {
                     // The term runs from the buy range start to the sell range end, so it spans
                     // the whole trading period rather than single trades.
-                    var tradeTerm = SellDateTimeRange.aeiv.Value - BuyDateTimeRange.aeiu.Value;
+                    var tradeTerm = SellDateTimeRange.EndDate.Value - BuyDateTimeRange.StartDate.Value;
                     var totalDays = tradeTerm.TotalDays;
 
                     if (TotalPercentProfitLoss.HasValue)
@@ -285,7 +285,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         private decimal? ComputeAnnualizedTotalPercentProfitLoss()
         {
-            var tradeTerm = SellDateTimeRange.aeiv.Value - BuyDateTimeRange.aeiu.Value;
+            var tradeTerm = SellDateTimeRange.EndDate.Value - BuyDateTimeRange.StartDate.Value;
             var totalDays = tradeTerm.TotalDays;
 
             if (TotalPercentProfitLoss.HasValue)
