@@ -114,7 +114,7 @@ public sealed class FilePathProperty<T0> : SettingEditor<T0, string>, IStringSet
         var validator = new Func<string, IReadOnlyDictionary<string, object>, ValidationResult2>((path, context) =>
         {
             var failure = PathValidator.ValidatePath(path);
-            if (failure.IsPresent())
+            if (failure.HasValue())
             {
                 if (failure.Value.GetKind() == ValidationFailureKind.ErrorMessage)
                 {

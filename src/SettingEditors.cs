@@ -61,7 +61,7 @@ public sealed class DirectoryPathValidator<T> : SettingEditor<T, string>, ISetti
         return (path, context) =>
         {
             var failure = PathValidator.ValidatePath(path);
-            if (failure.IsPresent())
+            if (failure.HasValue())
             {
                 return new ValidationResult2(failure.Value.GetKind() == ValidationFailureKind.Exception ? failure.Value.Exception.ToString() : failure.Value.ErrorMessage);
             }

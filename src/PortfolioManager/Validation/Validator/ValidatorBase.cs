@@ -1,4 +1,5 @@
 using FluentValidation;
+using FluentValidation.Internal;
 using FluentValidation.Results;
 using PortfolioManager.Util;
 using System;
@@ -55,16 +56,16 @@ namespace PortfolioManager.Validation.Validator
         #region Validation
 
         /// <summary>
-        /// Runs the cached validator and records each failure under errorMessage. With property
-        /// names given, only those properties are validated; they are joined by newlines into one
-        /// argument. Returns true when no rule failed.
+        /// Runs the cached validator and records each failure under errorMessage. With rule set
+        /// names given, only the rules of those rule sets run; the names are joined by newlines into
+        /// one argument. Returns true when no rule failed.
         /// </summary>
         protected bool ValidateAndCollect<ObjectT, ValidatorT>(string errorMessage, ObjectT objectT, params string[] propertyNames)
             where ValidatorT : IValidator<ObjectT>, new()
         {
             var validator = ValidatorBase.GetValidator<ObjectT, ValidatorT>();
             var validationResult = propertyNames.Length > 0
-                ? validator.Validate(objectT, null, string.Join("\n", propertyNames))
+                ? validator.Validate(objectT, (IValidatorSelector)null, string.Join("\n", propertyNames))
                 : validator.Validate(objectT);
 
             this.AddValidationResult(errorMessage, validationResult);
