@@ -16,6 +16,11 @@ namespace PortfolioManager.Util
 
         private readonly ObservableMultiValueDictionary<string, Failure> _errors;
 
+        public Errors()
+            : this(new ObservableMultiValueDictionary<string, Failure>())
+        {
+        }
+
         private Errors(ObservableMultiValueDictionary<string, Failure> errors)
         {
             _errors = errors;
