@@ -130,6 +130,8 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
     public double AsNumber() => GetDouble();
 
     public decimal AsDecimal() => GetDecimal();
+    public double AsDouble() => GetDouble();
+    public bool IsNumeric() => kind == DataKind.Number || kind == DataKind.Decimal;
     public bool AsBoolean() => GetBoolean();
     public bool IsArray() => reference is FunctionBuilder;
 
@@ -168,6 +170,7 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
     public T TryCast<T>(Action<FormulaValue> otherwise = null) where T : class => As<T>(otherwise);
 
     public bool IsDefined() => !IsUndefined();
+    public T OnValue<T>(Action<FormulaValue> otherwise) where T : class => As<T>(otherwise);
     public bool IsEmpty() => IsUndefined();
     public decimal ToDecimal() => ValueConverter2.ToDecimal(this);
 
@@ -237,7 +240,7 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
             case TypeCode.UInt32:
             case TypeCode.Int64:
             case TypeCode.UInt64:
-                if (value.GetType().IsEnum) break;
+                // Enum values become their numbers, as ReflectedType gives enum names.
                 return Convert.ToDouble(value, CultureInfo.InvariantCulture);
         }
 
