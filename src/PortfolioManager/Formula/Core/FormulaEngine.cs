@@ -60,6 +60,7 @@ public sealed class FormulaEngine
     internal ScriptScope pkl() => objectSet;
     internal ScriptScope GetObjectConstructor() => objectSet;
     internal ScriptScope GetObjectType() => objectSet;
+    internal ScriptScope GetSource() => objectSet;
     internal ArraySet GetArrayConstructor() => arraySet;
     internal FunctionSet GetFunction() => functionSet;
     internal FunctionSet GetFunctionObject() => functionSet;
@@ -793,6 +794,7 @@ internal sealed class ScriptScope : ArgumentFunction, IExpressionFactory
     public ScriptObject tki() => prototype;
     public ScriptObject GetPrototype() => prototype;
     public ScriptObject GetPrototypeObject() => prototype;
+    public ScriptObject GetLocation() => prototype;
 
     public ScriptObject CreateObject()
     {
@@ -833,6 +835,9 @@ internal sealed class FunctionSet
     public ScriptObject GetResultType() => prototype;
     public ScriptObject GetAnyType() => prototype;
     public ScriptObject GetUser() => prototype;
+
+    /// <summary>The number format decimal text is written with: invariant.</summary>
+    public System.Globalization.NumberFormatInfo GetNumberFormat() => System.Globalization.CultureInfo.InvariantCulture.NumberFormat;
 
     /// <summary>The function that throws a type error whenever it is called.</summary>
     public UnsupportedFunction uky()

@@ -76,6 +76,7 @@ public class ScriptObject
     }
     public void Initialize(ScriptObject value) => prototype = value;
     public void SetOwner(ScriptObject value) => prototype = value;
+    public void SetSource(ScriptObject value) => prototype = value;
     public void SetResultType(ScriptObject value) => prototype = value;
     public void huh(ScriptObject value) => prototype = value;
 
@@ -84,6 +85,7 @@ public class ScriptObject
     public void huf(bool value) => extensible = value;
     public void SetVariadic(bool value) => extensible = value;
     public void SetReadOnly(bool value) => extensible = value;
+    public void SetInitialized(bool value) => extensible = value;
 
     /// <summary>The engine, whose type error a failed conversion of arguments raises.</summary>
     public FormulaEngine GetSignature() => engine;
