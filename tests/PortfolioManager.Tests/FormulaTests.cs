@@ -108,6 +108,7 @@ namespace PortfolioManager.Tests
         [InlineData("'a' < 'b' && 2 >= 2 && !(3 <= 2)", true)]
         [InlineData("var n = 0; false && n++; true || n++; n == 0", true)]
         [InlineData("'x' in { x: 1 }", true)]
+        [InlineData("var o = { a: 1 }; delete o.a; 'a' in o", false)]
         public void ComparisonsAndLogicalOperators(string code, bool expected)
         {
             Assert.Equal(expected, Value(code));
@@ -134,6 +135,7 @@ namespace PortfolioManager.Tests
         [InlineData("var r = 0; switch ('z') { case 'a': r = 1; break; default: r = 9; } r", 9d)]
         [InlineData("var s = 0; var o = { a: 1, b: 2, c: 3 }; for (var k in o) { s += o[k]; } s", 6d)]
         [InlineData("[10, 20, 30][1]", 20d)]
+        [InlineData("var o = { a: 1 }; with (o) { a = 5; } o.a", 5d)]
         [InlineData("if (1 > 2) 1; else if (2 > 1) 2; else 3", 2d)]
         public void StatementsAndLoops(string code, double expected)
         {
