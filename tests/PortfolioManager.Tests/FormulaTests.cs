@@ -82,6 +82,11 @@ namespace PortfolioManager.Tests
         [InlineData("'3' * '4'", 12d)]
         [InlineData("var a = 5; a += 2; a *= 3; a", 21d)]
         [InlineData("var i = 1; var j = i++ + ++i; j * 10 + i", 43d)]
+        [InlineData("var a, b; a = b = 3; a + b", 6d)]
+        [InlineData("1 - -1 + -(-3) + !!1", 6d)]
+        [InlineData("var x = 0 ? 1 : 0 ? 2 : 3; x", 3d)]
+        [InlineData("var a = 1, b = 1\n++b\na + b", 3d)]
+        [InlineData("var o = { k: 1 }; o['k'] += 4; o.k", 5d)]
         public void OperatorsFollowPrecedenceAndAssociativity(string code, double expected)
         {
             Assert.Equal(expected, Value(code));
@@ -145,6 +150,7 @@ namespace PortfolioManager.Tests
         [Theory]
         [InlineData("var r; try { throw 5; } catch (e) { r = e * 2; } r", 10d)]
         [InlineData("var r = 0; try { r = 1; } finally { r += 10; } r", 11d)]
+        [InlineData("function f() { return\n5; } typeof f() == 'undefined' ? 1 : 0", 1d)]
         [InlineData("var r; try { missing(); } catch (e) { r = 3; } r", 3d)]
         [InlineData("function f() { try { return 1; } finally { r = 2; } } var r = 0; f() + r", 3d)]
         public void ThrownValuesAndErrorsAreCaught(string code, double expected)
