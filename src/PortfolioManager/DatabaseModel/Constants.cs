@@ -81,8 +81,12 @@ namespace PortfolioManager.DatabaseModel
         public static string TrustDistributionObjectValidatorMessage1 => GetString("TrustDistributionObjectValidatorMessage1");
         public static string UiTickerType => GetString("UiTickerType");
         public static string UiTickerTypeNew => GetString("UiTickerTypeNew");
+        public static string UserDataFeedSettingsType => GetString("UserDataFeedSettingsType");
+        public static string UserGeneralSettingsType => GetString("UserGeneralSettingsType");
         public static string UserNameIsNotUnique => GetString("UserNameIsNotUnique");
         public static string UserNewType => GetString("UserNewType");
+        public static string UserPortfolioManagementSettingsType => GetString("UserPortfolioManagementSettingsType");
+        public static string UserTickerDataSettingsType => GetString("UserTickerDataSettingsType");
         public static string UserType => GetString("UserType");
     }
 }
