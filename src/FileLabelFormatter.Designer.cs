@@ -9,6 +9,6 @@ public sealed class FileLabelFormatter : FormatterBase {
 
     public static string FormatStatus(int value) {
         var format = StringResolver.GetString(-997554574);
-        return StringFormatHelper.Format(format, value);
+        return string.Format(format, value);
     }
 }
