@@ -40,7 +40,7 @@ public sealed class AccountListModel2 : DataSourceBase
 
           return ao;
         });
-        var repository = provider.GetObjectsByCriteria<AccountObject>(uow => new BinaryOperator(nameof(LightModelObjectBase.Oid),
+        var repository = provider.GetObjectsByCriteria<AccountObject>(uow => new BinaryOperator(nameof(AccountObject.UserObject) + "." + nameof(LightModelObjectBase.Oid),
           user.Oid));
         repository.AddMapping(typeof(AccountObject), factory);
         // A ReloadAccounts change refreshes the repository once it exists.

@@ -64,6 +64,3 @@ internal interface IMigrationRunner<T> {
 	void RunMigration(ValueBinding<T> binding);
 }
 
-public interface IStringCallback {
-	void RegisterCallback(System.Action<string> callback);
-}

@@ -78,7 +78,7 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
         IObjectRepository<TradeExpenseFormulaObject> formulas)
     {
         ChangeLogWriter<BrokerageFormulaObject> list = CreateFormulaSession(user, events);
-        list.AddNewItemEvent<TradeExpenseFormulaObject>(obj, "TradeExpenseFormulas", "Reference", formulas);
+        list.AddAssociation<TradeExpenseFormulaObject>(obj, "TradeExpenseFormulas", "Reference", formulas);
         return list;
     }
 

@@ -11,14 +11,6 @@ public interface IModelObjectCollection<T> : IObjectRepository<T>, IObjectEvents
 	IObjectRepository<T> GetItems();
 }
 
-internal interface IIndexedSource {
-	FunctionSignature GetItemAt();
-
-	int Count {
-		get;
-	}
-}
-
 internal interface IExpenseSource {
 	System.Collections.Generic.IEnumerable<ReleaseInfo> GetExpenses();
 }

@@ -21,6 +21,8 @@ public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<T
         values.Add(value);
     }
 
+    public void Clear() => items.Clear();
+
     public void AddRange(TKey key, IEnumerable<TValue> values)
     {
         foreach (var value in values)

@@ -1,6 +1,5 @@
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
-using PortfolioManager.ObjectModel.Formula;
 
 namespace PortfolioManager.Formula.Parameter
 {

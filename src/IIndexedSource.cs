@@ -1,0 +1,7 @@
+internal interface IIndexedSource {
+	FunctionSignature GetItemAt();
+
+	int Count {
+		get;
+	}
+}
