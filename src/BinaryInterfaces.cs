@@ -63,4 +63,3 @@ internal interface IBatchEnumerator<T> {
 internal interface IMigrationRunner<T> {
 	void RunMigration(ValueBinding<T> binding);
 }
-

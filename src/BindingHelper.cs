@@ -1,13 +1,7 @@
 using System;
-using System.Collections.ObjectModel;
-using System.Globalization;
-using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
-using System.Text;
 using System.Windows;
-using System.Xml;
-using PortfolioManager.DatabaseModel;
 
 public sealed class BindingHelper
 {	

@@ -57,7 +57,7 @@ public sealed class DataFeedManager : UserViewModelBase
 		IEnumerable<KeyValuePair<TickerObjectId, ClientContext>> a0s;
 		// A filtered market restricts the tickers to those whose context key equals the plugin's
 		// market key; otherwise every ticker in the map is fetched.
-		if (eventDrivenFeed.MarketInfo.IsFiltered())
+		if (eventDrivenFeed.MarketInfo.HasValue())
 		{
 			a0s = GetOptions().GetDataFeedMap().
 				Where(a => (ModelKey<MarketObject>)a.Value.GetContext() == (ModelKey<MarketObject>)eventDrivenFeed.MarketInfo.Value.MarketKey);
@@ -217,7 +217,7 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to migrate automated intraday: {0}",
 						dataFeedPluginName);
 
-					GetState().Error(
+					GetState().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
@@ -254,7 +254,7 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to populate if event driven intraday: {0}",
 						dataFeedPluginName);
 
-					GetState().Error(
+					GetState().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
@@ -313,7 +313,7 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to populate event and intraday data feed: {0}",
 						dataFeedPluginName);
 
-					GetState().Error(
+					GetState().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
@@ -356,7 +356,7 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to populate event and intraday data feed: {0}",
 						dataFeedPluginName);
 
-					GetState().Error(
+					GetState().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),

@@ -5,7 +5,6 @@ using DevExpress.Xpf.Bars;
 using PortfolioManager.BusinessModel;
 using PortfolioManager.Core;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.Language;
 using PortfolioManager.TickerDataUtil;
 using PortfolioManager.UI.ViewPanel.Grid.Basic.Custom;
 using PortfolioManager.UI.Window.SelectTradeFilter;
@@ -191,7 +190,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
             // The trade's fields are loaded into the column's parameters before reading
             // CalculatedOutput, so the output reflects this trade; the columns are reused for
             // every trade.
-            TradeExportMapper.AddTradeFields(trade, ChartSeriesFactory.ToEnumerable(column.Parameters));
+            TradeExportMapper.AddTradeFields(trade, ChartSeriesFactory.Yield(column.Parameters));
 
             reflectionResult[k] = column.CalculatedOutput;
         }

@@ -53,12 +53,12 @@ public sealed class TradeRowImporter
 			// no trade type can be chosen, so the row is skipped entirely and no trade is added.
 			var parsedTransactionType = GetTransactionType(fieldTypeToColumnToFieldMap, currentDataRow);
 
-			if (parsedTransactionType.GetState() == ResultState.Success)
+			if (parsedTransactionType.GetKind() == ResultState.Success)
 				transactionType = parsedTransactionType.Value;
 			else
 			{
 				AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TransactionType,
-					parsedTransactionType.GetFailure());
+					parsedTransactionType.GetError());
 
 				continue;
 			}
@@ -70,11 +70,11 @@ public sealed class TradeRowImporter
 
 			var parsedInstantType = GetInstrumentType(fieldTypeToColumnToFieldMap, currentDataRow);
 
-			if (parsedInstantType.GetState() == ResultState.Success && parsedInstantType.Value.HasValue())
+			if (parsedInstantType.GetKind() == ResultState.Success && parsedInstantType.Value.HasValue())
 				instrumentType = parsedInstantType.Value.Value;
-			else if (parsedInstantType.GetState() == ResultState.Error)
+			else if (parsedInstantType.GetKind() == ResultState.Failure)
 				AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.InstrumentType,
-					parsedInstantType.GetFailure());
+					parsedInstantType.GetError());
 			
 
 			if (instrumentType == InstrumentType.Share)
@@ -237,15 +237,15 @@ public sealed class TradeRowImporter
 
 		var parsedMarket = GetParsedNullableString(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Market);
 
-		if (parsedMarket.GetState() == ResultState.Success)
+		if (parsedMarket.GetKind() == ResultState.Success)
 		{
 			if (parsedMarket.Value.HasValue())
 				tradeBase.Market = parsedMarket.Value.Value;
 			else
 				tradeBase.Market = defaultMarket;
 		}
-		else if (parsedMarket.GetState() == ResultState.Error)
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Market, parsedMarket.GetFailure());
+		else if (parsedMarket.GetKind() == ResultState.Failure)
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Market, parsedMarket.GetError());
 
 		
 	}
@@ -260,51 +260,51 @@ public sealed class TradeRowImporter
 	{
 		var parsedSymbol = GetParsedString(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Symbol);
 
-		if (parsedSymbol.GetState() == ResultState.Success)
+		if (parsedSymbol.GetKind() == ResultState.Success)
 			tradeBase.Symbol = parsedSymbol.Value;
 		else
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Symbol, parsedSymbol.GetFailure());
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Symbol, parsedSymbol.GetError());
 
 		var parsedTransactionDateTime = GetParsedDateTime(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TransactionDateTime);
 
-		if (parsedTransactionDateTime.GetState() == ResultState.Success)
+		if (parsedTransactionDateTime.GetKind() == ResultState.Success)
 			tradeBase.TransactionDateTime = parsedTransactionDateTime.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TransactionDateTime,
-				parsedTransactionDateTime.GetFailure());
+				parsedTransactionDateTime.GetError());
 
 		var parsedPrice = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Price);
 
-		if (parsedPrice.GetState() == ResultState.Success)
+		if (parsedPrice.GetKind() == ResultState.Success)
 			tradeBase.Price = parsedPrice.Value;
 		else
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Price, parsedPrice.GetFailure());
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Price, parsedPrice.GetError());
 
 		var parsedQuantity = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Quantity);
 
-		if (parsedQuantity.GetState() == ResultState.Success)
+		if (parsedQuantity.GetKind() == ResultState.Success)
 			tradeBase.Quantity = parsedQuantity.Value;
 		else
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Quantity, parsedQuantity.GetFailure());
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Quantity, parsedQuantity.GetError());
 
 		var parsedCurrencyConversionRate = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TradeCurrencyConversionRate);
 
 		// When no rate is given, CurrencyConversionRate keeps whatever value the trade object
 		// already holds.
-		if (parsedCurrencyConversionRate.GetState() == ResultState.Success && parsedCurrencyConversionRate.Value.HasValue())
+		if (parsedCurrencyConversionRate.GetKind() == ResultState.Success && parsedCurrencyConversionRate.Value.HasValue())
 			tradeBase.CurrencyConversionRate = parsedCurrencyConversionRate.Value.Value;
-		else if (parsedCurrencyConversionRate.GetState() == ResultState.Error)
+		else if (parsedCurrencyConversionRate.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TradeCurrencyConversionRate,
-				parsedCurrencyConversionRate.GetFailure());
+				parsedCurrencyConversionRate.GetError());
 
 		var parsedBrokerageExpense = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.BrokerageExpenses);
 
 		// Each expense kind is added at most once per row, and only when its cell holds a number.
 		// A value of 0 still adds an expense with Amount 0.
-		if (parsedBrokerageExpense.GetState() == ResultState.Success && parsedBrokerageExpense.Value.HasValue())
+		if (parsedBrokerageExpense.GetKind() == ResultState.Success && parsedBrokerageExpense.Value.HasValue())
 		{
 			var tradeExpense = new TradeExpense
 			{
@@ -313,15 +313,15 @@ public sealed class TradeRowImporter
 			};
 			tradeBase.TradeExpenses.Add(tradeExpense);
 		}
-		else if (parsedBrokerageExpense.GetState() == ResultState.Error)
+		else if (parsedBrokerageExpense.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.BrokerageExpenses,
-				parsedBrokerageExpense.GetFailure());
+				parsedBrokerageExpense.GetError());
 
 
 		var parsedMarginExpenses = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.MarginExpenses);
 
-		if (parsedMarginExpenses.GetState() == ResultState.Success && parsedMarginExpenses.Value.HasValue())
+		if (parsedMarginExpenses.GetKind() == ResultState.Success && parsedMarginExpenses.Value.HasValue())
 		{
 			var tradeExpense = new TradeExpense
 			{
@@ -330,15 +330,15 @@ public sealed class TradeRowImporter
 			};
 			tradeBase.TradeExpenses.Add(tradeExpense);
 		}
-		else if (parsedMarginExpenses.GetState() == ResultState.Error)
+		else if (parsedMarginExpenses.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.MarginExpenses,
-				parsedMarginExpenses.GetFailure());
+				parsedMarginExpenses.GetError());
 
 
 		var parsedOtherExpense = GetParsedNullableDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.OtherExpenses);
 
-		if (parsedOtherExpense.GetState() == ResultState.Success && parsedOtherExpense.Value.HasValue())
+		if (parsedOtherExpense.GetKind() == ResultState.Success && parsedOtherExpense.Value.HasValue())
 		{
 			var tradeExpense = new TradeExpense
 			{
@@ -347,19 +347,19 @@ public sealed class TradeRowImporter
 			};
 			tradeBase.TradeExpenses.Add(tradeExpense);
 		}
-		else if (parsedOtherExpense.GetState() == ResultState.Error)
+		else if (parsedOtherExpense.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.OtherExpenses,
-				parsedOtherExpense.GetFailure());
+				parsedOtherExpense.GetError());
 
 		var parsedNote = GetParsedNullableString(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.Note);
-		if (parsedNote.GetState() == ResultState.Success && parsedNote.Value.HasValue())
+		if (parsedNote.GetKind() == ResultState.Success && parsedNote.Value.HasValue())
 		{
 			var tradeNote = new TradingNote();
 			tradeNote.Text = parsedNote.Value.Value;
 			tradeBase.TradingNotes.Add(tradeNote);
 		}
-		else if (parsedNote.GetState() == ResultState.Error)
-			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Note, parsedNote.GetFailure());
+		else if (parsedNote.GetKind() == ResultState.Failure)
+			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.Note, parsedNote.GetError());
 		
 	}
 
@@ -374,16 +374,16 @@ public sealed class TradeRowImporter
 	{
 		var parsedPositionType = GetParsedPositionType(fieldTypeToColumnToFieldMap, currentDataRow);
 		
-		if (parsedPositionType.GetState() == ResultState.Success)
+		if (parsedPositionType.GetKind() == ResultState.Success)
 		{
 			if (parsedPositionType.Value.HasValue())
 				tradeBase.PositionType = parsedPositionType.Value.Value;
 			else
 				tradeBase.PositionType = defaultPositionType;	
 		}
-		else if (parsedPositionType.GetState() == ResultState.Error)
+		else if (parsedPositionType.GetKind() == ResultState.Failure)
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.PositionType,
-				parsedPositionType.GetFailure());
+				parsedPositionType.GetError());
 	}
 
 	/// <summary>
@@ -396,19 +396,19 @@ public sealed class TradeRowImporter
 	{
 		var parsedIsFixedMargin = GetParsedBool(fieldTypeToColumnToFieldMap, currentDataRow, FieldType.IsFixedMargin);
 
-		if (parsedIsFixedMargin.GetState() == ResultState.Success)
+		if (parsedIsFixedMargin.GetKind() == ResultState.Success)
 			tradeBase.IsFixedMargin = parsedIsFixedMargin.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.IsFixedMargin,
-				parsedIsFixedMargin.GetFailure());
+				parsedIsFixedMargin.GetError());
 		var parsedLeverageOrMargin = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.LeverageOrMarginPerContract);
 
-		if (parsedLeverageOrMargin.GetState() == ResultState.Success)
+		if (parsedLeverageOrMargin.GetKind() == ResultState.Success)
 			tradeBase.LeverageOrMarginPerContract = parsedLeverageOrMargin.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.LeverageOrMarginPerContract,
-				parsedLeverageOrMargin.GetFailure());
+				parsedLeverageOrMargin.GetError());
 	}
 
 	private static void						SetOpenFutures(Dictionary<int, Errors> errors,
@@ -418,20 +418,20 @@ public sealed class TradeRowImporter
 		var parsedTickSize = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TickSize);
 
-		if (parsedTickSize.GetState() == ResultState.Success)
+		if (parsedTickSize.GetKind() == ResultState.Success)
 			tradeBase.TickSize = parsedTickSize.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TickSize,
-				parsedTickSize.GetFailure());
+				parsedTickSize.GetError());
 
 		var parsedTickValue = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.TickValue);
 
-		if (parsedTickValue.GetState() == ResultState.Success)
+		if (parsedTickValue.GetKind() == ResultState.Success)
 			tradeBase.TickValue = parsedTickValue.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.TickValue,
-				parsedTickValue.GetFailure());
+				parsedTickValue.GetError());
 	}
 
 	private static void						SetOpenForex(Dictionary<int, Errors> errors,
@@ -441,11 +441,11 @@ public sealed class TradeRowImporter
 		var parsedLotSize = GetParsedDecimal(fieldTypeToColumnToFieldMap, currentDataRow,
 			FieldType.LotSize);
 
-		if (parsedLotSize.GetState() == ResultState.Success)
+		if (parsedLotSize.GetKind() == ResultState.Success)
 			tradeBase.LotSize = parsedLotSize.Value;
 		else
 			AddErrorToErrors(errors, fieldTypeToColumnToFieldMap, rowNum, FieldType.LotSize,
-				parsedLotSize.GetFailure());
+				parsedLotSize.GetError());
 	}
 
 	/// <summary>

@@ -10,7 +10,7 @@ using System.Linq;
 /// </summary>
 public sealed class FormulaEngine
 {
-    private readonly FormulaOptions options = new FormulaOptions();
+    private readonly FormulaEngineOptions options = new FormulaEngineOptions();
     private readonly ScriptObject globalObject;
     private readonly ProviderChain globalScope;
     private readonly ScriptScope objectSet;
@@ -18,6 +18,7 @@ public sealed class FormulaEngine
     private readonly ArraySet arraySet;
     private readonly Stack<ScopeContext> contexts = new Stack<ScopeContext>();
     private readonly Dictionary<Type, TypeBinder> typeBinders = new Dictionary<Type, TypeBinder>();
+    private readonly Dictionary<string, Type> typesByPath = new Dictionary<string, Type>();
     private readonly ExpressionEvaluator statements;
     private readonly FormulaTypeConverter converter = new FormulaTypeConverter();
     private FormulaValue result = FormulaValue.Undefined;
@@ -30,7 +31,7 @@ public sealed class FormulaEngine
     {
     }
 
-    public FormulaEngine(Action<FormulaOptions> configure)
+    public FormulaEngine(Action<FormulaEngineOptions> configure)
     {
         if (configure != null)
         {
@@ -48,8 +49,8 @@ public sealed class FormulaEngine
         statements = new ExpressionEvaluator(this);
     }
 
-    internal FormulaOptions Options() => options;
-    internal FormulaOptions GetOptions() => options;
+    internal FormulaEngineOptions Options() => options;
+    internal FormulaEngineOptions GetOptions() => options;
 
     internal ScopeContext Scopes() => contexts.Peek();
 
@@ -59,8 +60,17 @@ public sealed class FormulaEngine
     internal ScriptScope pkl() => objectSet;
     internal ScriptScope GetObjectConstructor() => objectSet;
     internal ScriptScope GetObjectType() => objectSet;
+    internal ScriptScope GetSource() => objectSet;
     internal ArraySet GetArrayConstructor() => arraySet;
     internal FunctionSet GetFunction() => functionSet;
+    internal FunctionSet GetFunctionObject() => functionSet;
+    internal FunctionSet GetFunctionConstructor() => functionSet;
+    internal FunctionSet GetSession() => functionSet;
+    internal ProviderChain RootScope => globalScope;
+    internal ScopeContext GetProviders() => Scopes();
+    internal void PushScope(ProviderChain scope, ProviderChain variables, FormulaValue thisValue, string name) => plh(scope, variables, thisValue, name);
+    internal void PopScope() => pli();
+    internal void PrepareInvocation(DeclarationKind kind, IList<ChartSeriesNode> functions, IList<ItemGroup2> variables, ArgumentFunction function, FormulaValue[] arguments) => pmi(kind, functions, variables, function, arguments);
     internal FunctionSet pkm() => functionSet;
     internal FunctionSet GetSettings() => functionSet;
     internal FunctionSet GetFunctions() => functionSet;
@@ -87,7 +97,8 @@ public sealed class FormulaEngine
         return binder;
     }
 
-    internal TypeBinder GetTypeCache(Type type) => pmj(type);
+    /// <summary>The .NET types found by path so far; a null entry marks a path searched in vain.</summary>
+    internal Dictionary<string, Type> GetTypeCache() => typesByPath;
 
     // The error functions: each makes an error object of its kind.
     internal IExpressionFactory GetTypeError() => new ErrorFunction(this, "TypeError");
@@ -105,6 +116,7 @@ public sealed class FormulaEngine
     internal IExpressionFactory GetReadLocation() => GetReferenceError();
     internal IExpressionFactory GetLocation() => new ErrorFunction(this, "Error");
     internal IExpressionFactory CreateError() => GetLocation();
+    internal IExpressionFactory GetErrorPrototype() => GetTypeError();
     internal IExpressionFactory Location() => GetLocation();
 
     /// <summary>Registers a .NET type (its constructors, static members or enum names) under a name.</summary>
@@ -125,6 +137,8 @@ public sealed class FormulaEngine
         globalObject.DefineProperty(name, FormulaValue.FromObject(this, value), true, true, true);
     }
 
+    public void SetVariable(string name, object value) => AddTemporaryVariable(name, value);
+
     public void RemoveTemporaryVariable(string name)
     {
         globalObject.Delete(name, false);
@@ -132,6 +146,13 @@ public sealed class FormulaEngine
 
     /// <summary>The value of the last statement the last Evaluate ran.</summary>
     public FormulaValue GetResult() => result;
+
+    internal FormulaValue Evaluate() => result;
+
+    /// <summary>Runs formula text (a step hook's condition) and returns the engine for its result.</summary>
+    internal FormulaEngine Compile(string code) => Evaluate(code);
+
+    internal ScopeContext GetScope() => Scopes();
 
     /// <summary>
     /// Parses and runs formula text. A syntax error throws ParseException; a value thrown by the
@@ -773,6 +794,7 @@ internal sealed class ScriptScope : ArgumentFunction, IExpressionFactory
     public ScriptObject tki() => prototype;
     public ScriptObject GetPrototype() => prototype;
     public ScriptObject GetPrototypeObject() => prototype;
+    public ScriptObject GetLocation() => prototype;
 
     public ScriptObject CreateObject()
     {
@@ -812,6 +834,10 @@ internal sealed class FunctionSet
     public ScriptObject GetPrototypeObject() => prototype;
     public ScriptObject GetResultType() => prototype;
     public ScriptObject GetAnyType() => prototype;
+    public ScriptObject GetUser() => prototype;
+
+    /// <summary>The number format decimal text is written with: invariant.</summary>
+    public System.Globalization.NumberFormatInfo GetNumberFormat() => System.Globalization.CultureInfo.InvariantCulture.NumberFormat;
 
     /// <summary>The function that throws a type error whenever it is called.</summary>
     public UnsupportedFunction uky()

@@ -1,58 +1,38 @@
-using System;
-
 /// <summary>
-/// The settings of one formula engine: strict mode, the statement and recursion limits, and
-/// whether formulas may declare their own functions.
+/// The decimal constructor of the formula engine: called, it converts its argument to a decimal;
+/// with new, it makes a decimal object (DetailedItemEntry) whose prototype is FunctionLibrary2.
 /// </summary>
-public sealed class FormulaOptions
+internal sealed class FormulaOptions : ArgumentFunction, IExpressionFactory
 {
-    /// <summary>0 means no limit.</summary>
-    public int MaxNumberOfStatementIterations { get; set; }
+    private FunctionLibrary2 prototype;
 
-    /// <summary>0 means no limit.</summary>
-    public int MaxRecursionDepth { get; set; }
-
-    public bool EnableUserFunctions { get; set; }
-
-    public bool IsStrict { get; private set; }
-
-    public void EnableStrictMode() => IsStrict = true;
-
-    public void SetMaxStatements(int value) => MaxNumberOfStatementIterations = value;
-
-    public void SetMaxRecursionDepth(int value) => MaxRecursionDepth = value;
-
-    /// <summary>No .NET exception is turned into a script error; each leaves the engine.</summary>
-    public bool IsHandled(Exception exception) => false;
-
-    public bool IsDebuggingEnabled() => false;
-}
-
-/// <summary>
-/// The scopes a formula runs in now: the innermost scope names are looked up in, the scope its
-/// declarations are bound in, the value of this, and whether strict rules apply.
-/// </summary>
-internal sealed class ScopeContext
-{
-    private readonly ProviderChain variables;
-    private readonly bool strict;
-    private ProviderChain current;
-
-    public ScopeContext(ProviderChain current, ProviderChain variables, FormulaValue thisValue, bool strict = false)
+    public FormulaOptions(FormulaEngine engine)
+        : base(engine, null, null, false)
     {
-        this.current = current;
-        this.variables = variables;
-        this.strict = strict;
-        ThisValue = thisValue;
     }
 
-    public FormulaValue ThisValue { get; }
+    public static FormulaOptions Create(FormulaEngine engine)
+    {
+        FormulaOptions constructor = new FormulaOptions(engine);
+        constructor.SetExtensible(true);
+        constructor.SetPrototype(engine.GetFunctions().GetPrototype());
+        constructor.prototype = FunctionLibrary2.Create(engine, constructor);
+        return constructor;
+    }
 
-    public ProviderChain Current() => current;
+    public FunctionLibrary2 GetPrototypeObject() => prototype;
 
-    public void SetCurrent(ProviderChain value) => current = value;
+    public override FormulaValue Invoke(FormulaValue thisObject, FormulaValue[] arguments)
+    {
+        return arguments.Length == 0 ? decimal.Zero : ValueConverter2.ToDecimal(arguments[0]);
+    }
 
-    public ProviderChain Variables() => variables;
-
-    public bool IsStrict() => strict;
+    public ScriptObject Resolve(FormulaValue[] arguments)
+    {
+        DetailedItemEntry entry = new DetailedItemEntry(GetEngine());
+        entry.SetPrototype(prototype);
+        entry.WriteDetail(Invoke(FormulaValue.Undefined, arguments));
+        entry.SetExtensible(true);
+        return entry;
+    }
 }

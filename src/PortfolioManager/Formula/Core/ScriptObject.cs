@@ -47,6 +47,7 @@ public class ScriptObject
     /// <summary>The engine's current position, for errors raised by this object.</summary>
     public FormulaEngine Context() => engine;
     public FormulaEngine GetContext() => engine;
+    public FormulaEngine GetContentHandle() => engine;
 
     public ScriptObject Prototype() => prototype;
     public ScriptObject GetPrototype() => prototype;
@@ -55,7 +56,27 @@ public class ScriptObject
     public ScriptObject hug() => prototype;
 
     public void SetPrototype(ScriptObject value) => prototype = value;
+
+    /// <summary>
+    /// Gives the object a new parent (null for none). Refused (false) when the object is closed
+    /// or the new parent would have the object above itself.
+    /// </summary>
+    public FormulaValue Evaluate(FormulaValue parent)
+    {
+        ScriptObject next = parent.IsObject() ? parent.AsObject() : null;
+        if (ReferenceEquals(next, prototype)) return true;
+        if (!extensible) return false;
+        for (ScriptObject current = next; current != null; current = current.prototype)
+        {
+            if (ReferenceEquals(current, this)) return false;
+        }
+
+        prototype = next;
+        return true;
+    }
     public void Initialize(ScriptObject value) => prototype = value;
+    public void SetOwner(ScriptObject value) => prototype = value;
+    public void SetSource(ScriptObject value) => prototype = value;
     public void SetResultType(ScriptObject value) => prototype = value;
     public void huh(ScriptObject value) => prototype = value;
 
@@ -64,6 +85,7 @@ public class ScriptObject
     public void huf(bool value) => extensible = value;
     public void SetVariadic(bool value) => extensible = value;
     public void SetReadOnly(bool value) => extensible = value;
+    public void SetInitialized(bool value) => extensible = value;
 
     /// <summary>The engine, whose type error a failed conversion of arguments raises.</summary>
     public FormulaEngine GetSignature() => engine;
@@ -79,7 +101,8 @@ public class ScriptObject
     public virtual string Label => GetTypeName();
     public virtual string GetFunctionName() => Label;
     public virtual string GetLabel() => GetFunctionName();
-    public virtual string GetName() => GetLabel();
+    public virtual string GetDisplayKind() => GetLabel();
+    public virtual string GetName() => GetDisplayKind();
     public string GetClassName() => GetName();
 
     protected virtual void EnsureLoaded()
@@ -288,6 +311,7 @@ public class ScriptObject
     public void DefineProperty(string name, BindingBase binding) => bindings[name] = binding;
     public void SetValue(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public bool DefineOwnProperty(uint index, BindingBase binding, bool strict) => TrySetById(index, binding, strict);
+    public void DefineConstant(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void SetMember(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void hur(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void hur(uint index, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(index.ToString(CultureInfo.InvariantCulture), value, writable, enumerable, configurable);
