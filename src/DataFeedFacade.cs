@@ -23,7 +23,7 @@ public sealed class DataFeedFacade : IDisposable
         {
             this.ThrowIfDisposed();
             // Hands out the bus from the engine's message list rather than the list itself.
-            return this.Engine.DataFeedEngineMessages.GetBus();
+            return this.Engine.DataFeedEngineMessages.GetEntries();
         }
     }
 
@@ -42,7 +42,7 @@ public sealed class DataFeedFacade : IDisposable
     /// </summary>
     public void ClearEngineMessages()
     {
-        this.Engine.DataFeedEngineMessages.ClearDataFeedEngineStats();
+        this.Engine.DataFeedEngineMessages.ClearHistory();
     }
 
     public EvaluationResult<LazyProviderSet> QueryByKey(string hostName, string symbol)

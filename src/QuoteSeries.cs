@@ -42,7 +42,7 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
         var hi = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(end));
         var startIndex = lo >= 0 ? lo : ~lo;
         var width = (hi >= 0 ? hi : ~hi) - startIndex;
-        return _minimumPriceContainer.GetRange(startIndex, width);
+        return new InstrumentFormulaCollection<T>(_minimumPriceContainer.GetRange(startIndex, width));
     }
 
     public void ApplyRange(DateTime start, DateTime end)

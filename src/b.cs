@@ -124,30 +124,6 @@ public sealed class TradesFilterSnapshot
     }
 }
 
-public abstract class InstrumentBase
-{
-    private readonly string symbol;
-
-    public abstract FeedDescriptor GetFeedDescriptor();
-
-    public abstract void Apply(int index, IDescribedTicker ticker);
-
-    public abstract void Apply(IDescribedTicker ticker);
-
-    protected InstrumentBase(string symbol)
-    {
-        this.symbol = symbol;
-    }
-
-    public string Symbol
-    {
-        get
-        {
-            return symbol;
-        }
-    }
-}
-
 internal sealed class FieldKindParser : ComponentBase
 {
     public FieldKind primaryKind;
@@ -450,53 +426,6 @@ public sealed class TradeGroupPage : TradeGroupEditorBase<TradeGroupPageModel>
         {
             return true;
         }
-    }
-}
-
-public sealed class NavigationHistory
-{
-    private readonly DispatchedList<StatusMessage> entries;
-
-    public NavigationHistory()
-    {
-        entries = new DispatchedList<StatusMessage>();
-    }
-
-    public DispatchedList<StatusMessage> GetEntries()
-    {
-        return entries;
-    }
-
-    public void ClearHistory()
-    {
-        GetEntries().Clear();
-    }
-
-    /// <summary>
-    /// New entries go in at index 0, so the list stays newest-first. This method records a warning.
-    /// </summary>
-    public void PushWatchList(string text)
-    {
-        StatusMessage message = StatusMessage.CreateWarning(text);
-        GetEntries().Insert(0, message);
-    }
-
-    /// <summary>
-    /// This records an info message at the top of the list.
-    /// </summary>
-    public void PushTradeGroup(string text)
-    {
-        StatusMessage message = StatusMessage.CreateInfo(text);
-        GetEntries().Insert(0, message);
-    }
-
-    /// <summary>
-    /// This records an error message at the top of the list.
-    /// </summary>
-    public void PushPosition(string text)
-    {
-        StatusMessage message = StatusMessage.CreateError(text);
-        GetEntries().Insert(0, message);
     }
 }
 

@@ -41,32 +41,32 @@ namespace PortfolioManager.TickerDataUtil.Quote {
 
         public double Close {
             get { return close; }
-            set { SetProperty(ref close, value, () => NameOf(() => Close), new { Close }); }
+            set { SetProperty(ref close, value, () => GetPropertyName(() => Close), new { Close }); }
         }
 
         public double Open {
             get { return open; }
-            set { SetProperty(ref open, value, () => NameOf(() => Open), new { Open }); }
+            set { SetProperty(ref open, value, () => GetPropertyName(() => Open), new { Open }); }
         }
 
         public double High {
             get { return high; }
-            set { SetProperty(ref high, value, () => NameOf(() => High), new { High }); }
+            set { SetProperty(ref high, value, () => GetPropertyName(() => High), new { High }); }
         }
 
         public double Low {
             get { return low; }
-            set { SetProperty(ref low, value, () => NameOf(() => Low), new { Low }); }
+            set { SetProperty(ref low, value, () => GetPropertyName(() => Low), new { Low }); }
         }
 
         public double Volume {
             get { return volume; }
-            set { SetProperty(ref volume, value, () => NameOf(() => Volume), new { Volume }); }
+            set { SetProperty(ref volume, value, () => GetPropertyName(() => Volume), new { Volume }); }
         }
 
         public double OpenInterest {
             get { return oi; }
-            set { SetProperty(ref oi, value, () => NameOf(() => OpenInterest), new { OpenInterest }); }
+            set { SetProperty(ref oi, value, () => GetPropertyName(() => OpenInterest), new { OpenInterest }); }
         }
 
         public DateTime DateTime {
@@ -77,24 +77,24 @@ namespace PortfolioManager.TickerDataUtil.Quote {
                 var newDate = DateTimeExtensions.RoundDownToInterval(value, TimeSpan.TicksPerDay);
                 if (dateTime != newDate) {
                     dateTime = newDate;
-                    RaisePropertyChanged(() => NameOf(() => DateTime), new { DateTime });
+                    RaisePropertyChanged(() => GetPropertyName(() => DateTime), new { DateTime });
                 }
             }
         }
 
         public double Aux1 {
             get { return aux1; }
-            set { SetProperty(ref aux1, value, () => NameOf(() => Aux1), new { Aux1 }); }
+            set { SetProperty(ref aux1, value, () => GetPropertyName(() => Aux1), new { Aux1 }); }
         }
 
         public double Aux2 {
             get { return aux2; }
-            set { SetProperty(ref aux2, value, () => NameOf(() => Aux2), new { Aux2 }); }
+            set { SetProperty(ref aux2, value, () => GetPropertyName(() => Aux2), new { Aux2 }); }
         }
 
         public QuoteStatus QuoteStatus {
             get { return quoteStatus; }
-            set { SetProperty(ref quoteStatus, value, () => NameOf(() => QuoteStatus), new { QuoteStatus }); }
+            set { SetProperty(ref quoteStatus, value, () => GetPropertyName(() => QuoteStatus), new { QuoteStatus }); }
         }
 
         /// <summary>
