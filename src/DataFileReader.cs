@@ -49,9 +49,9 @@ public sealed class DataFileReader : IDisposable
 		get
 		{
 			this.ThrowIfDisposed();
-			// Records are 28 bytes each, so record 3 starts at byte 84; the offset is taken from
-			// the start of the file.
-			this.reader.Seek(RecordSize * index, SeekOrigin.Begin);
+			// Records are 28 bytes each and follow the 28-byte file header, so record 3 starts at
+			// byte 112; the offset is taken from the start of the file.
+			this.reader.Seek(RecordSize * (index + 1), SeekOrigin.Begin);
 			return new MarketSnapshotReader(this.reader).GetSnapshot();
 		}
 	}
@@ -63,8 +63,7 @@ public sealed class DataFileReader : IDisposable
 		Func<long, DateTime> getTimestamp = index => this[Convert.ToInt32(index)].Timestamp;
 		Func<DateTime, DateTime, int> compare = (x, y) => x.CompareTo(y);
 
-		// Searches indexes 0 through the header's record count; an index outside the stored
-		// records reads past the data.
+		// Searches the stored records, indexes 0 to the header's record count less one.
 		return Convert.ToInt32(BinarySearchHelper.BinarySearchRange<DateTime>(date, 0L, this.GetRecordCount(), true, false, getTimestamp, compare));
 	}
 

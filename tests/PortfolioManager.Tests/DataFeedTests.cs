@@ -100,5 +100,87 @@ namespace PortfolioManager.Tests
                 Assert.Equal(42, reader.ReadByte());
             }
         }
+
+        /// <summary>
+        /// Stands for the symbol record of the master file, pointing at the test's data file.
+        /// </summary>
+        private sealed class DataFileSymbol : ITickerSymbolInfo
+        {
+            private readonly string path;
+
+            public DataFileSymbol(string path)
+            {
+                this.path = path;
+            }
+
+            public string TickerSymbol => "ABC";
+
+            public string GetFullSymbol() => "ABC Limited";
+
+            public DateTime GetStartDate() => DateTime.MinValue;
+
+            public DateTime GetEndDate() => DateTime.MaxValue;
+
+            public string GetFilePath(DirectoryInfo directory) => path;
+
+            public int CompareTo(ITickerSymbolInfo other) => string.Compare(TickerSymbol, other.TickerSymbol, true);
+        }
+
+        private static byte[] Int16(int value) => new[] { (byte)value, (byte)(value >> 8) };
+
+        private static IEnumerable<byte[]> PriceRecord(float date, float close)
+        {
+            return new[] { Mbf(date), Mbf(close - 1f), Mbf(close + 1f), Mbf(close - 2f), Mbf(close), Mbf(1000f), Mbf(0f) };
+        }
+
+        [Fact]
+        public void DataFileReadsTheRecordsAfterItsHeaderAndFindsThemByDate()
+        {
+            // Header: two bytes, the last record number (records + 1), 24 bytes; then 28-byte
+            // records for 17, 18 and 19 January 2017.
+            var parts = new List<byte[]> { new byte[2], Int16(4), new byte[24] };
+            parts.AddRange(PriceRecord(1170117f, 10f));
+            parts.AddRange(PriceRecord(1170118f, 11f));
+            parts.AddRange(PriceRecord(1170119f, 12f));
+            string path = WriteFile(parts);
+
+            using (var reader = new DataFileReader(new DataFileSymbol(path), new DirectoryInfo(directory)))
+            {
+                Assert.Equal(3, reader.GetRecordCount());
+                Assert.Equal(new DateTime(2017, 1, 17), reader[0].Timestamp);
+                Assert.Equal(12f, reader[2].Close);
+                Assert.Equal(13f, reader[2].High);
+                Assert.Equal(1, reader.FindIndexByDate(new DateTime(2017, 1, 18)));
+                // A date after the last record gives the complement of the record count.
+                Assert.Equal(~3, reader.FindIndexByDate(new DateTime(2017, 1, 20)));
+            }
+        }
+
+        [Fact]
+        public void MasterRecordReadsSymbolNameAndDataDatesAndSortsSymbolsIgnoringCase()
+        {
+            var record = new byte[150];
+            System.Text.Encoding.ASCII.GetBytes("MSFT").CopyTo(record, 1);
+            System.Text.Encoding.ASCII.GetBytes("MICROSOFT CORP").CopyTo(record, 16);
+            Int16(5).CopyTo(record, 65);
+            BitConverter.GetBytes(19860313).CopyTo(record, 104);
+            BitConverter.GetBytes(20170119).CopyTo(record, 116);
+            string path = WriteFile(new[] { record, new byte[] { 7 } });
+
+            TickerRecord symbol;
+            using (var reader = new BinaryFileReader(path))
+            {
+                symbol = new TickerRecord(reader);
+                // The record is read to its end, so the next one starts right after it.
+                Assert.Equal(7, reader.ReadByte());
+            }
+
+            Assert.Equal("MSFT", symbol.TickerSymbol);
+            Assert.Equal("MICROSOFT CORP", symbol.GetFullSymbol());
+            Assert.Equal(new DateTime(1986, 3, 13), symbol.GetStartDate());
+            Assert.Equal(new DateTime(2017, 1, 19), symbol.GetEndDate());
+            Assert.Equal(0, symbol.CompareTo(new TickerKey2("msft")));
+            Assert.True(symbol.CompareTo(new TickerKey2("AAPL")) > 0);
+        }
     }
 }
