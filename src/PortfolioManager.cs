@@ -22,11 +22,11 @@ public sealed class InputTickerSymbolsModelValidator2 : AbstractValidator<InputT
                 // ticker type display names.
                 RuleFor(a => a.SelectedMarketObject).NotNull().Must(a => a.MarketType == MarketType.FX)
                     .When(a => a.TickerType == TickerType.CurrencyPair)
-                    .WithMessage(StringResolver.GetString(-997596120), a => EnumDisplayCache.GetEnumDisplay(a.SelectedMarketObject.MarketType).Display, a => EnumDisplayCache.GetEnumDisplay(a.TickerType).Display);
+                    .WithMessage(a => string.Format(StringResolver.GetString(-997596120), EnumDisplayCache.GetEnumDisplay(a.SelectedMarketObject.MarketType).Display, EnumDisplayCache.GetEnumDisplay(a.TickerType).Display));
 
                 RuleFor(a => a.SelectedMarketObject).NotNull().Must(a => a.MarketType == MarketType.Ordinary)
                     .When(a => !(a.TickerType == TickerType.CurrencyPair))
-                    .WithMessage(StringResolver.GetString(-997596120), a => EnumDisplayCache.GetEnumDisplay(a.SelectedMarketObject.MarketType).Display, a => EnumDisplayCache.GetEnumDisplay(a.TickerType).Display);
+                    .WithMessage(a => string.Format(StringResolver.GetString(-997596120), EnumDisplayCache.GetEnumDisplay(a.SelectedMarketObject.MarketType).Display, EnumDisplayCache.GetEnumDisplay(a.TickerType).Display));
 
                 // This rule requires between 1 and 65536 characters, so an empty input fails.
                 RuleFor(a => a.TickerSymbols).NotNull().Length(1, 65536).WithName(StringResolver.GetString(-997595925));

@@ -48,7 +48,7 @@ public sealed class UserGeneralSettingsValidator2 : AbstractValidator<IReadOnlyU
     {
         RuleFor(settings => settings.RawDatabaseBackupDirectoryPath)
             .Must(IsValidPath)
-            .WithMessage(StringResolver.GetString(-997599948), GetPathError);
+            .WithMessage((settings, path) => string.Format(StringResolver.GetString(-997599948), GetPathError(settings, path)));
 
         // Zero is allowed and means no fractional digits; only negative precisions fail.
         RuleFor(settings => settings.PercentValueDisplayPrecision)

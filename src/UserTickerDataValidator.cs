@@ -46,6 +46,6 @@ public sealed class UserTickerDataValidator : AbstractValidator<IReadOnlyUserTic
     // The error text is built from the failure of this same path check.
     this.RuleFor(settings => settings.RawTickerDataDirectoryPath)
       .Must(new Func<IReadOnlyUserTickerDataSettings, string, bool>(IsValidDirectoryPath))
-      .WithMessage(StringResolver.GetString(-997598537), new Func<IReadOnlyUserTickerDataSettings, string, object>(GetDirectoryPathError));
+      .WithMessage((settings, path) => string.Format(StringResolver.GetString(-997598537), GetDirectoryPathError(settings, path)));
   }
 }
