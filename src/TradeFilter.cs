@@ -79,7 +79,8 @@ public sealed class TradeFilter : ITradeFilter
 		// collect every source added.
 		if (source.GetKind() == SourceDescriptor.SourceKind.TradeStatus || source.GetKind() == 0 || source.GetKind() == SourceDescriptor.SourceKind.Position || source.GetKind() == SourceDescriptor.SourceKind.Instrument || source.GetKind() == SourceDescriptor.SourceKind.DataRange)
 		{
-			filters.SetValue(source.GetKind(), source);
+			filters.Remove(source.GetKind());
+			filters.Add(source.GetKind(), source);
 			return;
 		}
 		filters.Add(source.GetKind(), source);
