@@ -53,11 +53,11 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    }
 
    /// <summary>
-   ///    OnReloaded handler
+   ///    Loading state handler
    /// </summary>
-   protected override void OnReloaded() {
-      base.OnReloaded();
-      // After a reload, the remembered ids are rebuilt from the current flags.
+   protected override void SetLoadingState() {
+      base.SetLoadingState();
+      // When a reload starts, the remembered ids are rebuilt from the current flags.
       RememberMarkedAlerts();
    }
 

@@ -27,7 +27,7 @@ public sealed class CustomGridItemViewModel : IReportDefinition
   /// The panel is built only when the returned functor runs, so the target type is read then, not
   /// when the functor is created.
   /// </summary>
-  public Func<IDataRequest> EditBusinessModelWindowFunctor(System.Windows.Window owner, ViewContext2 parent)
+  public Func<IDataRequest> CreateRequestFactory(System.Windows.Window owner, ViewContext2 parent)
   {
     return () =>
     {

@@ -575,7 +575,7 @@ namespace Views
         private void OpenReport_Click(object sender, RoutedEventArgs e)
         {
             var reportDefinition = (IReportDefinition)((FrameworkElement)sender).DataContext;
-            m_layoutHelper.OpenDocument(reportDefinition.CreatePanelFactory(this, PortfolioManagerState), reportDefinition.Name);
+            m_layoutHelper.OpenDocument(reportDefinition.CreateRequestFactory(this, PortfolioManagerState), reportDefinition.Name);
         }
 
         private void OpenCustomView_Click(object sender, RoutedEventArgs e)

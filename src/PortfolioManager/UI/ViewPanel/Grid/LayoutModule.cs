@@ -19,7 +19,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
         private WeakEventHandler<ItemClickEventArgs> defaultLayoutClickHandler = null;
         private LayoutObject currentLayoutObject = null;
 
-        public LayoutModule(Window ownerWindow, 
+        public LayoutModule(System.Windows.Window ownerWindow, 
             Views.MainBarView viewPanel, 
             ViewContext2 portfolioManagerState, 
             LayoutType layoutType, 
