@@ -36,7 +36,7 @@ public abstract class AccountEditViewModel<TEntity> : PortfolioViewModelBase<TEn
         // On success the unit of work provider is reloaded before the view closes.
         if (!validator.Errors.HasErrors)
         {
-            Session.GetUnitOfWorkProvider().Reload();
+            Session.GetSessionProvider().Reload();
             GetModel().Close();
             return;
         }

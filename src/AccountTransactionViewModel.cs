@@ -81,7 +81,7 @@ public abstract class AccountTransactionViewModel<T> : PortfolioViewModelBase<T>
 		{
 			// The provider is reloaded only after validation passes; with errors the form stays
 			// open and nothing is reloaded.
-			this.Session.GetUnitOfWorkProvider().Reload();
+			this.Session.GetSessionProvider().Reload();
 			this.GetModel().Close();
 			return;
 		}

@@ -59,7 +59,7 @@ public abstract class CustomGridColumnViewModel<TMainWindow> : PortfolioViewMode
 		if (!validator.Errors.HasErrors)
 		{
 			// Reloads the unit of work before closing so other views see the saved state.
-			Session.GetUnitOfWorkProvider().Reload();
+			Session.GetSessionProvider().Reload();
 			GetModel().TabControlClose();
 		}
 		else

@@ -105,7 +105,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                             // The stored data is reloaded only when the grid has
                                                             // no validation errors; a grid with errors causes no
                                                             // reload and leaves the session as it is.
-                                                            this.Session.GetUnitOfWorkProvider().Reload();
+                                                            this.Session.GetSessionProvider().Reload();
                                                             // The tab closes only after the reload has run, so
                                                             // no error path leaves the editor closed; a grid
                                                             // that fails validation keeps the tab open with the
@@ -190,7 +190,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
         //--> ctor section
 
         // create new custom grid columns model
-        this.customGridColumnObjectCustomGridManager = new CustomGridColumnsModel(this.Session.GetUnitOfWorkProvider(), false, this.CustomGridObject);
+        this.customGridColumnObjectCustomGridManager = new CustomGridColumnsModel(this.Session.GetSessionProvider(), false, this.CustomGridObject);
     }
 
     #endregion

@@ -57,7 +57,7 @@ public abstract class TradingNoteEditor2<TViewModel> : PortfolioViewModelBase<TV
         {
             // Reload runs only when validation passes; on errors the window stays open with the
             // user's text.
-            Session.GetUnitOfWorkProvider().Reload();
+            Session.GetSessionProvider().Reload();
             GetModel().Close();
         }
         else

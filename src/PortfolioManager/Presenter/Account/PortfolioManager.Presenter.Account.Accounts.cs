@@ -46,7 +46,7 @@ namespace PortfolioManager.Presenter.Account
         /// to it sees the same collection.
         /// </summary>
         public SortableBindingList<AccountObject> AccountObjects
-            => Session.GetAccountListModel().GetAllAccounts().DatabaseModelObjectCollection;
+            => Session.GetHoldingManager().GetAllAccounts().DatabaseModelObjectCollection;
 
         /// <summary>
         ///     The selected portfolio account.
@@ -81,7 +81,7 @@ namespace PortfolioManager.Presenter.Account
         /// </summary>
         private void OnNewAccountCommandExecute()
         {
-            var operation = Session.GetAccountListModel().GetAccountDataSource();
+            var operation = Session.GetHoldingManager().GetAccountDataSource();
             GetModel().ShowAccountHistory(this.PortfolioManagerState, operation);
             Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
         }
@@ -98,8 +98,8 @@ namespace PortfolioManager.Presenter.Account
             // The account set is created for the current user before the selected account is
             // passed to the shared list.
             AccountListModel2.CreateAccountSet(
-                Session.UserObject, Session.GetAccountListModel().GetAllAccounts());
-            Session.GetAccountListModel().GetAllAccounts().AddItem(this.SelectedAccountObject);
+                Session.UserObject, Session.GetHoldingManager().GetAllAccounts());
+            Session.GetHoldingManager().GetAllAccounts().AddItem(this.SelectedAccountObject);
             Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
         }
 
@@ -112,7 +112,7 @@ namespace PortfolioManager.Presenter.Account
             if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAccountObject))
                 return;
             var operation =
-                Session.GetAccountListModel().ResolveAccountPair(this.SelectedAccountObject);
+                Session.GetHoldingManager().ResolveAccountPair(this.SelectedAccountObject);
             GetModel().ShowAccountSet(this.PortfolioManagerState, operation);
             Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
         }

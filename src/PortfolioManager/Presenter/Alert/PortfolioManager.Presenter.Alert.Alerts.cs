@@ -30,8 +30,8 @@ namespace PortfolioManager.Presenter.Alert
                 if (!ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                     return;
                 AlertSource.CreateAlertRequest(
-                    Session.UserObject, Session.GetAlertSource().GetAlertCollection());
-                Session.GetAlertSource().GetAlertCollection().AddItem(this.SelectedAlertObject);
+                    Session.UserObject, Session.GetPortfolioAccountManager().GetAlertCollection());
+                Session.GetPortfolioAccountManager().GetAlertCollection().AddItem(this.SelectedAlertObject);
                 Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
             });
             // Activate and Deactivate are sent without checking the alert's current state, so a
@@ -40,14 +40,14 @@ namespace PortfolioManager.Presenter.Alert
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
-                Session.GetAlertSource().Activate(this.SelectedAlertObject);
+                Session.GetPortfolioAccountManager().Activate(this.SelectedAlertObject);
                 Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
             });
             this.DeactivateAlertCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
-                Session.GetAlertSource().Deactivate(this.SelectedAlertObject);
+                Session.GetPortfolioAccountManager().Deactivate(this.SelectedAlertObject);
                 Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
             });
             // Opening parameter setup changes no data here, so no open-positions event is raised.
@@ -76,7 +76,7 @@ namespace PortfolioManager.Presenter.Alert
         /// collection.
         /// </summary>
         public SortableBindingList<AlertObject> AlertObjects
-            => Session.GetAlertSource().GetAlertCollection().DatabaseModelObjectCollection;
+            => Session.GetPortfolioAccountManager().GetAlertCollection().DatabaseModelObjectCollection;
 
         /// <summary>
         ///     The selected alert.
@@ -98,7 +98,7 @@ namespace PortfolioManager.Presenter.Alert
         /// </summary>
         private void OnNewAlertCommandExecute()
         {
-            var operation = Session.GetAlertSource().QueryAlerts();
+            var operation = Session.GetPortfolioAccountManager().QueryAlerts();
             GetModel().ShowAlertWindow(this.PortfolioManagerState, operation);
             Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
         }
@@ -111,7 +111,7 @@ namespace PortfolioManager.Presenter.Alert
         {
             if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                 return;
-            var operation = Session.GetAlertSource().SelectAlerts(this.SelectedAlertObject);
+            var operation = Session.GetPortfolioAccountManager().SelectAlerts(this.SelectedAlertObject);
             GetModel().ShowAlertSet(this.PortfolioManagerState, operation);
             Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
         }

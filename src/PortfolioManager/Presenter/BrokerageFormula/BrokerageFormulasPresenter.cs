@@ -33,7 +33,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 // Creates the new formula before the editor opens, so the portfolio is marked
                 // updated even if the editor is dismissed.
-                IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetDefaultUnitOfWork().CreateBrokerageFormula();
+                IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetCurrencyManager().CreateFormulaQuery();
                 this.GetModel().ShowFormulaEditor(this.PortfolioManagerState, brokerageFormulaHolder);
                 this.Session.GetCurrentPortfolio().MarkAsUpdated();
             });
@@ -76,7 +76,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         /// </summary>
         public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects
         {
-            get { return this.Session.GetDefaultUnitOfWork().GetBrokerageFormulaObjects().DatabaseModelObjectCollection; }
+            get { return this.Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; }
         }
 
         public BrokerageFormulaObject SelectedBrokerageFormulaObject
@@ -137,8 +137,8 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 // The selected formula is not passed here; deciding whether the default needs
                 // clearing is left to the query, using the user and the collection.
-                BrokerageFormulaQueries.ClearDefaultBrokerageFormulaObjectIfNecessary(this.Session.UserObject, this.Session.GetDefaultUnitOfWork().GetBrokerageFormulaObjects());
-                this.Session.GetDefaultUnitOfWork().GetBrokerageFormulaObjects().RemoveFromDatabaseAndReference(this.SelectedBrokerageFormulaObject);
+                BrokerageFormulaQueries.ClearDefaultBrokerageFormulaObjectIfNecessary(this.Session.UserObject, this.Session.GetCurrencyManager().GetFormulaList());
+                this.Session.GetCurrencyManager().GetFormulaList().RemoveFromDatabaseAndReference(this.SelectedBrokerageFormulaObject);
                 this.Session.GetCurrentPortfolio().MarkAsUpdated();
             }
         }
@@ -151,7 +151,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         {
             if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedBrokerageFormulaObject))
             {
-                IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetDefaultUnitOfWork().CreateEditableBrokerageFormula(this.SelectedBrokerageFormulaObject);
+                IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetCurrencyManager().ResolveFormulaMapping(this.SelectedBrokerageFormulaObject);
                 this.GetModel().ShowShareMarginEditor(this.PortfolioManagerState, editableBrokerageFormula);
                 this.Session.GetCurrentPortfolio().MarkAsUpdated();
             }
@@ -206,7 +206,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
 
                 // Commits after either branch of Match, even when the import returned errors, so
                 // any pending unit-of-work changes are saved as well.
-                this.Session.GetDefaultUnitOfWork().CommitUnitOfWorkChangesToDatabase();
+                this.Session.GetCurrencyManager().CommitUnitOfWorkChangesToDatabase();
             }
         }
     }

@@ -28,11 +28,11 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
             {
                 // A fresh holder is created for each dialog so the new template does not touch the
                 // list until the dialog saves it.
-                IModelHolder<CsvDataTemplateObject> value = Session.GetCsvDataTemplateProvider().CreateTemplateCollection();
+                IModelHolder<CsvDataTemplateObject> value = Session.GetSettingsManager().CreateTemplateCollection();
                 GetModel().StartNewCsvDataTemplateDialog(PortfolioManagerState, value);
                 // Reload runs after the modal dialog returns, so the grid reflects whatever the
                 // dialog saved or dropped.
-                Session.GetUnitOfWork().Reload();
+                Session.GetSessionProvider().Reload();
             });
             _editCsvDataTemplateCommand = new RelayCommand(() =>
             {
@@ -41,9 +41,9 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCsvDataTemplateObject)) return;
                 // The resolver is built from the selected template before editing, so the dialog
                 // works on that snapshot.
-                IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> csvDataTemplateObjectBeforeEdit = Session.GetCsvDataTemplateProvider().CreateTemplateResolver(SelectedCsvDataTemplateObject);
+                IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> csvDataTemplateObjectBeforeEdit = Session.GetSettingsManager().CreateTemplateResolver(SelectedCsvDataTemplateObject);
                 GetModel().StartEditCsvDataTemplateDialog(PortfolioManagerState, csvDataTemplateObjectBeforeEdit);
-                Session.GetUnitOfWork().Reload();
+                Session.GetSessionProvider().Reload();
             });
 
             _deleteCsvDataTemplateCommand = new RelayCommand(() =>
@@ -53,10 +53,10 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 {
                     // This call runs before AddItem, with the provider's template collection
                     // passed as its events source.
-                    CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, (IObjectEvents<CsvDataTemplateObject>)Session.GetCsvDataTemplateProvider().GetTemplates());
+                    CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, (IObjectEvents<CsvDataTemplateObject>)Session.GetSettingsManager().GetTemplates());
                     // Only reached when a template is selected and the user confirmed the action.
-                    Session.GetCsvDataTemplateProvider().GetTemplates().AddItem(SelectedCsvDataTemplateObject);
-                    Session.GetUnitOfWork().Reload();
+                    Session.GetSettingsManager().GetTemplates().AddItem(SelectedCsvDataTemplateObject);
+                    Session.GetSessionProvider().Reload();
                 }
             });
 
@@ -88,7 +88,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                         });
                     // Runs after both outcomes so the template list refreshes even when some
                     // templates failed.
-                    Session.GetCsvDataTemplateProvider().OnRelevantChange();
+                    Session.GetSettingsManager().OnRelevantChange();
                 }
             });
 
@@ -115,7 +115,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
         /// <summary>
         /// Bound straight to the provider's collection, so reloads show up without copying.
         /// </summary>
-        public SortableBindingList<CsvDataTemplateObject> CsvDataTemplateObjects => Session.GetCsvDataTemplateProvider().GetTemplates().DatabaseModelObjectCollection;
+        public SortableBindingList<CsvDataTemplateObject> CsvDataTemplateObjects => Session.GetSettingsManager().GetTemplates().DatabaseModelObjectCollection;
 
         public CsvDataTemplateObject SelectedCsvDataTemplateObject
         {

@@ -28,7 +28,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 // refreshed afterwards.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
                 {
-                    GetModel().CurrencyConversionMapSetupScreen(PortfolioManagerState, Session.GetCurrencyConversionMapProvider().QueryMap(SelectedCurrencyConversionMapObject));
+                    GetModel().CurrencyConversionMapSetupScreen(PortfolioManagerState, Session.GetConfiguration().QueryMap(SelectedCurrencyConversionMapObject));
                     Session.GetUI().UpdateUI();
                 }
             });
@@ -38,8 +38,8 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 // selected record has passed validation.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, Session.GetCurrencyConversionMapProvider().GetMaps());
-                    Session.GetCurrencyConversionMapProvider().GetMaps().AddItem(SelectedCurrencyConversionMapObject);
+                    CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, Session.GetConfiguration().GetMaps());
+                    Session.GetConfiguration().GetMaps().AddItem(SelectedCurrencyConversionMapObject);
                     Session.GetUI().UpdateUI();
                 }
             });
@@ -54,7 +54,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
         {
             get
             {
-                return Session.GetCurrencyConversionMapProvider().GetMaps().DatabaseModelObjectCollection;
+                return Session.GetConfiguration().GetMaps().DatabaseModelObjectCollection;
             }
         }
         public CurrencyConversionMapObject SelectedCurrencyConversionMapObject
@@ -103,7 +103,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
         {
             // The object comes from the provider and is handed straight to the model. Nothing is
             // added to the bound list here.
-            var newCurrencyConversionMapObject = Session.GetCurrencyConversionMapProvider().GetMapRepository();
+            var newCurrencyConversionMapObject = Session.GetConfiguration().GetMapRepository();
             GetModel().InitializeFromSource(PortfolioManagerState, newCurrencyConversionMapObject);
             Session.GetUI().UpdateUI();
         }

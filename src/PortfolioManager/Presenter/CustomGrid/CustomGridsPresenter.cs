@@ -27,7 +27,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             _setupParametersCommand = new RelayCommand(SetupParametersExecute);
             _newCustomGridCommand = new RelayCommand(() =>
             {
-                var customGridObject = Session.GetCustomGridViewController().GetCustomGridObjectView();
+                var customGridObject = Session.GetReceiptManager().GetCustomGridObjectView();
                 GetModel().SetCustomGridList(PortfolioManagerState, customGridObject);
                 Session.GetUI().UpdateUI();
             });
@@ -37,7 +37,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                 // object before the model receives it, and the UI is then refreshed.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject))
                 {
-                    var customGridObject = Session.GetCustomGridViewController().RelateCustomGridObject(SelectedCustomGridObject);
+                    var customGridObject = Session.GetReceiptManager().RelateCustomGridObject(SelectedCustomGridObject);
                     GetModel().SetCustomGridSet(PortfolioManagerState, customGridObject);
                     Session.GetUI().UpdateUI();
                 }
@@ -59,7 +59,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 // Read through the session each time rather than stored, so bindings follow the
                 // controller's current collection.
-                return Session.GetCustomGridViewController().GetCustomGridViews().DatabaseModelObjectCollection;
+                return Session.GetReceiptManager().GetCustomGridViews().DatabaseModelObjectCollection;
             }
         }
         public ICommand SetupParametersCommand { get { return _setupParametersCommand; } }
@@ -74,8 +74,8 @@ namespace PortfolioManager.Presenter.CustomGrid
             // Confirmation is asked only when validation passes, because && short-circuits.
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
             {
-                CustomGridViewController.CreateGridViewState(Session.UserObject, Session.GetCustomGridViewController().GetCustomGridViews());
-                Session.GetCustomGridViewController().GetCustomGridViews().AddItem(SelectedCustomGridObject);
+                CustomGridViewController.CreateGridViewState(Session.UserObject, Session.GetReceiptManager().GetCustomGridViews());
+                Session.GetReceiptManager().GetCustomGridViews().AddItem(SelectedCustomGridObject);
                 Session.GetUI().UpdateUI();
             }
         }
@@ -113,7 +113,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                       );
                 // This runs after every import attempt that got this far, whether or not the
                 // import reported errors.
-                Session.GetCustomGridViewController().OnRelevantChange();
+                Session.GetReceiptManager().OnRelevantChange();
             }
         }
         private void ExportCustomGridCommandExecute()

@@ -15,18 +15,18 @@ namespace PortfolioManager.Presenter.TradeGroup
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateTradeGroupQuery();
+                IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetAlertManager().CreateTradeGroupQuery();
                 GetModel().SetTradeGroups(PortfolioManagerState, tuoSynchronizer);
-                Session.GetTradeGroupRepository().GetContext2().Reload();
+                Session.GetAlertManager().GetContext2().Reload();
             });
 
             _EditCommand = new RelayCommand(() =>
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject))
                 {
-                    IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateGroupChain(SelectedTradeGroupObject);
+                    IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetAlertManager().CreateGroupChain(SelectedTradeGroupObject);
                     GetModel().SetTradeGroupMap(PortfolioManagerState, tuoSynchronizer);
-                    Session.GetTradeGroupRepository().GetContext2().Reload();
+                    Session.GetAlertManager().GetContext2().Reload();
                 }
             });
 
@@ -34,9 +34,9 @@ namespace PortfolioManager.Presenter.TradeGroup
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    TradeGroupRepository.CreateGroupSearch(Session.UserObject, Session.GetTradeGroupRepository().GetGroups());
-                    Session.GetTradeGroupRepository().GetGroups().AddItem(SelectedTradeGroupObject);
-                    Session.GetTradeGroupRepository().GetContext2().Reload();
+                    TradeGroupRepository.CreateGroupSearch(Session.UserObject, Session.GetAlertManager().GetGroups());
+                    Session.GetAlertManager().GetGroups().AddItem(SelectedTradeGroupObject);
+                    Session.GetAlertManager().GetContext2().Reload();
                 }
             });
         }
@@ -45,7 +45,7 @@ namespace PortfolioManager.Presenter.TradeGroup
         {
             get
             {
-                SortableBindingList<TradeGroupObject> tradeGroupObjects = Session.GetTradeGroupRepository().GetGroups().DatabaseModelObjectCollection;
+                SortableBindingList<TradeGroupObject> tradeGroupObjects = Session.GetAlertManager().GetGroups().DatabaseModelObjectCollection;
                 return tradeGroupObjects;
             }
         }

@@ -15,18 +15,18 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetUnionSource();
+                IModelHolder<TradeGroupUnionObject> tuoSynchronizer = Session.GetReportManager().GetUnionSource();
                 GetModel().ShowNewTradeGroupUnion(PortfolioManagerState, tuoSynchronizer);
-                Session.GetTradeGroupUnionCatalog().GetContext2().Reload();
+                Session.GetReportManager().GetContext2().Reload();
             });
 
             _EditCommand = new RelayCommand(() =>
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject))
                 {
-                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetUnionProjection(SelectedTradeGroupUnionObject);
+                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> tuoSynchronizer = Session.GetReportManager().GetUnionProjection(SelectedTradeGroupUnionObject);
                     GetModel().BindUnionCollection(PortfolioManagerState, tuoSynchronizer);
-                    Session.GetTradeGroupUnionCatalog().GetContext2().Reload();
+                    Session.GetReportManager().GetContext2().Reload();
                 }
             });
 
@@ -34,9 +34,9 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, Session.GetTradeGroupUnionCatalog().GetAllUnions());
-                    Session.GetTradeGroupUnionCatalog().GetAllUnions().AddItem(SelectedTradeGroupUnionObject);
-                    Session.GetTradeGroupUnionCatalog().GetContext2().Reload();
+                    TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, Session.GetReportManager().GetAllUnions());
+                    Session.GetReportManager().GetAllUnions().AddItem(SelectedTradeGroupUnionObject);
+                    Session.GetReportManager().GetContext2().Reload();
                 }
             });
         }
@@ -45,7 +45,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
         {
             get
             {
-                SortableBindingList<TradeGroupUnionObject> tradeGroupUnionObjects = Session.GetTradeGroupUnionCatalog().GetAllUnions().DatabaseModelObjectCollection;
+                SortableBindingList<TradeGroupUnionObject> tradeGroupUnionObjects = Session.GetReportManager().GetAllUnions().DatabaseModelObjectCollection;
                 return tradeGroupUnionObjects;
             }
         }

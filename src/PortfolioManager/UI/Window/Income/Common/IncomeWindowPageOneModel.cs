@@ -46,7 +46,7 @@ namespace PortfolioManager.UI.Window.Income.Common
 			   {
 					// A new collection is built on each market change, using the window session's
 					// unit of work and the selected market.
-					this.filteredStockTickerObjects = new TickerCollection<StockTickerObject, StockTickerObject>(incomeWindow.This.Session.GetIUnitOfWork(), false, this.SelectedMarketObject, TickerRepository.CreateStockTicker);
+					this.filteredStockTickerObjects = new TickerCollection<StockTickerObject, StockTickerObject>(incomeWindow.This.Session.GetSessionProvider(), false, this.SelectedMarketObject, TickerRepository.CreateStockTicker);
 				},
 				() => this.StockTickerObjects);
 		}
