@@ -141,6 +141,15 @@ public interface IAlertView : ICollectionView, IDispatcherHost {
 }
 
 public interface ICsvTemplateView : ICollectionView, IDispatcherHost {
+	void AddDataTemplateDialog(ViewContext2 dialogOwner, IObjectRepository<CsvDataTemplateObject> repository);
+
+	void EditDataTemplateDialog(ViewContext2 dialogOwner, IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> templates);
+
+	void ShowErrorPopup(PortfolioManager.Util.Errors errors);
+
+	bool ShowSaveFileDialog(string title, string subtitle, out string fileName);
+
+	bool ShowOpenFileDialog(string title, out string fileName);
 }
 
 public interface ISelectBackupView : IDispatcherHost {

@@ -92,7 +92,7 @@ public interface ICurrencyCollectionView : IDispatcherHost {
 }
 
 public interface IUserCollectionView : IDispatcherHost {
-	void ClearUsers();
+	void ShowCurrencies();
 
 	void SetUserList(IObjectRepository<UserObject> users);
 

@@ -9,10 +9,10 @@ namespace Views
 	[DialogKey("NewAccountParameter")]
 	public sealed partial class AccountParameterWindow : SessionWindowBase
 	{
-		private readonly IRepository<ParameterObject> _repository;
+		private readonly IObjectRepository<ParameterObject> _repository;
 		private readonly AccountParameterObject _parameterObject;
 
-		public AccountParameterWindow(DialogOwner owner, IRepository<ParameterObject> repository)
+		public AccountParameterWindow(ViewContext2 owner, IObjectRepository<ParameterObject> repository)
 			: base(owner, repository.GetSession())
 		{
 			_repository = repository;

@@ -12,7 +12,7 @@ namespace Views {
 
 		private readonly IObjectCollection<ParameterObject, ParameterObject> parameterCollection;
 		
-		public BoolParameterWindow(DialogOwner owner, IObjectCollection<ParameterObject, ParameterObject> collection) : base(owner, collection.GetSession()) {
+		public BoolParameterWindow(ViewContext2 owner, IObjectCollection<ParameterObject, ParameterObject> collection) : base(owner, collection.GetSession()) {
 			parameterCollection = collection;
 			InitializeComponent();
 		}

@@ -18,7 +18,7 @@ namespace Views
         /// Builds the presenter after InitializeComponent so the XAML elements exist, then binds
         /// the window to that same presenter as its data context.
         /// </summary>
-        public CsvDataTemplate(DialogOwner dialogOwner) {
+        public CsvDataTemplate(ViewContext2 dialogOwner) {
             InitializeComponent();
             _mPresenter = new CsvDataTemplatesPresenter(this, dialogOwner);
             DataContext = Vm();
@@ -28,14 +28,14 @@ namespace Views
             return _mPresenter;
         }
 
-        public void AddDataTemplateDialog(DialogOwner dialogOwner, IRepository<CsvDataTemplateObject> repository)
+        public void AddDataTemplateDialog(ViewContext2 dialogOwner, IObjectRepository<CsvDataTemplateObject> repository)
         {
             // The window is built inside a factory so the dialog service creates it only when it
             // shows the dialog, owned by this window.
             DialogService.ShowOwnedDialog(() => new TemplateWindow(dialogOwner, repository), this);
         }
 
-        public void EditDataTemplateDialog(DialogOwner dialogOwner, IObservableList<CsvDataTemplateObject> templates)
+        public void EditDataTemplateDialog(ViewContext2 dialogOwner, IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> templates)
         {
             DialogService.ShowOwnedDialog(() => new ImportWindow(dialogOwner, templates), this);
         }

@@ -13,7 +13,7 @@ namespace Views
         /// <summary>
         /// Passed unchanged to every editor opened from this window.
         /// </summary>
-        readonly IRepository<ParameterObject> _parameterObjectRepository;
+        readonly IObjectRepository<ParameterObject> _parameterObjectRepository;
 
         private FieldDataType _parameterType;
 
@@ -30,7 +30,7 @@ namespace Views
         /// <summary>
         /// Constructor
         /// </summary>
-        public ParameterEditorWindow2(DialogOwner state, IRepository<ParameterObject> parameterObjectRepository) : base (state, parameterObjectRepository.GetSession())
+        public ParameterEditorWindow2(ViewContext2 state, IObjectRepository<ParameterObject> parameterObjectRepository) : base (state, parameterObjectRepository.GetSession())
         {
             _parameterObjectRepository = parameterObjectRepository;
             InitializeComponent();

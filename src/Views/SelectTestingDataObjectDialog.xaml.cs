@@ -11,7 +11,7 @@ namespace Views
     public sealed partial class TestingDataSelectionDialog
     {
         #region Constructors
-        public TestingDataSelectionDialog(DialogOwner owner)
+        public TestingDataSelectionDialog(ViewContext2 owner)
             : base(owner, false)
         {
             // Starts as cancelled so every close path other than a successful OK (Cancel button,
@@ -39,7 +39,7 @@ namespace Views
         #endregion
 
         #region Properties
-        public ObjectCollection<TestingDataObject> TestingDataObjects
+        public SortableBindingList<TestingDataObject> TestingDataObjects
         {
             // Queried anew on each read, so bindings see the current stored data sets rather than
             // a cached list.

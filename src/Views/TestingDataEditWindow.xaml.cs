@@ -9,7 +9,7 @@ namespace Views
     [DialogKey("NewTestingData")]
     public sealed partial class TestingDataEditWindow : SessionWindowBase
     {
-        private readonly IRepository<TestingDataObject> _repository;
+        private readonly IObjectRepository<TestingDataObject> _repository;
 
         private readonly TestingDataObject _TestingDataObject;
 
@@ -18,7 +18,7 @@ namespace Views
         /// argument, and the window joins the repository's session, so saving happens in that
         /// session.
         /// </summary>
-        public TestingDataEditWindow(DialogOwner owner, IRepository<TestingDataObject> repository, DomainEntryBase parent) : base(owner, repository.GetSession())
+        public TestingDataEditWindow(ViewContext2 owner, IObjectRepository<TestingDataObject> repository, DomainEntryBase parent) : base(owner, repository.GetSession())
         {
             _repository = repository;
             _TestingDataObject = repository.CreateObject<TestingDataObject>(new object[] { parent });
@@ -31,26 +31,26 @@ namespace Views
         public TestingDataObject TestingDataObject =>
             this._TestingDataObject;
 
-        public ObjectCollection<MarketObject> MarketObjects =>
+        public SortableBindingList<MarketObject> MarketObjects =>
             Session.DatabaseModelMarket.Manager.DatabaseModelObjectCollection;
 
-        public ObjectCollection<TickerBaseObject> TickerBaseObjects =>
+        public SortableBindingList<TickerBaseObject> TickerBaseObjects =>
             Session.DatabaseModelTickerBase.Manager.DatabaseModelObjectCollection;
 
         /// <summary>
         /// Account and trade group lists offer only active objects, unlike the full market, ticker,
         /// currency and watch list collections.
         /// </summary>
-        public ObjectCollection<AccountObject> AccountObjects =>
+        public SortableBindingList<AccountObject> AccountObjects =>
             Session.Account.ActiveAccountObjects;
 
-        public ObjectCollection<TradeGroupObject> TradeGroupObjects =>
+        public SortableBindingList<TradeGroupObject> TradeGroupObjects =>
             Session.TradeGroup.ActiveTradeGroupObjects;
 
-        public ObjectCollection<CurrencyObject> CurrencyObjects =>
+        public SortableBindingList<CurrencyObject> CurrencyObjects =>
             Session.DatabaseModelCurrency.Manager.DatabaseModelObjectCollection;
 
-        public ObjectCollection<WatchListObject> WatchListObjects =>
+        public SortableBindingList<WatchListObject> WatchListObjects =>
             Session.DatabaseModelWatchList.Manager.DatabaseModelObjectCollection;
 
         private void Btn_Cancel_Click(object sender, RoutedEventArgs e)

@@ -5,14 +5,14 @@ using PortfolioManager.DatabaseModel;
 namespace Views {
     [DialogKey("SelectTickerType")]
     public sealed class TickerTypeDialog : TickerDialogBase, System.Windows.Markup.IComponentConnector {
-        private readonly IRepository<PortfolioManager.DatabaseModel.TickerBaseObject> tickerRepository;
+        private readonly IObjectRepository<PortfolioManager.DatabaseModel.TickerBaseObject> tickerRepository;
         private readonly string gridId;
         private PortfolioManager.DatabaseModel.TickerType tickerType;
         internal System.Windows.Controls.Button cancelButton;
         internal System.Windows.Controls.Button confirmButton;
         private bool contentLoaded;
 
-        public TickerTypeDialog(DialogOwner state, IRepository<PortfolioManager.DatabaseModel.TickerBaseObject> baseTickerList, string gridId) : base(state, baseTickerList.GetItems()) {
+        public TickerTypeDialog(ViewContext2 state, IObjectRepository<PortfolioManager.DatabaseModel.TickerBaseObject> baseTickerList, string gridId) : base(state, baseTickerList.GetItems()) {
             tickerRepository = baseTickerList;
             this.gridId = gridId;
             this.InitializeComponent();

@@ -20,7 +20,7 @@ namespace Views
 
         private readonly PropertyChangedLinks _propertyChangedLinks;
 
-        public TradeListWindow(DialogOwner portfolioManagerState)
+        public TradeListWindow(ViewContext2 portfolioManagerState)
             : base(portfolioManagerState, true)
         {
             // Starts empty rather than null, so the trade list binding has a collection before any

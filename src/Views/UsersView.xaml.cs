@@ -64,7 +64,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new CurrencysView(), this);
         }
 
-        public void Button_Add_OnClick(IObjectRepository<UserObject> userList)
+        public void SetUserList(IObjectRepository<UserObject> userList)
         {
             DialogHelper.ShowOwnedDialog(() => new NewUserView(userList), this);
         }
@@ -78,7 +78,7 @@ namespace Views
         /// Returns true only when the main window opened; it then becomes
         /// Application.Current.MainWindow so the application keeps running through it.
         /// </summary>
-        public bool Button_SwitchView_OnClick(ModelKey<UserObject> source,
+        public bool IsUserLicensed(ModelKey<UserObject> source,
             LicenseInfo licenseInfo)
         {
             var loader = new WindowLoader<MainWindow2>(() => new MainWindow2(source, licenseInfo));

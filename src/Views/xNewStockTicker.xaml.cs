@@ -12,7 +12,7 @@ namespace Views
     {
         #region Private Fields
 
-        private readonly IRepository<TickerBaseObject> tickerBaseObjectCollection;
+        private readonly IObjectRepository<TickerBaseObject> tickerBaseObjectCollection;
         private readonly StockTickerObject stockTickerObject;
         private readonly AccessList<TickerBaseObject> tickerObservableCollection;
         /// <summary>
@@ -24,7 +24,7 @@ namespace Views
 
         #region Constructors
 
-        public NewStockTicker(DialogOwner parent, IRepository<TickerBaseObject> tickerBaseObjectCollection, string symbol) : base(parent, tickerBaseObjectCollection.CreateObservable())
+        public NewStockTicker(ViewContext2 parent, IObjectRepository<TickerBaseObject> tickerBaseObjectCollection, string symbol) : base(parent, tickerBaseObjectCollection.CreateObservable())
         {
             this.tickerBaseObjectCollection = tickerBaseObjectCollection;
             // The ticker is created through the repository up front and given the symbol passed by
@@ -43,9 +43,9 @@ namespace Views
 
         public StockTickerObject StockTickerObject => stockTickerObject;
 
-        public ObjectCollection<MarketObject> MarketObjects => Session.GetSessionObject().OrdinaryMarketObjects;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetSessionObject().OrdinaryMarketObjects;
 
-        public ObjectCollection<CurrencyObject> CurrencyObjects => Session.GetModelObjects().GetCurrencyModelObject().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetModelObjects().GetCurrencyModelObject().DatabaseModelObjectCollection;
 
         public bool CancelClicked
         {

@@ -29,7 +29,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 // A fresh holder is created for each dialog so the new template does not touch the
                 // list until the dialog saves it.
                 IModelHolder<CsvDataTemplateObject> value = Session.GetSettingsManager().CreateTemplateCollection();
-                GetModel().StartNewCsvDataTemplateDialog(PortfolioManagerState, value);
+                GetModel().AddDataTemplateDialog(PortfolioManagerState, value);
                 // Reload runs after the modal dialog returns, so the grid reflects whatever the
                 // dialog saved or dropped.
                 Session.GetSessionProvider().Reload();
@@ -42,7 +42,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 // The resolver is built from the selected template before editing, so the dialog
                 // works on that snapshot.
                 IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> csvDataTemplateObjectBeforeEdit = Session.GetSettingsManager().CreateTemplateResolver(SelectedCsvDataTemplateObject);
-                GetModel().StartEditCsvDataTemplateDialog(PortfolioManagerState, csvDataTemplateObjectBeforeEdit);
+                GetModel().EditDataTemplateDialog(PortfolioManagerState, csvDataTemplateObjectBeforeEdit);
                 Session.GetSessionProvider().Reload();
             });
 
@@ -64,7 +64,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
             {
                 string filePath;
                 // Nothing is read if the user cancels the open dialog.
-                if (GetModel().OpenFileDialogModal(StringResolver.GetString(-997539120), out filePath))
+                if (GetModel().ShowOpenFileDialog(StringResolver.GetString(-997539120), out filePath))
                 {
                     // The whole file is read as JSON text; read errors are not caught here and
                     // leave the command.
@@ -75,7 +75,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                             // The error dialog opens only when the result really holds errors.
                             if (e.HasErrors)
                             {
-                                GetModel().ShowImportCsvTemplateErrorsDialogModal(e);
+                                GetModel().ShowErrorPopup(e);
                             }
                         },
                         importResults =>
@@ -83,7 +83,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                             // The results dialog is skipped when the import returns an empty set.
                             if (importResults.Any())
                             {
-                                GetModel().ShowImportCsvTemplateResultsDialogModal(importResults);
+                                GetModel().ShowProcessedSummaryPopup(importResults);
                             }
                         });
                     // Runs after both outcomes so the template list refreshes even when some
@@ -103,7 +103,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                     string filePath;
                     // The JSON is built before the save dialog opens, and the file is written only
                     // if the user confirms a path.
-                    if (GetModel().SaveFileDialogModal(StringResolver.GetString(-997539191), fileName, out filePath))
+                    if (GetModel().ShowSaveFileDialog(StringResolver.GetString(-997539191), fileName, out filePath))
                     {
                         // An existing file at the chosen path is overwritten.
                         File.WriteAllText(filePath, json);

@@ -141,7 +141,7 @@ namespace PortfolioManager.Presenter.License
             set
             {
                 // Change notification lets a bound Continue button update when this value changes.
-                this.SetProperty(ref this.isContinueButtonEnabled, value, new Func<string>(this.GetChangedPropertyName), new PropertyAccessor<bool>(() => this.IsContinueButtonEnabled));
+                this.SetProperty(ref this.isContinueButtonEnabled, value, () => this.GetPropertyName(() => this.IsContinueButtonEnabled), new { this.IsContinueButtonEnabled });
             }
         }
 
@@ -206,7 +206,7 @@ namespace PortfolioManager.Presenter.License
             // Each command records its result before closing the view, so the caller reads the
             // choice once the view is disposed.
             this.EvaluationViewResultType = EvaluationViewResult.Continue;
-            this.DisposeView();
+            this.GetModel().Close();
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace PortfolioManager.Presenter.License
         private void OnExit()
         {
             this.EvaluationViewResultType = EvaluationViewResult.Exit;
-            this.DisposeView();
+            this.GetModel().Close();
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace PortfolioManager.Presenter.License
         {
             // The licence data argument is not used. Only the result type is recorded.
             this.EvaluationViewResultType = EvaluationViewResult.InstallLicense;
-            this.DisposeView();
+            this.GetModel().Close();
         }
         #endregion
 
@@ -255,14 +255,12 @@ namespace PortfolioManager.Presenter.License
 
             daysInUse = 0;
 
-            // Returns 0 when the monitor or either date is missing. Callers cannot tell that apart
-            // from a real zero.
-            if (evaluationMonitor != null && evaluationMonitor.CurrentDate != null && evaluationMonitor.OriginalDate != null)
+            // Returns 0 when the monitor is missing. Callers cannot tell that apart from a real
+            // zero.
+            if (evaluationMonitor != null)
             {
-                // This is OriginalDate minus CurrentDate, in whole days with the fraction dropped.
-                // Example: OriginalDate 10 June 09:00 and CurrentDate 3 June 18:00 give 6 days 15
-                // hours, which is 6. If CurrentDate is the later date, the result is negative.
-                daysInUse = (evaluationMonitor.OriginalDate.Value - evaluationMonitor.CurrentDate.Value).Days;
+                // The monitor counts the days since the trial started, the start day being day 1.
+                daysInUse = evaluationMonitor.GetDaysSinceStart();
             }
 
             return daysInUse;
@@ -281,9 +279,9 @@ namespace PortfolioManager.Presenter.License
 
             isExtendedTrialOrInvalid = false;
 
-            // Without a monitor or LastRunDate the result stays false. The message for that case
+            // Without a trial monitor the result stays false. The message for that case
             // still says expired.
-            if (evaluationMonitor != null && evaluationMonitor.LastRunDate != null)
+            if (evaluationMonitor != null && evaluationMonitor.GetIsTrial())
             {
                 // Reaching the period exactly counts as expired. Example: with a period of 30, day
                 // 30 is expired and day 29 is not.
@@ -306,8 +304,9 @@ namespace PortfolioManager.Presenter.License
 
             isContinueButtonEnabled = false;
 
-            // Any missing monitor, LastRunDate or settings leaves Continue disabled.
-            if (evaluationMonitor != null && evaluationMonitor.LastRunDate != null && evaluationSettings != null)
+            // A missing monitor or settings, or a monitor that is not a trial, leaves Continue
+            // disabled.
+            if (evaluationMonitor != null && evaluationMonitor.GetIsTrial() && evaluationSettings != null)
             {
                 // This is the exact inverse of the expiry test above, so Continue is enabled only
                 // while the trial has not expired.
@@ -330,7 +329,7 @@ namespace PortfolioManager.Presenter.License
 
             evaluationMessage = string.Empty;
 
-            if (evaluationMonitor != null && evaluationMonitor.LastRunDate != null)
+            if (evaluationMonitor != null && evaluationMonitor.GetIsTrial())
             {
                 // Zero is checked before the period, so a value of 0 shows "expires today" even if
                 // EvaluationPeriod is 0 or less.

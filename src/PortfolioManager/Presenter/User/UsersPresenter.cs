@@ -26,7 +26,7 @@ namespace PortfolioManager.Presenter.User
 
 			_CurrenciesCommand = new RelayCommand(() =>
 			{
-				GetModel().ShowSubFormCurrencies();
+				GetModel().ShowCurrencies();
 			});
 
             _MainCommand = new RelayCommand(SwitchEditUserCommand);
@@ -53,7 +53,7 @@ namespace PortfolioManager.Presenter.User
             _NewUserCommand = new RelayCommand(() =>
             {
                 IModelHolder<UserObject> tuoSynchronizer = _UserDataModel.QueryUsers();
-                GetModel().ShowNewUser(tuoSynchronizer);
+                GetModel().SetUserList(tuoSynchronizer);
                 _UserDataModel.GetContext2().Reload();
             });
             
@@ -88,9 +88,9 @@ namespace PortfolioManager.Presenter.User
         {
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedUserObject))
             {
-                if (GetModel().ShowAuthenticationDialog(SelectedUserObject.TypeSafeUserObjectID, _LicenseState))
+                if (GetModel().IsUserLicensed(SelectedUserObject.TypeSafeUserObjectID, _LicenseState))
                 {
-                    GetModel().ShowEditUser();
+                    GetModel().Close();
                 }
             }
         }
