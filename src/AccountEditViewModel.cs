@@ -42,6 +42,6 @@ public abstract class AccountEditViewModel<TEntity> : PortfolioViewModelBase<TEn
         }
 
         // With errors the view stays open, so the user can correct the values and save again.
-        ValidationHelper.ShowErrors(GetModel().GetOwner(), validator.Errors);
+        ValidationHelper.ShowErrors(GetModel().GetSelectionState(), validator.Errors);
     }
 }

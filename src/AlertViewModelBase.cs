@@ -44,7 +44,7 @@ public abstract class AlertViewModelBase<T> : PortfolioViewModelBase<T> where T 
         this.alertObject = alertObject;
 
         this.saveCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(this.Save); 
-        this.cancelCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() => this.GetModel().__n730df079d1773cada314de43());
+        this.cancelCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() => this.GetModel().Close());
         // The formula list is built only on first access, because it depends on the alert's
         // current AlertType.
         this.formulaObjects = new DeferredValue<NotifyingReadOnlyCollection<PortfolioManager.DatabaseModel.Formula.FormulaObject>>(() => this.CreateFormulaObjects());
@@ -85,13 +85,13 @@ public abstract class AlertViewModelBase<T> : PortfolioViewModelBase<T> where T 
         var validator = new PortfolioManager.Validation.Validator.DatabaseModel.AlertObjectValidator(this.AlertObject, true);
         if (validator.Errors.HasErrors)
         {
-            ValidationHelper.ShowErrors(this.GetModel().__n45af69452d9a001fd0d36a48(), validator.Errors);
+            ValidationHelper.ShowErrors(this.GetModel().GetSelectionState(), validator.Errors);
         }
         else
         {
             // On success the session provider is reloaded and the same model call as Cancel runs.
             this.Session.GetSessionProvider().Reload();
-            this.GetModel().__n730df079d1773cada314de43();
+            this.GetModel().Close();
         }
     }
     #endregion

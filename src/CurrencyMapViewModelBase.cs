@@ -70,7 +70,7 @@ public abstract class CurrencyMapViewModelBase<T> : PortfolioViewModelBase<T>
         else
         {
             // On errors nothing is reloaded and the window stays open.
-            ValidationHelper.ShowErrors(GetModel().GetMessageBox(), validator.Errors);
+            ValidationHelper.ShowErrors(GetModel().GetSelectionState(), validator.Errors);
         }
     }
 }

@@ -28,7 +28,7 @@ public abstract class CustomGridColumnViewModel<TMainWindow> : PortfolioViewMode
 		this.customGridColumnObject = customGridColumnObject;
 
 		saveCommand = new RelayCommand(SaveButtonClick);
-		cancelCommand = new RelayCommand(() => GetModel().TabControlClose());
+		cancelCommand = new RelayCommand(() => GetModel().Close());
 
 		// Built on first read of FormulaObjects, so the formula source is queried only if the view
 		// binds to it, and only once.
@@ -60,11 +60,11 @@ public abstract class CustomGridColumnViewModel<TMainWindow> : PortfolioViewMode
 		{
 			// Reloads the unit of work before closing so other views see the saved state.
 			Session.GetSessionProvider().Reload();
-			GetModel().TabControlClose();
+			GetModel().Close();
 		}
 		else
 		{
-			ValidationHelper.ShowErrors(GetModel().GetWindow(), validator.Errors);
+			ValidationHelper.ShowErrors(GetModel().GetSelectionState(), validator.Errors);
 		}
 	}
 
@@ -73,6 +73,6 @@ public abstract class CustomGridColumnViewModel<TMainWindow> : PortfolioViewMode
 	/// </summary>
 	private void CancelButtonClick()
 	{
-		GetModel().TabControlClose();
+		GetModel().Close();
 	}
 }

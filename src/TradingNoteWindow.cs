@@ -25,7 +25,7 @@ public sealed class TradingNoteWindow : Views.dje_q5N4SNQL3PC9822BBE6U65CE4ZUH4F
     /// <summary>
     /// Closes the window when the view model asks through the host interface.
     /// </summary>
-    void IDispatcherHost.__n730df079d1773cada314de43()
+    void IDispatcherHost.Close()
     {
         this.Close();
     }

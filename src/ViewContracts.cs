@@ -5,6 +5,7 @@
 
 using System.Collections.Generic;
 using PortfolioManager.DatabaseModel;
+using PortfolioManager.DatabaseModel.ImportTransaction;
 
 public interface IAccountEntity : ICollectionView, IDispatcherHost {
 }
@@ -25,6 +26,9 @@ public interface Tab : IActivatable, ICollectionView, IDispatcherHost {
 }
 
 public interface IStringSetting : ICollectionView, IDispatcherHost {
+	string GetInputText();
+
+	bool TryGetInput(out string path);
 }
 
 public interface IntermediateAssistantWindow : IStringSetting, ICollectionView, IDispatcherHost {
@@ -34,6 +38,9 @@ public interface CsvImportWizardModel : IStringSetting, ICollectionView, IDispat
 }
 
 public interface ICsvColumnView : ICollectionView, IDispatcherHost {
+	void ShowSourceColumns(ViewContext2 context, IObjectRepository<CsvDataColumnObject> source);
+
+	void ShowMappingColumns(ViewContext2 context, IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> mapping);
 }
 
 public interface IEditorView : ICsvColumnView, ICollectionView, IDispatcherHost {

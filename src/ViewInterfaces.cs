@@ -66,7 +66,7 @@ public interface ITradeGroupView2 : ICollectionView, IDispatcherHost {
 }
 
 /// <summary>
-/// TryResolveName and TryResolveAlias return false when nothing is found. The result is then left
+/// TryResolveName and TryOpenFileName return false when nothing is found. The result is then left
 /// to the out-parameter rules.
 /// </summary>
 public interface IImportErrorView : ICollectionView, IDispatcherHost {
@@ -82,7 +82,7 @@ public interface IImportErrorView : ICollectionView, IDispatcherHost {
 
 	bool TryResolveName(string first, string second, out string result);
 
-	bool TryResolveAlias(string name, out string result);
+	bool TryOpenFileName(string name, out string result);
 }
 
 public interface ICurrencyCollectionView : IDispatcherHost {

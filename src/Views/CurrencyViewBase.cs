@@ -32,7 +32,7 @@ namespace Views {
             }
         }
 
-        void IDispatcherHost.__n730df079d1773cada314de43() {
+        void IDispatcherHost.Close() {
             this.Close();
         }
     }

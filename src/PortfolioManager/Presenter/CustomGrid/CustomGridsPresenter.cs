@@ -93,7 +93,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             string path;
             // Nothing happens unless the user picks a file; the path is valid only when this
             // returns true.
-            if (GetModel().AskForFileForImportCustomGrid(Strings.CustomGrid, out path))
+            if (GetModel().TryOpenFileName(Strings.CustomGrid, out path))
             {
                 // ReadAllText is not wrapped here, so a missing or locked file throws out of the
                 // command.
