@@ -36,7 +36,7 @@ public sealed class InputTickerSymbolsModelValidator2 : AbstractValidator<InputT
 
 
 
-public abstract class ErrorHandlingWindow : ViewWindow
+public abstract class ErrorHandlingWindow : Views.LoggingWindowBase
 {
     protected ErrorHandlingWindow()
     {

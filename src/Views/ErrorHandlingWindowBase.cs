@@ -8,7 +8,7 @@ namespace Views
     /// Window base whose ExecuteOnClose cleanup runs once the window has closed; an exception there
     /// is logged and shown to the user instead of propagating.
     /// </summary>
-    public abstract class ErrorHandlingWindowBase : ViewWindow
+    public abstract class ErrorHandlingWindowBase : LoggingWindowBase
     {
         protected ErrorHandlingWindowBase()
         {

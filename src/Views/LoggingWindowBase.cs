@@ -81,6 +81,11 @@ namespace Views
             Cursor = cursor;
         }
 
+        public void ResetCursor()
+        {
+            Cursor = null;
+        }
+
         Dispatcher IDispatcherHost.Dispatcher
         {
             get

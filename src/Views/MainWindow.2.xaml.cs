@@ -7,7 +7,7 @@ namespace Views
     /// Base for windows that own a data session; any exception from RunCore after the window closes
     /// is logged and shown in an error dialog instead of escaping the Closed event.
     /// </summary>
-    public abstract class SessionWindowBase : ViewWindow
+    public abstract class SessionWindowBase : LoggingWindowBase
     {
         private readonly LazyDataContext _session;
         private readonly ViewContext2 _state;

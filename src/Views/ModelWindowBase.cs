@@ -6,7 +6,7 @@ namespace Views
     /// Same close-time error handling as SessionWindowBase, but every constructor creates a
     /// session, so Session and PortfolioManagerState are always set.
     /// </summary>
-    public abstract class ModelWindowBase : ViewWindow
+    public abstract class ModelWindowBase : LoggingWindowBase
     {
         private readonly ViewContext2 _state;
         private readonly LazyDataContext _session;
