@@ -1,7 +1,0 @@
-internal interface IIndexedSource {
-	FunctionSignature GetItemAt();
-
-	int Count {
-		get;
-	}
-}
