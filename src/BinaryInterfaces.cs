@@ -59,7 +59,3 @@ internal interface IBatchEnumerator<T> {
 
 	void ReportProgress(long current, long total, string message);
 }
-
-internal interface IMigrationRunner<T> {
-	void RunMigration(ValueBinding<T> binding);
-}

@@ -47,3 +47,14 @@ public interface IBinaryWriter : IDisposable
 
     void WriteChecksummedPayload(byte[] bytes);
 }
+
+/// <summary>
+/// Reads a checksummed block that was taken out of a binary store, from memory.
+/// </summary>
+public sealed class ByteArrayBinaryReader : BinaryPayloadStream
+{
+    public ByteArrayBinaryReader(byte[] bytes)
+        : base(new System.IO.MemoryStream(bytes))
+    {
+    }
+}

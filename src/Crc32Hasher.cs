@@ -5,6 +5,19 @@ internal sealed class Crc32Hasher : HashAlgorithm
   private static readonly uint[] Table;
   private uint crc;
 
+  // The table was never filled: the standard reflected CRC-32 table (polynomial 0xEDB88320).
+  static Crc32Hasher()
+  {
+    Table = new uint[256];
+    for (uint i = 0; i < 256; i++)
+    {
+      uint entry = i;
+      for (int bit = 0; bit < 8; bit++)
+        entry = (entry & 1) != 0 ? 0xEDB88320U ^ (entry >> 1) : entry >> 1;
+      Table[i] = entry;
+    }
+  }
+
   public override void Initialize()
   {
     this.crc = 0U;

@@ -161,5 +161,32 @@ namespace PortfolioManager.Tests
             Assert.Equal(0, key.CompareTo(otherSender));
             Assert.True(new MessageKey(null, Views.ReloadRequestType.ReloadDataFeeds, new string[0]).CompareTo(key) < 0);
         }
+    
+
+        // Quote files start with a signed version record and keep their summaries in checksummed
+        // blocks of the binary store.
+        [Fact]
+        public void AQuoteFileHeaderReadsBackItsVersionAndRejectsAnyOtherFile()
+        {
+            var file = new System.IO.MemoryStream();
+            var store = new BinaryPayloadStream(file);
+            new VersionRecord(new Version(2, 1)).SaveEvents(store);
+            store.WriteChecksummedPayload(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+
+            store.SetPosition(0);
+            var read = new VersionRecord(null);
+            read.RecordEvent(store);
+            Assert.Equal(new Version(2, 1), read.Version);
+            Assert.Equal(file.Length - 16, read.GetPeakCount());
+            var block = store.ReadChecksummedPayload();
+            Assert.Equal(0x04030201, block.ReadInt());
+
+            file.GetBuffer()[file.Length - 1] ^= 0xFF;
+            store.SetPosition(read.GetPeakCount());
+            Assert.Throws<System.IO.InvalidDataException>(() => store.ReadChecksummedPayload());
+
+            var other = new BinaryPayloadStream(new System.IO.MemoryStream(new byte[16]));
+            Assert.Throws<System.IO.FileFormatException>(() => new VersionRecord(null).RecordEvent(other));
+        }
     }
 }

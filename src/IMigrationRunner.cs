@@ -1,0 +1,3 @@
+internal interface IMigrationRunner<T> {
+	void RunMigration(ValueBinding<T> binding);
+}
