@@ -36,12 +36,12 @@ public abstract class AccountEditViewModel<TEntity> : PortfolioViewModelBase<TEn
         // On success the unit of work provider is reloaded before the view closes.
         if (!validator.Errors.HasErrors)
         {
-            Session.GetUnitOfWorkProvider().Reload();
+            Session.GetSessionProvider().Reload();
             GetModel().Close();
             return;
         }
 
         // With errors the view stays open, so the user can correct the values and save again.
-        ValidationHelper.ShowErrors(GetModel().GetOwner(), validator.Errors);
+        ValidationHelper.ShowErrors(GetModel().GetSelectionState(), validator.Errors);
     }
 }
