@@ -7,5 +7,3 @@ public delegate ITimeValidator TickerMatchHandler(ModelKey<PortfolioManager.Data
 /// Creates a model object inside the given unit of work. The args are passed through as given.
 /// </summary>
 public delegate T ModelObjectFactory<T>(DevExpress.Xpo.UnitOfWork unitOfWork, params object[] args) where T : PortfolioManager.DatabaseModel.ModelObjectBase;
-
-public delegate void ValueChangedHandler(object sender, ValueChangedEventArgs e);
