@@ -14,7 +14,3 @@ public interface IModelObjectCollection<T> : IObjectRepository<T>, IObjectEvents
 internal interface IExpenseSource {
 	System.Collections.Generic.IEnumerable<ReleaseInfo> GetExpenses();
 }
-
-public interface IRecordCounter {
-	int GetRecordCount();
-}

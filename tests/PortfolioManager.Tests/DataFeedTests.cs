@@ -182,5 +182,56 @@ namespace PortfolioManager.Tests
             Assert.Equal(0, symbol.CompareTo(new TickerKey2("msft")));
             Assert.True(symbol.CompareTo(new TickerKey2("AAPL")) > 0);
         }
+
+        private static byte[] MasterRecord(string symbol, string name, int fileNumber)
+        {
+            var record = new byte[150];
+            System.Text.Encoding.ASCII.GetBytes(symbol).CopyTo(record, 1);
+            System.Text.Encoding.ASCII.GetBytes(name).CopyTo(record, 16);
+            Int16(fileNumber).CopyTo(record, 65);
+            BitConverter.GetBytes(20170117).CopyTo(record, 104);
+            BitConverter.GetBytes(20170118).CopyTo(record, 116);
+            return record;
+        }
+
+        [Fact]
+        public void DataFolderFindsSymbolsInItsMasterFileAndOpensTheirDataFiles()
+        {
+            // The master file: a 150-byte header with the record count at byte 10, then one
+            // record per symbol naming its data file under Tickers.
+            byte[] header = new byte[150];
+            Int16(2).CopyTo(header, 10);
+            File.WriteAllBytes(Path.Combine(directory, "XMASTER"), Combine(new[] { header, MasterRecord("MSFT", "MICROSOFT CORP", 5), MasterRecord("AAPL", "APPLE INC", 7) }));
+            Directory.CreateDirectory(Path.Combine(directory, "Tickers"));
+            var data = new List<byte[]> { new byte[2], Int16(3), new byte[24] };
+            data.AddRange(PriceRecord(1170117f, 10f));
+            data.AddRange(PriceRecord(1170118f, 11f));
+            File.WriteAllBytes(Path.Combine(directory, "Tickers", "5"), Combine(data));
+            string empty = Path.Combine(directory, "empty");
+            Directory.CreateDirectory(empty);
+
+            Assert.True(EntryFolder.IsValidDataFolder(directory));
+            Assert.False(EntryFolder.IsValidDataFolder(empty));
+            var folder = new EntryFolder(directory);
+            Assert.True(folder.Contains("msft"));
+            Assert.True(folder.Contains("AAPL"));
+            Assert.False(folder.Contains("IBM"));
+            using (DataFileReader reader = folder.GetItem("MSFT"))
+            {
+                Assert.Equal(2, reader.GetRecordCount());
+                Assert.Equal(new DateTime(2017, 1, 18), reader[1].Timestamp);
+                Assert.Equal(11f, reader[1].Close);
+            }
+        }
+
+        private static byte[] Combine(IEnumerable<byte[]> parts)
+        {
+            var stream = new MemoryStream();
+            foreach (byte[] part in parts)
+            {
+                stream.Write(part, 0, part.Length);
+            }
+            return stream.ToArray();
+        }
     }
 }
