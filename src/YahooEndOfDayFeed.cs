@@ -5,7 +5,6 @@ using System.IO;
 using System.Net;
 using CsvHelper;
 using CsvHelper.Configuration;
-using PortfolioManager.Common;
 using PortfolioManager.DataFeed.Core.Plugin;
 using PortfolioManager.DataFeed.Core.Plugin.Setting;
 using PortfolioManager.DataFeed.Core.Plugin.Standard;
