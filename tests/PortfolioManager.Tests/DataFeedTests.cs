@@ -233,5 +233,26 @@ namespace PortfolioManager.Tests
             }
             return stream.ToArray();
         }
+
+        [Fact]
+        public void DownloadedStockInfoUpdatesTheInstrumentOnlyWhereItHasValues()
+        {
+            var stored = new DividendInfoData { Description = "ABC Limited", DividendRatePerUnit = 0.5m, ExDividendDate = new DateTime(2017, 1, 2) };
+            InstrumentBase instrument = new StockInfoController("ABC", stored);
+            var before = (StockInfoSnapshot)instrument.GetFeedDescriptor();
+
+            // What the ticker-info download applies: a pay date and a blank description.
+            instrument.Apply(new DividendInfoData { Description = " ", DividendPayDate = new DateTime(2017, 1, 20) });
+
+            IDividendStockInfo after = ((StockInfoSnapshot)instrument.GetFeedDescriptor()).GetStockInfo();
+            Assert.Equal("ABC Limited", after.Description);
+            Assert.Equal(0.5m, after.DividendRatePerUnit);
+            Assert.Equal(new DateTime(2017, 1, 2), after.ExDividendDate);
+            Assert.Equal(new DateTime(2017, 1, 20), after.DividendPayDate);
+            // Snapshots and the instrument hold copies: neither the earlier snapshot nor the
+            // stored info see the update.
+            Assert.Null(before.GetStockInfo().DividendPayDate);
+            Assert.Null(stored.DividendPayDate);
+        }
     }
 }
