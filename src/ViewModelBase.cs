@@ -53,20 +53,20 @@ public abstract class ViewModelBase<T> : ContextScopeBase, IDataRequest
         return GetWindow().Dispatcher;
     }
 
-    public MainBarView ViewPanelState
+    public MainBarView ViewPanelState()
     {
-        get { return m_ViewPanelState; }
+        return m_ViewPanelState;
     }
 
     protected void LogMessage(string message, Exception exception)
     {
-        ViewPanelState.AddStatusMessage(MessageType.Error, message);
+        ViewPanelState().AddStatusMessage(MessageType.Error, message);
         GetLogger().LogError(message, exception, StringResolver.GetString(-997567724), StringResolver.GetString(-997567576), 58);
     }
 
     protected void LogMessage(MessageType messageType, string message)
     {
-        ViewPanelState.AddStatusMessage(messageType, message);
+        ViewPanelState().AddStatusMessage(messageType, message);
         switch (messageType)
         {
             case MessageType.Error:
@@ -146,12 +146,12 @@ public abstract class ViewModelBase<T> : ContextScopeBase, IDataRequest
 
     protected virtual void SetLoadingState()
     {
-        ViewPanelState.ViewPanelStateType = ViewState.Loading;
+        ViewPanelState().ViewPanelStateType = ViewState.Loading;
     }
 
     protected virtual void SetViewState(OptionalValue<T> result)
     {
-        ViewPanelState.ViewPanelStateType = ViewState.View;
+        ViewPanelState().ViewPanelStateType = ViewState.View;
     }
 
     /// <summary>
