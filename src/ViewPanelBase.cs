@@ -21,17 +21,17 @@ public class ViewPanelBase : SimpleBindableObject
         this.users = users;
     }
 
-    protected Window GetWindow()
+    protected Window GetOwnerWindow()
     {
         return this.window;
     }
 
-    protected MainBarView GetService()
+    protected MainBarView GetMainBarView()
     {
         return this.service;
     }
 
-    protected ModelKey<UserObject> GetUsers()
+    protected ModelKey<UserObject> GetSessionSource()
     {
         return this.users;
     }
