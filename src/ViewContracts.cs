@@ -5,6 +5,7 @@
 
 using System.Collections.Generic;
 using PortfolioManager.DatabaseModel;
+using PortfolioManager.DatabaseModel.ImportTransaction;
 
 public interface IAccountEntity : ICollectionView, IDispatcherHost {
 }
@@ -25,6 +26,9 @@ public interface Tab : IActivatable, ICollectionView, IDispatcherHost {
 }
 
 public interface IStringSetting : ICollectionView, IDispatcherHost {
+	string GetInputText();
+
+	bool TryGetInput(out string path);
 }
 
 public interface IntermediateAssistantWindow : IStringSetting, ICollectionView, IDispatcherHost {
@@ -34,6 +38,9 @@ public interface CsvImportWizardModel : IStringSetting, ICollectionView, IDispat
 }
 
 public interface ICsvColumnView : ICollectionView, IDispatcherHost {
+	void ShowSourceColumns(ViewContext2 context, IObjectRepository<CsvDataColumnObject> source);
+
+	void ShowMappingColumns(ViewContext2 context, IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> mapping);
 }
 
 public interface IEditorView : ICsvColumnView, ICollectionView, IDispatcherHost {
@@ -141,6 +148,15 @@ public interface IAlertView : ICollectionView, IDispatcherHost {
 }
 
 public interface ICsvTemplateView : ICollectionView, IDispatcherHost {
+	void AddDataTemplateDialog(ViewContext2 dialogOwner, IObjectRepository<CsvDataTemplateObject> repository);
+
+	void EditDataTemplateDialog(ViewContext2 dialogOwner, IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> templates);
+
+	void ShowErrorPopup(PortfolioManager.Util.Errors errors);
+
+	bool ShowSaveFileDialog(string title, string subtitle, out string fileName);
+
+	bool ShowOpenFileDialog(string title, out string fileName);
 }
 
 public interface ISelectBackupView : IDispatcherHost {

@@ -19,14 +19,14 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
         private WeakEventHandler<ItemClickEventArgs> defaultLayoutClickHandler = null;
         private LayoutObject currentLayoutObject = null;
 
-        public LayoutModule(Window ownerWindow, 
+        public LayoutModule(System.Windows.Window ownerWindow, 
             Views.MainBarView viewPanel, 
             ViewContext2 portfolioManagerState, 
             LayoutType layoutType, 
             string uniqueIdentifier, 
             Action<byte[]> loadLayoutFunc, 
             Func<byte[]> saveLayoutFunc) 
-            : base(ownerWindow, viewPanel, portfolioManagerState.GetSessionSource()) {
+            : base(ownerWindow, viewPanel, portfolioManagerState.GetUserProvider()) {
             this.viewContext = portfolioManagerState;
             this.loadLayout = loadLayoutFunc;
             this.saveLayout = saveLayoutFunc;
