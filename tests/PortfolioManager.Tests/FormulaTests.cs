@@ -61,6 +61,27 @@ namespace PortfolioManager.Tests
         }
 
         [Fact]
+        public void RequestHelperQueriesTypedResultsAndReportsFailures()
+        {
+            // RequestHelper is how FormulaRunner and the CSV import preprocessors run formula text.
+            var engine = new FormulaEngine();
+            engine.AddTemporaryVariable("price", 12.5m);
+            var money = RequestHelper.QueryDecimal(engine, "price * 4");
+            Assert.Equal(ResultState.Success, money.GetKind());
+            Assert.Equal(50m, money.Value);
+            // A double result is turned into a decimal.
+            Assert.Equal(0.75m, RequestHelper.QueryDecimal(engine, "3 / 4").Value);
+            Assert.Equal("x-12.5", RequestHelper.QueryString(engine, "'x-' + price").Value);
+
+            // A syntax error or a runaway formula is a Failure carrying the exception, not a throw.
+            var syntax = RequestHelper.Execute(engine, "price *");
+            Assert.Equal(ResultState.Failure, syntax.GetKind());
+            Assert.IsType<ParseException>(syntax.GetError().Exception);
+            var limited = new FormulaEngine(o => o.MaxNumberOfStatementIterations = 50);
+            Assert.IsType<FormulaLimitException>(RequestHelper.Execute(limited, "for (;;) {}").GetError().Exception);
+        }
+
+        [Fact]
         public void VariablesAndFunctionsRegisteredOnTheEngine()
         {
             var engine = new FormulaEngine();
