@@ -85,11 +85,11 @@ public sealed class BarItemClickController : TradeListPage
 		return result;
 	}
 
-	protected override void ProcessLoadedItems(OptionalValue<IEnumerable<object>> items)
+	protected override void SetViewState(OptionalValue<IEnumerable<object>> items)
 	{
 		// The base call runs even when no value was produced. Item views are added only when one
 		// is present.
-		base.ProcessLoadedItems(items);
+		base.SetViewState(items);
 		if (!items.HasValue())
 		{
 			return;

@@ -122,7 +122,7 @@ public sealed class StorageHeader<T0> : IPerformanceCounters
         SetPeakCount(reader.GetPosition());
     }
 
-    public void WriteTo(IBinaryWriter writer) {
+    public void SaveEvents(IBinaryWriter writer) {
         SetTotalBytes(writer.GetPosition());
 		// Fields are gathered in a memory buffer first so they can be written as one checksummed
 		// block; the order must match RecordEvent.

@@ -117,8 +117,8 @@ public sealed class TimeSeries<T> : IDisposable
 
     private void WriteHeaders()
     {
-        versionRecord.WriteTo(store);
-        header.WriteTo(store);
+        versionRecord.SaveEvents(store);
+        header.SaveEvents(store);
     }
 
     private void ReadHeaders()
@@ -131,7 +131,7 @@ public sealed class TimeSeries<T> : IDisposable
     {
         // Seeks past the version record so only the storage header is rewritten in place.
         store.SetPosition(header.GetTotalBytes());
-        header.WriteTo(store);
+        header.SaveEvents(store);
     }
 
     private int CompareByTimestamp(T x, T y)

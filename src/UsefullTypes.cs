@@ -31,7 +31,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
         this.path = path;
     }
 
-    public override bool ReportInvalidAssignment(string propertyName, BindingBase binding, bool throwOnError)
+    public override bool TrySetEntry(string propertyName, BindingBase binding, bool throwOnError)
     {
         if (throwOnError)
         {
@@ -40,7 +40,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
         return false;
     }
 
-    public override bool ReportInvalidIndex(string propertyName, bool throwOnError)
+    public override bool SetFlag(string propertyName, bool throwOnError)
     {
         if (throwOnError)
         {
@@ -187,7 +187,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
         }
     }
 
-    public override BindingBase GetKind(string propertyName)
+    public override BindingBase GetProperty(string propertyName)
     {
         return BindingBase.Undefined;
     }
