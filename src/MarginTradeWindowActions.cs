@@ -41,17 +41,17 @@ public sealed class MarginTradeWindowActions
             // The new ticker is created in a nested session, so it reaches the window's session
             // only through the parent-object lookup after the dialog.
             INestedSession database = window.This.Session.GetSessionProvider().CreateQueryHandle();
-            LazyDataContext calculator = new LazyDataContext(window.This.PortfolioManagerState.GetDataLayer(), (IUnitOfWorkProvider)database, false);
+            LazyDataContext calculator = new LazyDataContext(window.This.PortfolioManagerState.GetUserProvider(), (IUnitOfWorkProvider)database, false);
 
-            NewStockTickerWindow dialog;
-            DialogHelper.TryShowDialog<NewStockTickerWindow>(() =>
+            NewStockTicker dialog;
+            DialogHelper.TryShowDialog<NewStockTicker>(() =>
             {
-                NewStockTickerWindow tickerWindow = new NewStockTickerWindow(window.This.PortfolioManagerState, calculator.GetTickerFactory().GetTickers(), valueArgs.DisplayText);
+                NewStockTicker tickerWindow = new NewStockTicker(window.This.PortfolioManagerState, calculator.GetTickerFactory().GetTickers(), valueArgs.DisplayText);
                 if (window.SelectedMarketObject != null)
                 {
                     // The selected market belongs to the window's session and is re-fetched in the
                     // nested unit of work before it is assigned to the new ticker.
-                    MarketObject marketObject = database.CurrentUnitOfWork().GetNestedObject<MarketObject>(window.SelectedMarketObject);
+                    MarketObject marketObject = database.CurrentUnitOfWork.GetNestedObject<MarketObject>(window.SelectedMarketObject);
                     tickerWindow.StockTickerObject.MarketObject = marketObject;
                 }
                 return tickerWindow;
@@ -61,8 +61,8 @@ public sealed class MarginTradeWindowActions
             {
                 // The ticker is mapped back from the nested unit of work to the parent session
                 // before it goes into the ticker list and onto the trade.
-                StockTickerObject ticker = database.CurrentUnitOfWork().GetParentObject<StockTickerObject>(dialog.StockTickerObject);
-                window.StockTickerAsTickerController.GetTickers().Add(ticker);
+                StockTickerObject ticker = database.CurrentUnitOfWork.GetParentObject<StockTickerObject>(dialog.StockTickerObject);
+                window.StockTickerAsTickerController.GetTickers().RemoveItem(ticker);
                 window.OpenTradeBaseObject.TickerBaseObject = ticker;
             }
 

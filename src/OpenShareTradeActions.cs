@@ -25,14 +25,14 @@ public sealed class OpenShareTradeActions
             {
                 return window.SelectedMarketObject != null;
             },
-            () => window.StockTickerAsTickerController = new TickerCollection<StockTickerObject, TickerBaseObject>(
-                window.This.Session.GetSessionProvider(), false, window.SelectedMarketObject, TickerRepository.CreateStockTicker));
+            () => { window.StockTickerAsTickerController = new TickerCollection<StockTickerObject, TickerBaseObject>(
+                window.This.Session.GetSessionProvider(), false, window.SelectedMarketObject, TickerRepository.CreateStockTicker); });
     }
 
     public static void ConfirmAndApplyStockTicker(IOpenShareTradeWindow window, ProcessNewValueEventArgs e)
     {
         MessageBoxResult dialogBoxResult = DXMessageBox.Show(window.This,
-            ShareTradeResources.NewTickerEntered, ShareTradeResources.NewTickerEntryTitle,
+            StringResolver.GetString(-997615594), StringResolver.GetString(-997615404),
             MessageBoxButton.YesNo, MessageBoxImage.Question);
 
         if (dialogBoxResult == MessageBoxResult.Yes)
@@ -40,19 +40,19 @@ public sealed class OpenShareTradeActions
             // Work happens in a nested session so the new ticker becomes visible to the window
             // only once it is fetched back through GetParentObject below.
             INestedSession session = window.This.Session.GetSessionProvider().CreateQueryHandle();
-            var stateContext = new LazyDataContext(window.This.PortfolioManagerState.GetDataLayer(), (IUnitOfWorkProvider)session, false);
+            var stateContext = new LazyDataContext(window.This.PortfolioManagerState.GetUserProvider(), (IUnitOfWorkProvider)session, false);
 
-            NewStockTickerWindow tickerWindow;
-            DialogHelper.TryShowDialog<NewStockTickerWindow>(() =>
+            NewStockTicker tickerWindow;
+            DialogHelper.TryShowDialog<NewStockTicker>(() =>
             {
-                var newWindow = new NewStockTickerWindow(window.This.PortfolioManagerState,
+                var newWindow = new NewStockTicker(window.This.PortfolioManagerState,
                     stateContext.GetTickerFactory().GetTickers(), e.DisplayText);
 
                 if (window.SelectedMarketObject != null)
                 {
                     // The selected market belongs to the outer session, so it is re-fetched inside
                     // the nested unit of work before being assigned to the new ticker.
-                    MarketObject marketObject = session.CurrentUnitOfWork().GetNestedObject<MarketObject>(window.SelectedMarketObject);
+                    MarketObject marketObject = session.CurrentUnitOfWork.GetNestedObject<MarketObject>(window.SelectedMarketObject);
                     newWindow.StockTickerObject.MarketObject = marketObject;
                 }
 
@@ -63,8 +63,8 @@ public sealed class OpenShareTradeActions
             // unchanged.
             if (!tickerWindow.CancelClicked)
             {
-                var newCreatedSt = session.CurrentUnitOfWork().GetParentObject<StockTickerObject>(tickerWindow.StockTickerObject);
-                window.StockTickerAsTickerController.GetTickers().RefreshData(newCreatedSt);
+                var newCreatedSt = session.CurrentUnitOfWork.GetParentObject<StockTickerObject>(tickerWindow.StockTickerObject);
+                window.StockTickerAsTickerController.GetTickers().RemoveItem(newCreatedSt);
 
                 window.OpenTradeBaseObject.TickerBaseObject = newCreatedSt;
             }

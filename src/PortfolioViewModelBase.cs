@@ -22,12 +22,22 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
         {
             // The list is read through a new session, but the save runs on Session, the session
             // held by this view model, so the two can differ.
-            LazyDataContext session = new LazyDataContext(PortfolioManagerState.CurrentUser(), false, false);
-            GetModel().SetFormulaList(PortfolioManagerState, session.GetDividendManager().GetAll());
-            Session.GetDividendManager().Save();
+            LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
+            GetModel().SetFormulaList(PortfolioManagerState, session.GetDividendManager().Formulas());
+            Session.GetDividendManager().GetContext2().Reload();
         });
 
         this.showNewCurrencyViewCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(showNewCurrencyView);
+    }
+
+    protected PortfolioViewModelBase(T view, ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool isCurrencyDifferent)
+        : this(view, gui, createSession(gui, unitOfWorkProvider, isCurrencyDifferent))
+    {
+    }
+
+    protected PortfolioViewModelBase(T view, ViewContext2 gui, bool isCurrencyDifferent, bool convert2CurrentCurrency)
+        : this(view, gui, createSession(gui, isCurrencyDifferent, convert2CurrentCurrency))
+    {
     }
 
     /// <summary>
@@ -78,9 +88,9 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     /// </summary>
     private void showNewCurrencyView()
     {
-        LazyDataContext session = new LazyDataContext(PortfolioManagerState.CurrentUser(), false, false);
-        GetModel().SetCurrencyList(session.GetExchangeRateManager().GetAll());
-        Session.GetExchangeRateManager().Save();
+        LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
+        GetModel().SetCurrencyList(session.GetExchangeRateManager().GetCurrencyHolder());
+        Session.GetExchangeRateManager().GetContext2().Reload();
     }
 
     /// <summary>
@@ -89,11 +99,11 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     /// </summary>
     private static LazyDataContext createSession(ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool isCurrencyDifferent)
     {
-        return new LazyDataContext(gui.CurrentUser(), unitOfWorkProvider, isCurrencyDifferent);
+        return new LazyDataContext(gui.GetUserProvider(), unitOfWorkProvider, isCurrencyDifferent);
     }
     
     private static LazyDataContext createSession(ViewContext2 gui, bool isCurrencyDifferent, bool convert2CurrentCurrency)
     {
-        return new LazyDataContext(gui.CurrentUser(), isCurrencyDifferent, convert2CurrentCurrency);
+        return new LazyDataContext(gui.GetUserProvider(), isCurrencyDifferent, convert2CurrentCurrency);
     }
 }

@@ -216,16 +216,16 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 	{
 		// A fresh LazyDataContext is created for each click, so the work is done against current
 		// data and not the object shown on the card.
-		var dataContext = new LazyDataContext(GetContext3().GetDataLayer(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		CloseTradeBaseObject trade;
 		// A key that no longer resolves, for example because the record was removed elsewhere, is
 		// logged as an error instead of throwing.
 		if (dataContext.TryGetObject<CloseTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetContactManager().GetCloseTrades().Reload(trade);
-			dataContext.GetContactManager().GetCloseTrades().RefreshItems(trade);
+			dataContext.GetContactManager().GetCloseTrades().RemoveItem(trade);
+			dataContext.GetContactManager().GetCloseTrades().AddItem(trade);
 			// The changes are persisted here, after the trade is reloaded and refreshed.
-			dataContext.GetContactManager().GetContext2().CommitChanges();
+			dataContext.GetContactManager().GetContext2().Reload();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575592), key.Oid));
@@ -233,11 +233,11 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditCloseTrade(ModelKey<CloseTradeBaseObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetDataLayer(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		CloseTradeBaseObject trade;
 		if (dataContext.TryGetObject<CloseTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetContactManager().GetCloseTrades().Reload(trade);
+			dataContext.GetContactManager().GetCloseTrades().RemoveItem(trade);
 			if (trade is CloseShareTradeObject)
 			{
 				EditCloseShareTrade(dataContext, (CloseShareTradeObject)trade);
@@ -273,15 +273,15 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void RemoveOpenTrade(ModelKey<OpenTradeBaseObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetDataLayer(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetSecurityDirectory().GetOpenTrades().Reload(trade);
-			dataContext.GetSecurityDirectory().GetOpenTrades().RefreshItems(trade);
+			dataContext.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(trade);
+			dataContext.GetSecurityDirectory().GetAllOpenTrades().AddItem(trade);
 			// This is committed through the session provider, whereas RemoveCloseTrade commits
 			// through GetContext2.
-			dataContext.GetSessionProvider().CommitChanges();
+			dataContext.GetSessionProvider().Reload();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575592), key.Oid));
@@ -289,11 +289,11 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditOpenTrade(ModelKey<OpenTradeBaseObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetDataLayer(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetSecurityDirectory().GetOpenTrades().Reload(trade);
+			dataContext.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(trade);
 			if (trade is OpenShareTradeObject)
 			{
 				EditOpenShareTrade(dataContext, trade);
@@ -313,7 +313,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditOpenShareTrade(LazyDataContext dataContext, OpenTradeBaseObject trade)
 	{
-		var tradeEntry = dataContext.GetSecurityDirectory().CreateTypedOpenTrades<OpenTradeBaseObject>(trade);
+		var tradeEntry = dataContext.GetSecurityDirectory().GetTypedOpenTradeView<OpenTradeBaseObject>(trade);
 		// Share trades flagged as income reinvestment open a separate dialog from ordinary share
 		// purchases.
 		if (trade.IsIncomeReinvestment)
@@ -326,21 +326,21 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditOpenShareMarginTrade(LazyDataContext dataContext, OpenTradeBaseObject trade)
 	{
-		var tradeEntry = dataContext.GetSecurityDirectory().CreateTypedOpenTrades<OpenTradeBaseObject>(trade);
+		var tradeEntry = dataContext.GetSecurityDirectory().GetTypedOpenTradeView<OpenTradeBaseObject>(trade);
 		DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow(GetContext3(), tradeEntry), GetWindow());
 	}
 
 	private void RemoveTradeDividend(ModelKey<DividendObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetDataLayer(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		DividendObject dividend;
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
 			// Dividends and trust distributions follow the same pattern as trades: look the record
 			// up by key, reload it, then refresh or edit it. A missing key only logs an error.
-			dataContext.GetBudgetManager().GetItems().Reload(dividend);
-			dataContext.GetBudgetManager().GetItems().RefreshItems(dividend);
-			dataContext.GetSessionProvider().CommitChanges();
+			dataContext.GetBudgetManager().GetIncomes().RemoveItem(dividend);
+			dataContext.GetBudgetManager().GetIncomes().AddItem(dividend);
+			dataContext.GetSessionProvider().Reload();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575677), key.Oid));
@@ -348,12 +348,12 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditTradeDividend(ModelKey<DividendObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetDataLayer(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		DividendObject dividend;
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
-			dataContext.GetBudgetManager().GetItems().Reload(dividend);
-			var dividendEntry = dataContext.GetBudgetManager().CreateTypedItems(dividend);
+			dataContext.GetBudgetManager().GetIncomes().RemoveItem(dividend);
+			var dividendEntry = dataContext.GetBudgetManager().CreateLookup(dividend);
 			DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(GetContext3(), dividendEntry), GetWindow());
 			return;
 		}
@@ -362,13 +362,13 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void RemoveTradeTrustDistribution(ModelKey<TrustDistributionObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetDataLayer(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
-			dataContext.GetReminderManager().GetItems().Reload(distribution);
-			dataContext.GetReminderManager().GetItems().RefreshItems(distribution);
-			dataContext.GetSessionProvider().CommitChanges();
+			dataContext.GetReminderManager().GetIncomes().RemoveItem(distribution);
+			dataContext.GetReminderManager().GetIncomes().AddItem(distribution);
+			dataContext.GetSessionProvider().Reload();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575465), key.Oid));
@@ -376,12 +376,12 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditTradeTrustDistribution(ModelKey<TrustDistributionObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetDataLayer(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
-			dataContext.GetReminderManager().GetItems().Reload(distribution);
-			var distributionEntry = dataContext.GetReminderManager().CreateTypedItems(distribution);
+			dataContext.GetReminderManager().GetIncomes().RemoveItem(distribution);
+			var distributionEntry = dataContext.GetReminderManager().CreateLookup(distribution);
 			DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(GetContext3(), distributionEntry), GetWindow());
 			return;
 		}

@@ -119,7 +119,7 @@ public sealed class TradeWindowBindings
     {
         links.WatchDeep(
             openTradeWindow.TradeExpensesSession,
-            tes => tes.DatabaseModelObjectCollection.EachItem(),
+            tes => tes.DatabaseModelObjectCollection.AnonymousInstance(),
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 TradeRecordWriter.SetExpenseParameters(
@@ -138,7 +138,7 @@ public sealed class TradeWindowBindings
                         openTradeWindow.SelectedMarketObject.TypeSafeMarketObjectID;
 
                     openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                        nameof(ITradeObject.SelectedMarketObject),
+                        nameof(IOpenTradeWindow.SelectedMarketObject),
                         typeSafeMarketObjectID);
                 });
 
@@ -177,7 +177,7 @@ public sealed class TradeWindowBindings
         // A deep watch, so adding, removing or changing any group fires this handler.
         links.WatchDeep(
             openTradeWindow.OpenTradeBaseObject,
-            otb => otb.TradeGroupObjects.EachItem(),
+            otb => otb.TradeGroupObjects.AnonymousInstance(),
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 {
@@ -191,14 +191,14 @@ public sealed class TradeWindowBindings
                     if (typeSafeTradeGroupObjectIDs.Length == 0)
                     {
                         openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                            nameof(ITradeObject.TradeGroupObjects),
+                            nameof(OpenTradeBaseObject.TradeGroupObjects),
                             SharedInstanceHolder.GetInstance());
 
                         return;
                     }
 
                     openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                        nameof(ITradeObject.TradeGroupObjects),
+                        nameof(OpenTradeBaseObject.TradeGroupObjects),
                         typeSafeTradeGroupObjectIDs);
                 });
 
@@ -208,7 +208,7 @@ public sealed class TradeWindowBindings
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                    nameof(ITradeObject.CurrencyConversionRate),
+                    "CurrencyConversionRate",
                     openTradeWindow.OpenTradeBaseObject.CurrencyConversionRateObject.ConversionRate));
 
         links.WatchShallow(
@@ -228,7 +228,7 @@ public sealed class TradeWindowBindings
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                    nameof(IOpenTradeQuantityObject.Price),
+                    nameof(OpenTradeQuantityObject.Price),
                     openTradeWindow.OpenTradeBaseObject.CurrentOpenTradeQuantityObject.Price));
 
         links.WatchShallow(
@@ -237,7 +237,7 @@ public sealed class TradeWindowBindings
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                    nameof(IOpenTradeQuantityObject.Quantity),
+                    nameof(OpenTradeQuantityObject.Quantity),
                     openTradeWindow.OpenTradeBaseObject.CurrentOpenTradeQuantityObject.Quantity));
 
         links.WatchShallow(
@@ -246,7 +246,7 @@ public sealed class TradeWindowBindings
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                    nameof(IOpenTradeQuantityObject.HasStopLoss),
+                    nameof(OpenTradeQuantityObject.HasStopLoss),
                     openTradeWindow.OpenTradeBaseObject.CurrentOpenTradeQuantityObject.HasStopLoss));
 
         links.WatchShallow(
@@ -255,7 +255,7 @@ public sealed class TradeWindowBindings
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                    nameof(IOpenTradeQuantityObject.StopLoss),
+                    nameof(OpenTradeQuantityObject.StopLoss),
                     openTradeWindow.OpenTradeBaseObject.CurrentOpenTradeQuantityObject.StopLoss));
 
         links.WatchShallow(
@@ -264,7 +264,7 @@ public sealed class TradeWindowBindings
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                    nameof(IOpenTradeQuantityObject.HasTarget),
+                    nameof(OpenTradeQuantityObject.HasTarget),
                     openTradeWindow.OpenTradeBaseObject.CurrentOpenTradeQuantityObject.HasTarget));
 
         links.WatchShallow(
@@ -273,7 +273,7 @@ public sealed class TradeWindowBindings
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                    nameof(IOpenTradeQuantityObject.Target),
+                    nameof(OpenTradeQuantityObject.Target),
                     openTradeWindow.OpenTradeBaseObject.CurrentOpenTradeQuantityObject.Target));
     }
 
@@ -299,7 +299,7 @@ public sealed class TradeWindowBindings
 
                 TradeExportRows.WriteOpenTradeRows(
                     openTradeWindow.OpenTradeBaseObject,
-                    dictionary.AsSingleEnumerable());
+                    ChartSeriesFactory.Yield(dictionary));
 
                 TradeWindowHelper.CalculateTradeExpenses(
                     openTradeWindow.This,

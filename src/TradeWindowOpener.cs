@@ -45,13 +45,13 @@ public sealed class TradeWindowOpener {
   public static void ShowOpenTradeEditor(Window this_window, ViewContext2 UserObject, ModelKey<OpenTradeBaseObject> Open) {
     // Each call opens its own LazyDataContext on the user's file, so objects loaded here belong to
     // this context only.
-    LazyDataContext file = new LazyDataContext(UserObject.EntireFileName(), false, true);
+    LazyDataContext file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
     OpenTradeBaseObject open_trade_base;
     // A key that no longer resolves is not an error. It only logs a warning and shows no window.
     if (file.TryGetObject(Open, out open_trade_base)) {
       // Reload comes before building the view so that the editor starts from the stored state of
       // the trade, not from values cached earlier in the collection.
-      file.GetSecurityDirectory().GetAllOpenTrades().Reload(open_trade_base);
+      file.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(open_trade_base);
       var trade_view = file.GetSecurityDirectory().GetTypedOpenTradeView<OpenTradeBaseObject>(open_trade_base);
       if (open_trade_base is OpenShareTradeObject) {
         // Only an explicit true selects the income reinvestment window; every other share trade
@@ -73,12 +73,12 @@ public sealed class TradeWindowOpener {
   }
 
   public static void ShowCloseTradeEditor(Window this_window, ViewContext2 UserObject, ModelKey<CloseTradeBaseObject> Close) {
-    LazyDataContext file = new LazyDataContext(UserObject.EntireFileName(), false, true);
+    LazyDataContext file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
     CloseTradeBaseObject close_trade_base;
     if (file.TryGetObject(Close, out close_trade_base)) {
       // Closed trades come from GetContactManager, while open trades come from
       // GetSecurityDirectory; the two must not be swapped.
-      file.GetContactManager().GetCloseTrades().Reload(close_trade_base);
+      file.GetContactManager().GetCloseTrades().RemoveItem(close_trade_base);
       var trade_view = file.GetContactManager().CreateTypedCloseTrades<CloseTradeBaseObject>(close_trade_base);
       if (close_trade_base is CloseShareTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow(UserObject, trade_view), this_window);
       else if (close_trade_base is CloseShareMarginTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow2(UserObject, trade_view), this_window);
@@ -97,17 +97,17 @@ public sealed class TradeWindowOpener {
   /// written unless the key resolves.
   /// </summary>
   public static void DeleteOpenTrade(ViewContext2 UserObject, ModelKey<OpenTradeBaseObject> Open) {
-    var file = new LazyDataContext(UserObject.EntireFileName(), false, true);
+    var file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
     OpenTradeBaseObject open_trade_base;
     if (file.TryGetObject(Open, out open_trade_base)) {
       // The criteria are built against the same collection that is reloaded and refreshed next,
       // and that collection is cast to IObjectEvents for this call.
       OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(file.UserObject, (IObjectEvents<OpenTradeBaseObject>)file.GetSecurityDirectory().GetAllOpenTrades());
-      file.GetSecurityDirectory().GetAllOpenTrades().Reload(open_trade_base);
-      file.GetSecurityDirectory().GetAllOpenTrades().RefreshItems(open_trade_base);
-      // CommitChanges runs last, after the reload and refresh, so it writes the collection state
+      file.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(open_trade_base);
+      file.GetSecurityDirectory().GetAllOpenTrades().AddItem(open_trade_base);
+      // The provider's Reload commits; it runs last, after the reload and refresh, so it writes the collection state
       // those steps leave.
-      file.GetSessionProvider().CommitChanges();
+      file.GetSessionProvider().Reload();
     }
     else {
       var logger = new FileLabelFormatter();
@@ -116,15 +116,15 @@ public sealed class TradeWindowOpener {
   }
 
   public static void DeleteCloseTrade(ViewContext2 UserObject, ModelKey<CloseTradeBaseObject> Close) {
-    var file = new LazyDataContext(UserObject.EntireFileName(), false, true);
+    var file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
     CloseTradeBaseObject close_trade_base;
     if (file.TryGetObject(Close, out close_trade_base)) {
       // Mirrors DeleteOpenTrade for closed trades, using the contact manager collection and its
       // own selection helper.
       CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(file.UserObject, (IObjectEvents<CloseTradeBaseObject>)file.GetContactManager().GetCloseTrades());
-      file.GetContactManager().GetCloseTrades().Reload(close_trade_base);
-      file.GetContactManager().GetCloseTrades().RefreshItems(close_trade_base);
-      file.GetSessionProvider().CommitChanges();
+      file.GetContactManager().GetCloseTrades().RemoveItem(close_trade_base);
+      file.GetContactManager().GetCloseTrades().AddItem(close_trade_base);
+      file.GetSessionProvider().Reload();
     }
     else {
       var logger = new FileLabelFormatter();

@@ -38,115 +38,115 @@ public sealed class ValidationHelper {
     /// at compile time from the declared type of the argument rather than its runtime type.
     /// </summary>
     public static bool ValidateRecord(IMessageBoxService messageBox, AccountTransactionObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997544932), StringResolver.Get(-997544706));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997544932), StringResolver.GetString(-997544706));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, VariableEntryBase item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997544743), StringResolver.Get(-997544769));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997544743), StringResolver.GetString(-997544769));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, UserObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997544806), StringResolver.Get(-997544825));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997544806), StringResolver.GetString(-997544825));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, ParameterObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997544599), StringResolver.Get(-997544631));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997544599), StringResolver.GetString(-997544631));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, IncludeObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997544642), StringResolver.Get(-997544676));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997544642), StringResolver.GetString(-997544676));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, SymbolObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997544701), StringResolver.Get(-997544466));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997544701), StringResolver.GetString(-997544466));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, OutputFieldFormulaObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997544494), StringResolver.Get(-997544529));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997544494), StringResolver.GetString(-997544529));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, LayoutObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997544575), StringResolver.Get(-997543316));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997544575), StringResolver.GetString(-997543316));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, InstrumentFormulaObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543344), StringResolver.Get(-997543381));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543344), StringResolver.GetString(-997543381));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, FormulaObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543413), StringResolver.Get(-997543191));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543413), StringResolver.GetString(-997543191));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, TestingDataObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543204), StringResolver.Get(-997543247));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543204), StringResolver.GetString(-997543247));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, CustomGridObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543269), StringResolver.Get(-997543056));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543269), StringResolver.GetString(-997543056));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, CustomGridColumnObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543074), StringResolver.Get(-997543123));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543074), StringResolver.GetString(-997543123));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, CurrencyConversionMapObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543167), StringResolver.Get(-997542945));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543167), StringResolver.GetString(-997542945));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, CurrencyObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542990), StringResolver.Get(-997543021));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542990), StringResolver.GetString(-997543021));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, TradeExpenseFormulaObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543815), StringResolver.Get(-997543851));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543815), StringResolver.GetString(-997543851));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, AlertObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543882), StringResolver.Get(-997543918));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543882), StringResolver.GetString(-997543918));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, TradeExpenseObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543929), StringResolver.Get(-997543717));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543929), StringResolver.GetString(-997543717));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, TradingNoteObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543740), StringResolver.Get(-997543783));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543740), StringResolver.GetString(-997543783));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, ActiveDataFeed item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543805), StringResolver.Get(-997543581));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543805), StringResolver.GetString(-997543581));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, DataFeedPluginInfo item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543608), StringResolver.Get(-997543647));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543608), StringResolver.GetString(-997543647));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, WatchListObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543665), StringResolver.Get(-997543442));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543665), StringResolver.GetString(-997543442));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, TradeGroupObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543466), StringResolver.Get(-997543512));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543466), StringResolver.GetString(-997543512));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, TradeGroupUnionObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997543533), StringResolver.Get(-997542293));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997543533), StringResolver.GetString(-997542293));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, AccountObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542328), StringResolver.Get(-997542346));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542328), StringResolver.GetString(-997542346));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, MarketTradingHoursPeriodObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542371), StringResolver.Get(-997542161));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542371), StringResolver.GetString(-997542161));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, MarketObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542202), StringResolver.Get(-997542235));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542202), StringResolver.GetString(-997542235));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, MarketTradingHoursTemplateObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542263), StringResolver.Get(-997542051));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542263), StringResolver.GetString(-997542051));
     }
 
     /// <summary>
@@ -154,23 +154,23 @@ public sealed class ValidationHelper {
     /// of a more specific type with no overload of its own also binds here.
     /// </summary>
     public static bool ValidateRecord(IMessageBoxService messageBox, TickerBaseObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542090), StringResolver.Get(-997542123));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542090), StringResolver.GetString(-997542123));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, BrokerageFormulaObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997541895), StringResolver.Get(-997541935));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997541895), StringResolver.GetString(-997541935));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, TrustDistributionObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997541954), StringResolver.Get(-997542007));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997541954), StringResolver.GetString(-997542007));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, DividendObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542807), StringResolver.Get(-997542826));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542807), StringResolver.GetString(-997542826));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, OpenShareTradeObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542852), StringResolver.Get(-997542891));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542852), StringResolver.GetString(-997542891));
     }
 
     /// <summary>
@@ -178,19 +178,19 @@ public sealed class ValidationHelper {
     /// OpenTradeBaseObject variable gets this overload's text instead.
     /// </summary>
     public static bool ValidateRecord(IMessageBoxService messageBox, OpenTradeBaseObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542669), StringResolver.Get(-997542702));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542669), StringResolver.GetString(-997542702));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, PayoutObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542726), StringResolver.Get(-997542759));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542726), StringResolver.GetString(-997542759));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, CsvDataTemplateObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542771), StringResolver.Get(-997542555));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542771), StringResolver.GetString(-997542555));
     }
 
     public static bool ValidateRecord(IMessageBoxService messageBox, CsvDataColumnObject item) {
-        return RequireNotNull(messageBox, item, StringResolver.Get(-997542590), StringResolver.Get(-997542632));
+        return RequireNotNull(messageBox, item, StringResolver.GetString(-997542590), StringResolver.GetString(-997542632));
     }
 
     /// <summary>
@@ -200,16 +200,16 @@ public sealed class ValidationHelper {
     public static void ShowInfo(IMessageBoxService messageBox) {
         MessageBoxExtensions.ShowMessage(
             messageBox,
-            StringResolver.Get(-997542649),
-            StringResolver.Get(-997542429),
+            StringResolver.GetString(-997542649),
+            StringResolver.GetString(-997542429),
             MessageBoxButton.OK);
     }
 
     public static void ShowWarning(IMessageBoxService messageBox) {
         MessageBoxExtensions.ShowMessage(
             messageBox,
-            StringResolver.Get(-997542442),
-            StringResolver.Get(-997542496),
+            StringResolver.GetString(-997542442),
+            StringResolver.GetString(-997542496),
             MessageBoxButton.OK,
             MessageBoxImage.Warning);
     }
@@ -221,8 +221,8 @@ public sealed class ValidationHelper {
     public static bool ConfirmAction(IMessageBoxService messageBox) {
         return MessageBoxExtensions.ShowMessage(
             messageBox,
-            StringResolver.Get(-997542497),
-            StringResolver.Get(-997518311),
+            StringResolver.GetString(-997542497),
+            StringResolver.GetString(-997518311),
             MessageBoxButton.YesNo,
             MessageBoxImage.Question) == MessageBoxResult.Yes;
     }
@@ -234,8 +234,8 @@ public sealed class ValidationHelper {
     public static void ShowError(IMessageBoxService messageBox) {
         MessageBoxExtensions.ShowMessage(
             messageBox,
-            StringResolver.Get(-997541265),
-            StringResolver.Get(-997472284),
+            StringResolver.GetString(-997541265),
+            StringResolver.GetString(-997472284),
             MessageBoxButton.OK,
             MessageBoxImage.Error);
     }
@@ -248,7 +248,7 @@ public sealed class ValidationHelper {
         MessageBoxExtensions.ShowMessage(
             messageBox,
             errors.ErrorMessage,
-            StringResolver.Get(-997472284),
+            StringResolver.GetString(-997472284),
             MessageBoxButton.OK,
             MessageBoxImage.Error);
     }
@@ -256,11 +256,11 @@ public sealed class ValidationHelper {
     public static void ShowOperationResult(IMessageBoxService messageBox, Failure failure) {
         // Each handled branch returns right after its dialog, so exactly one message box is shown
         // per failure and the throw below only fires for unhandled kinds.
-        if (failure.GetKind() == ValidationFailureKind.Error) {
+        if (failure.GetKind() == ValidationFailureKind.ErrorMessage) {
             MessageBoxExtensions.ShowMessage(
                 messageBox,
                 failure.ErrorMessage,
-                StringResolver.Get(-997472284),
+                StringResolver.GetString(-997472284),
                 MessageBoxButton.OK,
                 MessageBoxImage.Error);
             return;
@@ -271,7 +271,7 @@ public sealed class ValidationHelper {
             MessageBoxExtensions.ShowMessage(
                 messageBox,
                 failure.Exception.Message,
-                StringResolver.Get(-997472284),
+                StringResolver.GetString(-997472284),
                 MessageBoxButton.OK,
                 MessageBoxImage.Error);
             return;
@@ -279,6 +279,6 @@ public sealed class ValidationHelper {
         // Any kind other than Error or Exception reaches here and throws, so a new
         // ValidationFailureKind value must get its own branch above or every caller showing that
         // result will fail at runtime.
-        throw new InvalidEnumException(failure.GetKind(), StringResolver.Get(-997541324));
+        throw new InvalidEnumException(failure.GetKind(), StringResolver.GetString(-997541324));
     }
 }

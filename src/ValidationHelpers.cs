@@ -174,12 +174,10 @@ public sealed class ValidationHelpers {
     /// <param name="msgFrameworkElement">The MSG framework element.</param>
     /// <param name="validationResult">The validation result.</param>
     public static void ShowOperationResultError(FrameworkElement msgFrameworkElement, Failure validationResult) {
-        // The branch taken decides which text the user sees: ErrorMessage for the OK kind, the
+        // The branch taken decides which text the user sees: ErrorMessage for the ErrorMessage kind, the
         // exception's Message for the Exception kind.
         switch (validationResult.GetKind()) {
-            // This case shows an error dialog even though the kind is named OK; it is the branch
-            // that displays the plain error message.
-            case ValidationFailureKind.OK:
+            case ValidationFailureKind.ErrorMessage:
                 DXMessageBox.Show(msgFrameworkElement, validationResult.ErrorMessage, "ERROR Please no!", MessageBoxButton.OK, MessageBoxImage.Stop);
                 break;
             case ValidationFailureKind.Exception:

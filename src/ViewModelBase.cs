@@ -27,7 +27,7 @@ public abstract class ViewModelBase<T> : ContextScopeBase, IDataRequest
     {
         m_Logger = new FileLabelFormatter();
         m_PropertyChangedLinks = new PropertyChangedLinker.PropertyChangedLinks(message => { throw new NotSupportedException(); });
-        m_TaskRunning = new OneShotFlag();
+        m_TaskRunning = new OneShotFlag(false);
         m_BackgroundTaskQueue = backgroundTaskQueue;
         m_ViewPanelState = new MainBarView();
         m_Window = window;

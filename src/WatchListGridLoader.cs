@@ -31,59 +31,59 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
         CreateHandlers();
         SetupColumns();
         SetupMainBar();
-        GetMainBar().ViewContent = GetGridView().Grid;
+        ViewPanelState().ViewContent = GetGridModel().Grid;
         SubscribeMessages();
     }
 
     private void SubscribeMessages()
     {
         // All three messages share one handler; OnMessage dispatches on the message type.
-        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTickers, GetUniqueKey(), messageHandler, true);
-        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, GetUniqueKey(), messageHandler, true);
-        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadWatchList, GetUniqueKey(), messageHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTickers, GetContext(), messageHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, GetContext(), messageHandler, true);
+        MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadWatchList, GetContext(), messageHandler, true);
     }
 
     private void CreateHandlers() {
         messageHandler = new WeakEventHandler<MessageEventArgs>(new EventHandler<MessageEventArgs>(OnMessage));
         statusClickHandler = new WeakEventHandler<DevExpress.Xpf.Bars.ItemClickEventArgs>((a, b) => {
-            Reload();
+            LoadView();
         });
     }
 
     private void SetupMainBar() {
-        GetMainBar().AddBar("TickerQuotesType", "Quotes Type", 0);
-        GetMainBar().AddBar("StatusImage", "Status", 0);
-        GetMainBar().AddComboBox<WatchListGridViewPanelModel>("TickerQuotesType", "TickerQuotesType", "Type", typeof(TickerQuotesType),
+        ViewPanelState().AddBar("TickerQuotesType", "Quotes Type", 0);
+        ViewPanelState().AddBar("StatusImage", "Status", 0);
+        ViewPanelState().AddComboBox<WatchListGridViewPanelModel>("TickerQuotesType", "TickerQuotesType", "Type", typeof(TickerQuotesType),
             panelModel, a => (object) a.TickerQuotesType, "Quotes Type");
-        GetMainBar().AddButton("StatusImage", "StatusImageSource", "Status", "Status", null, statusClickHandler);
+        ViewPanelState().AddButton("StatusImage", "StatusImageSource", "Status", "Status", null, statusClickHandler);
     }
 
     private void SetupColumns()
     {
         Expression<Func<WatchListGridViewItem, TickerBase>> p1 = b => b.Ticker;
-        GetGridView().AddTickerColumn(p1, "Symbol", null);
+        GetGridModel().AddTickerColumn(p1, "Symbol", null);
         Expression<Func<WatchListGridViewItem, object>> e1 = b => b.Quote.DateTime;
-        GetGridView().AddImageColumn(e1, "Date", null);
+        GetGridModel().AddImageColumn(e1, "Date", null);
         Expression<Func<WatchListGridViewItem, object>> e2 = b => b.Quote.Volume;
-        GetGridView().AddImageColumn(e2, "Volume", "Volume", null);
+        GetGridModel().AddImageColumn(e2, "Volume", "Volume", null);
 
         Expression<Func<WatchListGridViewItem, object>> p2 = b => b.Quote.Close;
-        GetGridView().AddNumericColumn(p2, "Last", null);
+        GetGridModel().AddNumericColumn(p2, "Last", null);
 
         Expression<Func<WatchListGridViewItem, object>> p3 = b => b.Quote.Open;
-        GetGridView().AddNumericColumn(p3, "Open", null);
+        GetGridModel().AddNumericColumn(p3, "Open", null);
 
         Expression<Func<WatchListGridViewItem, object>> p4 = b => b.Quote.High;
-        GetGridView().AddNumericColumn(p4, "High", null);
+        GetGridModel().AddNumericColumn(p4, "High", null);
 
         Expression<Func<WatchListGridViewItem, object>> p5 = b => b.Quote.Low;
-        GetGridView().AddNumericColumn(p5, "Low", null);
+        GetGridModel().AddNumericColumn(p5, "Low", null);
 
         Expression<Func<WatchListGridViewItem, object>> p6 = b => b.Quote.Aux1;
-        GetGridView().AddNumericColumn(p6, "Aux1", null);
+        GetGridModel().AddNumericColumn(p6, "Aux1", null);
 
         Expression<Func<WatchListGridViewItem, object>> p7 = b => b.Quote.Aux2;
-        GetGridView().AddNumericColumn(p7, "Aux2", null);
+        GetGridModel().AddNumericColumn(p7, "Aux2", null);
     }
 
     protected override void OnAfterSaveOriginal()
@@ -98,21 +98,21 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
     }
 
     protected override OptionalValue<TaggedList<WatchListGridViewItem, IReadOnlyDictionary<TickerObjectId, WatchListGridViewItem>>> CreateDataSource() {
-        var a = new BusinessModelContext(GetViewContext(), b => {
+        var a = new BusinessModelContext(GetHost(), b => {
             b.SetTickerQuotesType(quotesSource.GetQuotesType());
         });
 
         // Without the watch list view model nothing can be shown, so an empty result is returned.
-        if (!a.BusinessModelCache.TryGetViewModel(a, watchListKey, out var d)) {
-            ShowMessage(MessageType.Error, "Unable to load the file!");
+        if (!a.BusinessModelCache.TryGetWatchList(a, watchListKey, out var d)) {
+            LogMessage(MessageType.Error, "Unable to load the file!");
             return ResultFactory.Empty();
         }
 
         // Only a warning; the load still goes on with the selected type.
-        if (AppSettingsStore.Instance.UserDataFeedSettings.DataFeedEngineModeType == EngineModeType.Historical)
+        if (AppSettingsStore.Instance.UserDataFeedSettings.DataFeedEngineModeType == PortfolioManager.DataFeed.Core.Engine.Module.DataFeedEngineModeType.Normal)
         {
             if (quotesSource.GetQuotesType() == TickerQuotesType.Realtime || quotesSource.GetQuotesType() == TickerQuotesType.Tick)
-                ShowMessage(MessageType.Warning, "This setting can't be active while not connected to the IB");
+                LogMessage(MessageType.Warning, "This setting can't be active while not connected to the IB");
         }
 
         var g = new Dictionary<TickerObjectId, WatchListGridViewItem>();
@@ -120,14 +120,14 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
         // Tickers without a quote get a warning and are left out of both the grid and the map, so
         // later ReloadTicker messages skip them.
         foreach (var e in d.Tickers.BusinessModels) {
-            if (QuoteLoader.TryGetQuote(GetViewContext().GetQuoteProvider(), e.TickerKey, quotesSource.GetQuotesType(), out var f)) {
+            if (QuoteLoader.TryGetQuote(GetHost().GetUserNotifier(), e.TickerKey, quotesSource.GetQuotesType(), out var f)) {
                 var item = new WatchListGridViewItem(e, f);
                 bvm.Add(item);
                 // Dictionary.Add throws if two entries share a TickerKey.
                 g.Add(e.TickerKey, item);
             } else {
                 var i = $"Unable to obtain '{EnumDisplayCache.GetEnumDisplay(quotesSource.GetQuotesType()).Display}' data for {e.Symbol}";
-                ShowMessage(MessageType.Warning, i);
+                LogMessage(MessageType.Warning, i);
             }
         }
         return new TaggedList<WatchListGridViewItem, IReadOnlyDictionary<TickerObjectId, WatchListGridViewItem>>(
@@ -145,7 +145,7 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
     private void OnMessage(object a, MessageEventArgs b)
     {
         if (b.Message == Views.ReloadRequestType.ReloadTickers) {
-            Reload();
+            LoadView();
         } else if (b.Message == Views.ReloadRequestType.ReloadWatchList) {
             OnReloadWatchList(b);
         } else if (b.Message == Views.ReloadRequestType.ReloadTicker) {
@@ -157,7 +157,7 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
     {
         // Only a reload message for this watch list triggers a reload; other lists are ignored.
         if (ModelKey<WatchListObject>.Parse(a.Data) == watchListKey) {
-            Reload();
+            LoadView();
         }
     }
 
@@ -167,7 +167,7 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
             if (itemsByTicker.TryGetValue(k, out var b2) == true) {
                 // Uses the panel's current type, not the copy the grid was loaded with; if no
                 // quote is found the row keeps its old quote.
-                if (QuoteLoader.TryGetQuote(GetViewContext().GetQuoteProvider(), k, panelModel.TickerQuotesType, out var i)) {
+                if (QuoteLoader.TryGetQuote(GetHost().GetUserNotifier(), k, panelModel.TickerQuotesType, out var i)) {
                     b2.Quote = i;
                 }
             }
