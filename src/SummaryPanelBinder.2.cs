@@ -6,13 +6,13 @@ using PortfolioManager.BusinessModel;
 
 public sealed partial class SummaryPanelBinder : ModelPageBase
 {
-    protected override void CreateWorkingCopy()
+    protected override void SetLoadingState()
     {
-        base.CreateWorkingCopy();
+        base.SetLoadingState();
         panelBinding = summaryModel.MakeWorkingCopy();
     }
 
-    protected override OptionalValue<IEnumerable<object>> LoadData()
+    protected override OptionalValue<IEnumerable<object>> CreateDataSource()
     {
         var ctx = new BusinessModelContext(backgroundTaskHost, ConfigureContext);
         // Filters go on the context before any list is built from it, so every list sees the same
@@ -65,17 +65,17 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
             var dateRange = new DateRange(panelBinding.GetBeginDateTime(), panelBinding.GetEndDateTime());
             var dateFilter = SourceDescriptor.FromDataRange(dateRange);
 
-            ctx.TradeFilterList.Add(modeFilter);
-            ctx.TradeFilterList.Add(dateFilter);
+            ctx.TradeFilterList.AddFilter(modeFilter);
+            ctx.TradeFilterList.AddFilter(dateFilter);
             // The same range bounds both the trade filters and the context's data range so they
             // cannot disagree.
             ctx.DataRange.ApplyDates(true, (ITimeValidator)dateRange);
         }
     }
 
-    protected override void ProcessResults(OptionalValue<IEnumerable<object>> results)
+    protected override void SetViewState(OptionalValue<IEnumerable<object>> results)
     {
-        base.ProcessResults(results);
+        base.SetViewState(results);
 
         // With no value there is nothing to announce, and only the base processing runs.
         if (results.HasValue())
@@ -89,20 +89,20 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 
     private void RefreshView()
     {
-        SetShowTransactionPanel();
+        LoadView();
     }
 
     private void OnRefreshItemClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)
     {
-        SetShowTransactionPanel();
+        LoadView();
     }
 
     private void UpdateBarItemStates()
     {
         // These three toolbar items are usable only while the summary is not showing everything.
-        GetRootWindow().BarItems[StringResolver.GetString(-997585630)].IsEnabled = !summaryModel.ShowAll;
-        GetRootWindow().BarItems[StringResolver.GetString(-997585662)].IsEnabled = !summaryModel.ShowAll;
-        GetRootWindow().BarItems[StringResolver.GetString(-997585569)].IsEnabled = !summaryModel.ShowAll;
+        ViewPanelState().BarItems[StringResolver.GetString(-997585630)].IsEnabled = !summaryModel.ShowAll;
+        ViewPanelState().BarItems[StringResolver.GetString(-997585662)].IsEnabled = !summaryModel.ShowAll;
+        ViewPanelState().BarItems[StringResolver.GetString(-997585569)].IsEnabled = !summaryModel.ShowAll;
     }
 
     private void InvokeBusinessModelHandler<BusinessModelListT, BusinessModelT>(ActionRule<BusinessModelListT> rule, BusinessModelListT target)

@@ -34,11 +34,11 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 
 	private void BindSummaryProperties()
 	{
-		// Any change of quote type saves settings straight away.
-		this.GetLinks().WatchShallow(this.summaryModel, x => x.TickerQuotesType,
-					() => this.Save());
+		// Any change of quote type reloads the summary straight away.
+		this.GetPropertyChangedLinks().WatchShallow(this.summaryModel, x => x.TickerQuotesType,
+					() => this.LoadView());
 
-		this.GetLinks().WatchShallow(this.summaryModel, x => x.ShowAll,
+		this.GetPropertyChangedLinks().WatchShallow(this.summaryModel, x => x.ShowAll,
 					this.UpdateBarItemStates);
 	}
 
@@ -46,12 +46,12 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 	{
 		// Bars must exist before items are added, because each item names its bar with the same
 		// resolved string as the first argument here.
-		this.GetMainBar().AddBar(StringResolver.GetString(-997584098), StringResolver.GetString(-997584123), 0);
-		this.GetMainBar().AddBar(StringResolver.GetString(-997580430), StringResolver.GetString(-997520600), 0);
-		this.GetMainBar().AddBar(StringResolver.GetString(-997585749), StringResolver.GetString(-997585766), 0);
+		this.ViewPanelState().AddBar(StringResolver.GetString(-997584098), StringResolver.GetString(-997584123), 0);
+		this.ViewPanelState().AddBar(StringResolver.GetString(-997580430), StringResolver.GetString(-997520600), 0);
+		this.ViewPanelState().AddBar(StringResolver.GetString(-997585749), StringResolver.GetString(-997585766), 0);
 
 		// The enum type passed in supplies the list of choices shown in the combo box.
-		this.GetMainBar().AddComboBox<SummaryViewPanelModel>(
+		this.ViewPanelState().AddComboBox<SummaryViewPanelModel>(
 			StringResolver.GetString(-997584098),
 			StringResolver.GetString(-997584824),
 			StringResolver.GetString(-997584845),
@@ -60,7 +60,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 			x => x.TickerQuotesType,
 			StringResolver.GetString(-997584123));
 
-		this.GetMainBar().AddCheckBox<SummaryViewPanelModel>(
+		this.ViewPanelState().AddCheckBox<SummaryViewPanelModel>(
 			StringResolver.GetString(-997580430),
 			StringResolver.GetString(-997584577),
 			StringResolver.GetString(-997584594),
@@ -68,7 +68,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 			x => x.ShowAll,
 			StringResolver.GetString(-997520600));
 
-		this.GetMainBar().AddComboBox<SummaryViewPanelModel>(
+		this.ViewPanelState().AddComboBox<SummaryViewPanelModel>(
 			StringResolver.GetString(-997580430),
 			StringResolver.GetString(-997585569),
 			StringResolver.GetString(-997573811),
@@ -78,7 +78,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 			StringResolver.GetString(-997520600));
 
 		// Both date edits share the same format string, so begin and end show alike.
-		this.GetMainBar().AddDateEdit<SummaryViewPanelModel>(
+		this.ViewPanelState().AddDateEdit<SummaryViewPanelModel>(
 			StringResolver.GetString(-997580430),
 			StringResolver.GetString(-997585630),
 			StringResolver.GetString(-997585642),
@@ -87,7 +87,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 			x => x.BeginDateTime,
 			StringResolver.GetString(-997520600));
 
-		this.GetMainBar().AddDateEdit<SummaryViewPanelModel>(
+		this.ViewPanelState().AddDateEdit<SummaryViewPanelModel>(
 			StringResolver.GetString(-997580430),
 			StringResolver.GetString(-997585662),
 			StringResolver.GetString(-997585420),
@@ -96,7 +96,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 			x => x.EndDateTime,
 			StringResolver.GetString(-997520600));
 
-		this.GetMainBar().AddButton(
+		this.ViewPanelState().AddButton(
 			StringResolver.GetString(-997585749),
 			StringResolver.GetString(-997585536),
 			StringResolver.GetString(-997576280),

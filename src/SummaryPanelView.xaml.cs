@@ -16,7 +16,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
     {
         // One context object is created here and passed to every clickable best/worst performer
         // label further down. All those labels therefore share the same owner reference.
-        SummaryContext summaryContext = new SummaryContext(GetOwner());
+        SummaryContext summaryContext = new SummaryContext(GetWindow());
 
         // The trade list tree is reused as-is by the trade group and trade group union rules
         // below. The same array and the same item instances are shared, so any entry added,

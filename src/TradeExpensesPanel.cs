@@ -129,7 +129,7 @@ public sealed class TradeExpensesPanel : GridWindowBase<ITradeExpense, InstanceH
             // The range is applied both to the data range and as a trade filter, so both the
             // expense dates and the trades they belong to are limited.
             tradeExpensesCriteria.DataRange.ApplyDates(true, dateTimeRange);
-            tradeExpensesCriteria.TradeFilterList.AddFilters(SourceDescriptor.FromDataRange(dateTimeRange));
+            tradeExpensesCriteria.TradeFilterList.AddFilter(SourceDescriptor.FromDataRange(dateTimeRange));
         }
 
         var businessModelsHandler = new TradeExpenseProjection(tradeExpensesCriteria);

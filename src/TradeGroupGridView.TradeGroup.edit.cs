@@ -205,7 +205,7 @@ public sealed class TradeGroupsGridPanel : GridWindowBase<BusinessObject, Instan
 
             // The range is added to the context's trade filter list before the selector is built,
             // so the selector sees it when it applies filters.
-            businessModelState.TradeFilterList.Add(SourceDescriptor.FromDataRange(completedDateInterval));
+            businessModelState.TradeFilterList.AddFilter(SourceDescriptor.FromDataRange(completedDateInterval));
         }
 
         TradeGroupSelector businessModels = new TradeGroupSelector(businessModelState);

@@ -186,7 +186,7 @@ public sealed class TradeGroupUnionsPanel
             // The trade filter is added only when ShowAll is off. With ShowAll on, the context
             // carries no date filter and every trade is considered.
             var filter = new DateRange ( this.ViewPanelModelWorkingCopy.GetBeginDateTime (), this.ViewPanelModelWorkingCopy.GetEndDateTime () );
-            cm.TradeFilterList.Add ( SourceDescriptor.FromDataRange ( filter ) );
+            cm.TradeFilterList.AddFilter ( SourceDescriptor.FromDataRange ( filter ) );
         }
 
         var popBusinessModels = new TradeGroupUnionFilter ( cm );
