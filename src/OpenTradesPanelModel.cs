@@ -299,7 +299,7 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
 
     // A failed or cancelled load keeps the previous tag, so price refreshes keep targeting the
     // trades still shown.
-    if (!dataReaderResult.HasResult()) {
+    if (!dataReaderResult.HasValue()) {
       return;
     }
 

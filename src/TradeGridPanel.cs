@@ -144,7 +144,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
 
         if (!state.Session.TryGetObject(_customGridObjectId, out CustomGridObject customGridObject))
         {
-            LogMessage(MessageType.Error, Keys.NoActiveCustomGridSelected);
+            LogMessage(MessageType.Error, StringResolver.GetString(-997583358));
             // A missing grid definition gives an empty result plus an error message, not an
             // exception.
             return ResultFactory.Empty();
@@ -202,7 +202,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
     {
         // The date edits are only enabled while "show all" is off, matching the check in
         // FetchRawRows.
-        ViewPanelState().BarItems[Keys.ShowOnlyTicker].IsEnabled = !_model.ShowAll;
+        ViewPanelState().BarItems[StringResolver.GetString(-997585630)].IsEnabled = !_model.ShowAll;
         ViewPanelState().BarItems[StringResolver.GetString(-997585662)].IsEnabled = !_model.ShowAll;
     }
 
@@ -220,7 +220,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
         ViewPanelState().AddCheckBox(StringResolver.GetString(-997585709), StringResolver.GetString(-997584577),
             StringResolver.GetString(-997584594), _model, m => m.ShowAll,
             StringResolver.GetString(-997585722));
-        ViewPanelState().AddDateEdit(StringResolver.GetString(-997585709), Keys.ShowOnlyTicker,
+        ViewPanelState().AddDateEdit(StringResolver.GetString(-997585709), StringResolver.GetString(-997585630),
             StringResolver.GetString(-997585642), StringResolver.GetString(-997470788), _model, m => m.BeginDateTime,
             StringResolver.GetString(-997585722));
         ViewPanelState().AddDateEdit(StringResolver.GetString(-997585709), StringResolver.GetString(-997585662),

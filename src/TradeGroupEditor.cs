@@ -14,7 +14,7 @@ public sealed class TradeGroupEditor
   #region CONSTRUCTORS
 
   public TradeGroupEditor(IDialogHost view, ViewContext2 viewModelParent, IObjectRepository<TradeGroupObject> repository)
-    : base(view, viewModelParent, repository.SelectList(), CreateNew(repository))
+    : base(view, viewModelParent, repository.GetUnitOfWorkProvider(), CreateNew(repository))
   {
     this.repository = repository;
     this.groupSearch = TradeGroupRepository.CreateGroupSearch(Session.UserObject, repository);

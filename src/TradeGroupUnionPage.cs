@@ -13,7 +13,7 @@ public sealed class TradeGroupUnionPage : TradeGroupEditorBase<IViewContent>
     /// Constructor.
     /// </summary>
     public TradeGroupUnionPage(IViewContent viewContent, ViewContext2 session, IObjectRepository<TradeGroupUnionObject> repository)
-        : base(viewContent, session, repository.GetObjects(), CreateNewObject(repository))
+        : base(viewContent, session, repository.GetUnitOfWorkProvider(), CreateNewObject(repository))
     {
         _repository = repository;
         // The change log writer is tied to the session user and the repository, so it has to be

@@ -243,7 +243,7 @@ public sealed class TradeWindowHelper
         // Copied so that the results added during this run do not change the caller's dictionary.
         var updatedUserInputValues = new Dictionary<string, object>(userInputValues);
 
-        IBusinessModelState businessModelState = new BusinessModelContext(context, col.__n5f962cba41dffed27b65e0a2());
+        IBusinessModelState businessModelState = new BusinessModelContext(context, col.GetUnitOfWorkProvider());
 
         foreach (var tradeExpenseFormulaObject in orderedOrders)
         {
@@ -251,9 +251,9 @@ public sealed class TradeWindowHelper
             formulaRunner.ApplyTradeExpenseFormula(tradeExpenseFormulaObject);
             var runFormulaResult = formulaRunner.Evaluate(updatedUserInputValues);
 
-            if (runFormulaResult.IsSucceed)
+            if (runFormulaResult.GetKind() == ResultState.Success)
             {
-                if (runFormulaResult.Value.IsNotNull())
+                if (!runFormulaResult.Value.IsNull())
                 {
                     // Double results go through the nullable decimal conversion, which can give no
                     // value; that case is stored as 0 below.
@@ -291,7 +291,7 @@ public sealed class TradeWindowHelper
             }
             else
             {
-                ValidationHelpers.ShowValidationErrors(parent, runFormulaResult.Errors);
+                ValidationHelpers.ShowOperationResultError(parent, runFormulaResult.GetError());
             }
         }
     }

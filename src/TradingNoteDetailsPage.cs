@@ -13,11 +13,11 @@ public sealed class TradingNoteDetailsPage : TradingNoteEditor2<PageContext>
 	public override string Title => StringResolver.GetString(-997538694);
 
 	public TradingNoteDetailsPage(PageContext context, ViewContext2 viewContext, IObjectRepository<PortfolioManager.DatabaseModel.TradingNote.TradingNoteObject> objectRepository)
-		: base(context, viewContext, objectRepository.__n5f962cba41dffed27b65e0a2(), CreateNote(objectRepository))
+		: base(context, viewContext, objectRepository.GetUnitOfWorkProvider(), CreateNote(objectRepository))
 	{
 		repository = objectRepository;
 		// Only user-owned notes get a change log. For any other owner type, changeLog stays null.
-		if (TradingNoteObject.TradingNoteOwnerType == TradingNoteOwnerType.User)
+		if (TradingNoteObject.TradingNoteOwnerType == TradingNoteOwnerType.None)
 		{
 			changeLog = TradingNoteListProvider.CreateTradingNoteSnapshot(Session.UserObject, repository);
 		}

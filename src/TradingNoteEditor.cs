@@ -6,7 +6,7 @@ public sealed class TradingNoteEditor : TradingNoteEditor2<IRenamable>
 
 	private readonly ChangeLogWriter<TradingNoteObject> changeLog;
 
-	public TradingNoteEditor(IRenamable renamable, ViewContext2 context, IModelObjectSource<TradingNoteObject> source) : base(renamable, context, source.GetSession(), source.SelectedItem())
+	public TradingNoteEditor(IRenamable renamable, ViewContext2 context, IModelObjectSource<TradingNoteObject> source) : base(renamable, context, source.GetUnitOfWorkProvider(), source.SelectedItem())
 	{
 		this.source = source;
 		// The change-log snapshot is taken only for owner type 0; for other owners changeLog stays

@@ -111,7 +111,7 @@ public sealed class TrustDistributionPanel : CustomGridBase<TrustDistribution>
         CustomGridObject customGridReference;
         // If the grid definition cannot be resolved, an error is logged and an empty result is
         // returned instead of rows.
-        if (!session.Session.TryGetFromReferenceTable(_customObject, out customGridReference))
+        if (!session.Session.TryGetObject(_customObject, out customGridReference))
         {
             LogMessage(MessageType.Error, StringResolver.GetString(-997583358));
             return ResultFactory.Empty();

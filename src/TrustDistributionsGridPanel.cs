@@ -59,8 +59,8 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
     
     private void AttachRefreshOnMessage()
     {
-        // A settings change triggers a full reload of the grid through the weakly held handler.
-        MessageBus.GetInstance().Subscribe(MessageType.SettingsChanged, GetContext(), RefreshHandler, true);
+        // A trust distribution change triggers a full reload of the grid through the weakly held handler.
+        MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTrustDistributions, GetContext(), RefreshHandler, true);
     }
     
     private void CreateEventHandlers()
@@ -217,10 +217,10 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
             {
                 // The object is tracked before the edit session is created, so changes made in the
                 // editor are picked up by the tracker.
-                context.GetReminderManager().GetObjectTracker().Track(distributionObject);
+                context.GetReminderManager().GetIncomes().RemoveItem(distributionObject);
 
                 IObjectCollection<TrustDistributionObject, TrustDistributionObject> distributionEditSession =
-                    context.GetReminderManager().GetEditSession(distributionObject);
+                    context.GetReminderManager().CreateLookup(distributionObject);
 
                 // The window is built lazily by the factory and shown as a dialog owned by this
                 // panel's window.

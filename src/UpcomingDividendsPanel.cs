@@ -118,7 +118,7 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
       }
       else
       {
-         tickerObjectsToLoad = dbContext.Session.GetStockTickerCollection().GetCollection().DatabaseModelObjectCollection;
+         tickerObjectsToLoad = dbContext.Session.GetStockTickerCollection().GetTickers().DatabaseModelObjectCollection;
       }
 
       var cache = new StockTickerRepository(dbContext, tickerObjectsToLoad);
@@ -240,7 +240,7 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
    {
       DialogHelper.ShowOwnedDialog(() =>
       {
-         var dividendWindow = new DividendWizardWindow(GetHost(), unitOfWork.GetBudgetManager().GetSession())
+         var dividendWindow = new DividendWizardWindow(GetHost(), unitOfWork.GetBudgetManager().GetIncomes())
          {
             IncomeWindowPageOneModel =
             {

@@ -8,7 +8,7 @@ public sealed class UserObjectItem : CurrencyEditorViewModelBase<ItemOwner>
 {
     private readonly IModelObjectSource<UserObject> source;
 
-    public UserObjectItem(ItemOwner owner, IModelObjectSource<UserObject> source) : base(owner, source.Session)
+    public UserObjectItem(ItemOwner owner, IModelObjectSource<UserObject> source) : base(owner, source.GetUnitOfWorkProvider())
     {
         this.source = source;
     }
@@ -20,6 +20,6 @@ public sealed class UserObjectItem : CurrencyEditorViewModelBase<ItemOwner>
 
     public override UserObject UserObject
     {
-        get { return source.SelectedItem; }
+        get { return source.SelectedItem(); }
     }
 }

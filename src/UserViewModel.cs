@@ -6,7 +6,7 @@ public sealed class UserViewModel : CurrencyEditorViewModelBase<IPresenter> {
     private readonly UserObject userObject;
 
     public UserViewModel(IPresenter presenter, IObjectRepository<UserObject> repository)
-        : base(presenter, repository.GetSession()) {
+        : base(presenter, repository.GetUnitOfWorkProvider()) {
         this.repository = repository;
         // The user object is created once, here, and UserObject always returns this same instance.
         userObject = repository.CreateObject<UserObject>();

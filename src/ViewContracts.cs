@@ -86,6 +86,7 @@ public interface PageContext : IFormulaCollectionView, ICollectionView, IDispatc
 }
 
 public interface IRenamable : IFormulaCollectionView, ICollectionView, IDispatcherHost {
+	void SetEditorText(string text);
 }
 
 public interface ItemOwner : ICurrencyLoader, IDispatcherHost {
