@@ -26,7 +26,7 @@ public sealed class MarketHoursPeriodSplitter
             // period is replaced at the end of each pass.
             var startDay = (SortKey)tradingHoursPeriodObject.StartDayOfWeek;
             var endDay = (SortKey)tradingHoursPeriodObject.EndDayOfWeek;
-            IReadOnlyList<SortKey> availableWeekDays = startDay.GetMarketWeekDaysToEachOther(endDay);
+            IReadOnlyList<SortKey> availableWeekDays = startDay.Until(endDay);
 
             // No more work to do!
             if (availableWeekDays.Any(weekDay => weekDay == (SortKey)DayOfWeek.Friday))

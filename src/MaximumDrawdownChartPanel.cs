@@ -18,7 +18,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
 {
     private readonly MaximumDrawdownChartViewPanelModel _viewPanelModel;
     /// <summary>
-    /// Snapshot taken in CopyWorkingModels, so BuildDrawdownSeries reads values frozen at that
+    /// Snapshot taken in SetLoadingState, so CreateDataSource reads values frozen at that
     /// point rather than the live toolbar model.
     /// </summary>
     private MaximumDrawdownSettings _workingSettings;
@@ -64,13 +64,13 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
         // panel lives.
         _refreshClickHandler = new WeakEventHandler<ItemClickEventArgs>((sender, e) =>
         {
-            RefreshChart();
+            LoadView();
         });
         _filterClickHandler = new WeakEventHandler<ItemClickEventArgs>((sender, e) =>
         {
             // The filter window edits _tradesFilterModel directly; changes reach the chart only on
             // the next working copy.
-            DialogHelper.ShowOwnedDialog(CreateTradeFilterWindow, GetOwnerWindow());
+            DialogHelper.ShowOwnedDialog(CreateTradeFilterWindow, GetWindow());
         });
     }
 
@@ -78,21 +78,21 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
     {
         // The last argument orders the bars: the first group goes at position 0, the other two at
         // 1.
-        GetMainBar().AddBar(StringResolver.GetString(-997585695), StringResolver.GetString(-997495207), 0);
-        GetMainBar().AddBar(StringResolver.GetString(-997585709), StringResolver.GetString(-997585722), 1);
-        GetMainBar().AddBar(StringResolver.GetString(-997585749), StringResolver.GetString(-997585766), 1);
+        ViewPanelState().AddBar(StringResolver.GetString(-997585695), StringResolver.GetString(-997495207), 0);
+        ViewPanelState().AddBar(StringResolver.GetString(-997585709), StringResolver.GetString(-997585722), 1);
+        ViewPanelState().AddBar(StringResolver.GetString(-997585749), StringResolver.GetString(-997585766), 1);
 
-        GetMainBar().AddComboBox<CurrencyObject, MaximumDrawdownChartViewPanelModel>(
+        ViewPanelState().AddComboBox<CurrencyObject, MaximumDrawdownChartViewPanelModel>(
             StringResolver.GetString(-997585695),
             StringResolver.GetString(-997585784),
             StringResolver.GetString(-997585549),
-            GetSession().GetDatabase().GetCurrencies().DatabaseModelObjectCollection,
+            GetSession().GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection,
             c => c.Name,
             _viewPanelModel,
             m => m.BaseCurrencyObject,
             StringResolver.GetString(-997495207));
 
-        GetMainBar().AddComboBox<MaximumDrawdownChartViewPanelModel>(
+        ViewPanelState().AddComboBox<MaximumDrawdownChartViewPanelModel>(
             StringResolver.GetString(-997585709),
             StringResolver.GetString(-997585569),
             StringResolver.GetString(-997585606),
@@ -101,7 +101,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
             m => m.TradeFilterModeType,
             StringResolver.GetString(-997585722));
 
-        GetMainBar().AddDateEdit<MaximumDrawdownChartViewPanelModel>(
+        ViewPanelState().AddDateEdit<MaximumDrawdownChartViewPanelModel>(
             StringResolver.GetString(-997585709),
             StringResolver.GetString(-997585630),
             StringResolver.GetString(-997585642),
@@ -110,7 +110,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
             m => m.BeginDateTime,
             StringResolver.GetString(-997585722));
 
-        GetMainBar().AddDateEdit<MaximumDrawdownChartViewPanelModel>(
+        ViewPanelState().AddDateEdit<MaximumDrawdownChartViewPanelModel>(
             StringResolver.GetString(-997585709),
             StringResolver.GetString(-997585662),
             StringResolver.GetString(-997585420),
@@ -119,7 +119,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
             m => m.EndDateTime,
             StringResolver.GetString(-997585722));
 
-        GetMainBar().AddButton(
+        ViewPanelState().AddButton(
             StringResolver.GetString(-997585709),
             StringResolver.GetString(-997585426),
             StringResolver.GetString(-997585460),
@@ -127,7 +127,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
             StringResolver.GetString(-997585496),
             _filterClickHandler);
 
-        GetMainBar().AddButton(
+        ViewPanelState().AddButton(
             StringResolver.GetString(-997585749),
             StringResolver.GetString(-997585536),
             StringResolver.GetString(-997584269),
@@ -166,9 +166,9 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
     /// Base models are copied first, then this panel's settings and filter, so one build sees a
     /// consistent set.
     /// </summary>
-    protected override void CopyWorkingModels()
+    protected override void SetLoadingState()
     {
-        base.CopyWorkingModels();
+        base.SetLoadingState();
         _workingSettings = _viewPanelModel.MakeWorkingCopy();
         _workingFilter = _tradesFilterModel.MakeWorkingCopy();
     }
@@ -177,7 +177,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
     /// Returns empty with a message when the range, currency or trades are missing; otherwise
     /// returns one series.
     /// </summary>
-    protected override OptionalValue<IEnumerable<SeriesData>> BuildDrawdownSeries()
+    protected override OptionalValue<IEnumerable<SeriesData>> CreateDataSource()
     {
         DateTime beginDate = _workingSettings.GetBeginDate();
         DateTime endDate = _workingSettings.GetEndDate();
@@ -187,9 +187,9 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
             if (_workingSettings.GetBaseCurrency() != null)
             {
                 ModelKey<CurrencyObject> currencyKey = _workingSettings.GetBaseCurrency().TypeSafeCurrencyObjectID;
-                TickerQuotesType quoteType = GetTickerQuotesOptions().GetTickerQuotesType();
+                TickerQuotesType quoteType = GetTickerQuotesOptions().GetTickerQuotes();
                 TradeFilterModeType filterMode = _workingSettings.GetTradeFilterMode();
-                var context = new BusinessModelContext(GetDataContext(), settings =>
+                var context = new BusinessModelContext(GetHost(), settings =>
                 {
                     settings.SetTickerQuotesType(quoteType);
                     // Calls SetIsEnabled(false) on the context settings for this one-off
@@ -202,7 +202,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
                 // session.
                 if (!context.Session.TryGetObject(currencyKey, out currency))
                 {
-                    ShowMessage(MessageType.Error, StringResolver.GetString(-997584371) + _workingSettings.GetBaseCurrency().Name);
+                    LogMessage(MessageType.Error, StringResolver.GetString(-997584371) + _workingSettings.GetBaseCurrency().Name);
                     return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
                 }
 
@@ -221,8 +221,8 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
                 if (tradesList.Count > 0)
                 {
                     var calculator = new DrawdownCalculator(context, tradesList, quoteType,
-                        context.BusinessModelCache.GetExchangeRates(currency), beginDate, endDate);
-                    IReadOnlyList<TrackedValue<double>> points = calculator.Calculate();
+                        context.BusinessModelCache.GetOrCreateCurrency(currency), beginDate, endDate);
+                    IReadOnlyList<TrackedValue<double>> points = calculator.ComputeReturnSeries();
                     var series = new SeriesData
                     {
                         Label = StringResolver.GetString(-997584704),
@@ -231,17 +231,17 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
                     return ResultFactory.Success<IEnumerable<SeriesData>>(ChartSeriesFactory.Yield(series));
                 }
 
-                ShowMessage(MessageType.Info, StringResolver.GetString(-997584165));
+                LogMessage(MessageType.Info, StringResolver.GetString(-997584165));
                 return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
             }
         }
 
-        ShowMessage(MessageType.Warning, StringResolver.GetString(-997584210));
+        LogMessage(MessageType.Warning, StringResolver.GetString(-997584210));
         return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
     }
 
     private Window CreateTradeFilterWindow()
     {
-        return new SelectTradeFilterWindow(GetDataContext().GetCurrentUserKey(), _tradesFilterModel);
+        return new SelectTradeFilterWindow(GetHost().GetUserProvider(), _tradesFilterModel);
     }
 }

@@ -16,8 +16,8 @@ public sealed class ReportDescriptor : IWindowDescriptor
     public System.Func<IDataRequest> CreateFactory(System.Windows.Window parentWindow, ViewContext2 context) => () =>
     {
         var panel = new MaximumDrawdownChartPanel(parentWindow, context);
-        // rbs is called on every new panel before it is handed out.
-        panel.rbs();
+        // Every new panel starts loading before it is handed out.
+        panel.LoadView();
         return panel;
     };
 }

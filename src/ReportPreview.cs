@@ -126,7 +126,7 @@ public sealed class ReportPreview : System.IDisposable
 
     private static string GetHtmlValueProperty()
     {
-        return HtmlTextEditControl.HtmlValueProperty.Name;
+        return HtmlTextEditControl.HtmlProperty.Name;
     }
 
     /// <summary>
@@ -223,12 +223,12 @@ public sealed class ReportPreview : System.IDisposable
 
     private static ReportSection CreateMoneySection()
     {
-        return ReportPreview.CreateSection<Views.MoneyAmountTextEditControl>();
+        return ReportPreview.CreateSection<Views.UserSettingEmbeddedTemplate>();
     }
 
     private static string GetMoneyProperty()
     {
-        return Views.MoneyAmountTextEditControl.MoneyProperty.Name;
+        return Views.UserSettingEmbeddedTemplate.MoneyProperty.Name;
     }
 
     private static ReportSection CreatePercentSection()

@@ -17,4 +17,13 @@ public static class SortKeyExtensions
         }
         return days;
     }
+
+    /// <summary>
+    /// The day the given number of days after this one, going past Saturday to Sunday: Friday
+    /// next by 3 gives Monday.
+    /// </summary>
+    public static SortKey Next(this SortKey day, int count = 1)
+    {
+        return (SortKey)(((int)day + count) % 7);
+    }
 }

@@ -10,7 +10,7 @@ public sealed class TradeExpenseFormulaEditor2 : EditorViewModelBase<IViewLifecy
 
     public TradeExpenseFormulaEditor2(IViewLifecycle view, ViewContext2 context,
                                       IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> collection)
-        : base(view, context, collection.GetRepository(), collection.GetChildren(), collection.SelectedItem())
+        : base(view, context, collection.GetUnitOfWorkProvider(), collection.GetChildren(), collection.SelectedItem())
     {
         // Kept as a source separate from what the base class receives.
         m_Source = collection;

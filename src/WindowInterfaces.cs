@@ -78,3 +78,9 @@ public interface ITradeExpenseView : System.ComponentModel.INotifyPropertyChange
 		get;
 	}
 }
+
+/// <summary>
+/// The window a trade expense formula is edited in.
+/// </summary>
+public interface IViewLifecycle : ICollectionView, IDispatcherHost {
+}
