@@ -8,11 +8,11 @@ public sealed class SchemaMigration : MigrationBase
 {
     protected override void ExecuteUp()
     {
-		ExecuteSql(StringResolver.GetString(-997548363), null);
-		ExecuteSql(StringFormatter.FormatWrapped(StringResolver.GetString(-997549041)), null);
+		ExecuteCommand(StringResolver.GetString(-997548363), null);
+		ExecuteCommand(StringFormatter.FormatWrapped(StringResolver.GetString(-997549041)), null);
 		// Runs through Dapper on the migration's connection and passes GetTransaction, so it
 		// commits or rolls back together with the scripts above.
-		GetConnection().Execute(StringResolver.GetString(-997549636), new TypeAssemblyKey<string, string>(
+		GetConnection().Execute(StringResolver.GetString(-997549636), new Tuple<string, string>(
 			StringResolver.GetString(-997548827),
 			StringResolver.GetString(-997548340)), GetTransaction());
     }

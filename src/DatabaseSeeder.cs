@@ -44,7 +44,7 @@ public sealed partial class DatabaseSeeder : MigrationBase
         // The pair supplies the two parameters for the insert, which goes through Dapper on the
         // migration's own connection and transaction, so it commits or rolls back with the
         // statements above.
-        var row = new RenamedTypePair<string, string>(StringResolver.GetString(-997553778), StringResolver.GetString(-997552566));
+        var row = new System.Tuple<string, string>(StringResolver.GetString(-997553778), StringResolver.GetString(-997552566));
         this.GetConnection().Execute(StringResolver.GetString(-997553920), row, this.GetTransaction());
     }
 

@@ -66,7 +66,7 @@ public sealed class DateRangeOverlapChecker : DateRangeBase
         {
             // The region's end is rounded down to whole seconds and then moved forward by the
             // offset, so the missing span does not repeat the region's last point.
-            DateTime hindDateTimeFrom = DateTimeExtensions.RoundDownToInterval(region.EndDate.Value, TimeSpan.TicksPerSecond).Add(DateOffsets.gii());
+            DateTime hindDateTimeFrom = DateTimeExtensions.RoundDownToInterval(region.EndDate.Value, TimeSpan.TicksPerSecond).Add(TimeSpan.FromTicks(TimeSpan.TicksPerSecond));
             // When the region ends before the buffer ends, the span after the region's end up to
             // the buffer's end is still missing, so it is added first.
             DateTime hindDateTimeTo = DateTimeExtensions.RoundDownToInterval(Buffer().EndDate.Value, TimeSpan.TicksPerSecond);
@@ -83,7 +83,7 @@ public sealed class DateRangeOverlapChecker : DateRangeBase
             DateTime beginningDateTimeFrom = DateTimeExtensions.RoundDownToInterval(Buffer().StartDate.Value, TimeSpan.TicksPerSecond);
             // The offset is subtracted from the region's start so the missing span stops just
             // before the region begins.
-            DateTime beginningDateTimeTo = DateTimeExtensions.RoundDownToInterval(region.StartDate.Value, TimeSpan.TicksPerSecond).Subtract(DateOffsets.gii());
+            DateTime beginningDateTimeTo = DateTimeExtensions.RoundDownToInterval(region.StartDate.Value, TimeSpan.TicksPerSecond).Subtract(TimeSpan.FromTicks(TimeSpan.TicksPerSecond));
 
             DateRange regionBeginning = new DateRange(beginningDateTimeFrom, beginningDateTimeTo);
 

@@ -17,7 +17,7 @@ public static class FirebirdConnectionSettings
                                  {DataSource = StringResolver.GetString(-997508890),
                                   UserID = StringResolver.GetString(-997508906),
                                   Password = string.Empty,
-                                  Database = AppSettingsStore.Instance.DeveloperGeneralSettings.GetFbDatabasePath(),
+                                  Database = AppSettingsStore.Instance.DeveloperGeneralSettings.GetExpandedRawDatabaseFilePath(),
                                   ServerType = FirebirdSql.Data.FirebirdClient.FbServerType.Embedded,
                                   Dialect = 3};
     // The client library must match the process bitness, so the path differs in one segment

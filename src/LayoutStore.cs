@@ -72,6 +72,12 @@ public sealed partial class LayoutStore : DataSourceBase
         });
     }
 
+    static CriteriaOperator CreateCategoryCriteria(UnitOfWork unitOfWork, UserObject userObject) =>
+        new BinaryOperator("UserObject.Oid", userObject.Oid);
+
+    static CriteriaOperator CreateLayoutCriteria(UnitOfWork unitOfWork, LayoutCategoryObject layoutCategoryObject) =>
+        new BinaryOperator("LayoutCategoryObject.Oid", layoutCategoryObject.Oid);
+
     DeferredValue<IObjectRepository<LayoutObject>> CreateLayoutObjectCollection(IUnitOfWorkProvider unitOfWorkProvider, LayoutCategoryObject parentLayoutCategoryObject)
     {
         return new DeferredValue<IObjectRepository<LayoutObject>>(() =>
@@ -175,7 +181,7 @@ public sealed partial class LayoutStore : DataSourceBase
 
     public IObjectCollection<LayoutObject, LayoutObject> GetLayoutLink(LayoutObject source)
     {
-        IModelCollection<LayoutObject, LayoutObject> collection = GetContext2().GetModelCollection<LayoutObject, LayoutObject>(GetLayoutCollection(), source);
+        IModelCollection<LayoutObject, LayoutObject> collection = GetContext2().GetNestedCollection<LayoutObject, LayoutObject>(GetLayoutCollection(), source);
         return collection;
     }
 

@@ -67,7 +67,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                 case SourceDescriptor.SourceKind.DataRange:
 
                     // Build the filter only if the from date has a value. 
-                    if (TradeViewObjectIndex.GetDataRange().HasValue(true) != true) { break; }
+                    if (TradeViewObjectIndex.GetDataRange().IsOrdered(true) != true) { break; }
                     {
                         DateTime? FromDate = TradeViewObjectIndex.GetDataRange().StartDate;
                         DateTime? ToDate = TradeViewObjectIndex.GetDataRange().EndDate;
@@ -88,7 +88,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                             OpenTradeFilterCriteria =
                                 ExpressionComposer.And(OpenTradeFilterCriteria, // Filter the date range for the Open Trade and,
                                     t => t.TransactionDateTime <= ToDate && // On or before the to date and not fully sold or closed after the to date.
-                                    (t.CurrentOpenTradeQuantityObject.SoldStatus != (int)(QuantityType.FullyAllocated)
+                                    (t.CurrentOpenTradeQuantityObject.SoldStatus != OpenTradeSoldStatus.Sold
                                       || t.OpenTradeQuantityObjects.Any(define => define.CloseTradeQuantityObjects.Any(cloc => cloc.CloseTradeBaseObject.TransactionDateTime > ToDate)))
                                      );
                         }
@@ -164,7 +164,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                 case SourceDescriptor.SourceKind.DataRange:
 
                     // Build the filter only if the from date has a value. 
-                    if (TradeViewObjectIndex.GetDataRange().HasValue(true) != true) { break; }
+                    if (TradeViewObjectIndex.GetDataRange().IsOrdered(true) != true) { break; }
 
                     DateTime? BeginDate = TradeViewObjectIndex.GetDataRange().StartDate;
                     DateTime? FinishDate = TradeViewObjectIndex.GetDataRange().EndDate;

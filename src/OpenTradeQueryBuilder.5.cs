@@ -32,13 +32,13 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                 case SourceDescriptor.SourceKind.WatchList:
                     // The symbol condition is not folded into either predicate. It is passed
                     // separately to both queries below.
-                    symbol = Aggregation(symbol, range);
+                    symbol = AddSymbolFilterCriteria(symbol, range);
                     break;
                 case SourceDescriptor.SourceKind.TradeGroup:
-                    tradeGroup = TradeGroupAggregation(tradeGroup, range);
+                    tradeGroup = AddTradeGroupFilterCriteria(tradeGroup, range);
                     break;
                 case SourceDescriptor.SourceKind.TradeGroupUnion:
-                    tradeGroupUnion = TradeGroupUnionAggregation(tradeGroupUnion, range);
+                    tradeGroupUnion = AddTradeGroupUnionFilterCriteria(tradeGroupUnion, range);
                     break;
                 case SourceDescriptor.SourceKind.Position:
                     predicateOpenTradeBase = FilterOpenTradesByPositionType(predicateOpenTradeBase, range);
@@ -49,16 +49,16 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                 case SourceDescriptor.SourceKind.Ticker:
                     // Ticker narrows both the open-trade and the close-quantity side, so both
                     // queries see the same tickers.
-                    predicateOpenTradeBase = TickerScopeFunc(predicateOpenTradeBase, range);
-                    predicateCloseTradeQuantity = CloseTickerScopeFunc(predicateCloseTradeQuantity, range);
+                    predicateOpenTradeBase = FilterOpenTradesByTicker(predicateOpenTradeBase, range);
+                    predicateCloseTradeQuantity = FilterCloseTradesByTicker(predicateCloseTradeQuantity, range);
                     break;
                 case SourceDescriptor.SourceKind.DataRange:
                     // A disabled range adds no condition, leaving both predicates without any date
                     // limit.
-                    if (range.GetDataRange().IsEnabled(true))
+                    if (range.GetDataRange().IsOrdered(true))
                     {
-                        DateTime? fromDate = range.GetDataRange().From;
-                        DateTime? toDate = range.GetDataRange().To;
+                        DateTime? fromDate = range.GetDataRange().StartDate;
+                        DateTime? toDate = range.GetDataRange().EndDate;
                         // An open trade qualifies if it was opened no later than toDate and either
                         // its current quantity's SoldStatus is not 1 or it has a close after
                         // fromDate. The fromDate test is strict, while the close-quantity test

@@ -73,6 +73,46 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
             => predicateLeftPart.And(
                 m => (int)m.OpenTradeQuantityObject.OpenTradeBaseObject.PositionType == (int)positionFilter.PositionType);
 
+    // Filters of one kind are joined with Or: a symbol, group or union matching any selected
+    // entry passes. A null left part means no filter of that kind yet.
+    private static Expression<Func<SymbolObject, bool>> AddSymbolFilterCriteria(
+        Expression<Func<SymbolObject, bool>> predicateLeftPart, SourceDescriptor watchListFilter)
+    {
+        long watchListOid = watchListFilter.WatchLists.Oid;
+        Expression<Func<SymbolObject, bool>> criteria = s => s.WatchListObject.Oid == watchListOid;
+        return predicateLeftPart == null ? criteria : predicateLeftPart.Or(criteria);
+    }
+
+    private static Expression<Func<TradeGroupObject, bool>> AddTradeGroupFilterCriteria(
+        Expression<Func<TradeGroupObject, bool>> predicateLeftPart, SourceDescriptor tradeGroupFilter)
+    {
+        long tradeGroupOid = tradeGroupFilter.TradeGroups.Oid;
+        Expression<Func<TradeGroupObject, bool>> criteria = g => g.Oid == tradeGroupOid;
+        return predicateLeftPart == null ? criteria : predicateLeftPart.Or(criteria);
+    }
+
+    private static Expression<Func<TradeGroupUnionObject, bool>> AddTradeGroupUnionFilterCriteria(
+        Expression<Func<TradeGroupUnionObject, bool>> predicateLeftPart, SourceDescriptor tradeGroupUnionFilter)
+    {
+        long tradeGroupUnionOid = tradeGroupUnionFilter.TradeGroupUnions.Oid;
+        Expression<Func<TradeGroupUnionObject, bool>> criteria = u => u.Oid == tradeGroupUnionOid;
+        return predicateLeftPart == null ? criteria : predicateLeftPart.Or(criteria);
+    }
+
+    private static Expression<Func<OpenTradeBaseObject, bool>> FilterOpenTradesByTicker(
+        Expression<Func<OpenTradeBaseObject, bool>> predicateLeftPart, SourceDescriptor tickerFilter)
+    {
+        long tickerOid = tickerFilter.Tickers.Oid;
+        return predicateLeftPart.And(m => m.TickerBaseObject.Oid == tickerOid);
+    }
+
+    private static Expression<Func<CloseTradeQuantityObject, bool>> FilterCloseTradesByTicker(
+        Expression<Func<CloseTradeQuantityObject, bool>> predicateLeftPart, SourceDescriptor tickerFilter)
+    {
+        long tickerOid = tickerFilter.Tickers.Oid;
+        return predicateLeftPart.And(m => m.OpenTradeQuantityObject.OpenTradeBaseObject.TickerBaseObject.Oid == tickerOid);
+    }
+
     private static IQueryable<OpenTradeBaseObject> QueryOpenTradesWithSymbols(UnitOfWork uow,
         bool trackingEnabled, Expression<Func<OpenTradeBaseObject, bool>> predicate,
         Expression<Func<SymbolObject, bool>> symbolPredicate)

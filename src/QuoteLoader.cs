@@ -66,7 +66,7 @@ public sealed class QuoteLoader
             return false;
         }
 
-        tickerData = operationResult.Value.GetAqo().__nd242bbf3074f48234e60ed97();
+        tickerData = operationResult.Value.GetAqo().CreateBars();
 
         return true;
     }

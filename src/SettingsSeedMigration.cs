@@ -18,7 +18,7 @@ public sealed class SettingsSeedMigration : MigrationBase
 
         // Passing the current transaction makes this insert commit or roll back together with the
         // two statements above.
-        GetConnection().ExecuteCommand(StringResolver.GetString(-997549636), new TypeAssemblyKey<string, string>(StringResolver.GetString(-997548538), StringResolver.GetString(-997548340)), GetTransaction());
+        GetConnection().Execute(StringResolver.GetString(-997549636), new System.Tuple<string, string>(StringResolver.GetString(-997548538), StringResolver.GetString(-997548340)), GetTransaction());
     }
 
     protected override void ExecuteDown()

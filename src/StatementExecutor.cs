@@ -9,7 +9,7 @@ public sealed class StatementExecutor : MigrationBase
         // rest of the step.
         GetConnection().Execute(
             StringResolver.GetString(-997549421),
-            new Tuple3<bool, int, int>(false, 1, 1),
+            new System.Tuple<bool, int, int>(false, 1, 1),
             transaction: GetTransaction());
     }
 

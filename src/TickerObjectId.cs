@@ -5,6 +5,18 @@ using System.Linq;
 /// </summary>
 public sealed partial class TickerObjectId : ModelKey<PortfolioManager.DatabaseModel.TickerBaseObject>
 {
+    public TickerObjectId(PortfolioManager.DatabaseModel.TickerBaseObject tickerBaseObject) : base(tickerBaseObject)
+    {
+    }
+
+    public TickerObjectId(long id) : base(id)
+    {
+    }
+
+    public TickerObjectId(ModelKey<PortfolioManager.DatabaseModel.TickerBaseObject> key) : base(key.Oid)
+    {
+    }
+
     public static implicit operator TickerObjectId(PortfolioManager.DatabaseModel.TickerBaseObject tickerBaseObject)
     {
         return new TickerObjectId(tickerBaseObject);

@@ -282,7 +282,7 @@ internal sealed class InstructionStream : IDisposable
 	{
 		if (buffer == null)
 		{
-			throw new ArgumentNullException(StringResolver.Get(-997478620), StringResolver.Get(-997478639));
+			throw new ArgumentNullException(StringResolver.GetString(-997478620), StringResolver.GetString(-997478639));
 		}
 		if (index < 0)
 		{

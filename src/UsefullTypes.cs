@@ -64,7 +64,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
             {
                 throw new ValidationFailedException(GetEngine().GetErrorPrototype(), StringResolver.GetString(-997458341));
             }
-            genericArguments[i] = ArrayExtensions.GetAt(arguments, i).As<ReflectedType>().GetReferencedType();
+            genericArguments[i] = ArrayExtensions.GetAt(arguments, i).As<ReflectedType>().GetTargetType();
         }
 
         string genericTypeName = string.Format(StringResolver.GetString(-997458370), path, arguments.Length.ToString(CultureInfo.InvariantCulture));
@@ -74,8 +74,8 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
             return Defaults2.DefaultKind;
         }
 
-        Type constructedType = genericDefinition.GetReferencedType().MakeGenericType(genericArguments);
-        return ReflectedType.CreateFor(GetEngine(), constructedType);
+        Type constructedType = genericDefinition.GetTargetType().MakeGenericType(genericArguments);
+        return ReflectedType.Create(GetEngine(), constructedType);
     }
 
     public override FormulaValue GetMember(string propertyName)
@@ -100,14 +100,14 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
             {
                 return new UnresolvedType(GetEngine(), typePath);
             }
-            return ReflectedType.CreateFor(GetEngine(), type);
+            return ReflectedType.Create(GetEngine(), type);
         }
 
         type = Type.GetType(typePath);
         if (type != null)
         {
             GetEngine().GetTypeCache().Add(typePath, type);
-            return ReflectedType.CreateFor(GetEngine(), type);
+            return ReflectedType.Create(GetEngine(), type);
         }
 
         foreach (Assembly assembly in new[] { Assembly.GetCallingAssembly(), Assembly.GetExecutingAssembly() }.Distinct())
@@ -116,7 +116,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
             if (type != null)
             {
                 GetEngine().GetTypeCache().Add(typePath, type);
-                return ReflectedType.CreateFor(GetEngine(), type);
+                return ReflectedType.Create(GetEngine(), type);
             }
         }
 
@@ -126,7 +126,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
             if (type != null)
             {
                 GetEngine().GetTypeCache().Add(typePath, type);
-                return ReflectedType.CreateFor(GetEngine(), type);
+                return ReflectedType.Create(GetEngine(), type);
             }
 
             int lastSeparatorIndex = typePath.LastIndexOf(StringResolver.GetString(-997478917), StringComparison.Ordinal);
@@ -143,7 +143,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
                         // This cache entry is stored under the dotted form, which may differ from
                         // the path originally requested.
                         GetEngine().GetTypeCache().Add(typePath.Replace('+', '.'), nestedType);
-                        return ReflectedType.CreateFor(GetEngine(), nestedType);
+                        return ReflectedType.Create(GetEngine(), nestedType);
                     }
                 }
             }

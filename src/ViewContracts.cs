@@ -49,6 +49,9 @@ public interface IEditorView : ICsvColumnView, ICollectionView, IDispatcherHost 
 public interface IViewContract : ICsvColumnView, ICollectionView, IDispatcherHost {
 }
 
+public interface SettingsDialogModel : IDispatcherHost {
+}
+
 public interface IDataBound : ICollectionView, IDispatcherHost {
 }
 
@@ -56,6 +59,12 @@ public interface IViewContent : IDataBound, ICollectionView, IDispatcherHost {
 }
 
 public interface IDialogHost : IDataBound, ICollectionView, IDispatcherHost {
+}
+
+public interface TradeGroupPageModel : IDataBound, ICollectionView, IDispatcherHost {
+}
+
+public interface TradeGroupUnionPageModel : IDataBound, ICollectionView, IDispatcherHost {
 }
 
 public interface IParameterEditor : ICollectionView, IDispatcherHost {

@@ -233,7 +233,7 @@ public sealed class TradeGroupUnionPage2 : TradeGroupEditorBase<TradeGroupUnionP
     /// <summary>
     /// The base class receives the source's items and its current selection at construction time.
     /// </summary>
-    public TradeGroupUnionPage2(TradeGroupUnionPageModel model, ViewContext2 context, IModelObjectSource<TradeGroupUnionObject> source) : base(model, context, source.Items(), source.SelectedItem())
+    public TradeGroupUnionPage2(TradeGroupUnionPageModel model, ViewContext2 context, IModelObjectSource<TradeGroupUnionObject> source) : base(model, context, source.GetUnitOfWorkProvider(), source.SelectedItem())
     {
         this.source = source;
         changeLogWriter = TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, source);
@@ -261,7 +261,7 @@ public sealed class TradeGroupPage : TradeGroupEditorBase<TradeGroupPageModel>
     private readonly IModelObjectSource<TradeGroupObject> source;
     private readonly ChangeLogWriter<TradeGroupObject> changeLogWriter;
 
-    public TradeGroupPage(TradeGroupPageModel model, ViewContext2 context, IModelObjectSource<TradeGroupObject> source) : base(model, context, source.Items(), source.SelectedItem())
+    public TradeGroupPage(TradeGroupPageModel model, ViewContext2 context, IModelObjectSource<TradeGroupObject> source) : base(model, context, source.GetUnitOfWorkProvider(), source.SelectedItem())
     {
         this.source = source;
         changeLogWriter = TradeGroupRepository.CreateGroupSearch(Session.UserObject, source);

@@ -5,6 +5,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.ImportTransaction.Core.TradeModel.Final;
 using FluentValidation;
+using PortfolioManager.Resources;
 
 namespace PortfolioManager.DatabaseModel {
     /// <summary>

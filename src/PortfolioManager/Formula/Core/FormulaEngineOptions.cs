@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 
 /// <summary>
 /// The settings of one formula engine: strict mode, the statement and recursion limits, and
@@ -26,6 +28,11 @@ public sealed class FormulaEngineOptions
     public bool IsHandled(Exception exception) => false;
 
     public bool IsDebuggingEnabled() => false;
+
+    private readonly List<Assembly> lookupAssemblies = new List<Assembly>();
+
+    /// <summary>Assemblies searched for a type a formula names by its path.</summary>
+    public IList<Assembly> GetLookupAssemblies() => lookupAssemblies;
 }
 
 /// <summary>
