@@ -5,6 +5,7 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
+using PortfolioManager.DatabaseModel.TradingNote;
 using PortfolioManager.Util;
 
 public sealed partial class OpenTradeQueryBuilder : DataSourceBase
@@ -288,6 +289,23 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         changeLogWriter.AddFieldMapping(
             ReflectionHelper.GetMemberName<OpenTradeBaseObject, OpenTradeQuantityObject>(openTradeBaseObject => openTradeBaseObject.CurrentOpenTradeQuantityObject),
             ReflectionHelper.GetMemberName<OpenTradeQuantityObject, OpenTradeBaseObject>(currentOpenTradeQuantityObject => currentOpenTradeQuantityObject.OpenTradeBaseObject));
+
+        return changeLogWriter;
+    }
+
+    /// <summary>
+    /// Extends the basic change log writer with the trade's expenses and trading notes, so changes
+    /// to those are logged against the open trade.
+    /// </summary>
+    public static ChangeLogWriter<T> CreateOpenTradeCriteria<T>(UserObject user, IObjectEvents<T> objectEvents,
+        T openTrade, IObjectRepository<TradeExpenseObject> tradeExpenses,
+        IObjectRepository<TradingNoteObject> tradingNotes)
+        where T : OpenTradeBaseObject
+    {
+        var changeLogWriter = CreateOpenTradeCriteria(user, objectEvents);
+
+        changeLogWriter.AddAssociation<TradeExpenseObject>(openTrade, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), tradeExpenses);
+        changeLogWriter.AddAssociation<TradingNoteObject>(openTrade, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), tradingNotes);
 
         return changeLogWriter;
     }

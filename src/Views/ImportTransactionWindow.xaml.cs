@@ -25,7 +25,7 @@ using Intermediate = PortfolioManager.ImportTransaction.Core.TradeModel.Intermed
 namespace Views
 {
     [ViewName("TransactionImportWizard")]
-    public sealed partial class ImportTransactionWindow : PortfolioManager.UI.Shared.Window
+    public sealed partial class ImportTransactionWindow : SessionWindowBase
     {
         #region Variables
         private CancellationTokenSource _cancellationTokenSource;
@@ -132,10 +132,10 @@ namespace Views
             return TaskRunner.RunOnStaThread(() =>
             {
                 var csvTextResult = csvSourcePlugin.GetCsvText(cancellationToken, showBusy);
-                if (csvTextResult.GetStatus() == EvaluationStatus.Success)
+                if (csvTextResult.GetKind() == ResultState.Success)
                     return CsvImportService.ParseCsv(csvTextResult.Value, csvConfiguration);
                 else
-                    return (EvaluationResult<DataTable>)csvTextResult.GetFailure();
+                    return (EvaluationResult<DataTable>)csvTextResult.GetError();
             });
         }
 
@@ -196,7 +196,7 @@ namespace Views
                     _cancellationTokenSource.Token,
                     ShowLoadingMessage);
 
-                if (resultDataTable.GetStatus() == EvaluationStatus.Success)
+                if (resultDataTable.GetKind() == ResultState.Success)
                 {
                     // Without a template the column dictionary is empty, so column mapping starts
                     // with no saved column definitions.
@@ -225,7 +225,7 @@ namespace Views
                     // state. Data already loaded is not replaced.
                     _page1Model.ContentControlTemplateType = Page1ContentControlTemplateType.Empty;
 
-                    ValidationHelpers.ShowOperationResultError(this, resultDataTable.GetFailure());
+                    ValidationHelpers.ShowOperationResultError(this, resultDataTable.GetError());
                 }
             }
             catch (OperationCanceledException)
@@ -341,7 +341,7 @@ namespace Views
             {
                 // The browse dialog is meant only for the file and script source types. Any other
                 // type throws.
-                throw new InvalidEnumValueException(_page1Model.SelectedCsvSourceType, StringResolver.GetString(-997557611));
+                throw new InvalidEnumException(_page1Model.SelectedCsvSourceType, StringResolver.GetString(-997557611));
             }
 
             if (openFileDialog.ShowDialog() == true)

@@ -50,7 +50,7 @@ namespace Views
             // committed.
             if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject))
             {
-                DialogHelper.ShowOwnedDialog(() => new InstrumentFormulaEditorWindow(PortfolioManagerState, Session.InstrumentFormulas().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditInstrumentFormulaWindow(PortfolioManagerState, Session.InstrumentFormulas().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
                 Session.UnitOfWork().CommitChanges();
             }
         }

@@ -55,7 +55,7 @@ namespace Views
                 {
                     DialogHelper.ShowOwnedDialog(() =>
                     {
-                        return new CurrencyPairTickerEditWindow(PortfolioManagerState, Session.GetTickerRepository().QueryTickerSet(currencyPairTicker));
+                        return new EditCurrencyPairTickerWindow(PortfolioManagerState, Session.GetTickerRepository().QueryTickerSet(currencyPairTicker));
                     }, this);
                     Session.GetMainView().Refresh();
                     return;
@@ -99,7 +99,7 @@ namespace Views
         }
         private void SaveChangesClicked(object sender, RoutedEventArgs e)
         {
-            var wmtdlg = DialogHelper.TryShowDialog(() => { return new LoadUpdateMarkedTickersModelDialog(); }, out LoadUpdateMarkedTickersModelDialog dlg, this);
+            var wmtdlg = DialogHelper.TryShowDialog(() => { return new SelectTickerQuotesTypeToDeleteView(); }, out SelectTickerQuotesTypeToDeleteView dlg, this);
             // Quotes are cleared only when the dialog was shown, not cancelled, and at least one
             // quote type was chosen; a null or empty choice does nothing.
             if (wmtdlg && !dlg.GetPresenter().CancelClicked && dlg.GetPresenter().SelectedTickerQuotesTypes != null && dlg.GetPresenter().SelectedTickerQuotesTypes.Count > 0)

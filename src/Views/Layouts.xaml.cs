@@ -115,7 +115,7 @@ namespace Views
                         if (ValidationHelpers.ValidateLayout(this, SelectedLayoutObject) && !SelectedLayoutObject.MarkedForDeletion)
                         {
                             IObjectCollection<LayoutObject, LayoutObject> layoutLink = layoutStore.GetLayoutLink(SelectedLayoutObject);
-                            DialogHelper.ShowOwnedDialog(() => new LayoutEditWindow(PortfolioManagerState, layoutLink), this);
+                            DialogHelper.ShowOwnedDialog(() => new EditLayoutWindow(PortfolioManagerState, layoutLink), this);
                             // Saves after the owned dialog returns, committing whatever the dialog
                             // changed through the link.
                             layoutStore.GetContext2().SaveChanges();

@@ -65,10 +65,10 @@ namespace Views
             Session.GetHoldingManager().InactiveAccountObjects;
 
         public SortableBindingList<WatchListObject> WatchListObjects =>
-            Session.GetTaxManager().GetLoadedTodayWatchListManager().DatabaseModelObjectCollection;
+            Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
 
         public DispatchedList<DataFeedGroupInfo> DataFeedGroupInfos =>
-            PortfolioManagerState.GetDataFeedEngine().DataFeedGroupInfos;
+            PortfolioManagerState.GetUserNotifier().DataFeedGroupInfos;
 
         public SortableBindingList<CloseTradeBaseObject> PendingCloseTradeBaseObjects =>
             Session.GetContactManager().GetPendingCloseTradeBaseObjects();
@@ -80,13 +80,13 @@ namespace Views
             Session.GetPortfolioAccountManager().ActiveAlertObjects;
 
         public SortableBindingList<AlertResultObject> AlertResultObjects =>
-            Session.GetCashFlowManager().GetAlertResultManager().DatabaseModelObjectCollection;
+            Session.GetCashFlowManager().GetAlertResults().DatabaseModelObjectCollection;
 
         public DispatchedList<DispatchedWorkItem> Tasks =>
             PortfolioManagerState.BackgroundTaskQueue.BackgroundTasksObservableCollection;
 
         public DispatchedList<StatusMessage> DataFeedEngineMessages =>
-            PortfolioManagerState.GetDataFeedEngine().DataFeedEngineMessages;
+            PortfolioManagerState.GetUserNotifier().DataFeedEngineMessages;
 
         public SortableBindingList<StatusMessageObject> StatusMessageObjects =>
             Session.GetTradeManager().StatusMessageObjects;
@@ -107,7 +107,7 @@ namespace Views
             
             #region Global Update Background Task
             // init data feed
-            PortfolioManagerState.BackgroundTaskQueue.AddTask(StringResolver.GetString(-997620040), new Action(PortfolioManagerState.GetDataFeedEngine().InitializeDataFeeds));
+            PortfolioManagerState.BackgroundTaskQueue.AddTask(StringResolver.GetString(-997620040), new Action(PortfolioManagerState.GetUserNotifier().InitializeDataFeeds));
             #endregion
 
 
@@ -128,7 +128,7 @@ namespace Views
             GetLogger().LogInfo(StringResolver.GetString(-997620069), StringResolver.GetString(-997619859), StringResolver.GetString(-997619963), 214);
 
             // stop data feed
-            PortfolioManagerState.GetDataFeedEngine().StopAllDataFeed();
+            PortfolioManagerState.GetUserNotifier().StopAllDataFeed();
 
             MessageBus.GetInstance().ShutDown();
             MessageBus.GetInstance().ClearSubscribers();
@@ -148,15 +148,15 @@ namespace Views
             var suggestionCollection = new InstrumentFormulaCollection<ConfirmationMessage>();
             
 
-            if (Session.GetCurrencyManager().GetBrokerageFormulaManager().DatabaseModelObjectCollection.Count == 0)
+            if (Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection.Count == 0)
             {
                 suggestionCollection.Add(new ConfirmationMessage(
                     StringResolver.GetString(-997619791),
                     StringResolver.GetString(-997619835),
                     ( w ) =>
                     {
-                        var session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, true);
-                        var brokerageFormula = session.GetCurrencyManager().NewBrokerageFormula();
+                        var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
+                        var brokerageFormula = session.GetCurrencyManager().GetFormulaList();
                         DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow(PortfolioManagerState, brokerageFormula), w);
                         session.GetSessionProvider().TryToSaveBackupAccessDatabase();
                     }
@@ -172,9 +172,9 @@ namespace Views
                     StringResolver.GetString(-997620375),
                     (w) =>
                     {
-                        var session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, true);
-                        var account = session.GetHoldingManager().NewAccount();
-                        DialogHelper.ShowOwnedDialog(() => new AccountEditWindow(PortfolioManagerState, account), w);
+                        var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
+                        var account = session.GetHoldingManager().GetAllAccounts();
+                        DialogHelper.ShowOwnedDialog(() => new NewAccount(PortfolioManagerState, account), w);
                         session.GetSessionProvider().TryToSaveBackupAccessDatabase();
                     }
                 ));
@@ -260,7 +260,7 @@ namespace Views
         private void OnPrintItemClick(object item, ItemClickEventArgs e)
         {
             var reportPrinter = new ReportPrinter2(ModuleHost.GetInstance());
-            reportPrinter.Print(this);
+            reportPrinter.NotifyWindow(this);
         }
 
         private void OnKeyboardReferenceClicked(object item, ItemClickEventArgs e)
@@ -297,7 +297,7 @@ namespace Views
 
         private void OnCorporateActionsItemClick(object item, ItemClickEventArgs e)
         {
-            DialogHelper.ShowOwnedDialog(() => new CorporateActionsWindow(PortfolioManagerState), this);
+            DialogHelper.ShowOwnedDialog(() => new TickerChange(PortfolioManagerState), this);
         }
 
         private void OnDividendsItemClick(object item, ItemClickEventArgs e)
@@ -417,7 +417,7 @@ namespace Views
 
         private void OnReloadItemClick(object item, ItemClickEventArgs e)
         {
-            PortfolioManagerState.GetDataFeedEngine().Reload();
+            PortfolioManagerState.GetUserNotifier().Reload();
         }
 
         // BUTTONS ON LEFT PANEL
@@ -679,13 +679,13 @@ namespace Views
         private void DataFeed_AddDataFeed_Click(object sender, RoutedEventArgs e)
         {
             var dataFeedGroupInfo = (DataFeedGroupInfo)((FrameworkElement)sender).DataContext;
-            PortfolioManagerState.GetDataFeedEngine().AddDataFeed(dataFeedGroupInfo.GroupKey);
+            PortfolioManagerState.GetUserNotifier().AddDataFeed(dataFeedGroupInfo.GroupKey);
         }
 
         private void DataFeed_RemoveDataFeed_Click(object sender, RoutedEventArgs e)
         {
             var dataFeedGroupInfo = (DataFeedGroupInfo)((FrameworkElement)sender).DataContext;
-            PortfolioManagerState.GetDataFeedEngine().RemoveDataFeed(dataFeedGroupInfo.GroupKey);
+            PortfolioManagerState.GetUserNotifier().RemoveDataFeed(dataFeedGroupInfo.GroupKey);
         }
     }
 }

@@ -89,7 +89,7 @@ namespace Views {
         #region Event Handlers
         private void btnAddMarketTradingHoursPeriodObjectButton_Click(object sender, RoutedEventArgs e) {
             IModelHolder<MarketTradingHoursPeriodObject> NewPeriod = CommandHandler.CreateMarketTradingHoursPeriodObjectNewRowCommand();
-            DialogHelper.ShowOwnedDialog(() => new AddMarketTradingHoursPeriodWindow(PortfolioManagerState, NewPeriod), this);
+            DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursPeriodWindow(PortfolioManagerState, NewPeriod), this);
         }
 
         private void btnEditMarketTradingHoursPeriodObjectButton_Click(object sender, RoutedEventArgs e) {
@@ -97,7 +97,7 @@ namespace Views {
             // created and no dialog opens.
             if (ValidationHelpers.ValidateMarketTradingHoursPeriod(this, this.SelectedMarketTradingHoursPeriodObject)) {
                 IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> EditedPeriod = CommandHandler.CreateMarketTradingHoursPeriodObjectUpdateCommand(this.SelectedMarketTradingHoursPeriodObject);
-                DialogHelper.ShowOwnedDialog(() => new EditMarketTradingHoursPeriodWindow(PortfolioManagerState, EditedPeriod), this);
+                DialogHelper.ShowOwnedDialog(() => new EditMarketTradingHoursPeriod(PortfolioManagerState, EditedPeriod), this);
             }
         }
 

@@ -26,7 +26,7 @@ namespace Views {
 			// Obtains a fresh object loader, which is handed to the edit window as its model
 			// source.
 			IModelHolder<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject> templateSource = Session.GetTemplateMarketHoursController().CreateObjectLoader();
-			DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursTemplateEditWindow(this.PortfolioManagerState, templateSource), this);
+			DialogHelper.ShowOwnedDialog(() => new AddMarketTradingHoursTemplateWindow(this.PortfolioManagerState, templateSource), this);
 			// Commits after the owned dialog is shown, so whatever the dialog left in the unit of
 			// work is saved, even if it was cancelled.
 			Session.GetUnitOfWork().CommitChanges();

@@ -74,7 +74,7 @@ namespace Views
                     DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow2(PortfolioManagerState, Session.GetDataSource().GetPortfolio()), this);
                     break;
                 case InstrumentType.Futures:
-                    DialogHelper.ShowOwnedDialog(() => new OpenFuturesTradeWindow(PortfolioManagerState, Session.GetDataSource().GetPortfolio()), this);
+                    DialogHelper.ShowOwnedDialog(() => new OpenFuturesTradeEntryWindow(PortfolioManagerState, Session.GetDataSource().GetPortfolio()), this);
                     break;
                 case InstrumentType.Forex:
                     DialogHelper.ShowOwnedDialog(() => new OpenForexTradeWindow2(PortfolioManagerState, Session.GetDataSource().GetPortfolio()), this);

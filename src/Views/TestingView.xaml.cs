@@ -31,11 +31,11 @@ namespace Views
         
         private void Add(object sender, RoutedEventArgs e)
         {
-            DomainEntrySelectionWindow selectionWindow;
-            if (DialogHelper.TryShowDialog(() => new DomainEntrySelectionWindow(), out selectionWindow, this) && selectionWindow.WasOkClicked)
+            SelectDomainWindow selectionWindow;
+            if (DialogHelper.TryShowDialog(() => new SelectDomainWindow(), out selectionWindow, this) && selectionWindow.WasOkClicked)
             {
                 var repository = Session.TestingData().CreateDataAccess();
-                DialogHelper.ShowOwnedDialog(() => new NewTestingDataWindow(PortfolioManagerState, repository, selectionWindow.SelectedDomainEntry), this);
+                DialogHelper.ShowOwnedDialog(() => new TestingDataEditWindow(PortfolioManagerState, repository, selectionWindow.SelectedDomainEntry), this);
 
                 // Runs after the entry dialog closes, whatever the user did there; it is reached
                 // only when the source entry was confirmed with OK.
@@ -55,7 +55,7 @@ namespace Views
                 clonedTestingDataObject = editEntity.GetModel().NestedUnitOfWork().GetNestedObject<TestingDataObject>(SelectedTestingDataObject);
                 var targetObject = TestingDataProvider.LoadTestingData(editEntity, clonedTestingDataObject);
 
-                DialogHelper.ShowOwnedDialog(() => new TestingDataObjectWindow(PortfolioManagerState, Session.TestingData().Resolve((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.TestingData().Resolve((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);
 
                 Session.UnitOfWork().SaveChanges();
             }
@@ -75,7 +75,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject))
             {
-                DialogHelper.ShowOwnedDialog(() => new TestingDataObjectWindow(PortfolioManagerState, Session.TestingData().Lookup(SelectedTestingDataObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.TestingData().Lookup(SelectedTestingDataObject)), this);
                 Session.UnitOfWork().SaveChanges();
             }
         }

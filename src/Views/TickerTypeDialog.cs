@@ -81,7 +81,7 @@ namespace Views {
         }
 
         private Window CreateStockTickerDialog() {
-            return new StockTickerDialog(PortfolioManagerState, tickerRepository, gridId);
+            return new NewStockTicker(PortfolioManagerState, tickerRepository, gridId);
         }
 
         private Window CreateFuturesTickerDialog() {

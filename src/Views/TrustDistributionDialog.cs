@@ -75,7 +75,7 @@ namespace Views
         private void AddOpenTradeButton_Click(object sender, RoutedEventArgs e)
         {
             IModelHolder<OpenTradeBaseObject> openTrades = viewModel.GetOpenTradesQuery();
-            DialogHelper.ShowOwnedDialog(() => new OpenTradeWindow(PortfolioManagerState, openTrades), this);
+            DialogHelper.ShowOwnedDialog(() => new NewReinvestmentWindow(PortfolioManagerState, openTrades), this);
             viewModel.GetContext2().Reload();
         }
 
@@ -84,7 +84,7 @@ namespace Views
             if (ValidationHelpers.ValidateOpenTradeBase(this, SelectedOpenTradeBaseObject))
             {
                 IModelCollection<OpenTradeBaseObject, OpenTradeBaseObject> openTradeItems = viewModel.GetTypedOpenTrades<OpenTradeBaseObject>(SelectedOpenTradeBaseObject);
-                DialogHelper.ShowOwnedDialog(() => new OpenTradeEditWindow(PortfolioManagerState, openTradeItems), this);
+                DialogHelper.ShowOwnedDialog(() => new EditReinvestment(PortfolioManagerState, openTradeItems), this);
                 viewModel.GetContext2().Reload();
             }
         }

@@ -37,7 +37,7 @@ namespace Views
             // The new model is created before the dialog opens, and the save below runs however
             // the dialog was closed, including cancel.
             var model = Session.GetTrustDistributionFactory().CreateNewModel();
-            DialogHelper.ShowOwnedDialog(() => new AddTrustDistributionWindow(PortfolioManagerState, model), this);
+            DialogHelper.ShowOwnedDialog(() => new TrustDistributionWindow(PortfolioManagerState, model), this);
             Session.GetDefaultSession().SaveChanges();
         }
 

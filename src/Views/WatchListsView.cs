@@ -39,7 +39,7 @@ namespace Views
 		private void newButton_Click(object sender, RoutedEventArgs e)
 		{
 			IModelHolder<WatchListObject> selector = Session.GetWatchListCache().GetWatchListQuery();
-			DialogHelper.ShowOwnedDialog(() => new NewWatchListWindow(PortfolioManagerState, selector), this);
+			DialogHelper.ShowOwnedDialog(() => new NewWatchList(PortfolioManagerState, selector), this);
 			Session.GetDatabase().Commit();
 		}
 

@@ -1,0 +1,42 @@
+using System;
+using DevExpress.Xpf.Docking;
+
+namespace Views
+{
+    /// <summary>
+    /// Opens the main window's panels as documents: each panel gets a closable document panel in
+    /// the window's document group, captioned with its title, and loads its data once shown.
+    /// </summary>
+    public sealed class DocumentManager
+    {
+        private readonly DockLayoutManager m_dockLayoutManager;
+        private readonly DocumentGroup m_documentGroup;
+
+        public DocumentManager(DockLayoutManager dockLayoutManager, DocumentGroup documentGroup)
+        {
+            m_dockLayoutManager = dockLayoutManager;
+            m_documentGroup = documentGroup;
+        }
+
+        public DockLayoutManager LayoutManager => m_dockLayoutManager;
+
+        /// <summary>
+        /// The panel is created by the factory only now, so nothing is built for a document that is
+        /// never opened.
+        /// </summary>
+        public void OpenDocument(Func<IDataRequest> createPanel, string title)
+        {
+            IDataRequest panel = createPanel();
+
+            var document = new LayoutPanel
+            {
+                Caption = title,
+                ShowCloseButton = true,
+                Content = panel
+            };
+            m_documentGroup.Items.Add(document);
+
+            panel.LoadView();
+        }
+    }
+}
