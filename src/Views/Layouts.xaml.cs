@@ -8,7 +8,7 @@ namespace Views
 {
 
     [ViewName("Layouts")]
-    public sealed class LayoutSelectionWindow : DataWindowBase, IComponentConnector
+    public sealed class LayoutSelectionWindow : SessionWindowBase, IComponentConnector
     {
         private readonly LayoutStore layoutStore;
         private LayoutObject selectedLayoutObject;

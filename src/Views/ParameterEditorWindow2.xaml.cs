@@ -8,7 +8,7 @@ namespace Views
     /// Interaction logic for ParameterEditorWindow2.xaml
     /// </summary>
     [DialogKey("SelectParameter")]
-    public sealed partial class ParameterEditorWindow2 : CustomWindow
+    public sealed partial class ParameterEditorWindow2 : SessionWindowBase
     {
         /// <summary>
         /// Passed unchanged to every editor opened from this window.
@@ -54,85 +54,85 @@ namespace Views
                 case FieldDataType.Double:
                     // The window is passed as a factory, so it is built only when the dialog
                     // service shows it, with this window as owner.
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new DoubleParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.Decimal:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new DecimalParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.Integer:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new ParameterObjectDialog(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.String:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new StringParameterDialog(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.DateTime:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new DateTimeParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.Bool:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new BoolParameterWindow2(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.Account:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new AccountParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.WatchList:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new WatchListParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.TradeGroup:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new NewTradeGroupParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.TradeGroups:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new TradeGroupsParameterDialog(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.TradeGroupUnion:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new TradeGroupUnionParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.TradeGroupUnions:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new TradeGroupUnionsParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.Currency:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new CurrencyParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 
                 case FieldDataType.Ticker:
-                    DialogService.ShowOwnedDialog(
+                    DialogHelper.ShowOwnedDialog(
                         () => new TickerParameterWindow(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
@@ -140,7 +140,7 @@ namespace Views
                 // Any type without a case, including one added to FieldDataType later, raises
                 // InvalidEnumException here instead of silently doing nothing.
                 default:
-                    throw new InvalidEnumException(ParameterType, ResourceLocator.Resolve(-997561997));
+                    throw new InvalidEnumException(ParameterType, StringResolver.GetString(-997561997));
             }
 
             // Runs only after the chosen editor has been shown, because the switch has no path

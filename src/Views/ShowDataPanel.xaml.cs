@@ -6,17 +6,17 @@ namespace Views
 {
 	public sealed partial class ShowDataPanel : NotifyingUserControl
 	{
-		public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(ResourceLocator.Resolve(-997620115), typeof(IEnumerable), typeof(ShowDataPanel));
+		public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(StringResolver.GetString(-997620115), typeof(IEnumerable), typeof(ShowDataPanel));
 
 		/// <summary>
 		/// The show-data button is visible unless a binding hides it.
 		/// </summary>
-		public static readonly DependencyProperty ShowDataButtonVisibilityProperty = DependencyProperty.Register(ResourceLocator.Resolve(-997619651), typeof(Visibility), typeof(ShowDataPanel), new PropertyMetadata(Visibility.Visible));
+		public static readonly DependencyProperty ShowDataButtonVisibilityProperty = DependencyProperty.Register(StringResolver.GetString(-997619651), typeof(Visibility), typeof(ShowDataPanel), new PropertyMetadata(Visibility.Visible));
 
 		/// <summary>
 		/// No default is registered, so the command is null until one is bound.
 		/// </summary>
-		public static readonly DependencyProperty ShowDataCommandProperty = DependencyProperty.Register(ResourceLocator.Resolve(-997619686), typeof(ICommand), typeof(ShowDataPanel));
+		public static readonly DependencyProperty ShowDataCommandProperty = DependencyProperty.Register(StringResolver.GetString(-997619686), typeof(ICommand), typeof(ShowDataPanel));
 
 		public ShowDataPanel()
 		{

@@ -7,7 +7,7 @@ using PortfolioManager.DatabaseModel.Formula;
 namespace Views
 {    
     [ViewName("TestingData")]
-    public sealed partial class TestingDataWindow : ViewBase
+    public sealed partial class TestingDataWindow : SessionWindowBase
     {        
         public TestingDataWindow(ViewContext2 portfolioManagerState) : base(portfolioManagerState, false)
         {
@@ -15,7 +15,7 @@ namespace Views
         }
 
         /// <summary>
-        /// The collection is fetched again on every read; the tree binds to it through the ViewBase
+        /// The collection is fetched again on every read; the tree binds to it through the SessionWindowBase
         /// ancestor.
         /// </summary>
         public SortableBindingList<TestingDataObject> TestingDataObjects => Session.TestingData().GetDataCollection().DatabaseModelObjectCollection;

@@ -1,13 +1,12 @@
 using System.Windows;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.UI.Framework;
 using PortfolioManager.UI.Window.Trade.Adjustment.TickerChange;
 using PortfolioManager.Validation.Validator.UI.Window.Trade.Adjustment.TickerChange;
 
 namespace Views
 {
     [ViewName("TickerChange")]
-    public sealed partial class TickerChange : PortfolioManagerWindow
+    public sealed partial class TickerChange : SessionWindowBase
     {
         /// <summary>
         /// The model must exist before InitializeComponent so bindings to TickerChangeModel see a

@@ -4,7 +4,7 @@ using PortfolioManager.DatabaseModel;
 
 namespace Views {
     [DialogKey("SelectTickerType")]
-    public sealed class TickerTypeDialog : TickerDialogBase, System.Windows.Markup.IComponentConnector {
+    public sealed class TickerTypeDialog : SessionWindowBase, System.Windows.Markup.IComponentConnector {
         private readonly IObjectRepository<PortfolioManager.DatabaseModel.TickerBaseObject> tickerRepository;
         private readonly string gridId;
         private PortfolioManager.DatabaseModel.TickerType tickerType;
@@ -21,16 +21,16 @@ namespace Views {
         private void OnConfirmClick(object sender, RoutedEventArgs e) {
             switch (TickerType) {
                 case PortfolioManager.DatabaseModel.TickerType.Stock:
-                    DialogService.ShowOwnedDialog(CreateStockTickerDialog, this);
+                    DialogHelper.ShowOwnedDialog(CreateStockTickerDialog, this);
                     break;
                 case PortfolioManager.DatabaseModel.TickerType.CurrencyPair:
-                    DialogService.ShowOwnedDialog(() => new CurrencyPairTickerDialog(PortfolioManagerState, tickerRepository, gridId), this);
+                    DialogHelper.ShowOwnedDialog(() => new CurrencyPairTickerDialog(PortfolioManagerState, tickerRepository, gridId), this);
                     break;
                 case PortfolioManager.DatabaseModel.TickerType.Futures:
-                    DialogService.ShowOwnedDialog(CreateFuturesTickerDialog, this);
+                    DialogHelper.ShowOwnedDialog(CreateFuturesTickerDialog, this);
                     break;
                 default:
-                    throw new InvalidEnumException(TickerType, ResourceLocator.Resolve(-997561997));
+                    throw new InvalidEnumException(TickerType, StringResolver.GetString(-997561997));
             }
             this.Close();
         }
@@ -46,7 +46,7 @@ namespace Views {
                 return;
             }
             this.contentLoaded = true;
-            System.Uri resourceLocator = new System.Uri(ResourceLocator.Resolve(-997616360), System.UriKind.Relative);
+            System.Uri resourceLocator = new System.Uri(StringResolver.GetString(-997616360), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocator);
         }
 

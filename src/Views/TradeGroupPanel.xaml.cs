@@ -10,13 +10,13 @@ namespace Views
 		/// <summary>
 		/// Text alignment defaults to Left when no value is set.
 		/// </summary>
-		public static readonly DependencyProperty TextAlignmentProperty = DependencyProperty.Register(ResourceLocator.Resolve(-997536616), typeof(TextAlignment), typeof(TradeGroupPanel), new PropertyMetadata(TextAlignment.Left));
+		public static readonly DependencyProperty TextAlignmentProperty = DependencyProperty.Register(StringResolver.GetString(-997536616), typeof(TextAlignment), typeof(TradeGroupPanel), new PropertyMetadata(TextAlignment.Left));
 
 		/// <summary>
 		/// The default is an empty sequence, so the panel starts with no groups rather than null;
 		/// one shared default instance serves every panel.
 		/// </summary>
-		public static readonly DependencyProperty TradeGroupObjectsProperty = DependencyProperty.Register(ResourceLocator.Resolve(-997506247), typeof(ICollection<TradeGroupObject>), typeof(TradeGroupPanel), new PropertyMetadata(Enumerable.Empty<TradeGroupObject>()));
+		public static readonly DependencyProperty TradeGroupObjectsProperty = DependencyProperty.Register(StringResolver.GetString(-997506247), typeof(ICollection<TradeGroupObject>), typeof(TradeGroupPanel), new PropertyMetadata(Enumerable.Empty<TradeGroupObject>()));
 
 		public TradeGroupPanel()
 		{
