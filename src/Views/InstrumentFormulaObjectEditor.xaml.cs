@@ -12,7 +12,7 @@ namespace Views
     /// Interaction logic for InstrumentFormulaObjectEditor.xaml
     /// </summary>
     [ViewName("InstrumentFormulas")]
-    public sealed partial class InstrumentFormulaWindow : ManagedWindowBase
+    public sealed partial class InstrumentFormulaWindow : SessionWindowBase
     {
         private InstrumentFormulaObject _selectedInstrumentFormulaObject;
 
@@ -50,7 +50,7 @@ namespace Views
             // committed.
             if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject))
             {
-                DialogHelper.ShowOwnedDialog(() => new InstrumentFormulaEditorWindow(PortfolioManagerState, Session.InstrumentFormulas().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditInstrumentFormulaWindow(PortfolioManagerState, Session.InstrumentFormulas().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
                 Session.UnitOfWork().CommitChanges();
             }
         }
