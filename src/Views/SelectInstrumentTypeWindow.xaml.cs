@@ -11,7 +11,7 @@ namespace Views
     /// Interaction logic for SelectInstrumentTypeWindow.xaml
     /// </summary>
     [ViewName("SelectInstrumentType")]
-    public sealed partial class SelectInstrumentTypeWindow : DialogWindow
+    public sealed partial class SelectInstrumentTypeWindow : SessionWindowBase
     {
         #region Fields
 
@@ -74,7 +74,7 @@ namespace Views
                     DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow2(PortfolioManagerState, Session.GetDataSource().GetPortfolio()), this);
                     break;
                 case InstrumentType.Futures:
-                    DialogHelper.ShowOwnedDialog(() => new OpenFuturesTradeWindow(PortfolioManagerState, Session.GetDataSource().GetPortfolio()), this);
+                    DialogHelper.ShowOwnedDialog(() => new OpenFuturesTradeEntryWindow(PortfolioManagerState, Session.GetDataSource().GetPortfolio()), this);
                     break;
                 case InstrumentType.Forex:
                     DialogHelper.ShowOwnedDialog(() => new OpenForexTradeWindow2(PortfolioManagerState, Session.GetDataSource().GetPortfolio()), this);
