@@ -217,7 +217,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
 
                 // Trades are built after every filter is in place; adding filters later would not
                 // affect this list.
-                var tradesList = new TradesList(context, currency);
+                var tradesList = new TradesList(context, currency, context.TradeFilterList);
                 if (tradesList.Count > 0)
                 {
                     var calculator = new DrawdownCalculator(context, tradesList, quoteType,

@@ -265,7 +265,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
             this.workingCopyTradesFilterModel.ApplyFilters(businessModelContext.TradeFilterList);
         }
 
-        TradesList tradesList = new TradesList(businessModelContext, businessModelContext.Session.UserObject.CurrencyObject);
+        TradesList tradesList = new TradesList(businessModelContext, businessModelContext.Session.UserObject.CurrencyObject, businessModelContext.TradeFilterList);
         // The list is attached to this panel's dispatcher, presumably so its updates reach the
         // grid on the UI thread.
         tradesList.Attach(GetDispatcher());

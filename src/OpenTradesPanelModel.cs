@@ -95,9 +95,9 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
   }
 
   private void SubscribeMessages() {
-    // ReloadTrades is subscribed but HandleReceivedMessage ignores it; only ReloadOpenTrades and
+    // ReloadCloseTrades is subscribed but HandleReceivedMessage ignores it; only ReloadOpenTrades and
     // ReloadTicker cause work.
-    MessageBus.GetInstance().Subscribe(NotificationMessages.ReloadTrades, this.GetContext(), this.ribbonViewUpdateListener, true);
+    MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadCloseTrades, this.GetContext(), this.ribbonViewUpdateListener, true);
     MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadOpenTrades, this.GetContext(), this.ribbonViewUpdateListener, true);
     MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, this.GetContext(), this.ribbonViewUpdateListener, true);
   }
@@ -285,13 +285,13 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
       this.selectTradeFilterWorkingCopy.ApplyFilters(dataState.TradeFilterList);
     }
 
-    TradesList tradesList = new TradesList(dataState, dataState.Session.UserObject.CurrencyObject);
+    TradesList tradesList = new TradesList(dataState, dataState.Session.UserObject.CurrencyObject, dataState.TradeFilterList);
     // Attached to the UI dispatcher so list updates are raised on the thread that owns the pivot
     // grid.
     tradesList.Attach(this.GetDispatcher());
 
 
-    return new TaggedList<TradeBase, IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>>>(tradesList.BusinessModels, dataState.BusinessModelCache.MakeCachedData());
+    return new TaggedList<TradeBase, IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>>>(tradesList.BusinessModels, dataState.BusinessModelCache.GetTickerTrades());
   }
 
   protected override void OnDataLoaded(OptionalValue<TaggedList<TradeBase, IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>>>> dataReaderResult) {

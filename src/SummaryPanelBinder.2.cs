@@ -21,7 +21,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 
         var reports = new InstrumentFormulaCollection<object>();
 
-        var tradesList = new TradesList(ctx, ctx.Session.UserObject.CurrencyObject);
+        var tradesList = new TradesList(ctx, ctx.Session.UserObject.CurrencyObject, ctx.TradeFilterList);
         var accountsList = new AccountFilter(ctx);
         var tradeGroupsList = new TradeGroupSelector(ctx);
         var tradeGroupUnionList = new TradeGroupUnionFilter(ctx);
