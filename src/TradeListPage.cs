@@ -318,7 +318,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		// purchases.
 		if (trade.IsIncomeReinvestment)
 		{
-			DialogHelper.ShowOwnedDialog(() => new IncomeReinvestmentWindow(GetContext3(), tradeEntry), GetWindow());
+			DialogHelper.ShowOwnedDialog(() => new EditReinvestment(GetContext3(), tradeEntry), GetWindow());
 			return;
 		}
 		DialogHelper.ShowOwnedDialog(() => new OpenShareTradeWindow2(GetContext3(), tradeEntry), GetWindow());

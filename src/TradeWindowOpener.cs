@@ -28,7 +28,7 @@ public sealed class TradeWindowOpener {
     // own branch here and in to_edit_trade, or it falls through to the exception.
     if (trade_base is ShareTrade) DialogHelper.ShowOwnedDialog(() => new DocumentPreviewWindow(read_only, view_name, (ShareTrade)trade_base), this_window);
     else if (trade_base is Views.ShareMarginTrade) DialogHelper.ShowOwnedDialog(() => new DocumentPreviewWindow4(read_only, view_name, (Views.ShareMarginTrade)trade_base), this_window);
-    else if (trade_base is Views.FuturesMarginTrade) DialogHelper.ShowOwnedDialog(() => new FuturesTradePreviewWindow(read_only, view_name, (Views.FuturesMarginTrade)trade_base), this_window);
+    else if (trade_base is Views.FuturesMarginTrade) DialogHelper.ShowOwnedDialog(() => new FuturesMarginReportWindow(read_only, view_name, (Views.FuturesMarginTrade)trade_base), this_window);
     else if (trade_base is Views.ForexMarginTrade) DialogHelper.ShowOwnedDialog(() => new ReportPreviewWindow(read_only, view_name, (Views.ForexMarginTrade)trade_base), this_window);
     else throw new Exception(String.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997580184), trade_base.GetType()));
   }
@@ -56,7 +56,7 @@ public sealed class TradeWindowOpener {
       if (open_trade_base is OpenShareTradeObject) {
         // Only an explicit true selects the income reinvestment window; every other share trade
         // opens the normal share editor.
-        if (open_trade_base.IsIncomeReinvestment == true) DialogHelper.ShowOwnedDialog(() => new IncomeReinvestmentWindow(UserObject, trade_view), this_window);
+        if (open_trade_base.IsIncomeReinvestment == true) DialogHelper.ShowOwnedDialog(() => new EditReinvestment(UserObject, trade_view), this_window);
         else DialogHelper.ShowOwnedDialog(() => new OpenShareTradeWindow2(UserObject, trade_view), this_window);
       }
       else if (open_trade_base is OpenShareMarginTradeObject) DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow(UserObject, trade_view), this_window);
