@@ -37,7 +37,7 @@ public sealed class AccountFunction : IFunction
         bool result = state.Session.TryGetObject(obj, out AccountObject accountObject);
 
         if (result)
-            return state.BusinessModelCache.GetObject(state, accountObject);
+            return state.BusinessModelCache.GetOrCreateAccount(state, accountObject);
         throw new System.Exception($"For the accountObject network call no valid object for the id was found: {obj.Oid}");
     }
 }

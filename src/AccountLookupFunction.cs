@@ -37,7 +37,7 @@ public sealed class AccountLookupFunction : IFunction
 
 		// Looks up only accounts visible to the session's user, and takes the first match, so
 		// duplicate names resolve to one account.
-		if (AccountListModel2.TryGetFirstAccount(businessModelState.Session.GetUnitOfWorkProvider().GetUnitOfWork(), false, businessModelState.Session.UserObject.TypeSafeUserObjectID, accountName, out accountObject))
+		if (AccountListModel2.TryGetFirstAccount(businessModelState.Session.GetSessionProvider().GetUnitOfWork(), false, businessModelState.Session.UserObject.TypeSafeUserObjectID, accountName, out accountObject))
 		{
 			// Goes through the cache so repeated lookups of one account share an instance.
 			return businessModelState.BusinessModelCache.GetOrCreateAccount(businessModelState, accountObject);

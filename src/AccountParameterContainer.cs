@@ -13,7 +13,7 @@ public sealed class AccountParameterContainer : ParameterBase
         : base(stateContainingProperties)
     {
         // This constructor creates a new parameter object in the session supplied by the context.
-        accountParameterObject = new AccountParameterObject(stateContainingProperties.GetSessionProvider().GetSession());
+        accountParameterObject = new AccountParameterObject(stateContainingProperties.GetSessionProvider().GetUnitOfWork());
     }
     public AccountParameterContainer(LazyDataContext stateContainingProperties, AccountParameterObject accountParameterObject)
         : base(stateContainingProperties)

@@ -13,7 +13,7 @@ using System.Linq;
 public sealed class AlertFormulaResolver
 {
     /// <summary>
-    /// The typed FromAlert methods all follow one pattern. Alert reads records bound through
+    /// The typed FromAlert methods all follow one pattern. Condition reads records bound through
     /// ConditionFormulaAlertObject, and Message reads records bound through
     /// MessageFormulaAlertObject. Any other kind throws. They never create records; with no match
     /// they return the parameter's DefaultValue.
@@ -23,7 +23,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveBoolSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -41,7 +41,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveIntegerSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -59,7 +59,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveDoubleSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -77,7 +77,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveDecimalSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -95,7 +95,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveStringSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -113,7 +113,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveDateTimeSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -131,7 +131,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveAccountSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -149,7 +149,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveWatchListSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -167,7 +167,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveTradeGroupSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -185,7 +185,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveTradeGroupsSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -203,7 +203,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveTradeGroupUnionSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -221,7 +221,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveTradeGroupUnionsSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -239,7 +239,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveCurrencySavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -257,7 +257,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return ResolveTickerSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject == alertObject)
                     , SavedValueOwnerType.ConditionFormulaAlert);
@@ -280,7 +280,7 @@ public sealed class AlertFormulaResolver
     {
         switch (formulaFamily)
         {
-            case ValidationIssueKind.Alert:
+            case ValidationIssueKind.Condition:
                 return BindSavedValue(userObject, formulaParameterObject
                     , (p => p.ConditionFormulaAlertObject = alertObject)
                     , (p => p.ConditionFormulaAlertObject == alertObject)

@@ -14,7 +14,7 @@ public sealed class BoolParameterSerializer : ParameterBase
 
     public BoolParameterSerializer(LazyDataContext dataContext) : base(dataContext)
     {
-        boolParameterObject = new BoolParameterObject(dataContext.GetSessionProvider().GetSession());
+        boolParameterObject = new BoolParameterObject(dataContext.GetSessionProvider().GetUnitOfWork());
     }
 
     public BoolParameterSerializer(LazyDataContext dataContext, BoolParameterObject baseObject) : base(dataContext)

@@ -78,7 +78,7 @@ public sealed class BrokerageFormulaXml {
                 ImportHelper.ImportCurrencies(dataContext.GetSessionProvider().GetUnitOfWork(), affectedObjects,
                     brokeragePortfolioObject.TradeExpenseFormulaObjects.Where(expense => expense.IsCurrencyDifferent),
                     expense => expense.CurrencyObject, (target, currency) => { target.CurrencyObject = currency; });
-                dataContext.GetSessionProvider().CommitChanges();
+                dataContext.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 var msgObj =
                     new OperationOutcome(MessageType.Info,

@@ -14,7 +14,7 @@ public sealed class BrokerageFormulaXmlSerializer : ObjectXmlSerializer
     /// session provider.
     /// </summary>
     public BrokerageFormulaXmlSerializer(LazyDataContext databaseUnitOfWork) : base(databaseUnitOfWork) {
-        BrokerageFormulaObject = new BrokerageFormulaObject(databaseUnitOfWork.GetSessionProvider().Create());
+        BrokerageFormulaObject = new BrokerageFormulaObject(databaseUnitOfWork.GetSessionProvider().GetUnitOfWork());
     }
 
     public BrokerageFormulaXmlSerializer(LazyDataContext databaseUnitOfWork, BrokerageFormulaObject brokerageFormulaObject) : base(databaseUnitOfWork) {

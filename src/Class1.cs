@@ -98,6 +98,11 @@ public sealed class TradeUserInterfaceRules
 
 internal sealed partial class NumberObject : TickerSelection
 {
+	public NumberObject(FormulaEngine engine)
+		: base(engine)
+	{
+	}
+
 	// Methods -------------------------------------------------------------------------------
 	public static NumberObject Create(FormulaEngine engine, DoubleConstantsProvider constants)
 	{
@@ -419,7 +424,7 @@ public sealed class OutputFieldFormulaRecord : ObjectXmlSerializer
 
 	public OutputFieldFormulaRecord(LazyDataContext context) : base(context)
 	{
-		this.outputFieldFormulaObject = new OutputFieldFormulaObject(context.GetSessionProvider().GetSession());
+		this.outputFieldFormulaObject = new OutputFieldFormulaObject(context.GetSessionProvider().GetUnitOfWork());
 	}
 
 	public OutputFieldFormulaRecord(LazyDataContext context, OutputFieldFormulaObject outputFieldFormulaObject) : base(context)

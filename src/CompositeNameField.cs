@@ -2,15 +2,20 @@ using System;
 
 internal sealed partial class CompositeNameField : StringConstantNode
 {
+    public CompositeNameField(FormulaEngine engine, string name)
+        : base(engine, name)
+    {
+    }
+
     /// <summary>
     /// Builds a read-only field whose prototype depends on the given name, then stores the source
     /// record and two empty-string slots on it.
     /// </summary>
-    public static CompositeNameField Create(FormulaEngine engine, ScriptRecord source, string name)
+    public static CompositeNameField Create(FormulaEngine engine, ScriptObject source, string name)
     {
         CompositeNameField field = new CompositeNameField(engine, name);
         field.SetReadOnly(true);
-        if (name != StringResolver.Get(-997472284))
+        if (name != StringResolver.GetString(-997472284))
         {
             field.SetPrototype(engine.GetObjectTypes().GetDefaultPrototype());
         }
@@ -18,16 +23,16 @@ internal sealed partial class CompositeNameField : StringConstantNode
         {
             field.SetPrototype(engine.GetStringTypes().GetDefaultPrototype());
         }
-        field.DefineProperty(StringResolver.Get(-997473005), (FormulaValue)(ScriptObject)source, true, false, true);
-        field.DefineProperty(StringResolver.Get(-997469449), (FormulaValue)string.Empty, true, false, true);
+        field.DefineProperty(StringResolver.GetString(-997473005), (FormulaValue)source, true, false, true);
+        field.DefineProperty(StringResolver.GetString(-997469449), (FormulaValue)string.Empty, true, false, true);
         // Unlike the slot above it, this one is defined with the second flag set to true.
-        field.DefineProperty(StringResolver.Get(-997469467), (FormulaValue)string.Empty, true, true, true);
+        field.DefineProperty(StringResolver.GetString(-997469467), (FormulaValue)string.Empty, true, true, true);
         return field;
     }
 
     public void RegisterExpression()
     {
-        DefineProperty(StringResolver.Get(-997472990), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>(ComputeDisplayValue)), true, false, true);
+        DefineProperty(StringResolver.GetString(-997472990), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>(ComputeDisplayValue)), true, false, true);
     }
 
     /// <summary>
@@ -43,13 +48,13 @@ internal sealed partial class CompositeNameField : StringConstantNode
             throw new ValidationFailedException(GetEngine().GetNotAnObjectMessage());
         }));
 
-        FormulaValue firstValue = target.GetProperty(StringResolver.Get(-997469487));
+        FormulaValue firstValue = target.GetMember(StringResolver.GetString(-997469487));
         string first = firstValue.IsNullOrUndefined() ? string.Empty : ValueConverter2.ToText(firstValue);
 
-        FormulaValue secondValue = target.GetProperty(StringResolver.Get(-997469449));
+        FormulaValue secondValue = target.GetMember(StringResolver.GetString(-997469449));
         string second = secondValue.IsNullOrUndefined() ? string.Empty : ValueConverter2.ToText(secondValue);
 
-        FormulaValue thirdValue = target.GetProperty(StringResolver.Get(-997469467));
+        FormulaValue thirdValue = target.GetMember(StringResolver.GetString(-997469467));
         string third = thirdValue.IsNullOrUndefined() ? string.Empty : ValueConverter2.ToText(thirdValue);
 
         // Exactly one non-blank part is returned unformatted, and all blank gives an empty string.
@@ -62,13 +67,13 @@ internal sealed partial class CompositeNameField : StringConstantNode
         if (string.IsNullOrWhiteSpace(first) && string.IsNullOrWhiteSpace(second) && !string.IsNullOrWhiteSpace(third))
             return (FormulaValue)third;
         if (!string.IsNullOrWhiteSpace(first) && !string.IsNullOrWhiteSpace(second) && string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)string.Format(StringResolver.Get(-997472489), first, second);
+            return (FormulaValue)string.Format(StringResolver.GetString(-997472489), first, second);
         if (string.IsNullOrWhiteSpace(first) && !string.IsNullOrWhiteSpace(second) && !string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)string.Format(StringResolver.Get(-997469494), second, third);
+            return (FormulaValue)string.Format(StringResolver.GetString(-997469494), second, third);
         if (!string.IsNullOrWhiteSpace(first) && string.IsNullOrWhiteSpace(second) && !string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)string.Format(StringResolver.Get(-997469494), first, third);
+            return (FormulaValue)string.Format(StringResolver.GetString(-997469494), first, third);
         // Reached only when all three parts are non-blank, since every other combination returned
         // above.
-        return (FormulaValue)string.Format(StringResolver.Get(-997469512), first, second, third);
+        return (FormulaValue)string.Format(StringResolver.GetString(-997469512), first, second, third);
     }
 }

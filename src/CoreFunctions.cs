@@ -39,7 +39,7 @@ public sealed class TickerQuoteFunction : IFunction
       throw new ArgumentException("optionString is null or empty.", "optionString");
 
     IReadOnlyQuote quote;
-    bool isMarkeDataCached = QuoteLoader.TryGetQuote(businessModelState.PortfolioManagerState.GetSecurityCache(), ticker, optionString, quotesType, out quote);
+    bool isMarkeDataCached = QuoteLoader.TryGetQuote(businessModelState.PortfolioManagerState.GetUserNotifier(), ticker, optionString, quotesType, out quote);
     if (isMarkeDataCached)
       return quote;
     else
@@ -77,7 +77,7 @@ public sealed class TradeGroupFunction : IFunction
 
     TradeGroupObject tradeGroup;
     if (businessModelState.Session.TryGetObject<TradeGroupObject>(defaultTradeGroup, out tradeGroup))
-      return businessModelState.BusinessModelCache.GetTradeGroup(businessModelState, tradeGroup);
+      return businessModelState.BusinessModelCache.GetOrCreateTradeGroup(businessModelState, tradeGroup);
 
     // The key's Oid goes into the message so the missing group can be traced.
     throw new Exception("Trade group not found: " + defaultTradeGroup.Oid);

@@ -32,9 +32,9 @@ public sealed class CurrencyLookupFunction : IFunction
 		CurrencyObject paramrate;
 		// The false flag is passed to TryGetByName as shown; an unknown code throws rather than
 		// returning null.
-		if (CurrencySource.TryGetByName(businessModel.Session.GetDataSession().GetUnitOfWork(), false, fieldLabelStr, out paramrate))
+		if (CurrencySource.TryGetByName(businessModel.Session.GetSessionProvider().GetUnitOfWork(), false, fieldLabelStr, out paramrate))
 		{
-			return businessModel.BusinessModelCache.GetCurrency(paramrate);
+			return businessModel.BusinessModelCache.GetOrCreateCurrency(paramrate);
 		}
 		else
 		{

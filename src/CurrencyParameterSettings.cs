@@ -11,7 +11,7 @@ public sealed class CurrencyParameterSettings : ParameterBase
     /// </summary>
     public CurrencyParameterSettings(LazyDataContext context) : base(context)
     {
-        _currencyParameterObject = new CurrencyParameterObject(context.GetSessionProvider().GetDefaultCurrencyObject());
+        _currencyParameterObject = new CurrencyParameterObject(context.GetSessionProvider().GetUnitOfWork());
     }
 
     public CurrencyParameterSettings(LazyDataContext context, CurrencyParameterObject currencyParameterObject) : base(context)
@@ -46,7 +46,7 @@ public sealed class CurrencyParameterSettings : ParameterBase
                 case nameof(PortfolioManager.DatabaseModel.CurrencyObject.Name):
                     CurrencyParameterObject.Name = reader.ReadElementContentAsString();
                     break;
-                case nameof(PortfolioManager.DatabaseModel.CurrencyObject.Description):
+                case nameof(PortfolioManager.DatabaseModel.Formula.CurrencyParameterObject.Description):
                     CurrencyParameterObject.Description = reader.ReadElementContentAsString();
                     break;
                 default:

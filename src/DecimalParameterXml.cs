@@ -9,7 +9,7 @@ public sealed class DecimalParameterXml : ParameterBase
     /// </summary>
     public DecimalParameterXml(LazyDataContext session) : base(session)
     {
-        decimalParameterObject = new PortfolioManager.DatabaseModel.Formula.DecimalParameterObject(session.GetSessionProvider().NewTagID);
+        decimalParameterObject = new PortfolioManager.DatabaseModel.Formula.DecimalParameterObject(session.GetSessionProvider().GetUnitOfWork());
     }
 
     public DecimalParameterXml(LazyDataContext session, PortfolioManager.DatabaseModel.Formula.DecimalParameterObject decimalParameterObject) : base(session)

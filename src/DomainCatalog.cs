@@ -377,7 +377,7 @@ public sealed class DomainCatalog
 
     /// <summary>
     /// Groups the rows by domain, in row order. Then every parented domain that has at least one
-    /// row is given its base entry's variable list through SetValues. For example,
+    /// row is given its base entry's variable list through AddRange. For example,
     /// defaultSubEntryThree ends up holding defaultEntry's list, not only the five rows written for
     /// it.
     /// </summary>
@@ -390,7 +390,7 @@ public sealed class DomainCatalog
             var domain = row.Item1;
             var variable = row.Item2;
 
-            domainVariables.AddValue(domain, variable);
+            domainVariables.Add(domain, variable);
         }
 
         // Only parented keys already present from the first loop are visited. A parented entry
@@ -400,7 +400,7 @@ public sealed class DomainCatalog
             // Reads the base entry's list by indexer. The base entry therefore needs rows of its
             // own, as defaultEntry, accountParentEntry and tradeRootEntry have.
             var variableList = domainVariables[key.GetBaseEntry()];
-            domainVariables.SetValues(key, variableList);
+            domainVariables.AddRange(key, variableList);
         }
 
         return domainVariables;

@@ -11,7 +11,7 @@ public sealed class DoubleParameterWrapper : ParameterBase
     /// </summary>
     public DoubleParameterWrapper(LazyDataContext dataContext) : base(dataContext)
     {
-        _doubleParameterObject = new DoubleParameterObject(dataContext.GetSessionProvider().GetSession());
+        _doubleParameterObject = new DoubleParameterObject(dataContext.GetSessionProvider().GetUnitOfWork());
     }
 
     public DoubleParameterWrapper(LazyDataContext dataContext, DoubleParameterObject doubleParameterObject) : base(dataContext)

@@ -1,10 +1,16 @@
 using System.Collections;
+using System.Linq;
 using PortfolioManager.BusinessModel;
 using PortfolioManager.DatabaseModel;
 
 internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFactory
 {
     private Scope definition;
+
+    public SequenceFunction(FormulaEngine engine)
+        : base(engine, null, null, false)
+    {
+    }
 
     public Scope GetDefinition()
     {
@@ -77,7 +83,7 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
         // native object is not enumerable gives an empty one.
         if (arguments.Length == 1 && ArrayExtensions.GetAt(arguments, 0).Is<ListElement>())
         {
-            IEnumerable items = ArrayExtensions.GetAt(arguments, 0).As<ListElement>().GetNativeObject() as IEnumerable;
+            IEnumerable items = ArrayExtensions.GetAt(arguments, 0).As<ListElement>().GetContext() as IEnumerable;
             if (items == null)
             {
                 return builder;
@@ -101,6 +107,16 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
 public sealed class GridParameterEditor : BusinessModelCollection<CustomGridColumn>
 {
     private readonly CustomGridObject customGridObject;
+
+    /// <summary>
+    /// Holds one business model per column of the grid, taken from the model cache.
+    /// </summary>
+    public GridParameterEditor(IBusinessModelState businessModelState, CustomGridObject customGridObject)
+        : base(businessModelState)
+    {
+        this.customGridObject = customGridObject;
+        AddRange(customGridObject.CustomGridColumnObjects.Select(column => businessModelState.BusinessModelCache.GetOrCreateCustomGridColumn(businessModelState, column)).ToList());
+    }
 
     /// <summary>
     /// Writes the same key and value into every column's parameters, overwriting existing entries.

@@ -7,6 +7,11 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 	private FunctionLibrary m_library;
 	private ArgumentFunction m_evaluator;
 
+	public FormulaFunction2(FormulaEngine engine)
+		: base(engine, null, null, false)
+	{
+	}
+
 	/// <summary>
 	/// The library must be set before SetPrototype and the first property, since both read it
 	/// through GetBinding.
@@ -30,6 +35,10 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 	{
 		return m_library;
 	}
+
+	public FunctionLibrary FunctionPrototype() => GetBinding();
+
+	public ArgumentFunction ThrowTypeErrorFunction() => GetEvaluator();
 
 	private void SetLibrary(FunctionLibrary library)
 	{
@@ -80,7 +89,7 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 		// no parameters.
 		string[] names = SplitNames(parameters);
 		FormulaParser parser = new FormulaParser();
-		QueryContext query;
+		LinkedModelSet query;
 		try
 		{
 			string source = string.Format(StringResolver.GetString(-997469548), parameters, bodyText);
@@ -148,11 +157,11 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 		ScriptObject argumentList = argumentsValue.As<ScriptObject>(OnInvalidArguments);
 		// The argument count is read from the list's length property, and items 0 to length - 1
 		// are copied in order.
-		uint length = ValueConverter2.ConvertToUInt32(argumentList.GetProperty(StringResolver.GetString(-997473114)));
+		uint length = ValueConverter2.ConvertToUInt32(argumentList.GetMember(StringResolver.GetString(-997473114)));
 		List<FormulaValue> arguments = new List<FormulaValue>();
 		for (uint i = 0u; i < length; i++)
 		{
-			arguments.Add(argumentList.GetProperty(i));
+			arguments.Add(argumentList.GetMember(i));
 		}
 		return evaluator.Invoke(target, arguments.ToArray());
 	}

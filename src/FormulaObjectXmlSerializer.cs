@@ -18,7 +18,7 @@ public sealed class FormulaObjectXmlSerializer
 	{
 		// Without a formula given, a new FormulaObject is built on the session taken from the data
 		// context, so loaded data lands in that session.
-		this.formulaObject = new FormulaObject(dataContext.GetSessionProvider().__nffed8c78654153ab82e0bf89());
+		this.formulaObject = new FormulaObject(dataContext.GetSessionProvider().GetUnitOfWork());
 	}
 
 	public FormulaObjectXmlSerializer(LazyDataContext dataContext, FormulaObject formulaObject)

@@ -63,14 +63,14 @@ public sealed class FormulaXml
                 {
                     var ret = new List<OperationOutcome>();
                     ImportHelper.ImportFormulas<OutputFieldFormulaObject>(
-                        context.GetSessionProvider().GetUow(),
+                        context.GetSessionProvider().GetUnitOfWork(),
                         ret,
                         instrumentFormulaObject.OutputFieldFormulaObjects,
                         field => field.FormulaObject,
                         (field, fo) => field.FormulaObject = fo);
                     // Called after the formulas are queued on the unit of work; the success
                     // message is added only if this returns without throwing.
-                    context.GetSessionProvider().RetryQueryOnDeadlock();
+                    context.GetSessionProvider().GetUnitOfWork().CommitChanges();
                     ret.Add(new OperationOutcome(MessageType.Info, "Import successfully done."));
                     return Either.Right<Errors, IEnumerable<OperationOutcome>>(ret);
                 }

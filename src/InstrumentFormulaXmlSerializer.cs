@@ -17,7 +17,7 @@ public sealed class InstrumentFormulaXmlSerializer : ObjectXmlSerializer
     {
         // Without an object to fill, a new one is created against the session's instrument formula
         // collection, ready for import.
-        _instrumentFormulaObject = new InstrumentFormulaObject(session.GetSessionProvider().GetInstrumentFormulaCollection());
+        _instrumentFormulaObject = new InstrumentFormulaObject(session.GetSessionProvider().GetUnitOfWork());
     }
 
     public InstrumentFormulaXmlSerializer(LazyDataContext session, InstrumentFormulaObject instrumentFormulaObject)

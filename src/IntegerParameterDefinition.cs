@@ -6,7 +6,7 @@ public sealed class IntegerParameterDefinition : ParameterBase
 {
     public IntegerParameterDefinition(LazyDataContext session) : base(session)
     {
-        IntegerParameterObject = new IntegerParameterObject(session.GetSessionProvider().GetNewObjectId());
+        IntegerParameterObject = new IntegerParameterObject(session.GetSessionProvider().GetUnitOfWork());
     }
 
     public IntegerParameterDefinition(LazyDataContext session, IntegerParameterObject integerParameterObject)

@@ -22,4 +22,7 @@ public sealed class LinkedModelSet : Expression2, IItemList, IItemListEditor {
   public IList<ChartSeriesNode> GetItems() => items;
 
   public void SetItems(IList<ChartSeriesNode> value) => items = value;
+
+  /// <summary>The statements to run as a function body: the program itself, run as a block.</summary>
+  public Expression2 GetBody() => this;
 }

@@ -58,9 +58,9 @@ public sealed class MarketFunction : IFunction
             throw new Exception(StringResolver.GetString(-997497882));
         }
         MarketObject marketObject;
-        if (businessModelState.Session.mrf<MarketObject>(market, out marketObject))
+        if (businessModelState.Session.TryGetObject<MarketObject>(market, out marketObject))
         {
-            return businessModelState.BusinessModelCache.gvn(businessModelState, marketObject);
+            return businessModelState.BusinessModelCache.GetOrCreateMarket(businessModelState, marketObject);
         }
         // The key was not found in the session. The message ends with the key's Oid.
         throw new Exception(StringResolver.GetString(-997497915) + market.Oid);

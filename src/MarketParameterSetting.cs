@@ -12,7 +12,7 @@ public sealed class MarketParameterSetting : ParameterBase
         dataContext)
     {
         _marketParameterObject = new MarketParameterObject(
-            dataContext.GetSessionProvider().GetSession());
+            dataContext.GetSessionProvider().GetUnitOfWork());
     }
 
     public MarketParameterSetting(

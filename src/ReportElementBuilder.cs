@@ -75,6 +75,8 @@ internal sealed partial class ReportElementBuilder : ArgumentFunction, IExpressi
         return CreateTextNode(text);
     }
 
+    public TextNormalizer GetDefaultPrototype() => GetRootElement();
+
     public TextNormalizer GetRootElement()
     {
         return m_RootElement;

@@ -50,7 +50,7 @@ public sealed class TickerBaseFunction : IFunction
 
 		// Returns the shared cached ticker model; a key not found in the session throws instead of
 		// returning null.
-		if (businessModelState.Session.TryGetValidWrapper<TickerBaseObject>(objectPointer, out item))
+		if (businessModelState.Session.TryGetObject<TickerBaseObject>(objectPointer, out item))
 		{
 			TickerBase tickerBase = businessModelState.BusinessModelCache.GetOrCreateTicker(businessModelState, item);
 

@@ -17,7 +17,7 @@ public sealed class TickerParameterXmlObject : ParameterBase
     public TickerParameterXmlObject(LazyDataContext dataContext) : base(dataContext)
     {
         // With no object supplied, a new one is created from the data context's session provider.
-        this.tickerParameterObject = new TickerParameterObject(dataContext.GetSessionProvider().__nffed8c78654153ab82e0bf89());
+        this.tickerParameterObject = new TickerParameterObject(dataContext.GetSessionProvider().GetUnitOfWork());
     }
 
     public TickerParameterXmlObject(LazyDataContext dataContext, TickerParameterObject tickerParameterObject) : base(dataContext)

@@ -5,7 +5,6 @@ using PortfolioManager.DatabaseModel;
 using PortfolioManager.Formula.Core;
 using PortfolioManager.TickerDataUtil;
 using PortfolioManager.TickerDataUtil.Quote;
-using PortfolioManager.ViewModel;
 
 public sealed class TickerQuoteFunction2 : IFunction {
     public static string Name => @"GetQuote";
@@ -45,7 +44,7 @@ public sealed class TickerQuoteFunction2 : IFunction {
         IReadOnlyQuote result;
         // If no quote of this type is found, the caller gets an empty quote for the type instead
         // of null or an exception.
-        if (QuoteLoader.TryGetQuote(businessModelState.PortfolioManagerState.GetQuoteSource(), tickerObjectId, quoteType, out result)) {
+        if (QuoteLoader.TryGetQuote(businessModelState.PortfolioManagerState.GetUserNotifier(), tickerObjectId, quoteType, out result)) {
             return result;
         }
         return TickerQuoteHelper.EmptyQuoteFor(quoteType);

@@ -12,6 +12,11 @@ internal class TickerSelection : ScriptObject, IPortfolioSource
     {
     }
 
+    public TickerSelection(FormulaEngine engine)
+        : base(engine)
+    {
+    }
+
     public override string GetDisplayName()
     {
         return "Users";

@@ -8,7 +8,7 @@ public sealed class TradeExpenseFormulaEntry : ObjectXmlSerializer
 	public TradeExpenseFormulaEntry(LazyDataContext dataContext)
 		: base(dataContext)
 	{
-		this.mTradeExpenseFormulaObject = new TradeExpenseFormulaObject(dataContext.GetSessionProvider().GetSession());
+		this.mTradeExpenseFormulaObject = new TradeExpenseFormulaObject(dataContext.GetSessionProvider().GetUnitOfWork());
 	}
 
 	public TradeExpenseFormulaEntry(LazyDataContext dataContext, TradeExpenseFormulaObject tradeExpenseFormulaObject)
@@ -86,7 +86,7 @@ public sealed class TradeExpenseFormulaEntry : ObjectXmlSerializer
 
 	public override void WriteXml(XmlWriter writer)
 	{
-		writer.WriteAttributeString(VersionPropertyName, Version.ToString());
+		writer.WriteAttributeString("Version", Version.ToString());
 		writer.WriteElementString("Name", TradeExpenseFormulaObject.Name);
 		writer.WriteElementString("Description", TradeExpenseFormulaObject.Description);
 		writer.WriteStartElement("Order");

@@ -20,7 +20,7 @@ public sealed class TradeGroupParameterXml : ParameterBase
 	public TradeGroupParameterXml(LazyDataContext context)
 		: base(context)
 	{
-		m_tradeGroupParameterObject = new TradeGroupParameterObject(context.GetSessionProvider().GetSession());
+		m_tradeGroupParameterObject = new TradeGroupParameterObject(context.GetSessionProvider().GetUnitOfWork());
 	}
 
 	public TradeGroupParameterXml(LazyDataContext context, TradeGroupParameterObject tradeGroupParameterObject)

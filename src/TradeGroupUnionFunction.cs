@@ -46,7 +46,7 @@ public sealed class TradeGroupUnionFunction : PortfolioManager.Formula.Core.IFun
 		// resolved through the model cache, so repeated calls can reuse the cached union.
 		if (state.Session.TryGetObject<TradeGroupUnionObject>(key, out unionObject))
 		{
-			return state.BusinessModelCache.GetTradeGroupUnion(state, unionObject);
+			return state.BusinessModelCache.GetOrCreateTradeGroupUnion(state, unionObject);
 		}
 		throw new Exception(StringResolver.GetString(-997497292) + key.Oid);
 	}

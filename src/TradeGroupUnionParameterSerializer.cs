@@ -12,7 +12,7 @@ public sealed class TradeGroupUnionParameterSerializer : ParameterBase
     public TradeGroupUnionParameterSerializer(LazyDataContext dataContext)
         : base(dataContext)
     {
-        _tradeGroupUnionParameterObject = new TradeGroupUnionParameterObject(dataContext.GetSessionProvider().GetSession());
+        _tradeGroupUnionParameterObject = new TradeGroupUnionParameterObject(dataContext.GetSessionProvider().GetUnitOfWork());
     }
 
     public TradeGroupUnionParameterSerializer(LazyDataContext dataContext, TradeGroupUnionParameterObject parameterObject)

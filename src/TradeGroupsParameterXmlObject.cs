@@ -20,7 +20,7 @@ public sealed class TradeGroupsParameterXmlObject : ParameterBase
     public TradeGroupsParameterXmlObject(LazyDataContext session)
         : base(session)
     {
-        _tradeGroupsParameterObject = new PortfolioManager.DatabaseModel.Formula.TradeGroupsParameterObject(session.GetSessionProvider().GetCurrency());
+        _tradeGroupsParameterObject = new PortfolioManager.DatabaseModel.Formula.TradeGroupsParameterObject(session.GetSessionProvider().GetUnitOfWork());
     }
 
     public TradeGroupsParameterXmlObject(LazyDataContext session, PortfolioManager.DatabaseModel.Formula.TradeGroupsParameterObject tradeGroupsParameterObject)

@@ -85,7 +85,7 @@ public sealed class WatchListParameters : ParameterBase
     {
         // Without an existing object, a new one is created in a unit of work taken from the
         // context's session provider.
-        this.watchListParameterObject = new PortfolioManager.DatabaseModel.Formula.WatchListParameterObject(dataContext.GetSessionProvider().__nffed8c78654153ab82e0bf89());
+        this.watchListParameterObject = new PortfolioManager.DatabaseModel.Formula.WatchListParameterObject(dataContext.GetSessionProvider().GetUnitOfWork());
     }
 
     /// <summary>

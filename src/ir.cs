@@ -4,6 +4,11 @@ using System.Linq;
 
 internal sealed partial class FunctionLibrary : ArgumentFunction
 {
+    public FunctionLibrary(FormulaEngine engine)
+        : base(engine, null, null, false)
+    {
+    }
+
     public static FunctionLibrary Create(FormulaEngine engine)
     {
         FunctionLibrary library = new FunctionLibrary(engine);
@@ -245,13 +250,13 @@ internal sealed class EvaluationException : Exception
     }
 }
 
-public sealed class AlertViewModel : AlertViewModelBase<AlertContext>
+public sealed class AlertViewModel : AlertViewModelBase<IEditAlertView>
 {
     private readonly IModelObjectSource<PortfolioManager.DatabaseModel.AlertObject> source;
     private readonly ChangeLogWriter<PortfolioManager.DatabaseModel.AlertObject> changeLog;
 
-    public AlertViewModel(AlertContext context, ViewContext2 viewContext, IModelObjectSource<PortfolioManager.DatabaseModel.AlertObject> source)
-        : base(context, viewContext, source.Items(), source.SelectedItem())
+    public AlertViewModel(IEditAlertView context, ViewContext2 viewContext, IModelObjectSource<PortfolioManager.DatabaseModel.AlertObject> source)
+        : base(context, viewContext, source.GetUnitOfWorkProvider(), source.SelectedItem())
     {
         this.source = source;
         // The change log is tied to the current session user and to this source.
@@ -287,7 +292,7 @@ public sealed class EditUserWindow : Views.CurrencyViewBase, ItemOwner, ICurrenc
     }
 }
 
-public abstract class DateRangeBase : ObservableModelBase
+public abstract class DateRangeBase : PortfolioManager.Util.Binding.SimpleBindableObject
 {
     private readonly DateRange range;
 

@@ -8,7 +8,7 @@ using System.Linq;
 /// statements, keeping the value of the last one. Registered functions, enums and variables live on
 /// the global object. Statement and recursion limits come from the options.
 /// </summary>
-public sealed class FormulaEngine
+public sealed partial class FormulaEngine
 {
     private readonly FormulaEngineOptions options = new FormulaEngineOptions();
     private readonly ScriptObject globalObject;
@@ -25,6 +25,7 @@ public sealed class FormulaEngine
     private ModelBase currentNode;
     private int statementCount;
     private int callDepth;
+    private ReportElementBuilder stringConstructor;
 
     public FormulaEngine()
         : this(null)
@@ -59,15 +60,30 @@ public sealed class FormulaEngine
     internal ProviderChain pjj => globalScope;
     internal ScriptScope pkl() => objectSet;
     internal ScriptScope GetObjectConstructor() => objectSet;
+    internal ScriptScope ObjectConstructor() => objectSet;
+    internal ScriptScope GetObjectTypes() => objectSet;
+
+    /// <summary>The engine's String constructor, made on first use.</summary>
+    internal ReportElementBuilder GetStringTypes()
+    {
+        if (stringConstructor == null)
+        {
+            stringConstructor = ReportElementBuilder.Create(this);
+        }
+
+        return stringConstructor;
+    }
     internal ScriptScope GetObjectType() => objectSet;
     internal ScriptScope GetSource() => objectSet;
     internal ArraySet GetArrayConstructor() => arraySet;
     internal FunctionSet GetFunction() => functionSet;
     internal FunctionSet GetFunctionObject() => functionSet;
     internal FunctionSet GetFunctionConstructor() => functionSet;
+    internal FunctionSet GetPrototypes() => functionSet;
     internal FunctionSet GetSession() => functionSet;
     internal ProviderChain RootScope => globalScope;
     internal ScopeContext GetProviders() => Scopes();
+    internal ScopeContext GetGlobalScope() => contexts.Last();
     internal void PushScope(ProviderChain scope, ProviderChain variables, FormulaValue thisValue, string name) => plh(scope, variables, thisValue, name);
     internal void PopScope() => pli();
     internal void PrepareInvocation(DeclarationKind kind, IList<ChartSeriesNode> functions, IList<ItemGroup2> variables, ArgumentFunction function, FormulaValue[] arguments) => pmi(kind, functions, variables, function, arguments);
@@ -109,6 +125,9 @@ public sealed class FormulaEngine
     internal IExpressionFactory GetContext() => GetTypeError();
     internal IExpressionFactory GetErrorContext() => GetTypeError();
     internal IExpressionFactory GetSyntaxError() => new ErrorFunction(this, "SyntaxError");
+    internal IExpressionFactory GetSyntaxErrorMessage() => GetSyntaxError();
+    internal IExpressionFactory GetTypeErrorMessage() => GetTypeError();
+    internal IExpressionFactory GetNotAnObjectMessage() => GetTypeError();
     internal IExpressionFactory ReadOnlyViolation() => GetSyntaxError();
     internal IExpressionFactory GetRangeError() => new ErrorFunction(this, "RangeError");
     internal IExpressionFactory GetReferenceError() => new ErrorFunction(this, "ReferenceError");
@@ -795,6 +814,8 @@ internal sealed class ScriptScope : ArgumentFunction, IExpressionFactory
     public ScriptObject GetPrototype() => prototype;
     public ScriptObject GetPrototypeObject() => prototype;
     public ScriptObject GetLocation() => prototype;
+    public ScriptObject PrototypeObject() => prototype;
+    public ScriptObject GetDefaultPrototype() => prototype;
 
     public ScriptObject CreateObject()
     {
@@ -835,6 +856,7 @@ internal sealed class FunctionSet
     public ScriptObject GetResultType() => prototype;
     public ScriptObject GetAnyType() => prototype;
     public ScriptObject GetUser() => prototype;
+    public ScriptObject GetFunctionPrototype() => prototype;
 
     /// <summary>The number format decimal text is written with: invariant.</summary>
     public System.Globalization.NumberFormatInfo GetNumberFormat() => System.Globalization.CultureInfo.InvariantCulture.NumberFormat;

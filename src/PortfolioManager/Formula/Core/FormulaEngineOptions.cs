@@ -26,6 +26,9 @@ public sealed class FormulaEngineOptions
     public bool IsHandled(Exception exception) => false;
 
     public bool IsDebuggingEnabled() => false;
+
+    /// <summary>The culture numbers are written with for display (toLocaleString).</summary>
+    public System.Globalization.CultureInfo GetCulture() => System.Globalization.CultureInfo.CurrentCulture;
 }
 
 /// <summary>
@@ -55,6 +58,7 @@ internal sealed class ScopeContext
     public ProviderChain Variables() => variables;
     public ProviderChain GetRoot() => current;
     public ProviderChain GetProviderChain() => current;
+    public ProviderChain GetProviders() => current;
     public FormulaValue GetScopeObject() => ThisValue;
 
     public bool IsStrict() => strict;

@@ -90,6 +90,7 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
 
     public bool IsUndefined() => kind == DataKind.Undefined;
     public bool IsNull() => kind == DataKind.Null;
+    public bool IsNullOrUndefined() => IsNull() || IsUndefined();
     public bool IsBoolean() => kind == DataKind.Boolean;
     public bool IsString() => kind == DataKind.String;
     public bool IsText() => kind == DataKind.String;
