@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 
 /// <summary>
 /// The settings of one formula engine: strict mode, the statement and recursion limits, and
@@ -29,6 +31,11 @@ public sealed class FormulaEngineOptions
 
     /// <summary>The culture numbers are written with for display (toLocaleString).</summary>
     public System.Globalization.CultureInfo GetCulture() => System.Globalization.CultureInfo.CurrentCulture;
+
+    private readonly List<Assembly> lookupAssemblies = new List<Assembly>();
+
+    /// <summary>Assemblies searched for a type a formula names by its path.</summary>
+    public IList<Assembly> GetLookupAssemblies() => lookupAssemblies;
 }
 
 /// <summary>
