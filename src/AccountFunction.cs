@@ -4,11 +4,11 @@ using PortfolioManager.Formula.Core;
 
 public sealed class AccountFunction : IFunction
 {
-    public static string Name => PortfolioManager.Language.Keys.IncludeCommandName;
+    public static string Name => PortfolioManager.Strings.IncludeCommandName;
 
-    public static string Description => PortfolioManager.Language.Keys.IncludeCommandDescription;
+    public static string Description => PortfolioManager.Strings.IncludeCommandDescription;
 
-    public static string[] ParameterNames => new[] { PortfolioManager.Language.Keys.IncludeParameterName };
+    public static string[] ParameterNames => new[] { PortfolioManager.Strings.IncludeParameterName };
 
     /// <summary>
     /// The state is captured at creation, so each evaluation uses the session and cache held at

@@ -28,7 +28,7 @@ public static class ParameterValidator
                 // per call.
                 if (!dict.TryGetValue(v.Name, out o))
                 {
-                    log_table.Write(
+                    log_table.LogWarning(
                         "found variable name : " + v.Name,
                         StringResolver.GetString(-997495084),
                         StringResolver.GetString(-997494952),
@@ -45,7 +45,7 @@ public static class ParameterValidator
                             v.Name)
                         ;
 
-                    log_table.Write(
+                    log_table.LogWarning(
                         msg,
                         StringResolver.GetString(-997495084),
                         StringResolver.GetString(-997494952),

@@ -39,9 +39,9 @@ public sealed class TickerBaseFunction : IFunction
 	public static TickerBase Evaluate(IBusinessModelState businessModelState, ModelKey<TickerBaseObject> objectPointer)
 	{
 		if (businessModelState == null)
-			throw (new ArgumentNullException(PortfolioManagerText.BusinessModelState, Global.CreateInvariant(PortfolioManagerText.ParameterIsNull, PortfolioManagerText.BusinessModelState)));
+			throw (new ArgumentNullException(Strings.BusinessModelState, string.Format(System.Globalization.CultureInfo.InvariantCulture, Strings.ParameterIsNull, Strings.BusinessModelState)));
 		if (objectPointer == null)
-			throw (new ArgumentNullException("ticker", Global.CreateInvariant(PortfolioManagerText.ParameterIsNull, PortfolioManagerText.TickerID)));
+			throw (new ArgumentNullException("ticker", string.Format(System.Globalization.CultureInfo.InvariantCulture, Strings.ParameterIsNull, Strings.TickerID)));
 		// A non-null key can still be invalid; it is rejected before any session lookup.
 		if (objectPointer.IsValid == false)
 			throw (new Exception("TickerID is invalid."));
@@ -57,7 +57,7 @@ public sealed class TickerBaseFunction : IFunction
 			return (tickerBase);
 		}
 		else
-			throw (new Exception(Global.CreateInvariant("Ticker {0} could not be found!", objectPointer.Oid)));
+			throw (new Exception(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Ticker {0} could not be found!", objectPointer.Oid)));
 	}
 	#endregion
 }

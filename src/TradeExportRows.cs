@@ -38,7 +38,7 @@ public sealed class TradeExportRows
             WriteOpenForexRows((OpenForexTradeObject) trade, rows);
             return;
         }
-        throw new Exception(string.Format("{0}: {1}", Resources.GetInstance().MempTypeNotImplemented, trade.GetType()));
+        throw new Exception(string.Format("{0}: {1}", PortfolioManager.Strings.MempTypeNotImplemented, trade.GetType()));
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ public sealed class TradeExportRows
             WriteCloseForexRows((CloseForexTradeObject) trade, sellQuantities, (OpenForexTradeObject) openTrade, rows);
             return;
         }
-        throw new Exception(string.Format("{0}: {1}", Resources.GetInstance().MempTypeNotImplemented, trade.GetType()));
+        throw new Exception(string.Format("{0}: {1}", PortfolioManager.Strings.MempTypeNotImplemented, trade.GetType()));
     }
 
     /// <summary>
@@ -99,7 +99,7 @@ public sealed class TradeExportRows
             WriteForexMarginTradeRows((ForexMarginTrade) trade, rows);
             return;
         }
-        throw new Exception(string.Format("{0}: {1}", Resources.GetInstance().MempTypeNotImplemented, trade.GetType()));
+        throw new Exception(string.Format("{0}: {1}", PortfolioManager.Strings.MempTypeNotImplemented, trade.GetType()));
     }
 
     private static void WriteOpenShareRows(OpenShareTradeObject trade,

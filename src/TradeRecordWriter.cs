@@ -261,7 +261,7 @@ public sealed class TradeRecordWriter
         var dictionary = new Dictionary<string, object>();
         // The totals are written into one scratch dictionary and then pushed into every output
         // field formula, so all formulas receive the same four expense values.
-        PromptTradeExpensesDictionaryParameters(tradeExpenseObjects, dictionary.IntoList());
+        PromptTradeExpensesDictionaryParameters(tradeExpenseObjects, ChartSeriesFactory.Yield(dictionary));
         foreach (var pair in dictionary)
         {
             outputFieldFormulasList.SetParameterInAllOutputFieldFormulas(pair.Key, pair.Value);

@@ -18,5 +18,27 @@ namespace PortfolioManager
         }
 
         internal static string BankTransferSubExpenseNameFormat => GetResourceManager().GetString("BankTransferSubExpenseNameFormat");
+
+        internal static string TickerQuoteMinMatchingEvaluateDescription => GetResourceManager().GetString("TickerQuoteMinMatchingEvaluateDescription");
+
+        internal static string TickerQuoteMinMatchingEvaluateParameter_Ticker => GetResourceManager().GetString("TickerQuoteMinMatchingEvaluateParameter_Ticker");
+
+        internal static string TickerQuoteMinMatchingEvaluateParameter_QuoteType => GetResourceManager().GetString("TickerQuoteMinMatchingEvaluateParameter_QuoteType");
+
+        internal static string TickerQuoteMinMatchingEvaluateNotExist => GetResourceManager().GetString("TickerQuoteMinMatchingEvaluateNotExist");
+
+        internal static string IncludeCommandName => GetResourceManager().GetString("IncludeCommandName");
+
+        internal static string IncludeCommandDescription => GetResourceManager().GetString("IncludeCommandDescription");
+
+        internal static string IncludeParameterName => GetResourceManager().GetString("IncludeParameterName");
+
+        internal static string BusinessModelState => GetResourceManager().GetString("BusinessModelState");
+
+        internal static string ParameterIsNull => GetResourceManager().GetString("ParameterIsNull");
+
+        internal static string TickerID => GetResourceManager().GetString("TickerID");
+
+        internal static string MempTypeNotImplemented => GetResourceManager().GetString("MempTypeNotImplemented");
     }
 }
