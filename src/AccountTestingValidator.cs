@@ -6,11 +6,11 @@ public sealed class AccountTestingValidator : TestingValueValidator<AccountTesti
     public AccountTestingValidator()
     {
         // Rules here run only when validation asks for this rule set by name, not by default.
-        RuleSet(nameof(PortfolioManager.DatabaseModel.TradingNote.TradingNoteObject.VpnString), () =>
+        RuleSet(StringResolver.GetString(-997508982), () =>
         {
             // A missing value is reported under the account name, so the error matches the field
             // the user edits.
-            RuleFor(x => x.Value).NotNull().WithName(nameof(PortfolioManager.DatabaseModel.TradingNote.TradingNoteObject.VpnAccountName));
+            RuleFor(x => x.Value).NotNull().WithName(ValidationEntityName.Account);
         });
     }
 }

@@ -2,7 +2,6 @@ using FluentValidation;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Formula.Parameter;
 using PortfolioManager.Resources.Wording;
-using PortfolioManager.Common;
 
 public sealed class AlertObjectValidator2 : AbstractValidator<AlertObject>
 {

@@ -8,7 +8,7 @@ public sealed class CurrencyTestingValidator : TestingValueValidator<CurrencyTes
     /// </summary>
     public CurrencyTestingValidator()
     {
-        RuleSet(StringResolver.Get(-997508982), DefineRules);
+        RuleSet(StringResolver.GetString(-997508982), DefineRules);
     }
 
     private void DefineRules()
@@ -16,6 +16,6 @@ public sealed class CurrencyTestingValidator : TestingValueValidator<CurrencyTes
         // A null currency value fails; any non-null value passes.
         RuleFor(x => x.Value)
             .NotNull()
-            .WithName(StringResolver.Get(-997520395));
+            .WithName(StringResolver.GetString(-997520395));
     }
 }

@@ -8,7 +8,7 @@ public sealed class DateTimeSavedValidator : ValidatorBase2<DateTimeSavedValueOb
     /// </summary>
     public DateTimeSavedValidator()
     {
-        RuleSet(StringResolver.Get(-997508982), DefineRules);
+        RuleSet(StringResolver.GetString(-997508982), DefineRules);
     }
 
     private void DefineRules()
@@ -16,6 +16,6 @@ public sealed class DateTimeSavedValidator : ValidatorBase2<DateTimeSavedValueOb
         // Both bounds are inclusive, so exactly MinDate or MaxDate is valid.
         RuleFor(x => x.Value)
             .InclusiveBetween(DateBounds.MinDate, DateBounds.MaxDate)
-            .WithName(StringResolver.Get(-997520395));
+            .WithName(StringResolver.GetString(-997520395));
     }
 }

@@ -6,5 +6,6 @@ public static class FluentValidationServiceRules
     public static class RuleSets
     {
         public const string Create = nameof(Create);
+        public const string Extended = nameof(Extended);
     }
 }

@@ -6,20 +6,20 @@ public sealed class FuturesTickerValidator : TickerValidator<FuturesTickerObject
 {
     public FuturesTickerValidator()
     {
-        RuleSet(RuleSets.Extended, () =>
+        RuleSet(FluentValidationServiceRules.RuleSets.Extended, () =>
             {
                 RuleFor(_ => _.SelectedCurrencyObject)
                     .NotNull()
-                    .WithName(PropertyNames.Currency);
+                    .WithName(ValidationEntityName.Currency);
                 // An unset tick value is allowed; a set one must be above zero, so 0 and negatives
                 // fail.
                 RuleFor(_ => _.TickValue)
                     .GreaterThan(0)
-                    .WithName(PropertyNames.TickValue)
+                    .WithName(ValidationEntityName.TickValue)
                     .When(_ => _.TickValue.HasValue);
                 RuleFor(_ => _.TickSize)
                     .GreaterThan(0)
-                    .WithName(PropertyNames.TickSize)
+                    .WithName(ValidationEntityName.TickSize)
                     .When(_ => _.TickSize.HasValue);
             });
     }

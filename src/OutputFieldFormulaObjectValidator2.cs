@@ -13,9 +13,9 @@ public sealed class OutputFieldFormulaObjectValidator2 : AbstractValidator<Outpu
     /// </summary>
     public OutputFieldFormulaObjectValidator2()
     {
-        // These rules apply only when the not-soft-deleted rule set is requested, so a plain
+        // These rules apply only when the insert/update rule set is requested, so a plain
         // Validate call checks none of them.
-        RuleSet(PortfolioManager.Validation.Validator.RuleSet.NotSoftDeletedRuleSet, () =>
+        RuleSet(DefaultRuleSets.InsertUpdateRuleSet, () =>
         {
             #region Name
 

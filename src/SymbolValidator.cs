@@ -5,9 +5,8 @@ public sealed class SymbolValidator : AbstractValidator<SymbolObject>
 {
     public SymbolValidator()
     {
-        // The rule set name is the two action names concatenated into one string, so it runs only
-        // when that combined name is requested.
-        RuleSet(SymbolObject.DatabaseActionForUpdate + SymbolObject.DatabaseActionForInsert, () =>
+        // The rules run in the insert/update rule set.
+        RuleSet(DefaultRuleSets.InsertUpdateRuleSet, () =>
         {
             RuleFor(dbObject => dbObject.WatchListObject).NotNull().WithName(nameof(SymbolObject.WatchListObject));
             // Ticker symbols must be present and between 1 and 32 characters long.

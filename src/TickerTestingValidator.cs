@@ -8,12 +8,12 @@ public sealed class TickerTestingValidator : TestingValueValidator<TickerTesting
     public TickerTestingValidator()
     {
         // The check runs only when the Extended rule set is validated.
-        RuleSet(RuleSets.Extended, ()=>
+        RuleSet(FluentValidationServiceRules.RuleSets.Extended, ()=>
             {
                 // Only null is rejected, so an empty ticker passes.
                 RuleFor(_ => _.Value)
                     .NotNull()
-                    .WithName(PropertyNames.Ticker);
+                    .WithName(ValidationEntityName.Ticker);
             });
 
     }

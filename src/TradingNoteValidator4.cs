@@ -19,9 +19,9 @@ public sealed class TradingNoteValidator4 : AbstractValidator<TradingNoteObject>
             // ExclusiveBetween rejects the bound dates themselves; only dates strictly between
             // them pass.
             RuleFor(a => a.DateTime).ExclusiveBetween(DateBounds.MinDate, DateBounds.MaxDate).WithName("Date");
-            RuleFor(a => a.Title).NotNull().Length(minimumLength: 1, maximumLength: 256).WithName("Title");
+            RuleFor(a => a.Title).NotNull().Length(1, 256).WithName("Title");
             // Text may be empty but not null.
-            RuleFor(a => a.Text).NotNull().Length(minimumLength: 0, maximumLength: 65536).WithName("Text");
+            RuleFor(a => a.Text).NotNull().Length(0, 65536).WithName("Text");
         });
     }
 }

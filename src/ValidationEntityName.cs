@@ -28,4 +28,8 @@ public static class ValidationEntityName
     public static string Currency => GetString("Currency");
     public static string Description => GetString("Description");
     public static string Name => GetString("Name");
+    public static string Account => GetString("Account");
+    public static string Ticker => GetString("Ticker");
+    public static string TickSize => GetString("TickSize");
+    public static string TickValue => GetString("TickValue");
 }

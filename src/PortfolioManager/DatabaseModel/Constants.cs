@@ -77,6 +77,10 @@ namespace PortfolioManager.DatabaseModel
         public static string TradesFilterType => GetString("TradesFilterType");
         public static string TradingNoteNewType => GetString("TradingNoteNewType");
         public static string TradingNoteType => GetString("TradingNoteType");
+        public static string AccountTransactionType => GetString("AccountTransactionType");
+        public static string CurrencyConversionMapType => GetString("CurrencyConversionMapType");
+        public static string CurrencyConversionRateType => GetString("CurrencyConversionRateType");
+        public static string TrustDistributionType => GetString("TrustDistributionType");
         public static string TrustDistributionObjectValidatorMessage => GetString("TrustDistributionObjectValidatorMessage");
         public static string TrustDistributionObjectValidatorMessage1 => GetString("TrustDistributionObjectValidatorMessage1");
         public static string UiTickerType => GetString("UiTickerType");

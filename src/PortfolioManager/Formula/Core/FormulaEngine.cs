@@ -155,6 +155,25 @@ public sealed class FormulaEngine
     internal ScopeContext GetScope() => Scopes();
 
     /// <summary>
+    /// Parses formula text without running it; a syntax error gives false and the parser's
+    /// exception (its message names the line).
+    /// </summary>
+    public bool TryParse(string code, out Exception exception)
+    {
+        try
+        {
+            new FormulaParser().Parse(code);
+            exception = null;
+            return true;
+        }
+        catch (ParseException e)
+        {
+            exception = e;
+            return false;
+        }
+    }
+
+    /// <summary>
     /// Parses and runs formula text. A syntax error throws ParseException; a value thrown by the
     /// formula and not caught leaves as ValidationFailedException.
     /// </summary>

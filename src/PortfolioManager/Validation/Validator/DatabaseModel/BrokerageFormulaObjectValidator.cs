@@ -36,7 +36,7 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel
             {
                 // Names are looked up without any user filter, so brokerage formula names must be
                 // unique across everyone; the object itself is left out of the match.
-                if (BrokerageFormulaQueries.GetBrokerageFormulasWithName(brokerageFormulaObject.UnitOfWork, true, brokerageFormulaObject.Name)
+                if (BrokerageFormulaQueries.QueryFormulasByName(brokerageFormulaObject.UnitOfWork, true, brokerageFormulaObject.Name)
                                         .Any(a => a != brokerageFormulaObject))
                 {
                     AddError(entityName, Tokens.E3983);

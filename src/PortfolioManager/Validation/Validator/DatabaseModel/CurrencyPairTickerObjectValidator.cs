@@ -8,6 +8,11 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel
     ///</summary>
     public sealed class CurrencyPairTickerObjectValidator : TickerBaseObjectValidator<CurrencyPairTickerObject, CurrencyPairTickerValidator>
     {
+        public CurrencyPairTickerObjectValidator(CurrencyPairTickerObject currencyPairTickerObject, bool isPersistent)
+            : base(GetSymbolMessage(currencyPairTickerObject), currencyPairTickerObject, isPersistent)
+        {
+        }
+
         #region Static
 
 

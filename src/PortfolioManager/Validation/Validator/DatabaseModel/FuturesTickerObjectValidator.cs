@@ -9,6 +9,11 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel
     /// </summary>
     public sealed class FuturesTickerObjectValidator : TickerBaseObjectValidator<FuturesTickerObject, FuturesTickerValidator>
     {
+        public FuturesTickerObjectValidator(FuturesTickerObject futuresTickerObject, bool isPersistent)
+            : base(GetDescription(futuresTickerObject), futuresTickerObject, isPersistent)
+        {
+        }
+
         // Methods
 
         private static string GetDescription(FuturesTickerObject ticker)

@@ -4,6 +4,11 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel
 {
     public sealed class StockTickerObjectValidator : TickerBaseObjectValidator<StockTickerObject, StockTickerValidator>
     {
+        public StockTickerObjectValidator(StockTickerObject stockTickerObject, bool isPersistent)
+            : base(GetType(stockTickerObject), stockTickerObject, isPersistent)
+        {
+        }
+
         /// <summary>
         /// Blank symbols fall back to the new-ticker label instead of an empty formatted symbol.
         /// </summary>

@@ -8,6 +8,14 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel
     public sealed partial class TrustDistributionObjectValidator : ValidatorBase
     {
         /// <summary>
+        /// Checks the rules of the distribution itself (TrustDistributionValidator).
+        /// </summary>
+        public TrustDistributionObjectValidator(TrustDistributionObject trustDistributionObject)
+        {
+            ValidateAndCollect<TrustDistributionObject, TrustDistributionValidator>(Constants.TrustDistributionType, trustDistributionObject, new[] { "OtherIncome" });
+        }
+
+        /// <summary>
         /// The base checks run first through the chained constructor.
         /// </summary>
         public TrustDistributionObjectValidator(TrustDistributionObject trustDistributionObject, IEnumerable<AssignedIncomeQuantityModel> assignedIncomes) : this(trustDistributionObject)

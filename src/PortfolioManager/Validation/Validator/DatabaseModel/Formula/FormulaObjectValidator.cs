@@ -44,7 +44,7 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel.Formula
             Exception exception;
             // Blank code is not compiled; on a failed compile the compiler's message becomes the
             // error text.
-            if (!string.IsNullOrWhiteSpace(formulaObject.Code) && !FormulaLimitsProvider.CreateLimitsAction().CompileCode(formulaObject.Code, out exception))
+            if (!string.IsNullOrWhiteSpace(formulaObject.Code) && !FormulaLimitsProvider.CreateLimitsAction().TryParse(formulaObject.Code, out exception))
             {
                 AddError(entityName, exception.Message);
             }

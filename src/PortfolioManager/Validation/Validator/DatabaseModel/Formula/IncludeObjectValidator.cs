@@ -39,7 +39,7 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel.Formula
             Exception exception;
             // Blank code skips compiling; on a failed compile the compiler's message is shown as
             // the error.
-            if (!string.IsNullOrWhiteSpace(includeObject.Code) && !FormulaLimitsProvider.CreateLimitsAction().CompileCode(includeObject.Code, out exception))
+            if (!string.IsNullOrWhiteSpace(includeObject.Code) && !FormulaLimitsProvider.CreateLimitsAction().TryParse(includeObject.Code, out exception))
             {
                 AddError(entityName, exception.Message);
             }

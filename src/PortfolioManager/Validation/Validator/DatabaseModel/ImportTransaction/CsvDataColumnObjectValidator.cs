@@ -1,3 +1,4 @@
+using PortfolioManager.DatabaseModel;
 using System.Collections.Generic;
 using System.Linq;
 using PortfolioManager.DatabaseModel.ImportTransaction;

@@ -1,3 +1,4 @@
+using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.TradingNote;
 
 namespace PortfolioManager.Validation.Validator.DatabaseModel.TradingNote
