@@ -10,6 +10,19 @@ public abstract class AlertResultsViewModel : ViewModelBase<IEnumerable<AlertRes
     private readonly ViewContext2 _host;
     private readonly ObservableList<AlertResultObject> _results;
 
+    /// <summary>
+    /// The grid shows the results list and becomes the page's content; its print button shows the
+    /// grid's print preview.
+    /// </summary>
+    protected AlertResultsViewModel(System.Windows.Window window, ViewContext2 host) : base(window, host.BackgroundTaskQueue) {
+        _host = host;
+        _results = new ObservableList<AlertResultObject>();
+        _gridView = new AlertGridView { AlertResultObjects = _results };
+        ViewPanelState().ViewContent = _gridView;
+        _dataSource = new IDataSource(window, ViewPanelState(), host.GetUserProvider());
+        _dataSource.AddShowClickedHandler((sender, e) => _gridView.PrintGrid(GetWindow()));
+    }
+
     protected ViewContext2 GetHost() {
         return _host;
     }
@@ -23,7 +36,7 @@ public abstract class AlertResultsViewModel : ViewModelBase<IEnumerable<AlertRes
     /// </summary>
     protected override void SetViewState(OptionalValue<IEnumerable<AlertResultObject>> value) {
         base.SetViewState(value);
-        if(!value.HasValue) {
+        if(!value.HasValue()) {
             return;
         }
 

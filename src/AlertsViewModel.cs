@@ -33,11 +33,11 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    }
 
    private void SubscribeToMessages() {
-      MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadAlertResults, GetUniqueKey(), reloadHandler, true);
+      MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadAlertResults, GetContext(), reloadHandler, true);
    }
 
    private void CreateHandlers() {
-      reloadHandler = new WeakEventHandler<MessageEventArgs>((sender, args) => Reload());
+      reloadHandler = new WeakEventHandler<MessageEventArgs>((sender, args) => LoadView());
       selectAllHandler = new WeakEventHandler<DevExpress.Xpf.Bars.ItemClickEventArgs>(OnSelectAllClick);
       unselectAllHandler = new WeakEventHandler<DevExpress.Xpf.Bars.ItemClickEventArgs>(OnUnselectAllClick);
       // Ids are captured first, because deletion works from markedAlertIds and not from the flags.
@@ -45,11 +45,11 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    }
 
    private void CreateMainBarItems() {
-      GetMainBar().AddBar(StringResolver.GetString(-997585201), StringResolver.GetString(-997585227), 0);
+      ViewPanelState().AddBar(StringResolver.GetString(-997585201), StringResolver.GetString(-997585227), 0);
       // Each button passes the same first and fourth strings as the AddBar call above.
-      GetMainBar().AddButton(StringResolver.GetString(-997585201), StringResolver.GetString(-997585255), StringResolver.GetString(-997585270), StringResolver.GetString(-997585227), StringResolver.GetString(-997585027), selectAllHandler);
-      GetMainBar().AddButton(StringResolver.GetString(-997585201), StringResolver.GetString(-997585069), StringResolver.GetString(-997585082), StringResolver.GetString(-997585227), StringResolver.GetString(-997585109), unselectAllHandler);
-      GetMainBar().AddButton(StringResolver.GetString(-997585201), StringResolver.GetString(-997585149), StringResolver.GetString(-997584917), StringResolver.GetString(-997585227), StringResolver.GetString(-997584943), deleteSelectedHandler);
+      ViewPanelState().AddButton(StringResolver.GetString(-997585201), StringResolver.GetString(-997585255), StringResolver.GetString(-997585270), StringResolver.GetString(-997585227), StringResolver.GetString(-997585027), selectAllHandler);
+      ViewPanelState().AddButton(StringResolver.GetString(-997585201), StringResolver.GetString(-997585069), StringResolver.GetString(-997585082), StringResolver.GetString(-997585227), StringResolver.GetString(-997585109), unselectAllHandler);
+      ViewPanelState().AddButton(StringResolver.GetString(-997585201), StringResolver.GetString(-997585149), StringResolver.GetString(-997584917), StringResolver.GetString(-997585227), StringResolver.GetString(-997584943), deleteSelectedHandler);
    }
 
    /// <summary>
@@ -62,7 +62,7 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    }
 
    protected override OptionalValue<System.Collections.Generic.IEnumerable<AlertResultObject>> CreateDataSource() {
-      return new LazyDataContext(GetHost().GetDataLayer(), false, false).GetCashFlowManager().GetAlertResults().DatabaseModelObjectCollection;
+      return new LazyDataContext(GetHost().GetUserProvider(), false, false).GetCashFlowManager().GetAlertResults().DatabaseModelObjectCollection;
    }
 
    protected override void SetViewState(OptionalValue<System.Collections.Generic.IEnumerable<AlertResultObject>> viewState) {
@@ -87,12 +87,12 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    /// the view.
    /// </summary>
    private void DeleteMarkedAlerts() {
-      var dataContext = new LazyDataContext(GetHost().GetDataLayer(), false, false);
+      var dataContext = new LazyDataContext(GetHost().GetUserProvider(), false, false);
       // The collection is copied first so deleting does not change the sequence being enumerated.
       foreach (var alertResult in new System.Collections.Generic.List<AlertResultObject>(dataContext.GetCashFlowManager().GetAlertResults().DatabaseModelObjectCollection))
          if (markedAlertIds.Contains(alertResult.TypeSafeAlertResultObjectID))
-            dataContext.GetCashFlowManager().GetAlertResults().Delete(alertResult);
-      dataContext.GetSessionProvider().CommitChanges();
+            dataContext.GetCashFlowManager().GetAlertResults().AddItem(alertResult);
+      dataContext.GetSessionProvider().GetUnitOfWork().CommitChanges();
    }
 
    /// <summary>

@@ -105,21 +105,21 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
                 switch (columnFormatType)
                 {
                     case ColumnFormatType.Standard:
-                        GetGridModel().AddReadOnlyColumn(gridColumnName,
+                        GetGridModel().AddDetailColumn(gridColumnName,
                                                          objectColumnName,
                                                          c => c.ConfigureColumnDataType(ConvertUnboundColumnType(columnDefinition.ColumnValueType)));
                         break;
                     case ColumnFormatType.Html:
-                        GetGridModel().AddReadOnlyHtmlColumn(gridColumnName, objectColumnName, null);
+                        GetGridModel().AddStringColumn(gridColumnName, objectColumnName, null);
                         break;
                     case ColumnFormatType.Decimal:
-                        GetGridModel().AddReadOnlyDecimalColumn(gridColumnName, objectColumnName, null);
+                        GetGridModel().AddNumericColumn(gridColumnName, objectColumnName, null);
                         break;
                     case ColumnFormatType.Integer:
-                        GetGridModel().AddReadOnlyIntegerColumn(gridColumnName, objectColumnName, null);
+                        GetGridModel().AddTextColumn(gridColumnName, objectColumnName, null);
                         break;
                     case ColumnFormatType.Percent:
-                        GetGridModel().AddReadOnlyPercentColumn(gridColumnName, objectColumnName, null);
+                        GetGridModel().AddBoundColumn(gridColumnName, objectColumnName, null);
                         break;
                     default:
                         // An unknown format aborts the whole column build, so later columns are
@@ -161,7 +161,7 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
         GetGridModel().Grid.BeginDataUpdate();
 
         _gridSource.Clear();
-        GetGridModel().AddStandardCommandBarButtons();
+        GetGridModel().ClearColumns();
 
         CreateCustomColumnsAndDefineGridColumns();
 
@@ -176,7 +176,7 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
     {
         var newDataOptional = FetchRawRows();
 
-        if (newDataOptional.IsPresent())
+        if (newDataOptional.HasValue())
         {
             // The capacity is the raw row count, which is an upper bound because rejected rows are
             // skipped.
@@ -185,15 +185,15 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
             foreach (var record in newDataOptional.Value.GetItems())
             {
                 var tempRow = CreateDashboardGridRow(record);
-                if (tempRow.GetState() == ResultState.Failed)
+                if (tempRow.GetKind() == ResultState.Failure)
                 {
-                    if (tempRow.GetFailure().GetKind() == MethodCallFailedExpected.Expected)
+                    if (tempRow.GetError().GetKind() == ValidationFailureKind.ErrorMessage)
                     {
-                        ViewPanelState().ProcessEvent(MessageType.Warning, tempRow.GetFailure().ErrorMessage);
+                        ViewPanelState().AddStatusMessage(MessageType.Warning, tempRow.GetError().ErrorMessage);
                     }
                     else
                     {
-                        ViewPanelState().ProcessEvent(tempRow.GetFailure().Exception);
+                        ViewPanelState().AddStatusMessage(tempRow.GetError().Exception);
                     }
 
                     continue;
@@ -221,7 +221,7 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
                                               {
                                                   GetGridModel().Grid.BeginDataUpdate();
 
-                                                  if (newDataOptional.IsPresent())
+                                                  if (newDataOptional.HasValue())
                                                   {
                                                       _gridSource.AddRange(newDataOptional.Value.GetItems());
                                                   }
@@ -237,9 +237,9 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
     protected void ValidateRow(RowBinding<T> row, object[] values)
     {
         OptionalValue<string> valueError = CreateColumnValues(row, values);
-        if (valueError.IsPresent())
+        if (valueError.HasValue())
         {
-            ViewPanelState().ProcessEvent(MessageType.Warning, valueError.Value);
+            ViewPanelState().AddStatusMessage(MessageType.Warning, valueError.Value);
         }
     }
 
@@ -293,7 +293,7 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
         var row = new RowBinding<T>(dataItem.GetValue());
 
         var valueError = CreateColumnValues(row, dataItem.Data);
-        if (valueError.IsPresent())
+        if (valueError.HasValue())
             return new Failure(valueError.Value);
 
         return ValueWrapper21.Wrap(row);

@@ -23,18 +23,18 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 		// Built after brokerageFormulaObject is assigned, because the BrokerageFormulaObject
 		// property reads that field.
 		this.tradeFormulaObjectsMaintenanceViewModel =
-			new TradeExpenseCollection(Session.FromSession(), false, this.BrokerageFormulaObject);
+			new TradeExpenseCollection(Session.GetSessionProvider(), false, this.BrokerageFormulaObject);
 
 		this.saveCommand = new RelayCommand(execute: this.ExecuteSaveCommand);
 
-		this.cancelCommand = new RelayCommand(execute: () => this.Plugin().Close());
+		this.cancelCommand = new RelayCommand(execute: () => this.GetModel().Close());
 
 		this.newTradeExpenseFormulaCommand =
 			new RelayCommand(execute: () =>
 			                          {
 				                          IModelHolder<TradeExpenseFormulaObject> tradeExpenseFormulaObjectSet =
 					                          this.GetFormulaService().GetCollection();
-				                          this.Plugin().SetTradeExpenseFormulas(this.PortfolioManagerState, tradeExpenseFormulaObjectSet);
+				                          this.GetModel().SetTradeExpenseFormulas(this.PortfolioManagerState, tradeExpenseFormulaObjectSet);
 			                          });
 
 		this.editTradeExpenseFormulaCommand =
@@ -43,31 +43,31 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 				                          // Edit, delete and the move commands first validate the
 				                          // selection and do nothing if it is rejected, for
 				                          // example when no formula is selected.
-				                          if(ValidationHelper.ValidateRecord(this.Plugin()
+				                          if(ValidationHelper.ValidateRecord(this.GetModel()
 					                          .GetUserAlert(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          IModelCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> viewModelAndResultsHolder =
 						                          this.GetFormulaService()
 						                          .CreateFilteredView(this.SelectedTradeExpenseFormulaObject);
 
-					                          this.Plugin().SetTradeExpenseFormulaMap(this.PortfolioManagerState, viewModelAndResultsHolder);
+					                          this.GetModel().SetTradeExpenseFormulaMap(this.PortfolioManagerState, viewModelAndResultsHolder);
 				                          }
 			                          });
 
 		this.deleteTradeExpenseFormulaCommand =
 			new RelayCommand(execute: () =>
 			                          {
-				                          if(ValidationHelper.ValidateRecord(this.Plugin()
+				                          if(ValidationHelper.ValidateRecord(this.GetModel()
 					                          .GetUserAlert(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          // Deletion additionally requires the user to
 					                          // confirm; declining leaves the collection
 					                          // untouched.
-					                          if(ValidationHelper.ConfirmAction(this.Plugin()
+					                          if(ValidationHelper.ConfirmAction(this.GetModel()
 						                          .GetUserAlert()))
 					                          {
 						                          this.GetFormulaService()
-						                          .GetExpenses().DeleteTradeExpenseFormula(this.SelectedTradeExpenseFormulaObject);
+						                          .GetExpenses().AddItem(this.SelectedTradeExpenseFormulaObject);
 					                          }
 				                          }
 			                          });
@@ -75,7 +75,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 		this.moveTradeExpenseFormulaUpCommand =
 			new RelayCommand(execute: () =>
 			                          {
-				                          if(ValidationHelper.ValidateRecord(this.Plugin()
+				                          if(ValidationHelper.ValidateRecord(this.GetModel()
 					                          .GetUserAlert(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          this.GetFormulaService()
@@ -86,7 +86,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 		this.moveTradeExpenseFormulaDownCommand =
 			new RelayCommand(execute: () =>
 			                          {
-				                          if(ValidationHelper.ValidateRecord(this.Plugin()
+				                          if(ValidationHelper.ValidateRecord(this.GetModel()
 					                          .GetUserAlert(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          this.GetFormulaService()
@@ -109,13 +109,13 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 
 		if(brokerageFormulaObjectValidator.Errors.HasErrors)
 		{
-			ValidationHelper.ShowErrors(this.Plugin().GetUserAlert(), brokerageFormulaObjectValidator.Errors);
+			ValidationHelper.ShowErrors(this.GetModel().GetUserAlert(), brokerageFormulaObjectValidator.Errors);
 		}
 		else
 		{
 			// Reloads the session before closing, so other views see the saved formulas.
-			Session.FromSession().Reload();
-			this.Plugin().Close();
+			Session.GetSessionProvider().Reload();
+			this.GetModel().Close();
 		}
 	}
 
@@ -147,7 +147,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 		{
 			// The holder captures the current selection before assignment, so it carries the
 			// previous value.
-			this.SetProperty(ref this.selectedTradeExpenseFormulaObject, value, this.GetSelectedTradeExpenseFormulaObjectPropertyName, new ValueHolder4<TradeExpenseFormulaObject>(this.SelectedTradeExpenseFormulaObject));
+			this.SetProperty(ref this.selectedTradeExpenseFormulaObject, value, this.GetSelectedTradeExpenseFormulaObjectPropertyName, new ValueHolder26<TradeExpenseFormulaObject>(this.SelectedTradeExpenseFormulaObject));
 		}
 	}
 

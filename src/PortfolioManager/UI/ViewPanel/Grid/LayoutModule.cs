@@ -77,7 +77,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
 
         public LayoutObject CurrentLayoutObject {
             get => this.currentLayoutObject;
-            set => this.SetProperty(ref this.currentLayoutObject, value, new Func<string>(this.GetCurrentLayoutObjectPropertyName), new CurrentLayoutReference<LayoutObject>(this.CurrentLayoutObject));
+            set => this.SetProperty(ref this.currentLayoutObject, value, new Func<string>(this.GetCurrentLayoutObjectPropertyName), new ValueHolder26<LayoutObject>(this.CurrentLayoutObject));
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
             IObjectCollection<LayoutCategoryObject, LayoutCategoryObject> accessor = this.layoutStore.GetCategoryAccessor();
             LayoutCategoryObject category = accessor.SelectedItem();
             category.OriginalLayoutData = this.saveLayout();
-            accessor.GetContext().SubmitChanges();
+            accessor.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
         }
 
         public void LoadDefaultLayout() {
@@ -136,7 +136,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
                 this.saveLayout), this.GetOwnerWindow());
 
             // Changes made in the manager window are submitted once, after the dialog closes.
-            this.layoutStore.GetContext2().SubmitChanges();
+            this.layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
         private void OnUpdateLayoutClick(object sender, RoutedEventArgs e) {
             this.CurrentLayoutObject.LayoutData = this.saveLayout();
             
-            this.layoutStore.GetContext2().SubmitChanges();
+            this.layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
         }
 
         private void OnDefaultLayoutClick(object sender, RoutedEventArgs e) {
