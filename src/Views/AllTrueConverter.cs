@@ -25,7 +25,7 @@ namespace Views
 		/// </summary>
 		public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
 		{
-			throw new Exception(ResourceLocator.Resolve(-997586533));
+			throw new Exception(StringResolver.GetString(-997586533));
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Views {
                 return;
             }
             contentLoaded = true;
-            System.Uri resourceLocator = new System.Uri(ResourceLocator.Resolve(-997530506), System.UriKind.Relative);
+            System.Uri resourceLocator = new System.Uri(StringResolver.GetString(-997530506), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocator);
         }
 

@@ -1,11 +1,20 @@
 namespace Views {
     [DialogKey("CrashReport")]
-    public sealed class CrashReportDialog : LoggingWindowBase, IImageViewer, IDispatcherHost, System.Windows.Markup.IComponentConnector {
+    public sealed class ErrorDialog : LoggingWindowBase, IImageViewer, IDispatcherHost, System.Windows.Markup.IComponentConnector {
         private readonly PortfolioManager.Presenter.CrashReport.CrashReportPresenter presenter;
         internal System.Windows.Controls.Image screenshotImage;
         private bool contentLoaded;
 
-        public CrashReportDialog(ErrorReportModel crashReport, System.Windows.Window owner = null) {
+        /// <summary>
+        /// The crash report for an exception; the message goes to the log, since the report
+        /// window shows the exception itself.
+        /// </summary>
+        public ErrorDialog(string message, System.Exception exception, System.Windows.Window owner)
+            : this(new ErrorReportModel(exception), owner) {
+            GetLogger().LogError(message, exception, "ErrorDialog", "Views/CrashReportDialog.cs", 26);
+        }
+
+        public ErrorDialog(ErrorReportModel crashReport, System.Windows.Window owner = null) {
             if (owner != null) {
                 this.Owner = owner;
                 this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
@@ -25,9 +34,9 @@ namespace Views {
         public bool TryGetSavePath(string first, string second, out string path) {
             bool accepted = true;
             Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog {
-                DefaultExt = ResourceLocator.Resolve(-997567193),
-                Filter = ResourceLocator.Resolve(-997567216),
-                FileName = string.Format(ResourceLocator.Resolve(-997541136), first, second),
+                DefaultExt = StringResolver.GetString(-997567193),
+                Filter = StringResolver.GetString(-997567216),
+                FileName = string.Format(StringResolver.GetString(-997541136), first, second),
             };
             if (dialog.ShowDialog() == accepted) {
                 path = dialog.FileName;
@@ -41,7 +50,7 @@ namespace Views {
 
         public System.IDisposable ShowLoadingIndicator() {
             LoadingWindow loadWindow = new LoadingWindow {
-                LoadingMessage = ResourceLocator.Resolve(-997566980)
+                LoadingMessage = StringResolver.GetString(-997566980)
             };
             loadWindow.Show();
             return new WindowScope(loadWindow);
@@ -54,7 +63,7 @@ namespace Views {
                 return;
             }
             this.contentLoaded = true;
-            System.Uri resourceLocator = new System.Uri(ResourceLocator.Resolve(-997566993), System.UriKind.Relative);
+            System.Uri resourceLocator = new System.Uri(StringResolver.GetString(-997566993), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocator);
         }
 

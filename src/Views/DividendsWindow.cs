@@ -10,7 +10,7 @@ using PortfolioManager.DatabaseModel;
 namespace Views
 {
     [ViewName("Dividends")]
-    public sealed class DividendsWindow : ListWindowBase, IComponentConnector
+    public sealed class DividendsWindow : SessionWindowBase, IComponentConnector
     {
         private DividendObject selectedDividendObject;
         internal Button AddButton;

@@ -16,9 +16,9 @@ namespace Views {
             this.isWatermarkBarItemEnabled = !lockWatermark;
             this.InitializeComponent();
             this.DataContext = this;
-            this.reportPrinter.ShowPreview(previewControl, this.Resources, ResourceLocator.Resolve(-997587938), ResourceLocator.Resolve(-997587955), ResourceLocator.Resolve(-997587716));
+            this.reportPrinter.ShowPreview(previewControl, this.Resources, StringResolver.GetString(-997587938), StringResolver.GetString(-997587955), StringResolver.GetString(-997587716));
             if (lockWatermark) {
-                this.reportPrinter.SetTitle(ResourceLocator.Resolve(-997587278));
+                this.reportPrinter.SetTitle(StringResolver.GetString(-997587278));
             }
             this.reportPrinter.BuildDocument();
         }
@@ -32,7 +32,7 @@ namespace Views {
                 return;
             }
             contentLoaded = true;
-            System.Uri resourceLocator = new System.Uri(ResourceLocator.Resolve(-997586365), System.UriKind.Relative);
+            System.Uri resourceLocator = new System.Uri(StringResolver.GetString(-997586365), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocator);
         }
 

@@ -12,7 +12,7 @@ namespace Views
     /// Interaction logic for EditMarketsWindow.xaml
     /// </summary>
     [ViewName("Markets")]
-    public sealed partial class MarketsWindow : StatefulWindowBase
+    public sealed partial class MarketsWindow : SessionWindowBase
     {
         #region Variables
 

@@ -5,7 +5,7 @@ using System.Windows;
 namespace Views
 {
 	[ViewName("Formulas")]
-	public sealed partial class FormulasView : ViewControlBase
+	public sealed partial class FormulasView : SessionWindowBase
 	{
 		public FormulasView(ViewContext2 context) : base(context, true)
 		{

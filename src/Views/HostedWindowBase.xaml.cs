@@ -2,7 +2,7 @@ using System.Windows.Threading;
 
 namespace Views
 {
-	public abstract partial class HostedWindowBase : IPageContent, IActivatable, ICollectionView, IDispatcherHost
+	public abstract partial class HostedWindowBase : WindowLauncher, IActivatable, ICollectionView, IDispatcherHost
 	{
 		/// <summary>
 		/// Hosted windows are loaded from their XAML in the constructor.

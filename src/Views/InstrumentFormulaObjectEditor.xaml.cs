@@ -12,7 +12,7 @@ namespace Views
     /// Interaction logic for InstrumentFormulaObjectEditor.xaml
     /// </summary>
     [ViewName("InstrumentFormulas")]
-    public sealed partial class InstrumentFormulaWindow : ManagedWindowBase
+    public sealed partial class InstrumentFormulaWindow : SessionWindowBase
     {
         private InstrumentFormulaObject _selectedInstrumentFormulaObject;
 

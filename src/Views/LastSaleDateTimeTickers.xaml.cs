@@ -7,7 +7,7 @@ using System.Windows;
 namespace Views
 {
     [ViewName("Tickers")]
-    public sealed partial class TickerListWindow : PortfolioManagerWindow
+    public sealed partial class TickerListWindow : SessionWindowBase
     {
         /// <summary>
         /// Reads through to the session's ticker repository on every access, so the list always

@@ -1,5 +1,7 @@
 using DevExpress.Xpf.Core;
 using System;
+using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -8,9 +10,10 @@ namespace Views
 {
     /// <summary>
     /// DevExpress window that logs creation, loading, closing and unloading under its lookup name,
-    /// and exposes itself to dispatcher consumers through IDispatcherHost.
+    /// and exposes itself to dispatcher consumers through IDispatcherHost. Property change
+    /// notification goes through one ObservableModel, as in LoadingIndicatorBase.
     /// </summary>
-    public abstract class LoggingWindowBase : DXWindow, IDispatcherHost
+    public abstract class LoggingWindowBase : DXWindow, IDispatcherHost, IObservableObject
     {
         /// <summary>
         /// Set once in the constructor and reused by every lifecycle log line.
@@ -18,9 +21,12 @@ namespace Views
         private readonly string windowTypeName;
         private readonly ILogWriter logger;
         private readonly IMessageBoxService messageBoxService;
+        private readonly ObservableModel observableModel;
 
         protected LoggingWindowBase()
         {
+            observableModel = new ObservableModel(this);
+            observableModel.InitializeDependencies();
             logger = new FileLabelFormatter();
             messageBoxService = new MessageBoxService(this);
 
@@ -92,6 +98,58 @@ namespace Views
             {
                 return Dispatcher;
             }
+        }
+    
+        public object EventSenderOverride { get; set; }
+
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add { observableModel.AddPropertyChangedHandler(value); }
+            remove { observableModel.RemovePropertyChangedHandler(value); }
+        }
+
+        public virtual void InitializePropertyDependencyTree(PropertyDependencyTree<string, string> tree)
+        {
+        }
+
+        public void AddPropertyDependency<TDependentProperty, PropertyT>(PropertyDependencyTree<string, string> tree, Expression<Func<TDependentProperty>> dependentProperty, Expression<Func<PropertyT>> property)
+        {
+            observableModel.RegisterDependency(tree, dependentProperty, property);
+        }
+
+        public bool SetProperty3<T>(ref T field, T value, string propertyName)
+        {
+            return observableModel.SetProperty(ref field, value, propertyName);
+        }
+
+        public bool SetProperty<PropertyT, AnonymousT>(ref PropertyT field, PropertyT value, Func<string> propertyNameGetter, AnonymousT anonymous)
+        {
+            return observableModel.SetPropertyWithNameProvider(ref field, value, propertyNameGetter, anonymous);
+        }
+
+        public bool SetProperty2<T>(Func<T> getter, Action<T> setter, T value, string propertyName)
+        {
+            return observableModel.SetPropertyWithAccessors(getter, setter, value, propertyName);
+        }
+
+        public bool SetProperty<PropertyT, AnonymousT>(Func<PropertyT> getter, Action<PropertyT> setter, PropertyT value, Func<string> propertyNameGetter, AnonymousT anonymous)
+        {
+            return observableModel.SetPropertyWithAccessorsAndNameProvider(getter, setter, value, propertyNameGetter, anonymous);
+        }
+
+        public void RaisePropertyChanged<AnonymousT>(Func<string> propertyNameGetter, AnonymousT anonymous)
+        {
+            observableModel.RaisePropertyChanged(propertyNameGetter, anonymous);
+        }
+
+        public void RaisePropertyChanged(string propertyName)
+        {
+            observableModel.RaisePropertyChanged(propertyName);
+        }
+
+        public string GetPropertyName<PropertyT>(Expression<Func<PropertyT>> property)
+        {
+            return observableModel.GetMemberName(property);
         }
     }
 }

@@ -10,7 +10,7 @@ using PortfolioManager.DatabaseModel;
 
 namespace Views {
 	[ViewName("MarketTradingHoursTemplates")]
-	public sealed partial class MarketTradingHoursTemplateObjectView_Design : ModelObjectWindowBase {
+	public sealed partial class MarketTradingHoursTemplateObjectView_Design : SessionWindowBase {
 		
 		private MarketTradingHoursTemplateObject _SelectedMarketTradingHoursTemplateObject;
 		

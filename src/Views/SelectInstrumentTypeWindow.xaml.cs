@@ -11,7 +11,7 @@ namespace Views
     /// Interaction logic for SelectInstrumentTypeWindow.xaml
     /// </summary>
     [ViewName("SelectInstrumentType")]
-    public sealed partial class SelectInstrumentTypeWindow : DialogWindow
+    public sealed partial class SelectInstrumentTypeWindow : SessionWindowBase
     {
         #region Fields
 

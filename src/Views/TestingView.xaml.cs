@@ -7,7 +7,7 @@ using PortfolioManager.DatabaseModel.Formula;
 namespace Views
 {    
     [ViewName("TestingData")]
-    public sealed partial class TestingDataWindow : ViewBase
+    public sealed partial class TestingDataWindow : SessionWindowBase
     {        
         public TestingDataWindow(ViewContext2 portfolioManagerState) : base(portfolioManagerState, false)
         {

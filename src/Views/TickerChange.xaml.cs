@@ -7,7 +7,7 @@ using PortfolioManager.Validation.Validator.UI.Window.Trade.Adjustment.TickerCha
 namespace Views
 {
     [ViewName("TickerChange")]
-    public sealed partial class TickerChange : PortfolioManagerWindow
+    public sealed partial class TickerChange : SessionWindowBase
     {
         /// <summary>
         /// The model must exist before InitializeComponent so bindings to TickerChangeModel see a

@@ -11,7 +11,7 @@ using PortfolioManager.Util.PropertyChangedLinker;
 namespace Views
 {
     [DialogKey("SelectTrade")]
-    public sealed partial class TradeListWindow : SessionDialogBase
+    public sealed partial class TradeListWindow : SessionWindowBase
     {
         private TickerBaseObject _selectedTicker;
         private IEnumerable<OpenTradeBaseObject> _openTradeBaseObjects;

@@ -4,7 +4,7 @@ using PortfolioManager.DatabaseModel;
 namespace Views
 {
     [ViewName("TrustDistributionDistributions")]
-    public sealed partial class TrustDistributionDialog : PortfolioDialogBase
+    public sealed partial class TrustDistributionDialog : SessionWindowBase
     {
         /// <summary>
         /// Backs the open-trades list and the open-trade add, edit and delete handlers; built from

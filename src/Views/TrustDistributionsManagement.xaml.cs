@@ -10,7 +10,7 @@ using System.Windows.Controls;
 namespace Views
 {
     [ViewName("TrustDistributions")]
-    public sealed partial class TrustDistributionsManagement : ManagementWindowBase
+    public sealed partial class TrustDistributionsManagement : SessionWindowBase
     {
         public TrustDistributionsManagement(ViewContext2 portfolioManagerState) : base(portfolioManagerState, true)
         {

@@ -18,7 +18,7 @@ using PortfolioManager.DatabaseModel;
 namespace Views
 {
 	[ViewName("WatchLists")]
-	public sealed class WatchListsView : SessionViewBase, IComponentConnector
+	public sealed class WatchListsView : SessionWindowBase, IComponentConnector
 	{
 		private WatchListObject selectedWatchListObject;
 
