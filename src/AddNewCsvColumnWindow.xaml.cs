@@ -6,7 +6,7 @@ using Views;
 /// New corresponding CSV import column.
 /// </summary>
 [ViewName("NewCsvDataColumn")]
-public sealed class NewCsvDataColumnWindow : WindowLauncher, IDialogView, IStringSetting, ICollectionView, IDispatcherHost
+public sealed class NewCsvDataColumnWindow : WindowLauncher, IntermediateAssistantWindow, IStringSetting, ICollectionView, IDispatcherHost
 {
     private readonly CsvDataColumnPanel _viewModel;
 

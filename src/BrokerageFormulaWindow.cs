@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 
   [ViewName("NewBrokerageFormula")]
-  public sealed class BrokerageFormulaWindow : Views.ExpenseWindowBase, IWindowView, ITradeExpenseFormulaView, ICollectionView, IDispatcherHost {
+  public sealed class BrokerageFormulaWindow : Views.ExpenseWindowBase, buj, ITradeExpenseFormulaView, ICollectionView, IDispatcherHost {
     readonly BrokerageFormulaPage vm;
 
     /// <summary>

@@ -7,7 +7,7 @@ using System.Windows.Threading;
 /// context.
 /// </summary>
 [ViewName("EditCsvDataColumn")]
-public sealed class CsvDataColumnEditWindow : WindowLauncher, IEditorWindow, IStringSetting, ICollectionView, IDispatcherHost
+public sealed class CsvDataColumnEditWindow : WindowLauncher, CsvImportWizardModel, IStringSetting, ICollectionView, IDispatcherHost
 {
   private readonly CsvColumnPreprocessor m_Adapter;
 

@@ -6,7 +6,7 @@ using Views;
 /// references.
 /// </summary>
 [ViewName("EditAccountTransaction")]
-public sealed class EditAccountTransactionWindow : WindowLauncher, IEditorWindow, IActivatable, ICollectionView, IDispatcherHost
+public sealed class EditAccountTransactionWindow : WindowLauncher, Tab, IActivatable, ICollectionView, IDispatcherHost
 {
     private readonly AccountTransactionsPage page;
 

@@ -6,7 +6,7 @@ using Views;
 /// Window for editing a trade group.
 /// </summary>
 [ViewName("EditTradeGroup")]
-public sealed class EditTradeGroupWindow : WindowLauncher, TradeGroupPageModel, IViewHost2, ICollectionView, IDispatcherHost
+public sealed class EditTradeGroupWindow : WindowLauncher, TradeGroupPageModel, IDataBound, ICollectionView, IDispatcherHost
 {
     private readonly TradeGroupPage _viewModel;
 

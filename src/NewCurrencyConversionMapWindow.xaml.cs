@@ -5,7 +5,7 @@ using Utility.Wpf;
 using Views;
 
 [ViewName("NewCurrencyConversionMap")]
-public sealed partial class CurrencyConversionMapWindow : ValidatedWindowBase, IWindowView, IEditableEntity, ICollectionView, IDispatcherHost {
+public sealed partial class CurrencyConversionMapWindow : ValidatedWindowBase, CurrencyMapView, IEditableEntity, ICollectionView, IDispatcherHost {
     private readonly CurrencyConversionMapPage viewModel;
 
     public CurrencyConversionMapWindow(ViewContext2 context, IObjectRepository<CurrencyConversionMapObject> repository) {

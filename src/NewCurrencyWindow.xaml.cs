@@ -7,7 +7,7 @@ using Views;
 /// and close action.
 /// </summary>
 [ViewName("NewCurrency")]
-public sealed class NewCurrencyWindow : BaseWindow, dl, IViewLifecycle2, IDispatcherHost
+public sealed class NewCurrencyWindow : BaseWindow, CurrencyPickerOwner, IViewLifecycle2, IDispatcherHost
 {
 	private readonly CurrencyPickerViewModel mContext;
 

@@ -6,7 +6,7 @@ using Views;
 /// Lets the user to edit the trading expense formula.
 /// </summary>
 [ViewName("NewTradeExpenseFormula")]
-public sealed class TradeExpenseFormulaWindow : WindowLauncher, IComponentHost, IDataBound2, ICollectionView, IDispatcherHost
+public sealed class TradeExpenseFormulaWindow : WindowLauncher, IComponentHost, IDataBound, ICollectionView, IDispatcherHost
 {
     #region Constructors and destructors
 

@@ -5,7 +5,7 @@ using PortfolioManager.DatabaseModel;
 /// The window to create a new trade group
 /// </summary>
 [ViewName("NewTradeGroup")]
-public sealed partial class TradeGroupWindow : WindowLauncher, ITradeGroupView, IViewHost2, ICollectionView, IDispatcherHost
+public sealed partial class TradeGroupWindow : WindowLauncher, IDialogHost, IDataBound, ICollectionView, IDispatcherHost
 {
     private readonly TradeGroupEditor m_ViewModel;
 

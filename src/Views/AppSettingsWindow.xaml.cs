@@ -6,7 +6,7 @@ namespace Views
 {
     [SuppressMessage( "ReSharper", "UnusedMember.Global" )]
     [ViewName( "EditAppSettings" )]
-    public sealed partial class AppSettingsWindow : LoggingWindowBase, IView, IDispatcherHost
+    public sealed partial class AppSettingsWindow : LoggingWindowBase, SettingsDialogModel, IDispatcherHost
     {
         private readonly AppSettingsViewModel _viewModel;
 

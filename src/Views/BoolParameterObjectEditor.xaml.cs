@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
-using PortfolioManager.Presentation;
 using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
 
 namespace Views {

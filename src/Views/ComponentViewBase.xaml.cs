@@ -2,7 +2,7 @@ namespace Views
 {
     using System.Windows.Threading;
 
-    public abstract partial class ComponentViewBase : WindowLauncher, IDataBound2, ICollectionView, IDispatcherHost
+    public abstract partial class ComponentViewBase : WindowLauncher, IDataBound, ICollectionView, IDispatcherHost
     {
         protected ComponentViewBase()
         {

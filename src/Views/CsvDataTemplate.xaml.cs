@@ -11,7 +11,7 @@ namespace Views
     /// Interaction logic for CsvDataTemplate.xaml
     /// </summary>
     [DialogKey("CsvDataTemplates")]
-    public sealed partial class CsvDataTemplate : WindowLauncher, IViewContract, ICollectionView, IDispatcherHost {
+    public sealed partial class CsvDataTemplate : WindowLauncher, ICsvTemplateView, ICollectionView, IDispatcherHost {
 
         private readonly CsvDataTemplatesPresenter _mPresenter;
         /// <summary>

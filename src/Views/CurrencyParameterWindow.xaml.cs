@@ -3,7 +3,6 @@ using System.Windows;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
 using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
-using PortfolioManager.WpfApplicationManager;
 #pragma warning disable 1591
 namespace Views
 {

@@ -1,12 +1,6 @@
 using DevExpress.Xpf.Docking;
 using PortfolioManager;
-using PortfolioManager.BusinessControl.Login;
-using PortfolioManager.Common;
-using PortfolioManager.Constants;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.Dependency;
-using PortfolioManager.GlobalEvent;
-using PortfolioManager.Main;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 using System.Windows;
 using System.Windows.Threading;

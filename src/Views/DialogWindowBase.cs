@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Threading;
-using PortfolioManager.Presentation;
 
 namespace Views {
 	public abstract partial class DialogWindowBase : IParameterEditor, ICollectionView, IDispatcherHost {

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.Enums;
 using PortfolioManager.Util.PropertyChangedLinker;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 

@@ -44,7 +44,7 @@ namespace Views
 		private void addButton_Click(object sender, RoutedEventArgs e)
 		{
 			IModelHolder<FormulaObject> formulaQuery = Session.GetFormulaRepository().GetFormulaQuery();
-			DialogHelper.ShowOwnedDialog(() => new PageView(this.PortfolioManagerState, formulaQuery), this);
+			DialogHelper.ShowOwnedDialog(() => new NewFormulaWindow(this.PortfolioManagerState, formulaQuery), this);
 			// Runs once ShowOwnedDialog returns, so views are refreshed after the dialog's work.
 			Session.GetWorkspace().RefreshViews();
 		}

@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Validation.Validator.DatabaseModel;
-using PortfolioManager.WpfApplicationManager;
 #pragma warning disable 1591
 namespace Views
 {

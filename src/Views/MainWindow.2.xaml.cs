@@ -72,12 +72,12 @@ namespace Views
             // manager is refreshed afterwards so it sees what the dialog changed.
             LazyDataContext session = new LazyDataContext(Session.UserObject.TypeSafeUserObjectID, false, false);
 
-            Func<Window> func = () => new PageView(PortfolioManagerState, session.GetDividendManager().GetDividends());
+            Func<Window> func = () => new NewFormulaWindow(PortfolioManagerState, session.GetDividendManager().GetFormulaQuery());
 
             DialogHelper.ShowOwnedDialog(func, this);
 
             // Runs after ShowOwnedDialog returns, that is, after the dialog has closed.
-            Session.GetDividendManager().Refresh();
+            Session.GetDividendManager().OnRelevantChange();
         }
 
         protected void OnNewCurrencyClick(object sender, RoutedEventArgs e)
@@ -88,18 +88,18 @@ namespace Views
 
             DialogHelper.ShowOwnedDialog(func, this);
 
-            Session.GetExchangeRateManager().Refresh();
+            Session.GetExchangeRateManager().OnRelevantChange();
         }
 
         protected void OnOpenParameterClick(object sender, RoutedEventArgs e)
         {
             LazyDataContext session = new LazyDataContext(Session.UserObject.TypeSafeUserObjectID, false, false);
 
-            Func<Window> func = () => new MarketObjectWindow(PortfolioManagerState, session.GetImportManager().GetImports());
+            Func<Window> func = () => new MarketObjectWindow(PortfolioManagerState, session.GetImportManager().GetAllMarkets());
 
             DialogHelper.ShowOwnedDialog(func, this);
 
-            Session.GetImportManager().Refresh();
+            Session.GetImportManager().OnRelevantChange();
         }
     }
 }
