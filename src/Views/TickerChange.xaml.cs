@@ -1,6 +1,5 @@
 using System.Windows;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.UI.Framework;
 using PortfolioManager.UI.Window.Trade.Adjustment.TickerChange;
 using PortfolioManager.Validation.Validator.UI.Window.Trade.Adjustment.TickerChange;
 
