@@ -27,7 +27,7 @@ public static class StaWindowHelper
         var @out = ShowDialogOnStaThread(CreateErrorDialog, a);
     }
 
-    private static System.Windows.Window CreateErrorDialog( Exception a ) => new Views.CrashReportDialog(new ErrorReportModel(a), null);
+    private static System.Windows.Window CreateErrorDialog( Exception a ) => new Views.ErrorDialog(new ErrorReportModel(a), null);
 
     public static bool TryGetLookupName( Type a, out string b )
     {
