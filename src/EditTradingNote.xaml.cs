@@ -5,7 +5,7 @@ using System;
 using System.Windows.Threading;
 
 [ViewName("EditTradingNote")]
-public sealed class EditTradingNoteWindow : Views.EditTradingNoteView, IRenamable, IFormulaCollectionView, ICollectionView, IDispatcherHost {
+public sealed class EditTradingNoteWindow : Views.TextEditorWindow, IRenamable, IFormulaCollectionView, ICollectionView, IDispatcherHost {
 private readonly TradingNoteEditor m_viewModel;
 public EditTradingNoteWindow(ViewContext2 context, IModelObjectSource<TradingNoteObject> model) {
 m_viewModel = new TradingNoteEditor(this, context, model);

@@ -11,7 +11,7 @@ using Views;
 /// Window for entering a new account transaction.
 /// </summary>
 [ViewName("NewAccountTransaction")]
-public sealed class NewAccountTransactionWindow : Views.LoggingWindowBase, AccountTransactionsHost, IActivatable, ICollectionView, IDispatcherHost
+public sealed class NewAccountTransactionWindow : WindowLauncher, AccountTransactionsHost, IActivatable, ICollectionView, IDispatcherHost
 {
     private readonly AccountTransactionsViewModel _accountTransactionViewModel;
 

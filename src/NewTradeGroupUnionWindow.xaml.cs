@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 
 [ViewName("NewTradeGroupUnion")]
-public sealed partial class NewTradeGroupUnionWindow : Views.WindowBase, IViewContent, IDataBound, ICollectionView, IDispatcherHost
+public sealed partial class NewTradeGroupUnionWindow : WindowLauncher, IViewContent, IDataBound, ICollectionView, IDispatcherHost
 {
 	readonly TradeGroupUnionPage viewModel;
 	System.Windows.Threading.Dispatcher IDispatcherHost.Dispatcher

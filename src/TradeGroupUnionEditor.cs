@@ -2,7 +2,7 @@ using PortfolioManager.DatabaseModel;
 using System.Windows.Threading;
 
 [ViewName("EditTradeGroupUnion")]
-public sealed partial class TradeGroupUnionEditor : Views.ModelBase, IEditorView, TradeGroupUnionPageModel, IDataBound, ICollectionView, IDispatcherHost
+public sealed partial class TradeGroupUnionEditor : WindowLauncher, TradeGroupUnionPageModel, IDataBound, ICollectionView, IDispatcherHost
 {
     private readonly TradeGroupUnionPage2 m_EditTradeGroupUnionViewModel;
 

@@ -1,7 +1,7 @@
 using System.Windows.Threading;
 
 [ViewName("NewTradingNote")]
-public sealed class TradingNoteWindow : Views.dje_q5N4SNQL3PC9822BBE6U65CE4ZUH4F2YE5XRJ7XQC3UARVRG6EQTJV29PR57N3FE6LUFD2WZSVKZABVJ7DFJ73Q8WXTJACPXKNS4VK22_ejd, PageContext, IFormulaCollectionView, ICollectionView, IDispatcherHost
+public sealed class TradingNoteWindow : Views.TextEditorWindow, PageContext, IFormulaCollectionView, ICollectionView, IDispatcherHost
 {
 
     private readonly TradingNoteDetailsPage _viewModel;

@@ -6,7 +6,6 @@ namespace Views
     {
         protected BaseWindow()
         {
-            InitializeComponent();
         }
 
         /// <summary>

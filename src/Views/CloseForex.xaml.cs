@@ -108,7 +108,7 @@ namespace Views
             {
                 this.SetProperty(ref _selectedInstrumentFormulaObject, value,
                     () => this.GetPropertyName(() => SelectedInstrumentFormulaObject),
-                    new InstrumentFormulaBox<InstrumentFormulaObject>(SelectedInstrumentFormulaObject));
+                    new ValueHolder22<InstrumentFormulaObject>(SelectedInstrumentFormulaObject));
             }
         }
 
@@ -136,7 +136,7 @@ namespace Views
             {
                 this.SetProperty(ref _outputFieldFormulas, value,
                     () => this.GetPropertyName(() => OutputFieldFormulas),
-                    new FormulaBox<OutputFieldFormulasList>(OutputFieldFormulas));
+                    new ValueHolder22<OutputFieldFormulasList>(OutputFieldFormulas));
             }
         }
 

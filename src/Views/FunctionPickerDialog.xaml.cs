@@ -45,11 +45,11 @@ namespace Views {
 			}
 			set {
 				this.SetProperty<FunctionInfo,
-							SelectedFunctionHolder<FunctionInfo>>(
+							ValueHolder22<FunctionInfo>>(
 							ref this.selectedFunctionInfo,
 							value,
 							new System.Func<string>(this.GetSelectedFunctionInfoPropertyName),
-								new SelectedFunctionHolder<FunctionInfo>(this.SelectedFunctionInfo)
+								new ValueHolder22<FunctionInfo>(this.SelectedFunctionInfo)
 							);
 			}
 		}

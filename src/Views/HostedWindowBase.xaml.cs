@@ -5,11 +5,10 @@ namespace Views
 	public abstract partial class HostedWindowBase : WindowLauncher, IActivatable, ICollectionView, IDispatcherHost
 	{
 		/// <summary>
-		/// Hosted windows are loaded from their XAML in the constructor.
+		/// Hosted windows have no markup of their own (no XAML is declared for this class).
 		/// </summary>
 		protected HostedWindowBase()
 		{
-			InitializeComponent();
 		}
 
 		/// <summary>

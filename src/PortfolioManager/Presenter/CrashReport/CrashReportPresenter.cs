@@ -231,7 +231,7 @@ namespace PortfolioManager.Presenter.CrashReport
                         // caller instead of the password going out.
                         if (!smtpClient.IsSecure)
                             throw new InvalidOperationException("The SMTP server did not establish an encrypted connection; credentials were not sent.");
-                        smtpClient.Authenticate(model.GetRecipients().Value.UserName, model.GetRecipients().Value.GetUnencryptedPassword());
+                        smtpClient.Authenticate(model.GetRecipients().Value.UserName, model.GetRecipients().Value.GetPassword());
                     }
                     smtpClient.Send(mimeMessage);
                     smtpClient.Disconnect(true);
