@@ -2,14 +2,13 @@ using System.Windows.Threading;
 
 namespace Views
 {
-	public abstract partial class HostedWindowBase : IPageContent, IActivatable, ICollectionView, IDispatcherHost
+	public abstract partial class HostedWindowBase : WindowLauncher, IActivatable, ICollectionView, IDispatcherHost
 	{
 		/// <summary>
-		/// Hosted windows are loaded from their XAML in the constructor.
+		/// Hosted windows have no markup of their own (no XAML is declared for this class).
 		/// </summary>
 		protected HostedWindowBase()
 		{
-			InitializeComponent();
 		}
 
 		/// <summary>
