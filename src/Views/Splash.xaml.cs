@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Media.Animation;
 
 namespace Views
 {
@@ -16,6 +17,10 @@ namespace Views
             // called.
             this.CloseStoryboard.Completed += new EventHandler(OnCompleted);
         }
+
+        // A storyboard kept in the window's resources gets no generated field, so it is looked up
+        // under its key.
+        private Storyboard CloseStoryboard => (Storyboard)Resources["CloseStoryboard"];
 
         public void Progress(double value)
         {
