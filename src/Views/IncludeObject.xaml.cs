@@ -52,7 +52,7 @@ namespace Views
             }
             else
             {
-                this.ShowValidationErrors(validator.Errors);
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
             }
         }
     }

@@ -156,7 +156,7 @@ namespace Views
                     ( w ) =>
                     {
                         var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
-                        var brokerageFormula = session.GetCurrencyManager().GetFormulaList();
+                        var brokerageFormula = session.GetCurrencyManager().CreateFormulaQuery();
                         DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow(PortfolioManagerState, brokerageFormula), w);
                         session.GetSessionProvider().TryToSaveBackupAccessDatabase();
                     }
@@ -173,7 +173,7 @@ namespace Views
                     (w) =>
                     {
                         var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
-                        var account = session.GetHoldingManager().GetAllAccounts();
+                        var account = session.GetHoldingManager().GetAccountDataSource();
                         DialogHelper.ShowOwnedDialog(() => new NewAccount(PortfolioManagerState, account), w);
                         session.GetSessionProvider().TryToSaveBackupAccessDatabase();
                     }
@@ -303,6 +303,12 @@ namespace Views
         private void OnDividendsItemClick(object item, ItemClickEventArgs e)
         {
             DialogHelper.ShowOwnedDialog(() => new DividendsWindow(PortfolioManagerState), this);
+        }
+
+        // Tools: a new trade starts by choosing its instrument type.
+        private void OnCommandItemClick(object item, ItemClickEventArgs e)
+        {
+            DialogHelper.ShowOwnedDialog(() => new SelectInstrumentTypeWindow(PortfolioManagerState), this);
         }
 
         private void OnTradeListItemClick(object item, ItemClickEventArgs e)

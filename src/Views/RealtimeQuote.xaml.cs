@@ -43,7 +43,7 @@ namespace Views
             }
             else
             {
-                this.ShowValidationErrors(realtimeQuoteValidator.Errors);
+                ValidationHelpers.ShowValidationErrors(this, realtimeQuoteValidator.Errors);
             }
         }
     }

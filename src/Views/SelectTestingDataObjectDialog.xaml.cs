@@ -30,7 +30,7 @@ namespace Views
         private void OkButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // A failed validation leaves the dialog open and CancelClicked still true.
-            if (!ValidationHelper.ValidateTestingData(this, this.SelectedTestingDataObject)) return;
+            if (!ValidationHelpers.ValidateTestingData(this, this.SelectedTestingDataObject)) return;
             // Cleared before Close so the caller reads the confirmed state once the dialog has
             // closed.
             this.CancelClicked = false;

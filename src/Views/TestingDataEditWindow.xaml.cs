@@ -73,7 +73,7 @@ namespace Views
             }
             else
             {
-                ValidationHelper.ShowValidationErrors(this, testingDataObjectValidator.Errors);
+                ValidationHelpers.ShowValidationErrors(this, testingDataObjectValidator.Errors);
             }
         }
     }

@@ -38,7 +38,7 @@ namespace Views {
 				return;
 			}
 			// On errors the window stays open so the user can correct the values.
-			ValidationHelper.ShowValidationErrors(this, validator.Errors);
+			ValidationHelpers.ShowValidationErrors(this, validator.Errors);
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace Views
         private void PrintButton_OnItemClick(object sender, ItemClickEventArgs e)
         {
             var printer = new ReportPrinter2(ModuleHost.GetInstance());
-            printer.Print(this);
+            printer.NotifyWindow(this);
         }
 
         public void ShowCurrencies()

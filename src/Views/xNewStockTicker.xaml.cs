@@ -80,7 +80,7 @@ namespace Views
             }
 
             // On errors the dialog stays open for correction; CancelClicked keeps its value.
-            ValidationHelper.ShowValidationErrors(this, validator.Errors);
+            ValidationHelpers.ShowValidationErrors(this, validator.Errors);
         }
 
         #endregion
