@@ -29,6 +29,9 @@ public sealed class FormulaEngineOptions
 
     public bool IsDebuggingEnabled() => false;
 
+    /// <summary>The culture numbers are written with for display (toLocaleString).</summary>
+    public System.Globalization.CultureInfo GetCulture() => System.Globalization.CultureInfo.CurrentCulture;
+
     private readonly List<Assembly> lookupAssemblies = new List<Assembly>();
 
     /// <summary>Assemblies searched for a type a formula names by its path.</summary>
@@ -62,6 +65,7 @@ internal sealed class ScopeContext
     public ProviderChain Variables() => variables;
     public ProviderChain GetRoot() => current;
     public ProviderChain GetProviderChain() => current;
+    public ProviderChain GetProviders() => current;
     public FormulaValue GetScopeObject() => ThisValue;
 
     public bool IsStrict() => strict;
