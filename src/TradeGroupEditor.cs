@@ -6,7 +6,7 @@ using PortfolioManager.DatabaseModel;
 #endregion
 
 public sealed class TradeGroupEditor
-  : TradeGroupEditorBase<IDialogHost>
+  : TradeGroupObjectEditorBase<IDialogHost>
 {
   private readonly IObjectRepository<TradeGroupObject> repository;
   private readonly ChangeLogWriter<TradeGroupObject> groupSearch;

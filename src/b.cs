@@ -256,7 +256,7 @@ public sealed class TradeGroupUnionPage2 : TradeGroupEditorBase<TradeGroupUnionP
     }
 }
 
-public sealed class TradeGroupPage : TradeGroupEditorBase<TradeGroupPageModel>
+public sealed class TradeGroupPage : TradeGroupObjectEditorBase<TradeGroupPageModel>
 {
     private readonly IModelObjectSource<TradeGroupObject> source;
     private readonly ChangeLogWriter<TradeGroupObject> changeLogWriter;
