@@ -109,7 +109,7 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
         }
 
         // Only a warning; the load still goes on with the selected type.
-        if (AppSettingsStore.Instance.UserDataFeedSettings.DataFeedEngineModeType == PortfolioManager.DataFeed.Core.Engine.Module.DataFeedEngineModeType.Normal)
+        if (AppSettingsStore.Instance.UserDataFeedSettings.DataFeedEngineModeType == PortfolioManager.DataFeed.Core.Engine.Module.DataFeedEngineModeType.Smart)
         {
             if (quotesSource.GetQuotesType() == TickerQuotesType.Realtime || quotesSource.GetQuotesType() == TickerQuotesType.Tick)
                 LogMessage(MessageType.Warning, "This setting can't be active while not connected to the IB");
