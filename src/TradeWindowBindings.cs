@@ -138,7 +138,7 @@ public sealed class TradeWindowBindings
                         openTradeWindow.SelectedMarketObject.TypeSafeMarketObjectID;
 
                     openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                        nameof(IOpenTradeWindow.SelectedMarketObject),
+                        PortfolioManager.Constant.OutputFieldConstant.MarketIDField,
                         typeSafeMarketObjectID);
                 });
 
@@ -191,14 +191,14 @@ public sealed class TradeWindowBindings
                     if (typeSafeTradeGroupObjectIDs.Length == 0)
                     {
                         openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                            nameof(OpenTradeBaseObject.TradeGroupObjects),
+                            PortfolioManager.Constant.OutputFieldConstant.TradeGroupIDsField,
                             SharedInstanceHolder.GetInstance());
 
                         return;
                     }
 
                     openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                        nameof(OpenTradeBaseObject.TradeGroupObjects),
+                        PortfolioManager.Constant.OutputFieldConstant.TradeGroupIDsField,
                         typeSafeTradeGroupObjectIDs);
                 });
 
@@ -208,7 +208,7 @@ public sealed class TradeWindowBindings
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                    "CurrencyConversionRate",
+                    StringResolver.GetString(-997496944),
                     openTradeWindow.OpenTradeBaseObject.CurrencyConversionRateObject.ConversionRate));
 
         links.WatchShallow(
@@ -220,8 +220,8 @@ public sealed class TradeWindowBindings
                     nameof(ITradeObject.TransactionDateTime),
                     openTradeWindow.OpenTradeBaseObject.TransactionDateTime));
 
-        // Price, quantity, stop and target values are sent under the quantity interface's names,
-        // while the rest use the trade interface's names.
+        // Price, quantity, stop and target values are sent under the parameter names the trade
+        // record writer gives them, so a formula sees the edited value under the same name.
         links.WatchShallow(
             openTradeWindow.OpenTradeBaseObject.CurrentOpenTradeQuantityObject,
             otq => otq.Price,
@@ -237,7 +237,7 @@ public sealed class TradeWindowBindings
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 openTradeWindow.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(
-                    nameof(OpenTradeQuantityObject.Quantity),
+                    PortfolioManager.Constant.OutputFieldConstant.TotalQuantityToSellField,
                     openTradeWindow.OpenTradeBaseObject.CurrentOpenTradeQuantityObject.Quantity));
 
         links.WatchShallow(
