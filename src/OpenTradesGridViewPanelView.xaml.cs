@@ -123,7 +123,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         WeakEventContextMenuQueryBuilderItemClickEventHandler = new WeakEventHandler<ItemClickEventArgs>((sender, args) => {
             if (ValidationHelpers.ValidateObject(GetWindow(), GetGridModel().SelectedItem))
             {
-                OpenTradeQueryBuilder.Build(GetGridModel().SelectedItem.OpenTradeBaseObject.TypeSafeOpenTradeBaseObjectID);
+                OpenTradeQueryBuilder.ShowSplits(GetGridModel().SelectedItem.OpenTradeBaseObject.TypeSafeOpenTradeBaseObjectID);
             }
         });
 
