@@ -35,7 +35,7 @@ public sealed class ReportPreview : System.IDisposable
         // The window is created inside the owned-dialog helper so it opens over the owner.
         DialogHelper.ShowOwnedDialog(() => {
             var unmarked = this.withoutWatermark;
-            var preview = new Views.PrintPreviewWindow(unmarked, this.link);
+            var preview = new Views.PrintWindow(unmarked, this.link);
             return preview;
         }, this.owner);
     }
