@@ -74,7 +74,7 @@ public sealed class BarItemClickController : TradeListPage
 	{
 		// Items are concatenated in this order: securities, contacts, notes, budget items, then
 		// reminders.
-		LazyDataContext dataContext = new LazyDataContext(GetContext3().GetDataSource(), false, false);
+		LazyDataContext dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		InstrumentFormulaCollection<object> items = new InstrumentFormulaCollection<object>();
 		items.AddRange(dataContext.GetSecurityDirectory().GetSecurities());
 		items.AddRange(dataContext.GetContactManager().GetContacts());

@@ -313,7 +313,7 @@ public sealed class TradeCollector
             // the quote price.
             if (businessModelState.Options.IsQuotePricingEnabled())
             {
-                QuoteLoader.ApplyLatestQuotePrice(businessModelState.PortfolioManagerState.GetDataLayer(), tradeBase, businessModelState.Options.GetTickerQuotesType());
+                QuoteLoader.ApplyLatestQuotePrice(businessModelState.PortfolioManagerState.GetUserNotifier(), tradeBase, businessModelState.Options.GetTickerQuotesType());
             }
 
             tradeBases.Add(tradeBase);
