@@ -37,7 +37,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		var dfs = context.GetTransactionManager().ActiveDataFeeds;
 		// Feeds sharing market, exact feed type and manual flag form one group; each group is
 		// ordered by ascending Priority, so the lowest number runs first.
-		var group = dfs.GroupBy(a => new TripleKey2<MarketObjectWrapper, ExactDataFeedType, bool>
+		var group = dfs.GroupBy(a => new TripleKey<MarketObjectWrapper, ExactDataFeedType, bool>
 				(
 					a.DataFeedSettings.CommonSettings.MarketInfo.MarketKey,
 					a.DataFeedPluginInfo.ExactDataFeedType,

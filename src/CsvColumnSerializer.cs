@@ -13,7 +13,7 @@ public sealed class CsvColumnSerializer : ObjectXmlSerializer {
 
     public CsvColumnSerializer(LazyDataContext dataContext) : base(dataContext) {
         // Starts from a new column object in a fresh unit of work taken from the session provider.
-        _csvDataColumnObject = new CsvDataColumnObject(dataContext.GetSessionProvider().makeUnitOfWork());
+        _csvDataColumnObject = new CsvDataColumnObject(dataContext.GetSessionProvider().GetUnitOfWork());
     }
 
     public CsvColumnSerializer(LazyDataContext dataContext, CsvDataColumnObject csvDataColumnObject) : base(dataContext) {

@@ -14,7 +14,7 @@ public sealed class CsvSourcePluginInfoProvider : InstrumentFormulaCollection<Cs
 			Assembly.GetExecutingAssembly(),
 			typeof (ICsvSourcePlugin)))
 		{
-			if (!PersistenceConfig.GetMetadata().IsTypeLoadableForImportStatementPluginMapping(currentCsvSourcePluginType))
+			if (!PersistenceConfig.GetMetadata().IsAllowed(currentCsvSourcePluginType))
 				continue;
 
 			// The sequence is lazy, so types are scanned again each time it is enumerated.

@@ -32,7 +32,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
 
         // Registered weakly so this manager does not keep itself alive through the message
         // subscription.
-        RegisterWeakListener(ApplicationMessages.ReloadDataFeeds);
+        RegisterWeakListener(ReloadRequestType.ReloadDataFeeds);
     }
 
     private IObjectRepository<DataFeedObject> GetDataFeedObjects()
@@ -251,7 +251,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
                 dataFeedObject1.dataFeedObject.Priority = priority1;
                 dataFeedObject1.activeDataFeed.DataFeedSettings.CommonSettings.Priority = priority1;
 
-                GetDataFeedObjects().GetProvider().Reload();
+                GetDataFeedObjects().GetUnitOfWorkProvider().Reload();
                 return;
             }
         }
@@ -293,7 +293,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
                 dataFeedObject1.dataFeedObject.Priority = priority1;
                 dataFeedObject1.activeDataFeed.DataFeedSettings.CommonSettings.Priority = priority1;
 
-                GetDataFeedObjects().GetProvider().Reload();
+                GetDataFeedObjects().GetUnitOfWorkProvider().Reload();
                 return;
             }
         }
@@ -389,7 +389,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         simplePluginWrapper.AssignSettings(activeDataFeed.DataFeedSettings.SimplePluginSettings.Settings);
 
         // Other listeners of ReloadDataFeeds are told to refresh before the context reload.
-        MarkForRefresh(ApplicationMessages.ReloadDataFeeds);
+        MarkForRefresh(ReloadRequestType.ReloadDataFeeds);
         GetContext2().Reload();
     }
 
@@ -414,7 +414,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         var simplePluginWrapper = new PluginSettingsWriter(GetContext2(), customDataFeed, false);
         simplePluginWrapper.Delete();
 
-        GetDataFeedObjects().GetProvider().Reload();
+        GetDataFeedObjects().GetUnitOfWorkProvider().Reload();
 
         // The in-memory entry is removed last, after the stored data has been handled.
         ActiveDataFeeds.Remove(activeDataFeed);
@@ -468,6 +468,9 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         public IUnitOfWorkProvider Session;
         public DataFeedManager2 Owner;
 
+        private CriteriaOperator GetCriteria(UnitOfWork unitOfWork) =>
+            new BinaryOperator("UserObject.Oid", User.Oid);
+
         /// <summary>
         /// Loads the feed objects by criteria, lets new objects be created through
         /// CreateDataFeedObject, and binds the source so it refreshes on ReloadDataFeeds.
@@ -479,7 +482,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
 
             var source = Session.GetObjectsByCriteria<DataFeedObject>(criteria);
             source.AddMapping(typeof(DataFeedObject), factory);
-            Owner.BindRefresh(source, new[] { ApplicationMessages.ReloadDataFeeds });
+            Owner.BindRefresh(source, new[] { ReloadRequestType.ReloadDataFeeds });
             return source;
         }
 

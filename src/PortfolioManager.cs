@@ -62,7 +62,7 @@ public abstract class ErrorHandlingWindow : Views.LoggingWindowBase
         } 
         catch (Exception exception)
         {
-            GetLogger().__neac5b04e4042be687e5d219a(StringResolver.GetString(-997618418), exception, StringResolver.GetString(-997617081), StringResolver.GetString(-997528989), 25);
+            GetLogger().LogError(StringResolver.GetString(-997618418), exception, StringResolver.GetString(-997617081), StringResolver.GetString(-997528989), 25);
             new ErrorDialog(StringResolver.GetString(-997617036), exception, null).ShowDialog();
         }
     }

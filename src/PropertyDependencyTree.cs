@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -8,24 +9,37 @@ using System.Collections.Generic;
 /// </summary>
 public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<TKey, IReadOnlyCollection<TValue>>
 {
-    private readonly Dictionary<TKey, List<TValue>> items;
+    private readonly Dictionary<TKey, ICollection<TValue>> items;
+
+    // Makes the collection of a new key; a list unless Create was given another kind (the
+    // collection must also be an IReadOnlyCollection, as List and SortedSet are).
+    private Func<ICollection<TValue>> newValues = () => new List<TValue>();
 
     public PropertyDependencyTree()
     {
-        items = new Dictionary<TKey, List<TValue>>();
+        items = new Dictionary<TKey, ICollection<TValue>>();
     }
 
     public PropertyDependencyTree(int capacity)
     {
-        items = new Dictionary<TKey, List<TValue>>(capacity);
+        items = new Dictionary<TKey, ICollection<TValue>>(capacity);
+    }
+
+    /// <summary>
+    /// A tree whose values of each key are held in a collection from the given factory, e.g. a
+    /// sorted set to keep each key's values in order.
+    /// </summary>
+    public static PropertyDependencyTree<TKey, TValue> Create(Func<ICollection<TValue>> collectionFactory)
+    {
+        return new PropertyDependencyTree<TKey, TValue> { newValues = collectionFactory };
     }
 
     public void Add(TKey key, TValue value)
     {
-        List<TValue> values;
+        ICollection<TValue> values;
         if (!items.TryGetValue(key, out values))
         {
-            values = new List<TValue>();
+            values = newValues();
             items.Add(key, values);
         }
         values.Add(value);
@@ -52,7 +66,7 @@ public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<T
     /// </summary>
     public bool Remove(TKey key, TValue value)
     {
-        List<TValue> values;
+        ICollection<TValue> values;
         if (!items.TryGetValue(key, out values) || !values.Remove(value))
         {
             return false;
@@ -69,7 +83,7 @@ public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<T
         items.Clear();
     }
 
-    public IReadOnlyCollection<TValue> this[TKey key] => items[key];
+    public IReadOnlyCollection<TValue> this[TKey key] => (IReadOnlyCollection<TValue>)items[key];
 
     public IEnumerable<TKey> Keys => items.Keys;
 
@@ -79,7 +93,7 @@ public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<T
         {
             foreach (var values in items.Values)
             {
-                yield return values;
+                yield return (IReadOnlyCollection<TValue>)values;
             }
         }
     }
@@ -93,9 +107,9 @@ public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<T
 
     public bool TryGetValue(TKey key, out IReadOnlyCollection<TValue> value)
     {
-        List<TValue> values;
+        ICollection<TValue> values;
         bool found = items.TryGetValue(key, out values);
-        value = values;
+        value = (IReadOnlyCollection<TValue>)values;
         return found;
     }
 
@@ -103,7 +117,7 @@ public sealed class PropertyDependencyTree<TKey, TValue> : IReadOnlyDictionary<T
     {
         foreach (var pair in items)
         {
-            yield return new KeyValuePair<TKey, IReadOnlyCollection<TValue>>(pair.Key, pair.Value);
+            yield return new KeyValuePair<TKey, IReadOnlyCollection<TValue>>(pair.Key, (IReadOnlyCollection<TValue>)pair.Value);
         }
     }
 

@@ -126,7 +126,7 @@ public sealed class StorageHeader<T0> : IPerformanceCounters
         SetTotalBytes(writer.GetPosition());
 		// Fields are gathered in a memory buffer first so they can be written as one checksummed
 		// block; the order must match RecordEvent.
-		using (var querySummaryWriter = new MemoryBinaryWriter())
+		using (var querySummaryWriter = new BinaryPayloadStream(new System.IO.MemoryStream()))
         {
             querySummaryWriter.WriteGuid(GetIdentifier());
             VersionSerializer.WriteVersion(querySummaryWriter, GetVersion());

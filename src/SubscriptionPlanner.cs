@@ -79,7 +79,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         SubscriptionPlanner.SetEndOfDayCore(serviceContainer);
 
         // An unsold trade gets open-ended windows and skips the per-close periods below.
-        if (openTradeBaseObject.CurrentOpenTradeQuantityObject.SoldStatus == SoldStatusType.No)
+        if (openTradeBaseObject.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None)
         {
             serviceContainer.GetUserService().SetFlagged(true);
             serviceContainer.GetUserService().SetPeriod(new DateTime[] { MathHelpers.Max(from, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
@@ -155,8 +155,8 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     {
         var db = new LazyDataContext(this.GetUserObjects(), false, false);
         var symbolSet = new HashSet<TickerObjectId>();
-        var otbo = db.GetSecurityDirectory().GetOpenTrades().DatabaseModelObjectCollection;
-        var unitOfWork = db.GetSessionProvider().DetermineUnitOfWork();
+        var otbo = db.GetSecurityDirectory().GetAllOpenTrades().DatabaseModelObjectCollection;
+        var unitOfWork = db.GetSessionProvider().GetUnitOfWork();
         // Prefetches tickers, quantities, close quantities and close trades in one pass, so the
         // loop below does not load each relation lazily row by row.
         var expressionList = new Expression<Func<OpenTradeBaseObject, object>>[4];
@@ -183,8 +183,8 @@ public sealed class SubscriptionPlanner : UserViewModelBase
             symbolSet.Add(symbol);
         }
 
-        var ccmo = db.GetConfiguration().GetCurrencyConversionMaps().DatabaseModelObjectCollection;
-        unitOfWork = db.GetSessionProvider().DetermineUnitOfWork();
+        var ccmo = db.GetConfiguration().GetMaps().DatabaseModelObjectCollection;
+        unitOfWork = db.GetSessionProvider().GetUnitOfWork();
         var currencyExpressionList = new Expression<Func<CurrencyConversionMapObject, object>>[1];
         currencyExpressionList[0] = (ccmo_1) => ccmo_1.CurrencyPairTickerObject;
         UnitOfWorkExtensions.PreFetchWithPaths<CurrencyConversionMapObject>(unitOfWork, ccmo, currencyExpressionList);

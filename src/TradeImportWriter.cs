@@ -40,7 +40,7 @@ public sealed class TradeImportWriter
 
                     Create(a, c, ct, cto);
 
-                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetSession())
+                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
                     {
                         OpenTradeQuantityObject = tbo.CurrentOpenTradeQuantityObject,
                         CloseTradeBaseObject = cto,
@@ -64,7 +64,7 @@ public sealed class TradeImportWriter
 
                     Create(a, c, ct, cto);
 
-                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetSession())
+                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
                     {
                         OpenTradeQuantityObject = tbo.CurrentOpenTradeQuantityObject,
                         CloseTradeBaseObject = cto,
@@ -86,7 +86,7 @@ public sealed class TradeImportWriter
 
                     Create(a, c, ct, cto);
 
-                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetSession())
+                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
                     {
                         OpenTradeQuantityObject = tbo.CurrentOpenTradeQuantityObject,
                         CloseTradeBaseObject = cto,
@@ -108,7 +108,7 @@ public sealed class TradeImportWriter
 
                     Create(a, c, ct, cto);
 
-                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetSession())
+                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
                     {
                         OpenTradeQuantityObject = tbo.CurrentOpenTradeQuantityObject,
                         CloseTradeBaseObject = cto,
@@ -133,7 +133,9 @@ public sealed class TradeImportWriter
         {
             // Open trades are looked up per close trade, so any assignment made for an earlier
             // close trade in this loop is reflected in the unsold quantities seen here.
-            var sc = OpenTradeQueryBuilder.GetOpenTrades(a.GetSessionProvider().GetSession(), false, a.UserObject, i.InstrumentType, i.PositionType, i.TickerBaseObject);
+            var sc = OpenTradeQueryBuilder.GetOpenTrades(a.GetSessionProvider().GetUnitOfWork(), false, a.UserObject, new TradeFilter(
+                SourceDescriptor.FromFilterMode(PortfolioManager.BusinessModel.TradeFilterModeType.CurrentlyOpen), SourceDescriptor.FromInstrument(i.InstrumentType),
+                SourceDescriptor.FromPosition(i.PositionType), SourceDescriptor.FromTickers(i.TickerBaseObject.TypeSafeTickerBaseObjectID)));
 
             // A close trade with no matching open trade is skipped silently, not written.
             if (!sc.Any())
@@ -456,7 +458,7 @@ public sealed class TradeImportWriter
             // Each open trade takes the smaller of its unsold quantity (pending included) and what
             // is still unassigned. Example: unassigned 150 against open trades with 100 and 80
             // unsold gives 100, then 50, and the loop stops.
-            var d = new CloseTradeQuantityObject(a.GetSessionProvider().GetSession())
+            var d = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
             {
                 OpenTradeQuantityObject = i.CurrentOpenTradeQuantityObject,
                 CloseTradeBaseObject = by,

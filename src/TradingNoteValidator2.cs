@@ -9,8 +9,8 @@ public sealed class TradingNoteValidator2 : AbstractValidator<TradingNote>
 {
   public TradingNoteValidator2()
   {
-    RuleSet(StringResolver.Get(-997508982), () =>
+    RuleSet(StringResolver.GetString(-997508982), () =>
       this.RuleFor(x => x.Text)
-          .NotNull().Length(0, 65536).WithName(StringResolver.Get(-997501690)));
+          .NotNull().Length(0, 65536).WithName(StringResolver.GetString(-997501690)));
   }
 }

@@ -2,6 +2,7 @@ using CsvHelper.Configuration;
 using System;
 using System.Net;
 using System.Text;
+using PortfolioManager.DataFeed.Core.Plugin.Setting;
 using PortfolioManager.DataFeed.Plugin.Yahoo;
 using YahooStockInfoRecord = PortfolioManager.DataFeed.Plugin.Yahoo.YahooStockInfoData.YahooStockInfoRecord;
 

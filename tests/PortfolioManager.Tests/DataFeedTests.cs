@@ -234,6 +234,40 @@ namespace PortfolioManager.Tests
             return stream.ToArray();
         }
 
+        /// <summary>
+        /// The header of a quote file (TimeSeries opens the file itself only past a path check that
+        /// reads a hidden string, so the header is written to memory here).
+        /// </summary>
+        [Fact]
+        public void QuoteFileHeaderReadsBackWhatWasWrittenAndRejectsDamagedBytes()
+        {
+            var written = new StorageHeader<IQuote>(new QuoteRecordSerializer()) { Count = 3 };
+            written.SetCreatedTime(new DateTime(2017, 1, 19, 10, 0, 0, DateTimeKind.Utc));
+            written.SetModifiedTime(new DateTime(2017, 1, 19, 10, 2, 0, DateTimeKind.Local));
+            var memory = new MemoryStream();
+            using (var stream = new BinaryPayloadStream(memory))
+            {
+                stream.WriteInt(7);
+                written.SaveEvents(stream);
+                stream.SetPosition(4);
+                var read = new StorageHeader<IQuote>(new QuoteRecordSerializer());
+                read.RecordEvent(stream);
+
+                Assert.Equal(3, read.Count);
+                Assert.Equal(written.GetCreatedTime(), read.GetCreatedTime());
+                Assert.Equal(DateTimeKind.Local, read.GetModifiedTime().Kind);
+                Assert.Equal(new Version(1, 0), read.GetVersion());
+                // The header spans from where it starts to where the stream is left.
+                Assert.Equal(4, read.GetTotalBytes());
+                Assert.Equal(memory.Length, read.GetPeakCount());
+
+                // A changed byte in the block fails its checksum.
+                memory.GetBuffer()[20] ^= 1;
+                stream.SetPosition(4);
+                Assert.Throws<InvalidDataException>(() => read.RecordEvent(stream));
+            }
+        }
+
         [Fact]
         public void DownloadedStockInfoUpdatesTheInstrumentOnlyWhereItHasValues()
         {

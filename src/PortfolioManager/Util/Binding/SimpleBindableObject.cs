@@ -75,6 +75,15 @@ namespace PortfolioManager.Util.Binding
     /// <summary>
     ///   Sets the given backing field to a new value and notifies any listeners.
     /// </summary>
+    /// <param name="propertyExpression">Expression tree to the property, e.g. () => Price.</param>
+    public bool SetProperty<T>(ref T field, T newValue, Expression<Func<T>> propertyExpression)
+    {
+      return SetProperty3(ref field, newValue, GetPropertyName(propertyExpression));
+    }
+
+    /// <summary>
+    ///   Sets the given backing field to a new value and notifies any listeners.
+    /// </summary>
     /// <typeparam name="PropertyT"></typeparam>
     /// <typeparam name="AnonymousT">The type of the anonymous type holding clousure values.</typeparam>
     /// <param name="field">The field to set.</param>

@@ -32,7 +32,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public PositionType PositionType
         {
             get { return _positionType; }
-            set { SetPropertyValue(ref _positionType, value); }
+            set { SetProperty(ref _positionType, value, () => PositionType); }
         }
 
         private TickerBaseObject _tickerBaseObject;
@@ -40,7 +40,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public TickerBaseObject TickerBaseObject
         {
             get { return _tickerBaseObject; }
-            set { SetPropertyValue(ref _tickerBaseObject, value); }
+            set { SetProperty(ref _tickerBaseObject, value, () => TickerBaseObject); }
         }
 
 
@@ -49,7 +49,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public AccountObject AccountObject
         {
             get { return _accountObject; }
-            set { SetPropertyValue(ref _accountObject, value); }
+            set { SetProperty(ref _accountObject, value, () => AccountObject); }
         }
 
 
@@ -58,7 +58,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public DateTime TransactionDateTime
         {
             get { return _transactionDateTime; }
-            set { SetPropertyValue(ref _transactionDateTime, value); }
+            set { SetProperty(ref _transactionDateTime, value, () => TransactionDateTime); }
         }
 
         private decimal _price;
@@ -66,7 +66,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public decimal Price
         {
             get => _price;
-            set => SetPropertyValue(ref _price, value);
+            set => SetProperty(ref _price, value, () => Price);
         }
 
 
@@ -75,7 +75,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public decimal Quantity
         {
             get { return _quantity; }
-            set { SetPropertyValue(ref _quantity, value); }
+            set { SetProperty(ref _quantity, value, () => Quantity); }
         }
 
 

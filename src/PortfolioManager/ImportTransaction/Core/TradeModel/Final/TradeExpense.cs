@@ -7,7 +7,7 @@ using PortfolioManager.Validation.Validator.ImportTransaction.Core.TradeModel.Fi
 namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
 {
     /// <summary>
-    /// One cost or fee of an imported trade. Bound views are notified through SetValue; mapping and
+    /// One cost or fee of an imported trade. Bound views are notified through SetProperty; mapping and
     /// validation errors are kept in separate lists so a new validation run never discards mapping
     /// problems.
     /// </summary>
@@ -80,7 +80,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public TradeBase TradeBase
         {
             get { return mTradeBase; }
-            set { SetValue(ref mTradeBase, value, () => TradeBase); }
+            set { SetProperty(ref mTradeBase, value, () => TradeBase); }
         }
 
         #endregion
@@ -91,7 +91,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public string Name
         {
             get { return mName; }
-            set { SetValue(ref mName, value, () => Name); }
+            set { SetProperty(ref mName, value, () => Name); }
         }
 
         #endregion
@@ -102,7 +102,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public TradeExpenseType TradeExpenseType
         {
             get { return mTradeExpenseType; }
-            set { SetValue(ref mTradeExpenseType, value, () => TradeExpenseType); }
+            set { SetProperty(ref mTradeExpenseType, value, () => TradeExpenseType); }
         }
 
         #endregion
@@ -122,7 +122,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public bool IsTransactionDateTimeDifferent
         {
             get { return mIsDateTimeDifferent; }
-            set { SetValue(ref mIsDateTimeDifferent, value, () => IsTransactionDateTimeDifferent); }
+            set { SetProperty(ref mIsDateTimeDifferent, value, () => IsTransactionDateTimeDifferent); }
         }
 
         #endregion
@@ -134,7 +134,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public DateTime TransactionDateTime
         {
             get { return mTransactionDateTime; }
-            set { SetValue(ref mTransactionDateTime, value, () => TransactionDateTime); }
+            set { SetProperty(ref mTransactionDateTime, value, () => TransactionDateTime); }
         }
 
         #endregion
@@ -149,7 +149,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public bool IsAccountDifferent
         {
             get { return mIsAccountDifferent; }
-            set { SetValue(ref mIsAccountDifferent, value, () => IsAccountDifferent); }
+            set { SetProperty(ref mIsAccountDifferent, value, () => IsAccountDifferent); }
         }
 
         #endregion
@@ -160,7 +160,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public AccountObject AccountObject
         {
             get { return mAccountObject; }
-            set { SetValue(ref mAccountObject, value, () => AccountObject); }
+            set { SetProperty(ref mAccountObject, value, () => AccountObject); }
         }
 
         #endregion
@@ -175,7 +175,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public bool IsCurrencyDifferent
         {
             get { return mIsCurrencyDifferent; }
-            set { SetValue(ref mIsCurrencyDifferent, value, () => IsCurrencyDifferent); }
+            set { SetProperty(ref mIsCurrencyDifferent, value, () => IsCurrencyDifferent); }
         }
 
         #endregion
@@ -186,7 +186,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public CurrencyObject CurrencyObject
         {
             get { return mCurrencyObject; }
-            set { SetValue(ref mCurrencyObject, value, () => CurrencyObject); }
+            set { SetProperty(ref mCurrencyObject, value, () => CurrencyObject); }
         }
 
         #endregion
@@ -198,7 +198,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public decimal Amount
         {
             get { return mAmount; }
-            set { SetValue(ref mAmount, value, () => Amount); }
+            set { SetProperty(ref mAmount, value, () => Amount); }
         }
 
         #endregion
@@ -213,7 +213,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public bool IsToTradeCurrencyCurrencyConversionRateAvailable
         {
             get { return mIsToTradeCurrencyCurrencyConversionRateAvailable; }
-            set { SetValue(ref mIsToTradeCurrencyCurrencyConversionRateAvailable, value, () => IsToTradeCurrencyCurrencyConversionRateAvailable); }
+            set { SetProperty(ref mIsToTradeCurrencyCurrencyConversionRateAvailable, value, () => IsToTradeCurrencyCurrencyConversionRateAvailable); }
         }
 
         #endregion
@@ -229,7 +229,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public CurrencyConversionRate ToTradeCurrencyCurrencyConversionRate
         {
             get { return mToTradeCurrencyCurrencyConversionRate; }
-            set { SetValue(ref mToTradeCurrencyCurrencyConversionRate, value, () => ToTradeCurrencyCurrencyConversionRate); }
+            set { SetProperty(ref mToTradeCurrencyCurrencyConversionRate, value, () => ToTradeCurrencyCurrencyConversionRate); }
         }
 
         #endregion
@@ -241,7 +241,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public bool IsToAccountCurrencyCurrencyConversionRateAvailable
         {
             get { return mIsToAccountCurrencyCurrencyConversionRateAvailable; }
-            set { SetValue(ref mIsToAccountCurrencyCurrencyConversionRateAvailable, value, () => IsToAccountCurrencyCurrencyConversionRateAvailable); }
+            set { SetProperty(ref mIsToAccountCurrencyCurrencyConversionRateAvailable, value, () => IsToAccountCurrencyCurrencyConversionRateAvailable); }
         }
 
         #endregion
@@ -257,7 +257,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public bool IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate
         {
             get { return mIsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate; }
-            set { SetValue(ref mIsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate, value, () => IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate); }
+            set { SetProperty(ref mIsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate, value, () => IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate); }
         }
 
         #endregion
@@ -272,7 +272,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
         public CurrencyConversionRate ToAccountCurrencyCurrencyConversionRate
         {
             get { return mToAccountCurrencyCurrencyConversionRate; }
-            set { SetValue(ref mToAccountCurrencyCurrencyConversionRate, value, () => ToAccountCurrencyCurrencyConversionRate); }
+            set { SetProperty(ref mToAccountCurrencyCurrencyConversionRate, value, () => ToAccountCurrencyCurrencyConversionRate); }
         }
 
         #endregion

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Thrown when a stored file was written by a newer format version than this program reads.
+/// </summary>
+public sealed class VersionMismatchException : Exception
+{
+    public VersionMismatchException(string message) : base(message)
+    {
+    }
+}
