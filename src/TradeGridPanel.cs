@@ -91,7 +91,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
             // definition are not picked up here.
             if (_customGridColumns == null)
             {
-                var state = new LazyDataContext(GetHost().GetUserKey(), false, false);
+                var state = new LazyDataContext(GetHost().GetUserProvider(), false, false);
                 // If the custom grid object cannot be found, nothing is recalculated and the rows
                 // keep their old values.
                 if (!state.TryGetObject(_customGridObjectId, out CustomGridObject param))
@@ -104,7 +104,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
             foreach (var trade in trades)
             {
                 bool isApplicable = TickerQuoteUpdater.TryApplyTickerQuote(
-                    GetHost().GetQuoteProvider(),
+                    GetHost().GetUserNotifier(),
                     trade.Source, _model.TickerQuotesType);
 
                 // Trades that cannot take a quote of the current type keep their previous values.
@@ -144,7 +144,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
 
         if (!state.Session.TryGetObject(_customGridObjectId, out CustomGridObject customGridObject))
         {
-            LogMessage(MessageType.Error, Keys.NoActiveCustomGridSelected);
+            LogMessage(MessageType.Error, StringResolver.GetString(-997583358));
             // A missing grid definition gives an empty result plus an error message, not an
             // exception.
             return ResultFactory.Empty();
@@ -202,11 +202,11 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
     {
         // The date edits are only enabled while "show all" is off, matching the check in
         // FetchRawRows.
-        ViewPanelState().BarItems[Keys.ShowOnlyTicker].IsEnabled = !_model.ShowAll;
+        ViewPanelState().BarItems[StringResolver.GetString(-997585630)].IsEnabled = !_model.ShowAll;
         ViewPanelState().BarItems[StringResolver.GetString(-997585662)].IsEnabled = !_model.ShowAll;
     }
 
-    private System.Windows.Window OpenTradeFilter() => new SelectTradeFilterWindow(GetHost().GetUserKey(), _tradesFilterModel);
+    private System.Windows.Window OpenTradeFilter() => new SelectTradeFilterWindow(GetHost().GetUserProvider(), _tradesFilterModel);
 
     private void ComponentLinker()
     {
@@ -220,7 +220,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
         ViewPanelState().AddCheckBox(StringResolver.GetString(-997585709), StringResolver.GetString(-997584577),
             StringResolver.GetString(-997584594), _model, m => m.ShowAll,
             StringResolver.GetString(-997585722));
-        ViewPanelState().AddDateEdit(StringResolver.GetString(-997585709), Keys.ShowOnlyTicker,
+        ViewPanelState().AddDateEdit(StringResolver.GetString(-997585709), StringResolver.GetString(-997585630),
             StringResolver.GetString(-997585642), StringResolver.GetString(-997470788), _model, m => m.BeginDateTime,
             StringResolver.GetString(-997585722));
         ViewPanelState().AddDateEdit(StringResolver.GetString(-997585709), StringResolver.GetString(-997585662),

@@ -7,7 +7,7 @@ using PortfolioManager.DatabaseModel.Formula;
 namespace Views
 {    
     [ViewName("TestingData")]
-    public sealed partial class TestingDataWindow : ViewBase
+    public sealed partial class TestingDataWindow : SessionWindowBase
     {        
         public TestingDataWindow(ViewContext2 portfolioManagerState) : base(portfolioManagerState, false)
         {
@@ -15,7 +15,7 @@ namespace Views
         }
 
         /// <summary>
-        /// The collection is fetched again on every read; the tree binds to it through the ViewBase
+        /// The collection is fetched again on every read; the tree binds to it through the SessionWindowBase
         /// ancestor.
         /// </summary>
         public SortableBindingList<TestingDataObject> TestingDataObjects => Session.TestingData().GetDataCollection().DatabaseModelObjectCollection;
@@ -31,11 +31,11 @@ namespace Views
         
         private void Add(object sender, RoutedEventArgs e)
         {
-            DomainEntrySelectionWindow selectionWindow;
-            if (DialogHelper.TryShowDialog(() => new DomainEntrySelectionWindow(), out selectionWindow, this) && selectionWindow.WasOkClicked)
+            SelectDomainWindow selectionWindow;
+            if (DialogHelper.TryShowDialog(() => new SelectDomainWindow(), out selectionWindow, this) && selectionWindow.WasOkClicked)
             {
                 var repository = Session.TestingData().CreateDataAccess();
-                DialogHelper.ShowOwnedDialog(() => new NewTestingDataWindow(PortfolioManagerState, repository, selectionWindow.SelectedDomainEntry), this);
+                DialogHelper.ShowOwnedDialog(() => new TestingDataEditWindow(PortfolioManagerState, repository, selectionWindow.SelectedDomainEntry), this);
 
                 // Runs after the entry dialog closes, whatever the user did there; it is reached
                 // only when the source entry was confirmed with OK.
@@ -55,7 +55,7 @@ namespace Views
                 clonedTestingDataObject = editEntity.GetModel().NestedUnitOfWork().GetNestedObject<TestingDataObject>(SelectedTestingDataObject);
                 var targetObject = TestingDataProvider.LoadTestingData(editEntity, clonedTestingDataObject);
 
-                DialogHelper.ShowOwnedDialog(() => new TestingDataObjectWindow(PortfolioManagerState, Session.TestingData().Resolve((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.TestingData().Resolve((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);
 
                 Session.UnitOfWork().SaveChanges();
             }
@@ -75,7 +75,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject))
             {
-                DialogHelper.ShowOwnedDialog(() => new TestingDataObjectWindow(PortfolioManagerState, Session.TestingData().Lookup(SelectedTestingDataObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.TestingData().Lookup(SelectedTestingDataObject)), this);
                 Session.UnitOfWork().SaveChanges();
             }
         }
