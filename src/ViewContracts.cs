@@ -79,6 +79,12 @@ public interface IAlertView2 : ICollectionView, IDispatcherHost {
 public interface IAlertPresenter : IAlertView2, ICollectionView, IDispatcherHost {
 }
 
+/// <summary>
+/// The window an existing alert is edited in.
+/// </summary>
+public interface IEditAlertView : IAlertView2, ICollectionView, IDispatcherHost {
+}
+
 public interface IEditableEntity : ICollectionView, IDispatcherHost {
 }
 
