@@ -4,9 +4,18 @@ using System.Linq;
 using System.Windows;
 using DevExpress.Xpf.Bars;
 using PortfolioManager.BusinessModel;
+using PortfolioManager.TickerDataUtil;
 
 public sealed class DrawdownCalculator : TradeCurrencyValuation<Preferences>
 {
+	/// <summary>
+	/// Values the trades at each day's closing price, in the given currency.
+	/// </summary>
+	public DrawdownCalculator(BusinessModelContext businessModelContext, TradesList tradesList, TickerQuotesType tickerQuotesType, Currency currency, DateTime start, DateTime end)
+		: base(businessModelContext, tradesList, tickerQuotesType, PriceField.Close, currency, start, end)
+	{
+	}
+
 	protected override Preferences CreateContext()
 	{
 		return new Preferences();
@@ -52,21 +61,21 @@ public sealed class BarItemClickController : TradeListPage
 	public BarItemClickController(Window window, ViewContext2 context) : base(window, context)
 	{
 		// Clicking the toolbar button reloads the list through Refresh.
-		_itemClickHandler = new WeakEventHandler<ItemClickEventArgs>(new EventHandler<ItemClickEventArgs>((sender, e) => Refresh()));
+		_itemClickHandler = new WeakEventHandler<ItemClickEventArgs>(new EventHandler<ItemClickEventArgs>((sender, e) => LoadView()));
 		InitializeBar();
 	}
 
 	private void InitializeBar()
 	{
-		GetMainBarView().AddBar(StringResolver.Get(-997585749), StringResolver.Get(-997585766), 0);
+		ViewPanelState().AddBar(StringResolver.GetString(-997585749), StringResolver.GetString(-997585766), 0);
 		// The button gets the same first and fourth keys that were passed to AddBar, so the bar is
 		// added before it.
-		GetMainBarView().AddButton(
-			StringResolver.Get(-997585749),
-			StringResolver.Get(-997585536),
-			StringResolver.Get(-997576280),
-			StringResolver.Get(-997585766),
-			StringResolver.Get(-997584281),
+		ViewPanelState().AddButton(
+			StringResolver.GetString(-997585749),
+			StringResolver.GetString(-997585536),
+			StringResolver.GetString(-997576280),
+			StringResolver.GetString(-997585766),
+			StringResolver.GetString(-997584281),
 			_itemClickHandler);
 	}
 
@@ -74,13 +83,13 @@ public sealed class BarItemClickController : TradeListPage
 	{
 		// Items are concatenated in this order: securities, contacts, notes, budget items, then
 		// reminders.
-		LazyDataContext dataContext = new LazyDataContext(GetContext3().GetDataSource(), false, false);
+		LazyDataContext dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		InstrumentFormulaCollection<object> items = new InstrumentFormulaCollection<object>();
-		items.AddRange(dataContext.GetSecurityDirectory().GetSecurities());
-		items.AddRange(dataContext.GetContactManager().GetContacts());
-		items.AddRange(dataContext.GetNoteManager().GetNotes());
-		items.AddRange(dataContext.GetBudgetManager().GetItems());
-		items.AddRange(dataContext.GetReminderManager().GetItems());
+		items.AddRange(dataContext.GetSecurityDirectory().GetAllOpenTrades().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetContactManager().GetCloseTrades().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetNoteManager().TradeExpensesSession.DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetBudgetManager().GetIncomes().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetReminderManager().GetIncomes().DatabaseModelObjectCollection);
 		OptionalValue<IEnumerable<object>> result = items;
 		return result;
 	}

@@ -5,6 +5,16 @@ using PortfolioManager.DatabaseModel;
 public sealed class AccountFilter : BusinessModelCollection<Account>
 {
     /// <summary>
+    /// Starts with every account of the session's user; the filters below narrow it.
+    /// </summary>
+    public AccountFilter(IBusinessModelState businessModelState)
+        : base(businessModelState)
+    {
+        AddRange(businessModelState.Session.GetHoldingManager().GetAllAccounts().DatabaseModelObjectCollection
+            .Select(a => businessModelState.BusinessModelCache.GetOrCreateAccount(businessModelState, a)));
+    }
+
+    /// <summary>
     /// Each filter call adds one more predicate; the array is captured by reference, so later
     /// changes to it affect matching.
     /// </summary>

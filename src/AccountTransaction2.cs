@@ -23,6 +23,25 @@ public sealed class AccountTransaction2 : BusinessModelItem, IAccountTransaction
     private readonly string _category;
     private readonly string _description;
 
+    /// <summary>
+    /// The amount is in the rate's source currency; its account-currency value is the amount
+    /// times the rate, in the rate's target currency.
+    /// </summary>
+    public AccountTransaction2(IBusinessModelState state, long transactionId, AccountObject accountObject, DateTime date, ICurrencyConversionRate conversionRate, decimal amount, string category, string description)
+        : base(state)
+    {
+        _accountDto = accountObject;
+        _accountKey = accountObject.TypeSafeAccountObjectID;
+        _transactionId = transactionId;
+        _account = new DeferredValue<Account>(() => BusinessModelState.BusinessModelCache.GetOrCreateAccount(BusinessModelState, _accountDto));
+        _date = date;
+        _conversionRate = conversionRate;
+        _amount = new Money(conversionRate.SourceCurrency, amount);
+        _amountInAccountCurrency = new Money(conversionRate.TargetCurrency, amount * conversionRate.ConversionRate);
+        _category = category;
+        _description = description;
+    }
+
     public Account Account => _account.Value;
 
     public DateTime TransactionDate => _date;

@@ -58,7 +58,7 @@ public sealed class AlertScheduler
 	private void DoRunAlertsScan(ViewContext2 executionContext)
 	{
 		// A fresh data context per scan keeps each run's session apart from earlier runs.
-		LazyDataContext operationContext = new LazyDataContext(executionContext.EntitySessionFactory(), false, false);
+		LazyDataContext operationContext = new LazyDataContext(executionContext.GetUserProvider(), false, false);
 
 		foreach (AlertObject alertObject in operationContext.GetPortfolioAccountManager().ActiveAlertObjects)
 		{
@@ -85,7 +85,7 @@ public sealed class AlertScheduler
 	{
 		BusinessModelContext businessModelContext = new BusinessModelContext(executionContext, operationContext.GetSessionProvider());
 		// Only currently open trades are evaluated; closed trades never raise a trade alert.
-		businessModelContext.TradeFilterList.Add(SourceDescriptor.FromFilterMode(TradeFilterModeType.CurrentlyOpen));
+		businessModelContext.TradeFilterList.AddFilter(SourceDescriptor.FromFilterMode(TradeFilterModeType.CurrentlyOpen));
 		TradesList activeTrades = new TradesList(businessModelContext, businessModelContext.Session.UserObject.CurrencyObject);
 
 		FormulaRunner evalConditionProcessor = new FormulaRunner(businessModelContext, alertObject.ConditionFormulaObject);
@@ -109,7 +109,7 @@ public sealed class AlertScheduler
 
 		// The commit comes after the loop, so result messages created during the loop are saved
 		// together, including those from rows before a break.
-		operationContext.GetSessionProvider().CommitChanges();
+		operationContext.GetSessionProvider().GetUnitOfWork().CommitChanges();
 	}
 
 	private void DistributionAlert(ViewContext2 executionContext, LazyDataContext operationContext, AlertObject alertObject)
@@ -132,7 +132,7 @@ public sealed class AlertScheduler
 				break;
 		}
 
-		operationContext.GetSessionProvider().CommitChanges();
+		operationContext.GetSessionProvider().GetUnitOfWork().CommitChanges();
 	}
 
 	private void AccountAlert(ViewContext2 executionContext, LazyDataContext operationContext, AlertObject alertObject)
@@ -155,7 +155,7 @@ public sealed class AlertScheduler
 				break;
 		}
 
-		operationContext.GetSessionProvider().CommitChanges();
+		operationContext.GetSessionProvider().GetUnitOfWork().CommitChanges();
 	}
 
 	/// <summary>
@@ -166,9 +166,9 @@ public sealed class AlertScheduler
 	private bool EvaluateAlert(LazyDataContext operationContext, AlertObject alertObject, FormulaRunner evalConditionProcessor, FormulaRunner evalMessageProcessor, IReadOnlyDictionary<string, object> evaluationContext)
 	{
 		EvaluationResult<FormulaValue> alertConditionResult = evalConditionProcessor.Evaluate(evaluationContext);
-		if (alertConditionResult.GetResultState() == ResultState.Failure)
+		if (alertConditionResult.GetKind() == ResultState.Failure)
 		{
-			AlertTradeError(operationContext, alertObject, alertConditionResult.GetFailure());
+			AlertTradeError(operationContext, alertObject, alertConditionResult.GetError());
 			return false;
 		}
 
@@ -181,9 +181,9 @@ public sealed class AlertScheduler
 				// The message formula is evaluated only for rows whose condition is true.
 				EvaluationResult<FormulaValue> alertMessageResult = evalMessageProcessor.Evaluate(evaluationContext);
 
-				if (alertMessageResult.GetResultState() == ResultState.Failure)
+				if (alertMessageResult.GetKind() == ResultState.Failure)
 				{
-					AlertTradeError(operationContext, alertObject, alertMessageResult.GetFailure());
+					AlertTradeError(operationContext, alertObject, alertMessageResult.GetError());
 					return false;
 				}
 				if (alertMessageResult.Value.IsString())
@@ -209,7 +209,7 @@ public sealed class AlertScheduler
 	/// </summary>
 	private static void AlertOpenTrade(LazyDataContext operationContext, AlertObject alertObject, string message)
 	{
-		AlertResultObject alertResultObject = operationContext.GetCashFlowManager().GetAlertResultRepository().CreateObject<AlertResultObject>(new object[] { alertObject });
+		AlertResultObject alertResultObject = operationContext.GetCashFlowManager().GetAlertResults().CreateObject<AlertResultObject>(new object[] { alertObject });
 		alertResultObject.Message = message;
 	}
 
@@ -220,7 +220,7 @@ public sealed class AlertScheduler
 		// The failure text is indented by two so it reads as a detail line under the alert name.
 		errorMessage.AppendLine(failure.ToString().Indent(2));
 
-		operationContext.GetTradeManager().DisplayApplicationMessage(false, MessageType.Error, errorMessage.ToString());
+		operationContext.GetTradeManager().CreateStatusMessage(false, MessageType.Error, errorMessage.ToString());
 	}
 
 	private static void AlertConditionNotSpecified(LazyDataContext operationContext, AlertObject alertObject, string conditionName)
@@ -229,7 +229,7 @@ public sealed class AlertScheduler
 		errorMessage.AppendLine(String.Format("An error occured trying to evaluate alert {0}.", alertObject.Name));
 		errorMessage.AppendLine(string.Format("Condition formula {0} was not specified.", conditionName).Indent(2));
 
-		operationContext.GetTradeManager().DisplayApplicationMessage(false, MessageType.Error, errorMessage.ToString());
+		operationContext.GetTradeManager().CreateStatusMessage(false, MessageType.Error, errorMessage.ToString());
 	}
 
 	private static void AlertMessageErrorFormat(LazyDataContext operationContext, AlertObject alertObject, string messageName)
@@ -238,6 +238,6 @@ public sealed class AlertScheduler
 		errorMessage.AppendLine(String.Format("An error occured trying to evaluate alert {0}.", alertObject.Name));
 		errorMessage.AppendLine(string.Format("Message formula {0} was not specified.", messageName).Indent(2));
 
-		operationContext.GetTradeManager().DisplayApplicationMessage(false, MessageType.Error, errorMessage.ToString());
+		operationContext.GetTradeManager().CreateStatusMessage(false, MessageType.Error, errorMessage.ToString());
 	}
 }

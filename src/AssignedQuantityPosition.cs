@@ -1,5 +1,7 @@
 using PortfolioManager.BusinessModel;
 using System;
+using System.Collections.Generic;
+using PortfolioManager.DatabaseModel;
 using System.Linq;
 
 /// <summary>
@@ -10,6 +12,14 @@ public sealed class AssignedQuantityPosition : BusinessModelCollection<AssignedI
     private readonly Currency _currency;
     private DeferredValue<decimal> _totalQuantityAssigned;
     public DeferredValue<Money> weightedCostCache;
+
+    public AssignedQuantityPosition(IBusinessModelState businessModelState, IEnumerable<AssignedIncomeQuantityObject> assignedIncomeQuantityObjects, CurrencyObject baseCurrencyObject)
+        : base(businessModelState)
+    {
+        _currency = businessModelState.BusinessModelCache.GetOrCreateCurrency(baseCurrencyObject);
+        AddRange(assignedIncomeQuantityObjects.Select(a => businessModelState.BusinessModelCache.GetOrCreateAssignedIncomeQuantity(businessModelState, a)));
+        InitializeCaches();
+    }
 
     public void InitializeCaches()
     {
@@ -57,7 +67,7 @@ public sealed class AssignedQuantityPosition : BusinessModelCollection<AssignedI
 
             foreach (var trade in assignedIncomeQuanity.Trades.BusinessModels)
             {
-                var closureCostBasisPrice = BusinessModelState.CurrencyConverter.ToBaseCurrency(trade.CostBasisPrice, BaseCurrency, trade.BuyDateTime);
+                var closureCostBasisPrice = BusinessModelState.CurrencyConverter.Convert(trade.CostBasisPrice, BaseCurrency, trade.BuyDateTime);
                 // A trade whose converted cost price is NaN counts as zero but still counts toward
                 // tradeCount below, so it pulls the lot's average down rather than being skipped.
                 var closurePrice = closureCostBasisPrice.IsNaN ? 0 : (decimal)closureCostBasisPrice;

@@ -905,7 +905,7 @@ public sealed class BusinessModelCache2
         _openTradeBases.Add(key, value);
         // Indexes the trade under its ticker key so GetTickerTrades can list all open trades for
         // one ticker.
-        _tradesByTicker.Set(value.Ticker.TickerKey, value);
+        _tradesByTicker.Add(value.Ticker.TickerKey, value);
     }
 
     /// <summary>

@@ -9,17 +9,17 @@ using System.Linq;
 public static class CollectionExtensions
 {
     /// <summary>
-    /// The member name is captured once from an expression. AnonymousInstance throws if it is ever
+    /// The member name is captured once from an expression. Each throws if it is ever
     /// invoked, so it can only appear inside this expression.
     /// </summary>
-    static readonly string AnonymousType = ReflectionHelper.GetMemberName<object>(() => Enumerable.Empty<object>().AnonymousInstance());
+    static readonly string AnonymousType = ReflectionHelper.GetMemberName<object>(() => Enumerable.Empty<object>().Each());
 
     public static string GetCachedName()
     {
         return AnonymousType;
     }
 
-    public static T AnonymousInstance<T>(this IEnumerable<T> source)
+    public static T Each<T>(this IEnumerable<T> source)
     {
         throw new NotSupportedException();
     }

@@ -10,6 +10,14 @@ using PortfolioManager.DatabaseModel;
 public sealed class ComputedSellTradeExpenseList : AssociatedTradeExpensesBaseList
 {
     /// <summary>
+    /// In the currencies of the trade's buy rate, which an open trade's sell rate copies.
+    /// </summary>
+    public ComputedSellTradeExpenseList(IBusinessModelState businessModelState, TradeBase trade, BrokerageFormulaObject bf)
+        : base(businessModelState, GetSellTradeExpense(businessModelState, trade, bf), trade.BuyCurrencyConversionRate.SourceCurrency, trade.BuyCurrencyConversionRate.TargetCurrency)
+    {
+    }
+
+    /// <summary>
     /// builds one computed expense for each trade expense formula of the brokerage formula; the
     /// sequence is lazy, so the objects are created only when it is enumerated
     /// </summary>

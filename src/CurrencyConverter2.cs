@@ -18,7 +18,7 @@ public sealed class CurrencyConverter2 : ICurrencyConverter
         converters = new Dictionary<CompositeKey, CurrencyConverter3>();
     }
 
-    public Money ConvertMoney(Money money, Currency targetCurrency, DateTime date)
+    public Money Convert(Money money, Currency targetCurrency, DateTime date)
     {
         // Currencies are matched by code, so the same code returns the amount unchanged.
         if (money.Currency.Code == targetCurrency.Code)
@@ -29,7 +29,7 @@ public sealed class CurrencyConverter2 : ICurrencyConverter
         {
             TickerObjectId tickerKey = converter.CurrencyPairTicker.TickerKey;
             QuoteSeries<IReadOnlyQuote> quotes;
-            if (QuoteLoader.TryGetQuotes(state.PortfolioManagerState.ega(), tickerKey, quotesType, out quotes))
+            if (QuoteLoader.TryGetQuotes(state.PortfolioManagerState.GetUserNotifier(), tickerKey, quotesType, out quotes))
             {
                 IReadOnlyQuote quote;
                 if (quotes.TryGetNearest(date, out quote))
@@ -57,7 +57,7 @@ public sealed class CurrencyConverter2 : ICurrencyConverter
         if (!converters.TryGetValue(key, out converter))
         {
             CurrencyConversionMapObject map;
-            if (CurrencyConversionMapProvider.TryFindByCurrencyPair(state.Session.mpx().__nffed8c78654153ab82e0bf89(), false, from.Code, to.Code, out map))
+            if (CurrencyConversionMapProvider.TryFindByCurrencyPair(state.Session.GetSessionProvider().GetUnitOfWork(), false, from.Code, to.Code, out map))
             {
                 converter = state.BusinessModelCache.GetOrCreateCurrencyConversionMap(state, map);
                 converters.Add(key, converter);

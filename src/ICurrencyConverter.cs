@@ -6,5 +6,5 @@ using System;
 /// </summary>
 public interface ICurrencyConverter
 {
-    Money ConvertMoney(Money money, Currency currency, DateTime dateTime);
+    Money Convert(Money money, Currency currency, DateTime dateTime);
 }

@@ -35,7 +35,7 @@ public sealed class IncomeBasePayouts : BusinessModelCollection<PayoutModel> {
             foreach (PayoutModel payout in BusinessModels) {
                 // The sum is nullable, so one payout that converts to null makes the whole total
                 // null.
-                amount = amount + BusinessModelState.CurrencyConverter.Get(
+                amount = amount + BusinessModelState.CurrencyConverter.Convert(
                     payout.Amount, BaseCurrency, payout.PayoutDate);
             }
 

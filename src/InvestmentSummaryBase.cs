@@ -47,7 +47,7 @@ public abstract class InvestmentSummaryBase<T> : BusinessModelCollection<T> wher
             {
                 //Make sure that all open securities from this list are properly loaded.
                 UnitOfWorkExtensions.PreFetchWithPaths(
-                    this.BusinessModelState.Session.GetNestedUnitOfWork(),
+                    this.BusinessModelState.Session.GetSessionProvider().GetUnitOfWork(),
                     BusinessModels.Select(p => p.IncomeBaseObject),
                     p => p.OpenShareTradeObjects
                     );
@@ -65,7 +65,7 @@ public abstract class InvestmentSummaryBase<T> : BusinessModelCollection<T> wher
             {
                 //Make sure that all open securities from this list are properly loaded.
                 UnitOfWorkExtensions.PreFetchWithPaths(
-                    this.BusinessModelState.Session.GetNestedUnitOfWork(),
+                    this.BusinessModelState.Session.GetSessionProvider().GetUnitOfWork(),
                     BusinessModels.Select(p => p.IncomeBaseObject),
                     p => p.OpenShareTradeObjects
                     );
@@ -84,7 +84,7 @@ public abstract class InvestmentSummaryBase<T> : BusinessModelCollection<T> wher
                 // Payouts are prefetched rather than open trades, because this total watches
                 // payout amounts.
                 UnitOfWorkExtensions.PreFetchWithPaths(
-                    this.BusinessModelState.Session.GetNestedUnitOfWork(),
+                    this.BusinessModelState.Session.GetSessionProvider().GetUnitOfWork(),
                     BusinessModels.Select(p => p.IncomeBaseObject),
                     p => p.PayoutObjects
                     );
@@ -104,7 +104,7 @@ public abstract class InvestmentSummaryBase<T> : BusinessModelCollection<T> wher
             {
                 //Make sure that all assigned income quantities from this list are properly loaded.
                 UnitOfWorkExtensions.PreFetchWithPaths(
-                    this.BusinessModelState.Session.GetNestedUnitOfWork(),
+                    this.BusinessModelState.Session.GetSessionProvider().GetUnitOfWork(),
                     BusinessModels.Select(p => p.IncomeBaseObject),
                     p => p.AssignedIncomeQuantityObjects,
                     p => p.AssignedIncomeQuantityObjects.Each().OpenTradeBaseObject

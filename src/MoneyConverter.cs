@@ -6,7 +6,7 @@ public sealed class MoneyConverter : ICurrencyConverter
 	/// <summary>
 	/// Only the currency code is compared. When the codes match, the same instance is returned.
 	/// </summary>
-	public Money ConvertMoney(Money money, Currency currency, DateTime date)
+	public Money Convert(Money money, Currency currency, DateTime date)
 	{
 		if (money.Currency.Code == currency.Code)
 		{

@@ -57,6 +57,22 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         // The query is deferred and runs against the database only when enumerated.
         return result;
     }
+
+    /// <summary>
+    /// The open trades a sale can draw from: the sale's ticker, opened before the sale's date.
+    /// </summary>
+    public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool a, CloseTradeBaseObject closeTradeBaseObject)
+    {
+        return GetOpenTrades(a, closeTradeBaseObject.UserObject, closeTradeBaseObject.TickerBaseObject, closeTradeBaseObject.TransactionDateTime, false);
+    }
+
+    /// <summary>
+    /// The open trades a new sale of this trade's ticker can draw from now.
+    /// </summary>
+    public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool a, OpenTradeBaseObject openTradeBaseObject)
+    {
+        return GetOpenTrades(a, openTradeBaseObject.UserObject, openTradeBaseObject.TickerBaseObject, DateTime.Now, false);
+    }
     #endregion
 
     public IEnumerable<TickerBaseObject> GetTickers(bool a)

@@ -19,7 +19,7 @@ public sealed class StockTickerRepository : BusinessModelCollection<StockTicker>
 
 	private static SortableBindingList<StockTickerObject> getUnitOfWorkCollection(IBusinessModelState parBusinessModelState)
 	{
-		return parBusinessModelState.Session.GetStockTickerCollection().GetDatabase().DatabaseModelObjectCollection;
+		return parBusinessModelState.Session.GetStockTickerCollection().GetTickers().DatabaseModelObjectCollection;
 	}
 
 	private static IEnumerable<StockTicker> getEnumerableResult(IBusinessModelState parBusinessModelState, IEnumerable<StockTickerObject> parValue)

@@ -11,6 +11,8 @@ public interface IDescribedRecord : IDescribedTicker {
 	}
 
 	void Update(IDescribedTicker source);
+
+	IDescribedRecord CreateTickerInfoDataCopy();
 }
 
 /// <summary>

@@ -24,7 +24,7 @@ public sealed class TradeCollector
         // does not fetch rows one at a time.
         InsertPrefetch(businessModelState, args, openTradeBaseObjects);
 
-        var tradeFilterEvaluator = new TradeFilterEvaluator(businessModelState.Session.GetDataLayer().GetUnitOfWork(), args);
+        var tradeFilterEvaluator = new TradeFilterEvaluator(businessModelState.Session.GetSessionProvider().GetUnitOfWork(), args);
 
         // We keep a list of already used items so we don't double count our holdings
         var alreadyUsedClosingTradeBases = new Dictionary<ModelKey<CloseTradeBaseObject>, bool>();
@@ -44,7 +44,7 @@ public sealed class TradeCollector
     {
         UnitOfWorkExtensions.PreFetchWithPaths<OpenTradeBaseObject>
         (
-            businessModelState.Session.GetDataLayer().GetUnitOfWork(),
+            businessModelState.Session.GetSessionProvider().GetUnitOfWork(),
             openTradeBaseObjects,
             new Expression<Func<OpenTradeBaseObject, object>>[]
             {
@@ -67,7 +67,7 @@ public sealed class TradeCollector
                 case SourceDescriptor.SourceKind.TradeGroup:
                     UnitOfWorkExtensions.PreFetchWithPaths<OpenTradeBaseObject>
                     (
-                        businessModelState.Session.GetDataLayer().GetUnitOfWork(),
+                        businessModelState.Session.GetSessionProvider().GetUnitOfWork(),
                         openTradeBaseObjects,
                         new Expression<Func<OpenTradeBaseObject, object>>[]
                         {
@@ -78,7 +78,7 @@ public sealed class TradeCollector
                 case SourceDescriptor.SourceKind.TradeGroupUnion:
                     UnitOfWorkExtensions.PreFetchWithPaths<OpenTradeBaseObject>
                     (
-                        businessModelState.Session.GetDataLayer().GetUnitOfWork(),
+                        businessModelState.Session.GetSessionProvider().GetUnitOfWork(),
                         openTradeBaseObjects,
                         new Expression<Func<OpenTradeBaseObject, object>>[]
                         {
@@ -90,7 +90,7 @@ public sealed class TradeCollector
                 case SourceDescriptor.SourceKind.WatchList:
                     UnitOfWorkExtensions.PreFetchWithPaths<OpenTradeBaseObject>
                     (
-                        businessModelState.Session.GetDataLayer().GetUnitOfWork(),
+                        businessModelState.Session.GetSessionProvider().GetUnitOfWork(),
                         openTradeBaseObjects,
                         new Expression<Func<OpenTradeBaseObject, object>>[]
                         {
@@ -311,9 +311,9 @@ public sealed class TradeCollector
 
             // The quote is applied before the trade is cached, so cache hits above already carry
             // the quote price.
-            if (businessModelState.Options.IsQuotePricingEnabled())
+            if (businessModelState.Options.UseTickerQuotes())
             {
-                QuoteLoader.ApplyLatestQuotePrice(businessModelState.PortfolioManagerState.GetDataLayer(), tradeBase, businessModelState.Options.GetTickerQuotesType());
+                QuoteLoader.ApplyLatestQuotePrice(businessModelState.PortfolioManagerState.GetUserNotifier(), tradeBase, businessModelState.Options.GetQuotesType());
             }
 
             tradeBases.Add(tradeBase);
@@ -408,5 +408,14 @@ public sealed class TradeCollector
 
             businessModelState.BusinessModelCache.RegisterCloseTradeQuantity(closeTradeQuantityObject.TypeSafeCloseTradeQuantityObjectID, tradeBase);
         }
+    }
+
+    /// <summary>
+    /// Message prefixes of the errors raised for trade types no branch handles.
+    /// </summary>
+    private static class Helpers
+    {
+        public const string OpenTradeBase = "Unsupported opening trade type";
+        public const string CloseTradeBase = "Unsupported closing trade type";
     }
 }

@@ -34,12 +34,12 @@ public abstract class TradeCurrencyValuation<T> : TradeValueSeries<T, Money> whe
     var moneyInTradeCurrency = CreateTradeRecord(trade);
     // Both the ticker and realized values use the sell time for conversion, not the time of
     // valuation.
-    return Convert.ToDouble(GetBusinessModelState().CurrencyConverter.ConvertCurrency(moneyInTradeCurrency, GetCurrency(), trade.SelectedSellDateTime).Value);
+    return Convert.ToDouble(GetBusinessModelState().CurrencyConverter.Convert(moneyInTradeCurrency, GetCurrency(), trade.SelectedSellDateTime).Value);
   }
 
   protected override double GetRealizedValue(TradeBase trade)
   {
     var moneyInTradeCurrency = CreateTradeRecord(trade);
-    return Convert.ToDouble(GetBusinessModelState().CurrencyConverter.ConvertCurrency(moneyInTradeCurrency, GetCurrency(), trade.SelectedSellDateTime).Value);
+    return Convert.ToDouble(GetBusinessModelState().CurrencyConverter.Convert(moneyInTradeCurrency, GetCurrency(), trade.SelectedSellDateTime).Value);
   }
 }

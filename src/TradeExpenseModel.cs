@@ -66,7 +66,7 @@ public sealed class TradeExpenseModel : BusinessModelItem, ITradeExpense, IBusin
 
           // Without a stored rate, conversion falls back to the converter at the expense's own
           // transaction time.
-          return BusinessModelState.CurrencyConverter.ConvertCurrency(Amount, m_toTradeCurrencyCurrencyConversionRate.Value.TargetCurrency, m_tradeExpenseObject.TransactionDateTime);
+          return BusinessModelState.CurrencyConverter.Convert(Amount, m_toTradeCurrencyCurrencyConversionRate.Value.TargetCurrency, m_tradeExpenseObject.TransactionDateTime);
         }
 
         return new Money(Amount);

@@ -24,7 +24,7 @@ public sealed class TradeFilterEvaluator
     {
         unitOfWork = _unitOfWork;
         tradeFilter = _tradeFilter;
-        filterWatchListMembers = PropertyDependencyTree<ModelKey<WatchListObject>, Tuple<string, ModelKey<MarketObject>>>.Create(() => new HashSet<Tuple<string, ModelKey<MarketObject>>>());
+        filterWatchListMembers = new PropertyDependencyTree<ModelKey<WatchListObject>, Tuple<string, ModelKey<MarketObject>>>();
     }
 
     public TradeFilterModeType GetFilterMode()
@@ -44,7 +44,7 @@ public sealed class TradeFilterEvaluator
             {
                 case SourceDescriptor.SourceKind.DataRange:
                     // An inactive date range never excludes anything.
-                    if (!tradeManagementFilterObject.GetDataRange().GetActiveAssignedValue(true))
+                    if (!tradeManagementFilterObject.GetDataRange().IsOrdered(true))
                     {
                         continue;
                     }
@@ -53,7 +53,7 @@ public sealed class TradeFilterEvaluator
                     {
                         case TradeFilterModeType.CurrentlyOpen:
                             var transactionDateTime = transactionObject.TransactionDateTime;
-                            DateTime? minimumFilterDateTime = tradeManagementFilterObject.GetDataRange().DateTimeValue;
+                            DateTime? minimumFilterDateTime = tradeManagementFilterObject.GetDataRange().EndDate;
                             // Only a lower bound that is set and strictly earlier than the trade
                             // time keeps the trade; equal times do not count.
                             var minimumFilterDateTimeCondition = minimumFilterDateTime != null && transactionDateTime > minimumFilterDateTime;
@@ -63,7 +63,7 @@ public sealed class TradeFilterEvaluator
                             var closeTradeQuantityObjects = transactionObject.OpenTradeQuantityObjects.SelectMany(openTradeQuantityObject => openTradeQuantityObject.CloseTradeQuantityObjects).Any(closeTradeQuantityObject =>
                             {
                                 var closeTradeTransactionDateTime = closeTradeQuantityObject.CloseTradeBaseObject.TransactionDateTime;
-                                DateTime? rangeUpperLimit = tradeManagementFilterObject.GetDataRange().DateTimeValue;
+                                DateTime? rangeUpperLimit = tradeManagementFilterObject.GetDataRange().EndDate;
 
                                 if (rangeUpperLimit == null)
                                 {
@@ -87,7 +87,7 @@ public sealed class TradeFilterEvaluator
                         case TradeFilterModeType.InitialOpen:
                             // IsAfter on the trade time keeps the trade; any other result excludes
                             // it.
-                            if (tradeManagementFilterObject.GetDataRange().IsAfter(transactionObject.TransactionDateTime))
+                            if (tradeManagementFilterObject.GetDataRange().IsWithinRange(transactionObject.TransactionDateTime))
                             {
                                 continue;
                             }
@@ -95,7 +95,7 @@ public sealed class TradeFilterEvaluator
                             return true;
                         case TradeFilterModeType.All:
                             transactionDateTime = transactionObject.TransactionDateTime;
-                            minimumFilterDateTime = tradeManagementFilterObject.GetDataRange().DateTimeValue;
+                            minimumFilterDateTime = tradeManagementFilterObject.GetDataRange().EndDate;
                             minimumFilterDateTimeCondition = minimumFilterDateTime != null && transactionDateTime > minimumFilterDateTime;
                             openTradeSoldCondition = transactionObject.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.Sold;
                             closeTradeQuantityObjects = transactionObject.OpenTradeQuantityObjects.SelectMany(openTradeQuantityObject => openTradeQuantityObject.CloseTradeQuantityObjects).Any(closeTradeQuantityObject =>
@@ -104,7 +104,7 @@ public sealed class TradeFilterEvaluator
                                 // Unlike the currently open mode, closes are compared against the
                                 // secondary value here, while the opening time still uses the
                                 // primary value.
-                                DateTime? rangeUpperLimit = tradeManagementFilterObject.GetDataRange().DateTimeSecondaryValue;
+                                DateTime? rangeUpperLimit = tradeManagementFilterObject.GetDataRange().StartDate;
 
                                 if (rangeUpperLimit == null)
                                 {
@@ -169,9 +169,8 @@ public sealed class TradeFilterEvaluator
                     {
                         var tickerBaseObject = transactionObject.TickerBaseObject;
 
-                        // On a cache miss the list is loaded and stored, but watchListMembers
-                        // stays null for this call, so the trade is skipped here and the cached
-                        // set is used from the next call on.
+                        // On a cache miss the list is loaded, stored and read back, so this call
+                        // already tests against it.
                         if (!filterWatchListMembers.TryGetValue(tradeManagementFilterObject.WatchLists, out var watchListMembers))
                         {
                             if (LazyDataContext.TryGetObject<WatchListObject>(unitOfWork, tradeManagementFilterObject.WatchLists, out var watchListObject))
@@ -179,7 +178,8 @@ public sealed class TradeFilterEvaluator
                                 // Prefetching market objects avoids one lazy load per symbol when
                                 // building the member tuples.
                                 UnitOfWorkExtensions.PreFetchWithPaths<SymbolObject>(unitOfWork, watchListObject.SymbolObjects, new Expression<Func<SymbolObject, object>>[] { dbObject => dbObject.MarketObject });
-                                filterWatchListMembers.TrySetValue(tradeManagementFilterObject.WatchLists, watchListObject.SymbolObjects.Select(symbolObject => Tuple.Create(symbolObject.TickerSymbol, symbolObject.MarketObject.TypeSafeMarketObjectID)));
+                                filterWatchListMembers.AddRange(tradeManagementFilterObject.WatchLists, watchListObject.SymbolObjects.Select(symbolObject => Tuple.Create(symbolObject.TickerSymbol, symbolObject.MarketObject.TypeSafeMarketObjectID)));
+                                filterWatchListMembers.TryGetValue(tradeManagementFilterObject.WatchLists, out watchListMembers);
                             }
                         }
 
@@ -217,9 +217,9 @@ public sealed class TradeFilterEvaluator
     public bool IsCloseTradeInRange(CloseTradeBaseObject transactionObject)
     {
         if (tradeFilter.DataRangeFilter() != null &&
-            tradeFilter.DataRangeFilter().GetDataRange().GetActiveAssignedValue(true))
+            tradeFilter.DataRangeFilter().GetDataRange().IsOrdered(true))
         {
-            if (!tradeFilter.DataRangeFilter().GetDataRange().IsAfter(transactionObject.TransactionDateTime))
+            if (!tradeFilter.DataRangeFilter().GetDataRange().IsWithinRange(transactionObject.TransactionDateTime))
             {
                 return true;
             }

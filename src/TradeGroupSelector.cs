@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Collections.Generic;
 using PortfolioManager.BusinessModel;
 using PortfolioManager.DatabaseModel;
 
@@ -8,6 +9,20 @@ using PortfolioManager.DatabaseModel;
 /// </summary>
 public sealed class TradeGroupSelector : BusinessModelCollection<TradeGroup>
 {
+    /// <summary>
+    /// Starts with every trade group of the session's user.
+    /// </summary>
+    public TradeGroupSelector(IBusinessModelState businessModelState)
+        : this(businessModelState, businessModelState.Session.GetAlertManager().GetGroups().DatabaseModelObjectCollection)
+    {
+    }
+
+    public TradeGroupSelector(IBusinessModelState businessModelState, IEnumerable<TradeGroupObject> tradeGroupObjects)
+        : base(businessModelState)
+    {
+        AddRange(tradeGroupObjects.Select(a => businessModelState.BusinessModelCache.GetOrCreateTradeGroup(businessModelState, a)));
+    }
+
     public bool HasTradeGroupObject(ModelKey<TradeGroupObject> tradeGroupObject)
     {
         foreach (var tradeGroup in BusinessModels)

@@ -10,6 +10,16 @@ using System.Linq;
 ///     etc.</remarks>
 public sealed class TradeGroupUnionFilter : BusinessModelCollection<PortfolioManager.BusinessModel.TradeGroupUnion>
 {
+    /// <summary>
+    /// Starts with every trade group union of the session's user.
+    /// </summary>
+    public TradeGroupUnionFilter(IBusinessModelState businessModelState)
+        : base(businessModelState)
+    {
+        AddRange(businessModelState.Session.GetReportManager().GetAllUnions().DatabaseModelObjectCollection
+            .Select(a => businessModelState.BusinessModelCache.GetOrCreateTradeGroupUnion(businessModelState, a)));
+    }
+
     #region Conatins
     /// <summary>
     /// Determines whether or not a trade group union with the specified object id is held by this collection.

@@ -26,7 +26,7 @@ public abstract class TradeValueSeries<TContext, TRecord> where TContext : class
         this.businessModelState = businessModelContext;
         // Each ticker is requested once, even when several trades share it.
         IEnumerable<TickerObjectId> tickerKeys = tradesList.BusinessModels.Select(trade => trade.Ticker.TickerKey).Distinct();
-        this.valuation = QuoteSeriesBuilder.BuildQuoteSeries(this.GetBusinessModelState().PortfolioManagerState.ega(), tickerKeys, tickerQuotesType, priceField, start, end);
+        this.valuation = QuoteSeriesBuilder.BuildQuoteSeries(this.GetBusinessModelState().PortfolioManagerState.GetUserNotifier(), tickerKeys, tickerQuotesType, priceField, start, end);
         this.tradesList = tradesList;
         this.tickerQuotesType = tickerQuotesType;
     }
@@ -120,7 +120,7 @@ public abstract class TradeValueSeries<TContext, TRecord> where TContext : class
             trades.Select(trade => new IndexedTrade(trade, valuation.GetColumnIndex()[trade.Ticker.TickerKey])));
         Comparer<IndexedTrade> comparer = Comparer<IndexedTrade>.Create(
             (first, second) => first.GetTrade().BuyDateTime.CompareTo(second.GetTrade().BuyDateTime));
-        indexedTrades.qzb(comparer);
+        indexedTrades.Sort(comparer);
         return indexedTrades;
     }
 

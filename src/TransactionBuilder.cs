@@ -23,30 +23,59 @@ public sealed class TransactionBuilder
 	/// </summary>
 	public static void BuildTransactions(IBusinessModelState aBusinessModelState, ITimeValidator aTimeValidator, AccountObject aAccountObject, InstrumentFormulaCollection<IAccountTransaction> aAccountTransactions)
 	{
-		foreach (OpenTradeBaseObject aOpenTradeBaseObject in OpenTradeQueryBuilder.kwc(false, aAccountObject, aTimeValidator))
+		foreach (OpenTradeBaseObject aOpenTradeBaseObject in GetAccountOpenTrades(aAccountObject, aTimeValidator))
 		{
 			CreateSpecificForOpenTradeBaseObject(aBusinessModelState, aAccountObject, aOpenTradeBaseObject, aAccountTransactions);
 		}
 
-		foreach (CloseTradeBaseObject aCloseTradeBaseObject in CloseTradesRepository.qmq(false, aAccountObject, aTimeValidator))
+		foreach (CloseTradeBaseObject aCloseTradeBaseObject in GetAccountCloseTrades(aAccountObject, aTimeValidator))
 		{
 			CreateSpecificForCloseTradeBaseObject(aBusinessModelState, aAccountObject, aCloseTradeBaseObject, aAccountTransactions);
 		}
 
-		foreach (TradeExpenseObject aTradeExpenseObject in TradeExpenseSessions.gbz(false, aAccountObject, aTimeValidator))
+		foreach (TradeExpenseObject aTradeExpenseObject in GetAccountTradeExpenses(aAccountObject, aTimeValidator))
 		{
 			CreateSpecificForTradeExpenseObject(aBusinessModelState, aAccountObject, aTradeExpenseObject, aAccountTransactions);
 		}
 
-		foreach (PayoutObject aPayoutObject in PayoutCollection.kkb(false, aAccountObject, aTimeValidator))
+		foreach (PayoutObject aPayoutObject in GetAccountPayouts(aAccountObject, aTimeValidator))
 		{
 			CreateSpecificForPayoutObject(aBusinessModelState, aAccountObject, aPayoutObject, aAccountTransactions);
 		}
 
-		foreach (AccountTransactionObject aAccountTransactionObject in AccountTransactionsView.rxi(false, aAccountObject, aTimeValidator))
+		foreach (AccountTransactionObject aAccountTransactionObject in GetAccountTransactionObjects(aAccountObject, aTimeValidator))
 		{
 			CreateSpecificForAccountTransactionObject(aBusinessModelState, aAccountTransactionObject, aAccountTransactions);
 		}
+	}
+
+	/// <summary>
+	/// The account's own records dated within the validator's range; pending trades, expenses and
+	/// incomes move no cash, so they are left out.
+	/// </summary>
+	private static IEnumerable<OpenTradeBaseObject> GetAccountOpenTrades(AccountObject aAccountObject, ITimeValidator aTimeValidator)
+	{
+		return aAccountObject.OpenTradeBaseObjects.Where(o => !o.IsPending && aTimeValidator.IsWithinRange(o.TransactionDateTime));
+	}
+
+	private static IEnumerable<CloseTradeBaseObject> GetAccountCloseTrades(AccountObject aAccountObject, ITimeValidator aTimeValidator)
+	{
+		return aAccountObject.CloseTradeBaseObjects.Where(c => !c.IsPending && aTimeValidator.IsWithinRange(c.TransactionDateTime));
+	}
+
+	private static IEnumerable<TradeExpenseObject> GetAccountTradeExpenses(AccountObject aAccountObject, ITimeValidator aTimeValidator)
+	{
+		return aAccountObject.TradeExpenseObjects.Where(e => !e.IsPending && aTimeValidator.IsWithinRange(e.TransactionDateTime));
+	}
+
+	private static IEnumerable<PayoutObject> GetAccountPayouts(AccountObject aAccountObject, ITimeValidator aTimeValidator)
+	{
+		return aAccountObject.PayoutObjects.Where(p => !p.IncomeBaseObject.IsPending && aTimeValidator.IsWithinRange(p.IncomeBaseObject.IncomePaymentDate));
+	}
+
+	private static IEnumerable<AccountTransactionObject> GetAccountTransactionObjects(AccountObject aAccountObject, ITimeValidator aTimeValidator)
+	{
+		return aAccountObject.AccountTransactionObjects.Where(t => aTimeValidator.IsWithinRange(t.TransactionDate));
 	}
 
 	private static void CreateSpecificForPayoutObject(IBusinessModelState aBusinessModelState, AccountObject aAccountObject, PayoutObject aPayoutObject, InstrumentFormulaCollection<IAccountTransaction> aAccountTransactions)
@@ -73,7 +102,7 @@ public sealed class TransactionBuilder
 			throw new Exception(string.Format("{0}: PayoutObject income type '{1}' is not supported.", aPayoutObject, aPayoutObject.IncomeBaseObject.GetType()));
 		}
 
-		IAccountTransaction aAccountTransaction = new AccountTransaction2(aBusinessModelState, aPayoutObject.TypeSafePayoutObjectID, aAccountObject, aTransactionDateTime, aCurrencyConversionRate, aPayoutObject.Amount, "Payout", aTransactionComments);
+		IAccountTransaction aAccountTransaction = new AccountTransaction2(aBusinessModelState, aPayoutObject.TypeSafePayoutObjectID.Oid, aAccountObject, aTransactionDateTime, aCurrencyConversionRate, aPayoutObject.Amount, "Payout", aTransactionComments);
 		aAccountTransactions.Add(aAccountTransaction);
 	}
 
@@ -92,7 +121,7 @@ public sealed class TransactionBuilder
 		// cash leaving the account.
 		decimal anAmount = -CalculateOpenTradeBaseObjectsAmount(aOpenTradeBaseObject);
 		string aTransactionComments = string.Format("Opening '{0} {1}' '{2}' at price '{3}'.", EnumDisplayCache.GetEnumDisplay(aOpenTradeBaseObject.PositionType).Display.ToLower(), EnumDisplayCache.GetEnumDisplay(aOpenTradeBaseObject.InstrumentType).Display.ToLower(), aOpenTradeBaseObject.OriginalOpenTradeQuantityObject.Quantity, aOpenTradeBaseObject.TickerBaseObject.Symbol, aOpenTradeBaseObject.OriginalOpenTradeQuantityObject.Price);
-		IAccountTransaction anIAccountTransaction = new AccountTransaction2(aBusinessModelState, aOpenTradeBaseObject.TypeSafeOpenTradeBaseObjectID, aAccountObject, aOpenTradeBaseObject.TransactionDateTime, aCurrencyConversionRate, anAmount, "Trade", aTransactionComments);
+		IAccountTransaction anIAccountTransaction = new AccountTransaction2(aBusinessModelState, aOpenTradeBaseObject.TypeSafeOpenTradeBaseObjectID.Oid, aAccountObject, aOpenTradeBaseObject.TransactionDateTime, aCurrencyConversionRate, anAmount, "Trade", aTransactionComments);
 		aAccountTransactions.Add(anIAccountTransaction);
 	}
 
@@ -105,7 +134,7 @@ public sealed class TransactionBuilder
 		// The position type is read from the first open trade, since a close record does not hold
 		// a long or short side of its own.
 		string aTransactionComments = string.Format("Closing '{0} {1}' '{2}' at price '{3}'.", EnumDisplayCache.GetEnumDisplay(aCloseTradeBaseObject.FirstOpenTradeBaseObject.PositionType).Display.ToLower(), EnumDisplayCache.GetEnumDisplay(aCloseTradeBaseObject.InstrumentType).Display.ToLower(), aCloseTradeBaseObject.QuantityWithPendingExcluded, aCloseTradeBaseObject.TickerBaseObject.Symbol, aCloseTradeBaseObject.Price);
-		IAccountTransaction anIAccountTransaction = new AccountTransaction2(aBusinessModelState, aCloseTradeBaseObject.TypeSafeCloseTradeBaseObjectID, aAccountObject, aCloseTradeBaseObject.TransactionDateTime, aCurrencyConversionRate, anAmount, "Trade", aTransactionComments);
+		IAccountTransaction anIAccountTransaction = new AccountTransaction2(aBusinessModelState, aCloseTradeBaseObject.TypeSafeCloseTradeBaseObjectID.Oid, aAccountObject, aCloseTradeBaseObject.TransactionDateTime, aCurrencyConversionRate, anAmount, "Trade", aTransactionComments);
 		aAccountTransactions.Add(anIAccountTransaction);
 	}
 
@@ -129,7 +158,7 @@ public sealed class TransactionBuilder
 			anAmount = aTradeExpenseObject.Amount * aTradeExpenseObject.ToTradeCurrencyCurrencyConversionRateObject.ConversionRate * aTradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.ConversionRate;
 		}
 
-		IAccountTransaction anIAccountTransaction = new AccountTransaction2(aBusinessModelState, aTradeExpenseObject.TypeSafeTradeExpenseObjectID, aAccountObject, aTradeExpenseObject.TransactionDateTime, aCurrencyConversionRate, anAmount, "Trade", "Trade Expenses");
+		IAccountTransaction anIAccountTransaction = new AccountTransaction2(aBusinessModelState, aTradeExpenseObject.TypeSafeTradeExpenseObjectID.Oid, aAccountObject, aTradeExpenseObject.TransactionDateTime, aCurrencyConversionRate, anAmount, "Trade", "Trade Expenses");
 		aAccountTransactions.Add(anIAccountTransaction);
 	}
 

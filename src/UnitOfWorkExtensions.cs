@@ -13,7 +13,7 @@ public static class UnitOfWorkExtensions
     public static void PreFetchWithPaths<T>(
         this UnitOfWork unitOfWork,
         IEnumerable<T> objects,
-        Expression<Func<T, object>>[] paths) where T : class
+        params Expression<Func<T, object>>[] paths) where T : class
     {
         var propertyPaths = paths.Select(path => ReflectionHelper.GetPropertyName<T, object>(path)).ToArray();
         unitOfWork.PreFetch<T>(objects, propertyPaths);

@@ -1,5 +1,6 @@
 using PortfolioManager.DatabaseModel;
 using System;
+using PortfolioManager.BusinessModel;
 using System.Linq;
 
 /// <summary>
@@ -7,6 +8,16 @@ using System.Linq;
 /// </summary>
 public sealed class WatchListFilter : BusinessModelCollection<WatchListViewModel>
 {
+    /// <summary>
+    /// Starts with every watch list of the session.
+    /// </summary>
+    public WatchListFilter(IBusinessModelState businessModelState)
+        : base(businessModelState)
+    {
+        AddRange(businessModelState.Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection
+            .Select(a => businessModelState.BusinessModelCache.GetOrCreateWatchList(businessModelState, a)));
+    }
+
     public void FilterByWatchListObjects(ModelKey<WatchListObject>[] watchListObjects)
     {
         // The array is captured by reference; changing its contents later changes what the filter

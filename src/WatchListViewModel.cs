@@ -31,11 +31,12 @@ public sealed class WatchListViewModel : BusinessModelItem
         _symbolsByMarketObjectID = new DeferredValue<PropertyDependencyTree<ModelKey<MarketObject>, string>>(() =>
         {
             // Each market maps to a set, so a symbol that repeats within a market is stored once.
-            var temp = PropertyDependencyTree<ModelKey<MarketObject>, string>.Create(() => new HashSet<string>());
+            var temp = new PropertyDependencyTree<ModelKey<MarketObject>, string>();
 
             foreach (var i in WatchListObject.SymbolObjects)
             {
-                temp.Add(i.MarketObject.TypeSafeMarketObjectID, i.TickerSymbol);
+                if (!temp.TryGetValue(i.MarketObject.TypeSafeMarketObjectID, out var symbols) || !symbols.Contains(i.TickerSymbol))
+                    temp.Add(i.MarketObject.TypeSafeMarketObjectID, i.TickerSymbol);
             }
 
             return temp;
@@ -53,7 +54,7 @@ public sealed class WatchListViewModel : BusinessModelItem
             // only.
             var currency = BusinessModelState.Session.UserObject.CurrencyObject;
 
-            var tradeFilter = BusinessModelState.TradeFilterList.New();
+            var tradeFilter = BusinessModelState.TradeFilterList.Clone();
             tradeFilter.AddFilter(SourceDescriptor.FromWatchLists(WatchListObject.TypeSafeWatchListObjectID));
             return new TradesList(BusinessModelState, currency, tradeFilter);
         });

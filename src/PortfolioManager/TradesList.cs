@@ -106,7 +106,7 @@ namespace PortfolioManager
           new Money(
             BaseCurrency);
         foreach (TradeBase value in BusinessModels) {
-          val += BusinessModelState.CurrencyConverter.ConvertToBaseCurrency
+          val += BusinessModelState.CurrencyConverter.Convert
             (value.BuyTradeExpenses.TotalTradeExpenseAmountInTradeCurrency,
               BaseCurrency, value.BuyDateTime);
         }
@@ -120,7 +120,7 @@ namespace PortfolioManager
         // buy expenses recomputes the list total.
         GetPropertyChangedLinks().WatchShallow
           <TradesList, Money, Money>(
-          this, list => CollectionExtensions.qcw<TradeBase>(list.BusinessModels).BuyTradeExpenses.TotalTradeExpenseAmountInTradeCurrency,
+          this, list => CollectionExtensions.Each<TradeBase>(list.BusinessModels).BuyTradeExpenses.TotalTradeExpenseAmountInTradeCurrency,
           () => TotalBuyTradeExpenseAmount);
       }
 
@@ -129,7 +129,7 @@ namespace PortfolioManager
           new Money(
             BaseCurrency);
         foreach (TradeBase value in BusinessModels) {
-          val += BusinessModelState.CurrencyConverter.ConvertToBaseCurrency
+          val += BusinessModelState.CurrencyConverter.Convert
             (value.BuyTradeExpenses.TotalBrokerageTradeExpenseAmountInTradeCurrency,
               BaseCurrency, value.BuyDateTime);
         }
@@ -141,7 +141,7 @@ namespace PortfolioManager
         // component, so a change to one component leaves the other totals unchanged.
         GetPropertyChangedLinks().WatchShallow
           <TradesList, Money, Money>(
-          this, list => CollectionExtensions.qcw<TradeBase>(list.BusinessModels).BuyTradeExpenses.TotalBrokerageTradeExpenseAmountInTradeCurrency,
+          this, list => CollectionExtensions.Each<TradeBase>(list.BusinessModels).BuyTradeExpenses.TotalBrokerageTradeExpenseAmountInTradeCurrency,
           () => TotalBuyBrokerageTradeExpenseAmount);
       }
 
@@ -150,7 +150,7 @@ namespace PortfolioManager
           new Money(
             BaseCurrency);
         foreach (TradeBase value in BusinessModels) {
-          val += BusinessModelState.CurrencyConverter.ConvertToBaseCurrency
+          val += BusinessModelState.CurrencyConverter.Convert
             (value.BuyTradeExpenses.TotalMarginTradeExpenseAmountInTradeCurrency, BaseCurrency,
               value.BuyDateTime);
         }
@@ -160,7 +160,7 @@ namespace PortfolioManager
       private void LinkTotalBuyMarginTradeExpense() {
         GetPropertyChangedLinks().WatchShallow
           <TradesList, Money, Money>(
-          this, list => CollectionExtensions.qcw<TradeBase>(list.BusinessModels).BuyTradeExpenses.TotalMarginTradeExpenseAmountInTradeCurrency,
+          this, list => CollectionExtensions.Each<TradeBase>(list.BusinessModels).BuyTradeExpenses.TotalMarginTradeExpenseAmountInTradeCurrency,
           () => TotalBuyMarginTradeExpenseAmount);
       }
 
@@ -169,7 +169,7 @@ namespace PortfolioManager
           new Money(
             BaseCurrency);
         foreach (TradeBase value in BusinessModels) {
-          val += BusinessModelState.CurrencyConverter.ConvertToBaseCurrency
+          val += BusinessModelState.CurrencyConverter.Convert
             (value.BuyTradeExpenses.TotalOtherTradeExpenseAmountInTradeCurrency, BaseCurrency,
               value.BuyDateTime);
         }
@@ -179,7 +179,7 @@ namespace PortfolioManager
       private void LinkTotalBuyOtherTradeExpense() {
         GetPropertyChangedLinks().WatchShallow
           <TradesList, Money, Money>(
-          this, list => CollectionExtensions.qcw<TradeBase>(list.BusinessModels).BuyTradeExpenses.TotalOtherTradeExpenseAmountInTradeCurrency,
+          this, list => CollectionExtensions.Each<TradeBase>(list.BusinessModels).BuyTradeExpenses.TotalOtherTradeExpenseAmountInTradeCurrency,
           () => TotalBuyOtherTradeExpenseAmount);
       }
 
@@ -206,7 +206,7 @@ namespace PortfolioManager
         foreach (TradeBase value in BusinessModels) {
           // Sell expenses convert at the selected sell time rather than the buy time, so buy and
           // sell totals for one trade may use different rates.
-          val += BusinessModelState.CurrencyConverter.ConvertToBaseCurrency
+          val += BusinessModelState.CurrencyConverter.Convert
             (value.SelectedSellTradeExpenses.TotalTradeExpenseAmountInTradeCurrency,
               BaseCurrency, value.SelectedSellDateTime);
         }

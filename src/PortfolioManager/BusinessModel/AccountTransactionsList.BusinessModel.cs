@@ -20,6 +20,14 @@ namespace PortfolioManager.BusinessModel
 		private DeferredValue<Dictionary<string, AccountTransactionsList>> _groupedByCategory;
 		private DeferredValue<BalanceByCategory> _balanceGroupedByCategory;
 
+		/// <summary>
+		/// The account's transactions in the state's date range.
+		/// </summary>
+		public AccountTransactionsList(IBusinessModelState businessModelState, AccountObject accountObject)
+			: this(businessModelState, accountObject, TransactionBuilder.BuildTransactions(businessModelState, businessModelState.DataRange, accountObject))
+		{
+		}
+
 		private AccountTransactionsList(IBusinessModelState businessModelState, AccountObject accountObject, IEnumerable<IAccountTransaction> accountTransactions) : base(businessModelState)
 		{
 			_accountObject = accountObject;

@@ -80,20 +80,20 @@ namespace PortfolioManager.BusinessModel
                                                                evaluationResult.Value;
 
                                                            if (formulaValue
-                                                                   .HasNumericValue())
+                                                                   .IsNumeric())
                                                            {
                                                                // A double result may not fit in a decimal, so it
                                                                // goes through TryToNullableDecimal and can end up
                                                                // null; decimal results are taken as they are.
                                                                var realValue =
-                                                                   formulaValue.IsDoubleValue()
+                                                                   formulaValue.IsDouble()
                                                                        ? NullableDecimalConverter
                                                                            .TryToNullableDecimal(
                                                                                formulaValue
-                                                                                   .GetDoubleValue())
+                                                                                   .GetDouble())
                                                                        : (decimal?)
                                                                        formulaValue
-                                                                           .GetDecimalValue();
+                                                                           .GetDecimal();
 
                                                                // When the fee has its own currency the amount is in
                                                                // the formula's currency; otherwise it is in the
@@ -139,7 +139,7 @@ namespace PortfolioManager.BusinessModel
 
                                                                       return
                                                                           BusinessModelState.CurrencyConverter
-                                                                                            .GetConvertedCurrency(
+                                                                                            .Convert(
                                                                                                 Amount,
                                                                                                 ToTradeCurrencyCurrencyConversionRate
                                                                                                     .TargetCurrency,
@@ -185,7 +185,7 @@ namespace PortfolioManager.BusinessModel
 
                                                                         return
                                                                             BusinessModelState.CurrencyConverter
-                                                                                              .GetConvertedCurrency(
+                                                                                              .Convert(
                                                                                                   Amount,
                                                                                                   ToAccountCurrencyCurrencyConversionRate
                                                                                                       .TargetCurrency,

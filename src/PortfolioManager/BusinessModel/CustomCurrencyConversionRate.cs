@@ -21,6 +21,10 @@ namespace PortfolioManager.BusinessModel
             this.targetCurrency = new DeferredValue<Currency>(() => targetCurrency);
         }
 
+        public CustomCurrencyConversionRate(IBusinessModelState businessModelState, CurrencyObject sourceCurrencyObject, decimal conversionRate, CurrencyObject targetCurrencyObject)
+            : this(businessModelState, businessModelState.BusinessModelCache.GetOrCreateCurrency(sourceCurrencyObject), conversionRate, businessModelState.BusinessModelCache.GetOrCreateCurrency(targetCurrencyObject)) {
+        }
+
         public CustomCurrencyConversionRate(IBusinessModelState businessModelState, ICurrencyConversionRate currencyConversionRate) : base(businessModelState) {
             ConversionRate = currencyConversionRate.ConversionRate;
             // Currencies are read lazily from the source rate on first access, but the rate itself

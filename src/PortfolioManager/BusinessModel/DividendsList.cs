@@ -9,10 +9,15 @@ namespace PortfolioManager.BusinessModel
     /// </summary>
     public class DividendsList : InvestmentSummaryBase<Dividend>
     {
+        public DividendsList(IBusinessModelState businessModelState, CurrencyObject baseCurrencyObject)
+            : base(businessModelState, baseCurrencyObject, obtainDividends(businessModelState))
+        {
+        }
+
         private static IEnumerable<Dividend> obtainDividends(IBusinessModelState businessModelState) {
             // Going through the cache makes repeated loads return the same Dividend instances for
             // the same records.
-            return businessModelState.Session.GetDividendDataAccess().GetAll(false, businessModelState.DataRange).Select(dividend => businessModelState.BusinessModelCache.GetOrCreateDividend(businessModelState, dividend));
+            return businessModelState.Session.GetBudgetManager().GetFilteredIncomes(false, businessModelState.DataRange).Select(dividend => businessModelState.BusinessModelCache.GetOrCreateDividend(businessModelState, dividend));
         }
     }
 }

@@ -28,10 +28,10 @@ namespace PortfolioManager.BusinessModel
             // The wrapper serves as this market's key.
             MarketKey = (MarketObjectWrapper)MarketObject;
 
-            // Only cash markets carry a currency; every other type reports Currency.Undefined.
+            // Only ordinary (cash) markets carry a currency; FX markets report Currency.Undefined.
             m_Currency = new DeferredValue<Currency>(() =>
             {
-                if (MarketObject.MarketType != MarketType.Cash) return Currency.Undefined;
+                if (MarketObject.MarketType != MarketType.Ordinary) return Currency.Undefined;
 
                 // Currencies come from the shared cache so markets with the same currency object
                 // share one instance.

@@ -37,6 +37,20 @@ namespace PortfolioManager.BusinessModel
             _amount = value;
         }
 
+        /// <summary>
+        /// A zero amount in the given currency, the starting point of running totals.
+        /// </summary>
+        public Money(Currency currency) : this(currency, decimal.Zero)
+        {
+        }
+
+        /// <summary>
+        /// A copy of another amount, currency and value alike.
+        /// </summary>
+        public Money(Money money) : this(money.Currency, money.Value)
+        {
+        }
+
         public Currency Currency
         {
             get { return _currency; }

@@ -1,3 +1,4 @@
+using System.Linq;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Util;
 using PortfolioManager.Util.Binding;
@@ -12,6 +13,13 @@ namespace PortfolioManager.BusinessModel
     {
         //member vars
         private readonly InstrumentFormulaObject instrumentFormulaObject;
+
+        public OutputFieldFormulasList(IBusinessModelState businessModelState, InstrumentFormulaObject instrumentFormulaObject)
+            : base(businessModelState)
+        {
+            this.instrumentFormulaObject = instrumentFormulaObject;
+            AddRange(instrumentFormulaObject.OutputFieldFormulaObjects.Select(a => businessModelState.BusinessModelCache.GetOrCreateOutputFieldFormula(businessModelState, a)));
+        }
 
         //methods
         public void SetParameterInAllOutputFieldFormulas(string parameterName, object value)

@@ -150,7 +150,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         private TradesList CreateTrades()
         {
-            var tradeFilterList = BusinessModelState.TradeFilterList.CreateSameType();
+            var tradeFilterList = BusinessModelState.TradeFilterList.Clone();
             tradeFilterList.AddFilter(SourceDescriptor.FromTickers(TickerBaseObject.TypeSafeTickerBaseObjectID));
             return new TradesList(BusinessModelState, TickerBaseObject.CurrencyObject, tradeFilterList);
         }

@@ -36,7 +36,7 @@ namespace PortfolioManager.BusinessModel
             // currency object, so it reflects only this group.
             _trades = new DeferredValue<TradesList>(() =>
                                            {
-                                               var tradeFilter = BusinessModelState.TradeFilterList.create();
+                                               var tradeFilter = BusinessModelState.TradeFilterList.Clone();
                                                tradeFilter.AddFilter(SourceDescriptor.FromTradeGroups(TradeGroupObject.TypeSafeTradeGroupObjectID));
                                                return new TradesList(BusinessModelState, TradeGroupObject.CurrencyObject, tradeFilter);
                                            });

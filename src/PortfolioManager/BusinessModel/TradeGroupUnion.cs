@@ -45,7 +45,7 @@ namespace PortfolioManager.BusinessModel
             // group, and it is reported in the union's currency.
             _trades = new DeferredValue<TradesList>(() =>
                                            {
-                                               var tradeFilter = BusinessModelState.TradeFilterList.create();
+                                               var tradeFilter = BusinessModelState.TradeFilterList.Clone();
                                                tradeFilter.AddFilter(SourceDescriptor.FromTradeGroupUnions(TradeGroupUnionObject.TypeSafeTradeGroupUnionObjectID));
                                                return new TradesList(BusinessModelState, TradeGroupUnionObject.CurrencyObject, tradeFilter);
                                            });

@@ -115,42 +115,42 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public void AddWhereBuyDateLessThenEqualToFilter(DateTime buyDate)
         {
-            AddFilter(m => m.BuyDate <= buyDate);
+            AddFilter(m => m.BuyDateTime <= buyDate);
         }
 
         public void AddWhereBuyDateLessThenFilter(DateTime buyDate)
         {
-            AddFilter(m => m.BuyDate < buyDate);
+            AddFilter(m => m.BuyDateTime < buyDate);
         }
 
         public void AddWhereBuyDateGreaterThenFilter(DateTime buyDate)
         {
-            AddFilter(m => m.BuyDate > buyDate);
+            AddFilter(m => m.BuyDateTime > buyDate);
         }
 
         public void AddWhereBuyDateGreaterThenEqualToFilter(DateTime buyDate)
         {
-            AddFilter(m => m.BuyDate >= buyDate);
+            AddFilter(m => m.BuyDateTime >= buyDate);
         }
 
         public void AddWhereSellDateLessThenEqualToFilter(DateTime sellDate)
         {
-            AddFilter(m => m.SellDate <= sellDate);
+            AddFilter(m => m.SellDateTime <= sellDate);
         }
 
         public void AddWhereSellDateLessThenFilter(DateTime sellDate)
         {
-            AddFilter(m => m.SellDate < sellDate);
+            AddFilter(m => m.SellDateTime < sellDate);
         }
 
         public void AddWhereSellDateGreaterThenFilter(DateTime sellDate)
         {
-            AddFilter(m => m.SellDate > sellDate);
+            AddFilter(m => m.SellDateTime > sellDate);
         }
 
         public void AddWhereSellDateGreaterThenEqualToFilter(DateTime sellDate)
         {
-            AddFilter(m => m.SellDate >= sellDate);
+            AddFilter(m => m.SellDateTime >= sellDate);
         }
 
         /// <summary>
@@ -159,32 +159,32 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public void AddWhereSellDateLessThenEqualToFilterIfSold(DateTime sellDate)
         {
-            AddFilter(m => m.ProfitLossState != ProfitLossState.Active && m.SellDate <= sellDate);
+            AddFilter(m => m.Sold && m.SellDateTime <= sellDate);
         }
 
         public void AddWhereSellDateLessThenFilterIfSold(DateTime sellDate)
         {
-            AddFilter(m => m.ProfitLossState != ProfitLossState.Active && m.SellDate < sellDate);
+            AddFilter(m => m.Sold && m.SellDateTime < sellDate);
         }
 
         public void AddWhereSellDateGreaterThenFilterIfSold(DateTime sellDate)
         {
-            AddFilter(m => m.ProfitLossState != ProfitLossState.Active && m.SellDate > sellDate);
+            AddFilter(m => m.Sold && m.SellDateTime > sellDate);
         }
 
         public void AddWhereSellDateGreaterThenEqualToFilterIfSold(DateTime sellDate)
         {
-            AddFilter(m => m.ProfitLossState != ProfitLossState.Active && m.SellDate >= sellDate);
+            AddFilter(m => m.Sold && m.SellDateTime >= sellDate);
         }
 
         public void AddWhereOpenTradeIDFilter(ModelKey<OpenTradeBaseObject> openTradeBaseObjectID)
         {
-            AddFilter(m => m.OpenTradeBaseObjectID == openTradeBaseObjectID);
+            AddFilter(m => m.OpenTradeBaseObject.TypeSafeOpenTradeBaseObjectID == openTradeBaseObjectID);
         }
 
         public void AddWhereTradeGroupIDFilter(ModelKey<TradeGroupObject> tradeGroupObjectID)
         {
-            AddFilter(m => m.TradeGroupObjectID == tradeGroupObjectID);
+            AddFilter(m => m.TradeGroups.BusinessModels.Any(g => g.TradeGroupObject.TypeSafeTradeGroupObjectID == tradeGroupObjectID));
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace PortfolioManager.BusinessModel
             if (!BusinessModelState.BusinessModelCache.TryGetTradeGroupUnion(BusinessModelState, tradeGroupUnionObjectID, out TradeGroupUnion tempTradeGroupUnion))
                 throw new BusinessModelException(string.Format(StringResolver.GetString(-997521188), StringResolver.GetString(-997521229)));
 
-            AddFilter(m => tempTradeGroupUnion.BusinessModels.Contains(m.TradeGroup));
+            AddFilter(m => m.TradeGroups.BusinessModels.Any(tempTradeGroupUnion.TradeGroups.BusinessModels.Contains));
         }
 
         /// <summary>
@@ -206,10 +206,10 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public void AddWhereTickerInWatchListFilter(ModelKey<WatchListObject> watchListObjectID)
         {
-            if (!BusinessModelState.BusinessModelCache.TryGetWatchList(BusinessModelState, watchListObjectID, out WatchList tempWatchList))
+            if (!BusinessModelState.BusinessModelCache.TryGetWatchList(BusinessModelState, watchListObjectID, out WatchListViewModel tempWatchList))
                 throw new BusinessModelException(string.Format(StringResolver.GetString(-997521188), StringResolver.GetString(-997521249)));
 
-            AddFilter(m => tempWatchList.BusinessModels.Contains(m.Ticker));
+            AddFilter(m => tempWatchList.Tickers.BusinessModels.Contains(m.Ticker));
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public void AddWhereActiveBetweenInclusiveFilter(DateTime start, DateTime end)
         {
-            AddFilter(m => m.OpenDateTime <= start && end <= m.CloseDateTime);
+            AddFilter(m => m.BuyDateTime <= start && end <= m.SellDateTime);
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public void AddWhereActiveBetweenExclusiveFilter(DateTime start, DateTime end)
         {
-            AddFilter(m => m.OpenDateTime >= start && m.CloseDateTime <= end);
+            AddFilter(m => m.BuyDateTime >= start && m.SellDateTime <= end);
         }
 
         public void AddWhereInstrumentTypeFilter(InstrumentType instrumentType)
@@ -259,77 +259,77 @@ namespace PortfolioManager.BusinessModel
         /// Each property below returns a lazily computed value, so the work runs only on first
         /// read.
         /// </summary>
-        public ITimeValidator BuyDateTimeRange { get { return cachedBuyDateTimeRange.Value; } }
+        public ITimeValidator BuyDateTimeRange { get { return LazyBuyDateRange.Value; } }
 
         public ITimeValidator SellDateTimeRange { get { return LazySellTradeExpenses.Value; } }
 
-        public int BreakEvenTradesCount { get { return cachedBreakEvenTradesCount.Value; } }
+        public int BreakEvenTradesCount { get { return LazyBreakEvenTradesCount.Value; } }
 
-        public int ProfitableTradesCount { get { return cachedProfitableTradesCount.Value; } }
+        public int ProfitableTradesCount { get { return LazyProfitableTradesCount.Value; } }
 
-        public int LosingTradesCount { get { return cachedLosingTradesCount.Value; } }
+        public int LosingTradesCount { get { return LazyLosingTradesCount.Value; } }
 
-        public decimal? AverageDaysHeld { get { return cachedAverageDaysHeld.Value; } }
+        public decimal? AverageDaysHeld { get { return LazyAverageDaysHeld.Value; } }
 
-        public decimal? BreakEvenAverageDaysHeld { get { return cachedBreakEvenAverageDaysHeld.Value; } }
+        public decimal? BreakEvenAverageDaysHeld { get { return LazyBreakEvenAverageDaysHeld.Value; } }
 
-        public decimal? ProfitableAverageDaysHeld { get { return cachedProfitableAverageDaysHeld.Value; } }
+        public decimal? ProfitableAverageDaysHeld { get { return LazyProfitableAverageDaysHeld.Value; } }
 
-        public decimal? LosingAverageDaysHeld { get { return cachedLosingAverageDaysHeld.Value; } }
+        public decimal? LosingAverageDaysHeld { get { return LazyLosingAverageDaysHeld.Value; } }
 
         #endregion TradeBase - General Properties
 
         #region TradeBase - Profit / Loss Calculation Properties
 
-        public Money TotalBuyNetAmount { get { return cachedTotalBuyNetAmount.Value; } }
+        public Money TotalBuyNetAmount { get { return LazyTotalBuyNetAmount.Value; } }
 
-        public Money TotalSellNetAmount { get { return cachedTotalSellNetAmount.Value; } }
+        public Money TotalSellNetAmount { get { return LazyTotalSellNetAmount.Value; } }
 
-        public Money TotalInitialMarketExposure { get { return cachedTotalInitialMarketExposure.Value; } }
+        public Money TotalInitialMarketExposure { get { return LazyTotalInitialMarketExposure.Value; } }
 
-        public Money TotalFinalMarketExposure { get { return cachedTotalFinalMarketExposure.Value; } }
+        public Money TotalFinalMarketExposure { get { return LazyTotalFinalMarketExposure.Value; } }
 
-        public Money TotalMargin { get { return cachedTotalMargin.Value; } }
+        public Money TotalMargin { get { return LazyTotalMargin.Value; } }
 
-        public Money TotalProfitLoss { get { return cachedTotalProfitLoss.Value; } }
+        public Money TotalProfitLoss { get { return LazyTotalProfitLoss.Value; } }
 
-        public Money TotalProfit { get { return cachedTotalProfit.Value; } }
+        public Money TotalProfit { get { return LazyTotalProfit.Value; } }
 
-        public Money TotalLoss { get { return cachedTotalProfitLoss.Value; } }
+        public Money TotalLoss { get { return LazyTotalLoss.Value; } }
 
-        public Money AverageProfitLoss { get { return cachedAverageProfitLoss.Value; } }
+        public Money AverageProfitLoss { get { return LazyAverageProfitLoss.Value; } }
 
         public Money AverageLoss { get { return LazyTotalNetValue.Value; } }
 
-        public Money AverageProfit { get { return cachedAverageProfit.Value; } }
+        public Money AverageProfit { get { return LazyAverageProfit.Value; } }
 
         public decimal? AveragePercentProfitLoss { get { return LazyAverageCost.Value; } }
 
         public decimal? AveragePercentLoss { get { return LazyAverageValue.Value; } }
 
-        public decimal? AveragePercentProfit { get { return cachedAveragePercentProfit.Value; } }
+        public decimal? AveragePercentProfit { get { return LazyAveragePercentProfit.Value; } }
 
-        public decimal? AnnualizedPercentProfitLoss { get { return cachedAnnualizedPercentProfitLoss.Value; } }
+        public decimal? AnnualizedPercentProfitLoss { get { return LazyTotalPercentProfitLoss.Value; } }
 
-        public decimal? TotalPercentProfitLoss { get { return cachedTotalPercentProfitLoss.Value; } }
+        public decimal? TotalPercentProfitLoss { get { return LazyReturnOnMargin.Value; } }
 
-        public Money TotalOriginalRisk { get { return cachedTotalOriginalRisk.Value; } }
+        public Money TotalOriginalRisk { get { return LazyTotalOriginalRisk.Value; } }
 
         public Money TotalValueAtRisk { get { return LazyMaxValue.Value; } }
 
         public decimal? PercentProfitable { get { return LazyMinPrice.Value; } }
 
-        public decimal? PercentLosing { get { return cachedPercentLosing.Value; } }
+        public decimal? PercentLosing { get { return LazyPercentLosing.Value; } }
 
         #endregion TradeBase - Profit / Loss Calculation Properties
 
         #region Performance Tracking Properties
 
-        public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenBestPerformingByPercentProfitLoss { get { return cachedPercentProfit.Value; } }
+        public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenBestPerformingByPercentProfitLoss { get { return LazyTenBestPercentProfitLoss.Value; } }
 
-        public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenWorstPerformingByPercentProfitLoss { get { return cachedPercentLoss.Value; } }
+        public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenWorstPerformingByPercentProfitLoss { get { return LazyTenWorstPercentProfitLoss.Value; } }
 
-        public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenBestPerformingByProfitLoss { get { return cachedProfit.Value; } }
+        public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenBestPerformingByProfitLoss { get { return LazyTenBestProfitLoss.Value; } }
 
         public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenWorstPerformingByProfitLoss { get { return LazySoldTickerTradePairs.Value; } }
 
@@ -341,7 +341,7 @@ namespace PortfolioManager.BusinessModel
 
         public IReadOnlyDictionary<Currency, TradesList> GroupedByCurrency { get { return LazyTradesByCurrency.Value; } }
 
-        public IReadOnlyDictionary<Market, TradesList> GroupedByMarket { get { return cachedGroupByMarket.Value; } }
+        public IReadOnlyDictionary<Market, TradesList> GroupedByMarket { get { return LazyTradesByMarket.Value; } }
 
         #endregion Group By Properties
 
@@ -349,11 +349,11 @@ namespace PortfolioManager.BusinessModel
 
         public IReadOnlyDictionary<InstrumentType, decimal?> AssetMarginAllocationPercentByInstrumentType { get { return LazyValueByInstrumentType.Value; } }
 
-        public IReadOnlyDictionary<Currency, decimal?> AssetMarginAllocationPercentByCurrency { get { return cachedAssetMarginAllocationPercentByCurrency.Value; } }
+        public IReadOnlyDictionary<Currency, decimal?> AssetMarginAllocationPercentByCurrency { get { return LazyMarginPercentByCurrency.Value; } }
 
         public IReadOnlyDictionary<Market, decimal?> AssetMarginAllocationPercentByMarket { get { return LazyValueByMarket.Value; } }
 
-        public IReadOnlyDictionary<InstrumentType, decimal?> AssetMarketExposureAllocationPercentByInstrumentType { get { return cachedAssetMarketExposureAllocationPercentByInstrumentType.Value; } }
+        public IReadOnlyDictionary<InstrumentType, decimal?> AssetMarketExposureAllocationPercentByInstrumentType { get { return LazyExposurePercentByInstrumentType.Value; } }
 
         #endregion Asset Allocation Properties
     }

@@ -16,41 +16,41 @@ namespace PortfolioManager.BusinessModel
 
         #region Calculated Properties
 
-        public IReadOnlyDictionary<Currency, decimal?> AssetMarketExposureAllocationPercentByCurrency => this.abcd.Value;
+        public IReadOnlyDictionary<Currency, decimal?> AssetMarketExposureAllocationPercentByCurrency => this.LazyExposurePercentByCurrency.Value;
 
-        public IReadOnlyDictionary<Market, decimal?> AssetMarketExposureAllocationPercentByMarket => this.abce.Value;
+        public IReadOnlyDictionary<Market, decimal?> AssetMarketExposureAllocationPercentByMarket => this.LazyExposurePercentByMarket.Value;
 
         public IReadOnlyDictionary<InstrumentType, Money> AssetMarginAllocationAmountByInstrumentType => this.LazyMoneyByInstrumentType.Value;
 
         public IReadOnlyDictionary<Currency, Money> AssetMarginAllocationAmountByCurrency => this.LazyMoneyByCurrency.Value;
 
-        public IReadOnlyDictionary<Market, Money> AssetMarginAllocationAmountByMarket => this.abch.Value;
+        public IReadOnlyDictionary<Market, Money> AssetMarginAllocationAmountByMarket => this.LazyMarginAmountByMarket.Value;
 
-        public IReadOnlyDictionary<PortfolioManager.DatabaseModel.InstrumentType, Money> AssetMarketExposureAllocationAmountByInstrumentType => this.abci.Value;
+        public IReadOnlyDictionary<PortfolioManager.DatabaseModel.InstrumentType, Money> AssetMarketExposureAllocationAmountByInstrumentType => this.LazyExposureAmountByInstrumentType.Value;
 
         public IReadOnlyDictionary<Currency, Money> AssetMarketExposureAllocationAmountByCurrency => this.LazyExpensesByCurrency.Value;
 
-        public IReadOnlyDictionary<Market, Money> AssetMarketExposureAllocationAmountByMarket => this.abck.Value;
+        public IReadOnlyDictionary<Market, Money> AssetMarketExposureAllocationAmountByMarket => this.LazyExposureAmountByMarket.Value;
 
-        public Money TotalTradeExpenseAmount => this.abcl.Value;
+        public Money TotalTradeExpenseAmount => this.LazyTotalTradeExpense.Value;
 
         public Money TotalBrokerageTradeExpenseAmount => this.LazyUnrealizedProfitLoss.Value;
 
         public Money TotalMarginTradeExpenseAmount => this.LazyDividendIncome.Value;
 
-        public Money TotalOtherTradeExpenseAmount => this.abco.Value;
+        public Money TotalOtherTradeExpenseAmount => this.LazyTotalOtherTradeExpense.Value;
 
         public Money AverageBuyTradeExpenseAmount => this.LazyCommissionPaid.Value;
 
         public Money TotalBuyTradeExpenseAmount => this.LazyTaxPaid.Value;
 
-        public Money TotalBuyBrokerageTradeExpenseAmount => this.abcr.Value;
+        public Money TotalBuyBrokerageTradeExpenseAmount => this.LazyTotalBuyBrokerageTradeExpense.Value;
 
-        public Money TotalBuyMarginTradeExpenseAmount => this.abcs.Value;
+        public Money TotalBuyMarginTradeExpenseAmount => this.LazyTotalBuyMarginTradeExpense.Value;
 
-        public Money TotalBuyOtherTradeExpenseAmount => this.abct.Value;
+        public Money TotalBuyOtherTradeExpenseAmount => this.LazyTotalBuyOtherTradeExpense.Value;
 
-        public Money AverageSellTradeExpenseAmount => this.abcu.Value;
+        public Money AverageSellTradeExpenseAmount => this.LazyAverageSellTradeExpense.Value;
 
         public Money TotalSellTradeExpenseAmount => this.LazyPortfolioValue.Value;
 
@@ -58,7 +58,7 @@ namespace PortfolioManager.BusinessModel
 
         public Money TotalSellMarginTradeExpenseAmount => this.LazyGrossProfit.Value;
 
-        public Money TotalSellOtherTradeExpenseAmount => this.abcy.Value;
+        public Money TotalSellOtherTradeExpenseAmount => this.LazyTotalSellOtherTradeExpense.Value;
 
         private ITimeValidator CollectBuyDateTimes()
         {
@@ -87,7 +87,7 @@ namespace PortfolioManager.BusinessModel
             // SellDateTimeRange is recomputed only when some trade's SelectedSellDateTime changes.
             // The reset clears LazySellTradeExpenses, so any cache tied to that range must be
             // cleared in ResetSellDateTimeRange.
-            this.GetPropertyChangedLinks().WatchShallow<TradesList, DateTime, ITimeValidator>(this, x => x.BusinessModels.qcw().SelectedSellDateTime, this.ResetSellDateTimeRange, () => this.SellDateTimeRange);
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, DateTime, ITimeValidator>(this, x => x.BusinessModels.Each().SelectedSellDateTime, this.ResetSellDateTimeRange, () => this.SellDateTimeRange);
         }
 
         private void ResetSellDateTimeRange()
@@ -114,12 +114,12 @@ namespace PortfolioManager.BusinessModel
         {
             // Any trade's ProfitLoss change clears the cached count, so it is rebuilt on the next
             // read instead of being updated in place.
-            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, int>(this, x => x.BusinessModels.qcw().ProfitLoss, () => this.abar.Reset(), () => this.BreakEvenTradesCount);
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, int>(this, x => x.BusinessModels.Each().ProfitLoss, () => this.LazyBreakEvenTradesCount.Reset(), () => this.BreakEvenTradesCount);
         }
 
         private void ResetBreakEvenTradesCount()
         {
-            this.abar.Reset();
+            this.LazyBreakEvenTradesCount.Reset();
         }
 
         private int CountProfitableTrades()
@@ -136,12 +136,12 @@ namespace PortfolioManager.BusinessModel
 
         private void LinkProfitableTradesCount()
         {
-            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, int>(this, x => x.BusinessModels.qcw().ProfitLoss, this.ResetProfitableTradesCount, () => this.ProfitableTradesCount);
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, int>(this, x => x.BusinessModels.Each().ProfitLoss, this.ResetProfitableTradesCount, () => this.ProfitableTradesCount);
         }
 
         private void ResetProfitableTradesCount()
         {
-            this.abas.Reset();
+            this.LazyProfitableTradesCount.Reset();
         }
 
         private int CountLosingTrades()
@@ -158,12 +158,12 @@ namespace PortfolioManager.BusinessModel
 
         private void LinkLosingTradesCount()
         {
-            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, int>(this, x => x.BusinessModels.qcw().ProfitLoss, () => this.abat.Reset(), () => this.LosingTradesCount);
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, int>(this, x => x.BusinessModels.Each().ProfitLoss, () => this.LazyLosingTradesCount.Reset(), () => this.LosingTradesCount);
         }
 
         private void ResetLosingTradesCount()
         {
-            this.abat.Reset();
+            this.LazyLosingTradesCount.Reset();
         }
 
         private decimal? CalculateAverageDaysHeld()
@@ -184,12 +184,12 @@ namespace PortfolioManager.BusinessModel
 
         private void LinkAverageDaysHeld()
         {
-            this.GetPropertyChangedLinks().WatchShallow<TradesList, int, decimal?>(this, x => x.BusinessModels.qcw().DaysHeld, () => this.abau.Reset(), () => this.AverageDaysHeld);
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, int, decimal?>(this, x => x.BusinessModels.Each().DaysHeld, () => this.LazyAverageDaysHeld.Reset(), () => this.AverageDaysHeld);
         }
 
         private void ResetAverageDaysHeld()
         {
-            this.abau.Reset();
+            this.LazyAverageDaysHeld.Reset();
         }
 
         private decimal? CalculateBreakEvenAverageDaysHeld()
@@ -212,21 +212,21 @@ namespace PortfolioManager.BusinessModel
 
         private void LinkBreakEvenAverageDaysHeld()
         {
-            this.GetPropertyChangedLinks().WatchShallow<TradesList, int, decimal?>(this, x => x.BusinessModels.qcw().DaysHeld, () => this.abav.Reset(), () => this.BreakEvenAverageDaysHeld);
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, int, decimal?>(this, x => x.BusinessModels.Each().DaysHeld, () => this.LazyBreakEvenAverageDaysHeld.Reset(), () => this.BreakEvenAverageDaysHeld);
             // Break-even membership depends on ProfitLoss as well as DaysHeld, so both are
             // watched. A trade moving into or out of zero profit changes the divisor even when no
             // holding period changes.
-            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, decimal?>(this, x => x.BusinessModels.qcw().ProfitLoss, this.ClearBreakEvenAverageDaysHeld, () => this.BreakEvenAverageDaysHeld);
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, Money, decimal?>(this, x => x.BusinessModels.Each().ProfitLoss, this.ClearBreakEvenAverageDaysHeld, () => this.BreakEvenAverageDaysHeld);
         }
 
         private void ResetBreakEvenAverageDaysHeld()
         {
-            this.abav.Reset();
+            this.LazyBreakEvenAverageDaysHeld.Reset();
         }
 
         private void ClearBreakEvenAverageDaysHeld()
         {
-            this.abav.Reset();
+            this.LazyBreakEvenAverageDaysHeld.Reset();
         }
 
         private decimal? CalculateProfitableAverageDaysHeld()

@@ -11,14 +11,14 @@ namespace PortfolioManager.BusinessModel
             // out of the profitable group, so the cached average is reset on each.
             this.GetPropertyChangedLinks().WatchShallow(
                 this,
-                m => m.BusinessModels.qcw().DaysHeld,
-                () => this.abaw.Reset(),
+                m => m.BusinessModels.Each().DaysHeld,
+                () => this.LazyProfitableAverageDaysHeld.Reset(),
                 () => this.ProfitableAverageDaysHeld);
 
             this.GetPropertyChangedLinks().WatchShallow(
                 this,
-                m => m.BusinessModels.qcw().ProfitLoss,
-                () => this.abaw.Reset(),
+                m => m.BusinessModels.Each().ProfitLoss,
+                () => this.LazyProfitableAverageDaysHeld.Reset(),
                 () => this.ProfitableAverageDaysHeld);
         }
 
@@ -54,14 +54,14 @@ namespace PortfolioManager.BusinessModel
             // zero without DaysHeld changing.
             this.GetPropertyChangedLinks().WatchShallow(
                 this,
-                m => m.BusinessModels.qcw().DaysHeld,
-                () => this.abax.Reset(),
+                m => m.BusinessModels.Each().DaysHeld,
+                () => this.LazyLosingAverageDaysHeld.Reset(),
                 () => this.LosingAverageDaysHeld);
 
             this.GetPropertyChangedLinks().WatchShallow(
                 this,
-                m => m.BusinessModels.qcw().ProfitLoss,
-                () => this.abax.Reset(),
+                m => m.BusinessModels.Each().ProfitLoss,
+                () => this.LazyLosingAverageDaysHeld.Reset(),
                 () => this.LosingAverageDaysHeld);
         }
 
@@ -84,8 +84,8 @@ namespace PortfolioManager.BusinessModel
             // this cached total through this link.
             this.GetPropertyChangedLinks().WatchShallow(
                 this,
-                m => m.BusinessModels.qcw().BuyNetAmount,
-                () => this.abay.Reset(),
+                m => m.BusinessModels.Each().BuyNetAmount,
+                () => this.LazyTotalBuyNetAmount.Reset(),
                 () => this.TotalBuyNetAmount);
         }
 
@@ -104,8 +104,8 @@ namespace PortfolioManager.BusinessModel
         {
             this.GetPropertyChangedLinks().WatchShallow(
                 this,
-                m => m.BusinessModels.qcw().SellNetAmount,
-                () => this.abaz.Reset(),
+                m => m.BusinessModels.Each().SellNetAmount,
+                () => this.LazyTotalSellNetAmount.Reset(),
                 () => this.TotalSellNetAmount);
         }
 
@@ -124,8 +124,8 @@ namespace PortfolioManager.BusinessModel
         {
             this.GetPropertyChangedLinks().WatchShallow(
                 this,
-                m => m.BusinessModels.qcw().InitialMarketExposure,
-                () => this.abba.Reset(),
+                m => m.BusinessModels.Each().InitialMarketExposure,
+                () => this.LazyTotalInitialMarketExposure.Reset(),
                 () => this.TotalInitialMarketExposure);
         }
 
@@ -143,8 +143,8 @@ namespace PortfolioManager.BusinessModel
         {
             this.GetPropertyChangedLinks().WatchShallow(
                 this,
-                m => m.BusinessModels.qcw().FinalMarketExposure,
-                () => this.abbb.Reset(),
+                m => m.BusinessModels.Each().FinalMarketExposure,
+                () => this.LazyTotalFinalMarketExposure.Reset(),
                 () => this.TotalFinalMarketExposure);
         }
 
@@ -163,8 +163,8 @@ namespace PortfolioManager.BusinessModel
         {
             this.GetPropertyChangedLinks().WatchShallow(
                 this,
-                m => m.BusinessModels.qcw().Margin,
-                () => this.abbc.Reset(),
+                m => m.BusinessModels.Each().Margin,
+                () => this.LazyTotalMargin.Reset(),
                 () => this.TotalMargin);
         }
 

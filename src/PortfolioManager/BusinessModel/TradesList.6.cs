@@ -13,14 +13,14 @@ namespace PortfolioManager.BusinessModel
             // the next read.
             GetPropertyChangedLinks().WatchShallow(
                 this,
-                x => x.BusinessModels.qcw().ProfitLoss,
-                () => abbd.Reset(),
+                x => x.BusinessModels.Each().ProfitLoss,
+                () => LazyTotalProfitLoss.Reset(),
                 () => TotalProfitLoss);
         }
 
         private void InvalidateTotalProfitLoss()
         {
-            abbd.Reset();
+            LazyTotalProfitLoss.Reset();
         }
 
         private Money ComputeTotalProfit()
@@ -43,14 +43,14 @@ namespace PortfolioManager.BusinessModel
         {
             GetPropertyChangedLinks().WatchShallow(
                 this,
-                x => x.BusinessModels.qcw().ProfitLoss,
+                x => x.BusinessModels.Each().ProfitLoss,
                 new Action(InvalidateTotalProfit),
                 () => TotalProfit);
         }
 
         private void InvalidateTotalProfit()
         {
-            abbe.Reset();
+            LazyTotalProfit.Reset();
         }
 
         private Money ComputeTotalLoss()
@@ -70,14 +70,14 @@ namespace PortfolioManager.BusinessModel
         {
             GetPropertyChangedLinks().WatchShallow(
                 this,
-                x => x.BusinessModels.qcw().ProfitLoss,
-                () => abbf.Reset(),
+                x => x.BusinessModels.Each().ProfitLoss,
+                () => LazyTotalLoss.Reset(),
                 () => TotalLoss);
         }
 
         private void InvalidateTotalLoss()
         {
-            abbf.Reset();
+            LazyTotalLoss.Reset();
         }
 
         private Money ComputeAverageProfitLoss()
@@ -92,13 +92,13 @@ namespace PortfolioManager.BusinessModel
             GetPropertyChangedLinks().WatchShallow(
                 this,
                 x => x.TotalProfitLoss,
-                () => abbg.Reset(),
+                () => LazyAverageProfitLoss.Reset(),
                 () => AverageProfitLoss);
         }
 
         private void InvalidateAverageProfitLoss()
         {
-            abbg.Reset();
+            LazyAverageProfitLoss.Reset();
         }
 
         private Money ComputeAverageLoss()
@@ -142,24 +142,24 @@ namespace PortfolioManager.BusinessModel
             GetPropertyChangedLinks().WatchShallow(
                 this,
                 x => x.TotalProfit,
-                () => abbi.Reset(),
+                () => LazyAverageProfit.Reset(),
                 () => AverageProfit);
             // The average is watched through the count as well as through the total.
             GetPropertyChangedLinks().WatchShallow(
                 this,
                 x => x.ProfitableTradesCount,
-                () => abbi.Reset(),
+                () => LazyAverageProfit.Reset(),
                 () => AverageProfit);
         }
 
         private void InvalidateAverageProfitByTotal()
         {
-            abbi.Reset();
+            LazyAverageProfit.Reset();
         }
 
         private void InvalidateAverageProfitByCount()
         {
-            abbi.Reset();
+            LazyAverageProfit.Reset();
         }
 
         private decimal? ComputeAveragePercentProfitLoss()
@@ -180,7 +180,7 @@ namespace PortfolioManager.BusinessModel
         {
             GetPropertyChangedLinks().WatchShallow(
                 this,
-                x => x.BusinessModels.qcw().PercentProfitLoss,
+                x => x.BusinessModels.Each().PercentProfitLoss,
                 new Action(InvalidateAveragePercentProfitLoss),
                 () => AveragePercentProfitLoss);
         }
@@ -213,7 +213,7 @@ namespace PortfolioManager.BusinessModel
         {
             GetPropertyChangedLinks().WatchShallow(
                 this,
-                x => x.BusinessModels.qcw().PercentProfitLoss,
+                x => x.BusinessModels.Each().PercentProfitLoss,
                 new Action(InvalidateAveragePercentLoss),
                 () => AveragePercentLoss);
         }
@@ -244,14 +244,14 @@ namespace PortfolioManager.BusinessModel
         {
             GetPropertyChangedLinks().WatchShallow(
                 this,
-                x => x.BusinessModels.qcw().PercentProfitLoss,
+                x => x.BusinessModels.Each().PercentProfitLoss,
                 new Action(InvalidateAveragePercentProfit),
                 () => AveragePercentProfit);
         }
 
         private void InvalidateAveragePercentProfit()
         {
-            abbl.Reset();
+            LazyAveragePercentProfit.Reset();
         }
 
         private decimal? ComputeTotalPercentProfitLoss()

@@ -19,11 +19,11 @@ namespace PortfolioManager.BusinessModel
             // change to either must reset its cached value and raise the property change.
             GetPropertyChangedLinks().WatchShallow(this,
                 x => x.SellDateTimeRange,
-                () => abbm.Reset(),
+                () => LazyTotalPercentProfitLoss.Reset(),
                 () => AnnualizedPercentProfitLoss);
             GetPropertyChangedLinks().WatchShallow(this,
                 x => x.TotalPercentProfitLoss,
-                () => abbm.Reset(),
+                () => LazyTotalPercentProfitLoss.Reset(),
                 () => AnnualizedPercentProfitLoss);
         }
 
@@ -44,11 +44,11 @@ namespace PortfolioManager.BusinessModel
             // own change then triggers the annualized link above.
             GetPropertyChangedLinks().WatchShallow(this,
                 x => x.TotalMargin,
-                () => abbn.Reset(),
+                () => LazyReturnOnMargin.Reset(),
                 () => TotalPercentProfitLoss);
             GetPropertyChangedLinks().WatchShallow(this,
                 x => x.TotalProfitLoss,
-                () => abbn.Reset(),
+                () => LazyReturnOnMargin.Reset(),
                 () => TotalPercentProfitLoss);
         }
 
@@ -79,14 +79,14 @@ namespace PortfolioManager.BusinessModel
             // The watch path reaches each trade's OriginalRisk, so an edit to any single trade
             // invalidates the total, not only adding or removing trades.
             GetPropertyChangedLinks().WatchShallow(this,
-                x => x.BusinessModels.qcw().OriginalRisk,
+                x => x.BusinessModels.Each().OriginalRisk,
                 NotifyTotalOriginalRiskChanged,
                 () => TotalOriginalRisk);
         }
 
         private void NotifyTotalOriginalRiskChanged()
         {
-            abbo.Reset();
+            LazyTotalOriginalRisk.Reset();
         }
 
         #endregion
@@ -114,7 +114,7 @@ namespace PortfolioManager.BusinessModel
             // Watches ValueAtRisk on each trade so that a change to any one trade refreshes the
             // total.
             GetPropertyChangedLinks().WatchShallow(this,
-                x => x.BusinessModels.qcw().ValueAtRisk,
+                x => x.BusinessModels.Each().ValueAtRisk,
                 () => LazyMaxValue.Reset(),
                 () => TotalValueAtRisk);
         }
@@ -164,7 +164,7 @@ namespace PortfolioManager.BusinessModel
 
         private void NotifyPercentLosingChanged()
         {
-            abbr.Reset();
+            LazyPercentLosing.Reset();
         }
 
         #endregion
@@ -181,14 +181,14 @@ namespace PortfolioManager.BusinessModel
             // The best-ten and worst-ten lists watch the same per-trade property but keep separate
             // caches, so each link resets its own.
             GetPropertyChangedLinks().WatchShallow(this,
-                x => x.BusinessModels.qcw().PercentProfitLoss,
+                x => x.BusinessModels.Each().PercentProfitLoss,
                 NotifyTenBestPercentChanged,
                 () => TenBestPerformingByPercentProfitLoss);
         }
 
         private void NotifyTenBestPercentChanged()
         {
-            abbs.Reset();
+            LazyTenBestPercentProfitLoss.Reset();
         }
 
         #endregion
@@ -203,14 +203,14 @@ namespace PortfolioManager.BusinessModel
         private void LinkTenWorstPercentProfitLoss()
         {
             GetPropertyChangedLinks().WatchShallow(this,
-                x => x.BusinessModels.qcw().PercentProfitLoss,
+                x => x.BusinessModels.Each().PercentProfitLoss,
                 NotifyTenWorstPercentChanged,
                 () => TenWorstPerformingByPercentProfitLoss);
         }
 
         private void NotifyTenWorstPercentChanged()
         {
-            abbt.Reset();
+            LazyTenWorstPercentProfitLoss.Reset();
         }
 
         #endregion
@@ -229,8 +229,8 @@ namespace PortfolioManager.BusinessModel
             // An edit to any trade's ProfitLoss can change which trades rank in the top ten, so
             // the list is recomputed.
             GetPropertyChangedLinks().WatchShallow(this,
-                x => x.BusinessModels.qcw().ProfitLoss,
-                () => abbu.Reset(),
+                x => x.BusinessModels.Each().ProfitLoss,
+                () => LazyTenBestProfitLoss.Reset(),
                 () => TenBestPerformingByProfitLoss);
         }
 
@@ -246,7 +246,7 @@ namespace PortfolioManager.BusinessModel
         private void LinkTenWorstProfitLoss()
         {
             GetPropertyChangedLinks().WatchShallow(this,
-                x => x.BusinessModels.qcw().ProfitLoss,
+                x => x.BusinessModels.Each().ProfitLoss,
                 NotifyTenWorstProfitChanged,
                 () => TenWorstPerformingByProfitLoss);
         }

@@ -87,7 +87,7 @@ namespace PortfolioManager.BusinessModel
         {
             var tickerBaseObjects = BusinessModels.Select(x => x.Ticker.TickerBaseObject);
 
-            var unitOfWork = BusinessModelState.Session.CreateUnitOfWork();
+            var unitOfWork = BusinessModelState.Session.GetSessionProvider().GetUnitOfWork();
             unitOfWork.PreFetchWithPaths(tickerBaseObjects, x => x.MarketObject);
             // The market grouping is linked only after the prefetch, so the first regrouping
             // already finds markets loaded.

@@ -10,68 +10,68 @@ namespace PortfolioManager.BusinessModel
 
 		#region Properties
 		private readonly Currency baseCurrency;
-		private DeferredValue<ITimeValidator> LazyBuyTradeExpenses;
+		private DeferredValue<ITimeValidator> LazyBuyDateRange;
 		private DeferredValue<ITimeValidator> LazySellTradeExpenses;
-		private DeferredValue<int> LazyTradeCount;
-		private DeferredValue<int> LazyOpenTradeCount;
-		private DeferredValue<int> LazySoldTradeCount;
-		private DeferredValue<decimal?> LazyTotalQuantity;
-		private DeferredValue<decimal?> LazyOpenQuantity;
-		private DeferredValue<decimal?> LazySoldQuantity;
-		private DeferredValue<decimal?> LazyAverageQuantity;
-		private DeferredValue<Money> LazyBuyValue;
-		private DeferredValue<Money> LazySellValue;
-		private DeferredValue<Money> LazyBuyExpenses;
-		private DeferredValue<Money> LazySellExpenses;
-		private DeferredValue<Money> LazyTotalExpenses;
-		private DeferredValue<Money> LazyBuyNetValue;
-		private DeferredValue<Money> LazySellNetValue;
-		private DeferredValue<Money> LazyTotalValue;
-		private DeferredValue<Money> LazyTotalGrossValue;
+		private DeferredValue<int> LazyBreakEvenTradesCount;
+		private DeferredValue<int> LazyProfitableTradesCount;
+		private DeferredValue<int> LazyLosingTradesCount;
+		private DeferredValue<decimal?> LazyAverageDaysHeld;
+		private DeferredValue<decimal?> LazyBreakEvenAverageDaysHeld;
+		private DeferredValue<decimal?> LazyProfitableAverageDaysHeld;
+		private DeferredValue<decimal?> LazyLosingAverageDaysHeld;
+		private DeferredValue<Money> LazyTotalBuyNetAmount;
+		private DeferredValue<Money> LazyTotalSellNetAmount;
+		private DeferredValue<Money> LazyTotalInitialMarketExposure;
+		private DeferredValue<Money> LazyTotalFinalMarketExposure;
+		private DeferredValue<Money> LazyTotalMargin;
+		private DeferredValue<Money> LazyTotalProfitLoss;
+		private DeferredValue<Money> LazyTotalProfit;
+		private DeferredValue<Money> LazyTotalLoss;
+		private DeferredValue<Money> LazyAverageProfitLoss;
 		private DeferredValue<Money> LazyTotalNetValue;
-		private DeferredValue<Money> LazyCurrentValue;
+		private DeferredValue<Money> LazyAverageProfit;
 		private DeferredValue<decimal?> LazyAverageCost;
 		private DeferredValue<decimal?> LazyAverageValue;
-		private DeferredValue<decimal?> LazyAverageBuyPrice;
-		private DeferredValue<decimal?> LazyAverageSellPrice;
-		private DeferredValue<decimal?> LazyAverageHoldingDays;
-		private DeferredValue<Money> LazyMinValue;
+		private DeferredValue<decimal?> LazyAveragePercentProfit;
+		private DeferredValue<decimal?> LazyTotalPercentProfitLoss;
+		private DeferredValue<decimal?> LazyReturnOnMargin;
+		private DeferredValue<Money> LazyTotalOriginalRisk;
 		private DeferredValue<Money> LazyMaxValue;
 		private DeferredValue<decimal?> LazyMinPrice;
-		private DeferredValue<decimal?> LazyMaxPrice;
-		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazyTickerTradePairs;
-		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazyOpenTickerTradePairs;
-		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazyBoughtTickerTradePairs;
+		private DeferredValue<decimal?> LazyPercentLosing;
+		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazyTenBestPercentProfitLoss;
+		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazyTenWorstPercentProfitLoss;
+		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazyTenBestProfitLoss;
 		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazySoldTickerTradePairs;
 		private DeferredValue<Dictionary<InstrumentType, TradesList>> LazyTradesByInstrumentType;
 		private DeferredValue<Dictionary<Currency, TradesList>> LazyTradesByCurrency;
 		private DeferredValue<Dictionary<Market, TradesList>> LazyTradesByMarket;
 		private DeferredValue<Dictionary<InstrumentType, decimal?>> LazyValueByInstrumentType;
-		private DeferredValue<Dictionary<Currency, decimal?>> LazyValueByCurrency;
+		private DeferredValue<Dictionary<Currency, decimal?>> LazyMarginPercentByCurrency;
 		private DeferredValue<Dictionary<Market, decimal?>> LazyValueByMarket;
-		private DeferredValue<Dictionary<InstrumentType, decimal?>> LazyPercentByInstrumentType;
-		private DeferredValue<Dictionary<Currency, decimal?>> LazyPercentByCurrency;
-		private DeferredValue<Dictionary<Market, decimal?>> LazyPercentByMarket;
+		private DeferredValue<Dictionary<InstrumentType, decimal?>> LazyExposurePercentByInstrumentType;
+		private DeferredValue<Dictionary<Currency, decimal?>> LazyExposurePercentByCurrency;
+		private DeferredValue<Dictionary<Market, decimal?>> LazyExposurePercentByMarket;
 		private DeferredValue<Dictionary<InstrumentType, Money>> LazyMoneyByInstrumentType;
 		private DeferredValue<Dictionary<Currency, Money>> LazyMoneyByCurrency;
-		private DeferredValue<Dictionary<Market, Money>> LazyMoneyByMarket;
-		private DeferredValue<Dictionary<InstrumentType, Money>> LazyExpensesByInstrumentType;
+		private DeferredValue<Dictionary<Market, Money>> LazyMarginAmountByMarket;
+		private DeferredValue<Dictionary<InstrumentType, Money>> LazyExposureAmountByInstrumentType;
 		private DeferredValue<Dictionary<Currency, Money>> LazyExpensesByCurrency;
-		private DeferredValue<Dictionary<Market, Money>> LazyExpensesByMarket;
-		private DeferredValue<Money> LazyRealizedProfitLoss;
+		private DeferredValue<Dictionary<Market, Money>> LazyExposureAmountByMarket;
+		private DeferredValue<Money> LazyTotalBuyBrokerageTradeExpense;
 		private DeferredValue<Money> LazyUnrealizedProfitLoss;
 		private DeferredValue<Money> LazyDividendIncome;
-		private DeferredValue<Money> LazyInterestIncome;
+		private DeferredValue<Money> LazyTotalBuyMarginTradeExpense;
 		private DeferredValue<Money> LazyCommissionPaid;
 		private DeferredValue<Money> LazyTaxPaid;
-		private DeferredValue<Money> LazyFeesPaid;
-		private DeferredValue<Money> LazyTotalIncome;
-		private DeferredValue<Money> LazyTotalCosts;
-		private DeferredValue<Money> LazyNetProfitLoss;
+		private DeferredValue<Money> LazyTotalBuyOtherTradeExpense;
+		private DeferredValue<Money> LazyAverageSellTradeExpense;
+		private DeferredValue<Money> LazyTotalSellOtherTradeExpense;
+		private DeferredValue<Money> LazyTotalTradeExpense;
 		private DeferredValue<Money> LazyPortfolioValue;
 		private DeferredValue<Money> LazyNetInvestment;
 		private DeferredValue<Money> LazyGrossProfit;
-		private DeferredValue<Money> LazyNetProfit;
+		private DeferredValue<Money> LazyTotalOtherTradeExpense;
 
 		#endregion Properties
 
@@ -88,6 +88,14 @@ namespace PortfolioManager.BusinessModel
 			ApplyTradeExpenses(tradeBaseObjects, businessModelState.TradeFilterList);
 			this.AddRange(tradeBaseObjects);
 			this.InitializeAggregates();
+		}
+
+		/// <summary>
+		/// Loads open trades that match the state's own trade filter list.
+		/// </summary>
+		public TradesList(IBusinessModelState businessModelState, CurrencyObject baseCurrencyObject)
+			: this(businessModelState, baseCurrencyObject, businessModelState.TradeFilterList)
+		{
 		}
 
 		/// <summary>
@@ -121,7 +129,7 @@ namespace PortfolioManager.BusinessModel
 		{
 			// Queries stored open trades through the session with the given filter, then builds
 			// them with the same filter so loading and building agree.
-			var tradeBaseObjects = businessModelState.Session.GetQueries().GetOpenTradeBaseObjects(false, tradeFilterList);
+			var tradeBaseObjects = businessModelState.Session.GetSecurityDirectory().GetOpenTrades(false, tradeFilterList);
 			return TradeCollector.BuildTrades(businessModelState, tradeFilterList, tradeBaseObjects);
 		}
 		#endregion Constructors
@@ -141,26 +149,25 @@ namespace PortfolioManager.BusinessModel
 				foreach (var tb in lazyLoadSafeTradeBaseList)
 				{
 					tc = tb;
-					// In InitialOpen mode the buy expenses are switched off, not given the range's
-					// amount, and sell expenses are left as they are; the continue skips the
-					// amount steps below.
+					// In InitialOpen mode only the buy expenses dated with the opening are kept, and
+					// sell expenses are left as they are; the continue skips the range steps below.
 					if (tradeFilterList.TradeFilterMode() == TradeFilterModeType.InitialOpen)
 					{
-						tc.BuyTradeExpenses.SetEnabled(false);
+						tc.BuyTradeExpenses.FilterByDifferentDate(false);
 						// ApplyFilters follows each change so the expenses object acts on the new
 						// enabled state or amount before the trade joins the list.
 						tc.BuyTradeExpenses.ApplyFilters();
 						continue;
 					}
-					// Amount.Value throws InvalidOperationException if the range's Amount is null,
-					// so an ordered range is expected to carry an amount outside InitialOpen mode.
-					tc.BuyTradeExpenses.SetAmount(tts.GetDataRange().Amount.Value);
+					// An ordered range has both ends, so EndDate.Value is safe here: expenses dated
+					// after the range's end are left out.
+					tc.BuyTradeExpenses.FilterUntil(tts.GetDataRange().EndDate.Value);
 					tc.BuyTradeExpenses.ApplyFilters();
-					// Only sold trades have their sell expenses given the range's amount; for
+					// Only sold trades have their sell expenses cut at the range's end; for
 					// unsold trades they stay untouched.
 					if (tc.Sold)
 					{
-						tc.SellTradeExpenses.SetAmount(tts.GetDataRange().Amount.Value);
+						tc.SellTradeExpenses.FilterUntil(tts.GetDataRange().EndDate.Value);
 						tc.SellTradeExpenses.ApplyFilters();
 					}
 

@@ -7,13 +7,18 @@ namespace PortfolioManager.BusinessModel
 {
     public class TrustDistributionsList : InvestmentSummaryBase<TrustDistribution>
     {
+        public TrustDistributionsList(IBusinessModelState businessModelState, CurrencyObject baseCurrencyObject)
+            : base(businessModelState, baseCurrencyObject, GetTrustDistributions(businessModelState))
+        {
+        }
+
         /// <summary>
         /// Reads distributions for the state's current date range and takes each through the cache,
         /// so the same record maps to one shared model instance.
         /// </summary>
         private static IEnumerable<TrustDistribution> GetTrustDistributions(IBusinessModelState businessModelState)
         {
-            return from trust in businessModelState.Session.GetQueryProvider().GetSelectTrustDistributionEnumerable(false, businessModelState.DataRange)
+            return from trust in businessModelState.Session.GetReminderManager().GetFilteredIncomes(false, businessModelState.DataRange)
                    select businessModelState.BusinessModelCache.GetOrCreateTrustDistribution(businessModelState, trust);
         }
     }

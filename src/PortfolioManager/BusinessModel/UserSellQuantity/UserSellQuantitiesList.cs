@@ -78,7 +78,7 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
                          closeTradeBaseObject.CloseTradeQuantityObjects.Select(on => on.OpenTradeQuantityObject.OpenTradeBaseObject),
                          x => x.Oid))
             {
-                UserSellQuantityBase newUserSellQuantity = new NewUserSellQuantity(BusinessModelState, openTradeBaseObject.CurrentOpenTradeQuantityObject);
+                UserSellQuantityBase newUserSellQuantity = new NewUserSellQuantity(BusinessModelState, openTradeBaseObject.CurrentOpenTradeQuantityObject, 0m);
                 Add2(newUserSellQuantity);
             }
         }
@@ -91,7 +91,7 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
         {
             foreach (OpenTradeBaseObject tradeObject in OpenTradeQueryBuilder.GetOpenTrades(false, openTradeBaseObject))
             {
-                UserSellQuantityBase newUserSellQuantity = new NewUserSellQuantity(BusinessModelState, tradeObject.CurrentOpenTradeQuantityObject);
+                UserSellQuantityBase newUserSellQuantity = new NewUserSellQuantity(BusinessModelState, tradeObject.CurrentOpenTradeQuantityObject, 0m);
                 Add2(newUserSellQuantity);
             }
         }
