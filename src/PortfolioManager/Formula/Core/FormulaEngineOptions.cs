@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 
 /// <summary>
 /// The settings of one formula engine: strict mode, the statement and recursion limits, and
@@ -26,6 +28,14 @@ public sealed class FormulaEngineOptions
     public bool IsHandled(Exception exception) => false;
 
     public bool IsDebuggingEnabled() => false;
+
+    /// <summary>The culture numbers are written with for display (toLocaleString).</summary>
+    public System.Globalization.CultureInfo GetCulture() => System.Globalization.CultureInfo.CurrentCulture;
+
+    private readonly List<Assembly> lookupAssemblies = new List<Assembly>();
+
+    /// <summary>Assemblies searched for a type a formula names by its path.</summary>
+    public IList<Assembly> GetLookupAssemblies() => lookupAssemblies;
 }
 
 /// <summary>
@@ -55,6 +65,7 @@ internal sealed class ScopeContext
     public ProviderChain Variables() => variables;
     public ProviderChain GetRoot() => current;
     public ProviderChain GetProviderChain() => current;
+    public ProviderChain GetProviders() => current;
     public FormulaValue GetScopeObject() => ThisValue;
 
     public bool IsStrict() => strict;
