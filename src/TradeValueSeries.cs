@@ -120,7 +120,7 @@ public abstract class TradeValueSeries<TContext, TRecord> where TContext : class
             trades.Select(trade => new IndexedTrade(trade, valuation.GetColumnIndex()[trade.Ticker.TickerKey])));
         Comparer<IndexedTrade> comparer = Comparer<IndexedTrade>.Create(
             (first, second) => first.GetTrade().BuyDateTime.CompareTo(second.GetTrade().BuyDateTime));
-        indexedTrades.qzb(comparer);
+        indexedTrades.Sort(comparer);
         return indexedTrades;
     }
 
