@@ -129,7 +129,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		// SetProperty receives a wrapper around the current SelectedItem before the field is
 		// overwritten, so the previous value can travel with the change. The getter is read here,
 		// which means the wrapper holds the old item, not the new one.
-		set => SetProperty(ref _selectedItem, value, GetSelectedItemPropertyName, new ValueHolder22<T>(SelectedItem));
+		set => SetProperty(ref _selectedItem, value, GetSelectedItemPropertyName, new ValueHolder26<T>(SelectedItem));
 	}
 
 	public void AddTotalSummary(Expression<Func<T, object>> modelPathSelector, SummaryItemType sumaryItemType, string displayFormat)
@@ -323,7 +323,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		var gridColumn = new GridColumn();
 		gridColumn.Header = displayHeader;
 		gridColumn.Binding = new Binding(modelPath);
-		gridColumn.DisplayTemplate = CreateDisplayTemplate(typeof(Views.TextAlignmentView), Views.TextAlignmentView.ValueProperty.Name, modelPath);
+		gridColumn.DisplayTemplate = CreateDisplayTemplate(typeof(Views.TextAlignmentView), Views.TextAlignmentView.PercentValueProperty.Name, modelPath);
 		gridColumn.PrintCellStyle = CreatePrintCellStyle(typeof(Views.PrintableAlignedTextControl), Views.PrintableAlignedTextControl.ValueProperty.Name, Views.PrintableAlignedTextControl.TextEditStyleProperty.Name, modelPath);
 		gridColumn.AllowEditing = DevExpress.Utils.DefaultBoolean.False;
 		gridColumn.UnboundType = UnboundColumnType.Decimal;

@@ -47,7 +47,7 @@ namespace Views
 			}
 
 			// On errors the window stays open so the input can be corrected.
-			ValidationHelper.ShowValidationErrors(this, validator.Errors);
+			ValidationHelpers.ShowValidationErrors(this, validator.Errors);
 		}
 	}
 }

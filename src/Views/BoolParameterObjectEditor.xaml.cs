@@ -36,7 +36,7 @@ namespace Views {
 				return;
 			}
 			// The window stays open after showing errors, keeping the pending edit.
-			ValidationHelper.ShowValidationErrors(this, validator.Errors);
+			ValidationHelpers.ShowValidationErrors(this, validator.Errors);
 		}
 	}
 }

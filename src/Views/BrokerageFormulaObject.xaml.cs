@@ -60,7 +60,7 @@ namespace Views
 
         public void ShowTrades(IEnumerable<OperationOutcome> items)
         {
-            DialogHelper.ShowOwnedDialog(() => new TradesWindow(items), this);
+            DialogHelper.ShowOwnedDialog(() => new MessagesWindow(items), this);
         }
 
         #endregion

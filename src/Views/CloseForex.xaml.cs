@@ -108,7 +108,7 @@ namespace Views
             {
                 this.SetProperty(ref _selectedInstrumentFormulaObject, value,
                     () => this.GetPropertyName(() => SelectedInstrumentFormulaObject),
-                    new ValueHolder22<InstrumentFormulaObject>(SelectedInstrumentFormulaObject));
+                    new ValueHolder26<InstrumentFormulaObject>(SelectedInstrumentFormulaObject));
             }
         }
 
@@ -136,7 +136,7 @@ namespace Views
             {
                 this.SetProperty(ref _outputFieldFormulas, value,
                     () => this.GetPropertyName(() => OutputFieldFormulas),
-                    new ValueHolder22<OutputFieldFormulasList>(OutputFieldFormulas));
+                    new ValueHolder26<OutputFieldFormulasList>(OutputFieldFormulas));
             }
         }
 

@@ -32,20 +32,20 @@ namespace Views
         {
             // The window is built inside a factory so the dialog service creates it only when it
             // shows the dialog, owned by this window.
-            DialogService.ShowOwnedDialog(() => new TemplateWindow(dialogOwner, repository), this);
+            DialogHelper.ShowOwnedDialog(() => new TemplateWindow(dialogOwner, repository), this);
         }
 
         public void EditDataTemplateDialog(ViewContext2 dialogOwner, IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> templates)
         {
-            DialogService.ShowOwnedDialog(() => new ImportWindow(dialogOwner, templates), this);
+            DialogHelper.ShowOwnedDialog(() => new ImportWindow(dialogOwner, templates), this);
         }
 
         public void ShowErrorPopup(Errors errors) {
-            DialogService.ShowOwnedDialog(() => new ErrorsView2(errors), this);
+            DialogHelper.ShowOwnedDialog(() => new ErrorsView2(errors), this);
         }
 
         public void ShowProcessedSummaryPopup(IEnumerable<ErrorItem> summaries) {
-            DialogService.ShowOwnedDialog(() => new SummaryPostImportProcessing(summaries), this);
+            DialogHelper.ShowOwnedDialog(() => new SummaryPostImportProcessing(summaries), this);
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace Views {
 				return;
 			}
 			// Errors leave the dialog open; nothing is committed in that case.
-			ValidationHelper.ShowValidationErrors(this, validator.Errors);
+			ValidationHelpers.ShowValidationErrors(this, validator.Errors);
 		}
 	}
 }

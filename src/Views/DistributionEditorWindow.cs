@@ -117,7 +117,7 @@
 
                 set
                 {
-                    this.SetProperty(ref this.incomeWindowPageOneModel, value, this.GetIncomeWindowPageOneModelName, new ValueHolder22<IncomeWindowPageOneModel>(this.IncomeWindowPageOneModel));
+                    this.SetProperty(ref this.incomeWindowPageOneModel, value, this.GetIncomeWindowPageOneModelName, new ValueHolder26<IncomeWindowPageOneModel>(this.IncomeWindowPageOneModel));
                 }
             }
 
@@ -134,7 +134,7 @@
 
                 set
                 {
-                    this.SetProperty(ref this.incomeWindowPageTwoModel, value, this.GetIncomeWindowPageTwoModelName, new ValueHolder22<IncomeWindowPageTwoModel>(this.IncomeWindowPageTwoModel));
+                    this.SetProperty(ref this.incomeWindowPageTwoModel, value, this.GetIncomeWindowPageTwoModelName, new ValueHolder26<IncomeWindowPageTwoModel>(this.IncomeWindowPageTwoModel));
                 }
             }
 

@@ -94,7 +94,7 @@ namespace Views
             var openTrades = _openTradeLogic.GetOpenTradesQuery();
             DialogHelper.ShowOwnedDialog(() =>
             {
-                var form = new OpenTradeAddWindow(this.PortfolioManagerState, openTrades);
+                var form = new OpenShareTradeWindow(this.PortfolioManagerState, openTrades);
                 return form;
             }, this);
             _openTradeLogic.GetContext2().Refresh();
@@ -110,7 +110,7 @@ namespace Views
                 var openTradeEditor = _openTradeLogic.GetTypedOpenTrades<OpenTradeBaseObject>(SelectedOpenTradeBaseObject);
                 DialogHelper.ShowOwnedDialog(() =>
                 {
-                    var payoutForm = new OpenTradeEditWindow(this.PortfolioManagerState, openTradeEditor);
+                    var payoutForm = new OpenShareTradeWindow2(this.PortfolioManagerState, openTradeEditor);
                     return payoutForm;
                 }, this);
                 _openTradeLogic.GetContext2().Refresh();

@@ -130,7 +130,7 @@ namespace Views {
             // The owner is the window that hosts this view, so the report opens modal over it;
             // GetWindow returns null when the view is not in a window, and the report then has no
             // owner.
-            ErrorReportWindow reportWindow = new ErrorReportWindow(model, Window.GetWindow(this));
+            ErrorDialog reportWindow = new ErrorDialog(model, Window.GetWindow(this));
             // The screenshot tab is turned off before ShowDialog, because the presenter's settings
             // must be in place before the modal window is shown and the report here concerns an
             // import failure, not the screen.

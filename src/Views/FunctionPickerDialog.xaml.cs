@@ -1,4 +1,5 @@
 using System;
+using PortfolioManager.Formula.Core;
 
 namespace Views {
 	[ViewName("Functions")]
@@ -45,11 +46,11 @@ namespace Views {
 			}
 			set {
 				this.SetProperty<FunctionInfo,
-							ValueHolder22<FunctionInfo>>(
+							ValueHolder26<FunctionInfo>>(
 							ref this.selectedFunctionInfo,
 							value,
 							new System.Func<string>(this.GetSelectedFunctionInfoPropertyName),
-								new ValueHolder22<FunctionInfo>(this.SelectedFunctionInfo)
+								new ValueHolder26<FunctionInfo>(this.SelectedFunctionInfo)
 							);
 			}
 		}

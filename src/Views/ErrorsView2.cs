@@ -1,0 +1,22 @@
+using PortfolioManager.Util;
+
+namespace Views
+{
+    /// <summary>
+    /// Window that lists the given errors (import and validation errors) in an ErrorsView.
+    /// </summary>
+    public sealed class ErrorsView2 : LoggingWindowBase
+    {
+        private readonly Errors errors;
+
+        public ErrorsView2(Errors errors)
+        {
+            this.errors = errors;
+            Width = 600;
+            Height = 400;
+            Content = new ErrorsView { Errors = errors };
+        }
+
+        public Errors Errors => errors;
+    }
+}
