@@ -23,17 +23,17 @@ namespace Views
 
 		public void ShowAccountHistory(ViewContext2 context, IObjectRepository<AccountObject> accountCollection)
 		{
-			DialogHelper.ShowOwnedDialog(() => new AccountHistoryWindow(context, accountCollection), this);
+			DialogHelper.ShowOwnedDialog(() => new NewAccount(context, accountCollection), this);
 		}
 
 		public void ShowAccountSet(ViewContext2 context, IModelObjectSource<AccountObject> accountSet)
 		{
-			DialogHelper.ShowOwnedDialog(() => new AccountViewerWindow(context, accountSet), this);
+			DialogHelper.ShowOwnedDialog(() => new EditAccountWindow(context, accountSet), this);
 		}
 
 		public void ShowAccount(ViewContext2 context, AccountObject account)
 		{
-			DialogHelper.ShowOwnedDialog(() => new AccountEditorWindow(context, account), this);
+			DialogHelper.ShowOwnedDialog(() => new AccountTransactions(context, account), this);
 		}
 
 		System.Windows.Threading.Dispatcher IDispatcherHost.Dispatcher

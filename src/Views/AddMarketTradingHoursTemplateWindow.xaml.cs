@@ -61,7 +61,7 @@ namespace Views {
 
         private void AddMarketTradingHoursPeriodObjectButton_Click(object sender, RoutedEventArgs e) {
             IModelHolder<MarketTradingHoursPeriodObject> marketTradingHoursPeriodObjects = _sessionProvider.CreatePeriodHolder();
-            DialogHelper.ShowOwnedDialog(() => new AddMarketTradingHoursPeriodObjectWindow(PortfolioManagerState, marketTradingHoursPeriodObjects), this);
+            DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursPeriodWindow(PortfolioManagerState, marketTradingHoursPeriodObjects), this);
         }
 
         private void EditMarketTradingHoursPeriodObjectButton_Click(object sender, RoutedEventArgs e) {
@@ -72,7 +72,7 @@ namespace Views {
             }
             IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> marketTradingHoursPeriodObjectSelector =
                 _sessionProvider.CreatePeriodEditor(SelectedMarketTradingHoursPeriodObject);
-            DialogHelper.ShowOwnedDialog(() => new EditMarketTradingHoursPeriodObjectWindow(PortfolioManagerState, marketTradingHoursPeriodObjectSelector), this);
+            DialogHelper.ShowOwnedDialog(() => new EditMarketTradingHoursPeriod(PortfolioManagerState, marketTradingHoursPeriodObjectSelector), this);
         }
 
         private void DeleteMarketTradingHoursPeriodObjectButton_Click(object sender, RoutedEventArgs e) {

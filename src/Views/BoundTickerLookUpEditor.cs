@@ -4,13 +4,13 @@ namespace Views
 {
     public sealed class BoundTickerLookUpEditor : TickerLookUpEditor
     {
-        private static readonly AttachedPropertyBinder PropertyBinder;
+        private static readonly DependencyRegistry2 PropertyBinder;
 
         static BoundTickerLookUpEditor()
         {
             // Registered once per type in the static constructor, tying the ticker source property
             // to the selected ticker property.
-            PropertyBinder = new AttachedPropertyBinder(typeof(BoundTickerLookUpEditor), TickerBaseObjectsProperty, new DependencyProperty[] { SelectedTickerBaseObjectProperty });
+            PropertyBinder = new DependencyRegistry2(typeof(BoundTickerLookUpEditor), TickerBaseObjectsProperty, new DependencyProperty[] { SelectedTickerBaseObjectProperty });
         }
     }
 }

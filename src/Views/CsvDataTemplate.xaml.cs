@@ -32,20 +32,20 @@ namespace Views
         {
             // The window is built inside a factory so the dialog service creates it only when it
             // shows the dialog, owned by this window.
-            DialogHelper.ShowOwnedDialog(() => new TemplateWindow(dialogOwner, repository), this);
+            DialogHelper.ShowOwnedDialog(() => new CsvDataTemplateWindow(dialogOwner, repository), this);
         }
 
         public void EditDataTemplateDialog(ViewContext2 dialogOwner, IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> templates)
         {
-            DialogHelper.ShowOwnedDialog(() => new ImportWindow(dialogOwner, templates), this);
+            DialogHelper.ShowOwnedDialog(() => new CsvDataTemplateEditor(dialogOwner, templates), this);
         }
 
         public void ShowErrorPopup(Errors errors) {
             DialogHelper.ShowOwnedDialog(() => new ErrorsView2(errors), this);
         }
 
-        public void ShowProcessedSummaryPopup(IEnumerable<ErrorItem> summaries) {
-            DialogHelper.ShowOwnedDialog(() => new SummaryPostImportProcessing(summaries), this);
+        public void ShowProcessedSummaryPopup(IEnumerable<OperationOutcome> summaries) {
+            DialogHelper.ShowOwnedDialog(() => new MessagesWindow(summaries), this);
         }
 
         /// <summary>

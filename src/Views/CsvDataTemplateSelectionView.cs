@@ -14,16 +14,16 @@ using PortfolioManager.DatabaseModel.ImportTransaction;
 
 namespace Views {
     /// <summary>
-    /// Interaction logic for CsvDataTemplateSelectionView.xaml
+    /// Template selector control; CsvDataTemplateSelectionView binds its selection to its list.
     /// </summary>
-    public partial class CsvDataTemplateSelectionView : NotifyingUserControl {
+    public class CsvDataTemplateSelector : NotifyingUserControl {
         #region DependencyProperties
         public IEnumerable<CsvDataTemplateObject> CsvDataTemplateObjects {
             get { return (IEnumerable<CsvDataTemplateObject>)GetValue(CsvDataTemplateObjectsProperty); }
             set { SetValue(CsvDataTemplateObjectsProperty, value); }
         }
         public static readonly DependencyProperty CsvDataTemplateObjectsProperty =
-            DependencyProperty.Register("CsvDataTemplateObjects", typeof(IEnumerable<CsvDataTemplateObject>), typeof(CsvDataTemplateSelectionView));
+            DependencyProperty.Register("CsvDataTemplateObjects", typeof(IEnumerable<CsvDataTemplateObject>), typeof(CsvDataTemplateSelector));
         public CsvDataTemplateObject SelectedCsvDataTemplateObject {
             get { return (CsvDataTemplateObject)GetValue(SelectedCsvDataTemplateObjectProperty); }
             set { SetValue(SelectedCsvDataTemplateObjectProperty, value); }
@@ -33,12 +33,11 @@ namespace Views {
         /// selected template back to its source without setting Mode explicitly.
         /// </summary>
         public static readonly DependencyProperty SelectedCsvDataTemplateObjectProperty =
-            DependencyProperty.Register("SelectedCsvDataTemplateObject", typeof(CsvDataTemplateObject), typeof(CsvDataTemplateSelectionView), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            DependencyProperty.Register("SelectedCsvDataTemplateObject", typeof(CsvDataTemplateObject), typeof(CsvDataTemplateSelector), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
         #endregion DependencyProperties
         
         #region Constructor
-        public CsvDataTemplateSelectionView() {
-            InitializeComponent();
+        public CsvDataTemplateSelector() {
         }
         #endregion Constructor
     }

@@ -27,7 +27,7 @@ namespace Views
         {
             // The dialog is built through a factory so the helper creates it and makes this window
             // its owner.
-            DialogHelper.ShowOwnedDialog(() => new DataFeedsDownloadConfigurationView(view, manager), this);
+            DialogHelper.ShowOwnedDialog(() => new NewDataFeed(view, manager), this);
         }
 
         public void ShowActiveFeedWindow(ViewContext2 view, DataFeedManager2 manager, ActiveDataFeed dataFeed)

@@ -54,7 +54,7 @@ namespace Views
             // The view is fetched before the dialog is built, so the editor gets the list as it
             // stands at the click.
             var outputFields = outputFieldList.GetOutputFieldsView();
-            DialogHelper.ShowOwnedDialog(() => new FormulaEditorWindow(PortfolioManagerState, outputFields), this);
+            DialogHelper.ShowOwnedDialog(() => new OutputFieldFormulaWindow(PortfolioManagerState, outputFields), this);
         }
 
         private void RemoveButtonClick(object sender, RoutedEventArgs e)
@@ -71,7 +71,7 @@ namespace Views
             if (ValidationHelpers.ValidateOutputFieldFormula(this, SelectedOutputFieldFormulaObject))
             {
                 var previousField = outputFieldList.FindPreviousOutputField(SelectedOutputFieldFormulaObject);
-                DialogHelper.ShowOwnedDialog(() => new FieldEditorWindow(PortfolioManagerState, previousField), this);
+                DialogHelper.ShowOwnedDialog(() => new EditOutputFieldFormulaWindow(PortfolioManagerState, previousField), this);
             }
         }
 
