@@ -19,7 +19,7 @@ public sealed class BoolAnyConverter : IMultiValueConverter {
 	public object[] ConvertBack( object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture) {
 		var result = new object[targetTypes.Length];
 		// Sends the same value back to every source binding.
-		ArrayHelper.Fill( result, value );
+		for (int i = 0; i < result.Length; i++) result[i] = value;
 		return result;
 	}
 }

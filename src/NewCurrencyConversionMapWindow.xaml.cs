@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Threading;
 using PortfolioManager.DatabaseModel;
-using Utility.Wpf;
 using Views;
 
 [ViewName("NewCurrencyConversionMap")]

@@ -71,7 +71,7 @@ public sealed class SearchResultHighlighter : DocumentColorizingTransformer {
   }
 
   protected override void ColorizeLine(DocumentLine line) {
-    if (!this.highlightRegex.pet())
+    if (!this.highlightRegex.HasValue())
       return;
     var instream = this.CurrentContext.Document.GetText((ISegment) line);
     // Match indexes are relative to the line text, so the line's document offset is added to get

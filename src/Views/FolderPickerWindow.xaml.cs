@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using CommonHelpers;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
 
@@ -39,7 +38,7 @@ namespace Views
         private void BrowseButton_Click(object sender, RoutedEventArgs e)
         {
             var dlg = new FolderBrowserDialog();
-            if (!PathValidator.ValidatePath(SelectedDirectoryPath).IsNullOrWhiteSpace())
+            if (!PathValidator.ValidatePath(SelectedDirectoryPath).HasValue())
             {
                 if (Directory.Exists(SelectedDirectoryPath))
                 {

@@ -25,9 +25,18 @@ using PortfolioManager.DatabaseModel.Formula;
             // does for its edits.
             changeLog = FormulaRepository.CreateFormulaSet(Session.UserObject, (IObjectEvents<FormulaObject>)repository);
 
-            Width = 480;
-            SizeToContent = SizeToContent.Height;
-            DataContext = formula;
+            ShowFormula(this, formula, OkButton_Click);
+        }
+
+        /// <summary>
+        /// Lays out the formula's name, description and code with OK and Cancel; used by the new
+        /// and the edit formula windows.
+        /// </summary>
+        internal static void ShowFormula(Window window, FormulaObject formula, RoutedEventHandler okClick)
+        {
+            window.Width = 480;
+            window.SizeToContent = SizeToContent.Height;
+            window.DataContext = formula;
 
             var panel = new StackPanel { Margin = new Thickness(8) };
             AddField(panel, "Name", nameof(FormulaObject.Name), false);
@@ -36,12 +45,12 @@ using PortfolioManager.DatabaseModel.Formula;
 
             var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
             var ok = new Button { Content = "OK", IsDefault = true, MinWidth = 75, Margin = new Thickness(4) };
-            ok.Click += OkButton_Click;
+            ok.Click += okClick;
             var cancel = new Button { Content = "Cancel", IsCancel = true, MinWidth = 75, Margin = new Thickness(4) };
             buttons.Children.Add(ok);
             buttons.Children.Add(cancel);
             panel.Children.Add(buttons);
-            Content = panel;
+            window.Content = panel;
         }
 
         public FormulaObject FormulaObject => formula;
@@ -57,6 +66,31 @@ using PortfolioManager.DatabaseModel.Formula;
         private void OkButton_Click(object sender, RoutedEventArgs e)
         {
             repository.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
+            Close();
+        }
+    }
+
+    /// <summary>
+    /// Edits the selected formula of the source; OK commits the source's unit of work, Cancel
+    /// closes without committing.
+    /// </summary>
+    [ViewName("EditFormula")]
+    public sealed class EditFormulaObjectWindow : SessionWindowBase
+    {
+        private readonly IModelObjectSource<FormulaObject> source;
+
+        public EditFormulaObjectWindow(ViewContext2 context, IModelObjectSource<FormulaObject> source)
+            : base(context, source.GetUnitOfWorkProvider())
+        {
+            this.source = source;
+            NewFormulaWindow.ShowFormula(this, source.SelectedItem(), OkButton_Click);
+        }
+
+        public FormulaObject FormulaObject => source.SelectedItem();
+
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            source.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
             Close();
         }
     }
