@@ -47,20 +47,20 @@ namespace Views
         private readonly Page8Model _page8Model;
         #endregion Variables
         #region Properties
-        public SortableBindingList<AccountObject> AccountObjects => Session.GetAccountRepository().ActiveAccountObjects;
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetBrokerageFormulaRepository().GetCache().DatabaseModelObjectCollection;
-        public SortableBindingList<TradeGroupObject> TradeGroupObjects => Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
+        public SortableBindingList<AccountObject> AccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
+        public SortableBindingList<TradeGroupObject> TradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencyRepository().GetCache().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
-        public SortableBindingList<MarketObject> OrdinaryMarketObjects => Session.GetMarketRepository().OrdinaryMarketObjects;
-        public SortableBindingList<MarketObject> FxMarketObjects => Session.GetMarketRepository().FxMarketObjects;
+        public SortableBindingList<MarketObject> OrdinaryMarketObjects => Session.GetImportManager().OrdinaryMarketObjects;
+        public SortableBindingList<MarketObject> FxMarketObjects => Session.GetImportManager().FxMarketObjects;
 
-        public SortableBindingList<StockTickerObject> StockTickerObjects => Session.GetStockTickerRepository().GetCache().DatabaseModelObjectCollection;
-        public SortableBindingList<FuturesTickerObject> FuturesTickerObjects => Session.GetFuturesTickerRepository().GetCache().DatabaseModelObjectCollection;
-        public SortableBindingList<CurrencyPairTickerObject> CurrencyPairTickerObjects => Session.GetCurrencyPairTickerRepository().GetCache().DatabaseModelObjectCollection;
+        public SortableBindingList<StockTickerObject> StockTickerObjects => Session.GetStockTickerCollection().GetTickers().DatabaseModelObjectCollection;
+        public SortableBindingList<FuturesTickerObject> FuturesTickerObjects => Session.GetFuturesCollection().GetTickers().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyPairTickerObject> CurrencyPairTickerObjects => Session.GetCurrencyPairCollection().GetTickers().DatabaseModelObjectCollection;
 
-        public SortableBindingList<CsvDataTemplateObject> CsvDataTemplateObjects => Session.GetCsvDataTemplateRepository().GetCache().DatabaseModelObjectCollection;
+        public SortableBindingList<CsvDataTemplateObject> CsvDataTemplateObjects => Session.GetSettingsManager().GetTemplates().DatabaseModelObjectCollection;
 
         public IntermediateTradesModel IntermediateTradesModel => _intermediateTradesModel;
         public FinalTradesModel FinalTradesModel => _finalTradesModel;

@@ -45,9 +45,9 @@ namespace Views
             var validator = new IncludeObjectValidator(_temporaryPropertyInformationCollection.DatabaseModelObjectCollection, IncludeObject);
             if (!validator.Errors.HasErrors)
             {
-                // The database is marked modified only when validation passes; Cancel leaves the
-                // object as created and the flag unchanged.
-                Session.GetActiveDatabaseModel().MarkAsModified();
+                // The session is saved only when validation passes; Cancel leaves the object as
+                // created and unsaved.
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else

@@ -28,7 +28,7 @@ namespace Views
         /// <summary>
         /// A list containing all instrument formula objects.
         /// </summary>
-        public SortableBindingList<InstrumentFormulaObject> InstrumentFormulaObjects => Session.InstrumentFormulas().GetFormulaSet().DatabaseModelObjectCollection;
+        public SortableBindingList<InstrumentFormulaObject> InstrumentFormulaObjects => Session.GetWatchListManager().GetFormulaSet().DatabaseModelObjectCollection;
 
         /// <summary>
         /// Gets/sets the currently selected object.
@@ -37,11 +37,11 @@ namespace Views
 
         private void buttonAdd_Click(object sender, RoutedEventArgs e)
         {
-            var formulaView = Session.InstrumentFormulas().CreateFormulaView();
+            var formulaView = Session.GetWatchListManager().CreateFormulaView();
             DialogHelper.ShowOwnedDialog(() => new FormulaEditorWindow(PortfolioManagerState, formulaView), this);
             // The commit runs once the dialog call returns, with no check of how the dialog was
             // closed.
-            Session.UnitOfWork().CommitChanges();
+            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         }
 
         private void buttonEdit_Click(object sender, RoutedEventArgs e)
@@ -50,8 +50,8 @@ namespace Views
             // committed.
             if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject))
             {
-                DialogHelper.ShowOwnedDialog(() => new EditInstrumentFormulaWindow(PortfolioManagerState, Session.InstrumentFormulas().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
-                Session.UnitOfWork().CommitChanges();
+                DialogHelper.ShowOwnedDialog(() => new EditInstrumentFormulaWindow(PortfolioManagerState, Session.GetWatchListManager().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -62,9 +62,9 @@ namespace Views
                 // Nothing is changed or committed unless the user answers yes.
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    InstrumentFormulaCache.CreateFormulaRecord(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)Session.InstrumentFormulas().GetFormulaSet());
-                    Session.InstrumentFormulas().GetFormulaSet().AddItem(SelectedInstrumentFormulaObject);
-                    Session.UnitOfWork().CommitChanges();
+                    InstrumentFormulaCache.CreateFormulaRecord(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)Session.GetWatchListManager().GetFormulaSet());
+                    Session.GetWatchListManager().GetFormulaSet().AddItem(SelectedInstrumentFormulaObject);
+                    Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 }
             }
         }
@@ -76,7 +76,7 @@ namespace Views
             if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject) && SelectedInstrumentFormulaObject.IsDefaultForCurrentUser == false)
             {
                 UserManager.SetDefaultInstrument(Session.UserObject, SelectedInstrumentFormulaObject);
-                Session.UnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -87,7 +87,7 @@ namespace Views
             if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject) && SelectedInstrumentFormulaObject.IsDefaultForCurrentUser)
             {
                 UserManager.ClearDefaultInstrument(Session.UserObject, SelectedInstrumentFormulaObject);
-                Session.UnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -120,7 +120,7 @@ namespace Views
                 
                 // This runs whenever a file was chosen, after both import callbacks, whether or
                 // not errors or conflicts were reported.
-                Session.InstrumentFormulas().OnRelevantChange();
+                Session.GetWatchListManager().OnRelevantChange();
             }
         }
 

@@ -29,7 +29,7 @@ namespace Views
 
         public SortableBindingList<MarketTradingHoursTemplateObject> MarketTradingHoursTemplateObjects
         {
-            get { return Session.GetMarketTradingHoursTemplateManager().GetCache().DatabaseModelObjectCollection; }
+            get { return Session.GetLogManager().GetTemplates().DatabaseModelObjectCollection; }
         }
 
         public MarketObject MarketObject
@@ -59,7 +59,7 @@ namespace Views
             {
                 // Commits every pending change in the database session, not just this market, then
                 // closes.
-                Session.GetDatabaseSession().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
                 return;
             }

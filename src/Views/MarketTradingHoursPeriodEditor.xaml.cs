@@ -80,7 +80,7 @@ namespace Views
                         MarketTradingHoursPeriodObjectValidator marketTradingHoursPeriodObjectValidator=new MarketTradingHoursPeriodObjectValidator(this.MarketTradingHoursPeriodObject);
                         if (!marketTradingHoursPeriodObjectValidator.Errors.HasErrors)
                         {
-                            Session.GetUnitOfWork().CommitChanges();
+                            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                             base.Close();
                         }
                         else

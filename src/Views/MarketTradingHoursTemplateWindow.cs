@@ -124,7 +124,7 @@ namespace Views {
             if (!Validator.Errors.HasErrors) {
                 // The save happens only with no errors, and before Close. On errors the window
                 // stays open so the user can correct and retry.
-                Session.GetDatabaseModel().InsertOrUpdateDatabaseObject();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             } else {
                 ValidationHelpers.ShowValidationErrors(this, Validator.Errors);

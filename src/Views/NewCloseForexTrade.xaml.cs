@@ -51,7 +51,7 @@ namespace Views
         {
             // The business model context must exist before the sell-quantities list is built,
             // because that list reads it through BusinessModelState.
-            _businessModelState = new BusinessModelContext(aPmState, Session.GlobalInstance);
+            _businessModelState = new BusinessModelContext(aPmState, Session.GetSessionProvider());
             // The link set raises PropertyChanged on this window; it has to be created before the
             // helpers below register their links into it.
             _propertyChangeLinks = new PropertyChangedLinks(RaisePropertyChanged);
@@ -73,12 +73,12 @@ namespace Views
                 aOpenForexTradeObject);
 
             _tradeExpenseEventHandler = new TradeExpenseSessions(
-                Session.GlobalInstance,
+                Session.GetSessionProvider(),
                 false,
                 CloseForexTradeObject);
 
             _existingTradeQuantityHandler = new TradingNoteListProvider(
-                Session.GlobalInstance,
+                Session.GetSessionProvider(),
                 false,
                 CloseForexTradeObject);
 
@@ -131,9 +131,9 @@ namespace Views
 
         public TradeCurrencyViewModel CurrencyState => _currencyState;
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetPortfolioState().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetListCache().GetCurrencyIsoCodeListObject()
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder()
             .DatabaseModelObjectCollection;
 
         public InstrumentFormulaObject SelectedInstrumentFormulaObject
@@ -154,7 +154,7 @@ namespace Views
                     _instrumentFormulaObjects =
                         CollectionExtensions.AsReusable(
                             InstrumentFormulaCache.QueryByInstrumentType(
-                                Session.GlobalInstance.GetUnitOfWork(),
+                                Session.GetSessionProvider().GetUnitOfWork(),
                                 false,
                                 InstrumentType.Forex));
 
@@ -323,7 +323,7 @@ namespace Views
                 // The commit follows the sell-quantity assignment so that the assigned quantities
                 // are part of the same transaction; closing before this would leave the changes
                 // uncommitted.
-                Session.GlobalInstance.CommitTransaction();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 Close();
             } else

@@ -53,7 +53,7 @@ namespace Views
                 this.LayoutObject.LayoutData = this.saveLayout();
                 // If validation fails, nothing is committed and the created layout object stays
                 // uncommitted in the session.
-                Session.GetUnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
             }
             else

@@ -57,11 +57,11 @@ namespace Views
             }
         }
 
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetBrokerageFormulaManager().GetDatabaseModel().DatabaseModelObjectCollection;
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountManager().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetTradeGroupManager().ActiveTradeGroupObjects;
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
 
         public IObjectRepository<TradingNoteObject> TradingNotesSession => tradingNoteListProvider.TradingNotesSession;
 
@@ -81,7 +81,7 @@ namespace Views
         {
             openTradeRepository = repository;
             openShareTradeObject = repository.CreateObject<OpenShareTradeObject>();
-            tradingNoteListProvider = new TradingNoteListProvider(Session.GetUnitOfWork(), isReadOnly: false, OpenShareTradeObject);
+            tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), initXpo: false, OpenShareTradeObject);
             openTradeCriteria = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)repository);
             propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
             WindowBinder.Initialize(propertyChangedLinks, this);
@@ -95,7 +95,7 @@ namespace Views
 
             if (!openShareTradeObjectValidator.Errors.HasErrors)
             {
-                Session.GetUnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 Close();
             }

@@ -17,15 +17,15 @@ namespace Views
 
         public OpenShareMarginTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<PortfolioManager.DatabaseModel.OpenTradeBaseObject> session) : base(portfolioManagerState, session.GetContext())
         {
-            this.BusinessModelState = new BusinessModelContext(portfolioManagerState, Session.GetInstance());
+            this.BusinessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
             m_PropertyChangedLinks = new PropertyChangedLinks(new Action<string>(RaisePropertyChanged));
             m_OpenTradesSession = session;
 
            // The trade object must be created before the two controllers and the criteria below,
            // because each of them is handed this object.
            OpenShareMarginTradeObject = session.CreateObject<OpenShareMarginTradeObject>();
-            m_OpenMarginTradeBaseController = new TradeExpenseSessions(Session.GetInstance(), false, OpenShareMarginTradeObject);
-            m_TradeWindowTradeController = new TradingNoteListProvider(Session.GetInstance(), false, OpenShareMarginTradeObject);
+            m_OpenMarginTradeBaseController = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
+            m_TradeWindowTradeController = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
             // This needs the expense and note sessions, so it must come after both controllers are
             // built.
             this.m_OpenShareMarginTradeController = OpenTradeQueryBuilder.CreateOpenTradeCriteria<PortfolioManager.DatabaseModel.OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<PortfolioManager.DatabaseModel.OpenTradeBaseObject>)session, OpenTradeBaseObject, m_OpenMarginTradeBaseController.TradeExpensesSession, m_TradeWindowTradeController.TradingNotesSession);
@@ -116,7 +116,7 @@ namespace Views
             {
                 // The save goes through the shared session instance, so everything pending in that
                 // session is written, not just this trade.
-                Session.GetInstance().Save();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 return true;
             }
             ValidationHelpers.ShowValidationErrors(this, errors);
@@ -227,24 +227,24 @@ namespace Views
         {
             // Like the account, market and trade group lists below, this is read from the
             // session's services on every read.
-            get { return Session.GetBrokerageFormulaService().GetCatalogue().DatabaseModelObjectCollection; }
+            get { return Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; }
         }
 
         public SortableBindingList<AccountObject> ActiveAccountObjects
         {
-            get { return Session.GetAccountService().ActiveAccountObjects; }
+            get { return Session.GetHoldingManager().ActiveAccountObjects; }
         }
 
         public SortableBindingList<MarketObject> MarketObjects
         {
-            get { return Session.GetMarketCache().OrdinaryMarketObjects; }
+            get { return Session.GetImportManager().OrdinaryMarketObjects; }
         }
 
         public TickerCollection<PortfolioManager.DatabaseModel.StockTickerObject, PortfolioManager.DatabaseModel.TickerBaseObject> StockTickerAsTickerController
         {
             // Falls back to the session's stock ticker controller while no controller has been
             // set. Setting null brings the fallback back.
-            get { return m_StockTickerAsTickerController ?? Session.GetStockTickerController(); }
+            get { return m_StockTickerAsTickerController ?? Session.GetStockTickerBaseCollection(); }
             set { this.SetProperty(ref m_StockTickerAsTickerController, value, () => this.GetPropertyName(() => StockTickerAsTickerController), new { StockTickerAsTickerController }); }
         }
 
@@ -260,12 +260,12 @@ namespace Views
         {
             // The currency list is read from the service every time this property is read, not
             // cached.
-            get { return Session.GetCurrencyService().GetCanceledCurrencyObjects().DatabaseModelObjectCollection; }
+            get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
         }
 
         public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects
         {
-            get { return Session.GetTradeGroupService().ActiveTradeGroupObjects; }
+            get { return Session.GetAlertManager().ActiveTradeGroupObjects; }
         }
 
         public PortfolioManager.DatabaseModel.OpenShareMarginTradeObject OpenShareMarginTradeObject { get; private set; }
@@ -336,7 +336,7 @@ namespace Views
                 if (instrumentFormulaObjects == null)
                 {
                     instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(
-                        InstrumentFormulaCache.QueryByInstrumentType(Session.GetInstance().GetUnitOfWork(), false, PortfolioManager.DatabaseModel.InstrumentType.Share)
+                        InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, PortfolioManager.DatabaseModel.InstrumentType.Share)
                         );
                 }
                 return instrumentFormulaObjects;

@@ -33,7 +33,7 @@ namespace Views {
             if (!validator.Errors.HasErrors) {
                 // Persists the whole shared session, not just this parameter, and only when
                 // validation reported no errors; otherwise the window stays open.
-                Session.Instance.PersistObjectChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else {

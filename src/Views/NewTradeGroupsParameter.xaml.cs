@@ -27,7 +27,7 @@ namespace Views {
             if (!validator.Errors.HasErrors) {
                 // The commit happens only when validation reports no errors. Otherwise the dialog
                 // stays open and shows the errors.
-                Session.GetUnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
                 return;
             }

@@ -74,7 +74,7 @@ namespace Views
 
         private TickerSymbolsDialog CreateTickerSymbolsDialog()
         {
-            return new TickerSymbolsDialog(PortfolioManagerState, Session.GetUnitOfWork());
+            return new TickerSymbolsDialog(PortfolioManagerState, Session.GetSessionProvider());
         }
 
         private void RemoveSymbolButton_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -97,7 +97,7 @@ namespace Views
             var validator = new WatchListObjectValidator(WatchListObject, true);
             if (!validator.Errors.HasErrors)
             {
-                Session.GetUnitOfWork().SaveChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 Close();
             }

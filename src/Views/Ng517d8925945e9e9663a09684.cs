@@ -170,7 +170,7 @@ namespace Views {
                 saveButton.Click += new System.Windows.RoutedEventHandler((object sender, System.Windows.RoutedEventArgs e) => {
                         var validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.ParameterObjectValidator((System.Collections.Generic.IEnumerable<PortfolioManager.DatabaseModel.Formula.ParameterObject>)parameters.GetChildren(), ParameterObject);
                         if (!validator.Errors.HasErrors) {
-                            Session.GetUnitOfWork().CommitChanges();
+                            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                             Close();
                             return;
                         }

@@ -103,13 +103,13 @@ namespace Views
         /// This list and the ones below are read from the session on every access rather than
         /// cached, so each binding read sees the current session state.
         /// </summary>
-        public SortableBindingList<PortfolioManager.DatabaseModel.AccountObject> AccountObjects => Session.mqg().ActiveAccountObjects;
+        public SortableBindingList<PortfolioManager.DatabaseModel.AccountObject> AccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
         public SortableBindingList<PortfolioManager.DatabaseModel.WatchListObject> WatchListObjects => Session.mqo().lxf().DatabaseModelObjectCollection;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupObject> TradeGroupObjects => Session.mqj().ActiveTradeGroupObjects;
+        public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupObject> TradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupUnionObject> TradeGroupUnionObjects => Session.mqk().ActiveTradeGroupUnionObjects;
+        public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupUnionObject> TradeGroupUnionObjects => Session.GetReportManager().ActiveTradeGroupUnionObjects;
 
         public SortableBindingList<PortfolioManager.DatabaseModel.CurrencyObject> CurrencyObjects => Session.mqm().hqy().DatabaseModelObjectCollection;
 

@@ -35,14 +35,14 @@ namespace Views {
 
         public OpenForexTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<OpenTradeBaseObject> businessModel) : base(portfolioManagerState, businessModel.IsSessionRevertable())
         {
-            this.businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetMainDatabaseSession());
+            this.businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
             this.links = new PropertyChangedLinks(x => RaisePropertyChanged(x));
             this.businessModel = businessModel;
             // The trade object must exist before the expense and note sessions below, because both
             // are built around it.
             this.openForexTradeObject = businessModel.CreateObject<OpenForexTradeObject>();
-            tradeExpensesSession = new TradeExpenseSessions(Session.GetMainDatabaseSession(), false, (OpenTradeBaseObject)OpenForexTradeObject);
-            tradingNotesSession = new TradingNoteListProvider(Session.GetMainDatabaseSession(), false, (OpenTradeBaseObject)OpenForexTradeObject);
+            tradeExpensesSession = new TradeExpenseSessions(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenForexTradeObject);
+            tradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenForexTradeObject);
             // Built after both child sessions, since it takes their repositories as well as the
             // trade.
             masterContentLoader = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)businessModel, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);
@@ -90,21 +90,21 @@ namespace Views {
         /// <summary>
         /// These lists are read from the session on every access and are not cached by this window.
         /// </summary>
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects { get { return Session.GetForexDataSession().GetBrokerageFormulaObjects().DatabaseModelObjectCollection; } }
-        public SortableBindingList<AccountObject> ActiveAccountObjects { get { return Session.GetAccountSession().ActiveAccountObjects; } }
-        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetFxMarketDataSession().FxMarketObjects; } }
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects { get { return Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; } }
+        public SortableBindingList<AccountObject> ActiveAccountObjects { get { return Session.GetHoldingManager().ActiveAccountObjects; } }
+        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetImportManager().FxMarketObjects; } }
         public TickerCollection<CurrencyPairTickerObject, TickerBaseObject> CurrencyPairTickerAsTickerController {
             // When no controller has been assigned, the session's shared currency-pair linker is
             // used. Setting null later brings that fallback back.
-            get { if(currencyPairTickerController == null) { return Session.GetCurrencyPairTickerLinker(); } else { return currencyPairTickerController; } }
+            get { if(currencyPairTickerController == null) { return Session.GetCurrencyPairBaseCollection(); } else { return currencyPairTickerController; } }
             set { SetProperty(ref currencyPairTickerController, value, () => GetPropertyName(() => CurrencyPairTickerAsTickerController), new { CurrencyPairTickerAsTickerController }); }
         }
         /// <summary>
         /// Follows whichever controller CurrencyPairTickerAsTickerController currently returns.
         /// </summary>
         public SortableBindingList<TickerBaseObject> TickerBaseObjects { get { return CurrencyPairTickerAsTickerController.GetTickers().DatabaseModelObjectCollection; } }
-        public SortableBindingList<CurrencyObject> CurrencyObjects { get { return Session.GetCurrencyDataSession().GetCurrencies().DatabaseModelObjectCollection; } }
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects { get { return Session.GetGroupTradeSession().ActiveTradeGroupObjects; } }
+        public SortableBindingList<CurrencyObject> CurrencyObjects { get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; } }
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects { get { return Session.GetAlertManager().ActiveTradeGroupObjects; } }
 
         public OpenForexTradeObject OpenForexTradeObject { get { return openForexTradeObject; } }
         /// <summary>
@@ -210,7 +210,7 @@ namespace Views {
             else {
                 // Only the main database session is flushed here; callers close the window only
                 // when this returns true.
-                Session.GetMainDatabaseSession().Flush();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 return true;
             }
         }
@@ -251,7 +251,7 @@ namespace Views {
         public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects {
             get {
                 if(forexInstrumentFormulaObjects == null) {
-                    forexInstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetMainDatabaseSession().GetUnitOfWork(), false, InstrumentType.Forex));
+                    forexInstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Forex));
                 }
                 return forexInstrumentFormulaObjects;
             }

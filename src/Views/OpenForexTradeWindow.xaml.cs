@@ -47,7 +47,7 @@ namespace Views
         public OpenForexTradeWindow(ViewContext2 portfolioManagerState, IModelObjectSource<OpenTradeBaseObject> openTradeBaseObjectSessionSearchable)
             : base(portfolioManagerState, openTradeBaseObjectSessionSearchable.GetFirstTrade())
         {
-            m_BusinessModelState = new BusinessModelContext(portfolioManagerState, Session.GetDatabaseModelSession());
+            m_BusinessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
 
             m_PropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
 
@@ -55,9 +55,9 @@ namespace Views
 
             // The expense and note providers share the window's database model session, so the
             // single ApplyChanges on save also writes their pending changes.
-            m_TradeExpensesSession = new TradeExpenseSessions(Session.GetDatabaseModelSession(), false, (OpenTradeBaseObject)OpenForexTradeObject);
+            m_TradeExpensesSession = new TradeExpenseSessions(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenForexTradeObject);
 
-            m_TradingNotesSession = new TradingNoteListProvider(Session.GetDatabaseModelSession(), false, (OpenTradeBaseObject)OpenForexTradeObject);
+            m_TradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenForexTradeObject);
 
             // This needs the expense and note sessions, so it must run after both providers are
             // built.
@@ -189,7 +189,7 @@ namespace Views
             {
                 // Changes are written only after validation passes, and the window closes only
                 // after ApplyChanges returns. If ApplyChanges throws, the window stays open.
-                Session.GetDatabaseModelSession().ApplyChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
             }
             else
@@ -216,21 +216,21 @@ namespace Views
 
         #region RelatedObject
 
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetBrokerageFormulaSession().GetBrokerageFormulaController().DatabaseModelObjectCollection;
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetGroupSpecificAccountSession().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
         #endregion RelatedObject
 
         #region Currency
 
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetMarketSession().FxMarketObjects;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().FxMarketObjects;
 
         public TickerCollection<CurrencyPairTickerObject, TickerBaseObject> CurrencyPairTickerAsTickerController
         {
             // When no controller is set, the complete forex controller is returned. It is not
             // stored in the field, so each read asks the session again.
-            get => m_CurrencyPairTickerAsTickerController ?? Session.GetCompleteForexInstrumentController();
+            get => m_CurrencyPairTickerAsTickerController ?? Session.GetCurrencyPairBaseCollection();
             set => this.SetProperty(ref m_CurrencyPairTickerAsTickerController, value, () => this.GetPropertyName(() => CurrencyPairTickerAsTickerController), new { CurrencyPairTickerAsTickerController });
         }
 
@@ -240,13 +240,13 @@ namespace Views
 
         #region Time
 
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetGroupSession().ActiveTradeGroupObjects;
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
 
         #endregion Time
 
         #region Collection
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetMasterSession().GetCurrencyController().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         #endregion Collection
 
@@ -291,7 +291,7 @@ namespace Views
         /// The forex formula list is loaded on first access and cached for the window's lifetime.
         /// Later changes in the formula cache are not reflected.
         /// </summary>
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects => m_InstrumentFormulaObjects ?? (m_InstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetDatabaseModelSession().GetUnitOfWork(), false, InstrumentType.Forex)));
+        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects => m_InstrumentFormulaObjects ?? (m_InstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Forex)));
 
         #endregion Selected
 

@@ -54,7 +54,7 @@ namespace Views {
         /// </summary>
         public OpenFuturesTradeEntryWindow( ViewContext2 aoPortfolioManagerState, IObjectRepository<OpenTradeBaseObject> aoOpenTradeSession )
             : base( aoPortfolioManagerState, aoOpenTradeSession.GetSession() ) {
-            moBusinessModelState = new BusinessModelContext( aoPortfolioManagerState, Session.GetContext() );
+            moBusinessModelState = new BusinessModelContext( aoPortfolioManagerState, Session.GetSessionProvider() );
             moPropertyChangedLinks = new PropertyChangedLinks( RaisePropertyChanged );
 
             moOpenTradeSession = aoOpenTradeSession;
@@ -62,8 +62,8 @@ namespace Views {
             // handlers below are tied to it. It must exist before them.
             moOpenFuturesTradeObject = aoOpenTradeSession.CreateObject<OpenFuturesTradeObject>();
 
-            moTradeExpenseEditorHandler = new TradeExpenseSessions( Session.GetContext(), false, OpenFuturesTradeObject );
-            moTradingNoteEditorHandler = new TradingNoteListProvider( Session.GetContext(), false, OpenFuturesTradeObject );
+            moTradeExpenseEditorHandler = new TradeExpenseSessions( Session.GetSessionProvider(), false, OpenFuturesTradeObject );
+            moTradingNoteEditorHandler = new TradingNoteListProvider( Session.GetSessionProvider(), false, OpenFuturesTradeObject );
 
             moCollectionViewSource = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>( Session.UserObject, moOpenTradeSession, OpenTradeBaseObject, moTradeExpenseEditorHandler.TradeExpensesSession, moTradingNoteEditorHandler.TradingNotesSession );
 
@@ -136,7 +136,7 @@ namespace Views {
             var loTradeExpenseEditorValidation = new TradeExpenseObjectsValidator( TradeObject );
             var loErrors = Errors.Merge( loOpenFuturesTradeValidation.Errors, loTradeExpenseEditorValidation.Errors );
             if ( !loErrors.HasErrors ) {
-                Session.GetContext().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 return true;
             }
             ValidationHelpers.ShowValidationErrors( this, loErrors );
@@ -211,18 +211,18 @@ namespace Views {
 
         public TradeCurrencyViewModel                           CurrencyState                            => moCurrencyState;
 
-        public SortableBindingList<BrokerageFormulaObject>      BrokerageFormulaObjects                  => Session.GetBrokerageFormulaController().GetBrokerageFormulas().DatabaseModelObjectCollection;
+        public SortableBindingList<BrokerageFormulaObject>      BrokerageFormulaObjects                  => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
 
-        public SortableBindingList<AccountObject>               ActiveAccountObjects                     => Session.GetAccountController().ActiveAccountObjects;
+        public SortableBindingList<AccountObject>               ActiveAccountObjects                     => Session.GetHoldingManager().ActiveAccountObjects;
 
-        public SortableBindingList<MarketObject>                MarketObjects                            => Session.GetMarketController().OrdinaryMarketObjects;
+        public SortableBindingList<MarketObject>                MarketObjects                            => Session.GetImportManager().OrdinaryMarketObjects;
 
         /// <summary>
         /// Falls back to the session's futures ticker controller while no controller has been
         /// assigned. Assigning null restores that fallback.
         /// </summary>
         public TickerCollection<FuturesTickerObject, TickerBaseObject> FuturesTickerAsTickerController {
-            get { return moFuturesTickerController ?? Session.GetFuturesTickerController(); }
+            get { return moFuturesTickerController ?? Session.GetFuturesBaseCollection(); }
             set { this.SetProperty( ref moFuturesTickerController, value, () => this.GetPropertyName( () => FuturesTickerAsTickerController ), new { FuturesTickerAsTickerController } ); }
         }
 
@@ -233,9 +233,9 @@ namespace Views {
         /// </summary>
         public SortableBindingList<TickerBaseObject>            TickerBaseObjects                        => FuturesTickerAsTickerController.GetTickers().DatabaseModelObjectCollection;
 
-        public SortableBindingList<CurrencyObject>              CurrencyObjects                          => Session.GetCurrencyController().GetCurrencies().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject>              CurrencyObjects                          => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
-        public SortableBindingList<TradeGroupObject>            ActiveTradeGroupObjects                  => Session.GetTradeGroupController().ActiveTradeGroupObjects;
+        public SortableBindingList<TradeGroupObject>            ActiveTradeGroupObjects                  => Session.GetAlertManager().ActiveTradeGroupObjects;
 
         public OpenFuturesTradeObject                           OpenFuturesTradeObject                   => moOpenFuturesTradeObject;
 
@@ -277,7 +277,7 @@ namespace Views {
         /// </summary>
         public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects {
             get {
-                return moInstrumentFormulaObjects ?? ( moInstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>( InstrumentFormulaCache.QueryByInstrumentType( Session.GetContext().GetUnitOfWork(), false, InstrumentType.Futures ) ) );
+                return moInstrumentFormulaObjects ?? ( moInstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>( InstrumentFormulaCache.QueryByInstrumentType( Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Futures ) ) );
             }
         }
 

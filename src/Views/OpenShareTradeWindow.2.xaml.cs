@@ -42,15 +42,15 @@ namespace Views
         public OpenShareTradeWindow2(ViewContext2 p_PortfolioManagerState, IModelObjectSource<OpenTradeBaseObject> p_WindowHandler)
             : base(p_PortfolioManagerState, p_WindowHandler.GetTradeObject())
         {
-            this.m_BusinessModelState = new BusinessModelContext(p_PortfolioManagerState, Session.GetModelContainer());
+            this.m_BusinessModelState = new BusinessModelContext(p_PortfolioManagerState, Session.GetSessionProvider());
             this.m_PropertyChangedLinks = new PropertyChangedLinks(this.RaisePropertyChanged);
 
             this.m_WindowHandler = p_WindowHandler;
             // The expense and note controllers both use the session's model container, and their
             // sessions are handed to the change-log writer below. They must be built before that
             // writer is created.
-            this.m_TradeExpensesController = new TradeExpenseSessions(Session.GetModelContainer(), false, (OpenTradeBaseObject)OpenShareTradeObject);
-            this.m_TradingNotesController = new TradingNoteListProvider(Session.GetModelContainer(), false, OpenShareTradeObject);
+            this.m_TradeExpensesController = new TradeExpenseSessions(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenShareTradeObject);
+            this.m_TradingNotesController = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareTradeObject);
             this.m_Controller = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)p_WindowHandler, p_WindowHandler.SelectedItem(), this.m_TradeExpensesController.TradeExpensesSession, this.m_TradingNotesController.TradingNotesSession);
 
             this.m_UserInterfaceState = new TradeEntryState();
@@ -179,7 +179,7 @@ namespace Views
             // model container uncommitted and keeps the window open.
             if (!errors.HasErrors)
             {
-                Session.GetModelContainer().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
                 // The return stops the error display below from running after a successful save.
                 return;
@@ -196,9 +196,9 @@ namespace Views
 
         public TradeCurrencyViewModel CurrencyState => this.m_CurrencyState;
 
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetBrokerageModelState().GetBrokerageFormulaManager().DatabaseModelObjectCollection;
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountModelState().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
         public SortableBindingList<MarketObject> MarketObjects => OpenShareTradeActions.QueryMarketObject(this);
 
@@ -210,7 +210,7 @@ namespace Views
                 // controller without storing it, so the field stays null until the setter runs.
                 if (this.m_StockTickerAsTickerController == null)
                 {
-                    return Session.GetStockTickerAsTickerController();
+                    return Session.GetStockTickerBaseCollection();
                 }
 
                 return this.m_StockTickerAsTickerController;
@@ -223,9 +223,9 @@ namespace Views
         /// </summary>
         public SortableBindingList<TickerBaseObject> TickerBaseObjects => this.StockTickerAsTickerController.GetTickers().DatabaseModelObjectCollection;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencyModelState().GetCurrencyManager().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetTradeGroupModelState().ActiveTradeGroupObjects;
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
 
         /// <summary>
         /// The cast assumes the handler's selected item is a share trade. Any other open trade type
@@ -268,7 +268,7 @@ namespace Views
                 if (this.m_InstrumentFormulaObjects == null)
                 {
                     this.m_InstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(
-                        InstrumentFormulaCache.QueryByInstrumentType(Session.GetModelContainer().GetUnitOfWork(), false, InstrumentType.Share)
+                        InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share)
                         );
                 }
 

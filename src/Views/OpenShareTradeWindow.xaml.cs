@@ -30,7 +30,7 @@ namespace Views
         {
             // Built from the database session of the session passed to the base constructor, so
             // business lookups use the same unit of work as the trade, its expenses and its notes.
-            businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetDatabaseSession());
+            businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
 
             propertyChangedLinks = new PropertyChangedLinks(
                 element =>
@@ -42,8 +42,8 @@ namespace Views
             // The trade object is created before the expense and note providers, because both are
             // constructed against it and need it to exist.
             OpenShareTradeObject = tradeRepository.CreateObject<OpenShareTradeObject>();
-            tradeExpensesSetup = new TradeExpenseSessions(Session.GetDatabaseSession(), false, OpenShareTradeObject);
-            tradingNotesSetup = new TradingNoteListProvider(Session.GetDatabaseSession(), false, OpenShareTradeObject);
+            tradeExpensesSetup = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareTradeObject);
+            tradingNotesSetup = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareTradeObject);
             // Receives the expense and note sessions created just above, so it can only be built
             // after both providers exist.
             this.changeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)tradeRepository, OpenTradeBaseObject, tradeExpensesSetup.TradeExpensesSession, tradingNotesSetup.TradingNotesSession);
@@ -118,9 +118,9 @@ namespace Views
 
             if (!validationErrors.HasErrors)
             {
-                // Unused objects are removed from the database session only once validation has
-                // passed. On failure the session is left as the user left it.
-                Session.GetDatabaseSession().DeleteUnused();
+                // The session is saved only once validation has passed. On failure the session is
+                // left as the user left it.
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 return true;
             }
@@ -219,8 +219,8 @@ namespace Views
         public TradeEntryState UserInterfaceState => userInterfaceState;
 
         public TradeCurrencyViewModel CurrencyState => currencyState;
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetPredefinedState().GetBrokerageFormulaSession().DatabaseModelObjectCollection;
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountState().ActiveAccountObjects;
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
         public SortableBindingList<MarketObject> MarketObjects => OpenShareTradeActions.QueryMarketObject(this);
         public TickerCollection<StockTickerObject, TickerBaseObject> StockTickerAsTickerController
         {
@@ -230,7 +230,7 @@ namespace Views
                 // controller, so the getter never needs an explicit assignment to return a
                 // controller.
                 if (stockTickerAsTickerController == null)
-                    return Session.GetStockTickerController();
+                    return Session.GetStockTickerBaseCollection();
 
                 return stockTickerAsTickerController;
             }
@@ -248,8 +248,8 @@ namespace Views
         /// Reads through the getter above, so it works before any controller is assigned.
         /// </summary>
         public SortableBindingList<TickerBaseObject> TickerBaseObjects => StockTickerAsTickerController.GetTickers().DatabaseModelObjectCollection;
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetPredefinedCurrencyState().GetCurrencySession().DatabaseModelObjectCollection;
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetTradeGroupState().ActiveTradeGroupObjects;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
 
         public OpenShareTradeObject OpenShareTradeObject { get; }
         /// <summary>
@@ -314,7 +314,7 @@ namespace Views
                 // later changes in the unit of work are not re-queried.
                 if (instrumentFormulaObjects == null)
                 {
-                    instrumentFormulaObjects = CollectionExtensions.AsReusable(InstrumentFormulaCache.QueryByInstrumentType(Session.GetDatabaseSession().GetUnitOfWork(), false, InstrumentType.Share));
+                    instrumentFormulaObjects = CollectionExtensions.AsReusable(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share));
                 }
 
                 return instrumentFormulaObjects;

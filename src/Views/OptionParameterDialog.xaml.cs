@@ -35,7 +35,7 @@ namespace Views
 			validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.ParameterObjectValidator(parameterRepository.DatabaseModelObjectCollection, ParameterObject);
 			if (!validator.Errors.HasErrors)
 			{
-				Session.GetUnitOfWork().CommitChanges();
+				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				Close();
 				return;
 			}

@@ -47,7 +47,7 @@ namespace Views
             if (!validator.Errors.HasErrors)
             {
                 // Save
-                Session.GetContext().CommitTransaction();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 Close();
             }

@@ -80,7 +80,7 @@ namespace Views
                         ParameterObjectValidator parameterObjectValidator=new ParameterObjectValidator(this.repository.DatabaseModelObjectCollection, this.ParameterObject);
                         if (!parameterObjectValidator.Errors.HasErrors)
                         {
-                            Session.GetUnitOfWork().CommitChanges();
+                            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                             base.Close();
                         }
                         else

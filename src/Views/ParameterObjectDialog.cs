@@ -51,7 +51,7 @@ namespace Views
             // stays open so the input can be corrected.
             if (!validator.Errors.HasErrors)
             {
-                Session.GetUnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
             }
             else

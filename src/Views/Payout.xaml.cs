@@ -51,7 +51,7 @@ namespace Views
 
             if (validator.Errors.HasErrors == false)
             {
-                Session.SessionTransaction.CommitTransaction();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
                 return;
             }
@@ -71,7 +71,7 @@ namespace Views
 
         public SessionWindowBase This => this;
 
-        public SortableBindingList<AccountObject> AccountObjects => Session.ActiveBusinessModelState.ActiveAccountObjects;
+        public SortableBindingList<AccountObject> AccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
         public PayoutObject PayoutObject => _PayoutObject;
 

@@ -54,7 +54,7 @@ namespace Views
             }
 
             // Commits the whole session's unit of work, not only this parameter.
-            Session.GetUnitOfWork().CommitChanges();
+            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             this.Close();
         }
     }

@@ -20,7 +20,7 @@ namespace Views
             InitializeComponent();
         }
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.UOW().GetNestedUoW().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         private void _cancel_Click(object sender, RoutedEventArgs e)
         {
@@ -38,7 +38,7 @@ namespace Views
             {
                 // Changes are committed only when the validator reports no errors, and the window
                 // closes only after the commit returns.
-                Session.GetUnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else

@@ -44,7 +44,7 @@ namespace Views
             {
                 // Changes are saved only when validation finds no errors; on failure the dialog
                 // stays open so the user can correct the input.
-                Session.SaveChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
                 return;
             }

@@ -32,26 +32,26 @@ namespace Views
             this._TestingDataObject;
 
         public SortableBindingList<MarketObject> MarketObjects =>
-            Session.DatabaseModelMarket.Manager.DatabaseModelObjectCollection;
+            Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
 
         public SortableBindingList<TickerBaseObject> TickerBaseObjects =>
-            Session.DatabaseModelTickerBase.Manager.DatabaseModelObjectCollection;
+            Session.GetTickerFactory().GetTickers().DatabaseModelObjectCollection;
 
         /// <summary>
         /// Account and trade group lists offer only active objects, unlike the full market, ticker,
         /// currency and watch list collections.
         /// </summary>
         public SortableBindingList<AccountObject> AccountObjects =>
-            Session.Account.ActiveAccountObjects;
+            Session.GetHoldingManager().ActiveAccountObjects;
 
         public SortableBindingList<TradeGroupObject> TradeGroupObjects =>
-            Session.TradeGroup.ActiveTradeGroupObjects;
+            Session.GetAlertManager().ActiveTradeGroupObjects;
 
         public SortableBindingList<CurrencyObject> CurrencyObjects =>
-            Session.DatabaseModelCurrency.Manager.DatabaseModelObjectCollection;
+            Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         public SortableBindingList<WatchListObject> WatchListObjects =>
-            Session.DatabaseModelWatchList.Manager.DatabaseModelObjectCollection;
+            Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
 
         private void Btn_Cancel_Click(object sender, RoutedEventArgs e)
         {

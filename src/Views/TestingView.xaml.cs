@@ -18,7 +18,7 @@ namespace Views
         /// The collection is fetched again on every read; the tree binds to it through the SessionWindowBase
         /// ancestor.
         /// </summary>
-        public SortableBindingList<TestingDataObject> TestingDataObjects => Session.TestingData().GetDataCollection().DatabaseModelObjectCollection;
+        public SortableBindingList<TestingDataObject> TestingDataObjects => Session.GetPriceHistoryManager().GetDataCollection().DatabaseModelObjectCollection;
 
         private TestingDataObject _selectedTestingDataObject;
         public TestingDataObject SelectedTestingDataObject
@@ -34,12 +34,12 @@ namespace Views
             SelectDomainWindow selectionWindow;
             if (DialogHelper.TryShowDialog(() => new SelectDomainWindow(), out selectionWindow, this) && selectionWindow.WasOkClicked)
             {
-                var repository = Session.TestingData().CreateDataAccess();
+                var repository = Session.GetPriceHistoryManager().CreateDataAccess();
                 DialogHelper.ShowOwnedDialog(() => new TestingDataEditWindow(PortfolioManagerState, repository, selectionWindow.SelectedDomainEntry), this);
 
                 // Runs after the entry dialog closes, whatever the user did there; it is reached
                 // only when the source entry was confirmed with OK.
-                Session.UnitOfWork().SaveChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -49,15 +49,15 @@ namespace Views
             // A null or invalid selection stops here, before any data access is created.
             if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject))
             {
-                IModelHolder<TestingDataObject> editEntity = Session.TestingData().CreateDataAccess();
+                IModelHolder<TestingDataObject> editEntity = Session.GetPriceHistoryManager().CreateDataAccess();
                 // Work on a copy held in a nested unit of work so that edits made in the dialog
                 // stay apart from the parent session until that nested work is committed.
                 clonedTestingDataObject = editEntity.GetModel().NestedUnitOfWork().GetNestedObject<TestingDataObject>(SelectedTestingDataObject);
                 var targetObject = TestingDataProvider.LoadTestingData(editEntity, clonedTestingDataObject);
 
-                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.TestingData().Resolve((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.GetPriceHistoryManager().Resolve((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);
 
-                Session.UnitOfWork().SaveChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -66,8 +66,8 @@ namespace Views
             if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject)
                 && ValidationHelpers.ConfirmYesNo(this))
             {
-                Session.TestingData().GetDataCollection().AddItem(SelectedTestingDataObject);
-                Session.UnitOfWork().SaveChanges();
+                Session.GetPriceHistoryManager().GetDataCollection().AddItem(SelectedTestingDataObject);
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -75,8 +75,8 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject))
             {
-                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.TestingData().Lookup(SelectedTestingDataObject)), this);
-                Session.UnitOfWork().SaveChanges();
+                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.GetPriceHistoryManager().Lookup(SelectedTestingDataObject)), this);
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 

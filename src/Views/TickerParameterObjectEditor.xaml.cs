@@ -33,7 +33,7 @@ namespace Views {
 			// changes are committed only when it reports no errors.
 			var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>) parameterRepository.DatabaseModelObjectCollection, ParameterObject);
 			if (!validator.Errors.HasErrors) {
-				Session.GetUnitOfWork().CommitChanges();
+				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				Close();
 				return;
 			}

@@ -89,7 +89,7 @@
 
                             if (!pov.Errors.HasErrors)
                             {
-                                Session.GetCurrent().CommitChanges();
+                                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                                 this.Close();
                             }

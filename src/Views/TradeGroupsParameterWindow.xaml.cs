@@ -43,7 +43,7 @@ namespace Views
             // changes unsaved.
             if (!validator.Errors.HasErrors)
             {
-                Session.GetDefaultSession().SaveChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else

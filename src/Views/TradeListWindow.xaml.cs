@@ -27,7 +27,7 @@ namespace Views
             // ticker is chosen.
             _openTradeBaseObjects = Enumerable.Empty<OpenTradeBaseObject>();
 
-            _tickers = Session.GetTickerRepository().GetTickers(false);
+            _tickers = Session.GetTickerFactory().GetTickers(false);
 
             // Property changes are raised through this window's own notification, so watched paths
             // react to its setters.
@@ -82,22 +82,22 @@ namespace Views
             {
                 if (SelectedOpenTradeBaseObject is OpenShareTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow2(PortfolioManagerState, Session.GetRepositoryProvider().GetCloseTradeRepository(), (OpenShareTradeObject) SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow2(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenShareTradeObject) SelectedOpenTradeBaseObject), this);
                 }
 
                 else if (SelectedOpenTradeBaseObject is OpenShareMarginTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow(PortfolioManagerState, Session.GetRepositoryProvider().GetCloseTradeRepository(), (OpenShareMarginTradeObject)SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenShareMarginTradeObject)SelectedOpenTradeBaseObject), this);
                 }
 
                 else if (SelectedOpenTradeBaseObject is OpenFuturesTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseFuturesTradeWindow(PortfolioManagerState, Session.GetRepositoryProvider().GetCloseTradeRepository(), (OpenFuturesTradeObject)SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseFuturesTradeWindow(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenFuturesTradeObject)SelectedOpenTradeBaseObject), this);
                 }
 
                 else if (SelectedOpenTradeBaseObject is OpenForexTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseForexTradeWindow(PortfolioManagerState, Session.GetRepositoryProvider().GetCloseTradeRepository(), (OpenForexTradeObject)SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseForexTradeWindow(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenForexTradeObject)SelectedOpenTradeBaseObject), this);
                 }
 
                 else

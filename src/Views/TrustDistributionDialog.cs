@@ -30,8 +30,8 @@ namespace Views
 
             // Both collections are built before InitializeComponent, so bindings to PayoutObjects
             // and OpenTradeBaseObjects find them already in place.
-            viewModel = new OpenTradeQueryBuilder(Session.GetSession(), false, Session.UserObject, (IncomeBaseObject)trustDistributionObject);
-            trustDistributionPayoutViewModel = new PayoutCollection(Session.GetSession(), false, trustDistributionObject);
+            viewModel = new OpenTradeQueryBuilder(Session.GetSessionProvider(), false, Session.UserObject, (IncomeBaseObject)trustDistributionObject);
+            trustDistributionPayoutViewModel = new PayoutCollection(Session.GetSessionProvider(), false, trustDistributionObject);
 
             this.InitializeComponent();
         }

@@ -54,9 +54,9 @@ namespace Views
                 // Assigned quantities are created in the unit of work before the commit, so they
                 // are saved in the same transaction as the distribution. If validation fails, none
                 // are created.
-                IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>.CreateAssignedQuantities(Session.GetContext().GetUnitOfWork(), TrustDistributionObject, IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
+                IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>.CreateAssignedQuantities(Session.GetSessionProvider().GetUnitOfWork(), TrustDistributionObject, IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
 
-                Session.GetContext().CommitTransaction();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 Close();
             }

@@ -21,7 +21,7 @@ namespace Views
         /// The grid binds here, so every read goes back to the trust distribution factory; removals
         /// made through GetObjects show up in the same collection.
         /// </summary>
-        public SortableBindingList<TrustDistributionObject> TrustDistributionObjects => Session.GetTrustDistributionFactory().GetObjects().DatabaseModelObjectCollection;
+        public SortableBindingList<TrustDistributionObject> TrustDistributionObjects => Session.GetReminderManager().GetObjects().DatabaseModelObjectCollection;
 
         public TrustDistributionObject SelectedTrustDistributionObject
         {
@@ -36,9 +36,9 @@ namespace Views
         {
             // The new model is created before the dialog opens, and the save below runs however
             // the dialog was closed, including cancel.
-            var model = Session.GetTrustDistributionFactory().CreateNewModel();
+            var model = Session.GetReminderManager().CreateNewModel();
             DialogHelper.ShowOwnedDialog(() => new TrustDistributionWindow(PortfolioManagerState, model), this);
-            Session.GetDefaultSession().SaveChanges();
+            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         }
 
         private void Delete_Executed(object sender, RoutedEventArgs e)
@@ -48,9 +48,9 @@ namespace Views
             if (ValidationHelpers.ValidateTrustDistribution(this, SelectedTrustDistributionObject))
             {
                 // The query result is discarded; removal uses the factory collection directly.
-                TrustDistributionListFactory.CreateQuery(Session.UserObject, Session.GetTrustDistributionFactory().GetObjects());
-                Session.GetTrustDistributionFactory().GetObjects().Remove(SelectedTrustDistributionObject);
-                Session.GetDefaultSession().SaveChanges();
+                TrustDistributionListFactory.CreateQuery(Session.UserObject, Session.GetReminderManager().GetObjects());
+                Session.GetReminderManager().GetObjects().Remove(SelectedTrustDistributionObject);
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -60,8 +60,8 @@ namespace Views
             {
                 // The editor gets a model built from the selected object rather than the object
                 // itself; changes are saved once the dialog returns.
-                DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(PortfolioManagerState, Session.GetTrustDistributionFactory().CreateModel(SelectedTrustDistributionObject)), this);
-                Session.GetDefaultSession().SaveChanges();
+                DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(PortfolioManagerState, Session.GetReminderManager().CreateModel(SelectedTrustDistributionObject)), this);
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 

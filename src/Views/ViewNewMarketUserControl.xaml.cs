@@ -40,7 +40,7 @@ namespace Views
         {
             get
             {
-                return Session.GetCurrencyView().GetRepository().DatabaseModelObjectCollection;
+                return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
             }
         }
 
@@ -48,7 +48,7 @@ namespace Views
         {
             get
             {
-                return Session.GetMarketTradingHoursTemplateView().GetRepository().DatabaseModelObjectCollection;
+                return Session.GetLogManager().GetTemplates().DatabaseModelObjectCollection;
             }
         }
 

@@ -78,9 +78,9 @@ namespace Views
 			{
 				// Quantities are written only after validation passes; on errors nothing is queued
 				// and the window stays open.
-				IncomeCollectionViewModel<DividendObject, DividendObject>.SyncAssignedQuantities(Session.GetPortfolioModel().GetActualModifiedQueue(), DividendObject, IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
-				// The portfolio is flagged as changed only after the quantities have been queued.
-				Session.GetPortfolioModel().MarkModified();
+				IncomeCollectionViewModel<DividendObject, DividendObject>.SyncAssignedQuantities(Session.GetSessionProvider().GetUnitOfWork(), DividendObject, IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
+				// The session is saved only after the quantities have been written.
+				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				this.Close();
 			}
 			else

@@ -44,7 +44,7 @@ namespace Views
             {
                 // Close follows the commit, so a closed dialog after Save means the transaction
                 // was committed.
-                Session.CommitTransaction();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else

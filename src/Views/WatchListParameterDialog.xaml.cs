@@ -40,7 +40,7 @@ namespace Views
       }
 
       // Commit happens only after validation passes; Cancel closes without committing.
-      Session.CurrentSession().CommitTransaction();
+      Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
       Close();
     }
   }

@@ -38,9 +38,9 @@ namespace Views
 
 		private void newButton_Click(object sender, RoutedEventArgs e)
 		{
-			IModelHolder<WatchListObject> selector = Session.GetWatchListCache().GetWatchListQuery();
+			IModelHolder<WatchListObject> selector = Session.GetTaxManager().GetWatchListQuery();
 			DialogHelper.ShowOwnedDialog(() => new NewWatchList(PortfolioManagerState, selector), this);
-			Session.GetDatabase().Commit();
+			Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 		}
 
 		private void deleteButton_Click(object sender, RoutedEventArgs e)
@@ -51,15 +51,15 @@ namespace Views
 			}
 			if (ValidationHelpers.ConfirmYesNo(this))
 			{
-				WatchListCache.CreateWatchListEntry(Session.UserObject, (IObjectEvents<WatchListObject>)Session.GetWatchListCache().GetWatchLists());
-				Session.GetWatchListCache().GetWatchLists().AddItem(SelectedWatchListObject);
-				Session.GetDatabase().Commit();
+				WatchListCache.CreateWatchListEntry(Session.UserObject, (IObjectEvents<WatchListObject>)Session.GetTaxManager().GetWatchLists());
+				Session.GetTaxManager().GetWatchLists().AddItem(SelectedWatchListObject);
+				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 			}
 		}
 
 		private Window CreateEditWindow()
 		{
-			return new EditWatchListWindow(PortfolioManagerState, Session.GetWatchListCache().ProjectWatchListSet(SelectedWatchListObject));
+			return new EditWatchListWindow(PortfolioManagerState, Session.GetTaxManager().ProjectWatchListSet(SelectedWatchListObject));
 		}
 
 		private string GetSelectedWatchListObjectPropertyName()
@@ -79,7 +79,7 @@ namespace Views
 			}
 		}
 
-		public SortableBindingList<WatchListObject> WatchListObjects => Session.GetWatchListCache().GetWatchLists().DatabaseModelObjectCollection;
+		public SortableBindingList<WatchListObject> WatchListObjects => Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
 
 		[DebuggerNonUserCode]
 		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
@@ -115,7 +115,7 @@ namespace Views
 						if (ValidationHelpers.ValidateWatchList(this, SelectedWatchListObject))
 						{
 							DialogHelper.ShowOwnedDialog(CreateEditWindow, this);
-							Session.GetDatabase().Commit();
+							Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 						}
 					};
 					break;

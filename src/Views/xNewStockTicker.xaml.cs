@@ -43,9 +43,9 @@ namespace Views
 
         public StockTickerObject StockTickerObject => stockTickerObject;
 
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetSessionObject().OrdinaryMarketObjects;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().OrdinaryMarketObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetModelObjects().GetCurrencyModelObject().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         public bool CancelClicked
         {
@@ -71,7 +71,7 @@ namespace Views
             {
                 // Commit happens only when validation found no errors, so an invalid ticker never
                 // reaches the data session through this dialog.
-                Session.GetDataSession().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 // Cleared only after a successful commit, so callers reading CancelClicked see
                 // false solely when the ticker was saved.
                 CancelClicked = false;
