@@ -5,7 +5,7 @@ using System.Windows;
 namespace Views
 {
 	[ViewName("Formulas")]
-	public sealed partial class FormulasView : ViewControlBase
+	public sealed partial class FormulasView : SessionWindowBase
 	{
 		public FormulasView(ViewContext2 context) : base(context, true)
 		{
@@ -32,7 +32,7 @@ namespace Views
 			{
 				// The holder is built from SelectedFormulaObject before the field is assigned, so
 				// it carries the previous selection.
-				this.SetProperty<FormulaObject, FormulaObjectHolder<FormulaObject>>(ref this.selectedFormulaObject, value, new Func<string>(this.GetSelectedFormulaObjectPropertyName), new FormulaObjectHolder<FormulaObject>(SelectedFormulaObject));
+				this.SetProperty<FormulaObject, ValueHolder22<FormulaObject>>(ref this.selectedFormulaObject, value, new Func<string>(this.GetSelectedFormulaObjectPropertyName), new ValueHolder22<FormulaObject>(SelectedFormulaObject));
 			}
 		}
 
@@ -44,7 +44,7 @@ namespace Views
 		private void addButton_Click(object sender, RoutedEventArgs e)
 		{
 			IModelHolder<FormulaObject> formulaQuery = Session.GetFormulaRepository().GetFormulaQuery();
-			DialogHelper.ShowOwnedDialog(() => new PageView(this.PortfolioManagerState, formulaQuery), this);
+			DialogHelper.ShowOwnedDialog(() => new NewFormulaWindow(this.PortfolioManagerState, formulaQuery), this);
 			// Runs once ShowOwnedDialog returns, so views are refreshed after the dialog's work.
 			Session.GetWorkspace().RefreshViews();
 		}
