@@ -294,6 +294,45 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     }
 
     /// <summary>
+    /// Moves the open trades of one ticker, from the given date on, to another ticker, in a unit of
+    /// work of its own; the counterpart of CloseTradesRepository.AssignTickerToCloseTrades. With
+    /// allUsers set, every user's trades of that ticker move.
+    /// </summary>
+    public static void AssignTickerToOpenTrades(
+        ModelKey<UserObject> user,
+        ModelKey<TickerBaseObject> fromTicker,
+        ModelKey<TickerBaseObject> toTicker,
+        DateTime effectiveDateTime,
+        bool allUsers)
+    {
+        var unitOfWork = new UnitOfWork();
+
+        try
+        {
+            if (LazyDataContext.TryGetObject(unitOfWork, toTicker, out TickerBaseObject ticker) == false)
+            {
+                throw new BusinessModelException(string.Format(StringResolver.GetString(-997521188), StringResolver.GetString(-997519024)));
+            }
+
+            var openTrades = new XPQuery<OpenTradeBaseObject>(unitOfWork).Where(trade =>
+                (trade.UserObject.Oid == user.Oid || allUsers == true)
+                && trade.TickerBaseObject.Oid == fromTicker.Oid
+                && trade.TransactionDateTime >= effectiveDateTime);
+
+            foreach (var openTrade in openTrades)
+            {
+                openTrade.TickerBaseObject = ticker;
+            }
+
+            unitOfWork.CommitChanges();
+        }
+        finally
+        {
+            ((IDisposable)unitOfWork).Dispose();
+        }
+    }
+
+    /// <summary>
     /// Extends the basic change log writer with the trade's expenses and trading notes, so changes
     /// to those are logged against the open trade.
     /// </summary>

@@ -71,7 +71,7 @@ namespace Views
             PortfolioManagerState.GetUserNotifier().DataFeedGroupInfos;
 
         public SortableBindingList<CloseTradeBaseObject> PendingCloseTradeBaseObjects =>
-            Session.GetContactManager().GetPendingCloseTradeBaseObjects();
+            Session.GetContactManager().GetSecondaryTrades();
 
         public SortableBindingList<OpenTradeBaseObject> PendingOpenTradeBaseObjects =>
             Session.GetSecurityDirectory().GetPendingOpenTradeBaseObjects();
