@@ -55,7 +55,7 @@ namespace Views
                     // The window is passed as a factory, so it is built only when the dialog
                     // service shows it, with this window as owner.
                     DialogHelper.ShowOwnedDialog(
-                        () => new DoubleParameterWindow(PortfolioManagerState, _parameterObjectRepository),
+                        () => new NewDoubleParameter(PortfolioManagerState, _parameterObjectRepository),
                         this);
                     break;
 

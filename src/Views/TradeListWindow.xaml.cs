@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using LogLevel = CommonHelpers.LogLevel;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Util;
 using PortfolioManager.Util.PropertyChangedLinker;
@@ -27,7 +26,7 @@ namespace Views
             // ticker is chosen.
             _openTradeBaseObjects = Enumerable.Empty<OpenTradeBaseObject>();
 
-            _tickers = Session.GetTickerFactory().GetTickers(false);
+            _tickers = Session.GetSecurityDirectory().GetTickers(false);
 
             // Property changes are raised through this window's own notification, so watched paths
             // react to its setters.
@@ -123,7 +122,7 @@ namespace Views
         /// </summary>
         private void OnSelectedTickerBaseObjectChanged()
         {
-            OpenTradeBaseObjects = OpenTradeService.GetOpenTradeBaseObjects(false, Session.UserObject, SelectedTickerBaseObject);
+            OpenTradeBaseObjects = OpenTradeQueryBuilder.GetTickers(false, Session.UserObject, SelectedTickerBaseObject);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Views
 
         private readonly IObjectRepository<TickerBaseObject> tickerBaseObjectCollection;
         private readonly StockTickerObject stockTickerObject;
-        private readonly AccessList<TickerBaseObject> tickerObservableCollection;
+        private readonly ChangeLogWriter<TickerBaseObject> tickerObservableCollection;
         /// <summary>
         /// Starts true so closing by any route other than a successful save reports a cancel.
         /// </summary>
