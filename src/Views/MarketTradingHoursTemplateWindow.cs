@@ -1,7 +1,5 @@
 using DevExpress.Xpf.LayoutControl;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.UI.Command;
-using PortfolioManager.UI.View.Grid;
 using PortfolioManager.UI.Window.MarketTradingHoursTemplate.Common;
 using PortfolioManager.Util;
 using PortfolioManager.Util.PropertyChangedLinker;
@@ -35,7 +33,7 @@ namespace Views {
         public MarketTradingHoursTemplateWindow(ViewContext2 viewContext, IModelObjectSource<MarketTradingHoursTemplateObject> databaseModelObject) : base(viewContext, databaseModelObject.GetDatabaseModelFactory()) {
             DatabaseModelObject = databaseModelObject;
             CommandHandler = new SessionProvider(databaseModelObject.GetDatabaseModelFactory(), false, databaseModelObject.SelectedItem());
-            CommandCreator = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, (IObjectEvents<MarketTradingHoursTemplateObject>)databaseModelObject, databaseModelObject.SelectedItem(), CommandHandler.GetCommandFactory());
+            CommandCreator = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, (IObjectEvents<MarketTradingHoursTemplateObject>)databaseModelObject, databaseModelObject.SelectedItem(), CommandHandler.GetPeriodRepository());
             // An unknown id makes FindSystemTimeZoneById throw TimeZoneNotFoundException, and a
             // null id throws ArgumentNullException, so the window is never built for a template
             // with a bad time zone.
@@ -67,7 +65,7 @@ namespace Views {
         public SortableBindingList<MarketTradingHoursPeriodObject> MarketTradingHoursPeriodObjects {
             // The grid binds to the command factory's collection, so commands from the add, edit
             // and split actions work on the same list that is shown.
-            get { return CommandHandler.GetCommandFactory().DatabaseModelObjectCollection; }
+            get { return CommandHandler.GetPeriodRepository().DatabaseModelObjectCollection; }
         }
 
         #endregion
@@ -88,7 +86,7 @@ namespace Views {
 
         #region Event Handlers
         private void btnAddMarketTradingHoursPeriodObjectButton_Click(object sender, RoutedEventArgs e) {
-            IModelHolder<MarketTradingHoursPeriodObject> NewPeriod = CommandHandler.CreateMarketTradingHoursPeriodObjectNewRowCommand();
+            IModelHolder<MarketTradingHoursPeriodObject> NewPeriod = CommandHandler.CreatePeriodHolder();
             DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursPeriodWindow(PortfolioManagerState, NewPeriod), this);
         }
 
@@ -96,7 +94,7 @@ namespace Views {
             // Editing needs a valid selected period. When the check fails, no update command is
             // created and no dialog opens.
             if (ValidationHelpers.ValidateMarketTradingHoursPeriod(this, this.SelectedMarketTradingHoursPeriodObject)) {
-                IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> EditedPeriod = CommandHandler.CreateMarketTradingHoursPeriodObjectUpdateCommand(this.SelectedMarketTradingHoursPeriodObject);
+                IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> EditedPeriod = CommandHandler.CreatePeriodEditor(this.SelectedMarketTradingHoursPeriodObject);
                 DialogHelper.ShowOwnedDialog(() => new EditMarketTradingHoursPeriod(PortfolioManagerState, EditedPeriod), this);
             }
         }
@@ -105,7 +103,7 @@ namespace Views {
             // The selection is checked before the Yes/No prompt, and && stops early, so the user
             // is never asked to confirm when nothing valid is selected.
             if (ValidationHelpers.ValidateMarketTradingHoursPeriod(this, this.SelectedMarketTradingHoursPeriodObject) && ValidationHelpers.ConfirmYesNo(this)) {
-                CommandHandler.GetCommandFactory().AddItem(SelectedMarketTradingHoursPeriodObject);
+                CommandHandler.GetPeriodRepository().AddItem(SelectedMarketTradingHoursPeriodObject);
             }
         }
 

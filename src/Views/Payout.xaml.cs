@@ -2,11 +2,8 @@ using System.ComponentModel;
 using System.Windows;
 using PortfolioManager.BusinessModel;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.Presentation.Util;
-using PortfolioManager.Presentation.Views;
 using PortfolioManager.Util.PropertyChangedLinker;
 using PortfolioManager.Validation.Validator.DatabaseModel;
-using PortfolioManager.ViewModel;
 
 namespace Views
 {
@@ -35,9 +32,9 @@ namespace Views
             // Picks an initial account once the account links are in place.
             PayoutAccountLinker.SetDefaultAccount(this);
 
-            // USD is the starting currency shown; this goes through SetWithNotify before any
+            // USD is the starting currency shown; this goes through SetProperty3 before any
             // binding exists.
-            CurrencyTextBox = Core.USD;
+            CurrencyTextBox = "USD";
             InitializeComponent();
         }
 
@@ -80,7 +77,7 @@ namespace Views
         public string CurrencyTextBox
         {
             get { return _CurrencyTextBox; }
-            set { this.SetWithNotify(value, ref _CurrencyTextBox); }
+            set { this.SetProperty3(ref _CurrencyTextBox, value, nameof(CurrencyTextBox)); }
         }
 
         private bool _IsCurrencyConversionRateTextBoxEnabled;
@@ -88,7 +85,7 @@ namespace Views
         public bool IsCurrencyConversionRateTextBoxEnabled
         {
             get { return _IsCurrencyConversionRateTextBoxEnabled; }
-            set { this.SetWithNotify(value, ref _IsCurrencyConversionRateTextBoxEnabled); }
+            set { this.SetProperty3(ref _IsCurrencyConversionRateTextBoxEnabled, value, nameof(IsCurrencyConversionRateTextBoxEnabled)); }
         }
         #endregion
     }

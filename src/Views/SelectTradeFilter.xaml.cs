@@ -161,7 +161,7 @@ namespace Views
         /// as it is, without a copy.
         /// </summary>
         public SortableBindingList<AccountObject> AccountObjects => _dataContext.GetHoldingManager()
-           .getAccountObjectsModel().DatabaseModelObjectCollection;
+           .GetAllAccounts().DatabaseModelObjectCollection;
 
         public AccountObject SelectedAccountObject
         {
@@ -175,7 +175,7 @@ namespace Views
 
 
         public SortableBindingList<TradeGroupObject> TradeGroupObjects => _dataContext.GetAlertManager()
-           .getTradeGroupObjectsModel().DatabaseModelObjectCollection;
+           .GetGroups().DatabaseModelObjectCollection;
 
         public IList<TradeGroupObject> SelectedTradeGroupObjects
         {
@@ -189,7 +189,7 @@ namespace Views
 
 
         public SortableBindingList<TradeGroupUnionObject> TradeGroupUnionObjects => _dataContext.GetReportManager()
-           .getTradeGroupUnionObjectsModel().DatabaseModelObjectCollection;
+           .GetAllUnions().DatabaseModelObjectCollection;
 
         public IList<TradeGroupUnionObject> SelectedTradeGroupUnionObjects
         {
@@ -203,7 +203,7 @@ namespace Views
 
 
         public SortableBindingList<WatchListObject> WatchListObjects => _dataContext.GetTaxManager()
-           .getWatchListObjectsModel().DatabaseModelObjectCollection;
+           .GetWatchLists().DatabaseModelObjectCollection;
 
         public WatchListObject SelectedWatchListObject
         {

@@ -1,6 +1,5 @@
 using System.Windows;
 using PortfolioManager.DatabaseModel.Formula;
-using PortfolioManager.Windows._Base;
 using DevExpress.Xpf.Core;
 using PortfolioManager.DatabaseModel;
 using System.Windows.Controls;

@@ -2,9 +2,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using PortfolioManager.BusinessModel;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.Presentation.Util;
-using PortfolioManager.Presentation.Views.Interfaces;
-using PortfolioManager.ViewModel;
 
 namespace Views
 {

@@ -1,5 +1,4 @@
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.DatabaseModel.Servicing;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
 using System;
@@ -21,14 +20,14 @@ namespace Views
         /// The grid binds here, so every read goes back to the trust distribution factory; removals
         /// made through GetObjects show up in the same collection.
         /// </summary>
-        public SortableBindingList<TrustDistributionObject> TrustDistributionObjects => Session.GetReminderManager().GetObjects().DatabaseModelObjectCollection;
+        public SortableBindingList<TrustDistributionObject> TrustDistributionObjects => Session.GetReminderManager().GetIncomes().DatabaseModelObjectCollection;
 
         public TrustDistributionObject SelectedTrustDistributionObject
         {
             get => _SelectedTrustDistributionObject;
-            // The SelectionAccessor is built from the getter before the new value is assigned, so
+            // The holder is built from the getter before the new value is assigned, so
             // it wraps the previous selection.
-            set => this.SetProperty(ref _SelectedTrustDistributionObject, value, () => this.GetPropertyName(() => SelectedTrustDistributionObject), new SelectionAccessor<TrustDistributionObject>(SelectedTrustDistributionObject));
+            set => this.SetProperty(ref _SelectedTrustDistributionObject, value, () => this.GetPropertyName(() => SelectedTrustDistributionObject), new ValueHolder26<TrustDistributionObject>(SelectedTrustDistributionObject));
         }
         private TrustDistributionObject _SelectedTrustDistributionObject;
 
@@ -36,7 +35,7 @@ namespace Views
         {
             // The new model is created before the dialog opens, and the save below runs however
             // the dialog was closed, including cancel.
-            var model = Session.GetReminderManager().CreateNewModel();
+            var model = Session.GetReminderManager().CreateCriteriaQuery();
             DialogHelper.ShowOwnedDialog(() => new TrustDistributionWindow(PortfolioManagerState, model), this);
             Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         }
@@ -48,8 +47,8 @@ namespace Views
             if (ValidationHelpers.ValidateTrustDistribution(this, SelectedTrustDistributionObject))
             {
                 // The query result is discarded; removal uses the factory collection directly.
-                TrustDistributionListFactory.CreateQuery(Session.UserObject, Session.GetReminderManager().GetObjects());
-                Session.GetReminderManager().GetObjects().Remove(SelectedTrustDistributionObject);
+                TrustDistributionListFactory.CreateQuery(Session.UserObject, Session.GetReminderManager().GetIncomes());
+                Session.GetReminderManager().GetIncomes().Remove(SelectedTrustDistributionObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
@@ -60,7 +59,7 @@ namespace Views
             {
                 // The editor gets a model built from the selected object rather than the object
                 // itself; changes are saved once the dialog returns.
-                DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(PortfolioManagerState, Session.GetReminderManager().CreateModel(SelectedTrustDistributionObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(PortfolioManagerState, Session.GetReminderManager().CreateIndex(SelectedTrustDistributionObject)), this);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
