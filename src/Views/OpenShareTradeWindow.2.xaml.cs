@@ -200,7 +200,7 @@ namespace Views
 
         public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
-        public SortableBindingList<MarketObject> MarketObjects => OpenShareTradeActions.QueryMarketObject(this);
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().OrdinaryMarketObjects;
 
         public TickerCollection<StockTickerObject, TickerBaseObject> StockTickerAsTickerController
         {

@@ -221,7 +221,7 @@ namespace Views
         public TradeCurrencyViewModel CurrencyState => currencyState;
         public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
         public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
-        public SortableBindingList<MarketObject> MarketObjects => OpenShareTradeActions.QueryMarketObject(this);
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().OrdinaryMarketObjects;
         public TickerCollection<StockTickerObject, TickerBaseObject> StockTickerAsTickerController
         {
             get
@@ -240,7 +240,7 @@ namespace Views
                 SetProperty(
                     ref stockTickerAsTickerController,
                     value,
-                    () => this.CreatePropertyChangedBindingPath(() => StockTickerAsTickerController),
+                    () => this.GetPropertyName(() => StockTickerAsTickerController),
                     new { StockTickerAsTickerController });
             }
         }
@@ -270,7 +270,7 @@ namespace Views
                 SetProperty(
                     ref outputFieldFormulas,
                     value,
-                    () => this.CreatePropertyChangedBindingPath(() => OutputFieldFormulas),
+                    () => this.GetPropertyName(() => OutputFieldFormulas),
                     new { OutputFieldFormulas });
             }
         }
@@ -285,7 +285,7 @@ namespace Views
                 SetProperty(
                     ref selectedMarketObject,
                     value,
-                    () => this.CreatePropertyChangedBindingPath(() => SelectedMarketObject),
+                    () => this.GetPropertyName(() => SelectedMarketObject),
                     new { SelectedMarketObject });
             }
         }
@@ -300,7 +300,7 @@ namespace Views
                 SetProperty(
                     ref selectedInstrumentFormulaObject,
                     value,
-                    () => this.CreatePropertyChangedBindingPath(() => SelectedInstrumentFormulaObject),
+                    () => this.GetPropertyName(() => SelectedInstrumentFormulaObject),
                     new { SelectedInstrumentFormulaObject });
             }
         }
@@ -332,7 +332,7 @@ namespace Views
                 SetProperty(
                      ref selectedTradeExpenseObject,
                      value,
-                     () => this.CreatePropertyChangedBindingPath(() => SelectedTradeExpenseObject),
+                     () => this.GetPropertyName(() => SelectedTradeExpenseObject),
                      new { SelectedTradeExpenseObject });
             }
         }
@@ -353,7 +353,7 @@ namespace Views
                 SetProperty(
                     ref selectedTradingNoteObject,
                     value,
-                    () => this.CreatePropertyChangedBindingPath(() => SelectedTradingNoteObject),
+                    () => this.GetPropertyName(() => SelectedTradingNoteObject),
                     new { SelectedTradingNoteObject });
             }
         }
