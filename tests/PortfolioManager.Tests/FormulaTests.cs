@@ -221,4 +221,39 @@ namespace PortfolioManager.Tests
             Assert.Equal(190d, Run("function f(n) { return n == 0 ? 0 : n + f(n - 1); } f(19)", null, o => o.MaxRecursionDepth = 20).GetDouble());
         }
     }
+
+#if FORMULA_IN_BUILD
+    // The parameter side of FormulaRunner.ApplyAlertFormula: switched on with FORMULA_IN_BUILD once
+    // the model chain AlertFormulaResolver rests on is in the build. (Building a FormulaRunner stops
+    // at a hidden string: FunctionRegistry's type initializer reads FormulaRegistration's rules.)
+    public class FormulaParameterTests
+    {
+        [Fact]
+        public void AlertParametersTakeTheUsersSavedValueOfTheirFormulaElseTheDefault()
+        {
+            DevExpress.Xpo.XpoDefault.DataLayer = new DevExpress.Xpo.SimpleDataLayer(DevExpress.Xpo.XpoDefault.GetConnectionProvider(
+                "formula-" + Guid.NewGuid(), DevExpress.Xpo.DB.AutoCreateOption.DatabaseAndSchema));
+            var unitOfWork = new DevExpress.Xpo.UnitOfWork();
+            var user = new PortfolioManager.DatabaseModel.UserObject(unitOfWork) { Name = "Owner" };
+            var other = new PortfolioManager.DatabaseModel.UserObject(unitOfWork) { Name = "Other" };
+            var alert = new PortfolioManager.DatabaseModel.AlertObject(unitOfWork);
+            var days = new PortfolioManager.DatabaseModel.Formula.IntegerParameterObject(unitOfWork) { Name = "days", DefaultValue = 5 };
+            new PortfolioManager.DatabaseModel.Formula.IntegerSavedValueObject(unitOfWork)
+            {
+                UserObject = user, IntegerParameterObject = days, ConditionFormulaAlertObject = alert,
+                SavedValueOwnerType = PortfolioManager.DatabaseModel.Formula.SavedValueOwnerType.ConditionFormulaAlert, Value = 20
+            };
+            new PortfolioManager.DatabaseModel.Formula.IntegerSavedValueObject(unitOfWork)
+            {
+                UserObject = other, IntegerParameterObject = days, MessageFormulaAlertObject = alert,
+                SavedValueOwnerType = PortfolioManager.DatabaseModel.Formula.SavedValueOwnerType.MessageFormulaAlert, Value = 7
+            };
+
+            Assert.Equal(20, AlertFormulaResolver.ResolveIntegerFromAlert(user, days, alert, ValidationIssueKind.Condition));
+            // The message formula has a saved value only for another user: the default is taken.
+            Assert.Equal(5, AlertFormulaResolver.ResolveIntegerFromAlert(user, days, alert, ValidationIssueKind.Message));
+            Assert.Equal(7, AlertFormulaResolver.ResolveIntegerFromAlert(other, days, alert, ValidationIssueKind.Message));
+        }
+    }
+#endif
 }
