@@ -893,7 +893,7 @@ internal sealed class FunctionSet
 }
 
 /// <summary>Makes error objects of one kind; the engine throws them inside ValidationFailedException.</summary>
-internal sealed class ErrorFunction : ArgumentFunction, IExpressionFactory
+internal sealed partial class ErrorFunction : ArgumentFunction, IExpressionFactory
 {
     private readonly string kind;
 
