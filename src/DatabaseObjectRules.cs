@@ -78,15 +78,3 @@ public sealed class TradeExpenseValidator : AbstractValidator<TradeExpenseObject
         });
     }
 }
-
-public sealed class TradeExpenseValidator2 : AbstractValidator<PortfolioManager.ImportTransaction.Core.TradeModel.Intermediate.TradeExpense>
-{
-    public TradeExpenseValidator2()
-    {
-        // An intermediate expense holds only its type and amount; the amount must be positive.
-        RuleSet(StringResolver.GetString(-997508982), () =>
-        {
-            RuleFor(e => e.Amount).GreaterThan(0.00M).WithName("Amount");
-        });
-    }
-}

@@ -30,7 +30,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
 
                 // The validator checks this instance as it is constructed, so its Errors hold the
                 // result of this call only.
-                var validator = new TradeExpenseValidator(this);
+                var validator = new PortfolioManager.Validation.Validator.ImportTransaction.Core.TradeModel.Final.TradeExpenseValidator(this);
                 if (validator.Errors.HasErrors)
                 {
                     ValidationErrors.AddErrors(validator.Errors);

@@ -42,7 +42,7 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Intermediate {
 		/// </summary>
 		public bool Validate() {
 			ValidationErrors.Clear();
-			var validator = new TradeExpenseValidator(this);
+			var validator = new Validation.Validator.ImportTransaction.Core.TradeModel.Intermediate.TradeExpenseValidator(this);
 
 			if (validator.Errors.HasErrors) {
 				ValidationErrors.AddErrors(validator.Errors);
