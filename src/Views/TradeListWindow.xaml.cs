@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using LogLevel = CommonHelpers.LogLevel;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.Util;
 using PortfolioManager.Util.PropertyChangedLinker;
@@ -27,7 +26,7 @@ namespace Views
             // ticker is chosen.
             _openTradeBaseObjects = Enumerable.Empty<OpenTradeBaseObject>();
 
-            _tickers = Session.GetTickerRepository().GetTickers(false);
+            _tickers = Session.GetSecurityDirectory().GetTickers(false);
 
             // Property changes are raised through this window's own notification, so watched paths
             // react to its setters.
@@ -82,22 +81,22 @@ namespace Views
             {
                 if (SelectedOpenTradeBaseObject is OpenShareTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow2(PortfolioManagerState, Session.GetRepositoryProvider().GetCloseTradeRepository(), (OpenShareTradeObject) SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow2(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenShareTradeObject) SelectedOpenTradeBaseObject), this);
                 }
 
                 else if (SelectedOpenTradeBaseObject is OpenShareMarginTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow(PortfolioManagerState, Session.GetRepositoryProvider().GetCloseTradeRepository(), (OpenShareMarginTradeObject)SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenShareMarginTradeObject)SelectedOpenTradeBaseObject), this);
                 }
 
                 else if (SelectedOpenTradeBaseObject is OpenFuturesTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseFuturesTradeWindow(PortfolioManagerState, Session.GetRepositoryProvider().GetCloseTradeRepository(), (OpenFuturesTradeObject)SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseFuturesTradeWindow(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenFuturesTradeObject)SelectedOpenTradeBaseObject), this);
                 }
 
                 else if (SelectedOpenTradeBaseObject is OpenForexTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseForexTradeWindow(PortfolioManagerState, Session.GetRepositoryProvider().GetCloseTradeRepository(), (OpenForexTradeObject)SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseForexTradeWindow(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenForexTradeObject)SelectedOpenTradeBaseObject), this);
                 }
 
                 else
@@ -123,7 +122,7 @@ namespace Views
         /// </summary>
         private void OnSelectedTickerBaseObjectChanged()
         {
-            OpenTradeBaseObjects = OpenTradeService.GetOpenTradeBaseObjects(false, Session.UserObject, SelectedTickerBaseObject);
+            OpenTradeBaseObjects = OpenTradeQueryBuilder.GetTickers(false, Session.UserObject, SelectedTickerBaseObject);
         }
     }
 }
