@@ -133,9 +133,12 @@ public sealed class TradeImportWriter
         {
             // Open trades are looked up per close trade, so any assignment made for an earlier
             // close trade in this loop is reflected in the unsold quantities seen here.
+            // The user's trades of the close trade's instrument, position and ticker that were still
+            // open at the close trade's time (opened by then and not fully sold).
             var sc = OpenTradeQueryBuilder.GetOpenTrades(a.GetSessionProvider().GetUnitOfWork(), false, a.UserObject, new TradeFilter(
                 SourceDescriptor.FromFilterMode(PortfolioManager.BusinessModel.TradeFilterModeType.CurrentlyOpen), SourceDescriptor.FromInstrument(i.InstrumentType),
-                SourceDescriptor.FromPosition(i.PositionType), SourceDescriptor.FromTickers(i.TickerBaseObject.TypeSafeTickerBaseObjectID)));
+                SourceDescriptor.FromPosition(i.PositionType), SourceDescriptor.FromTickers(i.TickerBaseObject.TypeSafeTickerBaseObjectID),
+                SourceDescriptor.FromDataRange(new DateRange(DateTime.MinValue, i.TransactionDateTime))));
 
             // A close trade with no matching open trade is skipped silently, not written.
             if (!sc.Any())
