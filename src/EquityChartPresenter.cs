@@ -94,7 +94,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 	/// are cut to midnight.
 	/// </summary>
 	private void UpdateDateTimeToTickerQuotesTypeSettings() {
-		TimeSpan todaysSafetyDaysMargin = DateOffsets.GetFutureSafetyMargin();
+		TimeSpan todaysSafetyDaysMargin = DateOffsets.GetLookAhead();
 
 		switch( GetLineChartViewPanelModel().TickerQuotesType ) {
 			case TickerQuotesType.EndOfDay:

@@ -44,7 +44,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 				                          // selection and do nothing if it is rejected, for
 				                          // example when no formula is selected.
 				                          if(ValidationHelper.ValidateRecord(this.GetModel()
-					                          .GetUserAlert(), this.SelectedTradeExpenseFormulaObject))
+					                          .GetSelectionState(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          IModelCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> viewModelAndResultsHolder =
 						                          this.GetFormulaService()
@@ -58,13 +58,13 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 			new RelayCommand(execute: () =>
 			                          {
 				                          if(ValidationHelper.ValidateRecord(this.GetModel()
-					                          .GetUserAlert(), this.SelectedTradeExpenseFormulaObject))
+					                          .GetSelectionState(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          // Deletion additionally requires the user to
 					                          // confirm; declining leaves the collection
 					                          // untouched.
 					                          if(ValidationHelper.ConfirmAction(this.GetModel()
-						                          .GetUserAlert()))
+						                          .GetSelectionState()))
 					                          {
 						                          this.GetFormulaService()
 						                          .GetExpenses().AddItem(this.SelectedTradeExpenseFormulaObject);
@@ -76,7 +76,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 			new RelayCommand(execute: () =>
 			                          {
 				                          if(ValidationHelper.ValidateRecord(this.GetModel()
-					                          .GetUserAlert(), this.SelectedTradeExpenseFormulaObject))
+					                          .GetSelectionState(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          this.GetFormulaService()
 					                          .AddItem(this.SelectedTradeExpenseFormulaObject);
@@ -87,7 +87,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 			new RelayCommand(execute: () =>
 			                          {
 				                          if(ValidationHelper.ValidateRecord(this.GetModel()
-					                          .GetUserAlert(), this.SelectedTradeExpenseFormulaObject))
+					                          .GetSelectionState(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          this.GetFormulaService()
 					                          .RemoveItem(this.SelectedTradeExpenseFormulaObject);
@@ -109,7 +109,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 
 		if(brokerageFormulaObjectValidator.Errors.HasErrors)
 		{
-			ValidationHelper.ShowErrors(this.GetModel().GetUserAlert(), brokerageFormulaObjectValidator.Errors);
+			ValidationHelper.ShowErrors(this.GetModel().GetSelectionState(), brokerageFormulaObjectValidator.Errors);
 		}
 		else
 		{

@@ -55,7 +55,7 @@ namespace PortfolioManager.Presenter.TradeGroup
             get { return _SelectedTradeGroupObject; }
             set
             {
-                SetProperty(ref _SelectedTradeGroupObject, value, () => PropertyName(() => SelectedTradeGroupObject), new { SelectedTradeGroupObject });
+                SetProperty(ref _SelectedTradeGroupObject, value, () => GetPropertyName(() => SelectedTradeGroupObject), new { SelectedTradeGroupObject });
             }
         }
 

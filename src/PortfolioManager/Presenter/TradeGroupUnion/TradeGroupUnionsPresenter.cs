@@ -55,7 +55,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
             get { return _SelectedTradeGroupUnionObject; }
             set
             {
-                SetProperty(ref _SelectedTradeGroupUnionObject, value, () => PropertyName(() => SelectedTradeGroupUnionObject), new { SelectedTradeGroupUnionObject });
+                SetProperty(ref _SelectedTradeGroupUnionObject, value, () => GetPropertyName(() => SelectedTradeGroupUnionObject), new { SelectedTradeGroupUnionObject });
             }
         }
 

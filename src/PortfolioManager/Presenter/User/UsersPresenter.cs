@@ -100,7 +100,7 @@ namespace PortfolioManager.Presenter.User
             get { return _SelectedUserObject; }
             set
             {
-                SetProperty(ref _SelectedUserObject, value, () => PropertyName(() => SelectedUserObject), new { SelectedUserObject });
+                SetProperty(ref _SelectedUserObject, value, () => GetPropertyName(() => SelectedUserObject), new { SelectedUserObject });
             }
         }
 		

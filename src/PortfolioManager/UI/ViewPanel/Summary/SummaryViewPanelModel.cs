@@ -28,8 +28,8 @@ namespace PortfolioManager.UI.ViewPanel.Summary
 			// DateTime.Now is read twice, so begin and end can differ by the time between the two
 			// reads, apart from the subtracted span.
 			this.beginDateTime = DateTime.Now;
-			// The default range ends now and starts DefaultSpan() earlier.
-			this.beginDateTime = this.beginDateTime.Subtract(DateOffsets.DefaultSpan());
+			// The default range ends now and starts DefaultPeriod() earlier.
+			this.beginDateTime = this.beginDateTime.Subtract(DateOffsets.DefaultPeriod());
 			this.endDateTime = DateTime.Now;
 		}
 

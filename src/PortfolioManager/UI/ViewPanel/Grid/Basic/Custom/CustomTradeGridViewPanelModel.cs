@@ -21,8 +21,8 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.Custom
             // on the backing fields directly and raise nothing.
             ShowAll = true;
             // Both ends read DateTime.Now separately, so the range length equals
-            // CategoryDefaultTime only to within the moment between the two reads.
-            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.CategoryDefaultTime());
+            // DefaultPeriod only to within the moment between the two reads.
+            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _mEndDateTime = DateTime.Now;
         }
         #endregion

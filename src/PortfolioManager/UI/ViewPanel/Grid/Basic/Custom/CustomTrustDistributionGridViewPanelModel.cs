@@ -19,8 +19,8 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.Custom
             // Set through the property so change notification fires; the dates below bypass it.
             ShowAll = true;
             // The default window ends at the current local time and reaches back by
-            // CategoryDefaultTime.
-            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.CategoryDefaultTime());
+            // DefaultPeriod.
+            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _mEndDateTime = DateTime.Now;
         }
         #endregion

@@ -15,8 +15,8 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.Dividend
             // Uses the property, unlike the dates below, which are written to their fields without
             // notification.
             ShowAll = true;
-            // The window starts CategoryDefaultTime before now and ends now, in local time.
-            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.CategoryDefaultTime());
+            // The window starts DefaultPeriod before now and ends now, in local time.
+            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _mEndDateTime = DateTime.Now;
         }
         #endregion
