@@ -18,5 +18,7 @@ namespace PortfolioManager
         }
 
         internal static string BankTransferSubExpenseNameFormat => GetResourceManager().GetString("BankTransferSubExpenseNameFormat");
+        internal static string CustomGrid => GetResourceManager().GetString("CustomGrid");
+        internal static string Json => GetResourceManager().GetString("Json");
     }
 }

@@ -28,9 +28,9 @@ namespace PortfolioManager.Presenter.Account
         {
             this.accountObject = accountObject;
             this.accountTransactionObjectOperations = new AccountTransactionsView(
-                Session.GetPortfolioManagerModel(), false, this.accountObject);
+                Session.GetSessionProvider(), false, this.accountObject);
             this.AccountTransactionCommand = new RelayCommand(this.OnAccountTransactionCommandExecute);
-            // Editing needs a valid selection; the open-positions event fires after the window
+            // Editing needs a valid selection; the transactions raise their change after the window
             // call so listeners see the changed data.
             this.EditAccountTransactionCommand = new RelayCommand(() =>
             {
@@ -40,7 +40,7 @@ namespace PortfolioManager.Presenter.Account
                     this.accountTransactionObjectOperations.CreateTransactionView(
                         this.SelectedAccountTransactionObject);
                 GetModel().ShowBulkTransactionWindow(this.PortfolioManagerState, operation);
-                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+                this.accountTransactionObjectOperations.OnRelevantChange();
             });
             // Deletion first checks the selection and then asks for confirmation; leaving either
             // check unconfirmed makes the command do nothing.
@@ -55,7 +55,7 @@ namespace PortfolioManager.Presenter.Account
                 AccountTransactionsView.CreateUserTransactionList(
                     Session.UserObject, this.accountTransactionObjectOperations.GetTransactions());
                 this.accountTransactionObjectOperations.GetTransactions().AddItem(this.SelectedAccountTransactionObject);
-                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+                this.accountTransactionObjectOperations.OnRelevantChange();
             });
             this.CloseCommand =
                 new RelayCommand(() => GetModel().Close());
@@ -79,7 +79,7 @@ namespace PortfolioManager.Presenter.Account
                 // Passes the previous selection in a holder alongside the new value.
                 this.SetProperty(ref this.selectedAccountTransactionObject, value,
                     new Func<string>(this.GetSelectedAccountTransactionObjectPropertyName),
-                    new SelectedTransactionHolder<AccountTransactionObject>(this.SelectedAccountTransactionObject));
+                    new ValueHolder26<AccountTransactionObject>(this.SelectedAccountTransactionObject));
             }
         }
 
@@ -99,7 +99,7 @@ namespace PortfolioManager.Presenter.Account
         {
             var operation = this.accountTransactionObjectOperations.CreateTransactionQuery();
             GetModel().ShowTransactionWindow(this.PortfolioManagerState, operation);
-            Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            this.accountTransactionObjectOperations.OnRelevantChange();
         }
 
         private string GetSelectedAccountTransactionObjectPropertyName()

@@ -31,13 +31,13 @@ namespace PortfolioManager.Presenter.Account
                     this.SelectedAccountObject.IsDefaultForCurrentUser)
                     return;
                 UserManager.SetDefaultAccount(Session.UserObject, this.SelectedAccountObject);
-                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+                Session.GetHoldingManager().OnRelevantChange();
             });
             // Runs without a selection and clears the default even when none is set.
             this.ClearDefaultAccountCommand = new RelayCommand(() =>
             {
                 UserManager.ClearDefaultAccount(Session.UserObject);
-                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+                Session.GetHoldingManager().OnRelevantChange();
             });
         }
 
@@ -59,7 +59,7 @@ namespace PortfolioManager.Presenter.Account
                 // Passes the previous selection in a holder alongside the new value.
                 this.SetProperty(ref this.selectedAccountObject, value,
                     new Func<string>(this.GetSelectedAccountObjectPropertyName),
-                    new SelectedAccountHolder<AccountObject>(this.SelectedAccountObject));
+                    new ValueHolder26<AccountObject>(this.SelectedAccountObject));
             }
         }
 
@@ -76,14 +76,14 @@ namespace PortfolioManager.Presenter.Account
         public ICommand ClearDefaultAccountCommand { get; }
 
         /// <summary>
-        /// Creating an account needs no selection; open positions are refreshed after the window
+        /// Creating an account needs no selection; the account list raises its change after the window
         /// call returns.
         /// </summary>
         private void OnNewAccountCommandExecute()
         {
             var operation = Session.GetHoldingManager().GetAccountDataSource();
             GetModel().ShowAccountHistory(this.PortfolioManagerState, operation);
-            Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            Session.GetHoldingManager().OnRelevantChange();
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace PortfolioManager.Presenter.Account
             AccountListModel2.CreateAccountSet(
                 Session.UserObject, Session.GetHoldingManager().GetAllAccounts());
             Session.GetHoldingManager().GetAllAccounts().AddItem(this.SelectedAccountObject);
-            Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            Session.GetHoldingManager().OnRelevantChange();
         }
 
         /// <summary>
@@ -114,11 +114,11 @@ namespace PortfolioManager.Presenter.Account
             var operation =
                 Session.GetHoldingManager().ResolveAccountPair(this.SelectedAccountObject);
             GetModel().ShowAccountSet(this.PortfolioManagerState, operation);
-            Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            Session.GetHoldingManager().OnRelevantChange();
         }
 
         /// <summary>
-        /// Only opens the transactions view, so no open-positions event is raised.
+        /// Only opens the transactions view, so no change is raised.
         /// </summary>
         private void OnAccountTransactionsCommandExecute()
         {

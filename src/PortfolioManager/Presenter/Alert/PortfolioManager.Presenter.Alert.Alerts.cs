@@ -32,7 +32,7 @@ namespace PortfolioManager.Presenter.Alert
                 AlertSource.CreateAlertRequest(
                     Session.UserObject, Session.GetPortfolioAccountManager().GetAlertCollection());
                 Session.GetPortfolioAccountManager().GetAlertCollection().AddItem(this.SelectedAlertObject);
-                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+                Session.GetPortfolioAccountManager().OnRelevantChange();
             });
             // Activate and Deactivate are sent without checking the alert's current state, so a
             // repeated toggle still raises the event.
@@ -41,16 +41,16 @@ namespace PortfolioManager.Presenter.Alert
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
                 Session.GetPortfolioAccountManager().Activate(this.SelectedAlertObject);
-                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+                Session.GetPortfolioAccountManager().OnRelevantChange();
             });
             this.DeactivateAlertCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
                 Session.GetPortfolioAccountManager().Deactivate(this.SelectedAlertObject);
-                Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+                Session.GetPortfolioAccountManager().OnRelevantChange();
             });
-            // Opening parameter setup changes no data here, so no open-positions event is raised.
+            // Opening parameter setup changes no data here, so no change is raised.
             this.SetupParametersCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
@@ -89,7 +89,7 @@ namespace PortfolioManager.Presenter.Alert
                 // Passes the previous selection in a holder alongside the new value.
                 this.SetProperty(ref this.selectedAlertObject, value,
                     new Func<string>(this.GetSelectedAlertObjectPropertyName),
-                    new AlertSelection<AlertObject>(this.SelectedAlertObject));
+                    new ValueHolder26<AlertObject>(this.SelectedAlertObject));
             }
         }
 
@@ -100,7 +100,7 @@ namespace PortfolioManager.Presenter.Alert
         {
             var operation = Session.GetPortfolioAccountManager().QueryAlerts();
             GetModel().ShowAlertWindow(this.PortfolioManagerState, operation);
-            Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            Session.GetPortfolioAccountManager().OnRelevantChange();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace PortfolioManager.Presenter.Alert
                 return;
             var operation = Session.GetPortfolioAccountManager().SelectAlerts(this.SelectedAlertObject);
             GetModel().ShowAlertSet(this.PortfolioManagerState, operation);
-            Session.GetPortfolioManagerModel().FireOpenPositionsEvent();
+            Session.GetPortfolioAccountManager().OnRelevantChange();
         }
 
         private string GetSelectedAlertObjectPropertyName()

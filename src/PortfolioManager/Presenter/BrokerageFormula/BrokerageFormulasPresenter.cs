@@ -35,7 +35,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                 // updated even if the editor is dismissed.
                 IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetCurrencyManager().CreateFormulaQuery();
                 this.GetModel().ShowFormulaEditor(this.PortfolioManagerState, brokerageFormulaHolder);
-                this.Session.GetCurrentPortfolio().MarkAsUpdated();
+                this.Session.GetCurrencyManager().OnRelevantChange();
             });
             this.editBrokerageFormulaCommand = new RelayCommand(this.EditSelectedBrokerageFormula);
             this.deleteBrokerageFormulaCommand = new RelayCommand(DeleteBrokerageFormula);
@@ -47,7 +47,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                     !this.SelectedBrokerageFormulaObject.IsDefaultForCurrentUser)
                 {
                     UserManager.SetDefaultBrokerageFormula(this.Session.UserObject, this.SelectedBrokerageFormulaObject);
-                    this.Session.GetCurrentPortfolio().MarkAsUpdated();
+                    this.Session.GetCurrencyManager().OnRelevantChange();
                 }                
             });
             this.clearDefaultCommand = new RelayCommand(ClearDefault);
@@ -137,9 +137,9 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 // The selected formula is not passed here; deciding whether the default needs
                 // clearing is left to the query, using the user and the collection.
-                BrokerageFormulaQueries.ClearDefaultBrokerageFormulaObjectIfNecessary(this.Session.UserObject, this.Session.GetCurrencyManager().GetFormulaList());
-                this.Session.GetCurrencyManager().GetFormulaList().RemoveFromDatabaseAndReference(this.SelectedBrokerageFormulaObject);
-                this.Session.GetCurrentPortfolio().MarkAsUpdated();
+                BrokerageFormulaQueries.CreateFormulaSession(this.Session.UserObject, this.Session.GetCurrencyManager().GetFormulaList());
+                this.Session.GetCurrencyManager().GetFormulaList().AddItem(this.SelectedBrokerageFormulaObject);
+                this.Session.GetCurrencyManager().OnRelevantChange();
             }
         }
 
@@ -153,7 +153,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetCurrencyManager().ResolveFormulaMapping(this.SelectedBrokerageFormulaObject);
                 this.GetModel().ShowShareMarginEditor(this.PortfolioManagerState, editableBrokerageFormula);
-                this.Session.GetCurrentPortfolio().MarkAsUpdated();
+                this.Session.GetCurrencyManager().OnRelevantChange();
             }
         }
 
@@ -163,7 +163,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         private void ClearDefault()
         {
             UserManager.ClearDefaultBrokerage(this.Session.UserObject);
-            this.Session.GetCurrentPortfolio().MarkAsUpdated();
+            this.Session.GetCurrencyManager().OnRelevantChange();
         }
 
         /// <summary>
@@ -187,8 +187,8 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             if (this.GetModel().ShowOpenFileDialog(StringResolver.GetString(-997544187), out String fileName))
             {
                 String importBrokerageFormulaString = File.ReadAllText(fileName);
-                BrokerageFormulaXml.ImportBrokerageFormula(this.PortfolioManagerState.GetDatabaseFile(), importBrokerageFormulaString)
-                    .Match(
+                BrokerageFormulaXml.ImportBrokerageFormula(this.PortfolioManagerState.GetUserProvider(), importBrokerageFormulaString)
+                    .Dispatch(
                         (Errors a) =>
                         {
                             if (a.HasErrors)
@@ -206,7 +206,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
 
                 // Commits after either branch of Match, even when the import returned errors, so
                 // any pending unit-of-work changes are saved as well.
-                this.Session.GetCurrencyManager().CommitUnitOfWorkChangesToDatabase();
+                this.Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
     }

@@ -28,8 +28,8 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 // refreshed afterwards.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
                 {
-                    GetModel().CurrencyConversionMapSetupScreen(PortfolioManagerState, Session.GetConfiguration().QueryMap(SelectedCurrencyConversionMapObject));
-                    Session.GetUI().UpdateUI();
+                    GetModel().InitializeFromObjectSource(PortfolioManagerState, Session.GetConfiguration().QueryMap(SelectedCurrencyConversionMapObject));
+                    Session.GetConfiguration().OnRelevantChange();
                 }
             });
             _deleteCurrencyConversionMapCommand = new RelayCommand(() =>
@@ -40,7 +40,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 {
                     CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, Session.GetConfiguration().GetMaps());
                     Session.GetConfiguration().GetMaps().AddItem(SelectedCurrencyConversionMapObject);
-                    Session.GetUI().UpdateUI();
+                    Session.GetConfiguration().OnRelevantChange();
                 }
             });
             _setupParametersCommand = new RelayCommand(SetupParametersCommandImplementation);
@@ -67,7 +67,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
             {
                 // The accessor is built from the getter before the assignment, so it wraps the
                 // previous selection, not the incoming value.
-                SetProperty(ref _selectedCurrencyConversionMapObject, value, PropertyOfSelectedCurrencyConversionMapObject, new SelectedObjectAccessor<CurrencyConversionMapObject>(SelectedCurrencyConversionMapObject));
+                SetProperty(ref _selectedCurrencyConversionMapObject, value, PropertyOfSelectedCurrencyConversionMapObject, new ValueHolder26<CurrencyConversionMapObject>(SelectedCurrencyConversionMapObject));
             }
         }
         public ICommand NewCurrencyConversionMapCommand
@@ -105,12 +105,12 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
             // added to the bound list here.
             var newCurrencyConversionMapObject = Session.GetConfiguration().GetMapRepository();
             GetModel().InitializeFromSource(PortfolioManagerState, newCurrencyConversionMapObject);
-            Session.GetUI().UpdateUI();
+            Session.GetConfiguration().OnRelevantChange();
         }
 
         private void SetupParametersCommandImplementation()
         {
-            // Unlike edit, this path never calls UpdateUI after the model call.
+            // Unlike edit, this path never raises the change after the model call.
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
             {
                 GetModel().InitializeFromStream(PortfolioManagerState, SelectedCurrencyConversionMapObject);
@@ -123,7 +123,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
         /// </summary>
         private string PropertyOfSelectedCurrencyConversionMapObject()
         {
-            return PropertyNameOf(() => SelectedCurrencyConversionMapObject);
+            return GetPropertyName(() => SelectedCurrencyConversionMapObject);
         }
     }
 }

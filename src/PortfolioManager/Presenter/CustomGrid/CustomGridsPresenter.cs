@@ -29,7 +29,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 var customGridObject = Session.GetReceiptManager().GetCustomGridObjectView();
                 GetModel().SetCustomGridList(PortfolioManagerState, customGridObject);
-                Session.GetUI().UpdateUI();
+                Session.GetReceiptManager().OnRelevantChange();
             });
             _editCustomGridCommand = new RelayCommand(() =>
             {
@@ -39,7 +39,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                 {
                     var customGridObject = Session.GetReceiptManager().RelateCustomGridObject(SelectedCustomGridObject);
                     GetModel().SetCustomGridSet(PortfolioManagerState, customGridObject);
-                    Session.GetUI().UpdateUI();
+                    Session.GetReceiptManager().OnRelevantChange();
                 }
             });
             _deleteCustomGridCommand = new RelayCommand(DeleteCustomGridExecute);
@@ -51,7 +51,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             get { return _selectedCustomGridObject; }
             // The holder is created from the getter before the assignment, so it carries the
             // previous selection.
-            set { SetProperty(ref _selectedCustomGridObject, value, PropertyOfSelectedCustomGridObject, new SelectionHolder<CustomGridObject>(SelectedCustomGridObject)); }
+            set { SetProperty(ref _selectedCustomGridObject, value, PropertyOfSelectedCustomGridObject, new ValueHolder26<CustomGridObject>(SelectedCustomGridObject)); }
         }
         public SortableBindingList<CustomGridObject> CustomGridObjects
         {
@@ -76,7 +76,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 CustomGridViewController.CreateGridViewState(Session.UserObject, Session.GetReceiptManager().GetCustomGridViews());
                 Session.GetReceiptManager().GetCustomGridViews().AddItem(SelectedCustomGridObject);
-                Session.GetUI().UpdateUI();
+                Session.GetReceiptManager().OnRelevantChange();
             }
         }
 
@@ -100,8 +100,8 @@ namespace PortfolioManager.Presenter.CustomGrid
                 var customGridJSON = File.ReadAllText(path);
                 // The first handler receives import errors and the second receives the imported
                 // objects. Messages appear only when at least one object was imported.
-                CustomGridXml.ImportCustomGrid(PortfolioManagerState.SimpleInjectorContainer(), customGridJSON)
-                    .OnSuccess(
+                CustomGridXml.ImportCustomGrid(PortfolioManagerState.GetUserProvider(), customGridJSON)
+                    .Dispatch(
                         ShowImportErrors,
                         (importedObjects) =>
                         {
@@ -138,7 +138,7 @@ namespace PortfolioManager.Presenter.CustomGrid
 
         private string PropertyOfSelectedCustomGridObject()
         {
-            return PropertyNameOf(() => SelectedCustomGridObject);
+            return GetPropertyName(() => SelectedCustomGridObject);
         }
 
         private void ShowImportErrors(Errors errors)

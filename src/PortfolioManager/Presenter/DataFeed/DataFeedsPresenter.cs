@@ -90,7 +90,7 @@ namespace PortfolioManager.Presenter.DataFeed
         /// </summary>
         string PropertyOfSelectedActiveDataFeed()
         {
-            return PropertyNameOf(() => SelectedActiveDataFeed);
+            return GetPropertyName(() => SelectedActiveDataFeed);
         }
     }
 }

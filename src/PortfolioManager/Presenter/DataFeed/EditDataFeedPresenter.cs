@@ -39,12 +39,12 @@ namespace PortfolioManager.Presenter.DataFeed
             // roll every change back with CancelEdit.
             ActiveDataFeed.DataFeedSettings.BeginEdit();
 
-            _marketObjects = Session.GetInstance().GetSinglePersistentModelList().DatabaseModelObjectCollection;
+            _marketObjects = Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
             MarketObject selectedMarketObject;
             // The feed stores only the market key; if that market no longer exists the dialog
             // cannot show a valid selection, so construction fails instead of opening with no
             // market.
-            if (Session.TryGetObjectByKey(ActiveDataFeed.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, out selectedMarketObject))
+            if (Session.TryGetObject(ActiveDataFeed.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, out selectedMarketObject))
             {
                 SelectedMarketObject = selectedMarketObject;
             }
@@ -212,7 +212,7 @@ namespace PortfolioManager.Presenter.DataFeed
 
         private string GetMemberPath_SelectedMarketObject()
         {
-            return this.GetMemberPath(() => SelectedMarketObject);
+            return this.GetPropertyName(() => SelectedMarketObject);
         }
     }
 }

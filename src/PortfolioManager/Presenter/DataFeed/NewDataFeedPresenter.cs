@@ -31,7 +31,7 @@ namespace PortfolioManager.Presenter.DataFeed
             : base(view, portfolioManagerState, dataFeedController.GetContext2(), false)
         {
             _dataFeedController = dataFeedController;
-            _marketObjects = Session.GetInstance().GetSinglePersistentModelList().DatabaseModelObjectCollection;
+            _marketObjects = Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
 
             InitializeSelectedDataFeedPluginInfoChanged();
 
@@ -46,7 +46,7 @@ namespace PortfolioManager.Presenter.DataFeed
         {
             get
             {
-                return GetDataFeedPluginInfos();
+                return _dataFeedController.DataFeedPluginInfos;
             }
         }
 
@@ -226,17 +226,17 @@ namespace PortfolioManager.Presenter.DataFeed
 
         private string GetMemberPath_SelectedDataFeedPluginInfo()
         {
-            return this.GetMemberPath(() => SelectedDataFeedPluginInfo);
+            return this.GetPropertyName(() => SelectedDataFeedPluginInfo);
         }
 
         private string GetMemberPath_DataFeedSettings()
         {
-            return this.GetMemberPath(() => DataFeedSettings);
+            return this.GetPropertyName(() => DataFeedSettings);
         }
 
         private string GetMemberPath_SelectedMarketObject()
         {
-            return this.GetMemberPath(() => SelectedMarketObject);
+            return this.GetPropertyName(() => SelectedMarketObject);
         }
     }
 }
