@@ -20,7 +20,7 @@ public sealed class AccountListModel : AccountEditViewModel<IDataBindable>
     /// <param name="context">The view context.</param>
     /// <param name="accounts">The account repository.</param>
     public AccountListModel(IDataBindable view, ViewContext2 context, IObjectRepository<AccountObject> accounts)
-        : base(view, context, accounts.GetProvider(), CreateAccount(accounts))
+        : base(view, context, accounts.GetUnitOfWorkProvider(), CreateAccount(accounts))
     {
         _accounts = accounts;
         // The change log is bound to the current session user and to this same repository.
@@ -35,7 +35,7 @@ public sealed class AccountListModel : AccountEditViewModel<IDataBindable>
     public SortableBindingList<CurrencyObject> CurrencyObjects
     {
         // Read through the session catalog on every access; no copy is cached in this model.
-        get { return Session.GetCatalog().GetCurrencies().DatabaseModelObjectCollection; }
+        get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
     }
     #endregion
 

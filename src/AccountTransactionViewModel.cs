@@ -51,7 +51,7 @@ public abstract class AccountTransactionViewModel<T> : PortfolioViewModelBase<T>
 
 	public SortableBindingList<CurrencyObject> CurrencyObjects
 	{
-		get { return this.Session.GetCurrencyRepository().GetAll().DatabaseModelObjectCollection; }
+		get { return this.Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
 	}
 
 	public AccountTransactionObject AccountTransactionObject

@@ -10,7 +10,7 @@ public sealed class AccountTransactionsViewModel : AccountTransactionViewModel<A
     /// class gets the object it will edit together with the repository's session.
     /// </summary>
     public AccountTransactionsViewModel(AccountTransactionsHost host, ViewContext2 context, IObjectRepository<AccountTransactionObject> repository)
-        : base(host, context, repository.GetSession(), CreateEditObject(repository)) {
+        : base(host, context, repository.GetUnitOfWorkProvider(), CreateEditObject(repository)) {
         this.repository = repository;
         // The change log writer is built after the base constructor, because it reads
         // Session.UserObject, which is only there once the base has taken the session.

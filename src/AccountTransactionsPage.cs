@@ -16,7 +16,7 @@ public sealed class AccountTransactionsPage : AccountTransactionViewModel<Tab>
         : base(
             tab,
             viewContext,
-            accountTransactionObjects.GetObjects(),
+            accountTransactionObjects.GetUnitOfWorkProvider(),
             accountTransactionObjects.SelectedItem())
     {
         _accountTransactionObjects = accountTransactionObjects;
@@ -25,5 +25,5 @@ public sealed class AccountTransactionsPage : AccountTransactionViewModel<Tab>
         _changeLogWriter = AccountTransactionsView.CreateUserTransactionList(Session.UserObject, _accountTransactionObjects);
     }
 
-    public override string Title => StringResolver.Get(-997544092);
+    public override string Title => StringResolver.GetString(-997544092);
 }

@@ -10,7 +10,7 @@ public sealed class AlertViewModel2 : AlertViewModelBase<IAlertPresenter> {
     /// the repository's session.
     /// </summary>
     public AlertViewModel2(IAlertPresenter presenter, ViewContext2 context, IObjectRepository<AlertObject> alerts)
-        : base(presenter, context, alerts.GetSession(), CreateAlert(alerts)) {
+        : base(presenter, context, alerts.GetUnitOfWorkProvider(), CreateAlert(alerts)) {
         this.alerts = alerts;
         // The change log is bound to the session's user and the same repository the alert came
         // from.

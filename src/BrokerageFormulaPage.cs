@@ -15,16 +15,16 @@ public sealed class BrokerageFormulaPage : FormulaEditorBase<buj>
                                 IObjectRepository<BrokerageFormulaObject> formulas)
         : base(session,
                viewContext,
-               formulas.__n5f962cba41dffed27b65e0a2(),
+               formulas.GetUnitOfWorkProvider(),
                CreateBrokerageFormulaObject(formulas))
     {
         this.designTimeBrokerageFormulas = formulas;
         // This runs after the base constructor, so it can use Session, BrokerageFormulaObject and
         // GetFormulaService, which are available from the base type.
-        this.designTimeBrokerageFormulaView = BrokerageFormulaQueries.edx(Session.UserObject,
+        this.designTimeBrokerageFormulaView = BrokerageFormulaQueries.CreateFormulaSessionWithValue(Session.UserObject,
                                                                           this.designTimeBrokerageFormulas,
                                                                           BrokerageFormulaObject,
-                                                                          GetFormulaService().mvf());
+                                                                          GetFormulaService().GetExpenses());
     }
 
     public override String Title

@@ -9,17 +9,17 @@ public sealed class BrokerageFormulaView : FormulaEditorBase<PageContext2>
     private readonly ChangeLogWriter<DatabaseModel.BrokerageFormulaObject> changeLog;
 
     public BrokerageFormulaView(PageContext2 pageContext, ViewContext2 viewContext, IModelObjectSource<DatabaseModel.BrokerageFormulaObject> source)
-        : base(pageContext, viewContext, source.SelectedId(), source.SelectedItem())
+        : base(pageContext, viewContext, source.GetUnitOfWorkProvider(), source.SelectedItem())
     {
         this.source = source;
         // The writer is built from the selected item taken at construction time and records
         // changes through the source's object events, so the source must implement IObjectEvents
         // or the cast throws.
-        this.changeLog = BrokerageFormulaQueries.CreateChangeLogWriter(
+        this.changeLog = BrokerageFormulaQueries.CreateFormulaSessionWithValue(
             Session.UserObject,
             (IObjectEvents<DatabaseModel.BrokerageFormulaObject>)this.source,
             BrokerageFormulaObject,
-            this.GetFormulaService().GetFormulaContext());
+            this.GetFormulaService().GetExpenses());
     }
 
     public override string Title

@@ -153,7 +153,7 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
             // The filter window edits tradesFilterModel directly. Its changes reach the data only
             // through the working copy taken in OnAfterSaveOriginal.
             DialogHelper.ShowOwnedDialog(() =>
-                new SelectTradeFilterWindow(GetHost().GetUserKey(), tradesFilterModel), GetWindow());
+                new SelectTradeFilterWindow(GetHost().GetUserProvider(), tradesFilterModel), GetWindow());
         });
     }
 
@@ -341,7 +341,7 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
             tradesFilterModelWorkingCopy.ApplyFilters(tradesView.TradeFilterList);
         }
 
-        var tradesList = new TradesList(tradesView, tradesView.Session.UserObject.CurrencyObject);
+        var tradesList = new TradesList(tradesView, tradesView.Session.UserObject.CurrencyObject, tradesView.TradeFilterList);
 
         // The list is attached to this panel's dispatcher, so updates to it are raised on the UI
         // thread that owns the grid.

@@ -80,7 +80,7 @@ public sealed class ClosedTradesPivotPanel : BoundGridWindow<TradeBase, Instance
 
 	private void SubscribeMessages()
 	{
-		MessageBus.GetInstance().Subscribe(MessageType.DataChanged, GetContext(), messageReceivedEvent, true);
+		MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadCloseTrades, GetContext(), messageReceivedEvent, true);
 	}
 
 	private void InitEventHandler()
@@ -96,7 +96,7 @@ public sealed class ClosedTradesPivotPanel : BoundGridWindow<TradeBase, Instance
 		{
 			// The dialog edits TradesFilterModel; its settings reach the query only through the
 			// working copy taken in OnLayoutLoaded.
-			DialogHelper.ShowOwnedDialog(() => new SelectTradeFilterWindow(GetHost().GetUserObjectKey(), TradesFilterModel), GetWindow());
+			DialogHelper.ShowOwnedDialog(() => new SelectTradeFilterWindow(GetHost().GetUserProvider(), TradesFilterModel), GetWindow());
 		});
 	}
 
@@ -140,7 +140,7 @@ public sealed class ClosedTradesPivotPanel : BoundGridWindow<TradeBase, Instance
 			workingTradesFilter.ApplyFilters(parameterObject.TradeFilterList);
 		}
 
-		var tradeList = new TradesList(parameterObject, parameterObject.Session.UserObject.CurrencyObject);
+		var tradeList = new TradesList(parameterObject, parameterObject.Session.UserObject.CurrencyObject, parameterObject.TradeFilterList);
 		// Attaches the list to the panel's dispatcher so later changes are raised on the UI
 		// thread.
 		tradeList.Attach(GetDispatcher());

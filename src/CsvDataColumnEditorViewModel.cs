@@ -80,9 +80,9 @@ public abstract class CsvDataColumnEditorViewModel<T> : PortfolioViewModelBase<T
 
             EvaluationResult<string> result = RequestHelper.QueryString(code,
                 engine => engine.SetVariable(StringResolver.GetString(-997460608), path));
-            if (result.GetState() == ResultState.Error)
+            if (result.GetKind() == ResultState.Failure)
             {
-                ValidationHelper.ShowOperationResult(GetModel().GetSelectionState(), result.GetOperationResult());
+                ValidationHelper.ShowOperationResult(GetModel().GetSelectionState(), result.GetError());
                 return;
             }
 

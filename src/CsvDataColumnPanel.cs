@@ -11,7 +11,7 @@ public sealed class CsvDataColumnPanel : CsvDataColumnEditorViewModel<Intermedia
     public CsvDataColumnPanel(IntermediateAssistantWindow window,
                               ViewContext2 viewProperties,
                               IObjectRepository<CsvDataColumnObject> databaseModelObjectCollection)
-                    : base(window, viewProperties, databaseModelObjectCollection.CreateDataCollection(), databaseModelObjectCollection.DatabaseModelObjectCollection, GetVisiblePropertyInfo(databaseModelObjectCollection))
+                    : base(window, viewProperties, databaseModelObjectCollection.GetUnitOfWorkProvider(), databaseModelObjectCollection.DatabaseModelObjectCollection, GetVisiblePropertyInfo(databaseModelObjectCollection))
     {
         _csvDataColumnObjectCollection = databaseModelObjectCollection;
     }

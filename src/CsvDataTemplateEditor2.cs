@@ -68,7 +68,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
         this._csvDataTemplateObject = portfolioManagerDataTemplateObject;
         // Columns are loaded for the edited template only, through the current session's provider;
         // the false flag is passed on unchanged.
-        this._csvDataColumnCollection = new CsvDataColumnCollection(this.Session.GetProvider(), false, this.CsvDataTemplateObject);
+        this._csvDataColumnCollection = new CsvDataColumnCollection(this.Session.GetSessionProvider(), false, this.CsvDataTemplateObject);
 
         // Save closes the window only after validation succeeds; on errors the window stays open.
         this._saveTemplateCommand = new RelayCommand(this.ExecuteSave);
@@ -213,7 +213,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
         {
             // The provider is reloaded before the window closes, so the window is only closed
             // after the reload has happened.
-            this.Session.GetProvider().Reload();
+            this.Session.GetSessionProvider().Reload();
             this.GetModel().Close();
         }
         else

@@ -15,10 +15,10 @@ public sealed class CsvDataTemplatePage : CsvDataTemplateEditor2<IViewContract>
 	/// A fresh template object is created before the base constructor runs, and both the base
 	/// editor and the change-log writer use it.
 	/// </summary>
-	public CsvDataTemplatePage(IViewContract view, ViewContext2 context, IObjectRepository<CsvDataTemplateObject> repository) : base(view, context, repository.GetSource(), CsvDataTemplate(repository))
+	public CsvDataTemplatePage(IViewContract view, ViewContext2 context, IObjectRepository<CsvDataTemplateObject> repository) : base(view, context, repository.GetUnitOfWorkProvider(), CsvDataTemplate(repository))
 	{
 		_repository = repository;
-		_changeLogWriter = CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, repository, CsvDataTemplateObject, GetUnitOfWork().GetObjectRepository());
+		_changeLogWriter = CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, repository, CsvDataTemplateObject, GetUnitOfWork().GetColumns());
 	}
 
 	public override string Title => StringResolver.GetString(-997538996);

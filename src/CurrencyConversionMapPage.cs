@@ -9,7 +9,7 @@ public sealed class CurrencyConversionMapPage : CurrencyMapViewModelBase<Currenc
 	/// The base receives every stored map plus a fresh unsaved map created before this.repository
 	/// is assigned, hence the static helper.
 	/// </summary>
-	public CurrencyConversionMapPage(CurrencyMapView view, ViewContext2 context, IObjectRepository<CurrencyConversionMapObject> repository) : base(view, context, repository.GetAll(), CurrencyConversionMapPage.CreateMap(repository))
+	public CurrencyConversionMapPage(CurrencyMapView view, ViewContext2 context, IObjectRepository<CurrencyConversionMapObject> repository) : base(view, context, repository.GetUnitOfWorkProvider(), CurrencyConversionMapPage.CreateMap(repository))
 	{
 		this.repository = repository;
 		this.changeLogWriter = CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, this.repository);

@@ -36,7 +36,7 @@ public abstract class CurrencyMapViewModelBase<T> : PortfolioViewModelBase<T>
             () =>
             {
                 var baseDomainEntry = DomainCatalog.GetInstance().GetSecondaryEntry();
-                return Session.GetFormulaLogic().GetFormulaObjects(baseDomainEntry);
+                return Session.GetDividendManager().GetFormulasForParameter(baseDomainEntry);
             }
         );
     }
@@ -50,10 +50,10 @@ public abstract class CurrencyMapViewModelBase<T> : PortfolioViewModelBase<T>
     public NotifyingReadOnlyCollection<FormulaObject> FormulaObjects => formulaObjects.Value;
 
     public SortableBindingList<CurrencyPairTickerObject> CurrencyPairTickerObjects =>
-        Session.GetCurrencyPairTickerLogic().GetCurrencyPairTickerFactory().DatabaseModelObjectCollection;
+        Session.GetCurrencyPairCollection().GetTickers().DatabaseModelObjectCollection;
 
     public SortableBindingList<CurrencyObject> CurrencyObjects =>
-        Session.GetCurrencyLogic().GetCurrencyFactory().DatabaseModelObjectCollection;
+        Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
     public CurrencyConversionMapObject CurrencyConversionMapObject => currencyConversionMapObject;
 
@@ -64,7 +64,7 @@ public abstract class CurrencyMapViewModelBase<T> : PortfolioViewModelBase<T>
         // as the window goes away.
         if (!validator.Errors.HasErrors)
         {
-            Session.GetDataLogic().Reload();
+            Session.GetSessionProvider().Reload();
             GetModel().Close();
         }
         else

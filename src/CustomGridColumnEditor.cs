@@ -13,7 +13,7 @@ public sealed class CustomGridColumnEditor : CustomGridColumnViewModel<ViewConte
   /// repository as a parameter rather than read the field.
   /// </summary>
   public CustomGridColumnEditor(ViewContext context, ViewContext2 parentContext, IObjectRepository<CustomGridColumnObject> repository)
-    : base(context, parentContext, repository.GetModel(), repository.DatabaseModelObjectCollection, CreateColumn(repository))
+    : base(context, parentContext, repository.GetUnitOfWorkProvider(), repository.DatabaseModelObjectCollection, CreateColumn(repository))
   {
     this.repository = repository;
   }

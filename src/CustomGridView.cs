@@ -8,7 +8,7 @@ public sealed class CustomGridView : CustomGridViewModel<GridOwner> {
     base(
       owner,
       context,
-      source.GetModel(),
+      source.GetUnitOfWorkProvider(),
       source.SelectedItem()
     ) {
       // Stored before the change log is created, because the call below casts this field to

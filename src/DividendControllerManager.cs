@@ -55,9 +55,9 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
 
     private void SetupControllerEvents()
     {
-        // Any DividendsChanged message in this context reloads the whole grid, including ones
+        // Any ReloadIncomes message in this context reloads the whole grid, including ones
         // raised by the edit dialog opened below.
-        MessageBus.GetInstance().Subscribe(MessageType.DividendsChanged, this.GetContext(), this._changedEventListener, true);
+        MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadIncomes, this.GetContext(), this._changedEventListener, true);
     }
 
     private void CreateEventListeners()
@@ -155,15 +155,15 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
         {
             // Each edit gets a fresh context, so the dialog does not share loaded state with the
             // grid's data source.
-            var incomeDividendFormula = new LazyDataContext(this.GetHost().CreateDatabaseStructureManager(), false, true);
+            var incomeDividendFormula = new LazyDataContext(this.GetHost().GetUserProvider(), false, true);
             DividendObject incomeObject;
             // The record may no longer exist in the store. In that case the click does nothing.
             if (incomeDividendFormula.TryGetObject<DividendObject>(this.GetGridModel().SelectedItem.DividendObject.TypeSafeDividendObjectID, out incomeObject))
             {
-                // Simulated values are filled in before QueryHandler builds the pair, so the
-                // dialog sees derived amounts.
-                incomeDividendFormula.GetBudgetManager().GetSimulatedValueResolver().SimulateValue(incomeObject);
-                var dividendPair = incomeDividendFormula.GetBudgetManager().QueryHandler(incomeObject);
+                // The dividend is taken into the incomes before the lookup is built, as for the
+                // trust distributions grid, so the editor's changes are tracked.
+                incomeDividendFormula.GetBudgetManager().GetIncomes().RemoveItem(incomeObject);
+                var dividendPair = incomeDividendFormula.GetBudgetManager().CreateLookup(incomeObject);
                 DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(this.GetHost(), dividendPair), this.GetWindow());
             }
         }

@@ -173,7 +173,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 
 				m_TradeFilterModelWorkingCopy.ApplyFilters( simulation.TradeFilterList );
 
-				var trades = new TradesList( simulation, currencyObject );
+				var trades = new TradesList( simulation, currencyObject, simulation.TradeFilterList );
 
 				// With zero trades nothing is accumulated, and an info message is shown instead.
 				if( trades.Count > 0 ) {

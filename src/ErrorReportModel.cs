@@ -25,7 +25,7 @@ public sealed class ErrorReportModel {
         _formatter = new FileLabelFormatter();
         // Format string: {0} takes the image source and {1} the text body.
         _subject = "<h1>Email Subject</h1>\r\n            <p>Test</p>\r\n            <p><img src=\'{0}\'/></p>\r\n            <p>{1}</p>";
-        _template = AppInfo.ProductName;
+        _template = AppInfo.ApplicationTitle;
         _toEmail = "PortfolioManager";
         _isSendEnabled = true;
         _batchSize = 25;

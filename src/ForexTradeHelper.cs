@@ -49,7 +49,7 @@ public sealed class ForexTradeHelper
         // The dialog edits inside its own query handle, so the market is brought in as a nested
         // object and the result taken back as a parent object.
         var unitOfWork = windowitem.This.Session.GetSessionProvider().CreateQueryHandle();
-        var dataContext = new LazyDataContext(windowitem.This.PortfolioManagerState.GetDatabase(), unitOfWork, false);
+        var dataContext = new LazyDataContext(windowitem.This.PortfolioManagerState.GetUserProvider(), unitOfWork, false);
 
         CurrencyPairTickerDialog windowResult;
         DialogHelper.TryShowDialog(() =>
@@ -60,7 +60,7 @@ public sealed class ForexTradeHelper
             if (windowitem.SelectedMarketObject != null)
             {
                 var pairTickerObject =
-                    unitOfWork.CurrentUnitOfWork().GetNestedObject<MarketObject>(windowitem.SelectedMarketObject);
+                    unitOfWork.CurrentUnitOfWork.GetNestedObject<MarketObject>(windowitem.SelectedMarketObject);
 
                 customWindow.CurrencyPairTickerObject.MarketObject = pairTickerObject;
             }
@@ -74,9 +74,9 @@ public sealed class ForexTradeHelper
         {
             // Addapt the original trade.
             var currencyPairTickerObject =
-                unitOfWork.CurrentUnitOfWork().GetParentObject<CurrencyPairTickerObject>(
+                unitOfWork.CurrentUnitOfWork.GetParentObject<CurrencyPairTickerObject>(
                     windowResult.CurrencyPairTickerObject);
-            windowitem.CurrencyPairTickerAsTickerController.GetTickers().Add(currencyPairTickerObject);
+            windowitem.CurrencyPairTickerAsTickerController.GetTickers().RemoveItem(currencyPairTickerObject);
             windowitem.OpenTradeBaseObject.TickerBaseObject = currencyPairTickerObject;
         }
 

@@ -52,14 +52,14 @@ public sealed class FuturesTradeWindowBinder {
     public static void HandleTickerChangeRequest(IOpenFuturesTradeWindow window, ProcessNewValueEventArgs editArgs) {
         if (DXMessageBox.Show((FrameworkElement)window.This, StringResolver.GetString(-997615594), StringResolver.GetString(-997615404), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes) {
             INestedSession unitOfWork = window.This.Session.GetSessionProvider().CreateQueryHandle();
-            LazyDataContext marketDataSource = new LazyDataContext(window.This.PortfolioManagerState.GetDatabaseSettings(), (IUnitOfWorkProvider)unitOfWork, false);
+            LazyDataContext marketDataSource = new LazyDataContext(window.This.PortfolioManagerState.GetUserProvider(), (IUnitOfWorkProvider)unitOfWork, false);
 
             Func<Views.FuturesTickerWindow> buildTickerSelection = () => {
                 Views.FuturesTickerWindow tickerWindow = new Views.FuturesTickerWindow(window.This.PortfolioManagerState, marketDataSource.GetTickerFactory().GetTickers(), editArgs.DisplayText);
                 if (window.SelectedMarketObject != null) {
                     // The market must come from the nested unit of work too; an object from the
                     // outer session cannot be assigned to an object living in the nested one.
-                    MarketObject nestedMarketObject = unitOfWork.CurrentUnitOfWork().GetNestedObject<MarketObject>(window.SelectedMarketObject);
+                    MarketObject nestedMarketObject = unitOfWork.CurrentUnitOfWork.GetNestedObject<MarketObject>(window.SelectedMarketObject);
                     tickerWindow.FuturesTickerObject.MarketObject = nestedMarketObject;
                 }
                 return tickerWindow;
@@ -72,8 +72,8 @@ public sealed class FuturesTradeWindowBinder {
             if (!dialog.CancelClicked) {
                 // The ticker was edited in the nested unit of work, so it is mapped back to the
                 // parent session's object before joining the controller's list and the trade.
-                FuturesTickerObject futuresTicker = unitOfWork.CurrentUnitOfWork().GetParentObject<FuturesTickerObject>(dialog.FuturesTickerObject);
-                window.FuturesTickerAsTickerController.GetTickers().Add(futuresTicker);
+                FuturesTickerObject futuresTicker = unitOfWork.CurrentUnitOfWork.GetParentObject<FuturesTickerObject>(dialog.FuturesTickerObject);
+                window.FuturesTickerAsTickerController.GetTickers().RemoveItem(futuresTicker);
                 window.OpenTradeBaseObject.TickerBaseObject = futuresTicker;
             }
             // Handled is set whether or not the dialog was cancelled, but only when the user

@@ -24,7 +24,7 @@ public abstract class GroupedItemsBase<TKey, TItem> : CustomGridBase<TItem> {
         base.OnDataLoading(data);
         // Cleared before the presence check, so a load with no data leaves no groups at all.
         groups.Clear();
-        if (data.IsPresent()) {
+        if (data.HasValue()) {
             foreach (RowBinding<TItem> row in data.Value.GetItems()) {
                 // Rows whose selector returns the same key land in the same group.
                 TKey key = keySelector(row.Source);

@@ -1,6 +1,8 @@
 public interface IModelObjectSource<T> : IObjectEvents<T> where T : PortfolioManager.DatabaseModel.ModelObjectBase {
 	void RefreshItems();
 
+	IUnitOfWorkProvider GetUnitOfWorkProvider();
+
 	T SelectedItem();
 }
 
