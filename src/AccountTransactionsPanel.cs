@@ -161,7 +161,7 @@ public sealed class AccountTransactionsPanel
 
         bool isDbAccountSuccessfullyRetrieved
             = context.BusinessModelCache
-                     .TryGetObject(context,
+                     .TryGetAccount(context,
                                    this.account,
                                    out dbAccount);
 
@@ -175,7 +175,7 @@ public sealed class AccountTransactionsPanel
 
         // Stamps are reset before attaching so the list is read again under the date range just
         // applied.
-        dbAccount.AccountTransactions.ResetRefreshStamps();
+        dbAccount.initialize();
 
         // Attaches to the panel's dispatcher before the list is handed to the grid.
         dbAccount.Attach(GetDispatcher());

@@ -12,7 +12,7 @@ public abstract class BoundGridWindow<T0, T1> : PivotGridViewModelBase<T0, T1>
 
         // The grid is bound once to this list; later loads refill it in place so the binding never
         // has to be replaced.
-        GetGridContext().GetGrid().DataSource = GetBoundItems();
+        GetGridContext().GetPivotGrid().DataSource = GetBoundItems();
     }
 
     public ObservableList<T0> GetBoundItems()
@@ -30,7 +30,7 @@ public abstract class BoundGridWindow<T0, T1> : PivotGridViewModelBase<T0, T1>
         {
             // Begin/EndUpdate batch the clear and refill into one grid refresh; an empty result
             // leaves the grid empty.
-            GetGridContext().GetGrid().BeginUpdate();
+            GetGridContext().GetPivotGrid().BeginUpdate();
 
             GetBoundItems().Clear();
 
@@ -39,9 +39,9 @@ public abstract class BoundGridWindow<T0, T1> : PivotGridViewModelBase<T0, T1>
                 GetBoundItems().AddRange(data.Value.GetItems());
             }
 
-            GetGridContext().GetGrid().EndUpdate();
+            GetGridContext().GetPivotGrid().EndUpdate();
 
-            GetGridContext().GetGrid().BestFit();
+            GetGridContext().GetPivotGrid().BestFit();
         }), DispatcherPriority.Background);
     }
 }

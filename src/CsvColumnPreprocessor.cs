@@ -17,7 +17,7 @@ public sealed class CsvColumnPreprocessor : CsvDataColumnEditorViewModel<CsvImpo
     }
 
     public CsvColumnPreprocessor(CsvImportWizardModel wizard, ViewContext2 context, IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> columns)
-        : base(wizard, context, columns.GetItems(), columns.GetChildren(), columns.SelectedItem())
+        : base(wizard, context, columns.GetUnitOfWorkProvider(), columns.GetChildren(), columns.SelectedItem())
     {
         this.columns = columns;
         // Points the shared editor at the preprocessing-code property; without this call the base

@@ -6,6 +6,10 @@ using PortfolioManager.ImportTransaction.Core.Plugin;
 
 public sealed class CsvSourcePluginInfoProvider : InstrumentFormulaCollection<CsvSourcePluginInfo>
 {
+	public CsvSourcePluginInfoProvider(LazyDataContext dataContext) : base(GetCsvSourcePluginInfoEnumerable(dataContext))
+	{
+	}
+
 	private static IEnumerable<CsvSourcePluginInfo> GetCsvSourcePluginInfoEnumerable(LazyDataContext dataContext)
 	{
 		// Every type in this assembly assignable to ICsvSourcePlugin is a candidate, and the

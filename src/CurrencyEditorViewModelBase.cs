@@ -24,7 +24,7 @@ public abstract class CurrencyEditorViewModelBase<T> : ModelHolderBase<T> where 
 		// Opened read-only, since it only supplies currencies to pick from.
 		currencySource = new CurrencySource(_UnitOfWorkProvider, false);
 		save = new RelayCommand(SaveAndValidateCurrencyConversionObject);
-		cancel = new RelayCommand(() => GetModel().RollbackObject());
+		cancel = new RelayCommand(() => GetModel().Close());
 		// Each run loads the current currency holder into the model, not a copy taken at
 		// construction.
 		addCurrency = new RelayCommand(() => GetModel().LoadCurrencies(currencySource.GetCurrencyHolder()));
@@ -71,7 +71,7 @@ public abstract class CurrencyEditorViewModelBase<T> : ModelHolderBase<T> where 
 		{
 			// Reload comes before the rollback so the model is reset against fresh session data.
 			GetSession().Reload();
-			GetModel().RollbackObject();
+			GetModel().Close();
 		}
 		else
 		{

@@ -38,7 +38,7 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
 
     private void RegisterHandlers()
     {
-        MessageBus.GetInstance().Subscribe( MessageId.GlobalAppMessageChanel, GetContext(), _appMessageListener, true );
+        MessageBus.GetInstance().Subscribe( Views.ReloadRequestType.ReloadIncomes, GetContext(), _appMessageListener, true );
     }
 
     private void CreateListener()
@@ -90,7 +90,7 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
         CustomGridObject gridObject;
         // If the grid definition for this key cannot be loaded, an error is logged and an empty
         // result is returned instead of a partial grid.
-        if( !session.Session.RownAsObject( _gridParam, out gridObject ) )
+        if( !session.Session.TryGetObject( _gridParam, out gridObject ) )
         {
             LogMessage( MessageType.Error, StringResolver.GetString( -997583358 ) );
             return ResultFactory.Empty();

@@ -19,7 +19,7 @@ public sealed class CustomGridView : CustomGridViewModel<GridOwner> {
         this.Session.UserObject,
         (IObjectEvents<CustomGridObject>) this.source,
         this.CustomGridObject,
-        this.GetColumnManager().GetColumnSettings()
+        this.GetColumnManager().GetColumns()
       );
     }
 

@@ -84,13 +84,13 @@ namespace PortfolioManager.UI.Window.ImportTransaction
         /// null-conditional plus the comparison with true turns the missing-plugin case into false
         /// rather than null.
         /// </summary>
-        public bool IsCsvSourcePluginInfoSelectedAndHasSettings => SelectedCsvSourcePluginInfo?.Settings.Any() == true;
+        public bool IsCsvSourcePluginInfoSelectedAndHasSettings => SelectedCsvSourcePluginInfo?.Settings.HasValue() == true;
 
         /// <summary>
         /// File and script sources share the same inputs, so one flag covers both; any other value,
         /// including the plugin type, yields false.
         /// </summary>
-        public bool IsSelectedCsvSourceTypeFileOrScript => SelectedCsvSourceType == CsvSourceType.File ||
+        public bool IsSelectedCsvSourceTypeFileOrScript => SelectedCsvSourceType == CsvSourceType.CsvFile ||
                                                            SelectedCsvSourceType == CsvSourceType.CsvScript;
 
         public bool IsSelectedCsvSourceTypePlugin => SelectedCsvSourceType == CsvSourceType.CsvPlugin;

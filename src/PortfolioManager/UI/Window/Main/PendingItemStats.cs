@@ -19,10 +19,10 @@ namespace PortfolioManager.UI.Window.Main
 
             // One watch per list, because a change to any single count alters the total.
             GetPropertyChangedLinks().WatchShallow(_session.GetSecurityDirectory().GetMarginTrades(), list => list.Count, () => Count);
-            GetPropertyChangedLinks().WatchShallow(_session.GetContactManager().qmb(), list => list.Count, () => Count);
-            GetPropertyChangedLinks().WatchShallow(_session.GetNoteManager().gbu(), list => list.Count, () => Count);
-            GetPropertyChangedLinks().WatchShallow(_session.GetReminderManager().otg(), list => list.Count, () => Count);
-            GetPropertyChangedLinks().WatchShallow(_session.GetBudgetManager().otg(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetContactManager().GetSecondaryTrades(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetNoteManager().GetRelatedExpenses(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetReminderManager().GetInactiveIncomes(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetBudgetManager().GetInactiveIncomes(), list => list.Count, () => Count);
         }
 
         public int Count
@@ -31,9 +31,9 @@ namespace PortfolioManager.UI.Window.Main
             {
                 // Each list is read again on every get, so the total always reflects the current
                 // counts rather than a stored sum.
-                return _session.GetContactManager().qmb().Count + _session.GetSecurityDirectory().GetMarginTrades().Count +
-                       _session.GetNoteManager().gbu().Count + _session.GetReminderManager().otg().Count +
-                       _session.GetBudgetManager().otg().Count;
+                return _session.GetContactManager().GetSecondaryTrades().Count + _session.GetSecurityDirectory().GetMarginTrades().Count +
+                       _session.GetNoteManager().GetRelatedExpenses().Count + _session.GetReminderManager().GetInactiveIncomes().Count +
+                       _session.GetBudgetManager().GetInactiveIncomes().Count;
             }
         }
     }

@@ -27,7 +27,7 @@ namespace PortfolioManager.UI.Window.Income.Common
 		{
 			this.incomeWindow = incomeWindow;
 
-			this.propertyChangedLinks = new PropertyChangedLinks(this);
+			this.propertyChangedLinks = new PropertyChangedLinks(this.RaisePropertyChanged);
 
 			this.IncomeWindowPageOneModelSetCollection(incomeWindow);
 		}
@@ -60,7 +60,7 @@ namespace PortfolioManager.UI.Window.Income.Common
 			get
 			{
 				// Read from the session on every get and never cached in this model.
-				return this.incomeWindow.This.Session.GetMarketCollection().GetMarkets().DatabaseModelObjectCollection;
+				return this.incomeWindow.This.Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
 			}
 		}
 

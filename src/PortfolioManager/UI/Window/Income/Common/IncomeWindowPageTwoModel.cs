@@ -37,7 +37,7 @@ namespace PortfolioManager.UI.Window.Income.Common
             _assignedIncomeQuantityModelsCache = new Dictionary<ModelKey<OpenTradeBaseObject>, AssignedIncomeQuantityModel>();
             _assignedIncomeQuantityModels = Enumerable.Empty<AssignedIncomeQuantityModel>();
 
-            _links = new PropertyChangedLinks(this);
+            _links = new PropertyChangedLinks(this.RaisePropertyChanged);
             LinkProperties(incomeWindow);
         }
 
@@ -133,7 +133,7 @@ namespace PortfolioManager.UI.Window.Income.Common
                 {
                     // A trade without a supplied quantity gets a fresh model, which is stored so
                     // it is reused on the next pass.
-                    model = new AssignedIncomeQuantityModel(openTrade);
+                    model = new AssignedIncomeQuantityModel(openTrade, decimal.Zero);
                     _assignedIncomeQuantityModelsCache.Add((ModelKey<OpenTradeBaseObject>)openTrade, model);
                 }
 
@@ -151,7 +151,7 @@ namespace PortfolioManager.UI.Window.Income.Common
                     ref _exIncomeDate,
                     value,
                     GetExIncomeDatePropertyName,
-                    new PropertyReference<DateTime?>(ExIncomeDate));
+                    new ValueHolder26<DateTime?>(ExIncomeDate));
             }
         }
 
@@ -191,12 +191,12 @@ namespace PortfolioManager.UI.Window.Income.Common
 
         private string GetExIncomeDatePropertyName()
         {
-            return this.__n19486bcce410bb5255cef56f(() => ExIncomeDate);
+            return this.GetPropertyName(() => ExIncomeDate);
         }
 
         private string GetSelectedStockTickerObjectPropertyName()
         {
-            return this.__n19486bcce410bb5255cef56f(() => SelectedStockTickerObject);
+            return this.GetPropertyName(() => SelectedStockTickerObject);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Pivot.Trade {
 
         public DateTime BeginDateTime {
             get => this.beginDateTime;
-            set => this.SetProperty(ref this.beginDateTime, value, new Func<string>(this.GetBeginDateTimePropertyName), new ValueHolder17<DateTime>(this.BeginDateTime));
+            set => this.SetProperty(ref this.beginDateTime, value, new Func<string>(this.GetBeginDateTimePropertyName), new ValueHolder26<DateTime>(this.BeginDateTime));
         }
 
         public DateTime EndDateTime {

@@ -31,7 +31,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Pivot.Trade {
 
         public TickerQuotesType TickerQuotesType {
             get => this.tickerQuotesType;
-            set => this.SetProperty(ref this.tickerQuotesType, value, new Func<string>(this.GetTickerQuotesTypePropertyName), new ValueHolder36<TickerQuotesType>(this.TickerQuotesType));
+            set => this.SetProperty(ref this.tickerQuotesType, value, new Func<string>(this.GetTickerQuotesTypePropertyName), new ValueHolder26<TickerQuotesType>(this.TickerQuotesType));
         }
 
         public bool ShowAll {
@@ -41,7 +41,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Pivot.Trade {
 
         public DateTime BeginDateTime {
             get => this.beginDateTime;
-            set => this.SetProperty(ref this.beginDateTime, value, new Func<string>(this.GetBeginDateTimePropertyName), new ValueHolder17<DateTime>(this.BeginDateTime));
+            set => this.SetProperty(ref this.beginDateTime, value, new Func<string>(this.GetBeginDateTimePropertyName), new ValueHolder26<DateTime>(this.BeginDateTime));
         }
 
         public DateTime EndDateTime {

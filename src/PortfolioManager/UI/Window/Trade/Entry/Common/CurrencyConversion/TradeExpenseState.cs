@@ -31,17 +31,17 @@ namespace PortfolioManager.UI.Window.Trade.Entry.Common.CurrencyConversion {
     /// bound elements watching that name are notified; copy this pattern exactly when adding a
     /// property.
     /// </summary>
-    public bool IsEnabled { get => this.isEnabled; set => SetProperty(ref this.isEnabled, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsEnabled), new { IsEnabled }); }
+    public bool IsEnabled { get => this.isEnabled; set => SetProperty(ref this.isEnabled, value, () => this.GetPropertyName(() => this.IsEnabled), new { IsEnabled }); }
     /// <summary>
     /// Validity depends only on the trade currency, so an expense can be valid while the account
     /// currency is still unset.
     /// </summary>
-    public bool IsValid => cib.sor(this.CurrencyObject);
-    public bool IsTransactionDateTimeDifferent { get => this.isTransactionDateTimeDifferent; set => SetProperty(ref this.isTransactionDateTimeDifferent, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsTransactionDateTimeDifferent), new { IsTransactionDateTimeDifferent }); }
-    public bool IsAccountDifferent { get => this.isAccountDifferent; set => SetProperty(ref this.isAccountDifferent, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsAccountDifferent), new { IsAccountDifferent }); }
-    public CurrencyObject AccountCurrencyObject { get => this.accountCurrencyObject; set => SetProperty(ref this.accountCurrencyObject, value, () => this.__n19486bcce410bb5255cef56f<CurrencyObject>(() => this.AccountCurrencyObject), new { AccountCurrencyObject }); }
-    public CurrencyObject CurrencyObject { get => this.currencyObject; set => SetProperty(ref this.currencyObject, value, () => this.__n19486bcce410bb5255cef56f<CurrencyObject>(() => this.CurrencyObject), new { CurrencyObject }); }
-    public bool IsToTradeCurrencyCurrencyConversionRateAvailable { get => this.isToTradeCurrencyCurrencyConversionRateAvailable; set => SetProperty(ref this.isToTradeCurrencyCurrencyConversionRateAvailable, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsToTradeCurrencyCurrencyConversionRateAvailable), new { IsToTradeCurrencyCurrencyConversionRateAvailable }); }
-    public bool IsToAccountCurrencyCurrencyConversionRateAvailable { get => this.isToAccountCurrencyCurrencyConversionRateAvailable; set => SetProperty(ref this.isToAccountCurrencyCurrencyConversionRateAvailable, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsToAccountCurrencyCurrencyConversionRateAvailable), new { IsToAccountCurrencyCurrencyConversionRateAvailable }); }
+    public bool IsValid => this.CurrencyObject != null;
+    public bool IsTransactionDateTimeDifferent { get => this.isTransactionDateTimeDifferent; set => SetProperty(ref this.isTransactionDateTimeDifferent, value, () => this.GetPropertyName(() => this.IsTransactionDateTimeDifferent), new { IsTransactionDateTimeDifferent }); }
+    public bool IsAccountDifferent { get => this.isAccountDifferent; set => SetProperty(ref this.isAccountDifferent, value, () => this.GetPropertyName(() => this.IsAccountDifferent), new { IsAccountDifferent }); }
+    public CurrencyObject AccountCurrencyObject { get => this.accountCurrencyObject; set => SetProperty(ref this.accountCurrencyObject, value, () => this.GetPropertyName(() => this.AccountCurrencyObject), new { AccountCurrencyObject }); }
+    public CurrencyObject CurrencyObject { get => this.currencyObject; set => SetProperty(ref this.currencyObject, value, () => this.GetPropertyName(() => this.CurrencyObject), new { CurrencyObject }); }
+    public bool IsToTradeCurrencyCurrencyConversionRateAvailable { get => this.isToTradeCurrencyCurrencyConversionRateAvailable; set => SetProperty(ref this.isToTradeCurrencyCurrencyConversionRateAvailable, value, () => this.GetPropertyName(() => this.IsToTradeCurrencyCurrencyConversionRateAvailable), new { IsToTradeCurrencyCurrencyConversionRateAvailable }); }
+    public bool IsToAccountCurrencyCurrencyConversionRateAvailable { get => this.isToAccountCurrencyCurrencyConversionRateAvailable; set => SetProperty(ref this.isToAccountCurrencyCurrencyConversionRateAvailable, value, () => this.GetPropertyName(() => this.IsToAccountCurrencyCurrencyConversionRateAvailable), new { IsToAccountCurrencyCurrencyConversionRateAvailable }); }
   }
 }

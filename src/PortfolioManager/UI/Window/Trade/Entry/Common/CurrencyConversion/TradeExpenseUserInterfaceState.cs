@@ -16,13 +16,13 @@ namespace PortfolioManager.UI.Window.Trade.Entry.Common.CurrencyConversion {
     /// The "Available" switch and the rate field are enabled separately, so the switch can stay
     /// editable while the rate field is locked.
     /// </summary>
-    public bool IsToTradeCurrencyConversionRateAvailableEnabled { get => this.isToTradeCurrencyConversionRateAvailableEnabled; set => SetProperty(ref this.isToTradeCurrencyConversionRateAvailableEnabled, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsToTradeCurrencyConversionRateAvailableEnabled), new { IsToTradeCurrencyConversionRateAvailableEnabled }); }
-    public bool IsToTradeCurrencyConversionRateEnabled { get => this.isToTradeCurrencyConversionRateEnabled; set => SetProperty(ref this.isToTradeCurrencyConversionRateEnabled, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsToTradeCurrencyConversionRateEnabled), new { IsToTradeCurrencyConversionRateEnabled }); }
+    public bool IsToTradeCurrencyConversionRateAvailableEnabled { get => this.isToTradeCurrencyConversionRateAvailableEnabled; set => SetProperty(ref this.isToTradeCurrencyConversionRateAvailableEnabled, value, () => this.GetPropertyName(() => this.IsToTradeCurrencyConversionRateAvailableEnabled), new { IsToTradeCurrencyConversionRateAvailableEnabled }); }
+    public bool IsToTradeCurrencyConversionRateEnabled { get => this.isToTradeCurrencyConversionRateEnabled; set => SetProperty(ref this.isToTradeCurrencyConversionRateEnabled, value, () => this.GetPropertyName(() => this.IsToTradeCurrencyConversionRateEnabled), new { IsToTradeCurrencyConversionRateEnabled }); }
     /// <summary>
     /// Mirrors the trade-currency pair for the conversion into the account currency; keep both
     /// pairs updated together or one side's controls will stay stale.
     /// </summary>
-    public bool IsToAccountCurrencyConversionRateAvailableEnabled { get => this.isToAccountCurrencyConversionRateAvailableEnabled; set => SetProperty(ref this.isToAccountCurrencyConversionRateAvailableEnabled, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsToAccountCurrencyConversionRateAvailableEnabled), new { IsToAccountCurrencyConversionRateAvailableEnabled }); }
-    public bool IsToAccountCurrencyConversionRateEnabled { get => this.isToAccountCurrencyConversionRateEnabled; set => SetProperty(ref this.isToAccountCurrencyConversionRateEnabled, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsToAccountCurrencyConversionRateEnabled), new { IsToAccountCurrencyConversionRateEnabled }); }
+    public bool IsToAccountCurrencyConversionRateAvailableEnabled { get => this.isToAccountCurrencyConversionRateAvailableEnabled; set => SetProperty(ref this.isToAccountCurrencyConversionRateAvailableEnabled, value, () => this.GetPropertyName(() => this.IsToAccountCurrencyConversionRateAvailableEnabled), new { IsToAccountCurrencyConversionRateAvailableEnabled }); }
+    public bool IsToAccountCurrencyConversionRateEnabled { get => this.isToAccountCurrencyConversionRateEnabled; set => SetProperty(ref this.isToAccountCurrencyConversionRateEnabled, value, () => this.GetPropertyName(() => this.IsToAccountCurrencyConversionRateEnabled), new { IsToAccountCurrencyConversionRateEnabled }); }
   }
 }

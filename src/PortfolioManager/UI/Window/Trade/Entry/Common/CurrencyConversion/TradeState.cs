@@ -18,13 +18,13 @@ namespace PortfolioManager.UI.Window.Trade.Entry.Common.CurrencyConversion {
       IsEnabled = false;
     }
 
-    public bool IsEnabled { get => this.isEnabled; set => SetProperty(ref this.isEnabled, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsEnabled), new { IsEnabled }); }
+    public bool IsEnabled { get => this.isEnabled; set => SetProperty(ref this.isEnabled, value, () => this.GetPropertyName(() => this.IsEnabled), new { IsEnabled }); }
     /// <summary>
     /// Validity needs both the trade and the account currency, unlike the expense check, which uses
     /// only one.
     /// </summary>
-    public bool IsValid => cib.sor(this.CurrencyObject, this.AccountCurrencyObject);
-    public CurrencyObject CurrencyObject { get => this.currencyObject; set => SetProperty(ref this.currencyObject, value, () => this.__n19486bcce410bb5255cef56f<CurrencyObject>(() => this.CurrencyObject), new { CurrencyObject }); }
-    public CurrencyObject AccountCurrencyObject { get => this.accountCurrencyObject; set => SetProperty(ref this.accountCurrencyObject, value, () => this.__n19486bcce410bb5255cef56f<CurrencyObject>(() => this.AccountCurrencyObject), new { AccountCurrencyObject }); }
+    public bool IsValid => this.CurrencyObject != null && this.AccountCurrencyObject != null;
+    public CurrencyObject CurrencyObject { get => this.currencyObject; set => SetProperty(ref this.currencyObject, value, () => this.GetPropertyName(() => this.CurrencyObject), new { CurrencyObject }); }
+    public CurrencyObject AccountCurrencyObject { get => this.accountCurrencyObject; set => SetProperty(ref this.accountCurrencyObject, value, () => this.GetPropertyName(() => this.AccountCurrencyObject), new { AccountCurrencyObject }); }
   }
 }

@@ -8,6 +8,6 @@ namespace PortfolioManager.UI.Window.Trade.Entry.Common.CurrencyConversion {
   public class TradeUserInterfaceState : SimpleBindableObject {
     private bool isCurrencyConversionRateEnabled;
 
-    public bool IsCurrencyConversionRateEnabled { get => this.isCurrencyConversionRateEnabled; set => SetProperty(ref this.isCurrencyConversionRateEnabled, value, () => this.__n19486bcce410bb5255cef56f<bool>(() => this.IsCurrencyConversionRateEnabled), new { IsCurrencyConversionRateEnabled }); }
+    public bool IsCurrencyConversionRateEnabled { get => this.isCurrencyConversionRateEnabled; set => SetProperty(ref this.isCurrencyConversionRateEnabled, value, () => this.GetPropertyName(() => this.IsCurrencyConversionRateEnabled), new { IsCurrencyConversionRateEnabled }); }
   }
 }
