@@ -34,5 +34,21 @@ namespace PortfolioManager.Tests
             settings.MaximumNumberOfYearsOfEndOfDayDataToDownload = 1;
             Assert.True(new UserDataFeedSettingsValidator2().Validate(settings, (IValidatorSelector)null, "DataImport").IsValid);
         }
+
+        // Job: saving a formula, include or CSV preprocessing column checks its code first
+        // (FormulaObjectValidator, IncludeObjectValidator, CsvDataColumnObjectValidator): code
+        // that does not parse is refused with the parser's message, and the code is not run.
+        [Fact]
+        public void FormulaCodeCheckRefusesSyntaxErrorsWithoutRunningTheCode()
+        {
+            var engine = new FormulaEngine();
+
+            Assert.False(engine.TryParse("var x = (1 +", out var error));
+            Assert.IsType<ParseException>(error);
+            Assert.StartsWith("Line 1", error.Message);
+
+            Assert.True(engine.TryParse("throw 'not run while checking';", out error));
+            Assert.Null(error);
+        }
     }
 }
