@@ -73,15 +73,6 @@ namespace PortfolioManager.Util.Binding
     }
 
     /// <summary>
-    ///   Sets the given backing field to a new value and notifies any listeners; the property is
-    ///   named by an expression, for example () => TickerQuotesType.
-    /// </summary>
-    public bool SetProperty<T>(ref T field, T newValue, Expression<Func<T>> propertyExpression)
-    {
-      return SetProperty3(ref field, newValue, GetPropertyName(propertyExpression));
-    }
-
-    /// <summary>
     ///   Sets the given backing field to a new value and notifies any listeners.
     /// </summary>
     /// <param name="propertyExpression">Expression tree to the property, e.g. () => Price.</param>
