@@ -94,7 +94,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 	/// are cut to midnight.
 	/// </summary>
 	private void UpdateDateTimeToTickerQuotesTypeSettings() {
-		TimeSpan todaysSafetyDaysMargin = DateOffsets.GetFutureSafetyMargin();
+		TimeSpan todaysSafetyDaysMargin = DateOffsets.GetLookAhead();
 
 		switch( GetLineChartViewPanelModel().TickerQuotesType ) {
 			case TickerQuotesType.EndOfDay:
@@ -173,7 +173,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 
 				m_TradeFilterModelWorkingCopy.ApplyFilters( simulation.TradeFilterList );
 
-				var trades = new TradesList( simulation, currencyObject );
+				var trades = new TradesList( simulation, currencyObject, simulation.TradeFilterList );
 
 				// With zero trades nothing is accumulated, and an info message is shown instead.
 				if( trades.Count > 0 ) {
