@@ -6,7 +6,7 @@ using Views;
 /// The view name ties this window to the "EditAlert" view lookup.
 /// </summary>
 [ViewName("EditAlert")]
-public sealed class EditAlertWindow : DialogWindowBase2, AlertContext, IAlertView2, ICollectionView, IDispatcherHost
+public sealed class EditAlertWindow : DialogWindowBase2, IEditAlertView, IAlertView2, ICollectionView, IDispatcherHost
 {
     private readonly AlertViewModel _viewModel;
 

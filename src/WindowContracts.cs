@@ -15,6 +15,9 @@ public interface IViewComponent : IEditableEntity, ICollectionView, IDispatcherH
 }
 
 public interface IDividendView : IIncomeWizardContext {
+	PortfolioManager.DatabaseModel.DividendObject DividendObject {
+		get;
+	}
 }
 
 public interface IForexTradeWindow : IMarginTradeWindow, ICloseTradeWindow, ITradeWindow {
@@ -27,4 +30,13 @@ public interface ICloseFuturesTradeWindow : IMarginTradeWindow, ICloseTradeWindo
 }
 
 public interface INewCustomGrid : IGridColumnView, ICollectionView, IDispatcherHost {
+}
+
+public interface IEditAlertView : IAlertView2, ICollectionView, IDispatcherHost {
+}
+
+/// <summary>
+/// A control that shows one trade (its TradeBase property, of the business or the import model).
+/// </summary>
+public interface ITradeBaseHolder : System.ComponentModel.INotifyPropertyChanged {
 }

@@ -16,7 +16,7 @@ namespace Views
         private bool _contentLoaded;
 
         public EditDoubleParameterWindow(ViewContext2 viewContext, IObjectCollection<ParameterObject, ParameterObject> parameters)
-            : base(viewContext, parameters.GetSession())
+            : base(viewContext, parameters.GetUnitOfWorkProvider())
         {
             // The collection must be assigned before InitializeComponent, because bindings in the
             // XAML may read ParameterObject while loading.

@@ -13,7 +13,7 @@ namespace Views
 		private readonly AccountParameterObject _parameterObject;
 
 		public AccountParameterWindow(ViewContext2 owner, IObjectRepository<ParameterObject> repository)
-			: base(owner, repository.GetSession())
+			: base(owner, repository.GetUnitOfWorkProvider())
 		{
 			_repository = repository;
 			// The new parameter is created in the repository's session, so closing without

@@ -35,7 +35,7 @@ namespace Views {
         #region Constructors
 
         public AddMarketTradingHoursTemplateWindow(ViewContext2 portfolioManagerState, IObjectRepository<MarketTradingHoursTemplateObject> dataModelObjectCollection)
-            : base(portfolioManagerState, dataModelObjectCollection.GetSession()) {
+            : base(portfolioManagerState, dataModelObjectCollection.GetUnitOfWorkProvider()) {
             _dataModelObjectCollection = dataModelObjectCollection;
             // The template object is created first because the session provider and the change-log
             // writer below both take it; reordering these lines would pass them an unassigned
@@ -44,7 +44,7 @@ namespace Views {
             // Every period repository, holder and editor used by the buttons comes from this one
             // provider, so periods added through child dialogs land in the same collection the
             // grid shows.
-            _sessionProvider = new SessionProvider(dataModelObjectCollection.GetSession(), false, _marketTradingHoursTemplateObject);
+            _sessionProvider = new SessionProvider(dataModelObjectCollection.GetUnitOfWorkProvider(), false, _marketTradingHoursTemplateObject);
             _addedMarketTradingHoursTemplateObject = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, (IObjectEvents<MarketTradingHoursTemplateObject>)dataModelObjectCollection, _marketTradingHoursTemplateObject, _sessionProvider.GetPeriodRepository());
 
             // The links must exist before the time-zone binding uses them, and both run before

@@ -11,7 +11,7 @@ namespace Views {
 
 		private readonly IObjectCollection<ParameterObject, ParameterObject> parameterCollection;
 		
-		public BoolParameterWindow(ViewContext2 owner, IObjectCollection<ParameterObject, ParameterObject> collection) : base(owner, collection.GetSession()) {
+		public BoolParameterWindow(ViewContext2 owner, IObjectCollection<ParameterObject, ParameterObject> collection) : base(owner, collection.GetUnitOfWorkProvider()) {
 			parameterCollection = collection;
 			InitializeComponent();
 		}

@@ -27,7 +27,7 @@ namespace Views
         private readonly TradeEntryState _userInterfaceState;
 
         public CloseForexWindow(ViewContext2 parent, IModelObjectSource<CloseTradeBaseObject> tradeObject)
-            : base(parent, tradeObject.GetSession())
+            : base(parent, tradeObject.GetUnitOfWorkProvider())
         {
             _businessModelState = new BusinessModelContext(parent, Session.DatabaseSession);
 

@@ -40,7 +40,7 @@ namespace Views {
 
         public CloseFuturesTradeWindow(ViewContext2 portfolioManagerState,
             IObjectRepository<CloseTradeBaseObject> closeTradeRepository, OpenFuturesTradeObject openFuturesTradeObject)
-            : base(portfolioManagerState, closeTradeRepository.GetSession()) {
+            : base(portfolioManagerState, closeTradeRepository.GetUnitOfWorkProvider()) {
             // Must be assigned before the sell quantity list is built below, because that list
             // reads it through the BusinessModelState property.
             _businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetDataModel());

@@ -38,7 +38,7 @@ namespace Views
         /// The window edits a cloned root session, so changes stay apart from the caller's data
         /// until CommitChanges; closing without committing leaves the caller's objects untouched.
         /// </summary>
-        public CloseFuturesWindow(ViewContext2 portfolioManagerState, IModelObjectSource<CloseTradeBaseObject> closeFuturesTradeObjectBindingSource) : base(portfolioManagerState, closeFuturesTradeObjectBindingSource.CloneRootSession())
+        public CloseFuturesWindow(ViewContext2 portfolioManagerState, IModelObjectSource<CloseTradeBaseObject> closeFuturesTradeObjectBindingSource) : base(portfolioManagerState, closeFuturesTradeObjectBindingSource.GetUnitOfWorkProvider())
         {
             _businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetRoot());
             _propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);

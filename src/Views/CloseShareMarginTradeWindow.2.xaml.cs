@@ -36,7 +36,7 @@ namespace Views
 		private TradingNoteObject selectedTradingNoteObject;
 
 		public CloseShareMarginTradeWindow2(ViewContext2 viewContext, IModelObjectSource<CloseTradeBaseObject> businessModelObjectPoolCollection)
-		 : base(viewContext, businessModelObjectPoolCollection.GetModelClone())
+		 : base(viewContext, businessModelObjectPoolCollection.GetUnitOfWorkProvider())
 		{
 			// Built first because line 68 reads BusinessModelState. It runs on the clone unit of
 			// work, so edits stay apart from the default unit of work until the commit in

@@ -48,7 +48,7 @@ namespace Views
     /// The transaction session from the close-trades repository backs this window, so nothing
     /// reaches the database until Session.Save in BtnOkClick.
     /// </summary>
-    public CloseShareMarginTradeWindow(ViewContext2 parentWindow, IObjectRepository<CloseTradeBaseObject> closeTradesSession, OpenShareMarginTradeObject openShareMarginTradeObject) : base(parentWindow, closeTradesSession.GetTransactionSession())
+    public CloseShareMarginTradeWindow(ViewContext2 parentWindow, IObjectRepository<CloseTradeBaseObject> closeTradesSession, OpenShareMarginTradeObject openShareMarginTradeObject) : base(parentWindow, closeTradesSession.GetUnitOfWorkProvider())
     {
       BusinessModelState = new BusinessModelContext(parentWindow, Session.Session);
 

@@ -34,7 +34,7 @@ namespace Views
         private TradingNoteObject mSelectedTradingNoteObject;
 
         public CloseShareTradeWindow(ViewContext2 openWindowsState, IModelObjectSource<CloseTradeBaseObject> closeTradeBaseObjectsAction) :
-            base(openWindowsState, closeTradeBaseObjectsAction.GetState())
+            base(openWindowsState, closeTradeBaseObjectsAction.GetUnitOfWorkProvider())
         {
             mBusinessModelState = new BusinessModelContext(openWindowsState, Session.GetDataSession());
             mPropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);

@@ -88,7 +88,7 @@ namespace Views
     /// <param name="openShareTradeObject">
     ///   The open trade.
     /// </param>
-    public CloseShareTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<CloseTradeBaseObject> closeShareTradeObjectsSession, OpenShareTradeObject openShareTradeObject) : base(portfolioManagerState, closeShareTradeObjectsSession.GetSession())
+    public CloseShareTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<CloseTradeBaseObject> closeShareTradeObjectsSession, OpenShareTradeObject openShareTradeObject) : base(portfolioManagerState, closeShareTradeObjectsSession.GetUnitOfWorkProvider())
     {
       // This runs after the base constructor, so Session is already set from the close trade
       // repository's session.

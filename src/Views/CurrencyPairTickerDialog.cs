@@ -24,7 +24,7 @@ namespace Views
             ViewContext2 sessionBase, 
             IObjectRepository<TickerBaseObject> tickerBaseObjects,
             string symbol)
-            : base(sessionBase, tickerBaseObjects.GetSession())
+            : base(sessionBase, tickerBaseObjects.GetUnitOfWorkProvider())
         {
             this.tickerBaseObjects = tickerBaseObjects;
             // The ticker is created, and its symbol set from the constructor argument, before

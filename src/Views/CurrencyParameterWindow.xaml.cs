@@ -18,7 +18,7 @@ namespace Views
         /// created through the same repository.
         /// </summary>
         public CurrencyParameterWindow( ViewContext2 parentWindow, IObjectRepository<ParameterObject> databaseModelCollection )
-            : base( parentWindow, databaseModelCollection.CreateNew() )
+            : base( parentWindow, databaseModelCollection.GetUnitOfWorkProvider() )
         {
             _parentCollection = databaseModelCollection;
             _currencyParameter = databaseModelCollection.CreateObject<CurrencyParameterObject>();

@@ -12,7 +12,7 @@ namespace Views {
 		private readonly IObjectRepository<ParameterObject> parameterRepository;
 		private readonly DateTimeParameterObject parameterObject;
 		
-		public DateTimeParameterWindow(ViewContext2 owner, IObjectRepository<ParameterObject> repository) : base(owner, repository.GetSession()) {
+		public DateTimeParameterWindow(ViewContext2 owner, IObjectRepository<ParameterObject> repository) : base(owner, repository.GetUnitOfWorkProvider()) {
 			parameterRepository = repository;
 			// A new date-time parameter is created in the repository's session, so committing on
 			// OK saves it.

@@ -12,7 +12,7 @@ namespace Views
 		/// The session is built from viewFactory.CreateView(), so the view must exist before the
 		/// base constructor runs.
 		/// </summary>
-		public DecimalParameterDialog(ViewContext2 state, IObjectCollection<ParameterObject, ParameterObject> viewFactory) : base(state, viewFactory.CreateView())
+		public DecimalParameterDialog(ViewContext2 state, IObjectCollection<ParameterObject, ParameterObject> viewFactory) : base(state, viewFactory.GetUnitOfWorkProvider())
 		{
 			_viewFactory = viewFactory;
 

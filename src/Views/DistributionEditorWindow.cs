@@ -19,7 +19,7 @@
             /// <param name="mainWindow">The main window.</param>
             /// <param name="modelObjectSource">The source of the trust distribution object.</param>
             public DistributionEditorWindow(ViewContext2 mainWindow, IModelObjectSource<TrustDistributionObject> modelObjectSource)
-                : base(mainWindow, modelObjectSource.GetSession())
+                : base(mainWindow, modelObjectSource.GetUnitOfWorkProvider())
             {
                 this.modelObjectSource = modelObjectSource;
                 this.changeLogWriter = TrustDistributionListFactory.CreateQuery(Session.UserObject, modelObjectSource);

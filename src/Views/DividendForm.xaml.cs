@@ -47,7 +47,7 @@ namespace Views
             }, this);
             // Refreshes once the dialog has closed, whether the user saved or cancelled, so the
             // list matches whatever the editor wrote.
-            _payoutLogic.GetContext2().Refresh();
+            _payoutLogic.GetContext2().Reload();
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Views
                     var payoutForm = new PayoutEditWindow2(this.PortfolioManagerState, payoutEditor);
                     return payoutForm;
                 }, this);
-                _payoutLogic.GetContext2().Refresh();
+                _payoutLogic.GetContext2().Reload();
             }
         }
 
@@ -80,8 +80,8 @@ namespace Views
             PayoutCollection.CreatePayoutQuery(Session.UserObject, _payoutLogic.GetPayouts());
             // Removes the selected object from the same collection that PayoutObjects exposes, and
             // then the refresh below runs.
-            _payoutLogic.GetPayouts().RemoveObject(SelectedPayoutObject);
-            _payoutLogic.GetContext2().Refresh();
+            _payoutLogic.GetPayouts().RemoveItem(SelectedPayoutObject);
+            _payoutLogic.GetContext2().Reload();
         }
         #endregion Manage Payout
 
@@ -97,7 +97,7 @@ namespace Views
                 var form = new OpenShareTradeWindow(this.PortfolioManagerState, openTrades);
                 return form;
             }, this);
-            _openTradeLogic.GetContext2().Refresh();
+            _openTradeLogic.GetContext2().Reload();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Views
                     var payoutForm = new OpenShareTradeWindow2(this.PortfolioManagerState, openTradeEditor);
                     return payoutForm;
                 }, this);
-                _openTradeLogic.GetContext2().Refresh();
+                _openTradeLogic.GetContext2().Reload();
             }
         }
 
@@ -128,8 +128,8 @@ namespace Views
             // does not implement it.
             OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)_openTradeLogic.GetAllOpenTrades());
             // Uses the current selection, which was checked by the guard above.
-            _openTradeLogic.GetAllOpenTrades().RemoveObject(SelectedOpenTradeBaseObject);
-            _openTradeLogic.GetContext2().Refresh();
+            _openTradeLogic.GetAllOpenTrades().RemoveItem(SelectedOpenTradeBaseObject);
+            _openTradeLogic.GetContext2().Reload();
         }
         #endregion Manage Open Trade Objects
 

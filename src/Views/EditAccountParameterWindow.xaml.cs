@@ -14,7 +14,7 @@ namespace Views {
         private readonly IObjectCollection<ParameterObject, ParameterObject> _owningObjectCollection;
 
         public EditAccountParameterWindow(ViewContext2 viewContext, IObjectCollection<ParameterObject, ParameterObject> owningObjectCollection)
-            : base(viewContext, owningObjectCollection.GetSession()) {
+            : base(viewContext, owningObjectCollection.GetUnitOfWorkProvider()) {
             _owningObjectCollection = owningObjectCollection;
             InitializeComponent();
         }

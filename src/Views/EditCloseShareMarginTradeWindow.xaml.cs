@@ -39,7 +39,7 @@ namespace Views
         /// The trade comes from the session's selected item, and the window's own session is that
         /// source's session. All queries and saves therefore go through the same data context.
         /// </summary>
-        public OpenShareMarginTradeWindow(ViewContext2 viewContext, IModelObjectSource<OpenTradeBaseObject> openTradeSession) : base(viewContext, openTradeSession.GetSession())
+        public OpenShareMarginTradeWindow(ViewContext2 viewContext, IModelObjectSource<OpenTradeBaseObject> openTradeSession) : base(viewContext, openTradeSession.GetUnitOfWorkProvider())
         {
             _BusinessModelState = new BusinessModelContext(viewContext, Session.GetDataContext());
             _PropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);

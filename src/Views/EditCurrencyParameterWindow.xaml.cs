@@ -32,7 +32,7 @@ namespace Views
         #region Constructors
 
         public CurrencyParameterWindow2(ViewContext2 portfolioManagerState, IObjectCollection<ParameterObject, ParameterObject> parameterObjects)
-            : base(portfolioManagerState, parameterObjects.GetSession())
+            : base(portfolioManagerState, parameterObjects.GetUnitOfWorkProvider())
         {
             _parameterObjects = parameterObjects;
             InitializeComponent();

@@ -21,7 +21,7 @@ namespace Views
         /// item is edited, so saving commits that item's changes.
         /// </summary>
         public FuturesTickerEditWindow(ViewContext2 context, IModelObjectSource<FuturesTickerObject> fto)
-            : base(context, fto.GetSessionObject())
+            : base(context, fto.GetUnitOfWorkProvider())
         {
             this.futuresTickerSource = fto;
             this.tickerSelector = TickerRepository.CreateTickerSelector<FuturesTickerObject>(Session.UserObject, fto);

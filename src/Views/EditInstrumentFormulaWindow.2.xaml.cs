@@ -17,10 +17,10 @@ namespace Views
         /// The source's session goes to the base window and to the field list, so the formula and
         /// its output fields are edited in one session.
         /// </summary>
-        public EditInstrumentFormulaWindow(ViewContext2 context, IModelObjectSource<InstrumentFormulaObject> source) : base(context, source.GetSession())
+        public EditInstrumentFormulaWindow(ViewContext2 context, IModelObjectSource<InstrumentFormulaObject> source) : base(context, source.GetUnitOfWorkProvider())
         {
             formulaSource = source;
-            outputFieldList = new InstrumentOutputFieldList(source.GetSession(), false, source.SelectedItem());
+            outputFieldList = new InstrumentOutputFieldList(source.GetUnitOfWorkProvider(), false, source.SelectedItem());
             // This must run after outputFieldList is built because it takes that list's fields.
             // The cast throws InvalidCastException unless the source also implements
             // IObjectEvents.

@@ -16,7 +16,7 @@ namespace Views
         public
             EditLayoutWindow(ViewContext2 parent,
                 IModelObjectSource<LayoutObject> layoutObject)
-            : base(parent, layoutObject.GetSession())
+            : base(parent, layoutObject.GetUnitOfWorkProvider())
         {
             layoutObjectSource = layoutObject;
             layoutObjectList = LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutObject);

@@ -14,7 +14,7 @@ namespace Views {
         private readonly IModelObjectSource<MarketTradingHoursPeriodObject> _owningObject;
 
         public EditMarketTradingHoursPeriod(ViewContext2 viewContext, IModelObjectSource<MarketTradingHoursPeriodObject> ownerCalendarItem)
-            : base(viewContext, ownerCalendarItem.GetSession()) {
+            : base(viewContext, ownerCalendarItem.GetUnitOfWorkProvider()) {
             _owningObject = ownerCalendarItem;
             InitializeComponent();
         }

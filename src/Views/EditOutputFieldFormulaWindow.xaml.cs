@@ -23,7 +23,7 @@ namespace Views
         /// A dialog that edits one output field formula within the source's session, so saving here
         /// commits that session's pending changes.
         /// </summary>
-        public EditOutputFieldFormulaWindow(ViewContext2 parent, IModelObjectSource<OutputFieldFormulaObject> outputFieldFormulaObject) : base(parent, outputFieldFormulaObject.GetSession())
+        public EditOutputFieldFormulaWindow(ViewContext2 parent, IModelObjectSource<OutputFieldFormulaObject> outputFieldFormulaObject) : base(parent, outputFieldFormulaObject.GetUnitOfWorkProvider())
         {
             this.outputFieldFormulaObject = outputFieldFormulaObject;
             // The formula objects are loaded lazily, on first read of FormulaObjects, and always

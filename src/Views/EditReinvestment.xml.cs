@@ -28,7 +28,7 @@ namespace Views
         #region Constructors
 
         public EditReinvestment(ViewContext2 window, IModelObjectSource<OpenTradeBaseObject> objectBinding)
-            : base(window, objectBinding.ObjectDataCloned())
+            : base(window, objectBinding.GetUnitOfWorkProvider())
         {
             // Must be assigned before the trading-note provider is built, because
             // OpenShareTradeObject reads the selected item from this binding.

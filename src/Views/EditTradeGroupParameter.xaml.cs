@@ -26,7 +26,7 @@ namespace Views
         private bool _contentLoaded;
 
         public EditTradeGroupParameter(ViewContext2 context, IObjectCollection<ParameterObject, ParameterObject> parameterResolver)
-            : base(context, parameterResolver.GetWindowTitle())
+            : base(context, parameterResolver.GetUnitOfWorkProvider())
         {
             _parameterResolver = parameterResolver;
             InitializeComponent();

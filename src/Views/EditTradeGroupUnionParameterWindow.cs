@@ -19,7 +19,7 @@ namespace Views
         private bool _contentLoaded;
 
         public EditTradeGroupUnionParameterWindow(ViewContext2 context, IObjectCollection<ParameterObject, ParameterObject> parameters)
-            : base(context, parameters.GetSession())
+            : base(context, parameters.GetUnitOfWorkProvider())
         {
             parameterObjects = parameters;
             InitializeComponent();

@@ -33,12 +33,12 @@ namespace Views
         /// and XAML bindings may read SymbolObjects while loading.
         /// </summary>
         public EditWatchListWindow(ViewContext2 defaultMainWindowWorkspace, IModelObjectSource<WatchListObject> watchListObjectCollection)
-            : base(defaultMainWindowWorkspace, watchListObjectCollection.GetDataContext())
+            : base(defaultMainWindowWorkspace, watchListObjectCollection.GetUnitOfWorkProvider())
         {
             this.watchListObjectCollection = watchListObjectCollection;
             // The loader and the cached entry are both tied to the item selected at construction;
             // a later change of selection is not followed by them.
-            standardWatchList = new WatchListSymbolLoader(watchListObjectCollection.GetDataContext(), false, watchListObjectCollection.SelectedItem());
+            standardWatchList = new WatchListSymbolLoader(watchListObjectCollection.GetUnitOfWorkProvider(), false, watchListObjectCollection.SelectedItem());
             collectionViewSource = WatchListCache.CreateWatchListEntry(Session.UserObject, (IObjectEvents<WatchListObject>)watchListObjectCollection, watchListObjectCollection.SelectedItem(), standardWatchList.GetSymbols());
             this.InitializeComponent();
         }
@@ -129,7 +129,7 @@ namespace Views
                         // or invalid selection from reaching Remove.
                         if (ValidationHelpers.ValidateSymbol(this, this.SelectedSymbolObject))
                         {
-                            standardWatchList.GetSymbols().Remove(SelectedSymbolObject);
+                            standardWatchList.GetSymbols().RemoveItem(SelectedSymbolObject);
                         }
                     });
                 return;

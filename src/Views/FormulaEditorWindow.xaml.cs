@@ -15,14 +15,14 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
         private OutputFieldFormulaObject selectedOutputFieldFormulaObject;
 
         public FormulaEditorWindow(ViewContext2 context, IObjectRepository<InstrumentFormulaObject> repository)
-            : base(context, repository.GetSession())
+            : base(context, repository.GetUnitOfWorkProvider())
         {
             this.repository = repository;
             this.instrumentFormula = repository.CreateObject<InstrumentFormulaObject>(System.Array.Empty<object>());
             // The field list shares the repository session and the new formula. Committing that
             // session's unit of work in OkButton_Click therefore saves the formula and its fields
             // together.
-            this.outputFieldList = new InstrumentOutputFieldList(repository.GetSession(), false, instrumentFormula);
+            this.outputFieldList = new InstrumentOutputFieldList(repository.GetUnitOfWorkProvider(), false, instrumentFormula);
             ChangeLogWriter<InstrumentFormulaObject> log;
             // The change log is built from the new formula and its field collection before
             // InitializeComponent runs, so it already exists when the bindings first attach.

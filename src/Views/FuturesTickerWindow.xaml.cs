@@ -19,7 +19,7 @@ namespace Views
         private bool _cancelClicked = true;
 
         public FuturesTickerWindow( ViewContext2 parentWindow, IObjectRepository<TickerBaseObject> tickerCollection, string symbol )
-            : base( parentWindow, tickerCollection.CreateNew() )
+            : base( parentWindow, tickerCollection.GetUnitOfWorkProvider() )
         {
             _tickerCollection = tickerCollection;
             _futuresTickerObject = tickerCollection.CreateObject<FuturesTickerObject>();

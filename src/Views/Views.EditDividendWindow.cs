@@ -66,7 +66,7 @@ namespace Views
 
 		private void FirstWizardPage_OnCommit(object sender, WizardPageConfirmEventArgs e)
 		{
-			WizardPageCommitter.OnCommitWizardPage(this, e);
+			WizardPageCommitter.CommitPage(this, e);
 		}
 
 		private void ButtonWizardFinish_OnClick(object sender, RoutedEventArgs e)

@@ -22,7 +22,7 @@ namespace Views
         /// Field order matters: the dividend object must exist before the change log and page
         /// models, which read it through DividendObject.
         /// </summary>
-        public DividendWizardWindow(ViewContext2 viewContext, IObjectRepository<DividendObject> dataSource) : base(viewContext, dataSource.GetDataContextName())
+        public DividendWizardWindow(ViewContext2 viewContext, IObjectRepository<DividendObject> dataSource) : base(viewContext, dataSource.GetUnitOfWorkProvider())
         {
             this.dataSource = dataSource;
             this.dividendObject = dataSource.CreateObject<DividendObject>(Array.Empty<object>());
