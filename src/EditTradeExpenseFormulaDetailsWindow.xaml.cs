@@ -1,7 +1,7 @@
 using PortfolioManager.DatabaseModel;
 
 [ViewName("EditTradeExpenseFormula")]
-public sealed class TradeExpenseFormulaEditor : Views.LoggingWindowBase, IViewLifecycle, IDataBound, ICollectionView, IDispatcherHost
+public sealed class TradeExpenseFormulaEditor : WindowLauncher, IViewLifecycle, IDataBound, ICollectionView, IDispatcherHost
 {
 	private readonly TradeExpenseFormulaEditor2 tradeExpenseFormulaViewModel;
 

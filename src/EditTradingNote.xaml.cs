@@ -103,11 +103,11 @@ internal sealed class DoubleFormatter {
         // one represents 1.0 at w's exponent. Shifting right by -exponent takes the integral bits,
         // and masking with one - 1 keeps the fraction bits.
         DoubleFloat one = new DoubleFloat(1L << -w.GetExponent(), w.GetExponent());
-        Int32 integrals = (Int32) (BitMath.ShiftRight(tooHigh.GetMantissa(), -one.GetExponent()) & 4294967295L);
+        Int32 integrals = (Int32) (BitMath.UnsignedShiftRight(tooHigh.GetMantissa(), -one.GetExponent()) & 4294967295L);
         Int64 fractionals = tooHigh.GetMantissa() & (one.GetMantissa() - 1);
 
         Int64 entry   = GetBiggestPowerOfTen(integrals, 64 + one.GetExponent());
-        Int32 divisor = (Int32) (BitMath.ShiftRight(entry, 32) & 4294967295L);
+        Int32 divisor = (Int32) (BitMath.UnsignedShiftRight(entry, 32) & 4294967295L);
         // kappa is the number of decimal digits in integrals. It counts down once for each emitted
         // digit, giving where the decimal point falls.
         Int32 kappa   = (Int32) (entry & 4294967295L) + 1;
@@ -145,10 +145,10 @@ internal sealed class DoubleFormatter {
             unsafeInterval.SetMantissa(unsafeInterval.GetMantissa() * 5);
             unsafeInterval.SetExponent(unsafeInterval.GetExponent() + 1);
 
-            one.SetMantissa(BitMath.ShiftRight(one.GetMantissa(), 1));
+            one.SetMantissa(BitMath.UnsignedShiftRight(one.GetMantissa(), 1));
             one.SetExponent(one.GetExponent() + 1);
 
-            Int32 digit = (Int32) (BitMath.ShiftRight(fractionals, -one.GetExponent()) & 4294967295L);
+            Int32 digit = (Int32) (BitMath.UnsignedShiftRight(fractionals, -one.GetExponent()) & 4294967295L);
             buffer.AppendChar((Char) ('0' + digit));
 
             fractionals &= one.GetMantissa() - 1;

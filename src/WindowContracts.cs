@@ -32,9 +32,6 @@ public interface ICloseFuturesTradeWindow : IMarginTradeWindow, ICloseTradeWindo
 public interface INewCustomGrid : IGridColumnView, ICollectionView, IDispatcherHost {
 }
 
-public interface IEditAlertView : IAlertView2, ICollectionView, IDispatcherHost {
-}
-
 /// <summary>
 /// A control that shows one trade (its TradeBase property, of the business or the import model).
 /// </summary>

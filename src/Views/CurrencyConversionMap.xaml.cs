@@ -29,7 +29,7 @@ namespace Views
         /// </summary>
         public void InitializeFromSource(ViewContext2 inSession, IObjectRepository<CurrencyConversionMapObject> inConversionMapObjects) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapWindow(inSession, inConversionMapObjects), this);
 
-        public void EditConversionMapObject(ViewContext2 inSession, IModelObjectSource<CurrencyConversionMapObject> inConversionMapObject) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapEditor(inSession, inConversionMapObject), this);
+        public void InitializeFromObjectSource(ViewContext2 inSession, IModelObjectSource<CurrencyConversionMapObject> inConversionMapObject) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapEditor(inSession, inConversionMapObject), this);
 
         public void InitializeFromStream(ViewContext2 inSession, ModelKey<CurrencyConversionMapObject> inConversionMapKey) => DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(inSession, inConversionMapKey), this);
 
