@@ -15,9 +15,6 @@ public interface IViewComponent : IEditableEntity, ICollectionView, IDispatcherH
 }
 
 public interface IDividendView : IIncomeWizardContext {
-	PortfolioManager.DatabaseModel.DividendObject DividendObject {
-		get;
-	}
 }
 
 public interface IForexTradeWindow : IMarginTradeWindow, ICloseTradeWindow, ITradeWindow {

@@ -1,12 +1,13 @@
 using System.Windows;
 using AvalonWizard;
+using PortfolioManager.DatabaseModel;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 
 /// <summary>
-/// Validates the dividend page of the income wizard, as TrustDistributionPageHandler does for
-/// trust distributions.
+/// Validates the dividend page of the income wizard, as TrustDistributionPageHandler does for the
+/// trust distribution page.
 /// </summary>
-public sealed class WizardPageCommitter
+public static class WizardPageCommitter
 {
     /// <summary>
     /// The page model is updated only when validation passes. Otherwise the errors are shown and
@@ -14,11 +15,12 @@ public sealed class WizardPageCommitter
     /// </summary>
     public static void CommitPage(IDividendView view, WizardPageConfirmEventArgs e)
     {
-        var validator = new DividendObjectValidator(view.DividendObject);
+        var dividendObject = (DividendObject)view.IncomeBaseObject;
+        var validator = new DividendObjectValidator(dividendObject);
         if (!validator.Errors.HasErrors)
         {
-            view.IncomeWindowPageTwoModel.ExIncomeDate = view.DividendObject.ExIncomeDate;
-            view.IncomeWindowPageTwoModel.SelectedStockTickerObject = view.DividendObject.StockTickerObject;
+            view.IncomeWindowPageTwoModel.ExIncomeDate = dividendObject.ExIncomeDate;
+            view.IncomeWindowPageTwoModel.SelectedStockTickerObject = dividendObject.StockTickerObject;
             return;
         }
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using PortfolioManager.DatabaseModel.Formula;
-using PortfolioManager.Windows._Base;
 using DevExpress.Xpf.Core;
 using PortfolioManager.DatabaseModel;
 using System.Windows.Controls;
@@ -43,7 +42,7 @@ namespace Views
             // changes unsaved.
             if (!validator.Errors.HasErrors)
             {
-                Session.GetDefaultSession().SaveChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else
