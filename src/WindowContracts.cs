@@ -28,3 +28,9 @@ public interface ICloseFuturesTradeWindow : IMarginTradeWindow, ICloseTradeWindo
 
 public interface INewCustomGrid : IGridColumnView, ICollectionView, IDispatcherHost {
 }
+
+/// <summary>
+/// A control that shows one trade (its TradeBase property, of the business or the import model).
+/// </summary>
+public interface ITradeBaseHolder : System.ComponentModel.INotifyPropertyChanged {
+}
