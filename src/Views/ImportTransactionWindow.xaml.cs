@@ -359,7 +359,7 @@ namespace Views
                 if (DialogHelper.TryShowDialog<ObjectSettingsDialog>(CreateObjectSettingsDialog, out var objectSettingsDialog, this) && !objectSettingsDialog.CancelClicked)
                 {
                     var pluginKey = new CsvSourcePluginKey(_page1Model.SelectedCsvSourcePluginInfo);
-                    var settingsWriter = new PluginSettingsWriter(Session.GetDataService(), pluginKey, false);
+                    var settingsWriter = new PluginSettingsWriter(Session.GetSessionProvider(), pluginKey, false);
                     settingsWriter.AssignSettings(_page1Model.SelectedCsvSourcePluginInfo.Settings.Value.Settings);
                     settingsWriter.SaveAsync().Forget();
                 }
@@ -798,7 +798,7 @@ namespace Views
             if (!HasFinalTradeErrors())
             {
                 TradeImportWriter.ImportTrades(Session, Page5Model.SelectedCloseTradeAssignmentStrategyType, FinalTradesModel.OpenTrades, FinalTradesModel.CloseTrades);
-                Session.GetDataService().Forget();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
                 return;
             }

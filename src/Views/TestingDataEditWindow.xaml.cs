@@ -66,9 +66,9 @@ namespace Views
 
             if (!testingDataObjectValidator.Errors.HasErrors)
             {
-                // Changes are written and accepted through the session's edit collection, not
-                // through _repository.
-                Session.EditDatabaseModelObjectCollection.UpdateAndAcceptChanges();
+                // Changes are saved through the session's unit of work, not through
+                // _repository.
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
             }
             else

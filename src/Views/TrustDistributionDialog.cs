@@ -23,7 +23,7 @@ namespace Views
         {
             // The constructor throws unless the key resolves to a distribution, so every handler
             // below can rely on trustDistributionObject being set.
-            if (!Session.DefaultInitializationChecks<TrustDistributionObject>(trustDistributionKey, out trustDistributionObject))
+            if (!Session.TryGetObject<TrustDistributionObject>(trustDistributionKey, out trustDistributionObject))
             {
                 throw new BusinessModelException(StringResolver.GetString(-997556315));
             }

@@ -81,9 +81,9 @@ namespace Views
             }
             else
             {
-                // Submit runs before Close so the new market is saved while the session is still
-                // in use; cancelling closes without submitting.
-                Session.DatabaseModelObjectAction().Submit();
+                // The save runs before Close so the new market is saved while the session is still
+                // in use; cancelling closes without saving.
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
             }
         }
