@@ -17,6 +17,14 @@ public sealed class StockTickerRepository : BusinessModelCollection<StockTicker>
 		CreateBindableCollections();
 	}
 
+	/// <summary>
+	/// Builds the list from stored tickers, each through the state's cache.
+	/// </summary>
+	public StockTickerRepository(IBusinessModelState parBusinessModelState, IEnumerable<StockTickerObject> parValue)
+		: this(parBusinessModelState, getEnumerableResult(parBusinessModelState, parValue))
+	{
+	}
+
 	private static SortableBindingList<StockTickerObject> getUnitOfWorkCollection(IBusinessModelState parBusinessModelState)
 	{
 		return parBusinessModelState.Session.GetStockTickerCollection().GetTickers().DatabaseModelObjectCollection;

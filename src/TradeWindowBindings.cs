@@ -119,7 +119,7 @@ public sealed class TradeWindowBindings
     {
         links.WatchDeep(
             openTradeWindow.TradeExpensesSession,
-            tes => tes.DatabaseModelObjectCollection.AnonymousInstance(),
+            tes => tes.DatabaseModelObjectCollection.Each(),
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 TradeRecordWriter.SetExpenseParameters(
@@ -177,7 +177,7 @@ public sealed class TradeWindowBindings
         // A deep watch, so adding, removing or changing any group fires this handler.
         links.WatchDeep(
             openTradeWindow.OpenTradeBaseObject,
-            otb => otb.TradeGroupObjects.AnonymousInstance(),
+            otb => otb.TradeGroupObjects.Each(),
             () => openTradeWindow.OutputFieldFormulas != null,
             () =>
                 {
