@@ -140,7 +140,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
     {
         // The same look-ahead is added to the end date for every quote type; Tick also uses it for
         // the look-back.
-        TimeSpan lookAhead = DateOffsets.GetLookAhead();
+        TimeSpan lookAhead = DateOffsets.GetFutureSafetyMargin();
         switch (GetLineChartModel().TickerQuotesType)
         {
             case TickerQuotesType.EndOfDay:

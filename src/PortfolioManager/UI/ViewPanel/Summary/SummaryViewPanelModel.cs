@@ -29,7 +29,7 @@ namespace PortfolioManager.UI.ViewPanel.Summary
 			// reads, apart from the subtracted span.
 			this.beginDateTime = DateTime.Now;
 			// The default range ends now and starts DefaultSpan() earlier.
-			this.beginDateTime = this.beginDateTime.Subtract(DateOffsets.DefaultSpan());
+			this.beginDateTime = this.beginDateTime.Subtract(DateOffsets.DefaultPeriod());
 			this.endDateTime = DateTime.Now;
 		}
 

@@ -22,7 +22,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.Custom
             ShowAll = true;
             // Both ends read DateTime.Now separately, so the range length equals
             // CategoryDefaultTime only to within the moment between the two reads.
-            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.CategoryDefaultTime());
+            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _mEndDateTime = DateTime.Now;
         }
         #endregion

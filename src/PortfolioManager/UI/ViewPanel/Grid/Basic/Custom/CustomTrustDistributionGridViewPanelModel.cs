@@ -20,7 +20,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.Custom
             ShowAll = true;
             // The default window ends at the current local time and reaches back by
             // CategoryDefaultTime.
-            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.CategoryDefaultTime());
+            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _mEndDateTime = DateTime.Now;
         }
         #endregion

@@ -16,7 +16,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.Dividend
             // notification.
             ShowAll = true;
             // The window starts CategoryDefaultTime before now and ends now, in local time.
-            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.CategoryDefaultTime());
+            _mBeginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _mEndDateTime = DateTime.Now;
         }
         #endregion

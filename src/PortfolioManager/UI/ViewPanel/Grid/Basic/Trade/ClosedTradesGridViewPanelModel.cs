@@ -23,7 +23,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.Trade
             ShowAll = true;
             // The clock is read twice, so the end of the range is at or slightly after the begin
             // value plus the offset.
-            _beginDateTime = DateTime.Now.Subtract(DateOffsets.gik());
+            _beginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _endDateTime = DateTime.Now;
         }
 

@@ -24,7 +24,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.Trade
             ShowAll = true;
             // Both bounds come from separate DateTime.Now reads, so EndDateTime is at or slightly
             // after the begin value plus the offset.
-            _beginDateTime = DateTime.Now.Subtract(DateOffsets.gik());
+            _beginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _endDateTime = DateTime.Now;
         }
 

@@ -23,7 +23,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.TradeExpense
             ShowAll = true;
             // Separate clock reads mean the end of the range may land slightly after the begin
             // value plus the offset.
-            _beginDateTime = DateTime.Now.Subtract(DateOffsets.gik());
+            _beginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _endDateTime = DateTime.Now;
         }
 

@@ -23,7 +23,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.TradeGroup
             ShowAll = true;
             // DateTime.Now is read twice, so the end of the range is at or just after the begin
             // value plus the offset.
-            _beginDateTime = DateTime.Now.Subtract(DateOffsets.gik());
+            _beginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             _endDateTime = DateTime.Now;
         }
 

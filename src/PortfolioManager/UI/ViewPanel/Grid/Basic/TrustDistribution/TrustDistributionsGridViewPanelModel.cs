@@ -14,7 +14,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Basic.TrustDistribution
             ShowAll = true;
             // The range ends now and starts the history range earlier, so a 90-day range gives a
             // ninety-day window.
-            mBeginDateTime = DateTime.Now.Subtract(DateOffsets.GetAccountTransactionHistoryRange());
+            mBeginDateTime = DateTime.Now.Subtract(DateOffsets.DefaultPeriod());
             mEndDateTime = DateTime.Now;
         }
 
