@@ -8,7 +8,7 @@ public sealed class CustomGridView : CustomGridViewModel<GridOwner> {
     base(
       owner,
       context,
-      source.GetModel(),
+      source.GetUnitOfWorkProvider(),
       source.SelectedItem()
     ) {
       // Stored before the change log is created, because the call below casts this field to
@@ -19,7 +19,7 @@ public sealed class CustomGridView : CustomGridViewModel<GridOwner> {
         this.Session.UserObject,
         (IObjectEvents<CustomGridObject>) this.source,
         this.CustomGridObject,
-        this.GetColumnManager().GetColumnSettings()
+        this.GetColumnManager().GetColumns()
       );
     }
 

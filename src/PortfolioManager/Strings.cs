@@ -40,5 +40,9 @@ namespace PortfolioManager
         internal static string TickerID => GetResourceManager().GetString("TickerID");
 
         internal static string MempTypeNotImplemented => GetResourceManager().GetString("MempTypeNotImplemented");
+
+        internal static string CustomGrid => GetResourceManager().GetString("CustomGrid");
+
+        internal static string Json => GetResourceManager().GetString("Json");
     }
 }
