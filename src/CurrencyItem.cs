@@ -7,7 +7,7 @@ public sealed class CurrencyItem : CurrencyItemBase<CurrencyOwner>
     /// <summary>
     /// The currency object is taken from the source's selection once, at construction.
     /// </summary>
-    public CurrencyItem(CurrencyOwner owner, IModelObjectSource<CurrencyObject> source) : base(owner, source.Session, source.SelectedItem)
+    public CurrencyItem(CurrencyOwner owner, IModelObjectSource<CurrencyObject> source) : base(owner, source.GetUnitOfWorkProvider(), source.SelectedItem())
     {
         this.source = source;
         // Falls back to the invariant culture when the stored culture name cannot be resolved.

@@ -9,7 +9,7 @@ public sealed class CurrencyPickerViewModel : CurrencyItemBase<CurrencyPickerOwn
     private readonly IObjectRepository<CurrencyObject> _repository;
 
     public CurrencyPickerViewModel(CurrencyPickerOwner owner, IObjectRepository<CurrencyObject> repository)
-        : base(owner, repository.GetObjects(), CreateCurrency(repository))
+        : base(owner, repository.GetUnitOfWorkProvider(), CreateCurrency(repository))
     {
         _repository = repository;
     }

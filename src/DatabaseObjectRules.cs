@@ -3,11 +3,10 @@ using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
 
 // Field rules of the objects whose ValidatorBase checks (CustomGridObjectValidator,
-// BrokerageFormulaObjectValidator, FormulaObjectValidator, TradeExpenseFormulaObjectValidator,
-// TradeExpenseObjectsValidator and the intermediate import TradeExpenseValidator) name a rules
-// class that had no declaration. Name and description follow the other named objects
-// (InstrumentFormulaValidator); the trade expense rules follow the final import trade expense
-// (TradeExpenseValidator3).
+// BrokerageFormulaObjectValidator, FormulaObjectValidator, TradeExpenseFormulaObjectValidator and
+// TradeExpenseObjectsValidator) name a rules class that had no declaration. Name and description
+// follow the other named objects (InstrumentFormulaValidator); the trade expense rules follow the
+// final import trade expense (TradeExpenseValidator3).
 
 public sealed class CustomGridObjectRules : AbstractValidator<CustomGridObject>
 {
@@ -74,18 +73,6 @@ public sealed class TradeExpenseValidator : AbstractValidator<TradeExpenseObject
                 .WithName("Transaction Datetime");
             RuleFor(e => e.AccountObject).NotNull().When(e => e.IsAccountDifferent).WithName("Account");
             RuleFor(e => e.CurrencyObject).NotNull().When(e => e.IsCurrencyDifferent).WithName("Currency");
-            RuleFor(e => e.Amount).GreaterThan(0.00M).WithName("Amount");
-        });
-    }
-}
-
-public sealed class TradeExpenseValidator2 : AbstractValidator<PortfolioManager.ImportTransaction.Core.TradeModel.Intermediate.TradeExpense>
-{
-    public TradeExpenseValidator2()
-    {
-        // An intermediate expense holds only its type and amount; the amount must be positive.
-        RuleSet(StringResolver.GetString(-997508982), () =>
-        {
             RuleFor(e => e.Amount).GreaterThan(0.00M).WithName("Amount");
         });
     }

@@ -36,6 +36,14 @@ public sealed class DividendObjectValidator2 : AbstractValidator<DividendObject>
 
 public sealed class ProfitLossAccumulator : TradeCurrencyValuation<InstanceHolder>
 {
+	/// <summary>
+	/// Trades are valued at the close price, in the given currency.
+	/// </summary>
+	public ProfitLossAccumulator(BusinessModelContext businessModelContext, TradesList tradesList, PortfolioManager.TickerDataUtil.TickerQuotesType tickerQuotesType, Currency currency, DateTime start, DateTime end)
+		: base(businessModelContext, tradesList, tickerQuotesType, PriceField.Close, currency, start, end)
+	{
+	}
+
 	protected override InstanceHolder CreateContext()
 	{
 		return InstanceHolder.GetInstance();

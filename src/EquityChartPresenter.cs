@@ -13,12 +13,12 @@ using Views;
 
 /// <summary>
 /// Presenter for the equity line chart. Ribbon edits go into m_EquityChartViewPanelModel. The chart
-/// is built from snapshots taken in PrepareWorkingCopy, not from the live models.
+/// is built from snapshots taken in SetLoadingState, not from the live models.
 /// </summary>
 public sealed class EquityChartPresenter : ChartPanelBase {
 	public EquityChartPresenter( Window owner, ViewContext2 scom ) : base( owner, scom ) {
 		m_EquityChartViewPanelModel = new EquityChartViewPanelModel() {
-			BaseCurrencyObject = GetScom().UserObject.CurrencyObject,
+			BaseCurrencyObject = GetSession().UserObject.CurrencyObject,
 			TradeFilterModeType = TradeFilterModeType.All
 		};
 		m_TradeFilterModel = new TradesFilterModel();
@@ -42,9 +42,9 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 	public static string ChartKeySecondary = StringResolver.GetString( -997585889 );
 
 	private void LinkTickerQuotesTypeToDateRange() {
-		PropertyChangedLinker.PropertyChangedLinks propertyChangedLinks = this.GetPropertyChangedLinker();
+		var propertyChangedLinks = this.GetPropertyChangedLinks();
 
-		LineChartViewPanelModel propertyProvider = GetLineChartViewPanelModel();
+		LineChartViewPanelModel propertyProvider = GetLineChartModel();
 
 		propertyChangedLinks.WatchShallow( propertyProvider, p => p.TickerQuotesType, UpdateDateTimeToTickerQuotesTypeSettings );
 	}
@@ -63,12 +63,12 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 	/// </summary>
 	private void InitCommands() {
 		// init commanding things
-		m_ChartViewPanelGoBackCommand = new WeakEventHandler<ItemClickEventArgs>( ( s, e ) => ShowPreviousPanel() );
-		m_ShowTradeFilterDialogCommand = new WeakEventHandler<ItemClickEventArgs>( ( s, e ) => DialogHelper.ShowOwnedDialog( CreateVisualizeTradesFilterWindow, GetOwnerWindow() ) );
+		m_ChartViewPanelGoBackCommand = new WeakEventHandler<ItemClickEventArgs>( ( s, e ) => LoadView() );
+		m_ShowTradeFilterDialogCommand = new WeakEventHandler<ItemClickEventArgs>( ( s, e ) => DialogHelper.ShowOwnedDialog( CreateVisualizeTradesFilterWindow, GetWindow() ) );
 	}
 
 	private void InitRibbon() {
-		var ribbonEntryPoints = GetMainBarView();
+		var ribbonEntryPoints = ViewPanelState();
 
 		// add bars
 		ribbonEntryPoints.AddBar( StringResolver.GetString( -997585695 ), StringResolver.GetString( -997495207 ), 0 );
@@ -76,7 +76,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 		ribbonEntryPoints.AddBar( StringResolver.GetString( -997585749 ), StringResolver.GetString( -997585766 ), 1 );
 
 		// add property constraints
-		var currencies = GetScom().GetCommonDatabase().GetCurrencyTable().DatabaseModelObjectCollection;
+		var currencies = GetSession().GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
 		ribbonEntryPoints.AddComboBox<CurrencyObject, EquityChartViewPanelModel>( StringResolver.GetString( -997585695 ), StringResolver.GetString( -997585784 ), StringResolver.GetString( -997585549 ), currencies, p => p.Name, m_EquityChartViewPanelModel, p => p.BaseCurrencyObject, StringResolver.GetString( -997495207 ) );
 		ribbonEntryPoints.AddComboBox( StringResolver.GetString( -997585709 ), StringResolver.GetString( -997585569 ), StringResolver.GetString( -997585606 ), typeof( TradeFilterModeType ), m_EquityChartViewPanelModel, p => p.TradeFilterModeType, StringResolver.GetString( -997585722 ) );
@@ -96,7 +96,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 	private void UpdateDateTimeToTickerQuotesTypeSettings() {
 		TimeSpan todaysSafetyDaysMargin = DateOffsets.GetLookAhead();
 
-		switch( GetLineChartViewPanelModel().TickerQuotesType ) {
+		switch( GetLineChartModel().TickerQuotesType ) {
 			case TickerQuotesType.EndOfDay:
 				m_EquityChartViewPanelModel.BeginDateTime = ( DateTime.Now - DateOffsets.GetEndOfDayLookBack() ).Date;
 				m_EquityChartViewPanelModel.EndDateTime = ( DateTime.Now + todaysSafetyDaysMargin ).Date;
@@ -114,7 +114,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 			default:
 				// Any quotes type not listed above fails loudly instead of leaving the range
 				// unchanged.
-				throw new InvalidEnumException( GetLineChartViewPanelModel().TickerQuotesType, StringResolver.GetString( -997584332 ) );
+				throw new InvalidEnumException( GetLineChartModel().TickerQuotesType, StringResolver.GetString( -997584332 ) );
 		}
 	}
 
@@ -122,8 +122,8 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 	/// Snapshots are taken after the base class's own preparation. Edits made while the chart
 	/// builds cannot change the range, currency or filters in the middle of a build.
 	/// </summary>
-	protected override void PrepareWorkingCopy() {
-		base.PrepareWorkingCopy();
+	protected override void SetLoadingState() {
+		base.SetLoadingState();
 		m_WorkingCopy = m_EquityChartViewPanelModel.MakeWorkingCopy();
 		m_TradeFilterModelWorkingCopy = m_TradeFilterModel.MakeWorkingCopy();
 	}
@@ -132,7 +132,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 	/// Returns empty, with a message, when the range is invalid, no currency is chosen, the
 	/// currency cannot be resolved or no trades match.
 	/// </summary>
-	protected override OptionalValue<IEnumerable<SeriesData>> BuildChartData() {
+	protected override OptionalValue<IEnumerable<SeriesData>> CreateDataSource() {
 		DateTime beginDateTime = m_WorkingCopy.GetBeginDateTime();
 		DateTime endDateTime = m_WorkingCopy.GetEndDateTime();
 
@@ -141,12 +141,12 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 		if( beginDateTime < endDateTime ) {
 			if( m_WorkingCopy.GetBaseCurrencyObject() != null ) {
 				var currencyOption = m_WorkingCopy.GetBaseCurrencyObject().TypeSafeCurrencyObjectID;
-				TickerQuotesType tickerQuotesType = GetQuotesSettings().GetTickerQuotesType();
+				TickerQuotesType tickerQuotesType = GetTickerQuotesOptions().GetTickerQuotes();
 				TradeFilterModeType tradeFilterModeType = m_WorkingCopy.GetTradeFilterModeType();
 
 				// Runs in a separate context using the chosen quotes type, with SetIsEnabled set
 				// to false.
-				var simulation = new BusinessModelContext( GetModelContext(), settings => {
+				var simulation = new BusinessModelContext( GetHost(), settings => {
 					settings.SetTickerQuotesType( tickerQuotesType );
 					settings.SetIsEnabled( false );
 				} );
@@ -155,8 +155,8 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 
 				// The currency is looked up again in the new session. A currency from the ribbon
 				// list may not resolve there.
-				if( !simulation.Session.TryGet( currencyOption, out currencyObject ) ) {
-					ThrowMessage( MessageType.Error, StringResolver.GetString( -997584371 ) + m_WorkingCopy.GetBaseCurrencyObject().Name );
+				if( !simulation.Session.TryGetObject( currencyOption, out currencyObject ) ) {
+					LogMessage( MessageType.Error, StringResolver.GetString( -997584371 ) + m_WorkingCopy.GetBaseCurrencyObject().Name );
 					return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
 				}
 
@@ -168,8 +168,8 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 
 				// The mode filter and the date filter are created before the user's saved filters
 				// are added.
-				simulation.TradeFilterList.Create( SourceDescriptor.FromFilterMode( tradeFilterModeType ) );
-				simulation.TradeFilterList.Create( SourceDescriptor.FromDataRange( dateRange ) );
+				simulation.TradeFilterList.AddFilter( SourceDescriptor.FromFilterMode( tradeFilterModeType ) );
+				simulation.TradeFilterList.AddFilter( SourceDescriptor.FromDataRange( dateRange ) );
 
 				m_TradeFilterModelWorkingCopy.ApplyFilters( simulation.TradeFilterList );
 
@@ -177,7 +177,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 
 				// With zero trades nothing is accumulated, and an info message is shown instead.
 				if( trades.Count > 0 ) {
-					var normalizer = new ProfitLossAccumulator( simulation, trades, tickerQuotesType, simulation.BusinessModelCache.GetOrCreateSplitModelList( currencyObject ), beginDateTime, endDateTime );
+					var normalizer = new ProfitLossAccumulator( simulation, trades, tickerQuotesType, simulation.BusinessModelCache.GetOrCreateCurrency( currencyObject ), beginDateTime, endDateTime );
 
 					var balanceList = normalizer.ComputeReturnSeries();
 
@@ -188,22 +188,20 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 					return ResultFactory.Success<IEnumerable<SeriesData>>( ChartSeriesFactory.Yield( balanceSeries ) );
 				}
 
-				ThrowMessage( MessageType.Info, StringResolver.GetString( -997584165 ) );
+				LogMessage( MessageType.Info, StringResolver.GetString( -997584165 ) );
 				return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
 			}
 		}
 
 		// Reached when the range is not increasing or no base currency is set.
-		ThrowMessage( MessageType.Warning, StringResolver.GetString( -997584210 ) );
+		LogMessage( MessageType.Warning, StringResolver.GetString( -997584210 ) );
 		return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
 	}
 
 	private Window CreateVisualizeTradesFilterWindow() {
-		var s = GetModelContext();
+		var userKey = GetHost().GetUserProvider();
 
-		var userKey = s.GetCurrentUserKey();
-
-		// Edits the live filter model. Its changes take effect at the next PrepareWorkingCopy.
+		// Edits the live filter model. Its changes take effect at the next SetLoadingState.
 		return new SelectTradeFilterWindow( userKey, m_TradeFilterModel );
 	}
 }

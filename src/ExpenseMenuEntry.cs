@@ -22,7 +22,7 @@ public sealed class ExpenseMenuEntry : IWindowDescriptor
         return () =>
         {
             var presenter = new EquityChartPresenter(parent, context);
-            presenter.Initialize();
+            presenter.LoadView();
             return presenter;
         };
     }
