@@ -15,7 +15,7 @@ namespace Views {
         private readonly ChangeLogWriter<CurrencyPairTickerObject> tickerChangeLog;
 
         public EditCurrencyPairTickerWindow(ViewContext2 context, IModelObjectSource<CurrencyPairTickerObject> source) :
-            base(context, source.__n5f962cba41dffed27b65e0a2()) {
+            base(context, source.GetUnitOfWorkProvider()) {
             this.source = source;
             // The change log is built from the same source the window edits, so it tracks the
             // ticker shown here.

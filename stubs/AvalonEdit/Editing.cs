@@ -19,6 +19,28 @@ namespace ICSharpCode.AvalonEdit.Folding
         {
             return new FoldingManager(textArea);
         }
+
+        /// <summary>The folded sections last passed to UpdateFoldings.</summary>
+        public System.Collections.Generic.IList<NewFolding> Foldings { get; private set; } = new System.Collections.Generic.List<NewFolding>();
+
+        public void UpdateFoldings(System.Collections.Generic.IEnumerable<NewFolding> newFoldings, int firstErrorOffset)
+        {
+            Foldings = new System.Collections.Generic.List<NewFolding>(newFoldings);
+        }
+    }
+
+    /// <summary>A section [StartOffset, EndOffset) of the document that can be folded.</summary>
+    public class NewFolding
+    {
+        public NewFolding(int startOffset, int endOffset)
+        {
+            StartOffset = startOffset;
+            EndOffset = endOffset;
+        }
+
+        public int StartOffset { get; set; }
+
+        public int EndOffset { get; set; }
     }
 }
 
