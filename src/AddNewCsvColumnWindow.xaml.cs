@@ -6,7 +6,7 @@ using Views;
 /// New corresponding CSV import column.
 /// </summary>
 [ViewName("NewCsvDataColumn")]
-public sealed class NewCsvDataColumnWindow : WindowLauncher, IntermediateAssistantWindow, IStringSetting, ICollectionView, IDispatcherHost
+public sealed class NewCsvDataColumnWindow : ViewWindowBase, IntermediateAssistantWindow, IStringSetting, ICollectionView, IDispatcherHost
 {
     private readonly CsvDataColumnPanel _viewModel;
 
@@ -16,6 +16,7 @@ public sealed class NewCsvDataColumnWindow : WindowLauncher, IntermediateAssista
         // The view model is created before it is bound as DataContext, so the bindings never see a
         // null context.
         this.DataContext = this.GetViewModel();
+        SetInputText(GetViewModel().CsvDataColumnObject.PreprocessingCode);
     }
 
     public CsvDataColumnPanel GetViewModel()

@@ -7,7 +7,7 @@ using System.Windows.Threading;
 /// context.
 /// </summary>
 [ViewName("EditCsvDataColumn")]
-public sealed class CsvDataColumnEditWindow : WindowLauncher, CsvImportWizardModel, IStringSetting, ICollectionView, IDispatcherHost
+public sealed class CsvDataColumnEditWindow : Views.ViewWindowBase, CsvImportWizardModel, IStringSetting, ICollectionView, IDispatcherHost
 {
   private readonly CsvColumnPreprocessor m_Adapter;
 
@@ -17,6 +17,7 @@ public sealed class CsvDataColumnEditWindow : WindowLauncher, CsvImportWizardMod
 
     // Binding needs the view model created first, hence the order.
     DataContext = GetViewModel();
+    SetInputText(GetViewModel().CsvDataColumnObject.PreprocessingCode);
   }
 
   public CsvColumnPreprocessor GetViewModel()
