@@ -46,7 +46,7 @@ namespace Views
 
             // Setup backup for the database
             var databaseManager = new FileBackupRotator(
-                AppSettingsStore.Instance.DeveloperGeneralSettings.GetDatabasePath(),
+                AppSettingsStore.Instance.DeveloperGeneralSettings.GetExpandedRawDatabaseFilePath(),
                 AppSettingsStore.Instance.UserGeneralSettings.GetExpandedDatabaseBackupDirectoryPath(),
                 AppSettingsStore.Instance.DeveloperGeneralSettings.MaximumDatabaseRollingBackups);
 
