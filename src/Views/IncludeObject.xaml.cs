@@ -13,7 +13,7 @@ namespace Views
         private readonly IObjectRepository<IncludeObject> _temporaryPropertyInformationCollection;
         private readonly IEnumerable<string> _names;
 
-        public NewInclude(ViewContext2 owner, IObjectRepository<IncludeObject> temporaryPropertyInformationCollection, IEnumerable<string> names) : base(owner, temporaryPropertyInformationCollection.GetSession())
+        public NewInclude(ViewContext2 owner, IObjectRepository<IncludeObject> temporaryPropertyInformationCollection, IEnumerable<string> names) : base(owner, temporaryPropertyInformationCollection.GetUnitOfWorkProvider())
         {
             this._names = names;
             this._temporaryPropertyInformationCollection = temporaryPropertyInformationCollection;

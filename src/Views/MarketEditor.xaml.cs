@@ -14,7 +14,7 @@ namespace Views
         /// The window's session comes from the market source, so lookups and the commit below act
         /// on the same session as the edited market.
         /// </summary>
-        public MarketEditor(ViewContext2 context, IModelObjectSource<MarketObject> marketSource) : base(context, marketSource.GetSession())
+        public MarketEditor(ViewContext2 context, IModelObjectSource<MarketObject> marketSource) : base(context, marketSource.GetUnitOfWorkProvider())
         {
             this.marketSource = marketSource;
             // Created after the source is stored and before the XAML loads.

@@ -23,7 +23,7 @@ namespace Views
 
         private bool contentLoaded;
 
-        public MarketTradingHoursPeriodWindow(ViewContext2 viewContext, IObjectRepository<PortfolioManager.DatabaseModel.MarketTradingHoursPeriodObject> repository):base(viewContext, repository.GetSession())
+        public MarketTradingHoursPeriodWindow(ViewContext2 viewContext, IObjectRepository<PortfolioManager.DatabaseModel.MarketTradingHoursPeriodObject> repository):base(viewContext, repository.GetUnitOfWorkProvider())
         {
             this.repository=repository;
             this.marketTradingHoursPeriodObject=repository.CreateObject<PortfolioManager.DatabaseModel.MarketTradingHoursPeriodObject>(Array.Empty<object>());

@@ -30,9 +30,9 @@ namespace Views {
 
         #region Public Constructor
 
-        public MarketTradingHoursTemplateWindow(ViewContext2 viewContext, IModelObjectSource<MarketTradingHoursTemplateObject> databaseModelObject) : base(viewContext, databaseModelObject.GetDatabaseModelFactory()) {
+        public MarketTradingHoursTemplateWindow(ViewContext2 viewContext, IModelObjectSource<MarketTradingHoursTemplateObject> databaseModelObject) : base(viewContext, databaseModelObject.GetUnitOfWorkProvider()) {
             DatabaseModelObject = databaseModelObject;
-            CommandHandler = new SessionProvider(databaseModelObject.GetDatabaseModelFactory(), false, databaseModelObject.SelectedItem());
+            CommandHandler = new SessionProvider(databaseModelObject.GetUnitOfWorkProvider(), false, databaseModelObject.SelectedItem());
             CommandCreator = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, (IObjectEvents<MarketTradingHoursTemplateObject>)databaseModelObject, databaseModelObject.SelectedItem(), CommandHandler.GetPeriodRepository());
             // An unknown id makes FindSystemTimeZoneById throw TimeZoneNotFoundException, and a
             // null id throws ArgumentNullException, so the window is never built for a template
@@ -103,7 +103,7 @@ namespace Views {
             // The selection is checked before the Yes/No prompt, and && stops early, so the user
             // is never asked to confirm when nothing valid is selected.
             if (ValidationHelpers.ValidateMarketTradingHoursPeriod(this, this.SelectedMarketTradingHoursPeriodObject) && ValidationHelpers.ConfirmYesNo(this)) {
-                CommandHandler.GetPeriodRepository().AddItem(SelectedMarketTradingHoursPeriodObject);
+                CommandHandler.GetPeriodRepository().RemoveItem(SelectedMarketTradingHoursPeriodObject);
             }
         }
 

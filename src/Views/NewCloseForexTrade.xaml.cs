@@ -38,7 +38,7 @@ namespace Views
         public CloseForexTradeWindow(
             ViewContext2 aPmState,
             IObjectRepository<CloseTradeBaseObject> aCloseTradeBaseSession,
-            OpenForexTradeObject aOpenForexTradeObject) : base(aPmState, aCloseTradeBaseSession.HandleChangesAllowed())
+            OpenForexTradeObject aOpenForexTradeObject) : base(aPmState, aCloseTradeBaseSession.GetUnitOfWorkProvider())
         {
             // The business model context must exist before the sell-quantities list is built,
             // because that list reads it through BusinessModelState.
@@ -226,7 +226,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                    TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Views
         private bool _contentLoaded;
 
         public NewDoubleParameter(ViewContext2 context, IObjectRepository<ParameterObject> parameterResolver)
-            : base(context, parameterResolver.GetWindowTitle())
+            : base(context, parameterResolver.GetUnitOfWorkProvider())
         {
             _parameterResolver = parameterResolver;
             _parameterObject   = parameterResolver.CreateObject<DoubleParameterObject>();

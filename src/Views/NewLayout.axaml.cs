@@ -24,7 +24,7 @@ namespace Views
             Func<byte[]> saveLayout)
             : base(
                   context,
-                  layoutObjects.GetSessionObject())
+                  layoutObjects.GetUnitOfWorkProvider())
         {
             this.layoutObjects = layoutObjects;
             this.saveLayout = saveLayout;

@@ -77,7 +77,7 @@ namespace Views
             }
         }
 
-        public NewReinvestmentWindow(ViewContext2 context, IObjectRepository<OpenTradeBaseObject> repository) : base(context, repository.FetchAllObjects())
+        public NewReinvestmentWindow(ViewContext2 context, IObjectRepository<OpenTradeBaseObject> repository) : base(context, repository.GetUnitOfWorkProvider())
         {
             openTradeRepository = repository;
             openShareTradeObject = repository.CreateObject<OpenShareTradeObject>();
@@ -161,7 +161,7 @@ namespace Views
                     {
                         if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
                         {
-                            tradingNoteListProvider.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                            tradingNoteListProvider.TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
                         }
                     };
                     break;

@@ -15,7 +15,7 @@ namespace Views
     {
         #region CTOR
 
-        public OpenShareMarginTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<PortfolioManager.DatabaseModel.OpenTradeBaseObject> session) : base(portfolioManagerState, session.GetContext())
+        public OpenShareMarginTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<PortfolioManager.DatabaseModel.OpenTradeBaseObject> session) : base(portfolioManagerState, session.GetUnitOfWorkProvider())
         {
             this.BusinessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
             m_PropertyChangedLinks = new PropertyChangedLinks(new Action<string>(RaisePropertyChanged));
@@ -148,7 +148,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject))
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
             }
         }
 
@@ -165,7 +165,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    m_TradeWindowTradeController.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                    m_TradeWindowTradeController.TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
             }
         }
 

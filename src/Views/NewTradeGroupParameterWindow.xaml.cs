@@ -13,7 +13,7 @@ namespace Views {
         private readonly TradeGroupParameterObject _parameterObject;
 
         public NewTradeGroupParameterWindow(ViewContext2 viewContext, IObjectRepository<ParameterObject> owningObjectCollection)
-            : base(viewContext, owningObjectCollection.GetSession()) {
+            : base(viewContext, owningObjectCollection.GetUnitOfWorkProvider()) {
             _owningObjectCollection = owningObjectCollection;
             // The new parameter is created in the owning repository's session up front, so Cancel
             // leaves it there unsaved rather than discarding it.

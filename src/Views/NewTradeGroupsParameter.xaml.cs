@@ -3,7 +3,7 @@ namespace Views {
     public sealed partial class TradeGroupsParameterDialog : SessionWindowBase {
         private readonly IObjectRepository<PortfolioManager.DatabaseModel.Formula.ParameterObject> repository;
         private readonly PortfolioManager.DatabaseModel.Formula.TradeGroupsParameterObject parameterObject;
-        public TradeGroupsParameterDialog(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.Formula.ParameterObject> repository) : base(context, repository.GetSession()) {
+        public TradeGroupsParameterDialog(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.Formula.ParameterObject> repository) : base(context, repository.GetUnitOfWorkProvider()) {
             this.repository = repository;
             // The parameter is created in the repository's session when the dialog opens, so OK
             // only has to validate it and commit that session.

@@ -19,13 +19,13 @@ namespace Views
         private SymbolObject pm_SelectedSymbolObject;
         private WatchListObject pm_WatchListObject;
 
-        public NewWatchList(ViewContext2 pmsCurrent, IObjectRepository<WatchListObject> metadataCollection) : base(pmsCurrent, metadataCollection.GetMetadataCollectionObject())
+        public NewWatchList(ViewContext2 pmsCurrent, IObjectRepository<WatchListObject> metadataCollection) : base(pmsCurrent, metadataCollection.GetUnitOfWorkProvider())
         {
             pm_MetadataCollection = metadataCollection;
             // The watch list object must be created before the loader and the change log writer,
             // since both are given it.
             WatchListObject = metadataCollection.CreateObject<WatchListObject>();
-            pm_NewWatchListPresenter = new WatchListSymbolLoader(metadataCollection.GetMetadataCollectionObject(), false, WatchListObject);
+            pm_NewWatchListPresenter = new WatchListSymbolLoader(metadataCollection.GetUnitOfWorkProvider(), false, WatchListObject);
 
             // Takes the same symbol collection that SymbolObjects exposes, so the entry and the
             // grid share one list.
@@ -81,7 +81,7 @@ namespace Views
             // Stops here when the selection does not pass the symbol check.
             if (!ValidationHelpers.ValidateSymbol(this, SelectedSymbolObject)) return;
 
-            pm_NewWatchListPresenter.GetSymbols().AddItem(SelectedSymbolObject);
+            pm_NewWatchListPresenter.GetSymbols().RemoveItem(SelectedSymbolObject);
         }
 
         private void CancelButton_Click(object sender, System.Windows.RoutedEventArgs e)

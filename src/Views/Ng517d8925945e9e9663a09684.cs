@@ -135,7 +135,7 @@ namespace Views {
         internal System.Windows.Controls.Button cancelButton;
         internal System.Windows.Controls.Button saveButton;
         private bool contentLoaded;
-        public IntegerParameterWindow(ViewContext2 context, IObjectCollection<PortfolioManager.DatabaseModel.Formula.ParameterObject, PortfolioManager.DatabaseModel.Formula.ParameterObject> parameters) : base(context, parameters.GetSession()) {
+        public IntegerParameterWindow(ViewContext2 context, IObjectCollection<PortfolioManager.DatabaseModel.Formula.ParameterObject, PortfolioManager.DatabaseModel.Formula.ParameterObject> parameters) : base(context, parameters.GetUnitOfWorkProvider()) {
             this.parameters = parameters;
             InitializeComponent();
         }

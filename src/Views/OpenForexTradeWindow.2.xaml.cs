@@ -33,7 +33,7 @@ namespace Views {
         private TradeExpenseObject selectedTradeExpenseObject;
         private TradingNoteObject selectedTradingNoteObject;
 
-        public OpenForexTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<OpenTradeBaseObject> businessModel) : base(portfolioManagerState, businessModel.IsSessionRevertable())
+        public OpenForexTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<OpenTradeBaseObject> businessModel) : base(portfolioManagerState, businessModel.GetUnitOfWorkProvider())
         {
             this.businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
             this.links = new PropertyChangedLinks(x => RaisePropertyChanged(x));
@@ -127,7 +127,7 @@ namespace Views {
         private void removeTradeExpense_Clicked(object sender, RoutedEventArgs e) {
             if(ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject)) {
                 if(ValidationHelpers.ConfirmYesNo(this)) {
-                    tradeExpensesSession.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    tradeExpensesSession.TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
                 }
             }
         }
@@ -152,7 +152,7 @@ namespace Views {
         private void removeTradingNote_OnClicked(object sender, RoutedEventArgs e) {
             if(ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject)) {
                 if(ValidationHelpers.ConfirmYesNo(this)) {
-                    tradingNotesSession.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                    tradingNotesSession.TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
                 }
             }
         }

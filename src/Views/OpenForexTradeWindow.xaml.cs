@@ -45,7 +45,7 @@ namespace Views
         /// below read the source's selected item.
         /// </summary>
         public OpenForexTradeWindow(ViewContext2 portfolioManagerState, IModelObjectSource<OpenTradeBaseObject> openTradeBaseObjectSessionSearchable)
-            : base(portfolioManagerState, openTradeBaseObjectSessionSearchable.GetFirstTrade())
+            : base(portfolioManagerState, openTradeBaseObjectSessionSearchable.GetUnitOfWorkProvider())
         {
             m_BusinessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
 
@@ -128,7 +128,7 @@ namespace Views
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    m_TradeExpensesSession.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    m_TradeExpensesSession.TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
                 }
             }
         }
@@ -158,7 +158,7 @@ namespace Views
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    m_TradingNotesSession.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                    m_TradingNotesSession.TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
                 }
             }
         }

@@ -53,7 +53,7 @@ namespace Views {
         /// prepared state.
         /// </summary>
         public OpenFuturesTradeEntryWindow( ViewContext2 aoPortfolioManagerState, IObjectRepository<OpenTradeBaseObject> aoOpenTradeSession )
-            : base( aoPortfolioManagerState, aoOpenTradeSession.GetSession() ) {
+            : base( aoPortfolioManagerState, aoOpenTradeSession.GetUnitOfWorkProvider() ) {
             moBusinessModelState = new BusinessModelContext( aoPortfolioManagerState, Session.GetSessionProvider() );
             moPropertyChangedLinks = new PropertyChangedLinks( RaisePropertyChanged );
 
@@ -170,7 +170,7 @@ namespace Views {
         private void OnClickRemoveTradeExpense( object aoSender, RoutedEventArgs aoRoutedEventArgs ) {
             if ( ValidationHelpers.ValidateTradeExpense( this, SelectedTradeExpenseObject ) ) {
                 if ( ValidationHelpers.ConfirmYesNo( this ) ) {
-                    moTradeExpenseEditorHandler.TradeExpensesSession.AddItem( SelectedTradeExpenseObject );
+                    moTradeExpenseEditorHandler.TradeExpensesSession.RemoveItem( SelectedTradeExpenseObject );
                 }
             }
         }
@@ -197,7 +197,7 @@ namespace Views {
         /// </summary>
         private void OnClickRemoveTradingNote( object sender, RoutedEventArgs e ) {
             if ( ValidationHelpers.ValidateTradingNote( this, SelectedTradingNoteObject ) && ValidationHelpers.ConfirmYesNo( this ) ) {
-                moTradingNoteEditorHandler.TradingNotesSession.AddItem( SelectedTradingNoteObject );
+                moTradingNoteEditorHandler.TradingNotesSession.RemoveItem( SelectedTradingNoteObject );
             }
         }
 

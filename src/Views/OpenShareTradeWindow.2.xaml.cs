@@ -40,7 +40,7 @@ namespace Views
         /// constructor never sees this window's own state.
         /// </summary>
         public OpenShareTradeWindow2(ViewContext2 p_PortfolioManagerState, IModelObjectSource<OpenTradeBaseObject> p_WindowHandler)
-            : base(p_PortfolioManagerState, p_WindowHandler.GetTradeObject())
+            : base(p_PortfolioManagerState, p_WindowHandler.GetUnitOfWorkProvider())
         {
             this.m_BusinessModelState = new BusinessModelContext(p_PortfolioManagerState, Session.GetSessionProvider());
             this.m_PropertyChangedLinks = new PropertyChangedLinks(this.RaisePropertyChanged);
@@ -120,7 +120,7 @@ namespace Views
             // answers Yes.
             if (ValidationHelpers.ValidateTradeExpense(this, this.SelectedTradeExpenseObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                this.m_TradeExpensesController.TradeExpensesSession.AddItem(this.SelectedTradeExpenseObject);
+                this.m_TradeExpensesController.TradeExpensesSession.RemoveItem(this.SelectedTradeExpenseObject);
             }
         }
 
@@ -151,7 +151,7 @@ namespace Views
             // answers Yes.
             if (ValidationHelpers.ValidateTradingNote(this, this.SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                this.m_TradingNotesController.TradingNotesSession.AddItem(this.SelectedTradingNoteObject);
+                this.m_TradingNotesController.TradingNotesSession.RemoveItem(this.SelectedTradingNoteObject);
             }
         }
 

@@ -26,7 +26,7 @@ namespace Views
         private TickerCollection<StockTickerObject, TickerBaseObject> stockTickerAsTickerController;
 
         public OpenShareTradeWindow(ViewContext2 portfolioManagerState, IObjectRepository<OpenTradeBaseObject> tradeRepository)
-            : base(portfolioManagerState, tradeRepository.GetSession())
+            : base(portfolioManagerState, tradeRepository.GetUnitOfWorkProvider())
         {
             // Built from the database session of the session passed to the base constructor, so
             // business lookups use the same unit of work as the trade, its expenses and its notes.
@@ -157,7 +157,7 @@ namespace Views
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    tradeExpensesSetup.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    tradeExpensesSetup.TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
                 }
             }
         }
@@ -184,7 +184,7 @@ namespace Views
             // The && short-circuits, so the confirmation is asked only when a note is selected.
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                tradingNotesSetup.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                tradingNotesSetup.TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
             }
         }
 

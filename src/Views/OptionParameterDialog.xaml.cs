@@ -9,7 +9,7 @@ namespace Views
 		private readonly IObjectRepository<PortfolioManager.DatabaseModel.Formula.ParameterObject> parameterRepository;
 		private readonly PortfolioManager.DatabaseModel.Formula.BoolParameterObject parameterObject;
 
-		public BoolParameterWindow2(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.Formula.ParameterObject> repository) : base(context, repository.GetSession())
+		public BoolParameterWindow2(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.Formula.ParameterObject> repository) : base(context, repository.GetUnitOfWorkProvider())
 		{
 			parameterRepository = repository;
 			parameterObject = repository.CreateObject<PortfolioManager.DatabaseModel.Formula.BoolParameterObject>(Array.Empty<object>());

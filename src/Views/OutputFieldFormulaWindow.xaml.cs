@@ -15,7 +15,7 @@ namespace Views
         private readonly DeferredValue<NotifyingReadOnlyCollection<FormulaObject>> _formulaObjects;
 
         public OutputFieldFormulaWindow(ViewContext2 viewContext, IObjectRepository<OutputFieldFormulaObject> outputFieldFormulaCollection)
-            : base(viewContext, outputFieldFormulaCollection.AsNoTracking())
+            : base(viewContext, outputFieldFormulaCollection.GetUnitOfWorkProvider())
         {
             // Init associated domain entity
             _outputFieldFormulaCollection = outputFieldFormulaCollection;

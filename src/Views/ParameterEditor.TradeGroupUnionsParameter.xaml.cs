@@ -23,7 +23,7 @@ namespace Views
 
         private bool contentLoaded;
 
-        public TradeGroupUnionsParameterWindow(ViewContext2 viewContext, IObjectRepository<PortfolioManager.DatabaseModel.Formula.ParameterObject> repository):base(viewContext, repository.GetSession())
+        public TradeGroupUnionsParameterWindow(ViewContext2 viewContext, IObjectRepository<PortfolioManager.DatabaseModel.Formula.ParameterObject> repository):base(viewContext, repository.GetUnitOfWorkProvider())
         {
             this.repository=repository;
             this.parameterObject=repository.CreateObject<PortfolioManager.DatabaseModel.Formula.TradeGroupUnionsParameterObject>(Array.Empty<object>());

@@ -30,7 +30,7 @@ namespace Views
         /// <summary>
         /// Constructor
         /// </summary>
-        public ParameterEditorWindow2(ViewContext2 state, IObjectRepository<ParameterObject> parameterObjectRepository) : base (state, parameterObjectRepository.GetSession())
+        public ParameterEditorWindow2(ViewContext2 state, IObjectRepository<ParameterObject> parameterObjectRepository) : base (state, parameterObjectRepository.GetUnitOfWorkProvider())
         {
             _parameterObjectRepository = parameterObjectRepository;
             InitializeComponent();

@@ -20,7 +20,7 @@ namespace Views
         /// account linker runs, and the defaults are set before InitializeComponent so bindings
         /// read them on load.
         /// </summary>
-        public PayoutEditWindow(ViewContext2 parentWindow, IObjectRepository<PayoutObject> payoutRepository) : base(parentWindow, payoutRepository.GetSession())
+        public PayoutEditWindow(ViewContext2 parentWindow, IObjectRepository<PayoutObject> payoutRepository) : base(parentWindow, payoutRepository.GetUnitOfWorkProvider())
         {
             _PayoutRepository = payoutRepository;
             _PayoutObject = payoutRepository.CreateObject<PayoutObject>();

@@ -14,7 +14,7 @@ namespace Views
         public DecimalParameterWindow(
             ViewContext2 viewContext,
             IObjectRepository<ParameterObject> collection) 
-            : base(viewContext, collection.GetSession())
+            : base(viewContext, collection.GetUnitOfWorkProvider())
         {
             parameterObjectRepository = collection;
             // The new parameter is created in the repository's session, so OK commits it and

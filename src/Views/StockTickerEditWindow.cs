@@ -13,7 +13,7 @@ namespace Views
         private readonly IModelObjectSource<StockTickerObject> _command;
         private readonly ChangeLogWriter<StockTickerObject> _waitableCommand;
         public StockTickerObject StockTickerObject => _command.SelectedItem();
-        public StockTickerEditWindow(ViewContext2 command, IModelObjectSource<StockTickerObject> execution) : base(command, execution.GetObject())
+        public StockTickerEditWindow(ViewContext2 command, IModelObjectSource<StockTickerObject> execution) : base(command, execution.GetUnitOfWorkProvider())
         {
             _command = execution;
             _waitableCommand = TickerRepository.CreateTickerSelector<StockTickerObject>(Session.UserObject, execution);

@@ -11,7 +11,7 @@ namespace Views
         private readonly IObjectRepository<ParameterObject> viewModel = null;
         private readonly StringParameterObject parameterObject = null;
 
-        public StringParameterDialog(ViewContext2 uiElement, IObjectRepository<ParameterObject> viewModel) : base(uiElement, viewModel.ViewModelObject)
+        public StringParameterDialog(ViewContext2 uiElement, IObjectRepository<ParameterObject> viewModel) : base(uiElement, viewModel.GetUnitOfWorkProvider())
         {
             this.viewModel = viewModel;
             // The parameter object is created before InitializeComponent so it exists when the

@@ -18,7 +18,7 @@ namespace Views
         /// argument, and the window joins the repository's session, so saving happens in that
         /// session.
         /// </summary>
-        public TestingDataEditWindow(ViewContext2 owner, IObjectRepository<TestingDataObject> repository, DomainEntryBase parent) : base(owner, repository.GetSession())
+        public TestingDataEditWindow(ViewContext2 owner, IObjectRepository<TestingDataObject> repository, DomainEntryBase parent) : base(owner, repository.GetUnitOfWorkProvider())
         {
             _repository = repository;
             _TestingDataObject = repository.CreateObject<TestingDataObject>(new object[] { parent });

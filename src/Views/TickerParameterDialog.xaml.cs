@@ -17,7 +17,7 @@ namespace Views
     /// commit share one transaction.
     /// </summary>
     public TickerParameterDialog(ViewContext2 viewContext, IObjectCollection<ParameterObject, ParameterObject> parameters)
-      : base(viewContext, parameters.GetSession())
+      : base(viewContext, parameters.GetUnitOfWorkProvider())
     {
       _parameters = parameters;
       InitializeComponent();

@@ -16,7 +16,7 @@ namespace Views {
 		/// The parameter object is created from the repository at construction, so the dialog
 		/// always edits a new ticker parameter in that session.
 		/// </summary>
-		public TickerParameterWindow(ViewContext2 owner, IObjectRepository<ParameterObject> repository) : base(owner, repository.GetSession()) {
+		public TickerParameterWindow(ViewContext2 owner, IObjectRepository<ParameterObject> repository) : base(owner, repository.GetUnitOfWorkProvider()) {
 			parameterRepository = repository;
 			parameterObject = repository.CreateObject<TickerParameterObject>();
 			InitializeComponent();

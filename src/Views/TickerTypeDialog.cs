@@ -12,7 +12,7 @@ namespace Views {
         internal System.Windows.Controls.Button confirmButton;
         private bool contentLoaded;
 
-        public TickerTypeDialog(ViewContext2 state, IObjectRepository<PortfolioManager.DatabaseModel.TickerBaseObject> baseTickerList, string gridId) : base(state, baseTickerList.GetItems()) {
+        public TickerTypeDialog(ViewContext2 state, IObjectRepository<PortfolioManager.DatabaseModel.TickerBaseObject> baseTickerList, string gridId) : base(state, baseTickerList.GetUnitOfWorkProvider()) {
             tickerRepository = baseTickerList;
             this.gridId = gridId;
             this.InitializeComponent();

@@ -30,7 +30,7 @@
             /// <param name="owner">The owner.</param>
             /// <param name="parameterRepository">The parameter object repository.</param>
             public TradeGroupUnionParameterWindow(ViewContext2 owner, IObjectRepository<ParameterObject> parameterRepository)
-                : base(owner, parameterRepository.GetSession())
+                : base(owner, parameterRepository.GetUnitOfWorkProvider())
             {
                 this.parameterRepository = parameterRepository;
                 this.parameterObject = parameterRepository.CreateObject<TradeGroupUnionParameterObject>();

@@ -21,7 +21,7 @@ namespace Views
         /// <summary>
         /// The base window is given the collection's selected object before the field is set.
         /// </summary>
-        public TradeGroupsParameterWindow(ViewContext2 formulaManagerState, IObjectCollection<ParameterObject, ParameterObject> parameterObjects) : base(formulaManagerState, parameterObjects.SelectedObject())
+        public TradeGroupsParameterWindow(ViewContext2 formulaManagerState, IObjectCollection<ParameterObject, ParameterObject> parameterObjects) : base(formulaManagerState, parameterObjects.GetUnitOfWorkProvider())
         {
             _ParameterObjects = parameterObjects;
 

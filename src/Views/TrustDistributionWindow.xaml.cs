@@ -17,7 +17,7 @@ namespace Views
         private readonly ChangeLogWriter<TrustDistributionObject> _changeLogWriter;
 
         public TrustDistributionWindow(ViewContext2 viewContext, IObjectRepository<TrustDistributionObject> trustDistributionCollection)
-            : base(viewContext, trustDistributionCollection.AsNoTracking())
+            : base(viewContext, trustDistributionCollection.GetUnitOfWorkProvider())
         {
             _trustDistributionCollection = trustDistributionCollection;
             _trustDistributionObject = trustDistributionCollection.CreateObject<TrustDistributionObject>();

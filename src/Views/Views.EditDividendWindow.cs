@@ -49,7 +49,7 @@ namespace Views
 
 		public WizardPage FirstWizardPage => firstPage;
 
-		public EditDividendWindow(ViewContext2 owner, IModelObjectSource<DividendObject> holder) : base(owner, holder.WindowType())
+		public EditDividendWindow(ViewContext2 owner, IModelObjectSource<DividendObject> holder) : base(owner, holder.GetUnitOfWorkProvider())
 		{
 			_incomeBaseObjectValueHolder = holder;
 			_dividendObjectValueHolder = DividendQueryFactory.CreateDividendQuery(Session.UserObject, holder);

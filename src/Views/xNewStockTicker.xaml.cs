@@ -24,7 +24,7 @@ namespace Views
 
         #region Constructors
 
-        public NewStockTicker(ViewContext2 parent, IObjectRepository<TickerBaseObject> tickerBaseObjectCollection, string symbol) : base(parent, tickerBaseObjectCollection.CreateObservable())
+        public NewStockTicker(ViewContext2 parent, IObjectRepository<TickerBaseObject> tickerBaseObjectCollection, string symbol) : base(parent, tickerBaseObjectCollection.GetUnitOfWorkProvider())
         {
             this.tickerBaseObjectCollection = tickerBaseObjectCollection;
             // The ticker is created through the repository up front and given the symbol passed by
