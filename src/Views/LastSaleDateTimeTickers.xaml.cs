@@ -122,7 +122,7 @@ namespace Views
         }
         private void ImportClicked(object sender, RoutedEventArgs e)
         {
-            if (DialogHelper.TryShowDialog(() => { return new InputTickerSymbolsWindow(PortfolioManagerState, Session.GetMainView()); }, out InputTickerSymbolsWindow dialog, this) && !dialog.CancelClicked)
+            if (DialogHelper.TryShowDialog(() => { return new InputTickerSymbolsWindow(PortfolioManagerState, Session.GetSessionProvider()); }, out InputTickerSymbolsWindow dialog, this) && !dialog.CancelClicked)
             {
                 try
                 {

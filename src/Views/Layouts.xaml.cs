@@ -36,8 +36,8 @@ namespace Views
                 // the mark applies to the current collection.
                 LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutStore.GetLayoutCollection());
                 layoutStore.MarkLayoutForDeletion(SelectedLayoutObject);
-                // Marking only changes the context; nothing is persisted until SaveChanges runs.
-                layoutStore.GetContext2().SaveChanges();
+                // Marking only changes the context; nothing is persisted until the commit below runs.
+                layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -118,7 +118,7 @@ namespace Views
                             DialogHelper.ShowOwnedDialog(() => new EditLayoutWindow(PortfolioManagerState, layoutLink), this);
                             // Saves after the owned dialog returns, committing whatever the dialog
                             // changed through the link.
-                            layoutStore.GetContext2().SaveChanges();
+                            layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
                         }
                     };
                     return;
@@ -132,7 +132,7 @@ namespace Views
                             // Same order as deletion: rebuild the list, apply the change, then
                             // save.
                             layoutStore.SetDefaultLayout(SelectedLayoutObject);
-                            layoutStore.GetContext2().SaveChanges();
+                            layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
                         }
                     };
                     return;

@@ -24,7 +24,7 @@ namespace Views
 
         public SortableBindingList<CurrencyObject> CurrencyObjects
         {
-            get { return Session.GetCurrencyManager().GetCache().DatabaseModelObjectCollection; }
+            get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
         }
 
         public SortableBindingList<MarketTradingHoursTemplateObject> MarketTradingHoursTemplateObjects

@@ -58,7 +58,7 @@ namespace Views
                 // Assigning the same object raises no change notification.
                 if (this.selectedTestingDataObject == value)  return;
                 this.selectedTestingDataObject = value;
-                this.OnPropertyChanged(() => this.SelectedTestingDataObject);
+                this.RaisePropertyChanged(nameof(SelectedTestingDataObject));
             }
         }
 

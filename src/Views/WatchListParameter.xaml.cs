@@ -17,7 +17,7 @@ namespace Views
         /// The parameter object is created in the repository before InitializeComponent, so XAML
         /// bindings to ParameterObject find it already set.
         /// </summary>
-        public WatchListParameterWindow(ViewContext2 session, IObjectRepository<ParameterObject> parameterObjectCollection) : base(session, parameterObjectCollection.DatabaseModelObjectCollection)
+        public WatchListParameterWindow(ViewContext2 session, IObjectRepository<ParameterObject> parameterObjectCollection) : base(session, parameterObjectCollection.GetUnitOfWorkProvider())
         {
             this.parameterObjectCollection = parameterObjectCollection;
             parameterObject = parameterObjectCollection.CreateObject<WatchListParameterObject>();
