@@ -4,8 +4,8 @@ using PortfolioManager.DatabaseModel.Formula;
 
 // Field rules of the objects whose ValidatorBase checks (CustomGridObjectValidator,
 // BrokerageFormulaObjectValidator, FormulaObjectValidator, TradeExpenseFormulaObjectValidator,
-// TradeExpenseObjectsValidator and the intermediate import TradeExpenseValidator) name a rules
-// class that had no declaration. Name and description follow the other named objects
+// TradeExpenseObjectsValidator; the intermediate import TradeExpenseValidator's rules are in
+// TradeExpenseValidator2.cs) name a rules class that had no declaration. Name and description follow the other named objects
 // (InstrumentFormulaValidator); the trade expense rules follow the final import trade expense
 // (TradeExpenseValidator3).
 
