@@ -222,10 +222,8 @@ namespace PortfolioManager.Tests
         }
     }
 
-#if FORMULA_IN_BUILD
-    // The parameter side of FormulaRunner.ApplyAlertFormula: switched on with FORMULA_IN_BUILD once
-    // the model chain AlertFormulaResolver rests on is in the build. (Building a FormulaRunner stops
-    // at a hidden string: FunctionRegistry's type initializer reads FormulaRegistration's rules.)
+    // The parameter side of FormulaRunner.ApplyAlertFormula. (Building a FormulaRunner stops at a
+    // hidden string: FunctionRegistry's type initializer reads FormulaRegistration's rules.)
     public class FormulaParameterTests
     {
         [Fact]
@@ -255,5 +253,4 @@ namespace PortfolioManager.Tests
             Assert.Equal(7, AlertFormulaResolver.ResolveIntegerFromAlert(other, days, alert, ValidationIssueKind.Message));
         }
     }
-#endif
 }
