@@ -129,7 +129,7 @@ namespace Views
                         // or invalid selection from reaching Remove.
                         if (ValidationHelpers.ValidateSymbol(this, this.SelectedSymbolObject))
                         {
-                            standardWatchList.GetSymbols().RemoveItem(SelectedSymbolObject);
+                            standardWatchList.GetSymbols().AddItem(SelectedSymbolObject);
                         }
                     });
                 return;

@@ -226,7 +226,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
+                    TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
+                    TradingNotesSession.AddItem(SelectedTradingNoteObject);
         }
 
         /// <summary>

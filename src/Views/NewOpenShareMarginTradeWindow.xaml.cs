@@ -148,7 +148,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject))
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
+                    TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
             }
         }
 
@@ -165,7 +165,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    m_TradeWindowTradeController.TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
+                    m_TradeWindowTradeController.TradingNotesSession.AddItem(SelectedTradingNoteObject);
             }
         }
 

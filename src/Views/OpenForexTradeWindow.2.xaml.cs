@@ -127,7 +127,7 @@ namespace Views {
         private void removeTradeExpense_Clicked(object sender, RoutedEventArgs e) {
             if(ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject)) {
                 if(ValidationHelpers.ConfirmYesNo(this)) {
-                    tradeExpensesSession.TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
+                    tradeExpensesSession.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
                 }
             }
         }
@@ -152,7 +152,7 @@ namespace Views {
         private void removeTradingNote_OnClicked(object sender, RoutedEventArgs e) {
             if(ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject)) {
                 if(ValidationHelpers.ConfirmYesNo(this)) {
-                    tradingNotesSession.TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
+                    tradingNotesSession.TradingNotesSession.AddItem(SelectedTradingNoteObject);
                 }
             }
         }

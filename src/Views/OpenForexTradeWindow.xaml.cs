@@ -128,7 +128,7 @@ namespace Views
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    m_TradeExpensesSession.TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
+                    m_TradeExpensesSession.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
                 }
             }
         }
@@ -158,7 +158,7 @@ namespace Views
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    m_TradingNotesSession.TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
+                    m_TradingNotesSession.TradingNotesSession.AddItem(SelectedTradingNoteObject);
                 }
             }
         }

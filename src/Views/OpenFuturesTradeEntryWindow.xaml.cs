@@ -170,7 +170,7 @@ namespace Views {
         private void OnClickRemoveTradeExpense( object aoSender, RoutedEventArgs aoRoutedEventArgs ) {
             if ( ValidationHelpers.ValidateTradeExpense( this, SelectedTradeExpenseObject ) ) {
                 if ( ValidationHelpers.ConfirmYesNo( this ) ) {
-                    moTradeExpenseEditorHandler.TradeExpensesSession.RemoveItem( SelectedTradeExpenseObject );
+                    moTradeExpenseEditorHandler.TradeExpensesSession.AddItem( SelectedTradeExpenseObject );
                 }
             }
         }
@@ -197,7 +197,7 @@ namespace Views {
         /// </summary>
         private void OnClickRemoveTradingNote( object sender, RoutedEventArgs e ) {
             if ( ValidationHelpers.ValidateTradingNote( this, SelectedTradingNoteObject ) && ValidationHelpers.ConfirmYesNo( this ) ) {
-                moTradingNoteEditorHandler.TradingNotesSession.RemoveItem( SelectedTradingNoteObject );
+                moTradingNoteEditorHandler.TradingNotesSession.AddItem( SelectedTradingNoteObject );
             }
         }
 

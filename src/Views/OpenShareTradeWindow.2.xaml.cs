@@ -120,7 +120,7 @@ namespace Views
             // answers Yes.
             if (ValidationHelpers.ValidateTradeExpense(this, this.SelectedTradeExpenseObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                this.m_TradeExpensesController.TradeExpensesSession.RemoveItem(this.SelectedTradeExpenseObject);
+                this.m_TradeExpensesController.TradeExpensesSession.AddItem(this.SelectedTradeExpenseObject);
             }
         }
 
@@ -151,7 +151,7 @@ namespace Views
             // answers Yes.
             if (ValidationHelpers.ValidateTradingNote(this, this.SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                this.m_TradingNotesController.TradingNotesSession.RemoveItem(this.SelectedTradingNoteObject);
+                this.m_TradingNotesController.TradingNotesSession.AddItem(this.SelectedTradingNoteObject);
             }
         }
 

@@ -157,7 +157,7 @@ namespace Views
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    tradeExpensesSetup.TradeExpensesSession.RemoveItem(SelectedTradeExpenseObject);
+                    tradeExpensesSetup.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
                 }
             }
         }
@@ -184,7 +184,7 @@ namespace Views
             // The && short-circuits, so the confirmation is asked only when a note is selected.
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                tradingNotesSetup.TradingNotesSession.RemoveItem(SelectedTradingNoteObject);
+                tradingNotesSetup.TradingNotesSession.AddItem(SelectedTradingNoteObject);
             }
         }
 
