@@ -3,11 +3,10 @@ using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
 
 // Field rules of the objects whose ValidatorBase checks (CustomGridObjectValidator,
-// BrokerageFormulaObjectValidator, FormulaObjectValidator, TradeExpenseFormulaObjectValidator,
-// TradeExpenseObjectsValidator and the intermediate import TradeExpenseValidator) name a rules
-// class that had no declaration. Name and description follow the other named objects
-// (InstrumentFormulaValidator); the trade expense rules follow the final import trade expense
-// (TradeExpenseValidator3).
+// BrokerageFormulaObjectValidator, FormulaObjectValidator, TradeExpenseFormulaObjectValidator and
+// TradeExpenseObjectsValidator) name a rules class that had no declaration. Name and description
+// follow the other named objects (InstrumentFormulaValidator); the trade expense rules follow the
+// final import trade expense (TradeExpenseValidator3).
 
 public sealed class CustomGridObjectRules : AbstractValidator<CustomGridObject>
 {
