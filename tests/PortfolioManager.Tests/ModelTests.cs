@@ -1,8 +1,4 @@
-// The model's classes are not in the build yet (see the MODEL part's report): these tests are
-// switched on with MODEL_IN_BUILD once they are.
-#if MODEL_IN_BUILD
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
@@ -13,7 +9,9 @@ using Xunit;
 namespace PortfolioManager.Tests
 {
     // The model over the in-memory store: each test gets its own store as the default data layer,
-    // which is where the program's session (SessionCommitter) opens its unit of work.
+    // which is where the program's session (SessionCommitter) opens its unit of work. The object
+    // repositories (DatabaseModelStore) listen through WPF's WeakEventManager, which Mono lacks, so
+    // these tests work on the session's unit of work the repositories hand their objects to.
     public class ModelTests
     {
         private static SessionCommitter NewStore()
@@ -23,18 +21,17 @@ namespace PortfolioManager.Tests
             return new SessionCommitter(false);
         }
 
-        private static UserObject CreateUser(SessionCommitter session, string name)
+        private static UserObject CreateUser(UnitOfWork unitOfWork, string name)
         {
-            var user = new UserObject(session.GetUnitOfWork()) { Name = name };
-            user.CurrencyObject = new CurrencyObject(session.GetUnitOfWork()) { Code = "AUD", Name = "Australian Dollar" };
+            var user = new UserObject(unitOfWork) { Name = name };
+            user.CurrencyObject = new CurrencyObject(unitOfWork) { Code = "AUD", Name = "Australian Dollar" };
             return user;
         }
 
-        private static OpenShareTradeObject OpenTrade(SessionCommitter session, UserObject user, AccountObject account, decimal quantity)
+        private static OpenShareTradeObject OpenTrade(UnitOfWork unitOfWork, UserObject user, AccountObject account, decimal quantity)
         {
-            var trade = new OpenTradeQueryBuilder(session, false, user).GetAllOpenTrades().CreateObject<OpenShareTradeObject>();
-            trade.AccountObject = account;
-            trade.OpenTradeQuantityObjects[0].Quantity = quantity;
+            var trade = new OpenShareTradeObject(unitOfWork) { UserObject = user, AccountObject = account, PositionType = PositionType.Long };
+            trade.OpenTradeQuantityObjects.Add(new OpenTradeQuantityObject(unitOfWork) { Quantity = quantity });
             return trade;
         }
 
@@ -47,49 +44,39 @@ namespace PortfolioManager.Tests
         }
 
         [Fact]
-        public void UserAccountAndOpenTradeAreCommittedAndReadBackThroughTheRepositories()
+        public void UserAccountAndOpenTradeAreCommittedAndReadBackInANewSession()
         {
             var session = NewStore();
-            var user = CreateUser(session, "Owner");
-            var other = CreateUser(session, "Other");
-            var account = new AccountListModel2(session, false, user).GetAllAccounts().CreateObject<AccountObject>();
-            account.Name = "Broker";
-            OpenTrade(session, user, account, 100m);
+            var uow = session.GetUnitOfWork();
+            var user = CreateUser(uow, "Owner");
+            var account = new AccountObject(uow) { Name = "Broker", UserObject = user, CurrencyObject = user.CurrencyObject };
+            OpenTrade(uow, user, account, 100m);
             session.Reload();
 
-            var reader = new SessionCommitter(false);
-            var readUser = reader.GetUnitOfWork().GetObjectByKey<UserObject>(user.Oid);
-            var accounts = new AccountListModel2(reader, false, readUser).GetAllAccounts().DatabaseModelObjectCollection;
-            var trades = new OpenTradeQueryBuilder(reader, false, readUser).GetAllOpenTrades().DatabaseModelObjectCollection;
-
-            Assert.Equal(new[] { "Broker" }, accounts.Select(a => a.Name));
-            Assert.Equal(AccountStatusType.Open, accounts[0].Status);
-            Assert.Equal("AUD", accounts[0].CurrencyObject.Code);
-            var trade = Assert.IsType<OpenShareTradeObject>(Assert.Single(trades));
-            Assert.Same(accounts[0], trade.AccountObject);
+            var reader = new SessionCommitter(false).GetUnitOfWork();
+            var readUser = reader.GetObjectByKey<UserObject>(user.Oid);
+            var trade = Assert.IsType<OpenShareTradeObject>(Assert.Single(new XPQuery<OpenTradeBaseObject>(reader).Where(t => t.UserObject == readUser)));
+            Assert.Equal("Broker", trade.AccountObject.Name);
+            Assert.Equal("AUD", trade.AccountObject.CurrencyObject.Code);
             Assert.Equal(PositionType.Long, trade.PositionType);
             Assert.Equal(100m, trade.OpenTradeQuantityObjects.Single().Quantity);
-
-            // Another user's repositories do not list this user's account or trade.
-            var readOther = reader.GetUnitOfWork().GetObjectByKey<UserObject>(other.Oid);
-            Assert.Empty(new AccountListModel2(reader, false, readOther).GetAllAccounts().DatabaseModelObjectCollection);
-            Assert.Empty(new OpenTradeQueryBuilder(reader, false, readOther).GetAllOpenTrades().DatabaseModelObjectCollection);
         }
 
         [Fact]
         public void ClosingATradeAgainstItsOpenLotCountsSoldAndUnsoldQuantities()
         {
             var session = NewStore();
-            var user = CreateUser(session, "Owner");
-            var lot = OpenTrade(session, user, null, 100m).OpenTradeQuantityObjects[0];
+            var uow = session.GetUnitOfWork();
+            var user = CreateUser(uow, "Owner");
+            var lot = OpenTrade(uow, user, null, 100m).OpenTradeQuantityObjects[0];
 
-            var first = Close(session.GetUnitOfWork(), user, lot, 40m, false);
+            var first = Close(uow, user, lot, 40m, false);
             Assert.Equal(40m, lot.QuantitySold);
             Assert.Equal(60m, lot.QuantityUnsold);
             Assert.Equal(OpenTradeSoldStatus.None, lot.SoldStatus);
 
             // Selling the rest while that sale is still pending leaves the lot sold but pending.
-            var rest = Close(session.GetUnitOfWork(), user, lot, 60m, true);
+            var rest = Close(uow, user, lot, 60m, true);
             Assert.Equal(0m, lot.QuantityUnsold);
             Assert.Equal(40m, lot.QuantitySoldWithPendingExcluded);
             Assert.Equal(OpenTradeSoldStatus.Pending, lot.SoldStatus);
@@ -103,20 +90,20 @@ namespace PortfolioManager.Tests
         public void PersistentAliasesPickTheFirstAndLastQuantityRowsAndTheCurrentUsersDefaultAccount()
         {
             var session = NewStore();
-            var user = CreateUser(session, "Owner");
-            var trade = OpenTrade(session, user, null, 100m);
-            var split = new OpenTradeQuantityObject(session.GetUnitOfWork()) { Order = 5, Quantity = 200m };
+            var uow = session.GetUnitOfWork();
+            var user = CreateUser(uow, "Owner");
+            var trade = OpenTrade(uow, user, null, 100m);
+            var split = new OpenTradeQuantityObject(uow) { Order = 5, Quantity = 200m };
             trade.OpenTradeQuantityObjects.Add(split);
             trade.OpenTradeQuantityObjects[0].Order = 1;
 
             Assert.Equal(100m, trade.OriginalOpenTradeQuantityObject.Quantity);
             Assert.Same(split, trade.CurrentOpenTradeQuantityObject);
 
-            // [PersistentAlias] texts call CurrentUserObjectId(), the function the session
-            // registers for the signed-in user.
-            var accounts = new AccountListModel2(session, false, user).GetAllAccounts();
-            var main = accounts.CreateObject<AccountObject>();
-            var second = accounts.CreateObject<AccountObject>();
+            // [PersistentAlias] texts call CurrentUserObjectId(), the function registered for the
+            // signed-in user (DataLayerFactory.RegisterUserFunction).
+            var main = new AccountObject(uow) { Name = "Main", UserObject = user };
+            var second = new AccountObject(uow) { Name = "Second", UserObject = user };
             user.DefaultAccountObject = main;
             session.Reload();
             CriteriaOperator.RegisterCustomFunction(new CurrentUserIdFunction(user.TypeSafeUserObjectID));
@@ -126,47 +113,40 @@ namespace PortfolioManager.Tests
         }
 
         [Fact]
-        public void DeletingThroughTheRepositoryMarksTheObjectAndTheNextCommitPurgesIt()
+        public void DeletingMarksTheObjectAndTheNextCommitPurgesIt()
         {
             var session = NewStore();
-            var user = CreateUser(session, "Owner");
-            var accounts = new AccountListModel2(session, false, user).GetAllAccounts();
-            var account = accounts.CreateObject<AccountObject>();
-            var trade = OpenTrade(session, user, account, 10m);
+            var uow = session.GetUnitOfWork();
+            var user = CreateUser(uow, "Owner");
+            var account = new AccountObject(uow) { Name = "Broker", UserObject = user };
+            var trade = OpenTrade(uow, user, account, 10m);
             session.Reload();
 
-            // The repository's AddItem is the delete of the first commit: the row is only marked.
-            accounts.AddItem(account);
+            // Deletion is deferred: the row is only marked.
+            uow.Delete(account);
             Assert.True(account.IsDeleted);
             session.Reload();
 
-            var reader = new SessionCommitter(false);
-            Assert.Null(reader.GetUnitOfWork().GetObjectByKey<AccountObject>(account.Oid));
-            var kept = reader.GetUnitOfWork().GetObjectByKey<OpenShareTradeObject>(trade.Oid);
-            Assert.True(kept.AccountObject.IsDeleted);
-
-            // The next commit purges marked rows first, so the reference no longer resolves.
-            session.Reload();
-            var purged = new SessionCommitter(false).GetUnitOfWork().GetObjectByKey<OpenShareTradeObject>(trade.Oid);
-            Assert.Null(purged.AccountObject);
+            // The account's trades are aggregated: they are deleted with it, and the commit purges
+            // both.
+            Assert.True(trade.IsDeleted);
+            var reader = new SessionCommitter(false).GetUnitOfWork();
+            Assert.Null(reader.GetObjectByKey<AccountObject>(account.Oid));
+            Assert.Null(reader.GetObjectByKey<OpenShareTradeObject>(trade.Oid));
         }
 
         [Fact]
-        public void RepositoryAndSessionRulesAndErrorPaths()
+        public void SessionRulesAndErrorPaths()
         {
             var session = NewStore();
-            var user = CreateUser(session, "Owner");
+            var user = CreateUser(session.GetUnitOfWork(), "Owner");
 
-            // A repository creates only the types it has a factory for.
-            Assert.Throws<KeyNotFoundException>(() => session.GetObjects<AccountObject>().CreateObject<AccountObject>());
-
-            // A nested set keeps its changes apart until it commits into its parent.
-            var accounts = new AccountListModel2(session, false, user).GetAllAccounts();
-            var nested = session.GetObjectSet(accounts);
-            var copy = nested.GetModel().CurrentUnitOfWork.GetNestedObject(user);
+            // A nested session keeps its changes apart until it commits into its parent.
+            var nested = new NestedUnitOfWorkProvider(session);
+            var copy = ((NestedUnitOfWork)nested.GetUnitOfWork()).GetNestedObject(user);
             copy.Name = "Renamed";
             Assert.Equal("Owner", user.Name);
-            nested.GetModel().Reload();
+            nested.Reload();
             Assert.Equal("Renamed", user.Name);
 
             // The id of an object is its Oid and survives a round trip through strings.
@@ -174,7 +154,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(user.Oid, ModelKey<UserObject>.Parse(user.TypeSafeUserObjectID.ToStringArray()).Oid);
 
             session.Dispose();
-            Assert.Throws<ObjectDisposedException>(() => session.GetObjects<UserObject>());
+            Assert.Throws<ObjectDisposedException>(() => session.Reload());
 
             // The data layer of the installed program reads its connection string from the hidden
             // string table, so that path stops at the first hidden string.
@@ -182,4 +162,3 @@ namespace PortfolioManager.Tests
         }
     }
 }
-#endif
