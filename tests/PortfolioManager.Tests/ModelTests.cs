@@ -32,6 +32,8 @@ namespace PortfolioManager.Tests
         {
             var trade = new OpenShareTradeObject(unitOfWork) { UserObject = user, AccountObject = account, PositionType = PositionType.Long };
             trade.OpenTradeQuantityObjects.Add(new OpenTradeQuantityObject(unitOfWork) { Quantity = quantity });
+            // As OpenTradeQueryBuilder starts a new trade: with a conversion rate of 1.
+            trade.CurrencyConversionRateObject = new CurrencyConversionRateObject(unitOfWork) { ConversionRate = 1m };
             return trade;
         }
 
@@ -60,6 +62,9 @@ namespace PortfolioManager.Tests
             Assert.Equal("AUD", trade.AccountObject.CurrencyObject.Code);
             Assert.Equal(PositionType.Long, trade.PositionType);
             Assert.Equal(100m, trade.OpenTradeQuantityObjects.Single().Quantity);
+            // The one-to-one rate keeps its back reference to the trade.
+            Assert.Same(trade, trade.CurrencyConversionRateObject.OpenTradeBaseObject);
+            Assert.Equal(1m, trade.CurrencyConversionRateObject.ConversionRate);
         }
 
         [Fact]

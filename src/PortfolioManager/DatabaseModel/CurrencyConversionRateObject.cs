@@ -62,7 +62,7 @@ namespace PortfolioManager.DatabaseModel
                     // The old value is captured before SetReference overwrites the field, because
                     // OnChanged needs both values.
                     var oldValue = _openTradeBaseObject;
-                    PersistenceHelper.SetReference(this, ref _openTradeBaseObject, nameof(OpenTradeBaseObject), value);
+                    PersistenceHelper.SetReference(this, ref _openTradeBaseObject, nameof(PortfolioManager.DatabaseModel.OpenTradeBaseObject.CurrencyConversionRateObject), value);
                     OnChanged(nameof(OpenTradeBaseObject), oldValue, value);
                 }
             }
@@ -82,7 +82,7 @@ namespace PortfolioManager.DatabaseModel
                 if (EqualityComparer<CloseTradeBaseObject>.Default.Equals(_closeTradeBaseObject, value) == false)
                 {
                     var oldValue = _closeTradeBaseObject;
-                    PersistenceHelper.SetReference(this, ref _closeTradeBaseObject, nameof(CloseTradeBaseObject), value);
+                    PersistenceHelper.SetReference(this, ref _closeTradeBaseObject, nameof(PortfolioManager.DatabaseModel.CloseTradeBaseObject.CurrencyConversionRateObject), value);
                     OnChanged(nameof(CloseTradeBaseObject), oldValue, value);
                 }
             }
@@ -102,7 +102,7 @@ namespace PortfolioManager.DatabaseModel
                 if (EqualityComparer<AccountTransactionObject>.Default.Equals(_accountTransactionObject, value) == false)
                 {
                     var oldValue = _accountTransactionObject;
-                    PersistenceHelper.SetReference(this, ref _accountTransactionObject, nameof(AccountTransactionObject), value);
+                    PersistenceHelper.SetReference(this, ref _accountTransactionObject, nameof(PortfolioManager.DatabaseModel.AccountTransactionObject.CurrencyConversionRateObject), value);
                     OnChanged(nameof(AccountTransactionObject), oldValue, value);
                 }
             }
@@ -122,7 +122,7 @@ namespace PortfolioManager.DatabaseModel
                 if (EqualityComparer<PayoutObject>.Default.Equals(_payoutObject, value) == false)
                 {
                     var oldValue = _payoutObject;
-                    PersistenceHelper.SetReference(this, ref _payoutObject, nameof(PayoutObject), value);
+                    PersistenceHelper.SetReference(this, ref _payoutObject, nameof(PortfolioManager.DatabaseModel.PayoutObject.CurrencyConversionRateObject), value);
                     OnChanged(nameof(PayoutObject), oldValue, value);
                 }
             }
@@ -146,7 +146,7 @@ namespace PortfolioManager.DatabaseModel
                 if (EqualityComparer<TradeExpenseObject>.Default.Equals(_toTradeCurrencyTradeExpenseObject, value) == false)
                 {
                     var oldValue = _toTradeCurrencyTradeExpenseObject;
-                    PersistenceHelper.SetReference(this, ref _toTradeCurrencyTradeExpenseObject, nameof(ToTradeCurrencyTradeExpenseObject), value);
+                    PersistenceHelper.SetReference(this, ref _toTradeCurrencyTradeExpenseObject, nameof(TradeExpenseObject.ToTradeCurrencyCurrencyConversionRateObject), value);
                     OnChanged(nameof(ToTradeCurrencyTradeExpenseObject), oldValue, value);
                 }
             }
@@ -166,7 +166,7 @@ namespace PortfolioManager.DatabaseModel
                 if (EqualityComparer<TradeExpenseObject>.Default.Equals(_toAccountCurrencyTradeExpenseObject, value) == false)
                 {
                     var oldValue = _toAccountCurrencyTradeExpenseObject;
-                    PersistenceHelper.SetReference(this, ref _toAccountCurrencyTradeExpenseObject, nameof(ToAccountCurrencyTradeExpenseObject), value);
+                    PersistenceHelper.SetReference(this, ref _toAccountCurrencyTradeExpenseObject, nameof(TradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject), value);
                     OnChanged(nameof(ToAccountCurrencyTradeExpenseObject), oldValue, value);
                 }
             }

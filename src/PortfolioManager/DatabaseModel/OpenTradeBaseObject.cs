@@ -130,7 +130,7 @@ namespace PortfolioManager.DatabaseModel
                     // The reference is set through PersistenceHelper rather than SetPropertyValue,
                     // and OnChanged is raised by hand afterwards with the old and new values so
                     // change tracking still sees the assignment.
-                    PersistenceHelper.SetReference<CurrencyConversionRateObject, OpenTradeBaseObject>(this, ref this._CurrencyConversionRateObject, "ReferencePropertyName", value);
+                    PersistenceHelper.SetReference<CurrencyConversionRateObject, OpenTradeBaseObject>(this, ref this._CurrencyConversionRateObject, nameof(CurrencyConversionRateObject.OpenTradeBaseObject), value);
                     OnChanged(nameof(this.CurrencyConversionRateObject), oldValue, value);
                 }
             }

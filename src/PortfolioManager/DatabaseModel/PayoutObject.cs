@@ -67,7 +67,7 @@ namespace PortfolioManager.DatabaseModel
                 CurrencyConversionRateObject oldValue = _currencyConversionRateObject;
                 // Assigns through the persistence helper instead of SetPropertyValue, so the old
                 // value is captured first for the notification below.
-                PersistenceHelper.SetReference(this, ref _currencyConversionRateObject, nameof(CurrencyConversionRateObject), value);
+                PersistenceHelper.SetReference(this, ref _currencyConversionRateObject, nameof(CurrencyConversionRateObject.PayoutObject), value);
                 base.OnChanged(nameof(CurrencyConversionRateObject), oldValue, value);
             }
         }

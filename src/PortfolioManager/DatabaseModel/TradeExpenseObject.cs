@@ -190,7 +190,7 @@ namespace PortfolioManager.DatabaseModel
                     // The previous value is captured before the field is overwritten, so the
                     // change notification can report both old and new.
                     var oldValue = toTradeCurrencyCurrencyConversionRateObject;
-                    PersistenceHelper.SetReference(this, ref toTradeCurrencyCurrencyConversionRateObject, nameof(ToTradeCurrencyCurrencyConversionRateObject), value);
+                    PersistenceHelper.SetReference(this, ref toTradeCurrencyCurrencyConversionRateObject, nameof(CurrencyConversionRateObject.ToTradeCurrencyTradeExpenseObject), value);
                     OnChanged(nameof(TradeExpenseObject), oldValue, value);
                 }
             }
@@ -224,7 +224,7 @@ namespace PortfolioManager.DatabaseModel
                 if (!(EqualityComparer<CurrencyConversionRateObject>.Default.Equals(toAccountCurrencyCurrencyConversionRateObject, value)))
                 {
                     var oldValue = toAccountCurrencyCurrencyConversionRateObject;
-                    PersistenceHelper.SetReference(this, ref toAccountCurrencyCurrencyConversionRateObject, nameof(ToAccountCurrencyCurrencyConversionRateObject), value);
+                    PersistenceHelper.SetReference(this, ref toAccountCurrencyCurrencyConversionRateObject, nameof(CurrencyConversionRateObject.ToAccountCurrencyTradeExpenseObject), value);
                     OnChanged(nameof(TradeExpenseObject), oldValue, value);
                 }
             }
