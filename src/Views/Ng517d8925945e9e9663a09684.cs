@@ -216,7 +216,7 @@ namespace Views {
                 browseButton = (System.Windows.Controls.Button)target;
                 browseButton.Click += new System.Windows.RoutedEventHandler((object sender, System.Windows.RoutedEventArgs e) => {
                         var dialog = new System.Windows.Forms.OpenFileDialog();
-                        if (!PathValidator.ValidatePath(SelectedFilePath).HasErrors()) {
+                        if (!PathValidator.ValidatePath(SelectedFilePath).HasValue()) {
                             if (System.IO.File.Exists(SelectedFilePath)) {
                                 dialog.InitialDirectory = System.IO.Path.GetDirectoryName(SelectedFilePath);
                             }

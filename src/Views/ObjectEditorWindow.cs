@@ -23,7 +23,7 @@ namespace Views
             // The key must resolve in the current session. Otherwise construction fails with
             // BusinessModelException before any markup is loaded, so no partly built window
             // appears.
-            if (!Session.mrf(key, out alert))
+            if (!Session.TryGetObject(key, out alert))
             {
                 throw new BusinessModelException(string.Format(@"{0} not expected.", nameof(alert)));
             }
@@ -36,7 +36,7 @@ namespace Views
         public ObjectEditorWindow(ViewContext2 context, ModelKey<PortfolioManager.DatabaseModel.CurrencyConversionMapObject> key) : base(context, false)
         {
             PortfolioManager.DatabaseModel.CurrencyConversionMapObject conversionMap;
-            if (!Session.mrf(key, out conversionMap))
+            if (!Session.TryGetObject(key, out conversionMap))
             {
                 throw new BusinessModelException(string.Format(@"{0} not expected.", nameof(conversionMap)));
             }
@@ -47,7 +47,7 @@ namespace Views
         public ObjectEditorWindow(ViewContext2 context, ModelKey<PortfolioManager.DatabaseModel.CustomGridObject> key) : base(context, false)
         {
             PortfolioManager.DatabaseModel.CustomGridObject customGrid;
-            if (!Session.mrf(key, out customGrid))
+            if (!Session.TryGetObject(key, out customGrid))
             {
                 throw new BusinessModelException(string.Format(@"{0} not expected.", nameof(customGrid)));
             }
@@ -58,7 +58,7 @@ namespace Views
         public ObjectEditorWindow(ViewContext2 context, ModelKey<PortfolioManager.DatabaseModel.InstrumentFormulaObject> key) : base(context, false)
         {
             PortfolioManager.DatabaseModel.InstrumentFormulaObject instrumentFormula;
-            if (!Session.mrf(key, out instrumentFormula))
+            if (!Session.TryGetObject(key, out instrumentFormula))
             {
                 throw new BusinessModelException(string.Format(@"{0} not expected.", nameof(instrumentFormula)));
             }
@@ -69,7 +69,7 @@ namespace Views
         public ObjectEditorWindow(ViewContext2 context, ModelKey<PortfolioManager.DatabaseModel.BrokerageFormulaObject> key) : base(context, false)
         {
             PortfolioManager.DatabaseModel.BrokerageFormulaObject brokerageFormula;
-            if (!Session.mrf(key, out brokerageFormula))
+            if (!Session.TryGetObject(key, out brokerageFormula))
             {
                 throw new BusinessModelException(string.Format(@"{0} not expected.", nameof(brokerageFormula)));
             }
@@ -88,7 +88,7 @@ namespace Views
             {
                 // Reached only when validation finds no errors. With errors, the window stays open
                 // and this call is skipped.
-                Session.mpx().__n36b521fed096b03db77894bd();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
                 return;
             }
@@ -105,15 +105,15 @@ namespace Views
         /// </summary>
         public SortableBindingList<PortfolioManager.DatabaseModel.AccountObject> AccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.WatchListObject> WatchListObjects => Session.mqo().lxf().DatabaseModelObjectCollection;
+        public SortableBindingList<PortfolioManager.DatabaseModel.WatchListObject> WatchListObjects => Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
 
         public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupObject> TradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
 
         public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupUnionObject> TradeGroupUnionObjects => Session.GetReportManager().ActiveTradeGroupUnionObjects;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.CurrencyObject> CurrencyObjects => Session.mqm().hqy().DatabaseModelObjectCollection;
+        public SortableBindingList<PortfolioManager.DatabaseModel.CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.TickerBaseObject> TickerBaseObjects => Session.mqp().mks().DatabaseModelObjectCollection;
+        public SortableBindingList<PortfolioManager.DatabaseModel.TickerBaseObject> TickerBaseObjects => Session.GetTickerFactory().GetTickers().DatabaseModelObjectCollection;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
         [global::System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using PortfolioManager.Common;
 using PortfolioManager.DatabaseModel;
-using PortfolioManager.ImportTransaction.Common;
 using PortfolioManager.ImportTransaction.Core.TradeModel.Final;
-using PortfolioManager.UI.Window.Common;
 using PortfolioManager.UI.Window.ImportTransaction.Common;
 using System.Windows;
 using PortfolioManager.Util;

@@ -52,7 +52,7 @@ namespace Views
                 IModelHolder<TestingDataObject> editEntity = Session.GetPriceHistoryManager().CreateDataAccess();
                 // Work on a copy held in a nested unit of work so that edits made in the dialog
                 // stay apart from the parent session until that nested work is committed.
-                clonedTestingDataObject = editEntity.GetModel().NestedUnitOfWork().GetNestedObject<TestingDataObject>(SelectedTestingDataObject);
+                clonedTestingDataObject = editEntity.GetModel().CurrentUnitOfWork.GetNestedObject<TestingDataObject>(SelectedTestingDataObject);
                 var targetObject = TestingDataProvider.LoadTestingData(editEntity, clonedTestingDataObject);
 
                 DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.GetPriceHistoryManager().Resolve((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);

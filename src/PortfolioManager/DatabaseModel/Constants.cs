@@ -81,6 +81,9 @@ namespace PortfolioManager.DatabaseModel
         public static string CurrencyConversionMapType => GetString("CurrencyConversionMapType");
         public static string CurrencyConversionRateType => GetString("CurrencyConversionRateType");
         public static string TrustDistributionType => GetString("TrustDistributionType");
+        public static string OpenShareTradeType => GetString("OpenShareTradeType");
+        public static string PayoutType => GetString("PayoutType");
+        public static string MarketTradingHoursPeriodType => GetString("MarketTradingHoursPeriodType");
         public static string TrustDistributionObjectValidatorMessage => GetString("TrustDistributionObjectValidatorMessage");
         public static string TrustDistributionObjectValidatorMessage1 => GetString("TrustDistributionObjectValidatorMessage1");
         public static string UiTickerType => GetString("UiTickerType");
