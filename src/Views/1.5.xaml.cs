@@ -81,7 +81,7 @@ namespace Views
                         {
                             // Commit runs only when validation finds no errors. The window closes
                             // only after a successful commit.
-                            Session.GetProvider().Commit();
+                            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                             Close();
                         }
                         else

@@ -41,7 +41,7 @@ namespace Views
 			{
 				// Changes are committed only when validation reports no errors; the window then
 				// closes.
-				Session.GetCurrent().CommitChanges();
+				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				Close();
 				return;
 			}

@@ -110,7 +110,7 @@ namespace Views {
             }
             // Changes are committed only after validation passes. With errors the window stays
             // open and nothing is committed, so the user can correct the periods and retry.
-            Session.GetStateView().CommitChanges();
+            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             Close();
         }
 

@@ -29,7 +29,7 @@ namespace Views
         public CloseForexWindow(ViewContext2 parent, IModelObjectSource<CloseTradeBaseObject> tradeObject)
             : base(parent, tradeObject.GetUnitOfWorkProvider())
         {
-            _businessModelState = new BusinessModelContext(parent, Session.DatabaseSession);
+            _businessModelState = new BusinessModelContext(parent, Session.GetSessionProvider());
 
             _propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
 
@@ -44,8 +44,8 @@ namespace Views
                 AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType,
                 CloseTradeBaseObject);
 
-            _tradeExpenseSessions = new TradeExpenseSessions(Session.DatabaseSession, false, CloseForexTradeObject);
-            _tradingNoteListProvider = new TradingNoteListProvider(Session.DatabaseSession, false, CloseForexTradeObject);
+            _tradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseForexTradeObject);
+            _tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseForexTradeObject);
 
             // Must run after both providers exist, since it takes their expense and note sessions.
             // It casts the source to IObjectEvents, which throws InvalidCastException if the
@@ -95,9 +95,9 @@ namespace Views
 
         public TradeCurrencyViewModel CurrencyState { get; } = new TradeCurrencyViewModel();
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.AccountSession.ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.CurrencySession.CurrencyViewModel.DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         private InstrumentFormulaObject _selectedInstrumentFormulaObject;
 
@@ -123,7 +123,7 @@ namespace Views
                 return _instrumentFormulaObjects ??
                     (_instrumentFormulaObjects =
                         CollectionExtensions.AsReusable(
-                            InstrumentFormulaCache.QueryByInstrumentType(Session.DatabaseSession.GetUnitOfWork(), false, InstrumentType.Share)));
+                            InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share)));
             }
         }
 
@@ -282,7 +282,7 @@ namespace Views
                 // carries the current assignment.
                 CloseTradesRepository.RefreshSellQuantities(CloseForexTradeObject, UserSellQuantitiesList);
 
-                Session.DatabaseSession.Save();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 // The window closes only after Save returns. If Save throws, the window stays
                 // open.

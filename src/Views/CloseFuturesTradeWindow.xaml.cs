@@ -43,7 +43,7 @@ namespace Views {
             : base(portfolioManagerState, closeTradeRepository.GetUnitOfWorkProvider()) {
             // Must be assigned before the sell quantity list is built below, because that list
             // reads it through the BusinessModelState property.
-            _businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetDataModel());
+            _businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
             _propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
 
             this._closeTradeRepository = closeTradeRepository;
@@ -62,9 +62,9 @@ namespace Views {
             // The expense and note lists are tied to the new close trade, so their edits belong to
             // it and are only committed by the Save in SaveButton_OnClick.
             this._tradeExpenseObjectClone = new TradeExpenseSessions(
-                Session.GetDataModel(), false, CloseTradeBaseObject);
+                Session.GetSessionProvider(), false, CloseTradeBaseObject);
             this._tradingNoteObjectClone = new TradingNoteListProvider(
-                Session.GetDataModel(), false, CloseTradeBaseObject);
+                Session.GetSessionProvider(), false, CloseTradeBaseObject);
 
             // The change log is given the expense and note sessions too, so changes to those lists
             // are tracked with the close trade itself.
@@ -179,7 +179,7 @@ namespace Views {
 
                 // A single Save commits the close trade together with its expenses and notes,
                 // because they share this window's data model.
-                Session.GetDataModel().Save();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 Close();
             } else {
@@ -213,7 +213,7 @@ namespace Views {
 
         public SortableBindingList<AccountObject> ActiveAccountObjects {
             get {
-                return Session.GetDataCache().ActiveAccountObjects;
+                return Session.GetHoldingManager().ActiveAccountObjects;
             }
         }
 
@@ -242,7 +242,7 @@ namespace Views {
                 if (_instrumentFormulaObjects == null) {
                     _instrumentFormulaObjects =
                         CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(
-                            Session.GetDataModel().GetUnitOfWork(), false, InstrumentType.Futures));
+                            Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Futures));
                 }
                 return _instrumentFormulaObjects;
             }

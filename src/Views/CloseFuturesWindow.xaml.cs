@@ -40,7 +40,7 @@ namespace Views
         /// </summary>
         public CloseFuturesWindow(ViewContext2 portfolioManagerState, IModelObjectSource<CloseTradeBaseObject> closeFuturesTradeObjectBindingSource) : base(portfolioManagerState, closeFuturesTradeObjectBindingSource.GetUnitOfWorkProvider())
         {
-            _businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetRoot());
+            _businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
             _propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
             // Must be set before line 46, because CloseFuturesTradeObject reads the selected item
             // from this source.
@@ -51,8 +51,8 @@ namespace Views
             // Needs _businessModelState from line 43 and the binding source from line 45, since
             // both BusinessModelState and CloseTradeBaseObject are read here.
             _userSellQuantitiesList = new UserSellQuantitiesList(BusinessModelState, AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType, CloseTradeBaseObject);
-            _tradeExpenseViewModelSession = new TradeExpenseSessions(Session.GetRoot(), false, CloseFuturesTradeObject);
-            _tradingNoteViewModelSession = new TradingNoteListProvider(Session.GetRoot(), false, CloseFuturesTradeObject);
+            _tradeExpenseViewModelSession = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseFuturesTradeObject);
+            _tradingNoteViewModelSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseFuturesTradeObject);
             // Must run after lines 48 and 49, because it takes the expense and note sessions those
             // providers created.
             _collectionSessionCompanion = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, (IObjectEvents<CloseTradeBaseObject>)closeFuturesTradeObjectBindingSource, CloseTradeBaseObject, _tradeExpenseViewModelSession.TradeExpensesSession, _tradingNoteViewModelSession.TradingNotesSession);
@@ -156,7 +156,7 @@ namespace Views
 
                 // Commits the cloned root session; nothing reaches the shared data until this
                 // line, and it runs only when there are no errors.
-                Session.GetRoot().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else
@@ -175,9 +175,9 @@ namespace Views
 
         public TradeCurrencyViewModel CurrencyState => _currencyState;
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetPortfolioManager().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCache().GetCurrencies().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         /// <summary>
         /// The box wraps the value read before the assignment, so SetProperty receives the previous
@@ -189,7 +189,7 @@ namespace Views
         /// Built on first read and cached in _instrumentFormulaObjects, so the futures formula
         /// query runs only once per window.
         /// </summary>
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects => _instrumentFormulaObjects ?? (_instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetRoot().GetUnitOfWork(), false, InstrumentType.Futures)));
+        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects => _instrumentFormulaObjects ?? (_instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Futures)));
 
         public OutputFieldFormulasList OutputFieldFormulas
         {

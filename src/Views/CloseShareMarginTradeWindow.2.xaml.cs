@@ -41,7 +41,7 @@ namespace Views
 			// Built first because line 68 reads BusinessModelState. It runs on the clone unit of
 			// work, so edits stay apart from the default unit of work until the commit in
 			// ButtonSaveClick.
-			this.businessModelState = new BusinessModelContext(viewContext, Session.GetDatabaseModelCloneUnitOfWork());
+			this.businessModelState = new BusinessModelContext(viewContext, Session.GetSessionProvider());
 			this.propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
 			// Must be assigned before line 67, because the CloseShareMarginTradeObject property
 			// reads SelectedItem() from this field; lines 67 to 71 all go through that property.
@@ -50,8 +50,8 @@ namespace Views
 			// position, this field keeps the first one.
 			this.openShareMarginTradeObject = CloseShareMarginTradeObject.FirstOpenShareMarginTradeObject;
 			this.userSellQuantitiesList = new UserSellQuantitiesList(BusinessModelState, AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType, CloseTradeBaseObject);
-			this.tradeExpenseViewController = new TradeExpenseSessions(Session.GetDatabaseModelCloneUnitOfWork(), false, CloseShareMarginTradeObject);
-			this.iTradingNoteViewController = new TradingNoteListProvider(Session.GetDatabaseModelCloneUnitOfWork(), false, CloseShareMarginTradeObject);
+			this.tradeExpenseViewController = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
+			this.iTradingNoteViewController = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
 			// Needs the expense and note sessions from lines 69 and 70, so those two lines must
 			// come first. The cast assumes the source passed in also implements IObjectEvents; if
 			// it does not, construction throws InvalidCastException.
@@ -96,9 +96,9 @@ namespace Views
 		/// <summary>
 		///     Gets all database Accounts.
 		/// </summary>
-		public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetDatabaseModelDefaultUnitOfWork().ActiveAccountObjects;
+		public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
-		public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetObjectPools().GetCurrencyObjectPool().DatabaseModelObjectCollection;
+		public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
 		/// <summary>
 		///     Gets and sets the selected InstrumentFormulaObject.
@@ -120,7 +120,7 @@ namespace Views
 				// later are not picked up, and only share-type formulas are queried.
 				if (this.instrumentFormulaObjects == null)
 				{
-					this.instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetDatabaseModelCloneUnitOfWork().GetUnitOfWork(), false, InstrumentType.Share));
+					this.instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share));
 				}
 
 				return this.instrumentFormulaObjects;
@@ -290,7 +290,7 @@ namespace Views
 				// the user made are part of the saved state. Swapping these two lines would commit
 				// the old quantities.
 				CloseTradesRepository.RefreshSellQuantities(CloseShareMarginTradeObject, UserSellQuantitiesList);
-				Session.GetDatabaseModelCloneUnitOfWork().CommitChanges();
+				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
 				// The window closes only after a commit that did not throw. If CommitChanges
 				// throws, the window stays open.

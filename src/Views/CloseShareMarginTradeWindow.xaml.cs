@@ -50,7 +50,7 @@ namespace Views
     /// </summary>
     public CloseShareMarginTradeWindow(ViewContext2 parentWindow, IObjectRepository<CloseTradeBaseObject> closeTradesSession, OpenShareMarginTradeObject openShareMarginTradeObject) : base(parentWindow, closeTradesSession.GetUnitOfWorkProvider())
     {
-      BusinessModelState = new BusinessModelContext(parentWindow, Session.Session);
+      BusinessModelState = new BusinessModelContext(parentWindow, Session.GetSessionProvider());
 
       // The change links must exist before the Link calls below, which register property
       // dependencies on them.
@@ -66,8 +66,8 @@ namespace Views
       // window.
       _userSellQuantitiesList = new UserSellQuantitiesList(BusinessModelState, AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType, openShareMarginTradeObject);
 
-      _tradeExpensesControl = new TradeExpenseSessions(Session.Session, false, CloseShareMarginTradeObject);
-      _tradingNotesControl = new TradingNoteListProvider(Session.Session, false, CloseShareMarginTradeObject);
+      _tradeExpensesControl = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
+      _tradingNotesControl = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
 
       // This needs the expense and note sessions, so it has to run after both providers are
       // constructed.
@@ -195,7 +195,7 @@ namespace Views
         // Sell quantities are written onto the close trade only after validation succeeds and
         // before saving, so a rejected trade keeps its object unchanged.
         CloseTradesRepository.ApplySellQuantities(CloseShareMarginTradeObject, UserSellQuantitiesList);
-        Session.Session.Save();
+        Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         Close();
       }
       else
@@ -224,9 +224,9 @@ namespace Views
     /// <summary>
     /// This is read from the session on each access rather than stored.
     /// </summary>
-    public SortableBindingList<AccountObject> ActiveAccountObjects => Session.Session.ActiveAccountObjects;
+    public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetSessionProvider().ActiveAccountObjects;
 
-    public SortableBindingList<CurrencyObject> CurrencyObjects => Session.Session.GetCurrencySession().DatabaseModelObjectCollection;
+    public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetSessionProvider().GetCurrencySession().DatabaseModelObjectCollection;
 
     public InstrumentFormulaObject SelectedInstrumentFormulaObject
     {
@@ -242,7 +242,7 @@ namespace Views
         {
           // Queried once for share instruments and cached. Later calls return the same collection
           // even if formulas change in the database.
-          _instrumentFormulaObjects = InstrumentFormulaCache.QueryByInstrumentType(Session.Session.GetUnitOfWork(), false, InstrumentType.Share).AsReusable();
+          _instrumentFormulaObjects = InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share).AsReusable();
         }
         return _instrumentFormulaObjects;
       }

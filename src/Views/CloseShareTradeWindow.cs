@@ -36,7 +36,7 @@ namespace Views
         public CloseShareTradeWindow(ViewContext2 openWindowsState, IModelObjectSource<CloseTradeBaseObject> closeTradeBaseObjectsAction) :
             base(openWindowsState, closeTradeBaseObjectsAction.GetUnitOfWorkProvider())
         {
-            mBusinessModelState = new BusinessModelContext(openWindowsState, Session.GetDataSession());
+            mBusinessModelState = new BusinessModelContext(openWindowsState, Session.GetSessionProvider());
             mPropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
 
             // This is assigned before anything reads CloseShareTradeObject, because that property
@@ -48,8 +48,8 @@ namespace Views
             // This needs mBusinessModelState, set above. The assignment strategy is read from
             // settings only when the window is built.
             mUserSellQuantitiesList = new UserSellQuantitiesList(BusinessModelState, AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType, CloseTradeBaseObject);
-            mTradeExpensesSessionManager = new TradeExpenseSessions(Session.GetDataSession(), false, CloseShareTradeObject);
-            mTradingNotesSessionManager = new TradingNoteListProvider(Session.GetDataSession(), false, CloseShareTradeObject);
+            mTradeExpensesSessionManager = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseShareTradeObject);
+            mTradingNotesSessionManager = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareTradeObject);
             // This needs both session managers created above, so their expense and note sessions
             // are tracked along with the close trade.
             mCloseTradeBaseObjectsObjectSession = CloseTradesRepository.CreateTradeSelection(Session.UserObject, (IObjectEvents<CloseTradeBaseObject>) closeTradeBaseObjectsAction,
@@ -154,8 +154,8 @@ namespace Views
 
         public TradeEntryState UserInterfaceState => mUserInterfaceState;
         public TradeCurrencyViewModel CurrencyState => mCurrencyState;
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountSession().ActiveAccountObjects;
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySession().GetCurrencies().DatabaseModelObjectCollection;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         public InstrumentFormulaObject SelectedInstrumentFormulaObject
         {
@@ -167,7 +167,7 @@ namespace Views
         /// same instance and do not query again.
         /// </summary>
         public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects => mInstrumentFormulaObjectCollection ?? (mInstrumentFormulaObjectCollection =
-            CollectionExtensions.AsReusable(InstrumentFormulaCache.QueryByInstrumentType(Session.GetDataSession().GetUnitOfWork(), false, InstrumentType.Share)));
+            CollectionExtensions.AsReusable(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share)));
 
         public OutputFieldFormulasList OutputFieldFormulas
         {
@@ -248,7 +248,7 @@ namespace Views
 
                 // The commit runs on the shared data session. It covers the expense and note
                 // sessions created from that session as well.
-                Session.GetDataSession().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 Close();
                 return;

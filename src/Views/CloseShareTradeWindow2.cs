@@ -92,7 +92,7 @@ namespace Views
     {
       // This runs after the base constructor, so Session is already set from the close trade
       // repository's session.
-      businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetDataSession());
+      businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
       propertyChangedLinks = new PropertyChangedLinker.PropertyChangedLinks(RaisePropertyChanged);
       closeTradesSession = closeShareTradeObjectsSession;
       this.openShareTradeObject = openShareTradeObject;
@@ -102,8 +102,8 @@ namespace Views
       // The strategy that assigns the close to open lots comes from user settings when the window
       // is built. A later change to that setting does not affect an open window.
       userSellQuantitiesList = new UserSellQuantitiesList(BusinessModelState, AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType, openShareTradeObject);
-      tradeExpenseSessions = new TradeExpenseSessions(Session.GetDataSession(), false, CloseShareTradeObject);
-      tradingNoteListProvider = new TradingNoteListProvider(Session.GetDataSession(), false, CloseShareTradeObject);
+      tradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseShareTradeObject);
+      tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareTradeObject);
       // This needs both the expense and the note sessions, so it must come after the two providers
       // above. It also reads CloseTradeBaseObject, which returns the trade created above.
       changeLogWriter = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, closeShareTradeObjectsSession, CloseTradeBaseObject, tradeExpenseSessions.TradeExpensesSession, tradingNoteListProvider.TradingNotesSession);
@@ -149,12 +149,12 @@ namespace Views
 
     public SortableBindingList<AccountObject> ActiveAccountObjects
     {
-      get { return Session.GetAccountModel().ActiveAccountObjects; }
+      get { return Session.GetHoldingManager().ActiveAccountObjects; }
     }
 
     public SortableBindingList<CurrencyObject> CurrencyObjects
     {
-      get { return Session.GetBusinessModel().GetCurrencies().DatabaseModelObjectCollection; }
+      get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
     }
 
     public InstrumentFormulaObject SelectedInstrumentFormulaObject
@@ -173,7 +173,7 @@ namespace Views
         {
           // The formula list is loaded lazily on first access and then reused. Only share formulas
           // are queried.
-          instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetDataSession().GetUnitOfWork(), false, InstrumentType.Share));
+          instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share));
         }
 
         return instrumentFormulaObjects;
@@ -359,7 +359,7 @@ namespace Views
         CloseTradesRepository.ApplySellQuantities(CloseShareTradeObject, UserSellQuantitiesList);
         // The commit runs on the same data session that the expense and note sessions were built
         // on, so their changes are saved together with the trade.
-        Session.GetDataSession().CommitChanges();
+        Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         Close();
       }
       else

@@ -42,9 +42,9 @@ namespace Views
         /// Only FX markets are offered, read from the session's market repository each time the
         /// property is accessed.
         /// </summary>
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetMarketRepository().FxMarketObjects;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().FxMarketObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetRepositories().GetCurrencyRepository().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         /// <summary>
         /// Starts true so that any close other than a successful OK, including the window's own
@@ -63,7 +63,7 @@ namespace Views
 
             if (!validator.Errors.HasErrors)
             {
-                Session.GetUnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 // Set after the commit and before Close, so callers see false only once the ticker
                 // has been saved.
                 CancelClicked = false;

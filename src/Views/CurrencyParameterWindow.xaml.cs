@@ -42,7 +42,7 @@ namespace Views
             {
                 // Changes are committed only after validation passes; Cancel closes without
                 // committing.
-                Session.CurrentUnitOfWork.CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
                 return;
             }

@@ -56,9 +56,9 @@
 
                 if (!tdov.Errors.HasErrors)
                 {
-                    IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>.SyncAssignedQuantities(Session.GetCurrent().GetUnitOfWork(), this.TrustDistributionObject, this.IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
+                    IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>.SyncAssignedQuantities(Session.GetSessionProvider().GetUnitOfWork(), this.TrustDistributionObject, this.IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
 
-                    Session.GetCurrent().CommitChanges();
+                    Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                     this.Close();
                 }

@@ -30,9 +30,9 @@ namespace Views
         {
             AddDividendContext context = new AddDividendContext();
             context.owner = this;
-            context.dividendObjectQuery = Session.GetDividendQueryFactory().CreateCriteriaQuery();
+            context.dividendObjectQuery = Session.GetBudgetManager().CreateCriteriaQuery();
             DialogHelper.ShowOwnedDialog(new Func<Window>(context.CreateWindow), this);
-            Session.GetDataSession().Save();
+            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         }
 
         private void delete(object sender, RoutedEventArgs e)
@@ -40,9 +40,9 @@ namespace Views
             if (ValidationHelpers.ValidateDividend(this, SelectedDividendObject))
             if (ValidationHelpers.ConfirmYesNo(this))
             {
-                DividendQueryFactory.CreateDividendQuery(Session.UserObject, Session.GetDividendQueryFactory().GetIncomes());
-                Session.GetDividendQueryFactory().GetIncomes().DeleteObject(SelectedDividendObject);
-                Session.GetDataSession().Save();
+                DividendQueryFactory.CreateDividendQuery(Session.UserObject, Session.GetBudgetManager().GetIncomes());
+                Session.GetBudgetManager().GetIncomes().DeleteObject(SelectedDividendObject);
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -66,7 +66,7 @@ namespace Views
         {
             get
             {
-                return Session.GetDividendQueryFactory().GetIncomes().DatabaseModelObjectCollection;
+                return Session.GetBudgetManager().GetIncomes().DatabaseModelObjectCollection;
             }
         }
 
@@ -84,7 +84,7 @@ namespace Views
 
         private Window createEditDividendWindow()
         {
-            return new EditDividendWindow(PortfolioManagerState, Session.GetDividendQueryFactory().CreateIndex(SelectedDividendObject));
+            return new EditDividendWindow(PortfolioManagerState, Session.GetBudgetManager().CreateIndex(SelectedDividendObject));
         }
 
         private string selectedDividendObjectPropertyName()
@@ -132,7 +132,7 @@ namespace Views
                 ShowDetailsButton.Click += 
                     (object sender, RoutedEventArgs e) => { if (ValidationHelpers.ValidateDividend(this, SelectedDividendObject)) 
                     { DialogHelper.ShowOwnedDialog(new Func<Window>(createEditDividendWindow), this);
-                    Session.GetDataSession().Save();
+                    Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                     } };
                 break;
             case 4:

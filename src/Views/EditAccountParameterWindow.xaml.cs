@@ -30,7 +30,7 @@ namespace Views {
             if (!validator.Errors.HasErrors) {
                 // Commits the entire session only after validation passes; Cancel just closes
                 // without reverting edits.
-                Session.Instance.PersistObjectChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else {

@@ -41,13 +41,13 @@ namespace Views
         /// </summary>
         public OpenShareMarginTradeWindow(ViewContext2 viewContext, IModelObjectSource<OpenTradeBaseObject> openTradeSession) : base(viewContext, openTradeSession.GetUnitOfWorkProvider())
         {
-            _BusinessModelState = new BusinessModelContext(viewContext, Session.GetDataContext());
+            _BusinessModelState = new BusinessModelContext(viewContext, Session.GetSessionProvider());
             _PropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
             _OpenTradeSession = openTradeSession;
             // The expense and note workers must exist before the change log is built, because it
             // takes their sessions.
-            _BuyOpenTradeExpensesWorker = new TradeExpenseSessions(Session.GetDataContext(), false, OpenShareMarginTradeObject);
-            _BuyCloseTradingNotesWorker = new TradingNoteListProvider(Session.GetDataContext(), false, OpenShareMarginTradeObject);
+            _BuyOpenTradeExpensesWorker = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
+            _BuyCloseTradingNotesWorker = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
             _OpenTradeChangeLog = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, openTradeSession, openTradeSession.SelectedItem(), _BuyOpenTradeExpensesWorker.TradeExpensesSession, _BuyCloseTradingNotesWorker.TradingNotesSession);
 
             // The property links are registered before any selected value is set, so the
@@ -168,7 +168,7 @@ namespace Views
             {
                 // Changes are saved only when both validators report no errors. The window closes
                 // only after the save returns, so if the save throws, the window stays open.
-                Session.GetDataContext().SaveChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
         }
@@ -189,16 +189,16 @@ namespace Views
         /// These lists are read from the session on every access and are not cached here.
         /// </summary>
         public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects { get { return Session.GetBrokerageFormulaKnot().GetBrokerageFormulas().DatabaseModelObjectCollection; } }
-        public SortableBindingList<AccountObject> ActiveAccountObjects { get { return Session.GetAccountKnot().ActiveAccountObjects; } }
-        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetMarketKnot().OrdinaryMarketObjects; } }
+        public SortableBindingList<AccountObject> ActiveAccountObjects { get { return Session.GetHoldingManager().ActiveAccountObjects; } }
+        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetImportManager().OrdinaryMarketObjects; } }
         /// <summary>
         /// A null field falls back to the session's stock ticker knot. Setting the property to null
         /// therefore restores the default rather than leaving no controller.
         /// </summary>
-        public TickerCollection<StockTickerObject, TickerBaseObject> StockTickerAsTickerController { get { return _StockTickerAsTickerController ?? Session.GetStockTickerKnot(); } set { this.SetProperty(ref _StockTickerAsTickerController, value, () => this.GetPropertyName(() => StockTickerAsTickerController), new { StockTickerAsTickerController }); } }
+        public TickerCollection<StockTickerObject, TickerBaseObject> StockTickerAsTickerController { get { return _StockTickerAsTickerController ?? Session.GetStockTickerBaseCollection(); } set { this.SetProperty(ref _StockTickerAsTickerController, value, () => this.GetPropertyName(() => StockTickerAsTickerController), new { StockTickerAsTickerController }); } }
         public SortableBindingList<TickerBaseObject> TickerBaseObjects { get { return StockTickerAsTickerController.GetTickers().DatabaseModelObjectCollection; } }
-        public SortableBindingList<CurrencyObject> CurrencyObjects { get { return Session.GetCurrencyKnot().GetCurrencyObjects().DatabaseModelObjectCollection; } }
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects { get { return Session.GetTradeGroupKnot().ActiveTradeGroupObjects; } }
+        public SortableBindingList<CurrencyObject> CurrencyObjects { get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; } }
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects { get { return Session.GetAlertManager().ActiveTradeGroupObjects; } }
 
         /// <summary>
         /// The selected item is cast to the share margin type. If the source holds another trade
@@ -271,7 +271,7 @@ namespace Views
             {
                 // The share formulas are queried once on first access and then kept for the life
                 // of the window. Later changes in the data context do not show here.
-                return _InstrumentFormulaObjects ?? (_InstrumentFormulaObjects = CollectionExtensions.AsReusable(InstrumentFormulaCache.QueryByInstrumentType(Session.GetDataContext().GetUnitOfWork(), false, InstrumentType.Share)));
+                return _InstrumentFormulaObjects ?? (_InstrumentFormulaObjects = CollectionExtensions.AsReusable(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share)));
             }
         }
 

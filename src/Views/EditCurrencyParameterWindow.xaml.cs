@@ -56,7 +56,7 @@ namespace Views
             {
                 // Changes are committed only when validation passes; on failure the window stays
                 // open with the edits uncommitted.
-                Session.GetUnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
                 return;
             }

@@ -49,7 +49,7 @@ namespace Views
             {
                 // Only a parameter that passes validation is submitted; otherwise the errors are
                 // shown and the window stays open.
-                Session.DatabaseModelObjectAction().Submit();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
             }
         }

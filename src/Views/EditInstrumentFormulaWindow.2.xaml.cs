@@ -44,7 +44,7 @@ namespace Views
             {
                 // The unit of work is made consistent only after validation passes. Cancel closes
                 // without this step.
-                Session.GetUnitOfWork().MakeConsistent();
+                Session.GetSessionProvider().GetUnitOfWork().MakeConsistent();
                 Close();
             }
         }

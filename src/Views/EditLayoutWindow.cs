@@ -49,7 +49,7 @@ namespace Views
             var context = new LayoutObjectValidator(LayoutObject, true);
             if (!context.Errors.HasErrors)
             {
-                Session.DatabaseAccessLayer.CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 // Set before Close so anything observing Saved already sees true when the window
                 // closes.
                 Saved = true;

@@ -29,7 +29,7 @@ namespace Views {
             var validator = new MarketTradingHoursPeriodObjectValidator(MarketTradingHoursPeriodObject);
             if (!validator.Errors.HasErrors) {
                 // Saves every pending change in the shared session, not just this period.
-                Session.Instance.PersistObjectChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else {

@@ -29,7 +29,7 @@ namespace Views
         /// <summary>
         /// Gets a collection of all markets in the database.
         /// </summary>
-        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection; } }
+        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection; } }
 
 
         /// <summary>
@@ -67,12 +67,12 @@ namespace Views
         {
             // Created before the dialog opens so the add window fills this source rather than the
             // cache directly.
-            IModelHolder<MarketObject> marketSource = Session.GetMarketObjectCache().CreateMarketQuery();
+            IModelHolder<MarketObject> marketSource = Session.GetImportManager().CreateMarketQuery();
 
             // The dialog is owned by this window; the commit below runs only after it closes,
             // whatever the user chose there.
             DialogHelper.ShowOwnedDialog(() => new MarketObjectWindow(this.PortfolioManagerState, marketSource), this);
-            Session.GetUnitOfWork().Commit();
+            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         }
 
         /// <summary>
@@ -86,11 +86,11 @@ namespace Views
                 !this.SelectedMarketObject.MarkedForDeletion &&
                 ValidationHelpers.ConfirmYesNo(this))
             {
-                MarketObjectCache.CreateMarketRequest(Session.UserObject, Session.GetMarketObjectCache().GetAllMarkets());
+                MarketObjectCache.CreateMarketRequest(Session.UserObject, Session.GetImportManager().GetAllMarkets());
                 // Deletion is only marked within the unit of work; nothing is removed until the
                 // commit on the next line.
-                Session.GetMarketObjectCache().MarkForDeletion(Session.GetUnitOfWork(), this.SelectedMarketObject);
-                Session.GetUnitOfWork().Commit();
+                Session.GetImportManager().MarkForDeletion(Session.GetSessionProvider().GetUnitOfWork(), this.SelectedMarketObject);
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -105,7 +105,7 @@ namespace Views
                 // The editor is created through a factory so the lookup for the current selection
                 // is built only when the dialog opens.
                 DialogHelper.ShowOwnedDialog(this.CreateEditWindow, this);
-                Session.GetUnitOfWork().Commit();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -121,7 +121,7 @@ namespace Views
                 !this.SelectedMarketObject.IsDefaultForCurrentUser)
             {
                 UserManager.SetDefaultMarket(Session.UserObject, this.SelectedMarketObject);
-                Session.GetUnitOfWork().Commit();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -137,7 +137,7 @@ namespace Views
                 this.SelectedMarketObject.IsDefaultForCurrentUser)
             {
                 UserManager.ClearDefaultMarket(Session.UserObject, this.SelectedMarketObject);
-                Session.GetUnitOfWork().Commit();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -148,7 +148,7 @@ namespace Views
         {
             // Wraps the selected market in a lookup from the cache rather than passing the object
             // itself to the editor.
-            return new MarketEditor(this.PortfolioManagerState, Session.GetMarketObjectCache().CreateMarketLookup(this.SelectedMarketObject));
+            return new MarketEditor(this.PortfolioManagerState, Session.GetImportManager().CreateMarketLookup(this.SelectedMarketObject));
         }
 
         /// <summary>

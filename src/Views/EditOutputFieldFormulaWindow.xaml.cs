@@ -51,7 +51,7 @@ namespace Views
             {
                 // The save runs only when validation finds no errors. On errors the dialog stays
                 // open.
-                Session.GetDataSession().Save();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else

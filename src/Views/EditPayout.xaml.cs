@@ -39,7 +39,7 @@ namespace Views
 
         public SessionWindowBase This => this;
 
-        public SortableBindingList<AccountObject> AccountObjects => Session.GetPortfolioManagerModel().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> AccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
 
         /// <summary>
         /// Read on each access, so it follows the source's current selection rather than a copy
@@ -76,7 +76,7 @@ namespace Views
             PayoutObjectValidator validator = new PayoutObjectValidator(PayoutObject);
             if (!validator.Errors.HasErrors)
             {
-                Session.GetBasePersistenceManager().Reload();
+                Session.GetSessionProvider().Reload();
                 Close();
             }
             else

@@ -34,7 +34,7 @@ namespace Views
             // OpenShareTradeObject reads the selected item from this binding.
             _objectBinding = objectBinding;
             _sessionBaseHandler = new TradingNoteListProvider(
-                Session.GetUnitOfWork(), false, 
+                Session.GetSessionProvider().GetUnitOfWork(), false, 
                 OpenShareTradeObject);
             // The cast throws InvalidCastException unless the binding also implements
             // IObjectEvents<OpenTradeBaseObject>.
@@ -65,7 +65,7 @@ namespace Views
             // Otherwise the errors are shown and the dialog stays open for correction.
             if (!validator.Errors.HasErrors)
             {
-                Session.GetUnitOfWork().Save();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
             else
@@ -148,17 +148,17 @@ namespace Views
         /// </summary>
         public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects
         {
-            get { return Session.GetDataModel().GetBrokerageFormulaAdapterSession().DatabaseModelObjectCollection; }
+            get { return Session.GetSessionProvider().GetBrokerageFormulaAdapterSession().DatabaseModelObjectCollection; }
         }
 
         public SortableBindingList<AccountObject> ActiveAccountObjects
         {
-            get { return Session.GetAccountAdapterSession().ActiveAccountObjects; }
+            get { return Session.GetHoldingManager().ActiveAccountObjects; }
         }
 
         public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects
         {
-            get { return Session.GetTradeGroupAdapterSession().ActiveTradeGroupObjects; }
+            get { return Session.GetAlertManager().ActiveTradeGroupObjects; }
         }
 
         public IObjectRepository<TradingNoteObject> TradingNotesSession

@@ -28,7 +28,7 @@ namespace Views
             TestingDataObjectValidator testingDataObjectValidator =new TestingDataObjectValidator(TestingDataObject, true);
             if(!testingDataObjectValidator.Errors.HasErrors)
             {
-                Session.UnitOfWork().SaveAllChangesAndCommitToDatabase();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
                 return;
             }
@@ -39,16 +39,16 @@ namespace Views
         /// current selection rather than a copy taken at construction.
         /// </summary>
         public TestingDataObject TestingDataObject => inTestingDataObject.SelectedItem();
-        public SortableBindingList<MarketObject> MarketObjects =>Session.Markets().Default().DatabaseModelObjectCollection;
+        public SortableBindingList<MarketObject> MarketObjects =>Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
         public SortableBindingList<TickerBaseObject> TickerBaseObjects => Session.TickerBases().Default().DatabaseModelObjectCollection;
         /// <summary>
         /// Only active accounts and trade groups are offered for selection, unlike the full default
         /// collections used for markets, tickers, currencies and watch lists.
         /// </summary>
-        public SortableBindingList<AccountObject> AccountObjects =>Session.Accounts().ActiveAccountObjects;
-        public SortableBindingList<TradeGroupObject> TradeGroupObjects =>Session.TradeGroups().ActiveTradeGroupObjects;
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.Currencies().Default().DatabaseModelObjectCollection;
-        public SortableBindingList<WatchListObject> WatchListObjects => Session.WatchLists().Default().DatabaseModelObjectCollection;
+        public SortableBindingList<AccountObject> AccountObjects =>Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<TradeGroupObject> TradeGroupObjects =>Session.GetAlertManager().ActiveTradeGroupObjects;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<WatchListObject> WatchListObjects => Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
 
         private void Cancel_OnClick(object sender, RoutedEventArgs e) => Close();
     }

@@ -76,7 +76,7 @@ namespace Views
 
                         if (!validator.Errors.HasErrors)
                         {
-                            Session.GetUnitOfWork().CommitChanges();
+                            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                             Close();
                         }
                         else

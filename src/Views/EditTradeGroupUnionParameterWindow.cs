@@ -72,7 +72,7 @@ namespace Views
                     { ParameterObjectValidator validator = new ParameterObjectValidator(parameterObjects.GetChildren(), ParameterObject);
                     if (!validator.Errors.HasErrors)
                     {
-                        Session.GetDataSession().Save();
+                        Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                         Close();
                     }
                     else

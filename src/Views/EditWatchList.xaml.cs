@@ -99,7 +99,7 @@ namespace Views
                     {
                         TickerSymbolsDialog inputTickerSymbolsWindow;
                         bool result = DialogHelper.TryShowDialog(
-                            () => new TickerSymbolsDialog(this.PortfolioManagerState, Session.GetDataStore()),
+                            () => new TickerSymbolsDialog(this.PortfolioManagerState, Session.GetSessionProvider()),
                             out inputTickerSymbolsWindow, this);
                         // Symbols are added only when the dialog was shown and not cancelled; a
                         // dialog that fails to open leaves the list unchanged.
@@ -153,7 +153,7 @@ namespace Views
                         // Changes are committed only when validation reports no errors; otherwise
                         // the window stays open with the errors shown, so the user can correct
                         // them.
-                        Session.GetDataStore().CommitChanges();
+                        Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                         // Closing after a commit lets Close run with nothing left pending in the
                         // store.
                         base.Close();

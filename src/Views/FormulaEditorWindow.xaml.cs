@@ -43,7 +43,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
             {
               // Commit comes before Close, so a failing commit leaves the window open with the
               // user's edits still there.
-              Session.GetUnitOfWork().CommitChanges();
+              Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
               this.Close();
             }
             else

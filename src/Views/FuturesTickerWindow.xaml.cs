@@ -34,9 +34,9 @@ namespace Views
         /// <summary>
         /// Market and currency lists come from the session and feed the window's selection lists.
         /// </summary>
-        public SortableBindingList<MarketObject> MarketObjects => Session.CurrentSession.OrdinaryMarketObjects;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().OrdinaryMarketObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GlobalReferenceManager.CurrencyReferenceManager.DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         public bool CancelClicked { get => _cancelClicked; private set => _cancelClicked = value; }
 
@@ -53,7 +53,7 @@ namespace Views
             {
                 // Commit comes before clearing CancelClicked, so it only turns false after the
                 // commit has returned without throwing.
-                Session.CurrentUnitOfWork.CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 CancelClicked = false;
                 Close();
                 return;

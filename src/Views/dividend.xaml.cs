@@ -53,8 +53,8 @@ namespace Views
             {
                 // Assigned quantities are added to the same unit of work before the single commit,
                 // so the dividend and its links are saved together.
-                IncomeCollectionViewModel<DividendObject, DividendObject>.CreateAssignedQuantities(this.Session.GetTransaction().GetUnitOfWork(), this.DividendObject, this.IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
-                this.Session.GetTransaction().CommitChanges();
+                IncomeCollectionViewModel<DividendObject, DividendObject>.CreateAssignedQuantities(this.Session.GetSessionProvider().GetUnitOfWork(), this.DividendObject, this.IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
+                this.Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
                 // Window closes only after a successful commit; on validation errors it stays open
                 // so the user can correct the input.
