@@ -210,6 +210,9 @@ internal sealed class DoubleFormatter {
 internal sealed partial class DoubleConstantsProvider : ArgumentFunction, IExpressionFactory {
     private NumberObject node;
 
+    private DoubleConstantsProvider(FormulaEngine engine) : base(engine, null, null, false) {
+    }
+
     public static DoubleConstantsProvider Create(FormulaEngine engine) {
         DoubleConstantsProvider provider = new DoubleConstantsProvider(engine);
         provider.SetExtensible(true);

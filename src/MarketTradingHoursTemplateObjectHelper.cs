@@ -36,7 +36,7 @@ public sealed class MarketHoursPeriodSplitter
 
             // The new period is created in the provider's current session, and it is only
             // reachable through that session, since nothing here links it to the original.
-            var toAdd = sessionProvider.GetSession().CreateObject<MarketTradingHoursPeriodObject>(Array.Empty<object>());
+            var toAdd = sessionProvider.GetPeriodRepository().CreateObject<MarketTradingHoursPeriodObject>(Array.Empty<object>());
             toAdd.StartDayOfWeek = (DayOfWeek)endDay.Next();
             toAdd.StartTime = tradingHoursPeriodObject.StartTime;
             // The new end day is the start day advanced by the number of days in the previous

@@ -1,4 +1,3 @@
-using QueryNode2 = ItemSequence;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -182,12 +181,12 @@ internal sealed class RuleResolver
             return;
         }
 
-        // An exclusion is kept only for a single reference to a QueryNode2. Any other expression
+        // An exclusion is kept only for a single reference to an ItemSequence. Any other expression
         // reverts to Undecided, so the exclusion does not outlast this step.
         if (previousType == ValueResult.Undecided && this.filterType == ValueResult.Excluded)
         {
             SingleReferenceRecord record = expression as SingleReferenceRecord;
-            if (record != null && record.Reference is QueryNode2)
+            if (record != null && record.Reference is ItemSequence)
             {
                 this.filterStartCount = this.callTracker.Count;
                 return;

@@ -138,7 +138,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
         public void Execute(object parameter)
         {
             // The command parameter must be a TradeBase; any other value makes the cast throw.
-            DialogHelper.ShowOwnedWindow(() => new Views.TradeDetailsWindow((TradeBase)parameter), ownerWindow);
+            DialogHelper.ShowOwnedWindow(() => new Views.DisplayTrade((TradeBase)parameter), ownerWindow);
         }
 
         public bool CanExecute(object parameter)

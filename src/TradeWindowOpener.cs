@@ -6,9 +6,9 @@ using Views;
 
 public sealed class TradeWindowOpener {
   public static UIElement CreateTradeView(PortfolioGridView<TradeBase> grid_view) {
-    var view = new TradeDetailsView();
+    var view = new TradeEditForm();
     view.MasterViewContent = grid_view.Grid;
-    BindingHelper.Bind<PortfolioGridView<TradeBase>, TradeBase>(view, TradeDetailsView.TradeProperty, grid_view, item => item.SelectedItem, null);
+    BindingHelper.Bind<PortfolioGridView<TradeBase>, TradeBase>(view, TradeEditForm.TradeProperty, grid_view, item => item.SelectedItem, null);
     return view;
   }
 
