@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// Reads the exact value of a positive finite double from its IEEE 754 bits as a DoubleFloat, and
-/// the boundaries halfway to its neighbouring doubles, for the shortest-digit formatter.
+/// Splits the bits of a double into a normalized DoubleFloat and gives the boundaries halfway to
+/// its neighbours, which the shortest-digits formatter (DoubleFormatter) works between.
 /// </summary>
 internal static class DoubleBits
 {
@@ -10,53 +10,50 @@ internal static class DoubleBits
 
     private const long HiddenBit = 0x0010000000000000L;
 
-    private const int ExponentBias = 0x3FF + 52;
+    private const int ExponentBias = 1075;
 
-    /// <summary>
-    /// The value, normalized so the top bit of the mantissa is set.
-    /// </summary>
-    internal static DoubleFloat FromBits(long bits)
+    private const int DenormalExponent = -1074;
+
+    private static DoubleFloat Split(long bits)
     {
-        DoubleFloat result = Unpack(bits);
-        result.Normalize();
-        return result;
+        long significand = bits & SignificandMask;
+        int biasedExponent = (int)((bits >> 52) & 0x7FF);
+        if (biasedExponent == 0)
+        {
+            return new DoubleFloat(significand, DenormalExponent);
+        }
+        return new DoubleFloat(significand + HiddenBit, biasedExponent - ExponentBias);
+    }
+
+    public static DoubleFloat FromBits(long bits)
+    {
+        DoubleFloat value = Split(bits);
+        value.Normalize();
+        return value;
     }
 
     /// <summary>
-    /// Writes the upper boundary normalized, and the lower one at the same exponent. At a power of
-    /// two (other than the smallest normal) the lower neighbour is twice as close.
+    /// The upper boundary is normalized; the lower one is brought to the same exponent. Where the
+    /// significand is a power of two the lower neighbour is twice as close.
     /// </summary>
-    internal static void GetBoundaries(long bits, DoubleFloat lower, DoubleFloat upper)
+    public static void GetBoundaries(long bits, DoubleFloat lower, DoubleFloat upper)
     {
-        DoubleFloat v = Unpack(bits);
-        upper.SetMantissa((v.GetMantissa() << 1) + 1);
-        upper.SetExponent(v.GetExponent() - 1);
+        DoubleFloat value = Split(bits);
+        upper.SetMantissa((value.GetMantissa() << 1) + 1);
+        upper.SetExponent(value.GetExponent() - 1);
         upper.Normalize();
-
-        if ((bits & SignificandMask) == 0 && ((bits >> 52) & 0x7FF) > 1)
+        bool closerBelow = value.GetMantissa() == HiddenBit && value.GetExponent() != DenormalExponent;
+        if (closerBelow)
         {
-            lower.SetMantissa((v.GetMantissa() << 2) - 1);
-            lower.SetExponent(v.GetExponent() - 2);
+            lower.SetMantissa((value.GetMantissa() << 2) - 1);
+            lower.SetExponent(value.GetExponent() - 2);
         }
         else
         {
-            lower.SetMantissa((v.GetMantissa() << 1) - 1);
-            lower.SetExponent(v.GetExponent() - 1);
+            lower.SetMantissa((value.GetMantissa() << 1) - 1);
+            lower.SetExponent(value.GetExponent() - 1);
         }
-
         lower.SetMantissa(lower.GetMantissa() << (lower.GetExponent() - upper.GetExponent()));
         lower.SetExponent(upper.GetExponent());
-    }
-
-    private static DoubleFloat Unpack(long bits)
-    {
-        int biasedExponent = (int)((bits >> 52) & 0x7FF);
-        long significand = bits & SignificandMask;
-        if (biasedExponent == 0)
-        {
-            return new DoubleFloat(significand, 1 - ExponentBias);
-        }
-
-        return new DoubleFloat(significand + HiddenBit, biasedExponent - ExponentBias);
     }
 }
