@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using DevExpress.Xpf.Bars;
+using PortfolioManager.BusinessModel;
+using PortfolioManager.TickerDataUtil;
+
+public sealed class BarItemClickController : TradeListPage
+{
+	private readonly WeakEventHandler<ItemClickEventArgs> _itemClickHandler;
+
+	public BarItemClickController(Window window, ViewContext2 context) : base(window, context)
+	{
+		// Clicking the toolbar button reloads the list through Refresh.
+		_itemClickHandler = new WeakEventHandler<ItemClickEventArgs>(new EventHandler<ItemClickEventArgs>((sender, e) => LoadView()));
+		InitializeBar();
+	}
+
+	private void InitializeBar()
+	{
+		ViewPanelState().AddBar(StringResolver.GetString(-997585749), StringResolver.GetString(-997585766), 0);
+		// The button gets the same first and fourth keys that were passed to AddBar, so the bar is
+		// added before it.
+		ViewPanelState().AddButton(
+			StringResolver.GetString(-997585749),
+			StringResolver.GetString(-997585536),
+			StringResolver.GetString(-997576280),
+			StringResolver.GetString(-997585766),
+			StringResolver.GetString(-997584281),
+			_itemClickHandler);
+	}
+
+	protected override OptionalValue<IEnumerable<object>> CreateDataSource()
+	{
+		// Items are concatenated in this order: securities, contacts, notes, budget items, then
+		// reminders.
+		LazyDataContext dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
+		InstrumentFormulaCollection<object> items = new InstrumentFormulaCollection<object>();
+		items.AddRange(dataContext.GetSecurityDirectory().GetAllOpenTrades().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetContactManager().GetCloseTrades().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetNoteManager().TradeExpensesSession.DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetBudgetManager().GetIncomes().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetReminderManager().GetIncomes().DatabaseModelObjectCollection);
+		OptionalValue<IEnumerable<object>> result = items;
+		return result;
+	}
+
+	protected override void SetViewState(OptionalValue<IEnumerable<object>> items)
+	{
+		// The base call runs even when no value was produced. Item views are added only when one
+		// is present.
+		base.SetViewState(items);
+		if (!items.HasValue())
+		{
+			return;
+		}
+		foreach (object item in items.Value)
+		{
+			AddItemView(item);
+		}
+	}
+}
