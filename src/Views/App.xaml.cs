@@ -30,7 +30,11 @@ namespace Views
         {
         }
 
-        private void InitializeApplication()
+        /// <summary>
+        /// Returns false when an update failed: HandleError has then asked for shutdown, and the
+        /// steps after the failed one do not run.
+        /// </summary>
+        private bool InitializeApplication()
         {
             // The theme name is set before UpdateApplicationThemeName so that call applies it to
             // windows opened afterwards.
@@ -39,7 +43,7 @@ namespace Views
 
             DXSplashScreen.Show<SplashWindow2>(WindowStartupLocation.CenterScreen);
 
-            ResourceLoader.LoadDefaults();
+            ResourceAssemblyResolver.RegisterResolver();
 
             // Initialize settings
             StartupTasks.Initialize();
@@ -59,9 +63,8 @@ namespace Views
             }
             catch (Exception ex)
             {
-                // HandleError asks for shutdown, but this method still runs to the end, so the
-                // steps after the catch blocks also run after a failure.
                 HandleError(databaseManager, ex, "An error occurred during database update. Restore it from a backup.");
+                return false;
             }
 
             try
@@ -71,6 +74,7 @@ namespace Views
             catch (Exception ex)
             {
                 HandleError(databaseManager, ex, "An error occurred during cash update for currency. Restore the database from a backup.");
+                return false;
             }
 
             // Optional database backup (to be udpated after loading of data update step, so the backup contains the data updates)
@@ -89,6 +93,8 @@ namespace Views
             TickerRepository.RefreshTickers();
 
             MarketObjectCache.DeleteMarkedMarkets();
+
+            return true;
         }
 
         private void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
