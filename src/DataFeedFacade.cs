@@ -96,6 +96,15 @@ public sealed class DataFeedFacade : IDisposable
         this.Engine.DisableDataFeed(group);
     }
 
+    /// <summary>
+    /// Queues the update of every data feed, as the engine does when the data feeds are reloaded.
+    /// </summary>
+    public void Reload()
+    {
+        this.ThrowIfDisposed();
+        this.Engine.GetCommandQueue().Enqueue(EngineCommand.CreateDataFeedsUpdate());
+    }
+
     protected void ThrowIfDisposed()
     {
         if (this.disposed)

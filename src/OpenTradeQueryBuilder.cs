@@ -191,6 +191,19 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         return PendingTrades.Value;
     }
 
+    /// <summary>
+    /// The open trades not yet executed (IsPending), kept up to date with the list of all open
+    /// trades; the view is held here so its weak listener stays alive.
+    /// </summary>
+    public SortableBindingList<OpenTradeBaseObject> GetPendingOpenTradeBaseObjects()
+    {
+        if (pendingOpenTrades == null)
+            pendingOpenTrades = new FilteredView<OpenTradeBaseObject>(trade => trade.IsPending, GetAllOpenTrades().DatabaseModelObjectCollection);
+        return pendingOpenTrades.GetFiltered();
+    }
+
+    private FilteredView<OpenTradeBaseObject> pendingOpenTrades;
+
     public SortableBindingList<OpenTradeBaseObject> GetShareTrades()
     {
         return ShareTrades.Value.GetBindingList();

@@ -137,7 +137,7 @@ namespace Views
             PortfolioManagerState.BackgroundTaskQueue.Dispose();
 
             // save backup database
-            Session.GetSessionProvider().TryToSaveBackupAccessDatabase();
+            Session.GetSessionProvider().Reload();
 
             GetLogger().LogInfo(StringResolver.GetString(-997619732), StringResolver.GetString(-997619859), StringResolver.GetString(-997619963), 232);
         }
@@ -158,7 +158,7 @@ namespace Views
                         var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
                         var brokerageFormula = session.GetCurrencyManager().CreateFormulaQuery();
                         DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow(PortfolioManagerState, brokerageFormula), w);
-                        session.GetSessionProvider().TryToSaveBackupAccessDatabase();
+                        session.GetSessionProvider().Reload();
                     }
                 ));
             }
@@ -175,7 +175,7 @@ namespace Views
                         var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
                         var account = session.GetHoldingManager().GetAccountDataSource();
                         DialogHelper.ShowOwnedDialog(() => new NewAccount(PortfolioManagerState, account), w);
-                        session.GetSessionProvider().TryToSaveBackupAccessDatabase();
+                        session.GetSessionProvider().Reload();
                     }
                 ));
             }
@@ -287,7 +287,7 @@ namespace Views
 
         private void OnBrokerListItemClick(object item, ItemClickEventArgs e)
         {
-            DialogHelper.ShowOwnedDialog(() => new BrokerListWindow(PortfolioManagerState), this);
+            DialogHelper.ShowOwnedDialog(() => new BrokerageFormulasView(PortfolioManagerState), this);
         }
 
         private void OnStockSplitItemClick(object item, ItemClickEventArgs e)
@@ -353,12 +353,16 @@ namespace Views
 
         private void ViewAlertResultsButton_Click(object item, ItemClickEventArgs e)
         {
-            DialogHelper.ShowOwnedDialog(() => new ResultsListWindow(this.PortfolioManagerState), this);
+            m_layoutHelper.OpenDocument(() => new AlertsViewModel(this, this.PortfolioManagerState), StringResolver.GetString(-997585227));
         }
 
         private void OnCustomChartsItemClick(object item, ItemClickEventArgs e)
         {
-            DialogHelper.ShowOwnedDialog(() => new CustomChartsWindow(PortfolioManagerState), this);
+            CustomChartsWindow window;
+            if (DialogHelper.TryShowDialog(() => new CustomChartsWindow(LineChartViewPanels.Validators), out window, this) && window.SelectedChart != null)
+            {
+                m_layoutHelper.OpenDocument(window.SelectedChart.CreateFactory(this, PortfolioManagerState), window.SelectedChart.Name);
+            }
         }
 
         private void OnTestingDataItemClick(object item, ItemClickEventArgs e)
@@ -378,7 +382,7 @@ namespace Views
 
         private void OnBrokerDetailsItemClick(object item, ItemClickEventArgs e)
         {
-            DialogHelper.ShowOwnedDialog(() => new BrokerDetailsWindow(PortfolioManagerState), this);
+            DialogHelper.ShowOwnedDialog(() => new BrokerageFormulasView(PortfolioManagerState), this);
         }
 
         private void OnMarketsItemClick(object item, ItemClickEventArgs e)
@@ -388,7 +392,7 @@ namespace Views
 
         private void UserPreferenceButton_OnClick(object item, ItemClickEventArgs e)
         {
-            DialogHelper.ShowOwnedDialog(() => new UserPreferenceWindow(this.PortfolioManagerState), this);
+            DialogHelper.ShowOwnedDialog(() => new AppSettingsWindow(), this);
         }
 
         private void OnTickerListItemClick(object item, ItemClickEventArgs e)
@@ -408,17 +412,17 @@ namespace Views
 
         private void OnSessionItemClick(object item, ItemClickEventArgs e)
         {
-            Session.GetTradeManager().LoadSessionMessages();
+            Session.GetTradeManager().MarkAllForDeletion();
         }
 
         private void OnClearCacheItemClick(object item, ItemClickEventArgs e)
         {
-            Session.GetTradeManager().ClearStatusMessages();
+            Session.GetTradeManager().UnmarkAllForDeletion();
         }
 
         private void OnImportItemClick(object item, ItemClickEventArgs e)
         {
-            Session.GetTradeManager().ImportStatusMessages();
+            Session.GetTradeManager().DeleteMarkedStatusMessages();
         }
 
         private void OnReloadItemClick(object item, ItemClickEventArgs e)
@@ -440,7 +444,7 @@ namespace Views
 
         private void Holdings_Click(object sender, RoutedEventArgs e)
         {
-            m_layoutHelper.OpenDocument(() => new HoldingsPanel(this, PortfolioManagerState), StringResolver.GetString(-997618970));
+            m_layoutHelper.OpenDocument(() => new BarItemClickController(this, PortfolioManagerState), StringResolver.GetString(-997618970));
         }
 
         private void OpenTradesGrid_Click(object sender, RoutedEventArgs e)
@@ -557,7 +561,7 @@ namespace Views
         {
             m_layoutHelper.OpenDocument(() =>
             {
-                var panel = new AnalysisPanel(this, PortfolioManagerState);
+                var panel = new AlertsViewModel(this, PortfolioManagerState);
                 panel.LoadView();
                 return panel;
             }, StringResolver.GetString(-997585227));
