@@ -52,6 +52,7 @@ namespace DevExpress.Xpf.PivotGrid
         public bool AllowMRUFilterList { get; set; }
         public BestFitMode BestFitMode { get; set; }
         public ObservableCollection<PivotGridField> Fields { get { return fields; } }
+        public object DataSource { get; set; }
 
         public void BeginUpdate()
         {
