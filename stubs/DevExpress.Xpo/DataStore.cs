@@ -37,11 +37,6 @@ namespace DevExpress.Xpo.DB.Helpers
             }
         }
 
-        public string GetPartByName(string partName)
-        {
-            return parts.FirstOrDefault(p => string.Equals(p.Key, partName, StringComparison.OrdinalIgnoreCase)).Value ?? string.Empty;
-        }
-
         public void UpdatePartByName(string partName, string partValue)
         {
             int index = parts.FindIndex(p => string.Equals(p.Key, partName, StringComparison.OrdinalIgnoreCase));

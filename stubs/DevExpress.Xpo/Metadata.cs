@@ -81,12 +81,7 @@ namespace DevExpress.Xpo.Metadata
         /// <summary>A class marked NonPersistent itself (not only a base of it) has no table.</summary>
         public bool IsPersistent => typeof(PersistentBase).IsAssignableFrom(ClassType) && !ClassType.IsDefined(typeof(NonPersistentAttribute), false);
 
-        public XPClassInfo BaseClass =>
-            ClassType.BaseType != null && typeof(PersistentBase).IsAssignableFrom(ClassType.BaseType) ? XPDictionary.Get(ClassType.BaseType) : null;
-
         public bool HasAttribute(Type attributeType) => FindAttribute(attributeType, true) != null;
-
-        public Attribute FindAttributeInfo(Type attributeType) => FindAttribute(attributeType, true);
 
         private Attribute FindAttribute(Type attributeType, bool inherit)
         {
@@ -226,8 +221,6 @@ namespace DevExpress.Xpo.Metadata
         public XPClassInfo ReferenceType { get; }
 
         internal Type ElementType { get; }
-
-        public bool IsAssociation => property.IsDefined(typeof(AssociationAttribute), true);
 
         public bool IsAggregated => property.IsDefined(typeof(AggregatedAttribute), true);
 

@@ -362,8 +362,6 @@ namespace DevExpress.Xpo
             RaiseAfterCommit();
         }
 
-        public void CommitTransaction() => CommitChanges();
-
         public void Dispose()
         {
             IsDisposed = true;
