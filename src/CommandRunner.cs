@@ -27,7 +27,7 @@ internal sealed class CommandRunner : ConnectionCommand
         }
     }
 
-    protected override void __necac17dab27848e5000997af()
+    protected override void EndOperation()
     {
         using (DbCommand dbCommand = GetConnection().CreateCommand())
         {
@@ -37,9 +37,9 @@ internal sealed class CommandRunner : ConnectionCommand
         }
     }
 
-    protected override string __n84b6a583b9e94dfef73e6b06() => string.Format(StringResolver.GetString(-997589816), (object)pfa());
+    protected override string BuildSelectQuery() => string.Format(StringResolver.GetString(-997589816), (object)pfa());
 
-    protected override string BuildInsertQuery() => string.Format(StringResolver.GetString(-997589745), (object)pfa());
+    protected override string BuildInsertSql() => string.Format(StringResolver.GetString(-997589745), (object)pfa());
 
-    protected override string BuildDeleteQuery() => string.Format(StringResolver.GetString(-997589560), (object)pfa());
+    protected override string BuildDeleteSql() => string.Format(StringResolver.GetString(-997589560), (object)pfa());
 }

@@ -77,7 +77,7 @@ internal abstract class ConnectionCommand : ConnectionCommandBase
     /// </summary>
     public override long ExecuteCountNoTransaction()
     {
-        return ExecuteCountNoTransaction(GetConnection(), null);
+        return CountRows(GetConnection(), null);
     }
 
     public override void RemoveRange(long fromId, long toId, string name)

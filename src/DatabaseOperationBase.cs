@@ -119,7 +119,7 @@ internal abstract class DatabaseOperationBase : DatabaseOperation
     /// </summary>
     public override long ExecuteInTransaction()
     {
-        return ExecuteInTransaction(GetConnection(), GetTransaction());
+        return ExecuteScalar(GetConnection(), GetTransaction());
     }
 
     public override void Update(long id, long count, string template)

@@ -7,8 +7,8 @@ using System.Data.Common;
 /// </summary>
 internal sealed class PartitionCommandBuilder : ConnectionCommand
 {
-    private string _databaseName = StringResolver.Get(-997590673);
-    private string _tableName = StringResolver.Get(-997590695);
+    private string _databaseName = StringResolver.GetString(-997590673);
+    private string _tableName = StringResolver.GetString(-997590695);
 
     public PartitionCommandBuilder(DbConnection connection)
         : base(connection)
@@ -44,7 +44,7 @@ internal sealed class PartitionCommandBuilder : ConnectionCommand
             TimeSpan timeout = GetCommandTimeout();
             // The command timeout travels inside the SQL as whole milliseconds, so 30 seconds
             // becomes 30000. Fractions are truncated, and the value must fit in an int.
-            command.CommandText = string.Format(StringResolver.Get(-997590725), GetTableName(), (int)timeout.TotalMilliseconds);
+            command.CommandText = string.Format(StringResolver.GetString(-997590725), GetTableName(), (int)timeout.TotalMilliseconds);
             // With 0, ADO.NET waits without limit, so only the limit inside the SQL applies to
             // this wait.
             command.CommandTimeout = 0;
@@ -57,7 +57,7 @@ internal sealed class PartitionCommandBuilder : ConnectionCommand
         using (DbCommand command = GetConnection().CreateCommand())
         {
             // This runs after the operation to undo what BeginOperation set up on the same table.
-            command.CommandText = string.Format(StringResolver.Get(-997590570), GetTableName());
+            command.CommandText = string.Format(StringResolver.GetString(-997590570), GetTableName());
             command.ExecuteNonQuery();
         }
     }
@@ -65,7 +65,7 @@ internal sealed class PartitionCommandBuilder : ConnectionCommand
     protected override string BuildSelectQuery()
     {
         // The database name fills two placeholders.
-        return string.Format(StringResolver.Get(-997590648), GetDatabaseName(), GetDatabaseName());
+        return string.Format(StringResolver.GetString(-997590648), GetDatabaseName(), GetDatabaseName());
     }
 
     protected override string BuildInsertSql()
@@ -77,16 +77,16 @@ internal sealed class PartitionCommandBuilder : ConnectionCommand
         args[2] = GetDatabaseName();
         args[3] = pfa();
         args[4] = pfc();
-        return string.Format(StringResolver.Get(-997589476), args);
+        return string.Format(StringResolver.GetString(-997589476), args);
     }
 
     protected override string BuildUpdateSql()
     {
-        return string.Format(StringResolver.Get(-997589053), GetDatabaseName(), pfa());
+        return string.Format(StringResolver.GetString(-997589053), GetDatabaseName(), pfa());
     }
 
     protected override string BuildDeleteSql()
     {
-        return string.Format(StringResolver.Get(-997589115), GetDatabaseName(), pfa());
+        return string.Format(StringResolver.GetString(-997589115), GetDatabaseName(), pfa());
     }
 }

@@ -50,7 +50,7 @@ internal sealed class SqlCommandRunner : ConnectionCommand
     /// <summary>
     /// Runs a second templated statement with the timeout value once the split is done.
     /// </summary>
-    protected override void FinalizeSplitFromSqlTables()
+    protected override void EndOperation()
     {
         using(var sqlCommand = GetConnection().CreateCommand())
         {
@@ -64,13 +64,13 @@ internal sealed class SqlCommandRunner : ConnectionCommand
     /// Template argument 0 is the command text, and argument 1, when the template uses it, is the
     /// table name.
     /// </summary>
-    protected override string BuildSelectSql()
+    protected override string BuildSelectQuery()
     {
         var sql = StringResolver.GetString(-997653977);
         return string.Format(sql, GetCommandText());
     }
 
-    protected override string SelectContentSchema_Intermediate()
+    protected override string BuildInsertSql()
     {
         var sql = StringResolver.GetString(-997653763);
         return string.Format(sql, GetCommandText(), GetTableName());
@@ -82,7 +82,7 @@ internal sealed class SqlCommandRunner : ConnectionCommand
         return string.Format(sql, GetCommandText(), GetTableName());
     }
 
-    protected override string BuildMergeSql()
+    protected override string BuildUpdateSql()
     {
         var sql = StringResolver.GetString(-997653509);
         return string.Format(sql, GetCommandText(), GetTableName());
