@@ -59,6 +59,15 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     }
 
     /// <summary>
+    /// The quantity of the ticker the user holds on the date: the unsold quantities of the open
+    /// trades above, pending ones left out.
+    /// </summary>
+    public static decimal GetOpenQuantity(bool a, UserObject user, TickerBaseObject tickerBaseObject, DateTime date)
+    {
+        return GetOpenTrades(a, user, tickerBaseObject, date, false).ToList().Sum(t => t.CurrentOpenTradeQuantityObject.QuantityUnsold);
+    }
+
+    /// <summary>
     /// The open trades a sale can draw from: the sale's ticker, opened before the sale's date.
     /// </summary>
     public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool a, CloseTradeBaseObject closeTradeBaseObject)

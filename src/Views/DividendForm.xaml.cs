@@ -20,13 +20,13 @@ namespace Views
         public DividendPayoutWindow(ViewContext2 state, ModelKey<DividendObject> payoutAggregationObject)
             : base(state, true)
         {
-            if (!Session.TryCast<DividendObject>(payoutAggregationObject, out _dividend))
+            if (!Session.TryGetObject<DividendObject>(payoutAggregationObject, out _dividend))
                 throw new BusinessModelException($"You can only pass {nameof(DividendObject)} objects into {nameof(DividendPayoutWindow)}.");
 
             // Both query objects are bound to this dividend, so the lists and edits in this window
             // only cover its payouts and open trades.
-            _openTradeLogic = new OpenTradeQueryBuilder(Session.GetState(), false, Session.UserObject, _dividend);
-            _payoutLogic = new PayoutCollection(Session.GetState(), false, _dividend);
+            _openTradeLogic = new OpenTradeQueryBuilder(Session.GetSessionProvider(), false, Session.UserObject, _dividend);
+            _payoutLogic = new PayoutCollection(Session.GetSessionProvider(), false, _dividend);
             // Runs after the query objects exist, because the XAML bindings read PayoutObjects and
             // OpenTradeBaseObjects from them.
             InitializeComponent();
@@ -80,7 +80,7 @@ namespace Views
             PayoutCollection.CreatePayoutQuery(Session.UserObject, _payoutLogic.GetPayouts());
             // Removes the selected object from the same collection that PayoutObjects exposes, and
             // then the refresh below runs.
-            _payoutLogic.GetPayouts().RemoveItem(SelectedPayoutObject);
+            _payoutLogic.GetPayouts().AddItem(SelectedPayoutObject);
             _payoutLogic.GetContext2().Reload();
         }
         #endregion Manage Payout
@@ -94,7 +94,7 @@ namespace Views
             var openTrades = _openTradeLogic.GetOpenTradesQuery();
             DialogHelper.ShowOwnedDialog(() =>
             {
-                var form = new OpenShareTradeWindow(this.PortfolioManagerState, openTrades);
+                var form = new NewReinvestmentWindow(this.PortfolioManagerState, openTrades);
                 return form;
             }, this);
             _openTradeLogic.GetContext2().Reload();
@@ -110,7 +110,7 @@ namespace Views
                 var openTradeEditor = _openTradeLogic.GetTypedOpenTrades<OpenTradeBaseObject>(SelectedOpenTradeBaseObject);
                 DialogHelper.ShowOwnedDialog(() =>
                 {
-                    var payoutForm = new OpenShareTradeWindow2(this.PortfolioManagerState, openTradeEditor);
+                    var payoutForm = new EditReinvestment(this.PortfolioManagerState, openTradeEditor);
                     return payoutForm;
                 }, this);
                 _openTradeLogic.GetContext2().Reload();
@@ -128,7 +128,7 @@ namespace Views
             // does not implement it.
             OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)_openTradeLogic.GetAllOpenTrades());
             // Uses the current selection, which was checked by the guard above.
-            _openTradeLogic.GetAllOpenTrades().RemoveItem(SelectedOpenTradeBaseObject);
+            _openTradeLogic.GetAllOpenTrades().AddItem(SelectedOpenTradeBaseObject);
             _openTradeLogic.GetContext2().Reload();
         }
         #endregion Manage Open Trade Objects

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 using PortfolioManager.DatabaseModel;
+using PortfolioManager.Util.FileLinker;
 using PortfolioManager.Util.PropertyChangedLinker;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 
@@ -15,6 +16,7 @@ namespace Views
         private readonly IModelObjectSource<PayoutObject> payoutSource;
         private readonly ChangeLogWriter<PayoutObject> payoutCollection;
         private readonly PropertyChangedLinks propertyLinks;
+        private readonly FileLinker _fileLinker = new FileLinker();
 
         private string currencyText;
 

@@ -34,7 +34,7 @@ namespace Views
             // OpenShareTradeObject reads the selected item from this binding.
             _objectBinding = objectBinding;
             _sessionBaseHandler = new TradingNoteListProvider(
-                Session.GetSessionProvider().GetUnitOfWork(), false, 
+                Session.GetSessionProvider(), false, 
                 OpenShareTradeObject);
             // The cast throws InvalidCastException unless the binding also implements
             // IObjectEvents<OpenTradeBaseObject>.
@@ -148,7 +148,7 @@ namespace Views
         /// </summary>
         public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects
         {
-            get { return Session.GetSessionProvider().GetBrokerageFormulaAdapterSession().DatabaseModelObjectCollection; }
+            get { return Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; }
         }
 
         public SortableBindingList<AccountObject> ActiveAccountObjects
