@@ -25,6 +25,7 @@ public sealed class ActivationLicense : License
     private DateTime? _lastCheckDate;
     private bool? _isOffline;
     private string _notes;
+    private LicenseOwner _licenseOwner;
 
     public ActivationLicense()
     {
@@ -100,6 +101,15 @@ public sealed class ActivationLicense : License
     {
         VerifyState();
         return _owner;
+    }
+
+    public LicenseOwner LicenseOwner
+    {
+        get
+        {
+            VerifyState();
+            return _licenseOwner;
+        }
     }
 
     public string ComputerID

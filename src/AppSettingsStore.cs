@@ -15,6 +15,7 @@ public sealed class AppSettingsStore
     private readonly string userPortfolioManagementSettingPath;
     private readonly string userEvaluationSettingPath;
     private readonly string userLicenseSettingPath;
+    private readonly string settingsDirectory;
     private static readonly AppSettingsStore instance;
     private volatile IReadOnlyDeveloperFormulaSettings developerFormulaSettings;
     private volatile IReadOnlyDeveloperGeneralSettings developerGeneralSettings;
@@ -43,6 +44,7 @@ public sealed class AppSettingsStore
         // Environment variables in the combined path are expanded so that it resolves to a
         // concrete directory for each user.
         settingsDirectory = Environment.ExpandEnvironmentVariables(settingsDirectory);
+        this.settingsDirectory = settingsDirectory;
         this.developerFormulaSettingPath = Path.Combine(settingsDirectory, StringResolver.GetString(-997521819));
         this.developerGeneralSettingPath = Path.Combine(settingsDirectory, StringResolver.GetString(-997521850));
         this.developerTickerDataSettingPath = Path.Combine(settingsDirectory, StringResolver.GetString(-997521893));
@@ -66,6 +68,11 @@ public sealed class AppSettingsStore
     public static AppSettingsStore Instance
     {
         get { return instance; }
+    }
+
+    public string SettingsDirectory
+    {
+        get { return this.settingsDirectory; }
     }
 
     public void LoadSettings()

@@ -14,6 +14,8 @@ public abstract class LicenseBase : IDisposable
     private DateTime _startedAt;
     private DateTime _expiresAt;
     private bool _isTrial;
+    private DateTime _lastRunDate;
+    private DateTime _currentDate;
 
     protected abstract void Apply(string value);
 
@@ -62,6 +64,34 @@ public abstract class LicenseBase : IDisposable
     {
         EnsureReady();
         return _isTrial;
+    }
+
+    public DateTime LastRunDate
+    {
+        get
+        {
+            EnsureReady();
+            return _lastRunDate;
+        }
+        set
+        {
+            EnsureReady();
+            _lastRunDate = value;
+        }
+    }
+
+    public DateTime CurrentDate
+    {
+        get
+        {
+            EnsureReady();
+            return _currentDate;
+        }
+        set
+        {
+            EnsureReady();
+            _currentDate = value;
+        }
     }
 
     public void NotifyChanged(bool isChanged)

@@ -288,6 +288,64 @@ public class ResourceLicenseProvider : LicenseProvider {
 		Execute("`6=L4OcYci", new object[] { this });
 	}
 	/// <summary>
+	/// Authenticates this computer with the key at the licence server (a stand-in here, which
+	/// refuses), then keeps the licence the key describes.
+	/// </summary>
+	public AuthenticatedLicenseInstallResult InstallAuthenticatedLicense(string authenticationKey) {
+		string failureReason;
+		if (!LicenseServer.Authenticate(GetLicenseSource().GetTitle(), authenticationKey, out failureReason)) {
+			return new AuthenticatedLicenseInstallResult(false, failureReason, GetLicenseByKey(authenticationKey), null);
+		}
+		ActivationLicense license = GetLicenseByKey(authenticationKey);
+		StoreLicense(license);
+		return new AuthenticatedLicenseInstallResult(true, null, null, license);
+	}
+	/// <summary>
+	/// Releases this computer at the licence server, then drops the installed licence; returns the
+	/// licence installed afterwards (none). A refusal throws with the server's reason.
+	/// </summary>
+	public ActivationLicense UninstallAuthenticatedLicense() {
+		string failureReason;
+		if (!LicenseServer.Deauthenticate(GetLicenseSource().GetTitle(), GetLicenseText(), out failureReason)) {
+			throw new InvalidOperationException(failureReason);
+		}
+		ResetLicenseState();
+		return null;
+	}
+	/// <summary>
+	/// Writes the licence to the file; false when the file can't be written.
+	/// </summary>
+	public bool ExportAuthenticatedLicenseToFile(ActivationLicense license, string fileName) {
+		try {
+			ActivationLicense.WriteToPath(fileName, license);
+			return true;
+		} catch (IOException) {
+			return false;
+		} catch (UnauthorizedAccessException) {
+			return false;
+		}
+	}
+	public ClipboardCopyResult CopyTextToClipboard(string text) {
+		try {
+			System.Windows.Clipboard.SetText(text);
+			return new ClipboardCopyResult(null);
+		} catch (System.Runtime.InteropServices.ExternalException exception) {
+			return new ClipboardCopyResult(exception.Message);
+		}
+	}
+	/// <summary>
+	/// The licence's text, encrypted by the settings encryptor.
+	/// </summary>
+	public EncryptedAuthenticatedLicense CreateEncryptedAuthenticatedLicense(ActivationLicense license) {
+		var stream = new MemoryStream();
+		using (var encryptor = new EncryptedSettingsStore())
+		using (var cryptoStream = new System.Security.Cryptography.CryptoStream(stream, encryptor.CreateEncryptor(), System.Security.Cryptography.CryptoStreamMode.Write, true)) {
+			byte[] text = System.Text.Encoding.UTF8.GetBytes(ActivationLicense.Serialize(license));
+			cryptoStream.Write(text, 0, text.Length);
+		}
+		return new EncryptedAuthenticatedLicense(stream);
+	}
+	/// <summary>
 	/// Fetches the engine and a stream on every call, so each call depends on the resource being
 	/// available; the entry-point name picks the routine.
 	/// </summary>

@@ -202,6 +202,19 @@ public interface EvaluationView : IDispatcherHost {
 }
 
 public interface IStringResolver : IDispatcherHost {
+	FileDialogResult ShowSelectKeyFileDialog(string initialDirectory);
+
+	FileDialogResult ShowSaveKeyFileDialog(string licensedTo, string initialDirectory);
+
+	System.Windows.MessageBoxResult ShowMessage(string caption, string text, System.Windows.MessageBoxImage image, System.Windows.MessageBoxButton button = System.Windows.MessageBoxButton.OK);
+
+	bool ShowConfirmDialog(string caption, string text);
+
+	void ShowLicenseInstallFailureMessage(string computerId, string ownerContactInfo, string failureReason);
+
+	LicenseSavedPromptResult ShowLicenseSavedMessageAndPrompt(string fileName, string contactName, string contactEmail, string contactPhone);
+
+	void AddPropertyBindingsRuleToTrackLicenseStatusTextValidationProblems();
 }
 
 public interface CommandContext : IDispatcherHost {

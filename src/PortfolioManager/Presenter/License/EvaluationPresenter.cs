@@ -6,8 +6,6 @@ using PortfolioManager.API;
 using PortfolioManager.Common.Helper.Service;
 using PortfolioManager.Common.Helper.Utility;
 using PortfolioManager.Data.StoreDataManagement;
-using PortfolioManager.Encryption;
-using PortfolioManager.Models.LicenseApplication;
 using DevExpress.Xpf.Core;
 using PortfolioManager.AppSetting;
 
@@ -377,9 +375,7 @@ namespace PortfolioManager.Presenter.License
 
             this.daysInUse = getDaysInUse(this.evaluationMonitor);
 
-            // This must run after LoadSettingsFiles and after the monitor is read, because it
-            // takes both.
-            this.userEvaluationSettings = new UserEvaluationSettings(this.evaluationSettings, this.evaluationMonitor);
+            this.userEvaluationSettings = new UserEvaluationSettings();
         }
 
         /// <summary>

@@ -1,6 +1,9 @@
+using GalaSoft.MvvmLight.CommandWpf;
 using PortfolioManager.Util.PropertyChangedLinker;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -13,6 +16,8 @@ namespace PortfolioManager.Presenter.License
    /// </summary>
    public class InstallAuthenticatedLicensePresenter : ModelHolderBase<IStringResolver>
    {
+      private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(InstallAuthenticatedLicensePresenter));
+      private readonly Dictionary<string, PropertyChangedEventHandler> propertyWatches = new Dictionary<string, PropertyChangedEventHandler>();
       private PropertyChangedLinks propertyLinks;
       private DispatcherTimer timer;
       private BackgroundWorker saveBackgroundWorker;
@@ -31,6 +36,19 @@ namespace PortfolioManager.Presenter.License
       private ICommand uninstallLicenseCommand;
       private ICommand closingCommand;
 
+      public InstallAuthenticatedLicensePresenter(IStringResolver view, ResourceLicenseProvider licenseProvider, IFieldMapper productFamily, ActivationLicense installedLicense)
+         : base(view)
+      {
+         installLicenseCommand = new RelayCommand(InstallLicense);
+         loadLicenseCommand = new RelayCommand(LoadLicense);
+         saveLicenseCommand = new RelayCommand(SaveInstalledLicense);
+         uninstallLicenseCommand = new RelayCommand(UninstallLicense);
+         closingCommand = new RelayCommand<CancelEventArgs>(Closing);
+         timer = new DispatcherTimer();
+         saveBackgroundWorker = new BackgroundWorker { WorkerReportsProgress = true };
+         InitializeLicense(licenseProvider, productFamily, installedLicense);
+      }
+
       // -----------------------------------------------------------------
       // Dependent Properties
       // -----------------------------------------------------------------
@@ -41,7 +59,7 @@ namespace PortfolioManager.Presenter.License
 
       public string ProductName
       {
-         get { return AuthenticatedLicenseProvider.GetLicenseSource().ProductName; }
+         get { return AuthenticatedLicenseProvider.GetLicenseSource().GetTitle(); }
       }
 
       public ActivationLicense InstalledAuthenticatedLicense
@@ -161,11 +179,12 @@ namespace PortfolioManager.Presenter.License
       {
          // Each computed property below is re-notified when any listed source property changes; a
          // new computed property that is missing here will not refresh in the view.
-         propertyDependencyTree.Add(() => IsInstallButtonEnabled, () => IsStatusOperationRunning, () => AuthenticationKeyText);
-         propertyDependencyTree.Add(() => IsButtonPanelEnabled, () => IsStatusOperationRunning);
-         propertyDependencyTree.Add(() => IsSaveButtonEnabled, () => InstalledAuthenticatedLicense);
-         propertyDependencyTree.Add(() => IsUninstallButtonEnabled, () => InstalledAuthenticatedLicense);
-         propertyDependencyTree.Add(() => ComputerID, () => InstalledAuthenticatedLicense);
+         AddPropertyDependency(propertyDependencyTree, () => IsInstallButtonEnabled, () => IsStatusOperationRunning);
+         AddPropertyDependency(propertyDependencyTree, () => IsInstallButtonEnabled, () => AuthenticationKeyText);
+         AddPropertyDependency(propertyDependencyTree, () => IsButtonPanelEnabled, () => IsStatusOperationRunning);
+         AddPropertyDependency(propertyDependencyTree, () => IsSaveButtonEnabled, () => InstalledAuthenticatedLicense);
+         AddPropertyDependency(propertyDependencyTree, () => IsUninstallButtonEnabled, () => InstalledAuthenticatedLicense);
+         AddPropertyDependency(propertyDependencyTree, () => ComputerID, () => InstalledAuthenticatedLicense);
       }
 
       /// <summary>
@@ -342,6 +361,20 @@ Do you wish to try again?", MessageBoxImage.Error, MessageBoxButton.YesNo);
             MessageBox.Show("License successfully saved locally.", "Save Successful", MessageBoxButton.OK, MessageBoxImage.Information);
          }
          IsStatusOperationRunning = false;
+      }
+
+      /// <summary>
+      /// Detaches the handler that watches the given property, if one is attached.
+      /// </summary>
+      private void UnwatchProperty<T>(Expression<Func<T>> property)
+      {
+         string propertyName = GetPropertyName(property);
+         PropertyChangedEventHandler handler;
+         if (propertyWatches.TryGetValue(propertyName, out handler))
+         {
+            PropertyChanged -= handler;
+            propertyWatches.Remove(propertyName);
+         }
       }
 
       /// <summary>
