@@ -12,7 +12,7 @@ public sealed class BarItemClickController : TradeListPage
 
 	public BarItemClickController(Window window, ViewContext2 context) : base(window, context)
 	{
-		// Clicking the toolbar button reloads the list through Refresh.
+		// Clicking the toolbar button reloads the list through LoadView.
 		_itemClickHandler = new WeakEventHandler<ItemClickEventArgs>(new EventHandler<ItemClickEventArgs>((sender, e) => LoadView()));
 		InitializeBar();
 	}

@@ -20,8 +20,5 @@ public sealed class CsvColumnPreprocessor : CsvDataColumnEditorViewModel<CsvImpo
         : base(wizard, context, columns.GetUnitOfWorkProvider(), columns.GetChildren(), columns.SelectedItem())
     {
         this.columns = columns;
-        // Points the shared editor at the preprocessing-code property; without this call the base
-        // editor would not know which column property to edit.
-        this.GetModel().SetEditedProperty(CsvDataColumnObject.PreprocessingCode);
     }
 }

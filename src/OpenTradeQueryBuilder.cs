@@ -333,6 +333,54 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     }
 
     /// <summary>
+    /// Splits the open trades of one stock opened before the effective date, in a unit of work of
+    /// its own: each gets a split quantity row (original to new quantity, rounded as given) after
+    /// its last row, and OpenTradeAllocator works out the row's quantity and price. With allUsers
+    /// set, every user's trades of that stock are split.
+    /// </summary>
+    public static void ApplyStockSplit(
+        ModelKey<UserObject> user,
+        ModelKey<StockTickerObject> ticker,
+        DateTime effectiveDateTime,
+        decimal originalQuantity,
+        decimal newQuantity,
+        RoundingType roundingType,
+        bool allUsers)
+    {
+        var unitOfWork = new UnitOfWork();
+
+        try
+        {
+            var openTrades = new XPQuery<OpenTradeBaseObject>(unitOfWork).Where(trade =>
+                (trade.UserObject.Oid == user.Oid || allUsers == true)
+                && trade.TickerBaseObject.Oid == ticker.Oid
+                && trade.TransactionDateTime < effectiveDateTime).ToList();
+
+            foreach (var openTrade in openTrades)
+            {
+                var split = new OpenTradeSplitQuantityObject(unitOfWork)
+                {
+                    SplitEffectiveDateTime = effectiveDateTime,
+                    OriginalQuantity = originalQuantity,
+                    NewQuantity = newQuantity,
+                    RoundingType = roundingType,
+                    Order = openTrade.OpenTradeQuantityObjects.Max(quantity => quantity.Order) + 1
+                };
+                openTrade.OpenTradeQuantityObjects.Add(split);
+
+                OpenTradeAllocator.AllocateSoldQuantities(openTrade.OpenTradeQuantityObjects);
+                OpenTradeAllocator.SetQuantityLimits(openTrade.OpenTradeQuantityObjects);
+            }
+
+            unitOfWork.CommitChanges();
+        }
+        finally
+        {
+            ((IDisposable)unitOfWork).Dispose();
+        }
+    }
+
+    /// <summary>
     /// Extends the basic change log writer with the trade's expenses and trading notes, so changes
     /// to those are logged against the open trade.
     /// </summary>

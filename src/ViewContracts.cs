@@ -170,6 +170,8 @@ public interface ICsvTemplateView : ICollectionView, IDispatcherHost {
 
 	void ShowErrorPopup(PortfolioManager.Util.Errors errors);
 
+	void ShowProcessedSummaryPopup(System.Collections.Generic.IEnumerable<OperationOutcome> summaries);
+
 	bool ShowSaveFileDialog(string title, string subtitle, out string fileName);
 
 	bool ShowOpenFileDialog(string title, out string fileName);

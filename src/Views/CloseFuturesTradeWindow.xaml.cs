@@ -219,8 +219,8 @@ namespace Views {
 
         public SortableBindingList<CurrencyObject> CurrencyObjects {
             get {
-                return Session.GetSystemObject()
-                    .GetCurrencyIndication().DatabaseModelObjectCollection;
+                return Session.GetExchangeRateManager()
+                    .GetCurrencyHolder().DatabaseModelObjectCollection;
             }
         }
 

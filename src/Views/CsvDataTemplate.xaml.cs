@@ -55,13 +55,13 @@ namespace Views
         public bool ShowSaveFileDialog(string title, string subtitle, out string fileName)
         {
             const string extension = ".json";
-            // The title doubles as the suggested file name, and the .json extension is added when
-            // the user types none.
+            // The subtitle is the suggested file name, and the .json extension is added when the
+            // user types none.
             SaveFileDialog sfd = new SaveFileDialog
             {
                 Title = title,
                 Filter = $"json Files (*{extension})|*{extension}",
-                FileName = title,
+                FileName = subtitle,
                 DefaultExt = extension
             };
 

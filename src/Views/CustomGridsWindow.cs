@@ -144,6 +144,11 @@ namespace Views
         internal DevExpress.Xpf.Printing.DocumentPreviewControl PreviewControl;
         private bool userContentLoaded;
 
+        /// <summary>
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
+        /// </summary>
+        public DocumentPreviewWindow5(bool readOnly, string viewName, FuturesMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
+
         private DocumentPreviewWindow5(
                 bool isPrintOnly,
                 string fileName, 

@@ -9,6 +9,11 @@ namespace Views
         private readonly ReportPrinter<ShareTrade> reportPrinter;
         private readonly bool isWatermarkBarItemEnabled;
 
+        /// <summary>
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
+        /// </summary>
+        public DocumentPreviewWindow(bool readOnly, string viewName, ShareTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
+
         private DocumentPreviewWindow(bool isFinal, string reportTitle, string reportSubtitle, IReadOnlyList<ShareTrade> trades)
         {
             this.reportPrinter = new ReportPrinter<ShareTrade>(reportTitle, reportSubtitle, trades);

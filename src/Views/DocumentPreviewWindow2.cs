@@ -11,6 +11,11 @@ namespace Views {
         internal DevExpress.Xpf.Printing.DocumentPreviewControl previewControl;
         private bool contentLoaded;
 
+        /// <summary>
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
+        /// </summary>
+        public DocumentPreviewWindow2(bool readOnly, string viewName, ShareMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
+
         private DocumentPreviewWindow2(bool lockWatermark, string title, string gridDataSourceName, IReadOnlyList<ShareMarginTrade> columns) {
             reportPrinter = new ReportPrinter<ShareMarginTrade>(title, gridDataSourceName, columns);
             this.isWatermarkBarItemEnabled = !lockWatermark;

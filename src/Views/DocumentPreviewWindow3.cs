@@ -23,6 +23,11 @@ namespace Views
 
         #region Constructors
 
+        /// <summary>
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
+        /// </summary>
+        public DocumentPreviewWindow3(bool readOnly, string viewName, ForexMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
+
         private DocumentPreviewWindow3(bool hasPollingStarted, string title, string barName, IReadOnlyList<ForexMarginTrade> fileBinaryObjects)
         {
             _reportPrinter = new ReportPrinter<ForexMarginTrade>(title, barName, fileBinaryObjects);

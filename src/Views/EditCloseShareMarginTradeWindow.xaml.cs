@@ -188,7 +188,7 @@ namespace Views
         /// <summary>
         /// These lists are read from the session on every access and are not cached here.
         /// </summary>
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects { get { return Session.GetBrokerageFormulaKnot().GetBrokerageFormulas().DatabaseModelObjectCollection; } }
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects { get { return Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; } }
         public SortableBindingList<AccountObject> ActiveAccountObjects { get { return Session.GetHoldingManager().ActiveAccountObjects; } }
         public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetImportManager().OrdinaryMarketObjects; } }
         /// <summary>

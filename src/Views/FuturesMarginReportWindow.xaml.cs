@@ -8,6 +8,11 @@ namespace Views
         private readonly ReportPrinter<FuturesMarginTrade> reportPrinter;
         private readonly bool isWatermarkBarItemEnabled;
 
+        /// <summary>
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
+        /// </summary>
+        public FuturesMarginReportWindow(bool readOnly, string viewName, FuturesMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
+
         private FuturesMarginReportWindow(bool isDraft, string reportTitle, string reportSubtitle, IReadOnlyList<FuturesMarginTrade> trades)
         {
             reportPrinter = new ReportPrinter<FuturesMarginTrade>(reportTitle, reportSubtitle, trades);

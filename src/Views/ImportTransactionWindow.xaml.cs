@@ -250,7 +250,7 @@ namespace Views
         {
             // The path must pass the path validator and point to an existing file before a source
             // is created.
-            if (PathValidator.ValidatePath(_page1Model.SelectedFilePath).HasErrors() || !File.Exists(_page1Model.SelectedFilePath))
+            if (PathValidator.ValidatePath(_page1Model.SelectedFilePath).HasValue() || !File.Exists(_page1Model.SelectedFilePath))
             {
                 DXMessageBox.Show(this, StringResolver.GetString(-997557688), StringResolver.GetString(-997557705), MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
@@ -262,7 +262,7 @@ namespace Views
 
         private async void LoadFromFile()
         {
-            if (PathValidator.ValidatePath(_page1Model.SelectedFilePath).HasErrors() || !File.Exists(_page1Model.SelectedFilePath))
+            if (PathValidator.ValidatePath(_page1Model.SelectedFilePath).HasValue() || !File.Exists(_page1Model.SelectedFilePath))
             {
                 DXMessageBox.Show(this, StringResolver.GetString(-997558805), StringResolver.GetString(-997558860), MessageBoxButton.OK, MessageBoxImage.Error);
                 return;

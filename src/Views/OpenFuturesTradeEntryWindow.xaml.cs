@@ -53,19 +53,31 @@ namespace Views {
         /// prepared state.
         /// </summary>
         public OpenFuturesTradeEntryWindow( ViewContext2 aoPortfolioManagerState, IObjectRepository<OpenTradeBaseObject> aoOpenTradeSession )
-            : base( aoPortfolioManagerState, aoOpenTradeSession.GetUnitOfWorkProvider() ) {
+            // The trade object is created in the shared repository, and the expense and note
+            // handlers below are tied to it. It must exist before them.
+            : this( aoPortfolioManagerState, aoOpenTradeSession, aoOpenTradeSession, aoOpenTradeSession.CreateObject<OpenFuturesTradeObject>() ) {
+        }
+
+        /// <summary>
+        /// Edits the stored futures trade the source selects (TradeWindowOpener.ShowOpenTradeEditor);
+        /// with no repository to create in, Save saves and closes without opening a new window.
+        /// </summary>
+        public OpenFuturesTradeEntryWindow( ViewContext2 aoPortfolioManagerState, IModelObjectSource<OpenTradeBaseObject> aoOpenTradeSource )
+            : this( aoPortfolioManagerState, null, aoOpenTradeSource, (OpenFuturesTradeObject)aoOpenTradeSource.SelectedItem() ) {
+        }
+
+        private OpenFuturesTradeEntryWindow( ViewContext2 aoPortfolioManagerState, IObjectRepository<OpenTradeBaseObject> aoOpenTradeSession, IObjectEvents<OpenTradeBaseObject> aoOpenTradeEvents, OpenFuturesTradeObject aoOpenFuturesTradeObject )
+            : base( aoPortfolioManagerState, aoOpenTradeEvents.GetUnitOfWorkProvider() ) {
             moBusinessModelState = new BusinessModelContext( aoPortfolioManagerState, Session.GetSessionProvider() );
             moPropertyChangedLinks = new PropertyChangedLinks( RaisePropertyChanged );
 
             moOpenTradeSession = aoOpenTradeSession;
-            // The trade object is created in the shared repository, and the expense and note
-            // handlers below are tied to it. It must exist before them.
-            moOpenFuturesTradeObject = aoOpenTradeSession.CreateObject<OpenFuturesTradeObject>();
+            moOpenFuturesTradeObject = aoOpenFuturesTradeObject;
 
             moTradeExpenseEditorHandler = new TradeExpenseSessions( Session.GetSessionProvider(), false, OpenFuturesTradeObject );
             moTradingNoteEditorHandler = new TradingNoteListProvider( Session.GetSessionProvider(), false, OpenFuturesTradeObject );
 
-            moCollectionViewSource = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>( Session.UserObject, moOpenTradeSession, OpenTradeBaseObject, moTradeExpenseEditorHandler.TradeExpensesSession, moTradingNoteEditorHandler.TradingNotesSession );
+            moCollectionViewSource = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>( Session.UserObject, aoOpenTradeEvents, OpenTradeBaseObject, moTradeExpenseEditorHandler.TradeExpensesSession, moTradingNoteEditorHandler.TradingNotesSession );
 
             // Seeds the currency view model from the new trade before the links are registered.
             // Setting it there does not go through those links.
@@ -107,7 +119,9 @@ namespace Views {
             if ( CreateTrade() ) {
                 // The factory lambda is passed to the helper rather than a constructed window, so
                 // a new window is built only when the save succeeded.
-                DialogHelper.ShowOwnedDialog( () => new OpenFuturesTradeEntryWindow( PortfolioManagerState, moOpenTradeSession ), Owner );
+                if ( moOpenTradeSession != null ) {
+                    DialogHelper.ShowOwnedDialog( () => new OpenFuturesTradeEntryWindow( PortfolioManagerState, moOpenTradeSession ), Owner );
+                }
                 Close();
             }
         }

@@ -17,6 +17,11 @@ namespace Views
         internal DocumentPreviewControl PreviewControl;
         private bool _contentLoaded;
 
+        /// <summary>
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
+        /// </summary>
+        public ReportPreviewWindow(bool readOnly, string viewName, ForexMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
+
         private ReportPreviewWindow(bool isPinningReport, string reportSectionLiteral, string reportName,
             IReadOnlyList<ForexMarginTrade> reportSectionDataSources)
         {

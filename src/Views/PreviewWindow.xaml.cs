@@ -9,6 +9,11 @@ namespace Views
 
         private readonly bool isWatermarkBarItemEnabled;
 
+        /// <summary>
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
+        /// </summary>
+        public ShareTradePreviewWindow(bool readOnly, string viewName, ShareTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
+
         private ShareTradePreviewWindow(
             bool printSampleEnabled,
             string parameterJsonString,

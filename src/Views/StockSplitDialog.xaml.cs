@@ -38,7 +38,7 @@ namespace Views
 		{
 			get
 			{
-				return Session.GetRepositories().GetStockTickerRepository().DatabaseModelObjectCollection;
+				return Session.GetStockTickerCollection().GetTickers().DatabaseModelObjectCollection;
 			}
 		}
 

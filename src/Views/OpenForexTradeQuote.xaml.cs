@@ -1,0 +1,14 @@
+namespace Views
+{
+    /// <summary>
+    /// Card of an open forex trade in the trade list (TradeListPage), with the buttons the list
+    /// wires by name: ButtonOpenTrade removes the trade, ButtonEditOpenTrade edits it.
+    /// </summary>
+    public sealed partial class OpenForexTradeQuote : NotifyingUserControl
+    {
+        public OpenForexTradeQuote()
+        {
+            InitializeComponent();
+        }
+    }
+}
