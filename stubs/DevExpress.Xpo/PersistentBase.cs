@@ -184,11 +184,18 @@ namespace DevExpress.Xpo
             if (member == null) throw new InvalidOperationException(GetType().Name + " has no member " + propertyName);
             if (member.IsManyToManyAlias) {
                 var alias = (ManyToManyAliasAttribute)member.GetAttributeInfo(typeof(ManyToManyAliasAttribute));
-                var links = (IEnumerable)ClassInfo.GetMember(alias.OneToManyCollectionName).GetValue(this);
+                var linksMember = ClassInfo.GetMember(alias.OneToManyCollectionName);
+                var links = (IList)linksMember.GetValue(this);
+                var reference = XPDictionary.Get(linksMember.ElementType).GetMember(alias.ReferenceInTheIntermediateTableName);
                 var items = links.Cast<PersistentBase>()
-                    .Select(link => link.ClassInfo.GetMember(alias.ReferenceInTheIntermediateTableName).GetValue(link))
+                    .Select(link => reference.GetValue(link))
                     .Where(x => x != null).Distinct().Cast<T>();
-                return new XPCollection<T>(Session, items);
+                // Adding an object adds a link object to it; removing one deletes its link objects.
+                return new XPCollection<T>(Session, items, item => {
+                    var link = Activator.CreateInstance(linksMember.ElementType, Session);
+                    links.Add(link);
+                    reference.SetValue(link, item);
+                }, item => Session.Delete(links.Cast<PersistentBase>().Where(link => Equals(reference.GetValue(link), item)).ToList()));
             }
             lock (collections) {
                 XPBaseCollection collection;
@@ -248,6 +255,7 @@ namespace DevExpress.Xpo
         private readonly XPMemberInfo member;
         private Func<IEnumerable<object>> loader;
         private readonly bool readOnly;
+        private readonly Action<object> aliasAdd, aliasRemove;
 
         protected XPBaseCollection(Session session, PersistentBase owner, XPMemberInfo member)
         {
@@ -261,6 +269,13 @@ namespace DevExpress.Xpo
             Session = session;
             this.loader = loader;
             this.readOnly = readOnly;
+        }
+
+        protected XPBaseCollection(Session session, Func<IEnumerable<object>> loader, Action<object> aliasAdd, Action<object> aliasRemove)
+            : this(session, loader, false)
+        {
+            this.aliasAdd = aliasAdd;
+            this.aliasRemove = aliasRemove;
         }
 
         public Session Session { get; }
@@ -294,6 +309,7 @@ namespace DevExpress.Xpo
         public int BaseAdd(object newObject)
         {
             if (readOnly) throw new NotSupportedException("The collection is read-only.");
+            if (aliasAdd != null && !Items.Contains(newObject)) aliasAdd(newObject);
             var other = OtherEnd;
             if (other != null) other.SetValue(newObject, owner);
             InternalAdd(newObject);
@@ -305,6 +321,7 @@ namespace DevExpress.Xpo
         {
             if (readOnly) throw new NotSupportedException("The collection is read-only.");
             bool contained = Items.Contains(theObject);
+            if (aliasRemove != null && contained) aliasRemove(theObject);
             var other = OtherEnd;
             if (other != null && ReferenceEquals(other.GetValue(theObject), owner)) other.SetValue(theObject, null);
             items.Remove(theObject);
@@ -362,6 +379,9 @@ namespace DevExpress.Xpo
         internal XPCollection(Session session, PersistentBase owner, XPMemberInfo member) : base(session, owner, member) { }
 
         internal XPCollection(Session session, IEnumerable<T> items) : base(session, () => items.Cast<object>().ToList(), true) { }
+
+        internal XPCollection(Session session, IEnumerable<T> items, Action<object> aliasAdd, Action<object> aliasRemove)
+            : base(session, () => items.Cast<object>().ToList(), aliasAdd, aliasRemove) { }
 
         public T this[int index]
         {
