@@ -36,7 +36,7 @@ namespace DevExpress.Xpo
         public string AliasExpression { get; }
     }
 
-    /// <summary>A read-only list reached through the link objects of an explicit link class.</summary>
+    /// <summary>A list reached through the link objects of an explicit link class; adding or removing an object adds or deletes its link object.</summary>
     [AttributeUsage(AttributeTargets.Property, Inherited = true)]
     public sealed class ManyToManyAliasAttribute : Attribute
     {
