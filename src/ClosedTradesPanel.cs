@@ -405,6 +405,17 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
         }
     }
 
+    /// <summary>
+    /// Opens the print preview of the selected trade, titled with the action's caption.
+    /// </summary>
+    private void ExecuteTradeCommand(object sender, ItemClickEventArgs e)
+    {
+        if (ValidationHelpers.ValidateObject(GetWindow(), GetGridModel().SelectedItem))
+        {
+            TradeWindowOpener.ShowTradeWindow(GetWindow(), false, StringResolver.GetString(-997581298), GetGridModel().SelectedItem);
+        }
+    }
+
     private bool HasSelectedItem()
     {
         return GetGridModel().SelectedItem != null;

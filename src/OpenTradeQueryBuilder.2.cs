@@ -73,6 +73,24 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     {
         return GetOpenTrades(a, openTradeBaseObject.UserObject, openTradeBaseObject.TickerBaseObject, DateTime.Now, false);
     }
+
+    /// <summary>
+    /// Shows the stock splits applied to an open trade, one line a split in the order they took
+    /// effect: date, quantity before and after. Reads the trade in a unit of work of its own.
+    /// </summary>
+    public static void ShowSplits(ModelKey<OpenTradeBaseObject> openTrade)
+    {
+        using (var unitOfWork = new UnitOfWork())
+        {
+            if (!LazyDataContext.TryGetObject(unitOfWork, openTrade, out OpenTradeBaseObject trade))
+                return;
+
+            var splits = trade.OpenTradeQuantityObjects.OfType<OpenTradeSplitQuantityObject>().OrderBy(split => split.SplitEffectiveDateTime)
+                .Select(split => string.Format("{0:d}: {1} -> {2}", split.SplitEffectiveDateTime, split.OriginalQuantity, split.NewQuantity));
+            DevExpress.Xpf.Core.DXMessageBox.Show(string.Join(Environment.NewLine, splits), trade.TickerBaseObject.Symbol,
+                System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
+        }
+    }
     #endregion
 
     public IEnumerable<TickerBaseObject> GetTickers(bool a)

@@ -437,6 +437,17 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         }, GetWindow());
     }
 
+    /// <summary>
+    /// Opens the print preview of the selected trade, titled with the action's caption.
+    /// </summary>
+    private void OnRowCellItemClick(object sender, ItemClickEventArgs e)
+    {
+        if (ValidationHelpers.ValidateObject(GetWindow(), GetGridModel().SelectedItem))
+        {
+            TradeWindowOpener.ShowTradeWindow(GetWindow(), false, StringResolver.GetString(-997580755), GetGridModel().SelectedItem);
+        }
+    }
+
     private bool HasSelectedItem()
     {
         return GetGridModel().SelectedItem != null;

@@ -144,6 +144,14 @@ namespace Views
         internal DevExpress.Xpf.Printing.DocumentPreviewControl PreviewControl;
         private bool userContentLoaded;
 
+        /// <summary>
+        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// </summary>
+        public DocumentPreviewWindow5(bool isPrintOnly, string title, FuturesMarginTrade trade)
+            : this(isPrintOnly, title, string.Empty, new[] { trade })
+        {
+        }
+
         private DocumentPreviewWindow5(
                 bool isPrintOnly,
                 string fileName, 

@@ -9,6 +9,14 @@ namespace Views
         private readonly ReportPrinter<ShareTrade> reportPrinter;
         private readonly bool isWatermarkBarItemEnabled;
 
+        /// <summary>
+        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// </summary>
+        public DocumentPreviewWindow(bool isFinal, string title, ShareTrade trade)
+            : this(isFinal, title, string.Empty, new[] { trade })
+        {
+        }
+
         private DocumentPreviewWindow(bool isFinal, string reportTitle, string reportSubtitle, IReadOnlyList<ShareTrade> trades)
         {
             this.reportPrinter = new ReportPrinter<ShareTrade>(reportTitle, reportSubtitle, trades);

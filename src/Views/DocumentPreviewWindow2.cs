@@ -11,6 +11,14 @@ namespace Views {
         internal DevExpress.Xpf.Printing.DocumentPreviewControl previewControl;
         private bool contentLoaded;
 
+        /// <summary>
+        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// </summary>
+        public DocumentPreviewWindow2(bool lockWatermark, string title, ShareMarginTrade trade)
+            : this(lockWatermark, title, string.Empty, new[] { trade })
+        {
+        }
+
         private DocumentPreviewWindow2(bool lockWatermark, string title, string gridDataSourceName, IReadOnlyList<ShareMarginTrade> columns) {
             reportPrinter = new ReportPrinter<ShareMarginTrade>(title, gridDataSourceName, columns);
             this.isWatermarkBarItemEnabled = !lockWatermark;

@@ -23,6 +23,14 @@ namespace Views
 
         #region Constructors
 
+        /// <summary>
+        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// </summary>
+        public DocumentPreviewWindow3(bool hasPollingStarted, string title, ForexMarginTrade trade)
+            : this(hasPollingStarted, title, string.Empty, new[] { trade })
+        {
+        }
+
         private DocumentPreviewWindow3(bool hasPollingStarted, string title, string barName, IReadOnlyList<ForexMarginTrade> fileBinaryObjects)
         {
             _reportPrinter = new ReportPrinter<ForexMarginTrade>(title, barName, fileBinaryObjects);

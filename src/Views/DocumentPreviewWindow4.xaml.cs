@@ -14,8 +14,13 @@ namespace Views
         public bool IsWatermarkBarItemEnabled => !mIsWatermarkBarItemVisible;
 
         /// <summary>
-        /// Private, so the window can only be built from within this class.
+        /// The preview of one trade, as TradeWindowOpener opens it.
         /// </summary>
+        public DocumentPreviewWindow4(bool isWatermarkBarItemVisible, string title, ShareMarginTrade trade)
+            : this(isWatermarkBarItemVisible, title, string.Empty, new[] { trade })
+        {
+        }
+
         private DocumentPreviewWindow4(bool isWatermarkBarItemVisible, string sqlQueryString, string resultType, IReadOnlyList<ShareMarginTrade> resultData)
         {
             mExportDataHandler = new ReportPrinter<ShareMarginTrade>(sqlQueryString, resultType, resultData);

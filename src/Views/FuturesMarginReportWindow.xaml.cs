@@ -8,6 +8,14 @@ namespace Views
         private readonly ReportPrinter<FuturesMarginTrade> reportPrinter;
         private readonly bool isWatermarkBarItemEnabled;
 
+        /// <summary>
+        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// </summary>
+        public FuturesMarginReportWindow(bool isDraft, string title, FuturesMarginTrade trade)
+            : this(isDraft, title, string.Empty, new[] { trade })
+        {
+        }
+
         private FuturesMarginReportWindow(bool isDraft, string reportTitle, string reportSubtitle, IReadOnlyList<FuturesMarginTrade> trades)
         {
             reportPrinter = new ReportPrinter<FuturesMarginTrade>(reportTitle, reportSubtitle, trades);

@@ -17,6 +17,14 @@ namespace Views
         internal DocumentPreviewControl PreviewControl;
         private bool _contentLoaded;
 
+        /// <summary>
+        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// </summary>
+        public ReportPreviewWindow(bool isPinningReport, string title, ForexMarginTrade trade)
+            : this(isPinningReport, title, string.Empty, new[] { trade })
+        {
+        }
+
         private ReportPreviewWindow(bool isPinningReport, string reportSectionLiteral, string reportName,
             IReadOnlyList<ForexMarginTrade> reportSectionDataSources)
         {

@@ -9,6 +9,14 @@ namespace Views
 
         private readonly bool isWatermarkBarItemEnabled;
 
+        /// <summary>
+        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// </summary>
+        public ShareTradePreviewWindow(bool printSampleEnabled, string title, ShareTrade trade)
+            : this(printSampleEnabled, title, string.Empty, new[] { trade })
+        {
+        }
+
         private ShareTradePreviewWindow(
             bool printSampleEnabled,
             string parameterJsonString,

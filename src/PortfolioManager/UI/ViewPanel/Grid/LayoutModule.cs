@@ -131,7 +131,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
         }
 
         private void OnManageLayoutsClick(object sender, RoutedEventArgs e) {
-            DialogHelper.ShowOwnedDialog(() => new Views.LayoutManagerWindow(this.viewContext, 
+            DialogHelper.ShowOwnedDialog(() => new Views.NewLayout(this.viewContext, 
                 this.layoutStore.CreateLayoutAccessor(),
                 this.saveLayout), this.GetOwnerWindow());
 
