@@ -213,15 +213,3 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
         this.ViewPanelState().BarItems[StringResolver.GetString(-997585662)].IsEnabled = !_gridViewPanelModel.ShowAll;
     }
 }
-
-public sealed class TradeGroupUnionSavedValueValidator : ValidatorBase2<TradeGroupUnionSavedValueObject>
-{
-    public TradeGroupUnionSavedValueValidator()
-    {
-        // This rule applies only when validating with the GridInformationPrint rule set. Other
-        // validations accept a null Value.
-        base.RuleSet("GridInformationPrint", () => {
-        RuleFor(c => c.Value).NotNull().WithName("交易組");
-        });
-    }
-}

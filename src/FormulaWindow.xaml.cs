@@ -68,8 +68,8 @@ public sealed class FormulaWindowBinder
          .Concat(variableNames);
 
       formulaWindow.JintCodeEditorControl.ParametersDocumentColorizingTransformer
-         .GetNameRegistry()
-         .Register(totalParameterNames);
+         .GetHighlightWords()
+         .ReplaceAll(totalParameterNames);
    }
 
    /// <summary>
@@ -78,9 +78,9 @@ public sealed class FormulaWindowBinder
    /// <param name="codeEditorView">Code editor.</param>
    public static void ConfigureEditorHighlighting(CodeEditorView codeEditorView)
    {
-      codeEditorView.ParametersDocumentColorizingTransformer.SetHighlightParameters(true);
-      codeEditorView.ParametersDocumentColorizingTransformer.SetHighlightVariables(true);
-      codeEditorView.ParametersDocumentColorizingTransformer.SetParameterBrush(Brushes.DarkGreen);
+      codeEditorView.ParametersDocumentColorizingTransformer.SetItalic(true);
+      codeEditorView.ParametersDocumentColorizingTransformer.SetBold(true);
+      codeEditorView.ParametersDocumentColorizingTransformer.SetHighlightBrush(Brushes.DarkGreen);
    }
 
    /// <summary>
@@ -128,7 +128,7 @@ public sealed class FormulaWindowBinder
             return;
 
          case TradeGroupParameterObject _:
-            DialogHelper.ShowOwnedDialog(() => new TradeGroupParameterWindow(context, parameters), owner);
+            DialogHelper.ShowOwnedDialog(() => new EditTradeGroupParameter(context, parameters), owner);
             return;
 
          case TradeGroupsParameterObject _:
@@ -136,7 +136,7 @@ public sealed class FormulaWindowBinder
             return;
 
          case TradeGroupUnionParameterObject _:
-            DialogHelper.ShowOwnedDialog(() => new TradeGroupUnionParameterWindow(context, parameters), owner);
+            DialogHelper.ShowOwnedDialog(() => new EditTradeGroupUnionParameterWindow(context, parameters), owner);
             return;
 
          case TradeGroupUnionsParameterObject _:

@@ -31,7 +31,7 @@ namespace Views {
 			var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>) parameterCollection.GetChildren(), ParameterObject);
 			if (!validator.Errors.HasErrors) {
 				// Only a validated edit is committed; Cancel just closes without committing.
-				Session.GetUnitOfWork().CommitChanges();
+				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				Close();
 				return;
 			}

@@ -31,7 +31,7 @@ namespace Views {
 			// anything is committed.
 			var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>) parameterRepository.DatabaseModelObjectCollection, ParameterObject);
 			if (!validator.Errors.HasErrors) {
-				Session.GetUnitOfWork().CommitChanges();
+				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				Close();
 				return;
 			}

@@ -48,7 +48,7 @@ namespace Views {
             } else {
                 // Saving happens only when validation found no errors, and the window closes only
                 // after the save call returns.
-                Session.mpx().__n36b521fed096b03db77894bd();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
             }
         }

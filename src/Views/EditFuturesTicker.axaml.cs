@@ -46,7 +46,7 @@ namespace Views
             {
                 // Commits only after validation finds no errors; on failure the window stays open
                 // with the edits uncommitted.
-                Session.GetUnitOfWork().CommitChanges();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 this.Close();
             }
             else

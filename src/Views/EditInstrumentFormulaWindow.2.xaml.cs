@@ -42,9 +42,9 @@ namespace Views
                 ValidationHelpers.ShowValidationErrors(this, o.Errors);
             else
             {
-                // The unit of work is made consistent only after validation passes. Cancel closes
+                // The unit of work is committed only after validation passes. Cancel closes
                 // without this step.
-                Session.GetSessionProvider().GetUnitOfWork().MakeConsistent();
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             }
         }

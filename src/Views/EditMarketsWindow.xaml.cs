@@ -89,7 +89,7 @@ namespace Views
                 MarketObjectCache.CreateMarketRequest(Session.UserObject, Session.GetImportManager().GetAllMarkets());
                 // Deletion is only marked within the unit of work; nothing is removed until the
                 // commit on the next line.
-                Session.GetImportManager().MarkForDeletion(Session.GetSessionProvider().GetUnitOfWork(), this.SelectedMarketObject);
+                Session.GetImportManager().MarkForDeletion(Session.GetSessionProvider(), this.SelectedMarketObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }

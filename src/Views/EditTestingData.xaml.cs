@@ -40,7 +40,7 @@ namespace Views
         /// </summary>
         public TestingDataObject TestingDataObject => inTestingDataObject.SelectedItem();
         public SortableBindingList<MarketObject> MarketObjects =>Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
-        public SortableBindingList<TickerBaseObject> TickerBaseObjects => Session.TickerBases().Default().DatabaseModelObjectCollection;
+        public SortableBindingList<TickerBaseObject> TickerBaseObjects => Session.GetTickerFactory().GetTickers().DatabaseModelObjectCollection;
         /// <summary>
         /// Only active accounts and trade groups are offered for selection, unlike the full default
         /// collections used for markets, tickers, currencies and watch lists.

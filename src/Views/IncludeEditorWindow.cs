@@ -14,7 +14,7 @@ namespace Views
         /// includes is used in the base constructor call, so a null collection throws before any
         /// field here is set.
         /// </summary>
-        public IncludeEditorWindow(ViewContext2 context, IObjectCollection<PortfolioManager.DatabaseModel.Formula.IncludeObject, PortfolioManager.DatabaseModel.Formula.IncludeObject> includes, System.Collections.Generic.IEnumerable<string> parameterNames) : base(context, includes.__n5f962cba41dffed27b65e0a2())
+        public IncludeEditorWindow(ViewContext2 context, IObjectCollection<PortfolioManager.DatabaseModel.Formula.IncludeObject, PortfolioManager.DatabaseModel.Formula.IncludeObject> includes, System.Collections.Generic.IEnumerable<string> parameterNames) : base(context, includes.GetUnitOfWorkProvider())
         {
             this.parameterNames = parameterNames;
             this.includes = includes;
@@ -28,7 +28,7 @@ namespace Views
         private void OnLoaded(object sender, System.Windows.RoutedEventArgs e)
         {
             FormulaWindowBinder.ConfigureEditorHighlighting(this.FormulaEditor);
-            this.FormulaEditor.ParametersDocumentColorizingTransformer.mkb().ReplaceAll(this.parameterNames);
+            this.FormulaEditor.ParametersDocumentColorizingTransformer.GetHighlightWords().ReplaceAll(this.parameterNames);
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Views
                         PortfolioManager.Validation.Validator.DatabaseModel.Formula.IncludeObjectValidator validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.IncludeObjectValidator(this.includes.GetChildren(), this.IncludeObject);
                         if (!validator.Errors.HasErrors)
                         {
-                            Session.mpx().__n36b521fed096b03db77894bd();
+                            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                             this.Close();
                             return;
                         }

@@ -27,7 +27,7 @@ namespace Views
         {
             FormulaWindowBinder.ConfigureEditorHighlighting(TimerScriptName);
             // Passing the known names lets the editor highlight them as parameters in the snippet.
-            TimerScriptName.ParametersDocumentColorizingTransformer.GetParameters().SetParamerter(_names);
+            TimerScriptName.ParametersDocumentColorizingTransformer.GetHighlightWords().ReplaceAll(_names);
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -13,10 +13,10 @@ namespace Views
     /// InputTickerSymbols.xaml.cs 的交互逻辑
     /// </summary>
     [ViewName("InputTickerSymbols")]
-    public sealed partial class TickerSymbolsDialog: BaseWindow
+    public sealed partial class TickerSymbolsDialog: SessionWindowBase
     {
         private readonly InputTickerSymbolsModel inputSymbolsModel;
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetMarketDataModel().GetMarkets().DatabaseModelObjectCollection;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
         public InputTickerSymbolsModel InputTickerSymbolsModel => inputSymbolsModel;
         public bool CancelClicked
         {

@@ -63,7 +63,7 @@ namespace Views
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
                     InstrumentFormulaCache.CreateFormulaRecord(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)Session.GetWatchListManager().GetFormulaSet());
-                    Session.GetWatchListManager().GetFormulaSet().RemoveItem(SelectedInstrumentFormulaObject);
+                    Session.GetWatchListManager().GetFormulaSet().AddItem(SelectedInstrumentFormulaObject);
                     Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 }
             }
@@ -100,8 +100,8 @@ namespace Views
                 // Do takes an errors callback and a conflicts callback; each opens its dialog only
                 // when it has something to show, so a clean import opens no dialog.
                 FormulaXml
-                    .ReadInstrumentFormula(PortfolioManagerState.ImportContext(), file)
-                    .Do(
+                    .ReadInstrumentFormula(PortfolioManagerState.GetUserProvider(), file)
+                    .Dispatch(
                         errors =>
                         {
                             if (errors.HasErrors)
@@ -135,7 +135,7 @@ namespace Views
         private void DisplayConflicts(IEnumerable<OperationOutcome> conflicts)
         {
             DialogHelper.ShowOwnedDialog(
-                () => new CreatedInstrumentFormulaConflictEditor(conflicts),
+                () => new MessagesWindow(conflicts),
                 this
             );
         }

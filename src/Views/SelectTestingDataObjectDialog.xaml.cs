@@ -8,7 +8,7 @@ namespace Views
     /// Interaction logic for SelectTestingDataObjectDialog.xaml
     /// </summary>
     [DialogKey("SelectTestingData")]
-    public sealed partial class TestingDataSelectionDialog
+    public sealed partial class TestingDataSelectionDialog : SessionWindowBase
     {
         #region Constructors
         public TestingDataSelectionDialog(ViewContext2 owner)
@@ -43,7 +43,7 @@ namespace Views
         {
             // Queried anew on each read, so bindings see the current stored data sets rather than
             // a cached list.
-            get { return Session.GetQueryObjectsEngine().GetTestingDataObjects().DatabaseModelObjectCollection; }
+            get { return Session.GetPriceHistoryManager().GetDataCollection().DatabaseModelObjectCollection; }
         }
 
         private TestingDataObject selectedTestingDataObject;
