@@ -58,5 +58,37 @@ namespace PortfolioManager.Tests
                 Assert.Equal("ASX", Assert.Single(new XPQuery<MarketObject>(unitOfWork).ToList()).Name);
             }
         }
+
+        [Fact]
+        public void TheLicenceCheckRefusedHereYieldsNoLicenceAndLogsTheRefusal()
+        {
+            // The program's own check (ReportPrinter2 over ModuleHost) runs in the built-in
+            // interpreter, which refuses: the start gets no licence and ends there.
+            var log = new RecordingLog();
+
+            Assert.Null(LicenseCheck.Run(log));
+
+            var refusal = Assert.Single(log.Errors);
+            Assert.IsType<NotSupportedException>(refusal.InnerException ?? refusal);
+        }
+
+        private sealed class RecordingLog : ILogWriter
+        {
+            public readonly System.Collections.Generic.List<Exception> Errors = new System.Collections.Generic.List<Exception>();
+
+            public void LogInfo(string message, string memberName, string filePath, int lineNumber)
+            {
+            }
+
+            public void LogWarning(string message, string memberName, string filePath, int lineNumber)
+            {
+            }
+
+            public void LogError(string message, string memberName, string filePath, int lineNumber)
+            {
+            }
+
+            public void LogError(string message, Exception exception, string memberName, string filePath, int lineNumber) => Errors.Add(exception);
+        }
     }
 }
