@@ -100,10 +100,10 @@ public static class CsvTemplateService
             [nameof(CsvDataTemplateObject.Name)] = template.Name,
             [nameof(CsvDataTemplateObject.Description)] = template.Description,
             [nameof(CsvDataTemplateObject.AllowComments)] = template.AllowComments,
-            [nameof(CsvDataTemplateObject.Comment)] = template.Comment,
+            [nameof(CsvDataTemplateObject.Comment)] = template.Comment.ToString(),
             [nameof(CsvDataTemplateObject.HasHeaderRecord)] = template.HasHeaderRecord,
             [nameof(CsvDataTemplateObject.Delimiter)] = template.Delimiter,
-            [nameof(CsvDataTemplateObject.Quote)] = template.Quote,
+            [nameof(CsvDataTemplateObject.Quote)] = template.Quote.ToString(),
             [nameof(CsvDataTemplateObject.IgnoreQuotes)] = template.IgnoreQuotes,
             [nameof(CsvDataTemplateObject.CsvDataColumnObjects)] = columns
         }.ToString();
