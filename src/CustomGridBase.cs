@@ -86,9 +86,9 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
                                            ColumnValueType = columns[columnIndex].ColumnValueType
                                        };
 
-                // Grid field names are positional (CUSTOM_COLUMN_NAME_0, _1, ...), so they stay
-                // unique even when two stored columns share a display name.
-                string gridColumnName = $"CUSTOM_COLUMN_NAME_{columnIndex}";
+                // Grid field names are positional (Column0, Column1, ..., the row's properties), so
+                // they stay unique even when two stored columns share a display name.
+                string gridColumnName = $"Column{columnIndex}";
                 string objectColumnName = columns[columnIndex].Name;
                 ColumnFormatType columnFormatType = columns[columnIndex].ColumnFormatType;
 
