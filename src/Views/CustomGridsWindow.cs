@@ -145,12 +145,9 @@ namespace Views
         private bool userContentLoaded;
 
         /// <summary>
-        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
         /// </summary>
-        public DocumentPreviewWindow5(bool isPrintOnly, string title, FuturesMarginTrade trade)
-            : this(isPrintOnly, title, string.Empty, new[] { trade })
-        {
-        }
+        public DocumentPreviewWindow5(bool readOnly, string viewName, FuturesMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
         private DocumentPreviewWindow5(
                 bool isPrintOnly,

@@ -10,12 +10,9 @@ namespace Views
         private readonly bool isWatermarkBarItemEnabled;
 
         /// <summary>
-        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
         /// </summary>
-        public DocumentPreviewWindow(bool isFinal, string title, ShareTrade trade)
-            : this(isFinal, title, string.Empty, new[] { trade })
-        {
-        }
+        public DocumentPreviewWindow(bool readOnly, string viewName, ShareTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
         private DocumentPreviewWindow(bool isFinal, string reportTitle, string reportSubtitle, IReadOnlyList<ShareTrade> trades)
         {

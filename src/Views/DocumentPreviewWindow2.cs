@@ -12,12 +12,9 @@ namespace Views {
         private bool contentLoaded;
 
         /// <summary>
-        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
         /// </summary>
-        public DocumentPreviewWindow2(bool lockWatermark, string title, ShareMarginTrade trade)
-            : this(lockWatermark, title, string.Empty, new[] { trade })
-        {
-        }
+        public DocumentPreviewWindow2(bool readOnly, string viewName, ShareMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
         private DocumentPreviewWindow2(bool lockWatermark, string title, string gridDataSourceName, IReadOnlyList<ShareMarginTrade> columns) {
             reportPrinter = new ReportPrinter<ShareMarginTrade>(title, gridDataSourceName, columns);

@@ -16,10 +16,10 @@ namespace Views
         /// <summary>
         /// The preview of one trade, as TradeWindowOpener opens it.
         /// </summary>
-        public DocumentPreviewWindow4(bool isWatermarkBarItemVisible, string title, ShareMarginTrade trade)
-            : this(isWatermarkBarItemVisible, title, string.Empty, new[] { trade })
-        {
-        }
+        /// <summary>
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
+        /// </summary>
+        public DocumentPreviewWindow4(bool readOnly, string viewName, ShareMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
         private DocumentPreviewWindow4(bool isWatermarkBarItemVisible, string sqlQueryString, string resultType, IReadOnlyList<ShareMarginTrade> resultData)
         {

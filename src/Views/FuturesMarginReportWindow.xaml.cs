@@ -9,12 +9,9 @@ namespace Views
         private readonly bool isWatermarkBarItemEnabled;
 
         /// <summary>
-        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
         /// </summary>
-        public FuturesMarginReportWindow(bool isDraft, string title, FuturesMarginTrade trade)
-            : this(isDraft, title, string.Empty, new[] { trade })
-        {
-        }
+        public FuturesMarginReportWindow(bool readOnly, string viewName, FuturesMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
         private FuturesMarginReportWindow(bool isDraft, string reportTitle, string reportSubtitle, IReadOnlyList<FuturesMarginTrade> trades)
         {

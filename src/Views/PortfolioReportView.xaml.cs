@@ -18,12 +18,9 @@ namespace Views
         private bool _contentLoaded;
 
         /// <summary>
-        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
         /// </summary>
-        public ReportPreviewWindow(bool isPinningReport, string title, ForexMarginTrade trade)
-            : this(isPinningReport, title, string.Empty, new[] { trade })
-        {
-        }
+        public ReportPreviewWindow(bool readOnly, string viewName, ForexMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
         private ReportPreviewWindow(bool isPinningReport, string reportSectionLiteral, string reportName,
             IReadOnlyList<ForexMarginTrade> reportSectionDataSources)

@@ -10,12 +10,9 @@ namespace Views
         private readonly bool isWatermarkBarItemEnabled;
 
         /// <summary>
-        /// The preview of one trade, as TradeWindowOpener opens it.
+        /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
         /// </summary>
-        public ShareTradePreviewWindow(bool printSampleEnabled, string title, ShareTrade trade)
-            : this(printSampleEnabled, title, string.Empty, new[] { trade })
-        {
-        }
+        public ShareTradePreviewWindow(bool readOnly, string viewName, ShareTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
         private ShareTradePreviewWindow(
             bool printSampleEnabled,
