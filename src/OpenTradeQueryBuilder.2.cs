@@ -59,6 +59,15 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     }
 
     /// <summary>
+    /// The quantity of the ticker the user holds on the date: the unsold quantities of the open
+    /// trades above, pending ones left out.
+    /// </summary>
+    public static decimal GetOpenQuantity(bool a, UserObject user, TickerBaseObject tickerBaseObject, DateTime date)
+    {
+        return GetOpenTrades(a, user, tickerBaseObject, date, false).ToList().Sum(t => t.CurrentOpenTradeQuantityObject.QuantityUnsold);
+    }
+
+    /// <summary>
     /// The open trades a sale can draw from: the sale's ticker, opened before the sale's date.
     /// </summary>
     public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool a, CloseTradeBaseObject closeTradeBaseObject)
@@ -72,6 +81,24 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool a, OpenTradeBaseObject openTradeBaseObject)
     {
         return GetOpenTrades(a, openTradeBaseObject.UserObject, openTradeBaseObject.TickerBaseObject, DateTime.Now, false);
+    }
+
+    /// <summary>
+    /// Shows the stock splits applied to an open trade, one line a split in the order they took
+    /// effect: date, quantity before and after. Reads the trade in a unit of work of its own.
+    /// </summary>
+    public static void ShowSplits(ModelKey<OpenTradeBaseObject> openTrade)
+    {
+        using (var unitOfWork = new UnitOfWork())
+        {
+            if (!LazyDataContext.TryGetObject(unitOfWork, openTrade, out OpenTradeBaseObject trade))
+                return;
+
+            var splits = trade.OpenTradeQuantityObjects.OfType<OpenTradeSplitQuantityObject>().OrderBy(split => split.SplitEffectiveDateTime)
+                .Select(split => string.Format("{0:d}: {1} -> {2}", split.SplitEffectiveDateTime, split.OriginalQuantity, split.NewQuantity));
+            DevExpress.Xpf.Core.DXMessageBox.Show(string.Join(Environment.NewLine, splits), trade.TickerBaseObject.Symbol,
+                System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
+        }
     }
     #endregion
 

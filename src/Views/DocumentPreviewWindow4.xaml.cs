@@ -14,7 +14,7 @@ namespace Views
         public bool IsWatermarkBarItemEnabled => !mIsWatermarkBarItemVisible;
 
         /// <summary>
-        /// Private, so the window can only be built from within this class.
+        /// The preview of one trade, as TradeWindowOpener opens it.
         /// </summary>
         /// <summary>
         /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
