@@ -33,7 +33,7 @@ public sealed class BrushToColorConverter : IValueConverter
 }
 
 [ViewName("EditCurrency")]
-public sealed class CurrencyEditView : BaseWindow, CurrencyOwner, IViewLifecycle2, IDispatcherHost
+public sealed partial class CurrencyEditView : BaseWindow, CurrencyOwner, IViewLifecycle2, IDispatcherHost
 {
   private readonly CurrencyItem m_viewModel;
   /// <summary>
@@ -44,6 +44,7 @@ public sealed class CurrencyEditView : BaseWindow, CurrencyOwner, IViewLifecycle
   {
     m_viewModel = new CurrencyItem(this, currencyObjectsCache);
     DataContext = GetViewModel();
+    InitializeComponent();
   }
 
   public CurrencyItem GetViewModel()

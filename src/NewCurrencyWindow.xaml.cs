@@ -7,7 +7,7 @@ using Views;
 /// and close action.
 /// </summary>
 [ViewName("NewCurrency")]
-public sealed class NewCurrencyWindow : BaseWindow, CurrencyPickerOwner, IViewLifecycle2, IDispatcherHost
+public sealed partial class NewCurrencyWindow : BaseWindow, CurrencyPickerOwner, IViewLifecycle2, IDispatcherHost
 {
 	private readonly CurrencyPickerViewModel mContext;
 
@@ -15,6 +15,7 @@ public sealed class NewCurrencyWindow : BaseWindow, CurrencyPickerOwner, IViewLi
 	{
 		this.mContext = new CurrencyPickerViewModel(this, businessModels);
 		DataContext = this.GetViewModel();
+		InitializeComponent();
 	}
 
 	public CurrencyPickerViewModel GetViewModel()

@@ -38,7 +38,7 @@ namespace Views {
 			if (ValidationHelpers.ValidateMarketTradingHoursTemplate(this, SelectedMarketTradingHoursTemplateObject)) {
 				if (ValidationHelpers.ConfirmYesNo(this)) {
 					TemplateMarketHoursController.CreateTemplateObject(Session.UserObject, (IObjectEvents<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject>)Session.GetLogManager().GetTemplates());
-					Session.GetLogManager().GetTemplates().RemoveItem(SelectedMarketTradingHoursTemplateObject);
+					Session.GetLogManager().GetTemplates().AddItem(SelectedMarketTradingHoursTemplateObject);
 					Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				}
 			}
