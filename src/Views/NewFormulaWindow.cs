@@ -6,7 +6,8 @@ using PortfolioManager.DatabaseModel.Formula;
 
     /// <summary>
     /// Creates a formula in the given repository: the user enters its name, description and code;
-    /// OK commits the repository's unit of work, Cancel closes without committing. Opened from the
+    /// OK checks the formula (its name and its code's syntax) and commits the repository's unit of
+    /// work, Cancel closes without committing. Opened from the
     /// formulas view and from every WindowLauncher's SetFormulaList.
     /// </summary>
     [ViewName("NewFormula")]
@@ -65,14 +66,20 @@ using PortfolioManager.DatabaseModel.Formula;
 
         private void OkButton_Click(object sender, RoutedEventArgs e)
         {
+            var validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.FormulaObjectValidator(formula, true);
+            if (validator.Errors.HasErrors)
+            {
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
+                return;
+            }
             repository.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
             Close();
         }
     }
 
     /// <summary>
-    /// Edits the selected formula of the source; OK commits the source's unit of work, Cancel
-    /// closes without committing.
+    /// Edits the selected formula of the source; OK checks it as the new formula window does and
+    /// commits the source's unit of work, Cancel closes without committing.
     /// </summary>
     [ViewName("EditFormula")]
     public sealed class EditFormulaObjectWindow : SessionWindowBase
@@ -90,6 +97,12 @@ using PortfolioManager.DatabaseModel.Formula;
 
         private void OkButton_Click(object sender, RoutedEventArgs e)
         {
+            var validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.FormulaObjectValidator(FormulaObject, true);
+            if (validator.Errors.HasErrors)
+            {
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
+                return;
+            }
             source.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
             Close();
         }
