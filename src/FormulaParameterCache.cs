@@ -38,8 +38,8 @@ public sealed class FormulaParameterCache : DataSourceBase
     {
         return new DeferredValue<IObjectRepository<ParameterObject>>(() =>
         {
-            // A null criteria adds no server-side filter to the parameter query.
-            Func<UnitOfWork, CriteriaOperator> criteriaOperatorFunc = unitOfWork => null;
+            // Only this formula's parameters: their names are unique per formula.
+            Func<UnitOfWork, CriteriaOperator> criteriaOperatorFunc = unitOfWork => new BinaryOperator("FormulaObject.Oid", formulaObject.Oid);
 
             var parameterObjects = unitOfWorkProvider.GetObjectsByCriteria<ParameterObject>(criteriaOperatorFunc);
             // Each concrete parameter type needs its own mapping; a subtype left out of this list

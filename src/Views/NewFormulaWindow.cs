@@ -1,110 +1,214 @@
 namespace Views {
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Data;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpf.Core;
 using PortfolioManager.DatabaseModel.Formula;
+using PortfolioManager.Formula.Parameter;
+using PortfolioManager.UI.Window.Formula.Common;
+using PortfolioManager.Util.PropertyChangedLinker;
+using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
 
     /// <summary>
-    /// Creates a formula in the given repository: the user enters its name, description and code;
-    /// OK checks the formula (its name and its code's syntax) and commits the repository's unit of
-    /// work, Cancel closes without committing. Opened from the
-    /// formulas view and from every WindowLauncher's SetFormulaList.
+    /// Formula editor (FormulaWindow.xaml) shared by the new and the edit formula windows: the
+    /// formula's domain, code, includes and parameters, and a run on testing data. OK checks the
+    /// formula and commits the unit of work it lives in; Cancel closes without committing.
     /// </summary>
-    [ViewName("NewFormula")]
-    public sealed class NewFormulaWindow : SessionWindowBase
+    public partial class FormulaWindow : SessionWindowBase, IFormulaWindow
     {
-        private readonly IObjectRepository<FormulaObject> repository;
+        private readonly IUnitOfWorkProvider provider;
         private readonly FormulaObject formula;
+        private readonly FormulaParameterCache parameters;
+        private readonly IObjectRepository<IncludeObject> includes;
+        private readonly PropertyChangedLinks links;
         private readonly ChangeLogWriter<FormulaObject> changeLog;
 
-        public NewFormulaWindow(ViewContext2 context, IObjectRepository<FormulaObject> repository)
-            : base(context, repository.GetUnitOfWorkProvider())
-        {
-            this.repository = repository;
-            this.formula = repository.CreateObject<FormulaObject>(System.Array.Empty<object>());
-            // The change log records the new formula under the current user, as the formulas view
-            // does for its edits.
-            changeLog = FormulaRepository.CreateFormulaSet(Session.UserObject, (IObjectEvents<FormulaObject>)repository);
+        private IncludeObject selectedIncludeObject;
+        private ParameterObject selectedParameterObject;
+        private BaseDomainEntry selectedBaseDomainEntry;
+        private IReadOnlyList<DomainEntryBase> compatibleDomainEntries;
+        private DomainEntryBase selectedCompatibleDomainEntry;
+        private IReadOnlyCollection<VariableEntryBase> selectedCompatibleDomainEntryVariables;
+        private VariableEntryBase selectedDomainEntryVariable;
 
-            ShowFormula(this, formula, OkButton_Click);
+        protected FormulaWindow(ViewContext2 context, IUnitOfWorkProvider provider, IObjectEvents<FormulaObject> formulas, FormulaObject formula)
+            : base(context, provider)
+        {
+            this.provider = provider;
+            this.formula = formula;
+            parameters = new FormulaParameterCache(provider, false, formula);
+            // The formula's includes; a new include is created in this unit of work, linked to it.
+            includes = provider.GetObjectsByCriteria<IncludeObject>(unitOfWork => new BinaryOperator("FormulaObject.Oid", formula.Oid));
+            includes.AddMapping(typeof(IncludeObject), (unitOfWork, args) => new IncludeObject(unitOfWork) { FormulaObject = formula });
+            changeLog = FormulaRepository.CreateFormulaSet(Session.UserObject, formulas, formula, includes, parameters.GetParameters());
+            links = new PropertyChangedLinks(RaisePropertyChanged);
+
+            InitializeComponent();
+            JintCodeEditorControl.Code = formula.Code;
+            FormulaWindowBinder.ConfigureEditorHighlighting(JintCodeEditorControl);
+            FormulaWindowBinder.BindSelectedEntries(links, this);
+            // The stored key selects its base domain (none for a new formula), which loads the
+            // compatible domains and their variables.
+            BaseDomainEntry baseDomainEntry;
+            DomainCatalog.GetInstance().TryGetEntryById(formula.DomainKey, out baseDomainEntry);
+            SelectedBaseDomainEntry = baseDomainEntry;
+            FormulaWindowBinder.PushParameterNames(this);
         }
 
-        /// <summary>
-        /// Lays out the formula's name, description and code with OK and Cancel; used by the new
-        /// and the edit formula windows.
-        /// </summary>
-        internal static void ShowFormula(Window window, FormulaObject formula, RoutedEventHandler okClick)
-        {
-            window.Width = 480;
-            window.SizeToContent = SizeToContent.Height;
-            window.DataContext = formula;
-
-            var panel = new StackPanel { Margin = new Thickness(8) };
-            AddField(panel, "Name", nameof(FormulaObject.Name), false);
-            AddField(panel, "Description", nameof(FormulaObject.Description), false);
-            AddField(panel, "Code", nameof(FormulaObject.Code), true);
-
-            var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
-            var ok = new Button { Content = "OK", IsDefault = true, MinWidth = 75, Margin = new Thickness(4) };
-            ok.Click += okClick;
-            var cancel = new Button { Content = "Cancel", IsCancel = true, MinWidth = 75, Margin = new Thickness(4) };
-            buttons.Children.Add(ok);
-            buttons.Children.Add(cancel);
-            panel.Children.Add(buttons);
-            window.Content = panel;
-        }
+        CodeEditorView IFormulaWindow.JintCodeEditorControl => JintCodeEditorControl;
 
         public FormulaObject FormulaObject => formula;
 
-        private static void AddField(Panel panel, string caption, string path, bool multiline)
+        public SortableBindingList<IncludeObject> IncludeObjects => includes.DatabaseModelObjectCollection;
+
+        public SortableBindingList<ParameterObject> ParameterObjects => parameters.GetParameters().DatabaseModelObjectCollection;
+
+        public IncludeObject SelectedIncludeObject
         {
-            panel.Children.Add(new TextBlock { Text = caption, Margin = new Thickness(0, 4, 0, 2) });
-            var box = new TextBox { AcceptsReturn = multiline, MinLines = multiline ? 8 : 1 };
-            box.SetBinding(TextBox.TextProperty, new Binding(path) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
-            panel.Children.Add(box);
+            get { return selectedIncludeObject; }
+            set { SetProperty3(ref selectedIncludeObject, value, nameof(SelectedIncludeObject)); }
+        }
+
+        public ParameterObject SelectedParameterObject
+        {
+            get { return selectedParameterObject; }
+            set { SetProperty3(ref selectedParameterObject, value, nameof(SelectedParameterObject)); }
+        }
+
+        public IReadOnlyList<BaseDomainEntry> BaseDomainEntries => DomainCatalog.GetInstance().GetBaseEntries();
+
+        public BaseDomainEntry SelectedBaseDomainEntry
+        {
+            get { return selectedBaseDomainEntry; }
+            set { SetProperty3(ref selectedBaseDomainEntry, value, nameof(SelectedBaseDomainEntry)); }
+        }
+
+        public IReadOnlyList<DomainEntryBase> CompatibleDomainEntries
+        {
+            get { return compatibleDomainEntries; }
+            set { SetProperty3(ref compatibleDomainEntries, value, nameof(CompatibleDomainEntries)); }
+        }
+
+        public DomainEntryBase SelectedCompatibleDomainEntry
+        {
+            get { return selectedCompatibleDomainEntry; }
+            set { SetProperty3(ref selectedCompatibleDomainEntry, value, nameof(SelectedCompatibleDomainEntry)); }
+        }
+
+        public IReadOnlyCollection<VariableEntryBase> SelectedCompatibleDomainEntryVariables
+        {
+            get { return selectedCompatibleDomainEntryVariables; }
+            set { SetProperty3(ref selectedCompatibleDomainEntryVariables, value, nameof(SelectedCompatibleDomainEntryVariables)); }
+        }
+
+        public VariableEntryBase SelectedDomainEntryVariable
+        {
+            get { return selectedDomainEntryVariable; }
+            set { SetProperty3(ref selectedDomainEntryVariable, value, nameof(SelectedDomainEntryVariable)); }
+        }
+
+        private IEnumerable<string> ParameterNames => ParameterObjects.Select(p => p.Name);
+
+        private void AddIncludeButton_Click(object sender, RoutedEventArgs e)
+        {
+            DialogHelper.ShowOwnedDialog(() => new NewInclude(PortfolioManagerState, includes, ParameterNames), this);
+        }
+
+        private void EditIncludeButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (ValidationHelpers.ValidateInclude(this, SelectedIncludeObject))
+                DialogHelper.ShowOwnedDialog(() => new IncludeEditorWindow(PortfolioManagerState, provider.GetNestedCollection(includes, SelectedIncludeObject), ParameterNames), this);
+        }
+
+        private void DeleteIncludeButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (ValidationHelpers.ValidateInclude(this, SelectedIncludeObject) && ValidationHelpers.ConfirmYesNo(this))
+                includes.AddItem(SelectedIncludeObject);
+        }
+
+        private void AddParameterButton_Click(object sender, RoutedEventArgs e)
+        {
+            DialogHelper.ShowOwnedDialog(() => new ParameterEditorWindow2(PortfolioManagerState, parameters.GetParameters()), this);
+            FormulaWindowBinder.PushParameterNames(this);
+        }
+
+        private void EditParameterButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (!ValidationHelpers.ValidateParameter(this, SelectedParameterObject))
+                return;
+            FormulaWindowBinder.ShowParameterEditor(this, PortfolioManagerState, parameters.GetParameterSelection(SelectedParameterObject));
+            FormulaWindowBinder.PushParameterNames(this);
+        }
+
+        private void DeleteParameterButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (!ValidationHelpers.ValidateParameter(this, SelectedParameterObject) || !ValidationHelpers.ConfirmYesNo(this))
+                return;
+            parameters.GetParameters().AddItem(SelectedParameterObject);
+            FormulaWindowBinder.PushParameterNames(this);
+        }
+
+        /// <summary>
+        /// Runs the code as it stands in the editor, in the selected compatible domain, with the
+        /// listed parameters and includes, on the testing data the user picks.
+        /// </summary>
+        private void TestButton_Click(object sender, RoutedEventArgs e)
+        {
+            TestingDataSelectionDialog dialog;
+            if (!DialogHelper.TryShowDialog(() => new TestingDataSelectionDialog(PortfolioManagerState), out dialog, this) || dialog.CancelClicked)
+                return;
+            var runner = new FormulaRunner(new BusinessModelContext(PortfolioManagerState, provider), formula.Name, SelectedCompatibleDomainEntry,
+                                           JintCodeEditorControl.Code, ParameterObjects, IncludeObjects);
+            var result = runner.Evaluate(dialog.SelectedTestingDataObject);
+            if (result.GetKind() == ResultState.Failure)
+                ValidationHelpers.ShowOperationResultError(this, result.GetError());
+            else
+                DXMessageBox.Show(this, result.Value.ToString(), string.Empty, MessageBoxButton.OK);
+        }
+
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
         }
 
         private void OkButton_Click(object sender, RoutedEventArgs e)
         {
-            var validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.FormulaObjectValidator(formula, true);
+            // The editor's text is copied in by hand, so the validator checks the current code.
+            formula.Code = JintCodeEditorControl.Code;
+            var validator = new FormulaObjectValidator(formula, true);
             if (validator.Errors.HasErrors)
             {
                 ValidationHelpers.ShowValidationErrors(this, validator.Errors);
                 return;
             }
-            repository.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
+            provider.GetUnitOfWork().CommitChanges();
             Close();
         }
     }
 
     /// <summary>
-    /// Edits the selected formula of the source; OK checks it as the new formula window does and
-    /// commits the source's unit of work, Cancel closes without committing.
+    /// Creates a formula in the given repository. Opened from the formulas view, the main window
+    /// and every WindowLauncher's SetFormulaList.
+    /// </summary>
+    [ViewName("NewFormula")]
+    public sealed class NewFormulaWindow : FormulaWindow
+    {
+        public NewFormulaWindow(ViewContext2 context, IObjectRepository<FormulaObject> repository)
+            : base(context, repository.GetUnitOfWorkProvider(), repository, repository.CreateObject<FormulaObject>())
+        {
+        }
+    }
+
+    /// <summary>
+    /// Edits the selected formula of the source (the formulas view's edit).
     /// </summary>
     [ViewName("EditFormula")]
-    public sealed class EditFormulaObjectWindow : SessionWindowBase
+    public sealed class EditFormulaObjectWindow : FormulaWindow
     {
-        private readonly IModelObjectSource<FormulaObject> source;
-
         public EditFormulaObjectWindow(ViewContext2 context, IModelObjectSource<FormulaObject> source)
-            : base(context, source.GetUnitOfWorkProvider())
+            : base(context, source.GetUnitOfWorkProvider(), source, source.SelectedItem())
         {
-            this.source = source;
-            NewFormulaWindow.ShowFormula(this, source.SelectedItem(), OkButton_Click);
-        }
-
-        public FormulaObject FormulaObject => source.SelectedItem();
-
-        private void OkButton_Click(object sender, RoutedEventArgs e)
-        {
-            var validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.FormulaObjectValidator(FormulaObject, true);
-            if (validator.Errors.HasErrors)
-            {
-                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
-                return;
-            }
-            source.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
-            Close();
         }
     }
 }
