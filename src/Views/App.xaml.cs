@@ -23,7 +23,39 @@ namespace Views
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
             TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
 
-            InitializeApplication();
+            if (InitializeApplication())
+            {
+                ShowUsersView();
+            }
+        }
+
+        /// <summary>
+        /// The first window: the licence check, then the user list with the licence it yields; the
+        /// user chosen there opens the main window (UsersView.IsUserLicensed). Without a licence
+        /// the application ends.
+        /// </summary>
+        private void ShowUsersView()
+        {
+            LicenseInfo licenseInfo = LicenseCheck.Run(_logger);
+            if (licenseInfo == null)
+            {
+                if (DXSplashScreen.IsActive)
+                {
+                    DXSplashScreen.Close();
+                }
+                Shutdown();
+                return;
+            }
+
+            UsersView usersView;
+            if (DialogHelper.TryShowWindow(() => new UsersView(licenseInfo), out usersView, null))
+            {
+                MainWindow = usersView;
+            }
+            else
+            {
+                Shutdown();
+            }
         }
 
         private void App_Exit(object sender, ExitEventArgs e)
