@@ -58,15 +58,15 @@ namespace Views
 
         public void ShowLicenseInstallFailureMessage(string computerId, string ownerContactInfo, string failureReason)
         {
-            this.ShowMessage("License Install Failed",
-                string.Format("The license could not be installed. {0}\n\nComputer ID: {1}\n{2}", failureReason, computerId, ownerContactInfo),
+            this.ShowMessage(string.Empty,
+                string.Join(System.Environment.NewLine, failureReason, computerId, ownerContactInfo),
                 MessageBoxImage.Warning);
         }
 
         public LicenseSavedPromptResult ShowLicenseSavedMessageAndPrompt(string fileName, string contactName, string contactEmail, string contactPhone)
         {
-            var answer = this.ShowMessage("License Saved",
-                string.Format("The license was saved to {0}.\n\nSend it to {1} ({2}, {3}).\n\nCopy the e-mail address to the clipboard?", fileName, contactName, contactEmail, contactPhone),
+            var answer = this.ShowMessage(string.Empty,
+                string.Join(System.Environment.NewLine, fileName, contactName, contactEmail, contactPhone),
                 MessageBoxImage.Information, MessageBoxButton.YesNo);
             return new LicenseSavedPromptResult(answer == MessageBoxResult.Yes);
         }

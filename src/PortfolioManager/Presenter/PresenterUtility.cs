@@ -14,18 +14,7 @@ namespace PortfolioManager.Presenter
     {
         public static void ShowApplicationInformationMessageBox(ApplicationMessage message)
         {
-            MessageBox.Show(GetText(message), "Information", MessageBoxButton.OK, MessageBoxImage.Information);
-        }
-
-        private static string GetText(ApplicationMessage message)
-        {
-            switch (message)
-            {
-                case ApplicationMessage.DatabaseFileOperationIsAlreadyInProcess:
-                    return "A database file operation is already in process.";
-                default:
-                    return message.ToString();
-            }
+            MessageBox.Show(message.ToString(), string.Empty, MessageBoxButton.OK, MessageBoxImage.Information);
         }
     }
 }
