@@ -140,7 +140,7 @@ public sealed class FormulaWindowBinder
             return;
 
          case TradeGroupUnionsParameterObject _:
-            DialogHelper.ShowOwnedDialog(() => new TradeGroupUnionsDialog(context, parameters), owner);
+            DialogHelper.ShowOwnedDialog(() => new ParameterEditorWindow(context, parameters), owner);
             return;
 
          case CurrencyParameterObject _:

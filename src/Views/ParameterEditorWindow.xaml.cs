@@ -5,8 +5,9 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
 namespace Views
 {
     /// <summary>
-    /// Edits the selected string parameter of a formula; OK commits the collection's session when
-    /// the parameter passes validation against its siblings, Cancel closes without committing.
+    /// Edits the selected string or trade group unions parameter of a formula; OK commits the
+    /// collection's session when the parameter passes validation against its siblings, Cancel
+    /// closes without committing.
     /// </summary>
     [ViewName("EditStringParameter")]
     public sealed partial class ParameterEditorWindow : SessionWindowBase
@@ -19,7 +20,7 @@ namespace Views
             InitializeComponent();
         }
 
-        public StringParameterObject ParameterObject => (StringParameterObject)parameters.SelectedItem();
+        public ParameterObject ParameterObject => parameters.SelectedItem();
 
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
