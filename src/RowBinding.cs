@@ -145,7 +145,7 @@ public sealed class RowBinding<T> : PortfolioManager.Util.Binding.SimpleBindable
             case "Column8":
                 Column8 = value;
                 break;
-            case "Column0A":
+            case "Column9":
                 Column9 = value;
                 break;
             case "Column10":

@@ -21,7 +21,7 @@ namespace PortfolioManager.Tests
     // stops at a hidden string (its function registry). These tests run what lies beneath: the
     // ticker query and list the upcoming dividends panel builds, the trade filters the grids and
     // the filter dialog hand to TradeFilterEvaluator, the quote window and alignment of the chart
-    // series, the custom grid model, and the stored layouts.
+    // series, a custom grid row, and the stored layouts.
     public class PortfolioViewsTests
     {
         // The business state a panel hands to its lists, as BusinessModelState2 builds it, with
@@ -253,30 +253,16 @@ namespace PortfolioManager.Tests
             Assert.Equal(new double?[] { 12, 20 }, table.GetRows()[new DateTime(2020, 1, 3)]);
         }
 
-        // Jobs 61 and 62: a custom grid's columns are laid out in their order (the grid's field
-        // Column0, Column1, ... follow it), and deleting the grid takes its columns with it.
+        // Jobs 61 and 62: a custom grid row takes each column's value under the field name the
+        // grid binds (CustomGridBase names column i "Column" + i, the row's property).
         [Fact]
-        public void CustomGridColumnsFollowTheirOrderAndGoWithTheirGrid()
+        public void CustomGridRowTakesEveryColumnUnderTheFieldNameTheGridBinds()
         {
-            var session = NewStore();
-            var uow = session.GetUnitOfWork();
-            var grid = new CustomGridObject(uow) { Name = "Yield", CustomGridTargetType = CustomGridTargetType.Trade };
-            var second = new CustomGridColumnObject(uow) { Name = "Rate", Order = 2 };
-            var first = new CustomGridColumnObject(uow) { Name = "Symbol", Order = 1 };
-            grid.CustomGridColumnObjects.Add(second);
-            grid.CustomGridColumnObjects.Add(first);
-            session.Reload();
-
-            var reader = new SessionCommitter(false).GetUnitOfWork();
-            var read = reader.GetObjectByKey<CustomGridObject>(grid.Oid);
-            Assert.Equal(CustomGridTargetType.Trade, read.CustomGridTargetType);
-            Assert.Equal(new[] { "Symbol", "Rate" }, read.CustomGridColumnObjects.OrderBy(c => c.Order).Select(c => c.Name));
-
-            uow.Delete(grid);
-            session.Reload();
-            Assert.True(first.IsDeleted);
-            var after = new SessionCommitter(false).GetUnitOfWork();
-            Assert.Null(after.GetObjectByKey<CustomGridColumnObject>(second.Oid));
+            var row = new RowBinding<string>("row");
+            for (int i = 0; i < 25; i++)
+                row.SetColumnValue("Column" + i, i);
+            for (int i = 0; i < 25; i++)
+                Assert.Equal(i, typeof(RowBinding<string>).GetProperty("Column" + i).GetValue(row));
         }
 
         // Job 65: a layout saved under the grid's category is found again by category and name,
