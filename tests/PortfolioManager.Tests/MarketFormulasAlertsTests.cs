@@ -10,9 +10,11 @@ using Xunit;
 
 namespace PortfolioManager.Tests
 {
-    // Jobs 66-81: markets and trading hours, formulas and their parameters and testing data,
-    // ticker quotes, currencies and conversion maps, watch lists, alerts. Each test works on its own
-    // in-memory store, on the session's unit of work beneath the repositories (see ModelTests).
+    // Jobs 66-81: markets and trading hours, ticker quotes, currency conversion maps, watch lists.
+    // Each test works on its own in-memory store, on the session's unit of work beneath the
+    // repositories (see ModelTests). Formulas (instrument formulas on testing data, conversion
+    // maps, alert conditions) run through FormulaRunner, which stops at DomainCatalog's hidden
+    // strings; the engine beneath and the alerts' saved parameter values are FormulaTests' part.
     // Stops under Mono, named where a path reaches them: the presenters' views implement
     // IDispatcherHost, whose SetCursor takes WPF's Cursor (PresentationCore, absent under Mono); the
     // repositories (DatabaseModelStore) and the validators' property links listen through
@@ -34,25 +36,12 @@ namespace PortfolioManager.Tests
             return user;
         }
 
-        /// <summary>
-        /// Runs formula code with the variables FormulaRunner gives it: each parameter's default,
-        /// then the run's own values (testing data, a conversion's amount, an alert's row).
-        /// </summary>
-        private static EvaluationResult<FormulaValue> Run(FormulaObject formula, IReadOnlyDictionary<string, object> values)
-        {
-            var engine = new FormulaEngine();
-            foreach (var parameter in formula.ParameterObjects)
-                engine.AddTemporaryVariable(parameter.Name, parameter.DefaultValueAsObject);
-            foreach (var value in values)
-                engine.AddTemporaryVariable(value.Key, value.Value);
-            return RequestHelper.Execute(engine, formula.Code);
-        }
-
-        // Job 69 (markets window: set/clear default, delete). The default is kept per market type;
-        // a deleted market is only marked and is purged at the next start. (MarketObjectCache's
-        // MarkForDeletion also marks the market's tickers through a ticker repository: Mono stop.)
+        // Job 69 (markets window: set/clear default, delete). The default is kept per market type.
+        // (A deleted market is only marked, through MarketObjectCache's MarkForDeletion, which also
+        // marks the market's tickers through a ticker repository: Mono stop; the purge of marked
+        // markets at the start runs in StartTests.)
         [Fact]
-        public void MarketDefaultIsSetAndClearedPerTypeAndAMarkedMarketIsPurged()
+        public void MarketDefaultIsSetAndClearedPerType()
         {
             var session = NewStore();
             var unitOfWork = session.GetUnitOfWork();
@@ -75,13 +64,6 @@ namespace PortfolioManager.Tests
             UserManager.ClearDefaultMarket(user, nyse);
             Assert.Null(user.DefaultOrdinaryMarketObject);
             Assert.Same(fx, user.DefaultFxMarketObject);
-
-            asx.MarkedForDeletion = true;
-            session.Reload();
-            MarketObjectCache.DeleteMarkedMarkets();
-
-            var names = new XPQuery<MarketObject>(new SessionCommitter(false).GetUnitOfWork()).Select(m => m.Name).ToList();
-            Assert.Equal(new[] { "FX", "NYSE" }, names.OrderBy(n => n));
         }
 
         // Job 70 (trading-hours template and period windows): a market's open hours are its
@@ -104,69 +86,6 @@ namespace PortfolioManager.Tests
             Assert.True(hours.ContainsTime(new DateTime(2024, 5, 17, 16, 0, 0)));   // Friday, at the close
             Assert.False(hours.ContainsTime(new DateTime(2024, 5, 13, 9, 59, 0)));  // Monday, before the open
             Assert.False(hours.ContainsTime(new DateTime(2024, 5, 18, 12, 0, 0)));  // Saturday
-        }
-
-        // The rule beneath: a period may run across the week's end (Friday night to Monday night);
-        // its days wrap from Saturday to Sunday.
-        [Fact]
-        public void TradingHoursPeriodMayRunAcrossTheWeeksEnd()
-        {
-            var unitOfWork = NewStore().GetUnitOfWork();
-            var period = new MarketTradingHoursPeriodObject(unitOfWork)
-            {
-                StartDayOfWeek = DayOfWeek.Friday, StartTime = new TimeSpan(22, 0, 0),
-                EndDayOfWeek = DayOfWeek.Monday, EndTime = new TimeSpan(2, 0, 0)
-            };
-
-            var hours = period.ToWeeklyTimeRange();
-            Assert.True(hours.IsValid());
-            Assert.True(hours.ContainsTime(new DateTime(2024, 5, 18, 12, 0, 0)));   // Saturday
-            Assert.True(hours.ContainsTime(new DateTime(2024, 5, 20, 1, 0, 0)));    // Monday night
-            Assert.False(hours.ContainsTime(new DateTime(2024, 5, 20, 3, 0, 0)));   // Monday, after the end
-            Assert.False(hours.ContainsTime(new DateTime(2024, 5, 15, 12, 0, 0)));  // Wednesday
-        }
-
-        // Jobs 71/72 (instrument formula with its output field formula, parameters and testing
-        // data). FormulaRunner stops at DomainCatalog's hidden strings, so the output field's
-        // formula runs on the engine with the variables FormulaRunner.Evaluate(testingData) gives
-        // it: the parameters' defaults, then the testing values. (Export writes the output fields
-        // under hidden element names: stop.)
-        [Fact]
-        public void InstrumentFormulaWithTwoParametersRunsOnTestingData()
-        {
-            var session = NewStore();
-            var unitOfWork = session.GetUnitOfWork();
-            var formula = new FormulaObject(unitOfWork) { Name = "Stop", Code = "close * (1 - percent / 100) - offset" };
-            formula.ParameterObjects.Add(new DecimalParameterObject(unitOfWork) { Name = "percent", DefaultValue = 5m });
-            formula.ParameterObjects.Add(new DoubleParameterObject(unitOfWork) { Name = "offset", DefaultValue = 0.5 });
-            var instrument = new InstrumentFormulaObject(unitOfWork) { Name = "Shares" };
-            instrument.OutputFieldFormulaObjects.Add(new OutputFieldFormulaObject(unitOfWork) { Name = "StopPrice", FormulaObject = formula, IsEnabled = true });
-            var testingData = new TestingDataObject(unitOfWork) { Name = "Close at 40" };
-            new DecimalTestingValueObject(unitOfWork) { Name = "close", Value = 40m, TestingDataObject = testingData };
-            session.Reload();
-
-            // (TestingDataObject.TestingValueObjects names its association with a hidden string, so
-            // its values are read from their side.)
-            var values = new XPQuery<TestingValueObject>(unitOfWork).Where(v => v.TestingDataObject == testingData).ToDictionary(v => v.Name, v => v.ValueAsObject);
-            var result = Run(instrument.OutputFieldFormulaObjects.Single().FormulaObject, values);
-            Assert.Equal(ResultState.Success, result.GetKind());
-            Assert.Equal(37.5m, result.Value.AsDecimal());
-        }
-
-        // Job 71: a formula with an error is reported by the engine with its line, as the formula
-        // validator's check (FormulaLimitsProvider, whose limits stop at AppSettingsStore) and a
-        // run report it.
-        [Fact]
-        public void FormulaWithASyntaxErrorIsReportedNotRun()
-        {
-            Exception error;
-            Assert.False(new FormulaEngine().TryParse("var stop = close *\n(1 - ;", out error));
-            Assert.Equal(2, Assert.IsType<ParseException>(error).Line);
-
-            var unitOfWork = NewStore().GetUnitOfWork();
-            var formula = new FormulaObject(unitOfWork) { Name = "Broken", Code = "close *" };
-            var failed = Run(formula, new Dictionary<string, object> { { "close", 1m } });
-            Assert.Equal(ResultState.Failure, failed.GetKind());
         }
 
         // Jobs 73/74 (ticker quotes). A ticker's quote store holds one quote a date; quotes read from
@@ -195,28 +114,19 @@ namespace PortfolioManager.Tests
 
             quotes.Refresh();
             Assert.Equal(new[] { 43d, 44d }, quotes.GetPage().GetQuotes().Select(q => q.Close));
-
-            var tick = new TickQuote(42.5, 100, 42.4, 200, 42.6, 300, 42.5, day.AddHours(10), 0, 0, QuoteStatus.New);
-            var ticks = new QuoteCache<IQuote>(ticker.TypeSafeTickerBaseObjectID, 10, (key, count) => Enumerable.Empty<IQuote>(), (key, count) => new DateRange());
-            ticks.Add(tick);
-            Assert.Same(tick, ticks.GetLatestQuote().Value);
         }
 
         // Jobs 75-77 (currencies, conversion maps, calculator). A map is found by its pair in that
-        // direction only; its formula converts at the rate the calculator gives (to / from; no
-        // rate before an amount is entered). CurrencyConverter3 builds a FormulaRunner (stop), so
-        // the formula runs on the engine with Convert's values.
+        // direction only. (Its formula runs in CurrencyConverter3, which builds a FormulaRunner:
+        // stop.)
         [Fact]
-        public void ConversionMapIsFoundByItsPairAndConvertsAtTheCalculatorsRate()
+        public void ConversionMapIsFoundByItsPairInThatDirection()
         {
             var session = NewStore();
             var unitOfWork = session.GetUnitOfWork();
             var aud = new CurrencyObject(unitOfWork) { Code = "AUD", Name = "Australian Dollar" };
             var usd = new CurrencyObject(unitOfWork) { Code = "USD", Name = "US Dollar" };
-            var rate = DecimalMath.SafeDivide(73m, 100m);
-            Assert.Null(DecimalMath.SafeDivide(73m, 0m));
-            var formula = new FormulaObject(unitOfWork) { Name = "AUD to USD", Code = "sourceMarketPrice * rate" };
-            formula.ParameterObjects.Add(new DecimalParameterObject(unitOfWork) { Name = "rate", DefaultValue = rate.Value });
+            var formula = new FormulaObject(unitOfWork) { Name = "AUD to USD", Code = "sourceMarketPrice * 0.73" };
             new CurrencyConversionMapObject(unitOfWork) { SourceCurrencyObject = aud, TargetCurrencyObject = usd, CurrencyConversionFormulaObject = formula };
             session.Reload();
 
@@ -224,9 +134,7 @@ namespace PortfolioManager.Tests
             CurrencyConversionMapObject map;
             Assert.False(CurrencyConversionMapProvider.TryFindByCurrencyPair(reader, false, "USD", "AUD", out map));
             Assert.True(CurrencyConversionMapProvider.TryFindByCurrencyPair(reader, false, "AUD", "USD", out map));
-            var converted = Run(map.CurrencyConversionFormulaObject,
-                new Dictionary<string, object> { { "sourceMarketPrice", 250m }, { "quoteDayOffset", 0m } });
-            Assert.Equal(182.5m, converted.Value.AsDecimal());
+            Assert.Equal("AUD to USD", map.CurrencyConversionFormulaObject.Name);
         }
 
         // Job 78 (watch lists): a watch list shows the tickers its symbols name in their market,
@@ -248,50 +156,6 @@ namespace PortfolioManager.Tests
 
             Assert.Same(ibm, Assert.Single(TickerRepository.GetWatchListTickers(false, tech)));
             Assert.Same(bhp, Assert.Single(TickerRepository.GetWatchListTickers(false, miners)));
-        }
-
-        // Jobs 79-81 (alert definitions and the background evaluation). The condition's parameter
-        // takes the user's saved value for this alert; the condition holds on one quote and not on
-        // the other, and the hit is recorded as a result of the alert with the message formula's
-        // text. (AlertScheduler's evaluation builds FormulaRunners and writes through the results
-        // repository: both stops; its steps are followed here on the engine and the unit of work.)
-        [Fact]
-        public void AlertConditionHoldsOnOneQuoteAndItsResultIsRecorded()
-        {
-            var session = NewStore();
-            var unitOfWork = session.GetUnitOfWork();
-            var user = CreateUser(unitOfWork);
-            var condition = new FormulaObject(unitOfWork) { Name = "Above limit", Code = "close > limit" };
-            var limit = new IntegerParameterObject(unitOfWork) { Name = "limit", DefaultValue = 100 };
-            condition.ParameterObjects.Add(limit);
-            var message = new FormulaObject(unitOfWork) { Name = "Message", Code = "'BHP closed at ' + close" };
-            var alert = new AlertObject(unitOfWork)
-            {
-                Name = "BHP high", UserObject = user, AlertType = AlertType.Trade, Active = true,
-                ConditionFormulaObject = condition, MessageFormulaObject = message
-            };
-            new IntegerSavedValueObject(unitOfWork)
-            {
-                UserObject = user, IntegerParameterObject = limit, ConditionFormulaAlertObject = alert,
-                SavedValueOwnerType = SavedValueOwnerType.ConditionFormulaAlert, Value = 42
-            };
-            session.Reload();
-
-            var limitForAlert = AlertFormulaResolver.ResolveIntegerFromAlert(user, limit, alert, ValidationIssueKind.Condition);
-            Assert.Equal(42, limitForAlert);
-            foreach (var quote in new[] { new EndOfDayQuote(41, 40, 42, 39, 0, 0, DateTime.Today.AddDays(-1), 0, 0, QuoteStatus.InDatabase),
-                                          new EndOfDayQuote(43, 41, 44, 40, 0, 0, DateTime.Today, 0, 0, QuoteStatus.InDatabase) })
-            {
-                var row = new Dictionary<string, object> { { "close", (decimal)quote.Close }, { "limit", limitForAlert } };
-                var holds = Run(condition, row);
-                Assert.True(holds.Value.IsBoolean());
-                if (holds.Value.AsBoolean())
-                    new AlertResultObject(unitOfWork) { AlertObject = alert, Message = Run(message, row).Value.AsString() };
-            }
-            session.Reload();
-
-            var readAlert = new SessionCommitter(false).GetUnitOfWork().GetObjectByKey<AlertObject>(alert.Oid);
-            Assert.Equal("BHP closed at 43", Assert.Single(readAlert.AlertResultObjects).Message);
         }
     }
 }

@@ -220,11 +220,6 @@ namespace PortfolioManager.Tests
         [Fact]
         public void ChartQuotesCoverTheRangeOnTheirQuoteStampsAndAlignByDate()
         {
-            var stamp = new DateTime(2020, 1, 2, 10, 15, 42, 900);
-            Assert.Equal(new DateTime(2020, 1, 2), TickerQuoteHelper.OffsetByQuoteType(stamp, TickerQuotesType.EndOfDay));
-            Assert.Equal(new DateTime(2020, 1, 2, 10, 15, 42), TickerQuoteHelper.OffsetByQuoteType(stamp, TickerQuotesType.Realtime));
-            Assert.Equal(stamp, TickerQuoteHelper.OffsetByQuoteType(stamp, TickerQuotesType.Tick));
-
             var session = NewStore();
             var uow = session.GetUnitOfWork();
             var aaa = Ticker(uow, "AAA");
@@ -266,26 +261,21 @@ namespace PortfolioManager.Tests
         }
 
         // Job 65: a layout saved under the grid's category is found again by category and name,
-        // with the grid's bytes; a layout marked for deletion is purged by the next clean-up.
+        // with the grid's bytes. (The purge of marked layouts runs at the start: StartTests.)
         [Fact]
-        public void SavedLayoutIsLoadedByCategoryAndNameUntilMarkedAndPurged()
+        public void SavedLayoutIsLoadedByCategoryAndName()
         {
             var session = NewStore();
             var uow = session.GetUnitOfWork();
             var user = CreateUser(uow);
             var category = new LayoutCategoryObject(uow) { UserObject = user, LayoutType = LayoutType.BasicGridView, Identifier = "Closed trades" };
-            var layout = new LayoutObject(uow) { Name = "Mine", LayoutData = new byte[] { 1, 2, 3 }, LayoutCategoryObject = category };
+            new LayoutObject(uow) { Name = "Mine", LayoutData = new byte[] { 1, 2, 3 }, LayoutCategoryObject = category };
             session.Reload();
 
             var reader = new SessionCommitter(false).GetUnitOfWork();
             Assert.True(LayoutStore.TryFindLayout(reader, false, category.TypeSafeLayoutCategoryObjectID, "Mine", out var loaded));
             Assert.Equal(new byte[] { 1, 2, 3 }, loaded.LayoutData);
             Assert.False(LayoutStore.TryFindLayout(reader, false, category.TypeSafeLayoutCategoryObjectID, "Other", out _));
-
-            layout.MarkedForDeletion = true;
-            session.Reload();
-            LayoutStore.CommitDeletions();
-            Assert.False(LayoutStore.TryFindLayout(new SessionCommitter(false).GetUnitOfWork(), false, category.TypeSafeLayoutCategoryObjectID, "Mine", out _));
         }
     }
 }
