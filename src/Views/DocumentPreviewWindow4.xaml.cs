@@ -14,13 +14,13 @@ namespace Views
         public bool IsWatermarkBarItemEnabled => !mIsWatermarkBarItemVisible;
 
         /// <summary>
-        /// The preview of one trade, as TradeWindowOpener opens it.
-        /// </summary>
-        /// <summary>
         /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
         /// </summary>
         public DocumentPreviewWindow4(bool readOnly, string viewName, ShareMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
+        /// <summary>
+        /// Private, so the window can only be built from within this class.
+        /// </summary>
         private DocumentPreviewWindow4(bool isWatermarkBarItemVisible, string sqlQueryString, string resultType, IReadOnlyList<ShareMarginTrade> resultData)
         {
             mExportDataHandler = new ReportPrinter<ShareMarginTrade>(sqlQueryString, resultType, resultData);
