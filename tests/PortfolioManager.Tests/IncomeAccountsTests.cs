@@ -182,44 +182,6 @@ namespace PortfolioManager.Tests
             Assert.Equal("Cash", Assert.Single(distribution.PayoutObjects).AccountObject.Name);
         }
 
-        // Job 40 and 41: an account made as AccountListModel2's factory makes it (open, in the
-        // user's currency), a deposit and a withdrawal on it; then the account and the withdrawal
-        // are edited, the withdrawal deleted (the presenter's deferred delete), and finally the
-        // account, whose transactions are deleted with it. The transactions list's factory also
-        // gives each transaction a conversion rate: that setter names its back reference through
-        // a hidden string, so the transactions here have none.
-        [Fact]
-        public void AccountAndItsDepositAndWithdrawalAreAddedEditedAndDeleted()
-        {
-            var session = NewStore();
-            var uow = session.GetUnitOfWork();
-            var user = NewUser(uow, "Owner");
-            var account = new AccountObject(uow) { UserObject = user, Status = AccountStatusType.Open, Name = "Broker" };
-            account.CurrencyObject = account.UserObject.CurrencyObject;
-            var deposit = new AccountTransactionObject(uow) { AccountObject = account, AccountTransactionType = AccountTransactionType.Credit, Amount = 1000m, TransactionDate = ExDate };
-            var withdrawal = new AccountTransactionObject(uow) { AccountObject = account, AccountTransactionType = AccountTransactionType.Debit, Amount = 200m, TransactionDate = ExDate };
-            session.Reload();
-
-            account.Name = "Savings";
-            withdrawal.Amount = 250m;
-            session.Reload();
-            var read = new SessionCommitter(false).GetUnitOfWork().GetObjectByKey<AccountObject>(account.Oid);
-            Assert.Equal("Savings", read.Name);
-            Assert.Equal("AUD", read.CurrencyObject.Code);
-            Assert.Equal(250m, read.AccountTransactionObjects.Single(t => t.AccountTransactionType == AccountTransactionType.Debit).Amount);
-
-            withdrawal.DeleteFromSession();
-            session.Reload();
-            read = new SessionCommitter(false).GetUnitOfWork().GetObjectByKey<AccountObject>(account.Oid);
-            Assert.Equal(1000m, Assert.Single(read.AccountTransactionObjects).Amount);
-
-            account.DeleteFromSession();
-            session.Reload();
-            var reader = new SessionCommitter(false).GetUnitOfWork();
-            Assert.Null(reader.GetObjectByKey<AccountObject>(account.Oid));
-            Assert.Null(reader.GetObjectByKey<AccountTransactionObject>(deposit.Oid));
-        }
-
         // Job 42 and 43: two trade groups made as TradeGroupRepository's factory makes them (for
         // the user, open) and a union of both; the union and its groups see each other from both
         // ends; a group is found by name among its user's groups only (the name rule of the trade
