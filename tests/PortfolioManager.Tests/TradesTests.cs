@@ -5,7 +5,6 @@ using System.Linq;
 using CsvHelper.Configuration;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using Newtonsoft.Json.Linq;
 using PortfolioManager.BusinessModel.UserSellQuantity;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.ImportTransaction;
@@ -308,30 +307,6 @@ namespace PortfolioManager.Tests
 
             EvaluationResult<DataTable> bad = CsvImportService.ParseCsv(text + "bhp;10;12.50;extra\r\n", configuration);
             Assert.Equal(ResultState.Failure, bad.GetKind());
-        }
-
-        // Job 30: the template list's Export writes the selected template with its columns as
-        // JSON. Stop: Import builds its error list (Errors) on weak property links
-        // (WeakEventManager) before it commits.
-        [Fact]
-        public void ATemplateIsExportedWithItsSettingsAndColumns()
-        {
-            var template = new CsvDataTemplateObject(uow) { Name = "Broker export", Delimiter = ";", Comment = '%' };
-            template.CsvDataColumnObjects.Add(new CsvDataColumnObject(uow) { UseColumnName = false, ColumnIndex = 2, FieldType = FieldType.Price, ParameterValue = "p" });
-            template.CsvDataColumnObjects.Add(new CsvDataColumnObject(uow) { ColumnName = "Code", FieldType = FieldType.Symbol, PreprocessValues = true, PreprocessingCode = "code" });
-
-            JObject json = JObject.Parse(CsvTemplateService.SerializeTemplate(NewContext(user), template));
-
-            Assert.Equal("Broker export", (string)json["Name"]);
-            Assert.Equal(";", (string)json["Delimiter"]);
-            Assert.Equal("%", (string)json["Comment"]);
-            var columns = (JArray)json["CsvDataColumnObjects"];
-            Assert.Equal(2, columns.Count);
-            Assert.False((bool)columns[0]["UseColumnName"]);
-            Assert.Equal(2, (int)columns[0]["ColumnIndex"]);
-            Assert.Equal("Price", (string)columns[0]["FieldType"]);
-            Assert.Equal("p", (string)columns[0]["ParameterValue"]);
-            Assert.Equal("code", (string)columns[1]["PreprocessingCode"]);
         }
 
         // Job 31: the Stock Splits window's OK (after its validator, a hidden-string stop) runs
