@@ -1,22 +1,15 @@
-using System.Reflection;
-
 namespace PortfolioManager.API
 {
     /// <summary>
-    /// How this build is configured: its product name, how its evaluation runs (as a trial counted by
-    /// the licence monitor, or bound to a dongle) and how far the evaluation clock is moved ahead of
-    /// the computer's clock.
+    /// How this build is configured: how its evaluation runs (as a trial counted by the licence
+    /// monitor, or bound to a dongle) and how far the evaluation clock is moved ahead of the
+    /// computer's clock.
     /// </summary>
     public static class SystemConfigurationProvider
     {
         public const string Trial = "Trial";
         public const string DatabaseDongal = "DatabaseDongal";
         public const string TrailDongal = "TrailDongal";
-
-        /// <summary>
-        /// The product name this assembly carries.
-        /// </summary>
-        public static readonly string ProductName = typeof(SystemConfigurationProvider).Assembly.GetCustomAttribute<AssemblyProductAttribute>().Product;
 
         /// <summary>
         /// This build evaluates as a plain trial.

@@ -232,7 +232,7 @@ namespace PortfolioManager.Presenter.License
         /// </summary>
         private void InitializeProperties()
         {
-            this.productName = SystemConfigurationProvider.ProductName;
+            this.productName = Views.AppInfo.ApplicationTitle;
             
             // Order matters. Settings must be loaded before the internal values are computed, and
             // the days count must be known before the public flags and message are derived from
