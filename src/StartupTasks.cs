@@ -11,14 +11,12 @@ using PortfolioManager.DatabaseModel;
 public static class StartupTasks
 {
     /// <summary>
-    /// Loads the settings files; the store creates a missing file with its defaults. On the first
-    /// run the database file does not exist yet: it is created here, with its schema, because the
-    /// backup rotator built right after this step needs the file.
+    /// The settings load as the settings store is first built, here (it creates a missing file with
+    /// its defaults). On the first run the database file does not exist yet: it is created here,
+    /// with its schema, because the backup rotator built right after this step needs the file.
     /// </summary>
     public static void Initialize()
     {
-        AppSettingsStore.Instance.LoadSettings();
-
         string databasePath = AppSettingsStore.Instance.DeveloperGeneralSettings.GetExpandedRawDatabaseFilePath();
         if (!File.Exists(databasePath))
         {
