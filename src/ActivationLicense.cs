@@ -25,7 +25,6 @@ public sealed class ActivationLicense : License
     private DateTime? _lastCheckDate;
     private bool? _isOffline;
     private string _notes;
-    private LicenseOwner _licenseOwner;
 
     public ActivationLicense()
     {
@@ -103,12 +102,15 @@ public sealed class ActivationLicense : License
         return _owner;
     }
 
+    /// <summary>
+    /// The licence's owner (GetOwner) as the licence window reads it.
+    /// </summary>
     public LicenseOwner LicenseOwner
     {
         get
         {
             VerifyState();
-            return _licenseOwner;
+            return new LicenseOwner { Name = _owner };
         }
     }
 
