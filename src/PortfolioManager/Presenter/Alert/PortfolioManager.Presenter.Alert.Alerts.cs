@@ -32,25 +32,25 @@ namespace PortfolioManager.Presenter.Alert
                 AlertSource.CreateAlertRequest(
                     Session.UserObject, Session.GetPortfolioAccountManager().GetAlertCollection());
                 Session.GetPortfolioAccountManager().GetAlertCollection().AddItem(this.SelectedAlertObject);
-                Session.GetPortfolioAccountManager().OnRelevantChange();
+                Session.GetPortfolioAccountManager().GetContext2().Reload();
             });
             // Activate and Deactivate are sent without checking the alert's current state, so a
-            // repeated toggle still raises the event.
+            // repeated toggle still commits.
             this.ActivateAlertCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
                 Session.GetPortfolioAccountManager().Activate(this.SelectedAlertObject);
-                Session.GetPortfolioAccountManager().OnRelevantChange();
+                Session.GetPortfolioAccountManager().GetContext2().Reload();
             });
             this.DeactivateAlertCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
                 Session.GetPortfolioAccountManager().Deactivate(this.SelectedAlertObject);
-                Session.GetPortfolioAccountManager().OnRelevantChange();
+                Session.GetPortfolioAccountManager().GetContext2().Reload();
             });
-            // Opening parameter setup changes no data here, so no change is raised.
+            // Opening parameter setup changes no data here, so nothing is committed.
             this.SetupParametersCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
@@ -94,17 +94,17 @@ namespace PortfolioManager.Presenter.Alert
         }
 
         /// <summary>
-        /// A new alert needs no selection; the event follows the window call.
+        /// A new alert needs no selection; the commit follows the window call.
         /// </summary>
         private void OnNewAlertCommandExecute()
         {
             var operation = Session.GetPortfolioAccountManager().QueryAlerts();
             GetModel().ShowAlertWindow(this.PortfolioManagerState, operation);
-            Session.GetPortfolioAccountManager().OnRelevantChange();
+            Session.GetPortfolioAccountManager().GetContext2().Reload();
         }
 
         /// <summary>
-        /// Editing works on the alerts selected for the chosen alert and refreshes listeners after
+        /// Editing works on the alerts selected for the chosen alert and commits the session after
         /// the window call.
         /// </summary>
         private void OnEditAlertCommandExecute()
@@ -113,7 +113,7 @@ namespace PortfolioManager.Presenter.Alert
                 return;
             var operation = Session.GetPortfolioAccountManager().SelectAlerts(this.SelectedAlertObject);
             GetModel().ShowAlertSet(this.PortfolioManagerState, operation);
-            Session.GetPortfolioAccountManager().OnRelevantChange();
+            Session.GetPortfolioAccountManager().GetContext2().Reload();
         }
 
         private string GetSelectedAlertObjectPropertyName()

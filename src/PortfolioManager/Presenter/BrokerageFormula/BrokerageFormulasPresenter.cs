@@ -11,7 +11,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
 {
     /// <summary>
     /// Screen for brokerage fee formulas. Every change goes through the session's default unit of
-    /// work and then marks the current portfolio as updated.
+    /// work and then commits that session.
     /// </summary>
     public class BrokerageFormulasPresenter : PortfolioViewModelBase<IBrokerageFormulaView>
     {
@@ -31,23 +31,23 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             this.setupParameterCommand = new RelayCommand(SetupParameters);
             this.newBrokerageFormulaCommand = new RelayCommand(() =>
             {
-                // Creates the new formula before the editor opens, so the portfolio is marked
-                // updated even if the editor is dismissed.
+                // Creates the new formula before the editor opens, so the session is committed
+                // even if the editor is dismissed.
                 IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetCurrencyManager().CreateFormulaQuery();
                 this.GetModel().ShowFormulaEditor(this.PortfolioManagerState, brokerageFormulaHolder);
-                this.Session.GetCurrencyManager().OnRelevantChange();
+                this.Session.GetCurrencyManager().GetContext2().Reload();
             });
             this.editBrokerageFormulaCommand = new RelayCommand(this.EditSelectedBrokerageFormula);
             this.deleteBrokerageFormulaCommand = new RelayCommand(DeleteBrokerageFormula);
             this.makeDefaultCommand = new RelayCommand(() =>
             {
                 // Setting the default is skipped when the selection is already the user's default,
-                // so no update is marked for a no-op.
+                // so nothing is committed for a no-op.
                 if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedBrokerageFormulaObject) &&
                     !this.SelectedBrokerageFormulaObject.IsDefaultForCurrentUser)
                 {
                     UserManager.SetDefaultBrokerageFormula(this.Session.UserObject, this.SelectedBrokerageFormulaObject);
-                    this.Session.GetCurrencyManager().OnRelevantChange();
+                    this.Session.GetCurrencyManager().GetContext2().Reload();
                 }                
             });
             this.clearDefaultCommand = new RelayCommand(ClearDefault);
@@ -139,12 +139,12 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                 // clearing is left to the query, using the user and the collection.
                 BrokerageFormulaQueries.CreateFormulaSession(this.Session.UserObject, this.Session.GetCurrencyManager().GetFormulaList());
                 this.Session.GetCurrencyManager().GetFormulaList().AddItem(this.SelectedBrokerageFormulaObject);
-                this.Session.GetCurrencyManager().OnRelevantChange();
+                this.Session.GetCurrencyManager().GetContext2().Reload();
             }
         }
 
         /// <summary>
-        /// Edits a copy created by the unit of work and marks the portfolio updated after the
+        /// Edits a copy created by the unit of work and commits the session after the
         /// editor returns, whether or not anything changed.
         /// </summary>
         private void EditSelectedBrokerageFormula()
@@ -153,7 +153,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetCurrencyManager().ResolveFormulaMapping(this.SelectedBrokerageFormulaObject);
                 this.GetModel().ShowShareMarginEditor(this.PortfolioManagerState, editableBrokerageFormula);
-                this.Session.GetCurrencyManager().OnRelevantChange();
+                this.Session.GetCurrencyManager().GetContext2().Reload();
             }
         }
 
@@ -163,7 +163,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         private void ClearDefault()
         {
             UserManager.ClearDefaultBrokerage(this.Session.UserObject);
-            this.Session.GetCurrencyManager().OnRelevantChange();
+            this.Session.GetCurrencyManager().GetContext2().Reload();
         }
 
         /// <summary>
