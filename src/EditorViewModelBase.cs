@@ -48,15 +48,19 @@ public abstract class EditorViewModelBase<TView> : PortfolioViewModelBase<TView>
 
 	public NotifyingReadOnlyCollection<FormulaObject> FormulaObjects => formulaObjects.Value;
 
+	public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+
 	public TradeExpenseFormulaObject TradeExpenseFormulaObject => tradeExpenseFormulaObject;
 
 	private void ExecuteSave()
 	{
 		var validator = new TradeExpenseFormulaObjectValidator(tradeExpenseFormulaObjects, TradeExpenseFormulaObject);
 
-		// The window closes only when validation passes; otherwise its errors are shown.
+		// The window commits and closes only when validation passes; otherwise its errors are
+		// shown.
 		if (!validator.Errors.HasErrors)
 		{
+			Session.GetSessionProvider().Reload();
 			GetModel().Close();
 		}
 		else
