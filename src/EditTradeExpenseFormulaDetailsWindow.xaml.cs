@@ -1,7 +1,7 @@
 using PortfolioManager.DatabaseModel;
 
 [ViewName("EditTradeExpenseFormula")]
-public sealed class TradeExpenseFormulaEditor : WindowLauncher, IViewLifecycle, IDataBound, ICollectionView, IDispatcherHost
+public sealed partial class TradeExpenseFormulaEditor : WindowLauncher, IViewLifecycle, IDataBound, ICollectionView, IDispatcherHost
 {
 	private readonly TradeExpenseFormulaEditor2 tradeExpenseFormulaViewModel;
 
@@ -11,6 +11,7 @@ public sealed class TradeExpenseFormulaEditor : WindowLauncher, IViewLifecycle, 
 	/// </summary>
 	public TradeExpenseFormulaEditor(ViewContext2 viewContext, IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> tradeExpenseFormulaViewFramework)
 	{
+		this.InitializeComponent();
 		this.tradeExpenseFormulaViewModel = new TradeExpenseFormulaEditor2(this, viewContext, tradeExpenseFormulaViewFramework);
 		this.DataContext = this.GetViewModel();
 	}

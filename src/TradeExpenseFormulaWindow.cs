@@ -6,7 +6,7 @@ using Views;
 /// Lets the user to edit the trading expense formula.
 /// </summary>
 [ViewName("NewTradeExpenseFormula")]
-public sealed class TradeExpenseFormulaWindow : WindowLauncher, IComponentHost, IDataBound, ICollectionView, IDispatcherHost
+public sealed partial class TradeExpenseFormulaWindow : WindowLauncher, IComponentHost, IDataBound, ICollectionView, IDispatcherHost
 {
     #region Constructors and destructors
 
@@ -17,6 +17,7 @@ public sealed class TradeExpenseFormulaWindow : WindowLauncher, IComponentHost, 
     /// <param name="repository">The repository holding the trade expense formulas.</param>
     public TradeExpenseFormulaWindow(ViewContext2 context, IObjectRepository<TradeExpenseFormulaObject> repository)
     {
+        this.InitializeComponent();
         // The view model gets this window as its dispatcher host, which lets it close the window
         // through IDispatcherHost.CloseWindow.
         this.model = new ForexTradeExpenseEditor(this, context, repository);
