@@ -256,7 +256,7 @@ namespace Views
                 return;
             }
 
-            var csvSourcePlugin = new CsvFileSourcePlugin2(_page1Model.SelectedFilePath);
+            var csvSourcePlugin = new CsvFileSourcePlugin(_page1Model.SelectedFilePath);
             await LoadCsvAsync(csvSourcePlugin);
         }
 
@@ -322,6 +322,14 @@ namespace Views
                 ValidationHelpers.ShowValidationErrors(this, page1ModelValidator.Errors);
                 e.Cancel = true;
             }
+        }
+
+        private void CsvDataTemplatesButton_Click(object sender, RoutedEventArgs e)
+        {
+            // The template list works on a session of its own; the picker's list is refreshed
+            // after it closes, so it shows the templates as they are now.
+            DialogHelper.ShowOwnedDialog(() => new CsvDataTemplate(PortfolioManagerState), this);
+            Session.GetSettingsManager().OnRelevantChange();
         }
 
         private void BrowseFileButton_Click(object sender, RoutedEventArgs e)
