@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using PortfolioManager.Core;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.ImportTransaction;
 using PortfolioManager.Util;
@@ -14,8 +15,8 @@ public static class CsvTemplateService
 {
     /// <summary>
     /// Reads one template from JSON text into a session of its own. Returns Left with every error
-    /// of the template and its columns, or Right with the import messages; nothing is committed
-    /// unless all checks pass.
+    /// of the template and its columns, or Right with the imported template (its name); nothing is
+    /// committed unless all checks pass.
     /// </summary>
     public static IPairMapper<Errors, IEnumerable<OperationOutcome>> ImportCsvTemplate(ModelKey<UserObject> user, string json)
     {
@@ -45,7 +46,7 @@ public static class CsvTemplateService
         }
 
         context.GetSessionProvider().Reload();
-        return Either.Right<Errors, IEnumerable<OperationOutcome>>(new List<OperationOutcome>());
+        return Either.Right<Errors, IEnumerable<OperationOutcome>>(new List<OperationOutcome> { new OperationOutcome(MessageType.Info, template.Name) });
     }
 
     private static CsvDataTemplateObject ReadTemplate(DevExpress.Xpo.UnitOfWork unitOfWork, JObject source)
