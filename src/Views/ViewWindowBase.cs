@@ -6,14 +6,11 @@ namespace Views
     /// Window of a CSV import column: the column's preprocessing code is entered in a code editor
     /// (GetInputText), and a CSV file to test it on is chosen in a file dialog (TryGetInput).
     /// </summary>
-    public abstract class ViewWindowBase : WindowLauncher, IStringSetting
+    public abstract partial class ViewWindowBase : WindowLauncher, IStringSetting
     {
-        private readonly CodeEditorView codeEditor;
-
         protected ViewWindowBase()
         {
-            codeEditor = new CodeEditorView();
-            Content = codeEditor;
+            InitializeComponent();
         }
 
         public string GetInputText()
