@@ -14,8 +14,9 @@ public abstract class LicenseBase : IDisposable
     private DateTime _startedAt;
     private DateTime _expiresAt;
     private bool _isTrial;
-    private DateTime _lastRunDate;
-    private DateTime _currentDate;
+    private DateTime? _lastRunDate;
+    private DateTime? _currentDate;
+    private DateTime? _originalDate;
 
     protected abstract void Apply(string value);
 
@@ -66,7 +67,7 @@ public abstract class LicenseBase : IDisposable
         return _isTrial;
     }
 
-    public DateTime LastRunDate
+    public DateTime? LastRunDate
     {
         get
         {
@@ -80,7 +81,7 @@ public abstract class LicenseBase : IDisposable
         }
     }
 
-    public DateTime CurrentDate
+    public DateTime? CurrentDate
     {
         get
         {
@@ -91,6 +92,15 @@ public abstract class LicenseBase : IDisposable
         {
             EnsureReady();
             _currentDate = value;
+        }
+    }
+
+    public DateTime? OriginalDate
+    {
+        get
+        {
+            EnsureReady();
+            return _originalDate;
         }
     }
 

@@ -59,7 +59,12 @@ internal static partial class ResourceAssemblyResolver
 
         internal AssemblyEntry(string name) => this.name = name;
 
-        // The embedded assemblies are not in the first commit, so none is ever loaded.
-        internal Assembly GetAssembly() => assembly;
+        // The entry's assembly is loaded by its name at the first request it serves and kept.
+        internal Assembly GetAssembly()
+        {
+            if (assembly == null)
+                assembly = Assembly.Load(name);
+            return assembly;
+        }
     }
 }

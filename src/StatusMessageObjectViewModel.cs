@@ -29,13 +29,13 @@ public sealed partial class StatusMessageService : DataSourceBase
         });
     }
 
+    private static CriteriaOperator CreateStatusMessageCriteria(UnitOfWork unitOfWork, UserObject userObject) =>
+        new BinaryOperator("UserObject.Oid", userObject.Oid);
+
     /// <summary>
     /// Runs once, on first access: queries this user's messages, makes new objects belong to the
     /// user, and sorts them descending so the newest come first.
     /// </summary>
-    private static CriteriaOperator CreateStatusMessageCriteria(UnitOfWork unitOfWork, UserObject userObject) =>
-        new BinaryOperator("UserObject.Oid", userObject.Oid);
-
     private DeferredValue<IObjectRepository<StatusMessageObject>> CreateObservable(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
     {
         return new DeferredValue<IObjectRepository<StatusMessageObject>>(() =>

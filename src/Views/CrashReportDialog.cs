@@ -6,12 +6,11 @@ namespace Views {
         private bool contentLoaded;
 
         /// <summary>
-        /// The crash report for an exception; the message goes to the log, since the report
-        /// window shows the exception itself.
+        /// The crash report for an exception. The message is not kept: the report window shows the
+        /// exception itself, and the callers that log the failure log the message with it.
         /// </summary>
         public ErrorDialog(string message, System.Exception exception, System.Windows.Window owner)
             : this(new ErrorReportModel(exception), owner) {
-            GetLogger().LogError(message, exception, "ErrorDialog", "Views/CrashReportDialog.cs", 26);
         }
 
         public ErrorDialog(ErrorReportModel crashReport, System.Windows.Window owner = null) {

@@ -138,6 +138,15 @@ namespace PortfolioManager.AppSetting
             _licenseEditionTypeXmlSerializer = LicenseEditionType.Professional;
         }
 
+        /// <summary>
+        /// The evaluation window's settings, made once the trial terms and the monitor are read;
+        /// neither holds an edition, so the default edition stays.
+        /// </summary>
+        public UserEvaluationSettings(TrialSettings evaluationSettings, LicenseBase evaluationMonitor)
+            : this()
+        {
+        }
+
         #endregion
 
         #region Methods

@@ -253,12 +253,14 @@ namespace PortfolioManager.Presenter.License
 
             daysInUse = 0;
 
-            // Returns 0 when the monitor is missing. Callers cannot tell that apart from a real
-            // zero.
-            if (evaluationMonitor != null)
+            // Returns 0 when the monitor or either date is missing. Callers cannot tell that apart
+            // from a real zero.
+            if (evaluationMonitor != null && evaluationMonitor.CurrentDate != null && evaluationMonitor.OriginalDate != null)
             {
-                // The monitor counts the days since the trial started, the start day being day 1.
-                daysInUse = evaluationMonitor.GetDaysSinceStart();
+                // This is OriginalDate minus CurrentDate, in whole days with the fraction dropped.
+                // Example: OriginalDate 10 June 09:00 and CurrentDate 3 June 18:00 give 6 days 15
+                // hours, which is 6. If CurrentDate is the later date, the result is negative.
+                daysInUse = (evaluationMonitor.OriginalDate.Value - evaluationMonitor.CurrentDate.Value).Days;
             }
 
             return daysInUse;
@@ -277,9 +279,9 @@ namespace PortfolioManager.Presenter.License
 
             isExtendedTrialOrInvalid = false;
 
-            // Without a trial monitor the result stays false. The message for that case
+            // Without a monitor or LastRunDate the result stays false. The message for that case
             // still says expired.
-            if (evaluationMonitor != null && evaluationMonitor.GetIsTrial())
+            if (evaluationMonitor != null && evaluationMonitor.LastRunDate != null)
             {
                 // Reaching the period exactly counts as expired. Example: with a period of 30, day
                 // 30 is expired and day 29 is not.
@@ -302,9 +304,8 @@ namespace PortfolioManager.Presenter.License
 
             isContinueButtonEnabled = false;
 
-            // A missing monitor or settings, or a monitor that is not a trial, leaves Continue
-            // disabled.
-            if (evaluationMonitor != null && evaluationMonitor.GetIsTrial() && evaluationSettings != null)
+            // Any missing monitor, LastRunDate or settings leaves Continue disabled.
+            if (evaluationMonitor != null && evaluationMonitor.LastRunDate != null && evaluationSettings != null)
             {
                 // This is the exact inverse of the expiry test above, so Continue is enabled only
                 // while the trial has not expired.
@@ -327,7 +328,7 @@ namespace PortfolioManager.Presenter.License
 
             evaluationMessage = string.Empty;
 
-            if (evaluationMonitor != null && evaluationMonitor.GetIsTrial())
+            if (evaluationMonitor != null && evaluationMonitor.LastRunDate != null)
             {
                 // Zero is checked before the period, so a value of 0 shows "expires today" even if
                 // EvaluationPeriod is 0 or less.
@@ -375,7 +376,9 @@ namespace PortfolioManager.Presenter.License
 
             this.daysInUse = getDaysInUse(this.evaluationMonitor);
 
-            this.userEvaluationSettings = new UserEvaluationSettings();
+            // This must run after LoadSettingsFiles and after the monitor is read, because it
+            // takes both.
+            this.userEvaluationSettings = new UserEvaluationSettings(this.evaluationSettings, this.evaluationMonitor);
         }
 
         /// <summary>
