@@ -59,8 +59,9 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
     
     private void AttachRefreshOnMessage()
     {
-        // A trust distribution change triggers a full reload of the grid through the weakly held handler.
-        MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTrustDistributions, GetContext(), RefreshHandler, true);
+        // A change of the incomes (the trust distribution repository publishes ReloadIncomes)
+        // triggers a full reload of the grid through the weakly held handler.
+        MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadIncomes, GetContext(), RefreshHandler, true);
     }
     
     private void CreateEventHandlers()

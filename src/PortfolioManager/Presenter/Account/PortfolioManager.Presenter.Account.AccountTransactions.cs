@@ -30,8 +30,8 @@ namespace PortfolioManager.Presenter.Account
             this.accountTransactionObjectOperations = new AccountTransactionsView(
                 Session.GetSessionProvider(), false, this.accountObject);
             this.AccountTransactionCommand = new RelayCommand(this.OnAccountTransactionCommandExecute);
-            // Editing needs a valid selection; the transactions raise their change after the window
-            // call so listeners see the changed data.
+            // Editing needs a valid selection; the session is committed after the window call so
+            // listeners see the changed data.
             this.EditAccountTransactionCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAccountTransactionObject))
@@ -40,7 +40,7 @@ namespace PortfolioManager.Presenter.Account
                     this.accountTransactionObjectOperations.CreateTransactionView(
                         this.SelectedAccountTransactionObject);
                 GetModel().ShowBulkTransactionWindow(this.PortfolioManagerState, operation);
-                this.accountTransactionObjectOperations.OnRelevantChange();
+                this.accountTransactionObjectOperations.GetContext2().Reload();
             });
             // Deletion first checks the selection and then asks for confirmation; leaving either
             // check unconfirmed makes the command do nothing.
@@ -55,7 +55,7 @@ namespace PortfolioManager.Presenter.Account
                 AccountTransactionsView.CreateUserTransactionList(
                     Session.UserObject, this.accountTransactionObjectOperations.GetTransactions());
                 this.accountTransactionObjectOperations.GetTransactions().AddItem(this.SelectedAccountTransactionObject);
-                this.accountTransactionObjectOperations.OnRelevantChange();
+                this.accountTransactionObjectOperations.GetContext2().Reload();
             });
             this.CloseCommand =
                 new RelayCommand(() => GetModel().Close());
@@ -92,14 +92,14 @@ namespace PortfolioManager.Presenter.Account
         public ICommand CloseCommand { get; }
 
         /// <summary>
-        /// Adding a transaction needs no selection; the event is raised once the window call
+        /// Adding a transaction needs no selection; the session is committed once the window call
         /// returns.
         /// </summary>
         private void OnAccountTransactionCommandExecute()
         {
             var operation = this.accountTransactionObjectOperations.CreateTransactionQuery();
             GetModel().ShowTransactionWindow(this.PortfolioManagerState, operation);
-            this.accountTransactionObjectOperations.OnRelevantChange();
+            this.accountTransactionObjectOperations.GetContext2().Reload();
         }
 
         private string GetSelectedAccountTransactionObjectPropertyName()

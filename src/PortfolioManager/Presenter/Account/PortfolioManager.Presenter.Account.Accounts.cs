@@ -24,20 +24,20 @@ namespace PortfolioManager.Presenter.Account
             this.EditAccountCommand = new RelayCommand(this.OnEditAccountCommandExecute);
             this.DeleteAccountCommand = new RelayCommand(this.OnDeleteAccountCommandExecute);
             // Does nothing when no valid account is selected or the selection is already this
-            // user's default, so the event is not raised needlessly.
+            // user's default, so nothing is committed needlessly.
             this.MakeAccountDefaultCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAccountObject) ||
                     this.SelectedAccountObject.IsDefaultForCurrentUser)
                     return;
                 UserManager.SetDefaultAccount(Session.UserObject, this.SelectedAccountObject);
-                Session.GetHoldingManager().OnRelevantChange();
+                Session.GetHoldingManager().GetContext2().Reload();
             });
             // Runs without a selection and clears the default even when none is set.
             this.ClearDefaultAccountCommand = new RelayCommand(() =>
             {
                 UserManager.ClearDefaultAccount(Session.UserObject);
-                Session.GetHoldingManager().OnRelevantChange();
+                Session.GetHoldingManager().GetContext2().Reload();
             });
         }
 
@@ -76,14 +76,14 @@ namespace PortfolioManager.Presenter.Account
         public ICommand ClearDefaultAccountCommand { get; }
 
         /// <summary>
-        /// Creating an account needs no selection; the account list raises its change after the window
-        /// call returns.
+        /// Creating an account needs no selection; the session the window edited in is committed after
+        /// the window call returns.
         /// </summary>
         private void OnNewAccountCommandExecute()
         {
             var operation = Session.GetHoldingManager().GetAccountDataSource();
             GetModel().ShowAccountHistory(this.PortfolioManagerState, operation);
-            Session.GetHoldingManager().OnRelevantChange();
+            Session.GetHoldingManager().GetContext2().Reload();
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace PortfolioManager.Presenter.Account
             AccountListModel2.CreateAccountSet(
                 Session.UserObject, Session.GetHoldingManager().GetAllAccounts());
             Session.GetHoldingManager().GetAllAccounts().AddItem(this.SelectedAccountObject);
-            Session.GetHoldingManager().OnRelevantChange();
+            Session.GetHoldingManager().GetContext2().Reload();
         }
 
         /// <summary>
@@ -114,11 +114,11 @@ namespace PortfolioManager.Presenter.Account
             var operation =
                 Session.GetHoldingManager().ResolveAccountPair(this.SelectedAccountObject);
             GetModel().ShowAccountSet(this.PortfolioManagerState, operation);
-            Session.GetHoldingManager().OnRelevantChange();
+            Session.GetHoldingManager().GetContext2().Reload();
         }
 
         /// <summary>
-        /// Only opens the transactions view, so no change is raised.
+        /// Only opens the transactions view, so nothing is committed here.
         /// </summary>
         private void OnAccountTransactionsCommandExecute()
         {
