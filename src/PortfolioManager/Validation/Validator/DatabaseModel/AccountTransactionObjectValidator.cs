@@ -15,8 +15,7 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel
     }
 
     /// <summary>
-    /// The transaction needs its account, a positive amount (the type says in which direction)
-    /// and a date within the supported range.
+    /// The description fits its column ([Size(2048)]).
     /// </summary>
     public sealed class AccountTransactionObjectRules : AbstractValidator<AccountTransactionObject>
     {
@@ -24,9 +23,6 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel
         {
             RuleSet(StringResolver.GetString(-997508982), () =>
             {
-                RuleFor(x => x.AccountObject).NotNull();
-                RuleFor(x => x.Amount).GreaterThan(0);
-                RuleFor(x => x.TransactionDate).InclusiveBetween(DateBounds.MinDate, DateBounds.MaxDate);
                 RuleFor(x => x.Description).Length(0, 2048).WithName(StringResolver.GetString(-997507515));
             });
         }
