@@ -305,6 +305,11 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new DividendsWindow(PortfolioManagerState), this);
         }
 
+        private void OnTrustDistributionsItemClick(object item, ItemClickEventArgs e)
+        {
+            DialogHelper.ShowOwnedDialog(() => new TrustDistributionsManagement(PortfolioManagerState), this);
+        }
+
         // Tools: a new trade starts by choosing its instrument type.
         private void OnCommandItemClick(object item, ItemClickEventArgs e)
         {
