@@ -6,12 +6,13 @@ using Views;
 /// references.
 /// </summary>
 [ViewName("EditAccountTransaction")]
-public sealed class EditAccountTransactionWindow : WindowLauncher, Tab, IActivatable, ICollectionView, IDispatcherHost
+public sealed partial class EditAccountTransactionWindow : WindowLauncher, Tab, IActivatable, ICollectionView, IDispatcherHost
 {
     private readonly AccountTransactionsPage page;
 
     public EditAccountTransactionWindow(ViewContext2 viewContext, IModelObjectSource<AccountTransactionObject> modelObjectSource)
     {
+        InitializeComponent();
         // The page is built before DataContext is assigned so that bindings see a complete view
         // model.
         page = new AccountTransactionsPage(this, viewContext, modelObjectSource);

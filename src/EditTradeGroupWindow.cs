@@ -6,12 +6,13 @@ using Views;
 /// Window for editing a trade group.
 /// </summary>
 [ViewName("EditTradeGroup")]
-public sealed class EditTradeGroupWindow : WindowLauncher, TradeGroupPageModel, IDataBound, ICollectionView, IDispatcherHost
+public sealed partial class EditTradeGroupWindow : WindowLauncher, TradeGroupPageModel, IDataBound, ICollectionView, IDispatcherHost
 {
     private readonly TradeGroupPage _viewModel;
 
     public EditTradeGroupWindow(ViewContext2 context, IModelObjectSource<TradeGroupObject> source)
     {
+        InitializeComponent();
         // The view model receives this window as its host so it can use the dispatcher and close
         // the view.
         _viewModel = new TradeGroupPage(this, context, source);

@@ -11,12 +11,13 @@ using Views;
 /// Window for entering a new account transaction.
 /// </summary>
 [ViewName("NewAccountTransaction")]
-public sealed class NewAccountTransactionWindow : WindowLauncher, AccountTransactionsHost, IActivatable, ICollectionView, IDispatcherHost
+public sealed partial class NewAccountTransactionWindow : WindowLauncher, AccountTransactionsHost, IActivatable, ICollectionView, IDispatcherHost
 {
     private readonly AccountTransactionsViewModel _accountTransactionViewModel;
 
     public NewAccountTransactionWindow(ViewContext2 viewContext, IObjectRepository<AccountTransactionObject> accountTransactionCollection)
     {
+        InitializeComponent();
         // The window passes itself as host, so the view model can use the dispatcher and close the
         // window through IDispatcherHost.
         _accountTransactionViewModel = new AccountTransactionsViewModel(this, viewContext, accountTransactionCollection);
