@@ -24,12 +24,12 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
             _editCurrencyConversionMapCommand = new RelayCommand(() =>
             {
                 // Editing goes ahead only when the selection state validates the selected map. The
-                // map is queried from the provider before the setup screen opens, and the UI is
-                // refreshed afterwards.
+                // map is queried from the provider before the setup screen opens, and the session is
+                // committed afterwards.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
                 {
                     GetModel().InitializeFromObjectSource(PortfolioManagerState, Session.GetConfiguration().QueryMap(SelectedCurrencyConversionMapObject));
-                    Session.GetConfiguration().OnRelevantChange();
+                    Session.GetConfiguration().GetContext2().Reload();
                 }
             });
             _deleteCurrencyConversionMapCommand = new RelayCommand(() =>
@@ -40,7 +40,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 {
                     CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, Session.GetConfiguration().GetMaps());
                     Session.GetConfiguration().GetMaps().AddItem(SelectedCurrencyConversionMapObject);
-                    Session.GetConfiguration().OnRelevantChange();
+                    Session.GetConfiguration().GetContext2().Reload();
                 }
             });
             _setupParametersCommand = new RelayCommand(SetupParametersCommandImplementation);
@@ -105,12 +105,12 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
             // added to the bound list here.
             var newCurrencyConversionMapObject = Session.GetConfiguration().GetMapRepository();
             GetModel().InitializeFromSource(PortfolioManagerState, newCurrencyConversionMapObject);
-            Session.GetConfiguration().OnRelevantChange();
+            Session.GetConfiguration().GetContext2().Reload();
         }
 
         private void SetupParametersCommandImplementation()
         {
-            // Unlike edit, this path never raises the change after the model call.
+            // Unlike edit, this path never commits the session after the model call.
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
             {
                 GetModel().InitializeFromStream(PortfolioManagerState, SelectedCurrencyConversionMapObject);
