@@ -142,6 +142,14 @@ namespace Views
         }
 
         /// <summary>
+        /// Shows the list of trading-hours templates the market editors pick from.
+        /// </summary>
+        private void TradingHoursTemplatesButton_Click(object sender, RoutedEventArgs e)
+        {
+            DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursTemplateObjectView_Design(this.PortfolioManagerState), this);
+        }
+
+        /// <summary>
         /// Creates a <see cref="MarketEditor"/> for the selected market.
         /// </summary>
         private System.Windows.Window CreateEditWindow()

@@ -567,6 +567,11 @@ namespace Views
             }, StringResolver.GetString(-997585227));
         }
 
+        private void WatchLists_Click(object sender, RoutedEventArgs e)
+        {
+            DialogHelper.ShowOwnedDialog(() => new WatchListsView(PortfolioManagerState), this);
+        }
+
         private void OpenWatchList_Click(object sender, RoutedEventArgs e)
         {
             var watchListObject = (WatchListObject)((FrameworkElement)sender).DataContext;
