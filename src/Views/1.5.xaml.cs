@@ -8,12 +8,9 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
 namespace Views
 {
     [ViewName("EditDoubleParameter")]
-    public sealed class EditDoubleParameterWindow : SessionWindowBase, global::System.Windows.Markup.IComponentConnector
+    public sealed partial class EditDoubleParameterWindow : SessionWindowBase
     {
         private readonly IObjectCollection<ParameterObject, ParameterObject> _parameters;
-        internal global::System.Windows.Controls.Button CancelButton;
-        internal global::System.Windows.Controls.Button SaveButton;
-        private bool _contentLoaded;
 
         public EditDoubleParameterWindow(ViewContext2 viewContext, IObjectCollection<ParameterObject, ParameterObject> parameters)
             : base(viewContext, parameters.GetUnitOfWorkProvider())
@@ -34,66 +31,30 @@ namespace Views
             }
         }
 
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
+        // Cancel closes without calling Commit.
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            global::System.Uri resourceLocater = new global::System.Uri("/PortfolioManager;component/ui/userControls/wizards/formulaeditor/editparameter/ed" +
-                    "itdoubleparameter.xaml", global::System.UriKind.Relative);
-            global::System.Windows.Application.LoadComponent(this, resourceLocater);
+            Close();
         }
 
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        internal global::System.Delegate CreateEventDelegate(global::System.Type delegateType, string handler)
+        private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
-            return global::System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
-        void global::System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
+            // The selected parameter is validated against the collection's children, not on its
+            // own.
+            var validator = new ParameterObjectValidator(_parameters.GetChildren(), ParameterObject);
+            if (!validator.Errors.HasErrors)
             {
-                case 1:
-                    this.CancelButton = ((global::System.Windows.Controls.Button)(target));
-                    // Cancel closes without calling Commit.
-                    this.CancelButton.Click += new System.Windows.RoutedEventHandler((sender, e) =>
-                    {
-                        Close();
-                    });
-                    return;
-                case 2:
-                    this.SaveButton = ((global::System.Windows.Controls.Button)(target));
-                    this.SaveButton.Click += new System.Windows.RoutedEventHandler((sender, e) =>
-                    {
-                        // The selected parameter is validated against the collection's children,
-                        // not on its own.
-                        var validator = new ParameterObjectValidator(_parameters.GetChildren(), ParameterObject);
-                        if (!validator.Errors.HasErrors)
-                        {
-                            // Commit runs only when validation finds no errors. The window closes
-                            // only after a successful commit.
-                            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
-                            Close();
-                        }
-                        else
-                        {
-                            // On errors the window stays open, so the user can correct the value
-                            // and save again.
-                            ValidationHelpers.ShowValidationErrors(this, validator.Errors);
-                        }
-                    });
-                    return;
+                // Commit runs only when validation finds no errors. The window closes only after a
+                // successful commit.
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
+                Close();
             }
-            this._contentLoaded = true;
+            else
+            {
+                // On errors the window stays open, so the user can correct the value and save
+                // again.
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
+            }
         }
     }
 }

@@ -15,15 +15,9 @@ namespace Views
     /// Interaction logic for EditTradeGroupParameter.xaml
     /// </summary>
     [ViewName("EditTradeGroupParameter")]
-    public sealed class EditTradeGroupParameter : SessionWindowBase, IComponentConnector
+    public sealed partial class EditTradeGroupParameter : SessionWindowBase
     {
         private readonly IObjectCollection<ParameterObject, ParameterObject> _parameterResolver;
-
-        internal Button CancelButton;
-
-        internal Button OkButton;
-
-        private bool _contentLoaded;
 
         public EditTradeGroupParameter(ViewContext2 context, IObjectCollection<ParameterObject, ParameterObject> parameterResolver)
             : base(context, parameterResolver.GetUnitOfWorkProvider())
@@ -34,59 +28,24 @@ namespace Views
 
         public TradeGroupParameterObject ParameterObject => (TradeGroupParameterObject)_parameterResolver.SelectedItem();
 
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            var resourceLocator = new Uri("/PortfolioManager;component/ui/dialogs/edittradegroupparameter.xaml", UriKind.Relative);
-                System.Windows.Application.LoadComponent(this, resourceLocator);
+            Close();
         }
 
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        internal Delegate ResolveEventHandler(Type delegateType, string handler)
+        private void OkButton_Click(object sender, RoutedEventArgs e)
         {
-            return Delegate.CreateDelegate(delegateType, this, handler);
-        }
+            var validator = new ParameterObjectValidator(_parameterResolver.GetChildren(), ParameterObject);
 
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
+            if (!validator.Errors.HasErrors)
             {
-                case 1:
-                    CancelButton = ((Button)(target));
-                    CancelButton.Click += delegate
-                    {
-                        Close();
-                    };
-                    return;
-                case 2:
-                    OkButton = ((Button)(target));
-                    OkButton.Click += delegate
-                    {
-                        var validator = new ParameterObjectValidator(_parameterResolver.GetChildren(), ParameterObject);
-
-                        if (!validator.Errors.HasErrors)
-                        {
-                            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
-                            Close();
-                        }
-                        else
-                        {
-                            ValidationHelpers.ShowValidationErrors(this, validator.Errors);
-                        }
-                    };
-                    return;
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
+                Close();
             }
-            _contentLoaded = true;
+            else
+            {
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
+            }
         }
     }
 }

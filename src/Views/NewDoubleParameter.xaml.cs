@@ -15,17 +15,11 @@ namespace Views
     /// Interaction logic for NewDoubleParameter.xaml
     /// </summary>
     [ViewName("NewDoubleParameter")]
-    public sealed class NewDoubleParameter : SessionWindowBase, IComponentConnector
+    public sealed partial class NewDoubleParameter : SessionWindowBase
     {
         private readonly IObjectRepository<ParameterObject> _parameterResolver;
 
         private readonly DoubleParameterObject _parameterObject;
-
-        internal Button CancelButton;
-
-        internal Button OkButton;
-
-        private bool _contentLoaded;
 
         public NewDoubleParameter(ViewContext2 context, IObjectRepository<ParameterObject> parameterResolver)
             : base(context, parameterResolver.GetUnitOfWorkProvider())
@@ -37,59 +31,24 @@ namespace Views
 
         public DoubleParameterObject ParameterObject => _parameterObject;
 
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            var resourceLocator = new Uri("/PortfolioManager;component/ui/dialogs/newdoubleparameter.xaml", UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocator);
+            Close();
         }
-        
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        internal Delegate ResolveEventHandler(Type delegateType, string handler)
-        {
-            return Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    CancelButton = ((Button)(target));
-                    CancelButton.Click += delegate
-                    {
-                        Close();
-                    };
-                    return;
-                case 2:
-                    OkButton = ((Button)(target));
-                    OkButton.Click += delegate
-                    {
-                        var validator = new ParameterObjectValidator(_parameterResolver.DatabaseModelObjectCollection, ParameterObject);
 
-                        if (!validator.Errors.HasErrors)
-                        {
-                            Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
-                            Close();
-                        }
-                        else
-                        {
-                            ValidationHelpers.ShowValidationErrors(this, validator.Errors);
-                        }
-                    };
-                    return;
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            var validator = new ParameterObjectValidator(_parameterResolver.DatabaseModelObjectCollection, ParameterObject);
+
+            if (!validator.Errors.HasErrors)
+            {
+                Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
+                Close();
             }
-            _contentLoaded = true;
+            else
+            {
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
+            }
         }
     }
 }

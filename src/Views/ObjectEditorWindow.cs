@@ -5,17 +5,13 @@ namespace Views
     /// matching factory, and everything after construction works on the same categorised list.
     /// </summary>
     [ViewName(@"SetupParameters")]
-    public sealed class ObjectEditorWindow : SessionWindowBase, System.Windows.Markup.IComponentConnector
+    public sealed partial class ObjectEditorWindow : SessionWindowBase
     {
         /// <summary>
         /// Set exactly once in whichever constructor runs, then exposed unchanged through
         /// CategorisedSavedValuesCollection.
         /// </summary>
         private readonly ObservableList<CategorizedValue<SavedValueBuilder>> categorisedSavedValues;
-        internal System.Windows.Controls.TreeView ObjectTree;
-        internal System.Windows.Controls.Button CancelButton;
-        internal System.Windows.Controls.Button SaveButton;
-        private bool contentLoaded;
 
         public ObjectEditorWindow(ViewContext2 context, ModelKey<PortfolioManager.DatabaseModel.AlertObject> key) : base(context, false)
         {
@@ -78,6 +74,14 @@ namespace Views
         }
 
         /// <summary>
+        /// Cancel closes without validation and without the session call that Save makes.
+        /// </summary>
+        private void OnCancelClick(object sender, System.Windows.RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        /// <summary>
         /// The whole collection is validated in one pass, and the window closes only when there are
         /// no errors at all.
         /// </summary>
@@ -114,56 +118,5 @@ namespace Views
         public SortableBindingList<PortfolioManager.DatabaseModel.CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         public SortableBindingList<PortfolioManager.DatabaseModel.TickerBaseObject> TickerBaseObjects => Session.GetTickerFactory().GetTickers().DatabaseModelObjectCollection;
-
-        [global::System.Diagnostics.DebuggerNonUserCode]
-        [global::System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (this.contentLoaded)
-            {
-                return;
-            }
-            this.contentLoaded = true;
-            System.Uri resourceLocator = new System.Uri(@"/PortfolioManager;component/editors/editparameters.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocator);
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCode]
-        [global::System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        internal global::System.Delegate BindHandlerForEditor(global::System.Type delegateType, string handler)
-        {
-            global::System.Type type = delegateType;
-            ObjectEditorWindow editor = this;
-            string methodName = handler;
-            System.Delegate d = global::System.Delegate.CreateDelegate(type, editor, methodName);
-            return d;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCode]
-        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
-        [global::System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            // Ids match the element order in editparameters.xaml: tree, then Cancel, then Save.
-            switch (connectionId)
-            {
-                case 1:
-                    this.ObjectTree = ((global::System.Windows.Controls.TreeView)(target));
-                    return;
-                case 2:
-                    this.CancelButton = ((global::System.Windows.Controls.Button)(target));
-                    // Cancel closes without validation and without the session call that Save
-                    // makes.
-                    this.CancelButton.Click += new System.Windows.RoutedEventHandler((object o, System.Windows.RoutedEventArgs e) => { this.Close(); });
-                    return;
-                case 3:
-                    this.SaveButton = ((global::System.Windows.Controls.Button)(target));
-                    this.SaveButton.Click += new System.Windows.RoutedEventHandler(this.OnSaveClick);
-                    return;
-                default:
-                    this.contentLoaded = true;
-                    return;
-            }
-        }
     }
 }
