@@ -188,8 +188,10 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
     }
 
     /// <summary>
-    /// Creates a formula in the given repository. Opened from the formulas view, the main window
-    /// and every WindowLauncher's SetFormulaList.
+    /// Creates a formula in the given repository. Opened by WindowLauncher.SetFormulaList, which
+    /// the view models' ShowNewFormulaViewCommand calls, and by the formulas view's Add (nothing
+    /// opens that view); SessionWindowBase.OnOpenManagerClick opens it too, but no markup wires
+    /// that handler.
     /// </summary>
     [ViewName("NewFormula")]
     public sealed class NewFormulaWindow : FormulaWindow
