@@ -88,6 +88,30 @@ namespace PortfolioManager.Tests
             Assert.False(hours.ContainsTime(new DateTime(2024, 5, 18, 12, 0, 0)));  // Saturday
         }
 
+        // Job 71 (instrument formula Details: ObjectEditorWindow). Each output field's row holds a
+        // saved value of the user for each parameter of the field's formula, a new one seeded from
+        // the parameter's default; what the user saves there is what the field's formula is given
+        // (AlertFormulaResolver, as FormulaRunner reads it). (WatchItemFactory's row list stops at a
+        // hidden string as each row is added, ObservableList's change notice, so the test builds
+        // the row's values as it does; Save stops at the saved values' hidden rule sets.)
+        [Fact]
+        public void InstrumentFormulaParametersGiveEachOutputFieldTheUsersSavedValue()
+        {
+            var unitOfWork = NewStore().GetUnitOfWork();
+            var user = CreateUser(unitOfWork);
+            var formula = new FormulaObject(unitOfWork) { Name = "Momentum" };
+            var days = new IntegerParameterObject(unitOfWork) { Name = "days", DefaultValue = 5, FormulaObject = formula };
+            var field = new OutputFieldFormulaObject(unitOfWork) { Name = "Trend", FormulaObject = formula };
+
+            var saved = Assert.IsType<IntegerSavedValueObject>(Assert.Single(new SavedValueBuilder(user, field).SavedValueObjects));
+            Assert.Equal(5, saved.Value);
+            saved.Value = 20;
+
+            // Opening the window again finds the same saved value rather than adding another.
+            Assert.Same(saved, Assert.Single(new SavedValueBuilder(user, field).SavedValueObjects));
+            Assert.Equal(20, AlertFormulaResolver.ResolveIntegerFromOutputField(user, days, field));
+        }
+
         // Jobs 73/74 (ticker quotes). A ticker's quote store holds one quote a date; quotes read from
         // the file are dropped on refresh while new ones wait to be saved. The file itself stops
         // at its path (AppSettingsStore and PathValidator read hidden strings), so the test gives
