@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using PortfolioManager.Core;
 using PortfolioManager.TickerDataUtil;
+using PortfolioManager.UI.Chart.Line;
 using PortfolioManager.UI.ViewPanel.Chart.Line;
 
 /// <summary>
@@ -15,15 +16,15 @@ public sealed class SeriesData
 }
 
 /// <summary>
-/// Base of the line chart panels: a line chart as the view content and the quote type on the main
-/// bar. Each load yields a set of series, and every series is drawn as one line, replacing the
+/// Base of the line chart panels: a line chart, drawn by the engine the user setting names, as the
+/// view content and the quote type on the main bar. Each load yields a set of series, and every series is drawn as one line, replacing the
 /// lines of the previous load.
 /// </summary>
 public abstract class ChartPanelBase : ViewModelBase<IEnumerable<SeriesData>>
 {
     private readonly ViewContext2 m_Host;
     private readonly LazyDataContext m_Session;
-    private readonly LineChartViewModel m_Chart;
+    private readonly IChartLoader m_Chart;
     private readonly LineChartViewPanelModel m_LineChartModel;
     private TickerQuotesSource m_TickerQuotesOptions;
 
@@ -33,7 +34,10 @@ public abstract class ChartPanelBase : ViewModelBase<IEnumerable<SeriesData>>
         m_Host = host;
         // Read-only session for the lists the derived panels offer on the main bar.
         m_Session = new LazyDataContext(host.GetUserProvider(), false, false);
-        m_Chart = new LineChartViewModel();
+        // The chart engine is the one the user setting names.
+        m_Chart = AppSettingsStore.Instance.UserGeneralSettings.LineChartEngineType == LineChartEngineType.SciCharts
+            ? (IChartLoader)new LineChartPanel()
+            : new LineChartViewModel();
         m_LineChartModel = new LineChartViewPanelModel();
 
         ViewPanelState().AddBar(StringResolver.GetString(-997584098), StringResolver.GetString(-997584123), 1);

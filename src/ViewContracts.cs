@@ -223,8 +223,10 @@ public interface CommandContext : IDispatcherHost {
 }
 
 /// <summary>
-/// A panel the document area opens; it loads its data when shown.
+/// A panel the document area opens, showing its bar view; it loads its data when shown.
 /// </summary>
 public interface IDataRequest {
 	void LoadView();
+
+	Views.MainBarView ViewPanelState();
 }

@@ -5,20 +5,17 @@ namespace Views
 {
     /// <summary>
     /// Opens the main window's panels as documents: each panel gets a closable document panel in
-    /// the window's document group, captioned with its title, and loads its data once shown.
+    /// the window's document group, captioned with its title and showing the panel's bar view (its
+    /// grid or chart, bars and messages), and loads its data once shown.
     /// </summary>
     public sealed class DocumentManager
     {
-        private readonly DockLayoutManager m_dockLayoutManager;
         private readonly DocumentGroup m_documentGroup;
 
         public DocumentManager(DockLayoutManager dockLayoutManager, DocumentGroup documentGroup)
         {
-            m_dockLayoutManager = dockLayoutManager;
             m_documentGroup = documentGroup;
         }
-
-        public DockLayoutManager LayoutManager => m_dockLayoutManager;
 
         /// <summary>
         /// The panel is created by the factory only now, so nothing is built for a document that is
@@ -32,7 +29,7 @@ namespace Views
             {
                 Caption = title,
                 ShowCloseButton = true,
-                Content = panel
+                Content = panel.ViewPanelState()
             };
             m_documentGroup.Items.Add(document);
 

@@ -88,6 +88,15 @@ namespace DevExpress.Xpf.Bars
 
     public class BarCheckItem : BarItem
     {
+        public static readonly DependencyProperty IsCheckedProperty =
+            DependencyProperty.Register("IsChecked", typeof(bool?), typeof(BarCheckItem),
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public bool? IsChecked
+        {
+            get { return (bool?)GetValue(IsCheckedProperty); }
+            set { SetValue(IsCheckedProperty, value); }
+        }
     }
 
     public class BarStaticItem : BarItem
