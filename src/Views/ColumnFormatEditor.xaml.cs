@@ -23,7 +23,8 @@ namespace Views
         #region #SelectedColumnFormatType
         /// <summary>
         /// Two-way by default, so bindings push the chosen format back to their source without
-        /// specifying Mode=TwoWay.
+        /// specifying Mode=TwoWay. The default is the enum's own default value: a null default
+        /// for this enum property makes the registration throw.
         /// </summary>
         public static readonly DependencyProperty SelectedColumnFormatTypeProperty = DependencyProperty.Register
          (
@@ -32,7 +33,6 @@ namespace Views
             typeof(ColumnFormatEditor),
             new FrameworkPropertyMetadata
             {
-                DefaultValue = null,
                 BindsTwoWayByDefault = true,
             }
          );

@@ -29,17 +29,17 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 var customGridObject = Session.GetReceiptManager().GetCustomGridObjectView();
                 GetModel().SetCustomGridList(PortfolioManagerState, customGridObject);
-                Session.GetReceiptManager().OnRelevantChange();
+                Session.GetReceiptManager().GetContext2().Reload();
             });
             _editCustomGridCommand = new RelayCommand(() =>
             {
                 // Edit runs only for a validated selection. The controller relates the selected
-                // object before the model receives it, and the UI is then refreshed.
+                // object before the model receives it, and the list's session is then committed.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject))
                 {
                     var customGridObject = Session.GetReceiptManager().RelateCustomGridObject(SelectedCustomGridObject);
                     GetModel().SetCustomGridSet(PortfolioManagerState, customGridObject);
-                    Session.GetReceiptManager().OnRelevantChange();
+                    Session.GetReceiptManager().GetContext2().Reload();
                 }
             });
             _deleteCustomGridCommand = new RelayCommand(DeleteCustomGridExecute);
@@ -76,7 +76,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 CustomGridViewController.CreateGridViewState(Session.UserObject, Session.GetReceiptManager().GetCustomGridViews());
                 Session.GetReceiptManager().GetCustomGridViews().AddItem(SelectedCustomGridObject);
-                Session.GetReceiptManager().OnRelevantChange();
+                Session.GetReceiptManager().GetContext2().Reload();
             }
         }
 
