@@ -36,7 +36,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		quoteCreatorDictionary.Add(typeof(OpenShareTradeObject), CreateQuoteFromTradeOpenShare);
 		quoteCreatorDictionary.Add(typeof(OpenShareMarginTradeObject), open =>
 		{
-			ButtonPanelView openShareMarginTradeQuote = new ButtonPanelView();
+			TwoButtonView openShareMarginTradeQuote = new TwoButtonView();
 			openShareMarginTradeQuote.DataContext = open;
 			ButtonOpenTrade(open, openShareMarginTradeQuote);
 			ButtonEditOpenTrade(open, openShareMarginTradeQuote);
@@ -52,7 +52,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		});
 		quoteCreatorDictionary.Add(typeof(OpenForexTradeObject), open =>
 		{
-			OpenForexTradeQuote openForexTradeQuote = new OpenForexTradeQuote();
+			TwoButtonView openForexTradeQuote = new TwoButtonView();
 			openForexTradeQuote.DataContext = open;
 			ButtonOpenTrade(open, openForexTradeQuote);
 			ButtonEditOpenTrade(open, openForexTradeQuote);
@@ -144,7 +144,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private FrameworkElement CreateQuoteFromTradeCloseShare(object open)
 	{
-		CloseShareView openShareTradeQuote = new CloseShareView();
+		TwoButtonView openShareTradeQuote = new TwoButtonView();
 		openShareTradeQuote.DataContext = open;
 		ButtonCloseTrade(open, openShareTradeQuote);
 		ButtonEditCloseTrade(open, openShareTradeQuote);

@@ -4,7 +4,7 @@ namespace Views
     {
         public ButtonPanelWindow()
         {
-            // InitializeComponent creates FirstButton and SecondButton from the XAML.
+            // InitializeComponent creates ButtonOpenTrade and ButtonEditOpenTrade from the XAML.
             InitializeComponent();
         }
     }
