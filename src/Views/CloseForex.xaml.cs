@@ -123,7 +123,7 @@ namespace Views
                 return _instrumentFormulaObjects ??
                     (_instrumentFormulaObjects =
                         CollectionExtensions.AsReusable(
-                            InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share)));
+                            InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Forex)));
             }
         }
 

@@ -117,10 +117,10 @@ namespace Views
 			get
 			{
 				// Loaded on first access and then kept for the life of the window. Formulas added
-				// later are not picked up, and only share-type formulas are queried.
+				// later are not picked up, and only share-margin-type formulas are queried.
 				if (this.instrumentFormulaObjects == null)
 				{
-					this.instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share));
+					this.instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.ShareMargin));
 				}
 
 				return this.instrumentFormulaObjects;

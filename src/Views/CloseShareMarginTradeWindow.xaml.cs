@@ -240,9 +240,9 @@ namespace Views
       {
         if (_instrumentFormulaObjects == null)
         {
-          // Queried once for share instruments and cached. Later calls return the same collection
+          // Queried once for share margin instruments and cached. Later calls return the same collection
           // even if formulas change in the database.
-          _instrumentFormulaObjects = InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share).AsReusable();
+          _instrumentFormulaObjects = InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.ShareMargin).AsReusable();
         }
         return _instrumentFormulaObjects;
       }

@@ -269,9 +269,9 @@ namespace Views
         {
             get
             {
-                // The share formulas are queried once on first access and then kept for the life
+                // The share margin formulas are queried once on first access and then kept for the life
                 // of the window. Later changes in the data context do not show here.
-                return _InstrumentFormulaObjects ?? (_InstrumentFormulaObjects = CollectionExtensions.AsReusable(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share)));
+                return _InstrumentFormulaObjects ?? (_InstrumentFormulaObjects = CollectionExtensions.AsReusable(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.ShareMargin)));
             }
         }
 

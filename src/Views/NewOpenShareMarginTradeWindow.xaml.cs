@@ -336,7 +336,7 @@ namespace Views
                 if (instrumentFormulaObjects == null)
                 {
                     instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(
-                        InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, PortfolioManager.DatabaseModel.InstrumentType.Share)
+                        InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, PortfolioManager.DatabaseModel.InstrumentType.ShareMargin)
                         );
                 }
                 return instrumentFormulaObjects;
