@@ -1,3 +1,4 @@
+using System.Linq;
 using PortfolioManager.DatabaseModel;
 
 public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHolder<T>, IModelObjectCollection<T>, IObjectRepository<T>, IObjectEvents<T>
@@ -6,7 +7,10 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
     private readonly WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> unitOfWorkChangedHandler;
     private readonly IObjectRepository<T> repository;
 
-    public ModelObjectCollection(INestedSession session, IObjectRepository<T> repository) : base(session) {
+    // The set takes its repository's query and object factories, so it holds the same objects and
+    // makes new ones of the mapped types in the nested session.
+    public ModelObjectCollection(INestedSession session, IObjectRepository<T> repository)
+        : base(session, repository.GetQueryBuilder(), repository.GetFactories().ToDictionary(pair => pair.Key, pair => pair.Value)) {
         this.repository = repository;
         pendingItems = new InstrumentFormulaCollection<T>();
         unitOfWorkChangedHandler = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnUnitOfWorkChanged);
