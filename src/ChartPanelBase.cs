@@ -17,8 +17,8 @@ public sealed class SeriesData
 
 /// <summary>
 /// Base of the line chart panels: a line chart, drawn by the engine the user setting names, as the
-/// view content and the quote type on the main bar. Each load yields a set of series, and every series is drawn as one line, replacing the
-/// lines of the previous load.
+/// view content and the quote type on the main bar. Each load yields a set of series, and every
+/// series is drawn as one line, replacing the lines of the previous load.
 /// </summary>
 public abstract class ChartPanelBase : ViewModelBase<IEnumerable<SeriesData>>
 {

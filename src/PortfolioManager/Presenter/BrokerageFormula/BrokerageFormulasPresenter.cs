@@ -204,7 +204,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                             }
                         });
 
-                // Commits after either branch of Match, even when the import returned errors, so
+                // Commits after either branch of Dispatch, even when the import returned errors, so
                 // any pending unit-of-work changes are saved as well.
                 this.Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
