@@ -256,7 +256,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 			StringResolver.GetString(-997467224),
 			modelPath,
 			ReflectionHelper.GetMemberName<Market>(market => market.Name)));
-		gridColumn.DisplayTemplate = CreateDisplayTemplate(typeof(Views.MarketTextControl), Views.MarketTextControl.MarketProperty.Name, modelPath);
+		gridColumn.DisplayTemplate = CreateDisplayTemplate(typeof(Views.MarketLabel), Views.MarketLabel.MarketProperty.Name, modelPath);
 		gridColumn.PrintCellStyle = CreatePrintCellStyle(typeof(Views.PrintableTextEditor), Views.PrintableTextEditor.MarketProperty.Name, Views.PrintableTextEditor.TextEditStyleProperty.Name, modelPath);
 		gridColumn.AllowEditing = DevExpress.Utils.DefaultBoolean.False;
 		gridColumn.UnboundType = UnboundColumnType.String;
@@ -279,7 +279,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 			StringResolver.GetString(-997467224),
 			modelPath,
 			ReflectionHelper.GetMemberName<TickerBase>(ticker => ticker.Symbol)));
-		gridColumn.DisplayTemplate = CreateDisplayTemplate(typeof(Views.TickerTextControl), Views.TickerTextControl.TickerProperty.Name, modelPath);
+		gridColumn.DisplayTemplate = CreateDisplayTemplate(typeof(Views.TickerBaseLabel), Views.TickerBaseLabel.TickerBaseProperty.Name, modelPath);
 		gridColumn.PrintCellStyle = CreatePrintCellStyle(typeof(Views.PrintableTickerControl), Views.PrintableTickerControl.TickerProperty.Name, Views.PrintableTickerControl.TextEditStyleProperty.Name, modelPath);
 		gridColumn.AllowEditing = DevExpress.Utils.DefaultBoolean.False;
 		gridColumn.UnboundType = UnboundColumnType.String;
@@ -303,7 +303,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 			modelPath,
 			ReflectionHelper.GetMemberName<Money>(money => money.Value)));
 		gridColumn.DisplayTemplate = CreateDisplayTemplate(typeof(Views.MoneyTextControl), Views.MoneyTextControl.MoneyProperty.Name, modelPath);
-		gridColumn.PrintCellStyle = CreatePrintCellStyle(typeof(Views.PrintableMoneyControl), Views.PrintableMoneyControl.MoneyProperty.Name, Views.PrintableMoneyControl.TextEditStyleProperty.Name, modelPath);
+		gridColumn.PrintCellStyle = CreatePrintCellStyle(typeof(Views.UserSettingEmbeddedTemplate), Views.UserSettingEmbeddedTemplate.MoneyProperty.Name, Views.UserSettingEmbeddedTemplate.TextEditStyleProperty.Name, modelPath);
 		gridColumn.AllowEditing = DevExpress.Utils.DefaultBoolean.False;
 		// This is Decimal because the bound member is Money.Value rather than the Money object.
 		gridColumn.UnboundType = UnboundColumnType.Decimal;
@@ -344,7 +344,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		gridColumn.Header = displayHeader;
 		gridColumn.Binding = new Binding(modelPath);
 		gridColumn.DisplayTemplate = CreateDisplayTemplate(typeof(Views.AlignedValueControl), Views.AlignedValueControl.IntegerValueProperty.Name, modelPath);
-		gridColumn.PrintCellStyle = CreatePrintCellStyle(typeof(Views.PrintableIntegerControl), Views.PrintableIntegerControl.IntegerValueProperty.Name, Views.PrintableIntegerControl.TextEditStyleProperty.Name, modelPath);
+		gridColumn.PrintCellStyle = CreatePrintCellStyle(typeof(Views.IntegerEditorControl), Views.IntegerEditorControl.IntegerValueProperty.Name, Views.IntegerEditorControl.TextEditStyleProperty.Name, modelPath);
 		gridColumn.AllowEditing = DevExpress.Utils.DefaultBoolean.False;
 		gridColumn.UnboundType = UnboundColumnType.Integer;
 
@@ -364,7 +364,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		gridColumn.Header = displayHeader;
 		gridColumn.Binding = new Binding(modelPath);
 		gridColumn.DisplayTemplate = CreateDisplayTemplate(typeof(Views.DecimalTextControl), Views.DecimalTextControl.DecimalValueProperty.Name, modelPath);
-		gridColumn.PrintCellStyle = CreatePrintCellStyle(typeof(Views.PrintableDecimalControl), Views.PrintableDecimalControl.DecimalValueProperty.Name, Views.PrintableDecimalControl.TextEditStyleProperty.Name, modelPath);
+		gridColumn.PrintCellStyle = CreatePrintCellStyle(typeof(Views.CompanyDetailTextBox), Views.CompanyDetailTextBox.DecimalValueProperty.Name, Views.CompanyDetailTextBox.TextEditStyleProperty.Name, modelPath);
 		gridColumn.AllowEditing = DevExpress.Utils.DefaultBoolean.False;
 		gridColumn.UnboundType = UnboundColumnType.Decimal;
 

@@ -6,9 +6,10 @@ using PortfolioManager.BusinessModel;
 namespace Views
 {
     /// <summary>
-    /// Cell controls of the portfolio grids (PortfolioGridView): a display control and a printable
-    /// control per value kind. Neither has markup in the first commit, so each shows its value in
-    /// a text block bound to the value property (printable ones styled by TextEditStyle).
+    /// Cell controls of the portfolio grids (PortfolioGridView) for the value kinds no other control
+    /// shows (money on screen, tickers and aligned text in print). Neither has markup in the first
+    /// commit, so each shows its value in a text block bound to the value property (printable ones
+    /// styled by TextEditStyle).
     /// </summary>
     internal static class CellText
     {
@@ -28,52 +29,6 @@ namespace Views
             var text = Create(owner, value, null);
             text.SetBinding(FrameworkElement.StyleProperty, new Binding(style.Name) { Source = owner });
             return text;
-        }
-    }
-
-    public sealed class MarketTextControl : NotifyingUserControl
-    {
-        public static readonly DependencyProperty TextAlignmentProperty = DependencyProperty.Register("TextAlignment", typeof(TextAlignment), typeof(MarketTextControl), new PropertyMetadata(TextAlignment.Left));
-        public static readonly DependencyProperty MarketProperty = DependencyProperty.Register("Market", typeof(Market), typeof(MarketTextControl));
-
-        public MarketTextControl()
-        {
-            Content = CellText.Create(this, MarketProperty, TextAlignmentProperty);
-        }
-
-        public TextAlignment TextAlignment
-        {
-            get { return (TextAlignment)GetValue(TextAlignmentProperty); }
-            set { SetValue(TextAlignmentProperty, value); }
-        }
-
-        public Market Market
-        {
-            get { return (Market)GetValue(MarketProperty); }
-            set { SetValue(MarketProperty, value); }
-        }
-    }
-
-    public sealed class TickerTextControl : NotifyingUserControl
-    {
-        public static readonly DependencyProperty TextAlignmentProperty = DependencyProperty.Register("TextAlignment", typeof(TextAlignment), typeof(TickerTextControl), new PropertyMetadata(TextAlignment.Left));
-        public static readonly DependencyProperty TickerProperty = DependencyProperty.Register("Ticker", typeof(TickerBase), typeof(TickerTextControl));
-
-        public TickerTextControl()
-        {
-            Content = CellText.Create(this, TickerProperty, TextAlignmentProperty);
-        }
-
-        public TextAlignment TextAlignment
-        {
-            get { return (TextAlignment)GetValue(TextAlignmentProperty); }
-            set { SetValue(TextAlignmentProperty, value); }
-        }
-
-        public TickerBase Ticker
-        {
-            get { return (TickerBase)GetValue(TickerProperty); }
-            set { SetValue(TickerProperty, value); }
         }
     }
 
@@ -130,36 +85,6 @@ namespace Views
         }
     }
 
-    public sealed class PrintableMoneyControl : NotifyingUserControl
-    {
-        public static readonly DependencyProperty IsPrintingModeProperty = DependencyProperty.Register("IsPrintingMode", typeof(bool), typeof(PrintableMoneyControl), new PropertyMetadata(false));
-        public static readonly DependencyProperty TextEditStyleProperty = DependencyProperty.Register("TextEditStyle", typeof(Style), typeof(PrintableMoneyControl));
-        public static readonly DependencyProperty MoneyProperty = DependencyProperty.Register("Money", typeof(Money), typeof(PrintableMoneyControl));
-
-        public PrintableMoneyControl()
-        {
-            Content = CellText.CreatePrintable(this, MoneyProperty, TextEditStyleProperty);
-        }
-
-        public bool IsPrintingMode
-        {
-            get { return (bool)GetValue(IsPrintingModeProperty); }
-            set { SetValue(IsPrintingModeProperty, value); }
-        }
-
-        public Style TextEditStyle
-        {
-            get { return (Style)GetValue(TextEditStyleProperty); }
-            set { SetValue(TextEditStyleProperty, value); }
-        }
-
-        public Money Money
-        {
-            get { return (Money)GetValue(MoneyProperty); }
-            set { SetValue(MoneyProperty, value); }
-        }
-    }
-
     public sealed class PrintableAlignedTextControl : NotifyingUserControl
     {
         public static readonly DependencyProperty IsPrintingModeProperty = DependencyProperty.Register("IsPrintingMode", typeof(bool), typeof(PrintableAlignedTextControl), new PropertyMetadata(false));
@@ -187,66 +112,6 @@ namespace Views
         {
             get { return (object)GetValue(ValueProperty); }
             set { SetValue(ValueProperty, value); }
-        }
-    }
-
-    public sealed class PrintableIntegerControl : NotifyingUserControl
-    {
-        public static readonly DependencyProperty IsPrintingModeProperty = DependencyProperty.Register("IsPrintingMode", typeof(bool), typeof(PrintableIntegerControl), new PropertyMetadata(false));
-        public static readonly DependencyProperty TextEditStyleProperty = DependencyProperty.Register("TextEditStyle", typeof(Style), typeof(PrintableIntegerControl));
-        public static readonly DependencyProperty IntegerValueProperty = DependencyProperty.Register("IntegerValue", typeof(object), typeof(PrintableIntegerControl));
-
-        public PrintableIntegerControl()
-        {
-            Content = CellText.CreatePrintable(this, IntegerValueProperty, TextEditStyleProperty);
-        }
-
-        public bool IsPrintingMode
-        {
-            get { return (bool)GetValue(IsPrintingModeProperty); }
-            set { SetValue(IsPrintingModeProperty, value); }
-        }
-
-        public Style TextEditStyle
-        {
-            get { return (Style)GetValue(TextEditStyleProperty); }
-            set { SetValue(TextEditStyleProperty, value); }
-        }
-
-        public object IntegerValue
-        {
-            get { return (object)GetValue(IntegerValueProperty); }
-            set { SetValue(IntegerValueProperty, value); }
-        }
-    }
-
-    public sealed class PrintableDecimalControl : NotifyingUserControl
-    {
-        public static readonly DependencyProperty IsPrintingModeProperty = DependencyProperty.Register("IsPrintingMode", typeof(bool), typeof(PrintableDecimalControl), new PropertyMetadata(false));
-        public static readonly DependencyProperty TextEditStyleProperty = DependencyProperty.Register("TextEditStyle", typeof(Style), typeof(PrintableDecimalControl));
-        public static readonly DependencyProperty DecimalValueProperty = DependencyProperty.Register("DecimalValue", typeof(object), typeof(PrintableDecimalControl));
-
-        public PrintableDecimalControl()
-        {
-            Content = CellText.CreatePrintable(this, DecimalValueProperty, TextEditStyleProperty);
-        }
-
-        public bool IsPrintingMode
-        {
-            get { return (bool)GetValue(IsPrintingModeProperty); }
-            set { SetValue(IsPrintingModeProperty, value); }
-        }
-
-        public Style TextEditStyle
-        {
-            get { return (Style)GetValue(TextEditStyleProperty); }
-            set { SetValue(TextEditStyleProperty, value); }
-        }
-
-        public object DecimalValue
-        {
-            get { return (object)GetValue(DecimalValueProperty); }
-            set { SetValue(DecimalValueProperty, value); }
         }
     }
 }
