@@ -13,8 +13,9 @@ internal static partial class ResourceAssemblyResolver
     private static Assembly OnResourceResolve(object sender, ResolveEventArgs args)
     {
         // Answers only for this assembly's own resource requests; any other requester gets null so
-        // the other handlers can try.
-        if (args.RequestingAssembly != ownAssembly)
+        // the other handlers can try. A request made while this thread builds the map (the map's
+        // own hidden string) gets null too, so a missing resource fails instead of recursing.
+        if (args.RequestingAssembly != ownAssembly || Monitor.IsEntered(ownAssembly))
             return null;
         EnsureEntries();
         AssemblyEntry entry;

@@ -29,7 +29,10 @@ namespace Views
             {
                 Caption = title,
                 ShowCloseButton = true,
-                Content = panel.ViewPanelState()
+                Content = panel.ViewPanelState(),
+                // The bar items, menus and bus messages reach the panel through weak listeners, so
+                // the document holds the panel for as long as it is open.
+                Tag = panel
             };
             m_documentGroup.Items.Add(document);
 

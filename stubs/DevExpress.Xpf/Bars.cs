@@ -145,6 +145,10 @@ namespace DevExpress.Xpf.Bars
     {
     }
 
+    public class BarCheckItemLink : BarItemLink
+    {
+    }
+
     public class BarItemLinkSeparator : BarItemLinkBase
     {
     }

@@ -72,6 +72,23 @@ namespace PortfolioManager.Tests
             Assert.IsType<NotSupportedException>(refusal.InnerException ?? refusal);
         }
 
+        [Fact]
+        public void AHiddenStringReadWithTheResourceResolverRegisteredFailsInsteadOfRecursing()
+        {
+            // InitializeApplication registers the resolver before the first hidden string; that
+            // string's missing resource asks the resolver, whose map is itself a hidden string.
+            ResourceAssemblyResolver.RegisterResolver();
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => StringResolver.GetString(-997649451));
+            }
+            finally
+            {
+                AppDomain.CurrentDomain.ResourceResolve -= (ResolveEventHandler)Delegate.CreateDelegate(typeof(ResolveEventHandler),
+                    typeof(ResourceAssemblyResolver).GetMethod("OnResourceResolve", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
+            }
+        }
+
         private sealed class RecordingLog : ILogWriter
         {
             public readonly System.Collections.Generic.List<Exception> Errors = new System.Collections.Generic.List<Exception>();
