@@ -98,6 +98,23 @@ namespace DevExpress.Xpf.Editors
     public class SearchControl : Control
     {
     }
+
+    /// <summary>A list of items; with <see cref="SelectionMode"/> Multiple, its value is the list of the selected items' values.</summary>
+    public class ListBoxEdit : BaseEdit
+    {
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register("ItemsSource", typeof(object), typeof(ListBoxEdit));
+
+        public object ItemsSource
+        {
+            get { return GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public string DisplayMember { get; set; }
+        public string ValueMember { get; set; }
+        public SelectionMode SelectionMode { get; set; }
+    }
 }
 
 namespace DevExpress.Xpf.Editors.Settings
