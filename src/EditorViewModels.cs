@@ -16,7 +16,7 @@ public sealed class CustomGridViewModel : CustomGridViewModel<INewCustomGrid>
 
     public override string Title
     {
-        get { return "New Custom Grid"; }
+        get { return null; }
     }
 }
 
@@ -33,7 +33,7 @@ public sealed class CustomGridColumnView : CustomGridColumnViewModel<GridSetting
 
     public override string Title
     {
-        get { return "Edit Custom Grid Column"; }
+        get { return null; }
     }
 }
 
@@ -49,6 +49,6 @@ public sealed class CurrencyConversionMapViewModel : CurrencyMapViewModelBase<IV
 
     public override string Title
     {
-        get { return "Edit Currency Conversion Map"; }
+        get { return null; }
     }
 }

@@ -20,8 +20,8 @@ public sealed class IDataSource : ViewPanelBase
         : base(ownerWindow, viewPanel, user)
     {
         this.printClickHandler = new WeakEventHandler<ItemClickEventArgs>(this.OnPrintClick);
-        this.GetMainBarView().AddBar("Print", "Print", 0);
-        this.GetMainBarView().AddButton("Print", "PrintPreview", "Print", "Print", null, this.printClickHandler);
+        this.GetMainBarView().AddBar("Print", null, 0);
+        this.GetMainBarView().AddButton("Print", "PrintPreview", null, "", null, this.printClickHandler);
     }
 
     public void AddMenuOpeningHandler(EventHandler handler)

@@ -60,7 +60,7 @@ namespace Views
 
         public void ShowTrades(IEnumerable<OperationOutcome> items)
         {
-            DialogHelper.ShowOwnedDialog(() => new MessagesWindow(items), this);
+            DialogHelper.ShowOwnedDialog(() => new StatusReportWindow(items), this);
         }
 
         #endregion

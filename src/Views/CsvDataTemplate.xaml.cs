@@ -45,7 +45,7 @@ namespace Views
         }
 
         public void ShowProcessedSummaryPopup(IEnumerable<OperationOutcome> summaries) {
-            DialogHelper.ShowOwnedDialog(() => new MessagesWindow(summaries), this);
+            DialogHelper.ShowOwnedDialog(() => new StatusReportWindow(summaries), this);
         }
 
         /// <summary>

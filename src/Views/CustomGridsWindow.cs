@@ -55,7 +55,7 @@ namespace Views
 
         public void ShowMessages(IEnumerable<OperationOutcome> rows)
         {
-            DialogHelper.ShowOwnedDialog(() => new MessagesWindow(rows), this);
+            DialogHelper.ShowOwnedDialog(() => new StatusReportWindow(rows), this);
         }
 
         public bool TryResolveName(string title, string fileName, out string outputFileName)

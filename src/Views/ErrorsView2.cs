@@ -12,8 +12,6 @@ namespace Views
         public ErrorsView2(Errors errors)
         {
             this.errors = errors;
-            Width = 600;
-            Height = 400;
             Content = new ErrorsView { Errors = errors };
         }
 

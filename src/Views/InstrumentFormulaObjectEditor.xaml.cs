@@ -135,7 +135,7 @@ namespace Views
         private void DisplayConflicts(IEnumerable<OperationOutcome> conflicts)
         {
             DialogHelper.ShowOwnedDialog(
-                () => new MessagesWindow(conflicts),
+                () => new StatusReportWindow(conflicts),
                 this
             );
         }
