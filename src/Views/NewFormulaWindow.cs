@@ -188,10 +188,10 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
     }
 
     /// <summary>
-    /// Creates a formula in the given repository. Opened by WindowLauncher.SetFormulaList, which
-    /// the view models' ShowNewFormulaViewCommand calls, and by the formulas view's Add (nothing
-    /// opens that view); SessionWindowBase.OnOpenManagerClick opens it too, but no markup wires
-    /// that handler.
+    /// Creates a formula in the given repository. Opened from the formula pickers' buttons: by
+    /// WindowLauncher.SetFormulaList, which the view models' ShowNewFormulaViewCommand calls, and
+    /// by SessionWindowBase.OnOpenManagerClick; also by the formulas view's Add (nothing opens
+    /// that view).
     /// </summary>
     [ViewName("NewFormula")]
     public sealed class NewFormulaWindow : FormulaWindow
