@@ -86,6 +86,8 @@ namespace DevExpress.Xpf.Editors
             set { SetValue(ItemsSourceProperty, value); }
         }
 
+        public string DisplayMember { get; set; }
+
         /// <summary>Raised when the user enters text that no item shows, which this stand-in does not take.</summary>
         public event ProcessNewValueEventHandler ProcessNewValue;
     }
