@@ -45,7 +45,7 @@ public sealed class AssignedQuantityPosition : BusinessModelCollection<AssignedI
     }
 
     /// <summary>
-    /// WACBP ==> SUM of: [ (quantity share across total quantity) * (average of the trades' cost basis prices in base currency) ] / number of assigned quantities
+    /// WACBP ==> SUM of: [ (quantity share across total quantity) * (average of the trades' cost basis prices in base currency) ]
     /// This is the total WACBP for the income
     /// </summary>
     public Money WeightedAverageCostBasisPrice
@@ -81,9 +81,9 @@ public sealed class AssignedQuantityPosition : BusinessModelCollection<AssignedI
             return weightedAarpForAssigned ?? 0;
         }).Sum();
 
-        // The weighted sum is divided again by the number of lots, so with two lots of 30 and 70
-        // units averaging 10 and 20 the result is (0.3*10 + 0.7*20) / 2 = 8.5, not 17.
-        var weightedAverageCostBasisPrice = new Money(BaseCurrency, DecimalMath.SafeDivideNullable(weightedSum, BusinessModels.Count));
+        // The weighted sum is already the average, so with two lots of 30 and 70
+        // units averaging 10 and 20 the result is 0.3*10 + 0.7*20 = 17.
+        var weightedAverageCostBasisPrice = new Money(BaseCurrency, (decimal?)weightedSum);
         return weightedAverageCostBasisPrice;
     }
 }
