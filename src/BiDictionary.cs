@@ -36,6 +36,9 @@ public sealed class BiDictionary<T0, T1, T2> : IEnumerable<KeyValuePair<T0, T2>>
     /// resolving.
     /// </summary>
     private void LinkPair(T1 second, T0 key) {
+        T0 previousKey;
+        if (keysBySecond.TryGetValue(second, out previousKey))
+            secondsByKey.Remove(previousKey);
         T1 existing;
         var found = secondsByKey.TryGetValue(key, out existing);
         if (found) {
