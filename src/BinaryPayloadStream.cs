@@ -69,13 +69,13 @@ public class BinaryPayloadStream : IBinaryReader, IChunkReader, IDisposable, IBi
     public void Reset()
     {
         EnsureNotDisposed();
-        stream.Seek(0, SeekOrigin.End);
+        stream.Seek(0, SeekOrigin.Begin);
     }
 
     public bool HasMoreBlocks()
     {
         EnsureNotDisposed();
-        return GetLength() == 0;
+        return GetPosition() < GetLength();
     }
 
     public byte[] ReadBlock()
