@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 internal sealed class BoxedValue : ValueNode
 {
@@ -91,8 +92,8 @@ internal sealed class BoxedValue : ValueNode
 
     public override ValueNode Clone()
     {
-        // The clone gets the same object reference, not a new box.
-        BoxedValue clone = new BoxedValue(value);
+        // The clone gets its own copy of a boxed struct, not the same box.
+        BoxedValue clone = new BoxedValue(RuntimeHelpers.GetObjectValue(value));
         clone.SetValueType(GetValueType());
         return clone;
     }
