@@ -241,12 +241,16 @@ internal sealed partial class NumberObject : TickerSelection
 		{
 			throw new ValidationFailedException(this.GetEngine().GetRangeError(), StringResolver.GetString(-997467301));
 		}
-		string text = value.ToString(StringResolver.GetString(-997467342), CultureInfo.InvariantCulture);
-		// Counts the characters before '.' or 'e' and subtracts them from the precision, with a
-		// minimum of 1 decimal. Example: three leading characters and a precision of 5 leave 2
-		// decimals.
+		string text = Math.Abs(value).ToString(StringResolver.GetString(-997467342), CultureInfo.InvariantCulture);
+		// Counts the characters of the absolute value before '.' or 'e' and subtracts them from
+		// the precision, with a minimum of 1 decimal. Example: three leading characters and a
+		// precision of 5 leave 2 decimals. Below one, zeros after the point add decimals instead.
 		int integerLength = text.IndexOfAny(new char[] { '.', 'e' });
 		integerLength = integerLength == -1 ? text.Length : integerLength;
+		if (text.StartsWith("0.", StringComparison.Ordinal))
+		{
+			integerLength = -(text.Length - 2 - text.Substring(2).TrimStart(new char[] { '0' }).Length);
+		}
 		precision -= integerLength;
 		precision = precision < 1d ? 1d : precision;
 		return (FormulaValue)value.ToString(StringResolver.GetString(-997467266) + precision, CultureInfo.InvariantCulture);
