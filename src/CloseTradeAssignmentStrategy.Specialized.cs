@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using PortfolioManager.Core;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.ImportTransaction.Core.TradeModel.Final;
@@ -21,15 +22,15 @@ public sealed class OpenTradeAssigner
         switch (strategyType)
         {
             case CloseTradeAssignmentStrategyType.OldestFirst:
-                collectionFactory = () => new SortedSet<OpenTradeBase>(
-                    ComparerExtensions.AsKeyComparer<OpenTradeBase, DateTime>(trade => trade.TransactionDateTime));
+                collectionFactory = () => new SortedSet<OpenTradeBase>(WithTieBreak(
+                    ComparerExtensions.AsKeyComparer<OpenTradeBase, DateTime>(trade => trade.TransactionDateTime)));
                 break;
             case CloseTradeAssignmentStrategyType.NewestFirst:
                 // Same date key with the comparer reversed, so each group is walked newest first.
                 collectionFactory = () =>
-                    new SortedSet<OpenTradeBase>(
+                    new SortedSet<OpenTradeBase>(WithTieBreak(
                         OrderingExtensions.Reverse(
-                            ComparerExtensions.AsKeyComparer<OpenTradeBase, DateTime>(trade => trade.TransactionDateTime)));
+                            ComparerExtensions.AsKeyComparer<OpenTradeBase, DateTime>(trade => trade.TransactionDateTime))));
                 break;
             default:
                 throw new InvalidEnumException(strategyType,
@@ -99,5 +100,19 @@ public sealed class OpenTradeAssigner
     {
         return new Tuple<TickerBaseObject, InstrumentType, PositionType>(trade.TickerBaseObject,
             trade.InstrumentType, trade.PositionType);
+    }
+
+    private static IComparer<OpenTradeBase> WithTieBreak(IComparer<OpenTradeBase> comparer)
+    {
+        var order = new ConditionalWeakTable<OpenTradeBase, object>();
+        long next = 0;
+        Func<OpenTradeBase, long> seq = t => (long)order.GetValue(t, _ => next++);
+        return Comparer<OpenTradeBase>.Create((x, y) =>
+        {
+            var result = comparer.Compare(x, y);
+            // Equal dates keep the order the trades were added in: the set passes the trade being
+            // added as x, so the one it already holds (y) is numbered first.
+            return result != 0 || ReferenceEquals(x, y) ? result : -seq(y).CompareTo(seq(x));
+        });
     }
 }
