@@ -117,14 +117,15 @@ public static class CollectionExtensions
     }
 
     /// <summary>
-    /// Keeps the first item for each key. The filter runs lazily, with one key set for each call.
+    /// Keeps the first item for each key. The filter runs lazily, with one key set for each enumeration.
     /// </summary>
     public static IEnumerable<TSource> DistinctBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
     {
         var seenKeys = new HashSet<TKey>();
 
-        return source.Where(
-            a => seenKeys.Add(keySelector(a)));
+        foreach (var a in source)
+            if (seenKeys.Add(keySelector(a)))
+                yield return a;
     }
 
     /// <summary>
@@ -162,7 +163,7 @@ public static class CollectionExtensions
             {
                 var value = e.Current;
                 var key = keySelector(value);
-                if (comparer.Compare(key, bestKey) > 0)
+                if (comparer.Compare(key, bestKey) < 0)
                 {
                     zero = value;
                     bestKey = key;
