@@ -94,7 +94,7 @@ public sealed class ColumnMapper
 					AssignColumnToFieldMap(
 						columnToFieldMaps,
 						fieldType,
-						RegexParameterArray("symbol", "date", "time"));
+						RegexParameterArray("date", "time"));
 					continue;
 				case FieldType.Price:
 					AssignColumnToFieldMap(
