@@ -48,9 +48,9 @@ internal sealed class CompositeFilter : ArgumentFunction, IExpressionFactory
     public override FormulaValue Invoke(FormulaValue context, FormulaValue[] arguments)
     {
         ArgumentFunction function = GetPrimary().As<ArgumentFunction>(OnFunctionMismatch);
-        // Union drops duplicate values, so repeated arguments are passed once, with the stored
-        // children first. A null children array throws here.
-        return function.Invoke(GetSecondary(), GetChildren().Union(arguments).ToArray());
+        // The stored children are passed first, followed by every argument in order.
+        // A null children array throws here.
+        return function.Invoke(GetSecondary(), GetChildren().Concat(arguments).ToArray());
     }
 
     /// <summary>
@@ -60,7 +60,7 @@ internal sealed class CompositeFilter : ArgumentFunction, IExpressionFactory
     public ScriptObject Resolve(FormulaValue[] arguments)
     {
         IExpressionFactory factory = GetPrimary().As<IExpressionFactory>(OnFactoryMismatch);
-        return factory.Resolve(GetChildren().Union(arguments).ToArray());
+        return factory.Resolve(GetChildren().Concat(arguments).ToArray());
     }
 
     /// <summary>
