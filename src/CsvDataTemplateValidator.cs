@@ -26,10 +26,11 @@ public sealed class CsvDataTemplateValidator : AbstractValidator<CsvDataTemplate
             .NotNull()
             .Length(1, 5)
             .Must((template, text) =>
-                !text.Contains(StringResolver.GetString(-997472473))
+                text == null
+                || (!text.Contains(StringResolver.GetString(-997472473))
                 && !text.Contains(StringResolver.GetString(-997472481))
                 && !text.Contains(StringResolver.GetString(-997596359))
-                && text != template.Quote.ToString())
+                && text != template.Quote.ToString()))
             .WithName(StringResolver.GetString(-997503192));
 
         RuleFor(x => x.Quote)
