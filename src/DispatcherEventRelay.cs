@@ -98,7 +98,10 @@ public sealed class DispatcherEventRelay
 			if (_dispatcher != null && !_dispatcher.CheckAccess())
 			{
 				var operation = _dispatcher.BeginInvoke(handler, DispatcherPriority.Background, this, eventArgs);
-				_operationsInFlight.Enqueue(operation);
+				lock (_operationsInFlight)
+				{
+					_operationsInFlight.Enqueue(operation);
+				}
 				return;
 			}
 			handler(this, eventArgs);
@@ -111,22 +114,33 @@ public sealed class DispatcherEventRelay
 	/// </summary>
 	public void PurgeCompleted()
 	{
-		while (_operationsInFlight.Count > 0)
+		lock (_operationsInFlight)
 		{
-			var operation = _operationsInFlight.Peek();
-			if (operation.Status != DispatcherOperationStatus.Aborted && operation.Status != DispatcherOperationStatus.Completed)
+			while (_operationsInFlight.Count > 0)
 			{
-				break;
+				var operation = _operationsInFlight.Peek();
+				if (operation.Status != DispatcherOperationStatus.Aborted && operation.Status != DispatcherOperationStatus.Completed)
+				{
+					break;
+				}
+				_operationsInFlight.Dequeue();
 			}
-			_operationsInFlight.Dequeue();
 		}
 	}
 
 	public void DrainPending()
 	{
-		while (_operationsInFlight.Count > 0)
+		while (true)
 		{
-			var operation = _operationsInFlight.Dequeue();
+			DispatcherOperation operation;
+			lock (_operationsInFlight)
+			{
+				if (_operationsInFlight.Count == 0)
+				{
+					break;
+				}
+				operation = _operationsInFlight.Dequeue();
+			}
 			if (operation.Status != DispatcherOperationStatus.Aborted && operation.Status != DispatcherOperationStatus.Completed)
 			{
 				// On the dispatcher's own thread, Wait would block the thread that must run the
