@@ -190,10 +190,9 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
     protected override OptionalValue<TaggedList<Dividend, InstanceHolder>> CreateDataSource()
     {
         var session = new BusinessModelContext(this.GetHost());
-        // The date range is applied only when the working copy's show-all flag is set, the reverse
-        // of the toolbar, which disables the two date editors while ShowAll is true. Check both
-        // sides before changing either.
-        if (_dividendsGridViewPanelModel.GetShowAll())
+        // The date range is applied only when the working copy's show-all flag is clear, matching
+        // the toolbar, which disables the two date editors while ShowAll is true.
+        if (!_dividendsGridViewPanelModel.GetShowAll())
         {
             var range = new DateRange(_dividendsGridViewPanelModel.GetBeginDate(), _dividendsGridViewPanelModel.GetEndDate());
             session.DataRange.ApplyDates(true, range);
