@@ -35,9 +35,9 @@ public sealed class ErrorReportModel {
         _reportedException = exception;
         _logText = FileLabelFormatter.FormatStatus(AppSettingsStore.Instance.DeveloperGeneralSettings.MaxLogEntries);
         try {
-            // The file name is built from Subject, so the HTML subject text ends up in the temp
-            // file name; characters invalid in paths throw here and land in the catch.
-            _screenshotPath = string.Format("{0}{1}_testImage.png", Path.GetTempPath(), Subject);
+            // The file name is built from a fresh GUID, so it holds only characters valid in paths;
+            // any failure while capturing lands in the catch.
+            _screenshotPath = string.Format("{0}{1}_testImage.png", Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             // Captures the whole desktop at construction time, so the screenshot shows the screen
             // as it was when the report was opened.
             ScreenCapture.SaveDesktop(GetScreenshotPath(), ImageFormat.Png);
