@@ -14,7 +14,7 @@ public sealed class EventSubscriber2<T> : TypedWeakEventManager<EventSubscriber2
 
     protected override void OnSourceDetached(IObjectEvents<T> source)
     {
-        // Detaching registers a handler exactly as attaching does.
-        source.AddItemChangedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
+        // Detaching removes the handler that attaching registered.
+        source.RemoveItemChangedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
     }
 }
