@@ -65,13 +65,14 @@ public sealed class FormulaRunner {
 	}
 
 	/// <summary>
-	/// Includes are concatenated in enumeration order with no separator between them or before the
-	/// formula, so each include's code must end in a way that lets the next text start cleanly.
+	/// Includes are concatenated in enumeration order, each followed by a line break, so the next
+	/// include or the formula always starts on a new line.
 	/// </summary>
 	private static string Merge(string code, IEnumerable<IncludeObject> includeObjects) {
 		var sb = new StringBuilder();
 		foreach (var include in includeObjects) {
 			sb.Append(include.Code);
+			sb.AppendLine();
 		}
 		sb.Append(code);
 		return sb.ToString();
