@@ -153,11 +153,14 @@ public sealed class HtmlTextRenderer {
     }
     private static void ApplyLink(HtmlAttributeCollection attributes, Hyperlink hyperlink) {
         foreach (var attribute in attributes) {
-            // Only absolute, well-formed targets are linked; relative or malformed ones leave
-            // plain text that is not clickable.
+            // Only absolute, well-formed http, https or mailto targets are linked; relative,
+            // malformed or other-scheme ones leave plain text that is not clickable.
             if (attribute.Name != StringResolver.GetString(-997534311) || !Uri.IsWellFormedUriString(attribute.Value, UriKind.Absolute))
                 continue;
-            hyperlink.NavigateUri = new Uri(attribute.Value, UriKind.Absolute);
+            var target = new Uri(attribute.Value, UriKind.Absolute);
+            if (target.Scheme != Uri.UriSchemeHttp && target.Scheme != Uri.UriSchemeHttps && target.Scheme != Uri.UriSchemeMailto)
+                continue;
+            hyperlink.NavigateUri = target;
             hyperlink.RequestNavigate += OnRequestNavigate;
             // The first matching attribute wins; later duplicates are ignored.
             return;
