@@ -19,11 +19,11 @@ public sealed class IncomeWindowHelper
         var quantity = context.IncomeBaseObject.Quantity;
         foreach (var current in context.IncomeWindowPageTwoModel.AssignedIncomeQuantityModels)
         {
-            // Once the quantity reaches zero the loop stops, and the remaining models keep their
-            // previous quantities.
+            // Once the quantity reaches zero the remaining models are set to zero.
             if (!(quantity > 0m))
             {
-                break;
+                current.Quantity = 0m;
+                continue;
             }
             current.Quantity = Math.Min(quantity, current.OpenTradeBaseObject.CurrentOpenTradeQuantityObject.QuantityUnsold);
             quantity -= current.Quantity;
