@@ -178,7 +178,7 @@ public class IndexedList<T0> : IList<T0>, IList, IReadOnlyList<T0>
             // marks the map stale.
             if (index == this.list.Count - 1)
             {
-                this.positions.Remove(this.list[index]);
+                this.positions.Remove(this.list[index], index);
             }
             else
             {
