@@ -95,10 +95,10 @@ public sealed class LineReader : IEnumerable<string>
             // normalize the length to enumerate
             var length = end - start;
             // set up the stream buffer and a small overflow area
-            var bytes = new byte[_bufferSize + 2];
+            var bytes = new byte[_bufferSize + 3];
             var chars = new char[_encoding.GetMaxCharCount(bytes.Length)];
             // need is the number of leading bytes of the last chunk that belong to a character
-            // started in the earlier chunk. It is at most 2, which fits the two spare bytes after
+            // started in the earlier chunk. It is at most 3, which fits the three spare bytes after
             // _bufferSize.
             var need = 0;
             var s = default(string);
@@ -147,12 +147,20 @@ public sealed class LineReader : IEnumerable<string>
                 while (!_canBreakOnPosition(length + index, bytes[index]))
                 {
                     index++;
-                    // Three skipped bytes, or a chunk made only of continuation bytes, cannot be
+                    // Four skipped bytes, or a chunk made only of continuation bytes, cannot be
                     // carried and throws.
-                    if (index == 3 || index == read)
+                    if (index == 4 || index == read)
                     {
                         throw new InvalidDataException();
                     }
+                }
+
+                // A UTF-16 low surrogate at the first decoded unit belongs to the pair begun in the
+                // earlier chunk, so it is carried with the skipped bytes.
+                if (read - index >= 2 && _encoding is UnicodeEncoding
+                    && (bytes[index + (_encoding.GetBytes("\u0100")[0] == 1 ? 0 : 1)] & 0xFC) == 0xDC)
+                {
+                    index += 2;
                 }
 
                 // remember the need value for next read
