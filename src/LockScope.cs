@@ -23,8 +23,8 @@ public sealed class LockScope
     public bool TryRunLocked(Action task)
     {
         bool rv = default;
-        // The task runs inside the constructor while the lock is held, and disposal releases it
-        // even if the task throws.
+        // The task runs inside the constructor while the lock is held; disposal releases it, or
+        // the constructor does if the task throws.
         using (LockScope.TryMonitorLock tryLock = new LockScope.TryMonitorLock(this, task))
         {
             bool lockTaken = tryLock.GetLockTaken();
@@ -73,7 +73,16 @@ public sealed class LockScope
             Monitor.TryEnter(syncRoot, ref lockTaken);
             if (lockTaken)
             {
-                task.Invoke();
+                try
+                {
+                    task.Invoke();
+                }
+                catch
+                {
+                    lockTaken = false;
+                    Monitor.Exit(syncRoot);
+                    throw;
+                }
             }
         }
 
