@@ -56,7 +56,7 @@ public static class StaWindowHelper
     {
         // Every space is removed, so "a, b" and "a,b" give the same items.
         string b = System.Text.RegularExpressions.Regex.Replace(a, "[ ]", string.Empty);
-        var c = new System.Text.RegularExpressions.Regex(@"^([\H+])(\,(\H+))*$");
+        var c = new System.Text.RegularExpressions.Regex(@"^([^,]+)(\,([^,]+))*$");
         if (c.Match(b).Length == b.Length)
         {
             if (b.Length > 0)
