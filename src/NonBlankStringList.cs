@@ -4,8 +4,8 @@ using System.Linq;
 public sealed class NonBlankStringList
 {
     /// <summary>
-    /// One shared instance is returned by Empty, so TryAdd on it changes what every later caller of
-    /// Empty sees.
+    /// An empty instance; Empty returns a new list on each call, so TryAdd on one does not change
+    /// what later callers of Empty see.
     /// </summary>
     private static readonly NonBlankStringList EmptyList = new NonBlankStringList();
 
@@ -30,7 +30,7 @@ public sealed class NonBlankStringList
 
     public static NonBlankStringList Empty()
     {
-        return EmptyList;
+        return new NonBlankStringList();
     }
 
     public IReadOnlyList<string> GetItems()
