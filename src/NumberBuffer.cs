@@ -9,7 +9,7 @@ internal sealed class NumberBuffer
     internal int Length;
     internal int PointPosition;
     private bool formatted;
-    private static readonly char[] Digits;
+    private static readonly char[] Digits = "0123456789".ToCharArray();
     private readonly char[] buffer = new char[25];
 
     internal void AppendChar(char value)
