@@ -87,13 +87,14 @@ public sealed class ObjectEditState<TModel>
     }
 
     /// <summary>
-    /// Resets the save state, the search text, the entries and the groups.
+    /// Resets the save state, the search text, the entries, the nested entries and the groups.
     /// </summary>
     public void Reset()
     {
         SetMode(SaveState.None);
         SetSearchText(string.Empty);
         GetEntries().Clear();
+        GetNestedEntries().Clear();
         GetGroups().Clear();
     }
 }
