@@ -297,8 +297,8 @@ public sealed class ObservableDictionary<K, V> : SimpleBindableObject, IDictiona
         KeyValuePair<K, V> newItem = NewItem(key, value);
         // New entries always go at the end, so the index stored in the lookup is the old Count.
         int index = this._list.Count;
-        this._list.Insert(index, newItem);
         this._lookup.Add(key, index);
+        this._list.Insert(index, newItem);
 
         if(this._raisesItemChangedEvents)
             HandleItemChange(value);
@@ -320,8 +320,8 @@ public sealed class ObservableDictionary<K, V> : SimpleBindableObject, IDictiona
            {
             KeyValuePair<K, V> boundItem = item;
             int index = this._list.Count;
-            this._list.Insert(index, boundItem);
             this._lookup.Add(item.Key, index);
+            this._list.Insert(index, boundItem);
 
             if(!this._raisesItemChangedEvents)
                 continue;
@@ -646,9 +646,9 @@ public sealed class ObservableDictionary<K, V> : SimpleBindableObject, IDictiona
            {
             foreach(var kvP in this._parent._list)
                {
-                // Calls Equals on each stored value, so a null stored value throws here. Contains
-                // on the dictionary instead uses EqualityComparer<V>.Default.
-                if(kvP.Value.Equals(item))
+                // Uses EqualityComparer<V>.Default, as Contains on the dictionary does, so null
+                // stored values are handled.
+                if(EqualityComparer<V>.Default.Equals(kvP.Value, item))
                     return true;
                }
             return false;
