@@ -93,6 +93,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         // union selection therefore only narrows the results through the trade's trade groups.
         tradeGroup = ApplyTradeGroupUnionFilter(tradeGroup, tradeGroupUnion);
         predicateOpenTradeBase = ApplyTradeGroupFilter(predicateOpenTradeBase, tradeGroup);
+        predicateCloseTradeQuantity = ApplyTradeGroupFilter(predicateCloseTradeQuantity, tradeGroup);
         IQueryable<OpenTradeBaseObject> first = QueryOpenTradesWithSymbols(unitOfWork, value, predicateOpenTradeBase, symbol);
         IQueryable<OpenTradeBaseObject> second = QueryOpenTrades(unitOfWork, value, predicateCloseTradeQuantity, symbol);
         // Concat keeps a trade returned by both queries twice. DistinctBy on Oid drops the repeat.
