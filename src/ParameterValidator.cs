@@ -36,12 +36,12 @@ public static class ParameterValidator
 
                     return false;
                 }
-                else if (o.GetType() != v.Type)
+                else if (o == null || o.GetType() != v.Type)
                 {
                     var msg =
                         String.Format("Expected : {0}. Accepted : {1}. Target Name : {2}",
                             v.Type.Name,
-                            o.GetType().Name,
+                            o == null ? "null" : o.GetType().Name,
                             v.Name)
                         ;
 
