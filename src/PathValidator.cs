@@ -42,7 +42,11 @@ public static class PathValidator
             Directory.CreateDirectory(path);
             return;
         }
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        string parentDirectory = Path.GetDirectoryName(path);
+        if (!string.IsNullOrEmpty(parentDirectory))
+        {
+            Directory.CreateDirectory(parentDirectory);
+        }
     }
 
     /// <summary>
