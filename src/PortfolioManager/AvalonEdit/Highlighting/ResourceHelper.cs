@@ -13,13 +13,13 @@ namespace PortfolioManager.AvalonEdit.Highlighting
         /// </summary>
         public static void RegisterJintHighlighter(params string[] additionGlobalFunctions)
         {
-            // Resource name is namespace-qualified; the "{0}" stays literal, so the stream lookup
-            // uses this text plus the suffix, and a null stream makes the reader fail.
+            // Resource name is namespace-qualified; the "{0}" is filled with the definition name
+            // before the stream lookup.
             var resourcePath = typeof(ResourceHelper).Namespace + ".{0}.xshd";
 
             var xshdXmlDefinitions = HighlightingLoader.LoadXshd(
                 new XmlTextReader(typeof(ResourceHelper).Assembly
-                                    .GetManifestResourceStream(resourcePath + "JavascriptCSharp")));
+                                    .GetManifestResourceStream(string.Format(resourcePath, "JavascriptCSharp"))));
 
             ConfigureColorJintCodeHighlighter(xshdXmlDefinitions, "JintColours", additionGlobalFunctions);
 
