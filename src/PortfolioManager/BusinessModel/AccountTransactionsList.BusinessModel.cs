@@ -106,11 +106,12 @@ namespace PortfolioManager.BusinessModel
 				GetPropertyChangedLinks().WatchShallow(this, self => self.BusinessModels.Each().Category,
 					() => _groupedByCategory.Reset(), () => GroupedByCategory);
 			});
-			// Each category balance comes from a sub-list's Balance, which starts from the
-			// account's InitialBalance, so the opening amount is counted once per category.
-			_balanceGroupedByCategory = new DeferredValue<BalanceByCategory>(() => new BalanceByCategory(GroupedByCategory.Select(kvp => new LabeledAmount(kvp.Key, kvp.Value.Balance))), () =>
+			// Each category balance is the sum of a sub-list's credits and debits, so the
+			// account's InitialBalance is not counted in any category.
+			_balanceGroupedByCategory = new DeferredValue<BalanceByCategory>(() => new BalanceByCategory(GroupedByCategory.Select(kvp => new LabeledAmount(kvp.Key, kvp.Value.TotalCredits + kvp.Value.TotalDebits))), () =>
 			{
-				GetPropertyChangedLinks().WatchShallow(this, self => self.GroupedByCategory, () => BalanceGroupedByCategory);
+				GetPropertyChangedLinks().WatchShallow(this, self => self.GroupedByCategory,
+					() => _balanceGroupedByCategory.Reset(), () => BalanceGroupedByCategory);
 			});
 		}
 
