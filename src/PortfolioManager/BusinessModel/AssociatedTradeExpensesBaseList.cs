@@ -123,7 +123,7 @@ namespace PortfolioManager.BusinessModel
         {
             // The overall total ignores expense type, so only amount changes are watched here.
             GetPropertyChangedLinks().WatchShallow(this, x => x.BusinessModels.Each().AmountInAccountCurrency,
-                () => this._totalTradeExpenseAmountInAccountCurrency.Reset(), () => this.TotalTradeExpenseAmountInTradeCurrency);
+                () => this._totalTradeExpenseAmountInAccountCurrency.Reset(), () => this.TotalTradeExpenseAmountInAccountCurrency);
         }
 
         private Money TotalBrokerageTradeExpenseAmountInAccountCurrencyCalculation()
