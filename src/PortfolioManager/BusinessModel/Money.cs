@@ -827,9 +827,9 @@ namespace PortfolioManager.BusinessModel
             }
             else
             {
-                // A missing amount returns this literal text unformatted. Code that displays or
-                // parses FormattedValue sees these characters instead of a number.
-                return "{0:F}";
+                // A missing amount returns an empty string. Code that displays or
+                // parses FormattedValue sees a blank instead of a number.
+                return string.Empty;
             }
         }
 
