@@ -156,15 +156,19 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
             set
             {
                 // Remaining amount to spread. Example: 100 requested over lots with 60 and 80
-                // free, newest first, gives 60 then 40, and later lots are left unchanged.
+                // free, newest first, gives 60 then 40, and later lots are set to zero.
                 decimal quantityToSetBalance = value;
 
                 //assign in the order given by the close trade assignment strategy
                 foreach (UserSellQuantityBase businessModel in GetUserSellQuantityBusinessModels(_closeTradeAssignmentStrategyType, BusinessModels))
                 {
-                    // Lots after the request is used up keep their current QuantityToSell; they
-                    // are not reset to zero. A request of zero or less changes nothing.
-                    if (quantityToSetBalance <= 0.0m) break;
+                    // Lots after the request is used up are reset to zero, so a request of zero
+                    // or less clears every lot.
+                    if (quantityToSetBalance <= 0.0m)
+                    {
+                        businessModel.QuantityToSell = 0.0m;
+                        continue;
+                    }
 
                     //Set availableQuantityToSell and update quantityToSetBalance
                     businessModel.QuantityToSell = Math.Min(quantityToSetBalance, businessModel.Quantity - businessModel.QuantitySold);
