@@ -17,8 +17,8 @@ namespace PortfolioManager.Collection
         private readonly Func<ObjectT, GroupT> m_groupDelegate;
         private readonly SortableBindingList<ObjectT> m_objects;
         /// <summary>
-        /// Last known group per object, keyed by TemporaryKey. Only the ItemChanged branch reads
-        /// it, to find the group an object is leaving.
+        /// Last known group per object, keyed by TemporaryKey. The ItemChanged and ItemDeleted
+        /// branches read it, to find the group an object is leaving.
         /// </summary>
         private readonly Dictionary<TemporaryKey, GroupT> m_groupByObject;
         private readonly ObservableMultiValueDictionary<GroupT, ObjectT> m_objectsByGroup;
@@ -86,23 +86,33 @@ namespace PortfolioManager.Collection
                             {
                                 RemoveObject(oldGroup, changedObject);
                                 AddObject(newGroup, changedObject);
+                                m_groupByObject[changedObject.TemporaryKey] = newGroup;
                             }
                         }
                     }
                     else if (ea.ListChangedType == ListChangedType.ItemAdded)
                     {
                         var addedObject = (ObjectT)ea.GetItem();
-                        // The new object's group is not written to m_groupByObject, so later
-                        // ItemChanged events for it find no entry and are skipped.
-                        AddObject(addedObject);
+                        // The new object's group is written to m_groupByObject, so later
+                        // ItemChanged events for it find its entry.
+                        var addedGroup = m_groupDelegate(addedObject);
+                        m_groupByObject[addedObject.TemporaryKey] = addedGroup;
+                        AddObject(addedGroup, addedObject);
                     }
                     else if (ea.ListChangedType == ListChangedType.ItemDeleted)
                     {
                         var deletedObject = (ObjectT)ea.GetItem();
-                        // The group is recomputed from the deleted item's current state, not read
-                        // from m_groupByObject, so it can differ from the group that holds the
-                        // object.
-                        RemoveObject(deletedObject);
+                        // The group is read from m_groupByObject, so it is the group that holds
+                        // the object; it is recomputed only when no entry exists.
+                        if (m_groupByObject.TryGetValue(deletedObject.TemporaryKey, out GroupT deletedGroup))
+                        {
+                            m_groupByObject.Remove(deletedObject.TemporaryKey);
+                            RemoveObject(deletedGroup, deletedObject);
+                        }
+                        else
+                        {
+                            RemoveObject(deletedObject);
+                        }
                     }
                 }
             );
