@@ -96,7 +96,7 @@ namespace PortfolioManager.DatabaseModel
                     m_OpenTradeBaseObjects =
                         new XPCollection<OpenTradeBaseObject>(Session,
                             CriteriaOperator.Parse(
-                                "[TradeGroupToTradeGroupUnionLinkObjects][...TradeGroupObject.TradeGroupUnionObjects][TradeGroupUnion = ^.Oid].Exists"
+                                "[TradeGroupToOpenTradeLinkObjects][[TradeGroupObject.TradeGroupUnionToTradeGroupLinkObjects][TradeGroupUnionObject = ?]]"
                                 , this));
 
                 return m_OpenTradeBaseObjects;
