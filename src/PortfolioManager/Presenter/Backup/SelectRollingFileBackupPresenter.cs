@@ -70,9 +70,11 @@ namespace PortfolioManager.Presenter.Backup
                 String backupFileName = rollingFileBackup.GetBackupPaths()[backupNumber];
                 if (File.Exists(backupFileName))
                 {
-                    // CreatedAt is filled from the last access time, not the creation time, so
-                    // merely reading a backup file can change the date shown.
-                    DateTime lastAccessTime = File.GetLastAccessTime(backupFileName);
+                    // CreatedAt is filled from the last write time, which the rotator's copy and
+                    // moves keep and reading does not change. The creation time would not do: a
+                    // slot re-created right after its file moved on takes over that file's
+                    // creation time (file system tunneling).
+                    DateTime lastAccessTime = File.GetLastWriteTime(backupFileName);
                     // The loop index is stored rather than a running count, so it still matches
                     // the rotator's path position after missing files are skipped.
                     BackupFileItem backupFileItem = new BackupFileItem(backupNumber, Path.GetFileName(backupFileName), lastAccessTime);
