@@ -209,10 +209,12 @@ namespace PortfolioManager.Presenter.DataFeed
                 }
                 else if (DataFeedSettings.PluginSettingsType == CustomizationKind.Custom)
                 {
-                    // Custom settings are reset to the plug-in defaults each time the editor
-                    // opens, so values entered in an earlier session of this editor are
-                    // overwritten.
-                    DataFeedSettings.CustomPluginSettings.Settings = DataFeedSettings.CustomPluginSettings.DefaultSettings;
+                    // Custom settings start from the plug-in defaults only when none have been
+                    // entered yet, so values from an earlier session of this editor are kept.
+                    if (string.IsNullOrEmpty(DataFeedSettings.CustomPluginSettings.Settings))
+                    {
+                        DataFeedSettings.CustomPluginSettings.Settings = DataFeedSettings.CustomPluginSettings.DefaultSettings;
+                    }
                     GetModel().SetPluginSettingsEditor(DataFeedSettings.CustomPluginSettings);
                 }
                 else
