@@ -131,9 +131,9 @@ namespace PortfolioManager.Threading {
                 wrappedTaskCompleted = o => taskCompleted((T)o);
             }
 
-            // Captured on the calling thread so the completion callback later runs back on that
-            // thread's dispatcher.
-            var taskDispatcher = Dispatcher.CurrentDispatcher;
+            // The calling thread's dispatcher, or the queue's own when that thread has none (a
+            // pool thread), so the completion callback runs where a message loop serves it.
+            var taskDispatcher = Dispatcher.FromThread(System.Threading.Thread.CurrentThread) ?? dispatcher;
             var queueItem = new DispatchedWorkItem(taskDispatcher, backgroundTaskID, description, secondsDelay, wrappedTask, wrappedTaskCompleted);
             // Enqueueing is lock-free; dedup and the pending list are handled only by the timer
             // callback.
@@ -174,13 +174,16 @@ namespace PortfolioManager.Threading {
             taskFactory.StartNew(state => {
                 var context = (TaskContext)state;
                 StatusMessage = ConstructStatusMessage(backgroundTask.Description, context.Tasks.Count);
-                var result = context.GetOwner().GetValueFactory().Invoke();
-                if (backgroundTask.GetCallback() != null) {
-                    // Invoke is synchronous, so the pool thread waits for the callback to finish
-                    // before the status returns to "Ready".
-                    backgroundTask.GetDispatcher().Invoke(backgroundTask.GetCallback(), new object[] { result });
+                try {
+                    var result = context.GetOwner().GetValueFactory().Invoke();
+                    if (backgroundTask.GetCallback() != null) {
+                        // Invoke is synchronous, so the pool thread waits for the callback to finish
+                        // before the status returns to "Ready".
+                        backgroundTask.GetDispatcher().Invoke(backgroundTask.GetCallback(), new object[] { result });
+                    }
+                } finally {
+                    StatusMessage = "Ready";
                 }
-                StatusMessage = "Ready";
             }, taskContext);
         }
 
