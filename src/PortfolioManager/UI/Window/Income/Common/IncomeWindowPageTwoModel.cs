@@ -73,8 +73,8 @@ namespace PortfolioManager.UI.Window.Income.Common
                 () =>
                 {
                     // A null selection, including the reset made when the ticker list reloads,
-                    // empties the shown trades instead of querying.
-                    if (null != SelectedStockTickerObject)
+                    // or a cleared date empties the shown trades instead of querying.
+                    if (null != SelectedStockTickerObject && ExIncomeDate.HasValue)
                     {
                         IEnumerable<OpenTradeBaseObject> openTrades =
                             OpenTradeQueryBuilder.GetOpenTrades(
