@@ -142,11 +142,12 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
         /// <summary>
         /// This restores the state saved by the latest BeginEdit, and it throws
         /// InvalidOperationException when none is pending. The assignment goes straight to the
-        /// field, so no setter runs for the restored values.
+        /// field, so an empty property name then tells bindings that every value may have changed.
         /// </summary>
         public void CancelEdit()
         {
             _value = _items.Pop();
+            this.RaisePropertyChanged(string.Empty);
         }
 
         #endregion
