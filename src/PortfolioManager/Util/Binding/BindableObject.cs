@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Threading;
@@ -17,11 +18,10 @@ namespace PortfolioManager.Util.Binding
   public abstract class BindableObject : DispatcherAffinityBase, INotifyPropertyChanged, IEventSenderOverride
   {
     /// <summary>
-    /// Keyed by the anonymous closure type passed to SetProperty or RaisePropertyChanged. Each such
-    /// type encodes one property name, so the name lambda runs only on the first call for that
-    /// type.
+    /// Keyed by the method of the name lambda passed to SetProperty or RaisePropertyChanged. Each
+    /// such lambda encodes one property name, so it runs only on the first call for that lambda.
     /// </summary>
-    private static readonly ConcurrentDictionary<Type, string> PropertyNamesCache = new ConcurrentDictionary<Type, string>();
+    private static readonly ConcurrentDictionary<MethodInfo, string> PropertyNamesCache = new ConcurrentDictionary<MethodInfo, string>();
     /// <summary>
     /// The dependency tree is built once per concrete type and shared by all of its instances.
     /// </summary>
@@ -242,7 +242,7 @@ namespace PortfolioManager.Util.Binding
     /// </returns>
     protected bool SetProperty<PropertyT, AnonymousT>(ref PropertyT field, PropertyT newValue, Func<string> propertyNameExpression, AnonymousT closureParameters)
     {
-      // The property name is resolved before the comparison, so the first call for a closure type
+      // The property name is resolved before the comparison, so the first call for a name lambda
       // caches the name even when the value does not change.
       string propertyChangedEventName = GetCachedPropertyName(propertyNameExpression, closureParameters);
       return this.SetProperty(ref field, newValue, propertyChangedEventName);
@@ -311,10 +311,10 @@ namespace PortfolioManager.Util.Binding
 
     private static string GetCachedPropertyName<AnonymousT>(Func<string> propertyNameExpression, AnonymousT closureParameters)
     {
-      Type closureParametersType = typeof(AnonymousT);
-      // Only the type is used as the key; the closure values are never read. Two calls that use
-      // the same anonymous type shape get the same cached name.
-      return PropertyNamesCache.GetOrAdd(closureParametersType, key => propertyNameExpression());
+      MethodInfo propertyNameMethod = propertyNameExpression.Method;
+      // Only the lambda's method is used as the key; the closure values are never read. Each
+      // distinct name lambda gets its own cached name.
+      return PropertyNamesCache.GetOrAdd(propertyNameMethod, key => propertyNameExpression());
     }
   }
 }
