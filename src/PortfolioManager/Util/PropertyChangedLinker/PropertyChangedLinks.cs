@@ -355,6 +355,11 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		private void AddCallback(CollectionCache link, IStringCallback callback)
 		{
 			link.PendingItems.Add(callback);
+			foreach (IReferenceHolder<object> current in link.GetEntries().Keys)
+			{
+				ObjectNodeRef linkedNode = new ObjectNodeRef(current);
+				this.AddCallback(linkedNode, callback);
+			}
 		}
 		private void AddBinding(ColumnMap link, string PropertyName, IStringCallback callback)
 		{
@@ -459,12 +464,9 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private bool TryGetOrCreateNextNode(ColumnMap node, Type tWhere, string PropertyName, out CollectionCache child)
 		{
-			if (this.TryGetOrCreateRelation(node, tWhere, PropertyName, out child))
-			{
-				child.Lookup = Either.Left<ColumnMap, CollectionCache>(node);
-				return true;
-			}
-			return false;
+			bool existed = this.TryGetOrCreateRelation(node, tWhere, PropertyName, out child);
+			child.Lookup = Either.Left<ColumnMap, CollectionCache>(node);
+			return existed;
 		}
 		private bool TryGetOrCreateNextNode(CollectionCache node, Type tWhere, string PropertyName, out CollectionCache child)
 		{
