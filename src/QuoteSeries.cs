@@ -41,7 +41,7 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
         var lo = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(start));
         var hi = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(end));
         var startIndex = lo >= 0 ? lo : ~lo;
-        var width = (hi >= 0 ? hi : ~hi) - startIndex;
+        var width = (hi >= 0 ? hi + 1 : ~hi) - startIndex;
         return new InstrumentFormulaCollection<T>(_minimumPriceContainer.GetRange(startIndex, width));
     }
 

@@ -229,8 +229,8 @@ namespace PortfolioManager.Tests
             var second = new TickerObjectId(bbb);
             Func<int, double, IReadOnlyQuote> close = (day, price) => new EndOfDayQuote(price, price, price, price, 0, 0, new DateTime(2020, 1, day), 0, 0, QuoteStatus.New);
 
-            // A chart from the 2nd at 14:30 to the 4th at 09:00 loads the quotes of the 2nd and
-            // the 3rd: the end stays exclusive.
+            // A chart from the 2nd at 14:30 to the 4th at 09:00 loads the quotes of the 2nd to
+            // the 4th: the range's end is inclusive, as the loader's date range is.
             DateTime begin = TickerQuoteHelper.OffsetByQuoteType(new DateTime(2020, 1, 2, 14, 30, 0), TickerQuotesType.EndOfDay);
             DateTime end = TickerQuoteHelper.OffsetByQuoteType(new DateTime(2020, 1, 4, 9, 0, 0), TickerQuotesType.EndOfDay);
             var firstQuotes = new QuoteSeries<IReadOnlyQuote>(new[] { close(1, 10), close(2, 11), close(3, 12), close(4, 13) });
@@ -243,9 +243,10 @@ namespace PortfolioManager.Tests
                 { first, firstQuotes.AsReadOnlyList().Select(q => new TrackedValue<double>(q.DateTime, q.Close)) },
                 { second, secondQuotes.AsReadOnlyList().Select(q => new TrackedValue<double>(q.DateTime, q.Close)) }
             });
-            Assert.Equal(new[] { new DateTime(2020, 1, 2), new DateTime(2020, 1, 3) }, table.GetRows().Keys);
+            Assert.Equal(new[] { new DateTime(2020, 1, 2), new DateTime(2020, 1, 3), new DateTime(2020, 1, 4) }, table.GetRows().Keys);
             Assert.Equal(new double?[] { 11, 20 }, table.GetRows()[new DateTime(2020, 1, 2)]);
             Assert.Equal(new double?[] { 12, 20 }, table.GetRows()[new DateTime(2020, 1, 3)]);
+            Assert.Equal(new double?[] { 13, 22 }, table.GetRows()[new DateTime(2020, 1, 4)]);
         }
 
         // Jobs 61 and 62: a custom grid row takes each column's value under the field name the
