@@ -149,8 +149,8 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
                 // Enum names match case-sensitively.
                 if (((string) names.GetValue(i)) == name)
                 {
-                    // Unboxing to int requires the enum's underlying type to be int.
-                    binding = new BindingBase((FormulaValue)(int)values.GetValue(i), false, false, false);
+                    // Converting to int accepts any integral underlying type whose value fits in int.
+                    binding = new BindingBase((FormulaValue)Convert.ToInt32(values.GetValue(i), CultureInfo.InvariantCulture), false, false, false);
                     return AddMember(name, binding);
                 }
             }
