@@ -120,13 +120,13 @@ public static class ReflectionHelper {
 	}
 
 	/// <summary>
-	/// Walks from the outermost member back to the lambda parameter, prepending names, so x =&gt;
+	/// Walks from the outermost member back to the lambda parameter or root, prepending names, so x =&gt;
 	/// x.A.B gives A then B.
 	/// </summary>
 	private static string[] GetPathParts(Expression expression) {
 		InstrumentFormulaCollection<string> parts = new InstrumentFormulaCollection<string>();
-		// Loop ends only at the parameter; a closure or constant root ends in the exception below.
-		while (expression.NodeType != ExpressionType.Parameter) {
+		// Loop ends at the parameter, or at a closure, constant or static member root.
+		while (expression != null && expression.NodeType != ExpressionType.Parameter && expression.NodeType != ExpressionType.Constant) {
 			MethodCallExpression methodCall = expression as MethodCallExpression;
 			if (methodCall != null) {
 				// Only the one recognised method call is stepped through, via its first argument;
@@ -317,7 +317,7 @@ public static class ReflectionHelper {
 		if (type == baseType) {
 			return false;
 		}
-		return IsMatchingGenericType(type, baseType) || GetInterfacesAndBases(type).Any(t => IsMatchingGenericType(t, baseType));
+		return IsMatchingGenericType(type, baseType) || GetInterfacesAndBases(type).Any(t => t == baseType || IsMatchingGenericType(t, baseType));
 	}
 
 	public static bool IsMatchingGenericType(Type type, Type other) {
