@@ -687,6 +687,7 @@ public sealed class SortableBindingList<T> : IndexedList<T>, IBindingList, IList
 
         Sort();
         OnListChanged();
+        OnCollectionChanged();
     }
 
     void IBindingList.RemoveSort()
@@ -718,7 +719,7 @@ public sealed class SortableBindingList<T> : IndexedList<T>, IBindingList, IList
         {
             // Binary search is used only when the list is sorted by this exact property. Any other
             // property falls back to a linear scan with Equals.
-            return BinarySearchHelper.BinarySearchList<T>(this, item => CompareValues(item, key, SortMethod));
+            return BinarySearchHelper.BinarySearchList<T>(this, item => SortDirection == ListSortDirection.Descending ? -CompareValues(item, key, SortMethod) : CompareValues(item, key, SortMethod));
         }
 
         var Func = ReflectionHelper.CreateGetter<T, object>(property.Name);
@@ -760,6 +761,7 @@ public sealed class SortableBindingList<T> : IndexedList<T>, IBindingList, IList
         ComparisonSortMethod = comparison;
         Sort();
         OnListChanged();
+        OnCollectionChanged();
     }
 
     /// <summary>
