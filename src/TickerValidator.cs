@@ -14,7 +14,7 @@ public class TickerValidator<T> : AbstractValidator<T>
     /// </summary>
     public TickerValidator()
     {
-        RuleSet(string.Empty, () =>
+        RuleSet(DefaultRuleSets.InsertUpdateRuleSet, () =>
         {
             // Symbol must be 1 to 32 characters; null fails NotNull before the length check is
             // reached.
