@@ -62,8 +62,8 @@ public sealed class TimeRange
     public bool IsValid()
     {
         bool hasBoth = HasEnd() && HasStart();
-        // Evaluated even when an end is missing, since & and the separate locals read both values.
-        bool endAfterStart = End() > Start();
+        // Compared only when both borders are set, since reading a missing value throws.
+        bool endAfterStart = hasBoth && End() > Start();
         return hasBoth & endAfterStart;
     }
 
