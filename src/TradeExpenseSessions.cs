@@ -188,10 +188,11 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		if ((Object)tradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.SourceCurrencyObject == (Object)tradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.TargetCurrencyObject)
 		{
 			tradeExpenseObject.IsToAccountCurrencyCurrencyConversionRateAvailable = false;
+			tradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.ConversionRate = Decimal.One;
 		}
-		// An unavailable rate is always stored as one, so later conversions leave the amount
-		// unchanged instead of using a stale value.
-		if (!tradeExpenseObject.IsToAccountCurrencyCurrencyConversionRateAvailable)
+		// An unavailable rate that is not copied from the trade is stored as one, so later
+		// conversions leave the amount unchanged instead of using a stale value.
+		if (!tradeExpenseObject.IsToAccountCurrencyCurrencyConversionRateAvailable && !tradeExpenseObject.IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate)
 		{
 			tradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.ConversionRate = Decimal.One;
 		}
