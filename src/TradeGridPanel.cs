@@ -105,7 +105,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
             {
                 bool isApplicable = TickerQuoteUpdater.TryApplyTickerQuote(
                     GetHost().GetUserNotifier(),
-                    trade.Source, _model.TickerQuotesType);
+                    trade.Source, _contractModel.GetTickerQuotesType());
 
                 // Trades that cannot take a quote of the current type keep their previous values.
                 if (!isApplicable) continue;
