@@ -45,9 +45,8 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
     {
         return new DeferredValue<IObjectRepository<TradeGroupUnionObject>>(() =>
         {
-            // A null criteria applies no server-side filter, so the repository loads every union
-            // it can reach.
-            Func<UnitOfWork, CriteriaOperator> criteriaOperatorFunc = unitOfWork => null;
+            // The criteria restricts the repository to unions owned by this user.
+            Func<UnitOfWork, CriteriaOperator> criteriaOperatorFunc = unitOfWork => CriteriaOperator.Parse("UserObject.Oid = ?", userObject.Oid);
 
             var tradeGroupUnionObjects = unitOfWorkProvider.GetObjectsByCriteria<TradeGroupUnionObject>(criteriaOperatorFunc);
             tradeGroupUnionObjects.AddMapping(typeof(TradeGroupUnionObject), _createTradeGroupUnionFactory(userObject));
