@@ -362,9 +362,8 @@ public sealed class TradeImportWriter
     private static void Create(TradeExpense o, TradeExpenseObject b)
     {
         var ex = b;
-        // The name is assigned from the new object itself, so the imported expense's name is not
-        // copied.
-        ex.Name = b.Name;
+        // The name is copied from the imported expense.
+        ex.Name = o.Name;
         ex.TradeExpenseType = o.TradeExpenseType;
         ex.Amount = o.Amount;
         ex.IsTransactionDateTimeDifferent = o.IsTransactionDateTimeDifferent;
