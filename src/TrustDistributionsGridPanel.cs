@@ -175,9 +175,9 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
         // loads.
         BusinessModelContext context = new BusinessModelContext(GetHost());
 
-        // The date range is applied only when ShowAll is true, although the range editors are
-        // enabled only when ShowAll is false.
-        if (WorkingOriginalPanelModel.GetShowAll())
+        // The date range is applied only when ShowAll is false, matching when the range editors
+        // are enabled.
+        if (!WorkingOriginalPanelModel.GetShowAll())
         {
             DateRange dataRange = new DateRange(WorkingOriginalPanelModel.GetBeginDateTime(), WorkingOriginalPanelModel.GetEndDateTime());
             context.DataRange.ApplyDates(true, dataRange);
