@@ -130,6 +130,10 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
             }
 
             int lastSeparatorIndex = typePath.LastIndexOf(StringResolver.GetString(-997478917), StringComparison.Ordinal);
+            if (lastSeparatorIndex < 0)
+            {
+                continue;
+            }
             string containingTypePath = typePath.Substring(0, lastSeparatorIndex);
             type = FindTypeByFullName(assembly, containingTypePath);
             if (type != null)
@@ -338,6 +342,12 @@ public sealed class BiDictionary2<T0, T1, T2> : IEnumerable<KeyValuePair<T0, T2>
     /// </summary>
     private void RawOperations_Add_or_Update_Key(T1 aKey1, T0 aKey2)
     {
+        T0 previousKey2;
+        if (myAdditionalDicionary.TryGetValue(aKey1, out previousKey2) && !EqualityComparer<T0>.Default.Equals(previousKey2, aKey2))
+        {
+            myMapping.Remove(previousKey2);
+        }
+
         T1 findingCurrentKey1;
         bool isKey2Mapped = myMapping.TryGetValue(aKey2, out findingCurrentKey1);
 
