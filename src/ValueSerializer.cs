@@ -30,6 +30,8 @@ internal sealed class ValueSerializer
     {
         // A fresh stack per call so cycle detection never sees entries left by an earlier call.
         _stack = new Stack<object>();
+        _replacerFunction = Defaults2.DefaultKind;
+        _propertyList = null;
         if (value.Is<IExpressionEvaluator>())
         {
             // A callable value with no replacer yields the default result at once instead of text.
@@ -42,8 +44,7 @@ internal sealed class ValueSerializer
         {
             if (replacer.Is<IExpressionEvaluator>())
             {
-                // Only set here, so a replacer from one call stays in force for later calls on the
-                // same instance.
+                // Set per call; it is cleared at the start of every call on the same instance.
                 _replacerFunction = replacer;
             }
             else
