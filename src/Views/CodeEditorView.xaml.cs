@@ -44,6 +44,7 @@ namespace Views
             // typing responsive in large documents.
             _timer.Interval = TimeSpan.FromSeconds(2);
             _timer.Tick += OnTimerTick;
+            Unloaded += (s, a) => _timer.Stop();
             InitializeComponent();
         }
 
@@ -66,7 +67,7 @@ namespace Views
 
         /// <summary>
         /// Setup waits for Loaded, as the template's editor and its text area must exist; a second
-        /// Loaded adds the transformer and installs folding again.
+        /// Loaded only restarts the folding timer.
         /// </summary>
         private void CodeEditorViewLoaded(object sender, RoutedEventArgs e)
         {
@@ -74,11 +75,15 @@ namespace Views
             editor.TextArea.IndentationStrategy = new CSharpIndentationStrategy(editor.Options);
             // Adding the highlighter as a line transformer makes it run on every rendered line;
             // the redraw applies it to text already shown.
-            editor.TextArea.TextView.LineTransformers.Add(ParametersDocumentColorizingTransformer);
+            bool firstLoad = _foldingManager == null;
+            if (firstLoad)
+                editor.TextArea.TextView.LineTransformers.Add(ParametersDocumentColorizingTransformer);
             editor.TextArea.TextView.Redraw();
-            _foldingManager = FoldingManager.Install(editor.TextArea);
+            if (firstLoad)
+                _foldingManager = FoldingManager.Install(editor.TextArea);
             _timer.Start();
-            TypedWeakEventManager<SubscriptionForwarder, INotifyCollectionChanged>.RegisterListener(ParametersDocumentColorizingTransformer.GetHighlightWords(), _collectionChangedEventHandler);
+            if (firstLoad)
+                TypedWeakEventManager<SubscriptionForwarder, INotifyCollectionChanged>.RegisterListener(ParametersDocumentColorizingTransformer.GetHighlightWords(), _collectionChangedEventHandler);
         }
 
         public void InsertText(string newText)
