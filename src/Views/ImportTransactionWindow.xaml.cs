@@ -630,9 +630,9 @@ namespace Views
 
                 if (DialogHelper.TryShowDialog<InputDialog>(() => new InputDialog(StringResolver.GetString(-997558925), StringResolver.GetString(-997558925)), out var inputDialog, this) && !inputDialog.CancelClicked)
                 {
-                    // Only whole numbers are accepted. Input such as "1.5" fails to parse here
-                    // even though quantities are compared as decimals.
-                    if (!int.TryParse(inputDialog.Input, out var quantity))
+                    // Only whole numbers of zero or more are accepted. Input such as "1.5" fails to
+                    // parse here even though quantities are compared as decimals.
+                    if (!int.TryParse(inputDialog.Input, out var quantity) || quantity < 0)
                     {
                         DXMessageBox.Show(this, StringResolver.GetString(-997557309), StringResolver.GetString(-997472284), MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -644,9 +644,12 @@ namespace Views
                         return;
                     }
 
-                    // The quantity is capped by what the open trade still has unassigned. Nothing
-                    // here caps it by what the close trade still has unassigned.
-                    if (quantity > _page7Model.SelectedOpenTrade.QuantityUnassigned)
+                    var isLinked = TryGetExistingCloseTradeQuantity(_page7Model.SelectedOpenTrade.CloseTradeQuantities, _page7Model.SelectedOpenTrade, _page7Model.SelectedCloseTrade, out var closeTradeQuantity);
+
+                    // The quantity is capped by what the open trade still has unassigned, and by
+                    // what the close trade has unassigned plus the quantity the pair's link, if
+                    // any, already holds (the entered quantity replaces that one).
+                    if (quantity > _page7Model.SelectedOpenTrade.QuantityUnassigned || quantity > _page7Model.SelectedCloseTrade.QuantityUnassigned + (isLinked ? closeTradeQuantity.Quantity : 0))
                     {
                         DXMessageBox.Show(this, StringResolver.GetString(-997557350), StringResolver.GetString(-997472284), MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -654,7 +657,7 @@ namespace Views
 
                     // When the pair is already linked, the entered quantity replaces the old one
                     // rather than adding to it. So entering 30 after 50 leaves 30, not 80.
-                    if (TryGetExistingCloseTradeQuantity(_page7Model.SelectedOpenTrade.CloseTradeQuantities, _page7Model.SelectedOpenTrade, _page7Model.SelectedCloseTrade, out var closeTradeQuantity))
+                    if (isLinked)
                     {
                         closeTradeQuantity.Quantity = quantity;
                     }
