@@ -32,8 +32,11 @@ namespace Views
                 return DependencyProperty.UnsetValue;
 
             var tokens = (IEnumerable<JToken>)getter.Invoke(value, new object[0]);
-            // Only the children of the first token are shown; an empty sequence throws here.
-            return tokens.First().Children();
+            // Only the children of the first token are shown; a null or empty sequence yields UnsetValue.
+            JToken first = tokens?.FirstOrDefault();
+            if (first is null)
+                return DependencyProperty.UnsetValue;
+            return first.Children();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
