@@ -25,9 +25,9 @@ namespace Views
             typeof(TradeGroupUnionObject), typeof(TradeGroupSelector3),
             new FrameworkPropertyMetadata(default(TradeGroupUnionObject), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
-        public IEnumerable<TradeGroupObject> TradeGroupUnionObjects
+        public IEnumerable<TradeGroupUnionObject> TradeGroupUnionObjects
         {
-            get => (IEnumerable<TradeGroupObject>) GetValue(TradeGroupUnionObjectsProperty);
+            get => (IEnumerable<TradeGroupUnionObject>) GetValue(TradeGroupUnionObjectsProperty);
             set => SetValue(TradeGroupUnionObjectsProperty, value);
         }
 
