@@ -62,8 +62,12 @@ public sealed class WeekTimeRange : IComparable<WeekTimeRange>
     public bool IsValid()
     {
         bool hasBoth = HasEnd() && HasStart();
-        // Start() and End() are read before hasBoth is checked, so a range lacking either end
-        // reads its value anyway.
+        if (!hasBoth)
+        {
+            return false;
+        }
+        // Start() and End() are read only after hasBoth is checked, so a range lacking either end
+        // never reads its value.
         bool sameDay = End().GetSortKey() == Start().GetSortKey();
         bool endAfterStart = End().GetSortOffset() > Start().GetSortOffset();
         if (!sameDay)
