@@ -136,9 +136,9 @@ public sealed class YahooEndOfDayFeed : EndOfDayDataFeedBase
     public override IOpenInterestQuote[] GetQuotes(InstrumentBase security, OptionalValue<IOpenInterestQuote> quoteType, DateTime startDate, DateTime endDate)
     {
         NameValueCollection customValues = new NameValueCollection();
-        // The market's ticker suffix is appended before URL encoding, so the encoded symbol
-        // includes the suffix.
-        customValues.Add("symbol", WebUtility.UrlEncode(security.Symbol + GetMarket().TickerSymbolSuffix));
+        // The market's ticker suffix is appended here; the template binding URL-encodes the
+        // symbol, suffix included.
+        customValues.Add("symbol", security.Symbol + GetMarket().TickerSymbolSuffix);
         // The day is passed as is, with no offset.
         customValues.Add("StartDateNum", (startDate.Day).ToString(CultureInfo.InvariantCulture));
         // The month parameters are zero based: a start date of 5 March 2015 binds a=2, b=5,
