@@ -63,6 +63,20 @@ public sealed class YahooTickRecordMap : ClassMap<YahooTickRecord>
         // AM/PM must match the format exactly or ParseExact throws.
         this.Map(r => r.LastDateTime)
            .TypeConverter(nullableDateTimeConverter)
-           .ConvertUsing(a => DateTime.ParseExact($"{a.GetField(7)} {a.GetField(8)}", "MM/dd/yyyy h:mm:ss tt", _YahooTickCultureInfo));
+           .ConvertUsing(a => ParseLastDateTime(a, StringResolver.GetString(-997508176)));
+    }
+
+    private static DateTime? ParseLastDateTime(IReaderRow row, string nullToken)
+    {
+        string date;
+        string time;
+        if (!row.TryGetField(7, out date) || !row.TryGetField(8, out time)
+            || string.IsNullOrEmpty(date) || string.IsNullOrEmpty(time)
+            || date == nullToken || time == nullToken)
+        {
+            return null;
+        }
+
+        return DateTime.ParseExact($"{date} {time}", "MM/dd/yyyy h:mm:ss tt", _YahooTickCultureInfo);
     }
 }
