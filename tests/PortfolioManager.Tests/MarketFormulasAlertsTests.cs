@@ -140,6 +140,15 @@ namespace PortfolioManager.Tests
             Assert.Equal(new[] { 43d, 44d }, quotes.GetPage().GetQuotes().Select(q => q.Close));
         }
 
+        // Job 73 (tickers: import symbols). The typed list is split at its commas, spaces and
+        // repeats dropped, before the tickers are added (TickerRepository.AddTickers: Mono stop).
+        [Fact]
+        public void ImportedTickerSymbolsAreSplitAtCommasWithoutSpacesOrRepeats()
+        {
+            Assert.Equal(new[] { "BHP", "CBA", "EURUSD=X" }, StaWindowHelper.ParseDelimitedValues("BHP, CBA,EURUSD=X, BHP"));
+            Assert.Throws<FormatException>(() => StaWindowHelper.ParseDelimitedValues("BHP,,CBA"));
+        }
+
         // Jobs 75-77 (currencies, conversion maps, calculator). A map is found by its pair in that
         // direction only. (Its formula runs in CurrencyConverter3, which builds a FormulaRunner:
         // stop.)
