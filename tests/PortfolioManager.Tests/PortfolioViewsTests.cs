@@ -213,6 +213,29 @@ namespace PortfolioManager.Tests
             Assert.Equal(new[] { "BHP", "RIO" }, Kept(next, uow, inGroup, shortInGroup, outside));
         }
 
+        // Job 56: with "all trades" and a trade group chosen, the trades the grid loads
+        // (OpenTradeQueryBuilder.GetOpenTrades, as TradesList asks for them) are the group's, sold
+        // or not; a sold trade of another group stays out.
+        [Fact]
+        public void AllTradesOfAChosenGroupLeaveOutTheSoldTradesOfOtherGroups()
+        {
+            var session = NewStore();
+            var uow = session.GetUnitOfWork();
+            var user = CreateUser(uow);
+            var group = new TradeGroupObject(uow) { Name = "Miners", UserObject = user };
+            var sold = Open(uow, user, Ticker(uow, "BHP"), new DateTime(2020, 1, 2));
+            Sell(uow, user, sold, new DateTime(2020, 1, 20));
+            new TradeGroupToOpenTradeLinkObject(uow) { TradeGroupObject = group, OpenTradeBaseObject = sold };
+            var held = Open(uow, user, Ticker(uow, "RIO"), new DateTime(2020, 1, 2));
+            new TradeGroupToOpenTradeLinkObject(uow) { TradeGroupObject = group, OpenTradeBaseObject = held };
+            Sell(uow, user, Open(uow, user, Ticker(uow, "CBA"), new DateTime(2020, 1, 2)), new DateTime(2020, 1, 20));
+            session.Reload();
+
+            var filter = new TradeFilter(SourceDescriptor.FromFilterMode(TradeFilterModeType.All), SourceDescriptor.FromTradeGroups(group.TypeSafeTradeGroupObjectID));
+            var trades = OpenTradeQueryBuilder.GetOpenTrades(uow, false, user, filter);
+            Assert.Equal(new[] { "BHP", "RIO" }, trades.Select(t => t.TickerBaseObject.Symbol).OrderBy(s => s));
+        }
+
         // Job 60: the equity and drawdown series load each ticker's quotes over the chart's range
         // with both ends rounded to the stamp of the quote type (end-of-day quotes carry the day),
         // and align them by date, a gap taking the ticker's last price. Beyond this the series
