@@ -6,10 +6,10 @@ using System.ComponentModel;
 public sealed class ObservableModel
 {
     /// <summary>
-    /// Shared across instances and keyed by the anonymous type, so the name provider runs only once
-    /// per type and later calls reuse that name.
+    /// Shared across instances and keyed by the name provider's method, so each provider runs only
+    /// once and later calls reuse its name.
     /// </summary>
-    private static readonly ConcurrentDictionary<Type, string> PropertyGetterCollectionByType = new ConcurrentDictionary<Type, string>();
+    private static readonly ConcurrentDictionary<System.Reflection.MethodInfo, string> PropertyGetterCollectionByType = new ConcurrentDictionary<System.Reflection.MethodInfo, string>();
     /// <summary>
     /// Dependency maps are built once per runtime owner type and shared by every instance of that
     /// type.
@@ -136,13 +136,13 @@ public sealed class ObservableModel
     }
 
     /// <summary>
-    /// The name comes from the cache whenever the anonymous type has been seen before, even if a
-    /// different provider is passed.
+    /// The name comes from the cache whenever the same provider has run before; two properties
+    /// passing the same anonymous type still get their own names.
     /// </summary>
     private static string AnonymousFunctionCallInfo<AnonymousT>(Func<string> getRaisePropertyName, AnonymousT anonymousObject)
     {
-        var anonymousType = typeof(AnonymousT);
-        return PropertyGetterCollectionByType.GetOrAdd(anonymousType, type => getRaisePropertyName());
+        var providerMethod = getRaisePropertyName.Method;
+        return PropertyGetterCollectionByType.GetOrAdd(providerMethod, method => getRaisePropertyName());
     }
 
     private void OnPropertyChanged(string propertyName)
