@@ -85,6 +85,46 @@ namespace PortfolioManager.Tests
             Assert.Contains("ItemChanged@2", changes);
         }
 
+        // Modelled on the error summary's HideErrors, which passes a ValueHolder26<bool> as the
+        // pivot panels' ShowAll does.
+        private sealed class ErrorFlags : SimpleBindableObject
+        {
+            private bool hideErrors;
+
+            public bool HideErrors { get { return hideErrors; } set { SetProperty(ref hideErrors, value, () => GetPropertyName(() => HideErrors), new ValueHolder26<bool>(HideErrors)); } }
+        }
+
+        private sealed class Spread : BindableObject
+        {
+            private double bid;
+            private double ask;
+
+            public double Bid { get { return bid; } set { SetProperty(ref bid, value, () => NameOf(() => Bid), new ValueHolder26<double>(Bid)); } }
+
+            public double Ask { get { return ask; } set { SetProperty(ref ask, value, () => NameOf(() => Ask), new ValueHolder26<double>(Ask)); } }
+        }
+
+        // Properties that pass the same closure type along with their name each announce their
+        // own name, so a binding to either one updates.
+        [Fact]
+        public void PropertiesPassingTheSameClosureTypeAnnounceTheirOwnNames()
+        {
+            var panel = new PortfolioManager.UI.ViewPanel.Grid.Pivot.Trade.ClosedTradesPivotGridViewPanelModel();
+            var flags = new ErrorFlags();
+            var raisedByPanel = Raised(panel);
+            var raisedByFlags = Raised(flags);
+            flags.HideErrors = true;
+            panel.ShowAll = false;
+            Assert.Equal(new[] { "HideErrors" }, raisedByFlags);
+            Assert.Equal(new[] { "ShowAll" }, raisedByPanel);
+
+            var spread = new Spread();
+            var raisedBySpread = Raised(spread);
+            spread.Bid = 1.5;
+            spread.Ask = 1.6;
+            Assert.Equal(new[] { "Bid", "Ask" }, raisedBySpread);
+        }
+
         [Fact]
         public void ADateRangeOnlyOrdersAndContainsWithBothEndsSet()
         {
