@@ -213,6 +213,29 @@ namespace PortfolioManager.Tests
             Assert.Equal(new[] { "BHP", "RIO" }, Kept(next, uow, inGroup, shortInGroup, outside));
         }
 
+        // Job 56: with "all trades" and a trade group chosen, the trades the grid loads
+        // (OpenTradeQueryBuilder.GetOpenTrades, as TradesList asks for them) are the group's, sold
+        // or not; a sold trade of another group stays out.
+        [Fact]
+        public void AllTradesOfAChosenGroupLeaveOutTheSoldTradesOfOtherGroups()
+        {
+            var session = NewStore();
+            var uow = session.GetUnitOfWork();
+            var user = CreateUser(uow);
+            var group = new TradeGroupObject(uow) { Name = "Miners", UserObject = user };
+            var sold = Open(uow, user, Ticker(uow, "BHP"), new DateTime(2020, 1, 2));
+            Sell(uow, user, sold, new DateTime(2020, 1, 20));
+            new TradeGroupToOpenTradeLinkObject(uow) { TradeGroupObject = group, OpenTradeBaseObject = sold };
+            var held = Open(uow, user, Ticker(uow, "RIO"), new DateTime(2020, 1, 2));
+            new TradeGroupToOpenTradeLinkObject(uow) { TradeGroupObject = group, OpenTradeBaseObject = held };
+            Sell(uow, user, Open(uow, user, Ticker(uow, "CBA"), new DateTime(2020, 1, 2)), new DateTime(2020, 1, 20));
+            session.Reload();
+
+            var filter = new TradeFilter(SourceDescriptor.FromFilterMode(TradeFilterModeType.All), SourceDescriptor.FromTradeGroups(group.TypeSafeTradeGroupObjectID));
+            var trades = OpenTradeQueryBuilder.GetOpenTrades(uow, false, user, filter);
+            Assert.Equal(new[] { "BHP", "RIO" }, trades.Select(t => t.TickerBaseObject.Symbol).OrderBy(s => s));
+        }
+
         // Job 60: the equity and drawdown series load each ticker's quotes over the chart's range
         // with both ends rounded to the stamp of the quote type (end-of-day quotes carry the day),
         // and align them by date, a gap taking the ticker's last price. Beyond this the series
@@ -229,8 +252,8 @@ namespace PortfolioManager.Tests
             var second = new TickerObjectId(bbb);
             Func<int, double, IReadOnlyQuote> close = (day, price) => new EndOfDayQuote(price, price, price, price, 0, 0, new DateTime(2020, 1, day), 0, 0, QuoteStatus.New);
 
-            // A chart from the 2nd at 14:30 to the 4th at 09:00 loads the quotes of the 2nd and
-            // the 3rd: the end stays exclusive.
+            // A chart from the 2nd at 14:30 to the 4th at 09:00 loads the quotes of the 2nd to
+            // the 4th: the range's end is inclusive, as the loader's date range is.
             DateTime begin = TickerQuoteHelper.OffsetByQuoteType(new DateTime(2020, 1, 2, 14, 30, 0), TickerQuotesType.EndOfDay);
             DateTime end = TickerQuoteHelper.OffsetByQuoteType(new DateTime(2020, 1, 4, 9, 0, 0), TickerQuotesType.EndOfDay);
             var firstQuotes = new QuoteSeries<IReadOnlyQuote>(new[] { close(1, 10), close(2, 11), close(3, 12), close(4, 13) });
@@ -243,9 +266,10 @@ namespace PortfolioManager.Tests
                 { first, firstQuotes.AsReadOnlyList().Select(q => new TrackedValue<double>(q.DateTime, q.Close)) },
                 { second, secondQuotes.AsReadOnlyList().Select(q => new TrackedValue<double>(q.DateTime, q.Close)) }
             });
-            Assert.Equal(new[] { new DateTime(2020, 1, 2), new DateTime(2020, 1, 3) }, table.GetRows().Keys);
+            Assert.Equal(new[] { new DateTime(2020, 1, 2), new DateTime(2020, 1, 3), new DateTime(2020, 1, 4) }, table.GetRows().Keys);
             Assert.Equal(new double?[] { 11, 20 }, table.GetRows()[new DateTime(2020, 1, 2)]);
             Assert.Equal(new double?[] { 12, 20 }, table.GetRows()[new DateTime(2020, 1, 3)]);
+            Assert.Equal(new double?[] { 13, 22 }, table.GetRows()[new DateTime(2020, 1, 4)]);
         }
 
         // Jobs 61 and 62: a custom grid row takes each column's value under the field name the
