@@ -36,7 +36,7 @@ public sealed class BarItemClickController : TradeListPage
 		// Items are concatenated in this order: securities, contacts, notes, budget items, then
 		// reminders.
 		LazyDataContext dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
-		InstrumentFormulaCollection<object> items = new InstrumentFormulaCollection<object>();
+		List<object> items = new List<object>();
 		items.AddRange(dataContext.GetSecurityDirectory().GetAllOpenTrades().DatabaseModelObjectCollection);
 		items.AddRange(dataContext.GetContactManager().GetCloseTrades().DatabaseModelObjectCollection);
 		items.AddRange(dataContext.GetNoteManager().TradeExpensesSession.DatabaseModelObjectCollection);

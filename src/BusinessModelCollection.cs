@@ -11,7 +11,7 @@ using PortfolioManager.Util.Binding;
 /// </summary>
 public abstract class BusinessModelCollection<T> : BindableObject where T : IBusinessModelMember
 {
-	private readonly InstrumentFormulaCollection<FilterRule> mFilterPredicates;
+	private readonly List<FilterRule> mFilterPredicates;
 	private readonly Stack<Snapshot> mStates;
 	private readonly IBusinessModelState mBusinessModelState;
 	private readonly SortableBindingList<T> mBusinessModels;
@@ -23,7 +23,7 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 		this.mStates = new Stack<Snapshot>();
 		this.mBusinessModels = new SortableBindingList<T>();
 		this.mObservableBusinessModels = new BindableList<T>(this.mBusinessModels);
-		this.mFilterPredicates = new InstrumentFormulaCollection<FilterRule>();
+		this.mFilterPredicates = new List<FilterRule>();
 	}
 
 	public IBusinessModelState BusinessModelState
@@ -178,8 +178,8 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 
 	private sealed class Snapshot
 	{
-		private readonly InstrumentFormulaCollection<T> mBusinessModels;
-		private readonly InstrumentFormulaCollection<FilterRule> mFilterPredicates;
+		private readonly List<T> mBusinessModels;
+		private readonly List<FilterRule> mFilterPredicates;
 
 		public Snapshot(IEnumerable<T> businessModels, IEnumerable<FilterRule> filterPredicates)
 		{
@@ -189,12 +189,12 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 			mFilterPredicates = CollectionExtensions.AsReusable(filterPredicates);
 		}
 
-		public InstrumentFormulaCollection<T> BusinessModels
+		public List<T> BusinessModels
 		{
 			get { return this.mBusinessModels; }
 		}
 
-		public InstrumentFormulaCollection<FilterRule> GetFilters()
+		public List<FilterRule> GetFilters()
 		{
 			return this.mFilterPredicates;
 		}
@@ -220,21 +220,21 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 	/// </summary>
 	public sealed class PartitionResult
 	{
-		private readonly InstrumentFormulaCollection<T> failed;
-		private readonly InstrumentFormulaCollection<T> passed;
+		private readonly List<T> failed;
+		private readonly List<T> passed;
 
 		public PartitionResult()
 		{
-			this.failed = new InstrumentFormulaCollection<T>();
-			this.passed = new InstrumentFormulaCollection<T>();
+			this.failed = new List<T>();
+			this.passed = new List<T>();
 		}
 
-		public InstrumentFormulaCollection<T> GetUnmatched()
+		public List<T> GetUnmatched()
 		{
 			return this.failed;
 		}
 
-		public InstrumentFormulaCollection<T> GetMatched()
+		public List<T> GetMatched()
 		{
 			return this.passed;
 		}

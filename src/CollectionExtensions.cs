@@ -109,10 +109,10 @@ public static class CollectionExtensions
         return $"[{string.Join(seperator, test)}]";
     }
 
-    public static InstrumentFormulaCollection<T> AsReusable<T>(this IEnumerable<T> enumerable)
+    public static List<T> AsReusable<T>(this IEnumerable<T> enumerable)
     {
         var nonNullEnumerable = enumerable;
-        var enumerator = new InstrumentFormulaCollection<T>(nonNullEnumerable);
+        var enumerator = new List<T>(nonNullEnumerable);
         return enumerator;
     }
 

@@ -18,7 +18,7 @@ public sealed class ColumnMapper
 		IReadOnlyDictionary<string, CsvDataColumnObject> csvDataColumnObjectDictionary)
 	{
 		Regex parameterRegex = RegexFactory.CreateIgnoreCaseRegex("p", "parameterValue");
-		var columnToFieldMaps = new InstrumentFormulaCollection<ColumnToFieldMap>();
+		var columnToFieldMaps = new List<ColumnToFieldMap>();
 		foreach (DataColumn dataColumn in sourceTable.Columns)
 		{
 			ColumnToFieldMap columnToFieldMap = new ColumnToFieldMap(dataColumn.ColumnName);

@@ -10,10 +10,10 @@ using System.Collections.Specialized;
 public sealed class CompositeCollection<T> : IList, IEnumerable<T>, INotifyCollectionChanged
 {
     private object syncroot = null;
-    private readonly InstrumentFormulaCollection<IList> compositeItems;
+    private readonly List<IList> compositeItems;
     public CompositeCollection()
     {
-        compositeItems = new InstrumentFormulaCollection<IList>();
+        compositeItems = new List<IList>();
     }
 
     /// <summary>

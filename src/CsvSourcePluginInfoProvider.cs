@@ -4,7 +4,7 @@ using PortfolioManager.ImportTransaction.Core.Plugin;
 
 
 
-public sealed class CsvSourcePluginInfoProvider : InstrumentFormulaCollection<CsvSourcePluginInfo>
+public sealed class CsvSourcePluginInfoProvider : List<CsvSourcePluginInfo>
 {
 	public CsvSourcePluginInfoProvider(LazyDataContext dataContext) : base(GetCsvSourcePluginInfoEnumerable(dataContext))
 	{

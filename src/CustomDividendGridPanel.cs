@@ -103,12 +103,12 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
     {
         int count;
         DividendsList businessModels = new DividendsList( session, session.Session.UserObject.CurrencyObject );
-        var viewModels = new InstrumentFormulaCollection<ValueWithArguments<Dividend>>();
+        var viewModels = new List<ValueWithArguments<Dividend>>();
         GridParameterEditor cgr = new GridParameterEditor( session, gridObject );
 
         // Columns are sorted by their Order value once and reused for every row, so each row's
         // output array lines up with the same column positions.
-        InstrumentFormulaCollection<CustomGridColumn> orderedSelectedColumns = CollectionExtensions.AsReusable( cgr.BusinessModels.OrderBy( x => x.Order ) );
+        List<CustomGridColumn> orderedSelectedColumns = CollectionExtensions.AsReusable( cgr.BusinessModels.OrderBy( x => x.Order ) );
 
         for( count = 0; count < businessModels.BusinessModels.Count; count++ )
         {

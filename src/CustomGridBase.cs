@@ -72,7 +72,7 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
             }
 
             IList<CustomGridColumnObject> customGridColumns = gridObject.CustomGridColumnObjects;
-            InstrumentFormulaCollection<CustomGridColumnObject> columns = CollectionExtensions.AsReusable(customGridColumns.OrderBy(a => a.Order));
+            List<CustomGridColumnObject> columns = CollectionExtensions.AsReusable(customGridColumns.OrderBy(a => a.Order));
             int columnCount = columns.Count;
 
             _columnDefinitions = new ColumnDescriptor[columnCount];
@@ -180,7 +180,7 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
         {
             // The capacity is the raw row count, which is an upper bound because rejected rows are
             // skipped.
-            var newRows = new InstrumentFormulaCollection<RowBinding<T>>(newDataOptional.Value.GetItems().Count);
+            var newRows = new List<RowBinding<T>>(newDataOptional.Value.GetItems().Count);
 
             foreach (var record in newDataOptional.Value.GetItems())
             {

@@ -42,7 +42,7 @@ public sealed class DateRangeCoverage : DateRangeBase
     /// </summary>
     public IEnumerable<ITimeValidator> Subtract(ITimeValidator targetRange)
     {
-        InstrumentFormulaCollection<ITimeValidator> ranges = new InstrumentFormulaCollection<ITimeValidator>();
+        List<ITimeValidator> ranges = new List<ITimeValidator>();
 
         // An unordered target yields this whole range rather than an empty list.
         if (!targetRange.IsOrdered(false))

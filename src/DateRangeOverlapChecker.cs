@@ -51,7 +51,7 @@ public sealed class DateRangeOverlapChecker : DateRangeBase
     /// </summary>
     public IEnumerable<ITimeValidator> GetUncoveredRanges(ITimeValidator region)
     {
-        InstrumentFormulaCollection<ITimeValidator> rangeList = new InstrumentFormulaCollection<ITimeValidator>();
+        List<ITimeValidator> rangeList = new List<ITimeValidator>();
 
         // An unordered region counts as covering nothing, so the whole buffer is returned as
         // missing.

@@ -1,13 +1,14 @@
 using System.Collections;
+using System.Collections.Generic;
 
 public static class DictionaryExtensions2
 {
 	/// <summary>
 	/// Copies the entries in enumeration order; an empty dictionary yields an empty list.
 	/// </summary>
-	public static InstrumentFormulaCollection<DictionaryEntry> ToEntryList(this IDictionary dictionary)
+	public static List<DictionaryEntry> ToEntryList(this IDictionary dictionary)
 	{
-		InstrumentFormulaCollection<DictionaryEntry> entries = new InstrumentFormulaCollection<DictionaryEntry>();
+		List<DictionaryEntry> entries = new List<DictionaryEntry>();
 		foreach (DictionaryEntry entry in dictionary)
 		{
 			entries.Add(entry);

@@ -452,9 +452,9 @@ public sealed class DomainCatalog
     /// Keeps only base entries, in the variable table's enumeration order. Parented keys are
     /// skipped even when they hold variables.
     /// </summary>
-    public InstrumentFormulaCollection<BaseDomainEntry> GetBaseEntries()
+    public List<BaseDomainEntry> GetBaseEntries()
     {
-        var baseDomainEntries = new InstrumentFormulaCollection<BaseDomainEntry>();
+        var baseDomainEntries = new List<BaseDomainEntry>();
 
         foreach (var kv in this.GetDomainVariables())
         {
@@ -477,7 +477,7 @@ public sealed class DomainCatalog
     /// </summary>
     public IReadOnlyList<DomainEntryBase> GetSameNamedDomains(DomainEntryBase domain)
     {
-        var result = new InstrumentFormulaCollection<DomainEntryBase>();
+        var result = new List<DomainEntryBase>();
         foreach (var kv in this.GetDomainVariables())
         {
             if (kv.Key.DomainName != domain.DomainName)
@@ -560,7 +560,7 @@ public sealed class DomainCatalog
     /// </summary>
     public IReadOnlyList<string> GetNamedDomainKeys(BaseDomainEntry inputDomain)
     {
-        var result = new InstrumentFormulaCollection<string>();
+        var result = new List<string>();
 
         foreach (var kv in this.GetDomainVariables())
         {

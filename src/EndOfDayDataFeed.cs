@@ -90,11 +90,11 @@ public sealed class EndOfDayDataFeed : EndOfDayDataFeedBase
 
 	public override void Initialize()
 	{
-		InstrumentFormulaCollection<EntryFolder> folders = GetFolders();
+		List<EntryFolder> folders = GetFolders();
 		// Each request is answered from the first folder that holds the symbol.
 		foreach (System.Collections.Generic.KeyValuePair<TickerObjectId, FeedRequest> item in requests)
 		{
-			using (InstrumentFormulaCollection<EntryFolder>.HandlerSetEnumerator enumerator = folders.GetEnumerator())
+			using (List<EntryFolder>.Enumerator enumerator = folders.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -102,7 +102,7 @@ public sealed class EndOfDayDataFeed : EndOfDayDataFeedBase
 					if (current.Contains(item.Value.Instrument.Symbol))
 					{
 						DataFileReader reader = current.GetItem(item.Value.Instrument.Symbol);
-						InstrumentFormulaCollection<IOpenInterestQuote> value = ReadQuotes(MarketInfo, reader, item.Value.DateRange);
+						List<IOpenInterestQuote> value = ReadQuotes(MarketInfo, reader, item.Value.DateRange);
 						if (value.Count > 0)
 						{
 							OnEndOfDayQuotesReceived(item.Key, value.ToArray());
@@ -116,9 +116,9 @@ public sealed class EndOfDayDataFeed : EndOfDayDataFeedBase
 		}
 	}
 
-	private static InstrumentFormulaCollection<IOpenInterestQuote> ReadQuotes(OptionalValue<PortfolioManager.Core.MarketInfo> marketInfo, DataFileReader reader, ITimeValidator range)
+	private static List<IOpenInterestQuote> ReadQuotes(OptionalValue<PortfolioManager.Core.MarketInfo> marketInfo, DataFileReader reader, ITimeValidator range)
 	{
-		InstrumentFormulaCollection<IOpenInterestQuote> quotes = new InstrumentFormulaCollection<IOpenInterestQuote>();
+		List<IOpenInterestQuote> quotes = new List<IOpenInterestQuote>();
 		if (reader.GetRecordCount() <= 0)
 		{
 			return quotes;
@@ -155,9 +155,9 @@ public sealed class EndOfDayDataFeed : EndOfDayDataFeedBase
 		return Environment.ExpandEnvironmentVariables(GetDirectory());
 	}
 
-	private InstrumentFormulaCollection<EntryFolder> GetFolders()
+	private List<EntryFolder> GetFolders()
 	{
-		InstrumentFormulaCollection<EntryFolder> folders = new InstrumentFormulaCollection<EntryFolder>();
+		List<EntryFolder> folders = new List<EntryFolder>();
 		string text = GetExpandedDirectory();
 		// With the flag off, the directory itself is the only data folder. With it on, only valid
 		// subfolders are used and the directory itself is skipped.

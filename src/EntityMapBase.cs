@@ -21,7 +21,7 @@ public abstract class EntityMapBase<TSource> : IMetadataProvider where TSource :
         ColumnsByName = new Dictionary<string, ColumnMap>();
         RelationsByName = new Dictionary<string, CollectionCache>();
         Bindings = new PropertyDependencyTree<string, IStringCallback>();
-        PendingItems = new InstrumentFormulaCollection<IStringCallback>();
+        PendingItems = new List<IStringCallback>();
     }
 
     public Type EntityType { get; }
@@ -51,5 +51,5 @@ public abstract class EntityMapBase<TSource> : IMetadataProvider where TSource :
 
     public PropertyDependencyTree<string, IStringCallback> Bindings { get; }
 
-    public InstrumentFormulaCollection<IStringCallback> PendingItems { get; }
+    public List<IStringCallback> PendingItems { get; }
 }

@@ -7,7 +7,7 @@ using System.Text;
 public sealed class ExceptionDetails
 {
     private readonly string typeName;
-    private readonly InstrumentFormulaCollection<NameValuePair> details;
+    private readonly List<NameValuePair> details;
     private readonly ExceptionDetails innerError;
 
     public ExceptionDetails(Exception exception)
@@ -37,9 +37,9 @@ public sealed class ExceptionDetails
         return this.innerError;
     }
 
-    private static InstrumentFormulaCollection<NameValuePair> CollectDetails(Exception exception)
+    private static List<NameValuePair> CollectDetails(Exception exception)
     {
-        var result = new InstrumentFormulaCollection<NameValuePair>();
+        var result = new List<NameValuePair>();
         string messageKey = StringResolver.GetString(-997507154);
         string stackTraceKey = StringResolver.GetString(-997608973);
 

@@ -50,7 +50,7 @@ public sealed class FunctionRegistry
             ParameterInfo[] parameters = method.GetParameters();
             // Parameters that can receive an IBusinessModelState are left out, so the recorded
             // list holds only the arguments a formula supplies.
-            InstrumentFormulaCollection<Type> parameterTypes = CollectionExtensions.AsReusable<Type>(
+            List<Type> parameterTypes = CollectionExtensions.AsReusable<Type>(
                 from parameter in parameters
                 where !parameter.ParameterType.IsAssignableFrom(typeof(IBusinessModelState))
                 select parameter.ParameterType);

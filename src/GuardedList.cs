@@ -11,7 +11,7 @@ public class GuardedList<T> : IList<T>, ICollection<T>, IEnumerable<T>, IEnumera
 
     public GuardedList()
     {
-        items = new InstrumentFormulaCollection<T>();
+        items = new List<T>();
     }
 
     public GuardedList(IList<T> list)

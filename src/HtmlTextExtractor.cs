@@ -50,7 +50,7 @@ public sealed class HtmlTextExtractor
     /// </summary>
     private static IEnumerable<string> GatherChildrenTextRecursively(HtmlNodeCollection collection)
     {
-        var ret = new InstrumentFormulaCollection<string>();
+        var ret = new List<string>();
         foreach (var node in collection)
         {
             var y = GatherChildrenTextRecursively(node);

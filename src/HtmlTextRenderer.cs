@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -51,7 +52,7 @@ public sealed class HtmlTextRenderer {
         return ResultFactory.Empty();
     }
     private static OptionalValue<Inline> ConvertChildren(HtmlNodeCollection nodes) {
-        var inlines = new InstrumentFormulaCollection<Inline>();
+        var inlines = new List<Inline>();
         foreach (var node in nodes) {
             var inline = ConvertNode(node);
             if (!inline.HasValue())

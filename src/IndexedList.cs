@@ -9,13 +9,13 @@ using System.Linq;
 /// </summary>
 public class IndexedList<T0> : IList<T0>, IList, IReadOnlyList<T0>
 {
-    readonly InstrumentFormulaCollection<T0> list;
+    readonly List<T0> list;
     bool dirty;
     readonly PropertyDependencyTree<T0, int> positions;
     object syncRoot;
     public IndexedList()
     {
-        this.list = new InstrumentFormulaCollection<T0>();
+        this.list = new List<T0>();
         this.dirty = false;
         this.positions = new PropertyDependencyTree<T0, int>();
     }
@@ -23,7 +23,7 @@ public class IndexedList<T0> : IList<T0>, IList, IReadOnlyList<T0>
     {
         ArgumentGuard.RequireNotNull<IEnumerable<T0>>(source, StringResolver.GetString(-997520997));
 
-        this.list = new InstrumentFormulaCollection<T0>(source);
+        this.list = new List<T0>(source);
         this.dirty = false;
         // The map is sized to the source count, and Reindex fills it right away, so the list
         // starts clean.

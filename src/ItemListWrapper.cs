@@ -18,12 +18,12 @@ public sealed class ItemListWrapper<T0> : ReadOnlyCollectionBase<T0>
 	#region initialization
 
 	/// <summary>
-	/// Items are copied into a new InstrumentFormulaCollection, so later changes to the source are
+	/// Items are copied into a new List, so later changes to the source are
 	/// not seen through this wrapper.
 	/// </summary>
 	public ItemListWrapper(IEnumerable<T0> source)
 	{
-		_list = new InstrumentFormulaCollection<T0>(source);
+		_list = new List<T0>(source);
 	}
 
 	/// <summary>
@@ -31,7 +31,7 @@ public sealed class ItemListWrapper<T0> : ReadOnlyCollectionBase<T0>
 	/// </summary>
 	public ItemListWrapper()
 	{
-		_list = new InstrumentFormulaCollection<T0>();
+		_list = new List<T0>();
 	}
 
 	#endregion

@@ -10,7 +10,7 @@ public sealed class MarketHoursTimer : IDisposable
     private Timer _timer;
     private bool _paused;
     private readonly TimeZoneInfo _timeZone;
-    private readonly InstrumentFormulaCollection<WeekTimeRange> _tradingHours;
+    private readonly List<WeekTimeRange> _tradingHours;
 
     /// <summary>
     /// Trading hours are read in the given time zone. An empty range list means ticks are never
@@ -18,13 +18,13 @@ public sealed class MarketHoursTimer : IDisposable
     /// </summary>
     public MarketHoursTimer(TimerCallback callback, long period, TimeZoneInfo timeZone, IEnumerable<WeekTimeRange> tradingHours) {
         _timeZone = timeZone;
-        _tradingHours = new InstrumentFormulaCollection<WeekTimeRange>(tradingHours);
+        _tradingHours = new List<WeekTimeRange>(tradingHours);
         Initialize(callback, period);
     }
 
     public MarketHoursTimer(TimerCallback callback, long period) {
         _timeZone = TimeZoneInfo.Local;
-        _tradingHours = new InstrumentFormulaCollection<WeekTimeRange>();
+        _tradingHours = new List<WeekTimeRange>();
         Initialize(callback, period);
     }
 

@@ -1,9 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using PortfolioManager.DatabaseModel;
 
 public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHolder<T>, IModelObjectCollection<T>, IObjectRepository<T>, IObjectEvents<T>
     where T : ModelObjectBase {
-    private readonly InstrumentFormulaCollection<T> pendingItems;
+    private readonly List<T> pendingItems;
     private readonly WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> unitOfWorkChangedHandler;
     private readonly IObjectRepository<T> repository;
 
@@ -12,7 +13,7 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
     public ModelObjectCollection(INestedSession session, IObjectRepository<T> repository)
         : base(session, repository.GetQueryBuilder(), repository.GetFactories().ToDictionary(pair => pair.Key, pair => pair.Value)) {
         this.repository = repository;
-        pendingItems = new InstrumentFormulaCollection<T>();
+        pendingItems = new List<T>();
         unitOfWorkChangedHandler = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnUnitOfWorkChanged);
         AddItemAddedHandler(OnObjectAdded);
         TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(session, unitOfWorkChangedHandler);
@@ -35,7 +36,7 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
     /// from the repository, then the pending list is cleared.
     /// </summary>
     private void OnUnitOfWorkChanged(object sender, ValueEventArgs<IUnitOfWorkProvider> e) {
-        using (InstrumentFormulaCollection<T>.HandlerSetEnumerator enumerator = pendingItems.GetEnumerator()) {
+        using (List<T>.Enumerator enumerator = pendingItems.GetEnumerator()) {
             while (enumerator.MoveNext()) {
                 T item = enumerator.Current;
                 T parent = GetModel().CurrentUnitOfWork.GetParentObject<T>(item);

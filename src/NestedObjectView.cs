@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using DevExpress.Xpo;
@@ -52,7 +53,7 @@ public sealed class NestedObjectView<T_collectionType, T_modelType> : EventedMod
 
             // Sized up front to the current count; items added to the collection after the first
             // read are not picked up.
-            var tempCollection = new InstrumentFormulaCollection<T_collectionType>(iDatabaseModelObjectCollection.DatabaseModelObjectCollection.Count);
+            var tempCollection = new List<T_collectionType>(iDatabaseModelObjectCollection.DatabaseModelObjectCollection.Count);
 
             foreach(var databaseModelObject in iDatabaseModelObjectCollection.DatabaseModelObjectCollection) {
                 tempDatabaseModelObject = databaseModelObject;

@@ -9,7 +9,7 @@ public sealed class NonBlankStringList
     /// </summary>
     private static readonly NonBlankStringList EmptyList = new NonBlankStringList();
 
-    private readonly InstrumentFormulaCollection<string> _items;
+    private readonly List<string> _items;
 
     private string _joined;
 

@@ -14,7 +14,7 @@ public sealed class ObservableDictionary<K, V> : SimpleBindableObject, IDictiona
     /// equal to that entry's current list position.
     /// </summary>
     private readonly IDictionary<K, int> _lookup;
-    private readonly InstrumentFormulaCollection<KeyValuePair<K, V>> _list;
+    private readonly List<KeyValuePair<K, V>> _list;
     /// <summary>
     /// Bumped on every mutation, so any value enumerator created earlier throws on its next
     /// MoveNext or Reset.
@@ -32,14 +32,14 @@ public sealed class ObservableDictionary<K, V> : SimpleBindableObject, IDictiona
     public ObservableDictionary(bool handleChanges = false)
        {
         this._lookup = new Dictionary<K, int>();
-        this._list = new InstrumentFormulaCollection<KeyValuePair<K, V>>();
+        this._list = new List<KeyValuePair<K, V>>();
         this._raisesItemChangedEvents = HandleChanges(handleChanges);
        }
 
     public ObservableDictionary(IDictionary<K, V> dictionary, bool handleChanges = false)
        {
         this._lookup = new Dictionary<K, int>();
-        this._list = new InstrumentFormulaCollection<KeyValuePair<K, V>>();
+        this._list = new List<KeyValuePair<K, V>>();
         this._raisesItemChangedEvents = HandleChanges(handleChanges);
         AddRange(dictionary);
        }
@@ -47,14 +47,14 @@ public sealed class ObservableDictionary<K, V> : SimpleBindableObject, IDictiona
     public ObservableDictionary(IEqualityComparer<K> comparer, bool handleChanges = false)
        {
         this._lookup = new Dictionary<K, int>(comparer);
-        this._list = new InstrumentFormulaCollection<KeyValuePair<K, V>>();
+        this._list = new List<KeyValuePair<K, V>>();
         this._raisesItemChangedEvents = HandleChanges(handleChanges);
        }
 
     public ObservableDictionary(IDictionary<K, V> dictionary, IEqualityComparer<K> comparer, bool handleChanges = false)
        {
         this._lookup = new Dictionary<K, int>(comparer);
-        this._list = new InstrumentFormulaCollection<KeyValuePair<K, V>>();
+        this._list = new List<KeyValuePair<K, V>>();
         this._raisesItemChangedEvents = HandleChanges(handleChanges);
         AddRange(dictionary);
        }
@@ -64,14 +64,14 @@ public sealed class ObservableDictionary<K, V> : SimpleBindableObject, IDictiona
         this._lookup = new Dictionary<K, int>(capacity);
         // The lookup and the list are both presized to the same capacity, since every entry lives
         // in both.
-        this._list = new InstrumentFormulaCollection<KeyValuePair<K, V>>(capacity);
+        this._list = new List<KeyValuePair<K, V>>(capacity);
         this._raisesItemChangedEvents = HandleChanges(handleChanges);
        }
 
     public ObservableDictionary(int capacity, IEqualityComparer<K> comparer, bool handleChanges = false)
        {
         this._lookup = new Dictionary<K, int>(capacity, comparer);
-        this._list = new InstrumentFormulaCollection<KeyValuePair<K, V>>(capacity);
+        this._list = new List<KeyValuePair<K, V>>(capacity);
         this._raisesItemChangedEvents = HandleChanges(handleChanges);
        }
 

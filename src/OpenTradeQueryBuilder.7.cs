@@ -446,7 +446,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
         public static Func<global::PortfolioManager.DatabaseModel.OpenTradeQuantityObject, System.Collections.Generic.IList<global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject>> GetCloseTrades;
 
-        public static Func<InstrumentFormulaCollection<global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject>, System.Collections.Generic.IList<global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject>, InstrumentFormulaCollection<global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject>> AppendCloseTrades;
+        public static Func<List<global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject>, System.Collections.Generic.IList<global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject>, List<global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject>> AppendCloseTrades;
 
         public static Func<global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject, global::PortfolioManager.DatabaseModel.CloseTradeBaseObject> CloseBaseSelector;
 

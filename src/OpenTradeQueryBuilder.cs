@@ -248,7 +248,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         // into one collection, starting from an empty one, so a trade with no open quantities
         // produces an empty collection and both deletes get empty lists.
         var closeTradeQuantityObjects = sender.OpenTradeQuantityObjects.Select(OidSelectorCache.Instance.GetCloseTradeQuantities)
-              .Aggregate(new InstrumentFormulaCollection<CloseTradeQuantityObject>(), (ask, b) =>
+              .Aggregate(new List<CloseTradeQuantityObject>(), (ask, b) =>
               {
                   ask.AddRange(b);
                   return ask;

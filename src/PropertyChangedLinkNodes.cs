@@ -26,7 +26,7 @@ public interface IMetadataProvider
 
     PropertyDependencyTree<string, IStringCallback> Bindings { get; }
 
-    InstrumentFormulaCollection<IStringCallback> PendingItems { get; }
+    List<IStringCallback> PendingItems { get; }
 }
 
 /// <summary>

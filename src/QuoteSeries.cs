@@ -9,11 +9,11 @@ using PortfolioManager.TickerDataUtil.Quote;
 /// </summary>
 public class QuoteSeries<T> where T : IReadOnlyQuote
 {
-    private InstrumentFormulaCollection<T> _minimumPriceContainer;
+    private List<T> _minimumPriceContainer;
 
     public QuoteSeries(IEnumerable<T> minimumPriceContainer)
     {
-        _minimumPriceContainer = new InstrumentFormulaCollection<T>(minimumPriceContainer);
+        _minimumPriceContainer = new List<T>(minimumPriceContainer);
     }
 
     /// <summary>
@@ -34,7 +34,7 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
         return _minimumPriceContainer;
     }
 
-    private InstrumentFormulaCollection<T> FindEodSecurityPricesInclusive(DateTime start, DateTime end)
+    private List<T> FindEodSecurityPricesInclusive(DateTime start, DateTime end)
     {
         // The range starts at the first quote dated on or after start. Example: with dates 1, 2,
         // 3, 5, start 2 and end 4 give indexes 1 and 3, so the range holds the quotes for 2 and 3.
@@ -42,7 +42,7 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
         var hi = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(end));
         var startIndex = lo >= 0 ? lo : ~lo;
         var width = (hi >= 0 ? hi + 1 : ~hi) - startIndex;
-        return new InstrumentFormulaCollection<T>(_minimumPriceContainer.GetRange(startIndex, width));
+        return new List<T>(_minimumPriceContainer.GetRange(startIndex, width));
     }
 
     public void ApplyRange(DateTime start, DateTime end)

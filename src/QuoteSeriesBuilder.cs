@@ -56,7 +56,7 @@ public sealed class QuoteSeriesBuilder
                 {
                     // A ticker whose quotes cannot be loaded still gets an empty collection, so it
                     // keeps a place in the table.
-                    InstrumentFormulaCollection<TrackedValue<double>> div = new InstrumentFormulaCollection<TrackedValue<double>>();
+                    List<TrackedValue<double>> div = new List<TrackedValue<double>>();
                     map.Add(s, div);
                 }
             }

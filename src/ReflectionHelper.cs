@@ -124,7 +124,7 @@ public static class ReflectionHelper {
 	/// x.A.B gives A then B.
 	/// </summary>
 	private static string[] GetPathParts(Expression expression) {
-		InstrumentFormulaCollection<string> parts = new InstrumentFormulaCollection<string>();
+		List<string> parts = new List<string>();
 		// Loop ends at the parameter, or at a closure, constant or static member root.
 		while (expression != null && expression.NodeType != ExpressionType.Parameter && expression.NodeType != ExpressionType.Constant) {
 			MethodCallExpression methodCall = expression as MethodCallExpression;

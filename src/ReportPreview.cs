@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Windows;
@@ -457,22 +458,22 @@ public sealed class ReportPreview : System.IDisposable
     private sealed class DetailTemplateBuilder
     {
         private readonly string format;
-        private readonly InstrumentFormulaCollection<string> singleItems;
-        private readonly InstrumentFormulaCollection<string> collectionItems;
+        private readonly List<string> singleItems;
+        private readonly List<string> collectionItems;
 
         public DetailTemplateBuilder()
         {
-            this.singleItems = new InstrumentFormulaCollection<string>();
-            this.collectionItems = new InstrumentFormulaCollection<string>();
+            this.singleItems = new List<string>();
+            this.collectionItems = new List<string>();
             this.format = StringResolver.GetString(-997588925);
         }
 
-        public InstrumentFormulaCollection<string> GetSingleItems()
+        public List<string> GetSingleItems()
         {
             return this.singleItems;
         }
 
-        public InstrumentFormulaCollection<string> GetCollectionItems()
+        public List<string> GetCollectionItems()
         {
             return this.collectionItems;
         }
@@ -513,17 +514,17 @@ public sealed class ReportPreview : System.IDisposable
     private sealed class ItemGroupFormatter : SimpleBindableObject
     {
         private readonly string format;
-        private readonly InstrumentFormulaCollection<string> gridLayoutItems;
-        private readonly InstrumentFormulaCollection<string> itemsControlItems;
+        private readonly List<string> gridLayoutItems;
+        private readonly List<string> itemsControlItems;
 
         public ItemGroupFormatter()
         {
-            this.gridLayoutItems = new InstrumentFormulaCollection<string>();
-            this.itemsControlItems = new InstrumentFormulaCollection<string>();
+            this.gridLayoutItems = new List<string>();
+            this.itemsControlItems = new List<string>();
             this.format = StringResolver.GetString(-997588401);
         }
 
-        public InstrumentFormulaCollection<string> GridLayoutItems
+        public List<string> GridLayoutItems
         {
             get
             {
@@ -531,7 +532,7 @@ public sealed class ReportPreview : System.IDisposable
             }
         }
 
-        public InstrumentFormulaCollection<string> ItemsControlItems
+        public List<string> ItemsControlItems
         {
             get
             {

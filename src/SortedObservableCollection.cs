@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// Represents a collection (of <see cref="T"/>) that is sorted and reactive to changes via the CollectionChanged 
 /// event.
@@ -13,7 +15,7 @@ public sealed class SortedObservableCollection<T> : System.Collections.Generic.I
     public SortedObservableCollection(System.Comparison<T> comparison)
     {
         this.comparer = System.Collections.Generic.Comparer<T>.Create(comparison);
-        this.items = new InstrumentFormulaCollection<T>();
+        this.items = new List<T>();
     }
 
     /// <summary>
@@ -23,7 +25,7 @@ public sealed class SortedObservableCollection<T> : System.Collections.Generic.I
     public SortedObservableCollection(System.Comparison<T> comparison, System.Collections.Generic.IEnumerable<T> initializationValues)
     {
         this.comparer = System.Collections.Generic.Comparer<T>.Create(comparison);
-        InstrumentFormulaCollection<T> list = CollectionExtensions.AsReusable<T>(initializationValues);
+        List<T> list = CollectionExtensions.AsReusable<T>(initializationValues);
         // The initial values are sorted once here so that every later BinarySearch in Add,
         // Contains and Remove works on an ordered list.
         System.Collections.ArrayList.Adapter((System.Collections.IList)list).Sort(this.comparer);
@@ -113,7 +115,7 @@ public sealed class SortedObservableCollection<T> : System.Collections.Generic.I
 
     #region Private
     private readonly System.Collections.Generic.Comparer<T> comparer;
-    private readonly InstrumentFormulaCollection<T> items;
+    private readonly List<T> items;
 
     /// <summary>
     /// Raises the <see cref="CollectionChanged"/> with the specified event args.

@@ -19,7 +19,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
         // mode and date restriction.
         ApplyDateFilters(ctx);
 
-        var reports = new InstrumentFormulaCollection<object>();
+        var reports = new List<object>();
 
         var tradesList = new TradesList(ctx, ctx.Session.UserObject.CurrencyObject, ctx.TradeFilterList);
         var accountsList = new AccountFilter(ctx);

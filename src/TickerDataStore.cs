@@ -60,19 +60,19 @@ public sealed class TickerDataStore
         return DataAccess.GetInstance( ).GetTickSeries( quoteFilePath ).GetLatestRange( count );
     }
 
-    public static InstrumentFormulaCollection<IOpenInterestQuote> QueryEndOfDayQuotes( ModelKey<TickerBaseObject> tickerBaseObject, int count )
+    public static List<IOpenInterestQuote> QueryEndOfDayQuotes( ModelKey<TickerBaseObject> tickerBaseObject, int count )
     {
         var quoteFileDirectory = GetEndOfDayFilePath( tickerBaseObject: tickerBaseObject );
         return DataAccess.GetInstance( ).GetEndOfDaySeries( quoteFileDirectory ).GetLatestItems<IOpenInterestQuote>( count );
     }
 
-    public static InstrumentFormulaCollection<IRealtimeQuote> QueryRealtimeQuotes( ModelKey<TickerBaseObject> tickerBaseObject, int count )
+    public static List<IRealtimeQuote> QueryRealtimeQuotes( ModelKey<TickerBaseObject> tickerBaseObject, int count )
     {
         var quoteFileDirectory = GetRealtimeFilePath( tickerBaseObject: tickerBaseObject );
         return DataAccess.GetInstance( ).GetRealtimeSeries( quoteFileDirectory ).GetLatestItems<IRealtimeQuote>( count );
     }
 
-    public static InstrumentFormulaCollection<IQuote> QueryTickQuotes( ModelKey<TickerBaseObject> tickerBaseObject, int count )
+    public static List<IQuote> QueryTickQuotes( ModelKey<TickerBaseObject> tickerBaseObject, int count )
     {
         var quoteFileDirectory = GetTickFilePath( tickerBaseObject: tickerBaseObject );
         return DataAccess.GetInstance( ).GetTickSeries( quoteFileDirectory ).GetLatestItems<IQuote>( count );

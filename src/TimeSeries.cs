@@ -243,7 +243,7 @@ public sealed class TimeSeries<T> : IDisposable
         }
 
         T[] existing = ReadFrom(index).ToArray();
-        var added = new InstrumentFormulaCollection<T>(items.Count);
+        var added = new List<T>(items.Count);
         Comparer<T> comparer = Comparer<T>.Create(new Comparison<T>(CompareByTimestamp));
         foreach (T item in items)
         {
@@ -516,14 +516,14 @@ public sealed class TimeSeries<T> : IDisposable
         }
     }
 
-    public InstrumentFormulaCollection<SubT> GetLatestItems<SubT>(long count) where SubT : T
+    public List<SubT> GetLatestItems<SubT>(long count) where SubT : T
     {
         ThrowIfDisposed();
         using (lockManager.EnterReadScope())
         {
             if (header.Count == 0L)
             {
-                return new InstrumentFormulaCollection<SubT>();
+                return new List<SubT>();
             }
 
             if (header.Count <= count)
@@ -535,28 +535,28 @@ public sealed class TimeSeries<T> : IDisposable
         }
     }
 
-    public InstrumentFormulaCollection<SubT> GetAllItems<SubT>() where SubT : T
+    public List<SubT> GetAllItems<SubT>() where SubT : T
     {
         ThrowIfDisposed();
         using (lockManager.EnterReadScope())
         {
             if (header.Count == 0L)
             {
-                return new InstrumentFormulaCollection<SubT>();
+                return new List<SubT>();
             }
 
             return CollectionExtensions.AsReusable<SubT>(ReadFrom(0L).Cast<SubT>());
         }
     }
 
-    public InstrumentFormulaCollection<SubT> GetItemsFrom<SubT>(DateTime from) where SubT : T
+    public List<SubT> GetItemsFrom<SubT>(DateTime from) where SubT : T
     {
         ThrowIfDisposed();
         using (lockManager.EnterReadScope())
         {
             if (header.Count == 0L)
             {
-                return new InstrumentFormulaCollection<SubT>();
+                return new List<SubT>();
             }
 
             // An exact match starts at that record; otherwise it starts at the next later one.

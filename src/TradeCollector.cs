@@ -9,9 +9,9 @@ using static System.FormattableString;
 
 public sealed class TradeCollector
 {
-    public static InstrumentFormulaCollection<TradeBase> BuildTrades(IBusinessModelState businessModelState, ITradeFilter args, IEnumerable<OpenTradeBaseObject> openTradeBaseObjects)
+    public static List<TradeBase> BuildTrades(IBusinessModelState businessModelState, ITradeFilter args, IEnumerable<OpenTradeBaseObject> openTradeBaseObjects)
     {
-        var tradeBases = new InstrumentFormulaCollection<TradeBase>();
+        var tradeBases = new List<TradeBase>();
 
         CollectTrades(businessModelState, args, openTradeBaseObjects, tradeBases);
 

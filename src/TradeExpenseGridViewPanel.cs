@@ -110,12 +110,12 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
     private static IReadOnlyList<ValueWithArguments<ITradeExpense>> LoadTradeExpenseRows(BusinessModelContext portfolioManagerModel, CustomGridObject customGridObject)
     {
         var tradeExpenseProjection = new TradeExpenseProjection(portfolioManagerModel);
-        var tradeExpenseRows = new InstrumentFormulaCollection<ValueWithArguments<ITradeExpense>>();
+        var tradeExpenseRows = new List<ValueWithArguments<ITradeExpense>>();
         var gridParameterEditor = new GridParameterEditor(portfolioManagerModel, customGridObject);
         BindableList<CustomGridColumn> columns = gridParameterEditor.BusinessModels;
         // Columns are sorted by Order once, so each row's parameter array lines up with the
         // displayed column order.
-        InstrumentFormulaCollection<CustomGridColumn> orderedColumns = CollectionExtensions.AsReusable(columns.OrderBy(column => column.Order));
+        List<CustomGridColumn> orderedColumns = CollectionExtensions.AsReusable(columns.OrderBy(column => column.Order));
         ITradeExpense tradeExpense;
         for (var i = 0; i < tradeExpenseProjection.BusinessModels.Count; i++)
         {

@@ -158,7 +158,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
         CustomGridObject customGridObject)
     {
         var trades = new TradesList((IBusinessModelState)state, state.Session.UserObject.CurrencyObject, state.TradeFilterList);
-        var tradeBases = new InstrumentFormulaCollection<ValueWithArguments<TradeBase>>();
+        var tradeBases = new List<ValueWithArguments<TradeBase>>();
         GridParameterEditor customGridCalculator = new GridParameterEditor(state, customGridObject);
 
         // Columns are ordered by Order so that value index k matches the k-th column of the grid.

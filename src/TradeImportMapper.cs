@@ -1,5 +1,6 @@
 using PortfolioManager.DatabaseModel;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using FinalTrade = PortfolioManager.ImportTransaction.Core.TradeModel.Final;
 using IntermediateTrade = PortfolioManager.ImportTransaction.Core.TradeModel.Intermediate;
@@ -54,7 +55,7 @@ public sealed class TradeImportMapper
     /// </summary>
     private static void FillOpenTradeBase(PortfolioManager.ImportTransaction.Core.TradeModel.Intermediate.OpenTradeBase td1, FinalTrade.OpenTradeBase tradeFinal, AccountTradeContext session)
     {
-        tradeFinal.TradeGroupObjects = new InstrumentFormulaCollection<TradeGroupObject>(session.GetTradeGroups());
+        tradeFinal.TradeGroupObjects = new List<TradeGroupObject>(session.GetTradeGroups());
         tradeFinal.BrokerageFormulaObject = session.GetBrokerageFormula();
         // Trade Base
         FillTradeBase(td1, tradeFinal, session);

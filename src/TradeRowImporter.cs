@@ -31,7 +31,7 @@ public sealed class TradeRowImporter
 		DataRow currentDataRow;
 		
 
-		var trades = new InstrumentFormulaCollection<TradeBase>(dataTable.Rows.Count);
+		var trades = new List<TradeBase>(dataTable.Rows.Count);
 
 
 		// ToDictionary throws if two maps name the same FieldType, so each field can be mapped to

@@ -57,8 +57,8 @@ public abstract class TradeValueSeries<TContext, TRecord> where TContext : class
     /// </summary>
     public IReadOnlyList<TrackedValue<double>> ComputeReturnSeries()
     {
-        InstrumentFormulaCollection<IndexedTrade> indexedTrades = CreateIndexedTrades(this.GetTradesList().BusinessModels, this.GetValuation());
-        InstrumentFormulaCollection<TrackedValue<double>> result = new InstrumentFormulaCollection<TrackedValue<double>>();
+        List<IndexedTrade> indexedTrades = CreateIndexedTrades(this.GetTradesList().BusinessModels, this.GetValuation());
+        List<TrackedValue<double>> result = new List<TrackedValue<double>>();
         TContext context = this.CreateContext();
         int boughtCount = 0;
         // Trades are sorted by buy date, so boughtCount only grows across rows; this relies on
@@ -113,10 +113,10 @@ public abstract class TradeValueSeries<TContext, TRecord> where TContext : class
         return result;
     }
 
-    private static InstrumentFormulaCollection<IndexedTrade> CreateIndexedTrades(IEnumerable<TradeBase> trades, AlignedSeriesTable valuation)
+    private static List<IndexedTrade> CreateIndexedTrades(IEnumerable<TradeBase> trades, AlignedSeriesTable valuation)
     {
         // The column index lookup throws if a trade's ticker has no column in the valuation table.
-        InstrumentFormulaCollection<IndexedTrade> indexedTrades = CollectionExtensions.AsReusable(
+        List<IndexedTrade> indexedTrades = CollectionExtensions.AsReusable(
             trades.Select(trade => new IndexedTrade(trade, valuation.GetColumnIndex()[trade.Ticker.TickerKey])));
         Comparer<IndexedTrade> comparer = Comparer<IndexedTrade>.Create(
             (first, second) => first.GetTrade().BuyDateTime.CompareTo(second.GetTrade().BuyDateTime));

@@ -10,9 +10,9 @@ public sealed class TransactionBuilder
 	/// This builds a new collection for the account. The overload below fills a collection the
 	/// caller supplies.
 	/// </summary>
-	public static InstrumentFormulaCollection<IAccountTransaction> BuildTransactions(IBusinessModelState aBusinessModelState, ITimeValidator aTimeValidator, AccountObject aAccountObject)
+	public static List<IAccountTransaction> BuildTransactions(IBusinessModelState aBusinessModelState, ITimeValidator aTimeValidator, AccountObject aAccountObject)
 	{
-		var aAccountTransactions = new InstrumentFormulaCollection<IAccountTransaction>();
+		var aAccountTransactions = new List<IAccountTransaction>();
 		BuildTransactions(aBusinessModelState, aTimeValidator, aAccountObject, aAccountTransactions);
 		return aAccountTransactions;
 	}
@@ -21,7 +21,7 @@ public sealed class TransactionBuilder
 	/// Rows are added in a fixed order: opens, closes, expenses, payouts, then plain account
 	/// entries. Each source is filtered by the account and the time validator.
 	/// </summary>
-	public static void BuildTransactions(IBusinessModelState aBusinessModelState, ITimeValidator aTimeValidator, AccountObject aAccountObject, InstrumentFormulaCollection<IAccountTransaction> aAccountTransactions)
+	public static void BuildTransactions(IBusinessModelState aBusinessModelState, ITimeValidator aTimeValidator, AccountObject aAccountObject, List<IAccountTransaction> aAccountTransactions)
 	{
 		foreach (OpenTradeBaseObject aOpenTradeBaseObject in GetAccountOpenTrades(aAccountObject, aTimeValidator))
 		{
@@ -78,7 +78,7 @@ public sealed class TransactionBuilder
 		return aAccountObject.AccountTransactionObjects.Where(t => aTimeValidator.IsWithinRange(t.TransactionDate));
 	}
 
-	private static void CreateSpecificForPayoutObject(IBusinessModelState aBusinessModelState, AccountObject aAccountObject, PayoutObject aPayoutObject, InstrumentFormulaCollection<IAccountTransaction> aAccountTransactions)
+	private static void CreateSpecificForPayoutObject(IBusinessModelState aBusinessModelState, AccountObject aAccountObject, PayoutObject aPayoutObject, List<IAccountTransaction> aAccountTransactions)
 	{
 		// A payout keeps its own stored conversion rate rather than an identity rate, because its
 		// amount is not converted here.
@@ -106,13 +106,13 @@ public sealed class TransactionBuilder
 		aAccountTransactions.Add(aAccountTransaction);
 	}
 
-	private static void CreateSpecificForAccountTransactionObject(IBusinessModelState aBusinessModelState, AccountTransactionObject aAccountTransactionObject, InstrumentFormulaCollection<IAccountTransaction> aAccountTransactions)
+	private static void CreateSpecificForAccountTransactionObject(IBusinessModelState aBusinessModelState, AccountTransactionObject aAccountTransactionObject, List<IAccountTransaction> aAccountTransactions)
 	{
 		AccountTransaction anIAccountTransaction = new AccountTransaction(aBusinessModelState, aAccountTransactionObject);
 		aAccountTransactions.Add(anIAccountTransaction);
 	}
 
-	private static void CreateSpecificForOpenTradeBaseObject(IBusinessModelState aBusinessModelState, AccountObject aAccountObject, OpenTradeBaseObject aOpenTradeBaseObject, InstrumentFormulaCollection<IAccountTransaction> aAccountTransactions)
+	private static void CreateSpecificForOpenTradeBaseObject(IBusinessModelState aBusinessModelState, AccountObject aAccountObject, OpenTradeBaseObject aOpenTradeBaseObject, List<IAccountTransaction> aAccountTransactions)
 	{
 		// The amount is already converted into the account currency, so the rate passed on is
 		// account currency to itself at 1.
@@ -125,7 +125,7 @@ public sealed class TransactionBuilder
 		aAccountTransactions.Add(anIAccountTransaction);
 	}
 
-	private static void CreateSpecificForCloseTradeBaseObject(IBusinessModelState aBusinessModelState, AccountObject aAccountObject, CloseTradeBaseObject aCloseTradeBaseObject, InstrumentFormulaCollection<IAccountTransaction> aAccountTransactions)
+	private static void CreateSpecificForCloseTradeBaseObject(IBusinessModelState aBusinessModelState, AccountObject aAccountObject, CloseTradeBaseObject aCloseTradeBaseObject, List<IAccountTransaction> aAccountTransactions)
 	{
 		// The close amount is already in account currency, so an identity rate of 1 is used here
 		// as well.
@@ -138,7 +138,7 @@ public sealed class TransactionBuilder
 		aAccountTransactions.Add(anIAccountTransaction);
 	}
 
-	private static void CreateSpecificForTradeExpenseObject(IBusinessModelState aBusinessModelState, AccountObject aAccountObject, TradeExpenseObject aTradeExpenseObject, InstrumentFormulaCollection<IAccountTransaction> aAccountTransactions)
+	private static void CreateSpecificForTradeExpenseObject(IBusinessModelState aBusinessModelState, AccountObject aAccountObject, TradeExpenseObject aTradeExpenseObject, List<IAccountTransaction> aAccountTransactions)
 	{
 		ICurrencyConversionRate aCurrencyConversionRate;
 		decimal anAmount;

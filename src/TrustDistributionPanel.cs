@@ -126,7 +126,7 @@ public sealed class TrustDistributionPanel : CustomGridBase<TrustDistribution>
     {
         var datailsList = new TrustDistributionsList(session, session.Session.UserObject.CurrencyObject);
 
-        var gridDataModels = new InstrumentFormulaCollection<ValueWithArguments<TrustDistribution>>();
+        var gridDataModels = new List<ValueWithArguments<TrustDistribution>>();
         var values = new GridParameterEditor(session, customGridObject);
 
         // Columns are sorted by Order once and reused for every row, so cell i always matches the

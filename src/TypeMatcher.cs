@@ -1,17 +1,18 @@
 using System;
+using System.Collections.Generic;
 
 public sealed class TypeMatcher
 {
-    private readonly InstrumentFormulaCollection<TypeBinding> constructors;
-    private readonly InstrumentFormulaCollection<ArgumentSpec> classifications;
-    private readonly InstrumentFormulaCollection<Type> requiredTypes;
+    private readonly List<TypeBinding> constructors;
+    private readonly List<ArgumentSpec> classifications;
+    private readonly List<Type> requiredTypes;
     private readonly bool constrainToConstructibleTypes;
 
     public TypeMatcher(bool constrainToConstructibleTypes)
     {
-        constructors = new InstrumentFormulaCollection<TypeBinding>();
-        classifications = new InstrumentFormulaCollection<ArgumentSpec>();
-        requiredTypes = new InstrumentFormulaCollection<Type>();
+        constructors = new List<TypeBinding>();
+        classifications = new List<ArgumentSpec>();
+        requiredTypes = new List<Type>();
         this.constrainToConstructibleTypes = constrainToConstructibleTypes;
     }
 

@@ -124,7 +124,7 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
       var cache = new StockTickerRepository(dbContext, tickerObjectsToLoad);
       var tickerResultDictionary = new Dictionary<TickerObjectId, StockTicker>();
 
-      var result = new InstrumentFormulaCollection<StockTicker>();
+      var result = new List<StockTicker>();
 
       // Both filters run before enumerating BusinessModels, so only tickers passing them reach the
       // grid.

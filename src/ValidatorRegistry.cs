@@ -1,13 +1,15 @@
+using System.Collections.Generic;
+
 public sealed class ValidatorRegistry
 {
-    private readonly InstrumentFormulaCollection<IWindowDescriptor> _validators;
+    private readonly List<IWindowDescriptor> _validators;
 
     /// <summary>
     /// The two descriptors are added once at construction, in this order.
     /// </summary>
     public ValidatorRegistry()
     {
-        _validators = new InstrumentFormulaCollection<IWindowDescriptor>();
+        _validators = new List<IWindowDescriptor>();
         Validators.Add(new ExpenseMenuEntry());
         Validators.Add(new ReportDescriptor());
     }
@@ -15,5 +17,5 @@ public sealed class ValidatorRegistry
     /// <summary>
     /// The collection is exposed as is, so callers can add or remove entries.
     /// </summary>
-    public InstrumentFormulaCollection<IWindowDescriptor> Validators => _validators;
+    public List<IWindowDescriptor> Validators => _validators;
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 public sealed class VersionSerializer
 {
@@ -33,9 +34,9 @@ public sealed class VersionSerializer
 	/// Sixteen bytes in the machine's native byte order, four ints in the order major, minor,
 	/// build, revision.
 	/// </summary>
-	public static InstrumentFormulaCollection<byte> ToBytes(Version version)
+	public static List<byte> ToBytes(Version version)
 	{
-		InstrumentFormulaCollection<byte> bytes = new InstrumentFormulaCollection<byte>();
+		List<byte> bytes = new List<byte>();
 		bytes.AddRange(BitConverter.GetBytes(version.Major));
 		bytes.AddRange(BitConverter.GetBytes(version.Minor));
 		bytes.AddRange(BitConverter.GetBytes(version.Build));

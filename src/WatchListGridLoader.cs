@@ -116,7 +116,7 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
         }
 
         var g = new Dictionary<TickerObjectId, WatchListGridViewItem>();
-        var bvm = new InstrumentFormulaCollection<WatchListGridViewItem>();
+        var bvm = new List<WatchListGridViewItem>();
         // Tickers without a quote get a warning and are left out of both the grid and the map, so
         // later ReloadTicker messages skip them.
         foreach (var e in d.Tickers.BusinessModels) {

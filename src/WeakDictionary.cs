@@ -14,14 +14,14 @@ public sealed class WeakDictionary<T0, T1>
         dictionary = new Dictionary<T0, WeakReference>(comparer);
     }
 
-    public InstrumentFormulaCollection<Tuple<T0, T1>> GetLiveEntries()
+    public List<Tuple<T0, T1>> GetLiveEntries()
     {
         // Entries whose value was already collected are left out; the target is read once so it
         // cannot vanish between the check and the cast.
         return dictionary.Select(pair => Tuple.Create<T0, object>(pair.Key, pair.Value.Target)).Where(pair => pair.Item2 != null).Select(tuple => Tuple.Create<T0, T1>(tuple.Item1, (T1)tuple.Item2)).AsReusable();
     }
 
-    public InstrumentFormulaCollection<T1> GetLiveValues()
+    public List<T1> GetLiveValues()
     {
         var items = GetLiveEntries();
         return items.Select(i => i.Item2).AsReusable();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
@@ -18,7 +19,7 @@ public sealed class WindowLoader<TWindow> :
     private LoadingWindow loadingWindow;
     private readonly Dispatcher mainDispatcher;
     private readonly Func<TWindow> windowProvider;
-    private readonly InstrumentFormulaCollection<Action<Action<string>>> updateMessageSetCalls;
+    private readonly List<Action<Action<string>>> updateMessageSetCalls;
     private readonly ManualResetEventSlim windowInitialized;
 
     public WindowLoader(Func<TWindow> windowProvider)
@@ -33,7 +34,7 @@ public sealed class WindowLoader<TWindow> :
         thread.IsBackground = true;
 
         windowInitialized = new ManualResetEventSlim();
-        updateMessageSetCalls = new InstrumentFormulaCollection<Action<Action<string>>>();
+        updateMessageSetCalls = new List<Action<Action<string>>>();
     }
 
     public void QueueAction(Action<Action<string>> call)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
@@ -166,7 +167,7 @@ public sealed class YahooEndOfDayFeed : EndOfDayDataFeedBase
         }
 
         CsvReader csvReader = new CsvReader(new StringReader(unparsedCsvFile), _configuration);
-        InstrumentFormulaCollection<IOpenInterestQuote> quotesList = new InstrumentFormulaCollection<IOpenInterestQuote>();
+        List<IOpenInterestQuote> quotesList = new List<IOpenInterestQuote>();
 
         while (csvReader.Read())
         {

@@ -5,6 +5,7 @@ using PortfolioManager.DataFeed.Plugin.Yahoo;
 using PortfolioManager.DataFeed.Plugin.Yahoo.YahooTick;
 using PortfolioManager.TickerDataUtil.Quote;
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
@@ -89,7 +90,7 @@ public sealed class YahooTickDataFeed : TickDataFeedBase
         using (var stringReader = new StringReader(_webClient.DownloadString(requestUri)))
         using (var csv = new CsvReader(stringReader, _csvConfiguration))
         {
-            var ticks = new InstrumentFormulaCollection<IQuote>();
+            var ticks = new List<IQuote>();
 
             while (csv.Read())
             {

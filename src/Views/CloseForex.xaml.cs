@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using DevExpress.Xpf.Core;
@@ -112,9 +113,9 @@ namespace Views
             }
         }
 
-        private InstrumentFormulaCollection<InstrumentFormulaObject> _instrumentFormulaObjects;
+        private List<InstrumentFormulaObject> _instrumentFormulaObjects;
 
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects
         {
             get
             {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using DevExpress.Xpf.Core;
 using PortfolioManager.BusinessModel;
@@ -26,7 +27,7 @@ namespace Views {
         private readonly TradeEntryState _userInterfaceState;
         private readonly TradeCurrencyViewModel _currencyState;
         private InstrumentFormulaObject _instrumentFormulaObject;
-        private InstrumentFormulaCollection<InstrumentFormulaObject> _instrumentFormulaObjects;
+        private List<InstrumentFormulaObject> _instrumentFormulaObjects;
         private OutputFieldFormulasList _outputFieldFormulas;
         private readonly CloseFuturesTradeObject _closeFuturesTradeObject;
         private readonly OpenFuturesTradeObject _openFuturesTradeObject;
@@ -237,7 +238,7 @@ namespace Views {
         /// Built on first read and then reused, so only futures formulas are queried, once per
         /// window.
         /// </summary>
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects {
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects {
             get {
                 if (_instrumentFormulaObjects == null) {
                     _instrumentFormulaObjects =

@@ -7,6 +7,7 @@ using PortfolioManager.UI.Window.Trade.Entry.Common;
 using PortfolioManager.Util;
 using PortfolioManager.Util.PropertyChangedLinker;
 using PortfolioManager.Validation.Validator.DatabaseModel;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 
@@ -27,7 +28,7 @@ namespace Views
         private readonly TradeEntryState _userInterfaceState;
         private readonly TradeCurrencyViewModel _currencyState;
         private InstrumentFormulaObject _selectedInstrumentFormulaObject;
-        private InstrumentFormulaCollection<InstrumentFormulaObject> _instrumentFormulaObjects;
+        private List<InstrumentFormulaObject> _instrumentFormulaObjects;
         private OutputFieldFormulasList _outputFieldFormulas;
         private readonly OpenFuturesTradeObject _openFuturesTradeObject;
         private readonly UserSellQuantitiesList _userSellQuantitiesList;
@@ -189,7 +190,7 @@ namespace Views
         /// Built on first read and cached in _instrumentFormulaObjects, so the futures formula
         /// query runs only once per window.
         /// </summary>
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects => _instrumentFormulaObjects ?? (_instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Futures)));
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects => _instrumentFormulaObjects ?? (_instrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Futures)));
 
         public OutputFieldFormulasList OutputFieldFormulas
         {

@@ -9,6 +9,7 @@ namespace Views
 	using PortfolioManager.Util;
 	using PortfolioManager.Util.PropertyChangedLinker;
 	using PortfolioManager.Validation.Validator.DatabaseModel;
+	using System.Collections.Generic;
 	using System.ComponentModel;
 	using System.Windows;
 
@@ -28,7 +29,7 @@ namespace Views
 		private readonly TradeEntryState tradeInputState;
 		private readonly TradeCurrencyViewModel currencyState;
 		private InstrumentFormulaObject selectedInstrumentFormulaObject;
-		private InstrumentFormulaCollection<InstrumentFormulaObject> instrumentFormulaObjects;
+		private List<InstrumentFormulaObject> instrumentFormulaObjects;
 		private OutputFieldFormulasList outputFieldFormulas;
 		private readonly OpenShareMarginTradeObject openShareMarginTradeObject;
 		private readonly UserSellQuantitiesList userSellQuantitiesList;
@@ -112,7 +113,7 @@ namespace Views
 		/// <summary>
 		///     Gets all InstrumentFormulaObjects.
 		/// </summary>
-		public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects
+		public List<InstrumentFormulaObject> InstrumentFormulaObjects
 		{
 			get
 			{

@@ -1,5 +1,4 @@
 #region using
-
 using PortfolioManager.BusinessModel;
 using PortfolioManager.BusinessModel.UserSellQuantity;
 using PortfolioManager.DatabaseModel;
@@ -9,6 +8,7 @@ using PortfolioManager.Util;
 using PortfolioManager.Util.PropertyChangedLinker;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 
@@ -32,7 +32,7 @@ namespace Views
     private readonly ChangeLogWriter<CloseTradeBaseObject> _changeLogWriter;
     private readonly PropertyChangedLinks changedLinks;
     private InstrumentFormulaObject _selectedInstrumentFormulaObject;
-    private InstrumentFormulaCollection<InstrumentFormulaObject> _instrumentFormulaObjects;
+    private List<InstrumentFormulaObject> _instrumentFormulaObjects;
     private OutputFieldFormulasList _outputFieldFormulas;
     private readonly CloseShareMarginTradeObject _closeShareMarginTradeObject;
     private readonly OpenShareMarginTradeObject _openShareMarginTradeObject;
@@ -234,7 +234,7 @@ namespace Views
       set { SetProperty(ref _selectedInstrumentFormulaObject, value, () => this.GetPropertyName(() => SelectedInstrumentFormulaObject), new { SelectedInstrumentFormulaObject }); }
     }
 
-    public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects
+    public List<InstrumentFormulaObject> InstrumentFormulaObjects
     {
       get
       {

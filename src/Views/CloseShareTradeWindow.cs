@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using DevExpress.Xpf.Core;
 using PortfolioManager.BusinessModel;
@@ -24,7 +25,7 @@ namespace Views
         private readonly TradeCurrencyViewModel mCurrencyState;
 
         private InstrumentFormulaObject mSelectedInstrumentFormulaObject;
-        private InstrumentFormulaCollection<InstrumentFormulaObject> mInstrumentFormulaObjectCollection;
+        private List<InstrumentFormulaObject> mInstrumentFormulaObjectCollection;
         private OutputFieldFormulasList mOutputFieldFormulasList;
 
         private readonly OpenShareTradeObject mOpenShareTradeObject;
@@ -166,7 +167,7 @@ namespace Views
         /// The formula collection is queried on first access and cached. Later reads return the
         /// same instance and do not query again.
         /// </summary>
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects => mInstrumentFormulaObjectCollection ?? (mInstrumentFormulaObjectCollection =
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects => mInstrumentFormulaObjectCollection ?? (mInstrumentFormulaObjectCollection =
             CollectionExtensions.AsReusable(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Share)));
 
         public OutputFieldFormulasList OutputFieldFormulas

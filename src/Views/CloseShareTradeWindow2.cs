@@ -9,6 +9,7 @@ namespace Views
   using PortfolioManager.UI.Window.Trade.Entry.Common;
   using PortfolioManager.Util;
   using PortfolioManager.Validation.Validator.DatabaseModel;
+  using System.Collections.Generic;
   using System.ComponentModel;
   using System.Windows;
 
@@ -44,7 +45,7 @@ namespace Views
     /// <summary>
     ///   The instrument formulas.
     /// </summary>
-    private InstrumentFormulaCollection<InstrumentFormulaObject> instrumentFormulaObjects;
+    private List<InstrumentFormulaObject> instrumentFormulaObjects;
 
     /// <summary>
     ///   Holds the output field formulas.
@@ -165,7 +166,7 @@ namespace Views
       set { this.SetProperty(ref selectedInstrumentFormulaObject, value, GetSelectedInstrumentFormulaObjectName, new { SelectedInstrumentFormulaObject }); }
     }
 
-    public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects
+    public List<InstrumentFormulaObject> InstrumentFormulaObjects
     {
       get
       {

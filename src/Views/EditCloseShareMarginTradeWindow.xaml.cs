@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using DevExpress.Xpf.Core;
@@ -29,7 +30,7 @@ namespace Views
         private OutputFieldFormulasList _OutputFieldFormulas;
         private MarketObject _SelectedMarketObject;
         private InstrumentFormulaObject _SelectedInstrumentFormulaObject;
-        private InstrumentFormulaCollection<InstrumentFormulaObject> _InstrumentFormulaObjects;
+        private List<InstrumentFormulaObject> _InstrumentFormulaObjects;
         private TradeExpenseObject _SelectedTradeExpenseObject;
         private TradingNoteObject _SelectedTradingNoteObject;
 
@@ -265,7 +266,7 @@ namespace Views
             set { this.SetProperty(ref _SelectedInstrumentFormulaObject, value, () => this.GetPropertyName(() => SelectedInstrumentFormulaObject), new { SelectedInstrumentFormulaObject }); }
         }
 
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects
         {
             get
             {

@@ -53,14 +53,14 @@ namespace Views
                 if (ReflectionHelper.IsMatchingGenericType(targetType, collectionGenericType))
                 {
                     // For IList<T>, the element type is kept. For example, IList<AccountObject>
-                    // yields InstrumentFormulaCollection<AccountObject>.
-                    o_newValue = (IList)Activator.CreateInstance(typeof(InstrumentFormulaCollection<>).MakeGenericType(targetType.GenericTypeArguments));
+                    // yields List<AccountObject>.
+                    o_newValue = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(targetType.GenericTypeArguments));
                 }
                 else
                 {
                     // For IList, IEnumerable or IEnumerable<T>, the elements are untyped, so the
                     // list holds object.
-                    o_newValue = (IList)Activator.CreateInstance(typeof(InstrumentFormulaCollection<object>));
+                    o_newValue = (IList)Activator.CreateInstance(typeof(List<object>));
                 }
             }
 

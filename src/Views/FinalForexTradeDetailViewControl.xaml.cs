@@ -94,14 +94,14 @@ namespace Views
 
         /// <summary>
         /// The property is shared with the selector, but here its value is read as
-        /// InstrumentFormulaCollection; a value of another type fails the cast in the getter.
+        /// List; a value of another type fails the cast in the getter.
         /// </summary>
         public static readonly DependencyProperty TradeGroupObjectsProperty
             = TradeGroupSelector2.TradeGroupObjectsProperty.AddOwner(
                 typeof(OpenForexTradeDetailView));
-        public InstrumentFormulaCollection<TradeGroupObject> TradeGroupObjects
+        public List<TradeGroupObject> TradeGroupObjects
         {
-            get => (InstrumentFormulaCollection<TradeGroupObject>)GetValue(TradeGroupObjectsProperty);
+            get => (List<TradeGroupObject>)GetValue(TradeGroupObjectsProperty);
             set => SetValue(TradeGroupObjectsProperty, value);
         }
 

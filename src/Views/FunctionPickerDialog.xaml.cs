@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using PortfolioManager.Formula.Core;
 
 namespace Views {
@@ -32,7 +33,7 @@ namespace Views {
 		/// <summary>
 		/// Each read wraps the current registry values anew, so functions registered later show up.
 		/// </summary>
-		public InstrumentFormulaCollection<FunctionInfo> FunctionInfos {
+		public List<FunctionInfo> FunctionInfos {
 			get {
 				return 
 															CollectionExtensions

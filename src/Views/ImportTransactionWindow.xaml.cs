@@ -595,7 +595,7 @@ namespace Views
                     if (tradeBase is OpenTradeBase linkedOpenTradeBase)
                     {
                         linkedOpenTradeBase.BrokerageFormulaObject = openTradeBase.BrokerageFormulaObject;
-                        linkedOpenTradeBase.TradeGroupObjects = new InstrumentFormulaCollection<TradeGroupObject>(openTradeBase.TradeGroupObjects);
+                        linkedOpenTradeBase.TradeGroupObjects = new List<TradeGroupObject>(openTradeBase.TradeGroupObjects);
                     }
                 });
             }

@@ -4,6 +4,7 @@ using PortfolioManager.DataFeed.Core.Engine;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.UI.Window.Main;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
@@ -145,7 +146,7 @@ namespace Views
 
         private void ShowSuggestions()
         {
-            var suggestionCollection = new InstrumentFormulaCollection<ConfirmationMessage>();
+            var suggestionCollection = new List<ConfirmationMessage>();
             
 
             if (Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection.Count == 0)

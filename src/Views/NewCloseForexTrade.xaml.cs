@@ -27,7 +27,7 @@ namespace Views
         private readonly TradeEntryState _tuserInterfaceState;
         private readonly TradeCurrencyViewModel _currencyState;
         private InstrumentFormulaObject _selectedInstrumentFormulaObject;
-        private InstrumentFormulaCollection<InstrumentFormulaObject> _instrumentFormulaObjects;
+        private List<InstrumentFormulaObject> _instrumentFormulaObjects;
         private OutputFieldFormulasList _outputFieldFormulas;
         private readonly CloseForexTradeObject _closeForexTradeObject;
         private readonly OpenForexTradeObject _openForexTradeObject;
@@ -135,7 +135,7 @@ namespace Views
             set => this.SetProperty(ref _selectedInstrumentFormulaObject, value, () => this.GetPropertyName(() => SelectedInstrumentFormulaObject), new { SelectedInstrumentFormulaObject });
         }
 
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects
         {
             get
             {

@@ -8,6 +8,7 @@ namespace Views
     using DevExpress.Xpf.Core;
     using DevExpress.Xpf.Editors;
     using System;
+    using System.Collections.Generic;
     using System.Windows;
 
     [ViewName("NewOpenShareMarginTrade")]
@@ -325,9 +326,9 @@ namespace Views
             }
         }
 
-        private InstrumentFormulaCollection<InstrumentFormulaObject> instrumentFormulaObjects = null;
+        private List<InstrumentFormulaObject> instrumentFormulaObjects = null;
 
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects
         {
             get
             {

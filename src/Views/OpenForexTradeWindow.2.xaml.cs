@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
@@ -29,7 +30,7 @@ namespace Views {
         private OutputFieldFormulasList outputFieldFormulas;
         private MarketObject selectedMarketObject;
         private InstrumentFormulaObject selectedInstrumentFormulaObject;
-        private InstrumentFormulaCollection<InstrumentFormulaObject> forexInstrumentFormulaObjects;
+        private List<InstrumentFormulaObject> forexInstrumentFormulaObjects;
         private TradeExpenseObject selectedTradeExpenseObject;
         private TradingNoteObject selectedTradingNoteObject;
 
@@ -248,7 +249,7 @@ namespace Views {
         /// The forex formulas are queried once, on first read, and the same collection is returned
         /// for the life of the window.
         /// </summary>
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects {
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects {
             get {
                 if(forexInstrumentFormulaObjects == null) {
                     forexInstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Forex));

@@ -8,6 +8,7 @@ using PortfolioManager.Util;
 using PortfolioManager.Util.PropertyChangedLinker;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 
 namespace Views
@@ -32,7 +33,7 @@ namespace Views
         private OutputFieldFormulasList m_OutputFieldFormulas;
         private MarketObject m_SelectedMarketObject;
         private InstrumentFormulaObject m_SelectedInstrumentFormulaObject;
-        private InstrumentFormulaCollection<InstrumentFormulaObject> m_InstrumentFormulaObjects;
+        private List<InstrumentFormulaObject> m_InstrumentFormulaObjects;
         private TradeExpenseObject m_SelectedTradeExpenseObject;
         private TradingNoteObject m_SelectedTradingNoteObject;
 
@@ -291,7 +292,7 @@ namespace Views
         /// The forex formula list is loaded on first access and cached for the window's lifetime.
         /// Later changes in the formula cache are not reflected.
         /// </summary>
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects => m_InstrumentFormulaObjects ?? (m_InstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Forex)));
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects => m_InstrumentFormulaObjects ?? (m_InstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>(InstrumentFormulaCache.QueryByInstrumentType(Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Forex)));
 
         #endregion Selected
 

@@ -39,7 +39,7 @@ namespace Views {
         private MarketObject moSelectedMarketObject;
         private InstrumentFormulaObject moSelectedInstrumentFormulaObject;
 
-        private InstrumentFormulaCollection<InstrumentFormulaObject> moInstrumentFormulaObjects;
+        private List<InstrumentFormulaObject> moInstrumentFormulaObjects;
 
         private TradeExpenseObject moSelectedTradeExpenseObject;
 
@@ -289,7 +289,7 @@ namespace Views {
         /// instrument formulas are loaded. Formulas added elsewhere after this first read will not
         /// appear here.
         /// </summary>
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects {
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects {
             get {
                 return moInstrumentFormulaObjects ?? ( moInstrumentFormulaObjects = CollectionExtensions.AsReusable<InstrumentFormulaObject>( InstrumentFormulaCache.QueryByInstrumentType( Session.GetSessionProvider().GetUnitOfWork(), false, InstrumentType.Futures ) ) );
             }

@@ -72,9 +72,9 @@ namespace Views
             set { SetValue(AccountObjectsProperty, value); }
         }
 
-        public InstrumentFormulaCollection<TradeGroupObject> TradeGroupObjects
+        public List<TradeGroupObject> TradeGroupObjects
         {
-            get { return (InstrumentFormulaCollection<TradeGroupObject>)GetValue(TradeGroupObjectsProperty); }
+            get { return (List<TradeGroupObject>)GetValue(TradeGroupObjectsProperty); }
             set { SetValue(TradeGroupObjectsProperty, value); }
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using PortfolioManager.BusinessModel;
@@ -25,7 +26,7 @@ namespace Views
         private InstrumentFormulaObject m_SelectedInstrumentFormulaObject;
         private TickerCollection<StockTickerObject, TickerBaseObject> m_StockTickerAsTickerController;
         private readonly IModelObjectSource<OpenTradeBaseObject> m_WindowHandler;
-        private InstrumentFormulaCollection<InstrumentFormulaObject> m_InstrumentFormulaObjects;
+        private List<InstrumentFormulaObject> m_InstrumentFormulaObjects;
         private TradeExpenseObject m_SelectedTradeExpenseObject;
         private TradingNoteObject m_SelectedTradingNoteObject;
         private readonly TradeExpenseSessions m_TradeExpensesController;
@@ -259,7 +260,7 @@ namespace Views
             set => this.SetProperty(ref this.m_SelectedInstrumentFormulaObject, value, () => this.GetPropertyName(() => this.SelectedInstrumentFormulaObject), new { this.SelectedInstrumentFormulaObject });
         }
 
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects
         {
             get
             {

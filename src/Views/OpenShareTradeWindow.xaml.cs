@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
@@ -305,8 +306,8 @@ namespace Views
             }
         }
 
-        private InstrumentFormulaCollection<InstrumentFormulaObject> instrumentFormulaObjects;
-        public InstrumentFormulaCollection<InstrumentFormulaObject> InstrumentFormulaObjects
+        private List<InstrumentFormulaObject> instrumentFormulaObjects;
+        public List<InstrumentFormulaObject> InstrumentFormulaObjects
         {
             get
             {

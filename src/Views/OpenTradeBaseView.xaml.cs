@@ -27,7 +27,7 @@ namespace Views
 		public static readonly DependencyProperty TickerBaseObjectsProperty = TickerLookUpEditor.TickerBaseObjectsProperty.AddOwner(typeof(OpenTradeBaseView));
 		public static readonly DependencyProperty AccountObjectsProperty = AccountSelector.AccountObjectsProperty.AddOwner(typeof(OpenTradeBaseView));
 		/// <summary>
-		/// The trade-group list is typed as InstrumentFormulaCollection rather than IEnumerable, so
+		/// The trade-group list is typed as List rather than IEnumerable, so
 		/// the getter cast fails for any other collection type.
 		/// </summary>
 		public static readonly DependencyProperty TradeGroupObjectsProperty = TradeGroupSelector2.TradeGroupObjectsProperty.AddOwner(typeof(OpenTradeBaseView));
@@ -70,9 +70,9 @@ namespace Views
 			set { SetValue(AccountObjectsProperty, value); }
 		}
 
-		public InstrumentFormulaCollection<TradeGroupObject> TradeGroupObjects
+		public List<TradeGroupObject> TradeGroupObjects
 		{
-			get { return (InstrumentFormulaCollection<TradeGroupObject>)GetValue(TradeGroupObjectsProperty); }
+			get { return (List<TradeGroupObject>)GetValue(TradeGroupObjectsProperty); }
 			set { SetValue(TradeGroupObjectsProperty, value); }
 		}
 

@@ -71,7 +71,7 @@ namespace Views {
 					selector.SelectedTradeGroupUnionObjects = CollectionExtensions.AsReusable<PortfolioManager.DatabaseModel.TradeGroupUnionObject>(selector.IntermediateSelectedTradeGroupUnionObjects.Cast<PortfolioManager.DatabaseModel.TradeGroupUnionObject>());
 				}
 				else {
-					selector.SelectedTradeGroupUnionObjects = new InstrumentFormulaCollection<PortfolioManager.DatabaseModel.TradeGroupUnionObject>();
+					selector.SelectedTradeGroupUnionObjects = new List<PortfolioManager.DatabaseModel.TradeGroupUnionObject>();
 				}
 				// Not reset if a setter above throws, which would leave the other callback skipped
 				// from then on.
@@ -100,7 +100,7 @@ namespace Views {
 					selector.IntermediateSelectedTradeGroupUnionObjects = CollectionExtensions.AsReusable<object>(selector.SelectedTradeGroupUnionObjects.Cast<object>());
 				}
 				else {
-					selector.IntermediateSelectedTradeGroupUnionObjects = new InstrumentFormulaCollection<object>();
+					selector.IntermediateSelectedTradeGroupUnionObjects = new List<object>();
 				}
 				_selectionUpdating = false;
 			}

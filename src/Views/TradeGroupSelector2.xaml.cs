@@ -46,7 +46,7 @@ namespace Views {
                     moveableRows.SelectedTradeGroupObjects = CollectionExtensions.AsReusable(moveableRows.IntermediateSelectedTradeGroupObjects.Cast<TradeGroupObject>());
                 }
                 else {
-                    moveableRows.SelectedTradeGroupObjects = new InstrumentFormulaCollection<TradeGroupObject>();
+                    moveableRows.SelectedTradeGroupObjects = new List<TradeGroupObject>();
                 }
 
                 _isSettingIntermediateSelectedTradeGroupObjects = false;
@@ -80,7 +80,7 @@ namespace Views {
                     moveableRows.IntermediateSelectedTradeGroupObjects = CollectionExtensions.AsReusable(moveableRows.SelectedTradeGroupObjects.Cast<object>());
                 }
                 else {
-                    moveableRows.IntermediateSelectedTradeGroupObjects = new InstrumentFormulaCollection<object>();
+                    moveableRows.IntermediateSelectedTradeGroupObjects = new List<object>();
                 }
 
                 _isSettingSelectedTradeGroupObjects = false;

@@ -269,22 +269,22 @@ namespace PortfolioManager.BusinessModel
 
             LazyPercentLosing = new DeferredValue<decimal?>(ComputePercentLosing, LinkPercentLosing);
 
-            LazyTenBestPercentProfitLoss = new DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>>(ComputeTenBestPercentProfitLoss, LinkTenBestPercentProfitLoss);
+            LazyTenBestPercentProfitLoss = new DeferredValue<List<Tuple<TickerBase, TradeBase>>>(ComputeTenBestPercentProfitLoss, LinkTenBestPercentProfitLoss);
 
-            LazyTenWorstPercentProfitLoss = new DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>>(() =>
+            LazyTenWorstPercentProfitLoss = new DeferredValue<List<Tuple<TickerBase, TradeBase>>>(() =>
             {
                 // Lowest ten by percent P/L, via the cached selector, for the worst-trade list.
                 return TakeLowestTrades(10, trade => trade.PercentProfitLoss);
             }, LinkTenWorstPercentProfitLoss);
 
-            LazyTenBestProfitLoss = new DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>>(() =>
+            LazyTenBestProfitLoss = new DeferredValue<List<Tuple<TickerBase, TradeBase>>>(() =>
             {
                 // Highest ten by absolute P/L in each trade's own currency, without conversion to
                 // the base currency.
                 return TakeHighestTrades(10, trade => (decimal?)trade.ProfitLoss);
             }, LinkTenBestProfitLoss);
 
-            LazySoldTickerTradePairs = new DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>>(ComputeTenWorstProfitLoss, LinkTenWorstProfitLoss);
+            LazySoldTickerTradePairs = new DeferredValue<List<Tuple<TickerBase, TradeBase>>>(ComputeTenWorstProfitLoss, LinkTenWorstProfitLoss);
 
             // Each group becomes its own TradesList, so every aggregate is also available per
             // instrument type. These sub-lists keep this list's base currency.

@@ -88,7 +88,7 @@ namespace PortfolioManager.BusinessModel
         /// so trades whose key is null come first. The sort is stable, so ties keep collection
         /// order. Take returns fewer items when the list holds fewer than numberOfTrades.
         /// </summary>
-        private InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>> TakeLowestTrades(int numberOfTrades, Func<TradeBase, decimal?> func)
+        private List<Tuple<TickerBase, TradeBase>> TakeLowestTrades(int numberOfTrades, Func<TradeBase, decimal?> func)
         {
             var topTenPerformance = BusinessModels.OrderBy(func).Select(m => new Tuple<TickerBase, TradeBase>(m.Ticker, m)).Take(numberOfTrades);
             return CollectionExtensions.AsReusable(topTenPerformance);
@@ -98,7 +98,7 @@ namespace PortfolioManager.BusinessModel
         /// Descending sort on a nullable key, so trades whose key is null fall to the end. Ties
         /// keep collection order.
         /// </summary>
-        private InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>> TakeHighestTrades(int numberOfTrades, Func<TradeBase, decimal?> func)
+        private List<Tuple<TickerBase, TradeBase>> TakeHighestTrades(int numberOfTrades, Func<TradeBase, decimal?> func)
         {
             var bottomTenPerformance = BusinessModels.OrderByDescending(func).Select(m => new Tuple<TickerBase, TradeBase>(m.Ticker, m)).Take(numberOfTrades);
             return CollectionExtensions.AsReusable(bottomTenPerformance);

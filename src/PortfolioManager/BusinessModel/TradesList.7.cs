@@ -1,6 +1,7 @@
 #region Using Directives
 
 using System;
+using System.Collections.Generic;
 using PortfolioManager.Util.PropertyChangedLinker;
 
 #endregion
@@ -171,7 +172,7 @@ namespace PortfolioManager.BusinessModel
 
         #region TenBestPerformingByPercentProfitLoss
 
-        private InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>> ComputeTenBestPercentProfitLoss()
+        private List<Tuple<TickerBase, TradeBase>> ComputeTenBestPercentProfitLoss()
         {
             return TakeHighestTrades(10, x => x.PercentProfitLoss);
         }
@@ -195,7 +196,7 @@ namespace PortfolioManager.BusinessModel
 
         #region TenWorstPerformingByPercentProfitLoss
 
-        private InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>> ComputeTenWorstPercentProfitLoss()
+        private List<Tuple<TickerBase, TradeBase>> ComputeTenWorstPercentProfitLoss()
         {
             return TakeLowestTrades(10, x => x.PercentProfitLoss);
         }
@@ -217,7 +218,7 @@ namespace PortfolioManager.BusinessModel
 
         #region TenBestPerformingByProfitLoss
 
-        private InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>> ComputeTenBestProfitLoss()
+        private List<Tuple<TickerBase, TradeBase>> ComputeTenBestProfitLoss()
         {
             // The cast makes the selector return decimal?, the same type as the PercentProfitLoss
             // selector used for the other rankings.
@@ -238,7 +239,7 @@ namespace PortfolioManager.BusinessModel
 
         #region TenWorstPerformingByProfitLoss
 
-        private InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>> ComputeTenWorstProfitLoss()
+        private List<Tuple<TickerBase, TradeBase>> ComputeTenWorstProfitLoss()
         {
             return TakeLowestTrades(10, x => (decimal?)x.ProfitLoss);
         }

@@ -39,10 +39,10 @@ namespace PortfolioManager.BusinessModel
 		private DeferredValue<Money> LazyMaxValue;
 		private DeferredValue<decimal?> LazyMinPrice;
 		private DeferredValue<decimal?> LazyPercentLosing;
-		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazyTenBestPercentProfitLoss;
-		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazyTenWorstPercentProfitLoss;
-		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazyTenBestProfitLoss;
-		private DeferredValue<InstrumentFormulaCollection<Tuple<TickerBase, TradeBase>>> LazySoldTickerTradePairs;
+		private DeferredValue<List<Tuple<TickerBase, TradeBase>>> LazyTenBestPercentProfitLoss;
+		private DeferredValue<List<Tuple<TickerBase, TradeBase>>> LazyTenWorstPercentProfitLoss;
+		private DeferredValue<List<Tuple<TickerBase, TradeBase>>> LazyTenBestProfitLoss;
+		private DeferredValue<List<Tuple<TickerBase, TradeBase>>> LazySoldTickerTradePairs;
 		private DeferredValue<Dictionary<InstrumentType, TradesList>> LazyTradesByInstrumentType;
 		private DeferredValue<Dictionary<Currency, TradesList>> LazyTradesByCurrency;
 		private DeferredValue<Dictionary<Market, TradesList>> LazyTradesByMarket;

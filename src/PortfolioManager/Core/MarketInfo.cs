@@ -14,7 +14,7 @@ namespace PortfolioManager.Core
         private readonly MarketObjectWrapper m_marketKey;
         private readonly string m_name;
         private readonly TimeZoneInfo m_timezoneInfo;
-        private readonly InstrumentFormulaCollection<WeekTimeRange> m_marketTradingHours;
+        private readonly List<WeekTimeRange> m_marketTradingHours;
 
         public MarketObjectWrapper MarketKey
         {
@@ -56,7 +56,7 @@ namespace PortfolioManager.Core
             // FindSystemTimeZoneById throws if this machine's registry has no zone with that id,
             // so an unknown TimeZoneID fails the whole constructor.
             m_timezoneInfo = TimeZoneInfo.FindSystemTimeZoneById(marketObject.MarketTradingHoursTemplateObject.TimeZoneID);
-            m_marketTradingHours = new InstrumentFormulaCollection<WeekTimeRange>();
+            m_marketTradingHours = new List<WeekTimeRange>();
 
             // Periods are kept in source order. An empty template gives an empty list, not null.
             foreach (var marketObjectMarketTradingHoursPeriodObject in marketObject.MarketTradingHoursTemplateObject.MarketTradingHoursPeriodObjects)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using PortfolioManager.BusinessModel;
 
 namespace PortfolioManager.Formula.Core
@@ -11,7 +12,7 @@ namespace PortfolioManager.Formula.Core
     {
         private readonly Func<IBusinessModelState, Delegate> factory;
 
-        public FunctionInfo(string name, string description, Type returnType, InstrumentFormulaCollection<Type> parameterTypes, string[] parameterNames, Func<IBusinessModelState, Delegate> factory)
+        public FunctionInfo(string name, string description, Type returnType, List<Type> parameterTypes, string[] parameterNames, Func<IBusinessModelState, Delegate> factory)
         {
             Name = name;
             Description = description;
@@ -27,7 +28,7 @@ namespace PortfolioManager.Formula.Core
 
         public Type ReturnType { get; }
 
-        public InstrumentFormulaCollection<Type> ParameterTypes { get; }
+        public List<Type> ParameterTypes { get; }
 
         public string[] ParameterNames { get; }
 

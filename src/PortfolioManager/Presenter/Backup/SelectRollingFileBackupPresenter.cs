@@ -11,7 +11,7 @@ namespace PortfolioManager.Presenter.Backup
     {
         private readonly ICommand cancelCommand;
         private readonly ICommand okCommand;
-        private readonly InstrumentFormulaCollection<BackupFileItem> backupFileItems;
+        private readonly List<BackupFileItem> backupFileItems;
         private BackupFileItem selectedBackupFileItem;
         /// <summary>
         /// Starts true so closing the dialog by any route other than OK reads as a cancel; only
@@ -58,11 +58,11 @@ namespace PortfolioManager.Presenter.Backup
         /// Lists only backup paths that exist on disk, in path order; an empty list means no backup
         /// file was found, and OK then shows the error message.
         /// </summary>
-        private static InstrumentFormulaCollection<BackupFileItem> CreateBackupFileItems(FileBackupRotator rollingFileBackup)
+        private static List<BackupFileItem> CreateBackupFileItems(FileBackupRotator rollingFileBackup)
         {
             // The capacity comes from GetBackupCount, but the items come from GetBackupPaths, so
             // the list may hold fewer items than that count.
-            InstrumentFormulaCollection<BackupFileItem> backupFileItems = new InstrumentFormulaCollection<BackupFileItem>(
+            List<BackupFileItem> backupFileItems = new List<BackupFileItem>(
                 rollingFileBackup.GetBackupCount());
 
             for (Int32 backupNumber = 0; backupNumber < rollingFileBackup.GetBackupPaths().Length; backupNumber++)

@@ -17,7 +17,7 @@ namespace PortfolioManager.Presenter.Ticker
 
       public SelectTickerQuotesTypeToDeletePresenter(IPresentedView view) : base(view)
       {
-         selectedTickerQuotesTypes = new InstrumentFormulaCollection<TickerQuotesType>();
+         selectedTickerQuotesTypes = new List<TickerQuotesType>();
          // Defaults to true so that closing the window any other way counts as a cancel; only OK
          // clears it.
          CancelClicked = true;

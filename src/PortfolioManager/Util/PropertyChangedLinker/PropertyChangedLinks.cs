@@ -537,7 +537,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private void DetachEntry(CollectionCache cache, ObjectNodeRef nodeRef, Registry registry)
 		{
-			using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = cache.PendingItems.GetEnumerator())
+			using (List<IStringCallback>.Enumerator enumerator = cache.PendingItems.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -597,7 +597,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					this.AddLink(nodeRef, collectionCache);
 					this.AttachEnumerable(nodeRef.GetReference(), collectionCache);
 				}
-				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = cache.PendingItems.GetEnumerator())
+				using (List<IStringCallback>.Enumerator enumerator = cache.PendingItems.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -745,7 +745,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			if (link.GetMapping() != null)
 			{
 				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
-				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = link.PendingItems.GetEnumerator())
+				using (List<IStringCallback>.Enumerator enumerator = link.PendingItems.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -794,7 +794,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			{
 				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
 				this.RetainNode(nodeRef);
-				using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = link.PendingItems.GetEnumerator())
+				using (List<IStringCallback>.Enumerator enumerator = link.PendingItems.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -861,7 +861,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private void SignalChanged(IMetadataProvider node)
 		{
-			using (InstrumentFormulaCollection<IStringCallback>.HandlerSetEnumerator enumerator = node.PendingItems.GetEnumerator())
+			using (List<IStringCallback>.Enumerator enumerator = node.PendingItems.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{

@@ -33,7 +33,7 @@ namespace PortfolioManager.UI.Window.ImportTransaction
 		{
 			// Starts with an empty collection rather than null, so bindings and callers can add
 			// trade groups right away.
-			_selectedTradeGroupObjects = new InstrumentFormulaCollection<TradeGroupObject>();
+			_selectedTradeGroupObjects = new List<TradeGroupObject>();
 			// Assigned to the field directly, so setting this starting value raises no change
 			// notification. Later changes to the user settings do not reach an existing instance.
 			_selectedCloseTradeAssignmentStrategyType = AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType;
