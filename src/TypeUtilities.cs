@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 internal static class TypeUtilities
 {
@@ -26,9 +27,9 @@ internal static class TypeUtilities
     /// Walks from the outermost modifier inward, so the outermost is pushed first. X holds the
     /// modifier kind and Y the array rank.
     /// </summary>
-    public static EventQueue<GridPosition> GetModifiers(Type type)
+    public static Stack<GridPosition> GetModifiers(Type type)
     {
-        var result = new EventQueue<GridPosition>();
+        var result = new Stack<GridPosition>();
         while (true)
         {
             if (type.IsArray)
@@ -52,9 +53,9 @@ internal static class TypeUtilities
     /// Parses suffixes from the end of the name, so the outermost modifier is pushed first,
     /// matching GetModifiers. For example, "Int32[,]*" pushes pointer, then array rank 2.
     /// </summary>
-    public static EventQueue<GridPosition> ParseModifiers(string type)
+    public static Stack<GridPosition> ParseModifiers(string type)
     {
-        var result = new EventQueue<GridPosition>();
+        var result = new Stack<GridPosition>();
 
         while (true)
         {
@@ -117,7 +118,7 @@ internal static class TypeUtilities
         return result;
     }
 
-    public static Type ApplyModifiers(Type type, EventQueue<GridPosition> modifiers)
+    public static Type ApplyModifiers(Type type, Stack<GridPosition> modifiers)
     {
         var result = type;
         // Modifiers must be applied from the innermost outward. The pop order therefore decides
