@@ -1,7 +1,7 @@
 using FluentValidation;
 using PortfolioManager.DatabaseModel.Formula;
 
-public sealed class AccountSavedValueValidator : ValidatorBase2<AccountSavedValueObject>
+public sealed class AccountSavedValueValidator : AbstractValidator<AccountSavedValueObject>
 {
     public AccountSavedValueValidator()
     {

@@ -1,7 +1,7 @@
 using FluentValidation;
 using PortfolioManager.DatabaseModel.Formula;
 
-public sealed class StringSavedValueValidator : ValidatorBase2<StringSavedValueObject> {
+public sealed class StringSavedValueValidator : AbstractValidator<StringSavedValueObject> {
     public StringSavedValueValidator() {
        // These checks run only when the "Test" rule set is requested. Value must be non-null and 1
        // to 256 characters long, so an empty string fails.

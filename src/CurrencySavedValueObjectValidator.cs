@@ -3,7 +3,7 @@ using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
 using System;
 
-public sealed class CurrencySavedValueObjectValidator : ValidatorBase2<CurrencySavedValueObject>
+public sealed class CurrencySavedValueObjectValidator : AbstractValidator<CurrencySavedValueObject>
 {
     public CurrencySavedValueObjectValidator()
     {

@@ -1,7 +1,7 @@
 using FluentValidation;
 using PortfolioManager.DatabaseModel.Formula;
 
-public sealed class DateTimeSavedValidator : ValidatorBase2<DateTimeSavedValueObject>
+public sealed class DateTimeSavedValidator : AbstractValidator<DateTimeSavedValueObject>
 {
     /// <summary>
     /// The date range check applies only when this named rule set is run.

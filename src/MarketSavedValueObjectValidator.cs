@@ -1,7 +1,7 @@
 using PortfolioManager.DatabaseModel.Formula;
 using FluentValidation;
 
-public sealed class MarketSavedValueObjectValidator : ValidatorBase2<MarketSavedValueObject> {
+public sealed class MarketSavedValueObjectValidator : AbstractValidator<MarketSavedValueObject> {
     public MarketSavedValueObjectValidator() {
         // Value rules run only when this rule set is requested by name; validating with default
         // rules skips them.

@@ -5,7 +5,7 @@ using PortfolioManager.ImportTransaction.Core.TradeModel.Intermediate;
 /// Each rule applies only when its When condition holds, so fixed-margin and leverage trades are
 /// never checked against each other's range.
 /// </summary>
-public class OpenMarginTradeRules<T> : ValidatorBase3<T> where T : OpenMarginTradeBase
+public class OpenMarginTradeRules<T> : AbstractValidator<T> where T : OpenMarginTradeBase
 {
     public OpenMarginTradeRules()
     {

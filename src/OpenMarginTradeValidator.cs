@@ -5,7 +5,7 @@ using PortfolioManager.DatabaseModel;
 /// Rules shared by the margin trades (share margin, forex, futures): the two rules split on
 /// IsFixedMargin, so exactly one of them runs for any trade.
 /// </summary>
-public abstract class OpenMarginTradeValidator<T> : ValidatorBase3<T> where T : OpenMarginTradeBaseObject
+public abstract class OpenMarginTradeValidator<T> : AbstractValidator<T> where T : OpenMarginTradeBaseObject
 {
     protected OpenMarginTradeValidator()
     {

@@ -4,7 +4,7 @@ using PortfolioManager.DatabaseModel.Formula;
 // Validators of the saved value types that SavedValueObjectsValidator names and that had no class
 // of their own, written like the other saved value validators (MarketSavedValueObjectValidator).
 
-public sealed class IntegerSavedValueValidator : ValidatorBase2<IntegerSavedValueObject>
+public sealed class IntegerSavedValueValidator : AbstractValidator<IntegerSavedValueObject>
 {
     public IntegerSavedValueValidator()
     {
@@ -19,7 +19,7 @@ public sealed class IntegerSavedValueValidator : ValidatorBase2<IntegerSavedValu
     }
 }
 
-public sealed class DoubleSavedValueValidator : ValidatorBase2<DoubleSavedValueObject>
+public sealed class DoubleSavedValueValidator : AbstractValidator<DoubleSavedValueObject>
 {
     public DoubleSavedValueValidator()
     {
@@ -34,7 +34,7 @@ public sealed class DoubleSavedValueValidator : ValidatorBase2<DoubleSavedValueO
     }
 }
 
-public sealed class TradeGroupSavedValueValidator : ValidatorBase2<TradeGroupSavedValueObject>
+public sealed class TradeGroupSavedValueValidator : AbstractValidator<TradeGroupSavedValueObject>
 {
     public TradeGroupSavedValueValidator()
     {

@@ -1,7 +1,8 @@
+using FluentValidation;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
 
-public sealed class TickerSavedValueValidator : ValidatorBase2<TickerSavedValueObject>
+public sealed class TickerSavedValueValidator : AbstractValidator<TickerSavedValueObject>
 {
 	public TickerSavedValueValidator()
 	{

@@ -1,7 +1,7 @@
 using FluentValidation;
 using PortfolioManager.DatabaseModel.Formula;
 
-public sealed class TradeGroupUnionSavedValueValidator : ValidatorBase2<TradeGroupUnionSavedValueObject>
+public sealed class TradeGroupUnionSavedValueValidator : AbstractValidator<TradeGroupUnionSavedValueObject>
 {
     public TradeGroupUnionSavedValueValidator()
     {

@@ -7,7 +7,7 @@ using PortfolioManager.ImportTransaction.Core.TradeModel.Final;
 /// Each rule set compares a closing trade against the openings it is matched to, and skips trades
 /// that have no matched openings.
 /// </summary>
-public abstract class TradeBaseValidator<T> : ValidatorBase3<T>
+public abstract class TradeBaseValidator<T> : AbstractValidator<T>
     where T : CloseTradeBase {
     protected TradeBaseValidator() {
         RuleSet(StringResolver.GetString(-997508982), () => {

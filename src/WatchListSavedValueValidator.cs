@@ -2,7 +2,7 @@ using FluentValidation;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
 
-public sealed class WatchListSavedValueValidator : ValidatorBase2<WatchListSavedValueObject>
+public sealed class WatchListSavedValueValidator : AbstractValidator<WatchListSavedValueObject>
 {
     public WatchListSavedValueValidator()
     {

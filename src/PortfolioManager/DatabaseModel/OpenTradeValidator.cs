@@ -11,7 +11,7 @@ namespace PortfolioManager.DatabaseModel {
     /// <summary>
     /// Rules apply only in the insert/update rule set.
     /// </summary>
-    public abstract class OpenTradeValidator<T> : ValidatorBase3<T> where T : OpenTradeBase {
+    public abstract class OpenTradeValidator<T> : AbstractValidator<T> where T : OpenTradeBase {
         protected OpenTradeValidator() {
             RuleSet(DefaultRuleSets.InsertUpdateRuleSet, () => {
                 // Brokerage object must not be empty

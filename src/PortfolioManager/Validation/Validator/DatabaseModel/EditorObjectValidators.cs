@@ -1,3 +1,4 @@
+using FluentValidation;
 using PortfolioManager.DatabaseModel;
 
 namespace PortfolioManager.Validation.Validator.DatabaseModel
@@ -16,7 +17,7 @@ namespace PortfolioManager.Validation.Validator.DatabaseModel
     /// <summary>
     /// A share trade has no margin, so none of the margin rules of OpenMarginTradeValidator apply.
     /// </summary>
-    public sealed class OpenShareTradeObjectRules : ValidatorBase3<OpenShareTradeObject>
+    public sealed class OpenShareTradeObjectRules : AbstractValidator<OpenShareTradeObject>
     {
     }
 
