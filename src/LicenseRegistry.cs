@@ -1,17 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 public sealed class LicenseRegistry
 {
-    private readonly InstrumentFormulaCollection<TypeBinding> _typeBindings;
-    private readonly InstrumentFormulaCollection<ArgumentSpec> _argumentSpecs;
-    private readonly InstrumentFormulaCollection<TypeMatcher> _typeMatchers;
+    private readonly List<TypeBinding> _typeBindings;
+    private readonly List<ArgumentSpec> _argumentSpecs;
+    private readonly List<TypeMatcher> _typeMatchers;
 
     public LicenseRegistry()
     {
-        _typeBindings = new InstrumentFormulaCollection<TypeBinding>();
-        _argumentSpecs = new InstrumentFormulaCollection<ArgumentSpec>();
-        _typeMatchers = new InstrumentFormulaCollection<TypeMatcher>();
+        _typeBindings = new List<TypeBinding>();
+        _argumentSpecs = new List<ArgumentSpec>();
+        _typeMatchers = new List<TypeMatcher>();
     }
 
     public void AddRule(bool isRequired, string name, Type type)
