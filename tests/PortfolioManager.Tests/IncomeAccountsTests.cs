@@ -14,7 +14,7 @@ using Xunit;
 
 namespace PortfolioManager.Tests
 {
-    // Jobs 34-45: dividends, reinvestment, trust distributions, accounts, trade groups, brokerage
+    // Dividends, reinvestment, trust distributions, accounts, trade groups, brokerage
     // formulas. Their windows and presenters stop before the session here: a view implementing
     // IDispatcherHost (SetCursor(Cursor), GetSelectionState's MessageBoxResult) needs WPF assemblies
     // Mono lacks, so no test view loads; the edit and delete commands check the selection through
@@ -69,7 +69,7 @@ namespace PortfolioManager.Tests
             return payout;
         }
 
-        // Job 34 and 37: a dividend is paid on what the user holds of the ticker on the ex-date
+        // A dividend is paid on what the user holds of the ticker on the ex-date
         // (OpenTradeQueryBuilder.GetOpenQuantity, as the wizard's quantity button asks), the wizard
         // assigns that quantity to the open trades (GetOpenTrades, CreateAssignedQuantities) and the
         // payout goes to the user's default account. Trades bought after the ex-date or still pending
@@ -111,7 +111,7 @@ namespace PortfolioManager.Tests
             Assert.Same(readPayout, Assert.Single(readPayout.AccountObject.PayoutObjects));
         }
 
-        // Job 37: a reinvestment is a share trade of the dividend's ticker bought with the income
+        // A reinvestment is a share trade of the dividend's ticker bought with the income
         // (OpenTradeQueryBuilder's reinvestment factory). While the dividend is pending the trade is
         // not an open trade of the ticker; once final it is; removing it from the payout window (the
         // repository's deferred delete) leaves the dividend not reinvested.
@@ -147,7 +147,7 @@ namespace PortfolioManager.Tests
             Assert.Null(read.Session.GetObjectByKey<OpenShareTradeObject>(reinvestment.Oid));
         }
 
-        // Job 38 and 39: a trust distribution is recorded with its quantities assigned to open
+        // A trust distribution is recorded with its quantities assigned to open
         // trades; editing it (SyncAssignedQuantities) deletes an assignment set to zero, creates one
         // for a trade newly given a quantity and updates the others. The distribution's amounts
         // name their fields through hidden strings, so they are not set, and the distribution is
@@ -182,7 +182,7 @@ namespace PortfolioManager.Tests
             Assert.Equal("Cash", Assert.Single(distribution.PayoutObjects).AccountObject.Name);
         }
 
-        // Job 42 and 43: two trade groups made as TradeGroupRepository's factory makes them (for
+        // Two trade groups made as TradeGroupRepository's factory makes them (for
         // the user, open) and a union of both; the union and its groups see each other from both
         // ends; a group is found by name among its user's groups only (the name rule of the trade
         // group validator); deleting a group leaves the union with the other.
@@ -221,7 +221,7 @@ namespace PortfolioManager.Tests
             Assert.Equal("Growth", Assert.Single(readUnion.TradeGroupObjects).Name);
         }
 
-        // Job 45: a brokerage formula with a trade-expense formula is made the user's default and
+        // A brokerage formula with a trade-expense formula is made the user's default and
         // cleared again (UserManager, as the presenter's commands do) and exported as the
         // presenter's export writes it (BrokerageFormulaXml); reading it back stops at the import
         // serializer's version check, a hidden string. Deleting the formula deletes its

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace PortfolioManager.Tests
 {
-    // Jobs 66-81: markets and trading hours, ticker quotes, currency conversion maps, watch lists.
+    // Markets and trading hours, ticker quotes, currency conversion maps, watch lists.
     // Each test works on its own in-memory store, on the session's unit of work beneath the
     // repositories (see ModelTests). Formulas (instrument formulas on testing data, conversion
     // maps, alert conditions) run through FormulaRunner, which stops at DomainCatalog's hidden
@@ -36,7 +36,7 @@ namespace PortfolioManager.Tests
             return user;
         }
 
-        // Job 69 (markets window: set/clear default, delete). The default is kept per market type.
+        // Markets window: set/clear default, delete. The default is kept per market type.
         // (A deleted market is only marked, through MarketObjectCache's MarkForDeletion, which also
         // marks the market's tickers through a ticker repository: Mono stop; the purge of marked
         // markets at the start runs in StartTests.)
@@ -66,7 +66,7 @@ namespace PortfolioManager.Tests
             Assert.Same(fx, user.DefaultFxMarketObject);
         }
 
-        // Job 70 (trading-hours template and period windows): a market's open hours are its
+        // Trading-hours template and period windows: a market's open hours are its
         // template's periods, as the data feeds read them (MarketInfo). (The template and period
         // validators stop at their hidden captions.)
         [Fact]
@@ -88,7 +88,7 @@ namespace PortfolioManager.Tests
             Assert.False(hours.ContainsTime(new DateTime(2024, 5, 18, 12, 0, 0)));  // Saturday
         }
 
-        // Job 71 (instrument formula Details: ObjectEditorWindow). Each output field's row holds a
+        // Instrument formula Details (ObjectEditorWindow). Each output field's row holds a
         // saved value of the user for each parameter of the field's formula, a new one seeded from
         // the parameter's default; what the user saves there is what the field's formula is given
         // (AlertFormulaResolver, as FormulaRunner reads it). (WatchItemFactory's row list stops at a
@@ -112,7 +112,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(20, AlertFormulaResolver.ResolveIntegerFromOutputField(user, days, field));
         }
 
-        // Jobs 73/74 (ticker quotes). A ticker's quote store holds one quote a date; quotes read from
+        // Ticker quotes. A ticker's quote store holds one quote a date; quotes read from
         // the file are dropped on refresh while new ones wait to be saved. The file itself stops
         // at its path (AppSettingsStore and PathValidator read hidden strings), so the test gives
         // the store the file's reader, as TickerOHLCVData gives it TickerDataStore's.
@@ -140,7 +140,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(new[] { 43d, 44d }, quotes.GetPage().GetQuotes().Select(q => q.Close));
         }
 
-        // Job 73 (tickers: import symbols). The typed list is split at its commas, spaces and
+        // Importing ticker symbols. The typed list is split at its commas, spaces and
         // repeats dropped, before the tickers are added (TickerRepository.AddTickers: Mono stop).
         [Fact]
         public void ImportedTickerSymbolsAreSplitAtCommasWithoutSpacesOrRepeats()
@@ -149,7 +149,7 @@ namespace PortfolioManager.Tests
             Assert.Throws<FormatException>(() => StaWindowHelper.ParseDelimitedValues("BHP,,CBA"));
         }
 
-        // Jobs 75-77 (currencies, conversion maps, calculator). A map is found by its pair in that
+        // Currencies, conversion maps, calculator. A map is found by its pair in that
         // direction only. (Its formula runs in CurrencyConverter3, which builds a FormulaRunner:
         // stop.)
         [Fact]
@@ -170,7 +170,7 @@ namespace PortfolioManager.Tests
             Assert.Equal("AUD to USD", map.CurrencyConversionFormulaObject.Name);
         }
 
-        // Job 78 (watch lists): a watch list shows the tickers its symbols name in their market,
+        // Watch lists: a watch list shows the tickers its symbols name in their market,
         // whatever the symbol's case, and nothing of another list or market.
         [Fact]
         public void WatchListShowsTheTickersOfItsSymbolsInTheirMarkets()

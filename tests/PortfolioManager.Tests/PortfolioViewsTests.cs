@@ -89,7 +89,7 @@ namespace PortfolioManager.Tests
             return trades.Where(trade => !evaluator.MatchesOpenTrade(trade)).Select(trade => trade.TickerBaseObject.Symbol).ToArray();
         }
 
-        // Job 46: the upcoming dividends panel (show-only-applicable) lists the stock tickers the
+        // The upcoming dividends panel (show-only-applicable) lists the stock tickers the
         // user holds unsold in a share trade that have both an ex-dividend date and a rate. (The
         // feed update of each row then stops at the data feed's settings store.)
         [Fact]
@@ -124,7 +124,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(0.5m, row.DividendRatePerUnit);
         }
 
-        // Job 51: the open trades grid keeps, for its date range, the trades still open at the end
+        // The open trades grid keeps, for its date range, the trades still open at the end
         // of the range (opened by then and not sold by then); with "initially opened" it keeps the
         // trades opened within the range.
         [Fact]
@@ -155,7 +155,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(new[] { "AAA", "BBB", "CCC" }, Kept(initiallyOpen, uow, unsold, soldInRange, soldLater, openedLater, before));
         }
 
-        // Job 53: the closed trades grid shows the sales made within its range; without a range
+        // The closed trades grid shows the sales made within its range; without a range
         // ("show all") every sale stays.
         [Fact]
         public void ClosedTradesGridKeepsTheSalesInsideItsRange()
@@ -177,7 +177,7 @@ namespace PortfolioManager.Tests
             Assert.False(new TradeFilterEvaluator(uow, showAll).IsCloseTradeInRange(outside));
         }
 
-        // Job 56: the shared filter dialog narrows a panel's trades to the chosen trade group and
+        // The shared filter dialog narrows a panel's trades to the chosen trade group and
         // position type; the load uses the choice made before it started.
         [Fact]
         public void TradeFilterDialogNarrowsTheTradesToTheChosenGroupAndPosition()
@@ -213,7 +213,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(new[] { "BHP", "RIO" }, Kept(next, uow, inGroup, shortInGroup, outside));
         }
 
-        // Job 56: with "all trades" and a trade group chosen, the trades the grid loads
+        // With "all trades" and a trade group chosen, the trades the grid loads
         // (OpenTradeQueryBuilder.GetOpenTrades, as TradesList asks for them) are the group's, sold
         // or not; a sold trade of another group stays out.
         [Fact]
@@ -236,7 +236,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(new[] { "BHP", "RIO" }, trades.Select(t => t.TickerBaseObject.Symbol).OrderBy(s => s));
         }
 
-        // Job 60: the equity and drawdown series load each ticker's quotes over the chart's range
+        // The equity and drawdown series load each ticker's quotes over the chart's range
         // with both ends rounded to the stamp of the quote type (end-of-day quotes carry the day),
         // and align them by date, a gap taking the ticker's last price. Beyond this the series
         // needs a BusinessModelContext and a TradesList (see above).
@@ -272,7 +272,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(new double?[] { 13, 22 }, table.GetRows()[new DateTime(2020, 1, 4)]);
         }
 
-        // Jobs 61 and 62: a custom grid row takes each column's value under the field name the
+        // A custom grid row takes each column's value under the field name the
         // grid binds (CustomGridBase names column i "Column" + i, the row's property).
         [Fact]
         public void CustomGridRowTakesEveryColumnUnderTheFieldNameTheGridBinds()
@@ -284,7 +284,7 @@ namespace PortfolioManager.Tests
                 Assert.Equal(i, typeof(RowBinding<string>).GetProperty("Column" + i).GetValue(row));
         }
 
-        // Job 65: a layout saved under the grid's category is found again by category and name,
+        // A layout saved under the grid's category is found again by category and name,
         // with the grid's bytes. (The purge of marked layouts runs at the start: StartTests.)
         [Fact]
         public void SavedLayoutIsLoadedByCategoryAndName()

@@ -14,7 +14,7 @@ namespace PortfolioManager.Tests
             public CloseTradeAssignmentStrategyType Strategy { get; set; }
         }
 
-        // Job: the settings store writes each settings group to its XML file and reads it back
+        // The settings store writes each settings group to its XML file and reads it back
         // (AppSettingsStore.SaveSettings / LoadOrCreate through XmlStorage). The store's own file
         // paths are hidden strings, so the files here are temporary ones.
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PortfolioManager.Tests
 {
-    // The start beneath WPF (jobs 1-5). Where the program's own path stops here:
+    // The start beneath WPF. Where the program's own path stops here:
     // - StartupTasks.Initialize and InitializeDefaultSettings: AppSettingsStore builds its settings
     //   folder from hidden strings, so the settings files are never read or written;
     //   UpdateDatasets: DataLayerFactory's connection string is hidden.

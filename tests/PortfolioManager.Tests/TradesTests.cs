@@ -14,7 +14,7 @@ using Xunit;
 namespace PortfolioManager.Tests
 {
     /// <summary>
-    /// Jobs 15-33: recording, closing, editing and deleting trades, notes and expenses, the CSV
+    /// Recording, closing, editing and deleting trades, notes and expenses, the CSV
     /// import and its templates, stock splits and ticker changes. The windows can't run here, and
     /// under them the object repositories (DatabaseModelStore: CreateObject, and AddItem, the
     /// deferred delete) listen through WPF's WeakEventManager, which Mono lacks; the validators,
@@ -85,7 +85,7 @@ namespace PortfolioManager.Tests
             return new LazyDataContext(owner.TypeSafeUserObjectID, false, false);
         }
 
-        // Job 16: the share entry window fills its currency state from the trade (the ticker's and
+        // The share entry window fills its currency state from the trade (the ticker's and
         // the account's currency), the rules then leave the conversion rate off for one currency,
         // and Save commits the session's unit of work; the edit path finds the trade again by key.
         // Stops: the repository's CreateObject (WeakEventManager), the validator and the expense
@@ -118,7 +118,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(InstrumentType.Share, share.InstrumentType);
         }
 
-        // Job 19: a forex trade in an AUD account on EUR/USD takes the pair's term currency as its
+        // A forex trade in an AUD account on EUR/USD takes the pair's term currency as its
         // trade currency, so the window offers the conversion rate; lot size and margin are kept.
         [Fact]
         public void AnOpeningForexTradeInAnotherCurrencyOffersTheConversionRateAndKeepsItsLots()
@@ -148,7 +148,7 @@ namespace PortfolioManager.Tests
             Assert.Equal("EURUSD", forex.TickerBaseObject.Symbol);
         }
 
-        // Job 20: the close window offers, as sell rows, the open lots of the sale's ticker opened
+        // The close window offers, as sell rows, the open lots of the sale's ticker opened
         // before the sale; the quantities given per lot become close quantity rows on those lots.
         // Stop: the window's UserSellQuantitiesList (and so CloseTradesRepository.ApplySellQuantities,
         // which takes it) watches its rows through weak property links (WeakEventManager); the
@@ -188,7 +188,7 @@ namespace PortfolioManager.Tests
             Assert.Contains(second, OpenTradeQueryBuilder.GetOpenTrades(false, later));
         }
 
-        // Jobs 24 and 26: the editor loads the trade in a context of its own and saves through its
+        // The editor loads the trade in a context of its own and saves through its
         // unit of work; a delete marks the trade deleted (DatabaseModelStore.AddItem is
         // DeleteFromSession) and TradeWindowOpener.DeleteOpenTrade's commit (the session
         // provider's Reload) removes it with its aggregated rows. Stop: the repositories themselves
@@ -223,7 +223,7 @@ namespace PortfolioManager.Tests
             Assert.Null(reader.GetSessionProvider().GetUnitOfWork().GetObjectByKey<OpenTradeQuantityObject>(quantityRow));
         }
 
-        // Job 27: an expense made as the trade's expense list makes it is saved with the trade;
+        // An expense made as the trade's expense list makes it is saved with the trade;
         // the expense delete (AddItem) leaves the trade. The Review step refuses expenses that
         // share a name. Stops: the list's factory reads the default expense name (hidden string)
         // and lives in a repository (WeakEventManager); every TradingNoteObject setter names its
@@ -261,7 +261,7 @@ namespace PortfolioManager.Tests
             Assert.Empty(stored.TradeExpenseObjects);
         }
 
-        // Job 29: page 1 of the import wizard reads the text with the chosen template's settings
+        // Page 1 of the import wizard reads the text with the chosen template's settings
         // (header, delimiter, quote) and keys the template's preprocessed columns by the table's
         // column names, by name or by position; a record the parser can't read fails the whole
         // load. Stops: ColumnMapper.MapColumns builds its parameter pattern from hidden strings
@@ -309,7 +309,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(ResultState.Failure, bad.GetKind());
         }
 
-        // Job 31: the Stock Splits window's OK (after its validator, a hidden-string stop) runs
+        // The Stock Splits window's OK (after its validator, a hidden-string stop) runs
         // OpenTradeQueryBuilder.ApplyStockSplit: the user's trades of that stock opened before the
         // effective date get a split row with the unsold shares scaled and the price divided;
         // later trades, other stocks and other users' trades stay as they were.
@@ -338,7 +338,7 @@ namespace PortfolioManager.Tests
             }
         }
 
-        // Job 32: the Corporate Actions window's OK runs AssignTickerToOpenTrades, then
+        // The Corporate Actions window's OK runs AssignTickerToOpenTrades, then
         // AssignTickerToCloseTrades: trades of the old ticker from the effective date on move to
         // the new one; earlier trades stay; "all users" moves other users' trades too.
         [Fact]

@@ -18,7 +18,7 @@ namespace PortfolioManager.Tests
             Assert.Equal(TickerQuotesType.EndOfDay, panel.MakeWorkingCopy().GetQuotesType());
         }
 
-        // Job: the accounts grid loads from the settings taken when the load starts. It opens on
+        // The accounts grid loads from the settings taken when the load starts. It opens on
         // the last DefaultPeriod with every account shown; a later toolbar change waits for the
         // next load.
         [Fact]
@@ -36,7 +36,7 @@ namespace PortfolioManager.Tests
             Assert.False(panel.MakeWorkingCopy().GetShowAll());
         }
 
-        // Job: sending a crash report uses the address the user typed as sender only when it is
+        // Sending a crash report uses the address the user typed as sender only when it is
         // one plain address; anything else falls back to the report's default sender.
         [Fact]
         public void CrashReportSenderMustBeOnePlainAddress()

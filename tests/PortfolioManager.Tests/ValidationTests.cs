@@ -8,7 +8,7 @@ namespace PortfolioManager.Tests
 {
     public class ValidationTests
     {
-        // Job: the settings dialog rejects data feed settings that would download nothing (the
+        // The settings dialog rejects data feed settings that would download nothing (the
         // rules UserDataFeedSettingsValidator runs under the "DataImport" rule set).
         [Fact]
         public void DataFeedSettingsRulesRejectZeroDownloadLimits()
@@ -35,7 +35,7 @@ namespace PortfolioManager.Tests
             Assert.True(new UserDataFeedSettingsValidator2().Validate(settings, (IValidatorSelector)null, "DataImport").IsValid);
         }
 
-        // Job: saving a formula, include or CSV preprocessing column checks its code first
+        // Saving a formula, include or CSV preprocessing column checks its code first
         // (FormulaObjectValidator, IncludeObjectValidator, CsvDataColumnObjectValidator): code
         // that does not parse is refused with the parser's message, and the code is not run.
         [Fact]
