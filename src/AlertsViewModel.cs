@@ -91,7 +91,7 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
       // The collection is copied first so deleting does not change the sequence being enumerated.
       foreach (var alertResult in new System.Collections.Generic.List<AlertResultObject>(dataContext.GetCashFlowManager().GetAlertResults().DatabaseModelObjectCollection))
          if (markedAlertIds.Contains(alertResult.TypeSafeAlertResultObjectID))
-            dataContext.GetCashFlowManager().GetAlertResults().AddItem(alertResult);
+            dataContext.GetCashFlowManager().GetAlertResults().DeleteItem(alertResult);
       dataContext.GetSessionProvider().GetUnitOfWork().CommitChanges();
    }
 

@@ -87,9 +87,9 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
                 {
                     if (ValidationHelper.ConfirmAction(this.GetModel().GetSelectionState()))
                     {
-                        // The selected column is handed to the collection's AddItem method from
+                        // The selected column is handed to the collection's DeleteItem method from
                         // the delete command; the column list itself is what receives the change.
-                        this.GetUnitOfWork().GetColumns().AddItem(this.SelectedCsvDataColumnObject);
+                        this.GetUnitOfWork().GetColumns().DeleteItem(this.SelectedCsvDataColumnObject);
                     }
                 }
             });

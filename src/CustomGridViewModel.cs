@@ -159,7 +159,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                                             // untouched.
                                                                             if (ValidationHelper.ConfirmAction(this.GetModel().GetSelectionState()))
                                                                             {
-                                                                                this.GetColumnManager().GetColumns().AddItem(this.SelectedCustomGridColumnObject);
+                                                                                this.GetColumnManager().GetColumns().DeleteItem(this.SelectedCustomGridColumnObject);
                                                                             }
                                                                           }
 

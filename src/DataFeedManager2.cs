@@ -119,7 +119,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
             {
                 // The stored feed refers to a plug-in that is not loaded, so no ActiveDataFeed is
                 // built for it.
-                GetDataFeedObjects().AddItem(dataFeedObject);
+                GetDataFeedObjects().DeleteItem(dataFeedObject);
             }
             GetContext2().Reload();
         }
@@ -405,7 +405,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         // Priorities are renumbered after this call so the remaining feeds of the group stay
         // numbered from one. The plug-in settings are then deleted through the writer built from
         // the same feed label.
-        GetDataFeedObjects().AddItem(dataFeedObject);
+        GetDataFeedObjects().DeleteItem(dataFeedObject);
 
         RestorePriorities();
 

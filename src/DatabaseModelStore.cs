@@ -207,18 +207,18 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
 
     public override void Reload()
     {
-        this.AddItem(CollectionExtensions.AsReusable<T>(this.DatabaseModelObjectCollection));
+        this.DeleteItems(CollectionExtensions.AsReusable<T>(this.DatabaseModelObjectCollection));
     }
 
-    public override void AddItem(IEnumerable<T> databaseModelObjectCollection)
+    public override void DeleteItems(IEnumerable<T> databaseModelObjectCollection)
     {
         foreach (T databaseModelObject in databaseModelObjectCollection)
         {
-            AddItem(databaseModelObject);
+            DeleteItem(databaseModelObject);
         }
     }
 
-    public override void AddItem(T databaseModelObject)
+    public override void DeleteItem(T databaseModelObject)
     {
         ((LightModelObjectBase)databaseModelObject).DeleteFromSession();
     }

@@ -67,7 +67,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 						                          .GetSelectionState()))
 					                          {
 						                          this.GetFormulaService()
-						                          .GetExpenses().AddItem(this.SelectedTradeExpenseFormulaObject);
+						                          .GetExpenses().DeleteItem(this.SelectedTradeExpenseFormulaObject);
 					                          }
 				                          }
 			                          });

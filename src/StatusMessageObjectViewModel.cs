@@ -84,7 +84,7 @@ public sealed partial class StatusMessageService : DataSourceBase
         // Takes the marked items before handing them on; after the reload the collection reflects
         // the database again.
         var items= GetEditableObservable().DatabaseModelObjectCollection.Where(a => a.IsMarkedForDeletion).AsReusable();           
-        GetEditableObservable().AddItem(items);
+        GetEditableObservable().DeleteItems(items);
         // Reloads the provider so the shown list is rebuilt from the database once marked items
         // are handed on.
         GetEditableObservable().GetUnitOfWorkProvider().Reload();

@@ -239,7 +239,7 @@ public sealed partial class TickerRepository : DataSourceBase
     }
 
     /// <summary>
-    /// Loads the tickers marked for deletion, adds them again and reloads the session.
+    /// Loads the tickers marked for deletion, deletes them and reloads the session.
     /// </summary>
     public static void RefreshTickers()
     {
@@ -247,10 +247,10 @@ public sealed partial class TickerRepository : DataSourceBase
         var tickers = sessionCommitter.GetObjectsByCriteria<TickerBaseObject>(
             uow => new XPQuery<TickerBaseObject>(uow).TransformExpression(ticker => ticker.MarkedForDeletion == true));
         tickers.AddItemAddedHandler(OnTickerAdded);
-        // The tickers loaded here are the ones marked for deletion. Adding them back fires
-        // OnTickerAdded for each one, so listeners are told about them again before the reload.
-        tickers.AddItem((IEnumerable<TickerBaseObject>)tickers.DatabaseModelObjectCollection);
-        // The reload comes after the re-add so that the session picks up the tickers again.
+        // The tickers loaded here are the ones marked for deletion. Deleting them fires
+        // OnTickerAdded for each one, so listeners are told about them before the reload.
+        tickers.DeleteItems(tickers.DatabaseModelObjectCollection);
+        // The reload comes after the delete so that the session purges the tickers.
         sessionCommitter.Reload();
     }
 

@@ -223,7 +223,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		if (dataContext.TryGetObject<CloseTradeBaseObject>(key, out trade))
 		{
 			dataContext.GetContactManager().GetCloseTrades().RemoveItem(trade);
-			dataContext.GetContactManager().GetCloseTrades().AddItem(trade);
+			dataContext.GetContactManager().GetCloseTrades().DeleteItem(trade);
 			// The changes are persisted here, after the trade is reloaded and refreshed.
 			dataContext.GetContactManager().GetContext2().Reload();
 			return;
@@ -278,7 +278,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
 			dataContext.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(trade);
-			dataContext.GetSecurityDirectory().GetAllOpenTrades().AddItem(trade);
+			dataContext.GetSecurityDirectory().GetAllOpenTrades().DeleteItem(trade);
 			// This is committed through the session provider, whereas RemoveCloseTrade commits
 			// through GetContext2.
 			dataContext.GetSessionProvider().Reload();
@@ -339,7 +339,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 			// Dividends and trust distributions follow the same pattern as trades: look the record
 			// up by key, reload it, then refresh or edit it. A missing key only logs an error.
 			dataContext.GetBudgetManager().GetIncomes().RemoveItem(dividend);
-			dataContext.GetBudgetManager().GetIncomes().AddItem(dividend);
+			dataContext.GetBudgetManager().GetIncomes().DeleteItem(dividend);
 			dataContext.GetSessionProvider().Reload();
 			return;
 		}
@@ -367,7 +367,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
 			dataContext.GetReminderManager().GetIncomes().RemoveItem(distribution);
-			dataContext.GetReminderManager().GetIncomes().AddItem(distribution);
+			dataContext.GetReminderManager().GetIncomes().DeleteItem(distribution);
 			dataContext.GetSessionProvider().Reload();
 			return;
 		}

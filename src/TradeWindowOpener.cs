@@ -104,7 +104,7 @@ public sealed class TradeWindowOpener {
       // and that collection is cast to IObjectEvents for this call.
       OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(file.UserObject, (IObjectEvents<OpenTradeBaseObject>)file.GetSecurityDirectory().GetAllOpenTrades());
       file.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(open_trade_base);
-      file.GetSecurityDirectory().GetAllOpenTrades().AddItem(open_trade_base);
+      file.GetSecurityDirectory().GetAllOpenTrades().DeleteItem(open_trade_base);
       // The provider's Reload commits; it runs last, after the reload and refresh, so it writes the collection state
       // those steps leave.
       file.GetSessionProvider().Reload();
@@ -123,7 +123,7 @@ public sealed class TradeWindowOpener {
       // own selection helper.
       CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(file.UserObject, (IObjectEvents<CloseTradeBaseObject>)file.GetContactManager().GetCloseTrades());
       file.GetContactManager().GetCloseTrades().RemoveItem(close_trade_base);
-      file.GetContactManager().GetCloseTrades().AddItem(close_trade_base);
+      file.GetContactManager().GetCloseTrades().DeleteItem(close_trade_base);
       file.GetSessionProvider().Reload();
     }
     else {

@@ -81,7 +81,7 @@ namespace Views {
             }
             // The repository is changed only when the user answers yes.
             if(ValidationHelpers.ConfirmYesNo(this)) {
-                _sessionProvider.GetPeriodRepository().AddItem(SelectedMarketTradingHoursPeriodObject);
+                _sessionProvider.GetPeriodRepository().DeleteItem(SelectedMarketTradingHoursPeriodObject);
             }
         }
 

@@ -227,7 +227,7 @@ namespace Views
             if (!ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject) || !ValidationHelpers.ConfirmYesNo(this))
                 return;
 
-            TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+            TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
         }
 
         private void AddTradingNoteObjectButton_OnClick(object sender, RoutedEventArgs e)
@@ -252,7 +252,7 @@ namespace Views
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) || !ValidationHelpers.ConfirmYesNo(this))
                 return;
 
-            _tradingNoteListProvider.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+            _tradingNoteListProvider.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
         }
 
         private void CancelChangesButton_OnClick(object sender, RoutedEventArgs e)

@@ -124,7 +124,7 @@ namespace Views {
             // No.
             if (!ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject)) return;
             if (!ValidationHelpers.ConfirmYesNo(this)) return;
-            _tradeExpenseObjectClone.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+            _tradeExpenseObjectClone.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
         }
 
         private void LinkTradingNoteButton_OnClick(object sender, RoutedEventArgs e) {
@@ -146,7 +146,7 @@ namespace Views {
         private void RemoveTradingNoteButton_OnClick(object sender, RoutedEventArgs e) {
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject)) return;
             if (!ValidationHelpers.ConfirmYesNo(this)) return;
-            _tradingNoteObjectClone.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+            _tradingNoteObjectClone.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
         }
 
         /// <summary>

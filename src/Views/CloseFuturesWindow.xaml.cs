@@ -110,7 +110,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                _tradeExpenseViewModelSession.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                _tradeExpenseViewModelSession.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
             }
         }
 
@@ -118,7 +118,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                _tradingNoteViewModelSession.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                _tradingNoteViewModelSession.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
             }
         }
 

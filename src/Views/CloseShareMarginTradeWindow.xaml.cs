@@ -140,7 +140,7 @@ namespace Views
       {
         if (ValidationHelpers.ConfirmYesNo(this))
         {
-          _tradeExpensesControl.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+          _tradeExpensesControl.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
         }
       }
     }
@@ -168,7 +168,7 @@ namespace Views
       {
         if (ValidationHelpers.ConfirmYesNo(this))
         {
-          _tradingNotesControl.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+          _tradingNotesControl.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
         }
       }
     }

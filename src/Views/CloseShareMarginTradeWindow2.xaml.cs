@@ -232,7 +232,7 @@ namespace Views
 			{
 				if (ValidationHelpers.ConfirmYesNo(this))
 				{
-					this.tradeExpenseViewController.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+					this.tradeExpenseViewController.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
 				}
 			}
 		}
@@ -261,7 +261,7 @@ namespace Views
 			{
 				if (ValidationHelpers.ConfirmYesNo(this))
 				{
-					this.iTradingNoteViewController.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+					this.iTradingNoteViewController.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
 				}
 			}
 		}

@@ -113,7 +113,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    mTradeExpensesSessionManager.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    mTradeExpensesSessionManager.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
         }
 
         #endregion
@@ -142,7 +142,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    mTradingNotesSessionManager.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                    mTradingNotesSessionManager.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
         }
 
         #endregion

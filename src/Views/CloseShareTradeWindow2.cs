@@ -292,7 +292,7 @@ namespace Views
       {
         if (ValidationHelpers.ConfirmYesNo(this))
         {
-          tradeExpenseSessions.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+          tradeExpenseSessions.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
         }
       }
     }
@@ -323,7 +323,7 @@ namespace Views
       {
         if (ValidationHelpers.ConfirmYesNo(this))
         {
-          tradingNoteListProvider.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+          tradingNoteListProvider.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
         }
       }
     }

@@ -80,7 +80,7 @@ namespace Views
             PayoutCollection.CreatePayoutQuery(Session.UserObject, _payoutLogic.GetPayouts());
             // Removes the selected object from the same collection that PayoutObjects exposes, and
             // then the refresh below runs.
-            _payoutLogic.GetPayouts().AddItem(SelectedPayoutObject);
+            _payoutLogic.GetPayouts().DeleteItem(SelectedPayoutObject);
             _payoutLogic.GetContext2().Reload();
         }
         #endregion Manage Payout
@@ -128,7 +128,7 @@ namespace Views
             // does not implement it.
             OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)_openTradeLogic.GetAllOpenTrades());
             // Uses the current selection, which was checked by the guard above.
-            _openTradeLogic.GetAllOpenTrades().AddItem(SelectedOpenTradeBaseObject);
+            _openTradeLogic.GetAllOpenTrades().DeleteItem(SelectedOpenTradeBaseObject);
             _openTradeLogic.GetContext2().Reload();
         }
         #endregion Manage Open Trade Objects

@@ -41,7 +41,7 @@ namespace Views
             if (ValidationHelpers.ConfirmYesNo(this))
             {
                 DividendQueryFactory.CreateDividendQuery(Session.UserObject, Session.GetBudgetManager().GetIncomes());
-                Session.GetBudgetManager().GetIncomes().AddItem(SelectedDividendObject);
+                Session.GetBudgetManager().GetIncomes().DeleteItem(SelectedDividendObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }

@@ -110,7 +110,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject) &&
                 ValidationHelpers.ConfirmYesNo(this))
             {
-                TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
             }
         }
 
@@ -140,7 +140,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) &&
                 ValidationHelpers.ConfirmYesNo(this))
             {
-                _BuyCloseTradingNotesWorker.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                _BuyCloseTradingNotesWorker.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
             }
         }
 

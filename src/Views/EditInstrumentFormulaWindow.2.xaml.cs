@@ -63,7 +63,7 @@ namespace Views
             // check fails.
             if (ValidationHelpers.ValidateOutputFieldFormula(this, SelectedOutputFieldFormulaObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    outputFieldList.GetOutputFields().AddItem(SelectedOutputFieldFormulaObject);
+                    outputFieldList.GetOutputFields().DeleteItem(SelectedOutputFieldFormulaObject);
         }
 
         private void ViewFieldButtonClick(object sender, RoutedEventArgs e)

@@ -102,12 +102,12 @@ namespace Views
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 return;
 
-            // The note is added only after it passes validation and the user answers yes. A
+            // The note is deleted only after it passes validation and the user answers yes. A
             // refusal leaves TradingNotesSession unchanged.
             if (!ValidationHelpers.ConfirmYesNo(this))
                 return;
 
-            TradingNotesSession.AddItem(SelectedTradingNoteObject);
+            TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
         }
 
         private void CloseBtn_OnClick(object sender, RoutedEventArgs e)

@@ -92,7 +92,7 @@ namespace Views
             // or invalid selection from reaching Remove.
             if (ValidationHelpers.ValidateSymbol(this, this.SelectedSymbolObject))
             {
-                standardWatchList.GetSymbols().AddItem(SelectedSymbolObject);
+                standardWatchList.GetSymbols().DeleteItem(SelectedSymbolObject);
             }
         }
 

@@ -82,7 +82,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
               // The change happens only after the user answers yes.
               if (ValidationHelpers.ConfirmYesNo(this))
               {
-                this.outputFieldList.GetOutputFields().AddItem(this.SelectedOutputFieldFormulaObject);
+                this.outputFieldList.GetOutputFields().DeleteItem(this.SelectedOutputFieldFormulaObject);
               }
             }
         }

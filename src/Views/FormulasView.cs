@@ -56,7 +56,7 @@ namespace Views
 				if (ValidationHelpers.ConfirmYesNo(this))
 				{
 					FormulaRepository.CreateFormulaSet(Session.UserObject, (IObjectEvents<FormulaObject>)Session.GetDividendManager().Formulas());
-					Session.GetDividendManager().Formulas().AddItem(SelectedFormulaObject);
+					Session.GetDividendManager().Formulas().DeleteItem(SelectedFormulaObject);
 					Session.GetSessionProvider().Reload();
 				}
 			}

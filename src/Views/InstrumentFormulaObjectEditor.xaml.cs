@@ -63,7 +63,7 @@ namespace Views
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
                     InstrumentFormulaCache.CreateFormulaRecord(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)Session.GetWatchListManager().GetFormulaSet());
-                    Session.GetWatchListManager().GetFormulaSet().AddItem(SelectedInstrumentFormulaObject);
+                    Session.GetWatchListManager().GetFormulaSet().DeleteItem(SelectedInstrumentFormulaObject);
                     Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 }
             }

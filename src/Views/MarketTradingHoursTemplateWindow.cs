@@ -103,7 +103,7 @@ namespace Views {
             // The selection is checked before the Yes/No prompt, and && stops early, so the user
             // is never asked to confirm when nothing valid is selected.
             if (ValidationHelpers.ValidateMarketTradingHoursPeriod(this, this.SelectedMarketTradingHoursPeriodObject) && ValidationHelpers.ConfirmYesNo(this)) {
-                CommandHandler.GetPeriodRepository().AddItem(SelectedMarketTradingHoursPeriodObject);
+                CommandHandler.GetPeriodRepository().DeleteItem(SelectedMarketTradingHoursPeriodObject);
             }
         }
 

@@ -226,7 +226,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                    TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
         }
 
         /// <summary>

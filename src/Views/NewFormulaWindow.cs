@@ -124,7 +124,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
         private void DeleteIncludeButton_Click(object sender, RoutedEventArgs e)
         {
             if (ValidationHelpers.ValidateInclude(this, SelectedIncludeObject) && ValidationHelpers.ConfirmYesNo(this))
-                includes.AddItem(SelectedIncludeObject);
+                includes.DeleteItem(SelectedIncludeObject);
         }
 
         private void AddParameterButton_Click(object sender, RoutedEventArgs e)
@@ -145,7 +145,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
         {
             if (!ValidationHelpers.ValidateParameter(this, SelectedParameterObject) || !ValidationHelpers.ConfirmYesNo(this))
                 return;
-            parameters.GetParameters().AddItem(SelectedParameterObject);
+            parameters.GetParameters().DeleteItem(SelectedParameterObject);
             FormulaWindowBinder.PushParameterNames(this);
         }
 

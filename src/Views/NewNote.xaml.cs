@@ -161,7 +161,7 @@ namespace Views
                     {
                         if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
                         {
-                            tradingNoteListProvider.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                            tradingNoteListProvider.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
                         }
                     };
                     break;

@@ -149,7 +149,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject))
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
             }
         }
 
@@ -166,7 +166,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    m_TradeWindowTradeController.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                    m_TradeWindowTradeController.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
             }
         }
 

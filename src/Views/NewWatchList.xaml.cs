@@ -81,7 +81,7 @@ namespace Views
             // Stops here when the selection does not pass the symbol check.
             if (!ValidationHelpers.ValidateSymbol(this, SelectedSymbolObject)) return;
 
-            pm_NewWatchListPresenter.GetSymbols().AddItem(SelectedSymbolObject);
+            pm_NewWatchListPresenter.GetSymbols().DeleteItem(SelectedSymbolObject);
         }
 
         private void CancelButton_Click(object sender, System.Windows.RoutedEventArgs e)

@@ -129,7 +129,7 @@ namespace Views
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    m_TradeExpensesSession.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    m_TradeExpensesSession.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
                 }
             }
         }
@@ -159,7 +159,7 @@ namespace Views
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    m_TradingNotesSession.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                    m_TradingNotesSession.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
                 }
             }
         }

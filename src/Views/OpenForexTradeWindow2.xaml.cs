@@ -128,7 +128,7 @@ namespace Views {
         private void removeTradeExpense_Clicked(object sender, RoutedEventArgs e) {
             if(ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject)) {
                 if(ValidationHelpers.ConfirmYesNo(this)) {
-                    tradeExpensesSession.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    tradeExpensesSession.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
                 }
             }
         }
@@ -153,7 +153,7 @@ namespace Views {
         private void removeTradingNote_OnClicked(object sender, RoutedEventArgs e) {
             if(ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject)) {
                 if(ValidationHelpers.ConfirmYesNo(this)) {
-                    tradingNotesSession.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                    tradingNotesSession.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
                 }
             }
         }

@@ -184,7 +184,7 @@ namespace Views {
         private void OnClickRemoveTradeExpense( object aoSender, RoutedEventArgs aoRoutedEventArgs ) {
             if ( ValidationHelpers.ValidateTradeExpense( this, SelectedTradeExpenseObject ) ) {
                 if ( ValidationHelpers.ConfirmYesNo( this ) ) {
-                    moTradeExpenseEditorHandler.TradeExpensesSession.AddItem( SelectedTradeExpenseObject );
+                    moTradeExpenseEditorHandler.TradeExpensesSession.DeleteItem( SelectedTradeExpenseObject );
                 }
             }
         }
@@ -211,7 +211,7 @@ namespace Views {
         /// </summary>
         private void OnClickRemoveTradingNote( object sender, RoutedEventArgs e ) {
             if ( ValidationHelpers.ValidateTradingNote( this, SelectedTradingNoteObject ) && ValidationHelpers.ConfirmYesNo( this ) ) {
-                moTradingNoteEditorHandler.TradingNotesSession.AddItem( SelectedTradingNoteObject );
+                moTradingNoteEditorHandler.TradingNotesSession.DeleteItem( SelectedTradingNoteObject );
             }
         }
 

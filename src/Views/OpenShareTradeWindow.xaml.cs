@@ -158,7 +158,7 @@ namespace Views
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    tradeExpensesSetup.TradeExpensesSession.AddItem(SelectedTradeExpenseObject);
+                    tradeExpensesSetup.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
                 }
             }
         }
@@ -185,7 +185,7 @@ namespace Views
             // The && short-circuits, so the confirmation is asked only when a note is selected.
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                tradingNotesSetup.TradingNotesSession.AddItem(SelectedTradingNoteObject);
+                tradingNotesSetup.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
             }
         }
 

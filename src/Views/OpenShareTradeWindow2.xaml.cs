@@ -121,7 +121,7 @@ namespace Views
             // answers Yes.
             if (ValidationHelpers.ValidateTradeExpense(this, this.SelectedTradeExpenseObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                this.m_TradeExpensesController.TradeExpensesSession.AddItem(this.SelectedTradeExpenseObject);
+                this.m_TradeExpensesController.TradeExpensesSession.DeleteItem(this.SelectedTradeExpenseObject);
             }
         }
 
@@ -152,7 +152,7 @@ namespace Views
             // answers Yes.
             if (ValidationHelpers.ValidateTradingNote(this, this.SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                this.m_TradingNotesController.TradingNotesSession.AddItem(this.SelectedTradingNoteObject);
+                this.m_TradingNotesController.TradingNotesSession.DeleteItem(this.SelectedTradingNoteObject);
             }
         }
 

@@ -38,7 +38,7 @@ namespace Views {
 			if (ValidationHelpers.ValidateMarketTradingHoursTemplate(this, SelectedMarketTradingHoursTemplateObject)) {
 				if (ValidationHelpers.ConfirmYesNo(this)) {
 					TemplateMarketHoursController.CreateTemplateObject(Session.UserObject, (IObjectEvents<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject>)Session.GetLogManager().GetTemplates());
-					Session.GetLogManager().GetTemplates().AddItem(SelectedMarketTradingHoursTemplateObject);
+					Session.GetLogManager().GetTemplates().DeleteItem(SelectedMarketTradingHoursTemplateObject);
 					Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				}
 			}

@@ -66,7 +66,7 @@ namespace Views
             if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject)
                 && ValidationHelpers.ConfirmYesNo(this))
             {
-                Session.GetPriceHistoryManager().GetDataCollection().AddItem(SelectedTestingDataObject);
+                Session.GetPriceHistoryManager().GetDataCollection().DeleteItem(SelectedTestingDataObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }

@@ -66,7 +66,7 @@ namespace Views
                 // Runs before the removal from the same payout collection; keep this order when
                 // changing the delete step.
                 PayoutCollection.CreatePayoutQuery(Session.UserObject, trustDistributionPayoutViewModel.GetPayouts());
-                trustDistributionPayoutViewModel.GetPayouts().AddItem(SelectedPayoutObject);
+                trustDistributionPayoutViewModel.GetPayouts().DeleteItem(SelectedPayoutObject);
                 // Reloads after removal so the grid no longer lists the deleted payout.
                 trustDistributionPayoutViewModel.GetContext2().Reload();
             }
@@ -96,7 +96,7 @@ namespace Views
                 // Mirrors the payout delete: this call on the open-trade collection comes before
                 // the removal.
                 OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)viewModel.GetAllOpenTrades());
-                viewModel.GetAllOpenTrades().AddItem(SelectedOpenTradeBaseObject);
+                viewModel.GetAllOpenTrades().DeleteItem(SelectedOpenTradeBaseObject);
                 viewModel.GetContext2().Reload();
             }
         }

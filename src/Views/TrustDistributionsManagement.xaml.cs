@@ -48,7 +48,7 @@ namespace Views
             {
                 // The query result is discarded; removal uses the factory collection directly.
                 TrustDistributionListFactory.CreateQuery(Session.UserObject, Session.GetReminderManager().GetIncomes());
-                Session.GetReminderManager().GetIncomes().AddItem(SelectedTrustDistributionObject);
+                Session.GetReminderManager().GetIncomes().DeleteItem(SelectedTrustDistributionObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }

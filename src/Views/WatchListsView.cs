@@ -52,7 +52,7 @@ namespace Views
 			if (ValidationHelpers.ConfirmYesNo(this))
 			{
 				WatchListCache.CreateWatchListEntry(Session.UserObject, (IObjectEvents<WatchListObject>)Session.GetTaxManager().GetWatchLists());
-				Session.GetTaxManager().GetWatchLists().AddItem(SelectedWatchListObject);
+				Session.GetTaxManager().GetWatchLists().DeleteItem(SelectedWatchListObject);
 				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 			}
 		}

@@ -16,7 +16,7 @@ namespace PortfolioManager.Tests
     /// <summary>
     /// Recording, closing, editing and deleting trades, notes and expenses, the CSV
     /// import and its templates, stock splits and ticker changes. The windows can't run here, and
-    /// under them the object repositories (DatabaseModelStore: CreateObject, and AddItem, the
+    /// under them the object repositories (DatabaseModelStore: CreateObject, and DeleteItem, the
     /// deferred delete) listen through WPF's WeakEventManager, which Mono lacks; the validators,
     /// the brokerage expense parameters (CurrencyRowEnricher) and the import's keyword parsing read
     /// hidden strings. So the tests take the session the windows save through (LazyDataContext over
@@ -189,7 +189,7 @@ namespace PortfolioManager.Tests
         }
 
         // The editor loads the trade in a context of its own and saves through its
-        // unit of work; a delete marks the trade deleted (DatabaseModelStore.AddItem is
+        // unit of work; a delete marks the trade deleted (DatabaseModelStore.DeleteItem is
         // DeleteFromSession) and TradeWindowOpener.DeleteOpenTrade's commit (the session
         // provider's Reload) removes it with its aggregated rows. Stop: the repositories themselves
         // (WeakEventManager).
@@ -224,7 +224,7 @@ namespace PortfolioManager.Tests
         }
 
         // An expense made as the trade's expense list makes it is saved with the trade;
-        // the expense delete (AddItem) leaves the trade. The Review step refuses expenses that
+        // the expense delete (DeleteItem) leaves the trade. The Review step refuses expenses that
         // share a name. Stops: the list's factory reads the default expense name (hidden string)
         // and lives in a repository (WeakEventManager); every TradingNoteObject setter names its
         // property through a hidden string, so no note can be made here.

@@ -7,7 +7,7 @@ using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 
 /// <summary>
-/// A filtered, sortable list of stored objects of one type in a unit of work. AddItem deletes the
+/// A filtered, sortable list of stored objects of one type in a unit of work. DeleteItem deletes the
 /// given objects from their session (deferred deletion); RemoveItem puts an object in the list.
 /// </summary>
 public interface IObjectRepository<T> : IObjectEvents<T> where T : ModelObjectBase
@@ -24,9 +24,9 @@ public interface IObjectRepository<T> : IObjectEvents<T> where T : ModelObjectBa
 
     void Reload();
 
-    void AddItem(IEnumerable<T> databaseModelObjectCollection);
+    void DeleteItems(IEnumerable<T> databaseModelObjectCollection);
 
-    void AddItem(T databaseModelObject);
+    void DeleteItem(T databaseModelObject);
 
     void AddMapping(Type description, ModelObjectFactory<T> alternateConstructorDelegate);
 

@@ -33,8 +33,8 @@ public abstract class ModelCollectionBase<T> : IObjectRepository<T>, IObjectEven
     public abstract IReadOnlyDictionary<Type, ModelObjectFactory<T>> GetFactories();
     public abstract IObjectQuery<T> GetQueryBuilder();
     public abstract void Reload();
-    public abstract void AddItem(IEnumerable<T> databaseModelObjectCollection);
-    public abstract void AddItem(T databaseModelObject);
+    public abstract void DeleteItems(IEnumerable<T> databaseModelObjectCollection);
+    public abstract void DeleteItem(T databaseModelObject);
     public abstract void AddMapping(Type description, ModelObjectFactory<T> alternateConstructorDelegate);
     public abstract void AddMapping(Type description, ObjectFactory<T> alternateConstructorDelegate);
     public abstract SubType CreateObject<SubType>(params object[] parameters) where SubType : T;

@@ -54,7 +54,7 @@ namespace PortfolioManager.Presenter.Account
                 // transaction collection, and this order is kept.
                 AccountTransactionsView.CreateUserTransactionList(
                     Session.UserObject, this.accountTransactionObjectOperations.GetTransactions());
-                this.accountTransactionObjectOperations.GetTransactions().AddItem(this.SelectedAccountTransactionObject);
+                this.accountTransactionObjectOperations.GetTransactions().DeleteItem(this.SelectedAccountTransactionObject);
                 this.accountTransactionObjectOperations.GetContext2().Reload();
             });
             this.CloseCommand =

@@ -99,7 +99,7 @@ namespace PortfolioManager.Presenter.Account
             // passed to the shared list.
             AccountListModel2.CreateAccountSet(
                 Session.UserObject, Session.GetHoldingManager().GetAllAccounts());
-            Session.GetHoldingManager().GetAllAccounts().AddItem(this.SelectedAccountObject);
+            Session.GetHoldingManager().GetAllAccounts().DeleteItem(this.SelectedAccountObject);
             Session.GetHoldingManager().GetContext2().Reload();
         }
 

@@ -31,7 +31,7 @@ namespace PortfolioManager.Presenter.Alert
                     return;
                 AlertSource.CreateAlertRequest(
                     Session.UserObject, Session.GetPortfolioAccountManager().GetAlertCollection());
-                Session.GetPortfolioAccountManager().GetAlertCollection().AddItem(this.SelectedAlertObject);
+                Session.GetPortfolioAccountManager().GetAlertCollection().DeleteItem(this.SelectedAlertObject);
                 Session.GetPortfolioAccountManager().GetContext2().Reload();
             });
             // Activate and Deactivate are sent without checking the alert's current state, so a

@@ -138,7 +138,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                 // The selected formula is not passed here; deciding whether the default needs
                 // clearing is left to the query, using the user and the collection.
                 BrokerageFormulaQueries.CreateFormulaSession(this.Session.UserObject, this.Session.GetCurrencyManager().GetFormulaList());
-                this.Session.GetCurrencyManager().GetFormulaList().AddItem(this.SelectedBrokerageFormulaObject);
+                this.Session.GetCurrencyManager().GetFormulaList().DeleteItem(this.SelectedBrokerageFormulaObject);
                 this.Session.GetCurrencyManager().GetContext2().Reload();
             }
         }

@@ -51,11 +51,11 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCsvDataTemplateObject) &&
                     ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    // This call runs before AddItem, with the provider's template collection
+                    // This call runs before DeleteItem, with the provider's template collection
                     // passed as its events source.
                     CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, (IObjectEvents<CsvDataTemplateObject>)Session.GetSettingsManager().GetTemplates());
                     // Only reached when a template is selected and the user confirmed the action.
-                    Session.GetSettingsManager().GetTemplates().AddItem(SelectedCsvDataTemplateObject);
+                    Session.GetSettingsManager().GetTemplates().DeleteItem(SelectedCsvDataTemplateObject);
                     Session.GetSessionProvider().Reload();
                 }
             });

@@ -50,9 +50,9 @@ namespace PortfolioManager.Presenter.Currency
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyObject) &&
                     ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    // The selected currency goes to the holder through AddItem; a reload follows
+                    // The selected currency is deleted through the holder's DeleteItem; a reload follows
                     // right after.
-                    _currencySource.GetCurrencyHolder().AddItem(SelectedCurrencyObject);
+                    _currencySource.GetCurrencyHolder().DeleteItem(SelectedCurrencyObject);
                     _currencySource.GetContext2().Reload();
                 }
             });

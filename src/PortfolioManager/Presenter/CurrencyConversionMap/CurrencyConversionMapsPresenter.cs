@@ -39,7 +39,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
                     CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, Session.GetConfiguration().GetMaps());
-                    Session.GetConfiguration().GetMaps().AddItem(SelectedCurrencyConversionMapObject);
+                    Session.GetConfiguration().GetMaps().DeleteItem(SelectedCurrencyConversionMapObject);
                     Session.GetConfiguration().GetContext2().Reload();
                 }
             });

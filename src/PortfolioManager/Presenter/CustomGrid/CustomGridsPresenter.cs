@@ -75,7 +75,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
             {
                 CustomGridViewController.CreateGridViewState(Session.UserObject, Session.GetReceiptManager().GetCustomGridViews());
-                Session.GetReceiptManager().GetCustomGridViews().AddItem(SelectedCustomGridObject);
+                Session.GetReceiptManager().GetCustomGridViews().DeleteItem(SelectedCustomGridObject);
                 Session.GetReceiptManager().GetContext2().Reload();
             }
         }

@@ -35,7 +35,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
                     TradeGroupRepository.CreateGroupSearch(Session.UserObject, Session.GetTradeGroupRepository().GetGroups());
-                    Session.GetTradeGroupRepository().GetGroups().AddItem(SelectedTradeGroupObject);
+                    Session.GetTradeGroupRepository().GetGroups().DeleteItem(SelectedTradeGroupObject);
                     Session.GetTradeGroupRepository().GetContext2().Reload();
                 }
             });

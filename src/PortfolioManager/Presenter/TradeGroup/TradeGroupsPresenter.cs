@@ -35,7 +35,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
                     TradeGroupRepository.CreateGroupSearch(Session.UserObject, Session.GetAlertManager().GetGroups());
-                    Session.GetAlertManager().GetGroups().AddItem(SelectedTradeGroupObject);
+                    Session.GetAlertManager().GetGroups().DeleteItem(SelectedTradeGroupObject);
                     Session.GetAlertManager().GetContext2().Reload();
                 }
             });

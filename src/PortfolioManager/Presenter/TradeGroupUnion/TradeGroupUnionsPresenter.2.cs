@@ -35,7 +35,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
                     TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, Session.GetTradeGroupUnionCatalog().GetAllUnions());
-                    Session.GetTradeGroupUnionCatalog().GetAllUnions().AddItem(SelectedTradeGroupUnionObject);
+                    Session.GetTradeGroupUnionCatalog().GetAllUnions().DeleteItem(SelectedTradeGroupUnionObject);
                     Session.GetTradeGroupUnionCatalog().GetContext2().Reload();
                 }
             });

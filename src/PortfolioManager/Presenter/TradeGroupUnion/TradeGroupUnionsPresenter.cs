@@ -35,7 +35,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
                     TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, Session.GetReportManager().GetAllUnions());
-                    Session.GetReportManager().GetAllUnions().AddItem(SelectedTradeGroupUnionObject);
+                    Session.GetReportManager().GetAllUnions().DeleteItem(SelectedTradeGroupUnionObject);
                     Session.GetReportManager().GetContext2().Reload();
                 }
             });

@@ -45,7 +45,7 @@ namespace PortfolioManager.Presenter.User
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedUserObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    _UserDataModel.GetUsers().AddItem(SelectedUserObject);
+                    _UserDataModel.GetUsers().DeleteItem(SelectedUserObject);
                     _UserDataModel.GetContext2().Reload();
                 }
             });
