@@ -205,7 +205,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
         }
     }
 
-    public override void Reload()
+    public override void DeleteAll()
     {
         this.DeleteItems(CollectionExtensions.AsReusable<T>(this.DatabaseModelObjectCollection));
     }

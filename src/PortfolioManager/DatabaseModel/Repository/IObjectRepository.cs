@@ -22,7 +22,7 @@ public interface IObjectRepository<T> : IObjectEvents<T> where T : ModelObjectBa
 
     IObjectQuery<T> GetQueryBuilder();
 
-    void Reload();
+    void DeleteAll();
 
     void DeleteItems(IEnumerable<T> databaseModelObjectCollection);
 

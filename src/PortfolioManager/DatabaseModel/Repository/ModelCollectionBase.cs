@@ -32,7 +32,7 @@ public abstract class ModelCollectionBase<T> : IObjectRepository<T>, IObjectEven
     public abstract IUnitOfWorkProvider GetUnitOfWorkProvider();
     public abstract IReadOnlyDictionary<Type, ModelObjectFactory<T>> GetFactories();
     public abstract IObjectQuery<T> GetQueryBuilder();
-    public abstract void Reload();
+    public abstract void DeleteAll();
     public abstract void DeleteItems(IEnumerable<T> databaseModelObjectCollection);
     public abstract void DeleteItem(T databaseModelObject);
     public abstract void AddMapping(Type description, ModelObjectFactory<T> alternateConstructorDelegate);
