@@ -163,7 +163,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
     private void OnObjectSaved(object sender, ObjectManipulationEventArgs e)
     {
         T value = e.Object as T;
-        if (value == null || !CanRemove(value))
+        if (value == null || !Contains(value))
         {
             return;
         }
@@ -266,7 +266,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
         return result;
     }
 
-    public override bool Contains(T databaseModelObject) =>
+    public override bool RemoveFromList(T databaseModelObject) =>
         this.binder.RemoveObject(databaseModelObject);
 
     public override void RemoveItem(T databaseModelObject)
@@ -278,7 +278,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
         this.binder.AddObject(databaseModelObject);
     }
 
-    public override bool CanRemove(T databaseModelObject) =>
+    public override bool Contains(T databaseModelObject) =>
         this.binder.ContainsObject(databaseModelObject);
 
     /// <summary>

@@ -34,11 +34,11 @@ public interface IObjectRepository<T> : IObjectEvents<T> where T : ModelObjectBa
 
     SubType CreateObject<SubType>(params object[] parameters) where SubType : T;
 
-    bool Contains(T databaseModelObject);
+    bool RemoveFromList(T databaseModelObject);
 
     void RemoveItem(T databaseModelObject);
 
-    bool CanRemove(T databaseModelObject);
+    bool Contains(T databaseModelObject);
 
     void ClearFilter();
 
