@@ -269,7 +269,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
     public override bool RemoveFromList(T databaseModelObject) =>
         this.binder.RemoveObject(databaseModelObject);
 
-    public override void RemoveItem(T databaseModelObject)
+    public override void AddToList(T databaseModelObject)
     {
         if (this.binder.ContainsObject(databaseModelObject))
         {

@@ -76,7 +76,7 @@ public sealed class ForexTradeHelper
             var currencyPairTickerObject =
                 unitOfWork.CurrentUnitOfWork.GetParentObject<CurrencyPairTickerObject>(
                     windowResult.CurrencyPairTickerObject);
-            windowitem.CurrencyPairTickerAsTickerController.GetTickers().RemoveItem(currencyPairTickerObject);
+            windowitem.CurrencyPairTickerAsTickerController.GetTickers().AddToList(currencyPairTickerObject);
             windowitem.OpenTradeBaseObject.TickerBaseObject = currencyPairTickerObject;
         }
 

@@ -73,7 +73,7 @@ public sealed class FuturesTradeWindowBinder {
                 // The ticker was edited in the nested unit of work, so it is mapped back to the
                 // parent session's object before joining the controller's list and the trade.
                 FuturesTickerObject futuresTicker = unitOfWork.CurrentUnitOfWork.GetParentObject<FuturesTickerObject>(dialog.FuturesTickerObject);
-                window.FuturesTickerAsTickerController.GetTickers().RemoveItem(futuresTicker);
+                window.FuturesTickerAsTickerController.GetTickers().AddToList(futuresTicker);
                 window.OpenTradeBaseObject.TickerBaseObject = futuresTicker;
             }
             // Handled is set whether or not the dialog was cancelled, but only when the user

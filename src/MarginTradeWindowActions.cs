@@ -62,7 +62,7 @@ public sealed class MarginTradeWindowActions
                 // The ticker is mapped back from the nested unit of work to the parent session
                 // before it goes into the ticker list and onto the trade.
                 StockTickerObject ticker = database.CurrentUnitOfWork.GetParentObject<StockTickerObject>(dialog.StockTickerObject);
-                window.StockTickerAsTickerController.GetTickers().RemoveItem(ticker);
+                window.StockTickerAsTickerController.GetTickers().AddToList(ticker);
                 window.OpenTradeBaseObject.TickerBaseObject = ticker;
             }
 

@@ -32,15 +32,15 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
     }
 
     /// <summary>
-    /// On a unit-of-work change, each pending item's parent in the current unit of work is removed
-    /// from the repository, then the pending list is cleared.
+    /// On a unit-of-work change, each pending item's parent in the current unit of work is added
+    /// to the repository's list, then the pending list is cleared.
     /// </summary>
     private void OnUnitOfWorkChanged(object sender, ValueEventArgs<IUnitOfWorkProvider> e) {
         using (List<T>.Enumerator enumerator = pendingItems.GetEnumerator()) {
             while (enumerator.MoveNext()) {
                 T item = enumerator.Current;
                 T parent = GetModel().CurrentUnitOfWork.GetParentObject<T>(item);
-                repository.RemoveItem(parent);
+                repository.AddToList(parent);
             }
         }
         pendingItems.Clear();

@@ -64,7 +64,7 @@ public sealed class OpenShareTradeActions
             if (!tickerWindow.CancelClicked)
             {
                 var newCreatedSt = session.CurrentUnitOfWork.GetParentObject<StockTickerObject>(tickerWindow.StockTickerObject);
-                window.StockTickerAsTickerController.GetTickers().RemoveItem(newCreatedSt);
+                window.StockTickerAsTickerController.GetTickers().AddToList(newCreatedSt);
 
                 window.OpenTradeBaseObject.TickerBaseObject = newCreatedSt;
             }

@@ -222,9 +222,9 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		// logged as an error instead of throwing.
 		if (dataContext.TryGetObject<CloseTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetContactManager().GetCloseTrades().RemoveItem(trade);
+			dataContext.GetContactManager().GetCloseTrades().AddToList(trade);
 			dataContext.GetContactManager().GetCloseTrades().DeleteItem(trade);
-			// The changes are persisted here, after the trade is reloaded and refreshed.
+			// The changes are persisted here, after the trade is put in the list and deleted.
 			dataContext.GetContactManager().GetContext2().Reload();
 			return;
 		}
@@ -237,7 +237,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		CloseTradeBaseObject trade;
 		if (dataContext.TryGetObject<CloseTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetContactManager().GetCloseTrades().RemoveItem(trade);
+			dataContext.GetContactManager().GetCloseTrades().AddToList(trade);
 			if (trade is CloseShareTradeObject)
 			{
 				EditCloseShareTrade(dataContext, (CloseShareTradeObject)trade);
@@ -277,7 +277,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(trade);
+			dataContext.GetSecurityDirectory().GetAllOpenTrades().AddToList(trade);
 			dataContext.GetSecurityDirectory().GetAllOpenTrades().DeleteItem(trade);
 			// This is committed through the session provider, whereas RemoveCloseTrade commits
 			// through GetContext2.
@@ -293,7 +293,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(trade);
+			dataContext.GetSecurityDirectory().GetAllOpenTrades().AddToList(trade);
 			if (trade is OpenShareTradeObject)
 			{
 				EditOpenShareTrade(dataContext, trade);
@@ -337,8 +337,8 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
 			// Dividends and trust distributions follow the same pattern as trades: look the record
-			// up by key, reload it, then refresh or edit it. A missing key only logs an error.
-			dataContext.GetBudgetManager().GetIncomes().RemoveItem(dividend);
+			// up by key, put it in the list, then delete or edit it. A missing key only logs an error.
+			dataContext.GetBudgetManager().GetIncomes().AddToList(dividend);
 			dataContext.GetBudgetManager().GetIncomes().DeleteItem(dividend);
 			dataContext.GetSessionProvider().Reload();
 			return;
@@ -352,7 +352,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		DividendObject dividend;
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
-			dataContext.GetBudgetManager().GetIncomes().RemoveItem(dividend);
+			dataContext.GetBudgetManager().GetIncomes().AddToList(dividend);
 			var dividendEntry = dataContext.GetBudgetManager().CreateLookup(dividend);
 			DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(GetContext3(), dividendEntry), GetWindow());
 			return;
@@ -366,7 +366,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
-			dataContext.GetReminderManager().GetIncomes().RemoveItem(distribution);
+			dataContext.GetReminderManager().GetIncomes().AddToList(distribution);
 			dataContext.GetReminderManager().GetIncomes().DeleteItem(distribution);
 			dataContext.GetSessionProvider().Reload();
 			return;
@@ -380,7 +380,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
-			dataContext.GetReminderManager().GetIncomes().RemoveItem(distribution);
+			dataContext.GetReminderManager().GetIncomes().AddToList(distribution);
 			var distributionEntry = dataContext.GetReminderManager().CreateLookup(distribution);
 			DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(GetContext3(), distributionEntry), GetWindow());
 			return;

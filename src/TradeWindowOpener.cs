@@ -49,9 +49,9 @@ public sealed class TradeWindowOpener {
     OpenTradeBaseObject open_trade_base;
     // A key that no longer resolves is not an error. It only logs a warning and shows no window.
     if (file.TryGetObject(Open, out open_trade_base)) {
-      // Reload comes before building the view so that the editor starts from the stored state of
-      // the trade, not from values cached earlier in the collection.
-      file.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(open_trade_base);
+      // The trade is put in the open-trade list before the view is built, so the list reports the
+      // trade's saves and deletes to the view.
+      file.GetSecurityDirectory().GetAllOpenTrades().AddToList(open_trade_base);
       var trade_view = file.GetSecurityDirectory().GetTypedOpenTradeView<OpenTradeBaseObject>(open_trade_base);
       if (open_trade_base is OpenShareTradeObject) {
         // Only an explicit true selects the income reinvestment window; every other share trade
@@ -78,7 +78,7 @@ public sealed class TradeWindowOpener {
     if (file.TryGetObject(Close, out close_trade_base)) {
       // Closed trades come from GetContactManager, while open trades come from
       // GetSecurityDirectory; the two must not be swapped.
-      file.GetContactManager().GetCloseTrades().RemoveItem(close_trade_base);
+      file.GetContactManager().GetCloseTrades().AddToList(close_trade_base);
       var trade_view = file.GetContactManager().CreateTypedCloseTrades<CloseTradeBaseObject>(close_trade_base);
       if (close_trade_base is CloseShareTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow(UserObject, trade_view), this_window);
       else if (close_trade_base is CloseShareMarginTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow2(UserObject, trade_view), this_window);
@@ -100,12 +100,12 @@ public sealed class TradeWindowOpener {
     var file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
     OpenTradeBaseObject open_trade_base;
     if (file.TryGetObject(Open, out open_trade_base)) {
-      // The criteria are built against the same collection that is reloaded and refreshed next,
+      // The criteria are built against the same collection the trade is put in and deleted from next,
       // and that collection is cast to IObjectEvents for this call.
       OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(file.UserObject, (IObjectEvents<OpenTradeBaseObject>)file.GetSecurityDirectory().GetAllOpenTrades());
-      file.GetSecurityDirectory().GetAllOpenTrades().RemoveItem(open_trade_base);
+      file.GetSecurityDirectory().GetAllOpenTrades().AddToList(open_trade_base);
       file.GetSecurityDirectory().GetAllOpenTrades().DeleteItem(open_trade_base);
-      // The provider's Reload commits; it runs last, after the reload and refresh, so it writes the collection state
+      // The provider's Reload commits; it runs last, after the add and delete, so it writes the collection state
       // those steps leave.
       file.GetSessionProvider().Reload();
     }
@@ -122,7 +122,7 @@ public sealed class TradeWindowOpener {
       // Mirrors DeleteOpenTrade for closed trades, using the contact manager collection and its
       // own selection helper.
       CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(file.UserObject, (IObjectEvents<CloseTradeBaseObject>)file.GetContactManager().GetCloseTrades());
-      file.GetContactManager().GetCloseTrades().RemoveItem(close_trade_base);
+      file.GetContactManager().GetCloseTrades().AddToList(close_trade_base);
       file.GetContactManager().GetCloseTrades().DeleteItem(close_trade_base);
       file.GetSessionProvider().Reload();
     }

@@ -218,7 +218,7 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
             {
                 // The object is tracked before the edit session is created, so changes made in the
                 // editor are picked up by the tracker.
-                context.GetReminderManager().GetIncomes().RemoveItem(distributionObject);
+                context.GetReminderManager().GetIncomes().AddToList(distributionObject);
 
                 IObjectCollection<TrustDistributionObject, TrustDistributionObject> distributionEditSession =
                     context.GetReminderManager().CreateLookup(distributionObject);

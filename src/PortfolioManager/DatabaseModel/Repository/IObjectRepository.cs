@@ -8,7 +8,7 @@ using PortfolioManager.DatabaseModel;
 
 /// <summary>
 /// A filtered, sortable list of stored objects of one type in a unit of work. DeleteItem deletes the
-/// given objects from their session (deferred deletion); RemoveItem puts an object in the list.
+/// given objects from their session (deferred deletion); AddToList puts an object in the list.
 /// </summary>
 public interface IObjectRepository<T> : IObjectEvents<T> where T : ModelObjectBase
 {
@@ -36,7 +36,7 @@ public interface IObjectRepository<T> : IObjectEvents<T> where T : ModelObjectBa
 
     bool RemoveFromList(T databaseModelObject);
 
-    void RemoveItem(T databaseModelObject);
+    void AddToList(T databaseModelObject);
 
     bool Contains(T databaseModelObject);
 

@@ -39,7 +39,7 @@ public abstract class ModelCollectionBase<T> : IObjectRepository<T>, IObjectEven
     public abstract void AddMapping(Type description, ObjectFactory<T> alternateConstructorDelegate);
     public abstract SubType CreateObject<SubType>(params object[] parameters) where SubType : T;
     public abstract bool RemoveFromList(T databaseModelObject);
-    public abstract void RemoveItem(T databaseModelObject);
+    public abstract void AddToList(T databaseModelObject);
     public abstract bool Contains(T databaseModelObject);
     public abstract void ClearFilter();
     public abstract void SetFilter(Func<UnitOfWork, XPQuery<T>, IQueryable<T>> constructor);
