@@ -130,11 +130,11 @@ public sealed class AccountListModel2 : DataSourceBase
 
   public override void OnRelevantChange()
   {
-    // Only clear the filter when the repository has already been built, so a change notice never
+    // Only refresh the list when the repository has already been built, so a change notice never
     // forces the first load.
     if(accounts.HasValue())
     {
-      GetAllAccounts().ClearFilter();
+      GetAllAccounts().Refresh();
     }
 
     RaiseChanged(this, EventArgs.Empty);

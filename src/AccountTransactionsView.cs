@@ -108,13 +108,13 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	}
 
 	/// <summary>
-	/// The filter is cleared only if the repository already exists, so a change notification never
+	/// The list is refreshed only if the repository already exists, so a change notification never
 	/// forces the deferred query to run.
 	/// </summary>
 	public override void OnRelevantChange()
 	{
 		if (accountTransactionObjectsLazy.HasValue())
-			GetTransactions().ClearFilter();
+			GetTransactions().Refresh();
 
 		RaiseChanged(this, EventArgs.Empty);
 	}

@@ -56,13 +56,13 @@ public sealed partial class AlertResultsModel : DataSourceBase
         GetContext2().GetChildCollection<AlertResultObject, AlertResultObject>(GetAlertResults(), alertResult);
 
     /// <summary>
-    /// The filter is cleared only if the results were already loaded, so a change never forces a
+    /// The list is refreshed only if the results were already loaded, so a change never forces a
     /// load.
     /// </summary>
     public override void OnRelevantChange()
     {
         if(_lazyAlertResults.HasValue())
-            _lazyAlertResults.Value.ClearFilter();
+            _lazyAlertResults.Value.Refresh();
 
         RaiseChanged(this, System.EventArgs.Empty);
     }

@@ -96,10 +96,10 @@ public sealed partial class AlertSource : DataSourceBase
     }
 
     public override void OnRelevantChange() {
-        // Skips building the repository just to clear a filter that was never applied; listeners
+        // Skips building the repository just to refresh a list that was never loaded; listeners
         // are raised either way.
         if (_alertObjectsRepository.HasValue())
-            _alertObjectsRepository.Value.ClearFilter();
+            _alertObjectsRepository.Value.Refresh();
         RaiseChanged(this, EventArgs.Empty);
     }
 

@@ -117,11 +117,11 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
 
     public override void OnRelevantChange()
     {
-        // The filter is cleared only if the repository already exists. Calling GetFormulaList
-        // otherwise would force a load just to clear it.
+        // The list is refreshed only if the repository already exists. Calling GetFormulaList
+        // otherwise would force a load just to refresh it.
         if (this.lazyAllBrokerageFormulas.HasValue())
         {
-            this.GetFormulaList().ClearFilter();
+            this.GetFormulaList().Refresh();
         }
 
         // Listeners are notified even when nothing had been loaded yet.

@@ -250,7 +250,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
         // unloaded and will load fresh data later.
         if (m_CloseTradeObjects.HasValue())
         {
-            GetCloseTrades().ClearFilter();
+            GetCloseTrades().Refresh();
         }
 
         if (m_ActiveCloseTradeObjects.HasValue())

@@ -46,14 +46,14 @@ public sealed partial class CsvDataColumnCollection : DataSourceBase
     public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnCriteria(CsvDataColumnObject deletedCsvDataColumnObject) => GetContext2().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), deletedCsvDataColumnObject);
 
     /// <summary>
-    /// Only clears the filter if the columns were already loaded, so a change notice never forces a
+    /// Only refreshes the list if the columns were already loaded, so a change notice never forces a
     /// load.
     /// </summary>
     public override void OnRelevantChange()
     {
         if (columns.HasValue())
         {
-            GetColumns().ClearFilter();
+            GetColumns().Refresh();
         }
         RaiseChanged(this, EventArgs.Empty);
     }

@@ -127,7 +127,7 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
     #endregion
 
     /// <summary>
-    /// Clears the filter only if the repository has already been built, so a reload before first
+    /// Refreshes the list only if the repository has already been built, so a reload before first
     /// use does not force it to load.
     /// </summary>
     public override void OnRelevantChange()
@@ -135,7 +135,7 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
         // HasValue is checked before GetTemplates because calling GetTemplates would create the
         // repository as a side effect.
         if (_allCsvDataTemplates.HasValue())
-            GetTemplates().ClearFilter();
+            GetTemplates().Refresh();
 
         // Raise data modified event since we changed something
         RaiseChanged(this, EventArgs.Empty);

@@ -6,7 +6,7 @@ using Views;
 
 /// <summary>
 /// Exposes currency conversion maps to editors, building the repository only on first use and
-/// clearing its filter when maps are reloaded.
+/// refreshing it when maps are reloaded.
 /// </summary>
 public sealed class CurrencyConversionMapProvider : DataSourceBase
 {
@@ -115,7 +115,7 @@ public sealed class CurrencyConversionMapProvider : DataSourceBase
 	{
 		if (CurrencyConversionMapsLazyAccessObject.HasValue())
 		{
-			CurrencyConversionMapsLazyAccessObject.Value.ClearFilter();
+			CurrencyConversionMapsLazyAccessObject.Value.Refresh();
 		}
 		RaiseChanged(this, EventArgs.Empty);
 	}

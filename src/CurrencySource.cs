@@ -83,12 +83,12 @@ public sealed class CurrencySource : DataSourceBase {
 	}
 
 	/// <summary>
-	/// Called on a relevant change. The filter is cleared only if the repository was already built,
+	/// Called on a relevant change. The list is refreshed only if the repository was already built,
 	/// so a reload never forces the lazy load; listeners are told of the change in either case.
 	/// </summary>
 	public override void OnRelevantChange() {
 		if (currencyRepository.HasValue()) {
-			GetCurrencyHolder().ClearFilter();
+			GetCurrencyHolder().Refresh();
 		}
 		RaiseChanged(this, EventArgs.Empty);
 	}

@@ -75,7 +75,7 @@ public sealed partial class CustomGridColumnsModel : DataSourceBase
         // The HasValue check stops a change notification from forcing the deferred column load.
         if (columns.HasValue())
         {
-            this.GetColumns().ClearFilter();
+            this.GetColumns().Refresh();
         }
         this.RaiseChanged(this, EventArgs.Empty);
     }

@@ -133,10 +133,10 @@ public sealed class CustomGridViewController : DataSourceBase
 
 	public override void OnRelevantChange()
 	{
-		// Only clears the filter if the collection was already created, so a change notice never
+		// Only refreshes the list if the collection was already created, so a change notice never
 		// triggers the first load.
 		if (_customGridObjects.HasValue())
-			GetCustomGridViews().ClearFilter();
+			GetCustomGridViews().Refresh();
 
 		// Listeners are notified even when the collection has not been loaded.
 		RaiseChanged(this, EventArgs.Empty);

@@ -428,7 +428,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
     {
         if (dataFeedObjects.HasValue())
         {
-            GetDataFeedObjects().ClearFilter();
+            GetDataFeedObjects().Refresh();
         }
 
         if (activeDataFeeds.HasValue())

@@ -284,7 +284,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
     /// <summary>
     /// Refresh raises list events, so the timestamp handler is detached meanwhile.
     /// </summary>
-    public override void ClearFilter()
+    public override void Refresh()
     {
         DetachListChanged();
         binder.Refresh();

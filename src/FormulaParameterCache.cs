@@ -91,12 +91,12 @@ public sealed class FormulaParameterCache : DataSourceBase
 
     public override void OnRelevantChange()
     {
-        // Clearing is skipped when the repository has never been loaded, so a change signal does
+        // Refreshing is skipped when the repository has never been loaded, so a change signal does
         // not trigger a load.
         if (_original2ParameterObjectsLazy.HasValue())
-            GetParameters().ClearFilter();
+            GetParameters().Refresh();
 
-        // Listeners are notified whether or not a filter was cleared.
+        // Listeners are notified whether or not the list was refreshed.
         RaiseChanged(this, EventArgs.Empty);
     }
 }

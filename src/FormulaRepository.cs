@@ -149,11 +149,11 @@ public sealed class FormulaRepository : DataSourceBase
   }
 
   /// <summary>
-  /// Clears any filter only if the cache was already loaded, to avoid forcing a database load just
-  /// to reset it.
+  /// Refreshes the list only if the cache was already loaded, to avoid forcing a database load just
+  /// to refresh it.
   /// </summary>
   public override void OnRelevantChange() {
-    if (formulas.HasValue()) Formulas().ClearFilter();
+    if (formulas.HasValue()) Formulas().Refresh();
     RaiseChanged(this, EventArgs.Empty);
   }
 }

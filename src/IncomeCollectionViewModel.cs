@@ -208,11 +208,11 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
 
     public override void OnRelevantChange()
     {
-        // Clearing the filter only when the repository already exists avoids building it just to
-        // clear it.
+        // Refreshing the list only when the repository already exists avoids building it just to
+        // refresh it.
         if (incomes.HasValue())
         {
-            GetIncomes().ClearFilter();
+            GetIncomes().Refresh();
         }
         RaiseChanged(this, EventArgs.Empty);
     }

@@ -119,7 +119,7 @@ public sealed class InstrumentFormulaCache :
         // yet.
         if (instrumentFormulas.HasValue())
         {
-            GetFormulaSet().ClearFilter();
+            GetFormulaSet().Refresh();
         }
 
         // Raised even when nothing was loaded, so listeners are always told about the change.

@@ -67,12 +67,12 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
     }
 
     /// <summary>
-    /// HasValue is checked first so that clearing the filter never forces the deferred query to
+    /// HasValue is checked first so that the refresh never forces the deferred query to
     /// load; the change event is raised either way.
     /// </summary>
     public override void OnRelevantChange() {
         if(outputFields.HasValue())
-            GetOutputFields().ClearFilter();
+            GetOutputFields().Refresh();
         RaiseChanged(this, EventArgs.Empty);
     }
 }

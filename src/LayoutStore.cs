@@ -230,13 +230,13 @@ public sealed partial class LayoutStore : DataSourceBase
 
     public override void OnRelevantChange()
     {
-        // HasValue avoids building a deferred collection only to clear its filter; collections
+        // HasValue avoids building a deferred collection only to refresh it; collections
         // never loaded are left alone.
         if(layoutObjectCollection.HasValue())
-            GetLayoutCollection().ClearFilter();
+            GetLayoutCollection().Refresh();
 
         if(layoutCategoryCollection.HasValue())
-            GetLayoutCategoryCollection().ClearFilter();
+            GetLayoutCategoryCollection().Refresh();
 
         // Raised even when neither collection has been loaded yet.
         RaiseChanged(this, EventArgs.Empty);

@@ -147,10 +147,10 @@ public sealed class MarketObjectCache : DataSourceBase {
     }
 
     public override void OnRelevantChange() {
-        // Only clears the filter when the markets are already loaded, so a change notice never
+        // Only refreshes the list when the markets are already loaded, so a change notice never
         // triggers the deferred database load.
         if (this.markets.HasValue() == true) {
-            this.GetAllMarkets().ClearFilter();
+            this.GetAllMarkets().Refresh();
         }
 
         this.RaiseChanged(this, EventArgs.Empty);

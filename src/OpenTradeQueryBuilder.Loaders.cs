@@ -73,11 +73,11 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     /// </summary>
     public override void OnRelevantChange()
     {
-        // Pending trades are not refreshed directly; clearing the filter on the full open-trade
+        // Pending trades are not refreshed directly; refreshing the full open-trade
         // list stands in for that.
         if (PendingTrades.HasValue())
         {
-            GetAllOpenTrades().ClearFilter();
+            GetAllOpenTrades().Refresh();
         }
 
         if (ShareTrades.HasValue())

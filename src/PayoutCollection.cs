@@ -68,14 +68,14 @@ public sealed partial class PayoutCollection : DataSourceBase
 	}
 
 	/// <summary>
-	/// The filter is cleared only if the payouts were already loaded, so a change never forces the
+	/// The list is refreshed only if the payouts were already loaded, so a change never forces the
 	/// load. Listeners are told in either case.
 	/// </summary>
 	public override void OnRelevantChange()
 	{
 		if (this.payouts.HasValue())
 		{
-			this.GetPayouts().ClearFilter();
+			this.GetPayouts().Refresh();
 		}
 		this.RaiseChanged(this, EventArgs.Empty);
 	}

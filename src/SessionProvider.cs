@@ -63,7 +63,7 @@ public sealed class SessionProvider : DataSourceBase
 	{
 		if (periods.HasValue())
 		{
-			GetPeriodRepository().ClearFilter();
+			GetPeriodRepository().Refresh();
 		}
 		RaiseChanged(this, EventArgs.Empty);
 	}

@@ -107,9 +107,9 @@ public sealed partial class StatusMessageService : DataSourceBase
     public override void OnRelevantChange()
     {
         // Checks HasValue first so a change notification never forces the lazy query to run just
-        // to clear a filter.
+        // to refresh it.
         if(editableViewModel.HasValue())
-            GetEditableObservable().ClearFilter();
+            GetEditableObservable().Refresh();
         RaiseChanged(this, EventArgs.Empty);
     }
 }

@@ -175,11 +175,11 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// <inheritdoc />
     public override void OnRelevantChange()
     {
-        // The check prevents a reload notification from forcing the lazy load just to clear a
-        // filter on a collection that was never read.
+        // The check prevents a reload notification from forcing the lazy load just to refresh a
+        // collection that was never read.
         if (this._marketTradingHoursTemplates.HasValue())
         {
-            this.GetTemplates().ClearFilter();
+            this.GetTemplates().Refresh();
         }
 
         // Listeners are notified even when the templates were never loaded.

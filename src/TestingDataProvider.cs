@@ -291,11 +291,11 @@ public sealed class TestingDataProvider : DataSourceBase
 
     public override void OnRelevantChange()
     {
-        // Clearing the filter is skipped when the repository has never been created, since there
-        // is nothing to reset.
+        // Refreshing is skipped when the repository has never been created, since there
+        // is nothing to refresh.
         if (_TestingDataObjectRepository.HasValue())
         {
-            GetDataCollection().ClearFilter();
+            GetDataCollection().Refresh();
         }
 
         // Listeners are notified even when the repository was never created.

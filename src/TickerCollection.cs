@@ -119,11 +119,11 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
 
     public override void OnRelevantChange()
     {
-        // Checking HasValue avoids building the repository just to clear a filter that cannot
+        // Checking HasValue avoids building the repository just to refresh a list that cannot
         // exist yet.
         if (_ViewModelCollection.HasValue() == true)
         {
-            GetTickers().ClearFilter();
+            GetTickers().Refresh();
         }
         // Listeners are notified even when the repository was never built.
         RaiseChanged(this, System.EventArgs.Empty);

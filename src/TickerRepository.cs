@@ -375,15 +375,15 @@ public sealed partial class TickerRepository : DataSourceBase
     }
 
     /// <summary>
-    /// Clears the ticker filter when the tickers are loaded and raises the change notification.
+    /// Refreshes the tickers when they are loaded and raises the change notification.
     /// </summary>
     public override void OnRelevantChange()
     {
         // HasValue is checked first so that a change notification does not force the deferred
-        // collection to load just to clear a filter.
+        // collection to load just to refresh it.
         if (this.tickerContainerLazy.HasValue())
         {
-            this.GetTickers().ClearFilter();
+            this.GetTickers().Refresh();
         }
 
         this.RaiseChanged(this, EventArgs.Empty);

@@ -74,11 +74,11 @@ public sealed partial class TradeExpenseCollection : DataSourceBase
 
 	public override void OnRelevantChange()
 	{
-		// Skips clearing when the repository was never built, so a change notification never
+		// Skips refreshing when the repository was never built, so a change notification never
 		// forces the lazy query to run.
 		if (expenses.HasValue())
 		{
-			GetExpenses().ClearFilter();
+			GetExpenses().Refresh();
 		}
 		RaiseChanged(this, EventArgs.Empty);
 	}

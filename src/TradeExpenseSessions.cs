@@ -261,7 +261,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	{
 		if (mTradeExpensesSession.HasValue())
 		{
-			TradeExpensesSession.ClearFilter();
+			TradeExpensesSession.Refresh();
 		}
 		if (mFirstTradeExpensesSubSession.HasValue())
 		{

@@ -135,11 +135,11 @@ public sealed class TradeGroupRepository : DataSourceBase
 
     public override void OnRelevantChange()
     {
-        // Checking HasValue avoids forcing the database query just to clear a filter on a
+        // Checking HasValue avoids forcing the database query just to refresh a
         // collection never loaded.
         if (_serviceCollection.HasValue())
         {
-            GetGroups().ClearFilter();
+            GetGroups().Refresh();
         }
 
         // Listeners are notified even when nothing was loaded yet.

@@ -140,10 +140,10 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
 
     public override void OnRelevantChange()
     {
-        // The check avoids loading the repository just to clear its filter when nothing has read
+        // The check avoids loading the repository just to refresh it when nothing has read
         // it yet.
         if (_original2TradeGroupUnionObjectsLazy.HasValue())
-            GetAllUnions().ClearFilter();
+            GetAllUnions().Refresh();
 
         // Listeners are notified even when nothing was loaded.
         RaiseChanged(this, EventArgs.Empty);

@@ -235,10 +235,10 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
     public override void OnRelevantChange()
     {
         // The repository is created only on first read, so checking HasValue avoids building the
-        // query just to clear its filter on a change nobody has viewed yet.
+        // query just to refresh it on a change nobody has viewed yet.
         if (_tradingNoteSessionBridge.HasValue())
         {
-            TradingNotesSession.ClearFilter();
+            TradingNotesSession.Refresh();
         }
 
         // Listeners are notified even when the list was never loaded, so bound views can still

@@ -361,10 +361,10 @@ public sealed class UserManager : DataSourceBase
 
 	public override void OnRelevantChange()
 	{
-		// A repository that was never loaded is left unloaded; only one that exists has its filter
-		// cleared. Listeners are notified either way.
+		// A repository that was never loaded is left unloaded; only one that exists is
+		// refreshed. Listeners are notified either way.
 		if (_xpData.HasValue())
-			GetUsers().ClearFilter();
+			GetUsers().Refresh();
 
 		RaiseChanged(this, EventArgs.Empty);
 	}

@@ -9,7 +9,7 @@ using DevExpress.Xpo;
 using Views;
 
 /// <summary>
-/// Watch list cache; its repository query is built on first use and its filter is cleared on schema
+/// Watch list cache; its repository query is built on first use and its list is refreshed on schema
 /// reload events.
 /// </summary>
 public sealed class WatchListCache : DataSourceBase
@@ -83,14 +83,14 @@ public sealed class WatchListCache : DataSourceBase
     }
 
     /// <summary>
-    /// Clears the filter only if the query was already built, so a change event never forces the
+    /// Refreshes the list only if the query was already built, so a change event never forces the
     /// deferred query to be created.
     /// </summary>
     public override void OnRelevantChange()
     {
         if (m_WatchListsQueryLazy.HasValue())
         {
-            GetWatchLists().ClearFilter();
+            GetWatchLists().Refresh();
         }
 
         RaiseChanged(this, EventArgs.Empty);

@@ -80,14 +80,14 @@ public sealed partial class WatchListSymbolLoader : DataSourceBase
     }
 
     /// <summary>
-    /// The filter is cleared only if the repository already exists, so a change never forces the
+    /// The list is refreshed only if the repository already exists, so a change never forces the
     /// deferred query to load.
     /// </summary>
     public override void OnRelevantChange()
     {
         if (symbolObjects.HasValue())
         {
-            GetSymbols().ClearFilter();
+            GetSymbols().Refresh();
         }
         RaiseChanged(this, EventArgs.Empty);
     }

@@ -40,7 +40,7 @@ public interface IObjectRepository<T> : IObjectEvents<T> where T : ModelObjectBa
 
     bool Contains(T databaseModelObject);
 
-    void ClearFilter();
+    void Refresh();
 
     void SetFilter(Func<UnitOfWork, XPQuery<T>, IQueryable<T>> constructor);
 

@@ -41,7 +41,7 @@ public abstract class ModelCollectionBase<T> : IObjectRepository<T>, IObjectEven
     public abstract bool RemoveFromList(T databaseModelObject);
     public abstract void AddToList(T databaseModelObject);
     public abstract bool Contains(T databaseModelObject);
-    public abstract void ClearFilter();
+    public abstract void Refresh();
     public abstract void SetFilter(Func<UnitOfWork, XPQuery<T>, IQueryable<T>> constructor);
     public abstract void SetFilter(Func<UnitOfWork, CriteriaOperator> constructor);
     public abstract void SetFilter(IObjectQuery<T> query);
