@@ -33,10 +33,10 @@ public abstract class AccountEditViewModel<TEntity> : PortfolioViewModelBase<TEn
     private void Save()
     {
         var validator = new AccountObjectValidator(AccountObject, true);
-        // On success the unit of work provider is reloaded before the view closes.
+        // On success the unit of work provider commits before the view closes.
         if (!validator.Errors.HasErrors)
         {
-            Session.GetSessionProvider().Reload();
+            Session.GetSessionProvider().CommitChanges();
             GetModel().Close();
             return;
         }

@@ -79,9 +79,9 @@ public abstract class AccountTransactionViewModel<T> : PortfolioViewModelBase<T>
 
 		if (!errors.HasErrors)
 		{
-			// The provider is reloaded only after validation passes; with errors the form stays
-			// open and nothing is reloaded.
-			this.Session.GetSessionProvider().Reload();
+			// The provider commits only after validation passes; with errors the form stays
+			// open and nothing is committed.
+			this.Session.GetSessionProvider().CommitChanges();
 			this.GetModel().Close();
 			return;
 		}

@@ -89,8 +89,8 @@ public abstract class AlertViewModelBase<T> : PortfolioViewModelBase<T> where T 
         }
         else
         {
-            // On success the session provider is reloaded and the same model call as Cancel runs.
-            this.Session.GetSessionProvider().Reload();
+            // On success the session provider commits and the same model call as Cancel runs.
+            this.Session.GetSessionProvider().CommitChanges();
             this.GetModel().Close();
         }
     }

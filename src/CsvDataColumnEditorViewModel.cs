@@ -52,7 +52,7 @@ public abstract class CsvDataColumnEditorViewModel<T> : PortfolioViewModelBase<T
             return;
         }
 
-        Session.GetSessionProvider().Reload();
+        Session.GetSessionProvider().CommitChanges();
         GetModel().Close();
     }
 

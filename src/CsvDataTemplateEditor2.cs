@@ -211,9 +211,9 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
         var validator = new CsvDataTemplateObjectValidator(this.CsvDataTemplateObject, true);
         if (!validator.Errors.HasErrors)
         {
-            // The provider is reloaded before the window closes, so the window is only closed
-            // after the reload has happened.
-            this.Session.GetSessionProvider().Reload();
+            // The provider commits before the window closes, so the window is only closed
+            // after the commit has happened.
+            this.Session.GetSessionProvider().CommitChanges();
             this.GetModel().Close();
         }
         else

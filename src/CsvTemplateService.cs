@@ -45,7 +45,7 @@ public static class CsvTemplateService
             return Either.Left<Errors, IEnumerable<OperationOutcome>>(errors);
         }
 
-        context.GetSessionProvider().Reload();
+        context.GetSessionProvider().CommitChanges();
         return Either.Right<Errors, IEnumerable<OperationOutcome>>(new List<OperationOutcome> { new OperationOutcome(MessageType.Info, template.Name) });
     }
 

@@ -60,7 +60,7 @@ public abstract class CurrencyEditorViewModelBase<T> : ModelHolderBase<T> where 
 	}
 
 	/// <summary>
-	/// Validates the user object before anything is reloaded; with errors the model is left as it
+	/// Validates the user object before anything is committed; with errors the model is left as it
 	/// is and the errors are shown.
 	/// </summary>
 	private void SaveAndValidateCurrencyConversionObject()
@@ -69,8 +69,8 @@ public abstract class CurrencyEditorViewModelBase<T> : ModelHolderBase<T> where 
 			= new PortfolioManager.Validation.Validator.DatabaseModel.UserObjectValidator(UserObject, true);
 		if (!userObjectValidator.Errors.HasErrors)
 		{
-			// Reload comes before the rollback so the model is reset against fresh session data.
-			GetSession().Reload();
+			// The commit comes before the window closes.
+			GetSession().CommitChanges();
 			GetModel().Close();
 		}
 		else

@@ -74,7 +74,7 @@ public abstract class CurrencyItemBase<TOwner> : ModelHolderBase<TOwner> where T
             return;
         }
 
-        this.unitOfWorkProvider.Reload();
+        this.unitOfWorkProvider.CommitChanges();
         this.GetModel().Close();
     }
 }

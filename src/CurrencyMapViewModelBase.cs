@@ -60,16 +60,16 @@ public abstract class CurrencyMapViewModelBase<T> : PortfolioViewModelBase<T>
     private void ExecuteSave()
     {
         var validator = new CurrencyConversionMapObjectValidator(CurrencyConversionMapObject);
-        // Reload happens before Close, so the rest of the application sees the saved map as soon
+        // The commit happens before Close, so the rest of the application sees the saved map as soon
         // as the window goes away.
         if (!validator.Errors.HasErrors)
         {
-            Session.GetSessionProvider().Reload();
+            Session.GetSessionProvider().CommitChanges();
             GetModel().Close();
         }
         else
         {
-            // On errors nothing is reloaded and the window stays open.
+            // On errors nothing is committed and the window stays open.
             ValidationHelper.ShowErrors(GetModel().GetSelectionState(), validator.Errors);
         }
     }

@@ -58,8 +58,8 @@ public abstract class CustomGridColumnViewModel<TMainWindow> : PortfolioViewMode
 		// shown in the owning window.
 		if (!validator.Errors.HasErrors)
 		{
-			// Reloads the unit of work before closing so other views see the saved state.
-			Session.GetSessionProvider().Reload();
+			// Commits the unit of work before closing so other views see the saved state.
+			Session.GetSessionProvider().CommitChanges();
 			GetModel().Close();
 		}
 		else

@@ -102,11 +102,11 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
 
                                                         if (!validationManager.Errors.HasErrors)
                                                         {
-                                                            // The stored data is reloaded only when the grid has
+                                                            // The session is committed only when the grid has
                                                             // no validation errors; a grid with errors causes no
-                                                            // reload and leaves the session as it is.
-                                                            this.Session.GetSessionProvider().Reload();
-                                                            // The tab closes only after the reload has run, so
+                                                            // commit and leaves the session as it is.
+                                                            this.Session.GetSessionProvider().CommitChanges();
+                                                            // The tab closes only after the commit has run, so
                                                             // no error path leaves the editor closed; a grid
                                                             // that fails validation keeps the tab open with the
                                                             // user's input in place.

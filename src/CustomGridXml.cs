@@ -82,7 +82,7 @@ public sealed class CustomGridXml
                 (key, obj) => key.FormulaObject = obj);
             // A single commit covers all formulas, and it runs only after every formula has been
             // imported.
-            context.GetSessionProvider().Reload();
+            context.GetSessionProvider().CommitChanges();
             OperationOutcome message = new OperationOutcome(MessageType.Info, StringResolver.GetString(-997494991));
             messages.Add(message);
             return Either.Right<Errors, IEnumerable<OperationOutcome>>(messages);

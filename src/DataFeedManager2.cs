@@ -121,7 +121,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
                 // built for it.
                 GetDataFeedObjects().DeleteItem(dataFeedObject);
             }
-            GetContext2().Reload();
+            GetContext2().CommitChanges();
         }
     }
 
@@ -251,7 +251,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
                 dataFeedObject1.dataFeedObject.Priority = priority1;
                 dataFeedObject1.activeDataFeed.DataFeedSettings.CommonSettings.Priority = priority1;
 
-                GetDataFeedObjects().GetUnitOfWorkProvider().Reload();
+                GetDataFeedObjects().GetUnitOfWorkProvider().CommitChanges();
                 return;
             }
         }
@@ -293,7 +293,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
                 dataFeedObject1.dataFeedObject.Priority = priority1;
                 dataFeedObject1.activeDataFeed.DataFeedSettings.CommonSettings.Priority = priority1;
 
-                GetDataFeedObjects().GetUnitOfWorkProvider().Reload();
+                GetDataFeedObjects().GetUnitOfWorkProvider().CommitChanges();
                 return;
             }
         }
@@ -332,15 +332,15 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         dataFeedObject.ThrottleTimeSpanInSeconds = dataFeedSettings.CommonSettings.ThrottleTimeSpanInSeconds;
 
         dataFeedObject.Priority = dataFeedSettings.CommonSettings.Priority;
-        // The feed object is reloaded before its plug-in settings are written, since those
+        // The feed object is committed before its plug-in settings are written, since those
         // settings are keyed by a label built from this object.
-        GetContext2().Reload();
+        GetContext2().CommitChanges();
 
         var customDataFeed = new FeedLabel(dataFeedObject);
 
         var simplePluginWrapper = new PluginSettingsWriter(GetContext2(), customDataFeed, false);
         simplePluginWrapper.AssignSettings(dataFeedSettings.SimplePluginSettings.Settings);
-        simplePluginWrapper.GetContext2().Reload();
+        simplePluginWrapper.GetContext2().CommitChanges();
 
         // The new feed is added to the in-memory list last, only after the stored object and its
         // settings have been written.
@@ -388,9 +388,9 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         var simplePluginWrapper = new PluginSettingsWriter(GetContext2(), customDataFeed, false);
         simplePluginWrapper.AssignSettings(activeDataFeed.DataFeedSettings.SimplePluginSettings.Settings);
 
-        // Other listeners of ReloadDataFeeds are told to refresh before the context reload.
+        // Other listeners of ReloadDataFeeds are told to refresh before the context commits.
         MarkForRefresh(ReloadRequestType.ReloadDataFeeds);
-        GetContext2().Reload();
+        GetContext2().CommitChanges();
     }
 
     public void RemoveDataFeed(ActiveDataFeed activeDataFeed)
@@ -414,7 +414,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         var simplePluginWrapper = new PluginSettingsWriter(GetContext2(), customDataFeed, false);
         simplePluginWrapper.Delete();
 
-        GetDataFeedObjects().GetUnitOfWorkProvider().Reload();
+        GetDataFeedObjects().GetUnitOfWorkProvider().CommitChanges();
 
         // The in-memory entry is removed last, after the stored data has been handled.
         ActiveDataFeeds.Remove(activeDataFeed);

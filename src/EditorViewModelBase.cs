@@ -60,7 +60,7 @@ public abstract class EditorViewModelBase<TView> : PortfolioViewModelBase<TView>
 		// shown.
 		if (!validator.Errors.HasErrors)
 		{
-			Session.GetSessionProvider().Reload();
+			Session.GetSessionProvider().CommitChanges();
 			GetModel().Close();
 		}
 		else

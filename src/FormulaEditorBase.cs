@@ -113,8 +113,8 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 		}
 		else
 		{
-			// Reloads the session before closing, so other views see the saved formulas.
-			Session.GetSessionProvider().Reload();
+			// Commits the session before closing, so other views see the saved formulas.
+			Session.GetSessionProvider().CommitChanges();
 			this.GetModel().Close();
 		}
 	}

@@ -33,9 +33,9 @@ public sealed class NestedUnitOfWorkProvider
     }
 
     /// <summary>
-    /// Reload commits the nested unit's changes into its parent rather than reading data again.
+    /// Commits the nested unit's changes into its parent.
     /// </summary>
-    public override void Reload()
+    public override void CommitChanges()
     {
         this.ThrowIfDisposed();
 

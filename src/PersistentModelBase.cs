@@ -69,9 +69,9 @@ public abstract class PersistentModelBase : IDisposable, IUnitOfWorkProvider
     #region Methods
 
     /// <summary>
-    ///  When implemented in a derived class, reloads the model.
+    ///  When implemented in a derived class, commits the changes of the model.
     /// </summary>
-    public abstract void Reload();
+    public abstract void CommitChanges();
 
     /// <summary>
     /// Creates a nested session provider bound to this model.

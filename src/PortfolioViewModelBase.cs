@@ -24,7 +24,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
             // held by this view model, so the two can differ.
             LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
             GetModel().SetFormulaList(PortfolioManagerState, session.GetDividendManager().Formulas());
-            Session.GetDividendManager().GetContext2().Reload();
+            Session.GetDividendManager().GetContext2().CommitChanges();
         });
 
         this.showNewCurrencyViewCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(showNewCurrencyView);
@@ -90,7 +90,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     {
         LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
         GetModel().SetCurrencyList(session.GetExchangeRateManager().GetCurrencyHolder());
-        Session.GetExchangeRateManager().GetContext2().Reload();
+        Session.GetExchangeRateManager().GetContext2().CommitChanges();
     }
 
     /// <summary>

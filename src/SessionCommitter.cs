@@ -15,7 +15,7 @@ public sealed class SessionCommitter : PersistentModelBase
 		return val;
 	}
 
-	public override void Reload()
+	public override void CommitChanges()
 	{
 		ThrowIfDisposed();
 		// Commits only when a transaction is open, purging deleted objects first so they are

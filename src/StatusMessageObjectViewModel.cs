@@ -81,13 +81,13 @@ public sealed partial class StatusMessageService : DataSourceBase
     
     public void DeleteMarkedStatusMessages()
     {
-        // Takes the marked items before handing them on; after the reload the collection reflects
+        // Takes the marked items before deleting them; after the commit the collection reflects
         // the database again.
         var items= GetEditableObservable().DatabaseModelObjectCollection.Where(a => a.IsMarkedForDeletion).AsReusable();           
         GetEditableObservable().DeleteItems(items);
-        // Reloads the provider so the shown list is rebuilt from the database once marked items
-        // are handed on.
-        GetEditableObservable().GetUnitOfWorkProvider().Reload();
+        // Commits the provider so the database matches the shown list once marked items
+        // are deleted.
+        GetEditableObservable().GetUnitOfWorkProvider().CommitChanges();
     }
 
     public void CreateStatusMessage(bool isPublic, MessageType messageType, string message)

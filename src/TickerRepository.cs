@@ -239,7 +239,7 @@ public sealed partial class TickerRepository : DataSourceBase
     }
 
     /// <summary>
-    /// Loads the tickers marked for deletion, deletes them and reloads the session.
+    /// Loads the tickers marked for deletion, deletes them and commits the session.
     /// </summary>
     public static void RefreshTickers()
     {
@@ -248,10 +248,10 @@ public sealed partial class TickerRepository : DataSourceBase
             uow => new XPQuery<TickerBaseObject>(uow).TransformExpression(ticker => ticker.MarkedForDeletion == true));
         tickers.AddItemAddedHandler(OnTickerAdded);
         // The tickers loaded here are the ones marked for deletion. Deleting them fires
-        // OnTickerAdded for each one, so listeners are told about them before the reload.
+        // OnTickerAdded for each one, so listeners are told about them before the commit.
         tickers.DeleteItems(tickers.DatabaseModelObjectCollection);
-        // The reload comes after the delete so that the session purges the tickers.
-        sessionCommitter.Reload();
+        // The commit comes after the delete, so it purges the deleted tickers.
+        sessionCommitter.CommitChanges();
     }
 
     /// <summary>

@@ -41,11 +41,11 @@ public abstract class TradeGroupEditorBase<T> : PortfolioViewModelBase<T> where 
         // The validator is built over the bound union object, so edits made through the UI are
         // what get checked.
         TradeGroupUnionObjectValidator tradeGroupUnionObjectValidator = new TradeGroupUnionObjectValidator(TradeGroupUnionObject, true);
-        // The session is reloaded and the editor closed only when validation finds no errors;
+        // The session is committed and the editor closed only when validation finds no errors;
         // otherwise the editor stays open and the errors are shown.
         if (tradeGroupUnionObjectValidator.Errors.HasErrors == false)
         {
-            Session.GetSessionProvider().Reload();
+            Session.GetSessionProvider().CommitChanges();
             GetModel().Close();
         }
         else

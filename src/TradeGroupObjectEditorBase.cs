@@ -44,7 +44,7 @@ public abstract class TradeGroupObjectEditorBase<T> : PortfolioViewModelBase<T> 
         TradeGroupObjectValidator tradeGroupObjectValidator = new TradeGroupObjectValidator(TradeGroupObject, true);
         if (tradeGroupObjectValidator.Errors.HasErrors == false)
         {
-            Session.GetSessionProvider().Reload();
+            Session.GetSessionProvider().CommitChanges();
             GetModel().Close();
         }
         else

@@ -225,7 +225,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 			dataContext.GetContactManager().GetCloseTrades().AddToList(trade);
 			dataContext.GetContactManager().GetCloseTrades().DeleteItem(trade);
 			// The changes are persisted here, after the trade is put in the list and deleted.
-			dataContext.GetContactManager().GetContext2().Reload();
+			dataContext.GetContactManager().GetContext2().CommitChanges();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575592), key.Oid));
@@ -281,7 +281,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 			dataContext.GetSecurityDirectory().GetAllOpenTrades().DeleteItem(trade);
 			// This is committed through the session provider, whereas RemoveCloseTrade commits
 			// through GetContext2.
-			dataContext.GetSessionProvider().Reload();
+			dataContext.GetSessionProvider().CommitChanges();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575592), key.Oid));
@@ -340,7 +340,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 			// up by key, put it in the list, then delete or edit it. A missing key only logs an error.
 			dataContext.GetBudgetManager().GetIncomes().AddToList(dividend);
 			dataContext.GetBudgetManager().GetIncomes().DeleteItem(dividend);
-			dataContext.GetSessionProvider().Reload();
+			dataContext.GetSessionProvider().CommitChanges();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575677), key.Oid));
@@ -368,7 +368,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		{
 			dataContext.GetReminderManager().GetIncomes().AddToList(distribution);
 			dataContext.GetReminderManager().GetIncomes().DeleteItem(distribution);
-			dataContext.GetSessionProvider().Reload();
+			dataContext.GetSessionProvider().CommitChanges();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575465), key.Oid));

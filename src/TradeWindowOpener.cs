@@ -105,9 +105,9 @@ public sealed class TradeWindowOpener {
       OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(file.UserObject, (IObjectEvents<OpenTradeBaseObject>)file.GetSecurityDirectory().GetAllOpenTrades());
       file.GetSecurityDirectory().GetAllOpenTrades().AddToList(open_trade_base);
       file.GetSecurityDirectory().GetAllOpenTrades().DeleteItem(open_trade_base);
-      // The provider's Reload commits; it runs last, after the add and delete, so it writes the collection state
+      // The provider's commit runs last, after the add and delete, so it writes the collection state
       // those steps leave.
-      file.GetSessionProvider().Reload();
+      file.GetSessionProvider().CommitChanges();
     }
     else {
       var logger = new FileLabelFormatter();
@@ -124,7 +124,7 @@ public sealed class TradeWindowOpener {
       CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(file.UserObject, (IObjectEvents<CloseTradeBaseObject>)file.GetContactManager().GetCloseTrades());
       file.GetContactManager().GetCloseTrades().AddToList(close_trade_base);
       file.GetContactManager().GetCloseTrades().DeleteItem(close_trade_base);
-      file.GetSessionProvider().Reload();
+      file.GetSessionProvider().CommitChanges();
     }
     else {
       var logger = new FileLabelFormatter();

@@ -55,9 +55,9 @@ public abstract class TradingNoteEditor2<TViewModel> : PortfolioViewModelBase<TV
         var validation = new TradingNoteObjectValidator(TradingNoteObject);
         if (!validation.Errors.HasErrors)
         {
-            // Reload runs only when validation passes; on errors the window stays open with the
+            // The commit runs only when validation passes; on errors the window stays open with the
             // user's text.
-            Session.GetSessionProvider().Reload();
+            Session.GetSessionProvider().CommitChanges();
             GetModel().Close();
         }
         else

@@ -28,11 +28,11 @@ namespace Views
 			// The parameter is checked against the collection's children.
 			var validator = new ParameterObjectValidator(_viewFactory.GetChildren(), ParameterObject);
 
-			// The session reloads and the dialog closes only when validation passes; otherwise the
+			// The session commits and the dialog closes only when validation passes; otherwise the
 			// dialog stays open and the errors are shown.
 			if (!validator.Errors.HasErrors)
 			{
-				Session.GetSessionProvider().Reload();
+				Session.GetSessionProvider().CommitChanges();
 				Close();
 			}
 			else

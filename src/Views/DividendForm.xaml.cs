@@ -45,9 +45,9 @@ namespace Views
                 var payoutForm = new PayoutEditWindow(this.PortfolioManagerState, payoutCollection);
                 return payoutForm;
             }, this);
-            // Refreshes once the dialog has closed, whether the user saved or cancelled, so the
-            // list matches whatever the editor wrote.
-            _payoutLogic.GetContext2().Reload();
+            // Commits once the dialog has closed, whether the user saved or cancelled, so the
+            // store matches whatever the editor wrote.
+            _payoutLogic.GetContext2().CommitChanges();
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Views
         /// </summary>
         private void EditPayout_Click(object sender, RoutedEventArgs e)
         {
-            // Nothing opens when validation fails, and no refresh happens either.
+            // Nothing opens when validation fails, and no commit happens either.
             if (ValidationHelpers.ValidatePayout(this, SelectedPayoutObject))
             {
                 var payoutEditor = _payoutLogic.QueryPayoutItems(SelectedPayoutObject);
@@ -64,7 +64,7 @@ namespace Views
                     var payoutForm = new PayoutEditWindow2(this.PortfolioManagerState, payoutEditor);
                     return payoutForm;
                 }, this);
-                _payoutLogic.GetContext2().Reload();
+                _payoutLogic.GetContext2().CommitChanges();
             }
         }
 
@@ -78,10 +78,10 @@ namespace Views
             if (!ValidationHelpers.ValidatePayout(this, SelectedPayoutObject) || !ValidationHelpers.ConfirmYesNo(this)) return;
 
             PayoutCollection.CreatePayoutQuery(Session.UserObject, _payoutLogic.GetPayouts());
-            // Removes the selected object from the same collection that PayoutObjects exposes, and
-            // then the refresh below runs.
+            // Deletes the selected object through the same collection that PayoutObjects exposes, and
+            // then the commit below runs.
             _payoutLogic.GetPayouts().DeleteItem(SelectedPayoutObject);
-            _payoutLogic.GetContext2().Reload();
+            _payoutLogic.GetContext2().CommitChanges();
         }
         #endregion Manage Payout
 
@@ -97,7 +97,7 @@ namespace Views
                 var form = new NewReinvestmentWindow(this.PortfolioManagerState, openTrades);
                 return form;
             }, this);
-            _openTradeLogic.GetContext2().Reload();
+            _openTradeLogic.GetContext2().CommitChanges();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Views
                     var payoutForm = new EditReinvestment(this.PortfolioManagerState, openTradeEditor);
                     return payoutForm;
                 }, this);
-                _openTradeLogic.GetContext2().Reload();
+                _openTradeLogic.GetContext2().CommitChanges();
             }
         }
 
@@ -129,7 +129,7 @@ namespace Views
             OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)_openTradeLogic.GetAllOpenTrades());
             // Uses the current selection, which was checked by the guard above.
             _openTradeLogic.GetAllOpenTrades().DeleteItem(SelectedOpenTradeBaseObject);
-            _openTradeLogic.GetContext2().Reload();
+            _openTradeLogic.GetContext2().CommitChanges();
         }
         #endregion Manage Open Trade Objects
 

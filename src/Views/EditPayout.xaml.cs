@@ -70,7 +70,7 @@ namespace Views
         }
 
         /// <summary>
-        /// Validation runs on the selected payout as it stands; the session reloads and the window
+        /// Validation runs on the selected payout as it stands; the session commits and the window
         /// closes only when there are no errors, otherwise it stays open with the errors shown.
         /// </summary>
         private void SaveButton_Click(object sender, RoutedEventArgs e)
@@ -78,7 +78,7 @@ namespace Views
             PayoutObjectValidator validator = new PayoutObjectValidator(PayoutObject);
             if (!validator.Errors.HasErrors)
             {
-                Session.GetSessionProvider().Reload();
+                Session.GetSessionProvider().CommitChanges();
                 Close();
             }
             else

@@ -45,8 +45,8 @@ namespace Views
 		{
 			IModelHolder<FormulaObject> formulaQuery = Session.GetDividendManager().GetFormulaQuery();
 			DialogHelper.ShowOwnedDialog(() => new NewFormulaWindow(this.PortfolioManagerState, formulaQuery), this);
-			// Runs once ShowOwnedDialog returns, so views are refreshed after the dialog's work.
-			Session.GetSessionProvider().Reload();
+			// Runs once ShowOwnedDialog returns, so the dialog's work is committed.
+			Session.GetSessionProvider().CommitChanges();
 		}
 
 		private void deleteButton_Click(object sender, RoutedEventArgs e)
@@ -57,7 +57,7 @@ namespace Views
 				{
 					FormulaRepository.CreateFormulaSet(Session.UserObject, (IObjectEvents<FormulaObject>)Session.GetDividendManager().Formulas());
 					Session.GetDividendManager().Formulas().DeleteItem(SelectedFormulaObject);
-					Session.GetSessionProvider().Reload();
+					Session.GetSessionProvider().CommitChanges();
 				}
 			}
 		}
@@ -70,7 +70,7 @@ namespace Views
 			{
 				IModelCollection<FormulaObject, FormulaObject> formulaLinkQuery = Session.GetDividendManager().GetFormulaLinkQuery(SelectedFormulaObject);
 				DialogHelper.ShowOwnedDialog(() => new EditFormulaObjectWindow(this.PortfolioManagerState, formulaLinkQuery), this);
-				Session.GetSessionProvider().Reload();
+				Session.GetSessionProvider().CommitChanges();
 			}
 		}
 

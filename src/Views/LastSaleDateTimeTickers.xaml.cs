@@ -34,7 +34,7 @@ namespace Views
             }, this);
             // Commits the session after the modal dialog closes, so tickers added by type are
             // saved and appear without reopening the window.
-            Session.GetSessionProvider().Reload();
+            Session.GetSessionProvider().CommitChanges();
         }
         private void OpenClicked(object sender, RoutedEventArgs e)
         {
@@ -48,7 +48,7 @@ namespace Views
                     {
                         return new StockTickerEditWindow(PortfolioManagerState, Session.GetTickerFactory().QueryTickerSet(stockTicker));
                     }, this);
-                    Session.GetSessionProvider().Reload();
+                    Session.GetSessionProvider().CommitChanges();
                     return;
                 }
                 if (SelectedTickerBaseObject is CurrencyPairTickerObject currencyPairTicker)
@@ -57,7 +57,7 @@ namespace Views
                     {
                         return new EditCurrencyPairTickerWindow(PortfolioManagerState, Session.GetTickerFactory().QueryTickerSet(currencyPairTicker));
                     }, this);
-                    Session.GetSessionProvider().Reload();
+                    Session.GetSessionProvider().CommitChanges();
                     return;
                 }
                 if (SelectedTickerBaseObject is FuturesTickerObject futuresTicker)
@@ -66,7 +66,7 @@ namespace Views
                     {
                         return new FuturesTickerEditWindow(PortfolioManagerState, Session.GetTickerFactory().QueryTickerSet(futuresTicker));
                     }, this);
-                    Session.GetSessionProvider().Reload();
+                    Session.GetSessionProvider().CommitChanges();
                     return;
                 }
                 // Only stock, currency-pair and futures tickers have an edit window; any other
@@ -94,7 +94,7 @@ namespace Views
                 // marking call takes no arguments and acts on the current selection.
                 TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, Session.GetTickerFactory().GetTickers());
                 Session.GetTickerFactory().MarkSelectedForDeletion();
-                Session.GetSessionProvider().Reload();
+                Session.GetSessionProvider().CommitChanges();
             }
         }
         private void SaveChangesClicked(object sender, RoutedEventArgs e)
@@ -130,7 +130,7 @@ namespace Views
                     // shows to the user instead of letting it escape.
                     var tickerSymbols = StaWindowHelper.ParseDelimitedValues(dialog.InputTickerSymbolsModel.TickerSymbols);
                     Session.GetTickerFactory().AddTickers(dialog.InputTickerSymbolsModel.SelectedMarketObject, dialog.InputTickerSymbolsModel.TickerType, tickerSymbols);
-                    Session.GetSessionProvider().Reload();
+                    Session.GetSessionProvider().CommitChanges();
                 }
                 catch (FormatException ex)
                 {

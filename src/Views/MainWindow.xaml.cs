@@ -138,7 +138,7 @@ namespace Views
             PortfolioManagerState.BackgroundTaskQueue.Dispose();
 
             // save backup database
-            Session.GetSessionProvider().Reload();
+            Session.GetSessionProvider().CommitChanges();
 
             GetLogger().LogInfo(StringResolver.GetString(-997619732), StringResolver.GetString(-997619859), StringResolver.GetString(-997619963), 232);
         }
@@ -159,7 +159,7 @@ namespace Views
                         var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
                         var brokerageFormula = session.GetCurrencyManager().CreateFormulaQuery();
                         DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow(PortfolioManagerState, brokerageFormula), w);
-                        session.GetSessionProvider().Reload();
+                        session.GetSessionProvider().CommitChanges();
                     }
                 ));
             }
@@ -176,7 +176,7 @@ namespace Views
                         var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
                         var account = session.GetHoldingManager().GetAccountDataSource();
                         DialogHelper.ShowOwnedDialog(() => new NewAccount(PortfolioManagerState, account), w);
-                        session.GetSessionProvider().Reload();
+                        session.GetSessionProvider().CommitChanges();
                     }
                 ));
             }

@@ -87,7 +87,7 @@ namespace PortfolioManager.Tests
             Buy(uow, user, ticker, new DateTime(2020, 2, 1), 80m);
             Buy(uow, user, ticker, new DateTime(2020, 3, 20), 50m);
             Buy(uow, user, ticker, new DateTime(2020, 1, 5), 30m).IsPending = true;
-            session.Reload();
+            session.CommitChanges();
 
             var dividend = new DividendObject(uow) { UserObject = user, StockTickerObject = ticker, ExIncomeDate = ExDate, IncomePaymentDate = ExDate.AddDays(14), RatePerUnit = 0.5m, WithHoldingTax = 10m };
             dividend.Quantity = OpenTradeQueryBuilder.GetOpenQuantity(false, user, ticker, ExDate);
@@ -97,7 +97,7 @@ namespace PortfolioManager.Tests
                 .Select(t => new AssignedIncomeQuantityModel(t, t.CurrentOpenTradeQuantityObject.QuantityUnsold)).ToList();
             IncomeCollectionViewModel<DividendObject, DividendObject>.CreateAssignedQuantities(uow, dividend, models);
             var payout = PayOut(uow, dividend, dividend.NetIncomeAmount);
-            session.Reload();
+            session.CommitChanges();
 
             var reader = new SessionCommitter(false).GetUnitOfWork();
             var read = reader.GetObjectByKey<DividendObject>(dividend.Oid);
@@ -127,7 +127,7 @@ namespace PortfolioManager.Tests
             var reinvestment = Buy(uow, user, dividend.StockTickerObject, ExDate.AddDays(14), 4m);
             reinvestment.TransactionType = OpenShareTradeTransactionType.IncomeReinvestment;
             reinvestment.IncomeBaseObject = dividend;
-            session.Reload();
+            session.CommitChanges();
 
             Assert.True(reinvestment.IsIncomeReinvestment);
             Assert.True(reinvestment.IsIncomePending);
@@ -136,12 +136,12 @@ namespace PortfolioManager.Tests
             Assert.Equal(100m, OpenTradeQueryBuilder.GetOpenQuantity(false, user, ticker, later));
 
             dividend.IsPending = false;
-            session.Reload();
+            session.CommitChanges();
             Assert.False(reinvestment.IsIncomePending);
             Assert.Equal(104m, OpenTradeQueryBuilder.GetOpenQuantity(false, user, ticker, later));
 
             reinvestment.DeleteFromSession();
-            session.Reload();
+            session.CommitChanges();
             var read = new SessionCommitter(false).GetUnitOfWork().GetObjectByKey<DividendObject>(dividend.Oid);
             Assert.False(read.IsReinvested);
             Assert.Null(read.Session.GetObjectByKey<OpenShareTradeObject>(reinvestment.Oid));
@@ -163,18 +163,18 @@ namespace PortfolioManager.Tests
             var first = Buy(uow, user, ticker, new DateTime(2020, 1, 10), 100m);
             var second = Buy(uow, user, ticker, new DateTime(2020, 2, 1), 50m);
             var third = Buy(uow, user, ticker, new DateTime(2020, 2, 2), 20m);
-            session.Reload();
+            session.CommitChanges();
 
             var distribution = new TrustDistributionObject(uow) { UserObject = user, StockTickerObject = ticker, ExIncomeDate = ExDate, Quantity = 120m };
             IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>.CreateAssignedQuantities(uow, distribution,
                 new[] { new AssignedIncomeQuantityModel(first, 100m), new AssignedIncomeQuantityModel(second, 20m) });
             PayOut(uow, distribution, 12m);
-            session.Reload();
+            session.CommitChanges();
             var firstAssignment = distribution.AssignedIncomeQuantityObjects.Single(a => a.OpenTradeBaseObject == first);
 
             IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>.SyncAssignedQuantities(uow, distribution,
                 new[] { new AssignedIncomeQuantityModel(first, 0m), new AssignedIncomeQuantityModel(second, 50m), new AssignedIncomeQuantityModel(third, 20m) });
-            session.Reload();
+            session.CommitChanges();
 
             Assert.True(firstAssignment.IsDeleted);
             Assert.Equal(new[] { 20m, 50m }, distribution.AssignedIncomeQuantityObjects.Select(a => a.Quantity).OrderBy(q => q).ToArray());
@@ -197,10 +197,10 @@ namespace PortfolioManager.Tests
             var income = new TradeGroupObject(uow) { UserObject = user, Name = "Income", CurrencyObject = user.CurrencyObject };
             new TradeGroupObject(uow) { UserObject = other, Name = "Growth", CurrencyObject = other.CurrencyObject };
             var union = new TradeGroupUnionObject(uow) { UserObject = user, Name = "All", CurrencyObject = user.CurrencyObject };
-            session.Reload();
+            session.CommitChanges();
             // As the union editors' group selector sets the union's groups (matched by key).
             union.TradeGroupObjects = new List<TradeGroupObject> { growth, income };
-            session.Reload();
+            session.CommitChanges();
 
             var reader = new SessionCommitter(false).GetUnitOfWork();
             var readUnion = reader.GetObjectByKey<TradeGroupUnionObject>(union.Oid);
@@ -216,7 +216,7 @@ namespace PortfolioManager.Tests
             Assert.Null(found);
 
             income.DeleteFromSession();
-            session.Reload();
+            session.CommitChanges();
             readUnion = new SessionCommitter(false).GetUnitOfWork().GetObjectByKey<TradeGroupUnionObject>(union.Oid);
             Assert.Equal("Growth", Assert.Single(readUnion.TradeGroupObjects).Name);
         }
@@ -236,14 +236,14 @@ namespace PortfolioManager.Tests
             var formula = new FormulaObject(uow) { Name = "Fee", Code = "return 9.95;" };
             var expense = new TradeExpenseFormulaObject(uow) { Name = "Commission", TradeExpenseType = TradeExpenseType.Margin, FormulaObject = formula, IsEnabled = true };
             brokerage.TradeExpenseFormulaObjects.Add(expense);
-            session.Reload();
+            session.CommitChanges();
             CriteriaOperator.RegisterCustomFunction(new CurrentUserIdFunction(user.TypeSafeUserObjectID));
 
             UserManager.SetDefaultBrokerageFormula(user, brokerage);
-            session.Reload();
+            session.CommitChanges();
             Assert.True(brokerage.IsDefaultForCurrentUser);
             UserManager.ClearDefaultBrokerage(user);
-            session.Reload();
+            session.CommitChanges();
             Assert.False(brokerage.IsDefaultForCurrentUser);
             Assert.Null(user.DefaultBrokerageFormulaObject);
 
@@ -258,7 +258,7 @@ namespace PortfolioManager.Tests
             Assert.Contains("return 9.95;", exported.Element("FormulaObject").ToString());
 
             brokerage.DeleteFromSession();
-            session.Reload();
+            session.CommitChanges();
             Assert.Null(new SessionCommitter(false).GetUnitOfWork().GetObjectByKey<TradeExpenseFormulaObject>(expense.Oid));
         }
 

@@ -49,7 +49,7 @@ namespace PortfolioManager.Tests
             var asx = new MarketObject(unitOfWork) { Name = "ASX", MarketType = MarketType.Ordinary };
             var nyse = new MarketObject(unitOfWork) { Name = "NYSE", MarketType = MarketType.Ordinary };
             var fx = new MarketObject(unitOfWork) { Name = "FX", MarketType = MarketType.FX };
-            session.Reload();
+            session.CommitChanges();
             // IsDefaultForCurrentUser asks CurrentUserObjectId(), registered for the signed-in user
             // (DataLayerFactory.RegisterUserFunction, whose type initializer reads hidden strings).
             DevExpress.Data.Filtering.CriteriaOperator.RegisterCustomFunction(new CurrentUserIdFunction(user.TypeSafeUserObjectID));
@@ -161,7 +161,7 @@ namespace PortfolioManager.Tests
             var usd = new CurrencyObject(unitOfWork) { Code = "USD", Name = "US Dollar" };
             var formula = new FormulaObject(unitOfWork) { Name = "AUD to USD", Code = "sourceMarketPrice * 0.73" };
             new CurrencyConversionMapObject(unitOfWork) { SourceCurrencyObject = aud, TargetCurrencyObject = usd, CurrencyConversionFormulaObject = formula };
-            session.Reload();
+            session.CommitChanges();
 
             var reader = new SessionCommitter(false).GetUnitOfWork();
             CurrencyConversionMapObject map;

@@ -53,7 +53,7 @@ namespace PortfolioManager.Tests
             var user = CreateUser(uow, "Owner");
             var account = new AccountObject(uow) { Name = "Broker", UserObject = user, CurrencyObject = user.CurrencyObject };
             OpenTrade(uow, user, account, 100m);
-            session.Reload();
+            session.CommitChanges();
 
             var reader = new SessionCommitter(false).GetUnitOfWork();
             var readUser = reader.GetObjectByKey<UserObject>(user.Oid);
@@ -110,7 +110,7 @@ namespace PortfolioManager.Tests
             var main = new AccountObject(uow) { Name = "Main", UserObject = user };
             var second = new AccountObject(uow) { Name = "Second", UserObject = user };
             user.DefaultAccountObject = main;
-            session.Reload();
+            session.CommitChanges();
             CriteriaOperator.RegisterCustomFunction(new CurrentUserIdFunction(user.TypeSafeUserObjectID));
 
             Assert.True(main.IsDefaultForCurrentUser);
@@ -125,12 +125,12 @@ namespace PortfolioManager.Tests
             var user = CreateUser(uow, "Owner");
             var account = new AccountObject(uow) { Name = "Broker", UserObject = user };
             var trade = OpenTrade(uow, user, account, 10m);
-            session.Reload();
+            session.CommitChanges();
 
             // Deletion is deferred: the row is only marked.
             uow.Delete(account);
             Assert.True(account.IsDeleted);
-            session.Reload();
+            session.CommitChanges();
 
             // The account's trades are aggregated: they are deleted with it, and the commit purges
             // both.
@@ -151,15 +151,15 @@ namespace PortfolioManager.Tests
             var copy = ((NestedUnitOfWork)nested.GetUnitOfWork()).GetNestedObject(user);
             copy.Name = "Renamed";
             Assert.Equal("Owner", user.Name);
-            nested.Reload();
+            nested.CommitChanges();
             Assert.Equal("Renamed", user.Name);
 
             // The id of an object is its Oid and survives a round trip through strings.
-            session.Reload();
+            session.CommitChanges();
             Assert.Equal(user.Oid, ModelKey<UserObject>.Parse(user.TypeSafeUserObjectID.ToStringArray()).Oid);
 
             session.Dispose();
-            Assert.Throws<ObjectDisposedException>(() => session.Reload());
+            Assert.Throws<ObjectDisposedException>(() => session.CommitChanges());
 
             // The data layer of the installed program reads its connection string from the hidden
             // string table, so that path stops at the first hidden string.

@@ -110,7 +110,7 @@ namespace PortfolioManager.Tests
             Open(uow, user, cba, new DateTime(2020, 1, 2));
             Sell(uow, user, Open(uow, user, nab, new DateTime(2020, 1, 2)), new DateTime(2020, 1, 20));
             Ticker(uow, "WBC").DividendRatePerUnit = 1m;
-            session.Reload();
+            session.CommitChanges();
 
             var held = TickerRepository.GetOpenStockTickers(uow, false).ToList();
             Assert.Equal(new[] { "BHP", "CBA" }, held.Select(t => t.Symbol).OrderBy(s => s));
@@ -140,7 +140,7 @@ namespace PortfolioManager.Tests
             Sell(uow, user, soldLater, new DateTime(2020, 2, 5));
             var openedLater = Open(uow, user, Ticker(uow, "DDD"), new DateTime(2020, 2, 10));
             var before = Open(uow, user, Ticker(uow, "EEE"), new DateTime(2019, 12, 20));
-            session.Reload();
+            session.CommitChanges();
             var range = new DateRange(new DateTime(2020, 1, 1), new DateTime(2020, 1, 31));
 
             // As OpenTradesGridPanel builds its filter: the panel's mode, then the toolbar's range.
@@ -165,7 +165,7 @@ namespace PortfolioManager.Tests
             var user = CreateUser(uow);
             var inside = Sell(uow, user, Open(uow, user, Ticker(uow, "AAA"), new DateTime(2020, 1, 2)), new DateTime(2020, 1, 20));
             var outside = Sell(uow, user, Open(uow, user, Ticker(uow, "BBB"), new DateTime(2020, 1, 2)), new DateTime(2020, 2, 20));
-            session.Reload();
+            session.CommitChanges();
 
             var showAll = new TradeFilter(SourceDescriptor.FromFilterMode(TradeFilterModeType.Closed));
             var ranged = showAll.Clone();
@@ -192,7 +192,7 @@ namespace PortfolioManager.Tests
             shortInGroup.PositionType = PositionType.Short;
             new TradeGroupToOpenTradeLinkObject(uow) { TradeGroupObject = group, OpenTradeBaseObject = shortInGroup };
             var outside = Open(uow, user, Ticker(uow, "CBA"), new DateTime(2020, 1, 2));
-            session.Reload();
+            session.CommitChanges();
 
             var dialog = new TradesFilterModel
             {
@@ -229,7 +229,7 @@ namespace PortfolioManager.Tests
             var held = Open(uow, user, Ticker(uow, "RIO"), new DateTime(2020, 1, 2));
             new TradeGroupToOpenTradeLinkObject(uow) { TradeGroupObject = group, OpenTradeBaseObject = held };
             Sell(uow, user, Open(uow, user, Ticker(uow, "CBA"), new DateTime(2020, 1, 2)), new DateTime(2020, 1, 20));
-            session.Reload();
+            session.CommitChanges();
 
             var filter = new TradeFilter(SourceDescriptor.FromFilterMode(TradeFilterModeType.All), SourceDescriptor.FromTradeGroups(group.TypeSafeTradeGroupObjectID));
             var trades = OpenTradeQueryBuilder.GetOpenTrades(uow, false, user, filter);
@@ -247,7 +247,7 @@ namespace PortfolioManager.Tests
             var uow = session.GetUnitOfWork();
             var aaa = Ticker(uow, "AAA");
             var bbb = Ticker(uow, "BBB");
-            session.Reload();
+            session.CommitChanges();
             var first = new TickerObjectId(aaa);
             var second = new TickerObjectId(bbb);
             Func<int, double, IReadOnlyQuote> close = (day, price) => new EndOfDayQuote(price, price, price, price, 0, 0, new DateTime(2020, 1, day), 0, 0, QuoteStatus.New);
@@ -294,7 +294,7 @@ namespace PortfolioManager.Tests
             var user = CreateUser(uow);
             var category = new LayoutCategoryObject(uow) { UserObject = user, LayoutType = LayoutType.BasicGridView, Identifier = "Closed trades" };
             new LayoutObject(uow) { Name = "Mine", LayoutData = new byte[] { 1, 2, 3 }, LayoutCategoryObject = category };
-            session.Reload();
+            session.CommitChanges();
 
             var reader = new SessionCommitter(false).GetUnitOfWork();
             Assert.True(LayoutStore.TryFindLayout(reader, false, category.TypeSafeLayoutCategoryObjectID, "Mine", out var loaded));

@@ -41,7 +41,7 @@ namespace PortfolioManager.Tests
             user = new UserObject(uow) { Name = "Owner", CurrencyObject = aud };
             account = new AccountObject(uow) { Name = "Broker", UserObject = user, CurrencyObject = aud };
             bhp = Stock("BHP");
-            session.Reload();
+            session.CommitChanges();
         }
 
         private StockTickerObject Stock(string symbol)
@@ -137,7 +137,7 @@ namespace PortfolioManager.Tests
             Assert.Equal("AUD", currency.TradeState.AccountCurrencyObject.Code);
             Assert.True(entry.TradeUserInterfaceState.IsCurrencyConversionRateEnabled);
 
-            session.Reload();
+            session.CommitChanges();
 
             OpenTradeBaseObject stored;
             Assert.True(NewContext(user).TryGetObject((ModelKey<OpenTradeBaseObject>)trade.Oid, out stored));
@@ -160,7 +160,7 @@ namespace PortfolioManager.Tests
             var second = OpenShare(bhp, new DateTime(2020, 2, 1), 50m, 11m);
             OpenShare(Stock("RIO"), new DateTime(2020, 1, 5), 10m, 80m);
             OpenShare(bhp, new DateTime(2020, 6, 1), 70m, 12m);
-            session.Reload();
+            session.CommitChanges();
             var sale = new CloseShareTradeObject(uow) { UserObject = user, TickerBaseObject = bhp, TransactionDateTime = new DateTime(2020, 3, 1) };
 
             var lots = OpenTradeQueryBuilder.GetOpenTrades(false, sale).OrderBy(t => t.TransactionDateTime).ToList();
@@ -176,7 +176,7 @@ namespace PortfolioManager.Tests
             {
                 row.OpenTradeQuantityObject.CloseTradeQuantityObjects.Add(new CloseTradeQuantityObject(uow) { Quantity = row.QuantityToSell, CloseTradeBaseObject = sale });
             }
-            session.Reload();
+            session.CommitChanges();
 
             Assert.Equal(120m, sale.CloseTradeQuantityObjects.Sum(q => q.Quantity));
             Assert.Equal(OpenTradeSoldStatus.Sold, first.CurrentOpenTradeQuantityObject.SoldStatus);
@@ -191,13 +191,13 @@ namespace PortfolioManager.Tests
         // The editor loads the trade in a context of its own and saves through its
         // unit of work; a delete marks the trade deleted (DatabaseModelStore.DeleteItem is
         // DeleteFromSession) and TradeWindowOpener.DeleteOpenTrade's commit (the session
-        // provider's Reload) removes it with its aggregated rows. Stop: the repositories themselves
+        // provider's CommitChanges) removes it with its aggregated rows. Stop: the repositories themselves
         // (WeakEventManager).
         [Fact]
         public void AnEditedTradeIsSavedAndADeletedOneIsGoneAfterTheCommit()
         {
             var trade = OpenShare(bhp, new DateTime(2020, 1, 1), 100m, 10m);
-            session.Reload();
+            session.CommitChanges();
 
             var editor = NewContext(user);
             OpenTradeBaseObject edited;
@@ -215,7 +215,7 @@ namespace PortfolioManager.Tests
 
             deleted.DeleteFromSession();
             Assert.True(deleted.IsDeleted);
-            deleter.GetSessionProvider().Reload();
+            deleter.GetSessionProvider().CommitChanges();
 
             var reader = NewContext(user);
             OpenTradeBaseObject gone;
@@ -244,7 +244,7 @@ namespace PortfolioManager.Tests
                 CurrencyObject = aud,
                 Amount = 19.95m,
             };
-            session.Reload();
+            session.CommitChanges();
 
             var reader = NewContext(user);
             OpenTradeBaseObject stored;
@@ -255,7 +255,7 @@ namespace PortfolioManager.Tests
             Assert.True(TradeWindowHelper.HasDuplicateExpenseNames(stored.TradeExpenseObjects.Concat(new[] { new TradeExpenseObject(uow) { Name = "Brokerage" } })));
 
             Assert.Single(stored.TradeExpenseObjects).DeleteFromSession();
-            reader.GetSessionProvider().Reload();
+            reader.GetSessionProvider().CommitChanges();
 
             Assert.True(NewContext(user).TryGetObject((ModelKey<OpenTradeBaseObject>)trade.Oid, out stored));
             Assert.Empty(stored.TradeExpenseObjects);
@@ -321,7 +321,7 @@ namespace PortfolioManager.Tests
             var later = OpenShare(bhp, new DateTime(2020, 6, 1), 10m, 5m);
             var otherStock = OpenShare(Stock("RIO"), new DateTime(2020, 1, 1), 10m, 80m);
             var otherUser = OpenShare(bhp, new DateTime(2020, 1, 1), 10m, 10m, new UserObject(uow) { Name = "Other" });
-            session.Reload();
+            session.CommitChanges();
 
             OpenTradeQueryBuilder.ApplyStockSplit(user.TypeSafeUserObjectID, bhp, new DateTime(2020, 3, 1), 1m, 2m, RoundingType.Down, false);
 
@@ -349,7 +349,7 @@ namespace PortfolioManager.Tests
             var after = OpenShare(bhp, new DateTime(2020, 5, 1), 10m, 10m);
             Sell(after.CurrentOpenTradeQuantityObject, 5m, new DateTime(2020, 6, 1));
             var otherUser = OpenShare(bhp, new DateTime(2020, 5, 1), 10m, 10m, new UserObject(uow) { Name = "Other" });
-            session.Reload();
+            session.CommitChanges();
             var effective = new DateTime(2020, 4, 1);
 
             OpenTradeQueryBuilder.AssignTickerToOpenTrades(user.TypeSafeUserObjectID, bhp, renamed, effective, false);
@@ -376,7 +376,7 @@ namespace PortfolioManager.Tests
         public void SplitRoundingKeepsTheFractionForTheSellLimits(RoundingType rounding, double quantity)
         {
             var trade = OpenShare(bhp, new DateTime(2020, 1, 1), 25m, 9m);
-            session.Reload();
+            session.CommitChanges();
 
             OpenTradeQueryBuilder.ApplyStockSplit(user.TypeSafeUserObjectID, bhp, new DateTime(2020, 3, 1), 2m, 3m, rounding, false);
 

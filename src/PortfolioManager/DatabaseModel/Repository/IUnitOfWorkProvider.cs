@@ -13,7 +13,7 @@ public interface IUnitOfWorkProvider
 
     bool IsLoaded { get; }
 
-    void Reload();
+    void CommitChanges();
 
     INestedSession CreateQueryHandle();
 

@@ -31,13 +31,13 @@ namespace PortfolioManager.Presenter.Account
                     this.SelectedAccountObject.IsDefaultForCurrentUser)
                     return;
                 UserManager.SetDefaultAccount(Session.UserObject, this.SelectedAccountObject);
-                Session.GetHoldingManager().GetContext2().Reload();
+                Session.GetHoldingManager().GetContext2().CommitChanges();
             });
             // Runs without a selection and clears the default even when none is set.
             this.ClearDefaultAccountCommand = new RelayCommand(() =>
             {
                 UserManager.ClearDefaultAccount(Session.UserObject);
-                Session.GetHoldingManager().GetContext2().Reload();
+                Session.GetHoldingManager().GetContext2().CommitChanges();
             });
         }
 
@@ -83,7 +83,7 @@ namespace PortfolioManager.Presenter.Account
         {
             var operation = Session.GetHoldingManager().GetAccountDataSource();
             GetModel().ShowAccountHistory(this.PortfolioManagerState, operation);
-            Session.GetHoldingManager().GetContext2().Reload();
+            Session.GetHoldingManager().GetContext2().CommitChanges();
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace PortfolioManager.Presenter.Account
             AccountListModel2.CreateAccountSet(
                 Session.UserObject, Session.GetHoldingManager().GetAllAccounts());
             Session.GetHoldingManager().GetAllAccounts().DeleteItem(this.SelectedAccountObject);
-            Session.GetHoldingManager().GetContext2().Reload();
+            Session.GetHoldingManager().GetContext2().CommitChanges();
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace PortfolioManager.Presenter.Account
             var operation =
                 Session.GetHoldingManager().ResolveAccountPair(this.SelectedAccountObject);
             GetModel().ShowAccountSet(this.PortfolioManagerState, operation);
-            Session.GetHoldingManager().GetContext2().Reload();
+            Session.GetHoldingManager().GetContext2().CommitChanges();
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace PortfolioManager.Presenter.Alert
                 AlertSource.CreateAlertRequest(
                     Session.UserObject, Session.GetPortfolioAccountManager().GetAlertCollection());
                 Session.GetPortfolioAccountManager().GetAlertCollection().DeleteItem(this.SelectedAlertObject);
-                Session.GetPortfolioAccountManager().GetContext2().Reload();
+                Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
             });
             // Activate and Deactivate are sent without checking the alert's current state, so a
             // repeated toggle still commits.
@@ -41,14 +41,14 @@ namespace PortfolioManager.Presenter.Alert
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
                 Session.GetPortfolioAccountManager().Activate(this.SelectedAlertObject);
-                Session.GetPortfolioAccountManager().GetContext2().Reload();
+                Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
             });
             this.DeactivateAlertCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
                 Session.GetPortfolioAccountManager().Deactivate(this.SelectedAlertObject);
-                Session.GetPortfolioAccountManager().GetContext2().Reload();
+                Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
             });
             // Opening parameter setup changes no data here, so nothing is committed.
             this.SetupParametersCommand = new RelayCommand(() =>
@@ -100,7 +100,7 @@ namespace PortfolioManager.Presenter.Alert
         {
             var operation = Session.GetPortfolioAccountManager().QueryAlerts();
             GetModel().ShowAlertWindow(this.PortfolioManagerState, operation);
-            Session.GetPortfolioAccountManager().GetContext2().Reload();
+            Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace PortfolioManager.Presenter.Alert
                 return;
             var operation = Session.GetPortfolioAccountManager().SelectAlerts(this.SelectedAlertObject);
             GetModel().ShowAlertSet(this.PortfolioManagerState, operation);
-            Session.GetPortfolioAccountManager().GetContext2().Reload();
+            Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
         }
 
         private string GetSelectedAlertObjectPropertyName()

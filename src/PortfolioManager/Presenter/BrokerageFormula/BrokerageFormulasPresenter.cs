@@ -35,7 +35,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                 // even if the editor is dismissed.
                 IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetCurrencyManager().CreateFormulaQuery();
                 this.GetModel().ShowFormulaEditor(this.PortfolioManagerState, brokerageFormulaHolder);
-                this.Session.GetCurrencyManager().GetContext2().Reload();
+                this.Session.GetCurrencyManager().GetContext2().CommitChanges();
             });
             this.editBrokerageFormulaCommand = new RelayCommand(this.EditSelectedBrokerageFormula);
             this.deleteBrokerageFormulaCommand = new RelayCommand(DeleteBrokerageFormula);
@@ -47,7 +47,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                     !this.SelectedBrokerageFormulaObject.IsDefaultForCurrentUser)
                 {
                     UserManager.SetDefaultBrokerageFormula(this.Session.UserObject, this.SelectedBrokerageFormulaObject);
-                    this.Session.GetCurrencyManager().GetContext2().Reload();
+                    this.Session.GetCurrencyManager().GetContext2().CommitChanges();
                 }                
             });
             this.clearDefaultCommand = new RelayCommand(ClearDefault);
@@ -139,7 +139,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                 // clearing is left to the query, using the user and the collection.
                 BrokerageFormulaQueries.CreateFormulaSession(this.Session.UserObject, this.Session.GetCurrencyManager().GetFormulaList());
                 this.Session.GetCurrencyManager().GetFormulaList().DeleteItem(this.SelectedBrokerageFormulaObject);
-                this.Session.GetCurrencyManager().GetContext2().Reload();
+                this.Session.GetCurrencyManager().GetContext2().CommitChanges();
             }
         }
 
@@ -153,7 +153,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetCurrencyManager().ResolveFormulaMapping(this.SelectedBrokerageFormulaObject);
                 this.GetModel().ShowShareMarginEditor(this.PortfolioManagerState, editableBrokerageFormula);
-                this.Session.GetCurrencyManager().GetContext2().Reload();
+                this.Session.GetCurrencyManager().GetContext2().CommitChanges();
             }
         }
 
@@ -163,7 +163,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         private void ClearDefault()
         {
             UserManager.ClearDefaultBrokerage(this.Session.UserObject);
-            this.Session.GetCurrencyManager().GetContext2().Reload();
+            this.Session.GetCurrencyManager().GetContext2().CommitChanges();
         }
 
         /// <summary>

@@ -30,9 +30,9 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 // list until the dialog saves it.
                 IModelHolder<CsvDataTemplateObject> value = Session.GetSettingsManager().CreateTemplateCollection();
                 GetModel().AddDataTemplateDialog(PortfolioManagerState, value);
-                // Reload runs after the modal dialog returns, so the grid reflects whatever the
+                // The commit runs after the modal dialog returns, so it writes whatever the
                 // dialog saved or dropped.
-                Session.GetSessionProvider().Reload();
+                Session.GetSessionProvider().CommitChanges();
             });
             _editCsvDataTemplateCommand = new RelayCommand(() =>
             {
@@ -43,7 +43,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 // works on that snapshot.
                 IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> csvDataTemplateObjectBeforeEdit = Session.GetSettingsManager().CreateTemplateResolver(SelectedCsvDataTemplateObject);
                 GetModel().EditDataTemplateDialog(PortfolioManagerState, csvDataTemplateObjectBeforeEdit);
-                Session.GetSessionProvider().Reload();
+                Session.GetSessionProvider().CommitChanges();
             });
 
             _deleteCsvDataTemplateCommand = new RelayCommand(() =>
@@ -56,7 +56,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                     CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, (IObjectEvents<CsvDataTemplateObject>)Session.GetSettingsManager().GetTemplates());
                     // Only reached when a template is selected and the user confirmed the action.
                     Session.GetSettingsManager().GetTemplates().DeleteItem(SelectedCsvDataTemplateObject);
-                    Session.GetSessionProvider().Reload();
+                    Session.GetSessionProvider().CommitChanges();
                 }
             });
 

@@ -27,12 +27,12 @@ namespace PortfolioManager.Presenter.Currency
 
             _newCurrencyCommand = new RelayCommand(() =>
             {
-                // The holder goes to the view before the reload, so the dialog runs against
-                // unreloaded data.
+                // The holder goes to the view before the commit, so the dialog runs against
+                // uncommitted data.
                 IModelHolder<CurrencyObject> currencyHolder = _currencySource.GetCurrencies();
                 GetModel().SetCurrencyList(currencyHolder);
-                // Reloads once the dialog returns, so the grid shows the saved changes.
-                _currencySource.GetContext2().Reload();
+                // Commits once the dialog returns, so the saved changes are stored.
+                _currencySource.GetContext2().CommitChanges();
             });
             _editCurrencyCommand = new RelayCommand(() =>
             {
@@ -41,7 +41,7 @@ namespace PortfolioManager.Presenter.Currency
                 {
                     IModelCollection<CurrencyObject, CurrencyObject> currencyObject = _currencySource.GetCurrencyCollection(SelectedCurrencyObject);
                     GetModel().SetCurrencyMap(currencyObject);
-                    _currencySource.GetContext2().Reload();
+                    _currencySource.GetContext2().CommitChanges();
                 }
             });
             _deleteCurrencyCommand = new RelayCommand(() =>
@@ -50,10 +50,10 @@ namespace PortfolioManager.Presenter.Currency
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyObject) &&
                     ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    // The selected currency is deleted through the holder's DeleteItem; a reload follows
+                    // The selected currency is deleted through the holder's DeleteItem; a commit follows
                     // right after.
                     _currencySource.GetCurrencyHolder().DeleteItem(SelectedCurrencyObject);
-                    _currencySource.GetContext2().Reload();
+                    _currencySource.GetContext2().CommitChanges();
                 }
             });
         }

@@ -29,7 +29,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
                 {
                     GetModel().InitializeFromObjectSource(PortfolioManagerState, Session.GetConfiguration().QueryMap(SelectedCurrencyConversionMapObject));
-                    Session.GetConfiguration().GetContext2().Reload();
+                    Session.GetConfiguration().GetContext2().CommitChanges();
                 }
             });
             _deleteCurrencyConversionMapCommand = new RelayCommand(() =>
@@ -40,7 +40,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 {
                     CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, Session.GetConfiguration().GetMaps());
                     Session.GetConfiguration().GetMaps().DeleteItem(SelectedCurrencyConversionMapObject);
-                    Session.GetConfiguration().GetContext2().Reload();
+                    Session.GetConfiguration().GetContext2().CommitChanges();
                 }
             });
             _setupParametersCommand = new RelayCommand(SetupParametersCommandImplementation);
@@ -105,7 +105,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
             // added to the bound list here.
             var newCurrencyConversionMapObject = Session.GetConfiguration().GetMapRepository();
             GetModel().InitializeFromSource(PortfolioManagerState, newCurrencyConversionMapObject);
-            Session.GetConfiguration().GetContext2().Reload();
+            Session.GetConfiguration().GetContext2().CommitChanges();
         }
 
         private void SetupParametersCommandImplementation()

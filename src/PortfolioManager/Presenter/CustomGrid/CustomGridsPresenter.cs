@@ -29,7 +29,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 var customGridObject = Session.GetReceiptManager().GetCustomGridObjectView();
                 GetModel().SetCustomGridList(PortfolioManagerState, customGridObject);
-                Session.GetReceiptManager().GetContext2().Reload();
+                Session.GetReceiptManager().GetContext2().CommitChanges();
             });
             _editCustomGridCommand = new RelayCommand(() =>
             {
@@ -39,7 +39,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                 {
                     var customGridObject = Session.GetReceiptManager().RelateCustomGridObject(SelectedCustomGridObject);
                     GetModel().SetCustomGridSet(PortfolioManagerState, customGridObject);
-                    Session.GetReceiptManager().GetContext2().Reload();
+                    Session.GetReceiptManager().GetContext2().CommitChanges();
                 }
             });
             _deleteCustomGridCommand = new RelayCommand(DeleteCustomGridExecute);
@@ -76,7 +76,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 CustomGridViewController.CreateGridViewState(Session.UserObject, Session.GetReceiptManager().GetCustomGridViews());
                 Session.GetReceiptManager().GetCustomGridViews().DeleteItem(SelectedCustomGridObject);
-                Session.GetReceiptManager().GetContext2().Reload();
+                Session.GetReceiptManager().GetContext2().CommitChanges();
             }
         }
 

@@ -17,7 +17,7 @@ namespace PortfolioManager.Presenter.TradeGroup
             {
                 IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetAlertManager().CreateTradeGroupQuery();
                 GetModel().SetTradeGroups(PortfolioManagerState, tuoSynchronizer);
-                Session.GetAlertManager().GetContext2().Reload();
+                Session.GetAlertManager().GetContext2().CommitChanges();
             });
 
             _EditCommand = new RelayCommand(() =>
@@ -26,7 +26,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 {
                     IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetAlertManager().CreateGroupChain(SelectedTradeGroupObject);
                     GetModel().SetTradeGroupMap(PortfolioManagerState, tuoSynchronizer);
-                    Session.GetAlertManager().GetContext2().Reload();
+                    Session.GetAlertManager().GetContext2().CommitChanges();
                 }
             });
 
@@ -36,7 +36,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 {
                     TradeGroupRepository.CreateGroupSearch(Session.UserObject, Session.GetAlertManager().GetGroups());
                     Session.GetAlertManager().GetGroups().DeleteItem(SelectedTradeGroupObject);
-                    Session.GetAlertManager().GetContext2().Reload();
+                    Session.GetAlertManager().GetContext2().CommitChanges();
                 }
             });
         }

@@ -17,7 +17,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
             {
                 IModelHolder<TradeGroupUnionObject> tuoSynchronizer = Session.GetReportManager().GetUnionSource();
                 GetModel().ShowNewTradeGroupUnion(PortfolioManagerState, tuoSynchronizer);
-                Session.GetReportManager().GetContext2().Reload();
+                Session.GetReportManager().GetContext2().CommitChanges();
             });
 
             _EditCommand = new RelayCommand(() =>
@@ -26,7 +26,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
                 {
                     IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> tuoSynchronizer = Session.GetReportManager().GetUnionProjection(SelectedTradeGroupUnionObject);
                     GetModel().BindUnionCollection(PortfolioManagerState, tuoSynchronizer);
-                    Session.GetReportManager().GetContext2().Reload();
+                    Session.GetReportManager().GetContext2().CommitChanges();
                 }
             });
 
@@ -36,7 +36,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
                 {
                     TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, Session.GetReportManager().GetAllUnions());
                     Session.GetReportManager().GetAllUnions().DeleteItem(SelectedTradeGroupUnionObject);
-                    Session.GetReportManager().GetContext2().Reload();
+                    Session.GetReportManager().GetContext2().CommitChanges();
                 }
             });
         }
