@@ -46,9 +46,9 @@ public sealed class ForexTradeHelper
         if (questionWindowResult != MessageBoxResult.Yes)
             return;
 
-        // The dialog edits inside its own query handle, so the market is brought in as a nested
+        // The dialog edits inside its own nested session, so the market is brought in as a nested
         // object and the result taken back as a parent object.
-        var unitOfWork = windowitem.This.Session.GetSessionProvider().CreateQueryHandle();
+        var unitOfWork = windowitem.This.Session.GetSessionProvider().CreateNestedSession();
         var dataContext = new LazyDataContext(windowitem.This.PortfolioManagerState.GetUserProvider(), unitOfWork, false);
 
         CurrencyPairTickerDialog windowResult;

@@ -77,7 +77,7 @@ public abstract class PersistentModelBase : IDisposable, IUnitOfWorkProvider
     /// Creates a nested session provider bound to this model.
     /// </summary>
     /// <returns>A nested session.</returns>
-    public INestedSession CreateQueryHandle()
+    public INestedSession CreateNestedSession()
     {
         // Every factory method checks disposal first, because each returned object works against
         // the unit of work that Dispose has released.

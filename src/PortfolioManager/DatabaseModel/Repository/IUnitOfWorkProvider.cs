@@ -15,7 +15,7 @@ public interface IUnitOfWorkProvider
 
     void CommitChanges();
 
-    INestedSession CreateQueryHandle();
+    INestedSession CreateNestedSession();
 
     IObjectRepository<T> GetObjects<T>() where T : ModelObjectBase;
 
