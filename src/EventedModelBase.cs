@@ -10,7 +10,7 @@ public abstract class EventedModelBase<T0, T1> : IObjectCollection<T0, T1>, IMod
     private event EventHandler<ValueEventArgs<T1>> itemAdded;
     private event EventHandler<ValueEventArgs<T1>> itemRemoved;
     private event EventHandler<ValueEventArgs<T1>> itemChanged;
-    public abstract void RefreshItems();
+    public abstract void DeleteSelectedItem();
     public abstract T1 SelectedItem();
     public abstract IUnitOfWorkProvider GetUnitOfWorkProvider();
     public abstract ReadOnlyCollection<T0> GetChildren();

@@ -2,7 +2,7 @@
 /// Base for model editors that publish add, remove and change notifications for items of type T0.
 /// </summary>
 public abstract class ModelEventSource<T0> : IModelObjectSource<T0>, IObjectEvents<T0> where T0 : PortfolioManager.DatabaseModel.ModelObjectBase {
-    public abstract void RefreshItems();
+    public abstract void DeleteSelectedItem();
 
     [System.Runtime.CompilerServices.SpecialName]
     public abstract IUnitOfWorkProvider GetUnitOfWorkProvider();

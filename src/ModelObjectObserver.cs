@@ -86,8 +86,8 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
         AttachEventHandlerOnPropertyChangedEvent();
     }
 
-    public override void RefreshItems() {
-        // Refreshing deletes the observed object from its session.
+    public override void DeleteSelectedItem() {
+        // Deletes the observed object from its session.
         _modelObject.DeleteFromSession();
     }
 

@@ -1,5 +1,5 @@
 public interface IModelObjectSource<T> : IObjectEvents<T> where T : PortfolioManager.DatabaseModel.ModelObjectBase {
-	void RefreshItems();
+	void DeleteSelectedItem();
 
 	IUnitOfWorkProvider GetUnitOfWorkProvider();
 

@@ -132,9 +132,9 @@ public sealed class NestedObjectView<T_collectionType, T_modelType> : EventedMod
         }
     }
 
-    public override void RefreshItems()
+    public override void DeleteSelectedItem()
     {
-        // Deletes the nested copy from its session rather than reloading items.
+        // Deletes the nested copy from its session.
         iDatabaseModelObject_ForUpdates.DeleteFromSession();
     }
 

@@ -74,7 +74,7 @@ public sealed class ObjectCollectionView<__DerivedObjectT, __ParentDerivedObject
 		}
 	}
 
-	public override void RefreshItems()
+	public override void DeleteSelectedItem()
 	{
 		this.item.DeleteFromSession();
 	}
