@@ -63,7 +63,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 
 			// Both removal and change rerun the check, so a rate edited while the currencies match
 			// is pushed back to one.
-			value.AddItemRemovedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
+			value.AddItemInsertedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
 			value.AddItemChangedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
 
 			BindRefresh<AccountTransactionObject>(value, new ReloadRequestType[] { ReloadRequestType.ReloadAccountTransactions });

@@ -502,11 +502,11 @@ public sealed partial class CloseTradesRepository : DataSourceBase
             eCurrentCloseTradeObjects.AddMapping(typeof(CloseFuturesTradeObject), GetCloseTradeFuturesCreator(userObject));
             eCurrentCloseTradeObjects.AddMapping(typeof(CloseForexTradeObject), GetCloseTradeForexCreator(userObject));
 
-            // Adding, changing and removing a close trade all run the same reallocation, keeping
+            // Inserting, changing and deleting a close trade all run the same reallocation, keeping
             // the open trades' sold quantities in step with every kind of change.
-            eCurrentCloseTradeObjects.AddItemRemovedHandler(new EventHandler<ValueEventArgs<CloseTradeBaseObject>>(owner.CloseTradeObjects_MasterDataChanged));
+            eCurrentCloseTradeObjects.AddItemInsertedHandler(new EventHandler<ValueEventArgs<CloseTradeBaseObject>>(owner.CloseTradeObjects_MasterDataChanged));
             eCurrentCloseTradeObjects.AddItemChangedHandler(new EventHandler<ValueEventArgs<CloseTradeBaseObject>>(owner.CloseTradeObjects_MasterDataChanged));
-            eCurrentCloseTradeObjects.AddItemAddedHandler(new EventHandler<ValueEventArgs<CloseTradeBaseObject>>(owner.CloseTradeObjects_MasterDataChanged));
+            eCurrentCloseTradeObjects.AddItemDeletedHandler(new EventHandler<ValueEventArgs<CloseTradeBaseObject>>(owner.CloseTradeObjects_MasterDataChanged));
 
             // The loaded repository is tied to the close trade reload reason, so a reload
             // refreshes it as well.

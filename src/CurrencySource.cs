@@ -18,7 +18,7 @@ public sealed class CurrencySource : DataSourceBase {
 		DeferredValue<IObjectRepository<CurrencyObject>> result = new DeferredValue<IObjectRepository<CurrencyObject>>(() => {
 			IObjectRepository<CurrencyObject> repository = provider.GetObjects<CurrencyObject>();
 			repository.AddMapping(typeof(CurrencyObject), new ModelObjectFactory<CurrencyObject>((session, args) => new CurrencyObject(session)));
-			repository.AddItemRemovedHandler(new EventHandler<ValueEventArgs<CurrencyObject>>(OnCurrencyChanged));
+			repository.AddItemInsertedHandler(new EventHandler<ValueEventArgs<CurrencyObject>>(OnCurrencyChanged));
 			repository.AddItemChangedHandler(new EventHandler<ValueEventArgs<CurrencyObject>>(OnCurrencyChanged));
 			BindRefresh<CurrencyObject>(repository, new[] { Views.ReloadRequestType.ReloadCurrencies });
 			return repository;

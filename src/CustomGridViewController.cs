@@ -54,10 +54,10 @@ public sealed class CustomGridViewController : DataSourceBase
 
 				result.AddMapping(typeof(CustomGridObject), CreateCustomGridObject);
 
-				// When a view is added, the Standard layout stored for it under the key
-				// "CustomGridObject {Oid}" is marked for deletion, so the grid opens without an
-				// old layout.
-				result.AddItemAddedHandler((sender, changedEventArg) =>
+				// When a view is deleted, the Standard layout stored for it under the key
+				// "CustomGridObject {Oid}" is marked for deletion as well, so no layout outlives
+				// its view.
+				result.AddItemDeletedHandler((sender, changedEventArg) =>
 				{
 					var layoutStore = new LayoutStore(GetContext2(), false, _user, LayoutType.BasicGridView,
 						string.Format("CustomGridObject {0}", changedEventArg.GetValue().TypeSafeCustomGridObjectID.Oid));

@@ -151,29 +151,29 @@ public abstract class DataSourceBase : ContextScopeBase
     }
 
     /// <summary>
-    /// Any add, remove or change queues every listed message with an empty key set, and only the
+    /// Any delete, insert or change queues every listed message with an empty key set, and only the
     /// first queuing per message counts until a flush.
     /// </summary>
     protected void BindRefresh<T>(IObjectRepository<T> repository, params ReloadRequestType[] messages) where T : ModelObjectBase
     {
         EventHandler<ValueEventArgs<T>> handler = CreateRefreshHandler<T>(messages);
-        repository.AddItemAddedHandler(handler);
-        repository.AddItemRemovedHandler(handler);
+        repository.AddItemDeletedHandler(handler);
+        repository.AddItemInsertedHandler(handler);
         repository.AddItemChangedHandler(handler);
         // Tracking the repository's unit of work is what makes its changes trigger a flush.
         sessionTracker.TrackSession(repository.GetUnitOfWorkProvider().GetUnitOfWork());
     }
 
     /// <summary>
-    /// configure edits a fresh rule set. The primary, secondary and tertiary predicates gate add,
-    /// remove and change events respectively, and the key selector supplies the keys to publish.
+    /// configure edits a fresh rule set. The primary, secondary and tertiary predicates gate delete,
+    /// insert and change events respectively, and the key selector supplies the keys to publish.
     /// </summary>
     protected void BindRefresh<T>(IObjectRepository<T> repository, Action<RecordRuleSet<T>> configure, params ReloadRequestType[] messages) where T : ModelObjectBase
     {
         var rules = new RecordRuleSet<T>();
         configure(rules);
-        repository.AddItemAddedHandler(CreateRefreshHandler<T>(rules.IsEnabled(), rules.GetKeySelector(), rules.GetPrimaryPredicate(), messages));
-        repository.AddItemRemovedHandler(CreateRefreshHandler<T>(rules.IsEnabled(), rules.GetKeySelector(), rules.GetSecondaryPredicate(), messages));
+        repository.AddItemDeletedHandler(CreateRefreshHandler<T>(rules.IsEnabled(), rules.GetKeySelector(), rules.GetPrimaryPredicate(), messages));
+        repository.AddItemInsertedHandler(CreateRefreshHandler<T>(rules.IsEnabled(), rules.GetKeySelector(), rules.GetSecondaryPredicate(), messages));
         repository.AddItemChangedHandler(CreateRefreshHandler<T>(rules.IsEnabled(), rules.GetKeySelector(), rules.GetTertiaryPredicate(), messages));
         sessionTracker.TrackSession(repository.GetUnitOfWorkProvider().GetUnitOfWork());
     }

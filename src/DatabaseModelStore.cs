@@ -153,7 +153,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
         {
             return;
         }
-        OnItemAdded(value);
+        OnItemDeleted(value);
     }
 
     /// <summary>
@@ -169,7 +169,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
         }
         if (databaseConnectionPlugin.GetUnitOfWork().IsNewObject(value))
         {
-            OnItemRemoved(value);
+            OnItemInserted(value);
         }
         else
         {

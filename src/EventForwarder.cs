@@ -2,20 +2,20 @@ using System;
 using PortfolioManager.DatabaseModel;
 
 /// <summary>
-/// Forwards item-added events through a weak event manager, so listeners do not keep the source
+/// Forwards item-deleted events through a weak event manager, so listeners do not keep the source
 /// alive.
 /// </summary>
 public sealed class EventForwarder<T> : TypedWeakEventManager<EventForwarder<T>, IObjectEvents<T>> where T : ModelObjectBase
 {
 	protected override void OnSourceAttached(IObjectEvents<T> array)
 	{
-		array.AddItemAddedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
+		array.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
 	}
 
 	protected override void OnSourceDetached(IObjectEvents<T> array)
 	{
 		// A fresh delegate still removes the attached one, because delegate equality compares
 		// target and method.
-		array.RemoveItemAddedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
+		array.RemoveItemDeletedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
 	}
 }

@@ -7,24 +7,24 @@ using PortfolioManager.DatabaseModel;
 /// report changes through the protected Raise methods.
 /// </summary>
 public abstract class EventedModelBase<T0, T1> : IObjectCollection<T0, T1>, IModelObjectSource<T1>, IObjectEvents<T1> where T0 : ModelObjectBase where T1 : T0 {
-    private event EventHandler<ValueEventArgs<T1>> itemAdded;
-    private event EventHandler<ValueEventArgs<T1>> itemRemoved;
+    private event EventHandler<ValueEventArgs<T1>> itemDeleted;
+    private event EventHandler<ValueEventArgs<T1>> itemInserted;
     private event EventHandler<ValueEventArgs<T1>> itemChanged;
     public abstract void DeleteSelectedItem();
     public abstract T1 SelectedItem();
     public abstract IUnitOfWorkProvider GetUnitOfWorkProvider();
     public abstract ReadOnlyCollection<T0> GetChildren();
-    public void AddItemAddedHandler(EventHandler<ValueEventArgs<T1>> handler) {
-        itemAdded += handler;
+    public void AddItemDeletedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemDeleted += handler;
     }
-    public void RemoveItemAddedHandler(EventHandler<ValueEventArgs<T1>> handler) {
-        itemAdded -= handler;
+    public void RemoveItemDeletedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemDeleted -= handler;
     }
-    public void AddItemRemovedHandler(EventHandler<ValueEventArgs<T1>> handler) {
-        itemRemoved += handler;
+    public void AddItemInsertedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemInserted += handler;
     }
-    public void RemoveItemRemovedHandler(EventHandler<ValueEventArgs<T1>> handler) {
-        itemRemoved -= handler;
+    public void RemoveItemInsertedHandler(EventHandler<ValueEventArgs<T1>> handler) {
+        itemInserted -= handler;
     }
     public void AddItemChangedHandler(EventHandler<ValueEventArgs<T1>> handler) {
         itemChanged += handler;
@@ -38,7 +38,7 @@ public abstract class EventedModelBase<T0, T1> : IObjectCollection<T0, T1>, IMod
     protected void RaiseSaved(T1 item) {
         // Copying the delegate first means a handler removed on another thread between the null
         // check and the call cannot cause a null dereference.
-        var handler = itemAdded;
+        var handler = itemDeleted;
         if (handler != null)
             handler(this, new ValueEventArgs<T1>(item));
     }
@@ -46,7 +46,7 @@ public abstract class EventedModelBase<T0, T1> : IObjectCollection<T0, T1>, IMod
     /// Raises the removed event for an item already deleted.
     /// </summary>
     protected void RaiseDeleted(T1 item) {
-        var handler = itemRemoved;
+        var handler = itemInserted;
         if (handler != null)
             handler(this, new ValueEventArgs<T1>(item));
     }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Base for model editors that publish add, remove and change notifications for items of type T0.
+/// Base for model editors that publish delete, insert and change notifications for items of type T0.
 /// </summary>
 public abstract class ModelEventSource<T0> : IModelObjectSource<T0>, IObjectEvents<T0> where T0 : PortfolioManager.DatabaseModel.ModelObjectBase {
     public abstract void DeleteSelectedItem();
@@ -9,50 +9,50 @@ public abstract class ModelEventSource<T0> : IModelObjectSource<T0>, IObjectEven
 
     [System.Runtime.CompilerServices.SpecialName]
     public abstract T0 SelectedItem();
-    private System.EventHandler<ValueEventArgs<T0>> itemAddedHandlers;
+    private System.EventHandler<ValueEventArgs<T0>> itemDeletedHandlers;
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void AddItemAddedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
-        System.EventHandler<ValueEventArgs<T0>> current = itemAddedHandlers;
+    public void AddItemDeletedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemDeletedHandlers;
         System.EventHandler<ValueEventArgs<T0>> previous;
         do {
             previous = current;
             System.EventHandler<ValueEventArgs<T0>> combined = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Combine(previous, handler);
-            current = System.Threading.Interlocked.CompareExchange(ref itemAddedHandlers, combined, previous);
+            current = System.Threading.Interlocked.CompareExchange(ref itemDeletedHandlers, combined, previous);
         } while (current != previous);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void RemoveItemAddedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
-        System.EventHandler<ValueEventArgs<T0>> current = itemAddedHandlers;
+    public void RemoveItemDeletedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemDeletedHandlers;
         System.EventHandler<ValueEventArgs<T0>> previous;
         do {
             previous = current;
             System.EventHandler<ValueEventArgs<T0>> remaining = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Remove(previous, handler);
-            current = System.Threading.Interlocked.CompareExchange(ref itemAddedHandlers, remaining, previous);
+            current = System.Threading.Interlocked.CompareExchange(ref itemDeletedHandlers, remaining, previous);
         } while (current != previous);
     }
-    private System.EventHandler<ValueEventArgs<T0>> itemRemovedHandlers;
+    private System.EventHandler<ValueEventArgs<T0>> itemInsertedHandlers;
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void AddItemRemovedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
-        System.EventHandler<ValueEventArgs<T0>> current = itemRemovedHandlers;
+    public void AddItemInsertedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemInsertedHandlers;
         System.EventHandler<ValueEventArgs<T0>> previous;
         do {
             previous = current;
             System.EventHandler<ValueEventArgs<T0>> combined = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Combine(previous, handler);
-            current = System.Threading.Interlocked.CompareExchange(ref itemRemovedHandlers, combined, previous);
+            current = System.Threading.Interlocked.CompareExchange(ref itemInsertedHandlers, combined, previous);
         } while (current != previous);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void RemoveItemRemovedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
-        System.EventHandler<ValueEventArgs<T0>> current = itemRemovedHandlers;
+    public void RemoveItemInsertedHandler(System.EventHandler<ValueEventArgs<T0>> handler) {
+        System.EventHandler<ValueEventArgs<T0>> current = itemInsertedHandlers;
         System.EventHandler<ValueEventArgs<T0>> previous;
         do {
             previous = current;
             System.EventHandler<ValueEventArgs<T0>> remaining = (System.EventHandler<ValueEventArgs<T0>>)System.Delegate.Remove(previous, handler);
-            current = System.Threading.Interlocked.CompareExchange(ref itemRemovedHandlers, remaining, previous);
+            current = System.Threading.Interlocked.CompareExchange(ref itemInsertedHandlers, remaining, previous);
         } while (current != previous);
     }
     private System.EventHandler<ValueEventArgs<T0>> itemChangedHandlers;
@@ -86,12 +86,12 @@ public abstract class ModelEventSource<T0> : IModelObjectSource<T0>, IObjectEven
     protected void RaiseChanged(T0 item) {
         // RaiseChanged fires the added handlers, RaiseInserted the removed handlers and
         // RaiseDeleted the changed handlers, so subscribers get exactly these pairings.
-        System.EventHandler<ValueEventArgs<T0>> handlers = itemAddedHandlers;
+        System.EventHandler<ValueEventArgs<T0>> handlers = itemDeletedHandlers;
         if (handlers != null) handlers(this, new ValueEventArgs<T0>(item));
     }
 
     protected void RaiseInserted(T0 item) {
-        System.EventHandler<ValueEventArgs<T0>> handlers = itemRemovedHandlers;
+        System.EventHandler<ValueEventArgs<T0>> handlers = itemInsertedHandlers;
         if (handlers != null) handlers(this, new ValueEventArgs<T0>(item));
     }
 

@@ -15,7 +15,7 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
         this.repository = repository;
         pendingItems = new List<T>();
         unitOfWorkChangedHandler = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnUnitOfWorkChanged);
-        AddItemAddedHandler(OnObjectAdded);
+        AddItemDeletedHandler(OnObjectAdded);
         TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(session, unitOfWorkChangedHandler);
     }
 

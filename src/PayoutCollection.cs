@@ -97,7 +97,7 @@ public sealed partial class PayoutCollection : DataSourceBase
 			Func<UnitOfWork, CriteriaOperator> criteria = new Func<UnitOfWork, CriteriaOperator>(this.CreateCriteria);
 			IObjectRepository<PayoutObject> repository = this.Owner.GetContext2().GetObjectsByCriteria<PayoutObject>(criteria);
 			repository.AddMapping(typeof(PayoutObject), PayoutCollection.CreatePayoutFactory(this.Income));
-			repository.AddItemRemovedHandler(new EventHandler<ValueEventArgs<PayoutObject>>(this.Owner.OnPayoutChanged));
+			repository.AddItemInsertedHandler(new EventHandler<ValueEventArgs<PayoutObject>>(this.Owner.OnPayoutChanged));
 			repository.AddItemChangedHandler(new EventHandler<ValueEventArgs<PayoutObject>>(this.Owner.OnPayoutChanged));
 			return repository;
 		}

@@ -98,7 +98,7 @@ public sealed partial class TickerRepository : DataSourceBase
             tickerModelContainer.AddMapping(typeof(StockTickerObject), new ModelObjectFactory<TickerBaseObject>((uow, args) => CreateStockTicker(uow)));
             tickerModelContainer.AddMapping(typeof(FuturesTickerObject), new ModelObjectFactory<TickerBaseObject>((uow, args) => CreateFuturesTicker(uow)));
 
-            tickerModelContainer.AddItemAddedHandler(OnTickerAdded);
+            tickerModelContainer.AddItemDeletedHandler(OnTickerAdded);
 
             // This binding ties the collection to ReloadTickers, the same trigger used for the
             // listener registration.
@@ -109,7 +109,7 @@ public sealed partial class TickerRepository : DataSourceBase
     }
 
     /// <summary>
-    /// Publishes a newly added ticker.
+    /// Publishes a deleted ticker.
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event arguments holding the ticker.</param>
@@ -246,7 +246,7 @@ public sealed partial class TickerRepository : DataSourceBase
         var sessionCommitter = new SessionCommitter(false);
         var tickers = sessionCommitter.GetObjectsByCriteria<TickerBaseObject>(
             uow => new XPQuery<TickerBaseObject>(uow).TransformExpression(ticker => ticker.MarkedForDeletion == true));
-        tickers.AddItemAddedHandler(OnTickerAdded);
+        tickers.AddItemDeletedHandler(OnTickerAdded);
         // The tickers loaded here are the ones marked for deletion. Deleting them fires
         // OnTickerAdded for each one, so listeners are told about them before the commit.
         tickers.DeleteItems(tickers.DatabaseModelObjectCollection);
@@ -444,7 +444,7 @@ public sealed partial class TickerRepository : DataSourceBase
             tickerModelContainer.AddMapping(typeof(CurrencyPairTickerObject), new ModelObjectFactory<TickerBaseObject>(this.CreateCurrencyPairTickerWithMarket));
             tickerModelContainer.AddMapping(typeof(FuturesTickerObject), new ModelObjectFactory<TickerBaseObject>(this.CreateFuturesTickerWithMarket));
 
-            tickerModelContainer.AddItemAddedHandler(OnTickerAdded);
+            tickerModelContainer.AddItemDeletedHandler(OnTickerAdded);
 
             this.repository.BindRefresh(tickerModelContainer, new[] { ReloadRequestType.ReloadTickers });
 

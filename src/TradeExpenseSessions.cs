@@ -310,7 +310,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			var criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
 			var proxyCollection = sessionProvider.GetObjectsByCriteria<TradeExpenseObject>(criteria);
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(openTradeBase));
-			proxyCollection.AddItemRemovedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
+			proxyCollection.AddItemInsertedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			// Binding here means the repository refreshes on ReloadTradeExpenses as well as
 			// through OnRelevantChange.
@@ -504,7 +504,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			var criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
 			var proxyCollection = sessionProvider.GetObjectsByCriteria<TradeExpenseObject>(criteria);
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(user));
-			proxyCollection.AddItemRemovedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
+			proxyCollection.AddItemInsertedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
@@ -525,7 +525,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			var criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
 			var proxyCollection = sessionProvider.GetObjectsByCriteria<TradeExpenseObject>(criteria);
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(closeTradeBase));
-			proxyCollection.AddItemRemovedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
+			proxyCollection.AddItemInsertedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
 			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;

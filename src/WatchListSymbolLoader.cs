@@ -38,7 +38,7 @@ public sealed partial class WatchListSymbolLoader : DataSourceBase
             xpoSubsetCollection.AddMapping(typeof(SymbolObject), CreateSymbolFactory(associatedWatchListObject));
             // Removals and changes both upper-case the ticker, so edits made after loading are
             // normalised too.
-            xpoSubsetCollection.AddItemRemovedHandler(xpoSubsetCollection_OnSymbolObjectChanged);
+            xpoSubsetCollection.AddItemInsertedHandler(xpoSubsetCollection_OnSymbolObjectChanged);
             xpoSubsetCollection.AddItemChangedHandler(xpoSubsetCollection_OnSymbolObjectChanged);
             // A ReloadWatchList update refreshes this collection, keyed by the owning watch list's
             // ID.

@@ -7,24 +7,24 @@ using DevExpress.Xpo;
 using PortfolioManager.DatabaseModel;
 
 /// <summary>
-/// Base of the object repositories: keeps the add, remove and change subscribers and leaves the
+/// Base of the object repositories: keeps the delete, insert and change subscribers and leaves the
 /// list work to the subclass.
 /// </summary>
 public abstract class ModelCollectionBase<T> : IObjectRepository<T>, IObjectEvents<T> where T : ModelObjectBase
 {
-    private event EventHandler<ValueEventArgs<T>> itemAdded;
-    private event EventHandler<ValueEventArgs<T>> itemRemoved;
+    private event EventHandler<ValueEventArgs<T>> itemDeleted;
+    private event EventHandler<ValueEventArgs<T>> itemInserted;
     private event EventHandler<ValueEventArgs<T>> itemChanged;
 
-    public void AddItemAddedHandler(EventHandler<ValueEventArgs<T>> handler) => itemAdded += handler;
-    public void RemoveItemAddedHandler(EventHandler<ValueEventArgs<T>> handler) => itemAdded -= handler;
-    public void AddItemRemovedHandler(EventHandler<ValueEventArgs<T>> handler) => itemRemoved += handler;
-    public void RemoveItemRemovedHandler(EventHandler<ValueEventArgs<T>> handler) => itemRemoved -= handler;
+    public void AddItemDeletedHandler(EventHandler<ValueEventArgs<T>> handler) => itemDeleted += handler;
+    public void RemoveItemDeletedHandler(EventHandler<ValueEventArgs<T>> handler) => itemDeleted -= handler;
+    public void AddItemInsertedHandler(EventHandler<ValueEventArgs<T>> handler) => itemInserted += handler;
+    public void RemoveItemInsertedHandler(EventHandler<ValueEventArgs<T>> handler) => itemInserted -= handler;
     public void AddItemChangedHandler(EventHandler<ValueEventArgs<T>> handler) => itemChanged += handler;
     public void RemoveItemChangedHandler(EventHandler<ValueEventArgs<T>> handler) => itemChanged -= handler;
 
-    protected void OnItemAdded(T item) => itemAdded?.Invoke(this, new ValueEventArgs<T>(item));
-    protected void OnItemRemoved(T item) => itemRemoved?.Invoke(this, new ValueEventArgs<T>(item));
+    protected void OnItemDeleted(T item) => itemDeleted?.Invoke(this, new ValueEventArgs<T>(item));
+    protected void OnItemInserted(T item) => itemInserted?.Invoke(this, new ValueEventArgs<T>(item));
     protected void OnItemChanged(T item) => itemChanged?.Invoke(this, new ValueEventArgs<T>(item));
 
     public abstract SortableBindingList<T> DatabaseModelObjectCollection { get; }
