@@ -33,9 +33,9 @@ public abstract class EventedModelBase<T0, T1> : IObjectCollection<T0, T1>, IMod
         itemChanged -= handler;
     }
     /// <summary>
-    /// Raises the added event; no event fires when nobody has subscribed.
+    /// Raises the deleted event; no event fires when nobody has subscribed.
     /// </summary>
-    protected void RaiseSaved(T1 item) {
+    protected void RaiseDeleted(T1 item) {
         // Copying the delegate first means a handler removed on another thread between the null
         // check and the call cannot cause a null dereference.
         var handler = itemDeleted;
@@ -43,9 +43,9 @@ public abstract class EventedModelBase<T0, T1> : IObjectCollection<T0, T1>, IMod
             handler(this, new ValueEventArgs<T1>(item));
     }
     /// <summary>
-    /// Raises the removed event for an item already deleted.
+    /// Raises the inserted event for an item saved as new.
     /// </summary>
-    protected void RaiseDeleted(T1 item) {
+    protected void RaiseInserted(T1 item) {
         var handler = itemInserted;
         if (handler != null)
             handler(this, new ValueEventArgs<T1>(item));

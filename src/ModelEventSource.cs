@@ -83,9 +83,7 @@ public abstract class ModelEventSource<T0> : IModelObjectSource<T0>, IObjectEven
     /// The field is copied to a local first, so a handler removed on another thread cannot turn it
     /// null between the check and the call.
     /// </summary>
-    protected void RaiseChanged(T0 item) {
-        // RaiseChanged fires the added handlers, RaiseInserted the removed handlers and
-        // RaiseDeleted the changed handlers, so subscribers get exactly these pairings.
+    protected void RaiseDeleted(T0 item) {
         System.EventHandler<ValueEventArgs<T0>> handlers = itemDeletedHandlers;
         if (handlers != null) handlers(this, new ValueEventArgs<T0>(item));
     }
@@ -95,7 +93,7 @@ public abstract class ModelEventSource<T0> : IModelObjectSource<T0>, IObjectEven
         if (handlers != null) handlers(this, new ValueEventArgs<T0>(item));
     }
 
-    protected void RaiseDeleted(T0 item) {
+    protected void RaiseChanged(T0 item) {
         System.EventHandler<ValueEventArgs<T0>> handlers = itemChangedHandlers;
         if (handlers != null) handlers(this, new ValueEventArgs<T0>(item));
     }

@@ -34,13 +34,13 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
             }
 
             // An object still new in the session at this point is reported as inserted; any other
-            // saved object is reported as deleted.
+            // saved object is reported as changed.
             if(_model.GetUnitOfWork().IsNewObject(_modelObject)) {
                 RaiseInserted(_modelObject);
                 return;
             }
 
-            RaiseDeleted(_modelObject);
+            RaiseChanged(_modelObject);
         });
 
         _detachRequestedEventHandler = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnDetachRequested);
@@ -75,7 +75,7 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
             return;
         }
 
-        RaiseChanged(_modelObject);
+        RaiseDeleted(_modelObject);
     }
 
     private void OnDetachRequested(object sender, ValueEventArgs<IUnitOfWorkProvider> args) {

@@ -76,10 +76,10 @@ public sealed class NestedObjectView<T_collectionType, T_modelType> : EventedMod
             // Only events for this exact nested instance count; other objects saved in the same
             // session are ignored.
             if(ReferenceEquals(iDatabaseModelObject_ForUpdates, e.Object)) {
-                // A save of an object the session still marks as new is reported as a deletion,
+                // A save of an object the session still marks as new is reported as an insertion,
                 // otherwise as an update.
                 if(iDatabase.CurrentUnitOfWork.IsNewObject(iDatabaseModelObject_ForUpdates)) {
-                    base.RaiseDeleted(iDatabaseModelObject_ForUpdates);
+                    base.RaiseInserted(iDatabaseModelObject_ForUpdates);
                 } else {
                     base.RaiseUpdated(iDatabaseModelObject_ForUpdates);
                 }
@@ -128,7 +128,7 @@ public sealed class NestedObjectView<T_collectionType, T_modelType> : EventedMod
     private void HandledObjectManipulation(object sender, ObjectManipulationEventArgs e)
     {
         if(ReferenceEquals(e.Object, iDatabaseModelObject_ForUpdates)) {
-            RaiseSaved(iDatabaseModelObject_ForUpdates);
+            RaiseDeleted(iDatabaseModelObject_ForUpdates);
         }
     }
 

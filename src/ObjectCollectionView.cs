@@ -42,7 +42,7 @@ public sealed class ObjectCollectionView<__DerivedObjectT, __ParentDerivedObject
 			// Casting to object forces reference identity rather than any overloaded equality.
 			if ((object)this.item == (object)args.GetValue())
 			{
-				base.RaiseDeleted(this.item);
+				base.RaiseInserted(this.item);
 			}
 		});
 		this.updatedHandler = new WeakEventHandler<ValueEventArgs<__DerivedObjectT>>(this.OnUpdated);
@@ -62,7 +62,7 @@ public sealed class ObjectCollectionView<__DerivedObjectT, __ParentDerivedObject
 	{
 		if ((object)this.item == (object)args.GetValue())
 		{
-			base.RaiseSaved(this.item);
+			base.RaiseDeleted(this.item);
 		}
 	}
 
