@@ -15,7 +15,7 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
         this.repository = repository;
         pendingItems = new List<T>();
         unitOfWorkChangedHandler = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnUnitOfWorkChanged);
-        AddItemDeletedHandler(OnObjectAdded);
+        AddItemDeletedHandler(OnObjectDeleted);
         TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(session, unitOfWorkChangedHandler);
     }
 
@@ -27,7 +27,7 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
         return repository;
     }
 
-    private void OnObjectAdded(object sender, ValueEventArgs<T> e) {
+    private void OnObjectDeleted(object sender, ValueEventArgs<T> e) {
         pendingItems.Add(e.GetValue());
     }
 

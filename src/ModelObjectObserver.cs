@@ -11,7 +11,7 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
     private readonly IUnitOfWorkProvider _model;
     private readonly T _modelObject;
     private readonly WeakEventHandler<PropertyChangedEventArgs> _propertyChangedEventHandler;
-    private readonly WeakEventHandler<ObjectManipulationEventArgs> _savingEventHandler;
+    private readonly WeakEventHandler<ObjectManipulationEventArgs> _deletingEventHandler;
     private readonly WeakEventHandler<ObjectManipulationEventArgs> _savedEventHandler;
     private readonly WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> _detachRequestedEventHandler;
     private readonly WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> _attachRequestedEventHandler;
@@ -25,7 +25,7 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
             _modelObject.UpdatedAt = DateTime.Now;
         });
 
-        _savingEventHandler = new WeakEventHandler<ObjectManipulationEventArgs>(OnObjectSaving);
+        _deletingEventHandler = new WeakEventHandler<ObjectManipulationEventArgs>(OnObjectDeleting);
         _savedEventHandler = new WeakEventHandler<ObjectManipulationEventArgs>((sender, e) => {
             // Session events fire for every object in the session, so only this observer's object
             // is handled.
@@ -54,7 +54,7 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
         AttachEventHandlerOnPropertyChangedEvent();
         // Session listeners are registered against the session current at construction; a later
         // session from the provider is not subscribed.
-        TypedWeakEventManager<SessionDeletionMonitor, Session>.RegisterListener(GetUnitOfWorkProvider().GetUnitOfWork(), _savingEventHandler);
+        TypedWeakEventManager<SessionDeletionMonitor, Session>.RegisterListener(GetUnitOfWorkProvider().GetUnitOfWork(), _deletingEventHandler);
         TypedWeakEventManager<SessionSaveHook, Session>.RegisterListener(GetUnitOfWorkProvider().GetUnitOfWork(), _savedEventHandler);
         // Detach and attach requests only toggle the PropertyChanged subscription, so session
         // events keep arriving while detached.
@@ -70,7 +70,7 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
         TypedWeakEventManager<PropertyChangedSubscriber, INotifyPropertyChanged>.UnregisterListener(_modelObject, _propertyChangedEventHandler);
     }
 
-    private void OnObjectSaving(object sender, ObjectManipulationEventArgs args) {
+    private void OnObjectDeleting(object sender, ObjectManipulationEventArgs args) {
         if(_modelObject != args.Object) {
             return;
         }

@@ -22,8 +22,8 @@ public sealed class ObjectCollectionView<__DerivedObjectT, __ParentDerivedObject
 	/// The weak handlers are kept in fields so they live exactly as long as this view. The
 	/// repository's weak subscriptions do not keep the view alive.
 	/// </summary>
-	private readonly WeakEventHandler<ValueEventArgs<__DerivedObjectT>> savedHandler;
 	private readonly WeakEventHandler<ValueEventArgs<__DerivedObjectT>> deletedHandler;
+	private readonly WeakEventHandler<ValueEventArgs<__DerivedObjectT>> insertedHandler;
 	private readonly WeakEventHandler<ValueEventArgs<__DerivedObjectT>> updatedHandler;
 	private readonly DeferredValue<ReadOnlyCollection<__DerivedObjectT>> children;
 
@@ -36,8 +36,8 @@ public sealed class ObjectCollectionView<__DerivedObjectT, __ParentDerivedObject
 		// Children are built lazily once, on the first GetChildren call. Later repository changes
 		// are not reflected in the cached list.
 		this.children = new DeferredValue<ReadOnlyCollection<__DerivedObjectT>>(this.CreateChildren);
-		this.savedHandler = new WeakEventHandler<ValueEventArgs<__DerivedObjectT>>(this.OnSaved);
-		this.deletedHandler = new WeakEventHandler<ValueEventArgs<__DerivedObjectT>>(delegate(object sender, ValueEventArgs<__DerivedObjectT> args)
+		this.deletedHandler = new WeakEventHandler<ValueEventArgs<__DerivedObjectT>>(this.OnDeleted);
+		this.insertedHandler = new WeakEventHandler<ValueEventArgs<__DerivedObjectT>>(delegate(object sender, ValueEventArgs<__DerivedObjectT> args)
 		{
 			// Casting to object forces reference identity rather than any overloaded equality.
 			if ((object)this.item == (object)args.GetValue())
@@ -53,12 +53,12 @@ public sealed class ObjectCollectionView<__DerivedObjectT, __ParentDerivedObject
 
 	private void SubscribeToRepository()
 	{
-		TypedWeakEventManager<EventForwarder<__DerivedObjectT>, IObjectEvents<__DerivedObjectT>>.RegisterListener(this.repository, this.savedHandler);
-		TypedWeakEventManager<ModelEventForwarder<__DerivedObjectT>, IObjectEvents<__DerivedObjectT>>.RegisterListener(this.repository, this.deletedHandler);
+		TypedWeakEventManager<EventForwarder<__DerivedObjectT>, IObjectEvents<__DerivedObjectT>>.RegisterListener(this.repository, this.deletedHandler);
+		TypedWeakEventManager<ModelEventForwarder<__DerivedObjectT>, IObjectEvents<__DerivedObjectT>>.RegisterListener(this.repository, this.insertedHandler);
 		TypedWeakEventManager<EventSubscriber2<__DerivedObjectT>, IObjectEvents<__DerivedObjectT>>.RegisterListener(this.repository, this.updatedHandler);
 	}
 
-	private void OnSaved(object sender, ValueEventArgs<__DerivedObjectT> args)
+	private void OnDeleted(object sender, ValueEventArgs<__DerivedObjectT> args)
 	{
 		if ((object)this.item == (object)args.GetValue())
 		{

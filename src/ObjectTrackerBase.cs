@@ -15,7 +15,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
 {
     private readonly IObjectEvents<T> observableCollection;
     private readonly Dictionary<string, string> expandedMemberMap;
-    private readonly WeakEventHandler<ValueEventArgs<T>> collectionChangedHandler;
+    private readonly WeakEventHandler<ValueEventArgs<T>> collectionDeletedHandler;
     private readonly WeakEventHandler<ValueEventArgs<T>> collectionModifiedHandler;
     private readonly WeakEventHandler<ValueEventArgs<T>> collectionSavedHandler;
     private readonly WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> transactionCompleteHandler;
@@ -41,7 +41,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
         this.name = name;
         this.observableCollection = observableCollection;
         this.expandedMemberMap = new Dictionary<string, string>();
-        this.collectionChangedHandler = new WeakEventHandler<ValueEventArgs<T>>(this.OnDeleted);
+        this.collectionDeletedHandler = new WeakEventHandler<ValueEventArgs<T>>(this.OnDeleted);
         this.collectionModifiedHandler = new WeakEventHandler<ValueEventArgs<T>>(this.OnUpdated);
         this.collectionSavedHandler = new WeakEventHandler<ValueEventArgs<T>>(this.OnSaved);
         // Weak handlers let the tracker be collected without an explicit unsubscribe from the
@@ -62,7 +62,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
 
     private void attachEvents()
     {
-        TypedWeakEventManager<EventForwarder<T>, IObjectEvents<T>>.RegisterListener(this.observableCollection, this.collectionChangedHandler);
+        TypedWeakEventManager<EventForwarder<T>, IObjectEvents<T>>.RegisterListener(this.observableCollection, this.collectionDeletedHandler);
         TypedWeakEventManager<ModelEventForwarder<T>, IObjectEvents<T>>.RegisterListener(this.observableCollection, this.collectionSavedHandler);
         TypedWeakEventManager<EventSubscriber2<T>, IObjectEvents<T>>.RegisterListener(this.observableCollection, this.collectionModifiedHandler);
         // The unit of work is fetched again at detach time, so GetUnitOfWork must return the same
@@ -72,7 +72,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
 
     private void detachEvents()
     {
-        TypedWeakEventManager<EventForwarder<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionChangedHandler);
+        TypedWeakEventManager<EventForwarder<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionDeletedHandler);
         TypedWeakEventManager<ModelEventForwarder<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionSavedHandler);
         TypedWeakEventManager<EventSubscriber2<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionModifiedHandler);
         TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.UnregisterListener(this.observableCollection.GetUnitOfWorkProvider(), this.transactionCompleteHandler);

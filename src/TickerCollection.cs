@@ -51,7 +51,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
             Func<UnitOfWork, CriteriaOperator> selector = uow => (new XPQuery<T1>((Session) uow)).TransformExpression(currency => currency.MarkedForDeletion == false && currency is T0);
             IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(selector);
             result.AddMapping(typeof(T0), new ModelObjectFactory<T1>(OnCreateViewModel));
-            result.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerAdded));
+            result.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerDeleted));
             BindRefresh(result, new[] { Views.ReloadRequestType.ReloadTickers });
             return result;
         });
@@ -71,13 +71,13 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
             result.AddMapping(typeof(T0), new ModelObjectFactory<T1>((uow, arguments) => { var tbo = (TickerBaseObject) (object) _selector(uow);
                                                    tbo.MarketObject = GetModelObject<MarketObject>(uow, market);
                                                    return (T1) (object) tbo; }));
-            result.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerAdded));
+            result.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerDeleted));
             BindRefresh(result, new[] { Views.ReloadRequestType.ReloadTickers });
             return result;
         });
     }
 
-    private static void OnTickerAdded(Object sender, ValueEventArgs<T1> e)
+    private static void OnTickerDeleted(Object sender, ValueEventArgs<T1> e)
     {
         // Each ticker deleted from the repository is published so other views can react.
         MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, new[] { e.GetValue().Symbol });

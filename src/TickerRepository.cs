@@ -98,7 +98,7 @@ public sealed partial class TickerRepository : DataSourceBase
             tickerModelContainer.AddMapping(typeof(StockTickerObject), new ModelObjectFactory<TickerBaseObject>((uow, args) => CreateStockTicker(uow)));
             tickerModelContainer.AddMapping(typeof(FuturesTickerObject), new ModelObjectFactory<TickerBaseObject>((uow, args) => CreateFuturesTicker(uow)));
 
-            tickerModelContainer.AddItemDeletedHandler(OnTickerAdded);
+            tickerModelContainer.AddItemDeletedHandler(OnTickerDeleted);
 
             // This binding ties the collection to ReloadTickers, the same trigger used for the
             // listener registration.
@@ -113,7 +113,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event arguments holding the ticker.</param>
-    private static void OnTickerAdded(object sender, ValueEventArgs<TickerBaseObject> e)
+    private static void OnTickerDeleted(object sender, ValueEventArgs<TickerBaseObject> e)
     {
         MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, new[] { e.GetValue().Symbol });
     }
@@ -246,9 +246,9 @@ public sealed partial class TickerRepository : DataSourceBase
         var sessionCommitter = new SessionCommitter(false);
         var tickers = sessionCommitter.GetObjectsByCriteria<TickerBaseObject>(
             uow => new XPQuery<TickerBaseObject>(uow).TransformExpression(ticker => ticker.MarkedForDeletion == true));
-        tickers.AddItemDeletedHandler(OnTickerAdded);
+        tickers.AddItemDeletedHandler(OnTickerDeleted);
         // The tickers loaded here are the ones marked for deletion. Deleting them fires
-        // OnTickerAdded for each one, so listeners are told about them before the commit.
+        // OnTickerDeleted for each one, so listeners are told about them before the commit.
         tickers.DeleteItems(tickers.DatabaseModelObjectCollection);
         // The commit comes after the delete, so it purges the deleted tickers.
         sessionCommitter.CommitChanges();
@@ -444,7 +444,7 @@ public sealed partial class TickerRepository : DataSourceBase
             tickerModelContainer.AddMapping(typeof(CurrencyPairTickerObject), new ModelObjectFactory<TickerBaseObject>(this.CreateCurrencyPairTickerWithMarket));
             tickerModelContainer.AddMapping(typeof(FuturesTickerObject), new ModelObjectFactory<TickerBaseObject>(this.CreateFuturesTickerWithMarket));
 
-            tickerModelContainer.AddItemDeletedHandler(OnTickerAdded);
+            tickerModelContainer.AddItemDeletedHandler(OnTickerDeleted);
 
             this.repository.BindRefresh(tickerModelContainer, new[] { ReloadRequestType.ReloadTickers });
 
