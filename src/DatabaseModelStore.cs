@@ -8,7 +8,7 @@ using System;
 
 /// <summary>
 /// Keeps a binding list of session objects in step with session deletes and saves and with the
-/// provider closing and reopening.
+/// provider committing.
 /// </summary>
 public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjectBase
 {
@@ -20,8 +20,8 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
     /// </summary>
     private WeakEventHandler<ObjectManipulationEventArgs> deletedObjectEventDelegate;
     private WeakEventHandler<ObjectManipulationEventArgs> savedObjectEventDelegate;
-    private WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> closeDatabaseModelEventDelegate;
-    private WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> openDatabaseModelEventDelegate;
+    private WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> beforeCommitEventDelegate;
+    private WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> afterCommitEventDelegate;
     private Dictionary<Type, ModelObjectFactory<T>> alternateConstructors;
 
     public DatabaseModelStore(IUnitOfWorkProvider databaseConnectionPlugin)
@@ -91,11 +91,11 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
         this.savedObjectEventDelegate = new WeakEventHandler<ObjectManipulationEventArgs>(
             new EventHandler<ObjectManipulationEventArgs>(OnObjectSaved)
         );
-        this.closeDatabaseModelEventDelegate = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(
-            new EventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnProviderClosing)
+        this.beforeCommitEventDelegate = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(
+            new EventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnBeforeCommit)
         );
-        this.openDatabaseModelEventDelegate = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(
-            new EventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnProviderOpened)
+        this.afterCommitEventDelegate = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(
+            new EventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnAfterCommit)
         );
         // Must run after all delegates are created, since registration passes them to the event
         // managers.
@@ -123,11 +123,11 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
         TypedWeakEventManager<
             EventSubscriber,
             IUnitOfWorkProvider
-        >.RegisterListener(GetUnitOfWorkProvider(), closeDatabaseModelEventDelegate);
+        >.RegisterListener(GetUnitOfWorkProvider(), beforeCommitEventDelegate);
         TypedWeakEventManager<
             EventSubscriber3,
             IUnitOfWorkProvider
-        >.RegisterListener(GetUnitOfWorkProvider(), openDatabaseModelEventDelegate);
+        >.RegisterListener(GetUnitOfWorkProvider(), afterCommitEventDelegate);
     }
 
     private void AttachListChanged()
@@ -178,14 +178,14 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
     }
 
     /// <summary>
-    /// Stops the timestamp handler while the provider is closed; reopening attaches it again.
+    /// Stops the timestamp handler while the provider commits; after the commit it is attached again.
     /// </summary>
-    private void OnProviderClosing(object sender, ValueEventArgs<IUnitOfWorkProvider> e)
+    private void OnBeforeCommit(object sender, ValueEventArgs<IUnitOfWorkProvider> e)
     {
         DetachListChanged();
     }
 
-    private void OnProviderOpened(object sender, ValueEventArgs<IUnitOfWorkProvider> e)
+    private void OnAfterCommit(object sender, ValueEventArgs<IUnitOfWorkProvider> e)
     {
         AttachListChanged();
     }
