@@ -193,14 +193,14 @@ public abstract class PersistentModelBase : IDisposable, IUnitOfWorkProvider
     {
         // Passing true disposes the unit of work; the finalizer path would pass false and leave it
         // alone, since it may already be finalized.
-        Dispose3(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
     /// <summary>
     /// Disposes the unit of work of this model.
     /// </summary>
     /// <param name="disposing"></param>
-    protected virtual void Dispose3(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         // Repeated Dispose calls are no-ops, so the unit of work is disposed at most once.
         if (!_disposed)
