@@ -61,7 +61,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 
 			value.AddMapping(typeof(AccountTransactionObject), _CreateFactory(accountObjectArgument));
 
-			// Both removal and change rerun the check, so a rate edited while the currencies match
+			// Both insert and change rerun the check, so a rate edited while the currencies match
 			// is pushed back to one.
 			value.AddItemInsertedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));
 			value.AddItemChangedHandler(new EventHandler<ValueEventArgs<AccountTransactionObject>>(_RecalculateConversionRate));

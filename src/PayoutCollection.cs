@@ -31,7 +31,7 @@ public sealed partial class PayoutCollection : DataSourceBase
 	}
 
 	/// <summary>
-	/// Runs when a payout is changed or removed. When the source and target currency are the same
+	/// Runs when a payout is changed or inserted. When the source and target currency are the same
 	/// object, the rate is forced to 1, so 100 in stays 100 out.
 	/// </summary>
 	private void OnPayoutChanged(object sender, ValueEventArgs<PayoutObject> e)

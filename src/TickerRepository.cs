@@ -177,7 +177,7 @@ public sealed partial class TickerRepository : DataSourceBase
                     throw new InvalidEnumException(tickerType, StringResolver.GetString(-997515630));
             }
 
-            // Market and symbol are set after CreateObject, so an item-added handler that runs
+            // Market and symbol are set after CreateObject, so the factory that runs
             // during creation sees the ticker with neither value set yet.
             tickerBaseObject.MarketObject = marketObject;
             tickerBaseObject.Symbol = symbol;

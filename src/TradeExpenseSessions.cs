@@ -145,7 +145,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	}
 	
 	/// <summary>
-	/// Runs for both item-removed and item-changed events of the main repository and normalises the
+	/// Runs for both item-inserted and item-changed events of the main repository and normalises the
 	/// two conversion rates of the affected expense; it assumes both rate objects are set, as every
 	/// factory here sets them.
 	/// </summary>
@@ -165,7 +165,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		}
 		// When the to-account rate is derived via the trade currency, it is copied from the owning
 		// trade's own rate and its own availability flag is cleared, so a stored value is
-		// overwritten on every item change or removal.
+		// overwritten on every item change or insert.
 		if (tradeExpenseObject.IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate)
 		{
 			tradeExpenseObject.IsToAccountCurrencyCurrencyConversionRateAvailable = false;

@@ -36,7 +36,7 @@ public sealed partial class WatchListSymbolLoader : DataSourceBase
             // objects created through it are attached to that same watch list.
             var xpoSubsetCollection = unitOfWorkFactory.GetObjectsByCriteria<SymbolObject>(uow => GetSymbolObjectsCriteria(uow, associatedWatchListObject));
             xpoSubsetCollection.AddMapping(typeof(SymbolObject), CreateSymbolFactory(associatedWatchListObject));
-            // Removals and changes both upper-case the ticker, so edits made after loading are
+            // Inserts and changes both upper-case the ticker, so edits made after loading are
             // normalised too.
             xpoSubsetCollection.AddItemInsertedHandler(xpoSubsetCollection_OnSymbolObjectChanged);
             xpoSubsetCollection.AddItemChangedHandler(xpoSubsetCollection_OnSymbolObjectChanged);
