@@ -10,7 +10,7 @@ public sealed class AccountFilter : BusinessModelCollection<Account>
     public AccountFilter(IBusinessModelState businessModelState)
         : base(businessModelState)
     {
-        AddRange(businessModelState.Session.GetHoldingManager().GetAllAccounts().DatabaseModelObjectCollection
+        AddRange(businessModelState.Session.GetAccountListModel().GetAllAccounts().DatabaseModelObjectCollection
             .Select(a => businessModelState.BusinessModelCache.GetOrCreateAccount(businessModelState, a)));
     }
 

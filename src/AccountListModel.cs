@@ -35,7 +35,7 @@ public sealed class AccountListModel : AccountEditViewModel<IDataBindable>
     public SortableBindingList<CurrencyObject> CurrencyObjects
     {
         // Read through the session catalog on every access; no copy is cached in this model.
-        get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
+        get { return Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection; }
     }
     #endregion
 

@@ -51,7 +51,7 @@ public abstract class AccountTransactionViewModel<T> : PortfolioViewModelBase<T>
 
 	public SortableBindingList<CurrencyObject> CurrencyObjects
 	{
-		get { return this.Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
+		get { return this.Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection; }
 	}
 
 	public AccountTransactionObject AccountTransactionObject

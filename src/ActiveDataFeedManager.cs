@@ -34,7 +34,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 
 	void SetupRequestedDataFeeds(LazyDataContext context, LookupTable map)
 	{
-		var dfs = context.GetTransactionManager().ActiveDataFeeds;
+		var dfs = context.GetDataFeedManager().ActiveDataFeeds;
 		// Feeds sharing market, exact feed type and manual flag form one group; each group is
 		// ordered by ascending Priority, so the lowest number runs first.
 		var group = dfs.GroupBy(a => new TripleKey<MarketObjectWrapper, ExactDataFeedType, bool>

@@ -60,7 +60,7 @@ public sealed class AlertScheduler
 		// A fresh data context per scan keeps each run's session apart from earlier runs.
 		LazyDataContext operationContext = new LazyDataContext(executionContext.GetUserProvider(), false, false);
 
-		foreach (AlertObject alertObject in operationContext.GetPortfolioAccountManager().ActiveAlertObjects)
+		foreach (AlertObject alertObject in operationContext.GetAlertSource().ActiveAlertObjects)
 		{
 			switch (alertObject.AlertType)
 			{
@@ -209,7 +209,7 @@ public sealed class AlertScheduler
 	/// </summary>
 	private static void AlertOpenTrade(LazyDataContext operationContext, AlertObject alertObject, string message)
 	{
-		AlertResultObject alertResultObject = operationContext.GetCashFlowManager().GetAlertResults().CreateObject<AlertResultObject>(new object[] { alertObject });
+		AlertResultObject alertResultObject = operationContext.GetAlertResultsModel().GetAlertResults().CreateObject<AlertResultObject>(new object[] { alertObject });
 		alertResultObject.Message = message;
 	}
 
@@ -220,7 +220,7 @@ public sealed class AlertScheduler
 		// The failure text is indented by two so it reads as a detail line under the alert name.
 		errorMessage.AppendLine(failure.ToString().Indent(2));
 
-		operationContext.GetTradeManager().CreateStatusMessage(false, MessageType.Error, errorMessage.ToString());
+		operationContext.GetStatusMessageService().CreateStatusMessage(false, MessageType.Error, errorMessage.ToString());
 	}
 
 	private static void AlertConditionNotSpecified(LazyDataContext operationContext, AlertObject alertObject, string conditionName)
@@ -229,7 +229,7 @@ public sealed class AlertScheduler
 		errorMessage.AppendLine(String.Format("An error occured trying to evaluate alert {0}.", alertObject.Name));
 		errorMessage.AppendLine(string.Format("Condition formula {0} was not specified.", conditionName).Indent(2));
 
-		operationContext.GetTradeManager().CreateStatusMessage(false, MessageType.Error, errorMessage.ToString());
+		operationContext.GetStatusMessageService().CreateStatusMessage(false, MessageType.Error, errorMessage.ToString());
 	}
 
 	private static void AlertMessageErrorFormat(LazyDataContext operationContext, AlertObject alertObject, string messageName)
@@ -238,6 +238,6 @@ public sealed class AlertScheduler
 		errorMessage.AppendLine(String.Format("An error occured trying to evaluate alert {0}.", alertObject.Name));
 		errorMessage.AppendLine(string.Format("Message formula {0} was not specified.", messageName).Indent(2));
 
-		operationContext.GetTradeManager().CreateStatusMessage(false, MessageType.Error, errorMessage.ToString());
+		operationContext.GetStatusMessageService().CreateStatusMessage(false, MessageType.Error, errorMessage.ToString());
 	}
 }

@@ -73,7 +73,7 @@ public abstract class AlertViewModelBase<T> : PortfolioViewModelBase<T> where T 
     NotifyingReadOnlyCollection<PortfolioManager.DatabaseModel.Formula.FormulaObject> CreateFormulaObjects()
     {
         PortfolioManager.Formula.Parameter.BaseDomainEntry domain = DomainCatalog.GetInstance().GetEntryForAlert(this.AlertObject.AlertType);
-        return this.Session.GetDividendManager().GetFormulasForParameter(domain);
+        return this.Session.GetFormulaRepository().GetFormulasForParameter(domain);
     }
     #endregion
 

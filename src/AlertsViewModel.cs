@@ -62,7 +62,7 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    }
 
    protected override OptionalValue<System.Collections.Generic.IEnumerable<AlertResultObject>> CreateDataSource() {
-      return new LazyDataContext(GetHost().GetUserProvider(), false, false).GetCashFlowManager().GetAlertResults().DatabaseModelObjectCollection;
+      return new LazyDataContext(GetHost().GetUserProvider(), false, false).GetAlertResultsModel().GetAlertResults().DatabaseModelObjectCollection;
    }
 
    protected override void SetViewState(OptionalValue<System.Collections.Generic.IEnumerable<AlertResultObject>> viewState) {
@@ -89,9 +89,9 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    private void DeleteMarkedAlerts() {
       var dataContext = new LazyDataContext(GetHost().GetUserProvider(), false, false);
       // The collection is copied first so deleting does not change the sequence being enumerated.
-      foreach (var alertResult in new System.Collections.Generic.List<AlertResultObject>(dataContext.GetCashFlowManager().GetAlertResults().DatabaseModelObjectCollection))
+      foreach (var alertResult in new System.Collections.Generic.List<AlertResultObject>(dataContext.GetAlertResultsModel().GetAlertResults().DatabaseModelObjectCollection))
          if (markedAlertIds.Contains(alertResult.TypeSafeAlertResultObjectID))
-            dataContext.GetCashFlowManager().GetAlertResults().DeleteItem(alertResult);
+            dataContext.GetAlertResultsModel().GetAlertResults().DeleteItem(alertResult);
       dataContext.GetSessionProvider().GetUnitOfWork().CommitChanges();
    }
 

@@ -37,11 +37,11 @@ public sealed class BarItemClickController : TradeListPage
 		// reminders.
 		LazyDataContext dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
 		List<object> items = new List<object>();
-		items.AddRange(dataContext.GetSecurityDirectory().GetAllOpenTrades().DatabaseModelObjectCollection);
-		items.AddRange(dataContext.GetContactManager().GetCloseTrades().DatabaseModelObjectCollection);
-		items.AddRange(dataContext.GetNoteManager().TradeExpensesSession.DatabaseModelObjectCollection);
-		items.AddRange(dataContext.GetBudgetManager().GetIncomes().DatabaseModelObjectCollection);
-		items.AddRange(dataContext.GetReminderManager().GetIncomes().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetCloseTradesRepository().GetCloseTrades().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetTradeExpenseSessions().TradeExpensesSession.DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetDividendQueryFactory().GetIncomes().DatabaseModelObjectCollection);
+		items.AddRange(dataContext.GetTrustDistributionListFactory().GetIncomes().DatabaseModelObjectCollection);
 		OptionalValue<IEnumerable<object>> result = items;
 		return result;
 	}

@@ -37,7 +37,7 @@ public abstract class CsvDataColumnEditorViewModel<T> : PortfolioViewModelBase<T
     public ICommand TestCodeCommand => testCodeCommand;
 
     public SortableBindingList<CurrencyObject> CurrencyObjects =>
-        Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
     public CsvDataColumnObject CsvDataColumnObject => csvDataColumnObject;
 

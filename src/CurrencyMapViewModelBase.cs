@@ -36,7 +36,7 @@ public abstract class CurrencyMapViewModelBase<T> : PortfolioViewModelBase<T>
             () =>
             {
                 var baseDomainEntry = DomainCatalog.GetInstance().GetSecondaryEntry();
-                return Session.GetDividendManager().GetFormulasForParameter(baseDomainEntry);
+                return Session.GetFormulaRepository().GetFormulasForParameter(baseDomainEntry);
             }
         );
     }
@@ -53,7 +53,7 @@ public abstract class CurrencyMapViewModelBase<T> : PortfolioViewModelBase<T>
         Session.GetCurrencyPairCollection().GetTickers().DatabaseModelObjectCollection;
 
     public SortableBindingList<CurrencyObject> CurrencyObjects =>
-        Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
     public CurrencyConversionMapObject CurrencyConversionMapObject => currencyConversionMapObject;
 

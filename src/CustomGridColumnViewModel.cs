@@ -38,7 +38,7 @@ public abstract class CustomGridColumnViewModel<TMainWindow> : PortfolioViewMode
 			// grid must be set before this runs.
 			var baseDomainEntry = DomainCatalog.GetInstance().GetEntryForTarget(customGridColumnObject.CustomGridObject.CustomGridTargetType);
 
-			return Session.GetDividendManager().GetFormulasForParameter(baseDomainEntry);
+			return Session.GetFormulaRepository().GetFormulasForParameter(baseDomainEntry);
 		});
 	}
 

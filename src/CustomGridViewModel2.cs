@@ -10,7 +10,7 @@ public sealed class CustomGridViewModel2 {
 	private readonly ObservableList<IReportDefinition> myItems;
 
 	public CustomGridViewModel2(LazyDataContext dataContext) {
-		myController = dataContext.GetReceiptManager();
+		myController = dataContext.GetCustomGridViewController();
 		// A weak handler lets this view model be collected while the controller still lives.
 		myChangedHandler = new WeakEventHandler<EventArgs>(new EventHandler<EventArgs>((sender, e) => LoadItems()));
 		myItems = new ObservableList<IReportDefinition>();

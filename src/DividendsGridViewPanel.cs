@@ -162,8 +162,8 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
             {
                 // The dividend is taken into the incomes before the lookup is built, as for the
                 // trust distributions grid, so the editor's changes are tracked.
-                incomeDividendFormula.GetBudgetManager().GetIncomes().AddToList(incomeObject);
-                var dividendPair = incomeDividendFormula.GetBudgetManager().CreateLookup(incomeObject);
+                incomeDividendFormula.GetDividendQueryFactory().GetIncomes().AddToList(incomeObject);
+                var dividendPair = incomeDividendFormula.GetDividendQueryFactory().CreateLookup(incomeObject);
                 DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(this.GetHost(), dividendPair), this.GetWindow());
             }
         }

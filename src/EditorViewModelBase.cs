@@ -39,7 +39,7 @@ public abstract class EditorViewModelBase<TView> : PortfolioViewModelBase<TView>
 
 		// Only the formulas of the trade expense domain can compute an expense.
 		formulaObjects = new DeferredValue<NotifyingReadOnlyCollection<FormulaObject>>(() =>
-			Session.GetDividendManager().GetFormulasForParameter(DomainCatalog.GetInstance().GetTradeExpenseEntry()));
+			Session.GetFormulaRepository().GetFormulasForParameter(DomainCatalog.GetInstance().GetTradeExpenseEntry()));
 	}
 
 	public ICommand SaveCommand => saveCommand;
@@ -48,7 +48,7 @@ public abstract class EditorViewModelBase<TView> : PortfolioViewModelBase<TView>
 
 	public NotifyingReadOnlyCollection<FormulaObject> FormulaObjects => formulaObjects.Value;
 
-	public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+	public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
 	public TradeExpenseFormulaObject TradeExpenseFormulaObject => tradeExpenseFormulaObject;
 

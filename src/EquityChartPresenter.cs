@@ -76,7 +76,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 		ribbonEntryPoints.AddBar( StringResolver.GetString( -997585749 ), StringResolver.GetString( -997585766 ), 1 );
 
 		// add property constraints
-		var currencies = GetSession().GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+		var currencies = GetSession().GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
 		ribbonEntryPoints.AddComboBox<CurrencyObject, EquityChartViewPanelModel>( StringResolver.GetString( -997585695 ), StringResolver.GetString( -997585784 ), StringResolver.GetString( -997585549 ), currencies, p => p.Name, m_EquityChartViewPanelModel, p => p.BaseCurrencyObject, StringResolver.GetString( -997495207 ) );
 		ribbonEntryPoints.AddComboBox( StringResolver.GetString( -997585709 ), StringResolver.GetString( -997585569 ), StringResolver.GetString( -997585606 ), typeof( TradeFilterModeType ), m_EquityChartViewPanelModel, p => p.TradeFilterModeType, StringResolver.GetString( -997585722 ) );

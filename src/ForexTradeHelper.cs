@@ -55,7 +55,7 @@ public sealed class ForexTradeHelper
         DialogHelper.TryShowDialog(() =>
         {
             var customWindow = new CurrencyPairTickerDialog(windowitem.This.PortfolioManagerState,
-                dataContext.GetTickerFactory().GetTickers(), processValueEventArgs.DisplayText);
+                dataContext.GetTickerRepository().GetTickers(), processValueEventArgs.DisplayText);
 
             if (windowitem.SelectedMarketObject != null)
             {

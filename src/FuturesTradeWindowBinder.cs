@@ -55,7 +55,7 @@ public sealed class FuturesTradeWindowBinder {
             LazyDataContext marketDataSource = new LazyDataContext(window.This.PortfolioManagerState.GetUserProvider(), (IUnitOfWorkProvider)unitOfWork, false);
 
             Func<Views.FuturesTickerWindow> buildTickerSelection = () => {
-                Views.FuturesTickerWindow tickerWindow = new Views.FuturesTickerWindow(window.This.PortfolioManagerState, marketDataSource.GetTickerFactory().GetTickers(), editArgs.DisplayText);
+                Views.FuturesTickerWindow tickerWindow = new Views.FuturesTickerWindow(window.This.PortfolioManagerState, marketDataSource.GetTickerRepository().GetTickers(), editArgs.DisplayText);
                 if (window.SelectedMarketObject != null) {
                     // The market must come from the nested unit of work too; an object from the
                     // outer session cannot be assigned to an object living in the nested one.

@@ -135,40 +135,39 @@ public sealed class LazyDataContext
     }
 
     /// <summary>
-    /// The getter names below do not match the types they return; the returned type is what each
-    /// call actually yields, and each getter always returns the same instance once built.
+    /// Each getter always returns the same instance once built.
     /// </summary>
-    public CurrencyConversionMapProvider GetConfiguration() => _currencyConversionMapProvider.Value;
+    public CurrencyConversionMapProvider GetCurrencyConversionMapProvider() => _currencyConversionMapProvider.Value;
 
-    public DataFeedManager2 GetTransactionManager() => _dataFeedManager.Value;
+    public DataFeedManager2 GetDataFeedManager() => _dataFeedManager.Value;
 
-    public TestingDataProvider GetPriceHistoryManager() => _testingDataProvider.Value;
+    public TestingDataProvider GetTestingDataProvider() => _testingDataProvider.Value;
 
-    public FormulaRepository GetDividendManager() => _formulaRepository.Value;
+    public FormulaRepository GetFormulaRepository() => _formulaRepository.Value;
 
-    public AlertSource GetPortfolioAccountManager() => _alertSource.Value;
+    public AlertSource GetAlertSource() => _alertSource.Value;
 
-    public AlertResultsModel GetCashFlowManager() => _alertResultsModel.Value;
+    public AlertResultsModel GetAlertResultsModel() => _alertResultsModel.Value;
 
-    public AccountListModel2 GetHoldingManager() => _accountListModel.Value;
+    public AccountListModel2 GetAccountListModel() => _accountListModel.Value;
 
-    public StatusMessageService GetTradeManager() => _statusMessageService.Value;
+    public StatusMessageService GetStatusMessageService() => _statusMessageService.Value;
 
-    public InstrumentFormulaCache GetWatchListManager() => _instrumentFormulaCache.Value;
+    public InstrumentFormulaCache GetInstrumentFormulaCache() => _instrumentFormulaCache.Value;
 
-    public TradeGroupRepository GetAlertManager() => _tradeGroupRepository.Value;
+    public TradeGroupRepository GetTradeGroupRepository() => _tradeGroupRepository.Value;
 
-    public TradeGroupUnionCatalog GetReportManager() => _tradeGroupUnionCatalog.Value;
+    public TradeGroupUnionCatalog GetTradeGroupUnionCatalog() => _tradeGroupUnionCatalog.Value;
 
-    public BrokerageFormulaQueries GetCurrencyManager() => _brokerageFormulaQueries.Value;
+    public BrokerageFormulaQueries GetBrokerageFormulaQueries() => _brokerageFormulaQueries.Value;
 
-    public CurrencySource GetExchangeRateManager() => _currencySource.Value;
+    public CurrencySource GetCurrencySource() => _currencySource.Value;
 
-    public MarketObjectCache GetImportManager() => _marketObjectCache.Value;
+    public MarketObjectCache GetMarketObjectCache() => _marketObjectCache.Value;
 
-    public WatchListCache GetTaxManager() => _watchListCache.Value;
+    public WatchListCache GetWatchListCache() => _watchListCache.Value;
 
-    public TickerRepository GetTickerFactory() => _tickerRepository.Value;
+    public TickerRepository GetTickerRepository() => _tickerRepository.Value;
 
     public TickerCollection<StockTickerObject, StockTickerObject> GetStockTickerCollection() => _stockTickerCollection.Value;
 
@@ -182,21 +181,21 @@ public sealed class LazyDataContext
 
     public TickerCollection<FuturesTickerObject, TickerBaseObject> GetFuturesBaseCollection() => _futuresBaseCollection.Value;
 
-    public OpenTradeQueryBuilder GetSecurityDirectory() => _openTradeQueryBuilder.Value;
+    public OpenTradeQueryBuilder GetOpenTradeQueryBuilder() => _openTradeQueryBuilder.Value;
 
-    public CloseTradesRepository GetContactManager() => _closeTradesRepository.Value;
+    public CloseTradesRepository GetCloseTradesRepository() => _closeTradesRepository.Value;
 
-    public DividendQueryFactory GetBudgetManager() => _dividendQueryFactory.Value;
+    public DividendQueryFactory GetDividendQueryFactory() => _dividendQueryFactory.Value;
 
-    public TrustDistributionListFactory GetReminderManager() => _trustDistributionListFactory.Value;
+    public TrustDistributionListFactory GetTrustDistributionListFactory() => _trustDistributionListFactory.Value;
 
-    public CustomGridViewController GetReceiptManager() => _customGridViewController.Value;
+    public CustomGridViewController GetCustomGridViewController() => _customGridViewController.Value;
 
-    public TradeExpenseSessions GetNoteManager() => _tradeExpenseSessions.Value;
+    public TradeExpenseSessions GetTradeExpenseSessions() => _tradeExpenseSessions.Value;
 
-    public CsvDataTemplateProvider GetSettingsManager() => _csvDataTemplateProvider.Value;
+    public CsvDataTemplateProvider GetCsvDataTemplateProvider() => _csvDataTemplateProvider.Value;
 
-    public TemplateMarketHoursController GetLogManager() => _templateMarketHoursController.Value;
+    public TemplateMarketHoursController GetTemplateMarketHoursController() => _templateMarketHoursController.Value;
 
     private readonly IUnitOfWorkProvider _sessionProvider;
 }

@@ -46,7 +46,7 @@ public sealed class MarginTradeWindowActions
             NewStockTicker dialog;
             DialogHelper.TryShowDialog<NewStockTicker>(() =>
             {
-                NewStockTicker tickerWindow = new NewStockTicker(window.This.PortfolioManagerState, calculator.GetTickerFactory().GetTickers(), valueArgs.DisplayText);
+                NewStockTicker tickerWindow = new NewStockTicker(window.This.PortfolioManagerState, calculator.GetTickerRepository().GetTickers(), valueArgs.DisplayText);
                 if (window.SelectedMarketObject != null)
                 {
                     // The selected market belongs to the window's session and is re-fetched in the

@@ -86,7 +86,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
             StringResolver.GetString(-997585695),
             StringResolver.GetString(-997585784),
             StringResolver.GetString(-997585549),
-            GetSession().GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection,
+            GetSession().GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection,
             c => c.Name,
             _viewPanelModel,
             m => m.BaseCurrencyObject,

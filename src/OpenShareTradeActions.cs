@@ -46,7 +46,7 @@ public sealed class OpenShareTradeActions
             DialogHelper.TryShowDialog<NewStockTicker>(() =>
             {
                 var newWindow = new NewStockTicker(window.This.PortfolioManagerState,
-                    stateContext.GetTickerFactory().GetTickers(), e.DisplayText);
+                    stateContext.GetTickerRepository().GetTickers(), e.DisplayText);
 
                 if (window.SelectedMarketObject != null)
                 {

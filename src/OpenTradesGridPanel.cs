@@ -359,22 +359,22 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         // of any other type falls through to the exception at the end.
         if (openTradeBaseObject is OpenShareTradeObject)
         {
-            DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow2(GetHost(), dataModelWorkSession.GetContactManager().GetCloseTrades(), (OpenShareTradeObject) openTradeBaseObject), GetWindow());
+            DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow2(GetHost(), dataModelWorkSession.GetCloseTradesRepository().GetCloseTrades(), (OpenShareTradeObject) openTradeBaseObject), GetWindow());
             return;
         }
         if (openTradeBaseObject is OpenShareMarginTradeObject)
         {
-            DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow(GetHost(), dataModelWorkSession.GetContactManager().GetCloseTrades(), (OpenShareMarginTradeObject) openTradeBaseObject), GetWindow());
+            DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow(GetHost(), dataModelWorkSession.GetCloseTradesRepository().GetCloseTrades(), (OpenShareMarginTradeObject) openTradeBaseObject), GetWindow());
             return;
         }
         if (openTradeBaseObject is OpenFuturesTradeObject)
         {
-            DialogHelper.ShowOwnedDialog(() => new CloseFuturesTradeWindow(GetHost(), dataModelWorkSession.GetContactManager().GetCloseTrades(), (OpenFuturesTradeObject) openTradeBaseObject), GetWindow());
+            DialogHelper.ShowOwnedDialog(() => new CloseFuturesTradeWindow(GetHost(), dataModelWorkSession.GetCloseTradesRepository().GetCloseTrades(), (OpenFuturesTradeObject) openTradeBaseObject), GetWindow());
             return;
         }
         if (openTradeBaseObject is OpenForexTradeObject)
         {
-            DialogHelper.ShowOwnedDialog(() => new CloseForexTradeWindow(GetHost(), dataModelWorkSession.GetContactManager().GetCloseTrades(), (OpenForexTradeObject) openTradeBaseObject), GetWindow());
+            DialogHelper.ShowOwnedDialog(() => new CloseForexTradeWindow(GetHost(), dataModelWorkSession.GetCloseTradesRepository().GetCloseTrades(), (OpenForexTradeObject) openTradeBaseObject), GetWindow());
             return;
         }
         throw new Exception(string.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997520553), openTradeBaseObject.GetType()));
@@ -418,7 +418,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         // The window is built inside the factory, so its market and stock ticker are set before
         // the dialog is shown.
         DialogHelper.ShowOwnedDialog(() => {
-            DividendWizardWindow dividendWindow = new DividendWizardWindow(GetHost(), dataModelWorkSession.GetBudgetManager().GetIncomes());
+            DividendWizardWindow dividendWindow = new DividendWizardWindow(GetHost(), dataModelWorkSession.GetDividendQueryFactory().GetIncomes());
             dividendWindow.IncomeWindowPageOneModel.SelectedMarketObject = stockTickerObject.MarketObject;
             dividendWindow.DividendObject.StockTickerObject = stockTickerObject;
             return dividendWindow;
@@ -430,7 +430,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         DialogHelper.ShowOwnedDialog(() => {
             // The new record comes from the same context as stockTickerObject, so both belong to
             // one context.
-            TrustDistributionWindow trustDistributionWindow = new TrustDistributionWindow(GetHost(), dataModelWorkSession.GetReminderManager().GetIncomes());
+            TrustDistributionWindow trustDistributionWindow = new TrustDistributionWindow(GetHost(), dataModelWorkSession.GetTrustDistributionListFactory().GetIncomes());
             trustDistributionWindow.IncomeWindowPageOneModel.SelectedMarketObject = stockTickerObject.MarketObject;
             trustDistributionWindow.TrustDistributionObject.StockTickerObject = stockTickerObject;
             return trustDistributionWindow;

@@ -23,8 +23,8 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
             // The list is read through a new session, but the save runs on Session, the session
             // held by this view model, so the two can differ.
             LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
-            GetModel().SetFormulaList(PortfolioManagerState, session.GetDividendManager().Formulas());
-            Session.GetDividendManager().GetContext2().CommitChanges();
+            GetModel().SetFormulaList(PortfolioManagerState, session.GetFormulaRepository().Formulas());
+            Session.GetFormulaRepository().GetContext2().CommitChanges();
         });
 
         this.showNewCurrencyViewCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(showNewCurrencyView);
@@ -89,8 +89,8 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     private void showNewCurrencyView()
     {
         LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
-        GetModel().SetCurrencyList(session.GetExchangeRateManager().GetCurrencyHolder());
-        Session.GetExchangeRateManager().GetContext2().CommitChanges();
+        GetModel().SetCurrencyList(session.GetCurrencySource().GetCurrencyHolder());
+        Session.GetCurrencySource().GetContext2().CommitChanges();
     }
 
     /// <summary>

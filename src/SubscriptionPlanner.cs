@@ -155,7 +155,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     {
         var db = new LazyDataContext(this.GetUserObjects(), false, false);
         var symbolSet = new HashSet<TickerObjectId>();
-        var otbo = db.GetSecurityDirectory().GetAllOpenTrades().DatabaseModelObjectCollection;
+        var otbo = db.GetOpenTradeQueryBuilder().GetAllOpenTrades().DatabaseModelObjectCollection;
         var unitOfWork = db.GetSessionProvider().GetUnitOfWork();
         // Prefetches tickers, quantities, close quantities and close trades in one pass, so the
         // loop below does not load each relation lazily row by row.
@@ -183,7 +183,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
             symbolSet.Add(symbol);
         }
 
-        var ccmo = db.GetConfiguration().GetMaps().DatabaseModelObjectCollection;
+        var ccmo = db.GetCurrencyConversionMapProvider().GetMaps().DatabaseModelObjectCollection;
         unitOfWork = db.GetSessionProvider().GetUnitOfWork();
         var currencyExpressionList = new Expression<Func<CurrencyConversionMapObject, object>>[1];
         currencyExpressionList[0] = (ccmo_1) => ccmo_1.CurrencyPairTickerObject;
@@ -201,7 +201,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
             }
             symbolSet.Add(symbol);
         }
-        foreach (var tickerObject in db.GetTickerFactory().GetTickers().DatabaseModelObjectCollection)
+        foreach (var tickerObject in db.GetTickerRepository().GetTickers().DatabaseModelObjectCollection)
         {
             var symbol = (TickerObjectId)tickerObject;
             var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
@@ -225,7 +225,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         var db = new LazyDataContext(this.GetUserObjects(), false, false);
         var symbolSet = new HashSet<TickerObjectId>();
 
-        foreach (var tickerObject in db.GetTickerFactory().GetTickers().DatabaseModelObjectCollection)
+        foreach (var tickerObject in db.GetTickerRepository().GetTickers().DatabaseModelObjectCollection)
         {
             var symbol = (TickerObjectId)tickerObject;
             var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);

@@ -16,7 +16,7 @@ public sealed class TradeExpenseProjection : TradeExpenseFilter
     /// </summary>
     private static IEnumerable<TradeExpenseModel> LoadExpenses(IBusinessModelState state)
     {
-        return state.Session.GetNoteManager().EnumerateExpenses(false, state.DataRange).Select(delegate (TradeExpenseObject expense)
+        return state.Session.GetTradeExpenseSessions().EnumerateExpenses(false, state.DataRange).Select(delegate (TradeExpenseObject expense)
         {
             return state.BusinessModelCache.GetOrCreateTradeExpense(state, expense);
         });

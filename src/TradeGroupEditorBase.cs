@@ -33,9 +33,9 @@ public abstract class TradeGroupEditorBase<T> : PortfolioViewModelBase<T> where 
 
     public TradeGroupUnionObject TradeGroupUnionObject => _tradeGroupUnionObject;
 
-    public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+    public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
-    public SortableBindingList<TradeGroupObject> TradeGroupObjects => Session.GetAlertManager().GetGroups().DatabaseModelObjectCollection;
+    public SortableBindingList<TradeGroupObject> TradeGroupObjects => Session.GetTradeGroupRepository().GetGroups().DatabaseModelObjectCollection;
     private void Save()
     {
         // The validator is built over the bound union object, so edits made through the UI are

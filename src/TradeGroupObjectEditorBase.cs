@@ -33,7 +33,7 @@ public abstract class TradeGroupObjectEditorBase<T> : PortfolioViewModelBase<T> 
 
     public TradeGroupObject TradeGroupObject => _tradeGroupObject;
 
-    public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+    public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
     /// <summary>
     /// The session is committed and the editor closed only when the group validates; otherwise the

@@ -13,7 +13,7 @@ public sealed class TradeGroupSelector : BusinessModelCollection<TradeGroup>
     /// Starts with every trade group of the session's user.
     /// </summary>
     public TradeGroupSelector(IBusinessModelState businessModelState)
-        : this(businessModelState, businessModelState.Session.GetAlertManager().GetGroups().DatabaseModelObjectCollection)
+        : this(businessModelState, businessModelState.Session.GetTradeGroupRepository().GetGroups().DatabaseModelObjectCollection)
     {
     }
 

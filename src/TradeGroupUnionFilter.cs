@@ -16,7 +16,7 @@ public sealed class TradeGroupUnionFilter : BusinessModelCollection<PortfolioMan
     public TradeGroupUnionFilter(IBusinessModelState businessModelState)
         : base(businessModelState)
     {
-        AddRange(businessModelState.Session.GetReportManager().GetAllUnions().DatabaseModelObjectCollection
+        AddRange(businessModelState.Session.GetTradeGroupUnionCatalog().GetAllUnions().DatabaseModelObjectCollection
             .Select(a => businessModelState.BusinessModelCache.GetOrCreateTradeGroupUnion(businessModelState, a)));
     }
 

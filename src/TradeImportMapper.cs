@@ -138,7 +138,7 @@ public sealed class TradeImportMapper
             // than replaced.
             if (!TickerRepository.TryFindTickerInMarket<TickerBaseObject>(true, marketOrdinary, a.Symbol, out TickerBaseObject tbo))
             {
-                tbo = dbContext.GetTickerFactory().GetTickers().CreateObject<StockTickerObject>();
+                tbo = dbContext.GetTickerRepository().GetTickers().CreateObject<StockTickerObject>();
                 tbo.MarketObject = marketOrdinary;
                 tbo.Symbol = a.Symbol;
             }
@@ -166,7 +166,7 @@ public sealed class TradeImportMapper
             {
                 // This works like the share mapping, but it creates a futures ticker when the
                 // symbol is missing and rejects existing tickers of other kinds.
-                tbo = dbContext.GetTickerFactory().GetTickers().CreateObject<FuturesTickerObject>();
+                tbo = dbContext.GetTickerRepository().GetTickers().CreateObject<FuturesTickerObject>();
                 tbo.MarketObject = marketOrdinary;
                 tbo.Symbol = a.Symbol;
             }

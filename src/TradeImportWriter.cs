@@ -11,8 +11,8 @@ public sealed class TradeImportWriter
 {
     public static void ImportTrades(LazyDataContext a, CloseTradeAssignmentStrategyType ctas, IEnumerable<OpenTradeBase> nOtbs, IEnumerable<CloseTradeBase> nCtbs)
     {
-        var oOtbs = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(a.UserObject, (IObjectEvents<OpenTradeBaseObject>)a.GetSecurityDirectory().GetAllOpenTrades());
-        var oCtbs = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(a.UserObject, (IObjectEvents<CloseTradeBaseObject>)a.GetContactManager().GetCloseTrades());
+        var oOtbs = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(a.UserObject, (IObjectEvents<OpenTradeBaseObject>)a.GetOpenTradeQueryBuilder().GetAllOpenTrades());
+        var oCtbs = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(a.UserObject, (IObjectEvents<CloseTradeBaseObject>)a.GetCloseTradesRepository().GetCloseTrades());
 
         // Paired trades are written first, so their closes already reduce open quantities before
         // unpaired close trades are matched against open positions.
@@ -26,7 +26,7 @@ public sealed class TradeImportWriter
         {
             if (i is OpenShareTrade t)
             {
-                var tbo = a.GetSecurityDirectory().GetAllOpenTrades().CreateObject<OpenShareTradeObject>();
+                var tbo = a.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenShareTradeObject>();
                 Create(a, o, t, tbo);
 
                 // Each closing trade is stored with the exact quantity given by the import, with
@@ -36,7 +36,7 @@ public sealed class TradeImportWriter
                     // The cast requires every close trade paired with a share trade to be a share
                     // close trade; any other type throws an InvalidCastException.
                     var ct = (CloseShareTrade)cPc.CloseTradeBase;
-                    var cto = CloseTradesRepository.CreateCloseShareTrade(a.GetContactManager().GetCloseTrades(), tbo);
+                    var cto = CloseTradesRepository.CreateCloseShareTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
 
                     Create(a, c, ct, cto);
 
@@ -54,13 +54,13 @@ public sealed class TradeImportWriter
             }
             else if (i is OpenShareMarginTrade ot)
             {
-                var tbo = a.GetSecurityDirectory().GetAllOpenTrades().CreateObject<OpenShareMarginTradeObject>();
+                var tbo = a.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenShareMarginTradeObject>();
                 Create(a, o, ot, tbo);
 
                 foreach (var cPc in i.CloseTradeQuantities)
                 {
                     var ct = (CloseShareMarginTrade)cPc.CloseTradeBase;
-                    var cto = CloseTradesRepository.CreateCloseShareMarginTrade(a.GetContactManager().GetCloseTrades(), tbo);
+                    var cto = CloseTradesRepository.CreateCloseShareMarginTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
 
                     Create(a, c, ct, cto);
 
@@ -76,13 +76,13 @@ public sealed class TradeImportWriter
             }
             else if (i is OpenFuturesTrade fot)
             {
-                var tbo = a.GetSecurityDirectory().GetAllOpenTrades().CreateObject<OpenFuturesTradeObject>();
+                var tbo = a.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenFuturesTradeObject>();
                 Create(a, o, fot, tbo);
 
                 foreach (var cPc in i.CloseTradeQuantities)
                 {
                     var ct = (CloseFuturesTrade)cPc.CloseTradeBase;
-                    var cto = CloseTradesRepository.CreateCloseFuturesTrade(a.GetContactManager().GetCloseTrades(), tbo);
+                    var cto = CloseTradesRepository.CreateCloseFuturesTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
 
                     Create(a, c, ct, cto);
 
@@ -98,13 +98,13 @@ public sealed class TradeImportWriter
             }
             else if (i is OpenForexTrade fxot)
             {
-                var tbo = a.GetSecurityDirectory().GetAllOpenTrades().CreateObject<OpenForexTradeObject>();
+                var tbo = a.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenForexTradeObject>();
                 Create(a, o, fxot, tbo);
 
                 foreach (var cPc in i.CloseTradeQuantities)
                 {
                     var ct = (CloseForexTrade)cPc.CloseTradeBase;
-                    var cto = CloseTradesRepository.CreateCloseForexTrade(a.GetContactManager().GetCloseTrades(), tbo);
+                    var cto = CloseTradesRepository.CreateCloseForexTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
 
                     Create(a, c, ct, cto);
 
@@ -155,7 +155,7 @@ public sealed class TradeImportWriter
                 // across all matches by Assign. The cast assumes the query returns only the type
                 // matching the close trade.
                 var tbo = (OpenShareTradeObject)sc.First();
-                var cto = CloseTradesRepository.CreateCloseShareTrade(a.GetContactManager().GetCloseTrades(), tbo);
+                var cto = CloseTradesRepository.CreateCloseShareTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
 
                 Create(a, o, cst, cto);
                 // Assign runs after Create so the close trade object already carries its price,
@@ -169,7 +169,7 @@ public sealed class TradeImportWriter
             else if (i is CloseShareMarginTrade csmt)
             {
                 var tbo = (OpenShareMarginTradeObject)sc.First();
-                var cto = CloseTradesRepository.CreateCloseShareMarginTrade(a.GetContactManager().GetCloseTrades(), tbo);
+                var cto = CloseTradesRepository.CreateCloseShareMarginTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
 
                 Create(a, o, csmt, cto);
                 Assign(a, ctas, sc, i, cto);
@@ -179,7 +179,7 @@ public sealed class TradeImportWriter
             else if (i is CloseFuturesTrade cft)
             {
                 var tbo = (OpenFuturesTradeObject)sc.First();
-                var cto = CloseTradesRepository.CreateCloseFuturesTrade(a.GetContactManager().GetCloseTrades(), tbo);
+                var cto = CloseTradesRepository.CreateCloseFuturesTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
 
                 Create(a, o, cft, cto);
                 Assign(a, ctas, sc, i, cto);
@@ -189,7 +189,7 @@ public sealed class TradeImportWriter
             else if (i is CloseForexTrade cfxt)
             {
                 var tbo = (OpenForexTradeObject)sc.First();
-                var cto = CloseTradesRepository.CreateCloseForexTrade(a.GetContactManager().GetCloseTrades(), tbo);
+                var cto = CloseTradesRepository.CreateCloseForexTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
 
                 Create(a, o, cfxt, cto);
                 Assign(a, ctas, sc, i, cto);

@@ -222,10 +222,10 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		// logged as an error instead of throwing.
 		if (dataContext.TryGetObject<CloseTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetContactManager().GetCloseTrades().AddToList(trade);
-			dataContext.GetContactManager().GetCloseTrades().DeleteItem(trade);
+			dataContext.GetCloseTradesRepository().GetCloseTrades().AddToList(trade);
+			dataContext.GetCloseTradesRepository().GetCloseTrades().DeleteItem(trade);
 			// The changes are persisted here, after the trade is put in the list and deleted.
-			dataContext.GetContactManager().GetContext2().CommitChanges();
+			dataContext.GetCloseTradesRepository().GetContext2().CommitChanges();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575592), key.Oid));
@@ -237,7 +237,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		CloseTradeBaseObject trade;
 		if (dataContext.TryGetObject<CloseTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetContactManager().GetCloseTrades().AddToList(trade);
+			dataContext.GetCloseTradesRepository().GetCloseTrades().AddToList(trade);
 			if (trade is CloseShareTradeObject)
 			{
 				EditCloseShareTrade(dataContext, (CloseShareTradeObject)trade);
@@ -260,14 +260,14 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		// The window is built inside a factory lambda and shown as a dialog owned by this view's
 		// window.
 		DialogHelper.ShowOwnedDialog(
-			() => new CloseShareTradeWindow(GetContext3(), dataContext.GetContactManager().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
+			() => new CloseShareTradeWindow(GetContext3(), dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
 			GetWindow());
 	}
 
 	private void EditCloseShareMarginTrade(LazyDataContext dataContext, CloseShareMarginTradeObject trade)
 	{
 		DialogHelper.ShowOwnedDialog(
-			() => new CloseShareMarginTradeWindow2(GetContext3(), dataContext.GetContactManager().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
+			() => new CloseShareMarginTradeWindow2(GetContext3(), dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
 			GetWindow());
 	}
 
@@ -277,8 +277,8 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetSecurityDirectory().GetAllOpenTrades().AddToList(trade);
-			dataContext.GetSecurityDirectory().GetAllOpenTrades().DeleteItem(trade);
+			dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(trade);
+			dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().DeleteItem(trade);
 			// This is committed through the session provider, whereas RemoveCloseTrade commits
 			// through GetContext2.
 			dataContext.GetSessionProvider().CommitChanges();
@@ -293,7 +293,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
-			dataContext.GetSecurityDirectory().GetAllOpenTrades().AddToList(trade);
+			dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(trade);
 			if (trade is OpenShareTradeObject)
 			{
 				EditOpenShareTrade(dataContext, trade);
@@ -313,7 +313,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditOpenShareTrade(LazyDataContext dataContext, OpenTradeBaseObject trade)
 	{
-		var tradeEntry = dataContext.GetSecurityDirectory().GetTypedOpenTradeView<OpenTradeBaseObject>(trade);
+		var tradeEntry = dataContext.GetOpenTradeQueryBuilder().GetTypedOpenTradeView<OpenTradeBaseObject>(trade);
 		// Share trades flagged as income reinvestment open a separate dialog from ordinary share
 		// purchases.
 		if (trade.IsIncomeReinvestment)
@@ -326,7 +326,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditOpenShareMarginTrade(LazyDataContext dataContext, OpenTradeBaseObject trade)
 	{
-		var tradeEntry = dataContext.GetSecurityDirectory().GetTypedOpenTradeView<OpenTradeBaseObject>(trade);
+		var tradeEntry = dataContext.GetOpenTradeQueryBuilder().GetTypedOpenTradeView<OpenTradeBaseObject>(trade);
 		DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow(GetContext3(), tradeEntry), GetWindow());
 	}
 
@@ -338,8 +338,8 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		{
 			// Dividends and trust distributions follow the same pattern as trades: look the record
 			// up by key, put it in the list, then delete or edit it. A missing key only logs an error.
-			dataContext.GetBudgetManager().GetIncomes().AddToList(dividend);
-			dataContext.GetBudgetManager().GetIncomes().DeleteItem(dividend);
+			dataContext.GetDividendQueryFactory().GetIncomes().AddToList(dividend);
+			dataContext.GetDividendQueryFactory().GetIncomes().DeleteItem(dividend);
 			dataContext.GetSessionProvider().CommitChanges();
 			return;
 		}
@@ -352,8 +352,8 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		DividendObject dividend;
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
-			dataContext.GetBudgetManager().GetIncomes().AddToList(dividend);
-			var dividendEntry = dataContext.GetBudgetManager().CreateLookup(dividend);
+			dataContext.GetDividendQueryFactory().GetIncomes().AddToList(dividend);
+			var dividendEntry = dataContext.GetDividendQueryFactory().CreateLookup(dividend);
 			DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(GetContext3(), dividendEntry), GetWindow());
 			return;
 		}
@@ -366,8 +366,8 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
-			dataContext.GetReminderManager().GetIncomes().AddToList(distribution);
-			dataContext.GetReminderManager().GetIncomes().DeleteItem(distribution);
+			dataContext.GetTrustDistributionListFactory().GetIncomes().AddToList(distribution);
+			dataContext.GetTrustDistributionListFactory().GetIncomes().DeleteItem(distribution);
 			dataContext.GetSessionProvider().CommitChanges();
 			return;
 		}
@@ -380,8 +380,8 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
-			dataContext.GetReminderManager().GetIncomes().AddToList(distribution);
-			var distributionEntry = dataContext.GetReminderManager().CreateLookup(distribution);
+			dataContext.GetTrustDistributionListFactory().GetIncomes().AddToList(distribution);
+			var distributionEntry = dataContext.GetTrustDistributionListFactory().CreateLookup(distribution);
 			DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(GetContext3(), distributionEntry), GetWindow());
 			return;
 		}

@@ -51,8 +51,8 @@ public sealed class TradeWindowOpener {
     if (file.TryGetObject(Open, out open_trade_base)) {
       // The trade is put in the open-trade list before the view is built, so the list reports the
       // trade's saves and deletes to the view.
-      file.GetSecurityDirectory().GetAllOpenTrades().AddToList(open_trade_base);
-      var trade_view = file.GetSecurityDirectory().GetTypedOpenTradeView<OpenTradeBaseObject>(open_trade_base);
+      file.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(open_trade_base);
+      var trade_view = file.GetOpenTradeQueryBuilder().GetTypedOpenTradeView<OpenTradeBaseObject>(open_trade_base);
       if (open_trade_base is OpenShareTradeObject) {
         // Only an explicit true selects the income reinvestment window; every other share trade
         // opens the normal share editor.
@@ -76,10 +76,10 @@ public sealed class TradeWindowOpener {
     LazyDataContext file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
     CloseTradeBaseObject close_trade_base;
     if (file.TryGetObject(Close, out close_trade_base)) {
-      // Closed trades come from GetContactManager, while open trades come from
-      // GetSecurityDirectory; the two must not be swapped.
-      file.GetContactManager().GetCloseTrades().AddToList(close_trade_base);
-      var trade_view = file.GetContactManager().CreateTypedCloseTrades<CloseTradeBaseObject>(close_trade_base);
+      // Closed trades come from GetCloseTradesRepository, while open trades come from
+      // GetOpenTradeQueryBuilder; the two must not be swapped.
+      file.GetCloseTradesRepository().GetCloseTrades().AddToList(close_trade_base);
+      var trade_view = file.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(close_trade_base);
       if (close_trade_base is CloseShareTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow(UserObject, trade_view), this_window);
       else if (close_trade_base is CloseShareMarginTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow2(UserObject, trade_view), this_window);
       else if (close_trade_base is CloseFuturesTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseFuturesWindow(UserObject, trade_view), this_window);
@@ -102,9 +102,9 @@ public sealed class TradeWindowOpener {
     if (file.TryGetObject(Open, out open_trade_base)) {
       // The criteria are built against the same collection the trade is put in and deleted from next,
       // and that collection is cast to IObjectEvents for this call.
-      OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(file.UserObject, (IObjectEvents<OpenTradeBaseObject>)file.GetSecurityDirectory().GetAllOpenTrades());
-      file.GetSecurityDirectory().GetAllOpenTrades().AddToList(open_trade_base);
-      file.GetSecurityDirectory().GetAllOpenTrades().DeleteItem(open_trade_base);
+      OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(file.UserObject, (IObjectEvents<OpenTradeBaseObject>)file.GetOpenTradeQueryBuilder().GetAllOpenTrades());
+      file.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(open_trade_base);
+      file.GetOpenTradeQueryBuilder().GetAllOpenTrades().DeleteItem(open_trade_base);
       // The provider's commit runs last, after the add and delete, so it writes the collection state
       // those steps leave.
       file.GetSessionProvider().CommitChanges();
@@ -121,9 +121,9 @@ public sealed class TradeWindowOpener {
     if (file.TryGetObject(Close, out close_trade_base)) {
       // Mirrors DeleteOpenTrade for closed trades, using the contact manager collection and its
       // own selection helper.
-      CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(file.UserObject, (IObjectEvents<CloseTradeBaseObject>)file.GetContactManager().GetCloseTrades());
-      file.GetContactManager().GetCloseTrades().AddToList(close_trade_base);
-      file.GetContactManager().GetCloseTrades().DeleteItem(close_trade_base);
+      CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(file.UserObject, (IObjectEvents<CloseTradeBaseObject>)file.GetCloseTradesRepository().GetCloseTrades());
+      file.GetCloseTradesRepository().GetCloseTrades().AddToList(close_trade_base);
+      file.GetCloseTradesRepository().GetCloseTrades().DeleteItem(close_trade_base);
       file.GetSessionProvider().CommitChanges();
     }
     else {

@@ -218,10 +218,10 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
             {
                 // The object is tracked before the edit session is created, so changes made in the
                 // editor are picked up by the tracker.
-                context.GetReminderManager().GetIncomes().AddToList(distributionObject);
+                context.GetTrustDistributionListFactory().GetIncomes().AddToList(distributionObject);
 
                 IObjectCollection<TrustDistributionObject, TrustDistributionObject> distributionEditSession =
-                    context.GetReminderManager().CreateLookup(distributionObject);
+                    context.GetTrustDistributionListFactory().CreateLookup(distributionObject);
 
                 // The window is built lazily by the factory and shown as a dialog owned by this
                 // panel's window.

@@ -240,7 +240,7 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
    {
       DialogHelper.ShowOwnedDialog(() =>
       {
-         var dividendWindow = new DividendWizardWindow(GetHost(), unitOfWork.GetBudgetManager().GetIncomes())
+         var dividendWindow = new DividendWizardWindow(GetHost(), unitOfWork.GetDividendQueryFactory().GetIncomes())
          {
             IncomeWindowPageOneModel =
             {

@@ -14,7 +14,7 @@ public sealed class WatchListFilter : BusinessModelCollection<WatchListViewModel
     public WatchListFilter(IBusinessModelState businessModelState)
         : base(businessModelState)
     {
-        AddRange(businessModelState.Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection
+        AddRange(businessModelState.Session.GetWatchListCache().GetWatchLists().DatabaseModelObjectCollection
             .Select(a => businessModelState.BusinessModelCache.GetOrCreateWatchList(businessModelState, a)));
     }
 

@@ -96,9 +96,9 @@ namespace Views
 
         public TradeCurrencyViewModel CurrencyState { get; } = new TradeCurrencyViewModel();
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         private InstrumentFormulaObject _selectedInstrumentFormulaObject;
 

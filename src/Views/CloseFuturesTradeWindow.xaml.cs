@@ -214,13 +214,13 @@ namespace Views {
 
         public SortableBindingList<AccountObject> ActiveAccountObjects {
             get {
-                return Session.GetHoldingManager().ActiveAccountObjects;
+                return Session.GetAccountListModel().ActiveAccountObjects;
             }
         }
 
         public SortableBindingList<CurrencyObject> CurrencyObjects {
             get {
-                return Session.GetExchangeRateManager()
+                return Session.GetCurrencySource()
                     .GetCurrencyHolder().DatabaseModelObjectCollection;
             }
         }

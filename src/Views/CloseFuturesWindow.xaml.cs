@@ -176,9 +176,9 @@ namespace Views
 
         public TradeCurrencyViewModel CurrencyState => _currencyState;
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         /// <summary>
         /// The box wraps the value read before the assignment, so SetProperty receives the previous

@@ -97,9 +97,9 @@ namespace Views
 		/// <summary>
 		///     Gets all database Accounts.
 		/// </summary>
-		public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+		public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
 
-		public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+		public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
 		/// <summary>
 		///     Gets and sets the selected InstrumentFormulaObject.

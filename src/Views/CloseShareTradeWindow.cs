@@ -155,8 +155,8 @@ namespace Views
 
         public TradeEntryState UserInterfaceState => mUserInterfaceState;
         public TradeCurrencyViewModel CurrencyState => mCurrencyState;
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         public InstrumentFormulaObject SelectedInstrumentFormulaObject
         {

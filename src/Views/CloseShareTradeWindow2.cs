@@ -150,12 +150,12 @@ namespace Views
 
     public SortableBindingList<AccountObject> ActiveAccountObjects
     {
-      get { return Session.GetHoldingManager().ActiveAccountObjects; }
+      get { return Session.GetAccountListModel().ActiveAccountObjects; }
     }
 
     public SortableBindingList<CurrencyObject> CurrencyObjects
     {
-      get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
+      get { return Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection; }
     }
 
     public InstrumentFormulaObject SelectedInstrumentFormulaObject

@@ -42,9 +42,9 @@ namespace Views
         /// Only FX markets are offered, read from the session's market repository each time the
         /// property is accessed.
         /// </summary>
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().FxMarketObjects;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetMarketObjectCache().FxMarketObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         /// <summary>
         /// Starts true so that any close other than a successful OK, including the window's own

@@ -30,7 +30,7 @@ namespace Views
         {
             AddDividendContext context = new AddDividendContext();
             context.owner = this;
-            context.dividendObjectQuery = Session.GetBudgetManager().CreateCriteriaQuery();
+            context.dividendObjectQuery = Session.GetDividendQueryFactory().CreateCriteriaQuery();
             DialogHelper.ShowOwnedDialog(new Func<Window>(context.CreateWindow), this);
             Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         }
@@ -40,8 +40,8 @@ namespace Views
             if (ValidationHelpers.ValidateDividend(this, SelectedDividendObject))
             if (ValidationHelpers.ConfirmYesNo(this))
             {
-                DividendQueryFactory.CreateDividendQuery(Session.UserObject, Session.GetBudgetManager().GetIncomes());
-                Session.GetBudgetManager().GetIncomes().DeleteItem(SelectedDividendObject);
+                DividendQueryFactory.CreateDividendQuery(Session.UserObject, Session.GetDividendQueryFactory().GetIncomes());
+                Session.GetDividendQueryFactory().GetIncomes().DeleteItem(SelectedDividendObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
@@ -66,7 +66,7 @@ namespace Views
         {
             get
             {
-                return Session.GetBudgetManager().GetIncomes().DatabaseModelObjectCollection;
+                return Session.GetDividendQueryFactory().GetIncomes().DatabaseModelObjectCollection;
             }
         }
 
@@ -84,7 +84,7 @@ namespace Views
 
         private Window createEditDividendWindow()
         {
-            return new EditDividendWindow(PortfolioManagerState, Session.GetBudgetManager().CreateIndex(SelectedDividendObject));
+            return new EditDividendWindow(PortfolioManagerState, Session.GetDividendQueryFactory().CreateIndex(SelectedDividendObject));
         }
 
         private string selectedDividendObjectPropertyName()

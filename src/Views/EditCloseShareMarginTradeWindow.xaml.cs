@@ -189,17 +189,17 @@ namespace Views
         /// <summary>
         /// These lists are read from the session on every access and are not cached here.
         /// </summary>
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects { get { return Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; } }
-        public SortableBindingList<AccountObject> ActiveAccountObjects { get { return Session.GetHoldingManager().ActiveAccountObjects; } }
-        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetImportManager().OrdinaryMarketObjects; } }
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects { get { return Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection; } }
+        public SortableBindingList<AccountObject> ActiveAccountObjects { get { return Session.GetAccountListModel().ActiveAccountObjects; } }
+        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetMarketObjectCache().OrdinaryMarketObjects; } }
         /// <summary>
         /// A null field falls back to the session's stock ticker knot. Setting the property to null
         /// therefore restores the default rather than leaving no controller.
         /// </summary>
         public TickerCollection<StockTickerObject, TickerBaseObject> StockTickerAsTickerController { get { return _StockTickerAsTickerController ?? Session.GetStockTickerBaseCollection(); } set { this.SetProperty(ref _StockTickerAsTickerController, value, () => this.GetPropertyName(() => StockTickerAsTickerController), new { StockTickerAsTickerController }); } }
         public SortableBindingList<TickerBaseObject> TickerBaseObjects { get { return StockTickerAsTickerController.GetTickers().DatabaseModelObjectCollection; } }
-        public SortableBindingList<CurrencyObject> CurrencyObjects { get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; } }
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects { get { return Session.GetAlertManager().ActiveTradeGroupObjects; } }
+        public SortableBindingList<CurrencyObject> CurrencyObjects { get { return Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection; } }
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects { get { return Session.GetTradeGroupRepository().ActiveTradeGroupObjects; } }
 
         /// <summary>
         /// The selected item is cast to the share margin type. If the source holds another trade

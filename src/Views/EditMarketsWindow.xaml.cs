@@ -29,7 +29,7 @@ namespace Views
         /// <summary>
         /// Gets a collection of all markets in the database.
         /// </summary>
-        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection; } }
+        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection; } }
 
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Views
         {
             // Created before the dialog opens so the add window fills this source rather than the
             // cache directly.
-            IModelHolder<MarketObject> marketSource = Session.GetImportManager().CreateMarketQuery();
+            IModelHolder<MarketObject> marketSource = Session.GetMarketObjectCache().CreateMarketQuery();
 
             // The dialog is owned by this window; the commit below runs only after it closes,
             // whatever the user chose there.
@@ -86,10 +86,10 @@ namespace Views
                 !this.SelectedMarketObject.MarkedForDeletion &&
                 ValidationHelpers.ConfirmYesNo(this))
             {
-                MarketObjectCache.CreateMarketRequest(Session.UserObject, Session.GetImportManager().GetAllMarkets());
+                MarketObjectCache.CreateMarketRequest(Session.UserObject, Session.GetMarketObjectCache().GetAllMarkets());
                 // Deletion is only marked within the unit of work; nothing is removed until the
                 // commit on the next line.
-                Session.GetImportManager().MarkForDeletion(Session.GetSessionProvider(), this.SelectedMarketObject);
+                Session.GetMarketObjectCache().MarkForDeletion(Session.GetSessionProvider(), this.SelectedMarketObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
@@ -156,7 +156,7 @@ namespace Views
         {
             // Wraps the selected market in a lookup from the cache rather than passing the object
             // itself to the editor.
-            return new MarketEditor(this.PortfolioManagerState, Session.GetImportManager().CreateMarketLookup(this.SelectedMarketObject));
+            return new MarketEditor(this.PortfolioManagerState, Session.GetMarketObjectCache().CreateMarketLookup(this.SelectedMarketObject));
         }
 
         /// <summary>

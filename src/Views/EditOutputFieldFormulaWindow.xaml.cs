@@ -31,7 +31,7 @@ namespace Views
             this.formulaObjects = new DeferredValue<NotifyingReadOnlyCollection<FormulaObject>>(
                 () => {
                     BaseDomainEntry baseDomainEntry = DomainCatalog.GetInstance().GetPrimaryEntry();
-                    return Session.GetDividendManager().GetFormulasForParameter(baseDomainEntry);
+                    return Session.GetFormulaRepository().GetFormulasForParameter(baseDomainEntry);
                 });
             // This must come after the fields are set, because bindings created here may read
             // FormulaObjects and OutputFieldFormulaObject.

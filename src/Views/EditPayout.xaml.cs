@@ -41,7 +41,7 @@ namespace Views
 
         public SessionWindowBase This => this;
 
-        public SortableBindingList<AccountObject> AccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> AccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
 
         /// <summary>
         /// Read on each access, so it follows the source's current selection rather than a copy

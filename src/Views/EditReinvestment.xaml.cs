@@ -148,17 +148,17 @@ namespace Views
         /// </summary>
         public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects
         {
-            get { return Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; }
+            get { return Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection; }
         }
 
         public SortableBindingList<AccountObject> ActiveAccountObjects
         {
-            get { return Session.GetHoldingManager().ActiveAccountObjects; }
+            get { return Session.GetAccountListModel().ActiveAccountObjects; }
         }
 
         public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects
         {
-            get { return Session.GetAlertManager().ActiveTradeGroupObjects; }
+            get { return Session.GetTradeGroupRepository().ActiveTradeGroupObjects; }
         }
 
         public IObjectRepository<TradingNoteObject> TradingNotesSession

@@ -39,16 +39,16 @@ namespace Views
         /// current selection rather than a copy taken at construction.
         /// </summary>
         public TestingDataObject TestingDataObject => inTestingDataObject.SelectedItem();
-        public SortableBindingList<MarketObject> MarketObjects =>Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
-        public SortableBindingList<TickerBaseObject> TickerBaseObjects => Session.GetTickerFactory().GetTickers().DatabaseModelObjectCollection;
+        public SortableBindingList<MarketObject> MarketObjects =>Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection;
+        public SortableBindingList<TickerBaseObject> TickerBaseObjects => Session.GetTickerRepository().GetTickers().DatabaseModelObjectCollection;
         /// <summary>
         /// Only active accounts and trade groups are offered for selection, unlike the full default
         /// collections used for markets, tickers, currencies and watch lists.
         /// </summary>
-        public SortableBindingList<AccountObject> AccountObjects =>Session.GetHoldingManager().ActiveAccountObjects;
-        public SortableBindingList<TradeGroupObject> TradeGroupObjects =>Session.GetAlertManager().ActiveTradeGroupObjects;
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
-        public SortableBindingList<WatchListObject> WatchListObjects => Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
+        public SortableBindingList<AccountObject> AccountObjects =>Session.GetAccountListModel().ActiveAccountObjects;
+        public SortableBindingList<TradeGroupObject> TradeGroupObjects =>Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<WatchListObject> WatchListObjects => Session.GetWatchListCache().GetWatchLists().DatabaseModelObjectCollection;
 
         private void Cancel_OnClick(object sender, RoutedEventArgs e) => Close();
     }

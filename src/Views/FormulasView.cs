@@ -18,7 +18,7 @@ namespace Views
 			{
 				// Each read goes back to the repository, so the tree binds to the collection it
 				// currently holds rather than a copy kept by the view.
-				return Session.GetDividendManager().Formulas().DatabaseModelObjectCollection;
+				return Session.GetFormulaRepository().Formulas().DatabaseModelObjectCollection;
 			}
 		}
 
@@ -43,7 +43,7 @@ namespace Views
 
 		private void addButton_Click(object sender, RoutedEventArgs e)
 		{
-			IModelHolder<FormulaObject> formulaQuery = Session.GetDividendManager().GetFormulaQuery();
+			IModelHolder<FormulaObject> formulaQuery = Session.GetFormulaRepository().GetFormulaQuery();
 			DialogHelper.ShowOwnedDialog(() => new NewFormulaWindow(this.PortfolioManagerState, formulaQuery), this);
 			// Runs once ShowOwnedDialog returns, so the dialog's work is committed.
 			Session.GetSessionProvider().CommitChanges();
@@ -55,8 +55,8 @@ namespace Views
 			{
 				if (ValidationHelpers.ConfirmYesNo(this))
 				{
-					FormulaRepository.CreateFormulaSet(Session.UserObject, (IObjectEvents<FormulaObject>)Session.GetDividendManager().Formulas());
-					Session.GetDividendManager().Formulas().DeleteItem(SelectedFormulaObject);
+					FormulaRepository.CreateFormulaSet(Session.UserObject, (IObjectEvents<FormulaObject>)Session.GetFormulaRepository().Formulas());
+					Session.GetFormulaRepository().Formulas().DeleteItem(SelectedFormulaObject);
 					Session.GetSessionProvider().CommitChanges();
 				}
 			}
@@ -68,7 +68,7 @@ namespace Views
 			// can be null.
 			if (ValidationHelpers.ValidateFormula(this, SelectedFormulaObject))
 			{
-				IModelCollection<FormulaObject, FormulaObject> formulaLinkQuery = Session.GetDividendManager().GetFormulaLinkQuery(SelectedFormulaObject);
+				IModelCollection<FormulaObject, FormulaObject> formulaLinkQuery = Session.GetFormulaRepository().GetFormulaLinkQuery(SelectedFormulaObject);
 				DialogHelper.ShowOwnedDialog(() => new EditFormulaObjectWindow(this.PortfolioManagerState, formulaLinkQuery), this);
 				Session.GetSessionProvider().CommitChanges();
 			}

@@ -34,9 +34,9 @@ namespace Views
         /// <summary>
         /// Market and currency lists come from the session and feed the window's selection lists.
         /// </summary>
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().OrdinaryMarketObjects;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetMarketObjectCache().OrdinaryMarketObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         public bool CancelClicked { get => _cancelClicked; private set => _cancelClicked = value; }
 

@@ -47,20 +47,20 @@ namespace Views
         private readonly Page8Model _page8Model;
         #endregion Variables
         #region Properties
-        public SortableBindingList<AccountObject> AccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
-        public SortableBindingList<TradeGroupObject> TradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
+        public SortableBindingList<AccountObject> AccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection;
+        public SortableBindingList<TradeGroupObject> TradeGroupObjects => Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
-        public SortableBindingList<MarketObject> OrdinaryMarketObjects => Session.GetImportManager().OrdinaryMarketObjects;
-        public SortableBindingList<MarketObject> FxMarketObjects => Session.GetImportManager().FxMarketObjects;
+        public SortableBindingList<MarketObject> OrdinaryMarketObjects => Session.GetMarketObjectCache().OrdinaryMarketObjects;
+        public SortableBindingList<MarketObject> FxMarketObjects => Session.GetMarketObjectCache().FxMarketObjects;
 
         public SortableBindingList<StockTickerObject> StockTickerObjects => Session.GetStockTickerCollection().GetTickers().DatabaseModelObjectCollection;
         public SortableBindingList<FuturesTickerObject> FuturesTickerObjects => Session.GetFuturesCollection().GetTickers().DatabaseModelObjectCollection;
         public SortableBindingList<CurrencyPairTickerObject> CurrencyPairTickerObjects => Session.GetCurrencyPairCollection().GetTickers().DatabaseModelObjectCollection;
 
-        public SortableBindingList<CsvDataTemplateObject> CsvDataTemplateObjects => Session.GetSettingsManager().GetTemplates().DatabaseModelObjectCollection;
+        public SortableBindingList<CsvDataTemplateObject> CsvDataTemplateObjects => Session.GetCsvDataTemplateProvider().GetTemplates().DatabaseModelObjectCollection;
 
         public IntermediateTradesModel IntermediateTradesModel => _intermediateTradesModel;
         public FinalTradesModel FinalTradesModel => _finalTradesModel;
@@ -329,7 +329,7 @@ namespace Views
             // The template list works on a session of its own; the picker's list is refreshed
             // after it closes, so it shows the templates as they are now.
             DialogHelper.ShowOwnedDialog(() => new CsvDataTemplate(PortfolioManagerState), this);
-            Session.GetSettingsManager().OnRelevantChange();
+            Session.GetCsvDataTemplateProvider().OnRelevantChange();
         }
 
         private void BrowseFileButton_Click(object sender, RoutedEventArgs e)

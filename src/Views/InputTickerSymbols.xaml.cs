@@ -16,7 +16,7 @@ namespace Views
     public sealed partial class TickerSymbolsDialog: SessionWindowBase
     {
         private readonly InputTickerSymbolsModel inputSymbolsModel;
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection;
         public InputTickerSymbolsModel InputTickerSymbolsModel => inputSymbolsModel;
         public bool CancelClicked
         {

@@ -15,7 +15,7 @@ namespace Views
     {
         readonly InputTickerSymbolsModel inputModel;
 
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection;
 
         public InputTickerSymbolsModel InputTickerSymbolsModel => inputModel;
 

@@ -28,7 +28,7 @@ namespace Views
         /// <summary>
         /// A list containing all instrument formula objects.
         /// </summary>
-        public SortableBindingList<InstrumentFormulaObject> InstrumentFormulaObjects => Session.GetWatchListManager().GetFormulaSet().DatabaseModelObjectCollection;
+        public SortableBindingList<InstrumentFormulaObject> InstrumentFormulaObjects => Session.GetInstrumentFormulaCache().GetFormulaSet().DatabaseModelObjectCollection;
 
         /// <summary>
         /// Gets/sets the currently selected object.
@@ -37,7 +37,7 @@ namespace Views
 
         private void buttonAdd_Click(object sender, RoutedEventArgs e)
         {
-            var formulaView = Session.GetWatchListManager().CreateFormulaView();
+            var formulaView = Session.GetInstrumentFormulaCache().CreateFormulaView();
             DialogHelper.ShowOwnedDialog(() => new FormulaEditorWindow(PortfolioManagerState, formulaView), this);
             // The commit runs once the dialog call returns, with no check of how the dialog was
             // closed.
@@ -50,7 +50,7 @@ namespace Views
             // committed.
             if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject))
             {
-                DialogHelper.ShowOwnedDialog(() => new EditInstrumentFormulaWindow(PortfolioManagerState, Session.GetWatchListManager().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditInstrumentFormulaWindow(PortfolioManagerState, Session.GetInstrumentFormulaCache().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
@@ -62,8 +62,8 @@ namespace Views
                 // Nothing is changed or committed unless the user answers yes.
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    InstrumentFormulaCache.CreateFormulaRecord(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)Session.GetWatchListManager().GetFormulaSet());
-                    Session.GetWatchListManager().GetFormulaSet().DeleteItem(SelectedInstrumentFormulaObject);
+                    InstrumentFormulaCache.CreateFormulaRecord(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)Session.GetInstrumentFormulaCache().GetFormulaSet());
+                    Session.GetInstrumentFormulaCache().GetFormulaSet().DeleteItem(SelectedInstrumentFormulaObject);
                     Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 }
             }
@@ -120,7 +120,7 @@ namespace Views
                 
                 // This runs whenever a file was chosen, after both import callbacks, whether or
                 // not errors or conflicts were reported.
-                Session.GetWatchListManager().OnRelevantChange();
+                Session.GetInstrumentFormulaCache().OnRelevantChange();
             }
         }
 

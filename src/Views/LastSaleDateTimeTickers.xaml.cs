@@ -13,7 +13,7 @@ namespace Views
         /// Reads through to the session's ticker repository on every access, so the list always
         /// reflects the current repository collection rather than a copy held by the window.
         /// </summary>
-        public SortableBindingList<TickerBaseObject> TickerBaseObjects => Session.GetTickerFactory().GetTickers().DatabaseModelObjectCollection;
+        public SortableBindingList<TickerBaseObject> TickerBaseObjects => Session.GetTickerRepository().GetTickers().DatabaseModelObjectCollection;
         TickerBaseObject selectedTickerBaseObject;
         public TickerBaseObject SelectedTickerBaseObject {
             get => selectedTickerBaseObject;
@@ -27,7 +27,7 @@ namespace Views
         }
         private void OpenAssociatedOptionsClicked(object sender, RoutedEventArgs e)
         {
-            var sessionTickers = Session.GetTickerFactory().GetSessionTickers();
+            var sessionTickers = Session.GetTickerRepository().GetSessionTickers();
             DialogHelper.ShowOwnedDialog(() =>
             {
                 return new TickerTypeDialog(PortfolioManagerState, sessionTickers, string.Empty);
@@ -46,7 +46,7 @@ namespace Views
                 {
                     DialogHelper.ShowOwnedDialog(() =>
                     {
-                        return new StockTickerEditWindow(PortfolioManagerState, Session.GetTickerFactory().QueryTickerSet(stockTicker));
+                        return new StockTickerEditWindow(PortfolioManagerState, Session.GetTickerRepository().QueryTickerSet(stockTicker));
                     }, this);
                     Session.GetSessionProvider().CommitChanges();
                     return;
@@ -55,7 +55,7 @@ namespace Views
                 {
                     DialogHelper.ShowOwnedDialog(() =>
                     {
-                        return new EditCurrencyPairTickerWindow(PortfolioManagerState, Session.GetTickerFactory().QueryTickerSet(currencyPairTicker));
+                        return new EditCurrencyPairTickerWindow(PortfolioManagerState, Session.GetTickerRepository().QueryTickerSet(currencyPairTicker));
                     }, this);
                     Session.GetSessionProvider().CommitChanges();
                     return;
@@ -64,7 +64,7 @@ namespace Views
                 {
                     DialogHelper.ShowOwnedDialog(() =>
                     {
-                        return new FuturesTickerEditWindow(PortfolioManagerState, Session.GetTickerFactory().QueryTickerSet(futuresTicker));
+                        return new FuturesTickerEditWindow(PortfolioManagerState, Session.GetTickerRepository().QueryTickerSet(futuresTicker));
                     }, this);
                     Session.GetSessionProvider().CommitChanges();
                     return;
@@ -92,8 +92,8 @@ namespace Views
             {                
                 // Builds the selector over the full ticker collection before marking, since the
                 // marking call takes no arguments and acts on the current selection.
-                TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, Session.GetTickerFactory().GetTickers());
-                Session.GetTickerFactory().MarkSelectedForDeletion();
+                TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, Session.GetTickerRepository().GetTickers());
+                Session.GetTickerRepository().MarkSelectedForDeletion();
                 Session.GetSessionProvider().CommitChanges();
             }
         }
@@ -129,7 +129,7 @@ namespace Views
                     // A malformed symbol list raises a FormatException that the handler below
                     // shows to the user instead of letting it escape.
                     var tickerSymbols = StaWindowHelper.ParseDelimitedValues(dialog.InputTickerSymbolsModel.TickerSymbols);
-                    Session.GetTickerFactory().AddTickers(dialog.InputTickerSymbolsModel.SelectedMarketObject, dialog.InputTickerSymbolsModel.TickerType, tickerSymbols);
+                    Session.GetTickerRepository().AddTickers(dialog.InputTickerSymbolsModel.SelectedMarketObject, dialog.InputTickerSymbolsModel.TickerType, tickerSymbols);
                     Session.GetSessionProvider().CommitChanges();
                 }
                 catch (FormatException ex)

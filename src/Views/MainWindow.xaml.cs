@@ -48,40 +48,40 @@ namespace Views
         public CustomGridViewModel2 CustomGridViewPanels => m_CustomGridViewPanels;
 
         public SortableBindingList<TradeGroupUnionObject> ActiveTradeGroupUnionObjects =>
-            Session.GetReportManager().ActiveTradeGroupUnionObjects;
+            Session.GetTradeGroupUnionCatalog().ActiveTradeGroupUnionObjects;
 
         public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects =>
-            Session.GetAlertManager().ActiveTradeGroupObjects;
+            Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
 
         public SortableBindingList<TradeGroupUnionObject> InactiveTradeGroupUnionObjects =>
-            Session.GetReportManager().InactiveTradeGroupUnionObjects;
+            Session.GetTradeGroupUnionCatalog().InactiveTradeGroupUnionObjects;
 
         public SortableBindingList<TradeGroupObject> InactiveTradeGroupObjects =>
-            Session.GetAlertManager().InactiveTradeGroupObjects;
+            Session.GetTradeGroupRepository().InactiveTradeGroupObjects;
 
         public SortableBindingList<AccountObject> ActiveAccountObjects =>
-            Session.GetHoldingManager().ActiveAccountObjects;
+            Session.GetAccountListModel().ActiveAccountObjects;
 
         public SortableBindingList<AccountObject> InactiveAccountObjects =>
-            Session.GetHoldingManager().InactiveAccountObjects;
+            Session.GetAccountListModel().InactiveAccountObjects;
 
         public SortableBindingList<WatchListObject> WatchListObjects =>
-            Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
+            Session.GetWatchListCache().GetWatchLists().DatabaseModelObjectCollection;
 
         public DispatchedList<DataFeedGroupInfo> DataFeedGroupInfos =>
             PortfolioManagerState.GetUserNotifier().DataFeedGroupInfos;
 
         public SortableBindingList<CloseTradeBaseObject> PendingCloseTradeBaseObjects =>
-            Session.GetContactManager().GetSecondaryTrades();
+            Session.GetCloseTradesRepository().GetSecondaryTrades();
 
         public SortableBindingList<OpenTradeBaseObject> PendingOpenTradeBaseObjects =>
-            Session.GetSecurityDirectory().GetPendingOpenTradeBaseObjects();
+            Session.GetOpenTradeQueryBuilder().GetPendingOpenTradeBaseObjects();
 
         public SortableBindingList<AlertObject>         ActiveAlertObjects =>
-            Session.GetPortfolioAccountManager().ActiveAlertObjects;
+            Session.GetAlertSource().ActiveAlertObjects;
 
         public SortableBindingList<AlertResultObject> AlertResultObjects =>
-            Session.GetCashFlowManager().GetAlertResults().DatabaseModelObjectCollection;
+            Session.GetAlertResultsModel().GetAlertResults().DatabaseModelObjectCollection;
 
         public DispatchedList<DispatchedWorkItem> Tasks =>
             PortfolioManagerState.BackgroundTaskQueue.BackgroundTasksObservableCollection;
@@ -90,7 +90,7 @@ namespace Views
             PortfolioManagerState.GetUserNotifier().DataFeedEngineMessages;
 
         public SortableBindingList<StatusMessageObject> StatusMessageObjects =>
-            Session.GetTradeManager().StatusMessageObjects;
+            Session.GetStatusMessageService().StatusMessageObjects;
 
 
         public PendingItemStats PendingItemStats => m_pendingItemStats;
@@ -149,7 +149,7 @@ namespace Views
             var suggestionCollection = new List<ConfirmationMessage>();
             
 
-            if (Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection.Count == 0)
+            if (Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection.Count == 0)
             {
                 suggestionCollection.Add(new ConfirmationMessage(
                     StringResolver.GetString(-997619791),
@@ -157,7 +157,7 @@ namespace Views
                     ( w ) =>
                     {
                         var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
-                        var brokerageFormula = session.GetCurrencyManager().CreateFormulaQuery();
+                        var brokerageFormula = session.GetBrokerageFormulaQueries().CreateFormulaQuery();
                         DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow(PortfolioManagerState, brokerageFormula), w);
                         session.GetSessionProvider().CommitChanges();
                     }
@@ -166,7 +166,7 @@ namespace Views
 
             #region 推荐搭配账户
 
-            if (Session.GetHoldingManager().ActiveAccountObjects.Count == 0)
+            if (Session.GetAccountListModel().ActiveAccountObjects.Count == 0)
             {
                 suggestionCollection.Add(new ConfirmationMessage(
                     StringResolver.GetString(-997620577),
@@ -174,7 +174,7 @@ namespace Views
                     (w) =>
                     {
                         var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
-                        var account = session.GetHoldingManager().GetAccountDataSource();
+                        var account = session.GetAccountListModel().GetAccountDataSource();
                         DialogHelper.ShowOwnedDialog(() => new NewAccount(PortfolioManagerState, account), w);
                         session.GetSessionProvider().CommitChanges();
                     }
@@ -418,17 +418,17 @@ namespace Views
 
         private void OnSessionItemClick(object item, ItemClickEventArgs e)
         {
-            Session.GetTradeManager().MarkAllForDeletion();
+            Session.GetStatusMessageService().MarkAllForDeletion();
         }
 
         private void OnClearCacheItemClick(object item, ItemClickEventArgs e)
         {
-            Session.GetTradeManager().UnmarkAllForDeletion();
+            Session.GetStatusMessageService().UnmarkAllForDeletion();
         }
 
         private void OnImportItemClick(object item, ItemClickEventArgs e)
         {
-            Session.GetTradeManager().DeleteMarkedStatusMessages();
+            Session.GetStatusMessageService().DeleteMarkedStatusMessages();
         }
 
         private void OnReloadItemClick(object item, ItemClickEventArgs e)

@@ -24,12 +24,12 @@ namespace Views
 
         public SortableBindingList<CurrencyObject> CurrencyObjects
         {
-            get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
+            get { return Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection; }
         }
 
         public SortableBindingList<MarketTradingHoursTemplateObject> MarketTradingHoursTemplateObjects
         {
-            get { return Session.GetLogManager().GetTemplates().DatabaseModelObjectCollection; }
+            get { return Session.GetTemplateMarketHoursController().GetTemplates().DatabaseModelObjectCollection; }
         }
 
         public MarketObject MarketObject

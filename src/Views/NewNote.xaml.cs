@@ -57,11 +57,11 @@ namespace Views
             }
         }
 
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection;
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
 
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
 
         public IObjectRepository<TradingNoteObject> TradingNotesSession => tradingNoteListProvider.TradingNotesSession;
 

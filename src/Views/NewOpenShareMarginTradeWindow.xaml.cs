@@ -228,17 +228,17 @@ namespace Views
         {
             // Like the account, market and trade group lists below, this is read from the
             // session's services on every read.
-            get { return Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; }
+            get { return Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection; }
         }
 
         public SortableBindingList<AccountObject> ActiveAccountObjects
         {
-            get { return Session.GetHoldingManager().ActiveAccountObjects; }
+            get { return Session.GetAccountListModel().ActiveAccountObjects; }
         }
 
         public SortableBindingList<MarketObject> MarketObjects
         {
-            get { return Session.GetImportManager().OrdinaryMarketObjects; }
+            get { return Session.GetMarketObjectCache().OrdinaryMarketObjects; }
         }
 
         public TickerCollection<PortfolioManager.DatabaseModel.StockTickerObject, PortfolioManager.DatabaseModel.TickerBaseObject> StockTickerAsTickerController
@@ -261,12 +261,12 @@ namespace Views
         {
             // The currency list is read from the service every time this property is read, not
             // cached.
-            get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; }
+            get { return Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection; }
         }
 
         public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects
         {
-            get { return Session.GetAlertManager().ActiveTradeGroupObjects; }
+            get { return Session.GetTradeGroupRepository().ActiveTradeGroupObjects; }
         }
 
         public PortfolioManager.DatabaseModel.OpenShareMarginTradeObject OpenShareMarginTradeObject { get; private set; }

@@ -107,16 +107,16 @@ namespace Views
         /// This list and the ones below are read from the session on every access rather than
         /// cached, so each binding read sees the current session state.
         /// </summary>
-        public SortableBindingList<PortfolioManager.DatabaseModel.AccountObject> AccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<PortfolioManager.DatabaseModel.AccountObject> AccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.WatchListObject> WatchListObjects => Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
+        public SortableBindingList<PortfolioManager.DatabaseModel.WatchListObject> WatchListObjects => Session.GetWatchListCache().GetWatchLists().DatabaseModelObjectCollection;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupObject> TradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
+        public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupObject> TradeGroupObjects => Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupUnionObject> TradeGroupUnionObjects => Session.GetReportManager().ActiveTradeGroupUnionObjects;
+        public SortableBindingList<PortfolioManager.DatabaseModel.TradeGroupUnionObject> TradeGroupUnionObjects => Session.GetTradeGroupUnionCatalog().ActiveTradeGroupUnionObjects;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<PortfolioManager.DatabaseModel.CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
-        public SortableBindingList<PortfolioManager.DatabaseModel.TickerBaseObject> TickerBaseObjects => Session.GetTickerFactory().GetTickers().DatabaseModelObjectCollection;
+        public SortableBindingList<PortfolioManager.DatabaseModel.TickerBaseObject> TickerBaseObjects => Session.GetTickerRepository().GetTickers().DatabaseModelObjectCollection;
     }
 }

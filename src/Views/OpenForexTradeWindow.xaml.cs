@@ -217,15 +217,15 @@ namespace Views
 
         #region RelatedObject
 
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection;
 
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
 
         #endregion RelatedObject
 
         #region Currency
 
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().FxMarketObjects;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetMarketObjectCache().FxMarketObjects;
 
         public TickerCollection<CurrencyPairTickerObject, TickerBaseObject> CurrencyPairTickerAsTickerController
         {
@@ -241,13 +241,13 @@ namespace Views
 
         #region Time
 
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
 
         #endregion Time
 
         #region Collection
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         #endregion Collection
 

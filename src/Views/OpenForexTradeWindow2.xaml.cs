@@ -91,9 +91,9 @@ namespace Views {
         /// <summary>
         /// These lists are read from the session on every access and are not cached by this window.
         /// </summary>
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects { get { return Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; } }
-        public SortableBindingList<AccountObject> ActiveAccountObjects { get { return Session.GetHoldingManager().ActiveAccountObjects; } }
-        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetImportManager().FxMarketObjects; } }
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects { get { return Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection; } }
+        public SortableBindingList<AccountObject> ActiveAccountObjects { get { return Session.GetAccountListModel().ActiveAccountObjects; } }
+        public SortableBindingList<MarketObject> MarketObjects { get { return Session.GetMarketObjectCache().FxMarketObjects; } }
         public TickerCollection<CurrencyPairTickerObject, TickerBaseObject> CurrencyPairTickerAsTickerController {
             // When no controller has been assigned, the session's shared currency-pair linker is
             // used. Setting null later brings that fallback back.
@@ -104,8 +104,8 @@ namespace Views {
         /// Follows whichever controller CurrencyPairTickerAsTickerController currently returns.
         /// </summary>
         public SortableBindingList<TickerBaseObject> TickerBaseObjects { get { return CurrencyPairTickerAsTickerController.GetTickers().DatabaseModelObjectCollection; } }
-        public SortableBindingList<CurrencyObject> CurrencyObjects { get { return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection; } }
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects { get { return Session.GetAlertManager().ActiveTradeGroupObjects; } }
+        public SortableBindingList<CurrencyObject> CurrencyObjects { get { return Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection; } }
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects { get { return Session.GetTradeGroupRepository().ActiveTradeGroupObjects; } }
 
         public OpenForexTradeObject OpenForexTradeObject { get { return openForexTradeObject; } }
         /// <summary>

@@ -225,11 +225,11 @@ namespace Views {
 
         public TradeCurrencyViewModel                           CurrencyState                            => moCurrencyState;
 
-        public SortableBindingList<BrokerageFormulaObject>      BrokerageFormulaObjects                  => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
+        public SortableBindingList<BrokerageFormulaObject>      BrokerageFormulaObjects                  => Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection;
 
-        public SortableBindingList<AccountObject>               ActiveAccountObjects                     => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<AccountObject>               ActiveAccountObjects                     => Session.GetAccountListModel().ActiveAccountObjects;
 
-        public SortableBindingList<MarketObject>                MarketObjects                            => Session.GetImportManager().OrdinaryMarketObjects;
+        public SortableBindingList<MarketObject>                MarketObjects                            => Session.GetMarketObjectCache().OrdinaryMarketObjects;
 
         /// <summary>
         /// Falls back to the session's futures ticker controller while no controller has been
@@ -247,9 +247,9 @@ namespace Views {
         /// </summary>
         public SortableBindingList<TickerBaseObject>            TickerBaseObjects                        => FuturesTickerAsTickerController.GetTickers().DatabaseModelObjectCollection;
 
-        public SortableBindingList<CurrencyObject>              CurrencyObjects                          => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject>              CurrencyObjects                          => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
-        public SortableBindingList<TradeGroupObject>            ActiveTradeGroupObjects                  => Session.GetAlertManager().ActiveTradeGroupObjects;
+        public SortableBindingList<TradeGroupObject>            ActiveTradeGroupObjects                  => Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
 
         public OpenFuturesTradeObject                           OpenFuturesTradeObject                   => moOpenFuturesTradeObject;
 

@@ -220,9 +220,9 @@ namespace Views
         public TradeEntryState UserInterfaceState => userInterfaceState;
 
         public TradeCurrencyViewModel CurrencyState => currencyState;
-        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection;
-        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
-        public SortableBindingList<MarketObject> MarketObjects => Session.GetImportManager().OrdinaryMarketObjects;
+        public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects => Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection;
+        public SortableBindingList<AccountObject> ActiveAccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
+        public SortableBindingList<MarketObject> MarketObjects => Session.GetMarketObjectCache().OrdinaryMarketObjects;
         public TickerCollection<StockTickerObject, TickerBaseObject> StockTickerAsTickerController
         {
             get
@@ -249,8 +249,8 @@ namespace Views
         /// Reads through the getter above, so it works before any controller is assigned.
         /// </summary>
         public SortableBindingList<TickerBaseObject> TickerBaseObjects => StockTickerAsTickerController.GetTickers().DatabaseModelObjectCollection;
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
-        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetAlertManager().ActiveTradeGroupObjects;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
 
         public OpenShareTradeObject OpenShareTradeObject { get; }
         /// <summary>

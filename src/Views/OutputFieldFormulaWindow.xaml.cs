@@ -62,7 +62,7 @@ namespace Views
             BaseDomainEntry baseDomainEntry = DomainCatalog.GetInstance().GetPrimaryEntry();
 
             // The formulas are taken for the primary domain entry only.
-            return Session.GetDividendManager().GetFormulasForParameter(baseDomainEntry);
+            return Session.GetFormulaRepository().GetFormulasForParameter(baseDomainEntry);
         }
     }
 }

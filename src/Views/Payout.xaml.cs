@@ -68,7 +68,7 @@ namespace Views
 
         public SessionWindowBase This => this;
 
-        public SortableBindingList<AccountObject> AccountObjects => Session.GetHoldingManager().ActiveAccountObjects;
+        public SortableBindingList<AccountObject> AccountObjects => Session.GetAccountListModel().ActiveAccountObjects;
 
         public PayoutObject PayoutObject => _PayoutObject;
 

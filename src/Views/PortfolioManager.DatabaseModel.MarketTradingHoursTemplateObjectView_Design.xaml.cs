@@ -25,7 +25,7 @@ namespace Views {
 		private void NewButton_Click(object sender, System.Windows.RoutedEventArgs e) {
 			// Obtains a fresh object loader, which is handed to the edit window as its model
 			// source.
-			IModelHolder<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject> templateSource = Session.GetLogManager().CreateObjectLoader();
+			IModelHolder<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject> templateSource = Session.GetTemplateMarketHoursController().CreateObjectLoader();
 			DialogHelper.ShowOwnedDialog(() => new AddMarketTradingHoursTemplateWindow(this.PortfolioManagerState, templateSource), this);
 			// Commits after the owned dialog is shown, so whatever the dialog left in the unit of
 			// work is saved, even if it was cancelled.
@@ -37,8 +37,8 @@ namespace Views {
 			// yes; otherwise nothing is changed or committed.
 			if (ValidationHelpers.ValidateMarketTradingHoursTemplate(this, SelectedMarketTradingHoursTemplateObject)) {
 				if (ValidationHelpers.ConfirmYesNo(this)) {
-					TemplateMarketHoursController.CreateTemplateObject(Session.UserObject, (IObjectEvents<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject>)Session.GetLogManager().GetTemplates());
-					Session.GetLogManager().GetTemplates().DeleteItem(SelectedMarketTradingHoursTemplateObject);
+					TemplateMarketHoursController.CreateTemplateObject(Session.UserObject, (IObjectEvents<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject>)Session.GetTemplateMarketHoursController().GetTemplates());
+					Session.GetTemplateMarketHoursController().GetTemplates().DeleteItem(SelectedMarketTradingHoursTemplateObject);
 					Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				}
 			}
@@ -48,7 +48,7 @@ namespace Views {
 			// Nothing happens, and nothing is committed, unless the selected template passes
 			// validation.
 			if (ValidationHelpers.ValidateMarketTradingHoursTemplate(this, SelectedMarketTradingHoursTemplateObject)) {
-				IModelCollection<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject, PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject> selection = Session.GetLogManager().DeleteTemplate(SelectedMarketTradingHoursTemplateObject);
+				IModelCollection<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject, PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject> selection = Session.GetTemplateMarketHoursController().DeleteTemplate(SelectedMarketTradingHoursTemplateObject);
 				DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursTemplateWindow(this.PortfolioManagerState, selection), this);
 				// Commits after the owned dialog is shown, saving whatever the dialog changed.
 				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
@@ -59,7 +59,7 @@ namespace Views {
 			get {
 				// Read through the controller on every get, so bindings see its current
 				// collection.
-				return Session.GetLogManager().GetTemplates().DatabaseModelObjectCollection;
+				return Session.GetTemplateMarketHoursController().GetTemplates().DatabaseModelObjectCollection;
 			}
 		}
 		

@@ -68,16 +68,16 @@ namespace Views
             switch (SelectedInstrumentType)
             {
                 case InstrumentType.Share:
-                    DialogHelper.ShowOwnedDialog(() => new OpenShareTradeWindow(PortfolioManagerState, Session.GetSecurityDirectory().GetAllOpenTrades()), this);
+                    DialogHelper.ShowOwnedDialog(() => new OpenShareTradeWindow(PortfolioManagerState, Session.GetOpenTradeQueryBuilder().GetAllOpenTrades()), this);
                     break;
                 case InstrumentType.ShareMargin:
-                    DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow2(PortfolioManagerState, Session.GetSecurityDirectory().GetAllOpenTrades()), this);
+                    DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow2(PortfolioManagerState, Session.GetOpenTradeQueryBuilder().GetAllOpenTrades()), this);
                     break;
                 case InstrumentType.Futures:
-                    DialogHelper.ShowOwnedDialog(() => new OpenFuturesTradeEntryWindow(PortfolioManagerState, Session.GetSecurityDirectory().GetAllOpenTrades()), this);
+                    DialogHelper.ShowOwnedDialog(() => new OpenFuturesTradeEntryWindow(PortfolioManagerState, Session.GetOpenTradeQueryBuilder().GetAllOpenTrades()), this);
                     break;
                 case InstrumentType.Forex:
-                    DialogHelper.ShowOwnedDialog(() => new OpenForexTradeWindow2(PortfolioManagerState, Session.GetSecurityDirectory().GetAllOpenTrades()), this);
+                    DialogHelper.ShowOwnedDialog(() => new OpenForexTradeWindow2(PortfolioManagerState, Session.GetOpenTradeQueryBuilder().GetAllOpenTrades()), this);
                     break;
                 default:
                     // Any other enum value stops here, before the close check runs, so the dialog

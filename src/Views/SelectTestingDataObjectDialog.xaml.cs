@@ -43,7 +43,7 @@ namespace Views
         {
             // Queried anew on each read, so bindings see the current stored data sets rather than
             // a cached list.
-            get { return Session.GetPriceHistoryManager().GetDataCollection().DatabaseModelObjectCollection; }
+            get { return Session.GetTestingDataProvider().GetDataCollection().DatabaseModelObjectCollection; }
         }
 
         private TestingDataObject selectedTestingDataObject;

@@ -160,7 +160,7 @@ namespace Views
         /// Each read goes back to the data context, and the view binds to the returned collection
         /// as it is, without a copy.
         /// </summary>
-        public SortableBindingList<AccountObject> AccountObjects => _dataContext.GetHoldingManager()
+        public SortableBindingList<AccountObject> AccountObjects => _dataContext.GetAccountListModel()
            .GetAllAccounts().DatabaseModelObjectCollection;
 
         public AccountObject SelectedAccountObject
@@ -174,7 +174,7 @@ namespace Views
         }
 
 
-        public SortableBindingList<TradeGroupObject> TradeGroupObjects => _dataContext.GetAlertManager()
+        public SortableBindingList<TradeGroupObject> TradeGroupObjects => _dataContext.GetTradeGroupRepository()
            .GetGroups().DatabaseModelObjectCollection;
 
         public IList<TradeGroupObject> SelectedTradeGroupObjects
@@ -188,7 +188,7 @@ namespace Views
         }
 
 
-        public SortableBindingList<TradeGroupUnionObject> TradeGroupUnionObjects => _dataContext.GetReportManager()
+        public SortableBindingList<TradeGroupUnionObject> TradeGroupUnionObjects => _dataContext.GetTradeGroupUnionCatalog()
            .GetAllUnions().DatabaseModelObjectCollection;
 
         public IList<TradeGroupUnionObject> SelectedTradeGroupUnionObjects
@@ -202,7 +202,7 @@ namespace Views
         }
 
 
-        public SortableBindingList<WatchListObject> WatchListObjects => _dataContext.GetTaxManager()
+        public SortableBindingList<WatchListObject> WatchListObjects => _dataContext.GetWatchListCache()
            .GetWatchLists().DatabaseModelObjectCollection;
 
         public WatchListObject SelectedWatchListObject

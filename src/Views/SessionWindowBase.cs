@@ -72,34 +72,34 @@ namespace Views
             // manager is refreshed afterwards so it sees what the dialog changed.
             LazyDataContext session = new LazyDataContext(Session.UserObject.TypeSafeUserObjectID, false, false);
 
-            Func<Window> func = () => new NewFormulaWindow(PortfolioManagerState, session.GetDividendManager().GetFormulaQuery());
+            Func<Window> func = () => new NewFormulaWindow(PortfolioManagerState, session.GetFormulaRepository().GetFormulaQuery());
 
             DialogHelper.ShowOwnedDialog(func, this);
 
             // Runs after ShowOwnedDialog returns, that is, after the dialog has closed.
-            Session.GetDividendManager().OnRelevantChange();
+            Session.GetFormulaRepository().OnRelevantChange();
         }
 
         protected void OnNewCurrencyClick(object sender, RoutedEventArgs e)
         {
             LazyDataContext session = new LazyDataContext(Session.UserObject.TypeSafeUserObjectID, false, false);
 
-            Func<Window> func = () => new NewCurrencyWindow(session.GetExchangeRateManager().GetCurrencies());
+            Func<Window> func = () => new NewCurrencyWindow(session.GetCurrencySource().GetCurrencies());
 
             DialogHelper.ShowOwnedDialog(func, this);
 
-            Session.GetExchangeRateManager().OnRelevantChange();
+            Session.GetCurrencySource().OnRelevantChange();
         }
 
         protected void OnOpenParameterClick(object sender, RoutedEventArgs e)
         {
             LazyDataContext session = new LazyDataContext(Session.UserObject.TypeSafeUserObjectID, false, false);
 
-            Func<Window> func = () => new MarketObjectWindow(PortfolioManagerState, session.GetImportManager().GetAllMarkets());
+            Func<Window> func = () => new MarketObjectWindow(PortfolioManagerState, session.GetMarketObjectCache().GetAllMarkets());
 
             DialogHelper.ShowOwnedDialog(func, this);
 
-            Session.GetImportManager().OnRelevantChange();
+            Session.GetMarketObjectCache().OnRelevantChange();
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Views
             InitializeComponent();
         }
 
-        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+        public SortableBindingList<CurrencyObject> CurrencyObjects => Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         private void _cancel_Click(object sender, RoutedEventArgs e)
         {

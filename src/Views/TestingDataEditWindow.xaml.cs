@@ -32,26 +32,26 @@ namespace Views
             this._TestingDataObject;
 
         public SortableBindingList<MarketObject> MarketObjects =>
-            Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
+            Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection;
 
         public SortableBindingList<TickerBaseObject> TickerBaseObjects =>
-            Session.GetTickerFactory().GetTickers().DatabaseModelObjectCollection;
+            Session.GetTickerRepository().GetTickers().DatabaseModelObjectCollection;
 
         /// <summary>
         /// Account and trade group lists offer only active objects, unlike the full market, ticker,
         /// currency and watch list collections.
         /// </summary>
         public SortableBindingList<AccountObject> AccountObjects =>
-            Session.GetHoldingManager().ActiveAccountObjects;
+            Session.GetAccountListModel().ActiveAccountObjects;
 
         public SortableBindingList<TradeGroupObject> TradeGroupObjects =>
-            Session.GetAlertManager().ActiveTradeGroupObjects;
+            Session.GetTradeGroupRepository().ActiveTradeGroupObjects;
 
         public SortableBindingList<CurrencyObject> CurrencyObjects =>
-            Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+            Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
 
         public SortableBindingList<WatchListObject> WatchListObjects =>
-            Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
+            Session.GetWatchListCache().GetWatchLists().DatabaseModelObjectCollection;
 
         private void Btn_Cancel_Click(object sender, RoutedEventArgs e)
         {

@@ -21,7 +21,7 @@ namespace Views
         /// <summary>
         /// Read from the session's database provider on each get.
         /// </summary>
-        public SortableBindingList<TickerBaseObject> TickerBaseObjects { get { return Session.GetTickerFactory().GetTickers().DatabaseModelObjectCollection; } }
+        public SortableBindingList<TickerBaseObject> TickerBaseObjects { get { return Session.GetTickerRepository().GetTickers().DatabaseModelObjectCollection; } }
 
         public TickerChangeModel TickerChangeModel => _tickerChangeModel;
 

@@ -26,7 +26,7 @@ namespace Views
             // ticker is chosen.
             _openTradeBaseObjects = Enumerable.Empty<OpenTradeBaseObject>();
 
-            _tickers = Session.GetSecurityDirectory().GetTickers(false);
+            _tickers = Session.GetOpenTradeQueryBuilder().GetTickers(false);
 
             // Property changes are raised through this window's own notification, so watched paths
             // react to its setters.
@@ -81,22 +81,22 @@ namespace Views
             {
                 if (SelectedOpenTradeBaseObject is OpenShareTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow2(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenShareTradeObject) SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow2(PortfolioManagerState, Session.GetCloseTradesRepository().GetCloseTrades(), (OpenShareTradeObject) SelectedOpenTradeBaseObject), this);
                 }
 
                 else if (SelectedOpenTradeBaseObject is OpenShareMarginTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenShareMarginTradeObject)SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow(PortfolioManagerState, Session.GetCloseTradesRepository().GetCloseTrades(), (OpenShareMarginTradeObject)SelectedOpenTradeBaseObject), this);
                 }
 
                 else if (SelectedOpenTradeBaseObject is OpenFuturesTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseFuturesTradeWindow(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenFuturesTradeObject)SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseFuturesTradeWindow(PortfolioManagerState, Session.GetCloseTradesRepository().GetCloseTrades(), (OpenFuturesTradeObject)SelectedOpenTradeBaseObject), this);
                 }
 
                 else if (SelectedOpenTradeBaseObject is OpenForexTradeObject)
                 {
-                    DialogHelper.ShowOwnedDialog(() => new CloseForexTradeWindow(PortfolioManagerState, Session.GetContactManager().GetCloseTrades(), (OpenForexTradeObject)SelectedOpenTradeBaseObject), this);
+                    DialogHelper.ShowOwnedDialog(() => new CloseForexTradeWindow(PortfolioManagerState, Session.GetCloseTradesRepository().GetCloseTrades(), (OpenForexTradeObject)SelectedOpenTradeBaseObject), this);
                 }
 
                 else

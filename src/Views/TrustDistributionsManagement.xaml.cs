@@ -20,7 +20,7 @@ namespace Views
         /// The grid binds here, so every read goes back to the trust distribution factory; removals
         /// made through GetObjects show up in the same collection.
         /// </summary>
-        public SortableBindingList<TrustDistributionObject> TrustDistributionObjects => Session.GetReminderManager().GetIncomes().DatabaseModelObjectCollection;
+        public SortableBindingList<TrustDistributionObject> TrustDistributionObjects => Session.GetTrustDistributionListFactory().GetIncomes().DatabaseModelObjectCollection;
 
         public TrustDistributionObject SelectedTrustDistributionObject
         {
@@ -35,7 +35,7 @@ namespace Views
         {
             // The new model is created before the dialog opens, and the save below runs however
             // the dialog was closed, including cancel.
-            var model = Session.GetReminderManager().CreateCriteriaQuery();
+            var model = Session.GetTrustDistributionListFactory().CreateCriteriaQuery();
             DialogHelper.ShowOwnedDialog(() => new TrustDistributionWindow(PortfolioManagerState, model), this);
             Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         }
@@ -47,8 +47,8 @@ namespace Views
             if (ValidationHelpers.ValidateTrustDistribution(this, SelectedTrustDistributionObject))
             {
                 // The query result is discarded; removal uses the factory collection directly.
-                TrustDistributionListFactory.CreateQuery(Session.UserObject, Session.GetReminderManager().GetIncomes());
-                Session.GetReminderManager().GetIncomes().DeleteItem(SelectedTrustDistributionObject);
+                TrustDistributionListFactory.CreateQuery(Session.UserObject, Session.GetTrustDistributionListFactory().GetIncomes());
+                Session.GetTrustDistributionListFactory().GetIncomes().DeleteItem(SelectedTrustDistributionObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }
@@ -59,7 +59,7 @@ namespace Views
             {
                 // The editor gets a model built from the selected object rather than the object
                 // itself; changes are saved once the dialog returns.
-                DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(PortfolioManagerState, Session.GetReminderManager().CreateIndex(SelectedTrustDistributionObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(PortfolioManagerState, Session.GetTrustDistributionListFactory().CreateIndex(SelectedTrustDistributionObject)), this);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }

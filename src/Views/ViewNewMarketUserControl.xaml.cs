@@ -40,7 +40,7 @@ namespace Views
         {
             get
             {
-                return Session.GetExchangeRateManager().GetCurrencyHolder().DatabaseModelObjectCollection;
+                return Session.GetCurrencySource().GetCurrencyHolder().DatabaseModelObjectCollection;
             }
         }
 
@@ -48,7 +48,7 @@ namespace Views
         {
             get
             {
-                return Session.GetLogManager().GetTemplates().DatabaseModelObjectCollection;
+                return Session.GetTemplateMarketHoursController().GetTemplates().DatabaseModelObjectCollection;
             }
         }
 

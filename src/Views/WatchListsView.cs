@@ -38,7 +38,7 @@ namespace Views
 
 		private void newButton_Click(object sender, RoutedEventArgs e)
 		{
-			IModelHolder<WatchListObject> selector = Session.GetTaxManager().GetWatchListQuery();
+			IModelHolder<WatchListObject> selector = Session.GetWatchListCache().GetWatchListQuery();
 			DialogHelper.ShowOwnedDialog(() => new NewWatchList(PortfolioManagerState, selector), this);
 			Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 		}
@@ -51,15 +51,15 @@ namespace Views
 			}
 			if (ValidationHelpers.ConfirmYesNo(this))
 			{
-				WatchListCache.CreateWatchListEntry(Session.UserObject, (IObjectEvents<WatchListObject>)Session.GetTaxManager().GetWatchLists());
-				Session.GetTaxManager().GetWatchLists().DeleteItem(SelectedWatchListObject);
+				WatchListCache.CreateWatchListEntry(Session.UserObject, (IObjectEvents<WatchListObject>)Session.GetWatchListCache().GetWatchLists());
+				Session.GetWatchListCache().GetWatchLists().DeleteItem(SelectedWatchListObject);
 				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 			}
 		}
 
 		private Window CreateEditWindow()
 		{
-			return new EditWatchListWindow(PortfolioManagerState, Session.GetTaxManager().ProjectWatchListSet(SelectedWatchListObject));
+			return new EditWatchListWindow(PortfolioManagerState, Session.GetWatchListCache().ProjectWatchListSet(SelectedWatchListObject));
 		}
 
 		private string GetSelectedWatchListObjectPropertyName()
@@ -79,7 +79,7 @@ namespace Views
 			}
 		}
 
-		public SortableBindingList<WatchListObject> WatchListObjects => Session.GetTaxManager().GetWatchLists().DatabaseModelObjectCollection;
+		public SortableBindingList<WatchListObject> WatchListObjects => Session.GetWatchListCache().GetWatchLists().DatabaseModelObjectCollection;
 
 		[DebuggerNonUserCode]
 		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]

@@ -17,7 +17,7 @@ namespace PortfolioManager.BusinessModel
         private static IEnumerable<Dividend> obtainDividends(IBusinessModelState businessModelState) {
             // Going through the cache makes repeated loads return the same Dividend instances for
             // the same records.
-            return businessModelState.Session.GetBudgetManager().GetFilteredIncomes(false, businessModelState.DataRange).Select(dividend => businessModelState.BusinessModelCache.GetOrCreateDividend(businessModelState, dividend));
+            return businessModelState.Session.GetDividendQueryFactory().GetFilteredIncomes(false, businessModelState.DataRange).Select(dividend => businessModelState.BusinessModelCache.GetOrCreateDividend(businessModelState, dividend));
         }
     }
 }

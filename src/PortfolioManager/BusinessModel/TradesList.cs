@@ -129,7 +129,7 @@ namespace PortfolioManager.BusinessModel
 		{
 			// Queries stored open trades through the session with the given filter, then builds
 			// them with the same filter so loading and building agree.
-			var tradeBaseObjects = businessModelState.Session.GetSecurityDirectory().GetOpenTrades(false, tradeFilterList);
+			var tradeBaseObjects = businessModelState.Session.GetOpenTradeQueryBuilder().GetOpenTrades(false, tradeFilterList);
 			return TradeCollector.BuildTrades(businessModelState, tradeFilterList, tradeBaseObjects);
 		}
 		#endregion Constructors

@@ -18,7 +18,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         private static IEnumerable<TrustDistribution> GetTrustDistributions(IBusinessModelState businessModelState)
         {
-            return from trust in businessModelState.Session.GetReminderManager().GetFilteredIncomes(false, businessModelState.DataRange)
+            return from trust in businessModelState.Session.GetTrustDistributionListFactory().GetFilteredIncomes(false, businessModelState.DataRange)
                    select businessModelState.BusinessModelCache.GetOrCreateTrustDistribution(businessModelState, trust);
         }
     }

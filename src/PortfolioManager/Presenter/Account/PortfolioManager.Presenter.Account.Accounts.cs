@@ -31,13 +31,13 @@ namespace PortfolioManager.Presenter.Account
                     this.SelectedAccountObject.IsDefaultForCurrentUser)
                     return;
                 UserManager.SetDefaultAccount(Session.UserObject, this.SelectedAccountObject);
-                Session.GetHoldingManager().GetContext2().CommitChanges();
+                Session.GetAccountListModel().GetContext2().CommitChanges();
             });
             // Runs without a selection and clears the default even when none is set.
             this.ClearDefaultAccountCommand = new RelayCommand(() =>
             {
                 UserManager.ClearDefaultAccount(Session.UserObject);
-                Session.GetHoldingManager().GetContext2().CommitChanges();
+                Session.GetAccountListModel().GetContext2().CommitChanges();
             });
         }
 
@@ -46,7 +46,7 @@ namespace PortfolioManager.Presenter.Account
         /// to it sees the same collection.
         /// </summary>
         public SortableBindingList<AccountObject> AccountObjects
-            => Session.GetHoldingManager().GetAllAccounts().DatabaseModelObjectCollection;
+            => Session.GetAccountListModel().GetAllAccounts().DatabaseModelObjectCollection;
 
         /// <summary>
         ///     The selected portfolio account.
@@ -81,9 +81,9 @@ namespace PortfolioManager.Presenter.Account
         /// </summary>
         private void OnNewAccountCommandExecute()
         {
-            var operation = Session.GetHoldingManager().GetAccountDataSource();
+            var operation = Session.GetAccountListModel().GetAccountDataSource();
             GetModel().ShowAccountHistory(this.PortfolioManagerState, operation);
-            Session.GetHoldingManager().GetContext2().CommitChanges();
+            Session.GetAccountListModel().GetContext2().CommitChanges();
         }
 
         /// <summary>
@@ -98,9 +98,9 @@ namespace PortfolioManager.Presenter.Account
             // The account set is created for the current user before the selected account is
             // passed to the shared list.
             AccountListModel2.CreateAccountSet(
-                Session.UserObject, Session.GetHoldingManager().GetAllAccounts());
-            Session.GetHoldingManager().GetAllAccounts().DeleteItem(this.SelectedAccountObject);
-            Session.GetHoldingManager().GetContext2().CommitChanges();
+                Session.UserObject, Session.GetAccountListModel().GetAllAccounts());
+            Session.GetAccountListModel().GetAllAccounts().DeleteItem(this.SelectedAccountObject);
+            Session.GetAccountListModel().GetContext2().CommitChanges();
         }
 
         /// <summary>
@@ -112,9 +112,9 @@ namespace PortfolioManager.Presenter.Account
             if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAccountObject))
                 return;
             var operation =
-                Session.GetHoldingManager().ResolveAccountPair(this.SelectedAccountObject);
+                Session.GetAccountListModel().ResolveAccountPair(this.SelectedAccountObject);
             GetModel().ShowAccountSet(this.PortfolioManagerState, operation);
-            Session.GetHoldingManager().GetContext2().CommitChanges();
+            Session.GetAccountListModel().GetContext2().CommitChanges();
         }
 
         /// <summary>

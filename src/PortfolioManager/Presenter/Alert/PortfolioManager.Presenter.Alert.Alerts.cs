@@ -30,9 +30,9 @@ namespace PortfolioManager.Presenter.Alert
                 if (!ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                     return;
                 AlertSource.CreateAlertRequest(
-                    Session.UserObject, Session.GetPortfolioAccountManager().GetAlertCollection());
-                Session.GetPortfolioAccountManager().GetAlertCollection().DeleteItem(this.SelectedAlertObject);
-                Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
+                    Session.UserObject, Session.GetAlertSource().GetAlertCollection());
+                Session.GetAlertSource().GetAlertCollection().DeleteItem(this.SelectedAlertObject);
+                Session.GetAlertSource().GetContext2().CommitChanges();
             });
             // Activate and Deactivate are sent without checking the alert's current state, so a
             // repeated toggle still commits.
@@ -40,15 +40,15 @@ namespace PortfolioManager.Presenter.Alert
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
-                Session.GetPortfolioAccountManager().Activate(this.SelectedAlertObject);
-                Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
+                Session.GetAlertSource().Activate(this.SelectedAlertObject);
+                Session.GetAlertSource().GetContext2().CommitChanges();
             });
             this.DeactivateAlertCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
-                Session.GetPortfolioAccountManager().Deactivate(this.SelectedAlertObject);
-                Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
+                Session.GetAlertSource().Deactivate(this.SelectedAlertObject);
+                Session.GetAlertSource().GetContext2().CommitChanges();
             });
             // Opening parameter setup changes no data here, so nothing is committed.
             this.SetupParametersCommand = new RelayCommand(() =>
@@ -76,7 +76,7 @@ namespace PortfolioManager.Presenter.Alert
         /// collection.
         /// </summary>
         public SortableBindingList<AlertObject> AlertObjects
-            => Session.GetPortfolioAccountManager().GetAlertCollection().DatabaseModelObjectCollection;
+            => Session.GetAlertSource().GetAlertCollection().DatabaseModelObjectCollection;
 
         /// <summary>
         ///     The selected alert.
@@ -98,9 +98,9 @@ namespace PortfolioManager.Presenter.Alert
         /// </summary>
         private void OnNewAlertCommandExecute()
         {
-            var operation = Session.GetPortfolioAccountManager().QueryAlerts();
+            var operation = Session.GetAlertSource().QueryAlerts();
             GetModel().ShowAlertWindow(this.PortfolioManagerState, operation);
-            Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
+            Session.GetAlertSource().GetContext2().CommitChanges();
         }
 
         /// <summary>
@@ -111,9 +111,9 @@ namespace PortfolioManager.Presenter.Alert
         {
             if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                 return;
-            var operation = Session.GetPortfolioAccountManager().SelectAlerts(this.SelectedAlertObject);
+            var operation = Session.GetAlertSource().SelectAlerts(this.SelectedAlertObject);
             GetModel().ShowAlertSet(this.PortfolioManagerState, operation);
-            Session.GetPortfolioAccountManager().GetContext2().CommitChanges();
+            Session.GetAlertSource().GetContext2().CommitChanges();
         }
 
         private string GetSelectedAlertObjectPropertyName()

@@ -33,9 +33,9 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 // Creates the new formula before the editor opens, so the session is committed
                 // even if the editor is dismissed.
-                IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetCurrencyManager().CreateFormulaQuery();
+                IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetBrokerageFormulaQueries().CreateFormulaQuery();
                 this.GetModel().ShowFormulaEditor(this.PortfolioManagerState, brokerageFormulaHolder);
-                this.Session.GetCurrencyManager().GetContext2().CommitChanges();
+                this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
             });
             this.editBrokerageFormulaCommand = new RelayCommand(this.EditSelectedBrokerageFormula);
             this.deleteBrokerageFormulaCommand = new RelayCommand(DeleteBrokerageFormula);
@@ -47,7 +47,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                     !this.SelectedBrokerageFormulaObject.IsDefaultForCurrentUser)
                 {
                     UserManager.SetDefaultBrokerageFormula(this.Session.UserObject, this.SelectedBrokerageFormulaObject);
-                    this.Session.GetCurrencyManager().GetContext2().CommitChanges();
+                    this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
                 }                
             });
             this.clearDefaultCommand = new RelayCommand(ClearDefault);
@@ -76,7 +76,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         /// </summary>
         public SortableBindingList<BrokerageFormulaObject> BrokerageFormulaObjects
         {
-            get { return this.Session.GetCurrencyManager().GetFormulaList().DatabaseModelObjectCollection; }
+            get { return this.Session.GetBrokerageFormulaQueries().GetFormulaList().DatabaseModelObjectCollection; }
         }
 
         public BrokerageFormulaObject SelectedBrokerageFormulaObject
@@ -137,9 +137,9 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 // The selected formula is not passed here; deciding whether the default needs
                 // clearing is left to the query, using the user and the collection.
-                BrokerageFormulaQueries.CreateFormulaSession(this.Session.UserObject, this.Session.GetCurrencyManager().GetFormulaList());
-                this.Session.GetCurrencyManager().GetFormulaList().DeleteItem(this.SelectedBrokerageFormulaObject);
-                this.Session.GetCurrencyManager().GetContext2().CommitChanges();
+                BrokerageFormulaQueries.CreateFormulaSession(this.Session.UserObject, this.Session.GetBrokerageFormulaQueries().GetFormulaList());
+                this.Session.GetBrokerageFormulaQueries().GetFormulaList().DeleteItem(this.SelectedBrokerageFormulaObject);
+                this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
             }
         }
 
@@ -151,9 +151,9 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         {
             if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedBrokerageFormulaObject))
             {
-                IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetCurrencyManager().ResolveFormulaMapping(this.SelectedBrokerageFormulaObject);
+                IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetBrokerageFormulaQueries().ResolveFormulaMapping(this.SelectedBrokerageFormulaObject);
                 this.GetModel().ShowShareMarginEditor(this.PortfolioManagerState, editableBrokerageFormula);
-                this.Session.GetCurrencyManager().GetContext2().CommitChanges();
+                this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
             }
         }
 
@@ -163,7 +163,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         private void ClearDefault()
         {
             UserManager.ClearDefaultBrokerage(this.Session.UserObject);
-            this.Session.GetCurrencyManager().GetContext2().CommitChanges();
+            this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
         }
 
         /// <summary>

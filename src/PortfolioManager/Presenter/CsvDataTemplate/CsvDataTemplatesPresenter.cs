@@ -28,7 +28,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
             {
                 // A fresh holder is created for each dialog so the new template does not touch the
                 // list until the dialog saves it.
-                IModelHolder<CsvDataTemplateObject> value = Session.GetSettingsManager().CreateTemplateCollection();
+                IModelHolder<CsvDataTemplateObject> value = Session.GetCsvDataTemplateProvider().CreateTemplateCollection();
                 GetModel().AddDataTemplateDialog(PortfolioManagerState, value);
                 // The commit runs after the modal dialog returns, so it writes whatever the
                 // dialog saved or dropped.
@@ -41,7 +41,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCsvDataTemplateObject)) return;
                 // The resolver is built from the selected template before editing, so the dialog
                 // works on that snapshot.
-                IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> csvDataTemplateObjectBeforeEdit = Session.GetSettingsManager().CreateTemplateResolver(SelectedCsvDataTemplateObject);
+                IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> csvDataTemplateObjectBeforeEdit = Session.GetCsvDataTemplateProvider().CreateTemplateResolver(SelectedCsvDataTemplateObject);
                 GetModel().EditDataTemplateDialog(PortfolioManagerState, csvDataTemplateObjectBeforeEdit);
                 Session.GetSessionProvider().CommitChanges();
             });
@@ -53,9 +53,9 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 {
                     // This call runs before DeleteItem, with the provider's template collection
                     // passed as its events source.
-                    CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, (IObjectEvents<CsvDataTemplateObject>)Session.GetSettingsManager().GetTemplates());
+                    CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, (IObjectEvents<CsvDataTemplateObject>)Session.GetCsvDataTemplateProvider().GetTemplates());
                     // Only reached when a template is selected and the user confirmed the action.
-                    Session.GetSettingsManager().GetTemplates().DeleteItem(SelectedCsvDataTemplateObject);
+                    Session.GetCsvDataTemplateProvider().GetTemplates().DeleteItem(SelectedCsvDataTemplateObject);
                     Session.GetSessionProvider().CommitChanges();
                 }
             });
@@ -88,7 +88,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                         });
                     // Runs after both outcomes so the template list refreshes even when some
                     // templates failed.
-                    Session.GetSettingsManager().OnRelevantChange();
+                    Session.GetCsvDataTemplateProvider().OnRelevantChange();
                 }
             });
 
@@ -115,7 +115,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
         /// <summary>
         /// Bound straight to the provider's collection, so reloads show up without copying.
         /// </summary>
-        public SortableBindingList<CsvDataTemplateObject> CsvDataTemplateObjects => Session.GetSettingsManager().GetTemplates().DatabaseModelObjectCollection;
+        public SortableBindingList<CsvDataTemplateObject> CsvDataTemplateObjects => Session.GetCsvDataTemplateProvider().GetTemplates().DatabaseModelObjectCollection;
 
         public CsvDataTemplateObject SelectedCsvDataTemplateObject
         {

@@ -28,8 +28,8 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 // committed afterwards.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
                 {
-                    GetModel().InitializeFromObjectSource(PortfolioManagerState, Session.GetConfiguration().QueryMap(SelectedCurrencyConversionMapObject));
-                    Session.GetConfiguration().GetContext2().CommitChanges();
+                    GetModel().InitializeFromObjectSource(PortfolioManagerState, Session.GetCurrencyConversionMapProvider().QueryMap(SelectedCurrencyConversionMapObject));
+                    Session.GetCurrencyConversionMapProvider().GetContext2().CommitChanges();
                 }
             });
             _deleteCurrencyConversionMapCommand = new RelayCommand(() =>
@@ -38,9 +38,9 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 // selected record has passed validation.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, Session.GetConfiguration().GetMaps());
-                    Session.GetConfiguration().GetMaps().DeleteItem(SelectedCurrencyConversionMapObject);
-                    Session.GetConfiguration().GetContext2().CommitChanges();
+                    CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, Session.GetCurrencyConversionMapProvider().GetMaps());
+                    Session.GetCurrencyConversionMapProvider().GetMaps().DeleteItem(SelectedCurrencyConversionMapObject);
+                    Session.GetCurrencyConversionMapProvider().GetContext2().CommitChanges();
                 }
             });
             _setupParametersCommand = new RelayCommand(SetupParametersCommandImplementation);
@@ -54,7 +54,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
         {
             get
             {
-                return Session.GetConfiguration().GetMaps().DatabaseModelObjectCollection;
+                return Session.GetCurrencyConversionMapProvider().GetMaps().DatabaseModelObjectCollection;
             }
         }
         public CurrencyConversionMapObject SelectedCurrencyConversionMapObject
@@ -103,9 +103,9 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
         {
             // The object comes from the provider and is handed straight to the model. Nothing is
             // added to the bound list here.
-            var newCurrencyConversionMapObject = Session.GetConfiguration().GetMapRepository();
+            var newCurrencyConversionMapObject = Session.GetCurrencyConversionMapProvider().GetMapRepository();
             GetModel().InitializeFromSource(PortfolioManagerState, newCurrencyConversionMapObject);
-            Session.GetConfiguration().GetContext2().CommitChanges();
+            Session.GetCurrencyConversionMapProvider().GetContext2().CommitChanges();
         }
 
         private void SetupParametersCommandImplementation()

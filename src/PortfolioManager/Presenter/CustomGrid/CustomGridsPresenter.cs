@@ -27,9 +27,9 @@ namespace PortfolioManager.Presenter.CustomGrid
             _setupParametersCommand = new RelayCommand(SetupParametersExecute);
             _newCustomGridCommand = new RelayCommand(() =>
             {
-                var customGridObject = Session.GetReceiptManager().GetCustomGridObjectView();
+                var customGridObject = Session.GetCustomGridViewController().GetCustomGridObjectView();
                 GetModel().SetCustomGridList(PortfolioManagerState, customGridObject);
-                Session.GetReceiptManager().GetContext2().CommitChanges();
+                Session.GetCustomGridViewController().GetContext2().CommitChanges();
             });
             _editCustomGridCommand = new RelayCommand(() =>
             {
@@ -37,9 +37,9 @@ namespace PortfolioManager.Presenter.CustomGrid
                 // object before the model receives it, and the list's session is then committed.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject))
                 {
-                    var customGridObject = Session.GetReceiptManager().RelateCustomGridObject(SelectedCustomGridObject);
+                    var customGridObject = Session.GetCustomGridViewController().RelateCustomGridObject(SelectedCustomGridObject);
                     GetModel().SetCustomGridSet(PortfolioManagerState, customGridObject);
-                    Session.GetReceiptManager().GetContext2().CommitChanges();
+                    Session.GetCustomGridViewController().GetContext2().CommitChanges();
                 }
             });
             _deleteCustomGridCommand = new RelayCommand(DeleteCustomGridExecute);
@@ -59,7 +59,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 // Read through the session each time rather than stored, so bindings follow the
                 // controller's current collection.
-                return Session.GetReceiptManager().GetCustomGridViews().DatabaseModelObjectCollection;
+                return Session.GetCustomGridViewController().GetCustomGridViews().DatabaseModelObjectCollection;
             }
         }
         public ICommand SetupParametersCommand { get { return _setupParametersCommand; } }
@@ -74,9 +74,9 @@ namespace PortfolioManager.Presenter.CustomGrid
             // Confirmation is asked only when validation passes, because && short-circuits.
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
             {
-                CustomGridViewController.CreateGridViewState(Session.UserObject, Session.GetReceiptManager().GetCustomGridViews());
-                Session.GetReceiptManager().GetCustomGridViews().DeleteItem(SelectedCustomGridObject);
-                Session.GetReceiptManager().GetContext2().CommitChanges();
+                CustomGridViewController.CreateGridViewState(Session.UserObject, Session.GetCustomGridViewController().GetCustomGridViews());
+                Session.GetCustomGridViewController().GetCustomGridViews().DeleteItem(SelectedCustomGridObject);
+                Session.GetCustomGridViewController().GetContext2().CommitChanges();
             }
         }
 
@@ -113,7 +113,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                       );
                 // This runs after every import attempt that got this far, whether or not the
                 // import reported errors.
-                Session.GetReceiptManager().OnRelevantChange();
+                Session.GetCustomGridViewController().OnRelevantChange();
             }
         }
         private void ExportCustomGridCommandExecute()

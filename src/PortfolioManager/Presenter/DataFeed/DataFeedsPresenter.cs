@@ -31,14 +31,14 @@ namespace PortfolioManager.Presenter.DataFeed
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedActiveDataFeed))
                 {
-                    Session.GetTransactionManager().MoveFeedUp(SelectedActiveDataFeed);
+                    Session.GetDataFeedManager().MoveFeedUp(SelectedActiveDataFeed);
                 }
             });
             _decreaseDataFeedPriorityCommand = new RelayCommand(() =>
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedActiveDataFeed))
                 {
-                    Session.GetTransactionManager().MoveFeedDown(SelectedActiveDataFeed);
+                    Session.GetDataFeedManager().MoveFeedDown(SelectedActiveDataFeed);
                 }
             });
         }
@@ -54,7 +54,7 @@ namespace PortfolioManager.Presenter.DataFeed
             {
                 // Returned straight from the controller on every read, so the view binds to the
                 // controller's live list.
-                return Session.GetTransactionManager().ActiveDataFeeds;
+                return Session.GetDataFeedManager().ActiveDataFeeds;
             }
         }
         public ICommand NewDataFeedCommand { get { return _newDataFeedCommand; } }
@@ -67,13 +67,13 @@ namespace PortfolioManager.Presenter.DataFeed
         {
             // New needs no selection; the window receives the controller so it can add the feed
             // itself.
-            GetModel().ShowDataFeedWindow(PortfolioManagerState, Session.GetTransactionManager());
+            GetModel().ShowDataFeedWindow(PortfolioManagerState, Session.GetDataFeedManager());
         }
         void EditDataFeedCommandImplementation()
         {
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedActiveDataFeed))
             {
-                GetModel().ShowActiveFeedWindow(PortfolioManagerState, Session.GetTransactionManager(), SelectedActiveDataFeed);
+                GetModel().ShowActiveFeedWindow(PortfolioManagerState, Session.GetDataFeedManager(), SelectedActiveDataFeed);
             }
         }
         void DeleteDataFeedCommandImplementation()
@@ -81,7 +81,7 @@ namespace PortfolioManager.Presenter.DataFeed
             // Confirmation comes only after validation succeeds, because && short-circuits.
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedActiveDataFeed) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
             {
-                Session.GetTransactionManager().RemoveDataFeed(SelectedActiveDataFeed);
+                Session.GetDataFeedManager().RemoveDataFeed(SelectedActiveDataFeed);
             }
         }
 

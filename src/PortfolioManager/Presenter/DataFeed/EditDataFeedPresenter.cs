@@ -39,7 +39,7 @@ namespace PortfolioManager.Presenter.DataFeed
             // roll every change back with CancelEdit.
             ActiveDataFeed.DataFeedSettings.BeginEdit();
 
-            _marketObjects = Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
+            _marketObjects = Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection;
             MarketObject selectedMarketObject;
             // The feed stores only the market key; if that market no longer exists the dialog
             // cannot show a valid selection, so construction fails instead of opening with no

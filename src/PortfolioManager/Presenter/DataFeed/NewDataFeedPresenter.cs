@@ -31,7 +31,7 @@ namespace PortfolioManager.Presenter.DataFeed
             : base(view, portfolioManagerState, dataFeedController.GetContext2(), false)
         {
             _dataFeedController = dataFeedController;
-            _marketObjects = Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
+            _marketObjects = Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection;
 
             InitializeSelectedDataFeedPluginInfoChanged();
 

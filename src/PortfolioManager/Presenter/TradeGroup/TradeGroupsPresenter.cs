@@ -15,18 +15,18 @@ namespace PortfolioManager.Presenter.TradeGroup
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetAlertManager().CreateTradeGroupQuery();
+                IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateTradeGroupQuery();
                 GetModel().SetTradeGroups(PortfolioManagerState, tuoSynchronizer);
-                Session.GetAlertManager().GetContext2().CommitChanges();
+                Session.GetTradeGroupRepository().GetContext2().CommitChanges();
             });
 
             _EditCommand = new RelayCommand(() =>
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject))
                 {
-                    IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetAlertManager().CreateGroupChain(SelectedTradeGroupObject);
+                    IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateGroupChain(SelectedTradeGroupObject);
                     GetModel().SetTradeGroupMap(PortfolioManagerState, tuoSynchronizer);
-                    Session.GetAlertManager().GetContext2().CommitChanges();
+                    Session.GetTradeGroupRepository().GetContext2().CommitChanges();
                 }
             });
 
@@ -34,9 +34,9 @@ namespace PortfolioManager.Presenter.TradeGroup
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    TradeGroupRepository.CreateGroupSearch(Session.UserObject, Session.GetAlertManager().GetGroups());
-                    Session.GetAlertManager().GetGroups().DeleteItem(SelectedTradeGroupObject);
-                    Session.GetAlertManager().GetContext2().CommitChanges();
+                    TradeGroupRepository.CreateGroupSearch(Session.UserObject, Session.GetTradeGroupRepository().GetGroups());
+                    Session.GetTradeGroupRepository().GetGroups().DeleteItem(SelectedTradeGroupObject);
+                    Session.GetTradeGroupRepository().GetContext2().CommitChanges();
                 }
             });
         }
@@ -45,7 +45,7 @@ namespace PortfolioManager.Presenter.TradeGroup
         {
             get
             {
-                SortableBindingList<TradeGroupObject> tradeGroupObjects = Session.GetAlertManager().GetGroups().DatabaseModelObjectCollection;
+                SortableBindingList<TradeGroupObject> tradeGroupObjects = Session.GetTradeGroupRepository().GetGroups().DatabaseModelObjectCollection;
                 return tradeGroupObjects;
             }
         }

@@ -15,18 +15,18 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupUnionObject> tuoSynchronizer = Session.GetReportManager().GetUnionSource();
+                IModelHolder<TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetUnionSource();
                 GetModel().ShowNewTradeGroupUnion(PortfolioManagerState, tuoSynchronizer);
-                Session.GetReportManager().GetContext2().CommitChanges();
+                Session.GetTradeGroupUnionCatalog().GetContext2().CommitChanges();
             });
 
             _EditCommand = new RelayCommand(() =>
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject))
                 {
-                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> tuoSynchronizer = Session.GetReportManager().GetUnionProjection(SelectedTradeGroupUnionObject);
+                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetUnionProjection(SelectedTradeGroupUnionObject);
                     GetModel().BindUnionCollection(PortfolioManagerState, tuoSynchronizer);
-                    Session.GetReportManager().GetContext2().CommitChanges();
+                    Session.GetTradeGroupUnionCatalog().GetContext2().CommitChanges();
                 }
             });
 
@@ -34,9 +34,9 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, Session.GetReportManager().GetAllUnions());
-                    Session.GetReportManager().GetAllUnions().DeleteItem(SelectedTradeGroupUnionObject);
-                    Session.GetReportManager().GetContext2().CommitChanges();
+                    TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, Session.GetTradeGroupUnionCatalog().GetAllUnions());
+                    Session.GetTradeGroupUnionCatalog().GetAllUnions().DeleteItem(SelectedTradeGroupUnionObject);
+                    Session.GetTradeGroupUnionCatalog().GetContext2().CommitChanges();
                 }
             });
         }
@@ -45,7 +45,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
         {
             get
             {
-                SortableBindingList<TradeGroupUnionObject> tradeGroupUnionObjects = Session.GetReportManager().GetAllUnions().DatabaseModelObjectCollection;
+                SortableBindingList<TradeGroupUnionObject> tradeGroupUnionObjects = Session.GetTradeGroupUnionCatalog().GetAllUnions().DatabaseModelObjectCollection;
                 return tradeGroupUnionObjects;
             }
         }

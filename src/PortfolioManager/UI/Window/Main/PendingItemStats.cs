@@ -18,11 +18,11 @@ namespace PortfolioManager.UI.Window.Main
             _session = session;
 
             // One watch per list, because a change to any single count alters the total.
-            GetPropertyChangedLinks().WatchShallow(_session.GetSecurityDirectory().GetMarginTrades(), list => list.Count, () => Count);
-            GetPropertyChangedLinks().WatchShallow(_session.GetContactManager().GetSecondaryTrades(), list => list.Count, () => Count);
-            GetPropertyChangedLinks().WatchShallow(_session.GetNoteManager().GetRelatedExpenses(), list => list.Count, () => Count);
-            GetPropertyChangedLinks().WatchShallow(_session.GetReminderManager().GetInactiveIncomes(), list => list.Count, () => Count);
-            GetPropertyChangedLinks().WatchShallow(_session.GetBudgetManager().GetInactiveIncomes(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetOpenTradeQueryBuilder().GetMarginTrades(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetCloseTradesRepository().GetSecondaryTrades(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetTradeExpenseSessions().GetRelatedExpenses(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetTrustDistributionListFactory().GetInactiveIncomes(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetDividendQueryFactory().GetInactiveIncomes(), list => list.Count, () => Count);
         }
 
         public int Count
@@ -31,9 +31,9 @@ namespace PortfolioManager.UI.Window.Main
             {
                 // Each list is read again on every get, so the total always reflects the current
                 // counts rather than a stored sum.
-                return _session.GetContactManager().GetSecondaryTrades().Count + _session.GetSecurityDirectory().GetMarginTrades().Count +
-                       _session.GetNoteManager().GetRelatedExpenses().Count + _session.GetReminderManager().GetInactiveIncomes().Count +
-                       _session.GetBudgetManager().GetInactiveIncomes().Count;
+                return _session.GetCloseTradesRepository().GetSecondaryTrades().Count + _session.GetOpenTradeQueryBuilder().GetMarginTrades().Count +
+                       _session.GetTradeExpenseSessions().GetRelatedExpenses().Count + _session.GetTrustDistributionListFactory().GetInactiveIncomes().Count +
+                       _session.GetDividendQueryFactory().GetInactiveIncomes().Count;
             }
         }
     }

@@ -60,7 +60,7 @@ namespace PortfolioManager.UI.Window.Income.Common
 			get
 			{
 				// Read from the session on every get and never cached in this model.
-				return this.incomeWindow.This.Session.GetImportManager().GetAllMarkets().DatabaseModelObjectCollection;
+				return this.incomeWindow.This.Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection;
 			}
 		}
 
