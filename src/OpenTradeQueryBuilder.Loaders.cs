@@ -75,7 +75,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     {
         // Pending trades are not refreshed directly; refreshing the full open-trade
         // list stands in for that.
-        if (PendingTrades.HasValue())
+        if (AllOpenTrades.HasValue())
         {
             GetAllOpenTrades().Refresh();
         }

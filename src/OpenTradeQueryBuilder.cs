@@ -13,7 +13,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     private UserObject user;
     private PortfolioManager.Util.PropertyChangedLinker.PropertyChangedLinks propertyChangedLinks;
 
-    private DeferredValue<IObjectRepository<OpenTradeBaseObject>> PendingTrades;
+    private DeferredValue<IObjectRepository<OpenTradeBaseObject>> AllOpenTrades;
     private DeferredValue<UnitOfWorkList<OpenTradeBaseObject>> ShareTrades;
     private DeferredValue<UnitOfWorkList<OpenTradeBaseObject>> MarginTrades;
     private DeferredValue<UnitOfWorkList<OpenTradeBaseObject>> ForexTrades;
@@ -54,7 +54,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
         // Each Type is paired with the factory that creates new trades of that type; all four
         // trade kinds can be created when no income is given.
-        PendingTrades = CreateOpenTradesLoader(unitOfWorkProvider,
+        AllOpenTrades = CreateOpenTradesLoader(unitOfWorkProvider,
                                                criteriaContext.BuildCriteria,
                                                new Tuple<Type, ModelObjectFactory<OpenTradeBaseObject>>(typeof(OpenShareTradeObject), CreateShareTradesSource(user)),
                                                new Tuple<Type, ModelObjectFactory<OpenTradeBaseObject>>(typeof(OpenShareMarginTradeObject), CreateShareMarginTradesSource(user)),
@@ -70,14 +70,14 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     {
         var criteriaFactory = new IncomeCriteriaFactory { User = user, IncomeBase = income };
 
-        PendingTrades = CreateOpenTradesLoader(unitOfWorkProvider,
+        AllOpenTrades = CreateOpenTradesLoader(unitOfWorkProvider,
                                                criteriaFactory.BuildCriteria,
                                                new Tuple<Type, ModelObjectFactory<OpenTradeBaseObject>>(typeof(OpenShareTradeObject), CreateIncomeTradesSource(user, income)));
     }
 
     /// <summary>
     /// Nothing is queried here; the context's GetTrades runs on the first read of
-    /// PendingTrades.Value and later reads reuse that result.
+    /// AllOpenTrades.Value and later reads reuse that result.
     /// </summary>
     private DeferredValue<IObjectRepository<OpenTradeBaseObject>> CreateOpenTradesLoader(IUnitOfWorkProvider unitOfWorkProvider,
         Func<UnitOfWork, CriteriaOperator> loadingCriteria,
@@ -188,7 +188,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
     public IObjectRepository<OpenTradeBaseObject> GetAllOpenTrades()
     {
-        return PendingTrades.Value;
+        return AllOpenTrades.Value;
     }
 
     /// <summary>
