@@ -42,7 +42,7 @@ namespace PortfolioManager.BusinessModel
                 return dateRange;
             });
 
-            LazySellTradeExpenses = new DeferredValue<ITimeValidator>(CollectSelectedSellDateTimes, LinkSellDateTimeRange);
+            LazySellDateRange = new DeferredValue<ITimeValidator>(CollectSelectedSellDateTimes, LinkSellDateTimeRange);
 
             // The break-even, profitable and losing counts split trades by the sign of
             // ProfitLoss.Value in the trade's own currency, before any conversion. For example,
@@ -205,7 +205,7 @@ namespace PortfolioManager.BusinessModel
                 return TotalProfitLoss / Count;
             }, LinkAverageProfitLoss);
 
-            LazyTotalNetValue = new DeferredValue<Money>(ComputeAverageLoss, LinkAverageLoss);
+            LazyAverageLoss = new DeferredValue<Money>(ComputeAverageLoss, LinkAverageLoss);
 
             LazyAverageProfit = new DeferredValue<Money>(() =>
             {
@@ -214,15 +214,15 @@ namespace PortfolioManager.BusinessModel
                 return TotalProfit / ProfitableTradesCount;
             }, LinkAverageProfit);
 
-            LazyAverageCost = new DeferredValue<decimal?>(ComputeAveragePercentProfitLoss, LinkAveragePercentProfitLoss);
+            LazyAveragePercentProfitLoss = new DeferredValue<decimal?>(ComputeAveragePercentProfitLoss, LinkAveragePercentProfitLoss);
 
-            LazyAverageValue = new DeferredValue<decimal?>(ComputeAveragePercentLoss, LinkAveragePercentLoss);
+            LazyAveragePercentLoss = new DeferredValue<decimal?>(ComputeAveragePercentLoss, LinkAveragePercentLoss);
 
             LazyAveragePercentProfit = new DeferredValue<decimal?>(ComputeAveragePercentProfit, LinkAveragePercentProfit);
 
-            LazyTotalPercentProfitLoss = new DeferredValue<decimal?>(ComputeTotalPercentProfitLoss, LinkAnnualizedPercentDependencies);
+            LazyAnnualizedPercentProfitLoss = new DeferredValue<decimal?>(ComputeTotalPercentProfitLoss, LinkAnnualizedPercentDependencies);
 
-            LazyReturnOnMargin = new DeferredValue<decimal?>(() =>
+            LazyTotalPercentProfitLoss = new DeferredValue<decimal?>(() =>
             {
                 // Ratio of total P/L to total margin, both in the base currency. For example, 500
                 // over 2000 gives 0.25. The division goes through SafeDivideNullable because
@@ -246,7 +246,7 @@ namespace PortfolioManager.BusinessModel
                 return new Money(BaseCurrency, totalRisk);
             }, LinkTotalOriginalRisk);
 
-            LazyMaxValue = new DeferredValue<Money>(() =>
+            LazyTotalValueAtRisk = new DeferredValue<Money>(() =>
             {
                 var totalValueAtRisk = (decimal?)decimal.Zero;
                 var enumerator = BusinessModels.GetEnumerator();
@@ -260,7 +260,7 @@ namespace PortfolioManager.BusinessModel
                 return new Money(BaseCurrency, totalValueAtRisk);
             }, LinkTotalValueAtRisk);
 
-            LazyMinPrice = new DeferredValue<decimal?>(() =>
+            LazyPercentProfitable = new DeferredValue<decimal?>(() =>
             {
                 // Returns a fraction, not a percentage. For example, 3 profitable trades out of 4
                 // gives 0.75.
@@ -284,7 +284,7 @@ namespace PortfolioManager.BusinessModel
                 return TakeHighestTrades(10, trade => (decimal?)trade.ProfitLoss);
             }, LinkTenBestProfitLoss);
 
-            LazySoldTickerTradePairs = new DeferredValue<List<Tuple<TickerBase, TradeBase>>>(ComputeTenWorstProfitLoss, LinkTenWorstProfitLoss);
+            LazyTenWorstProfitLoss = new DeferredValue<List<Tuple<TickerBase, TradeBase>>>(ComputeTenWorstProfitLoss, LinkTenWorstProfitLoss);
 
             // Each group becomes its own TradesList, so every aggregate is also available per
             // instrument type. These sub-lists keep this list's base currency.
@@ -327,11 +327,11 @@ namespace PortfolioManager.BusinessModel
                 return dict;
             }, LoadTickerObjectsAndLinkMarkets);
 
-            LazyValueByInstrumentType = new DeferredValue<Dictionary<InstrumentType, decimal?>>(InstrumentTypeMarginPercents, RegisterInstrumentTypeMarginPercentLink);
+            LazyMarginPercentByInstrumentType = new DeferredValue<Dictionary<InstrumentType, decimal?>>(InstrumentTypeMarginPercents, RegisterInstrumentTypeMarginPercentLink);
 
             LazyMarginPercentByCurrency = new DeferredValue<Dictionary<Currency, decimal?>>(CurrencyMarginPercents, RegisterCurrencyMarginPercentLink);
 
-            LazyValueByMarket = new DeferredValue<Dictionary<Market, decimal?>>(MarketMarginPercents, RegisterMarketMarginPercentLink);
+            LazyMarginPercentByMarket = new DeferredValue<Dictionary<Market, decimal?>>(MarketMarginPercents, RegisterMarketMarginPercentLink);
 
             // Each group's sell net amount as a share of the list total.
             LazyExposurePercentByInstrumentType = new DeferredValue<Dictionary<InstrumentType, decimal?>>(() => PercentOfTotalSellNetAmountByKey<InstrumentType>(GroupedByInstrumentType), RegisterInstrumentTypeExposureLink);
@@ -342,22 +342,22 @@ namespace PortfolioManager.BusinessModel
 
             // Margin per group. These allocations read the grouped dictionaries, so they depend on
             // those groupings being refreshed first through their links.
-            LazyMoneyByInstrumentType = new DeferredValue<Dictionary<InstrumentType, Money>>(() => MarginByKey<InstrumentType>(GroupedByInstrumentType), RegisterInstrumentTypeMarginAmountLink);
+            LazyMarginAmountByInstrumentType = new DeferredValue<Dictionary<InstrumentType, Money>>(() => MarginByKey<InstrumentType>(GroupedByInstrumentType), RegisterInstrumentTypeMarginAmountLink);
 
-            LazyMoneyByCurrency = new DeferredValue<Dictionary<Currency, Money>>(() => MarginByKey<Currency>(GroupedByCurrency), LinkMarginAllocationAmountsByCurrency);
+            LazyMarginAmountByCurrency = new DeferredValue<Dictionary<Currency, Money>>(() => MarginByKey<Currency>(GroupedByCurrency), LinkMarginAllocationAmountsByCurrency);
 
             LazyMarginAmountByMarket = new DeferredValue<Dictionary<Market, Money>>(BuildMarginAllocationByMarket, LinkMarginAllocationAmountsByMarket);
 
             LazyExposureAmountByInstrumentType = new DeferredValue<Dictionary<InstrumentType, Money>>(() => SellNetAmountByKey<InstrumentType>(GroupedByInstrumentType), LinkMarketExposureAllocationByInstrumentType);
 
-            LazyExpensesByCurrency = new DeferredValue<Dictionary<Currency, Money>>(BuildMarketExposureAllocationByCurrency, LinkMarketExposureAllocationByCurrency);
+            LazyExposureAmountByCurrency = new DeferredValue<Dictionary<Currency, Money>>(BuildMarketExposureAllocationByCurrency, LinkMarketExposureAllocationByCurrency);
 
             LazyExposureAmountByMarket = new DeferredValue<Dictionary<Market, Money>>(() => SellNetAmountByKey<Market>(GroupedByMarket), LinkMarketExposureAllocationByMarket);
 
             // Average buy expense per trade, over all trades, including those with no expenses.
-            LazyCommissionPaid = new DeferredValue<Money>(() => TotalBuyTradeExpenseAmount / Count, LinkAverageBuyTradeExpense);
+            LazyAverageBuyTradeExpense = new DeferredValue<Money>(() => TotalBuyTradeExpenseAmount / Count, LinkAverageBuyTradeExpense);
 
-            LazyTaxPaid = new DeferredValue<Money>(ComputeTotalBuyTradeExpenseAmount, LinkTotalBuyTradeExpense);
+            LazyTotalBuyTradeExpense = new DeferredValue<Money>(ComputeTotalBuyTradeExpenseAmount, LinkTotalBuyTradeExpense);
 
             LazyTotalBuyBrokerageTradeExpense = new DeferredValue<Money>(ComputeTotalBuyBrokerageTradeExpense, LinkTotalBuyBrokerageTradeExpense);
 
@@ -390,9 +390,9 @@ namespace PortfolioManager.BusinessModel
 
             LazyAverageSellTradeExpense = new DeferredValue<Money>(GetAverageSellTradeExpenseAmount, LinkAverageSellTradeExpense);
 
-            LazyPortfolioValue = new DeferredValue<Money>(ComputeTotalSellTradeExpense, LinkTotalSellTradeExpense);
+            LazyTotalSellTradeExpense = new DeferredValue<Money>(ComputeTotalSellTradeExpense, LinkTotalSellTradeExpense);
 
-            LazyNetInvestment = new DeferredValue<Money>(() =>
+            LazyTotalSellBrokerageTradeExpense = new DeferredValue<Money>(() =>
             {
                 var total = new Money(BaseCurrency);
                 var enumerator = BusinessModels.GetEnumerator();
@@ -406,7 +406,7 @@ namespace PortfolioManager.BusinessModel
                 return total;
             }, LinkTotalSellBrokerage);
 
-            LazyGrossProfit = new DeferredValue<Money>(() =>
+            LazyTotalSellMarginTradeExpense = new DeferredValue<Money>(() =>
             {
                 var total = new Money(BaseCurrency);
                 var enumerator = BusinessModels.GetEnumerator();
@@ -434,9 +434,9 @@ namespace PortfolioManager.BusinessModel
             // Their links must cover both sides so that a change on either side invalidates them.
             LazyTotalTradeExpense = new DeferredValue<Money>(() => TotalBuyTradeExpenseAmount + TotalSellTradeExpenseAmount, LinkTotalTradeExpense);
 
-            LazyUnrealizedProfitLoss = new DeferredValue<Money>(CalculateTotalBrokerage, LinkTotalBrokerage);
+            LazyTotalBrokerageTradeExpense = new DeferredValue<Money>(CalculateTotalBrokerage, LinkTotalBrokerage);
 
-            LazyDividendIncome = new DeferredValue<Money>(() => TotalBuyMarginTradeExpenseAmount + TotalSellMarginTradeExpenseAmount, LinkTotalMargin);
+            LazyTotalMarginTradeExpense = new DeferredValue<Money>(() => TotalBuyMarginTradeExpenseAmount + TotalSellMarginTradeExpenseAmount, LinkTotalMargin);
 
             LazyTotalOtherTradeExpense = new DeferredValue<Money>(() => TotalBuyOtherTradeExpenseAmount + TotalSellOtherTradeExpenseAmount, LinkTotalOther);
         }

@@ -20,29 +20,29 @@ namespace PortfolioManager.BusinessModel
 
         public IReadOnlyDictionary<Market, decimal?> AssetMarketExposureAllocationPercentByMarket => this.LazyExposurePercentByMarket.Value;
 
-        public IReadOnlyDictionary<InstrumentType, Money> AssetMarginAllocationAmountByInstrumentType => this.LazyMoneyByInstrumentType.Value;
+        public IReadOnlyDictionary<InstrumentType, Money> AssetMarginAllocationAmountByInstrumentType => this.LazyMarginAmountByInstrumentType.Value;
 
-        public IReadOnlyDictionary<Currency, Money> AssetMarginAllocationAmountByCurrency => this.LazyMoneyByCurrency.Value;
+        public IReadOnlyDictionary<Currency, Money> AssetMarginAllocationAmountByCurrency => this.LazyMarginAmountByCurrency.Value;
 
         public IReadOnlyDictionary<Market, Money> AssetMarginAllocationAmountByMarket => this.LazyMarginAmountByMarket.Value;
 
         public IReadOnlyDictionary<PortfolioManager.DatabaseModel.InstrumentType, Money> AssetMarketExposureAllocationAmountByInstrumentType => this.LazyExposureAmountByInstrumentType.Value;
 
-        public IReadOnlyDictionary<Currency, Money> AssetMarketExposureAllocationAmountByCurrency => this.LazyExpensesByCurrency.Value;
+        public IReadOnlyDictionary<Currency, Money> AssetMarketExposureAllocationAmountByCurrency => this.LazyExposureAmountByCurrency.Value;
 
         public IReadOnlyDictionary<Market, Money> AssetMarketExposureAllocationAmountByMarket => this.LazyExposureAmountByMarket.Value;
 
         public Money TotalTradeExpenseAmount => this.LazyTotalTradeExpense.Value;
 
-        public Money TotalBrokerageTradeExpenseAmount => this.LazyUnrealizedProfitLoss.Value;
+        public Money TotalBrokerageTradeExpenseAmount => this.LazyTotalBrokerageTradeExpense.Value;
 
-        public Money TotalMarginTradeExpenseAmount => this.LazyDividendIncome.Value;
+        public Money TotalMarginTradeExpenseAmount => this.LazyTotalMarginTradeExpense.Value;
 
         public Money TotalOtherTradeExpenseAmount => this.LazyTotalOtherTradeExpense.Value;
 
-        public Money AverageBuyTradeExpenseAmount => this.LazyCommissionPaid.Value;
+        public Money AverageBuyTradeExpenseAmount => this.LazyAverageBuyTradeExpense.Value;
 
-        public Money TotalBuyTradeExpenseAmount => this.LazyTaxPaid.Value;
+        public Money TotalBuyTradeExpenseAmount => this.LazyTotalBuyTradeExpense.Value;
 
         public Money TotalBuyBrokerageTradeExpenseAmount => this.LazyTotalBuyBrokerageTradeExpense.Value;
 
@@ -52,11 +52,11 @@ namespace PortfolioManager.BusinessModel
 
         public Money AverageSellTradeExpenseAmount => this.LazyAverageSellTradeExpense.Value;
 
-        public Money TotalSellTradeExpenseAmount => this.LazyPortfolioValue.Value;
+        public Money TotalSellTradeExpenseAmount => this.LazyTotalSellTradeExpense.Value;
 
-        public Money TotalSellBrokerageTradeExpenseAmount => this.LazyNetInvestment.Value;
+        public Money TotalSellBrokerageTradeExpenseAmount => this.LazyTotalSellBrokerageTradeExpense.Value;
 
-        public Money TotalSellMarginTradeExpenseAmount => this.LazyGrossProfit.Value;
+        public Money TotalSellMarginTradeExpenseAmount => this.LazyTotalSellMarginTradeExpense.Value;
 
         public Money TotalSellOtherTradeExpenseAmount => this.LazyTotalSellOtherTradeExpense.Value;
 
@@ -85,14 +85,14 @@ namespace PortfolioManager.BusinessModel
         private void LinkSellDateTimeRange()
         {
             // SellDateTimeRange is recomputed only when some trade's SelectedSellDateTime changes.
-            // The reset clears LazySellTradeExpenses, so any cache tied to that range must be
+            // The reset clears LazySellDateRange, so any cache tied to that range must be
             // cleared in ResetSellDateTimeRange.
             this.GetPropertyChangedLinks().WatchShallow<TradesList, DateTime, ITimeValidator>(this, x => x.BusinessModels.Each().SelectedSellDateTime, this.ResetSellDateTimeRange, () => this.SellDateTimeRange);
         }
 
         private void ResetSellDateTimeRange()
         {
-            this.LazySellTradeExpenses.Reset();
+            this.LazySellDateRange.Reset();
         }
 
         private int CountBreakEvenTrades()

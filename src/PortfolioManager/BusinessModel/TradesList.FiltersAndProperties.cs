@@ -261,7 +261,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public ITimeValidator BuyDateTimeRange { get { return LazyBuyDateRange.Value; } }
 
-        public ITimeValidator SellDateTimeRange { get { return LazySellTradeExpenses.Value; } }
+        public ITimeValidator SellDateTimeRange { get { return LazySellDateRange.Value; } }
 
         public int BreakEvenTradesCount { get { return LazyBreakEvenTradesCount.Value; } }
 
@@ -299,25 +299,25 @@ namespace PortfolioManager.BusinessModel
 
         public Money AverageProfitLoss { get { return LazyAverageProfitLoss.Value; } }
 
-        public Money AverageLoss { get { return LazyTotalNetValue.Value; } }
+        public Money AverageLoss { get { return LazyAverageLoss.Value; } }
 
         public Money AverageProfit { get { return LazyAverageProfit.Value; } }
 
-        public decimal? AveragePercentProfitLoss { get { return LazyAverageCost.Value; } }
+        public decimal? AveragePercentProfitLoss { get { return LazyAveragePercentProfitLoss.Value; } }
 
-        public decimal? AveragePercentLoss { get { return LazyAverageValue.Value; } }
+        public decimal? AveragePercentLoss { get { return LazyAveragePercentLoss.Value; } }
 
         public decimal? AveragePercentProfit { get { return LazyAveragePercentProfit.Value; } }
 
-        public decimal? AnnualizedPercentProfitLoss { get { return LazyTotalPercentProfitLoss.Value; } }
+        public decimal? AnnualizedPercentProfitLoss { get { return LazyAnnualizedPercentProfitLoss.Value; } }
 
-        public decimal? TotalPercentProfitLoss { get { return LazyReturnOnMargin.Value; } }
+        public decimal? TotalPercentProfitLoss { get { return LazyTotalPercentProfitLoss.Value; } }
 
         public Money TotalOriginalRisk { get { return LazyTotalOriginalRisk.Value; } }
 
-        public Money TotalValueAtRisk { get { return LazyMaxValue.Value; } }
+        public Money TotalValueAtRisk { get { return LazyTotalValueAtRisk.Value; } }
 
-        public decimal? PercentProfitable { get { return LazyMinPrice.Value; } }
+        public decimal? PercentProfitable { get { return LazyPercentProfitable.Value; } }
 
         public decimal? PercentLosing { get { return LazyPercentLosing.Value; } }
 
@@ -331,7 +331,7 @@ namespace PortfolioManager.BusinessModel
 
         public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenBestPerformingByProfitLoss { get { return LazyTenBestProfitLoss.Value; } }
 
-        public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenWorstPerformingByProfitLoss { get { return LazySoldTickerTradePairs.Value; } }
+        public IReadOnlyList<Tuple<TickerBase, TradeBase>> TenWorstPerformingByProfitLoss { get { return LazyTenWorstProfitLoss.Value; } }
 
         #endregion Performance Tracking Properties
 
@@ -347,11 +347,11 @@ namespace PortfolioManager.BusinessModel
 
         #region Asset Allocation Properties
 
-        public IReadOnlyDictionary<InstrumentType, decimal?> AssetMarginAllocationPercentByInstrumentType { get { return LazyValueByInstrumentType.Value; } }
+        public IReadOnlyDictionary<InstrumentType, decimal?> AssetMarginAllocationPercentByInstrumentType { get { return LazyMarginPercentByInstrumentType.Value; } }
 
         public IReadOnlyDictionary<Currency, decimal?> AssetMarginAllocationPercentByCurrency { get { return LazyMarginPercentByCurrency.Value; } }
 
-        public IReadOnlyDictionary<Market, decimal?> AssetMarginAllocationPercentByMarket { get { return LazyValueByMarket.Value; } }
+        public IReadOnlyDictionary<Market, decimal?> AssetMarginAllocationPercentByMarket { get { return LazyMarginPercentByMarket.Value; } }
 
         public IReadOnlyDictionary<InstrumentType, decimal?> AssetMarketExposureAllocationPercentByInstrumentType { get { return LazyExposurePercentByInstrumentType.Value; } }
 

@@ -124,12 +124,12 @@ namespace PortfolioManager.BusinessModel
 
         private void InvalidateAverageLoss()
         {
-            LazyTotalNetValue.Reset();
+            LazyAverageLoss.Reset();
         }
 
         private void InvalidateAverageLossOnCount()
         {
-            LazyTotalNetValue.Reset();
+            LazyAverageLoss.Reset();
         }
 
         private Money ComputeAverageProfit()
@@ -187,7 +187,7 @@ namespace PortfolioManager.BusinessModel
 
         private void InvalidateAveragePercentProfitLoss()
         {
-            LazyAverageCost.Reset();
+            LazyAveragePercentProfitLoss.Reset();
         }
 
         private decimal? ComputeAveragePercentLoss()
@@ -220,7 +220,7 @@ namespace PortfolioManager.BusinessModel
 
         private void InvalidateAveragePercentLoss()
         {
-            LazyAverageValue.Reset();
+            LazyAveragePercentLoss.Reset();
         }
 
         private decimal? ComputeAveragePercentProfit()

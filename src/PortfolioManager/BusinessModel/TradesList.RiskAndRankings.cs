@@ -20,11 +20,11 @@ namespace PortfolioManager.BusinessModel
             // change to either must reset its cached value and raise the property change.
             GetPropertyChangedLinks().WatchShallow(this,
                 x => x.SellDateTimeRange,
-                () => LazyTotalPercentProfitLoss.Reset(),
+                () => LazyAnnualizedPercentProfitLoss.Reset(),
                 () => AnnualizedPercentProfitLoss);
             GetPropertyChangedLinks().WatchShallow(this,
                 x => x.TotalPercentProfitLoss,
-                () => LazyTotalPercentProfitLoss.Reset(),
+                () => LazyAnnualizedPercentProfitLoss.Reset(),
                 () => AnnualizedPercentProfitLoss);
         }
 
@@ -45,11 +45,11 @@ namespace PortfolioManager.BusinessModel
             // own change then triggers the annualized link above.
             GetPropertyChangedLinks().WatchShallow(this,
                 x => x.TotalMargin,
-                () => LazyReturnOnMargin.Reset(),
+                () => LazyTotalPercentProfitLoss.Reset(),
                 () => TotalPercentProfitLoss);
             GetPropertyChangedLinks().WatchShallow(this,
                 x => x.TotalProfitLoss,
-                () => LazyReturnOnMargin.Reset(),
+                () => LazyTotalPercentProfitLoss.Reset(),
                 () => TotalPercentProfitLoss);
         }
 
@@ -116,7 +116,7 @@ namespace PortfolioManager.BusinessModel
             // total.
             GetPropertyChangedLinks().WatchShallow(this,
                 x => x.BusinessModels.Each().ValueAtRisk,
-                () => LazyMaxValue.Reset(),
+                () => LazyTotalValueAtRisk.Reset(),
                 () => TotalValueAtRisk);
         }
 
@@ -141,7 +141,7 @@ namespace PortfolioManager.BusinessModel
 
         private void NotifyPercentProfitableChanged()
         {
-            LazyMinPrice.Reset();
+            LazyPercentProfitable.Reset();
         }
 
         #endregion
@@ -254,7 +254,7 @@ namespace PortfolioManager.BusinessModel
 
         private void NotifyTenWorstProfitChanged()
         {
-            LazySoldTickerTradePairs.Reset();
+            LazyTenWorstProfitLoss.Reset();
         }
 
         #endregion
