@@ -89,7 +89,7 @@ namespace PortfolioManager.BusinessModel
 
             LazyProfitableAverageDaysHeld = new DeferredValue<decimal?>(CalculateProfitableAverageDaysHeld, RegisterProfitableDaysLinks);
 
-            LazyLosingAverageDaysHeld = new DeferredValue<decimal?>(SumLosingDaysHeld, RegisterLosingAverageDaysLinks);
+            LazyLosingAverageDaysHeld = new DeferredValue<decimal?>(CalculateLosingAverageDaysHeld, RegisterLosingAverageDaysLinks);
 
             LazyTotalBuyNetAmount = new DeferredValue<Money>(ComputeTotalBuyNetAmount, RegisterTotalBuyNetAmountLinks);
 
@@ -220,7 +220,7 @@ namespace PortfolioManager.BusinessModel
 
             LazyAveragePercentProfit = new DeferredValue<decimal?>(ComputeAveragePercentProfit, LinkAveragePercentProfit);
 
-            LazyAnnualizedPercentProfitLoss = new DeferredValue<decimal?>(ComputeTotalPercentProfitLoss, LinkAnnualizedPercentDependencies);
+            LazyAnnualizedPercentProfitLoss = new DeferredValue<decimal?>(ComputeAnnualizedPercentProfitLoss, LinkAnnualizedPercentDependencies);
 
             LazyTotalPercentProfitLoss = new DeferredValue<decimal?>(() =>
             {

@@ -254,7 +254,7 @@ namespace PortfolioManager.BusinessModel
             LazyAveragePercentProfit.Reset();
         }
 
-        private decimal? ComputeTotalPercentProfitLoss()
+        private decimal? ComputeAnnualizedPercentProfitLoss()
         {
             // An annual rate needs both the earliest buy and the latest sell; without either there
             // is no term, so the result is null.

@@ -25,7 +25,7 @@ namespace PortfolioManager.BusinessModel
         /// <summary>
         /// Despite the name, this returns the average days held by losing trades, not a sum.
         /// </summary>
-        private decimal? SumLosingDaysHeld()
+        private decimal? CalculateLosingAverageDaysHeld()
         {
             int totalDaysHeld = 0;
             int count = 0;
