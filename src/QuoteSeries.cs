@@ -9,11 +9,11 @@ using PortfolioManager.TickerDataUtil.Quote;
 /// </summary>
 public class QuoteSeries<T> where T : IReadOnlyQuote
 {
-    private List<T> _minimumPriceContainer;
+    private List<T> _quotes;
 
-    public QuoteSeries(IEnumerable<T> minimumPriceContainer)
+    public QuoteSeries(IEnumerable<T> quotes)
     {
-        _minimumPriceContainer = new List<T>(minimumPriceContainer);
+        _quotes = new List<T>(quotes);
     }
 
     /// <summary>
@@ -21,35 +21,35 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
     /// </summary>
     public T GetLast()
     {
-        return _minimumPriceContainer.LastOrDefault();
+        return _quotes.LastOrDefault();
     }
 
     public T GetFirst()
     {
-        return _minimumPriceContainer.FirstOrDefault();
+        return _quotes.FirstOrDefault();
     }
 
     public IReadOnlyList<T> AsReadOnlyList()
     {
-        return _minimumPriceContainer;
+        return _quotes;
     }
 
     private List<T> FindEodSecurityPricesInclusive(DateTime start, DateTime end)
     {
         // The range starts at the first quote dated on or after start. Example: with dates 1, 2,
         // 3, 5, start 2 and end 4 give indexes 1 and 3, so the range holds the quotes for 2 and 3.
-        var lo = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(start));
-        var hi = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(end));
+        var lo = BinarySearchHelper.BinarySearchList(_quotes, x => x.DateTime.CompareTo(start));
+        var hi = BinarySearchHelper.BinarySearchList(_quotes, x => x.DateTime.CompareTo(end));
         var startIndex = lo >= 0 ? lo : ~lo;
         var width = (hi >= 0 ? hi + 1 : ~hi) - startIndex;
-        return new List<T>(_minimumPriceContainer.GetRange(startIndex, width));
+        return new List<T>(_quotes.GetRange(startIndex, width));
     }
 
     public void ApplyRange(DateTime start, DateTime end)
     {
         // Narrows this series in place, unlike Between, which leaves this series unchanged and
         // returns a new one.
-        _minimumPriceContainer = FindEodSecurityPricesInclusive(start, end);
+        _quotes = FindEodSecurityPricesInclusive(start, end);
     }
 
     public QuoteSeries<T> Between(DateTime start, DateTime end)
@@ -62,26 +62,26 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
     /// </summary>
     public bool TryGetExact(DateTime time, out IReadOnlyQuote priceQueryResult)
     {
-        if (_minimumPriceContainer.Count == 0)
+        if (_quotes.Count == 0)
         {
             priceQueryResult = default(T);
             return false;
         }
 
-        var index = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(time));
+        var index = BinarySearchHelper.BinarySearchList(_quotes, x => x.DateTime.CompareTo(time));
         if (index < 0)
         {
             priceQueryResult = default(T);
             return false;
         }
 
-        priceQueryResult = _minimumPriceContainer[index];
+        priceQueryResult = _quotes[index];
         return true;
     }
 
     public bool TryGetOnOrAfter(DateTime time, out IReadOnlyQuote priceQueryResult)
     {
-        if (_minimumPriceContainer.Count == 0)
+        if (_quotes.Count == 0)
         {
             priceQueryResult = default(T);
             return false;
@@ -101,15 +101,15 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
         }
 
         {
-            var index = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(time));
+            var index = BinarySearchHelper.BinarySearchList(_quotes, x => x.DateTime.CompareTo(time));
             if (index < 0)
             {
                 var newIndex = ~index;
 
                 // Guards the case where the insertion point lies past the end of the list.
-                if (newIndex < _minimumPriceContainer.Count)
+                if (newIndex < _quotes.Count)
                 {
-                    priceQueryResult = _minimumPriceContainer[newIndex];
+                    priceQueryResult = _quotes[newIndex];
                     return true;
                 }
 
@@ -117,14 +117,14 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
                 return false;
             }
 
-            priceQueryResult = _minimumPriceContainer[index];
+            priceQueryResult = _quotes[index];
             return true;
         }
     }
 
     public bool TryGetOnOrBefore(DateTime time, out IReadOnlyQuote priceQueryResult)
     {
-        if (_minimumPriceContainer.Count == 0)
+        if (_quotes.Count == 0)
         {
             priceQueryResult = default(T);
             return false;
@@ -144,7 +144,7 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
         }
 
         {
-            var index = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(time));
+            var index = BinarySearchHelper.BinarySearchList(_quotes, x => x.DateTime.CompareTo(time));
             if (index < 0)
             {
                 var newIndex = ~index;
@@ -152,7 +152,7 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
                 // An insertion point of 0 means no quote is earlier, so the lookup fails.
                 if (newIndex > 0)
                 {
-                    priceQueryResult = _minimumPriceContainer[newIndex - 1];
+                    priceQueryResult = _quotes[newIndex - 1];
                     return true;
                 }
 
@@ -160,7 +160,7 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
                 return false;
             }
 
-            priceQueryResult = _minimumPriceContainer[index];
+            priceQueryResult = _quotes[index];
             return true;
         }
     }
@@ -170,7 +170,7 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
     /// </summary>
     public bool TryGetNearest(DateTime time, out IReadOnlyQuote priceQueryResult)
     {
-        if (_minimumPriceContainer.Count == 0)
+        if (_quotes.Count == 0)
         {
             priceQueryResult = default(T);
             return false;
@@ -191,25 +191,25 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
         }
 
         // Search to see where we fit.
-        var index = BinarySearchHelper.BinarySearchList(_minimumPriceContainer, x => x.DateTime.CompareTo(time));
+        var index = BinarySearchHelper.BinarySearchList(_quotes, x => x.DateTime.CompareTo(time));
         if (index < 0)
         {
             var outOfBoundsIdx = ~index;
 
             if (outOfBoundsIdx == 0)
             {
-                priceQueryResult = _minimumPriceContainer[outOfBoundsIdx];
+                priceQueryResult = _quotes[outOfBoundsIdx];
                 return true;
             }
 
-            if (outOfBoundsIdx == _minimumPriceContainer.Count)
+            if (outOfBoundsIdx == _quotes.Count)
             {
-                priceQueryResult = _minimumPriceContainer[outOfBoundsIdx - 1];
+                priceQueryResult = _quotes[outOfBoundsIdx - 1];
                 return true;
             }
 
-            var before = _minimumPriceContainer[outOfBoundsIdx - 1];
-            var after = _minimumPriceContainer[outOfBoundsIdx];
+            var before = _quotes[outOfBoundsIdx - 1];
+            var after = _quotes[outOfBoundsIdx];
 
             // Despite the names, timeFromBefore is the gap to the later quote, and timeFromAfter
             // is the gap to the earlier quote.
@@ -222,7 +222,7 @@ public class QuoteSeries<T> where T : IReadOnlyQuote
             return true;
         }
 
-        priceQueryResult = _minimumPriceContainer[index];
+        priceQueryResult = _quotes[index];
         return true;
     }
 }
