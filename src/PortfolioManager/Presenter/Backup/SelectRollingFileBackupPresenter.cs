@@ -74,10 +74,10 @@ namespace PortfolioManager.Presenter.Backup
                     // moves keep and reading does not change. The creation time would not do: a
                     // slot re-created right after its file moved on takes over that file's
                     // creation time (file system tunneling).
-                    DateTime lastAccessTime = File.GetLastWriteTime(backupFileName);
+                    DateTime lastWriteTime = File.GetLastWriteTime(backupFileName);
                     // The loop index is stored rather than a running count, so it still matches
                     // the rotator's path position after missing files are skipped.
-                    BackupFileItem backupFileItem = new BackupFileItem(backupNumber, Path.GetFileName(backupFileName), lastAccessTime);
+                    BackupFileItem backupFileItem = new BackupFileItem(backupNumber, Path.GetFileName(backupFileName), lastWriteTime);
                     backupFileItems.Add(backupFileItem);
                 }
             }
