@@ -190,7 +190,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
     {
         GetGridModel().AddTickerColumn(trade => trade.Ticker, StringResolver.GetString(-997515402), null);
         GetGridModel().AddImageColumn(trade => trade.BuyDateTime, StringResolver.GetString(-997581052), null);
-        GetGridModel().AddDateColumn(trade => trade.InstrumentType, StringResolver.GetString(-997495482), null);
+        GetGridModel().AddEnumColumn(trade => trade.InstrumentType, StringResolver.GetString(-997495482), null);
         GetGridModel().AddImageColumn(trade => trade.Quantity, StringResolver.GetString(-997507172), AppSettingsStore.Instance.UserGeneralSettings.TradeQuantityValueDisplayFormatString, null);
         GetGridModel().AddMoneyColumn(trade => trade.BuyPrice, StringResolver.GetString(-997580822), null);
         GetGridModel().AddMoneyColumn(trade => trade.CostBasisPrice, StringResolver.GetString(-997580838), null);

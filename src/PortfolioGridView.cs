@@ -371,14 +371,14 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		AddColumn(gridColumn, setupColumn);
 	}
 	
-	public void AddDateColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, Action<ColorSettings> setupColumn)
+	public void AddEnumColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, Action<ColorSettings> setupColumn)
 	{
 		string modelPath = ReflectionHelper.GetPropertyName(modelPathSelector);
 		
-		AddDateColumn(modelPath, displayHeader, setupColumn);
+		AddEnumColumn(modelPath, displayHeader, setupColumn);
 	}
 	
-	public void AddDateColumn(string modelPath, string displayHeader, Action<ColorSettings> setupColumn)
+	public void AddEnumColumn(string modelPath, string displayHeader, Action<ColorSettings> setupColumn)
 	{
 		var gridColumn = new GridColumn();
 		gridColumn.Header = displayHeader;
