@@ -110,7 +110,7 @@ public sealed class AccountTransactionsPanel
     }
 
     private void InitializeColumns() {
-        GetGridModel().AddImageColumn(transaction => transaction.TransactionDate,
+        GetGridModel().AddPlainColumn(transaction => transaction.TransactionDate,
                                       StringResolver.GetString(-997470711),
                                       null);
 

@@ -62,8 +62,8 @@ public sealed class AccountsGridPanel : GridWindowBase<Account, InstanceHolder>
 
     public void ConfigureSummaries()
     {
-        GetGridModel().AddImageColumn(account => account.Name, "Name", (Action<ChangeArgs>)null);
-        GetGridModel().AddImageColumn(account => account.AccountTransactions.TransactionsCount, "Transactions", (Action<ChangeArgs>)null);
+        GetGridModel().AddPlainColumn(account => account.Name, "Name", (Action<ChangeArgs>)null);
+        GetGridModel().AddPlainColumn(account => account.AccountTransactions.TransactionsCount, "Transactions", (Action<ChangeArgs>)null);
         GetGridModel().AddMoneyColumn(account => account.AccountTransactions.Balance, "Balance", (Action<ColorSettings>)null);
         GetGridModel().AddMoneyColumn(account => account.AccountTransactions.TotalCredits, "Credits", (Action<ColorSettings>)null);
         GetGridModel().AddMoneyColumn(account => account.AccountTransactions.TotalDebits, "Debits", (Action<ColorSettings>)null);

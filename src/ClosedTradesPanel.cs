@@ -244,11 +244,11 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
         GetGridModel().AddTickerColumn(x => x.Ticker, StringResolver.GetString(-997515402), null);
 
         //  Date time
-        GetGridModel().AddImageColumn(x => x.BuyDateTime, StringResolver.GetString(-997581052), null);
+        GetGridModel().AddPlainColumn(x => x.BuyDateTime, StringResolver.GetString(-997581052), null);
 
-        GetGridModel().AddImageColumn(x => x.InstrumentType, StringResolver.GetString(-997495482), null);
+        GetGridModel().AddPlainColumn(x => x.InstrumentType, StringResolver.GetString(-997495482), null);
 
-        GetGridModel().AddImageColumn(x => x.Quantity, StringResolver.GetString(-997507172),
+        GetGridModel().AddPlainColumn(x => x.Quantity, StringResolver.GetString(-997507172),
             AppSettingsStore.Instance.UserGeneralSettings.TradeQuantityValueDisplayFormatString, null);
 
         //  Open price
@@ -276,7 +276,7 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
 
         // Columns from here on are hidden by default. Users can show them without any change to
         // the data source.
-        GetGridModel().AddImageColumn(x => x.SelectedSellDateTime, StringResolver.GetString(-997581765),
+        GetGridModel().AddPlainColumn(x => x.SelectedSellDateTime, StringResolver.GetString(-997581765),
             column => column.SetVisible(false));
 
         GetGridModel().AddMarketColumn(x => x.Ticker.Market, StringResolver.GetString(-997518054),
@@ -297,11 +297,11 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
         GetGridModel().AddMoneyColumn(x => x.OriginalRisk, StringResolver.GetString(-997581625),
             column => column.SetVisible(false));
 
-        GetGridModel().AddImageColumn(x => x.RiskToRewardRatio, StringResolver.GetString(-997581653),
+        GetGridModel().AddPlainColumn(x => x.RiskToRewardRatio, StringResolver.GetString(-997581653),
             AppSettingsStore.Instance.UserGeneralSettings.StatisticValueDisplayFormatString,
             column => column.SetVisible(false));
 
-        GetGridModel().AddImageColumn(x => x.DaysHeld, StringResolver.GetString(-997581676),
+        GetGridModel().AddPlainColumn(x => x.DaysHeld, StringResolver.GetString(-997581676),
             column => column.SetVisible(false));
     }
 

@@ -126,12 +126,12 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
     {
         this.GetGridModel().AddMarketColumn(d => d.Market, StringResolver.GetString(-997518054), null);
         this.GetGridModel().AddTickerColumn(d => d.StockTicker, StringResolver.GetString(-997515402), null);
-        this.GetGridModel().AddImageColumn(d => d.ExIncomeDate, StringResolver.GetString(-997582094), StringResolver.GetString(-997583350), null);
-        this.GetGridModel().AddImageColumn(d => d.IncomePaymentDate, StringResolver.GetString(-997582112), StringResolver.GetString(-997583350), null);
-        this.GetGridModel().AddImageColumn(d => d.IncomeType, StringResolver.GetString(-997501212), null);
-        this.GetGridModel().AddImageColumn(d => d.IsPayedOut, StringResolver.GetString(-997582123), null);
-        this.GetGridModel().AddImageColumn(d => d.IsReinvested, StringResolver.GetString(-997582138), null);
-        this.GetGridModel().AddImageColumn(
+        this.GetGridModel().AddPlainColumn(d => d.ExIncomeDate, StringResolver.GetString(-997582094), StringResolver.GetString(-997583350), null);
+        this.GetGridModel().AddPlainColumn(d => d.IncomePaymentDate, StringResolver.GetString(-997582112), StringResolver.GetString(-997583350), null);
+        this.GetGridModel().AddPlainColumn(d => d.IncomeType, StringResolver.GetString(-997501212), null);
+        this.GetGridModel().AddPlainColumn(d => d.IsPayedOut, StringResolver.GetString(-997582123), null);
+        this.GetGridModel().AddPlainColumn(d => d.IsReinvested, StringResolver.GetString(-997582138), null);
+        this.GetGridModel().AddPlainColumn(
             d => d.Quantity,
             StringResolver.GetString(-997507172),
             AppSettingsStore.Instance.UserGeneralSettings.IncomeQuantityValueDisplayFormatString,

@@ -189,9 +189,9 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
     private void SetupColumns()
     {
         GetGridModel().AddTickerColumn(trade => trade.Ticker, StringResolver.GetString(-997515402), null);
-        GetGridModel().AddImageColumn(trade => trade.BuyDateTime, StringResolver.GetString(-997581052), null);
+        GetGridModel().AddPlainColumn(trade => trade.BuyDateTime, StringResolver.GetString(-997581052), null);
         GetGridModel().AddEnumColumn(trade => trade.InstrumentType, StringResolver.GetString(-997495482), null);
-        GetGridModel().AddImageColumn(trade => trade.Quantity, StringResolver.GetString(-997507172), AppSettingsStore.Instance.UserGeneralSettings.TradeQuantityValueDisplayFormatString, null);
+        GetGridModel().AddPlainColumn(trade => trade.Quantity, StringResolver.GetString(-997507172), AppSettingsStore.Instance.UserGeneralSettings.TradeQuantityValueDisplayFormatString, null);
         GetGridModel().AddMoneyColumn(trade => trade.BuyPrice, StringResolver.GetString(-997580822), null);
         GetGridModel().AddMoneyColumn(trade => trade.CostBasisPrice, StringResolver.GetString(-997580838), null);
         GetGridModel().AddMoneyColumn(trade => trade.BuyTradeExpenses.TotalTradeExpenseAmountInTradeCurrency, StringResolver.GetString(-997580861), null);
@@ -220,11 +220,11 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
             settings.SetVisible(false);
             settings.SetColor(Colors.Red);
         });
-        GetGridModel().AddImageColumn(trade => trade.RiskToRewardRatio, StringResolver.GetString(-997581653), AppSettingsStore.Instance.UserGeneralSettings.StatisticValueDisplayFormatString, settings => {
+        GetGridModel().AddPlainColumn(trade => trade.RiskToRewardRatio, StringResolver.GetString(-997581653), AppSettingsStore.Instance.UserGeneralSettings.StatisticValueDisplayFormatString, settings => {
             settings.SetVisible(false);
             settings.SetColor(Colors.Red);
         });
-        GetGridModel().AddImageColumn(trade => trade.DaysHeld, StringResolver.GetString(-997581676), settings => {
+        GetGridModel().AddPlainColumn(trade => trade.DaysHeld, StringResolver.GetString(-997581676), settings => {
             settings.SetVisible(false);
             settings.SetColor(Colors.Red);
         });

@@ -411,39 +411,39 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		AddColumn(gridColumn, setupColumn);
 	}
 
-	public void AddImageColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, Action<ChangeArgs> setupColumn)
+	public void AddPlainColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, Action<ChangeArgs> setupColumn)
 	{
 		string modelPath = ReflectionHelper.GetPropertyName(modelPathSelector);
 		
-		AddImageColumn(modelPath, displayHeader, setupColumn);
+		AddPlainColumn(modelPath, displayHeader, setupColumn);
 	}
 	
-	public void AddImageColumn(string modelPath, string displayHeader, Action<ChangeArgs> setupColumn)
+	public void AddPlainColumn(string modelPath, string displayHeader, Action<ChangeArgs> setupColumn)
 	{
 		var gridColumn = new GridColumn();
 		gridColumn.Header = displayHeader;
 		gridColumn.Binding = new Binding(modelPath);
-		gridColumn.DisplayTemplate = CreateImageDisplayTemplate(modelPath);
-		gridColumn.PrintCellStyle = CreateImagePrintCellStyle(modelPath);
+		gridColumn.DisplayTemplate = CreatePlainDisplayTemplate(modelPath);
+		gridColumn.PrintCellStyle = CreatePlainPrintCellStyle(modelPath);
 		gridColumn.AllowEditing = DevExpress.Utils.DefaultBoolean.False;
 
 		AddColumn(gridColumn, setupColumn);
 	}
 
-	public void AddImageColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, string parameter, Action<ChangeArgs> setupColumn)
+	public void AddPlainColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, string parameter, Action<ChangeArgs> setupColumn)
 	{
 		string modelPath = ReflectionHelper.GetPropertyName(modelPathSelector);
 		
-		AddImageColumn(modelPath, displayHeader, parameter, setupColumn);
+		AddPlainColumn(modelPath, displayHeader, parameter, setupColumn);
 	}
 	
-	public void AddImageColumn(string modelPath, string displayHeader, string parameter, Action<ChangeArgs> setupColumn)
+	public void AddPlainColumn(string modelPath, string displayHeader, string parameter, Action<ChangeArgs> setupColumn)
 	{
 		var gridColumn = new GridColumn();
 		gridColumn.Header = displayHeader;
 		gridColumn.Binding = new Binding(modelPath);
-		gridColumn.DisplayTemplate = CreateImageDisplayTemplate(modelPath, parameter);
-		gridColumn.PrintCellStyle = CreateImagePrintCellStyle(modelPath, parameter);
+		gridColumn.DisplayTemplate = CreatePlainDisplayTemplate(modelPath, parameter);
+		gridColumn.PrintCellStyle = CreatePlainPrintCellStyle(modelPath, parameter);
 		gridColumn.AllowEditing = DevExpress.Utils.DefaultBoolean.False;
 
 		AddColumn(gridColumn, setupColumn);
@@ -468,9 +468,9 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 	}
 
 	/// <summary>
-	/// For image and detail columns, the caller's ChangeArgs decides the column's visibility, data
+	/// For plain and detail columns, the caller's ChangeArgs decides the column's visibility, data
 	/// type and header colour. When setupColumn is null, the grid defaults are kept, and the column
-	/// has no UnboundType, because the image and detail builders set none.
+	/// has no UnboundType, because the plain and detail builders set none.
 	/// </summary>
 	private void AddColumn(GridColumn gridColumn, Action<ChangeArgs> setupColumn)
 	{
@@ -596,7 +596,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		return LoadXaml<Style>(xaml, parserContext);
 	}
 
-	private static ControlTemplate CreateImageDisplayTemplate(string modelPath)
+	private static ControlTemplate CreatePlainDisplayTemplate(string modelPath)
 	{
 		ParserContext parserContext = CreateParserContext();
 		string xaml = string.Format(StringResolver.GetString(-997527170), modelPath);
@@ -604,7 +604,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		return LoadXaml<ControlTemplate>(xaml, parserContext);
 	}
 
-	private static Style CreateImagePrintCellStyle(string modelPath)
+	private static Style CreatePlainPrintCellStyle(string modelPath)
 	{
 		ParserContext parserContext = CreateParserContext();
 		string xaml = string.Format(StringResolver.GetString(-997527099), modelPath);
@@ -613,7 +613,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		return LoadXaml<Style>(xaml, parserContext);
 	}
 
-	private static ControlTemplate CreateImageDisplayTemplate(string modelPath, string parameter)
+	private static ControlTemplate CreatePlainDisplayTemplate(string modelPath, string parameter)
 	{
 		ParserContext parserContext = CreateParserContext();
 		string xaml = string.Format(StringResolver.GetString(-997525531), modelPath, parameter);
@@ -621,7 +621,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		return LoadXaml<ControlTemplate>(xaml, parserContext);
 	}
 
-	private static Style CreateImagePrintCellStyle(string modelPath, string parameter)
+	private static Style CreatePlainPrintCellStyle(string modelPath, string parameter)
 	{
 		ParserContext parserContext = CreateParserContext();
 		string xaml = string.Format(StringResolver.GetString(-997526512), modelPath, parameter);

@@ -100,9 +100,9 @@ public sealed class TradeExpensesPanel : GridWindowBase<ITradeExpense, InstanceH
 
     private void BindTradeExpenseColumns()
     {
-        GetGridModel().AddImageColumn(tradeExpense => tradeExpense.TransactionDateTime, TransactionDateTimeHeader, null);
-        GetGridModel().AddImageColumn(tradeExpense => tradeExpense.TradeExpenseType, TradeExpenseTypeHeader, null);
-        GetGridModel().AddImageColumn(tradeExpense => tradeExpense.Name, NameHeader, null);
+        GetGridModel().AddPlainColumn(tradeExpense => tradeExpense.TransactionDateTime, TransactionDateTimeHeader, null);
+        GetGridModel().AddPlainColumn(tradeExpense => tradeExpense.TradeExpenseType, TradeExpenseTypeHeader, null);
+        GetGridModel().AddPlainColumn(tradeExpense => tradeExpense.Name, NameHeader, null);
         GetGridModel().AddMoneyColumn(tradeExpense => tradeExpense.Amount, AmountHeader, null);
     }
 

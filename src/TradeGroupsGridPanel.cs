@@ -122,15 +122,15 @@ public sealed class TradeGroupsGridPanel : GridWindowBase<BusinessObject, Instan
     private void initializeGridViewMenuItems()
     {
         // Tell the grid the available columns; all but the first ones start hidden.
-        this.GetGridModel().AddImageColumn(_ => _.Name, StringConstants.NameColumnHeader, null);
-        this.GetGridModel().AddImageColumn(_ => _.Status, StringConstants.StatusColumnHeader, null);
+        this.GetGridModel().AddPlainColumn(_ => _.Name, StringConstants.NameColumnHeader, null);
+        this.GetGridModel().AddPlainColumn(_ => _.Status, StringConstants.StatusColumnHeader, null);
 
         this.GetGridModel().AddBoundColumn(_ => _.Trades.PercentProfitable, StringConstants.PercentProfitableColumnHeader, null);
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalProfitLoss, StringResolver.GetString(-997580402), null);
         this.GetGridModel().AddBoundColumn(_ => _.Trades.AnnualizedPercentProfitLoss, StringConstants.TotalAnnualizedPercentProfitLossColumnHeader, column => column.SetVisible(false));
 
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.AverageBuyTradeExpenseAmount, StringConstants.AverageBuyTradeExpenseAmountColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddImageColumn(_ => _.Trades.AverageDaysHeld, StringConstants.AverageDaysHeldColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPlainColumn(_ => _.Trades.AverageDaysHeld, StringConstants.AverageDaysHeldColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.AverageLoss, StringConstants.AverageLossColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddBoundColumn(_ => _.Trades.AveragePercentLoss, StringConstants.AveragePercentLossColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddBoundColumn(_ => _.Trades.AveragePercentProfit, StringConstants.AveragePercentProfitColumnHeader, column => column.SetVisible(false));
@@ -139,13 +139,13 @@ public sealed class TradeGroupsGridPanel : GridWindowBase<BusinessObject, Instan
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.AverageProfitLoss, StringConstants.AverageProfitLossColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.AverageSellTradeExpenseAmount, StringConstants.AverageSellTradeExpenseAmountColumnHeader, column => column.SetVisible(false));
 
-        this.GetGridModel().AddImageColumn(_ => _.Trades.BreakEvenAverageDaysHeld, StringConstants.BreakEvenAverageDaysHeldColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddImageColumn(_ => _.Trades.BreakEvenTradesCount, StringConstants.BreakEvenTradesCountColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddImageColumn(_ => _.Trades.LosingAverageDaysHeld, StringConstants.LosingAverageDaysHeldColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddImageColumn(_ => _.Trades.LosingTradesCount, StringConstants.LosingTradesCountColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPlainColumn(_ => _.Trades.BreakEvenAverageDaysHeld, StringConstants.BreakEvenAverageDaysHeldColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPlainColumn(_ => _.Trades.BreakEvenTradesCount, StringConstants.BreakEvenTradesCountColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPlainColumn(_ => _.Trades.LosingAverageDaysHeld, StringConstants.LosingAverageDaysHeldColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPlainColumn(_ => _.Trades.LosingTradesCount, StringConstants.LosingTradesCountColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddBoundColumn(_ => _.Trades.PercentLosing, StringConstants.PercentLosingColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddImageColumn(_ => _.Trades.ProfitableAverageDaysHeld, StringConstants.ProfitableAverageDaysHeldColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddImageColumn(_ => _.Trades.ProfitableTradesCount, StringConstants.ProfitableTradesCountColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPlainColumn(_ => _.Trades.ProfitableAverageDaysHeld, StringConstants.ProfitableAverageDaysHeldColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPlainColumn(_ => _.Trades.ProfitableTradesCount, StringConstants.ProfitableTradesCountColumnHeader, column => column.SetVisible(false));
 
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalBrokerageTradeExpenseAmount, StringResolver.GetString(-997579650), column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalBuyBrokerageTradeExpenseAmount, StringConstants.TotalBuyBrokerageTradeExpenseAmountColumnHeader, column => column.SetVisible(false));

@@ -115,22 +115,22 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
             .AddTickerColumn(x => x.StockTicker, StringResolver.GetString(-997515402), null);
         
         GetGridModel()
-            .AddImageColumn(x => x.ExIncomeDate, StringResolver.GetString(-997582094), StringResolver.GetString(-997583350), null);
+            .AddPlainColumn(x => x.ExIncomeDate, StringResolver.GetString(-997582094), StringResolver.GetString(-997583350), null);
         
         GetGridModel()
-            .AddImageColumn(x => x.IncomePaymentDate, StringResolver.GetString(-997582112), StringResolver.GetString(-997583350), null);
+            .AddPlainColumn(x => x.IncomePaymentDate, StringResolver.GetString(-997582112), StringResolver.GetString(-997583350), null);
 
         GetGridModel()
-            .AddImageColumn(x => x.IncomeType, StringResolver.GetString(-997501212), null);
+            .AddPlainColumn(x => x.IncomeType, StringResolver.GetString(-997501212), null);
         
         GetGridModel()
-            .AddImageColumn(x => x.IsPayedOut, StringResolver.GetString(-997582123), null);
+            .AddPlainColumn(x => x.IsPayedOut, StringResolver.GetString(-997582123), null);
         
         GetGridModel()
-            .AddImageColumn(x => x.IsReinvested, StringResolver.GetString(-997582138), null);
+            .AddPlainColumn(x => x.IsReinvested, StringResolver.GetString(-997582138), null);
         
         GetGridModel()
-            .AddImageColumn(x => x.Quantity, StringResolver.GetString(-997507172),
+            .AddPlainColumn(x => x.Quantity, StringResolver.GetString(-997507172),
                 AppSettingsStore.Instance.UserGeneralSettings.IncomeQuantityValueDisplayFormatString, null);
         
         GetGridModel()

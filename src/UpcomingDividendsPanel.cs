@@ -82,13 +82,13 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
    private void SetUpGridViewSettings()
    {
       // ADD COLUMS
-      GetGridModel().AddImageColumn(ticker => ticker.Market.Name, StringResolver.GetString(-997518054), null);
-      GetGridModel().AddImageColumn(ticker => ticker.Symbol, StringResolver.GetString(-997515796), null);
-      GetGridModel().AddImageColumn(ticker => ticker.Description, StringResolver.GetString(-997507515), null);
+      GetGridModel().AddPlainColumn(ticker => ticker.Market.Name, StringResolver.GetString(-997518054), null);
+      GetGridModel().AddPlainColumn(ticker => ticker.Symbol, StringResolver.GetString(-997515796), null);
+      GetGridModel().AddPlainColumn(ticker => ticker.Description, StringResolver.GetString(-997507515), null);
 
-      GetGridModel().AddImageColumn(ticker => ticker.Currency.Code, StringResolver.GetString(-997495207), null);
-      GetGridModel().AddImageColumn(ticker => ticker.ExDividendDate, StringResolver.GetString(-997582657), StringResolver.GetString(-997583350), null);
-      GetGridModel().AddImageColumn(ticker => ticker.DividendPayDate, StringResolver.GetString(-997582684), StringResolver.GetString(-997583350), null);
+      GetGridModel().AddPlainColumn(ticker => ticker.Currency.Code, StringResolver.GetString(-997495207), null);
+      GetGridModel().AddPlainColumn(ticker => ticker.ExDividendDate, StringResolver.GetString(-997582657), StringResolver.GetString(-997583350), null);
+      GetGridModel().AddPlainColumn(ticker => ticker.DividendPayDate, StringResolver.GetString(-997582684), StringResolver.GetString(-997583350), null);
       GetGridModel().AddNumericColumn(ticker => ticker.DividendRatePerUnit, StringResolver.GetString(-997582708), null);
    }
 

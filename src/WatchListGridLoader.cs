@@ -63,9 +63,9 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
         Expression<Func<WatchListGridViewItem, TickerBase>> p1 = b => b.Ticker;
         GetGridModel().AddTickerColumn(p1, "Symbol", null);
         Expression<Func<WatchListGridViewItem, object>> e1 = b => b.Quote.DateTime;
-        GetGridModel().AddImageColumn(e1, "Date", null);
+        GetGridModel().AddPlainColumn(e1, "Date", null);
         Expression<Func<WatchListGridViewItem, object>> e2 = b => b.Quote.Volume;
-        GetGridModel().AddImageColumn(e2, "Volume", "Volume", null);
+        GetGridModel().AddPlainColumn(e2, "Volume", "Volume", null);
 
         Expression<Func<WatchListGridViewItem, object>> p2 = b => b.Quote.Close;
         GetGridModel().AddNumericColumn(p2, "Last", null);
