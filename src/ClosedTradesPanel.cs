@@ -269,7 +269,7 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
         //  Profit or Loss
         GetGridModel().AddMoneyColumn(x => x.ProfitLoss, StringResolver.GetString(-997581698), null);
 
-        GetGridModel().AddBoundColumn(x => x.PercentProfitLoss, StringResolver.GetString(-997581728), null);
+        GetGridModel().AddPercentColumn(x => x.PercentProfitLoss, StringResolver.GetString(-997581728), null);
 
         //  Charges
         GetGridModel().AddMoneyColumn(x => x.TotalExpenses, StringResolver.GetString(-997581740), null);

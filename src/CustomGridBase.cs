@@ -110,16 +110,16 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
                                                          c => c.ConfigureColumnDataType(ConvertUnboundColumnType(columnDefinition.ColumnValueType)));
                         break;
                     case ColumnFormatType.Html:
-                        GetGridModel().AddStringColumn(gridColumnName, objectColumnName, null);
+                        GetGridModel().AddHtmlColumn(gridColumnName, objectColumnName, null);
                         break;
                     case ColumnFormatType.Decimal:
                         GetGridModel().AddNumericColumn(gridColumnName, objectColumnName, null);
                         break;
                     case ColumnFormatType.Integer:
-                        GetGridModel().AddTextColumn(gridColumnName, objectColumnName, null);
+                        GetGridModel().AddIntegerColumn(gridColumnName, objectColumnName, null);
                         break;
                     case ColumnFormatType.Percent:
-                        GetGridModel().AddBoundColumn(gridColumnName, objectColumnName, null);
+                        GetGridModel().AddPercentColumn(gridColumnName, objectColumnName, null);
                         break;
                     default:
                         // An unknown format aborts the whole column build, so later columns are

@@ -137,14 +137,14 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
             AppSettingsStore.Instance.UserGeneralSettings.IncomeQuantityValueDisplayFormatString,
             null);
         this.GetGridModel().AddMoneyColumn(d => d.RatePerUnit, StringResolver.GetString(-997582166), null);
-        this.GetGridModel().AddBoundColumn(d => d.CompanyTaxPercentRate, StringResolver.GetString(-997582178), null);
-        this.GetGridModel().AddBoundColumn(d => d.FrankedPercent, StringResolver.GetString(-997581953), null);
+        this.GetGridModel().AddPercentColumn(d => d.CompanyTaxPercentRate, StringResolver.GetString(-997582178), null);
+        this.GetGridModel().AddPercentColumn(d => d.FrankedPercent, StringResolver.GetString(-997581953), null);
         this.GetGridModel().AddMoneyColumn(d => d.WithHoldingTax, StringResolver.GetString(-997581979), null);
         this.GetGridModel().AddMoneyColumn(d => d.ImputationCreditAmount, StringResolver.GetString(-997582005), null);
         this.GetGridModel().AddMoneyColumn(d => d.UnfrankedAmount, StringResolver.GetString(-997582029), null);
         this.GetGridModel().AddMoneyColumn(d => d.FrankedAmount, StringResolver.GetString(-997582056), null);
         this.GetGridModel().AddMoneyColumn(d => d.NetIncomeAmount, StringResolver.GetString(-997582065), null);
-        this.GetGridModel().AddBoundColumn(d => d.AveragePercentReturnOnInvestment, StringResolver.GetString(-997581826), null);
+        this.GetGridModel().AddPercentColumn(d => d.AveragePercentReturnOnInvestment, StringResolver.GetString(-997581826), null);
     }
 
     private void _BreakIncomeEvent(object sender, ItemClickEventArgs arg2)

@@ -201,7 +201,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         GetGridModel().AddMoneyColumn(trade => trade.SelectedSellPrice, StringResolver.GetString(-997580454), settings => settings.SetColor(Colors.Red));
         GetGridModel().AddMoneyColumn(trade => trade.SelectedSellTradeExpenses.TotalTradeExpenseAmountInTradeCurrency, StringResolver.GetString(-997580918), settings => settings.SetColor(Colors.Red));
         GetGridModel().AddMoneyColumn(trade => trade.ProfitLoss, StringResolver.GetString(-997581698), settings => settings.SetColor(Colors.Red));
-        GetGridModel().AddBoundColumn(trade => trade.PercentProfitLoss, StringResolver.GetString(-997581728), settings => settings.SetColor(Colors.Red));
+        GetGridModel().AddPercentColumn(trade => trade.PercentProfitLoss, StringResolver.GetString(-997581728), settings => settings.SetColor(Colors.Red));
         GetGridModel().AddMoneyColumn(trade => trade.TotalExpenses, StringResolver.GetString(-997581740), settings => settings.SetColor(Colors.Red));
         // These columns start hidden, and the user can show them from the grid.
         GetGridModel().AddMarketColumn(trade => trade.Ticker.Market, StringResolver.GetString(-997518054), settings => settings.SetVisible(false));

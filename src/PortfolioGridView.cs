@@ -311,14 +311,14 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		AddColumn(gridColumn, setupColumn);
 	}
 
-	public void AddBoundColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, Action<ColorSettings> setupColumn)
+	public void AddPercentColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, Action<ColorSettings> setupColumn)
 	{
 		string modelPath = ReflectionHelper.GetPropertyName(modelPathSelector);
 
-		AddBoundColumn(modelPath, displayHeader, setupColumn);
+		AddPercentColumn(modelPath, displayHeader, setupColumn);
 	}
 	
-	public void AddBoundColumn(string modelPath, string displayHeader, Action<ColorSettings> setupColumn)
+	public void AddPercentColumn(string modelPath, string displayHeader, Action<ColorSettings> setupColumn)
 	{
 		var gridColumn = new GridColumn();
 		gridColumn.Header = displayHeader;
@@ -331,14 +331,14 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		AddColumn(gridColumn, setupColumn);
 	}
 
-	public void AddTextColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, Action<ColorSettings> setupColumn)
+	public void AddIntegerColumn(Expression<Func<T, object>> modelPathSelector, string displayHeader, Action<ColorSettings> setupColumn)
 	{
 		string modelPath = ReflectionHelper.GetPropertyName(modelPathSelector);
 
-		AddTextColumn(modelPath, displayHeader, setupColumn);
+		AddIntegerColumn(modelPath, displayHeader, setupColumn);
 	}
 	
-	public void AddTextColumn(string modelPath, string displayHeader, Action<ColorSettings> setupColumn)
+	public void AddIntegerColumn(string modelPath, string displayHeader, Action<ColorSettings> setupColumn)
 	{
 		var gridColumn = new GridColumn();
 		gridColumn.Header = displayHeader;
@@ -391,14 +391,14 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		AddColumn(gridColumn, setupColumn);
 	}
 
-	public void AddStringColumn(Expression<Func<T, string>> modelPathSelector, string displayHeader, Action<ColorSettings> setupColumn)
+	public void AddHtmlColumn(Expression<Func<T, string>> modelPathSelector, string displayHeader, Action<ColorSettings> setupColumn)
 	{
 		string modelPath = ReflectionHelper.GetPropertyName(modelPathSelector);
 		
-		AddStringColumn(modelPath, displayHeader, setupColumn);
+		AddHtmlColumn(modelPath, displayHeader, setupColumn);
 	}
 
-	public void AddStringColumn(string modelPath, string displayHeader, Action<ColorSettings> setupColumn)
+	public void AddHtmlColumn(string modelPath, string displayHeader, Action<ColorSettings> setupColumn)
 	{
 		var gridColumn = new GridColumn();
 		gridColumn.Header = displayHeader;

@@ -111,17 +111,17 @@ public sealed class TradeGroupUnionsPanel
         // configurator that hides it.
         this.GetGridModel ().AddPlainColumn ( x => x.Name, StringResolver.GetString ( -997511652 ), null );
         this.GetGridModel ().AddPlainColumn ( x => x.Status, StringResolver.GetString ( -997507498 ), null );
-        this.GetGridModel ().AddBoundColumn ( x => x.Trades.PercentProfitable, StringResolver.GetString ( -997580377 ), null );
+        this.GetGridModel ().AddPercentColumn ( x => x.Trades.PercentProfitable, StringResolver.GetString ( -997580377 ), null );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.TotalProfitLoss, StringResolver.GetString ( -997580402 ), null );
         // Hidden columns are still created, so they stay available in the grid even though they
         // are not shown at first.
-        this.GetGridModel ().AddBoundColumn ( x => x.Trades.AnnualizedPercentProfitLoss, StringResolver.GetString ( -997579146 ), c => c.SetVisible ( false ) );
+        this.GetGridModel ().AddPercentColumn ( x => x.Trades.AnnualizedPercentProfitLoss, StringResolver.GetString ( -997579146 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.AverageBuyTradeExpenseAmount, StringResolver.GetString ( -997579187 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddPlainColumn ( x => x.Trades.AverageDaysHeld, StringResolver.GetString ( -997579230 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.AverageLoss, StringResolver.GetString ( -997579254 ), c => c.SetVisible ( false ) );
-        this.GetGridModel ().AddBoundColumn ( x => x.Trades.AveragePercentLoss, StringResolver.GetString ( -997579009 ), c => c.SetVisible ( false ) );
-        this.GetGridModel ().AddBoundColumn ( x => x.Trades.AveragePercentProfit, StringResolver.GetString ( -997579048 ), c => c.SetVisible ( false ) );
-        this.GetGridModel ().AddBoundColumn ( x => x.Trades.AveragePercentProfitLoss, StringResolver.GetString ( -997579065 ), c => c.SetVisible ( false ) );
+        this.GetGridModel ().AddPercentColumn ( x => x.Trades.AveragePercentLoss, StringResolver.GetString ( -997579009 ), c => c.SetVisible ( false ) );
+        this.GetGridModel ().AddPercentColumn ( x => x.Trades.AveragePercentProfit, StringResolver.GetString ( -997579048 ), c => c.SetVisible ( false ) );
+        this.GetGridModel ().AddPercentColumn ( x => x.Trades.AveragePercentProfitLoss, StringResolver.GetString ( -997579065 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.AverageProfit, StringResolver.GetString ( -997579111 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.AverageProfitLoss, StringResolver.GetString ( -997579124 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.AverageSellTradeExpenseAmount, StringResolver.GetString ( -997578890 ), c => c.SetVisible ( false ) );
@@ -129,7 +129,7 @@ public sealed class TradeGroupUnionsPanel
         this.GetGridModel ().AddPlainColumn ( x => x.Trades.BreakEvenTradesCount, StringResolver.GetString ( -997578973 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddPlainColumn ( x => x.Trades.LosingAverageDaysHeld, StringResolver.GetString ( -997579007 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddPlainColumn ( x => x.Trades.LosingTradesCount, StringResolver.GetString ( -997578770 ), c => c.SetVisible ( false ) );
-        this.GetGridModel ().AddBoundColumn ( x => x.Trades.PercentLosing, StringResolver.GetString ( -997578808 ), c => c.SetVisible ( false ) );
+        this.GetGridModel ().AddPercentColumn ( x => x.Trades.PercentLosing, StringResolver.GetString ( -997578808 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddPlainColumn ( x => x.Trades.ProfitableAverageDaysHeld, StringResolver.GetString ( -997578817 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddPlainColumn ( x => x.Trades.ProfitableTradesCount, StringResolver.GetString ( -997578864 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.TotalBrokerageTradeExpenseAmount, StringResolver.GetString ( -997579650 ), c => c.SetVisible ( false ) );
@@ -144,7 +144,7 @@ public sealed class TradeGroupUnionsPanel
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.TotalMargin, StringResolver.GetString ( -997579466 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.TotalMarginTradeExpenseAmount, StringResolver.GetString ( -997579493 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.TotalOriginalRisk, StringResolver.GetString ( -997579277 ), c => c.SetVisible ( false ) );
-        this.GetGridModel ().AddBoundColumn ( x => x.Trades.TotalPercentProfitLoss, StringResolver.GetString ( -997579299 ), c => c.SetVisible ( false ) );
+        this.GetGridModel ().AddPercentColumn ( x => x.Trades.TotalPercentProfitLoss, StringResolver.GetString ( -997579299 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.TotalProfit, StringResolver.GetString ( -997579331 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.TotalSellBrokerageTradeExpenseAmount, StringResolver.GetString ( -997579346 ), c => c.SetVisible ( false ) );
         this.GetGridModel ().AddMoneyColumn ( x => x.Trades.TotalSellMarginTradeExpenseAmount, StringResolver.GetString ( -997578114 ), c => c.SetVisible ( false ) );

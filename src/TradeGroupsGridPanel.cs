@@ -125,16 +125,16 @@ public sealed class TradeGroupsGridPanel : GridWindowBase<BusinessObject, Instan
         this.GetGridModel().AddPlainColumn(_ => _.Name, StringConstants.NameColumnHeader, null);
         this.GetGridModel().AddPlainColumn(_ => _.Status, StringConstants.StatusColumnHeader, null);
 
-        this.GetGridModel().AddBoundColumn(_ => _.Trades.PercentProfitable, StringConstants.PercentProfitableColumnHeader, null);
+        this.GetGridModel().AddPercentColumn(_ => _.Trades.PercentProfitable, StringConstants.PercentProfitableColumnHeader, null);
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalProfitLoss, StringResolver.GetString(-997580402), null);
-        this.GetGridModel().AddBoundColumn(_ => _.Trades.AnnualizedPercentProfitLoss, StringConstants.TotalAnnualizedPercentProfitLossColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPercentColumn(_ => _.Trades.AnnualizedPercentProfitLoss, StringConstants.TotalAnnualizedPercentProfitLossColumnHeader, column => column.SetVisible(false));
 
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.AverageBuyTradeExpenseAmount, StringConstants.AverageBuyTradeExpenseAmountColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddPlainColumn(_ => _.Trades.AverageDaysHeld, StringConstants.AverageDaysHeldColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.AverageLoss, StringConstants.AverageLossColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddBoundColumn(_ => _.Trades.AveragePercentLoss, StringConstants.AveragePercentLossColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddBoundColumn(_ => _.Trades.AveragePercentProfit, StringConstants.AveragePercentProfitColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddBoundColumn(_ => _.Trades.AveragePercentProfitLoss, StringConstants.AveragePercentProfitLossColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPercentColumn(_ => _.Trades.AveragePercentLoss, StringConstants.AveragePercentLossColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPercentColumn(_ => _.Trades.AveragePercentProfit, StringConstants.AveragePercentProfitColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPercentColumn(_ => _.Trades.AveragePercentProfitLoss, StringConstants.AveragePercentProfitLossColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.AverageProfit, StringConstants.AverageProfitColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.AverageProfitLoss, StringConstants.AverageProfitLossColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.AverageSellTradeExpenseAmount, StringConstants.AverageSellTradeExpenseAmountColumnHeader, column => column.SetVisible(false));
@@ -143,7 +143,7 @@ public sealed class TradeGroupsGridPanel : GridWindowBase<BusinessObject, Instan
         this.GetGridModel().AddPlainColumn(_ => _.Trades.BreakEvenTradesCount, StringConstants.BreakEvenTradesCountColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddPlainColumn(_ => _.Trades.LosingAverageDaysHeld, StringConstants.LosingAverageDaysHeldColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddPlainColumn(_ => _.Trades.LosingTradesCount, StringConstants.LosingTradesCountColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddBoundColumn(_ => _.Trades.PercentLosing, StringConstants.PercentLosingColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPercentColumn(_ => _.Trades.PercentLosing, StringConstants.PercentLosingColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddPlainColumn(_ => _.Trades.ProfitableAverageDaysHeld, StringConstants.ProfitableAverageDaysHeldColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddPlainColumn(_ => _.Trades.ProfitableTradesCount, StringConstants.ProfitableTradesCountColumnHeader, column => column.SetVisible(false));
 
@@ -160,7 +160,7 @@ public sealed class TradeGroupsGridPanel : GridWindowBase<BusinessObject, Instan
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalMargin, StringConstants.TotalMarginColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalMarginTradeExpenseAmount, StringConstants.TotalMarginTradeExpenseAmountColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalOriginalRisk, StringConstants.TotalOriginalRiskColumnHeader, column => column.SetVisible(false));
-        this.GetGridModel().AddBoundColumn(_ => _.Trades.TotalPercentProfitLoss, StringConstants.TotalPercentProfitLossColumnHeader, column => column.SetVisible(false));
+        this.GetGridModel().AddPercentColumn(_ => _.Trades.TotalPercentProfitLoss, StringConstants.TotalPercentProfitLossColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalProfit, StringConstants.TotalProfitColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalSellBrokerageTradeExpenseAmount, StringConstants.TotalSellBrokerageTradeExpenseAmountColumnHeader, column => column.SetVisible(false));
         this.GetGridModel().AddMoneyColumn(_ => _.Trades.TotalSellMarginTradeExpenseAmount, StringConstants.TotalSellMarginTradeExpenseAmountColumnHeader, column => column.SetVisible(false));

@@ -158,7 +158,7 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
             .AddMoneyColumn(x => x.WithholdingTax, StringResolver.GetString(-997578743), null);
         
         GetGridModel()
-            .AddBoundColumn(x => x.AveragePercentReturnOnInvestment, StringResolver.GetString(-997581826), null);
+            .AddPercentColumn(x => x.AveragePercentReturnOnInvestment, StringResolver.GetString(-997581826), null);
     }
 
     protected override void OnAfterSaveOriginal()
