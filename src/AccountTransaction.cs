@@ -108,15 +108,15 @@ public sealed class AccountTransaction : BusinessModelItem, IAccountTransaction,
    /// </summary>
    public override int GetHashCode() => _accountTransactionObject.Oid.GetHashCode();
 
-   protected override void OnTransitionFromThread(Dispatcher currentOwningDispatcher, ConditionalWeakTable<IDispatcherAware, object> thread2Clone)
+   protected override void OnTransitionFromThread(Dispatcher dispatcher, ConditionalWeakTable<IDispatcherAware, object> state)
    {
-      base.OnTransitionFromThread(currentOwningDispatcher, thread2Clone);
+      base.OnTransitionFromThread(dispatcher, state);
 
       // Only an account already loaded is re-attached; checking HasValue first avoids forcing the
       // lazy load during a thread transition.
       if (_lazyAccount.HasValue())
       {
-         Account.Attach(currentOwningDispatcher, thread2Clone);
+         Account.Attach(dispatcher, state);
       }
    }
 }

@@ -78,14 +78,14 @@ public sealed class AccountTransaction2 : BusinessModelItem, IAccountTransaction
 
     protected override void OnTransitionFromThread(
         Dispatcher toDispatcher,
-        ConditionalWeakTable<IDispatcherAware, object> @from)
+        ConditionalWeakTable<IDispatcherAware, object> state)
     {
-        base.OnTransitionFromThread(toDispatcher, @from);
+        base.OnTransitionFromThread(toDispatcher, state);
         // The account is attached only if it has already been loaded. This keeps a thread
         // transition from forcing the deferred load.
         if (_account.HasValue())
         {
-            Account.Attach(toDispatcher, @from);
+            Account.Attach(toDispatcher, state);
         }
     }
 }

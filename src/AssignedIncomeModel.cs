@@ -92,16 +92,16 @@ public sealed class AssignedIncomeModel : BusinessModelItem
 		return (AssignedIncomeQuantityObject.Oid.GetHashCode());
 	}
 
-	protected override void OnTransitionFromThread(Dispatcher dispatcher, ConditionalWeakTable<IDispatcherAware, Object> threadWithAccessList)
+	protected override void OnTransitionFromThread(Dispatcher dispatcher, ConditionalWeakTable<IDispatcherAware, Object> state)
 	{
-		base.OnTransitionFromThread(dispatcher, threadWithAccessList);
+		base.OnTransitionFromThread(dispatcher, state);
 
 		// Attach only what has already been loaded so the transition does not trigger deferred
 		// loading.
 		if (_trades.HasValue())	// LARGE_ARTIFICIAL_TRANSITION_OPTIMIZATION
-			this.Trades.Attach(dispatcher, threadWithAccessList);
+			this.Trades.Attach(dispatcher, state);
 		if (_incomeBase.HasValue())	// LARGE_ARTIFICIAL_TRANSITION_OPTIMIZATION
-			this.IncomeBase.Attach(dispatcher, threadWithAccessList);
+			this.IncomeBase.Attach(dispatcher, state);
 	}
 	#endregion
 }

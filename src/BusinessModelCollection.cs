@@ -166,13 +166,13 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 	/// <summary>
 	/// After the collection changes thread, each record is attached to the new dispatcher as well.
 	/// </summary>
-	protected override void OnTransitionFromThread(Dispatcher predispatcher, ConditionalWeakTable<IDispatcherAware, object> databaseObjects)
+	protected override void OnTransitionFromThread(Dispatcher dispatcher, ConditionalWeakTable<IDispatcherAware, object> state)
 	{
-		base.OnTransitionFromThread(predispatcher, databaseObjects);
+		base.OnTransitionFromThread(dispatcher, state);
 
 		foreach (var businessModel in this.BusinessModels)
 		{
-			businessModel.Attach(predispatcher);
+			businessModel.Attach(dispatcher);
 		}
 	}
 

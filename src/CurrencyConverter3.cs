@@ -105,15 +105,15 @@ public sealed class CurrencyConverter3 : BusinessModelItem
         return CurrencyConversionMapObject.Oid.GetHashCode();
     }
 
-    protected override void OnTransitionFromThread(Dispatcher oldThread, ConditionalWeakTable<IDispatcherAware, object> oldLockTable)
+    protected override void OnTransitionFromThread(Dispatcher dispatcher, ConditionalWeakTable<IDispatcherAware, object> state)
     {
-        base.OnTransitionFromThread(oldThread, oldLockTable);
+        base.OnTransitionFromThread(dispatcher, state);
 
         // Only reattach the ticker if it was already created. Reading CurrencyPairTicker here
         // would otherwise force it to load.
         if (mTicker.HasValue())
         {
-            CurrencyPairTicker.Attach(oldThread, oldLockTable);
+            CurrencyPairTicker.Attach(dispatcher, state);
         }
     }
 

@@ -124,24 +124,24 @@ public abstract class IncomeBaseModel : BusinessModelItem
     /// Only related models already loaded are re-attached to the dispatcher; checking HasValue
     /// avoids forcing deferred loads during the thread transition.
     /// </summary>
-    protected override void OnTransitionFromThread(System.Windows.Threading.Dispatcher from, System.Runtime.CompilerServices.ConditionalWeakTable<IDispatcherAware, object> state)
+    protected override void OnTransitionFromThread(System.Windows.Threading.Dispatcher dispatcher, System.Runtime.CompilerServices.ConditionalWeakTable<IDispatcherAware, object> state)
     {
-        base.OnTransitionFromThread(from, state);
+        base.OnTransitionFromThread(dispatcher, state);
         if (_marketBusinessModel.HasValue())
         {
-            this.Market.Attach(from, state);
+            this.Market.Attach(dispatcher, state);
         }
         if (_stockTickerBusinessModel.HasValue())
         {
-            this.StockTicker.Attach(from, state);
+            this.StockTicker.Attach(dispatcher, state);
         }
         if (_tradeBusinessModel.HasValue())
         {
-            this.Trades.Attach(from, state);
+            this.Trades.Attach(dispatcher, state);
         }
         if (_payoutsBusinessModel.HasValue())
         {
-            _payoutsBusinessModel.Value.Attach(from, state);
+            _payoutsBusinessModel.Value.Attach(dispatcher, state);
         }
     }
     #endregion

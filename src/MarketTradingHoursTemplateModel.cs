@@ -103,16 +103,16 @@ public sealed class MarketTradingHoursTemplateModel : BusinessModelItem
 
     #region Overrides of BusinessModelItem
 
-    protected override void OnTransitionFromThread(Dispatcher sourceDispatcher, ConditionalWeakTable<IDispatcherAware, object> visitedObjects)
+    protected override void OnTransitionFromThread(Dispatcher dispatcher, ConditionalWeakTable<IDispatcherAware, object> visitedObjects)
     {
-        base.OnTransitionFromThread(sourceDispatcher, visitedObjects);
+        base.OnTransitionFromThread(dispatcher, visitedObjects);
 
         // Only forwards the dispatcher transition when the period list has been built; checking
         // HasValue instead of reading MarketTradingHoursPeriodsList avoids constructing it just to
         // attach it.
         if (_marketTradingHoursPeriodViewModelHierarchicalList.HasValue())
         {
-            MarketTradingHoursPeriodsList.Attach(sourceDispatcher, visitedObjects);
+            MarketTradingHoursPeriodsList.Attach(dispatcher, visitedObjects);
         }
     }
 

@@ -109,16 +109,16 @@ public sealed class PayoutModel : BusinessModelItem
 		return (PayoutObject.Oid.GetHashCode());
 	}
 
-	protected override void OnTransitionFromThread(Dispatcher dispatcher, ConditionalWeakTable<IDispatcherAware, Object> threadWithAccessList)
+	protected override void OnTransitionFromThread(Dispatcher dispatcher, ConditionalWeakTable<IDispatcherAware, Object> state)
 	{
-		base.OnTransitionFromThread(dispatcher, threadWithAccessList);
+		base.OnTransitionFromThread(dispatcher, state);
 
 		// Only models already loaded are attached to the new dispatcher; unloaded ones are left
 		// deferred so a thread transition does not force loading.
 		if (_account.HasValue())	// LARGE_ARTIFICIAL_TRANSITION_OPTIMIZATION
-			this.Account.Attach(dispatcher, threadWithAccessList);
+			this.Account.Attach(dispatcher, state);
 		if (_incomeBase.HasValue())	// LARGE_ARTIFICIAL_TRANSITION_OPTIMIZATION
-			this.IncomeBase.Attach(dispatcher, threadWithAccessList);
+			this.IncomeBase.Attach(dispatcher, state);
 	}
 	#endregion
 }
