@@ -1,8 +1,8 @@
 public abstract class IntradayDataSource : EventDrivenFeedPlugin {
-  private readonly OneShotFlag busyFlag;
+  private readonly OneShotFlag resetRequested;
 
   public IntradayDataSource() {
-    this.busyFlag = new OneShotFlag(false);
+    this.resetRequested = new OneShotFlag(false);
   }
 
   public static PortfolioManager.DataFeed.Core.Plugin.DataFeedDataType DataFeedDataType {
@@ -16,15 +16,15 @@ public abstract class IntradayDataSource : EventDrivenFeedPlugin {
   /// <summary>
   /// Delegates to TryReset on the flag; the flag's own return value decides the result.
   /// </summary>
-  public bool IsBusy() {
-    return this.busyFlag.TryReset();
+  public bool ConsumeResetRequest() {
+    return this.resetRequested.TryReset();
   }
 
   /// <summary>
   /// Calls TrySet on the flag, so Reset sets it rather than clearing it.
   /// </summary>
   public void Reset() {
-    this.busyFlag.TrySet();
+    this.resetRequested.TrySet();
   }
 
   public abstract void StopFeed();
