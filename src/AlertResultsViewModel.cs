@@ -19,7 +19,7 @@ public abstract class AlertResultsViewModel : ViewModelBase<IEnumerable<AlertRes
         _results = new ObservableList<AlertResultObject>();
         _gridView = new AlertGridView { AlertResultObjects = _results };
         ViewPanelState().ViewContent = _gridView;
-        _dataSource = new IDataSource(window, ViewPanelState(), host.GetUserProvider());
+        _dataSource = new IDataSource(window, ViewPanelState(), host.GetUserKey());
         _dataSource.AddShowClickedHandler((sender, e) => _gridView.PrintGrid(GetWindow()));
     }
 

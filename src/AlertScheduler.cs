@@ -58,7 +58,7 @@ public sealed class AlertScheduler
 	private void DoRunAlertsScan(ViewContext2 executionContext)
 	{
 		// A fresh data context per scan keeps each run's session apart from earlier runs.
-		LazyDataContext operationContext = new LazyDataContext(executionContext.GetUserProvider(), false, false);
+		LazyDataContext operationContext = new LazyDataContext(executionContext.GetUserKey(), false, false);
 
 		foreach (AlertObject alertObject in operationContext.GetAlertSource().ActiveAlertObjects)
 		{

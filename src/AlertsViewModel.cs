@@ -62,7 +62,7 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    }
 
    protected override OptionalValue<System.Collections.Generic.IEnumerable<AlertResultObject>> CreateDataSource() {
-      return new LazyDataContext(GetHost().GetUserProvider(), false, false).GetAlertResultsModel().GetAlertResults().DatabaseModelObjectCollection;
+      return new LazyDataContext(GetHost().GetUserKey(), false, false).GetAlertResultsModel().GetAlertResults().DatabaseModelObjectCollection;
    }
 
    protected override void SetViewState(OptionalValue<System.Collections.Generic.IEnumerable<AlertResultObject>> viewState) {
@@ -87,7 +87,7 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    /// the view.
    /// </summary>
    private void DeleteMarkedAlerts() {
-      var dataContext = new LazyDataContext(GetHost().GetUserProvider(), false, false);
+      var dataContext = new LazyDataContext(GetHost().GetUserKey(), false, false);
       // The collection is copied first so deleting does not change the sequence being enumerated.
       foreach (var alertResult in new System.Collections.Generic.List<AlertResultObject>(dataContext.GetAlertResultsModel().GetAlertResults().DatabaseModelObjectCollection))
          if (markedAlertIds.Contains(alertResult.TypeSafeAlertResultObjectID))

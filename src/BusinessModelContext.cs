@@ -19,7 +19,7 @@ public sealed class BusinessModelContext : IBusinessModelState
       _cache = cache;
       // Builds the data context around the supplied unit-of-work provider; the two constructors
       // without a provider pass false in that position instead.
-      _session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), session, false);
+      _session = new LazyDataContext(PortfolioManagerState.GetUserKey(), session, false);
       // Must follow the assignment of _session, because Session reads that field and would still
       // be null before it.
       BusinessModelCache = new BusinessModelCache2(Session);
@@ -35,7 +35,7 @@ public sealed class BusinessModelContext : IBusinessModelState
    public BusinessModelContext(ViewContext2 cache)
    {
       _cache = cache;
-      _session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
+      _session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
       BusinessModelCache = new BusinessModelCache2(Session);
       Options = new TickerQuotesSettings();
       BusinessModelState2 persistentOptionList = new BusinessModelState2(PortfolioManagerState, Session);
@@ -47,7 +47,7 @@ public sealed class BusinessModelContext : IBusinessModelState
    public BusinessModelContext(ViewContext2 cache, IUnitOfWorkProvider session, Action<TickerQuotesSettings> optionsInit)
    {
       _cache = cache;
-      _session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), session, false);
+      _session = new LazyDataContext(PortfolioManagerState.GetUserKey(), session, false);
       BusinessModelCache = new BusinessModelCache2(Session);
       // The callback runs on a fresh settings object before any later step reads Options, so the
       // converter sees the customised quotes type.
@@ -61,7 +61,7 @@ public sealed class BusinessModelContext : IBusinessModelState
    public BusinessModelContext(ViewContext2 cache, Action<TickerQuotesSettings> optionsInit)
    {
       _cache = cache;
-      _session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
+      _session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
       BusinessModelCache = new BusinessModelCache2(Session);
       Options = createOptionList(optionsInit);
       BusinessModelState2 persistentOptionList = new BusinessModelState2(PortfolioManagerState, Session);

@@ -33,7 +33,7 @@ public abstract class ChartPanelBase : ViewModelBase<IEnumerable<SeriesData>>
     {
         m_Host = host;
         // Read-only session for the lists the derived panels offer on the main bar.
-        m_Session = new LazyDataContext(host.GetUserProvider(), false, false);
+        m_Session = new LazyDataContext(host.GetUserKey(), false, false);
         // The chart engine is the one the user setting names.
         m_Chart = AppSettingsStore.Instance.UserGeneralSettings.LineChartEngineType == LineChartEngineType.SciCharts
             ? (IChartLoader)new LineChartPanel()

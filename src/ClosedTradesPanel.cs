@@ -153,7 +153,7 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
             // The filter window edits tradesFilterModel directly. Its changes reach the data only
             // through the working copy taken in OnAfterSaveOriginal.
             DialogHelper.ShowOwnedDialog(() =>
-                new SelectTradeFilterWindow(GetHost().GetUserProvider(), tradesFilterModel), GetWindow());
+                new SelectTradeFilterWindow(GetHost().GetUserKey(), tradesFilterModel), GetWindow());
         });
     }
 

@@ -96,7 +96,7 @@ public sealed class ClosedTradesPivotPanel : BoundGridWindow<TradeBase, Instance
 		{
 			// The dialog edits TradesFilterModel; its settings reach the query only through the
 			// working copy taken in OnLayoutLoaded.
-			DialogHelper.ShowOwnedDialog(() => new SelectTradeFilterWindow(GetHost().GetUserProvider(), TradesFilterModel), GetWindow());
+			DialogHelper.ShowOwnedDialog(() => new SelectTradeFilterWindow(GetHost().GetUserKey(), TradesFilterModel), GetWindow());
 		});
 	}
 

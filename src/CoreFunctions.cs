@@ -39,7 +39,7 @@ public sealed class TickerQuoteFunction : IFunction
       throw new ArgumentException("optionString is null or empty.", "optionString");
 
     IReadOnlyQuote quote;
-    bool isMarkeDataCached = QuoteLoader.TryGetQuote(businessModelState.PortfolioManagerState.GetUserNotifier(), ticker, optionString, quotesType, out quote);
+    bool isMarkeDataCached = QuoteLoader.TryGetQuote(businessModelState.PortfolioManagerState.GetDataFeedEngine(), ticker, optionString, quotesType, out quote);
     if (isMarkeDataCached)
       return quote;
     else

@@ -29,7 +29,7 @@ public sealed class CurrencyConverter2 : ICurrencyConverter
         {
             TickerObjectId tickerKey = converter.CurrencyPairTicker.TickerKey;
             QuoteSeries<IReadOnlyQuote> quotes;
-            if (QuoteLoader.TryGetQuotes(state.PortfolioManagerState.GetUserNotifier(), tickerKey, quotesType, out quotes))
+            if (QuoteLoader.TryGetQuotes(state.PortfolioManagerState.GetDataFeedEngine(), tickerKey, quotesType, out quotes))
             {
                 IReadOnlyQuote quote;
                 if (quotes.TryGetNearest(date, out quote))

@@ -155,7 +155,7 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
         {
             // Each edit gets a fresh context, so the dialog does not share loaded state with the
             // grid's data source.
-            var incomeDividendFormula = new LazyDataContext(this.GetHost().GetUserProvider(), false, true);
+            var incomeDividendFormula = new LazyDataContext(this.GetHost().GetUserKey(), false, true);
             DividendObject incomeObject;
             // The record may no longer exist in the store. In that case the click does nothing.
             if (incomeDividendFormula.TryGetObject<DividendObject>(this.GetGridModel().SelectedItem.DividendObject.TypeSafeDividendObjectID, out incomeObject))

@@ -199,7 +199,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 	}
 
 	private Window CreateVisualizeTradesFilterWindow() {
-		var userKey = GetHost().GetUserProvider();
+		var userKey = GetHost().GetUserKey();
 
 		// Edits the live filter model. Its changes take effect at the next SetLoadingState.
 		return new SelectTradeFilterWindow( userKey, m_TradeFilterModel );

@@ -49,7 +49,7 @@ public sealed class ForexTradeHelper
         // The dialog edits inside its own nested session, so the market is brought in as a nested
         // object and the result taken back as a parent object.
         var unitOfWork = windowitem.This.Session.GetSessionProvider().CreateNestedSession();
-        var dataContext = new LazyDataContext(windowitem.This.PortfolioManagerState.GetUserProvider(), unitOfWork, false);
+        var dataContext = new LazyDataContext(windowitem.This.PortfolioManagerState.GetUserKey(), unitOfWork, false);
 
         CurrencyPairTickerDialog windowResult;
         DialogHelper.TryShowDialog(() =>

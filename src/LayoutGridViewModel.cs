@@ -24,7 +24,7 @@ public abstract class LayoutGridViewModel<TModel, TObject> : ViewModelBase<Tagge
         // The grid must exist before this line, because the layout module calls back into
         // SetLayoutInGrid and GetLayoutFromGrid, which read it.
         this.layout = new LayoutModule(view, ViewPanelState(), portfolioManager, LayoutType.BasicGridView, layoutName, SetLayoutInGrid, GetLayoutFromGrid);
-        this.documentPreview = new IDataSource(view, ViewPanelState(), portfolioManager.GetUserProvider());
+        this.documentPreview = new IDataSource(view, ViewPanelState(), portfolioManager.GetUserKey());
         this.documentPreview.AddMenuOpeningHandler(OnLedgerGrid_MenuOpeningEvent);
     }
 

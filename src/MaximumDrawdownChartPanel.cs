@@ -242,6 +242,6 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
 
     private Window CreateTradeFilterWindow()
     {
-        return new SelectTradeFilterWindow(GetHost().GetUserProvider(), _tradesFilterModel);
+        return new SelectTradeFilterWindow(GetHost().GetUserKey(), _tradesFilterModel);
     }
 }

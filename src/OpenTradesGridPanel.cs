@@ -147,7 +147,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         WeakEventSelectTradeFilterItemClickEventHandler = new WeakEventHandler<ItemClickEventArgs>((sender, args) => {
             // The filter window edits the live filter model. Its changes are picked up on the next
             // load through the working copy.
-            DialogHelper.ShowOwnedDialog(() => new SelectTradeFilterWindow(GetHost().GetUserProvider(), tradesFilterModel), GetWindow());
+            DialogHelper.ShowOwnedDialog(() => new SelectTradeFilterWindow(GetHost().GetUserKey(), tradesFilterModel), GetWindow());
         });
     }
 
@@ -308,7 +308,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         // Messages can arrive before the first load completes, so a null map means there is
         // nothing to update yet.
         if (tradesByCurrencyPairs != null)
-            TickerQuoteUpdater.ApplyTickerQuotesForKey(GetHost().GetUserNotifier(), tradesByCurrencyPairs, tradesGridViewPanelModel.TickerQuotesType, TickerObjectId.FromStringArray(e.Data));
+            TickerQuoteUpdater.ApplyTickerQuotesForKey(GetHost().GetDataFeedEngine(), tradesByCurrencyPairs, tradesGridViewPanelModel.TickerQuotesType, TickerObjectId.FromStringArray(e.Data));
     }
 
     private void UpdateRibbonStatus()
@@ -328,7 +328,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         GetGridModel().Grid.BeginDataUpdate();
         if (tradesByCurrencyPairs != null)
         {
-            TickerQuoteUpdater.ApplyTickerQuotesByKey(GetHost().GetUserNotifier(), tradesByCurrencyPairs, tradesGridViewPanelModel.TickerQuotesType);
+            TickerQuoteUpdater.ApplyTickerQuotesByKey(GetHost().GetDataFeedEngine(), tradesByCurrencyPairs, tradesGridViewPanelModel.TickerQuotesType);
         }
         GetGridModel().Grid.EndDataUpdate();
     }
@@ -348,7 +348,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
     {
         // Each close action opens its own data context, and the close window receives objects from
         // that context.
-        LazyDataContext dataModelWorkSession = new LazyDataContext(GetHost().GetUserProvider(), false, false);
+        LazyDataContext dataModelWorkSession = new LazyDataContext(GetHost().GetUserKey(), false, false);
         OpenTradeBaseObject openTradeBaseObject;
         // A key that cannot be found in the data store, for example a trade already removed
         // elsewhere, raises a BusinessModelException.
@@ -398,7 +398,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         {
             StockTicker stockTicker = (StockTicker) GetGridModel().SelectedItem.Ticker;
 
-            LazyDataContext dataModelWorkSession = new LazyDataContext(GetHost().GetUserProvider(), false, false);
+            LazyDataContext dataModelWorkSession = new LazyDataContext(GetHost().GetUserKey(), false, false);
             StockTickerObject stockTickerObject;
             // The stock ticker is loaded again in a new context, so the dividend or distribution
             // window works on an object from that same context.

@@ -79,7 +79,7 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
         IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>> dict = this.tradesByTickerKey;
         // Null before the first load completes, so there is nothing to reprice yet.
         if (dict != null) {
-          TickerQuoteUpdater.ApplyTickerQuotesByKey(this.GetHost().GetUserNotifier(), dict, this.PivotModel.TickerQuotesType);
+          TickerQuoteUpdater.ApplyTickerQuotesByKey(this.GetHost().GetDataFeedEngine(), dict, this.PivotModel.TickerQuotesType);
         }
 
         this.GetGridContext().GetPivotGrid().EndUpdate();
@@ -320,7 +320,7 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
 
     IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>> dict = this.tradesByTickerKey;
     if (dict != null) {
-      TickerQuoteUpdater.ApplyTickerQuotesByKey(this.GetHost().GetUserNotifier(), dict, this.PivotModel.TickerQuotesType);
+      TickerQuoteUpdater.ApplyTickerQuotesByKey(this.GetHost().GetDataFeedEngine(), dict, this.PivotModel.TickerQuotesType);
     }
 
     this.GetGridContext().GetPivotGrid().EndUpdate();
@@ -347,7 +347,7 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
     IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>> dict = this.tradesByTickerKey;
     if (dict != null) {
       // Unlike the quote-type handler, this does not wrap the update in BeginUpdate/EndUpdate.
-      TickerQuoteUpdater.ApplyTickerQuotesForKey(this.GetHost().GetUserNotifier(), dict, this.PivotModel.TickerQuotesType, TickerObjectId.FromStringArray(sentMessage.Data));
+      TickerQuoteUpdater.ApplyTickerQuotesForKey(this.GetHost().GetDataFeedEngine(), dict, this.PivotModel.TickerQuotesType, TickerObjectId.FromStringArray(sentMessage.Data));
     }
   }
 
@@ -363,7 +363,7 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
   /// </summary>
   private Window GetCurrentSelectTradesFilterWindow() {
     return new SelectTradeFilterWindow(
-      this.GetHost().GetUserProvider(),
+      this.GetHost().GetUserKey(),
       this.currencyConversionModel
     );
   }

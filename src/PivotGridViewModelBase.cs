@@ -30,7 +30,7 @@ public abstract class PivotGridViewModelBase<T0, T1> : ViewModelBase<TaggedList<
 
         _layoutModule = new LayoutModule(window, ViewPanelState(), session, LayoutType.PivotGridView, filename, OnLayoutDeserialization, OnSerializeLayout);
 
-        _scrollableTextBlockDialogModule = new IDataSource(window, ViewPanelState(), session.GetUserProvider());
+        _scrollableTextBlockDialogModule = new IDataSource(window, ViewPanelState(), session.GetUserKey());
         _scrollableTextBlockDialogModule.AddShowClickedHandler(OnShowClicked);
     }
 

@@ -22,7 +22,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
         {
             // The list is read through a new session, but the save runs on Session, the session
             // held by this view model, so the two can differ.
-            LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
+            LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
             GetModel().SetFormulaList(PortfolioManagerState, session.GetFormulaRepository().Formulas());
             Session.GetFormulaRepository().GetContext2().CommitChanges();
         });
@@ -88,7 +88,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     /// </summary>
     private void showNewCurrencyView()
     {
-        LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, false);
+        LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
         GetModel().SetCurrencyList(session.GetCurrencySource().GetCurrencyHolder());
         Session.GetCurrencySource().GetContext2().CommitChanges();
     }
@@ -99,11 +99,11 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     /// </summary>
     private static LazyDataContext createSession(ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool isCurrencyDifferent)
     {
-        return new LazyDataContext(gui.GetUserProvider(), unitOfWorkProvider, isCurrencyDifferent);
+        return new LazyDataContext(gui.GetUserKey(), unitOfWorkProvider, isCurrencyDifferent);
     }
     
     private static LazyDataContext createSession(ViewContext2 gui, bool isCurrencyDifferent, bool convert2CurrentCurrency)
     {
-        return new LazyDataContext(gui.GetUserProvider(), isCurrencyDifferent, convert2CurrentCurrency);
+        return new LazyDataContext(gui.GetUserKey(), isCurrencyDifferent, convert2CurrentCurrency);
     }
 }

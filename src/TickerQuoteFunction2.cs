@@ -44,7 +44,7 @@ public sealed class TickerQuoteFunction2 : IFunction {
         IReadOnlyQuote result;
         // If no quote of this type is found, the caller gets an empty quote for the type instead
         // of null or an exception.
-        if (QuoteLoader.TryGetQuote(businessModelState.PortfolioManagerState.GetUserNotifier(), tickerObjectId, quoteType, out result)) {
+        if (QuoteLoader.TryGetQuote(businessModelState.PortfolioManagerState.GetDataFeedEngine(), tickerObjectId, quoteType, out result)) {
             return result;
         }
         return TickerQuoteHelper.EmptyQuoteFor(quoteType);

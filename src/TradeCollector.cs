@@ -313,7 +313,7 @@ public sealed class TradeCollector
             // the quote price.
             if (businessModelState.Options.UseTickerQuotes())
             {
-                QuoteLoader.ApplyLatestQuotePrice(businessModelState.PortfolioManagerState.GetUserNotifier(), tradeBase, businessModelState.Options.GetQuotesType());
+                QuoteLoader.ApplyLatestQuotePrice(businessModelState.PortfolioManagerState.GetDataFeedEngine(), tradeBase, businessModelState.Options.GetQuotesType());
             }
 
             tradeBases.Add(tradeBase);

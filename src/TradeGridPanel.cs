@@ -91,7 +91,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
             // definition are not picked up here.
             if (_customGridColumns == null)
             {
-                var state = new LazyDataContext(GetHost().GetUserProvider(), false, false);
+                var state = new LazyDataContext(GetHost().GetUserKey(), false, false);
                 // If the custom grid object cannot be found, nothing is recalculated and the rows
                 // keep their old values.
                 if (!state.TryGetObject(_customGridObjectId, out CustomGridObject param))
@@ -104,7 +104,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
             foreach (var trade in trades)
             {
                 bool isApplicable = TickerQuoteUpdater.TryApplyTickerQuote(
-                    GetHost().GetUserNotifier(),
+                    GetHost().GetDataFeedEngine(),
                     trade.Source, _contractModel.GetTickerQuotesType());
 
                 // Trades that cannot take a quote of the current type keep their previous values.
@@ -206,7 +206,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
         ViewPanelState().BarItems[StringResolver.GetString(-997585662)].IsEnabled = !_model.ShowAll;
     }
 
-    private System.Windows.Window OpenTradeFilter() => new SelectTradeFilterWindow(GetHost().GetUserProvider(), _tradesFilterModel);
+    private System.Windows.Window OpenTradeFilter() => new SelectTradeFilterWindow(GetHost().GetUserKey(), _tradesFilterModel);
 
     private void ComponentLinker()
     {

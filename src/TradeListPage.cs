@@ -216,7 +216,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 	{
 		// A fresh LazyDataContext is created for each click, so the work is done against current
 		// data and not the object shown on the card.
-		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
 		CloseTradeBaseObject trade;
 		// A key that no longer resolves, for example because the record was removed elsewhere, is
 		// logged as an error instead of throwing.
@@ -233,7 +233,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditCloseTrade(ModelKey<CloseTradeBaseObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
 		CloseTradeBaseObject trade;
 		if (dataContext.TryGetObject<CloseTradeBaseObject>(key, out trade))
 		{
@@ -273,7 +273,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void RemoveOpenTrade(ModelKey<OpenTradeBaseObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
@@ -289,7 +289,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditOpenTrade(ModelKey<OpenTradeBaseObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
@@ -332,7 +332,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void RemoveTradeDividend(ModelKey<DividendObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
 		DividendObject dividend;
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
@@ -348,7 +348,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditTradeDividend(ModelKey<DividendObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
 		DividendObject dividend;
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
@@ -362,7 +362,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void RemoveTradeTrustDistribution(ModelKey<TrustDistributionObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
@@ -376,7 +376,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditTradeTrustDistribution(ModelKey<TrustDistributionObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserProvider(), false, false);
+		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{

@@ -26,7 +26,7 @@ public abstract class TradeValueSeries<TContext, TRecord> where TContext : class
         this.businessModelState = businessModelContext;
         // Each ticker is requested once, even when several trades share it.
         IEnumerable<TickerObjectId> tickerKeys = tradesList.BusinessModels.Select(trade => trade.Ticker.TickerKey).Distinct();
-        this.valuation = QuoteSeriesBuilder.BuildQuoteSeries(this.GetBusinessModelState().PortfolioManagerState.GetUserNotifier(), tickerKeys, tickerQuotesType, priceField, start, end);
+        this.valuation = QuoteSeriesBuilder.BuildQuoteSeries(this.GetBusinessModelState().PortfolioManagerState.GetDataFeedEngine(), tickerKeys, tickerQuotesType, priceField, start, end);
         this.tradesList = tradesList;
         this.tickerQuotesType = tickerQuotesType;
     }

@@ -45,7 +45,7 @@ public sealed class TradeWindowOpener {
   public static void ShowOpenTradeEditor(Window this_window, ViewContext2 UserObject, ModelKey<OpenTradeBaseObject> Open) {
     // Each call opens its own LazyDataContext on the user's file, so objects loaded here belong to
     // this context only.
-    LazyDataContext file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
+    LazyDataContext file = new LazyDataContext(UserObject.GetUserKey(), false, true);
     OpenTradeBaseObject open_trade_base;
     // A key that no longer resolves is not an error. It only logs a warning and shows no window.
     if (file.TryGetObject(Open, out open_trade_base)) {
@@ -73,7 +73,7 @@ public sealed class TradeWindowOpener {
   }
 
   public static void ShowCloseTradeEditor(Window this_window, ViewContext2 UserObject, ModelKey<CloseTradeBaseObject> Close) {
-    LazyDataContext file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
+    LazyDataContext file = new LazyDataContext(UserObject.GetUserKey(), false, true);
     CloseTradeBaseObject close_trade_base;
     if (file.TryGetObject(Close, out close_trade_base)) {
       // Closed trades come from GetCloseTradesRepository, while open trades come from
@@ -97,7 +97,7 @@ public sealed class TradeWindowOpener {
   /// written unless the key resolves.
   /// </summary>
   public static void DeleteOpenTrade(ViewContext2 UserObject, ModelKey<OpenTradeBaseObject> Open) {
-    var file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
+    var file = new LazyDataContext(UserObject.GetUserKey(), false, true);
     OpenTradeBaseObject open_trade_base;
     if (file.TryGetObject(Open, out open_trade_base)) {
       // The criteria are built against the same collection the trade is put in and deleted from next,
@@ -116,7 +116,7 @@ public sealed class TradeWindowOpener {
   }
 
   public static void DeleteCloseTrade(ViewContext2 UserObject, ModelKey<CloseTradeBaseObject> Close) {
-    var file = new LazyDataContext(UserObject.GetUserProvider(), false, true);
+    var file = new LazyDataContext(UserObject.GetUserKey(), false, true);
     CloseTradeBaseObject close_trade_base;
     if (file.TryGetObject(Close, out close_trade_base)) {
       // Mirrors DeleteOpenTrade for closed trades, using the contact manager collection and its

@@ -209,7 +209,7 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
         {
             // Each edit uses its own unit of work, so changes made in the editor stay apart from
             // the grid's loaded data.
-            LazyDataContext context = new LazyDataContext(GetHost().GetUserProvider(), false, true);
+            LazyDataContext context = new LazyDataContext(GetHost().GetUserKey(), false, true);
             TrustDistributionObject distributionObject;
                 
             // The object is looked up again by ID rather than taken from the grid row; if it no

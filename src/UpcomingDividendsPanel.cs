@@ -135,7 +135,7 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
       {
          // A ticker is shown only if the data feed returns data implementing IDividendStockInfo;
          // the rest are logged as warnings and left out.
-         if (QuoteLoader.TryGetTickerData(GetHost().GetUserNotifier(), stockTicker.TickerKey, out var stockTickerModel) && stockTickerModel is IDividendStockInfo dividendStockTickerModel)
+         if (QuoteLoader.TryGetTickerData(GetHost().GetDataFeedEngine(), stockTicker.TickerKey, out var stockTickerModel) && stockTickerModel is IDividendStockInfo dividendStockTickerModel)
          {
             stockTicker.Update(dividendStockTickerModel);
             result.Add(stockTicker);
@@ -194,7 +194,7 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
       if (_tickersToShow != null)
       {
          // Keys not shown in the grid or lacking dividend feed data are silently skipped.
-         if (_tickersToShow.TryGetValue(key, out var stockTickerInstance) && QuoteLoader.TryGetTickerData(GetHost().GetUserNotifier(), key, out var stockTickerModel) && stockTickerModel is IDividendStockInfo dividendStockTickerModel)
+         if (_tickersToShow.TryGetValue(key, out var stockTickerInstance) && QuoteLoader.TryGetTickerData(GetHost().GetDataFeedEngine(), key, out var stockTickerModel) && stockTickerModel is IDividendStockInfo dividendStockTickerModel)
          {
             stockTickerInstance.Update(dividendStockTickerModel);
          }
@@ -220,7 +220,7 @@ public sealed class UpcomingDividendsPanel : GridWindowBase<StockTicker, IReadOn
          var tickerBusinessModel = GetGridModel().SelectedItem;
          // A separate data context is used so the wizard edits a fresh copy of the ticker rather
          // than the grid's instance.
-         var db = new LazyDataContext(GetHost().GetUserProvider(), false, false);
+         var db = new LazyDataContext(GetHost().GetUserKey(), false, false);
 
          if (db.TryGetObject<StockTickerObject>(tickerBusinessModel.StockTickerObject.TypeSafeStockTickerObjectID, out var stockTickerObject))
          {

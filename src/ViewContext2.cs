@@ -25,7 +25,7 @@ public sealed class ViewContext2
         this.backgroundTaskQueue = new BackgroundTaskQueue();
     }
 
-    public ModelKey<UserObject> GetUserProvider()
+    public ModelKey<UserObject> GetUserKey()
     {
         return this.user;
     }
@@ -35,7 +35,7 @@ public sealed class ViewContext2
         get { return this.state; }
     }
 
-    public DataFeedFacade GetUserNotifier()
+    public DataFeedFacade GetDataFeedEngine()
     {
         return this.notifier;
     }

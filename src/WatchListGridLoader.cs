@@ -120,7 +120,7 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
         // Tickers without a quote get a warning and are left out of both the grid and the map, so
         // later ReloadTicker messages skip them.
         foreach (var e in d.Tickers.BusinessModels) {
-            if (QuoteLoader.TryGetQuote(GetHost().GetUserNotifier(), e.TickerKey, quotesSource.GetQuotesType(), out var f)) {
+            if (QuoteLoader.TryGetQuote(GetHost().GetDataFeedEngine(), e.TickerKey, quotesSource.GetQuotesType(), out var f)) {
                 var item = new WatchListGridViewItem(e, f);
                 bvm.Add(item);
                 // Dictionary.Add throws if two entries share a TickerKey.
@@ -167,7 +167,7 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
             if (itemsByTicker.TryGetValue(k, out var b2) == true) {
                 // Uses the panel's current type, not the copy the grid was loaded with; if no
                 // quote is found the row keeps its old quote.
-                if (QuoteLoader.TryGetQuote(GetHost().GetUserNotifier(), k, panelModel.TickerQuotesType, out var i)) {
+                if (QuoteLoader.TryGetQuote(GetHost().GetDataFeedEngine(), k, panelModel.TickerQuotesType, out var i)) {
                     b2.Quote = i;
                 }
             }

@@ -100,7 +100,7 @@ namespace Views
                 // Do takes an errors callback and a conflicts callback; each opens its dialog only
                 // when it has something to show, so a clean import opens no dialog.
                 FormulaXml
-                    .ReadInstrumentFormula(PortfolioManagerState.GetUserProvider(), file)
+                    .ReadInstrumentFormula(PortfolioManagerState.GetUserKey(), file)
                     .Dispatch(
                         errors =>
                         {

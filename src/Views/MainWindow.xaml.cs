@@ -69,7 +69,7 @@ namespace Views
             Session.GetWatchListCache().GetWatchLists().DatabaseModelObjectCollection;
 
         public DispatchedList<DataFeedGroupInfo> DataFeedGroupInfos =>
-            PortfolioManagerState.GetUserNotifier().DataFeedGroupInfos;
+            PortfolioManagerState.GetDataFeedEngine().DataFeedGroupInfos;
 
         public SortableBindingList<CloseTradeBaseObject> PendingCloseTradeBaseObjects =>
             Session.GetCloseTradesRepository().GetSecondaryTrades();
@@ -87,7 +87,7 @@ namespace Views
             PortfolioManagerState.BackgroundTaskQueue.BackgroundTasksObservableCollection;
 
         public DispatchedList<StatusMessage> DataFeedEngineMessages =>
-            PortfolioManagerState.GetUserNotifier().DataFeedEngineMessages;
+            PortfolioManagerState.GetDataFeedEngine().DataFeedEngineMessages;
 
         public SortableBindingList<StatusMessageObject> StatusMessageObjects =>
             Session.GetStatusMessageService().StatusMessageObjects;
@@ -108,7 +108,7 @@ namespace Views
             
             #region Global Update Background Task
             // init data feed
-            PortfolioManagerState.BackgroundTaskQueue.AddTask(StringResolver.GetString(-997620040), new Action(PortfolioManagerState.GetUserNotifier().InitializeDataFeeds));
+            PortfolioManagerState.BackgroundTaskQueue.AddTask(StringResolver.GetString(-997620040), new Action(PortfolioManagerState.GetDataFeedEngine().InitializeDataFeeds));
             #endregion
 
 
@@ -129,7 +129,7 @@ namespace Views
             GetLogger().LogInfo(StringResolver.GetString(-997620069), StringResolver.GetString(-997619859), StringResolver.GetString(-997619963), 214);
 
             // stop data feed
-            PortfolioManagerState.GetUserNotifier().StopAllDataFeed();
+            PortfolioManagerState.GetDataFeedEngine().StopAllDataFeed();
 
             MessageBus.GetInstance().ShutDown();
             MessageBus.GetInstance().ClearSubscribers();
@@ -156,7 +156,7 @@ namespace Views
                     StringResolver.GetString(-997619835),
                     ( w ) =>
                     {
-                        var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
+                        var session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, true);
                         var brokerageFormula = session.GetBrokerageFormulaQueries().CreateFormulaQuery();
                         DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow(PortfolioManagerState, brokerageFormula), w);
                         session.GetSessionProvider().CommitChanges();
@@ -173,7 +173,7 @@ namespace Views
                     StringResolver.GetString(-997620375),
                     (w) =>
                     {
-                        var session = new LazyDataContext(PortfolioManagerState.GetUserProvider(), false, true);
+                        var session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, true);
                         var account = session.GetAccountListModel().GetAccountDataSource();
                         DialogHelper.ShowOwnedDialog(() => new NewAccount(PortfolioManagerState, account), w);
                         session.GetSessionProvider().CommitChanges();
@@ -433,7 +433,7 @@ namespace Views
 
         private void OnReloadItemClick(object item, ItemClickEventArgs e)
         {
-            PortfolioManagerState.GetUserNotifier().Reload();
+            PortfolioManagerState.GetDataFeedEngine().Reload();
         }
 
         // BUTTONS ON LEFT PANEL
@@ -700,13 +700,13 @@ namespace Views
         private void DataFeed_AddDataFeed_Click(object sender, RoutedEventArgs e)
         {
             var dataFeedGroupInfo = (DataFeedGroupInfo)((FrameworkElement)sender).DataContext;
-            PortfolioManagerState.GetUserNotifier().AddDataFeed(dataFeedGroupInfo.GroupKey);
+            PortfolioManagerState.GetDataFeedEngine().AddDataFeed(dataFeedGroupInfo.GroupKey);
         }
 
         private void DataFeed_RemoveDataFeed_Click(object sender, RoutedEventArgs e)
         {
             var dataFeedGroupInfo = (DataFeedGroupInfo)((FrameworkElement)sender).DataContext;
-            PortfolioManagerState.GetUserNotifier().RemoveDataFeed(dataFeedGroupInfo.GroupKey);
+            PortfolioManagerState.GetDataFeedEngine().RemoveDataFeed(dataFeedGroupInfo.GroupKey);
         }
     }
 }

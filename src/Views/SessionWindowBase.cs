@@ -14,14 +14,14 @@ namespace Views
 
         protected SessionWindowBase(ViewContext2 state, IUnitOfWorkProvider unitOfWork)
         {
-            _session = new LazyDataContext(state.GetUserProvider(), unitOfWork, false);
+            _session = new LazyDataContext(state.GetUserKey(), unitOfWork, false);
             _state = state;
             AttachClosedHandler();
         }
 
         protected SessionWindowBase(ViewContext2 state, bool flag = false)
         {
-            _session = new LazyDataContext(state.GetUserProvider(), false, flag);
+            _session = new LazyDataContext(state.GetUserKey(), false, flag);
             _state = state;
             AttachClosedHandler();
         }

@@ -187,7 +187,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             if (this.GetModel().ShowOpenFileDialog(StringResolver.GetString(-997544187), out String fileName))
             {
                 String importBrokerageFormulaString = File.ReadAllText(fileName);
-                BrokerageFormulaXml.ImportBrokerageFormula(this.PortfolioManagerState.GetUserProvider(), importBrokerageFormulaString)
+                BrokerageFormulaXml.ImportBrokerageFormula(this.PortfolioManagerState.GetUserKey(), importBrokerageFormulaString)
                     .Dispatch(
                         (Errors a) =>
                         {

@@ -69,7 +69,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                     // The whole file is read as JSON text; read errors are not caught here and
                     // leave the command.
                     string json = File.ReadAllText(filePath);
-                    CsvTemplateService.ImportCsvTemplate(PortfolioManagerState.GetUserProvider(), json).Dispatch(
+                    CsvTemplateService.ImportCsvTemplate(PortfolioManagerState.GetUserKey(), json).Dispatch(
                         (e) =>
                         {
                             // The error dialog opens only when the result really holds errors.

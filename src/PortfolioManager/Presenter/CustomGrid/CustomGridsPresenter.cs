@@ -100,7 +100,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                 var customGridJSON = File.ReadAllText(path);
                 // The first handler receives import errors and the second receives the imported
                 // objects. Messages appear only when at least one object was imported.
-                CustomGridXml.ImportCustomGrid(PortfolioManagerState.GetUserProvider(), customGridJSON)
+                CustomGridXml.ImportCustomGrid(PortfolioManagerState.GetUserKey(), customGridJSON)
                     .Dispatch(
                         ShowImportErrors,
                         (importedObjects) =>

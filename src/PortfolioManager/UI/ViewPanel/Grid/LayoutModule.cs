@@ -26,7 +26,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
             string uniqueIdentifier, 
             Action<byte[]> loadLayoutFunc, 
             Func<byte[]> saveLayoutFunc) 
-            : base(ownerWindow, viewPanel, portfolioManagerState.GetUserProvider()) {
+            : base(ownerWindow, viewPanel, portfolioManagerState.GetUserKey()) {
             this.viewContext = portfolioManagerState;
             this.loadLayout = loadLayoutFunc;
             this.saveLayout = saveLayoutFunc;
