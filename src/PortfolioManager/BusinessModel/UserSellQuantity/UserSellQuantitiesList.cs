@@ -101,19 +101,19 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
         /// </summary>
         private void InitializeHelpers()
         {
-            _testTotalQuantityToSell = new DeferredValue<decimal>(CalculateTotalQuantityToSell);
+            _totalQuantityToSell = new DeferredValue<decimal>(CalculateTotalQuantityToSell);
             // When any row's QuantityToSell changes, the cached sum is reset and
             // TotalQuantityToSell is raised again; the other two watchers work the same way.
             GetPropertyChangedLinks().WatchShallow(this, a => CollectionExtensions.Each(a.BusinessModels).QuantityToSell,
                 InvalidateTotalQuantityToSell,
                 () => TotalQuantityToSell);
 
-            _testTotalQuantity = new DeferredValue<decimal>(CalculateTotalQuantity);
+            _totalQuantity = new DeferredValue<decimal>(CalculateTotalQuantity);
             GetPropertyChangedLinks().WatchShallow(this, a => CollectionExtensions.Each(a.BusinessModels).Quantity,
                 InvalidateTotalQuantity,
                 () => TotalQuantity);
 
-            _testTotalQuantitySold = new DeferredValue<decimal>(CalculateTotalQuantitySold);
+            _totalQuantitySold = new DeferredValue<decimal>(CalculateTotalQuantitySold);
             GetPropertyChangedLinks().WatchShallow(this, a => CollectionExtensions.Each(a.BusinessModels).QuantitySold,
                 InvalidateTotalQuantitySold,
                 () => TotalQuantitySold);
@@ -152,7 +152,7 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
 
         public decimal TotalQuantityToSell
         {
-            get { return _testTotalQuantityToSell.Value; }
+            get { return _totalQuantityToSell.Value; }
             set
             {
                 // Remaining amount to spread. Example: 100 requested over lots with 60 and 80
@@ -200,15 +200,15 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
 
         private void InvalidateTotalQuantityToSell()
         {
-            _testTotalQuantityToSell.Reset();
+            _totalQuantityToSell.Reset();
         }
 
         public decimal TotalQuantity
         {
-            get { return _testTotalQuantity.Value; }
+            get { return _totalQuantity.Value; }
         }
 
-        private DeferredValue<decimal> _testTotalQuantity;
+        private DeferredValue<decimal> _totalQuantity;
 
         private decimal CalculateTotalQuantity()
         {
@@ -217,14 +217,14 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
 
         private void InvalidateTotalQuantity()
         {
-            _testTotalQuantity.Reset();
+            _totalQuantity.Reset();
         }
 
-        private DeferredValue<decimal> _testTotalQuantitySold;
+        private DeferredValue<decimal> _totalQuantitySold;
 
         public decimal TotalQuantitySold
         {
-            get { return _testTotalQuantitySold.Value; }
+            get { return _totalQuantitySold.Value; }
         }
 
         private decimal CalculateTotalQuantitySold()
@@ -234,7 +234,7 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
 
         private void InvalidateTotalQuantitySold()
         {
-            _testTotalQuantitySold.Reset();
+            _totalQuantitySold.Reset();
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
         }
 
         private readonly CloseTradeAssignmentStrategyType _closeTradeAssignmentStrategyType;
-        private DeferredValue<decimal> _testTotalQuantityToSell;
+        private DeferredValue<decimal> _totalQuantityToSell;
 
         #endregion Properties
     }
