@@ -19,7 +19,7 @@ public sealed class TradeGroupRepository : DataSourceBase
     /// Built on first access so the user's groups are only queried when something actually reads
     /// them.
     /// </summary>
-    private readonly DeferredValue<IObjectRepository<TradeGroupObject>> _serviceCollection;
+    private readonly DeferredValue<IObjectRepository<TradeGroupObject>> _groups;
 
     /// <summary>
     /// Both views wrap the same collection from GetGroups, so they share one query rather than
@@ -36,7 +36,7 @@ public sealed class TradeGroupRepository : DataSourceBase
     {
         // Must be assigned before the views, whose deferred factories call GetGroups and read this
         // field when first evaluated.
-        this._serviceCollection = this.CreateServiceCollectionLazy(unitOfWorkProvider, user);
+        this._groups = this.CreateGroupsLazy(unitOfWorkProvider, user);
         this._activeTradeGroupObjects = this.CreateActiveTradeGroupObjects();
         this._inactiveTradeGroupObjects = this.CreateInactiveTradeGroupObjects();
 
@@ -54,7 +54,7 @@ public sealed class TradeGroupRepository : DataSourceBase
         return new TradeGroupObject(uow) { UserObject = GetModelObject(uow, user) };
     });
 
-    private DeferredValue<IObjectRepository<TradeGroupObject>> CreateServiceCollectionLazy(IUnitOfWorkProvider unitOfWorkProvider, UserObject user)
+    private DeferredValue<IObjectRepository<TradeGroupObject>> CreateGroupsLazy(IUnitOfWorkProvider unitOfWorkProvider, UserObject user)
     {
         return new DeferredValue<IObjectRepository<TradeGroupObject>>(() =>
         {
@@ -96,7 +96,7 @@ public sealed class TradeGroupRepository : DataSourceBase
 
     #region PublicMethods
 
-    public IObjectRepository<TradeGroupObject> GetGroups() => _serviceCollection.Value;
+    public IObjectRepository<TradeGroupObject> GetGroups() => _groups.Value;
     public SortableBindingList<TradeGroupObject> ActiveTradeGroupObjects => _activeTradeGroupObjects.Value.GetFiltered();
     public SortableBindingList<TradeGroupObject> InactiveTradeGroupObjects => _inactiveTradeGroupObjects.Value.GetFiltered();
 
@@ -137,7 +137,7 @@ public sealed class TradeGroupRepository : DataSourceBase
     {
         // Checking HasValue avoids forcing the database query just to refresh a
         // collection never loaded.
-        if (_serviceCollection.HasValue())
+        if (_groups.HasValue())
         {
             GetGroups().Refresh();
         }
