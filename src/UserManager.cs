@@ -12,7 +12,7 @@ public sealed class UserManager : DataSourceBase
 {
 	#region Fields
 
-	private readonly DeferredValue<IObjectRepository<UserObject>> _xpData;
+	private readonly DeferredValue<IObjectRepository<UserObject>> _users;
 
 	#endregion
 
@@ -22,7 +22,7 @@ public sealed class UserManager : DataSourceBase
 	{
 		// The repository is built on the first GetUsers call, not here, so creating the manager
 		// costs no query.
-		_xpData = CreateUsersLazyPointer(application);
+		_users = CreateUsersLazyPointer(application);
 
 		RegisterWeakListener(Views.ReloadRequestType.ReloadUsers);
 	}
@@ -94,7 +94,7 @@ public sealed class UserManager : DataSourceBase
 
 	public IObjectRepository<UserObject> GetUsers()
 	{
-		return _xpData.Value;
+		return _users.Value;
 	}
 
 	/// <summary>
@@ -363,7 +363,7 @@ public sealed class UserManager : DataSourceBase
 	{
 		// A repository that was never loaded is left unloaded; only one that exists is
 		// refreshed. Listeners are notified either way.
-		if (_xpData.HasValue())
+		if (_users.HasValue())
 			GetUsers().Refresh();
 
 		RaiseChanged(this, EventArgs.Empty);
