@@ -15,7 +15,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
     where T0 : T1
     where T1 : TickerBaseObject
 {
-    private readonly DeferredValue<IObjectRepository<T1>> _ViewModelCollection;
+    private readonly DeferredValue<IObjectRepository<T1>> _tickers;
 
     private readonly Func<UnitOfWork, T0> _selector;
 
@@ -27,7 +27,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
     {
         _selector = selector;
         // The repository is built lazily on first access to GetTickers, not in the constructor.
-        _ViewModelCollection = CreateViewModelCollection(unitOfWork);
+        _tickers = CreateTickersLazy(unitOfWork);
         RegisterWeakListener(Views.ReloadRequestType.ReloadTickers);
     }
 
@@ -38,11 +38,11 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
         : base(unitOfWork, isInManipulatorMode)
     {
         _selector = selector;
-        _ViewModelCollection = CreateTickerByMarketViewModelCollection(unitOfWork, market);
+        _tickers = CreateTickersByMarketLazy(unitOfWork, market);
         RegisterWeakListener(Views.ReloadRequestType.ReloadTickers);
     }
 
-    private DeferredValue<IObjectRepository<T1>> CreateViewModelCollection(IUnitOfWorkProvider unitOfWork)
+    private DeferredValue<IObjectRepository<T1>> CreateTickersLazy(IUnitOfWorkProvider unitOfWork)
     {
         return new DeferredValue<IObjectRepository<T1>>(() =>
         {
@@ -57,7 +57,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
         });
     }
 
-    private DeferredValue<IObjectRepository<T1>> CreateTickerByMarketViewModelCollection(IUnitOfWorkProvider unitOfWork, MarketObject market)
+    private DeferredValue<IObjectRepository<T1>> CreateTickersByMarketLazy(IUnitOfWorkProvider unitOfWork, MarketObject market)
     {
         return new DeferredValue<IObjectRepository<T1>>(() =>
         {
@@ -85,7 +85,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
 
     public IObjectRepository<T1> GetTickers()
     {
-        return this._ViewModelCollection.Value;
+        return this._tickers.Value;
     }
 
     public IModelHolder<T1> CreateView()
@@ -121,7 +121,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
     {
         // Checking HasValue avoids building the repository just to refresh a list that cannot
         // exist yet.
-        if (_ViewModelCollection.HasValue() == true)
+        if (_tickers.HasValue() == true)
         {
             GetTickers().Refresh();
         }
