@@ -13,11 +13,11 @@ public sealed partial class StatusMessageService : DataSourceBase
     /// <summary>
     /// Built lazily on first access, so no query runs until the messages are first read or changed.
     /// </summary>
-    private readonly DeferredValue<IObjectRepository<StatusMessageObject>> editableViewModel;
+    private readonly DeferredValue<IObjectRepository<StatusMessageObject>> statusMessages;
 
     public StatusMessageService(IUnitOfWorkProvider unitOfWorkProvider, bool isCancelable, UserObject userObject) : base(unitOfWorkProvider, isCancelable)
     {
-        editableViewModel = CreateObservable(unitOfWorkProvider, userObject);
+        statusMessages = CreateStatusMessagesLazy(unitOfWorkProvider, userObject);
         RegisterWeakListener(ReloadRequestType.ReloadStatusMessages);
     }
     
@@ -36,7 +36,7 @@ public sealed partial class StatusMessageService : DataSourceBase
     /// Runs once, on first access: queries this user's messages, makes new objects belong to the
     /// user, and sorts them descending so the newest come first.
     /// </summary>
-    private DeferredValue<IObjectRepository<StatusMessageObject>> CreateObservable(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
+    private DeferredValue<IObjectRepository<StatusMessageObject>> CreateStatusMessagesLazy(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
     {
         return new DeferredValue<IObjectRepository<StatusMessageObject>>(() =>
             {
@@ -52,16 +52,16 @@ public sealed partial class StatusMessageService : DataSourceBase
         );
     }
 
-    private IObjectRepository<StatusMessageObject> GetEditableObservable()
+    private IObjectRepository<StatusMessageObject> GetStatusMessages()
     {
-        return editableViewModel.Value;
+        return statusMessages.Value;
     }
 
-    public SortableBindingList<StatusMessageObject> StatusMessageObjects => GetEditableObservable().DatabaseModelObjectCollection;
+    public SortableBindingList<StatusMessageObject> StatusMessageObjects => GetStatusMessages().DatabaseModelObjectCollection;
 
     public void MarkAllForDeletion()
     {
-        foreach (var progress in GetEditableObservable().DatabaseModelObjectCollection)
+        foreach (var progress in GetStatusMessages().DatabaseModelObjectCollection)
         {
             if(progress.IsMarkedForDeletion)
                 continue;
@@ -71,7 +71,7 @@ public sealed partial class StatusMessageService : DataSourceBase
 
     public void UnmarkAllForDeletion()
     {
-        foreach (var statusMessageObject in GetEditableObservable().DatabaseModelObjectCollection)
+        foreach (var statusMessageObject in GetStatusMessages().DatabaseModelObjectCollection)
         {
             if (!statusMessageObject.IsMarkedForDeletion)
                 continue;
@@ -83,11 +83,11 @@ public sealed partial class StatusMessageService : DataSourceBase
     {
         // Takes the marked items before deleting them; after the commit the collection reflects
         // the database again.
-        var items= GetEditableObservable().DatabaseModelObjectCollection.Where(a => a.IsMarkedForDeletion).AsReusable();           
-        GetEditableObservable().DeleteItems(items);
+        var items= GetStatusMessages().DatabaseModelObjectCollection.Where(a => a.IsMarkedForDeletion).AsReusable();           
+        GetStatusMessages().DeleteItems(items);
         // Commits the provider so the database matches the shown list once marked items
         // are deleted.
-        GetEditableObservable().GetUnitOfWorkProvider().CommitChanges();
+        GetStatusMessages().GetUnitOfWorkProvider().CommitChanges();
     }
 
     public void CreateStatusMessage(bool isPublic, MessageType messageType, string message)
@@ -97,7 +97,7 @@ public sealed partial class StatusMessageService : DataSourceBase
 
     public void CreateStatusMessage(bool isPublic, MessageType messageType, string message, string data)
     {
-        var obj = GetEditableObservable().CreateObject<StatusMessageObject>(new object[0]);
+        var obj = GetStatusMessages().CreateObject<StatusMessageObject>(new object[0]);
         obj.IsPublic = isPublic;
         obj.MessageType = messageType;
         obj.Message = message;
@@ -108,8 +108,8 @@ public sealed partial class StatusMessageService : DataSourceBase
     {
         // Checks HasValue first so a change notification never forces the lazy query to run just
         // to refresh it.
-        if(editableViewModel.HasValue())
-            GetEditableObservable().Refresh();
+        if(statusMessages.HasValue())
+            GetStatusMessages().Refresh();
         RaiseChanged(this, EventArgs.Empty);
     }
 }
