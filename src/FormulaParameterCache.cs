@@ -9,11 +9,11 @@ using PortfolioManager.DatabaseModel.Formula;
 /// </summary>
 public sealed class FormulaParameterCache : DataSourceBase
 {
-    readonly DeferredValue<IObjectRepository<ParameterObject>> _original2ParameterObjectsLazy;
+    readonly DeferredValue<IObjectRepository<ParameterObject>> _parameterObjectsLazy;
 
     public FormulaParameterCache(IUnitOfWorkProvider unitOfWorkProvider, bool internalConnection, FormulaObject formulaObject) : base(unitOfWorkProvider, internalConnection)
     {
-        _original2ParameterObjectsLazy = _getOriginal2ParameterObjects(unitOfWorkProvider, formulaObject);
+        _parameterObjectsLazy = _getParameterObjects(unitOfWorkProvider, formulaObject);
     }
 
     /// <summary>
@@ -34,7 +34,7 @@ public sealed class FormulaParameterCache : DataSourceBase
         });
     }
 
-    static DeferredValue<IObjectRepository<ParameterObject>> _getOriginal2ParameterObjects(IUnitOfWorkProvider unitOfWorkProvider, FormulaObject formulaObject)
+    static DeferredValue<IObjectRepository<ParameterObject>> _getParameterObjects(IUnitOfWorkProvider unitOfWorkProvider, FormulaObject formulaObject)
     {
         return new DeferredValue<IObjectRepository<ParameterObject>>(() =>
         {
@@ -65,7 +65,7 @@ public sealed class FormulaParameterCache : DataSourceBase
 
     public IObjectRepository<ParameterObject> GetParameters()
     {
-        return _original2ParameterObjectsLazy.Value;
+        return _parameterObjectsLazy.Value;
     }
 
     public IModelHolder<ParameterObject> GetParameterList()
@@ -93,7 +93,7 @@ public sealed class FormulaParameterCache : DataSourceBase
     {
         // Refreshing is skipped when the repository has never been loaded, so a change signal does
         // not trigger a load.
-        if (_original2ParameterObjectsLazy.HasValue())
+        if (_parameterObjectsLazy.HasValue())
             GetParameters().Refresh();
 
         // Listeners are notified whether or not the list was refreshed.

@@ -12,17 +12,17 @@ using Views;
 /// </summary>
 public sealed class TradeGroupUnionCatalog : DataSourceBase
 {
-    readonly DeferredValue<FilteredView<TradeGroupUnionObject>> _active2TradeGroupUnionObjectsLazy;
-    readonly DeferredValue<FilteredView<TradeGroupUnionObject>> _inactive2TradeGroupUnionObjectsLazy;
-    readonly DeferredValue<IObjectRepository<TradeGroupUnionObject>> _original2TradeGroupUnionObjectsLazy;
+    readonly DeferredValue<FilteredView<TradeGroupUnionObject>> _activeTradeGroupUnionObjectsLazy;
+    readonly DeferredValue<FilteredView<TradeGroupUnionObject>> _inactiveTradeGroupUnionObjectsLazy;
+    readonly DeferredValue<IObjectRepository<TradeGroupUnionObject>> _tradeGroupUnionObjectsLazy;
 
     public TradeGroupUnionCatalog(IUnitOfWorkProvider unitOfWorkProvider, bool internalConnection, UserObject userObject) : base(unitOfWorkProvider, internalConnection)
     {
         // The repository must be created before the views, because both view factories read it
         // through GetAllUnions when first evaluated.
-        _original2TradeGroupUnionObjectsLazy = _getOriginal2TradeGroupUnionObjects(unitOfWorkProvider, userObject);
-        _active2TradeGroupUnionObjectsLazy = _getActive2TradeGroupUnionLazy();
-        _inactive2TradeGroupUnionObjectsLazy = _getInactive2TradeGroupUnionLazy();
+        _tradeGroupUnionObjectsLazy = _getTradeGroupUnionObjects(unitOfWorkProvider, userObject);
+        _activeTradeGroupUnionObjectsLazy = _getActiveTradeGroupUnionLazy();
+        _inactiveTradeGroupUnionObjectsLazy = _getInactiveTradeGroupUnionLazy();
         // Weak registration, so this catalog does not stay alive merely because it listens for the
         // reload signal.
         RegisterWeakListener(ReloadRequestType.ReloadTradeGroupUnions);
@@ -41,7 +41,7 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
         });
     }
 
-    DeferredValue<IObjectRepository<TradeGroupUnionObject>> _getOriginal2TradeGroupUnionObjects(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
+    DeferredValue<IObjectRepository<TradeGroupUnionObject>> _getTradeGroupUnionObjects(IUnitOfWorkProvider unitOfWorkProvider, UserObject userObject)
     {
         return new DeferredValue<IObjectRepository<TradeGroupUnionObject>>(() =>
         {
@@ -61,16 +61,16 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
     /// <summary>
     /// Reading either view forces the shared repository to load first.
     /// </summary>
-    public SortableBindingList<TradeGroupUnionObject> ActiveTradeGroupUnionObjects => _active2TradeGroupUnionObjectsLazy.Value.GetFiltered();
+    public SortableBindingList<TradeGroupUnionObject> ActiveTradeGroupUnionObjects => _activeTradeGroupUnionObjectsLazy.Value.GetFiltered();
 
-    public SortableBindingList<TradeGroupUnionObject> InactiveTradeGroupUnionObjects => _inactive2TradeGroupUnionObjectsLazy.Value.GetFiltered();
+    public SortableBindingList<TradeGroupUnionObject> InactiveTradeGroupUnionObjects => _inactiveTradeGroupUnionObjectsLazy.Value.GetFiltered();
 
     public IObjectRepository<TradeGroupUnionObject> GetAllUnions()
     {
-        return _original2TradeGroupUnionObjectsLazy.Value;
+        return _tradeGroupUnionObjectsLazy.Value;
     }
 
-    DeferredValue<FilteredView<TradeGroupUnionObject>> _getActive2TradeGroupUnionLazy()
+    DeferredValue<FilteredView<TradeGroupUnionObject>> _getActiveTradeGroupUnionLazy()
     {
         return new DeferredValue<FilteredView<TradeGroupUnionObject>>(() =>
         {
@@ -80,7 +80,7 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
         });
     }
     
-    DeferredValue<FilteredView<TradeGroupUnionObject>> _getInactive2TradeGroupUnionLazy()
+    DeferredValue<FilteredView<TradeGroupUnionObject>> _getInactiveTradeGroupUnionLazy()
     {
         return new DeferredValue<FilteredView<TradeGroupUnionObject>>(() =>
         {
@@ -142,7 +142,7 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
     {
         // The check avoids loading the repository just to refresh it when nothing has read
         // it yet.
-        if (_original2TradeGroupUnionObjectsLazy.HasValue())
+        if (_tradeGroupUnionObjectsLazy.HasValue())
             GetAllUnions().Refresh();
 
         // Listeners are notified even when nothing was loaded.
