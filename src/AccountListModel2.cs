@@ -11,8 +11,8 @@ public sealed class AccountListModel2 : DataSourceBase
   readonly DeferredValue<FilteredView<AccountObject>> activeAccounts;
   readonly DeferredValue<FilteredView<AccountObject>> inactiveAccounts;
   readonly DeferredValue<IObjectRepository<AccountObject>> accounts;
-  public AccountListModel2(IUnitOfWorkProvider provider, bool flag, UserObject user)
-    : base(provider, flag)
+  public AccountListModel2(IUnitOfWorkProvider provider, bool subscribeToMessages, UserObject user)
+    : base(provider, subscribeToMessages)
   {
     // The repository must be assigned before the views are made, because each view captures this
     // field and reads its value later.

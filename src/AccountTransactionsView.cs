@@ -15,7 +15,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	/// Reads an account's transactions for editing, resolving the account in this source's unit of
 	/// work first.
 	/// </summary>
-	public AccountTransactionsView(IUnitOfWorkProvider unitOfWorkProvider, bool visibleOnly, AccountObject accountObject) : base(unitOfWorkProvider, visibleOnly)
+	public AccountTransactionsView(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, AccountObject accountObject) : base(unitOfWorkProvider, subscribeToMessages)
 	{
 		this.accountObject = GetModelObject<AccountObject>(accountObject);
 		// The repository is deferred, so no query runs until GetTransactions is first called.

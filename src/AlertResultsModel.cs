@@ -10,8 +10,8 @@ public sealed partial class AlertResultsModel : DataSourceBase
     /// <summary>
     /// Results are not queried here; the repository is built on first call to GetAlertResults.
     /// </summary>
-    public AlertResultsModel(IUnitOfWorkProvider unitOfWorkProvider, bool filterDeleted, UserObject user) 
-        : base(unitOfWorkProvider, filterDeleted)
+    public AlertResultsModel(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject user) 
+        : base(unitOfWorkProvider, subscribeToMessages)
     {
         _lazyAlertResults = CreateLazyAlertResult(unitOfWorkProvider, user);
 

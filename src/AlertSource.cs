@@ -14,8 +14,8 @@ public sealed partial class AlertSource : DataSourceBase
     private readonly DeferredValue<IObjectRepository<AlertObject>> _alertObjectsRepository;
     private readonly DeferredValue<FilteredView<AlertObject>> _activeAlertObjectsRepository;
 
-    public AlertSource(IUnitOfWorkProvider unitOfWorkFactory, Boolean unitOfWorkWithNotification, UserObject user)
-        : base(unitOfWorkFactory, unitOfWorkWithNotification) {
+    public AlertSource(IUnitOfWorkProvider unitOfWorkFactory, Boolean subscribeToMessages, UserObject user)
+        : base(unitOfWorkFactory, subscribeToMessages) {
         _alertObjectsRepository = CreateAlertRepository(unitOfWorkFactory, user);
         // GetAlertCollection() runs here, before the deferred value exists, so the full alert
         // repository is built in the constructor and the active view filters that already-built

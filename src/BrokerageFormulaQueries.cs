@@ -12,8 +12,8 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
 {
     private readonly DeferredValue<IObjectRepository<BrokerageFormulaObject>> lazyAllBrokerageFormulas;
 
-    public BrokerageFormulaQueries(IUnitOfWorkProvider provider, bool isLiveMode)
-        : base(provider, isLiveMode)
+    public BrokerageFormulaQueries(IUnitOfWorkProvider provider, bool subscribeToMessages)
+        : base(provider, subscribeToMessages)
     {
         // Deferred so that no query runs until GetFormulaList is first called.
         this.lazyAllBrokerageFormulas = this.CreateLazyAllBrokerageFormulas(provider);

@@ -26,8 +26,8 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
     #region Constructors
 
-    public CloseTradesRepository(IUnitOfWorkProvider eUnitOfWork, bool bLoadImmediately, UserObject user)
-        : base(eUnitOfWork, bLoadImmediately)
+    public CloseTradesRepository(IUnitOfWorkProvider eUnitOfWork, bool subscribeToMessages, UserObject user)
+        : base(eUnitOfWork, subscribeToMessages)
     {
         // Loading is deferred; the handlers and creators below are attached only when the trades
         // are first requested.

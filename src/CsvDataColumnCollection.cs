@@ -12,7 +12,7 @@ public sealed partial class CsvDataColumnCollection : DataSourceBase
     /// <summary>
     /// The column list is not queried here; it loads on first use of GetColumns.
     /// </summary>
-    public CsvDataColumnCollection(IUnitOfWorkProvider provider, bool flag, CsvDataTemplateObject csvDataTemplateObject) : base(provider, flag)
+    public CsvDataColumnCollection(IUnitOfWorkProvider provider, bool subscribeToMessages, CsvDataTemplateObject csvDataTemplateObject) : base(provider, subscribeToMessages)
     {
         columns = CreateColumnsLoader(provider, csvDataTemplateObject);
     }

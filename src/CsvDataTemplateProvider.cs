@@ -12,8 +12,8 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
 
     #region Constructors
 
-    public CsvDataTemplateProvider(IUnitOfWorkProvider unitOfWorkProvider, bool asSubViewModel)
-        : base(unitOfWorkProvider, asSubViewModel)
+    public CsvDataTemplateProvider(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages)
+        : base(unitOfWorkProvider, subscribeToMessages)
     {
         _allCsvDataTemplates = CreateAllCsvDataTemplatesLookup();
 

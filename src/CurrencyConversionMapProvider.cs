@@ -14,8 +14,8 @@ public sealed class CurrencyConversionMapProvider : DataSourceBase
 		CurrencyConversionMapsLazyAccessObject;
 
 	public CurrencyConversionMapProvider(
-		IUnitOfWorkProvider _UnitOfWorkProvider, bool isEditable)
-		: base(_UnitOfWorkProvider, isEditable)
+		IUnitOfWorkProvider _UnitOfWorkProvider, bool subscribeToMessages)
+		: base(_UnitOfWorkProvider, subscribeToMessages)
 	{
 		CurrencyConversionMapsLazyAccessObject =
 			CreateCurrencyConversionMapsLazyAccess(_UnitOfWorkProvider);

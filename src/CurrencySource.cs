@@ -6,8 +6,8 @@ using PortfolioManager.DatabaseModel;
 public sealed class CurrencySource : DataSourceBase {
 	private readonly DeferredValue<IObjectRepository<CurrencyObject>> currencyRepository;
 
-	public CurrencySource(IUnitOfWorkProvider provider, bool autoRefresh)
-		: base(provider, autoRefresh) {
+	public CurrencySource(IUnitOfWorkProvider provider, bool subscribeToMessages)
+		: base(provider, subscribeToMessages) {
 		this.currencyRepository = CreateCurrencyRepository(provider);
 		RegisterWeakListener(Views.ReloadRequestType.ReloadCurrencies);
 	}

@@ -7,8 +7,8 @@ public sealed partial class CustomGridColumnsModel : DataSourceBase
 {
     readonly DeferredValue<IObjectRepository<PortfolioManager.DatabaseModel.CustomGridColumnObject>> columns;
 
-    public CustomGridColumnsModel(IUnitOfWorkProvider session, bool refreshOnWrite, PortfolioManager.DatabaseModel.CustomGridObject customGridObject)
-        : base(session, refreshOnWrite)
+    public CustomGridColumnsModel(IUnitOfWorkProvider session, bool subscribeToMessages, PortfolioManager.DatabaseModel.CustomGridObject customGridObject)
+        : base(session, subscribeToMessages)
     {
         // The columns are loaded lazily; only the loader state is captured here.
         this.columns = this.CreateLazyColumns(this.GetContext2(), customGridObject);

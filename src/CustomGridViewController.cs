@@ -21,8 +21,8 @@ public sealed class CustomGridViewController : DataSourceBase
 
 	#region ctor
 
-	public CustomGridViewController(IUnitOfWorkProvider w, bool manageSubscription, UserObject user)
-		: base(w, manageSubscription)
+	public CustomGridViewController(IUnitOfWorkProvider w, bool subscribeToMessages, UserObject user)
+		: base(w, subscribeToMessages)
 	{
 		// The user object is fetched through the base class rather than stored as passed in.
 		_user = GetModelObject<UserObject>(user);

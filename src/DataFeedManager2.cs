@@ -18,10 +18,10 @@ public sealed partial class DataFeedManager2 : DataSourceBase
     private readonly DeferredValue<IObjectRepository<DataFeedObject>> dataFeedObjects;
     private readonly MarketObjectCache marketObjectCache;
 
-    public DataFeedManager2(IUnitOfWorkProvider unitOfWorkProvider, bool areBindingsCaching, UserObject userObject)
-        : base(unitOfWorkProvider, areBindingsCaching)
+    public DataFeedManager2(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject userObject)
+        : base(unitOfWorkProvider, subscribeToMessages)
     {
-        marketObjectCache = new MarketObjectCache(unitOfWorkProvider, areBindingsCaching, userObject);
+        marketObjectCache = new MarketObjectCache(unitOfWorkProvider, subscribeToMessages, userObject);
         dataFeedObjects = CreateDataFeedObjects(unitOfWorkProvider, userObject);
         dataFeedPluginInfos = CreateDataFeedPluginInfos();
         historicalPluginInfos = CreateHistoricalPluginInfos();

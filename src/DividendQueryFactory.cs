@@ -3,8 +3,8 @@ using PortfolioManager.DatabaseModel;
 using PortfolioManager.Validation.Validator.DatabaseModel;
 
 public sealed class DividendQueryFactory : IncomeCollectionViewModel<DividendObject, DividendObject> {
-    public DividendQueryFactory(IUnitOfWorkProvider unitOfWorkProvider, bool isDuplicate, UserObject userObject)
-        : base(unitOfWorkProvider, isDuplicate, userObject, unitOfWork => new DividendObject(unitOfWork)) {
+    public DividendQueryFactory(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject userObject)
+        : base(unitOfWorkProvider, subscribeToMessages, userObject, unitOfWork => new DividendObject(unitOfWork)) {
     }
 
     public static ChangeLogWriter<DividendObject> CreateDividendQuery(UserObject user,

@@ -11,7 +11,7 @@ public sealed class FormulaParameterCache : DataSourceBase
 {
     readonly DeferredValue<IObjectRepository<ParameterObject>> _parameterObjectsLazy;
 
-    public FormulaParameterCache(IUnitOfWorkProvider unitOfWorkProvider, bool internalConnection, FormulaObject formulaObject) : base(unitOfWorkProvider, internalConnection)
+    public FormulaParameterCache(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, FormulaObject formulaObject) : base(unitOfWorkProvider, subscribeToMessages)
     {
         _parameterObjectsLazy = _getParameterObjects(unitOfWorkProvider, formulaObject);
     }

@@ -19,7 +19,7 @@ public sealed class FormulaRepository : DataSourceBase
   private readonly DeferredValue<IObjectRepository<FormulaObject>> formulas;
   private readonly DeferredValue<SynchronizedGroupedObjectsView<BaseDomainEntry, FormulaObject>> formulasByGroup;
 
-  public FormulaRepository(IUnitOfWorkProvider unitOfWorkProvider, bool t) : base(unitOfWorkProvider, t) {
+  public FormulaRepository(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages) : base(unitOfWorkProvider, subscribeToMessages) {
     // The grouped view reads the cache lazily, so the cache must exist first.
     formulas = CreateFormulaCache(unitOfWorkProvider);
     formulasByGroup = CreateGroupedView(formulas);

@@ -18,9 +18,9 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
     private DeferredValue<UnitOfWorkList<TIncomeBaseObject>> activeIncomes;
     private DeferredValue<UnitOfWorkList<TIncomeBaseObject>> inactiveIncomes;
 
-    public IncomeCollectionViewModel(IUnitOfWorkProvider unitOfWorkProvider, bool isDuplicate, UserObject userObject,
+    public IncomeCollectionViewModel(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject userObject,
         Func<UnitOfWork, TIncomeObject> incomeFunc)
-        : base(unitOfWorkProvider, isDuplicate)
+        : base(unitOfWorkProvider, subscribeToMessages)
     {
         // Links on this view model are not expected to fire; any callback throws so an unexpected
         // link surfaces at once.

@@ -14,8 +14,8 @@ public sealed class InstrumentFormulaCache :
 {
     private readonly DeferredValue<IObjectRepository<InstrumentFormulaObject>> instrumentFormulas;
 
-    public InstrumentFormulaCache(IUnitOfWorkProvider unitOfWorkProvider, bool readOnly) :
-        base(unitOfWorkProvider, readOnly)
+    public InstrumentFormulaCache(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages) :
+        base(unitOfWorkProvider, subscribeToMessages)
     {
         // Only builds the deferred loader here; the query itself runs on the first GetFormulaSet
         // call.

@@ -12,8 +12,8 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
     /// </summary>
     private readonly DeferredValue<IObjectRepository<OutputFieldFormulaObject>> outputFields;
 
-    public InstrumentOutputFieldList(IUnitOfWorkProvider unitOfWorkProvider, bool notCloning, InstrumentFormulaObject o) :
-        base(unitOfWorkProvider, notCloning) {
+    public InstrumentOutputFieldList(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, InstrumentFormulaObject o) :
+        base(unitOfWorkProvider, subscribeToMessages) {
         outputFields = CreateList(GetContext2(), o);
     }
 

@@ -13,8 +13,8 @@ public sealed partial class LayoutStore : DataSourceBase
     private readonly LayoutType layoutType;
     private readonly string identifier;
 
-    public LayoutStore(IUnitOfWorkProvider unitOfWorkProvider, bool useTransactionalUnitOfWork, UserObject userObject, LayoutType layoutType, string identifier)
-        : base(unitOfWorkProvider, useTransactionalUnitOfWork)
+    public LayoutStore(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject userObject, LayoutType layoutType, string identifier)
+        : base(unitOfWorkProvider, subscribeToMessages)
     {
         this.layoutType = layoutType;
         this.identifier = identifier;

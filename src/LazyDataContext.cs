@@ -4,19 +4,19 @@ using DevExpress.Xpo;
 public sealed class LazyDataContext
 {
     /// <summary>
-    /// Uses a new SessionCommitter as the session provider, passing defaultIsDrillDowns to it; pass
+    /// Uses a new SessionCommitter as the session provider, passing trackModifications to it; pass
     /// an IUnitOfWorkProvider through the other constructor to share a session between contexts.
     /// </summary>
-    public LazyDataContext(ModelKey<UserObject> userKey, bool readOnly, bool defaultIsDrillDowns = false)
-        : this(userKey, new SessionCommitter(defaultIsDrillDowns), readOnly)
+    public LazyDataContext(ModelKey<UserObject> userKey, bool subscribeToMessages, bool trackModifications = false)
+        : this(userKey, new SessionCommitter(trackModifications), subscribeToMessages)
     { }
 
     /// <summary>
     /// Nothing is built here; each DeferredValue only records how to build its service, so
     /// constructing the context costs no database work. Every service shares the same session
-    /// provider and the same readOnly flag.
+    /// provider and the same subscribeToMessages flag.
     /// </summary>
-    public LazyDataContext(ModelKey<UserObject> userKey, IUnitOfWorkProvider sessionProvider, bool readOnly)
+    public LazyDataContext(ModelKey<UserObject> userKey, IUnitOfWorkProvider sessionProvider, bool subscribeToMessages)
     {
         _sessionProvider = sessionProvider;
 
@@ -24,41 +24,41 @@ public sealed class LazyDataContext
         // user is built, whichever comes first. The key is captured here, so later changes to the
         // caller's key have no effect.
         _userObject = new DeferredValue<UserObject>(() => LoadUserObject(userKey));
-        _currencyConversionMapProvider = new DeferredValue<CurrencyConversionMapProvider>(() => new CurrencyConversionMapProvider(_sessionProvider, readOnly));
+        _currencyConversionMapProvider = new DeferredValue<CurrencyConversionMapProvider>(() => new CurrencyConversionMapProvider(_sessionProvider, subscribeToMessages));
         // Building any service that takes _userObject.Value forces the user load first, so a
         // failing or missing user lookup surfaces here rather than at construction time.
-        _dataFeedManager = new DeferredValue<DataFeedManager2>(() => new DataFeedManager2(_sessionProvider, readOnly, _userObject.Value));
-        _testingDataProvider = new DeferredValue<TestingDataProvider>(() => new TestingDataProvider(_sessionProvider, readOnly));
-        _formulaRepository = new DeferredValue<FormulaRepository>(() => new FormulaRepository(_sessionProvider, readOnly));
-        _alertSource = new DeferredValue<AlertSource>(() => new AlertSource(_sessionProvider, readOnly, _userObject.Value));
-        _alertResultsModel = new DeferredValue<AlertResultsModel>(() => new AlertResultsModel(_sessionProvider, readOnly, _userObject.Value));
-        _accountListModel = new DeferredValue<AccountListModel2>(() => new AccountListModel2(_sessionProvider, readOnly, _userObject.Value));
-        _statusMessageService = new DeferredValue<StatusMessageService>(() => new StatusMessageService(_sessionProvider, readOnly, _userObject.Value));
-        _instrumentFormulaCache = new DeferredValue<InstrumentFormulaCache>(() => new InstrumentFormulaCache(_sessionProvider, readOnly));
-        _tradeGroupRepository = new DeferredValue<TradeGroupRepository>(() => new TradeGroupRepository(_sessionProvider, readOnly, _userObject.Value));
-        _tradeGroupUnionCatalog = new DeferredValue<TradeGroupUnionCatalog>(() => new TradeGroupUnionCatalog(_sessionProvider, readOnly, _userObject.Value));
-        _brokerageFormulaQueries = new DeferredValue<BrokerageFormulaQueries>(() => new BrokerageFormulaQueries(_sessionProvider, readOnly));
-        _currencySource = new DeferredValue<CurrencySource>(() => new CurrencySource(_sessionProvider, readOnly));
-        _marketObjectCache = new DeferredValue<MarketObjectCache>(() => new MarketObjectCache(_sessionProvider, readOnly, _userObject.Value));
-        _watchListCache = new DeferredValue<WatchListCache>(() => new WatchListCache(_sessionProvider, readOnly));
-        _tickerRepository = new DeferredValue<TickerRepository>(() => new TickerRepository(_sessionProvider, readOnly));
+        _dataFeedManager = new DeferredValue<DataFeedManager2>(() => new DataFeedManager2(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _testingDataProvider = new DeferredValue<TestingDataProvider>(() => new TestingDataProvider(_sessionProvider, subscribeToMessages));
+        _formulaRepository = new DeferredValue<FormulaRepository>(() => new FormulaRepository(_sessionProvider, subscribeToMessages));
+        _alertSource = new DeferredValue<AlertSource>(() => new AlertSource(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _alertResultsModel = new DeferredValue<AlertResultsModel>(() => new AlertResultsModel(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _accountListModel = new DeferredValue<AccountListModel2>(() => new AccountListModel2(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _statusMessageService = new DeferredValue<StatusMessageService>(() => new StatusMessageService(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _instrumentFormulaCache = new DeferredValue<InstrumentFormulaCache>(() => new InstrumentFormulaCache(_sessionProvider, subscribeToMessages));
+        _tradeGroupRepository = new DeferredValue<TradeGroupRepository>(() => new TradeGroupRepository(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _tradeGroupUnionCatalog = new DeferredValue<TradeGroupUnionCatalog>(() => new TradeGroupUnionCatalog(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _brokerageFormulaQueries = new DeferredValue<BrokerageFormulaQueries>(() => new BrokerageFormulaQueries(_sessionProvider, subscribeToMessages));
+        _currencySource = new DeferredValue<CurrencySource>(() => new CurrencySource(_sessionProvider, subscribeToMessages));
+        _marketObjectCache = new DeferredValue<MarketObjectCache>(() => new MarketObjectCache(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _watchListCache = new DeferredValue<WatchListCache>(() => new WatchListCache(_sessionProvider, subscribeToMessages));
+        _tickerRepository = new DeferredValue<TickerRepository>(() => new TickerRepository(_sessionProvider, subscribeToMessages));
         // The stock, currency pair and futures collections each come in two forms, typed by the
         // concrete ticker or by TickerBaseObject, built as separate instances with the same create
         // method. Objects read through one are therefore not held by the other's collection.
-        _stockTickerCollection = new DeferredValue<TickerCollection<StockTickerObject, StockTickerObject>>(() => new TickerCollection<StockTickerObject, StockTickerObject>(_sessionProvider, readOnly, TickerRepository.CreateStockTicker));
-        _stockTickerBaseCollection = new DeferredValue<TickerCollection<StockTickerObject, TickerBaseObject>>(() => new TickerCollection<StockTickerObject, TickerBaseObject>(_sessionProvider, readOnly, TickerRepository.CreateStockTicker));
-        _currencyPairCollection = new DeferredValue<TickerCollection<CurrencyPairTickerObject, CurrencyPairTickerObject>>(() => new TickerCollection<CurrencyPairTickerObject, CurrencyPairTickerObject>(_sessionProvider, readOnly, TickerRepository.CreateCurrencyPairTicker));
-        _currencyPairBaseCollection = new DeferredValue<TickerCollection<CurrencyPairTickerObject, TickerBaseObject>>(() => new TickerCollection<CurrencyPairTickerObject, TickerBaseObject>(_sessionProvider, readOnly, TickerRepository.CreateCurrencyPairTicker));
-        _futuresCollection = new DeferredValue<TickerCollection<FuturesTickerObject, FuturesTickerObject>>(() => new TickerCollection<FuturesTickerObject, FuturesTickerObject>(_sessionProvider, readOnly, TickerRepository.CreateFuturesTicker));
-        _futuresBaseCollection = new DeferredValue<TickerCollection<FuturesTickerObject, TickerBaseObject>>(() => new TickerCollection<FuturesTickerObject, TickerBaseObject>(_sessionProvider, readOnly, TickerRepository.CreateFuturesTicker));
-        _openTradeQueryBuilder = new DeferredValue<OpenTradeQueryBuilder>(() => new OpenTradeQueryBuilder(_sessionProvider, readOnly, _userObject.Value));
-        _closeTradesRepository = new DeferredValue<CloseTradesRepository>(() => new CloseTradesRepository(_sessionProvider, readOnly, _userObject.Value));
-        _dividendQueryFactory = new DeferredValue<DividendQueryFactory>(() => new DividendQueryFactory(_sessionProvider, readOnly, _userObject.Value));
-        _trustDistributionListFactory = new DeferredValue<TrustDistributionListFactory>(() => new TrustDistributionListFactory(_sessionProvider, readOnly, _userObject.Value));
-        _customGridViewController = new DeferredValue<CustomGridViewController>(() => new CustomGridViewController(_sessionProvider, readOnly, _userObject.Value));
-        _tradeExpenseSessions = new DeferredValue<TradeExpenseSessions>(() => new TradeExpenseSessions(_sessionProvider, readOnly, _userObject.Value));
-        _csvDataTemplateProvider = new DeferredValue<CsvDataTemplateProvider>(() => new CsvDataTemplateProvider(_sessionProvider, readOnly));
-        _templateMarketHoursController = new DeferredValue<TemplateMarketHoursController>(() => new TemplateMarketHoursController(_sessionProvider, readOnly));
+        _stockTickerCollection = new DeferredValue<TickerCollection<StockTickerObject, StockTickerObject>>(() => new TickerCollection<StockTickerObject, StockTickerObject>(_sessionProvider, subscribeToMessages, TickerRepository.CreateStockTicker));
+        _stockTickerBaseCollection = new DeferredValue<TickerCollection<StockTickerObject, TickerBaseObject>>(() => new TickerCollection<StockTickerObject, TickerBaseObject>(_sessionProvider, subscribeToMessages, TickerRepository.CreateStockTicker));
+        _currencyPairCollection = new DeferredValue<TickerCollection<CurrencyPairTickerObject, CurrencyPairTickerObject>>(() => new TickerCollection<CurrencyPairTickerObject, CurrencyPairTickerObject>(_sessionProvider, subscribeToMessages, TickerRepository.CreateCurrencyPairTicker));
+        _currencyPairBaseCollection = new DeferredValue<TickerCollection<CurrencyPairTickerObject, TickerBaseObject>>(() => new TickerCollection<CurrencyPairTickerObject, TickerBaseObject>(_sessionProvider, subscribeToMessages, TickerRepository.CreateCurrencyPairTicker));
+        _futuresCollection = new DeferredValue<TickerCollection<FuturesTickerObject, FuturesTickerObject>>(() => new TickerCollection<FuturesTickerObject, FuturesTickerObject>(_sessionProvider, subscribeToMessages, TickerRepository.CreateFuturesTicker));
+        _futuresBaseCollection = new DeferredValue<TickerCollection<FuturesTickerObject, TickerBaseObject>>(() => new TickerCollection<FuturesTickerObject, TickerBaseObject>(_sessionProvider, subscribeToMessages, TickerRepository.CreateFuturesTicker));
+        _openTradeQueryBuilder = new DeferredValue<OpenTradeQueryBuilder>(() => new OpenTradeQueryBuilder(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _closeTradesRepository = new DeferredValue<CloseTradesRepository>(() => new CloseTradesRepository(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _dividendQueryFactory = new DeferredValue<DividendQueryFactory>(() => new DividendQueryFactory(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _trustDistributionListFactory = new DeferredValue<TrustDistributionListFactory>(() => new TrustDistributionListFactory(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _customGridViewController = new DeferredValue<CustomGridViewController>(() => new CustomGridViewController(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _tradeExpenseSessions = new DeferredValue<TradeExpenseSessions>(() => new TradeExpenseSessions(_sessionProvider, subscribeToMessages, _userObject.Value));
+        _csvDataTemplateProvider = new DeferredValue<CsvDataTemplateProvider>(() => new CsvDataTemplateProvider(_sessionProvider, subscribeToMessages));
+        _templateMarketHoursController = new DeferredValue<TemplateMarketHoursController>(() => new TemplateMarketHoursController(_sessionProvider, subscribeToMessages));
     }
 
     /// <summary>

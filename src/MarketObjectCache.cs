@@ -10,7 +10,7 @@ public sealed class MarketObjectCache : DataSourceBase {
     readonly DeferredValue<FilteredView<MarketObject>> ordinaryMarkets;
     readonly DeferredValue<FilteredView<MarketObject>> fxMarkets;
 
-    public MarketObjectCache(IUnitOfWorkProvider unitOfWork, Boolean emitUpdateOnChange, UserObject user) : base(unitOfWork, emitUpdateOnChange) {
+    public MarketObjectCache(IUnitOfWorkProvider unitOfWork, Boolean subscribeToMessages, UserObject user) : base(unitOfWork, subscribeToMessages) {
         // Each field is deferred, so nothing is queried until a property first reads it. The views
         // below wrap this same deferred repository, so they share one loaded collection.
         this.markets = LoadMarkets(unitOfWork);

@@ -18,8 +18,8 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     private DeferredValue<UnitOfWorkList<OpenTradeBaseObject>> MarginTrades;
     private DeferredValue<UnitOfWorkList<OpenTradeBaseObject>> ForexTrades;
 
-    public OpenTradeQueryBuilder(IUnitOfWorkProvider unitOfWorkProvider, bool isRunningInDesignMode, UserObject user)
-        : base(unitOfWorkProvider, isRunningInDesignMode)
+    public OpenTradeQueryBuilder(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject user)
+        : base(unitOfWorkProvider, subscribeToMessages)
     {
         // Order matters: this.user is only set here, and the next two calls read it.
         InitializeUser(user);
@@ -30,8 +30,8 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         RegisterWeakListener(Views.ReloadRequestType.ReloadOpenTrades);
     }
 
-    public OpenTradeQueryBuilder(IUnitOfWorkProvider unitOfWorkProvider, bool isRunningInDesignMode, UserObject user, IncomeBaseObject income)
-        : base(unitOfWorkProvider, isRunningInDesignMode)
+    public OpenTradeQueryBuilder(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject user, IncomeBaseObject income)
+        : base(unitOfWorkProvider, subscribeToMessages)
     {
         InitializeUser(user);
         InitializeOpenTrades(unitOfWorkProvider, this.user, income);

@@ -8,8 +8,8 @@ public sealed partial class PayoutCollection : DataSourceBase
 {
 	private readonly DeferredValue<IObjectRepository<PayoutObject>> payouts;
 
-	public PayoutCollection(IUnitOfWorkProvider provider, bool flag, IncomeBaseObject income)
-		: base(provider, flag)
+	public PayoutCollection(IUnitOfWorkProvider provider, bool subscribeToMessages, IncomeBaseObject income)
+		: base(provider, subscribeToMessages)
 	{
 		// Payouts are not loaded here. The query runs on the first GetPayouts call.
 		this.payouts = this.CreatePayoutsLoader(provider, income);

@@ -30,13 +30,13 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
         this.showNewCurrencyViewCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(showNewCurrencyView);
     }
 
-    protected PortfolioViewModelBase(T view, ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool isCurrencyDifferent)
-        : this(view, gui, createSession(gui, unitOfWorkProvider, isCurrencyDifferent))
+    protected PortfolioViewModelBase(T view, ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages)
+        : this(view, gui, createSession(gui, unitOfWorkProvider, subscribeToMessages))
     {
     }
 
-    protected PortfolioViewModelBase(T view, ViewContext2 gui, bool isCurrencyDifferent, bool convert2CurrentCurrency)
-        : this(view, gui, createSession(gui, isCurrencyDifferent, convert2CurrentCurrency))
+    protected PortfolioViewModelBase(T view, ViewContext2 gui, bool subscribeToMessages, bool trackModifications)
+        : this(view, gui, createSession(gui, subscribeToMessages, trackModifications))
     {
     }
 
@@ -97,13 +97,13 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     /// The two createSession overloads differ only by argument types; with a bool in the second
     /// position the compiler picks the overload that takes two bools.
     /// </summary>
-    private static LazyDataContext createSession(ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool isCurrencyDifferent)
+    private static LazyDataContext createSession(ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages)
     {
-        return new LazyDataContext(gui.GetUserKey(), unitOfWorkProvider, isCurrencyDifferent);
+        return new LazyDataContext(gui.GetUserKey(), unitOfWorkProvider, subscribeToMessages);
     }
     
-    private static LazyDataContext createSession(ViewContext2 gui, bool isCurrencyDifferent, bool convert2CurrentCurrency)
+    private static LazyDataContext createSession(ViewContext2 gui, bool subscribeToMessages, bool trackModifications)
     {
-        return new LazyDataContext(gui.GetUserKey(), isCurrencyDifferent, convert2CurrentCurrency);
+        return new LazyDataContext(gui.GetUserKey(), subscribeToMessages, trackModifications);
     }
 }

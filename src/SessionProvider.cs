@@ -13,8 +13,8 @@ public sealed class SessionProvider : DataSourceBase
 	private readonly DeferredValue<IObjectRepository<MarketTradingHoursPeriodObject>> periods;
 	private readonly MarketTradingHoursTemplateObject template;
 
-	public SessionProvider(IUnitOfWorkProvider provider, bool flag, MarketTradingHoursTemplateObject template)
-		: base(provider, flag)
+	public SessionProvider(IUnitOfWorkProvider provider, bool subscribeToMessages, MarketTradingHoursTemplateObject template)
+		: base(provider, subscribeToMessages)
 	{
 		this.template = template;
 		this.periods = new DeferredValue<IObjectRepository<MarketTradingHoursPeriodObject>>(LoadPeriods);

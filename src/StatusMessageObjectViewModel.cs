@@ -15,7 +15,7 @@ public sealed partial class StatusMessageService : DataSourceBase
     /// </summary>
     private readonly DeferredValue<IObjectRepository<StatusMessageObject>> statusMessages;
 
-    public StatusMessageService(IUnitOfWorkProvider unitOfWorkProvider, bool isCancelable, UserObject userObject) : base(unitOfWorkProvider, isCancelable)
+    public StatusMessageService(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject userObject) : base(unitOfWorkProvider, subscribeToMessages)
     {
         statusMessages = CreateStatusMessagesLazy(unitOfWorkProvider, userObject);
         RegisterWeakListener(ReloadRequestType.ReloadStatusMessages);

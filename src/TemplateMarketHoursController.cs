@@ -23,8 +23,8 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// </summary>
     /// <param name="portfolioManagerManager"><see cref="IUnitOfWorkProvider"/> that holds all objects for this application.</param>
     /// <param name="isBusy">An indicator that shows when this data source is doing work.</param>
-    public TemplateMarketHoursController(IUnitOfWorkProvider portfolioManagerManager, bool isBusy)
-        : base(portfolioManagerManager, isBusy)
+    public TemplateMarketHoursController(IUnitOfWorkProvider portfolioManagerManager, bool subscribeToMessages)
+        : base(portfolioManagerManager, subscribeToMessages)
     {
         // Lazy loaded
         this._marketTradingHoursTemplates = CreateLazyMarketTradingHoursTemplates(portfolioManagerManager);

@@ -12,8 +12,8 @@ public sealed class TestingDataProvider : DataSourceBase
 {
     private readonly DeferredValue<IObjectRepository<TestingDataObject>> _TestingDataObjectRepository;
 
-    public TestingDataProvider(IUnitOfWorkProvider context, bool trackModifications)
-        : base(context, trackModifications)
+    public TestingDataProvider(IUnitOfWorkProvider context, bool subscribeToMessages)
+        : base(context, subscribeToMessages)
     {
         this._TestingDataObjectRepository = CreateLazyTestingDataObjectRepository(context);
     }

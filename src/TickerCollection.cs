@@ -22,8 +22,8 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
     /// <summary>
     /// Initializes a new instance of the TickerCollection class.
     /// </summary>
-    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool isInManipulatorMode, Func<UnitOfWork, T0> selector)
-        : base(unitOfWork, isInManipulatorMode)
+    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool subscribeToMessages, Func<UnitOfWork, T0> selector)
+        : base(unitOfWork, subscribeToMessages)
     {
         _selector = selector;
         // The repository is built lazily on first access to GetTickers, not in the constructor.
@@ -34,8 +34,8 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
     /// <summary>
     /// Initializes a new instance of the TickerCollection class limited to the tickers of a market.
     /// </summary>
-    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool isInManipulatorMode, MarketObject market, Func<UnitOfWork, T0> selector)
-        : base(unitOfWork, isInManipulatorMode)
+    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool subscribeToMessages, MarketObject market, Func<UnitOfWork, T0> selector)
+        : base(unitOfWork, subscribeToMessages)
     {
         _selector = selector;
         _tickers = CreateTickersByMarketLazy(unitOfWork, market);

@@ -24,8 +24,8 @@ public sealed partial class TickerRepository : DataSourceBase
     /// Initializes a new instance of the <see cref="T:TickerRepository" /> class.
     /// </summary>
     /// <param name="dataLayer">The data Layer.</param>
-    public TickerRepository(IUnitOfWorkProvider dataLayer, bool cancelled)
-        : base(dataLayer, cancelled)
+    public TickerRepository(IUnitOfWorkProvider dataLayer, bool subscribeToMessages)
+        : base(dataLayer, subscribeToMessages)
     {
         // The collection is built lazily. Nothing is read from the database until GetTickers is
         // first called.
@@ -41,8 +41,8 @@ public sealed partial class TickerRepository : DataSourceBase
     /// </summary>
     /// <param name="dataLayer">The data Layer.</param>
     /// <param name="marketObject">The market object filter.</param>
-    public TickerRepository(IUnitOfWorkProvider dataLayer, bool cancelled, MarketObject marketObject)
-        : base(dataLayer, cancelled)
+    public TickerRepository(IUnitOfWorkProvider dataLayer, bool subscribeToMessages, MarketObject marketObject)
+        : base(dataLayer, subscribeToMessages)
     {
         // This repository is limited to one market. Tickers it creates are tied to that market
         // through MarketTickerContext.

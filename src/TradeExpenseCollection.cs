@@ -12,7 +12,7 @@ public sealed partial class TradeExpenseCollection : DataSourceBase
 	/// </summary>
 	private readonly DeferredValue<IObjectRepository<TradeExpenseFormulaObject>> expenses;
 
-	public TradeExpenseCollection(IUnitOfWorkProvider provider, bool flag, BrokerageFormulaObject brokerageFormula) : base(provider, flag)
+	public TradeExpenseCollection(IUnitOfWorkProvider provider, bool subscribeToMessages, BrokerageFormulaObject brokerageFormula) : base(provider, subscribeToMessages)
 	{
 		expenses = CreateExpenses(provider, brokerageFormula);
 	}

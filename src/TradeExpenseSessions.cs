@@ -18,7 +18,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	/// Every constructor builds only deferred values; no query runs until a list or the repository
 	/// is first read.
 	/// </summary>
-	public TradeExpenseSessions(IUnitOfWorkProvider sessionProvider, Boolean isTrackingSession, UserObject user) : base(sessionProvider, isTrackingSession)
+	public TradeExpenseSessions(IUnitOfWorkProvider sessionProvider, Boolean subscribeToMessages, UserObject user) : base(sessionProvider, subscribeToMessages)
 	{
 		mUserObject = user;
 		mTradeExpensesSession = GetTradeExpensesSessionLazy(sessionProvider, user);
@@ -33,7 +33,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	/// Trade-based instances leave mUserObject null, so the EnumerateExpenses overload without a
 	/// user passes null for them.
 	/// </summary>
-	public TradeExpenseSessions(IUnitOfWorkProvider sessionProvider, Boolean isTrackingSession, OpenTradeBaseObject openTradeBaseObject) : base(sessionProvider, isTrackingSession)
+	public TradeExpenseSessions(IUnitOfWorkProvider sessionProvider, Boolean subscribeToMessages, OpenTradeBaseObject openTradeBaseObject) : base(sessionProvider, subscribeToMessages)
 	{
 		mTradeExpensesSession = GetTradeExpensesSessionLazy(sessionProvider, openTradeBaseObject);
 		InitializeSubSessionLazies(sessionProvider, openTradeBaseObject);
@@ -41,7 +41,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		RegisterWeakListener(ReloadRequestType.ReloadTradeExpenses);
 	}
 	
-	public TradeExpenseSessions(IUnitOfWorkProvider sessionProvider, Boolean isTrackingSession, CloseTradeBaseObject closeTradeBaseObject) : base(sessionProvider, isTrackingSession)
+	public TradeExpenseSessions(IUnitOfWorkProvider sessionProvider, Boolean subscribeToMessages, CloseTradeBaseObject closeTradeBaseObject) : base(sessionProvider, subscribeToMessages)
 	{
 		mTradeExpensesSession = GetTradeExpensesSessionLazy(sessionProvider, closeTradeBaseObject);
 		InitializeSubSessionLazies(sessionProvider, closeTradeBaseObject);

@@ -32,7 +32,7 @@ public sealed class TradeGroupRepository : DataSourceBase
 
     #region Constructor
 
-    public TradeGroupRepository(IUnitOfWorkProvider unitOfWorkProvider, bool isService, UserObject user) : base(unitOfWorkProvider, isService)
+    public TradeGroupRepository(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject user) : base(unitOfWorkProvider, subscribeToMessages)
     {
         // Must be assigned before the views, whose deferred factories call GetGroups and read this
         // field when first evaluated.

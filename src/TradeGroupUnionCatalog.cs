@@ -16,7 +16,7 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
     readonly DeferredValue<FilteredView<TradeGroupUnionObject>> _inactiveTradeGroupUnionObjectsLazy;
     readonly DeferredValue<IObjectRepository<TradeGroupUnionObject>> _tradeGroupUnionObjectsLazy;
 
-    public TradeGroupUnionCatalog(IUnitOfWorkProvider unitOfWorkProvider, bool internalConnection, UserObject userObject) : base(unitOfWorkProvider, internalConnection)
+    public TradeGroupUnionCatalog(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject userObject) : base(unitOfWorkProvider, subscribeToMessages)
     {
         // The repository must be created before the views, because both view factories read it
         // through GetAllUnions when first evaluated.

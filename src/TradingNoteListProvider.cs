@@ -29,9 +29,9 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
     public IObjectRepository<TradingNoteObject>
         TradingNotesSession => _tradingNoteSessionBridge.Value;
 
-    public TradingNoteListProvider(IUnitOfWorkProvider session, bool initXpo,
+    public TradingNoteListProvider(IUnitOfWorkProvider session, bool subscribeToMessages,
         UserObject userObject
-    ) : base(session, initXpo)
+    ) : base(session, subscribeToMessages)
     {
         _tradingNoteSessionBridge =
             InitXpoLazySessionTradingNotes(session, userObject);
@@ -41,9 +41,9 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
     }
 
 
-    public TradingNoteListProvider(IUnitOfWorkProvider session, bool initXpo,
+    public TradingNoteListProvider(IUnitOfWorkProvider session, bool subscribeToMessages,
         OpenTradeBaseObject openTradeBaseObject
-    ) : base(session, initXpo)
+    ) : base(session, subscribeToMessages)
     {
         _tradingNoteSessionBridge =
             InitXpoLazySessionTradingNotes(
@@ -51,9 +51,9 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
         RegisterWeakListener(ReloadRequestType.ReloadTradingNotes);
     }
 
-    public TradingNoteListProvider(IUnitOfWorkProvider session, bool initXpo,
+    public TradingNoteListProvider(IUnitOfWorkProvider session, bool subscribeToMessages,
         CloseTradeBaseObject closeTradeBaseObject
-    ) : base(session, initXpo)
+    ) : base(session, subscribeToMessages)
     {
         _tradingNoteSessionBridge =
             InitXpoLazySessionTradingNotes(

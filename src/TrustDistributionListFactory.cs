@@ -2,8 +2,8 @@ using PortfolioManager.DatabaseModel;
 
 public sealed class TrustDistributionListFactory : IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>
 {
-    public TrustDistributionListFactory(IUnitOfWorkProvider unitOfWorkProvider, bool isDuplicate, UserObject userObject)
-        : base(unitOfWorkProvider, isDuplicate, userObject, unitOfWork => new TrustDistributionObject(unitOfWork))
+    public TrustDistributionListFactory(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject userObject)
+        : base(unitOfWorkProvider, subscribeToMessages, userObject, unitOfWork => new TrustDistributionObject(unitOfWork))
     {
     }
 

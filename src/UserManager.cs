@@ -18,7 +18,7 @@ public sealed class UserManager : DataSourceBase
 
 	#region Constructors
 
-	public UserManager(IUnitOfWorkProvider application, bool designMode) : base(application, designMode)
+	public UserManager(IUnitOfWorkProvider application, bool subscribeToMessages) : base(application, subscribeToMessages)
 	{
 		// The repository is built on the first GetUsers call, not here, so creating the manager
 		// costs no query.

@@ -21,8 +21,8 @@ public sealed class WatchListCache : DataSourceBase
     /// </summary>
     private readonly DeferredValue<IObjectRepository<WatchListObject>> m_WatchListsQueryLazy;
 
-    public WatchListCache(IUnitOfWorkProvider unitOfWorkProvider, Boolean isReadSchema)
-        : base(unitOfWorkProvider, isReadSchema)
+    public WatchListCache(IUnitOfWorkProvider unitOfWorkProvider, Boolean subscribeToMessages)
+        : base(unitOfWorkProvider, subscribeToMessages)
     {
         m_WatchListsQueryLazy = InitQuery(unitOfWorkProvider);
 

@@ -13,8 +13,8 @@ public sealed partial class WatchListSymbolLoader : DataSourceBase
     /// </summary>
     readonly DeferredValue<IObjectRepository<SymbolObject>> symbolObjects;
 
-    public WatchListSymbolLoader(IUnitOfWorkProvider unitOfWorkFactory, bool trackSelectionChanged, WatchListObject associatedWatchListObject)
-        : base(unitOfWorkFactory, trackSelectionChanged)
+    public WatchListSymbolLoader(IUnitOfWorkProvider unitOfWorkFactory, bool subscribeToMessages, WatchListObject associatedWatchListObject)
+        : base(unitOfWorkFactory, subscribeToMessages)
     {
         symbolObjects = CreateSymbolObjects(unitOfWorkFactory, associatedWatchListObject);
     }

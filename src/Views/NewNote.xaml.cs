@@ -81,7 +81,7 @@ namespace Views
         {
             openTradeRepository = repository;
             openShareTradeObject = repository.CreateObject<OpenShareTradeObject>();
-            tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), initXpo: false, OpenShareTradeObject);
+            tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), subscribeToMessages: false, OpenShareTradeObject);
             openTradeCriteria = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)repository);
             propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
             WindowBinder.Initialize(propertyChangedLinks, this);
