@@ -8,15 +8,15 @@ using PortfolioManager.BusinessModel;
 /// </summary>
 public sealed class BusinessModelContext : IBusinessModelState
 {
-   private readonly ViewContext2 _cache;
+   private readonly ViewContext2 _viewContext;
    private readonly LazyDataContext _session;
    private readonly ICurrencyConverter _currencyConverter;
    private readonly TradeFilter _tradeFilterList;
    private readonly DateRange _dataRange;
 
-   public BusinessModelContext(ViewContext2 cache, IUnitOfWorkProvider session)
+   public BusinessModelContext(ViewContext2 viewContext, IUnitOfWorkProvider session)
    {
-      _cache = cache;
+      _viewContext = viewContext;
       // Builds the data context around the supplied unit-of-work provider; the two constructors
       // without a provider pass false in that position instead.
       _session = new LazyDataContext(PortfolioManagerState.GetUserKey(), session, false);
@@ -24,53 +24,53 @@ public sealed class BusinessModelContext : IBusinessModelState
       // be null before it.
       BusinessModelCache = new BusinessModelCache2(Session);
       Options = new TickerQuotesSettings();
-      // Reads the cache through PortfolioManagerState, so _cache has to be assigned first.
-      BusinessModelState2 persistentOptionList = new BusinessModelState2(PortfolioManagerState, Session);
+      // Reads the view context through PortfolioManagerState, so _viewContext has to be assigned first.
+      BusinessModelState2 businessModelState = new BusinessModelState2(PortfolioManagerState, Session);
       // Needs Options to be set first, since the converter takes its quotes type from it.
-      _currencyConverter = new CurrencyConverter2(persistentOptionList, Options.GetQuotesType());
+      _currencyConverter = new CurrencyConverter2(businessModelState, Options.GetQuotesType());
       _tradeFilterList = new TradeFilter(Array.Empty<SourceDescriptor>());
       _dataRange = new DateRange();
    }
 
-   public BusinessModelContext(ViewContext2 cache)
+   public BusinessModelContext(ViewContext2 viewContext)
    {
-      _cache = cache;
+      _viewContext = viewContext;
       _session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
       BusinessModelCache = new BusinessModelCache2(Session);
       Options = new TickerQuotesSettings();
-      BusinessModelState2 persistentOptionList = new BusinessModelState2(PortfolioManagerState, Session);
-      _currencyConverter = new CurrencyConverter2(persistentOptionList, Options.GetQuotesType());
+      BusinessModelState2 businessModelState = new BusinessModelState2(PortfolioManagerState, Session);
+      _currencyConverter = new CurrencyConverter2(businessModelState, Options.GetQuotesType());
       _tradeFilterList = new TradeFilter(Array.Empty<SourceDescriptor>());
       _dataRange = new DateRange();
    }
 
-   public BusinessModelContext(ViewContext2 cache, IUnitOfWorkProvider session, Action<TickerQuotesSettings> optionsInit)
+   public BusinessModelContext(ViewContext2 viewContext, IUnitOfWorkProvider session, Action<TickerQuotesSettings> optionsInit)
    {
-      _cache = cache;
+      _viewContext = viewContext;
       _session = new LazyDataContext(PortfolioManagerState.GetUserKey(), session, false);
       BusinessModelCache = new BusinessModelCache2(Session);
       // The callback runs on a fresh settings object before any later step reads Options, so the
       // converter sees the customised quotes type.
       Options = createOptionList(optionsInit);
-      BusinessModelState2 persistentOptionList = new BusinessModelState2(PortfolioManagerState, Session);
-      _currencyConverter = new CurrencyConverter2(persistentOptionList, Options.GetQuotesType());
+      BusinessModelState2 businessModelState = new BusinessModelState2(PortfolioManagerState, Session);
+      _currencyConverter = new CurrencyConverter2(businessModelState, Options.GetQuotesType());
       _tradeFilterList = new TradeFilter(Array.Empty<SourceDescriptor>());
       _dataRange = new DateRange();
    }
 
-   public BusinessModelContext(ViewContext2 cache, Action<TickerQuotesSettings> optionsInit)
+   public BusinessModelContext(ViewContext2 viewContext, Action<TickerQuotesSettings> optionsInit)
    {
-      _cache = cache;
+      _viewContext = viewContext;
       _session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
       BusinessModelCache = new BusinessModelCache2(Session);
       Options = createOptionList(optionsInit);
-      BusinessModelState2 persistentOptionList = new BusinessModelState2(PortfolioManagerState, Session);
-      _currencyConverter = new CurrencyConverter2(persistentOptionList, Options.GetQuotesType());
+      BusinessModelState2 businessModelState = new BusinessModelState2(PortfolioManagerState, Session);
+      _currencyConverter = new CurrencyConverter2(businessModelState, Options.GetQuotesType());
       _tradeFilterList = new TradeFilter(Array.Empty<SourceDescriptor>());
       _dataRange = new DateRange();
    }
 
-   public ViewContext2 PortfolioManagerState => _cache;
+   public ViewContext2 PortfolioManagerState => _viewContext;
 
    public LazyDataContext Session => _session;
 
