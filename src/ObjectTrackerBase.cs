@@ -8,8 +8,8 @@ using TradingNote = PortfolioManager.DatabaseModel.TradingNote;
 
 /// <summary>
 /// Records pending edits per object, keyed by TemporaryKey, from delete, update and save events.
-/// The record is pruned after each completed unit of work. Only members marked modified and listed
-/// in defaultPropertiesToTrack are recorded, so by default just Oid.
+/// The record is pruned after each completed unit of work. Every member marked modified is
+/// recorded except those listed in untrackedMemberNames, by default just Oid.
 /// </summary>
 public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
 {
@@ -27,10 +27,10 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
     /// </summary>
     private readonly Dictionary<TemporaryKey, ObjectEditState<T>> mappedItems = new Dictionary<TemporaryKey, ObjectEditState<T>>();
     /// <summary>
-    /// IsSkippedMember returns false only for names in this set, so members outside it are never
-    /// recorded even when modified.
+    /// IsSkippedMember returns true for names in this set, so these members are never recorded
+    /// even when modified.
     /// </summary>
-    private readonly HashSet<string> defaultPropertiesToTrack = new HashSet<string>{ nameof(ModelObjectBase.Oid)};
+    private readonly HashSet<string> untrackedMemberNames = new HashSet<string>{ nameof(ModelObjectBase.Oid)};
 
     protected abstract void OnCommitting();
 
@@ -203,7 +203,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
     {
         if (memberInfo.IsPersistent && !memberInfo.IsAssociationList && !memberInfo.IsAutoGenerate && memberInfo.GetModified(item))
         {
-            return this.defaultPropertiesToTrack.Contains(memberInfo.Name);
+            return this.untrackedMemberNames.Contains(memberInfo.Name);
         }
         return true;
     }
