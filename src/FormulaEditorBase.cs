@@ -79,7 +79,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 					                          .GetSelectionState(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          this.GetFormulaService()
-					                          .AddItem(this.SelectedTradeExpenseFormulaObject);
+					                          .MoveUp(this.SelectedTradeExpenseFormulaObject);
 				                          }
 			                          });
 
@@ -90,7 +90,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 					                          .GetSelectionState(), this.SelectedTradeExpenseFormulaObject))
 				                          {
 					                          this.GetFormulaService()
-					                          .RemoveItem(this.SelectedTradeExpenseFormulaObject);
+					                          .MoveDown(this.SelectedTradeExpenseFormulaObject);
 				                          }
 			                          });
 	}

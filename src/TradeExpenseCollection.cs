@@ -59,16 +59,15 @@ public sealed partial class TradeExpenseCollection : DataSourceBase
 		return GetContext2().GetChildCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject>(GetExpenses(), item);
 	}
 
-	public void AddItem(TradeExpenseFormulaObject item)
+	public void MoveUp(TradeExpenseFormulaObject item)
 	{
-		// Adding shifts the item up in the stored order rather than inserting it; the order values
-		// drive the ascending sort.
+		// Shifts the item up in the stored order; the order values drive the ascending sort.
 		OrderingHelper.MoveUp<TradeExpenseFormulaObject>(GetExpenses(), item);
 	}
 
-	public void RemoveItem(TradeExpenseFormulaObject item)
+	public void MoveDown(TradeExpenseFormulaObject item)
 	{
-		// Removal shifts the item down in order rather than deleting it.
+		// Shifts the item down in the stored order.
 		OrderingHelper.MoveDown<TradeExpenseFormulaObject>(GetExpenses(), item);
 	}
 
