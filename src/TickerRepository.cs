@@ -241,7 +241,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <summary>
     /// Loads the tickers marked for deletion, deletes them and commits the session.
     /// </summary>
-    public static void RefreshTickers()
+    public static void PurgeMarkedTickers()
     {
         var sessionCommitter = new SessionCommitter(false);
         var tickers = sessionCommitter.GetObjectsByCriteria<TickerBaseObject>(

@@ -122,7 +122,7 @@ namespace Views
 
             LayoutStore.CommitDeletions();
 
-            TickerRepository.RefreshTickers();
+            TickerRepository.PurgeMarkedTickers();
 
             MarketObjectCache.DeleteMarkedMarkets();
 

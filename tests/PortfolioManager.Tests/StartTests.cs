@@ -12,7 +12,7 @@ namespace PortfolioManager.Tests
     // - StartupTasks.Initialize and InitializeDefaultSettings: AppSettingsStore builds its settings
     //   folder from hidden strings, so the settings files are never read or written;
     //   UpdateDatasets: DataLayerFactory's connection string is hidden.
-    // - TickerRepository.RefreshTickers: the ticker repository (DatabaseModelStore) listens
+    // - TickerRepository.PurgeMarkedTickers: the ticker repository (DatabaseModelStore) listens
     //   through WeakEventManager, which Mono lacks.
     // - The crash report: ErrorReportModel reads the log size from AppSettingsStore and formats
     //   the log through a hidden string, so no report model (and so no save or mail) is built.
