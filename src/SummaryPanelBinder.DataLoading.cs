@@ -69,7 +69,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
             ctx.TradeFilterList.AddFilter(dateFilter);
             // The same range bounds both the trade filters and the context's data range so they
             // cannot disagree.
-            ctx.DataRange.ApplyDates(true, (ITimeValidator)dateRange);
+            ctx.DataRange.ApplyDates(true, dateRange);
         }
     }
 

@@ -157,7 +157,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
     private static IReadOnlyList<ValueWithArguments<TradeBase>> GetTrades(BusinessModelContext state,
         CustomGridObject customGridObject)
     {
-        var trades = new TradesList((IBusinessModelState)state, state.Session.UserObject.CurrencyObject, state.TradeFilterList);
+        var trades = new TradesList(state, state.Session.UserObject.CurrencyObject, state.TradeFilterList);
         var tradeBases = new List<ValueWithArguments<TradeBase>>();
         GridParameterEditor customGridCalculator = new GridParameterEditor(state, customGridObject);
 

@@ -11,8 +11,8 @@ public sealed class TradeImportWriter
 {
     public static void ImportTrades(LazyDataContext a, CloseTradeAssignmentStrategyType ctas, IEnumerable<OpenTradeBase> nOtbs, IEnumerable<CloseTradeBase> nCtbs)
     {
-        var oOtbs = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(a.UserObject, (IObjectEvents<OpenTradeBaseObject>)a.GetOpenTradeQueryBuilder().GetAllOpenTrades());
-        var oCtbs = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(a.UserObject, (IObjectEvents<CloseTradeBaseObject>)a.GetCloseTradesRepository().GetCloseTrades());
+        var oOtbs = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(a.UserObject, a.GetOpenTradeQueryBuilder().GetAllOpenTrades());
+        var oCtbs = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(a.UserObject, a.GetCloseTradesRepository().GetCloseTrades());
 
         // Paired trades are written first, so their closes already reduce open quantities before
         // unpaired close trades are matched against open positions.

@@ -39,8 +39,8 @@ namespace PortfolioManager.UI.AttachedProperty
             var styleHolder = (FrameworkElement)d;
             var newValue = (CompoundStyle)e.NewValue;
 
-            BindingHelper.Bind(styleHolder, FrameworkElement.StyleProperty, (object)newValue,
-                StringResolver.GetString(-997537752), (System.Action<Binding>)null);
+            BindingHelper.Bind(styleHolder, FrameworkElement.StyleProperty, newValue,
+                StringResolver.GetString(-997537752), null);
         }
 
     }
