@@ -77,7 +77,7 @@ public sealed class TradeFilter : ITradeFilter
 		}
 		// These kinds keep only one source, and a later one replaces the earlier; all other kinds
 		// collect every source added.
-		if (source.GetKind() == SourceDescriptor.SourceKind.TradeStatus || source.GetKind() == 0 || source.GetKind() == SourceDescriptor.SourceKind.Position || source.GetKind() == SourceDescriptor.SourceKind.Instrument || source.GetKind() == SourceDescriptor.SourceKind.DataRange)
+		if (source.GetKind() == SourceDescriptor.SourceKind.TradeStatus || source.GetKind() == SourceDescriptor.SourceKind.Ticker || source.GetKind() == SourceDescriptor.SourceKind.Position || source.GetKind() == SourceDescriptor.SourceKind.Instrument || source.GetKind() == SourceDescriptor.SourceKind.DataRange)
 		{
 			filters.Remove(source.GetKind());
 			filters.Add(source.GetKind(), source);

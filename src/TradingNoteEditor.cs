@@ -11,7 +11,7 @@ public sealed class TradingNoteEditor : TradingNoteEditor2<IRenamable>
 		this.source = source;
 		// The change-log snapshot is taken only for owner type 0; for other owners changeLog stays
 		// null.
-		if (TradingNoteObject.TradingNoteOwnerType == 0)
+		if (TradingNoteObject.TradingNoteOwnerType == TradingNoteOwnerType.None)
 		{
 			changeLog = TradingNoteListProvider.CreateTradingNoteSnapshot(Session.UserObject, this.source);
 		}
