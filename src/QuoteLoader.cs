@@ -147,8 +147,7 @@ public sealed class QuoteLoader
             {
                 // Close is converted to a nullable decimal, so the stored price may end up null
                 // even when a quote was found.
-                decimal? doubleVal = NullableDecimalConverter.TryToNullableDecimal(readOnlyQuote.Close);
-                tradeBase.TickerPrice = doubleVal;
+                tradeBase.TickerPrice = NullableDecimalConverter.TryToNullableDecimal(readOnlyQuote.Close);
                 tradeBase.TickerPriceDateTime = readOnlyQuote.DateTime;
             }
         }

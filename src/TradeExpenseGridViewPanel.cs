@@ -116,10 +116,9 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
         // Columns are sorted by Order once, so each row's parameter array lines up with the
         // displayed column order.
         List<CustomGridColumn> orderedColumns = CollectionExtensions.AsReusable(columns.OrderBy(column => column.Order));
-        ITradeExpense tradeExpense;
         for (var i = 0; i < tradeExpenseProjection.BusinessModels.Count; i++)
         {
-            tradeExpense = tradeExpenseProjection.BusinessModels[i];
+            ITradeExpense tradeExpense = tradeExpenseProjection.BusinessModels[i];
             object[] parameters = LoadColumnParameters(orderedColumns, tradeExpense);
             var tradeExpenseRow = new ValueWithArguments<ITradeExpense>(tradeExpense, parameters);
             tradeExpenseRows.Add(tradeExpenseRow);
@@ -147,9 +146,7 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
 
     private void DoShowAllChanged()
     {
-        var barItem = ViewPanelState().BarItems[StringResolver.GetString(-997585630)];
-
-        barItem.IsEnabled = !_customTradeExpenseGridViewPanelModel.ShowAll;
+        ViewPanelState().BarItems[StringResolver.GetString(-997585630)].IsEnabled = !_customTradeExpenseGridViewPanelModel.ShowAll;
         ViewPanelState().BarItems[StringResolver.GetString(-997585662)].IsEnabled = !_customTradeExpenseGridViewPanelModel.ShowAll;
     }
 

@@ -70,9 +70,7 @@ public sealed class TradeFilterEvaluator
                                     return false;
                                 }
 
-                                var closeTradeDatatTimeCondition = closeTradeTransactionDateTime > rangeUpperLimit;
-
-                                return closeTradeDatatTimeCondition;
+                                return closeTradeTransactionDateTime > rangeUpperLimit;
                             });
 
                             // The trade is kept if it opened after the range value, or if it was
@@ -111,9 +109,7 @@ public sealed class TradeFilterEvaluator
                                     return false;
                                 }
 
-                                var closeTradeDatatTimeCondition = closeTradeTransactionDateTime > rangeUpperLimit;
-
-                                return closeTradeDatatTimeCondition;
+                                return closeTradeTransactionDateTime > rangeUpperLimit;
                             });
 
                             if (!minimumFilterDateTimeCondition && (!openTradeSoldCondition || closeTradeQuantityObjects))

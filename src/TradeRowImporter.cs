@@ -596,9 +596,7 @@ public sealed class TradeRowImporter
 
 				var parameter1 = EnumDisplayCache.GetEnumDisplay(fieldType);
 
-				var parameter2 = valueStr;
-
-				var message = string.Format(errorMessage1, parameter1.Display, parameter2);
+				var message = string.Format(errorMessage1, parameter1.Display, valueStr);
 
 				return new Failure(message);
 			}
@@ -641,9 +639,7 @@ public sealed class TradeRowImporter
 
 				var parameter1 = EnumDisplayCache.GetEnumDisplay(fieldType);
 
-				var parameter2 = valueStr;
-
-				var message = string.Format(errorMessage1, parameter1.Display, parameter2);
+				var message = string.Format(errorMessage1, parameter1.Display, valueStr);
 
 				return new Failure(message);
 			}

@@ -45,10 +45,8 @@ namespace PortfolioManager.UI.Window.Income.Common
             IEnumerable<OpenTradeBaseObject> openTrades)
         {
             var map = new PropertyDependencyTree<TickerObjectId, OpenTradeBaseObject>();
-            OpenTradeBaseObject openTrade;
-            foreach (var item in openTrades)
+            foreach (var openTrade in openTrades)
             {
-                openTrade = item;
                 map.Add((TickerObjectId)openTrade.TickerBaseObject, openTrade);
             }
             return map;
