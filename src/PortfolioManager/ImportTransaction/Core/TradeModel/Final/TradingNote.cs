@@ -124,16 +124,16 @@ namespace PortfolioManager.ImportTransaction.Core.TradeModel.Final
             ValidationErrors.Clear();
 
             // validation independent from database schema
-            var trade = new TradingNoteValidator(this);
+            var validator = new TradingNoteValidator(this);
 
             // Errors are copied only when some exist, leaving ValidationErrors empty after the
             // clear when the note passes.
-            if (trade.Errors.HasErrors)
-                ValidationErrors.AddErrors(trade.Errors);
+            if (validator.Errors.HasErrors)
+                ValidationErrors.AddErrors(validator.Errors);
 
             // The result comes from the validator's own errors, not from ValidationErrors, so it
             // does not depend on what AddErrors does with them.
-            return !trade.Errors.HasErrors;
+            return !validator.Errors.HasErrors;
         }
         #endregion
 
