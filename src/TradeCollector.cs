@@ -114,7 +114,7 @@ public sealed class TradeCollector
 
         if (!alreadyUsedClosingTradeBases.TryGetValue(closeTradeBaseObject.TypeSafeCloseTradeBaseObjectID, out wasProcessed))
         {
-            if (tradeFilterEvaluator.GetFilterMode() == TradeFilterModeType.InitialOpen || tradeFilterEvaluator.IsCloseTradeInRange(closeTradeBaseObject))
+            if (tradeFilterEvaluator.GetFilterMode() == TradeFilterModeType.InitialOpen || tradeFilterEvaluator.IsCloseTradeOutOfRange(closeTradeBaseObject))
             {
                 // The closing trade is recorded before returning, so an opening that reaches it
                 // again through another parcel does not add it twice.
@@ -135,9 +135,9 @@ public sealed class TradeCollector
                 return false;
             }
 
-            // Only openings that are not pending, not income pending and not matched by
-            // MatchesOpenTrade are followed. This is the same test the opening overload applies.
-            foreach (var closeTradeQuantityObject in closeTradeBaseObject.CloseTradeQuantityObjects.Where(a => !a.OpenTradeQuantityObject.OpenTradeBaseObject.IsPending && !a.OpenTradeQuantityObject.OpenTradeBaseObject.IsIncomePending && !tradeFilterEvaluator.MatchesOpenTrade(a.OpenTradeQuantityObject.OpenTradeBaseObject)))
+            // Only openings that are not pending, not income pending and not excluded by
+            // IsOpenTradeExcluded are followed. This is the same test the opening overload applies.
+            foreach (var closeTradeQuantityObject in closeTradeBaseObject.CloseTradeQuantityObjects.Where(a => !a.OpenTradeQuantityObject.OpenTradeBaseObject.IsPending && !a.OpenTradeQuantityObject.OpenTradeBaseObject.IsIncomePending && !tradeFilterEvaluator.IsOpenTradeExcluded(a.OpenTradeQuantityObject.OpenTradeBaseObject)))
             {
                 // The opening is added before the closed piece so the opening's own trade appears
                 // first. Its ID set stops it being added again later from the main loop.
@@ -154,7 +154,7 @@ public sealed class TradeCollector
     {
         // HashSet.Add returns false for an ID already seen. Marking the opening before the
         // recursion below keeps the open/close walk from cycling.
-        if (alreadyUsedOpingTradeObjectsIDs.Add(openTradeBaseObject.TypeSafeOpenTradeBaseObjectID) && !tradeFilterEvaluator.MatchesOpenTrade(openTradeBaseObject))
+        if (alreadyUsedOpingTradeObjectsIDs.Add(openTradeBaseObject.TypeSafeOpenTradeBaseObjectID) && !tradeFilterEvaluator.IsOpenTradeExcluded(openTradeBaseObject))
         {
             // The sum covers only the closed quantities whose closing trade is in range, so Get
             // returns true for them. Calling Get here also records each closing trade as a side

@@ -8,7 +8,7 @@ using System.Linq.Expressions;
 
 /// <summary>
 /// Evaluates an open or closed trade against the active filters; a true result from
-/// MatchesOpenTrade means some filter rejects the trade, false means every filter let it through.
+/// IsOpenTradeExcluded means some filter rejects the trade, false means every filter let it through.
 /// </summary>
 public sealed class TradeFilterEvaluator
 {
@@ -36,7 +36,7 @@ public sealed class TradeFilterEvaluator
     /// Returns true as soon as one filter excludes the trade; filters that accept it continue to
     /// the next one, and an empty filter set returns false.
     /// </summary>
-    public bool MatchesOpenTrade(OpenTradeBaseObject transactionObject)
+    public bool IsOpenTradeExcluded(OpenTradeBaseObject transactionObject)
     {
         foreach (var tradeManagementFilterObject in tradeFilter.AllFilters())
         {
@@ -60,7 +60,7 @@ public sealed class TradeFilterEvaluator
                             var openTradeSoldCondition = transactionObject.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.Sold;
                             // True when any close against this trade happened after the range
                             // value, meaning the trade was still open at that time.
-                            var closeTradeQuantityObjects = transactionObject.OpenTradeQuantityObjects.SelectMany(openTradeQuantityObject => openTradeQuantityObject.CloseTradeQuantityObjects).Any(closeTradeQuantityObject =>
+                            var closedAfterLimit = transactionObject.OpenTradeQuantityObjects.SelectMany(openTradeQuantityObject => openTradeQuantityObject.CloseTradeQuantityObjects).Any(closeTradeQuantityObject =>
                             {
                                 var closeTradeTransactionDateTime = closeTradeQuantityObject.CloseTradeBaseObject.TransactionDateTime;
                                 DateTime? rangeUpperLimit = tradeManagementFilterObject.GetDataRange().EndDate;
@@ -76,7 +76,7 @@ public sealed class TradeFilterEvaluator
                             // The trade is kept if it opened after the range value, or if it was
                             // not fully sold, or was closed only after the value; otherwise it is
                             // excluded.
-                            if (!minimumFilterDateTimeCondition && (!openTradeSoldCondition || closeTradeQuantityObjects))
+                            if (!minimumFilterDateTimeCondition && (!openTradeSoldCondition || closedAfterLimit))
                             {
                                 continue;
                             }
@@ -96,7 +96,7 @@ public sealed class TradeFilterEvaluator
                             minimumFilterDateTime = tradeManagementFilterObject.GetDataRange().EndDate;
                             minimumFilterDateTimeCondition = minimumFilterDateTime != null && transactionDateTime > minimumFilterDateTime;
                             openTradeSoldCondition = transactionObject.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.Sold;
-                            closeTradeQuantityObjects = transactionObject.OpenTradeQuantityObjects.SelectMany(openTradeQuantityObject => openTradeQuantityObject.CloseTradeQuantityObjects).Any(closeTradeQuantityObject =>
+                            closedAfterLimit = transactionObject.OpenTradeQuantityObjects.SelectMany(openTradeQuantityObject => openTradeQuantityObject.CloseTradeQuantityObjects).Any(closeTradeQuantityObject =>
                             {
                                 var closeTradeTransactionDateTime = closeTradeQuantityObject.CloseTradeBaseObject.TransactionDateTime;
                                 // Unlike the currently open mode, closes are compared against the
@@ -112,7 +112,7 @@ public sealed class TradeFilterEvaluator
                                 return closeTradeTransactionDateTime > rangeUpperLimit;
                             });
 
-                            if (!minimumFilterDateTimeCondition && (!openTradeSoldCondition || closeTradeQuantityObjects))
+                            if (!minimumFilterDateTimeCondition && (!openTradeSoldCondition || closedAfterLimit))
                             {
                                 continue;
                             }
@@ -210,7 +210,7 @@ public sealed class TradeFilterEvaluator
     /// True only when an active date range exists and IsAfter is false for the close time; with no
     /// or an inactive range it returns false.
     /// </summary>
-    public bool IsCloseTradeInRange(CloseTradeBaseObject transactionObject)
+    public bool IsCloseTradeOutOfRange(CloseTradeBaseObject transactionObject)
     {
         if (tradeFilter.DataRangeFilter() != null &&
             tradeFilter.DataRangeFilter().GetDataRange().IsOrdered(true))

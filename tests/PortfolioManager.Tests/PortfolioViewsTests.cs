@@ -86,7 +86,7 @@ namespace PortfolioManager.Tests
         private static string[] Kept(TradeFilter filter, UnitOfWork unitOfWork, params OpenTradeBaseObject[] trades)
         {
             var evaluator = new TradeFilterEvaluator(unitOfWork, filter);
-            return trades.Where(trade => !evaluator.MatchesOpenTrade(trade)).Select(trade => trade.TickerBaseObject.Symbol).ToArray();
+            return trades.Where(trade => !evaluator.IsOpenTradeExcluded(trade)).Select(trade => trade.TickerBaseObject.Symbol).ToArray();
         }
 
         // The upcoming dividends panel (show-only-applicable) lists the stock tickers the
@@ -172,9 +172,9 @@ namespace PortfolioManager.Tests
             ranged.AddFilter(SourceDescriptor.FromDataRange(new DateRange(new DateTime(2020, 1, 1), new DateTime(2020, 1, 31))));
 
             var evaluator = new TradeFilterEvaluator(uow, ranged);
-            Assert.False(evaluator.IsCloseTradeInRange(inside));
-            Assert.True(evaluator.IsCloseTradeInRange(outside));
-            Assert.False(new TradeFilterEvaluator(uow, showAll).IsCloseTradeInRange(outside));
+            Assert.False(evaluator.IsCloseTradeOutOfRange(inside));
+            Assert.True(evaluator.IsCloseTradeOutOfRange(outside));
+            Assert.False(new TradeFilterEvaluator(uow, showAll).IsCloseTradeOutOfRange(outside));
         }
 
         // The shared filter dialog narrows a panel's trades to the chosen trade group and
