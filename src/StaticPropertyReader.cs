@@ -35,27 +35,21 @@ public sealed class StaticPropertyReader
     /// Unlike GetObjectSettings, this and the two readers below throw when the property is missing,
     /// because GetProperty then returns null.
     /// </summary>
-    public static string ReadFirstStaticString(Type type)
+    public static string ReadId(Type type)
     {
-        var propertyName = (string)type.GetProperty(PortfolioManager.DatabaseModel.Constants.MemberNames.EntityNumberPropertyName,
+        return (string)type.GetProperty(PortfolioManager.DatabaseModel.Constants.MemberNames.EntityNumberPropertyName,
                  BindingFlags).GetValue(null, null);
-
-        return propertyName;
     }
 
-    public static string ReadSecondStaticString(Type type)
+    public static string ReadName(Type type)
     {
-        var propertyName = (string)type.GetProperty(PortfolioManager.DatabaseModel.Constants.MemberNames.EntityNamePropertyName,
+        return (string)type.GetProperty(PortfolioManager.DatabaseModel.Constants.MemberNames.EntityNamePropertyName,
                  BindingFlags).GetValue(null, null);
-
-        return propertyName;
     }
 
-    public static string ReadThirdStaticString(Type type)
+    public static string ReadVersion(Type type)
     {
-        var propertyName = (string)type.GetProperty(PortfolioManager.DatabaseModel.Constants.MemberNames.EntityDescriptionPropertyName,
+        return (string)type.GetProperty(PortfolioManager.DatabaseModel.Constants.MemberNames.EntityDescriptionPropertyName,
                  BindingFlags).GetValue(null, null);
-
-        return propertyName;
     }
 }

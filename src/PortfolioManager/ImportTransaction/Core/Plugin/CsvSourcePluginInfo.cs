@@ -18,9 +18,9 @@ namespace PortfolioManager.ImportTransaction.Core.Plugin
       public CsvSourcePluginInfo(LazyDataContext session, Type pluginType)
       {
          this.pluginType = pluginType;
-         id = StaticPropertyReader.ReadFirstStaticString(pluginType);
-         name = StaticPropertyReader.ReadSecondStaticString(pluginType);
-         version = StaticPropertyReader.ReadThirdStaticString(pluginType);
+         id = StaticPropertyReader.ReadId(pluginType);
+         name = StaticPropertyReader.ReadName(pluginType);
+         version = StaticPropertyReader.ReadVersion(pluginType);
          settings = StaticPropertyReader.GetObjectSettings(pluginType);
 
          // Settings are written and committed through the session at construction, before any
