@@ -14,12 +14,12 @@ public abstract class TradeCurrencyValuation<T> : TradeValueSeries<T, Money> whe
   protected TradeCurrencyValuation(
     BusinessModelContext businessModelState,
     TradesList tradesList,
-    TickerQuotesType yahooWebTradeQuoteTypes,
-    PriceField progressMessage,
+    TickerQuotesType tickerQuotesType,
+    PriceField priceField,
     Currency currency,
     DateTime startProcessingDateTime,
     DateTime endProcessingDateTime) :
-    base(businessModelState, tradesList, yahooWebTradeQuoteTypes, progressMessage, startProcessingDateTime, endProcessingDateTime)
+    base(businessModelState, tradesList, tickerQuotesType, priceField, startProcessingDateTime, endProcessingDateTime)
   {
     m_currency = currency;
   }
