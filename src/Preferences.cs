@@ -1,7 +1,7 @@
 public sealed class Preferences
 {
-    private bool _isAccordingToSelectedProducts;
-    private double _sliderValueForTradeGroupGraph;
+    private bool _isEnabled;
+    private double _threshold;
 
     /// <summary>
     /// Defaults: threshold 0.0 and enabled.
@@ -17,19 +17,19 @@ public sealed class Preferences
     /// </summary>
     public bool IsEnabled()
     {
-        return _isAccordingToSelectedProducts;
+        return _isEnabled;
     }
     public void SetEnabled(bool flag)
     {
-        _isAccordingToSelectedProducts = flag;
+        _isEnabled = flag;
     }
 
     public double GetThreshold()
     {
-        return _sliderValueForTradeGroupGraph;
+        return _threshold;
     }
     public void SetThreshold(double value)
     {
-        _sliderValueForTradeGroupGraph = value;
+        _threshold = value;
     }
 }
