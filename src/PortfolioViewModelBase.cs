@@ -6,18 +6,18 @@ using System.Windows.Input;
 /// </summary>
 public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : ICollectionView
 {
-    readonly ViewContext2 gui;
-    readonly LazyDataContext sessionSettings;
+    readonly ViewContext2 viewContext;
+    readonly LazyDataContext dataContext;
     readonly ICommand showNewFormulaViewCommand, showNewCurrencyViewCommand;
 
     /// <summary>
     /// The constructor is private, so only code inside this class can create an instance.
     /// </summary>
-    private PortfolioViewModelBase(T object2ApplySettings, ViewContext2 gui, LazyDataContext sessionSettings)
-        : base(object2ApplySettings)
+    private PortfolioViewModelBase(T view, ViewContext2 viewContext, LazyDataContext dataContext)
+        : base(view)
     {
-        this.gui = gui;
-        this.sessionSettings = sessionSettings;
+        this.viewContext = viewContext;
+        this.dataContext = dataContext;
         this.showNewFormulaViewCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() =>
         {
             // The list is read through a new session, but the save runs on Session, the session
@@ -30,13 +30,13 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
         this.showNewCurrencyViewCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(showNewCurrencyView);
     }
 
-    protected PortfolioViewModelBase(T view, ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages)
-        : this(view, gui, createSession(gui, unitOfWorkProvider, subscribeToMessages))
+    protected PortfolioViewModelBase(T view, ViewContext2 viewContext, IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages)
+        : this(view, viewContext, createSession(viewContext, unitOfWorkProvider, subscribeToMessages))
     {
     }
 
-    protected PortfolioViewModelBase(T view, ViewContext2 gui, bool subscribeToMessages, bool trackModifications)
-        : this(view, gui, createSession(gui, subscribeToMessages, trackModifications))
+    protected PortfolioViewModelBase(T view, ViewContext2 viewContext, bool subscribeToMessages, bool trackModifications)
+        : this(view, viewContext, createSession(viewContext, subscribeToMessages, trackModifications))
     {
     }
 
@@ -44,7 +44,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     /// Gets the GUI.
     /// </summary>
     /// <value>The GUI.</value>
-    public ViewContext2 PortfolioManagerState { get { return gui;  } }
+    public ViewContext2 PortfolioManagerState { get { return viewContext;  } }
 
 
    /// <summary>
@@ -55,7 +55,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
    /// </value>
     public LazyDataContext Session
     {
-        get { return sessionSettings; }
+        get { return dataContext; }
     }
 
     /// <summary>
@@ -97,13 +97,13 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     /// The two createSession overloads differ only by argument types; with a bool in the second
     /// position the compiler picks the overload that takes two bools.
     /// </summary>
-    private static LazyDataContext createSession(ViewContext2 gui, IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages)
+    private static LazyDataContext createSession(ViewContext2 viewContext, IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages)
     {
-        return new LazyDataContext(gui.GetUserKey(), unitOfWorkProvider, subscribeToMessages);
+        return new LazyDataContext(viewContext.GetUserKey(), unitOfWorkProvider, subscribeToMessages);
     }
     
-    private static LazyDataContext createSession(ViewContext2 gui, bool subscribeToMessages, bool trackModifications)
+    private static LazyDataContext createSession(ViewContext2 viewContext, bool subscribeToMessages, bool trackModifications)
     {
-        return new LazyDataContext(gui.GetUserKey(), subscribeToMessages, trackModifications);
+        return new LazyDataContext(viewContext.GetUserKey(), subscribeToMessages, trackModifications);
     }
 }
