@@ -9,12 +9,12 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
     protected override void SetLoadingState()
     {
         base.SetLoadingState();
-        panelBinding = summaryModel.MakeWorkingCopy();
+        filterState = summaryModel.MakeWorkingCopy();
     }
 
     protected override OptionalValue<IEnumerable<object>> CreateDataSource()
     {
-        var ctx = new BusinessModelContext(backgroundTaskHost, ConfigureContext);
+        var ctx = new BusinessModelContext(viewContext, ConfigureContext);
         // Filters go on the context before any list is built from it, so every list sees the same
         // mode and date restriction.
         ApplyDateFilters(ctx);
@@ -59,10 +59,10 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
     {
         // When everything is shown, no mode or date filter is added and the context keeps its full
         // range.
-        if (!panelBinding.GetShowAll())
+        if (!filterState.GetShowAll())
         {
-            var modeFilter = SourceDescriptor.FromFilterMode(panelBinding.GetTradeFilterModeType());
-            var dateRange = new DateRange(panelBinding.GetBeginDateTime(), panelBinding.GetEndDateTime());
+            var modeFilter = SourceDescriptor.FromFilterMode(filterState.GetTradeFilterModeType());
+            var dateRange = new DateRange(filterState.GetBeginDateTime(), filterState.GetEndDateTime());
             var dateFilter = SourceDescriptor.FromDataRange(dateRange);
 
             ctx.TradeFilterList.AddFilter(modeFilter);
@@ -123,7 +123,7 @@ public sealed partial class SummaryPanelBinder : ModelPageBase
 
     private void ConfigureContext(TickerQuotesSettings settings)
     {
-        settings.SetTickerQuotesType(panelBinding.GetTickerQuotesType());
+        settings.SetTickerQuotesType(filterState.GetTickerQuotesType());
     }
 
     private sealed class SummaryContext : ICommand

@@ -5,15 +5,15 @@ using PortfolioManager.UI.ViewPanel.Summary;
 
 public sealed partial class SummaryPanelBinder : ModelPageBase
 {
-	private readonly ViewContext2 backgroundTaskHost;
+	private readonly ViewContext2 viewContext;
 	private readonly SummaryViewPanelModel summaryModel;
-	private SummaryFilterState panelBinding;
+	private SummaryFilterState filterState;
 	private WeakEventHandler<DevExpress.Xpf.Bars.ItemClickEventArgs> itemClickHandler;
 
 	public SummaryPanelBinder(Window win, ViewContext2 context)
 		: base(win, context.BackgroundTaskQueue)
 	{
-		this.backgroundTaskHost = context;
+		this.viewContext = context;
 		this.summaryModel = new SummaryViewPanelModel();
 		// The refresh button in BindFilterProperties receives this handler, so it must be created
 		// first or the button gets a null handler.
