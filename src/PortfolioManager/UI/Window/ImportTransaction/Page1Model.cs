@@ -15,7 +15,7 @@ namespace PortfolioManager.UI.Window.ImportTransaction
     /// </summary>
     public class Page1Model : SimpleBindableObject
     {
-        private readonly CsvSourcePluginInfoProvider page1ImportTransactionDatabaseManager;
+        private readonly CsvSourcePluginInfoProvider csvSourcePluginInfoProvider;
         private CsvDataTemplateObject selectedCsvDataTemplateObject;
         private CsvSourceType selectedCsvSourceType;
         private CsvSourcePluginInfo selectedCsvSourcePluginInfo;
@@ -29,7 +29,7 @@ namespace PortfolioManager.UI.Window.ImportTransaction
 
         public Page1Model(LazyDataContext session)
         {
-            page1ImportTransactionDatabaseManager = new CsvSourcePluginInfoProvider(session);
+            csvSourcePluginInfoProvider = new CsvSourcePluginInfoProvider(session);
             // The page starts on the empty template with the UI enabled and the next button
             // hidden, since showNext keeps its default of false.
             this.contentControlTemplateType = Page1ContentControlTemplateType.Empty;
@@ -51,7 +51,7 @@ namespace PortfolioManager.UI.Window.ImportTransaction
         /// The provider itself is exposed as the read-only list of plugins, built once from the
         /// session in the constructor.
         /// </summary>
-        public IReadOnlyList<CsvSourcePluginInfo> CsvSourcePluginInfos => page1ImportTransactionDatabaseManager;
+        public IReadOnlyList<CsvSourcePluginInfo> CsvSourcePluginInfos => csvSourcePluginInfoProvider;
 
         public CsvDataTemplateObject SelectedCsvDataTemplateObject
         {
