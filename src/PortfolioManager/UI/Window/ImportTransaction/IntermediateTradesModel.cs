@@ -34,14 +34,14 @@ namespace PortfolioManager.UI.Window.ImportTransaction
             {
                 // A new composite is built on each get, so callers never share one instance; it
                 // reads the lists held at that moment.
-                var value = new CompositeCollection<TradeBase>();
+                var combined = new CompositeCollection<TradeBase>();
 
                 // Open trades are added before close trades, so they come first in the combined
                 // list.
-                value.AddSource<OpenTradeBase>(this.OpenTrades);
-                value.AddSource<CloseTradeBase>(this.CloseTrades);
+                combined.AddSource<OpenTradeBase>(this.OpenTrades);
+                combined.AddSource<CloseTradeBase>(this.CloseTrades);
                 
-                return value;
+                return combined;
             }
         }
     }
