@@ -15,8 +15,8 @@ namespace PortfolioManager.Presenter.TradeGroup
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateTradeGroupQuery();
-                GetModel().SetTradeGroups(PortfolioManagerState, tuoSynchronizer);
+                IModelHolder<TradeGroupObject> tradeGroupHolder = Session.GetTradeGroupRepository().CreateTradeGroupQuery();
+                GetModel().SetTradeGroups(PortfolioManagerState, tradeGroupHolder);
                 Session.GetTradeGroupRepository().GetContext2().CommitChanges();
             });
 
@@ -24,8 +24,8 @@ namespace PortfolioManager.Presenter.TradeGroup
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject))
                 {
-                    IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateGroupChain(SelectedTradeGroupObject);
-                    GetModel().SetTradeGroupMap(PortfolioManagerState, tuoSynchronizer);
+                    IModelCollection<TradeGroupObject, TradeGroupObject> editableTradeGroup = Session.GetTradeGroupRepository().CreateGroupChain(SelectedTradeGroupObject);
+                    GetModel().SetTradeGroupMap(PortfolioManagerState, editableTradeGroup);
                     Session.GetTradeGroupRepository().GetContext2().CommitChanges();
                 }
             });

@@ -15,8 +15,8 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetUnionSource();
-                GetModel().ShowNewTradeGroupUnion(PortfolioManagerState, tuoSynchronizer);
+                IModelHolder<TradeGroupUnionObject> tradeGroupUnionHolder = Session.GetTradeGroupUnionCatalog().GetUnionSource();
+                GetModel().ShowNewTradeGroupUnion(PortfolioManagerState, tradeGroupUnionHolder);
                 Session.GetTradeGroupUnionCatalog().GetContext2().CommitChanges();
             });
 
@@ -24,8 +24,8 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject))
                 {
-                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetUnionProjection(SelectedTradeGroupUnionObject);
-                    GetModel().BindUnionCollection(PortfolioManagerState, tuoSynchronizer);
+                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> editableTradeGroupUnion = Session.GetTradeGroupUnionCatalog().GetUnionProjection(SelectedTradeGroupUnionObject);
+                    GetModel().BindUnionCollection(PortfolioManagerState, editableTradeGroupUnion);
                     Session.GetTradeGroupUnionCatalog().GetContext2().CommitChanges();
                 }
             });
