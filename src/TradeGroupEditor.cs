@@ -9,15 +9,15 @@ public sealed class TradeGroupEditor
   : TradeGroupObjectEditorBase<IDialogHost>
 {
   private readonly IObjectRepository<TradeGroupObject> repository;
-  private readonly ChangeLogWriter<TradeGroupObject> groupSearch;
+  private readonly ChangeLogWriter<TradeGroupObject> changeLog;
 
   #region CONSTRUCTORS
 
-  public TradeGroupEditor(IDialogHost view, ViewContext2 viewModelParent, IObjectRepository<TradeGroupObject> repository)
-    : base(view, viewModelParent, repository.GetUnitOfWorkProvider(), CreateNew(repository))
+  public TradeGroupEditor(IDialogHost view, ViewContext2 viewContext, IObjectRepository<TradeGroupObject> repository)
+    : base(view, viewContext, repository.GetUnitOfWorkProvider(), CreateNew(repository))
   {
     this.repository = repository;
-    this.groupSearch = TradeGroupRepository.CreateGroupSearch(Session.UserObject, repository);
+    this.changeLog = TradeGroupRepository.CreateGroupSearch(Session.UserObject, repository);
   }
 
   #endregion

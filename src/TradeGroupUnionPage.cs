@@ -12,8 +12,8 @@ public sealed class TradeGroupUnionPage : TradeGroupEditorBase<IViewContent>
     /// <summary>
     /// Constructor.
     /// </summary>
-    public TradeGroupUnionPage(IViewContent viewContent, ViewContext2 session, IObjectRepository<TradeGroupUnionObject> repository)
-        : base(viewContent, session, repository.GetUnitOfWorkProvider(), CreateNewObject(repository))
+    public TradeGroupUnionPage(IViewContent viewContent, ViewContext2 viewContext, IObjectRepository<TradeGroupUnionObject> repository)
+        : base(viewContent, viewContext, repository.GetUnitOfWorkProvider(), CreateNewObject(repository))
     {
         _repository = repository;
         // The change log writer is tied to the session user and the repository, so it has to be
