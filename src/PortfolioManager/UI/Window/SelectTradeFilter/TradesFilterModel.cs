@@ -16,15 +16,15 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
         /// Work with value copy.
         /// If you need a working copy, call MakeWorkingCopy
         /// </summary>
-        private TradeFilterState _value;
+        private TradeFilterState _state;
         /// <summary>
         /// Each BeginEdit pushes one saved state, so nested edits unwind in reverse order.
         /// </summary>
-        private readonly Stack<TradeFilterState> _items;
+        private readonly Stack<TradeFilterState> _savedStates;
 
         public TradesFilterModel()
         {
-            _items = new Stack<TradeFilterState>();
+            _savedStates = new Stack<TradeFilterState>();
         }
 
         /// <summary>
@@ -39,16 +39,16 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
 
         public bool IsWatchListSelected
         {
-            get { return _value.isWatchListSelected; }
-            // This refers to a field of the struct stored in _value, so the setter changes the
+            get { return _state.isWatchListSelected; }
+            // This refers to a field of the struct stored in _state, so the setter changes the
             // model's own state rather than a copy.
-            set { this.SetProperty(ref _value.isWatchListSelected, value, () => IsWatchListSelected); }
+            set { this.SetProperty(ref _state.isWatchListSelected, value, () => IsWatchListSelected); }
         }
 
         public ModelKey<WatchListObject> SelectedWatchListObjectID
         {
-            get { return _value.selectedWatchListObjectId; }
-            set { this.SetProperty(ref _value.selectedWatchListObjectId, value, () => SelectedWatchListObjectID); }
+            get { return _state.selectedWatchListObjectId; }
+            set { this.SetProperty(ref _state.selectedWatchListObjectId, value, () => SelectedWatchListObjectID); }
         }
 
         #endregion
@@ -57,8 +57,8 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
 
         public bool IsTradeGroupSelected
         {
-            get { return _value.isTradeGroupSelected; }
-            set { this.SetProperty(ref _value.isTradeGroupSelected, value, () => IsTradeGroupSelected); }
+            get { return _state.isTradeGroupSelected; }
+            set { this.SetProperty(ref _state.isTradeGroupSelected, value, () => IsTradeGroupSelected); }
         }
 
         /// <summary>
@@ -67,8 +67,8 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
         /// </summary>
         public IList<ModelKey<TradeGroupObject>> SelectedTradeGroupObjectIDs
         {
-            get { return _value.selectedTradeGroupObjectIds; }
-            set { this.SetProperty(ref _value.selectedTradeGroupObjectIds, value, () => SelectedTradeGroupObjectIDs); }
+            get { return _state.selectedTradeGroupObjectIds; }
+            set { this.SetProperty(ref _state.selectedTradeGroupObjectIds, value, () => SelectedTradeGroupObjectIDs); }
         }
 
         #endregion
@@ -77,14 +77,14 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
 
         public bool IsTradeGroupUnionSelected
         {
-            get { return _value.tradeGroupUnionSelected; }
-            set { this.SetProperty(ref _value.tradeGroupUnionSelected, value, () => IsTradeGroupUnionSelected); }
+            get { return _state.tradeGroupUnionSelected; }
+            set { this.SetProperty(ref _state.tradeGroupUnionSelected, value, () => IsTradeGroupUnionSelected); }
         }
 
         public IList<ModelKey<TradeGroupUnionObject>> SelectedTradeGroupUnionObjectIDs
         {
-            get { return _value.selectedTradeGroupUnionObjectIds; }
-            set { this.SetProperty(ref _value.selectedTradeGroupUnionObjectIds, value, () => SelectedTradeGroupUnionObjectIDs); }
+            get { return _state.selectedTradeGroupUnionObjectIds; }
+            set { this.SetProperty(ref _state.selectedTradeGroupUnionObjectIds, value, () => SelectedTradeGroupUnionObjectIDs); }
         }
 
         #endregion
@@ -93,14 +93,14 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
 
         public bool IsPositionTypeSelected
         {
-            get { return _value.isPositionTypeSelected; }
-            set { this.SetProperty(ref _value.isPositionTypeSelected, value, () => IsPositionTypeSelected); }
+            get { return _state.isPositionTypeSelected; }
+            set { this.SetProperty(ref _state.isPositionTypeSelected, value, () => IsPositionTypeSelected); }
         }
 
         public PositionType SelectedPositionType
         {
-            get { return _value.selectedPositionType; }
-            set { this.SetProperty(ref _value.selectedPositionType, value, () => SelectedPositionType); }
+            get { return _state.selectedPositionType; }
+            set { this.SetProperty(ref _state.selectedPositionType, value, () => SelectedPositionType); }
         }
 
         #endregion
@@ -109,14 +109,14 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
 
         public bool IsInstrumentTypeSelected
         {
-            get { return _value.isInstrumentTypeSelected; }
-            set { this.SetProperty(ref _value.isInstrumentTypeSelected, value, () => IsInstrumentTypeSelected); }
+            get { return _state.isInstrumentTypeSelected; }
+            set { this.SetProperty(ref _state.isInstrumentTypeSelected, value, () => IsInstrumentTypeSelected); }
         }
 
         public InstrumentType SelectedInstrumentType
         {
-            get { return _value.selectedInstrumentType; }
-            set { this.SetProperty(ref _value.selectedInstrumentType, value, () => SelectedInstrumentType); }
+            get { return _state.selectedInstrumentType; }
+            set { this.SetProperty(ref _state.selectedInstrumentType, value, () => SelectedInstrumentType); }
         }
 
         #endregion
@@ -127,7 +127,7 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
         {
             // Pushing the struct copies its fields, so later setter calls do not change the saved
             // entry.
-            _items.Push(_value);
+            _savedStates.Push(_state);
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
         /// </summary>
         public void EndEdit()
         {
-            _items.Pop();
+            _savedStates.Pop();
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace PortfolioManager.UI.Window.SelectTradeFilter
         /// </summary>
         public void CancelEdit()
         {
-            _value = _items.Pop();
+            _state = _savedStates.Pop();
             this.RaisePropertyChanged(string.Empty);
         }
 
