@@ -102,15 +102,15 @@ namespace PortfolioManager
       private Money ComputeTotalBuyTradeExpenseAmount() {
         // The sum starts as a zero amount in the base currency, so an empty list gives zero in
         // that currency and every converted term added to it shares the same unit.
-        Money val =
+        Money total =
           new Money(
             BaseCurrency);
-        foreach (TradeBase value in BusinessModels) {
-          val += BusinessModelState.CurrencyConverter.Convert
-            (value.BuyTradeExpenses.TotalTradeExpenseAmountInTradeCurrency,
-              BaseCurrency, value.BuyDateTime);
+        foreach (TradeBase trade in BusinessModels) {
+          total += BusinessModelState.CurrencyConverter.Convert
+            (trade.BuyTradeExpenses.TotalTradeExpenseAmountInTradeCurrency,
+              BaseCurrency, trade.BuyDateTime);
         }
-        return val;
+        return total;
       }
 
       private void LinkTotalBuyTradeExpense() {
@@ -125,15 +125,15 @@ namespace PortfolioManager
       }
 
       private Money ComputeTotalBuyBrokerageTradeExpense() {
-        Money val =
+        Money total =
           new Money(
             BaseCurrency);
-        foreach (TradeBase value in BusinessModels) {
-          val += BusinessModelState.CurrencyConverter.Convert
-            (value.BuyTradeExpenses.TotalBrokerageTradeExpenseAmountInTradeCurrency,
-              BaseCurrency, value.BuyDateTime);
+        foreach (TradeBase trade in BusinessModels) {
+          total += BusinessModelState.CurrencyConverter.Convert
+            (trade.BuyTradeExpenses.TotalBrokerageTradeExpenseAmountInTradeCurrency,
+              BaseCurrency, trade.BuyDateTime);
         }
-        return val;
+        return total;
       }
 
       private void LinkTotalBuyBrokerageTradeExpense() {
@@ -146,15 +146,15 @@ namespace PortfolioManager
       }
 
       private Money ComputeTotalBuyMarginTradeExpense() {
-        Money val =
+        Money total =
           new Money(
             BaseCurrency);
-        foreach (TradeBase value in BusinessModels) {
-          val += BusinessModelState.CurrencyConverter.Convert
-            (value.BuyTradeExpenses.TotalMarginTradeExpenseAmountInTradeCurrency, BaseCurrency,
-              value.BuyDateTime);
+        foreach (TradeBase trade in BusinessModels) {
+          total += BusinessModelState.CurrencyConverter.Convert
+            (trade.BuyTradeExpenses.TotalMarginTradeExpenseAmountInTradeCurrency, BaseCurrency,
+              trade.BuyDateTime);
         }
-        return val;
+        return total;
       }
 
       private void LinkTotalBuyMarginTradeExpense() {
@@ -165,15 +165,15 @@ namespace PortfolioManager
       }
 
       private Money ComputeTotalBuyOtherTradeExpense() {
-        Money val =
+        Money total =
           new Money(
             BaseCurrency);
-        foreach (TradeBase value in BusinessModels) {
-          val += BusinessModelState.CurrencyConverter.Convert
-            (value.BuyTradeExpenses.TotalOtherTradeExpenseAmountInTradeCurrency, BaseCurrency,
-              value.BuyDateTime);
+        foreach (TradeBase trade in BusinessModels) {
+          total += BusinessModelState.CurrencyConverter.Convert
+            (trade.BuyTradeExpenses.TotalOtherTradeExpenseAmountInTradeCurrency, BaseCurrency,
+              trade.BuyDateTime);
         }
-        return val;
+        return total;
       }
 
       private void LinkTotalBuyOtherTradeExpense() {
@@ -200,17 +200,17 @@ namespace PortfolioManager
       }
 
       private Money ComputeTotalSellTradeExpense() {
-        Money val =
+        Money total =
           new Money(
             BaseCurrency);
-        foreach (TradeBase value in BusinessModels) {
+        foreach (TradeBase trade in BusinessModels) {
           // Sell expenses convert at the selected sell time rather than the buy time, so buy and
           // sell totals for one trade may use different rates.
-          val += BusinessModelState.CurrencyConverter.Convert
-            (value.SelectedSellTradeExpenses.TotalTradeExpenseAmountInTradeCurrency,
-              BaseCurrency, value.SelectedSellDateTime);
+          total += BusinessModelState.CurrencyConverter.Convert
+            (trade.SelectedSellTradeExpenses.TotalTradeExpenseAmountInTradeCurrency,
+              BaseCurrency, trade.SelectedSellDateTime);
         }
-        return val;
+        return total;
       }
     }
   }
