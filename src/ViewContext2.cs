@@ -4,13 +4,13 @@ using System.Windows.Threading;
 
 /// <summary>
 /// Per-view services. The user and licence are passed in, while each context creates its own
-/// notifier and task queue.
+/// data feed and task queue.
 /// </summary>
 public sealed class ViewContext2
 {
     private readonly ModelKey<UserObject> user;
     private readonly LicenseInfo state;
-    private readonly DataFeedFacade notifier;
+    private readonly DataFeedFacade dataFeed;
     private readonly BackgroundTaskQueue backgroundTaskQueue;
 
     public ViewContext2(
@@ -20,8 +20,8 @@ public sealed class ViewContext2
     {
         this.user = user;
         this.state = state;
-        // The notifier is bound to this view's dispatcher and user.
-        this.notifier = new DataFeedFacade(dispatcher, user);
+        // The data feed is bound to this view's dispatcher and user.
+        this.dataFeed = new DataFeedFacade(dispatcher, user);
         this.backgroundTaskQueue = new BackgroundTaskQueue();
     }
 
@@ -37,7 +37,7 @@ public sealed class ViewContext2
 
     public DataFeedFacade GetDataFeedEngine()
     {
-        return this.notifier;
+        return this.dataFeed;
     }
 
     public BackgroundTaskQueue BackgroundTaskQueue
