@@ -10,15 +10,15 @@ using Views;
 public class ViewPanelBase : SimpleBindableObject
 {
     private readonly Window window;
-    private readonly MainBarView service;
-    private readonly ModelKey<UserObject> users;
+    private readonly MainBarView mainBarView;
+    private readonly ModelKey<UserObject> userKey;
 
-    public ViewPanelBase(Window window, MainBarView service,
-        ModelKey<UserObject> users)
+    public ViewPanelBase(Window window, MainBarView mainBarView,
+        ModelKey<UserObject> userKey)
     {
         this.window = window;
-        this.service = service;
-        this.users = users;
+        this.mainBarView = mainBarView;
+        this.userKey = userKey;
     }
 
     protected Window GetOwnerWindow()
@@ -28,11 +28,11 @@ public class ViewPanelBase : SimpleBindableObject
 
     protected MainBarView GetMainBarView()
     {
-        return this.service;
+        return this.mainBarView;
     }
 
     protected ModelKey<UserObject> GetSessionSource()
     {
-        return this.users;
+        return this.userKey;
     }
 }
