@@ -22,17 +22,17 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
     /// </summary>
     private ExpenseGridSettings _currentCustomTradeExpenseGridViewPanelModel;
 
-    private readonly ModelKey<CustomGridObject> _databaseModelObjecMultiTuple;
+    private readonly ModelKey<CustomGridObject> _customGridObjectId;
 
     private WeakEventHandler<MessageEventArgs> _messageReceivedWeakEventHandler;
-    private WeakEventHandler<ItemClickEventArgs> _reloadTrustWeakEventHandler;
+    private WeakEventHandler<ItemClickEventArgs> _reloadWeakEventHandler;
 
     public TradeExpenseGridViewPanel(Window window,
                                      ViewContext2 viewProperties,
-                                     ModelKey<CustomGridObject> databaseModelObjecMultiTuple)
-                : base(window, viewProperties, databaseModelObjecMultiTuple)
+                                     ModelKey<CustomGridObject> customGridObjectId)
+                : base(window, viewProperties, customGridObjectId)
     {
-        _databaseModelObjecMultiTuple = databaseModelObjecMultiTuple;
+        _customGridObjectId = customGridObjectId;
 
         _customTradeExpenseGridViewPanelModel = new CustomTradeExpenseGridViewPanelModel();
 
@@ -60,7 +60,7 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
     private void CreateEventHandlers()
     {
         _messageReceivedWeakEventHandler = new WeakEventHandler<MessageEventArgs>(Singleton_MessageReceived);
-        _reloadTrustWeakEventHandler = new WeakEventHandler<ItemClickEventArgs>((sender, args) => LoadView());
+        _reloadWeakEventHandler = new WeakEventHandler<ItemClickEventArgs>((sender, args) => LoadView());
     }
 
     private void CreatePropertyChangedLinks()
@@ -76,7 +76,7 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
         ViewPanelState().AddCheckBox(StringResolver.GetString(-997583783), StringResolver.GetString(-997584577), StringResolver.GetString(-997584594), _customTradeExpenseGridViewPanelModel, model => model.ShowAll, StringResolver.GetString(-997583803));
         ViewPanelState().AddDateEdit(StringResolver.GetString(-997583783), StringResolver.GetString(-997585630), StringResolver.GetString(-997585642), StringResolver.GetString(-997470788), _customTradeExpenseGridViewPanelModel, model => model.BeginDateTime, StringResolver.GetString(-997583803));
         ViewPanelState().AddDateEdit(StringResolver.GetString(-997583783), StringResolver.GetString(-997585662), StringResolver.GetString(-997585420), StringResolver.GetString(-997470788), _customTradeExpenseGridViewPanelModel, model => model.EndDateTime, StringResolver.GetString(-997583803));
-        ViewPanelState().AddButton(StringResolver.GetString(-997585749), StringResolver.GetString(-997585536), StringResolver.GetString(-997585766), StringResolver.GetString(-997585766), StringResolver.GetString(-997584281), _reloadTrustWeakEventHandler);
+        ViewPanelState().AddButton(StringResolver.GetString(-997585749), StringResolver.GetString(-997585536), StringResolver.GetString(-997585766), StringResolver.GetString(-997585766), StringResolver.GetString(-997584281), _reloadWeakEventHandler);
     }
 
     protected override void OnAfterSaveOriginal()
@@ -99,7 +99,7 @@ public sealed class TradeExpenseGridViewPanel : CustomGridBase<ITradeExpense>
         CustomGridObject customGridObject;
         // The grid definition may have been deleted since the panel opened; an empty result is
         // returned instead of throwing.
-        if (!portfolioManagerModel.Session.TryGetObject(_databaseModelObjecMultiTuple, out customGridObject))
+        if (!portfolioManagerModel.Session.TryGetObject(_customGridObjectId, out customGridObject))
         {
             LogMessage(MessageType.Error, "Item does not exist!");
             return ResultFactory.Empty();
