@@ -9,467 +9,465 @@ using PortfolioManager.ImportTransaction.Core.TradeModel.Final;
 
 public sealed class TradeImportWriter
 {
-    public static void ImportTrades(LazyDataContext a, CloseTradeAssignmentStrategyType ctas, IEnumerable<OpenTradeBase> nOtbs, IEnumerable<CloseTradeBase> nCtbs)
+    public static void ImportTrades(LazyDataContext dataContext, CloseTradeAssignmentStrategyType assignmentStrategy, IEnumerable<OpenTradeBase> openTrades, IEnumerable<CloseTradeBase> closeTrades)
     {
-        var oOtbs = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(a.UserObject, a.GetOpenTradeQueryBuilder().GetAllOpenTrades());
-        var oCtbs = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(a.UserObject, a.GetCloseTradesRepository().GetCloseTrades());
+        var openTradeLog = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(dataContext.UserObject, dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades());
+        var closeTradeLog = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(dataContext.UserObject, dataContext.GetCloseTradesRepository().GetCloseTrades());
 
         // Paired trades are written first, so their closes already reduce open quantities before
         // unpaired close trades are matched against open positions.
-        ProcessPaired(a, oOtbs, oCtbs, nOtbs);
-        ProcessUnpaired(a, oCtbs, ctas, nCtbs);
+        ProcessPaired(dataContext, openTradeLog, closeTradeLog, openTrades);
+        ProcessUnpaired(dataContext, closeTradeLog, assignmentStrategy, closeTrades);
     }
 
-    private static void ProcessPaired(LazyDataContext a, ChangeLogWriter<OpenTradeBaseObject> o, ChangeLogWriter<CloseTradeBaseObject> c, IEnumerable<OpenTradeBase> n)
+    private static void ProcessPaired(LazyDataContext dataContext, ChangeLogWriter<OpenTradeBaseObject> openTradeLog, ChangeLogWriter<CloseTradeBaseObject> closeTradeLog, IEnumerable<OpenTradeBase> openTrades)
     {
-        foreach (var i in n)
+        foreach (var openTrade in openTrades)
         {
-            if (i is OpenShareTrade t)
+            if (openTrade is OpenShareTrade shareTrade)
             {
-                var tbo = a.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenShareTradeObject>();
-                Create(a, o, t, tbo);
+                var openTradeObject = dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenShareTradeObject>();
+                Create(dataContext, openTradeLog, shareTrade, openTradeObject);
 
                 // Each closing trade is stored with the exact quantity given by the import, with
                 // no check against the open quantity.
-                foreach (var cPc in i.CloseTradeQuantities)
+                foreach (var closeTradeQuantity in openTrade.CloseTradeQuantities)
                 {
                     // The cast requires every close trade paired with a share trade to be a share
                     // close trade; any other type throws an InvalidCastException.
-                    var ct = (CloseShareTrade)cPc.CloseTradeBase;
-                    var cto = CloseTradesRepository.CreateCloseShareTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
+                    var closeTrade = (CloseShareTrade)closeTradeQuantity.CloseTradeBase;
+                    var closeTradeObject = CloseTradesRepository.CreateCloseShareTrade(dataContext.GetCloseTradesRepository().GetCloseTrades(), openTradeObject);
 
-                    Create(a, c, ct, cto);
+                    Create(dataContext, closeTradeLog, closeTrade, closeTradeObject);
 
-                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
+                    var closeTradeQuantityObject = new CloseTradeQuantityObject(dataContext.GetSessionProvider().GetUnitOfWork())
                     {
-                        OpenTradeQuantityObject = tbo.CurrentOpenTradeQuantityObject,
-                        CloseTradeBaseObject = cto,
-                        Quantity = cPc.Quantity,
+                        OpenTradeQuantityObject = openTradeObject.CurrentOpenTradeQuantityObject,
+                        CloseTradeBaseObject = closeTradeObject,
+                        Quantity = closeTradeQuantity.Quantity,
                     };
 
                     // Sell quantities are applied per close trade, right after its single quantity
                     // link is created.
-                    CloseTradesRepository.ApplySellQuantities(cto);
+                    CloseTradesRepository.ApplySellQuantities(closeTradeObject);
                 }
             }
-            else if (i is OpenShareMarginTrade ot)
+            else if (openTrade is OpenShareMarginTrade shareMarginTrade)
             {
-                var tbo = a.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenShareMarginTradeObject>();
-                Create(a, o, ot, tbo);
+                var openTradeObject = dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenShareMarginTradeObject>();
+                Create(dataContext, openTradeLog, shareMarginTrade, openTradeObject);
 
-                foreach (var cPc in i.CloseTradeQuantities)
+                foreach (var closeTradeQuantity in openTrade.CloseTradeQuantities)
                 {
-                    var ct = (CloseShareMarginTrade)cPc.CloseTradeBase;
-                    var cto = CloseTradesRepository.CreateCloseShareMarginTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
+                    var closeTrade = (CloseShareMarginTrade)closeTradeQuantity.CloseTradeBase;
+                    var closeTradeObject = CloseTradesRepository.CreateCloseShareMarginTrade(dataContext.GetCloseTradesRepository().GetCloseTrades(), openTradeObject);
 
-                    Create(a, c, ct, cto);
+                    Create(dataContext, closeTradeLog, closeTrade, closeTradeObject);
 
-                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
+                    var closeTradeQuantityObject = new CloseTradeQuantityObject(dataContext.GetSessionProvider().GetUnitOfWork())
                     {
-                        OpenTradeQuantityObject = tbo.CurrentOpenTradeQuantityObject,
-                        CloseTradeBaseObject = cto,
-                        Quantity = cPc.Quantity,
+                        OpenTradeQuantityObject = openTradeObject.CurrentOpenTradeQuantityObject,
+                        CloseTradeBaseObject = closeTradeObject,
+                        Quantity = closeTradeQuantity.Quantity,
                     };
 
-                    CloseTradesRepository.ApplySellQuantities(cto);
+                    CloseTradesRepository.ApplySellQuantities(closeTradeObject);
                 }
             }
-            else if (i is OpenFuturesTrade fot)
+            else if (openTrade is OpenFuturesTrade futuresTrade)
             {
-                var tbo = a.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenFuturesTradeObject>();
-                Create(a, o, fot, tbo);
+                var openTradeObject = dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenFuturesTradeObject>();
+                Create(dataContext, openTradeLog, futuresTrade, openTradeObject);
 
-                foreach (var cPc in i.CloseTradeQuantities)
+                foreach (var closeTradeQuantity in openTrade.CloseTradeQuantities)
                 {
-                    var ct = (CloseFuturesTrade)cPc.CloseTradeBase;
-                    var cto = CloseTradesRepository.CreateCloseFuturesTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
+                    var closeTrade = (CloseFuturesTrade)closeTradeQuantity.CloseTradeBase;
+                    var closeTradeObject = CloseTradesRepository.CreateCloseFuturesTrade(dataContext.GetCloseTradesRepository().GetCloseTrades(), openTradeObject);
 
-                    Create(a, c, ct, cto);
+                    Create(dataContext, closeTradeLog, closeTrade, closeTradeObject);
 
-                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
+                    var closeTradeQuantityObject = new CloseTradeQuantityObject(dataContext.GetSessionProvider().GetUnitOfWork())
                     {
-                        OpenTradeQuantityObject = tbo.CurrentOpenTradeQuantityObject,
-                        CloseTradeBaseObject = cto,
-                        Quantity = cPc.Quantity,
+                        OpenTradeQuantityObject = openTradeObject.CurrentOpenTradeQuantityObject,
+                        CloseTradeBaseObject = closeTradeObject,
+                        Quantity = closeTradeQuantity.Quantity,
                     };
 
-                    CloseTradesRepository.ApplySellQuantities(cto);
+                    CloseTradesRepository.ApplySellQuantities(closeTradeObject);
                 }
             }
-            else if (i is OpenForexTrade fxot)
+            else if (openTrade is OpenForexTrade forexTrade)
             {
-                var tbo = a.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenForexTradeObject>();
-                Create(a, o, fxot, tbo);
+                var openTradeObject = dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().CreateObject<OpenForexTradeObject>();
+                Create(dataContext, openTradeLog, forexTrade, openTradeObject);
 
-                foreach (var cPc in i.CloseTradeQuantities)
+                foreach (var closeTradeQuantity in openTrade.CloseTradeQuantities)
                 {
-                    var ct = (CloseForexTrade)cPc.CloseTradeBase;
-                    var cto = CloseTradesRepository.CreateCloseForexTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
+                    var closeTrade = (CloseForexTrade)closeTradeQuantity.CloseTradeBase;
+                    var closeTradeObject = CloseTradesRepository.CreateCloseForexTrade(dataContext.GetCloseTradesRepository().GetCloseTrades(), openTradeObject);
 
-                    Create(a, c, ct, cto);
+                    Create(dataContext, closeTradeLog, closeTrade, closeTradeObject);
 
-                    var cPcbo = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
+                    var closeTradeQuantityObject = new CloseTradeQuantityObject(dataContext.GetSessionProvider().GetUnitOfWork())
                     {
-                        OpenTradeQuantityObject = tbo.CurrentOpenTradeQuantityObject,
-                        CloseTradeBaseObject = cto,
-                        Quantity = cPc.Quantity,
+                        OpenTradeQuantityObject = openTradeObject.CurrentOpenTradeQuantityObject,
+                        CloseTradeBaseObject = closeTradeObject,
+                        Quantity = closeTradeQuantity.Quantity,
                     };
 
-                    CloseTradesRepository.ApplySellQuantities(cto);
+                    CloseTradesRepository.ApplySellQuantities(closeTradeObject);
                 }
             }
             else
             {
                 // Open trades of any type not handled above abort the whole import at this point;
                 // trades processed earlier in the loop have already been created.
-                throw new Exception(string.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997494015), i.GetType()));
+                throw new Exception(string.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997494015), openTrade.GetType()));
             }
         }
     }
 
-    private static void ProcessUnpaired(LazyDataContext a, ChangeLogWriter<CloseTradeBaseObject> o, CloseTradeAssignmentStrategyType ctas, IEnumerable<CloseTradeBase> n)
+    private static void ProcessUnpaired(LazyDataContext dataContext, ChangeLogWriter<CloseTradeBaseObject> closeTradeLog, CloseTradeAssignmentStrategyType assignmentStrategy, IEnumerable<CloseTradeBase> closeTrades)
     {
-        foreach (var i in n)
+        foreach (var closeTrade in closeTrades)
         {
             // Open trades are looked up per close trade, so any assignment made for an earlier
             // close trade in this loop is reflected in the unsold quantities seen here.
             // The user's trades of the close trade's instrument, position and ticker that were still
             // open at the close trade's time (opened by then and not fully sold).
-            var sc = OpenTradeQueryBuilder.GetOpenTrades(a.GetSessionProvider().GetUnitOfWork(), false, a.UserObject, new TradeFilter(
-                SourceDescriptor.FromFilterMode(PortfolioManager.BusinessModel.TradeFilterModeType.CurrentlyOpen), SourceDescriptor.FromInstrument(i.InstrumentType),
-                SourceDescriptor.FromPosition(i.PositionType), SourceDescriptor.FromTickers(i.TickerBaseObject.TypeSafeTickerBaseObjectID),
-                SourceDescriptor.FromDataRange(new DateRange(DateTime.MinValue, i.TransactionDateTime))));
+            var openTradeObjects = OpenTradeQueryBuilder.GetOpenTrades(dataContext.GetSessionProvider().GetUnitOfWork(), false, dataContext.UserObject, new TradeFilter(
+                SourceDescriptor.FromFilterMode(PortfolioManager.BusinessModel.TradeFilterModeType.CurrentlyOpen), SourceDescriptor.FromInstrument(closeTrade.InstrumentType),
+                SourceDescriptor.FromPosition(closeTrade.PositionType), SourceDescriptor.FromTickers(closeTrade.TickerBaseObject.TypeSafeTickerBaseObjectID),
+                SourceDescriptor.FromDataRange(new DateRange(DateTime.MinValue, closeTrade.TransactionDateTime))));
 
             // A close trade with no matching open trade is skipped silently, not written.
-            if (!sc.Any())
+            if (!openTradeObjects.Any())
             {
                 // No open trade objects found to pair with the supplied close trade.
 
                 continue;
             }
 
-            if (i is CloseShareTrade cst)
+            if (closeTrade is CloseShareTrade shareTrade)
             {
                 // The close trade is created against the first open trade as returned by the
                 // query, not the first one in strategy order; the quantities themselves are split
                 // across all matches by Assign. The cast assumes the query returns only the type
                 // matching the close trade.
-                var tbo = (OpenShareTradeObject)sc.First();
-                var cto = CloseTradesRepository.CreateCloseShareTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
+                var openTradeObject = (OpenShareTradeObject)openTradeObjects.First();
+                var closeTradeObject = CloseTradesRepository.CreateCloseShareTrade(dataContext.GetCloseTradesRepository().GetCloseTrades(), openTradeObject);
 
-                Create(a, o, cst, cto);
+                Create(dataContext, closeTradeLog, shareTrade, closeTradeObject);
                 // Assign runs after Create so the close trade object already carries its price,
                 // rate, expenses and notes when its quantity links are added.
-                Assign(a, ctas, sc, i, cto);
+                Assign(dataContext, assignmentStrategy, openTradeObjects, closeTrade, closeTradeObject);
 
                 // Sell quantities are applied only after all quantity links for this close trade
                 // exist, so they reflect the full assigned amount.
-                CloseTradesRepository.ApplySellQuantities(cto);
+                CloseTradesRepository.ApplySellQuantities(closeTradeObject);
             }
-            else if (i is CloseShareMarginTrade csmt)
+            else if (closeTrade is CloseShareMarginTrade shareMarginTrade)
             {
-                var tbo = (OpenShareMarginTradeObject)sc.First();
-                var cto = CloseTradesRepository.CreateCloseShareMarginTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
+                var openTradeObject = (OpenShareMarginTradeObject)openTradeObjects.First();
+                var closeTradeObject = CloseTradesRepository.CreateCloseShareMarginTrade(dataContext.GetCloseTradesRepository().GetCloseTrades(), openTradeObject);
 
-                Create(a, o, csmt, cto);
-                Assign(a, ctas, sc, i, cto);
+                Create(dataContext, closeTradeLog, shareMarginTrade, closeTradeObject);
+                Assign(dataContext, assignmentStrategy, openTradeObjects, closeTrade, closeTradeObject);
 
-                CloseTradesRepository.ApplySellQuantities(cto);
+                CloseTradesRepository.ApplySellQuantities(closeTradeObject);
             }
-            else if (i is CloseFuturesTrade cft)
+            else if (closeTrade is CloseFuturesTrade futuresTrade)
             {
-                var tbo = (OpenFuturesTradeObject)sc.First();
-                var cto = CloseTradesRepository.CreateCloseFuturesTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
+                var openTradeObject = (OpenFuturesTradeObject)openTradeObjects.First();
+                var closeTradeObject = CloseTradesRepository.CreateCloseFuturesTrade(dataContext.GetCloseTradesRepository().GetCloseTrades(), openTradeObject);
 
-                Create(a, o, cft, cto);
-                Assign(a, ctas, sc, i, cto);
+                Create(dataContext, closeTradeLog, futuresTrade, closeTradeObject);
+                Assign(dataContext, assignmentStrategy, openTradeObjects, closeTrade, closeTradeObject);
 
-                CloseTradesRepository.ApplySellQuantities(cto);
+                CloseTradesRepository.ApplySellQuantities(closeTradeObject);
             }
-            else if (i is CloseForexTrade cfxt)
+            else if (closeTrade is CloseForexTrade forexTrade)
             {
-                var tbo = (OpenForexTradeObject)sc.First();
-                var cto = CloseTradesRepository.CreateCloseForexTrade(a.GetCloseTradesRepository().GetCloseTrades(), tbo);
+                var openTradeObject = (OpenForexTradeObject)openTradeObjects.First();
+                var closeTradeObject = CloseTradesRepository.CreateCloseForexTrade(dataContext.GetCloseTradesRepository().GetCloseTrades(), openTradeObject);
 
-                Create(a, o, cfxt, cto);
-                Assign(a, ctas, sc, i, cto);
+                Create(dataContext, closeTradeLog, forexTrade, closeTradeObject);
+                Assign(dataContext, assignmentStrategy, openTradeObjects, closeTrade, closeTradeObject);
 
-                CloseTradesRepository.ApplySellQuantities(cto);
+                CloseTradesRepository.ApplySellQuantities(closeTradeObject);
             }
             else
             {
                 // Close trades of an unhandled type abort the import, but only once an open trade
                 // has been found for them.
-                throw new Exception(string.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997493771), i.GetType()));
+                throw new Exception(string.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997493771), closeTrade.GetType()));
             }
         }
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<OpenTradeBaseObject> b, OpenTradeBase o, OpenTradeBaseObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<OpenTradeBaseObject> changeLog, OpenTradeBase trade, OpenTradeBaseObject tradeObject)
     {
-        @as.TickerBaseObject = o.TickerBaseObject;
-        @as.AccountObject = o.AccountObject;
+        tradeObject.TickerBaseObject = trade.TickerBaseObject;
+        tradeObject.AccountObject = trade.AccountObject;
 
-        if (o.TradeGroupObjects != null) { @as.TradeGroupObjects = o.TradeGroupObjects; }
+        if (trade.TradeGroupObjects != null) { tradeObject.TradeGroupObjects = trade.TradeGroupObjects; }
 
-        @as.BrokerageFormulaObject = o.BrokerageFormulaObject;
-        @as.TransactionDateTime = o.TransactionDateTime;
+        tradeObject.BrokerageFormulaObject = trade.BrokerageFormulaObject;
+        tradeObject.TransactionDateTime = trade.TransactionDateTime;
 
-        @as.OriginalOpenTradeQuantityObject.Quantity = o.Quantity;
-        @as.OriginalOpenTradeQuantityObject.Price = o.Price;
+        tradeObject.OriginalOpenTradeQuantityObject.Quantity = trade.Quantity;
+        tradeObject.OriginalOpenTradeQuantityObject.Price = trade.Price;
 
-        @as.CurrencyConversionRateObject.SourceCurrencyObject = o.CurrencyConversionRate.SourceCurrencyObject;
-        @as.CurrencyConversionRateObject.TargetCurrencyObject = o.CurrencyConversionRate.TargetCurrencyObject;
+        tradeObject.CurrencyConversionRateObject.SourceCurrencyObject = trade.CurrencyConversionRate.SourceCurrencyObject;
+        tradeObject.CurrencyConversionRateObject.TargetCurrencyObject = trade.CurrencyConversionRate.TargetCurrencyObject;
 
         // When source and target currency are the same object, the rate is forced to 1 and the
         // imported rate is ignored.
-        if (@as.CurrencyConversionRateObject.SourceCurrencyObject == @as.CurrencyConversionRateObject.TargetCurrencyObject)
+        if (tradeObject.CurrencyConversionRateObject.SourceCurrencyObject == tradeObject.CurrencyConversionRateObject.TargetCurrencyObject)
         {
-            @as.CurrencyConversionRateObject.ConversionRate = decimal.One;
+            tradeObject.CurrencyConversionRateObject.ConversionRate = decimal.One;
         }
         else
         {
-            @as.CurrencyConversionRateObject.ConversionRate = o.CurrencyConversionRate.ConversionRate;
+            tradeObject.CurrencyConversionRateObject.ConversionRate = trade.CurrencyConversionRate.ConversionRate;
         }
 
-        CreateTradingNotes(a, b, o, @as);
-        CreateTradeExpenses(a, b, o, @as);
+        CreateTradingNotes(dataContext, changeLog, trade, tradeObject);
+        CreateTradeExpenses(dataContext, changeLog, trade, tradeObject);
     }
 
     /// <summary>
     /// Copies the margin settings shared by share margin, futures and forex open trades.
     /// </summary>
-    private static void Create(ChangeLogWriter<OpenTradeBaseObject> a, OpenMarginTradeBase b, OpenMarginTradeBaseObject o)
+    private static void Create(ChangeLogWriter<OpenTradeBaseObject> changeLog, OpenMarginTradeBase trade, OpenMarginTradeBaseObject tradeObject)
     {
-        o.IsFixedMargin = b.IsFixedMargin;
-        o.LeverageOrMarginPerContract = b.LeverageOrMarginPerContract;
+        tradeObject.IsFixedMargin = trade.IsFixedMargin;
+        tradeObject.LeverageOrMarginPerContract = trade.LeverageOrMarginPerContract;
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<OpenTradeBaseObject> b, OpenShareTrade o, OpenShareTradeObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<OpenTradeBaseObject> changeLog, OpenShareTrade trade, OpenShareTradeObject tradeObject)
     {
-        Create(a, b, (OpenTradeBase)o, @as);
+        Create(dataContext, changeLog, (OpenTradeBase)trade, tradeObject);
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<OpenTradeBaseObject> b, OpenShareMarginTrade o, OpenShareMarginTradeObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<OpenTradeBaseObject> changeLog, OpenShareMarginTrade trade, OpenShareMarginTradeObject tradeObject)
     {
-        Create(a, b, (OpenTradeBase)o, @as);
-        Create(b, (OpenMarginTradeBase)o, @as);
+        Create(dataContext, changeLog, (OpenTradeBase)trade, tradeObject);
+        Create(changeLog, (OpenMarginTradeBase)trade, tradeObject);
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<OpenTradeBaseObject> b, OpenFuturesTrade o, OpenFuturesTradeObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<OpenTradeBaseObject> changeLog, OpenFuturesTrade trade, OpenFuturesTradeObject tradeObject)
     {
-        Create(a, b, (OpenTradeBase)o, @as);
-        Create(b, (OpenMarginTradeBase)o, @as);
-        @as.TickSize = o.TickSize;
-        @as.TickValue = o.TickValue;
+        Create(dataContext, changeLog, (OpenTradeBase)trade, tradeObject);
+        Create(changeLog, (OpenMarginTradeBase)trade, tradeObject);
+        tradeObject.TickSize = trade.TickSize;
+        tradeObject.TickValue = trade.TickValue;
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<OpenTradeBaseObject> b, OpenForexTrade o, OpenForexTradeObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<OpenTradeBaseObject> changeLog, OpenForexTrade trade, OpenForexTradeObject tradeObject)
     {
-        Create(a, b, (OpenTradeBase)o, @as);
-        Create(b, (OpenMarginTradeBase)o, @as);
-        @as.LotSize = o.LotSize;
+        Create(dataContext, changeLog, (OpenTradeBase)trade, tradeObject);
+        Create(changeLog, (OpenMarginTradeBase)trade, tradeObject);
+        tradeObject.LotSize = trade.LotSize;
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<CloseTradeBaseObject> b, CloseTradeBase o, CloseTradeBaseObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<CloseTradeBaseObject> changeLog, CloseTradeBase trade, CloseTradeBaseObject tradeObject)
     {
-        @as.TickerBaseObject = o.TickerBaseObject;
-        @as.TransactionDateTime = o.TransactionDateTime;
-        @as.Price = o.Price;
+        tradeObject.TickerBaseObject = trade.TickerBaseObject;
+        tradeObject.TransactionDateTime = trade.TransactionDateTime;
+        tradeObject.Price = trade.Price;
 
-        @as.CurrencyConversionRateObject.SourceCurrencyObject = o.CurrencyConversionRate.SourceCurrencyObject;
-        @as.CurrencyConversionRateObject.TargetCurrencyObject = o.CurrencyConversionRate.TargetCurrencyObject;
-        @as.CurrencyConversionRateObject.ConversionRate = o.CurrencyConversionRate.ConversionRate;
+        tradeObject.CurrencyConversionRateObject.SourceCurrencyObject = trade.CurrencyConversionRate.SourceCurrencyObject;
+        tradeObject.CurrencyConversionRateObject.TargetCurrencyObject = trade.CurrencyConversionRate.TargetCurrencyObject;
+        tradeObject.CurrencyConversionRateObject.ConversionRate = trade.CurrencyConversionRate.ConversionRate;
 
         // The currencies are assigned a second time; the rate set just above is then overwritten
         // by the same-currency check below.
-        @as.CurrencyConversionRateObject.SourceCurrencyObject = o.CurrencyConversionRate.SourceCurrencyObject;
-        @as.CurrencyConversionRateObject.TargetCurrencyObject = o.CurrencyConversionRate.TargetCurrencyObject;
+        tradeObject.CurrencyConversionRateObject.SourceCurrencyObject = trade.CurrencyConversionRate.SourceCurrencyObject;
+        tradeObject.CurrencyConversionRateObject.TargetCurrencyObject = trade.CurrencyConversionRate.TargetCurrencyObject;
 
         // Same rule as for open trades: identical currencies give a rate of 1.
-        if (@as.CurrencyConversionRateObject.SourceCurrencyObject == @as.CurrencyConversionRateObject.TargetCurrencyObject)
+        if (tradeObject.CurrencyConversionRateObject.SourceCurrencyObject == tradeObject.CurrencyConversionRateObject.TargetCurrencyObject)
         {
-            @as.CurrencyConversionRateObject.ConversionRate = decimal.One;
+            tradeObject.CurrencyConversionRateObject.ConversionRate = decimal.One;
         }
         else
         {
-            @as.CurrencyConversionRateObject.ConversionRate = o.CurrencyConversionRate.ConversionRate;
+            tradeObject.CurrencyConversionRateObject.ConversionRate = trade.CurrencyConversionRate.ConversionRate;
         }
 
-        CreateTradeExpenses(a, b, o, @as);
-        CreateTradingNotes(a, b, o, @as);
+        CreateTradeExpenses(dataContext, changeLog, trade, tradeObject);
+        CreateTradingNotes(dataContext, changeLog, trade, tradeObject);
     }
 
-    private static void Create(ChangeLogWriter<CloseTradeBaseObject> a, CloseMarginTradeBase b, CloseMarginTradeBaseObject o)
+    private static void Create(ChangeLogWriter<CloseTradeBaseObject> changeLog, CloseMarginTradeBase trade, CloseMarginTradeBaseObject tradeObject)
     {
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<CloseTradeBaseObject> b, CloseShareTrade o, CloseShareTradeObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<CloseTradeBaseObject> changeLog, CloseShareTrade trade, CloseShareTradeObject tradeObject)
     {
-        Create(a, b, (CloseTradeBase)o, @as);
+        Create(dataContext, changeLog, (CloseTradeBase)trade, tradeObject);
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<CloseTradeBaseObject> b, CloseShareMarginTrade o, CloseShareMarginTradeObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<CloseTradeBaseObject> changeLog, CloseShareMarginTrade trade, CloseShareMarginTradeObject tradeObject)
     {
-        Create(a, b, (CloseTradeBase)o, @as);
-        Create(b, (CloseMarginTradeBase)o, @as);
+        Create(dataContext, changeLog, (CloseTradeBase)trade, tradeObject);
+        Create(changeLog, (CloseMarginTradeBase)trade, tradeObject);
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<CloseTradeBaseObject> b, CloseFuturesTrade o, CloseFuturesTradeObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<CloseTradeBaseObject> changeLog, CloseFuturesTrade trade, CloseFuturesTradeObject tradeObject)
     {
-        Create(a, b, (CloseTradeBase)o, @as);
-        Create(b, (CloseMarginTradeBase)o, @as);
+        Create(dataContext, changeLog, (CloseTradeBase)trade, tradeObject);
+        Create(changeLog, (CloseMarginTradeBase)trade, tradeObject);
     }
 
-    private static void Create(LazyDataContext a, ChangeLogWriter<CloseTradeBaseObject> b, CloseForexTrade o, CloseForexTradeObject @as)
+    private static void Create(LazyDataContext dataContext, ChangeLogWriter<CloseTradeBaseObject> changeLog, CloseForexTrade trade, CloseForexTradeObject tradeObject)
     {
-        Create(a, b, (CloseTradeBase)o, @as);
-        Create(b, (CloseMarginTradeBase)o, @as);
+        Create(dataContext, changeLog, (CloseTradeBase)trade, tradeObject);
+        Create(changeLog, (CloseMarginTradeBase)trade, tradeObject);
     }
 
-    private static void CreateTradeExpenses(LazyDataContext a, ChangeLogWriter<CloseTradeBaseObject> b, CloseTradeBase o, CloseTradeBaseObject @as)
+    private static void CreateTradeExpenses(LazyDataContext dataContext, ChangeLogWriter<CloseTradeBaseObject> changeLog, CloseTradeBase trade, CloseTradeBaseObject tradeObject)
     {
-        var tec = new TradeExpenseSessions(a.GetSessionProvider(), false, @as);
+        var expenseSessions = new TradeExpenseSessions(dataContext.GetSessionProvider(), false, tradeObject);
 
         // The expense association is registered on the change log before any expense is created,
         // so that each new expense is tracked under this trade.
-        b.AddAssociation<TradeExpenseObject>(@as, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), tec.TradeExpensesSession);
+        changeLog.AddAssociation<TradeExpenseObject>(tradeObject, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), expenseSessions.TradeExpensesSession);
 
-        foreach (var i in o.TradeExpenses)
+        foreach (var expense in trade.TradeExpenses)
         {
             // Each expense is created with the trade's own conversion rate object, so the trade
             // rate must be set before this runs, as Create does.
-            var n = tec.TradeExpensesSession.CreateObject<TradeExpenseObject>(@as.CurrencyConversionRateObject);
+            var expenseObject = expenseSessions.TradeExpensesSession.CreateObject<TradeExpenseObject>(tradeObject.CurrencyConversionRateObject);
 
-            Create(i, n);
+            Create(expense, expenseObject);
         }
     }
 
-    private static void CreateTradeExpenses(LazyDataContext a, ChangeLogWriter<OpenTradeBaseObject> b, OpenTradeBase o, OpenTradeBaseObject @as)
+    private static void CreateTradeExpenses(LazyDataContext dataContext, ChangeLogWriter<OpenTradeBaseObject> changeLog, OpenTradeBase trade, OpenTradeBaseObject tradeObject)
     {
-        var tec = new TradeExpenseSessions(a.GetSessionProvider(), false, @as);
+        var expenseSessions = new TradeExpenseSessions(dataContext.GetSessionProvider(), false, tradeObject);
 
-        b.AddAssociation<TradeExpenseObject>(@as, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), tec.TradeExpensesSession);
+        changeLog.AddAssociation<TradeExpenseObject>(tradeObject, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), expenseSessions.TradeExpensesSession);
 
-        foreach (var i in o.TradeExpenses)
+        foreach (var expense in trade.TradeExpenses)
         {
-            var n = tec.TradeExpensesSession.CreateObject<TradeExpenseObject>(@as.CurrencyConversionRateObject);
+            var expenseObject = expenseSessions.TradeExpensesSession.CreateObject<TradeExpenseObject>(tradeObject.CurrencyConversionRateObject);
 
-            Create(i, n);
+            Create(expense, expenseObject);
         }
     }
 
-    private static void Create(TradeExpense o, TradeExpenseObject b)
+    private static void Create(TradeExpense expense, TradeExpenseObject expenseObject)
     {
-        var ex = b;
         // The name is copied from the imported expense.
-        ex.Name = o.Name;
-        ex.TradeExpenseType = o.TradeExpenseType;
-        ex.Amount = o.Amount;
-        ex.IsTransactionDateTimeDifferent = o.IsTransactionDateTimeDifferent;
-        ex.TransactionDateTime = o.TransactionDateTime;
-        ex.IsCurrencyDifferent = o.IsCurrencyDifferent;
-        ex.ToAccountCurrencyCurrencyConversionRateObject.SourceCurrencyObject = o.ToAccountCurrencyCurrencyConversionRate.SourceCurrencyObject;
-        ex.ToAccountCurrencyCurrencyConversionRateObject.TargetCurrencyObject = o.ToAccountCurrencyCurrencyConversionRate.TargetCurrencyObject;
+        expenseObject.Name = expense.Name;
+        expenseObject.TradeExpenseType = expense.TradeExpenseType;
+        expenseObject.Amount = expense.Amount;
+        expenseObject.IsTransactionDateTimeDifferent = expense.IsTransactionDateTimeDifferent;
+        expenseObject.TransactionDateTime = expense.TransactionDateTime;
+        expenseObject.IsCurrencyDifferent = expense.IsCurrencyDifferent;
+        expenseObject.ToAccountCurrencyCurrencyConversionRateObject.SourceCurrencyObject = expense.ToAccountCurrencyCurrencyConversionRate.SourceCurrencyObject;
+        expenseObject.ToAccountCurrencyCurrencyConversionRateObject.TargetCurrencyObject = expense.ToAccountCurrencyCurrencyConversionRate.TargetCurrencyObject;
 
         // With identical currencies no account-currency rate is needed: both flags are cleared and
         // the rate is set to 1, whatever the import held.
-        if (ex.ToAccountCurrencyCurrencyConversionRateObject.SourceCurrencyObject == ex.ToAccountCurrencyCurrencyConversionRateObject.TargetCurrencyObject)
+        if (expenseObject.ToAccountCurrencyCurrencyConversionRateObject.SourceCurrencyObject == expenseObject.ToAccountCurrencyCurrencyConversionRateObject.TargetCurrencyObject)
         {
-            ex.IsToAccountCurrencyCurrencyConversionRateAvailable = false;
-            ex.IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate = false;
-            ex.ToAccountCurrencyCurrencyConversionRateObject.ConversionRate = decimal.One;
+            expenseObject.IsToAccountCurrencyCurrencyConversionRateAvailable = false;
+            expenseObject.IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate = false;
+            expenseObject.ToAccountCurrencyCurrencyConversionRateObject.ConversionRate = decimal.One;
         }
         else
         {
-            ex.ToAccountCurrencyCurrencyConversionRateObject.ConversionRate = o.ToAccountCurrencyCurrencyConversionRate.ConversionRate;
-            ex.IsToAccountCurrencyCurrencyConversionRateAvailable = o.IsToAccountCurrencyCurrencyConversionRateAvailable;
-            ex.IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate = o.IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate;
+            expenseObject.ToAccountCurrencyCurrencyConversionRateObject.ConversionRate = expense.ToAccountCurrencyCurrencyConversionRate.ConversionRate;
+            expenseObject.IsToAccountCurrencyCurrencyConversionRateAvailable = expense.IsToAccountCurrencyCurrencyConversionRateAvailable;
+            expenseObject.IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate = expense.IsToAccountCurrencyCurrencyConversionRateViaTradeCurrencyCurrencyConversionRate;
         }
 
-        ex.ToTradeCurrencyCurrencyConversionRateObject.SourceCurrencyObject = o.ToTradeCurrencyCurrencyConversionRate.SourceCurrencyObject;
-        ex.ToTradeCurrencyCurrencyConversionRateObject.TargetCurrencyObject = o.ToTradeCurrencyCurrencyConversionRate.TargetCurrencyObject;
+        expenseObject.ToTradeCurrencyCurrencyConversionRateObject.SourceCurrencyObject = expense.ToTradeCurrencyCurrencyConversionRate.SourceCurrencyObject;
+        expenseObject.ToTradeCurrencyCurrencyConversionRateObject.TargetCurrencyObject = expense.ToTradeCurrencyCurrencyConversionRate.TargetCurrencyObject;
 
         // The trade-currency rate follows the same rule: identical currencies clear the
         // availability flag and set the rate to 1.
-        if (ex.ToTradeCurrencyCurrencyConversionRateObject.SourceCurrencyObject == ex.ToTradeCurrencyCurrencyConversionRateObject.TargetCurrencyObject)
+        if (expenseObject.ToTradeCurrencyCurrencyConversionRateObject.SourceCurrencyObject == expenseObject.ToTradeCurrencyCurrencyConversionRateObject.TargetCurrencyObject)
         {
-            ex.IsToTradeCurrencyCurrencyConversionRateAvailable = false;
-            ex.ToTradeCurrencyCurrencyConversionRateObject.ConversionRate = decimal.One;
+            expenseObject.IsToTradeCurrencyCurrencyConversionRateAvailable = false;
+            expenseObject.ToTradeCurrencyCurrencyConversionRateObject.ConversionRate = decimal.One;
         }
         else
         {
-            ex.IsToTradeCurrencyCurrencyConversionRateAvailable = o.IsToTradeCurrencyCurrencyConversionRateAvailable;
-            ex.ToTradeCurrencyCurrencyConversionRateObject.ConversionRate = o.ToTradeCurrencyCurrencyConversionRate.ConversionRate;
+            expenseObject.IsToTradeCurrencyCurrencyConversionRateAvailable = expense.IsToTradeCurrencyCurrencyConversionRateAvailable;
+            expenseObject.ToTradeCurrencyCurrencyConversionRateObject.ConversionRate = expense.ToTradeCurrencyCurrencyConversionRate.ConversionRate;
         }
     }
 
-    private static void CreateTradingNotes(LazyDataContext a, ChangeLogWriter<CloseTradeBaseObject> b, CloseTradeBase o, CloseTradeBaseObject @as)
+    private static void CreateTradingNotes(LazyDataContext dataContext, ChangeLogWriter<CloseTradeBaseObject> changeLog, CloseTradeBase trade, CloseTradeBaseObject tradeObject)
     {
-        var tnc = new TradingNoteListProvider(a.GetSessionProvider(), false, @as);
+        var noteProvider = new TradingNoteListProvider(dataContext.GetSessionProvider(), false, tradeObject);
 
         // As with expenses, the notes association is registered before the notes are created under
         // this session.
-        b.AddAssociation<TradingNoteObject>(@as, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), tnc.TradingNotesSession);
+        changeLog.AddAssociation<TradingNoteObject>(tradeObject, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), noteProvider.TradingNotesSession);
 
-        foreach (var i in o.TradingNotes)
+        foreach (var note in trade.TradingNotes)
         {
-            var n = tnc.TradingNotesSession.CreateObject<TradingNoteObject>();
+            var noteObject = noteProvider.TradingNotesSession.CreateObject<TradingNoteObject>();
 
-            Create(i, n);
+            Create(note, noteObject);
         }
     }
 
-    private static void CreateTradingNotes(LazyDataContext a, ChangeLogWriter<OpenTradeBaseObject> b, OpenTradeBase o, OpenTradeBaseObject @as)
+    private static void CreateTradingNotes(LazyDataContext dataContext, ChangeLogWriter<OpenTradeBaseObject> changeLog, OpenTradeBase trade, OpenTradeBaseObject tradeObject)
     {
-        var tnc = new TradingNoteListProvider(a.GetSessionProvider(), false, @as);
+        var noteProvider = new TradingNoteListProvider(dataContext.GetSessionProvider(), false, tradeObject);
 
-        b.AddAssociation<TradingNoteObject>(@as, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), tnc.TradingNotesSession);
+        changeLog.AddAssociation<TradingNoteObject>(tradeObject, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), noteProvider.TradingNotesSession);
 
-        foreach (var i in o.TradingNotes)
+        foreach (var note in trade.TradingNotes)
         {
-            var n = tnc.TradingNotesSession.CreateObject<TradingNoteObject>();
+            var noteObject = noteProvider.TradingNotesSession.CreateObject<TradingNoteObject>();
 
-            Create(i, n);
+            Create(note, noteObject);
         }
     }
 
-    private static void Create(TradingNote a, TradingNoteObject b)
+    private static void Create(TradingNote note, TradingNoteObject noteObject)
     {
-        var tn = b;
-        tn.Title = a.Title;
-        tn.DateTime = a.DateTime;
-        tn.TradingNoteType = a.TradingNoteType;
-        tn.Text = a.Text;
+        noteObject.Title = note.Title;
+        noteObject.DateTime = note.DateTime;
+        noteObject.TradingNoteType = note.TradingNoteType;
+        noteObject.Text = note.Text;
     }
 
     /// <summary>
     /// Splits a lone close trade's unassigned quantity across the open trades in the order the
     /// strategy gives, until the quantity is used up or the open trades run out.
     /// </summary>
-    private static void Assign(LazyDataContext a, CloseTradeAssignmentStrategyType b, IEnumerable<OpenTradeBaseObject> o, CloseTradeBase @as, CloseTradeBaseObject by)
+    private static void Assign(LazyDataContext dataContext, CloseTradeAssignmentStrategyType assignmentStrategy, IEnumerable<OpenTradeBaseObject> openTradeObjects, CloseTradeBase closeTrade, CloseTradeBaseObject closeTradeObject)
     {
-        var bu = @as.QuantityUnassigned;
+        var unassigned = closeTrade.QuantityUnassigned;
 
-        foreach (var i in GetSortedOpenTrades(b, o))
+        foreach (var openTradeObject in GetSortedOpenTrades(assignmentStrategy, openTradeObjects))
         {
             // The remaining quantity is checked before each open trade, so a close trade whose
             // unassigned quantity is zero or negative creates no CloseTradeQuantityObject at all.
-            if (bu <= decimal.Zero) { break; }
+            if (unassigned <= decimal.Zero) { break; }
 
             // Each open trade takes the smaller of its unsold quantity (pending included) and what
             // is still unassigned. Example: unassigned 150 against open trades with 100 and 80
             // unsold gives 100, then 50, and the loop stops.
-            var d = new CloseTradeQuantityObject(a.GetSessionProvider().GetUnitOfWork())
+            var closeTradeQuantityObject = new CloseTradeQuantityObject(dataContext.GetSessionProvider().GetUnitOfWork())
             {
-                OpenTradeQuantityObject = i.CurrentOpenTradeQuantityObject,
-                CloseTradeBaseObject = by,
-                Quantity = Math.Min(i.CurrentOpenTradeQuantityObject.QuantityUnsoldWithPendingIncluded, bu),
+                OpenTradeQuantityObject = openTradeObject.CurrentOpenTradeQuantityObject,
+                CloseTradeBaseObject = closeTradeObject,
+                Quantity = Math.Min(openTradeObject.CurrentOpenTradeQuantityObject.QuantityUnsoldWithPendingIncluded, unassigned),
             };
 
             // If every open trade is used before this reaches zero, the rest of the close quantity
             // stays unassigned and no error is raised.
-            bu -= d.Quantity;
+            unassigned -= closeTradeQuantityObject.Quantity;
         }
     }
 
@@ -477,23 +475,23 @@ public sealed class TradeImportWriter
     /// Orders candidate open trades by transaction time; trades with equal times keep their query
     /// order, as LINQ ordering is stable.
     /// </summary>
-    private static IEnumerable<OpenTradeBaseObject> GetSortedOpenTrades(CloseTradeAssignmentStrategyType a, IEnumerable<OpenTradeBaseObject> b)
+    private static IEnumerable<OpenTradeBaseObject> GetSortedOpenTrades(CloseTradeAssignmentStrategyType assignmentStrategy, IEnumerable<OpenTradeBaseObject> openTradeObjects)
     {
-        switch (a)
+        switch (assignmentStrategy)
         {
             case CloseTradeAssignmentStrategyType.NewestFirst:
                 {
-                    return b.OrderByDescending(x => x.TransactionDateTime);
+                    return openTradeObjects.OrderByDescending(x => x.TransactionDateTime);
                 }
             case CloseTradeAssignmentStrategyType.OldestFirst:
                 {
-                    return b.OrderBy(x => x.TransactionDateTime);
+                    return openTradeObjects.OrderBy(x => x.TransactionDateTime);
                 }
             default:
                 {
                     // Any strategy other than the two handled throws, before any quantity is
                     // assigned.
-                    throw new InvalidEnumException(a, StringResolver.GetString(-997493800));
+                    throw new InvalidEnumException(assignmentStrategy, StringResolver.GetString(-997493800));
                 }
         }
     }
