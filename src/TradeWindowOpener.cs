@@ -42,26 +42,26 @@ public sealed class TradeWindowOpener {
     else throw new Exception(String.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997580184), trade_base.GetType()));
   }
 
-  public static void ShowOpenTradeEditor(Window this_window, ViewContext2 UserObject, ModelKey<OpenTradeBaseObject> Open) {
+  public static void ShowOpenTradeEditor(Window this_window, ViewContext2 viewContext, ModelKey<OpenTradeBaseObject> Open) {
     // Each call opens its own LazyDataContext on the user's file, so objects loaded here belong to
     // this context only.
-    LazyDataContext file = new LazyDataContext(UserObject.GetUserKey(), false, true);
+    LazyDataContext dataContext = new LazyDataContext(viewContext.GetUserKey(), false, true);
     OpenTradeBaseObject open_trade_base;
     // A key that no longer resolves is not an error. It only logs a warning and shows no window.
-    if (file.TryGetObject(Open, out open_trade_base)) {
+    if (dataContext.TryGetObject(Open, out open_trade_base)) {
       // The trade is put in the open-trade list before the view is built, so the list reports the
       // trade's saves and deletes to the view.
-      file.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(open_trade_base);
-      var trade_view = file.GetOpenTradeQueryBuilder().GetTypedOpenTradeView<OpenTradeBaseObject>(open_trade_base);
+      dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(open_trade_base);
+      var trade_view = dataContext.GetOpenTradeQueryBuilder().GetTypedOpenTradeView<OpenTradeBaseObject>(open_trade_base);
       if (open_trade_base is OpenShareTradeObject) {
         // Only an explicit true selects the income reinvestment window; every other share trade
         // opens the normal share editor.
-        if (open_trade_base.IsIncomeReinvestment == true) DialogHelper.ShowOwnedDialog(() => new EditReinvestment(UserObject, trade_view), this_window);
-        else DialogHelper.ShowOwnedDialog(() => new OpenShareTradeWindow2(UserObject, trade_view), this_window);
+        if (open_trade_base.IsIncomeReinvestment == true) DialogHelper.ShowOwnedDialog(() => new EditReinvestment(viewContext, trade_view), this_window);
+        else DialogHelper.ShowOwnedDialog(() => new OpenShareTradeWindow2(viewContext, trade_view), this_window);
       }
-      else if (open_trade_base is OpenShareMarginTradeObject) DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow(UserObject, trade_view), this_window);
-      else if (open_trade_base is OpenFuturesTradeObject) DialogHelper.ShowOwnedDialog(() => new OpenFuturesTradeEntryWindow(UserObject, trade_view), this_window);
-      else if (open_trade_base is OpenForexTradeObject) DialogHelper.ShowOwnedDialog(() => new OpenForexTradeWindow(UserObject, trade_view), this_window);
+      else if (open_trade_base is OpenShareMarginTradeObject) DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow(viewContext, trade_view), this_window);
+      else if (open_trade_base is OpenFuturesTradeObject) DialogHelper.ShowOwnedDialog(() => new OpenFuturesTradeEntryWindow(viewContext, trade_view), this_window);
+      else if (open_trade_base is OpenForexTradeObject) DialogHelper.ShowOwnedDialog(() => new OpenForexTradeWindow(viewContext, trade_view), this_window);
       else throw new Exception(String.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997520553), open_trade_base.GetType()));
     }
     else {
@@ -72,18 +72,18 @@ public sealed class TradeWindowOpener {
     }
   }
 
-  public static void ShowCloseTradeEditor(Window this_window, ViewContext2 UserObject, ModelKey<CloseTradeBaseObject> Close) {
-    LazyDataContext file = new LazyDataContext(UserObject.GetUserKey(), false, true);
+  public static void ShowCloseTradeEditor(Window this_window, ViewContext2 viewContext, ModelKey<CloseTradeBaseObject> Close) {
+    LazyDataContext dataContext = new LazyDataContext(viewContext.GetUserKey(), false, true);
     CloseTradeBaseObject close_trade_base;
-    if (file.TryGetObject(Close, out close_trade_base)) {
+    if (dataContext.TryGetObject(Close, out close_trade_base)) {
       // Closed trades come from GetCloseTradesRepository, while open trades come from
       // GetOpenTradeQueryBuilder; the two must not be swapped.
-      file.GetCloseTradesRepository().GetCloseTrades().AddToList(close_trade_base);
-      var trade_view = file.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(close_trade_base);
-      if (close_trade_base is CloseShareTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow(UserObject, trade_view), this_window);
-      else if (close_trade_base is CloseShareMarginTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow2(UserObject, trade_view), this_window);
-      else if (close_trade_base is CloseFuturesTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseFuturesWindow(UserObject, trade_view), this_window);
-      else if (close_trade_base is CloseForexTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseForexWindow(UserObject, trade_view), this_window);
+      dataContext.GetCloseTradesRepository().GetCloseTrades().AddToList(close_trade_base);
+      var trade_view = dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(close_trade_base);
+      if (close_trade_base is CloseShareTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow(viewContext, trade_view), this_window);
+      else if (close_trade_base is CloseShareMarginTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow2(viewContext, trade_view), this_window);
+      else if (close_trade_base is CloseFuturesTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseFuturesWindow(viewContext, trade_view), this_window);
+      else if (close_trade_base is CloseForexTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseForexWindow(viewContext, trade_view), this_window);
       else throw new Exception(String.Format(StringResolver.GetString(-997522085), StringResolver.GetString(-997520744), close_trade_base.GetType()));
     }
     else {
@@ -96,18 +96,18 @@ public sealed class TradeWindowOpener {
   /// Loads the trade, works on the open-trade collection, then commits the session; nothing is
   /// written unless the key resolves.
   /// </summary>
-  public static void DeleteOpenTrade(ViewContext2 UserObject, ModelKey<OpenTradeBaseObject> Open) {
-    var file = new LazyDataContext(UserObject.GetUserKey(), false, true);
+  public static void DeleteOpenTrade(ViewContext2 viewContext, ModelKey<OpenTradeBaseObject> Open) {
+    var dataContext = new LazyDataContext(viewContext.GetUserKey(), false, true);
     OpenTradeBaseObject open_trade_base;
-    if (file.TryGetObject(Open, out open_trade_base)) {
+    if (dataContext.TryGetObject(Open, out open_trade_base)) {
       // The criteria are built against the same collection the trade is put in and deleted from next,
       // and that collection is cast to IObjectEvents for this call.
-      OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(file.UserObject, (IObjectEvents<OpenTradeBaseObject>)file.GetOpenTradeQueryBuilder().GetAllOpenTrades());
-      file.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(open_trade_base);
-      file.GetOpenTradeQueryBuilder().GetAllOpenTrades().DeleteItem(open_trade_base);
+      OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(dataContext.UserObject, (IObjectEvents<OpenTradeBaseObject>)dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades());
+      dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(open_trade_base);
+      dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().DeleteItem(open_trade_base);
       // The provider's commit runs last, after the add and delete, so it writes the collection state
       // those steps leave.
-      file.GetSessionProvider().CommitChanges();
+      dataContext.GetSessionProvider().CommitChanges();
     }
     else {
       var logger = new FileLabelFormatter();
@@ -115,16 +115,16 @@ public sealed class TradeWindowOpener {
     }
   }
 
-  public static void DeleteCloseTrade(ViewContext2 UserObject, ModelKey<CloseTradeBaseObject> Close) {
-    var file = new LazyDataContext(UserObject.GetUserKey(), false, true);
+  public static void DeleteCloseTrade(ViewContext2 viewContext, ModelKey<CloseTradeBaseObject> Close) {
+    var dataContext = new LazyDataContext(viewContext.GetUserKey(), false, true);
     CloseTradeBaseObject close_trade_base;
-    if (file.TryGetObject(Close, out close_trade_base)) {
+    if (dataContext.TryGetObject(Close, out close_trade_base)) {
       // Mirrors DeleteOpenTrade for closed trades, using the contact manager collection and its
       // own selection helper.
-      CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(file.UserObject, (IObjectEvents<CloseTradeBaseObject>)file.GetCloseTradesRepository().GetCloseTrades());
-      file.GetCloseTradesRepository().GetCloseTrades().AddToList(close_trade_base);
-      file.GetCloseTradesRepository().GetCloseTrades().DeleteItem(close_trade_base);
-      file.GetSessionProvider().CommitChanges();
+      CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(dataContext.UserObject, (IObjectEvents<CloseTradeBaseObject>)dataContext.GetCloseTradesRepository().GetCloseTrades());
+      dataContext.GetCloseTradesRepository().GetCloseTrades().AddToList(close_trade_base);
+      dataContext.GetCloseTradesRepository().GetCloseTrades().DeleteItem(close_trade_base);
+      dataContext.GetSessionProvider().CommitChanges();
     }
     else {
       var logger = new FileLabelFormatter();
