@@ -17,7 +17,7 @@ using Views;
 public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
 {
     private readonly CustomTradeGridViewPanelModel _model;
-    private CustomTradeGridState _contractModel;
+    private CustomTradeGridState _modelWorking;
     private readonly TradesFilterModel _tradesFilterModel;
     private TradesFilterSnapshot _tradesFilterModelWorking;
 
@@ -37,7 +37,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
         _model = new CustomTradeGridViewPanelModel();
         // Fetches read this working copy, not the live model, so toolbar edits take effect only
         // after the model is saved.
-        _contractModel = _model.MakeWorkingCopy();
+        _modelWorking = _model.MakeWorkingCopy();
         _tradesFilterModel = new TradesFilterModel();
 
         CreateHandlers();
@@ -105,7 +105,7 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
             {
                 bool isApplicable = TickerQuoteUpdater.TryApplyTickerQuote(
                     GetHost().GetDataFeedEngine(),
-                    trade.Source, _contractModel.GetTickerQuotesType());
+                    trade.Source, _modelWorking.GetTickerQuotesType());
 
                 // Trades that cannot take a quote of the current type keep their previous values.
                 if (!isApplicable) continue;
@@ -122,20 +122,20 @@ public sealed class TradeGridPanel : GroupedItemsBase<TickerObjectId, TradeBase>
         base.OnAfterSaveOriginal();
         // The working copies are refreshed after each save so the next fetch sees the saved
         // settings.
-        _contractModel = _model.MakeWorkingCopy();
+        _modelWorking = _model.MakeWorkingCopy();
         _tradesFilterModelWorking = _tradesFilterModel.MakeWorkingCopy();
     }
 
     protected override OptionalValue<TaggedList<ValueWithArguments<TradeBase>, InstanceHolder>> FetchRawRows()
     {
         var state = new BusinessModelContext(GetHost(),
-            settings => settings.SetTickerQuotesType(_contractModel.GetTickerQuotesType()));
+            settings => settings.SetTickerQuotesType(_modelWorking.GetTickerQuotesType()));
         // With "show all" on, neither the date range nor the trade filter dialog settings apply.
-        if (!_contractModel.GetShowAll())
+        if (!_modelWorking.GetShowAll())
         {
             var dateTimeInterval = new DateRange(
-                _contractModel.GetBeginDateTime(),
-                _contractModel.GetEndDateTime());
+                _modelWorking.GetBeginDateTime(),
+                _modelWorking.GetEndDateTime());
             state.TradeFilterList.AddFilter(SourceDescriptor.FromDataRange(dateTimeInterval));
             // The date range filter is added first, then the saved trade filters add theirs to the
             // same list.
