@@ -12,7 +12,7 @@ using Views;
 
 public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 {
-	private readonly ViewContext2 serv;
+	private readonly ViewContext2 viewContext;
 	private readonly DispatchedList<FrameworkElement> quoteElementsCollection;
 
 	/// <summary>
@@ -22,13 +22,13 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 	private readonly Dictionary<Type, Func<object, FrameworkElement>>
 		quoteCreatorDictionary = new Dictionary<Type, Func<object, FrameworkElement>>();
 
-	protected TradeListPage(Window window, ViewContext2 serv) : base(window, serv.BackgroundTaskQueue)
+	protected TradeListPage(Window window, ViewContext2 viewContext) : base(window, viewContext.BackgroundTaskQueue)
 	{
 		// The list is created before the UI so that the ItemsControl can be bound to it as its
 		// ItemsSource.
 		quoteElementsCollection = new DispatchedList<FrameworkElement>();
 		ViewPanelState().ViewContent = CreateQuotesUI(quoteElementsCollection);
-		this.serv = serv;
+		this.viewContext = viewContext;
 
 		// Every factory sets DataContext to the record and then wires buttons found by name in the
 		// card's markup. Each card type must define those named buttons, or the Button cast in the
@@ -98,7 +98,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 	/// </summary>
 	protected ViewContext2 GetContext3()
 	{
-		return serv;
+		return viewContext;
 	}
 
 	private FrameworkElement CreateQuoteFromTrustDistribution(object open)
