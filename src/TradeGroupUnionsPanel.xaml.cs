@@ -177,7 +177,7 @@ public sealed class TradeGroupUnionsPanel
     {
         // A new context is built on every load, so date filters from earlier loads do not pile up
         // in TradeFilterList.
-        var cm = new BusinessModelContext ( this.GetHost () );
+        var businessModelState = new BusinessModelContext ( this.GetHost () );
 
         // The query reads the working copy, not the live model. Toolbar edits to ShowAll or the
         // dates only reach the query once OnAfterSaveOriginal has taken a new working copy.
@@ -186,22 +186,22 @@ public sealed class TradeGroupUnionsPanel
             // The trade filter is added only when ShowAll is off. With ShowAll on, the context
             // carries no date filter and every trade is considered.
             var filter = new DateRange ( this.ViewPanelModelWorkingCopy.GetBeginDateTime (), this.ViewPanelModelWorkingCopy.GetEndDateTime () );
-            cm.TradeFilterList.AddFilter ( SourceDescriptor.FromDataRange ( filter ) );
+            businessModelState.TradeFilterList.AddFilter ( SourceDescriptor.FromDataRange ( filter ) );
         }
 
-        var popBusinessModels = new TradeGroupUnionFilter ( cm );
+        var businessModels = new TradeGroupUnionFilter ( businessModelState );
 
         // The status given to the constructor is fixed for the panel's lifetime. Each panel
         // instance lists unions of one status only.
-        popBusinessModels.FilterByStatus ( this.TradeGroupUnionStatusType );
+        businessModels.FilterByStatus ( this.TradeGroupUnionStatusType );
         // ApplyFilters runs after FilterByStatus, so the status filter is part of the applied set.
         // Calling it earlier would leave the status filter out.
-        popBusinessModels.ApplyFilters ();
+        businessModels.ApplyFilters ();
         // The business models are attached to the panel's dispatcher before they are handed to the
         // grid.
-        popBusinessModels.Attach ( this.GetDispatcher () );
+        businessModels.Attach ( this.GetDispatcher () );
 
         // Every list returned here carries the same InstanceHolder.GetInstance() tag.
-        return new TaggedList<TradeGroupUnion, InstanceHolder> ( popBusinessModels.BusinessModels, InstanceHolder.GetInstance () );
+        return new TaggedList<TradeGroupUnion, InstanceHolder> ( businessModels.BusinessModels, InstanceHolder.GetInstance () );
     }
 }
