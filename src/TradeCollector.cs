@@ -181,8 +181,8 @@ public sealed class TradeCollector
         var items = distributionPortfolioObjects.Select(p => new { p.Quantity, TrustDistributionObject = (TrustDistributionObject)p.IncomeBaseObject });
         // Each assigned distribution contributes its share of the trust's tax-deferred income. For
         // example, 100 of 1000 units on 500 deferred gives 50.
-        var thing = items.Select(p => (p.Quantity / p.TrustDistributionObject.Quantity) * p.TrustDistributionObject.TaxDeferredIncome);
-        decimal sum = thing.Sum();
+        var deferredAmounts = items.Select(p => (p.Quantity / p.TrustDistributionObject.Quantity) * p.TrustDistributionObject.TaxDeferredIncome);
+        decimal sum = deferredAmounts.Sum();
         var openTradeQuantityAdjustedObject = openTradeBaseObject.CurrentOpenTradeQuantityObject;
         // For example, Quantity 60, sold previously 40 and sold now 20 give (40 + 20) / (60 + 40)
         // = 0.6, so 0.4 of the sum is returned. A parcel where Quantity plus sold previously is
