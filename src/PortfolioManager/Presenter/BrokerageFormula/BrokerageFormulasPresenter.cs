@@ -189,18 +189,18 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                 String importBrokerageFormulaString = File.ReadAllText(fileName);
                 BrokerageFormulaXml.ImportBrokerageFormula(this.PortfolioManagerState.GetUserKey(), importBrokerageFormulaString)
                     .Dispatch(
-                        (Errors a) =>
+                        (Errors errors) =>
                         {
-                            if (a.HasErrors)
+                            if (errors.HasErrors)
                             {
-                                this.GetModel().ShowErrors(a);
+                                this.GetModel().ShowErrors(errors);
                             }
                         },
-                        (IEnumerable<OperationOutcome> a) =>
+                        (IEnumerable<OperationOutcome> outcomes) =>
                         {
-                            if (a.Any())
+                            if (outcomes.Any())
                             {
-                                this.GetModel().ShowTrades(a);
+                                this.GetModel().ShowTrades(outcomes);
                             }
                         });
 
