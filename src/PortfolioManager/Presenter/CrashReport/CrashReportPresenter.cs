@@ -252,10 +252,10 @@ namespace PortfolioManager.Presenter.CrashReport
         /// </summary>
         private static string RenderExceptionAsHtml(ErrorReportModel model)
         {
-            var exceptionDetailsAsHtml = new ExceptionDetails(model.Exception);
+            var exceptionDetails = new ExceptionDetails(model.Exception);
             var html = new StringBuilder();
-            html.Append(RenderExceptionParameterAsHtml("Exception type", exceptionDetailsAsHtml.GetTypeName()));
-            foreach (var userParameter in exceptionDetailsAsHtml.GetDetails())
+            html.Append(RenderExceptionParameterAsHtml("Exception type", exceptionDetails.GetTypeName()));
+            foreach (var userParameter in exceptionDetails.GetDetails())
             {
                 html.Append(Environment.NewLine);
                 html.Append(RenderExceptionParameterAsHtml(userParameter.Name, userParameter.Value));
@@ -314,11 +314,11 @@ namespace PortfolioManager.Presenter.CrashReport
         /// </summary>
         private static string RenderExceptionAsHtml(Exception exception)
         {
-            var exceptionDetailsAsHtml = new ExceptionDetails(exception);
+            var exceptionDetails = new ExceptionDetails(exception);
             var html = new StringBuilder("<br/>");
             html.AppendLine();
-            html.AppendLine(RenderExceptionDataAsHtml("Exception type", exceptionDetailsAsHtml.GetTypeName()));
-            foreach (var userParameter in exceptionDetailsAsHtml.GetDetails())
+            html.AppendLine(RenderExceptionDataAsHtml("Exception type", exceptionDetails.GetTypeName()));
+            foreach (var userParameter in exceptionDetails.GetDetails())
             {
                 html.AppendLine(RenderExceptionDataAsHtml(userParameter.Name, userParameter.Value));
             }
