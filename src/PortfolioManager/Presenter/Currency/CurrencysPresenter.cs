@@ -39,8 +39,8 @@ namespace PortfolioManager.Presenter.Currency
                 // Does nothing when no currency is selected.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyObject))
                 {
-                    IModelCollection<CurrencyObject, CurrencyObject> currencyObject = _currencySource.GetCurrencyCollection(SelectedCurrencyObject);
-                    GetModel().SetCurrencyMap(currencyObject);
+                    IModelCollection<CurrencyObject, CurrencyObject> editableCurrency = _currencySource.GetCurrencyCollection(SelectedCurrencyObject);
+                    GetModel().SetCurrencyMap(editableCurrency);
                     _currencySource.GetContext2().CommitChanges();
                 }
             });
