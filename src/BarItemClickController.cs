@@ -35,7 +35,7 @@ public sealed class BarItemClickController : TradeListPage
 	{
 		// Items are concatenated in this order: securities, contacts, notes, budget items, then
 		// reminders.
-		LazyDataContext dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
+		LazyDataContext dataContext = new LazyDataContext(GetViewContext().GetUserKey(), false, false);
 		List<object> items = new List<object>();
 		items.AddRange(dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().DatabaseModelObjectCollection);
 		items.AddRange(dataContext.GetCloseTradesRepository().GetCloseTrades().DatabaseModelObjectCollection);

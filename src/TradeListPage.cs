@@ -96,7 +96,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 	/// Gives derived views access to the shared context used for data access and for building the
 	/// dialogs.
 	/// </summary>
-	protected ViewContext2 GetContext3()
+	protected ViewContext2 GetViewContext()
 	{
 		return viewContext;
 	}
@@ -216,7 +216,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 	{
 		// A fresh LazyDataContext is created for each click, so the work is done against current
 		// data and not the object shown on the card.
-		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
+		var dataContext = new LazyDataContext(GetViewContext().GetUserKey(), false, false);
 		CloseTradeBaseObject trade;
 		// A key that no longer resolves, for example because the record was removed elsewhere, is
 		// logged as an error instead of throwing.
@@ -233,7 +233,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditCloseTrade(ModelKey<CloseTradeBaseObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
+		var dataContext = new LazyDataContext(GetViewContext().GetUserKey(), false, false);
 		CloseTradeBaseObject trade;
 		if (dataContext.TryGetObject<CloseTradeBaseObject>(key, out trade))
 		{
@@ -260,20 +260,20 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		// The window is built inside a factory lambda and shown as a dialog owned by this view's
 		// window.
 		DialogHelper.ShowOwnedDialog(
-			() => new CloseShareTradeWindow(GetContext3(), dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
+			() => new CloseShareTradeWindow(GetViewContext(), dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
 			GetWindow());
 	}
 
 	private void EditCloseShareMarginTrade(LazyDataContext dataContext, CloseShareMarginTradeObject trade)
 	{
 		DialogHelper.ShowOwnedDialog(
-			() => new CloseShareMarginTradeWindow2(GetContext3(), dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
+			() => new CloseShareMarginTradeWindow2(GetViewContext(), dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
 			GetWindow());
 	}
 
 	private void RemoveOpenTrade(ModelKey<OpenTradeBaseObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
+		var dataContext = new LazyDataContext(GetViewContext().GetUserKey(), false, false);
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
@@ -289,7 +289,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditOpenTrade(ModelKey<OpenTradeBaseObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
+		var dataContext = new LazyDataContext(GetViewContext().GetUserKey(), false, false);
 		OpenTradeBaseObject trade;
 		if (dataContext.TryGetObject<OpenTradeBaseObject>(key, out trade))
 		{
@@ -318,21 +318,21 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		// purchases.
 		if (trade.IsIncomeReinvestment)
 		{
-			DialogHelper.ShowOwnedDialog(() => new EditReinvestment(GetContext3(), tradeEntry), GetWindow());
+			DialogHelper.ShowOwnedDialog(() => new EditReinvestment(GetViewContext(), tradeEntry), GetWindow());
 			return;
 		}
-		DialogHelper.ShowOwnedDialog(() => new OpenShareTradeWindow2(GetContext3(), tradeEntry), GetWindow());
+		DialogHelper.ShowOwnedDialog(() => new OpenShareTradeWindow2(GetViewContext(), tradeEntry), GetWindow());
 	}
 
 	private void EditOpenShareMarginTrade(LazyDataContext dataContext, OpenTradeBaseObject trade)
 	{
 		var tradeEntry = dataContext.GetOpenTradeQueryBuilder().GetTypedOpenTradeView<OpenTradeBaseObject>(trade);
-		DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow(GetContext3(), tradeEntry), GetWindow());
+		DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow(GetViewContext(), tradeEntry), GetWindow());
 	}
 
 	private void RemoveTradeDividend(ModelKey<DividendObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
+		var dataContext = new LazyDataContext(GetViewContext().GetUserKey(), false, false);
 		DividendObject dividend;
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
@@ -348,13 +348,13 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditTradeDividend(ModelKey<DividendObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
+		var dataContext = new LazyDataContext(GetViewContext().GetUserKey(), false, false);
 		DividendObject dividend;
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
 			dataContext.GetDividendQueryFactory().GetIncomes().AddToList(dividend);
 			var dividendEntry = dataContext.GetDividendQueryFactory().CreateLookup(dividend);
-			DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(GetContext3(), dividendEntry), GetWindow());
+			DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(GetViewContext(), dividendEntry), GetWindow());
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575677), key.Oid));
@@ -362,7 +362,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void RemoveTradeTrustDistribution(ModelKey<TrustDistributionObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
+		var dataContext = new LazyDataContext(GetViewContext().GetUserKey(), false, false);
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
@@ -376,13 +376,13 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditTradeTrustDistribution(ModelKey<TrustDistributionObject> key)
 	{
-		var dataContext = new LazyDataContext(GetContext3().GetUserKey(), false, false);
+		var dataContext = new LazyDataContext(GetViewContext().GetUserKey(), false, false);
 		TrustDistributionObject distribution;
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
 			dataContext.GetTrustDistributionListFactory().GetIncomes().AddToList(distribution);
 			var distributionEntry = dataContext.GetTrustDistributionListFactory().CreateLookup(distribution);
-			DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(GetContext3(), distributionEntry), GetWindow());
+			DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(GetViewContext(), distributionEntry), GetWindow());
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575465), key.Oid));
