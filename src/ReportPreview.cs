@@ -35,9 +35,7 @@ public sealed class ReportPreview : System.IDisposable
         this.ThrowIfDisposed();
         // The window is created inside the owned-dialog helper so it opens over the owner.
         DialogHelper.ShowOwnedDialog(() => {
-            var unmarked = this.withoutWatermark;
-            var preview = new Views.PrintWindow(unmarked, this.link);
-            return preview;
+            return new Views.PrintWindow(this.withoutWatermark, this.link);
         }, this.owner);
     }
 
