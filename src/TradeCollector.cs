@@ -103,9 +103,9 @@ public sealed class TradeCollector
     }
 
     /// <summary>
-    /// Decides whether a closing trade counts in range, and walks back to its openings at most
+    /// Decides whether a closing trade falls out of range, and walks back to its openings at most
     /// once. The first visit's outcome is stored, and later visits return that stored value. On a
-    /// first visit that is out of range, wasProcessed is still false from TryGetValue, so the
+    /// first visit that is in range, wasProcessed is still false from TryGetValue, so the
     /// method returns false.
     /// </summary>
     private static bool Get(IBusinessModelState businessModelState, TradeFilterEvaluator tradeFilterEvaluator, CloseTradeBaseObject closeTradeBaseObject, HashSet<ModelKey<OpenTradeBaseObject>> alreadyUsedOpingTradeBasesIDs, Dictionary<ModelKey<CloseTradeBaseObject>, bool> alreadyUsedClosingTradeBases, ICollection<TradeBase> tradeBases)
@@ -128,7 +128,7 @@ public sealed class TradeCollector
             // looping.
             alreadyUsedClosingTradeBases.Add(closeTradeBaseObject.TypeSafeCloseTradeBaseObjectID, false);
 
-            // In CurrentlyOpen mode, or when the ticker differs, an out-of-range close is not
+            // In CurrentlyOpen mode, or when the ticker differs, an in-range close is not
             // expanded into its openings or closed pieces.
             if (tradeFilterEvaluator.GetFilterMode() == TradeFilterModeType.CurrentlyOpen || tradeFilterEvaluator.IsTickerDifferent(closeTradeBaseObject))
             {
@@ -156,14 +156,14 @@ public sealed class TradeCollector
         // recursion below keeps the open/close walk from cycling.
         if (alreadyUsedOpingTradeObjectsIDs.Add(openTradeBaseObject.TypeSafeOpenTradeBaseObjectID) && !tradeFilterEvaluator.IsOpenTradeExcluded(openTradeBaseObject))
         {
-            // The sum covers only the closed quantities whose closing trade is in range, so Get
+            // The sum covers only the closed quantities whose closing trade is out of range, so Get
             // returns true for them. Calling Get here also records each closing trade as a side
-            // effect. For example, closes of 20 (in range) and 30 (out of range) give a quantity
+            // effect. For example, closes of 20 (out of range) and 30 (in range) give a quantity
             // of 20.
             var quantity = openTradeBaseObject.OpenTradeQuantityObjects.SelectMany(a => a.CloseTradeQuantityObjects).Where(a => !a.CloseTradeBaseObject.IsPending).Where(a => Get(businessModelState, tradeFilterEvaluator, a.CloseTradeBaseObject, alreadyUsedOpingTradeObjectsIDs, alreadyUsedClosingTradeBases, tradeBases)).Sum(a => a.Quantity);
 
             // In InitialOpen mode no trade is built from the opening itself. Closings were still
-            // marked in range by the call above.
+            // recorded by the call above.
             if (tradeFilterEvaluator.GetFilterMode() != TradeFilterModeType.InitialOpen)
             {
                 GetFromOpenTradeBaseObject(businessModelState, openTradeBaseObject, quantity, tradeBases);
@@ -242,12 +242,12 @@ public sealed class TradeCollector
             return;
         }
 
-        // The total is the quantity still held (pending included) plus the in-range closed
+        // The total is the quantity still held (pending included) plus the out-of-range closed
         // quantity passed in.
         var openTradeQuantityUnsold = openTradeBaseObject.CurrentOpenTradeQuantityObject.QuantityUnsoldWithPendingIncluded;
         var totalQuantity = openTradeQuantityUnsold + quantity;
 
-        // A fully sold opening with nothing closed in range yields no trade and is not cached.
+        // A fully sold opening with nothing closed out of range yields no trade and is not cached.
         if (totalQuantity > 0.0M)
         {
             // For example, a total of 50 against 60 held plus 40 sold previously gives 0.5 of the
