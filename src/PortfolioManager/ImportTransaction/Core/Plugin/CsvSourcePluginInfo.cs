@@ -12,8 +12,7 @@ namespace PortfolioManager.ImportTransaction.Core.Plugin
       private readonly Type pluginType;
 
       /// <summary>
-      /// Reads the id, name and version as the plugin type's first three static strings, so their
-      /// order in the plugin matters.
+      /// Reads the id, name and version from three static properties of the plugin type, each by its name.
       /// </summary>
       public CsvSourcePluginInfo(LazyDataContext session, Type pluginType)
       {
