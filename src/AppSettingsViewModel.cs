@@ -70,7 +70,7 @@ public sealed class AppSettingsViewModel : ModelHolderBase<SettingsDialogModel>
         else
         {
             // If the validation was not successfull display the error dialog
-            ValidationHelper.ShowErrors(GetModel().GetSelectionState(), (PortfolioManager.Util.IReadOnlyErrors)errors);
+            ValidationHelper.ShowErrors(GetModel().GetSelectionState(), errors);
         }
     }
 }

@@ -12,7 +12,7 @@ public sealed class ClipboardCsvSource : ICsvSourcePlugin
         if(Clipboard.ContainsText()) {
             return ValueWrapper21.Wrap(Clipboard.GetText());
         } else { 
-            return (EvaluationResult<string>)new Failure(@"Clipboard Empty");
+            return new Failure(@"Clipboard Empty");
         }
     }
 }

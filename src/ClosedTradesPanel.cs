@@ -347,7 +347,7 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
         // thread that owns the grid.
         tradesList.Attach(GetDispatcher());
 
-        return (OptionalValue<TaggedList<TradeBase, InstanceHolder>>)new TaggedList<TradeBase, InstanceHolder>(
+        return new TaggedList<TradeBase, InstanceHolder>(
             tradesList.BusinessModels, InstanceHolder.GetInstance());
     }
 

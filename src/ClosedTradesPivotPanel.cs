@@ -66,11 +66,11 @@ public sealed class ClosedTradesPivotPanel : BoundGridWindow<TradeBase, Instance
 		ViewPanelState().AddBar(StringResolver.GetString(-997585749), StringResolver.GetString(-997585766), 1);
 
 		ViewPanelState().AddCheckBox(StringResolver.GetString(-997585709), StringResolver.GetString(-997584577), StringResolver.GetString(-997584594),
-			PivotModel, x => (object)x.ShowAll, StringResolver.GetString(-997585722));
+			PivotModel, x => x.ShowAll, StringResolver.GetString(-997585722));
 		ViewPanelState().AddDateEdit(StringResolver.GetString(-997585709), StringResolver.GetString(-997585630), StringResolver.GetString(-997585642), StringResolver.GetString(-997470788),
-			PivotModel, x => (object)x.BeginDateTime, StringResolver.GetString(-997585722));
+			PivotModel, x => x.BeginDateTime, StringResolver.GetString(-997585722));
 		ViewPanelState().AddDateEdit(StringResolver.GetString(-997585709), StringResolver.GetString(-997585662), StringResolver.GetString(-997585420), StringResolver.GetString(-997470788),
-			PivotModel, x => (object)x.EndDateTime, StringResolver.GetString(-997585722));
+			PivotModel, x => x.EndDateTime, StringResolver.GetString(-997585722));
 
 		ViewPanelState().AddButton(StringResolver.GetString(-997585709), StringResolver.GetString(-997585426), StringResolver.GetString(-997585460),
 			StringResolver.GetString(-997585722), StringResolver.GetString(-997585496), onClearFilterClickEvent);
@@ -102,16 +102,16 @@ public sealed class ClosedTradesPivotPanel : BoundGridWindow<TradeBase, Instance
 
 	private void InitDataSources()
 	{
-		GetGridContext().AddField(StringResolver.GetString(-997576899), trade => (object)trade.InstrumentType, StringResolver.GetString(-997495482), FieldArea.RowArea);
+		GetGridContext().AddField(StringResolver.GetString(-997576899), trade => trade.InstrumentType, StringResolver.GetString(-997495482), FieldArea.RowArea);
 		GetGridContext().AddField(StringResolver.GetString(-997576925), trade => trade.Ticker.Symbol, StringResolver.GetString(-997515402), FieldArea.RowArea);
-		GetGridContext().AddField(StringResolver.GetString(-997576939), trade => (object)trade.BuyNetAmount.Value, StringResolver.GetString(-997581792), FieldArea.DataArea);
-		GetGridContext().AddField(StringResolver.GetString(-997576707), trade => (object)trade.SellNetAmount.Value, StringResolver.GetString(-997581801), FieldArea.DataArea);
-		GetGridContext().AddField(StringResolver.GetString(-997576732), trade => (object)trade.ProfitLoss.Value, StringResolver.GetString(-997581698), FieldArea.DataArea);
-		GetGridContext().AddField(StringResolver.GetString(-997576758), trade => (object)trade.Quantity, StringResolver.GetString(-997507172), FieldArea.DataArea);
-		GetGridContext().AddField(StringResolver.GetString(-997576770), trade => (object)trade.BuyDateTime, StringResolver.GetString(-997576797), FieldArea.ColumnArea, FieldGroupInterval.DateQuarter);
+		GetGridContext().AddField(StringResolver.GetString(-997576939), trade => trade.BuyNetAmount.Value, StringResolver.GetString(-997581792), FieldArea.DataArea);
+		GetGridContext().AddField(StringResolver.GetString(-997576707), trade => trade.SellNetAmount.Value, StringResolver.GetString(-997581801), FieldArea.DataArea);
+		GetGridContext().AddField(StringResolver.GetString(-997576732), trade => trade.ProfitLoss.Value, StringResolver.GetString(-997581698), FieldArea.DataArea);
+		GetGridContext().AddField(StringResolver.GetString(-997576758), trade => trade.Quantity, StringResolver.GetString(-997507172), FieldArea.DataArea);
+		GetGridContext().AddField(StringResolver.GetString(-997576770), trade => trade.BuyDateTime, StringResolver.GetString(-997576797), FieldArea.ColumnArea, FieldGroupInterval.DateQuarter);
 		// Same source field added twice, grouped by quarter and by year, giving two column levels
 		// from one date.
-		GetGridContext().AddField(StringResolver.GetString(-997576770), trade => (object)trade.BuyDateTime, StringResolver.GetString(-997576810), FieldArea.ColumnArea, FieldGroupInterval.DateYear);
+		GetGridContext().AddField(StringResolver.GetString(-997576770), trade => trade.BuyDateTime, StringResolver.GetString(-997576810), FieldArea.ColumnArea, FieldGroupInterval.DateYear);
 	}
 
 	protected override void OnLayoutLoaded()
@@ -145,7 +145,7 @@ public sealed class ClosedTradesPivotPanel : BoundGridWindow<TradeBase, Instance
 		// thread.
 		tradeList.Attach(GetDispatcher());
 
-		return (OptionalValue<TaggedList<TradeBase, InstanceHolder>>)new TaggedList<TradeBase, InstanceHolder>(tradeList.BusinessModels, InstanceHolder.GetInstance());
+		return new TaggedList<TradeBase, InstanceHolder>(tradeList.BusinessModels, InstanceHolder.GetInstance());
 	}
 
 	private void UpdateFilterEnableMode()

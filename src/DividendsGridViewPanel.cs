@@ -201,7 +201,7 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
         // Attaching the dispatcher lets list updates be marshalled to the UI thread that owns the
         // grid.
         models.Attach(this.GetDispatcher());
-        return (OptionalValue<TaggedList<Dividend, InstanceHolder>>)new TaggedList<Dividend, InstanceHolder>(models.BusinessModels, InstanceHolder.GetInstance());
+        return new TaggedList<Dividend, InstanceHolder>(models.BusinessModels, InstanceHolder.GetInstance());
     }
 
     private void UpdateShowAllScopeButton()

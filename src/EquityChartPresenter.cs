@@ -157,7 +157,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 				// list may not resolve there.
 				if( !simulation.Session.TryGetObject( currencyOption, out currencyObject ) ) {
 					LogMessage( MessageType.Error, StringResolver.GetString( -997584371 ) + m_WorkingCopy.GetBaseCurrencyObject().Name );
-					return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
+					return ResultFactory.Empty();
 				}
 
 				ITimeValidator dateRange = new DateRange( beginDateTime, endDateTime );
@@ -189,13 +189,13 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 				}
 
 				LogMessage( MessageType.Info, StringResolver.GetString( -997584165 ) );
-				return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
+				return ResultFactory.Empty();
 			}
 		}
 
 		// Reached when the range is not increasing or no base currency is set.
 		LogMessage( MessageType.Warning, StringResolver.GetString( -997584210 ) );
-		return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
+		return ResultFactory.Empty();
 	}
 
 	private Window CreateVisualizeTradesFilterWindow() {

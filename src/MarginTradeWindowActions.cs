@@ -41,7 +41,7 @@ public sealed class MarginTradeWindowActions
             // The new ticker is created in a nested session, so it reaches the window's session
             // only through the parent-object lookup after the dialog.
             INestedSession database = window.This.Session.GetSessionProvider().CreateNestedSession();
-            LazyDataContext calculator = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), (IUnitOfWorkProvider)database, false);
+            LazyDataContext calculator = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), database, false);
 
             NewStockTicker dialog;
             DialogHelper.TryShowDialog<NewStockTicker>(() =>

@@ -203,7 +203,7 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
                 if (!context.Session.TryGetObject(currencyKey, out currency))
                 {
                     LogMessage(MessageType.Error, StringResolver.GetString(-997584371) + _workingSettings.GetBaseCurrency().Name);
-                    return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
+                    return ResultFactory.Empty();
                 }
 
                 ITimeValidator dateRange = new DateRange(beginDate, endDate);
@@ -232,12 +232,12 @@ public sealed class MaximumDrawdownChartPanel : ChartPanelBase
                 }
 
                 LogMessage(MessageType.Info, StringResolver.GetString(-997584165));
-                return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
+                return ResultFactory.Empty();
             }
         }
 
         LogMessage(MessageType.Warning, StringResolver.GetString(-997584210));
-        return (OptionalValue<IEnumerable<SeriesData>>)ResultFactory.Empty();
+        return ResultFactory.Empty();
     }
 
     private Window CreateTradeFilterWindow()

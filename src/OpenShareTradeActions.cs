@@ -40,7 +40,7 @@ public sealed class OpenShareTradeActions
             // Work happens in a nested session so the new ticker becomes visible to the window
             // only once it is fetched back through GetParentObject below.
             INestedSession session = window.This.Session.GetSessionProvider().CreateNestedSession();
-            var stateContext = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), (IUnitOfWorkProvider)session, false);
+            var stateContext = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), session, false);
 
             NewStockTicker tickerWindow;
             DialogHelper.TryShowDialog<NewStockTicker>(() =>

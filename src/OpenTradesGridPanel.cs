@@ -272,7 +272,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
 
         // The tag carries the trades grouped by ticker. Quote refreshes later use it to update
         // only the affected rows.
-        return (OptionalValue<TaggedList<TradeBase, IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>>>>) new TaggedList<TradeBase, IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>>>(tradesList.BusinessModels, businessModelContext.BusinessModelCache.GetTickerTrades());
+        return new TaggedList<TradeBase, IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>>>(tradesList.BusinessModels, businessModelContext.BusinessModelCache.GetTickerTrades());
     }
 
     protected override void OnDataLoading(OptionalValue<TaggedList<TradeBase, IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>>>> dataSource)

@@ -87,7 +87,7 @@ namespace PortfolioManager.BusinessModel {
             // On success the value is formatted for display; on failure the error's text is
             // returned instead, so the output is always a string or a formatted value, never an
             // exception.
-            EvaluationResult<FormulaValue> output = formulaRunner.Evaluate((IReadOnlyDictionary<string, object>) Parameters);
+            EvaluationResult<FormulaValue> output = formulaRunner.Evaluate(Parameters);
             if (output.GetKind() == ResultState.Success)
                 return TradeValueExtensions.FormatValue(output.Value);
             return output.GetError().ToString();
