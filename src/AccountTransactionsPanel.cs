@@ -55,9 +55,8 @@ public sealed class AccountTransactionsPanel
         // current filter.
         showRangeBarButtonItem_ItemClickEventHandler
             = new WeakEventHandler<ItemClickEventArgs>
-                  (new EventHandler<ItemClickEventArgs>
-                       ((sender, args) =>
-                        LoadView()));
+                  ((sender, args) =>
+                   LoadView());
     }
 
     private void InitializeLinks() {
@@ -66,7 +65,7 @@ public sealed class AccountTransactionsPanel
         GetPropertyChangedLinks()
             .WatchShallow(accountGridViewPanelModel,
                           model => model.ShowAll,
-                          new Action(UpdateDateEditsEnabled));
+                          UpdateDateEditsEnabled);
     }
 
     private void InitializeBar() {
@@ -152,8 +151,8 @@ public sealed class AccountTransactionsPanel
         // must already have been set by OnAfterSaveOriginal.
         if (!this.workingCopy.GetShowAll()) {
             DateRange dateRange
-                = new DateRange(new DateTime?(this.workingCopy.GetBeginDateTime()),
-                                new DateTime?(this.workingCopy.GetEndDateTime()));
+                = new DateRange(this.workingCopy.GetBeginDateTime(),
+                                this.workingCopy.GetEndDateTime());
             context.DataRange.ApplyDates(true, dateRange);
         }
 

@@ -81,13 +81,13 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
         PropertyChangedLinks links = GetPropertyChangedLinks();
         // Toggling ShowAll turns the date-range controls on or off, so they can only be edited
         // while a range is in use.
-        links.WatchShallow(closedTradesGridViewPanelModel, x => x.ShowAll, new Action(UpdateDateRangeItems));
+        links.WatchShallow(closedTradesGridViewPanelModel, x => x.ShowAll, UpdateDateRangeItems);
 
         PropertyChangedLinks gridLinks = GetPropertyChangedLinks();
         // HasSelectedItem is passed as the condition for this link, and UpdateSplitItems reads
         // SelectedItem without a null check.
-        gridLinks.WatchShallow(GetGridModel(), x => x.SelectedItem, new Func<bool>(HasSelectedItem),
-            new Action(UpdateSplitItems));
+        gridLinks.WatchShallow(GetGridModel(), x => x.SelectedItem, HasSelectedItem,
+            UpdateSplitItems);
     }
 
     private void SubscribeToMessages()

@@ -12,7 +12,7 @@ public sealed class CustomGridViewModel2 {
 	public CustomGridViewModel2(LazyDataContext dataContext) {
 		myController = dataContext.GetCustomGridViewController();
 		// A weak handler lets this view model be collected while the controller still lives.
-		myChangedHandler = new WeakEventHandler<EventArgs>(new EventHandler<EventArgs>((sender, e) => LoadItems()));
+		myChangedHandler = new WeakEventHandler<EventArgs>((sender, e) => LoadItems());
 		myItems = new ObservableList<IReportDefinition>();
 		LoadItems();
 		// Registered after the first load so the list is filled before any change notification can

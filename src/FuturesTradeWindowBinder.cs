@@ -18,18 +18,18 @@ public sealed class FuturesTradeWindowBinder {
         links.WatchShallow<IOpenFuturesTradeWindow, MarketObject>(
             window,
             w => w.SelectedMarketObject,
-            new Func<bool>(() => window.SelectedMarketObject != null),
-            new Action(() => window.FuturesTickerAsTickerController = new TickerCollection<FuturesTickerObject, TickerBaseObject>(
+            () => window.SelectedMarketObject != null,
+            () => window.FuturesTickerAsTickerController = new TickerCollection<FuturesTickerObject, TickerBaseObject>(
                 window.This.Session.GetSessionProvider(),
                 false,
                 window.SelectedMarketObject,
-                new Func<UnitOfWork, FuturesTickerObject>(TickerRepository.CreateFuturesTicker))));
+                TickerRepository.CreateFuturesTicker));
 
         links.WatchShallow<OpenTradeBaseObject, TickerBaseObject>(
             window.OpenTradeBaseObject,
             t => t.TickerBaseObject,
-            new Func<bool>(() => window.OpenTradeBaseObject.TickerBaseObject != null),
-            new Action(() => CopyTickerValuesToTrade(window)));
+            () => window.OpenTradeBaseObject.TickerBaseObject != null,
+            () => CopyTickerValuesToTrade(window));
     }
 
     private static void CopyTickerValuesToTrade(IOpenFuturesTradeWindow window) {
@@ -88,13 +88,13 @@ public sealed class FuturesTradeWindowBinder {
         links.WatchShallow<OpenFuturesTradeObject, decimal>(
             window.OpenFuturesTradeObject,
             t => t.TickSize,
-            new Func<bool>(() => window.OutputFieldFormulas != null),
-            new Action(() => window.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(StringResolver.GetString(-997503439), (object)window.OpenFuturesTradeObject.TickSize)));
+            () => window.OutputFieldFormulas != null,
+            () => window.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(StringResolver.GetString(-997503439), window.OpenFuturesTradeObject.TickSize));
 
         links.WatchShallow<OpenFuturesTradeObject, decimal>(
             window.OpenFuturesTradeObject,
             t => t.TickValue,
-            new Func<bool>(() => window.OutputFieldFormulas != null),
-            new Action(() => window.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(StringResolver.GetString(-997503423), (object)window.OpenFuturesTradeObject.TickValue)));
+            () => window.OutputFieldFormulas != null,
+            () => window.OutputFieldFormulas.SetParameterInAllOutputFieldFormulas(StringResolver.GetString(-997503423), window.OpenFuturesTradeObject.TickValue));
     }
 }
