@@ -106,8 +106,7 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    private void RememberMarkedAlerts() {
       // Cleared first so ids of unmarked or vanished alerts do not linger.
       markedAlertIds.Clear();
-      foreach (AlertResultObject result in GetResults()) {
-         var alertResult = result;
+      foreach (AlertResultObject alertResult in GetResults()) {
          if (alertResult.MarkForDeletion)
             markedAlertIds.Add(alertResult.TypeSafeAlertResultObjectID);
       }
@@ -117,8 +116,7 @@ public sealed class AlertsViewModel : AlertResultsViewModel {
    /// Only sets marks, never clears them. Remembered ids that match no loaded alert have no effect.
    /// </summary>
    private void RestoreMarks(System.Collections.Generic.IEnumerable<AlertResultObject> alertResults) {
-      foreach (var result in alertResults) {
-         var alertResult = result;
+      foreach (var alertResult in alertResults) {
          if (markedAlertIds.Contains(alertResult.TypeSafeAlertResultObjectID))
             alertResult.MarkForDeletion = true;
       }

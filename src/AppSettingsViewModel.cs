@@ -176,7 +176,6 @@ public sealed class TaskRunner
 
         Thread thread = new Thread(() =>
         {
-            Exception ex = null;
             try
             {
                 // If func throws, SetResult is never reached and the exception goes to the task
@@ -185,8 +184,7 @@ public sealed class TaskRunner
             }
             catch (Exception e)
             {
-                ex = e;
-                taskCompletionSource.SetException(ex);
+                taskCompletionSource.SetException(e);
             }
         });
         // The apartment state must be set before Start, because it cannot be changed once the

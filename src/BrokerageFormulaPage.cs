@@ -31,9 +31,7 @@ public sealed class BrokerageFormulaPage : FormulaEditorBase<buj>
     {
         get
         {
-            var retVal = "Brokerage Formulas";
-
-            return retVal;
+            return "Brokerage Formulas";
         }
     }
 

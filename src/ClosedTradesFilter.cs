@@ -20,22 +20,16 @@ public sealed class ClosedTradesFilter
 
     public Boolean GetShowAll()
     {
-        var value = this.showAll;
-
-        return value;
+        return this.showAll;
     }
 
     public DateTime GetBeginDate()
     {
-        var value = this.beginDateTime;
-
-        return value;
+        return this.beginDateTime;
     }
 
     public DateTime GetEndDate()
     {
-        var value = this.endDateTime;
-
-        return value;
+        return this.endDateTime;
     }
 }

@@ -6,8 +6,7 @@ public sealed class IncomeWindowHelper
 {
     public static void SetDefaultMarket(IIncomeWizardContext context)
     {
-        IncomeWindowPageOneModel incomeWindowPageOneModel = context.IncomeWindowPageOneModel;
-        incomeWindowPageOneModel.SelectedMarketObject = context.This.Session.UserObject.DefaultOrdinaryMarketObject;
+        context.IncomeWindowPageOneModel.SelectedMarketObject = context.This.Session.UserObject.DefaultOrdinaryMarketObject;
     }
 
     /// <summary>

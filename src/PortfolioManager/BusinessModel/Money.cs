@@ -21,9 +21,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public Money(CurrencyObject currencyObject, decimal? value)
         {
-            Currency currency = new Currency(currencyObject);
-
-            _currency = currency;
+            _currency = new Currency(currencyObject);
             _amount = value;
         }
 

@@ -88,8 +88,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public IDividendTrade CreateStockInfoDataCopy()
         {
-            var returnValue = TickerInfoData.CreateStockInfoDataCopy();
-            return returnValue;
+            return TickerInfoData.CreateStockInfoDataCopy();
         }
     }
 }

@@ -385,13 +385,12 @@ namespace PortfolioManager.BusinessModel
       get => (decimal?)_tickerPrice;
       set
       {
-        decimal? tempValue;
         var priceMoney = new Money(this.SelectedSellCurrencyConversionRate.SourceCurrency, value);
         if (this.SetProperty(ref _tickerPrice, priceMoney, () => BindableObject.NameOf(() => TickerPrice), new { TickerPrice }))
         {
           // A null price is passed to the calculator as 0.
           if (SelectedSellPriceType == SellPriceType.Ticker && _computedSellTradeExpenses.HasValue())
-            SetPriceOnExpenseCalculator(ComputedSellTradeExpenses, (tempValue = value).HasValue ? tempValue.GetValueOrDefault() : 0);
+            SetPriceOnExpenseCalculator(ComputedSellTradeExpenses, value ?? 0);
         }
       }
     }
@@ -436,13 +435,12 @@ namespace PortfolioManager.BusinessModel
       get => (decimal?)_alternativeSellPrice;
       set
       {
-        decimal? tempValue;
         var priceMoney = new Money(this.SelectedSellCurrencyConversionRate.SourceCurrency, value);
         if (this.SetProperty(ref _alternativeSellPrice, priceMoney, () => BindableObject.NameOf(() => AlternativeSellPrice), new { AlternativeSellPrice }))
         {
           // A null alternative price reaches the calculator as 0.
           if (SelectedSellPriceType == SellPriceType.Alternate && _computedSellTradeExpenses.HasValue())
-            SetPriceOnExpenseCalculator(ComputedSellTradeExpenses, (tempValue = value).HasValue ? tempValue.GetValueOrDefault() : 0);
+            SetPriceOnExpenseCalculator(ComputedSellTradeExpenses, value ?? 0);
         }
       }
     }

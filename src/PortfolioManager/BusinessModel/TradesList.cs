@@ -142,33 +142,31 @@ namespace PortfolioManager.BusinessModel
 		/// </summary>
 		private static void ApplyTradeExpenses(IEnumerable<TradeBase> lazyLoadSafeTradeBaseList, ITradeFilter tradeFilterList)
 		{
-			TradeBase tc;
 			if (tradeFilterList.DataRangeFilter() != null && tradeFilterList.DataRangeFilter().GetDataRange().IsOrdered(true))
 			{
-				var tts = tradeFilterList.DataRangeFilter();
-				foreach (var tb in lazyLoadSafeTradeBaseList)
+				var dataRangeFilter = tradeFilterList.DataRangeFilter();
+				foreach (var trade in lazyLoadSafeTradeBaseList)
 				{
-					tc = tb;
 					// In InitialOpen mode only the buy expenses dated with the opening are kept, and
 					// sell expenses are left as they are; the continue skips the range steps below.
 					if (tradeFilterList.TradeFilterMode() == TradeFilterModeType.InitialOpen)
 					{
-						tc.BuyTradeExpenses.FilterByDifferentDate(false);
+						trade.BuyTradeExpenses.FilterByDifferentDate(false);
 						// ApplyFilters follows each change so the expenses object acts on the new
 						// enabled state or amount before the trade joins the list.
-						tc.BuyTradeExpenses.ApplyFilters();
+						trade.BuyTradeExpenses.ApplyFilters();
 						continue;
 					}
 					// An ordered range has both ends, so EndDate.Value is safe here: expenses dated
 					// after the range's end are left out.
-					tc.BuyTradeExpenses.FilterUntil(tts.GetDataRange().EndDate.Value);
-					tc.BuyTradeExpenses.ApplyFilters();
+					trade.BuyTradeExpenses.FilterUntil(dataRangeFilter.GetDataRange().EndDate.Value);
+					trade.BuyTradeExpenses.ApplyFilters();
 					// Only sold trades have their sell expenses cut at the range's end; for
 					// unsold trades they stay untouched.
-					if (tc.Sold)
+					if (trade.Sold)
 					{
-						tc.SellTradeExpenses.FilterUntil(tts.GetDataRange().EndDate.Value);
-						tc.SellTradeExpenses.ApplyFilters();
+						trade.SellTradeExpenses.FilterUntil(dataRangeFilter.GetDataRange().EndDate.Value);
+						trade.SellTradeExpenses.ApplyFilters();
 					}
 
 				}
