@@ -43,7 +43,7 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 	/// Every record in the collection carries a membership count: it goes up on entry and down when
 	/// a filter or rollback removes the record.
 	/// </summary>
-	private static void AddToBeginEditMembershipCount(IEnumerable<T> models)
+	private static void IncrementMembershipCounts(IEnumerable<T> models)
 	{
 		foreach (T model in models)
 		{
@@ -52,7 +52,7 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 		}
 	}
 
-	private static void AddToEndEditMembershipCount(IEnumerable<T> models)
+	private static void DecrementMembershipCounts(IEnumerable<T> models)
 	{
 		foreach (T model in models)
 		{
@@ -67,13 +67,13 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 	/// </summary>
 	protected void AddRange(IEnumerable<T> models)
 	{
-		AddToBeginEditMembershipCount(models);
+		IncrementMembershipCounts(models);
 		mBusinessModels.AddRange(models);
 	}
 
-	protected void Add2(T model)
+	protected void Add(T model)
 	{
-		AddToBeginEditMembershipCount(new[] { model });
+		IncrementMembershipCounts(new[] { model });
 		mBusinessModels.Add(model);
 	}
 
@@ -91,7 +91,7 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 		this.mBusinessModels.ResetItems(filterContext.GetMatched());
 		// Only records that were dropped lose a membership count, and kept records keep the one
 		// they have.
-		AddToEndEditMembershipCount(filterContext.GetUnmatched());
+		DecrementMembershipCounts(filterContext.GetUnmatched());
 
 		// Filters are used once, so the next ApplyFilters starts with none unless more are added.
 		mFilterPredicates.Clear();
@@ -148,8 +148,8 @@ public abstract class BusinessModelCollection<T> : BindableObject where T : IBus
 
 			// Counts are lowered for the current records before they are raised for the restored
 			// ones, so a record in both sets ends with the same count.
-			AddToEndEditMembershipCount(this.BusinessModels);
-			AddToBeginEditMembershipCount(lastState.BusinessModels);
+			DecrementMembershipCounts(this.BusinessModels);
+			IncrementMembershipCounts(lastState.BusinessModels);
 
 			mBusinessModels.ResetItems(lastState.BusinessModels);
 			mFilterPredicates.Clear();

@@ -68,7 +68,7 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
             {
                 var editUserSellQuantity = new EditUserSellQuantity(BusinessModelState, closeTradeQuantityObject.OpenTradeQuantityObject,
                     closeTradeQuantityObject);
-                Add2(editUserSellQuantity);
+                Add(editUserSellQuantity);
             }
 
             // Open trades already covered by an edit row are dropped by Oid, so no lot appears
@@ -79,7 +79,7 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
                          x => x.Oid))
             {
                 UserSellQuantityBase newUserSellQuantity = new NewUserSellQuantity(BusinessModelState, openTradeBaseObject.CurrentOpenTradeQuantityObject, 0m);
-                Add2(newUserSellQuantity);
+                Add(newUserSellQuantity);
             }
         }
 
@@ -92,7 +92,7 @@ namespace PortfolioManager.BusinessModel.UserSellQuantity
             foreach (OpenTradeBaseObject tradeObject in OpenTradeQueryBuilder.GetOpenTrades(false, openTradeBaseObject))
             {
                 UserSellQuantityBase newUserSellQuantity = new NewUserSellQuantity(BusinessModelState, tradeObject.CurrentOpenTradeQuantityObject, 0m);
-                Add2(newUserSellQuantity);
+                Add(newUserSellQuantity);
             }
         }
 
