@@ -24,8 +24,8 @@ namespace PortfolioManager.BusinessModel
     private DeferredValue<Account>? _debitAccount;
     private DeferredValue<Account>? _creditAccount;
     private DeferredValue<TradeGroupSelector>? _tradeGroups;
-    private DeferredValue<PortfolioFormulaBuilder>? _openTradingNotes;
-    private DeferredValue<PortfolioFormulaBuilder>? _closeTradingNotes;
+    private DeferredValue<TradingNotesList>? _openTradingNotes;
+    private DeferredValue<TradingNotesList>? _closeTradingNotes;
     private DeferredValue<TickerBase>? _ticker;
 
     #endregion Member Variables (LoadRelatedObjects)
@@ -154,7 +154,7 @@ namespace PortfolioManager.BusinessModel
 
       _debitAccount = new DeferredValue<Account>(() => BusinessModelState.BusinessModelCache.GetOrCreateAccount(BusinessModelState, OpenTradeBaseObject.AccountObject));
       _tradeGroups = new DeferredValue<TradeGroupSelector>(LoadTradeGroups);
-      _openTradingNotes = new DeferredValue<PortfolioFormulaBuilder>(LoadOpenTradingNotes);
+      _openTradingNotes = new DeferredValue<TradingNotesList>(LoadOpenTradingNotes);
 
       _buyCurrencyConversionRate = new DeferredValue<ICurrencyConversionRate>(() => BusinessModelState.BusinessModelCache.GetOrCreateCurrencyConversionRate(BusinessModelState, OpenTradeBaseObject.CurrencyConversionRateObject));
       _buyTradeExpenses = new DeferredValue<NonPendingTradeExpenseList>(() => new NonPendingTradeExpenseList(BusinessModelState, OpenTradeBaseObject.CurrencyConversionRateObject.SourceCurrencyObject, OpenTradeBaseObject.CurrencyConversionRateObject.TargetCurrencyObject, OpenTradeBaseObject.TradeExpenseObjects, openTradeExpensesAdjustmentRatio));
@@ -167,7 +167,7 @@ namespace PortfolioManager.BusinessModel
       {
         _ticker = new DeferredValue<TickerBase>(LoadTickerForHistoricalTrade);
         _creditAccount = new DeferredValue<Account>(LoadCreditAccount);
-        _closeTradingNotes = new DeferredValue<PortfolioFormulaBuilder>(LoadCloseTradingNotes);
+        _closeTradingNotes = new DeferredValue<TradingNotesList>(LoadCloseTradingNotes);
 
         // A sold trade takes its prices and levels from the quantity record being closed, not from
         // the trade's current quantity, so partial closes keep their own figures.
@@ -194,7 +194,7 @@ namespace PortfolioManager.BusinessModel
         // An open trade has no closing account, so the credit account shares the debit account's
         // deferred value rather than loading a second one.
         _creditAccount = _debitAccount;
-        _closeTradingNotes = new DeferredValue<PortfolioFormulaBuilder>(LoadEmptyCloseTradingNotes);
+        _closeTradingNotes = new DeferredValue<TradingNotesList>(LoadEmptyCloseTradingNotes);
 
         // An open trade reads the current quantity record, which holds the levels now in force.
         _buyPrice = new Money(_buyCurrencyConversionRate.Value.SourceCurrency, OpenTradeBaseObject.CurrentOpenTradeQuantityObject.Price);
@@ -348,9 +348,9 @@ namespace PortfolioManager.BusinessModel
 
     public TradeGroupSelector TradeGroups => _tradeGroups.Value;
 
-    public PortfolioFormulaBuilder OpenTradeTradingNotes => _openTradingNotes.Value;
+    public TradingNotesList OpenTradeTradingNotes => _openTradingNotes.Value;
 
-    public PortfolioFormulaBuilder CloseTradeTradingNotes => _closeTradingNotes.Value;
+    public TradingNotesList CloseTradeTradingNotes => _closeTradingNotes.Value;
 
     public TickerBase Ticker => _ticker.Value;
 
@@ -585,14 +585,14 @@ namespace PortfolioManager.BusinessModel
       return new TradeGroupSelector(BusinessModelState, this.OpenTradeBaseObject.TradeGroupObjects);
     }
 
-    private PortfolioFormulaBuilder LoadCloseTradingNotes()
+    private TradingNotesList LoadCloseTradingNotes()
     {
-      return new PortfolioFormulaBuilder(BusinessModelState, CloseTradeBaseObject);
+      return new TradingNotesList(BusinessModelState, CloseTradeBaseObject);
     }
 
-    private PortfolioFormulaBuilder LoadOpenTradingNotes()
+    private TradingNotesList LoadOpenTradingNotes()
     {
-      return new PortfolioFormulaBuilder(BusinessModelState, OpenTradeBaseObject);
+      return new TradingNotesList(BusinessModelState, OpenTradeBaseObject);
     }
 
     private TickerBase LoadTickerForHistoricalTrade()
@@ -610,9 +610,9 @@ namespace PortfolioManager.BusinessModel
       return BusinessModelState.BusinessModelCache.GetOrCreateTicker(BusinessModelState, OpenTradeBaseObject.TickerBaseObject);
     }
 
-    private PortfolioFormulaBuilder LoadEmptyCloseTradingNotes()
+    private TradingNotesList LoadEmptyCloseTradingNotes()
     {
-      return new PortfolioFormulaBuilder(BusinessModelState, Enumerable.Empty<TradingNoteObject>());
+      return new TradingNotesList(BusinessModelState, Enumerable.Empty<TradingNoteObject>());
     }
 
     private CustomCurrencyConversionRate LoadTickerCurrencyConversionRate()

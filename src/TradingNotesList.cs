@@ -8,19 +8,19 @@ using PortfolioManager.DatabaseModel.TradingNote;
 /// The trading notes of an opening or a closing trade, as business model items (TradeBase's
 /// OpenTradeTradingNotes and CloseTradeTradingNotes).
 /// </summary>
-public sealed class PortfolioFormulaBuilder : BusinessModelCollection<TradingNoteWrapper>
+public sealed class TradingNotesList : BusinessModelCollection<TradingNoteWrapper>
 {
-    public PortfolioFormulaBuilder(IBusinessModelState businessModelState, OpenTradeBaseObject openTradeBaseObject)
+    public TradingNotesList(IBusinessModelState businessModelState, OpenTradeBaseObject openTradeBaseObject)
         : this(businessModelState, openTradeBaseObject.TradingNoteObjects)
     {
     }
 
-    public PortfolioFormulaBuilder(IBusinessModelState businessModelState, CloseTradeBaseObject closeTradeBaseObject)
+    public TradingNotesList(IBusinessModelState businessModelState, CloseTradeBaseObject closeTradeBaseObject)
         : this(businessModelState, closeTradeBaseObject.TradingNoteObjects)
     {
     }
 
-    public PortfolioFormulaBuilder(IBusinessModelState businessModelState, IEnumerable<TradingNoteObject> tradingNoteObjects)
+    public TradingNotesList(IBusinessModelState businessModelState, IEnumerable<TradingNoteObject> tradingNoteObjects)
         : base(businessModelState)
     {
         AddRange(tradingNoteObjects.Select(a => businessModelState.BusinessModelCache.GetOrCreateTradingNote(businessModelState, a)));
