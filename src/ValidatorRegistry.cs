@@ -10,7 +10,7 @@ public sealed class ValidatorRegistry
     public ValidatorRegistry()
     {
         _validators = new List<IWindowDescriptor>();
-        Validators.Add(new ExpenseMenuEntry());
+        Validators.Add(new EquityChartDescriptor());
         Validators.Add(new ReportDescriptor());
     }
 

@@ -4,7 +4,7 @@ using System.Windows;
 /// <summary>
 /// Menu entry that opens the equity chart; its name and description are the presenter's chart keys.
 /// </summary>
-public sealed class ExpenseMenuEntry : IWindowDescriptor
+public sealed class EquityChartDescriptor : IWindowDescriptor
 {
     public string Name
     {
