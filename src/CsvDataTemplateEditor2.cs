@@ -36,7 +36,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
     private readonly System.Windows.Input.ICommand _deleteCsvDataColumnCommand;
 
     /// <summary>
-    /// Backing field for <see cref="GetUnitOfWork"/>.
+    /// Backing field for <see cref="GetColumnCollection"/>.
     /// </summary>
     private readonly CsvDataColumnCollection _csvDataColumnCollection;
 
@@ -60,12 +60,12 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
     /// </summary>
     /// <param name="parent">The view.</param>
     /// <param name="context">The <see cref="ViewContext2" />.</param>
-    /// <param name="portfolioManagerManager">The <see cref="IUnitOfWorkProvider" />.</param>
-    /// <param name="portfolioManagerDataTemplateObject">The <see cref="CsvDataTemplateObject" /> to edit.</param>
-    protected CsvDataTemplateEditor2(T0 parent, ViewContext2 context, IUnitOfWorkProvider portfolioManagerManager, CsvDataTemplateObject portfolioManagerDataTemplateObject)
-        : base(parent, context, portfolioManagerManager, false)
+    /// <param name="unitOfWorkProvider">The <see cref="IUnitOfWorkProvider" />.</param>
+    /// <param name="csvDataTemplateObject">The <see cref="CsvDataTemplateObject" /> to edit.</param>
+    protected CsvDataTemplateEditor2(T0 parent, ViewContext2 context, IUnitOfWorkProvider unitOfWorkProvider, CsvDataTemplateObject csvDataTemplateObject)
+        : base(parent, context, unitOfWorkProvider, false)
     {
-        this._csvDataTemplateObject = portfolioManagerDataTemplateObject;
+        this._csvDataTemplateObject = csvDataTemplateObject;
         // Columns are loaded for the edited template only, through the current session's provider;
         // the false flag is passed on unchanged.
         this._csvDataColumnCollection = new CsvDataColumnCollection(this.Session.GetSessionProvider(), false, this.CsvDataTemplateObject);
@@ -89,7 +89,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
                     {
                         // The selected column is handed to the collection's DeleteItem method from
                         // the delete command; the column list itself is what receives the change.
-                        this.GetUnitOfWork().GetColumns().DeleteItem(this.SelectedCsvDataColumnObject);
+                        this.GetColumnCollection().GetColumns().DeleteItem(this.SelectedCsvDataColumnObject);
                     }
                 }
             });
@@ -154,7 +154,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
     /// Gets the <see cref="CsvDataColumnCollection" />.
     /// </summary>
     /// <returns>The column collection of the template.</returns>
-    protected CsvDataColumnCollection GetUnitOfWork()
+    protected CsvDataColumnCollection GetColumnCollection()
     {
         return this._csvDataColumnCollection;
     }
@@ -168,7 +168,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
         {
             // The binding list is taken from the column collection on every read, so the view
             // always sees the collection's current list.
-            return this.GetUnitOfWork().GetColumns().DatabaseModelObjectCollection;
+            return this.GetColumnCollection().GetColumns().DatabaseModelObjectCollection;
         }
     }
 
@@ -231,7 +231,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
     {
         // The columns view comes from this template's column collection, so the source-column
         // dialog works on the same columns.
-        var columnsView = this.GetUnitOfWork().GetColumnsView();
+        var columnsView = this.GetColumnCollection().GetColumnsView();
         this.GetModel().ShowSourceColumns(this.PortfolioManagerState, columnsView);
     }
 
@@ -246,7 +246,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
         {
             // The references are loaded only for the selected column, on demand, each time the
             // edit command runs.
-            var columnReferences = this.GetUnitOfWork().LoadColumnReferences(this.SelectedCsvDataColumnObject);
+            var columnReferences = this.GetColumnCollection().LoadColumnReferences(this.SelectedCsvDataColumnObject);
             this.GetModel().ShowMappingColumns(this.PortfolioManagerState, columnReferences);
         }
     }
