@@ -9,9 +9,9 @@ public sealed class CsvDataColumnPanel : CsvDataColumnEditorViewModel<Intermedia
     private readonly IObjectRepository<CsvDataColumnObject> _csvDataColumnObjectCollection;
 
     public CsvDataColumnPanel(IntermediateAssistantWindow window,
-                              ViewContext2 viewProperties,
+                              ViewContext2 context,
                               IObjectRepository<CsvDataColumnObject> databaseModelObjectCollection)
-                    : base(window, viewProperties, databaseModelObjectCollection.GetUnitOfWorkProvider(), databaseModelObjectCollection.DatabaseModelObjectCollection, GetVisiblePropertyInfo(databaseModelObjectCollection))
+                    : base(window, context, databaseModelObjectCollection.GetUnitOfWorkProvider(), databaseModelObjectCollection.DatabaseModelObjectCollection, CreateCsvDataColumnObject(databaseModelObjectCollection))
     {
         _csvDataColumnObjectCollection = databaseModelObjectCollection;
     }
@@ -25,7 +25,7 @@ public sealed class CsvDataColumnPanel : CsvDataColumnEditorViewModel<Intermedia
     /// Builds a fresh CsvDataColumnObject with no constructor arguments for the base class to read
     /// visible properties from; it is created on each panel construction.
     /// </summary>
-    private static CsvDataColumnObject GetVisiblePropertyInfo(IObjectRepository<CsvDataColumnObject> databaseModelObjectCollection)
+    private static CsvDataColumnObject CreateCsvDataColumnObject(IObjectRepository<CsvDataColumnObject> databaseModelObjectCollection)
     {
         return databaseModelObjectCollection.CreateObject<CsvDataColumnObject>(Array.Empty<object>());
     }

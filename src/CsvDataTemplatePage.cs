@@ -15,7 +15,7 @@ public sealed class CsvDataTemplatePage : CsvDataTemplateEditor2<IViewContract>
 	/// A fresh template object is created before the base constructor runs, and both the base
 	/// editor and the change-log writer use it.
 	/// </summary>
-	public CsvDataTemplatePage(IViewContract view, ViewContext2 context, IObjectRepository<CsvDataTemplateObject> repository) : base(view, context, repository.GetUnitOfWorkProvider(), CsvDataTemplate(repository))
+	public CsvDataTemplatePage(IViewContract view, ViewContext2 context, IObjectRepository<CsvDataTemplateObject> repository) : base(view, context, repository.GetUnitOfWorkProvider(), CreateCsvDataTemplate(repository))
 	{
 		_repository = repository;
 		_changeLogWriter = CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, repository, CsvDataTemplateObject, GetColumnCollection().GetColumns());
@@ -23,7 +23,7 @@ public sealed class CsvDataTemplatePage : CsvDataTemplateEditor2<IViewContract>
 
 	public override string Title => StringResolver.GetString(-997538996);
 
-	private static CsvDataTemplateObject CsvDataTemplate(IObjectRepository<CsvDataTemplateObject> repository)
+	private static CsvDataTemplateObject CreateCsvDataTemplate(IObjectRepository<CsvDataTemplateObject> repository)
 	{
 		return repository.CreateObject<CsvDataTemplateObject>(Array.Empty<object>());
 	}
