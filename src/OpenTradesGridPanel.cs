@@ -23,7 +23,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
 
     private TradesFilterSnapshot workingCopyTradesFilterModel;
 
-    private IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>> tradesByCurrencyPairs;
+    private IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>> tradesByTicker;
 
     private WeakEventHandler<MessageEventArgs> WeakEventMessageReceivedEventHandler;
 
@@ -90,8 +90,8 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         // value.
         GetPropertyChangedLinks().WatchShallow(tradesGridViewPanelModel, obj => obj.TickerQuotesType, RefreshTickerQuotes);
         // The enable-status callback runs only while HasSelectedItem is true, which is why
-        // SeetupRibbonContextMenuItemEnableStatus can read SelectedItem without a null check.
-        GetPropertyChangedLinks().WatchShallow(GetGridModel(), obj => obj.SelectedItem, HasSelectedItem, SeetupRibbonContextMenuItemEnableStatus);
+        // UpdateSplitItems can read SelectedItem without a null check.
+        GetPropertyChangedLinks().WatchShallow(GetGridModel(), obj => obj.SelectedItem, HasSelectedItem, UpdateSplitItems);
     }
 
     private void SubscribeToMessages()
@@ -104,7 +104,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
 
     private void SetupEventHandlers()
     {
-        WeakEventMessageReceivedEventHandler = new WeakEventHandler<MessageEventArgs>(WeakEventMessageReceivedEventHandlerDoTrade);
+        WeakEventMessageReceivedEventHandler = new WeakEventHandler<MessageEventArgs>(OnReloadMessage);
 
         WeakEventContextMenuDeleteTradeItemClickEventHandler = new WeakEventHandler<ItemClickEventArgs>(OnDeleteTradeItemClick);
 
@@ -236,7 +236,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
 
         // This is cleared so that quote refreshes skip the old ticker map until OnDataLoading
         // stores the map from the new load.
-        tradesByCurrencyPairs = null;
+        tradesByTicker = null;
         // The load reads these snapshots rather than the live models, so edits made in the ribbon
         // or the filter window while a load is running do not affect it. They take effect only on
         // the next load.
@@ -286,10 +286,10 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
 
         // The ticker map is stored here rather than in CreateDataSource, so it is set only once
         // the data is actually loaded.
-        tradesByCurrencyPairs = dataSource.Value.GetTag();
+        tradesByTicker = dataSource.Value.GetTag();
     }
 
-    private void WeakEventMessageReceivedEventHandlerDoTrade(object sender, MessageEventArgs e)
+    private void OnReloadMessage(object sender, MessageEventArgs e)
     {
         // Changes to trades or to the whole ticker set can add or remove rows, so these messages
         // rebuild the whole view.
@@ -307,8 +307,8 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
     {
         // Messages can arrive before the first load completes, so a null map means there is
         // nothing to update yet.
-        if (tradesByCurrencyPairs != null)
-            TickerQuoteUpdater.ApplyTickerQuotesForKey(GetHost().GetDataFeedEngine(), tradesByCurrencyPairs, tradesGridViewPanelModel.TickerQuotesType, TickerObjectId.FromStringArray(e.Data));
+        if (tradesByTicker != null)
+            TickerQuoteUpdater.ApplyTickerQuotesForKey(GetHost().GetDataFeedEngine(), tradesByTicker, tradesGridViewPanelModel.TickerQuotesType, TickerObjectId.FromStringArray(e.Data));
     }
 
     private void UpdateRibbonStatus()
@@ -326,9 +326,9 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         // changed trade. EndDataUpdate runs even when the map is null, so the pair always stays
         // balanced.
         GetGridModel().Grid.BeginDataUpdate();
-        if (tradesByCurrencyPairs != null)
+        if (tradesByTicker != null)
         {
-            TickerQuoteUpdater.ApplyTickerQuotesByKey(GetHost().GetDataFeedEngine(), tradesByCurrencyPairs, tradesGridViewPanelModel.TickerQuotesType);
+            TickerQuoteUpdater.ApplyTickerQuotesByKey(GetHost().GetDataFeedEngine(), tradesByTicker, tradesGridViewPanelModel.TickerQuotesType);
         }
         GetGridModel().Grid.EndDataUpdate();
     }
@@ -453,7 +453,7 @@ public sealed partial class OpenTradesGridPanel : GridWindowBase<TradeBase, IRea
         return GetGridModel().SelectedItem != null;
     }
 
-    private void SeetupRibbonContextMenuItemEnableStatus()
+    private void UpdateSplitItems()
     {
         // This item is enabled only for trades that have been split. The ribbon button and the row
         // menu item are kept in step.
