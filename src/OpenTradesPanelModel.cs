@@ -15,15 +15,15 @@ using Views;
 /// trades so quotes can be reapplied without a reload.
 /// </summary>
 public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>>> {
-  protected OpenTradesFilter DateRange;
+  protected OpenTradesFilter DateFilter;
   protected OpenTradesPivotGridViewPanelModel PivotModel;
   private TradesFilterSnapshot selectTradeFilterWorkingCopy;
   protected TradeFilter TradeFilterSource;
-  private readonly TradesFilterModel currencyConversionModel;
+  private readonly TradesFilterModel tradesFilterModel;
   private IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>> tradesByTickerKey;
-  private WeakEventHandler<MessageEventArgs> ribbonViewUpdateListener;
-  private WeakEventHandler<ItemClickEventArgs> currencyConvSelectModifiedHandler;
-  private WeakEventHandler<ItemClickEventArgs> currencyConvSelectWindowShowHandler;
+  private WeakEventHandler<MessageEventArgs> reloadMessageHandler;
+  private WeakEventHandler<ItemClickEventArgs> refreshHandler;
+  private WeakEventHandler<ItemClickEventArgs> selectTradesFilterHandler;
 
   // -------------------------------------------------------------------------
   //    Initialization Methods
@@ -44,7 +44,7 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
     }
 
     PivotModel = new OpenTradesPivotGridViewPanelModel();
-    currencyConversionModel = new TradesFilterModel();
+    tradesFilterModel = new TradesFilterModel();
 
     this.SetupEventHandler();
 
@@ -97,22 +97,22 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
   private void SubscribeMessages() {
     // ReloadCloseTrades is subscribed but HandleReceivedMessage ignores it; only ReloadOpenTrades and
     // ReloadTicker cause work.
-    MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadCloseTrades, this.GetContext(), this.ribbonViewUpdateListener, true);
-    MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadOpenTrades, this.GetContext(), this.ribbonViewUpdateListener, true);
-    MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, this.GetContext(), this.ribbonViewUpdateListener, true);
+    MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadCloseTrades, this.GetContext(), this.reloadMessageHandler, true);
+    MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadOpenTrades, this.GetContext(), this.reloadMessageHandler, true);
+    MessageBus.GetInstance().Subscribe(Views.ReloadRequestType.ReloadTicker, this.GetContext(), this.reloadMessageHandler, true);
   }
 
   private void SetupEventHandler() {
     // Weak handlers keep bus and bar subscriptions from holding this panel alive after it closes.
-    this.ribbonViewUpdateListener = new WeakEventHandler<MessageEventArgs>(this.HandleReceivedMessage);
+    this.reloadMessageHandler = new WeakEventHandler<MessageEventArgs>(this.HandleReceivedMessage);
 
-    this.currencyConvSelectModifiedHandler = new WeakEventHandler<ItemClickEventArgs>(
+    this.refreshHandler = new WeakEventHandler<ItemClickEventArgs>(
       delegate {
         this.LoadView();
       }
     );
 
-    this.currencyConvSelectWindowShowHandler = new WeakEventHandler<ItemClickEventArgs>(
+    this.selectTradesFilterHandler = new WeakEventHandler<ItemClickEventArgs>(
       delegate {
         DialogHelper.ShowOwnedDialog(
           this.GetCurrentSelectTradesFilterWindow,
@@ -172,7 +172,7 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
       StringResolver.GetString(-997585460),
       StringResolver.GetString(-997585722),
       StringResolver.GetString(-997585496),
-      this.currencyConvSelectWindowShowHandler
+      this.selectTradesFilterHandler
     );
 
     this.ViewPanelState().AddButton(
@@ -181,7 +181,7 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
       StringResolver.GetString(-997585766),
       StringResolver.GetString(-997585766),
       StringResolver.GetString(-997584281),
-      this.currencyConvSelectModifiedHandler
+      this.refreshHandler
     );
   }
 
@@ -257,26 +257,26 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
     this.tradesByTickerKey = null;
     // Snapshot the pivot settings here so a load reads one consistent set of show-all, dates and
     // quote type even if the bar controls change while it runs.
-    this.DateRange         = this.PivotModel.MakeWorkingCopy();
+    this.DateFilter         = this.PivotModel.MakeWorkingCopy();
 
-    // The filter dialog edits currencyConversionModel directly; loads read only this snapshot, so
+    // The filter dialog edits tradesFilterModel directly; loads read only this snapshot, so
     // dialog edits take effect after the next layout load.
-    this.selectTradeFilterWorkingCopy = this.currencyConversionModel.MakeWorkingCopy();
+    this.selectTradeFilterWorkingCopy = this.tradesFilterModel.MakeWorkingCopy();
   }
 
   protected override OptionalValue<TaggedList<TradeBase, IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>>>> CreateDataSource() {
     // The callback lets the business context pick up the quote type from the working copy, not
     // from the live combo box.
-    BusinessModelContext dataState = new BusinessModelContext(this.GetHost(), this.ModifySelectTradeFilter);
+    BusinessModelContext dataState = new BusinessModelContext(this.GetHost(), this.ApplyTickerQuotesSettings);
 
     dataState.TradeFilterList.AddFilterRange(this.TradeFilterSource.AllFilters());
 
     // Show-all skips the date range entirely; the begin and end values in the snapshot are then
     // ignored.
-    if (!this.DateRange.GetShowAll()) {
+    if (!this.DateFilter.GetShowAll()) {
       DateRange entryDateTimeRangeFilter = new DateRange(
-        this.DateRange.GetBeginDateTime(),
-        this.DateRange.GetEndDateTime()
+        this.DateFilter.GetBeginDateTime(),
+        this.DateFilter.GetEndDateTime()
       );
 
       dataState.TradeFilterList.AddFilter(SourceDescriptor.FromDataRange(entryDateTimeRangeFilter));
@@ -351,20 +351,20 @@ public sealed class OpenTradesPanelModel : BoundGridWindow<TradeBase, IReadOnlyD
     }
   }
 
-  private void ModifySelectTradeFilter(TickerQuotesSettings tickerQuotesSettings) {
+  private void ApplyTickerQuotesSettings(TickerQuotesSettings tickerQuotesSettings) {
     tickerQuotesSettings.SetTickerQuotesType(
-      this.DateRange.GetTickerQuotesType()
+      this.DateFilter.GetTickerQuotesType()
     );
   }
 
   /// <summary>
-  /// Creates a new dialog every time it opens, sharing currencyConversionModel so edits persist
+  /// Creates a new dialog every time it opens, sharing tradesFilterModel so edits persist
   /// between openings.
   /// </summary>
   private Window GetCurrentSelectTradesFilterWindow() {
     return new SelectTradeFilterWindow(
       this.GetHost().GetUserKey(),
-      this.currencyConversionModel
+      this.tradesFilterModel
     );
   }
 }
