@@ -7,29 +7,29 @@ using System.Windows;
 /// </summary>
 public sealed class AccountTradeContext
 {
-    private readonly PortfolioManager.DatabaseModel.AccountObject parameter1;
-    private readonly IEnumerable<PortfolioManager.DatabaseModel.TradeGroupObject> parameter2;
-    private readonly PortfolioManager.DatabaseModel.BrokerageFormulaObject parameter3;
+    private readonly PortfolioManager.DatabaseModel.AccountObject account;
+    private readonly IEnumerable<PortfolioManager.DatabaseModel.TradeGroupObject> tradeGroups;
+    private readonly PortfolioManager.DatabaseModel.BrokerageFormulaObject brokerageFormula;
 
-    public AccountTradeContext(PortfolioManager.DatabaseModel.AccountObject a, IEnumerable<PortfolioManager.DatabaseModel.TradeGroupObject> b, PortfolioManager.DatabaseModel.BrokerageFormulaObject o)
+    public AccountTradeContext(PortfolioManager.DatabaseModel.AccountObject account, IEnumerable<PortfolioManager.DatabaseModel.TradeGroupObject> tradeGroups, PortfolioManager.DatabaseModel.BrokerageFormulaObject brokerageFormula)
     {
-        this.parameter1 = a;
-        this.parameter2 = b;
-        this.parameter3 = o;
+        this.account = account;
+        this.tradeGroups = tradeGroups;
+        this.brokerageFormula = brokerageFormula;
     }
 
     public PortfolioManager.DatabaseModel.AccountObject GetAccount()
     {
-        return parameter1;
+        return account;
     }
 
     public IEnumerable<PortfolioManager.DatabaseModel.TradeGroupObject> GetTradeGroups()
     {
-        return parameter2;
+        return tradeGroups;
     }
 
     public PortfolioManager.DatabaseModel.BrokerageFormulaObject GetBrokerageFormula()
     {
-        return parameter3;
+        return brokerageFormula;
     }
 }
