@@ -10,10 +10,10 @@ public sealed class Credentials
 
     private readonly string password;
 
-    public Credentials(string a, string b)
+    public Credentials(string userName, string password)
     {
-        userName = a;
-        password = b;
+        this.userName = userName;
+        this.password = password;
     }
 
     public string UserName { get { return userName; } }

@@ -15,5 +15,5 @@ public sealed class CsvSourcePluginWrapper : ICsvSourcePlugin
 		_plugin = info.CreateCsvSourcePlugin();
 	}
 
-	public EvaluationResult<string> GetCsvText(CancellationToken cancellationToken, Action<string> startDownloading) => _plugin.GetCsvText(cancellationToken, startDownloading);
+	public EvaluationResult<string> GetCsvText(CancellationToken cancellationToken, Action<string> progressCallback) => _plugin.GetCsvText(cancellationToken, progressCallback);
 }

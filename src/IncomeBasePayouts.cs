@@ -9,23 +9,23 @@ using PortfolioManager.DatabaseModel;
 /// Payouts of one income source, totalled in its base currency.
 /// </summary>
 public sealed class IncomeBasePayouts : BusinessModelCollection<PayoutModel> {
-    private readonly IncomeBaseObject model;
+    private readonly IncomeBaseObject incomeBaseObject;
     private readonly DeferredValue<IncomeBaseModel> incomeBase;
     private readonly Currency baseCurrency;
     private readonly DeferredValue<Money> totalAmount;
 
-    public IncomeBasePayouts(IBusinessModelState state, IncomeBaseObject model, CurrencyObject o)
+    public IncomeBasePayouts(IBusinessModelState state, IncomeBaseObject incomeBaseObject, CurrencyObject baseCurrencyObject)
         : base(state) {
-        this.model = model;
-        this.baseCurrency = state.BusinessModelCache.GetOrCreateCurrency(o);
+        this.incomeBaseObject = incomeBaseObject;
+        this.baseCurrency = state.BusinessModelCache.GetOrCreateCurrency(baseCurrencyObject);
 
-        var payouts = ProjectPayouts(state, model);
+        var payouts = ProjectPayouts(state, incomeBaseObject);
 
         AddRange(payouts);
 
         // The owning income base is resolved only on first read of IncomeBase.
         this.incomeBase = new DeferredValue<IncomeBaseModel>(() => BusinessModelState.BusinessModelCache.GetOrCreateIncomeBase(BusinessModelState, 
-            this.model));
+            this.incomeBaseObject));
 
         this.totalAmount = new DeferredValue<Money>(() => {
             decimal? amount = 0.0M;
@@ -43,8 +43,8 @@ public sealed class IncomeBasePayouts : BusinessModelCollection<PayoutModel> {
         });
     }
 
-    public static IEnumerable<PayoutModel> ProjectPayouts(IBusinessModelState state, IncomeBaseObject model) {
-        return from i in model.PayoutObjects
+    public static IEnumerable<PayoutModel> ProjectPayouts(IBusinessModelState state, IncomeBaseObject incomeBaseObject) {
+        return from i in incomeBaseObject.PayoutObjects
                select state.BusinessModelCache.GetOrCreatePayout(state, i);
     }
 

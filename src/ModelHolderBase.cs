@@ -11,12 +11,12 @@ public abstract class ModelHolderBase<T> : SimpleBindableObject where T : IDispa
     /// </summary>
     private readonly T model;
 
-    /// <param name="rscSrc">
+    /// <param name="model">
     /// The held model.
     /// </param>
-    public ModelHolderBase(T rscSrc)
+    public ModelHolderBase(T model)
     {
-        model = rscSrc;
+        this.model = model;
     }
 
     protected T GetModel() => model;

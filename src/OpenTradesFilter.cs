@@ -18,14 +18,14 @@ public sealed class OpenTradesFilter
     /// <summary>
     /// Initializes
     /// </summary>
-    public OpenTradesFilter(OpenTradesPivotGridViewPanelModel Preloaded)
+    public OpenTradesFilter(OpenTradesPivotGridViewPanelModel model)
     {
         // All four values are read at construction, so the filter keeps the panel state of that
         // moment even if the panel changes afterwards.
-        m_TickerQuotesType = Preloaded.TickerQuotesType;
-        m_ShowAll = Preloaded.ShowAll;
-        m_BeginDateTime = Preloaded.BeginDateTime;
-        m_EndDateTime = Preloaded.EndDateTime;
+        m_TickerQuotesType = model.TickerQuotesType;
+        m_ShowAll = model.ShowAll;
+        m_BeginDateTime = model.BeginDateTime;
+        m_EndDateTime = model.EndDateTime;
     }
 
     /// <summary>
