@@ -66,15 +66,15 @@ public sealed class IncomeBasePayouts : BusinessModelCollection<PayoutModel> {
         }
     }
 
-    protected override void OnTransitionFromThread(Dispatcher to, ConditionalWeakTable<IDispatcherAware,
-        object> cache) {
+    protected override void OnTransitionFromThread(Dispatcher dispatcher, ConditionalWeakTable<IDispatcherAware,
+        object> state) {
 
-        base.OnTransitionFromThread(to, cache);
+        base.OnTransitionFromThread(dispatcher, state);
 
         // Only an income base that was already resolved is attached to the target dispatcher;
         // reading IncomeBase here would force the lookup.
         if (this.incomeBase.HasValue()) {
-            this.IncomeBase.Attach(to, cache);
+            this.IncomeBase.Attach(dispatcher, state);
         }
     }
 }

@@ -66,9 +66,9 @@ public sealed class MarketTradingHoursPeriodModel : BusinessModelItem {
     /// The template is attached only if it has already been loaded, so a thread transition never
     /// triggers loading it.
     /// </summary>
-    protected override void OnTransitionFromThread(Dispatcher dispatcher, System.Runtime.CompilerServices.ConditionalWeakTable<IDispatcherAware, object> cache) {
-        base.OnTransitionFromThread(dispatcher, cache);
+    protected override void OnTransitionFromThread(Dispatcher dispatcher, System.Runtime.CompilerServices.ConditionalWeakTable<IDispatcherAware, object> state) {
+        base.OnTransitionFromThread(dispatcher, state);
         if(this.marketTradingHoursTemplate.HasValue())
-            this.MarketTradingHoursTemplate.Attach(dispatcher, cache);
+            this.MarketTradingHoursTemplate.Attach(dispatcher, state);
     }
 }
