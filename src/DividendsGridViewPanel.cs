@@ -20,13 +20,13 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
     /// <summary>
     /// A snapshot taken after each save. It is the only model the data source reads.
     /// </summary>
-    private DividendGridFilter _dividendsGridViewPanelModel;
+    private DividendGridFilter _workingCopy;
     /// <summary>
     /// These handlers are kept in fields so they stay reachable for the panel's lifetime; otherwise
     /// the weak references could let them be collected.
     /// </summary>
     private WeakEventHandler<MessageEventArgs> _changedEventListener;
-    private WeakEventHandler<ItemClickEventArgs> _breakDividend;
+    private WeakEventHandler<ItemClickEventArgs> _editDividendHandler;
     private WeakEventHandler<ItemClickEventArgs> _refreshClickWeakEventListener;
 
     public DividendsGridViewPanel(Window owner, ViewContext2 parent) : base(owner, parent, StringResolver.GetString(-997582212))
@@ -64,7 +64,7 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
     {
         this._changedEventListener = new WeakEventHandler<MessageEventArgs>(this.EventEditItemGridRefreshHandle);
         this._refreshClickWeakEventListener = new WeakEventHandler<ItemClickEventArgs>(this._RefreshClickHandle);
-        this._breakDividend = new WeakEventHandler<ItemClickEventArgs>(this._BreakIncomeEvent);
+        this._editDividendHandler = new WeakEventHandler<ItemClickEventArgs>(this.OnEditDividendClick);
     }
 
     private void SetupRowCellMenu()
@@ -75,7 +75,7 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
             StringResolver.GetString(-997582242),
             StringResolver.GetString(-997582268),
             StringResolver.GetString(-997582296),
-            this._breakDividend);
+            this._editDividendHandler);
     }
 
     private void SetupBarItems()
@@ -89,7 +89,7 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
             StringResolver.GetString(-997582268),
             StringResolver.GetString(-997518316),
             StringResolver.GetString(-997582296),
-            this._breakDividend);
+            this._editDividendHandler);
         this.ViewPanelState().AddCheckBox<DividendsGridViewPanelModel>(
             StringResolver.GetString(-997583300),
             StringResolver.GetString(-997584577),
@@ -147,7 +147,7 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
         this.GetGridModel().AddPercentColumn(d => d.AveragePercentReturnOnInvestment, StringResolver.GetString(-997581826), null);
     }
 
-    private void _BreakIncomeEvent(object sender, ItemClickEventArgs arg2)
+    private void OnEditDividendClick(object sender, ItemClickEventArgs arg2)
     {
         // When validation of the selected item fails, nothing opens. Nothing here guards a null
         // selection.
@@ -155,15 +155,15 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
         {
             // Each edit gets a fresh context, so the dialog does not share loaded state with the
             // grid's data source.
-            var incomeDividendFormula = new LazyDataContext(this.GetHost().GetUserKey(), false, true);
+            var dataContext = new LazyDataContext(this.GetHost().GetUserKey(), false, true);
             DividendObject incomeObject;
             // The record may no longer exist in the store. In that case the click does nothing.
-            if (incomeDividendFormula.TryGetObject<DividendObject>(this.GetGridModel().SelectedItem.DividendObject.TypeSafeDividendObjectID, out incomeObject))
+            if (dataContext.TryGetObject<DividendObject>(this.GetGridModel().SelectedItem.DividendObject.TypeSafeDividendObjectID, out incomeObject))
             {
                 // The dividend is taken into the incomes before the lookup is built, as for the
                 // trust distributions grid, so the editor's changes are tracked.
-                incomeDividendFormula.GetDividendQueryFactory().GetIncomes().AddToList(incomeObject);
-                var dividendPair = incomeDividendFormula.GetDividendQueryFactory().CreateLookup(incomeObject);
+                dataContext.GetDividendQueryFactory().GetIncomes().AddToList(incomeObject);
+                var dividendPair = dataContext.GetDividendQueryFactory().CreateLookup(incomeObject);
                 DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(this.GetHost(), dividendPair), this.GetWindow());
             }
         }
@@ -184,7 +184,7 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
         base.OnAfterSaveOriginal();
         // CreateDataSource reads this working copy, not the live model, so toolbar edits reach the
         // query only after a save. If a load runs before the first save, the field is still null.
-        this._dividendsGridViewPanelModel = this._gridViewPanelModel.MakeWorkingCopy();
+        this._workingCopy = this._gridViewPanelModel.MakeWorkingCopy();
     }
 
     protected override OptionalValue<TaggedList<Dividend, InstanceHolder>> CreateDataSource()
@@ -192,9 +192,9 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
         var session = new BusinessModelContext(this.GetHost());
         // The date range is applied only when the working copy's show-all flag is clear, matching
         // the toolbar, which disables the two date editors while ShowAll is true.
-        if (!_dividendsGridViewPanelModel.GetShowAll())
+        if (!_workingCopy.GetShowAll())
         {
-            var range = new DateRange(_dividendsGridViewPanelModel.GetBeginDate(), _dividendsGridViewPanelModel.GetEndDate());
+            var range = new DateRange(_workingCopy.GetBeginDate(), _workingCopy.GetEndDate());
             session.DataRange.ApplyDates(true, range);
         }
         var models = new DividendsList(session, session.Session.UserObject.CurrencyObject);
