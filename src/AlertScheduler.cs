@@ -15,7 +15,7 @@ public sealed class AlertScheduler
 {
 	private readonly StringKey backgroundTaskId;
 	private readonly ViewContext2 executionContext;
-	private readonly WeakEventHandler<MessageEventArgs> settingsWeakEventListener;
+	private readonly WeakEventHandler<MessageEventArgs> reloadMessageHandler;
 
 	public AlertScheduler(ViewContext2 executionContext)
 	{
@@ -26,18 +26,18 @@ public sealed class AlertScheduler
 
 		// Eleven reload messages share this one handler, so any of them leads to the same full
 		// scan.
-		settingsWeakEventListener = new WeakEventHandler<MessageEventArgs>(OnReloadMessage);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAlerts, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadFormulas, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAccounts, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTradeGroups, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTrustDistributions, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadIncomes, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAccountTransactions, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTickers, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTicker, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadOpenTrades, settingsWeakEventListener, true);
-		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadCloseTrades, settingsWeakEventListener, true);
+		reloadMessageHandler = new WeakEventHandler<MessageEventArgs>(OnReloadMessage);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAlerts, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadFormulas, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAccounts, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTradeGroups, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTrustDistributions, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadIncomes, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadAccountTransactions, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTickers, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadTicker, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadOpenTrades, reloadMessageHandler, true);
+		MessageBus.GetInstance().Subscribe(ReloadRequestType.ReloadCloseTrades, reloadMessageHandler, true);
 	}
 
 	private void OnReloadMessage(object sender, MessageEventArgs args)

@@ -246,11 +246,11 @@ public abstract class InvestmentSummaryBase<T> : BusinessModelCollection<T> wher
     /// </summary>
     private decimal? CalculateAveragePercentReturnOnInvestment()
     {
-        decimal? totalProfitLoss = decimal.Zero;
+        decimal? totalPercentReturn = decimal.Zero;
         foreach (var businessModel in BusinessModels)
         {
-            totalProfitLoss += businessModel.AveragePercentReturnOnInvestment;
+            totalPercentReturn += businessModel.AveragePercentReturnOnInvestment;
         }
-        return DecimalMath.SafeDivideNullable(totalProfitLoss, (decimal)BusinessModels.Count);
+        return DecimalMath.SafeDivideNullable(totalPercentReturn, (decimal)BusinessModels.Count);
     }
 }

@@ -84,12 +84,12 @@ public sealed class MarketTradingHoursTemplateModel : BusinessModelItem
     {
         if (obj != null && GetType() == obj.GetType())
         {
-            MarketTradingHoursTemplateModel tmpMarketTradingHoursTemplateModel = (MarketTradingHoursTemplateModel)obj;
+            MarketTradingHoursTemplateModel other = (MarketTradingHoursTemplateModel)obj;
 
             // Two models are equal when their templates share the same
             // TypeSafeMarketTradingHoursTemplateObjectID; the runtime type must match exactly, so
             // subclasses never compare equal.
-            return MarketTradingHoursTemplateObject.TypeSafeMarketTradingHoursTemplateObjectID == tmpMarketTradingHoursTemplateModel.MarketTradingHoursTemplateObject.TypeSafeMarketTradingHoursTemplateObjectID;
+            return MarketTradingHoursTemplateObject.TypeSafeMarketTradingHoursTemplateObjectID == other.MarketTradingHoursTemplateObject.TypeSafeMarketTradingHoursTemplateObjectID;
         }
         return false;
     }

@@ -123,25 +123,25 @@ namespace PortfolioManager.BusinessModel
             {
                 if (HasStopLoss)
                 {
-                    Money marketExposureAtEarlierPrice;
+                    Money valueAtRisk;
                     
                     if (PositionType == PositionType.Long)
                     {
-                        marketExposureAtEarlierPrice = FinalMarketExposure - CalculateMarketExposureForPrice(StopLoss);
+                        valueAtRisk = FinalMarketExposure - CalculateMarketExposureForPrice(StopLoss);
                     }
                     else
                     {
-                        marketExposureAtEarlierPrice = CalculateMarketExposureForPrice(StopLoss) - FinalMarketExposure;
+                        valueAtRisk = CalculateMarketExposureForPrice(StopLoss) - FinalMarketExposure;
                     }
                     
                     // A stop loss already past the current price leaves nothing at risk, so the
                     // result is never negative; zero keeps the same currency.
-                    if (marketExposureAtEarlierPrice.Value < 0)
+                    if (valueAtRisk.Value < 0)
                     {
-                        return new Money(marketExposureAtEarlierPrice.Currency);
+                        return new Money(valueAtRisk.Currency);
                     }
 
-                    return marketExposureAtEarlierPrice;
+                    return valueAtRisk;
                 }
                 return FinalMarketExposure;
             }
