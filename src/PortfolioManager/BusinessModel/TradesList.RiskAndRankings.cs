@@ -32,7 +32,7 @@ namespace PortfolioManager.BusinessModel
 
         #region TotalPercentProfitLoss
 
-        private decimal? ComputeTotalPercentProfitLoss2()
+        private decimal? ComputeTotalPercentProfitLoss()
         {
             // Profit or loss as a fraction of margin, not multiplied by 100. For example, 250
             // profit on 5000 margin gives 0.05.
