@@ -48,7 +48,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
     /// <summary>
     /// Backing field for the <see cref="GetColumnManager"/>
     /// </summary>
-    private readonly CustomGridColumnsModel customGridColumnObjectCustomGridManager;
+    private readonly CustomGridColumnsModel customGridColumnsModel;
 
     /// <summary>
     /// Backing field for the <see cref="SelectedCustomGridColumnObject"/>.
@@ -58,7 +58,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
     /// <summary>
     /// Backing field for the <see cref="CustomGridObject"/> property of this view model.
     /// </summary>
-    private readonly CustomGridObject customGrudObject;
+    private readonly CustomGridObject customGridObject;
 
     #endregion
 
@@ -85,7 +85,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
     {
         // The grid reference is stored before the commands and the columns model are built,
         // because both read it through the CustomGridObject property.
-        this.customGrudObject = customGridObject;
+        this.customGridObject = customGridObject;
 
         //--> buildup section
 
@@ -190,7 +190,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
         //--> ctor section
 
         // create new custom grid columns model
-        this.customGridColumnObjectCustomGridManager = new CustomGridColumnsModel(this.Session.GetSessionProvider(), false, this.CustomGridObject);
+        this.customGridColumnsModel = new CustomGridColumnsModel(this.Session.GetSessionProvider(), false, this.CustomGridObject);
     }
 
     #endregion
@@ -247,7 +247,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
     {
         // The columns model is created once in the constructor and is never replaced, so every
         // command and the CustomGridColumnObjects list share one instance.
-        return this.customGridColumnObjectCustomGridManager;
+        return this.customGridColumnsModel;
     }
 
     /// <summary>
@@ -277,7 +277,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
     /// <summary>
     /// Gets the <see cref="CustomGridObject"/> property of this view model.
     /// </summary>
-    public CustomGridObject CustomGridObject => this.customGrudObject;
+    public CustomGridObject CustomGridObject => this.customGridObject;
 
     #endregion
 }
