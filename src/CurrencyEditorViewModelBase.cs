@@ -23,7 +23,7 @@ public abstract class CurrencyEditorViewModelBase<T> : ModelHolderBase<T> where 
 		_UnitOfWorkProvider = unitOfWorkProvider;
 		// Opened read-only, since it only supplies currencies to pick from.
 		currencySource = new CurrencySource(_UnitOfWorkProvider, false);
-		save = new RelayCommand(SaveAndValidateCurrencyConversionObject);
+		save = new RelayCommand(ValidateAndSaveUserObject);
 		cancel = new RelayCommand(() => GetModel().Close());
 		// Each run loads the current currency holder into the model, not a copy taken at
 		// construction.
@@ -63,7 +63,7 @@ public abstract class CurrencyEditorViewModelBase<T> : ModelHolderBase<T> where 
 	/// Validates the user object before anything is committed; with errors the model is left as it
 	/// is and the errors are shown.
 	/// </summary>
-	private void SaveAndValidateCurrencyConversionObject()
+	private void ValidateAndSaveUserObject()
 	{
 		PortfolioManager.Validation.Validator.DatabaseModel.UserObjectValidator userObjectValidator
 			= new PortfolioManager.Validation.Validator.DatabaseModel.UserObjectValidator(UserObject, true);
