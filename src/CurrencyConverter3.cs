@@ -12,14 +12,14 @@ using PortfolioManager.DatabaseModel;
 public sealed class CurrencyConverter3 : BusinessModelItem
 {
     private FormulaRunner mFormulaCalc;
-    private readonly CurrencyConversionMapObject mTargetObj;
+    private readonly CurrencyConversionMapObject mCurrencyConversionMapObject;
     private DeferredValue<CurrencyPairTicker> mTicker;
     private DeferredValue<Currency> mSourceCurrency;
     private DeferredValue<Currency> mTargetCurrency;
 
     public CurrencyConverter3(IBusinessModelState businessModelState, CurrencyConversionMapObject currencyConversionMapObject) : base(businessModelState)
     {
-        mTargetObj = currencyConversionMapObject;
+        mCurrencyConversionMapObject = currencyConversionMapObject;
         InitializeCaches();
     }
 
@@ -78,7 +78,7 @@ public sealed class CurrencyConverter3 : BusinessModelItem
         return new Money(TargetCurrency);
     }
 
-    public CurrencyConversionMapObject CurrencyConversionMapObject => mTargetObj;
+    public CurrencyConversionMapObject CurrencyConversionMapObject => mCurrencyConversionMapObject;
 
     public CurrencyPairTicker CurrencyPairTicker => mTicker.Value;
 
