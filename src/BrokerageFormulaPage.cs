@@ -3,8 +3,8 @@ using PortfolioManager.DatabaseModel;
 
 public sealed class BrokerageFormulaPage : FormulaEditorBase<buj>
 {
-    private readonly IObjectRepository<BrokerageFormulaObject> designTimeBrokerageFormulas;
-    private readonly ChangeLogWriter<BrokerageFormulaObject> designTimeBrokerageFormulaView;
+    private readonly IObjectRepository<BrokerageFormulaObject> formulas;
+    private readonly ChangeLogWriter<BrokerageFormulaObject> changeLog;
 
     /// <summary>
     /// The new formula object is made by a static helper because instance fields cannot be used
@@ -18,11 +18,11 @@ public sealed class BrokerageFormulaPage : FormulaEditorBase<buj>
                formulas.GetUnitOfWorkProvider(),
                CreateBrokerageFormulaObject(formulas))
     {
-        this.designTimeBrokerageFormulas = formulas;
+        this.formulas = formulas;
         // This runs after the base constructor, so it can use Session, BrokerageFormulaObject and
         // GetFormulaService, which are available from the base type.
-        this.designTimeBrokerageFormulaView = BrokerageFormulaQueries.CreateFormulaSessionWithValue(Session.UserObject,
-                                                                          this.designTimeBrokerageFormulas,
+        this.changeLog = BrokerageFormulaQueries.CreateFormulaSessionWithValue(Session.UserObject,
+                                                                          this.formulas,
                                                                           BrokerageFormulaObject,
                                                                           GetFormulaService().GetExpenses());
     }
