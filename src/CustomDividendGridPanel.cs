@@ -26,12 +26,12 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
     {
         _gridParam = gridKey;
         _panelModel = new CustomDividendGridViewPanelModel();
-        // Listeners must exist before TypedBindings adds the button and before RegisterHandlers
+        // Listeners must exist before CreateBarItems adds the button and before RegisterHandlers
         // subscribes.
         CreateListener();
-        TypedBindings();
+        CreateBarItems();
         LinkProperties();
-        OneWayBindings();
+        UpdateDateEditsEnabled();
         ViewPanelState().ViewContent = GetGridModel().Grid;
         RegisterHandlers();
     }
@@ -51,10 +51,10 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
     private void LinkProperties()
     {
         // Re-runs the enable state of the date editors whenever ShowAll changes.
-        GetPropertyChangedLinks().WatchShallow( _panelModel, x => x.ShowAll, OneWayBindings );
+        GetPropertyChangedLinks().WatchShallow( _panelModel, x => x.ShowAll, UpdateDateEditsEnabled );
     }
 
-    private void TypedBindings()
+    private void CreateBarItems()
     {
         ViewPanelState().AddBar( StringResolver.GetString( -997583300 ), StringResolver.GetString( -997583324 ), 0 );
         ViewPanelState().AddBar( StringResolver.GetString( -997585749 ), StringResolver.GetString( -997585766 ), 0 );
@@ -83,8 +83,8 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
         {
             // The date filter is applied to the session before any rows are read, so it restricts
             // every record the grid fetches below.
-            DateRange dr = new DateRange( _panelModelCopy.BeginDate(), _panelModelCopy.EndDate() );
-            session.DataRange.ApplyDates( true, dr );
+            DateRange dateRange = new DateRange( _panelModelCopy.BeginDate(), _panelModelCopy.EndDate() );
+            session.DataRange.ApplyDates( true, dateRange );
         }
 
         CustomGridObject gridObject;
@@ -104,11 +104,11 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
         int count;
         DividendsList businessModels = new DividendsList( session, session.Session.UserObject.CurrencyObject );
         var viewModels = new List<ValueWithArguments<Dividend>>();
-        GridParameterEditor cgr = new GridParameterEditor( session, gridObject );
+        GridParameterEditor gridColumns = new GridParameterEditor( session, gridObject );
 
         // Columns are sorted by their Order value once and reused for every row, so each row's
         // output array lines up with the same column positions.
-        List<CustomGridColumn> orderedSelectedColumns = CollectionExtensions.AsReusable( cgr.BusinessModels.OrderBy( x => x.Order ) );
+        List<CustomGridColumn> orderedSelectedColumns = CollectionExtensions.AsReusable( gridColumns.BusinessModels.OrderBy( x => x.Order ) );
 
         for( count = 0; count < businessModels.BusinessModels.Count; count++ )
         {
@@ -141,7 +141,7 @@ public sealed class CustomDividendGridPanel : CustomGridBase<Dividend>
         return calculatedOutput;
     }
 
-    private void OneWayBindings()
+    private void UpdateDateEditsEnabled()
     {
         // The date editors are disabled while ShowAll is set, since the range is ignored in that
         // case.
