@@ -25,7 +25,7 @@ public sealed class AccountsGridPanel : GridWindowBase<Account, InstanceHolder>
         AttachFilteringEventHandlers();
         // Called once here so the date editors start enabled or disabled to match the initial
         // ShowAll value; the watcher only reacts to later changes.
-        PropertyChangedCallback();
+        UpdateDateEditsEnabled();
 
         ViewPanelState().ViewContent = GetGridModel().Grid;
     }
@@ -39,7 +39,7 @@ public sealed class AccountsGridPanel : GridWindowBase<Account, InstanceHolder>
 
     private void AttachFilteringEventHandlers()
     {
-        GetPropertyChangedLinks().WatchShallow(gridViewPanelModel, model => model.ShowAll, PropertyChangedCallback);
+        GetPropertyChangedLinks().WatchShallow(gridViewPanelModel, model => model.ShowAll, UpdateDateEditsEnabled);
     }
 
     public void CreateBarItems()
@@ -99,14 +99,14 @@ public sealed class AccountsGridPanel : GridWindowBase<Account, InstanceHolder>
         return new TaggedList<Account, InstanceHolder>(filter.BusinessModels, InstanceHolder.GetInstance());
     }
 
-    private void PropertyChangedCallback()
+    private void UpdateDateEditsEnabled()
     {
         // The begin and end date editors are enabled only while ShowAll is off, because the dates
         // have no effect when it is on.
-        var status = !gridViewPanelModel.ShowAll;
+        var datesEnabled = !gridViewPanelModel.ShowAll;
 
-        var barItem = ViewPanelState().BarItems[StringResolver.GetString(-997585630)];
-        barItem.IsEnabled = status;
+        var beginDateTimeBarItem = ViewPanelState().BarItems[StringResolver.GetString(-997585630)];
+        beginDateTimeBarItem.IsEnabled = datesEnabled;
 
         var endDateTimeBarItem = ViewPanelState().BarItems[StringResolver.GetString(-997585662)];
         endDateTimeBarItem.IsEnabled = !gridViewPanelModel.ShowAll;
