@@ -324,9 +324,9 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
     /// </summary>
     protected override OptionalValue<TaggedList<TradeBase, InstanceHolder>> CreateDataSource()
     {
-        var tradesView = new BusinessModelContext(GetHost());
+        var context = new BusinessModelContext(GetHost());
 
-        tradesView.TradeFilterList.AddFilterRange(tradeSource.AllFilters());
+        context.TradeFilterList.AddFilterRange(tradeSource.AllFilters());
 
         if (!closedTradesGridViewPanelModelViewModelWorkingCopy.GetShowAll())
         {
@@ -336,12 +336,12 @@ public sealed partial class ClosedTradesPanel : GridWindowBase<TradeBase, Instan
                 closedTradesGridViewPanelModelViewModelWorkingCopy.GetBeginDateTime(),
                 closedTradesGridViewPanelModelViewModelWorkingCopy.GetEndDateTime());
 
-            tradesView.TradeFilterList.AddFilter(SourceDescriptor.FromDataRange(dateTimeRange));
+            context.TradeFilterList.AddFilter(SourceDescriptor.FromDataRange(dateTimeRange));
 
-            tradesFilterModelWorkingCopy.ApplyFilters(tradesView.TradeFilterList);
+            tradesFilterModelWorkingCopy.ApplyFilters(context.TradeFilterList);
         }
 
-        var tradesList = new TradesList(tradesView, tradesView.Session.UserObject.CurrencyObject, tradesView.TradeFilterList);
+        var tradesList = new TradesList(context, context.Session.UserObject.CurrencyObject, context.TradeFilterList);
 
         // The list is attached to this panel's dispatcher, so updates to it are raised on the UI
         // thread that owns the grid.

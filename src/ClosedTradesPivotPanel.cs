@@ -126,21 +126,21 @@ public sealed class ClosedTradesPivotPanel : BoundGridWindow<TradeBase, Instance
 
 	protected override OptionalValue<TaggedList<TradeBase, InstanceHolder>> CreateDataSource()
 	{
-		var parameterObject = new BusinessModelContext(GetHost());
+		var context = new BusinessModelContext(GetHost());
 
-		parameterObject.TradeFilterList.AddFilterRange(TradeFilterSelector.AllFilters());
+		context.TradeFilterList.AddFilterRange(TradeFilterSelector.AllFilters());
 
 		// In show-all mode both the date range and the dialog's trade filters are skipped; only
 		// the closed-trade filters apply.
 		if (!DateFilter.GetShowAll())
 		{
-			var region = new DateRange(DateFilter.GetBeginDate(), DateFilter.GetEndDate());
-			parameterObject.TradeFilterList.AddFilter(SourceDescriptor.FromDataRange(region));
+			var dateRange = new DateRange(DateFilter.GetBeginDate(), DateFilter.GetEndDate());
+			context.TradeFilterList.AddFilter(SourceDescriptor.FromDataRange(dateRange));
 
-			workingTradesFilter.ApplyFilters(parameterObject.TradeFilterList);
+			workingTradesFilter.ApplyFilters(context.TradeFilterList);
 		}
 
-		var tradeList = new TradesList(parameterObject, parameterObject.Session.UserObject.CurrencyObject, parameterObject.TradeFilterList);
+		var tradeList = new TradesList(context, context.Session.UserObject.CurrencyObject, context.TradeFilterList);
 		// Attaches the list to the panel's dispatcher so later changes are raised on the UI
 		// thread.
 		tradeList.Attach(GetDispatcher());

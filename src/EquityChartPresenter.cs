@@ -16,7 +16,7 @@ using Views;
 /// is built from snapshots taken in SetLoadingState, not from the live models.
 /// </summary>
 public sealed class EquityChartPresenter : ChartPanelBase {
-	public EquityChartPresenter( Window owner, ViewContext2 scom ) : base( owner, scom ) {
+	public EquityChartPresenter( Window owner, ViewContext2 context ) : base( owner, context ) {
 		m_EquityChartViewPanelModel = new EquityChartViewPanelModel() {
 			BaseCurrencyObject = GetSession().UserObject.CurrencyObject,
 			TradeFilterModeType = TradeFilterModeType.All
@@ -140,13 +140,13 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 		// through to the warning below.
 		if( beginDateTime < endDateTime ) {
 			if( m_WorkingCopy.GetBaseCurrencyObject() != null ) {
-				var currencyOption = m_WorkingCopy.GetBaseCurrencyObject().TypeSafeCurrencyObjectID;
+				var currencyKey = m_WorkingCopy.GetBaseCurrencyObject().TypeSafeCurrencyObjectID;
 				TickerQuotesType tickerQuotesType = GetTickerQuotesOptions().GetTickerQuotes();
 				TradeFilterModeType tradeFilterModeType = m_WorkingCopy.GetTradeFilterModeType();
 
 				// Runs in a separate context using the chosen quotes type, with SetIsEnabled set
 				// to false.
-				var simulation = new BusinessModelContext( GetHost(), settings => {
+				var context = new BusinessModelContext( GetHost(), settings => {
 					settings.SetTickerQuotesType( tickerQuotesType );
 					settings.SetIsEnabled( false );
 				} );
@@ -155,7 +155,7 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 
 				// The currency is looked up again in the new session. A currency from the ribbon
 				// list may not resolve there.
-				if( !simulation.Session.TryGetObject( currencyOption, out currencyObject ) ) {
+				if( !context.Session.TryGetObject( currencyKey, out currencyObject ) ) {
 					LogMessage( MessageType.Error, StringResolver.GetString( -997584371 ) + m_WorkingCopy.GetBaseCurrencyObject().Name );
 					return ResultFactory.Empty();
 				}
@@ -164,22 +164,22 @@ public sealed class EquityChartPresenter : ChartPanelBase {
 
 				// The same range object is used for the data range and for the date filter below,
 				// so both use the same bounds.
-				simulation.DataRange.ApplyDates( true, dateRange );
+				context.DataRange.ApplyDates( true, dateRange );
 
 				// The mode filter and the date filter are created before the user's saved filters
 				// are added.
-				simulation.TradeFilterList.AddFilter( SourceDescriptor.FromFilterMode( tradeFilterModeType ) );
-				simulation.TradeFilterList.AddFilter( SourceDescriptor.FromDataRange( dateRange ) );
+				context.TradeFilterList.AddFilter( SourceDescriptor.FromFilterMode( tradeFilterModeType ) );
+				context.TradeFilterList.AddFilter( SourceDescriptor.FromDataRange( dateRange ) );
 
-				m_TradeFilterModelWorkingCopy.ApplyFilters( simulation.TradeFilterList );
+				m_TradeFilterModelWorkingCopy.ApplyFilters( context.TradeFilterList );
 
-				var trades = new TradesList( simulation, currencyObject, simulation.TradeFilterList );
+				var trades = new TradesList( context, currencyObject, context.TradeFilterList );
 
 				// With zero trades nothing is accumulated, and an info message is shown instead.
 				if( trades.Count > 0 ) {
-					var normalizer = new ProfitLossAccumulator( simulation, trades, tickerQuotesType, simulation.BusinessModelCache.GetOrCreateCurrency( currencyObject ), beginDateTime, endDateTime );
+					var accumulator = new ProfitLossAccumulator( context, trades, tickerQuotesType, context.BusinessModelCache.GetOrCreateCurrency( currencyObject ), beginDateTime, endDateTime );
 
-					var balanceList = normalizer.ComputeReturnSeries();
+					var balanceList = accumulator.ComputeReturnSeries();
 
 					var balanceSeries = new SeriesData() {
 						Label = StringResolver.GetString( -997585888 ), Points = balanceList
