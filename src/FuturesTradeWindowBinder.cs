@@ -52,10 +52,10 @@ public sealed class FuturesTradeWindowBinder {
     public static void HandleTickerChangeRequest(IOpenFuturesTradeWindow window, ProcessNewValueEventArgs editArgs) {
         if (DXMessageBox.Show((FrameworkElement)window.This, StringResolver.GetString(-997615594), StringResolver.GetString(-997615404), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes) {
             INestedSession unitOfWork = window.This.Session.GetSessionProvider().CreateNestedSession();
-            LazyDataContext marketDataSource = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), unitOfWork, false);
+            LazyDataContext dataContext = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), unitOfWork, false);
 
             Func<Views.FuturesTickerWindow> buildTickerSelection = () => {
-                Views.FuturesTickerWindow tickerWindow = new Views.FuturesTickerWindow(window.This.PortfolioManagerState, marketDataSource.GetTickerRepository().GetTickers(), editArgs.DisplayText);
+                Views.FuturesTickerWindow tickerWindow = new Views.FuturesTickerWindow(window.This.PortfolioManagerState, dataContext.GetTickerRepository().GetTickers(), editArgs.DisplayText);
                 if (window.SelectedMarketObject != null) {
                     // The market must come from the nested unit of work too; an object from the
                     // outer session cannot be assigned to an object living in the nested one.

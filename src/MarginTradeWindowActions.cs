@@ -40,18 +40,18 @@ public sealed class MarginTradeWindowActions
         {
             // The new ticker is created in a nested session, so it reaches the window's session
             // only through the parent-object lookup after the dialog.
-            INestedSession database = window.This.Session.GetSessionProvider().CreateNestedSession();
-            LazyDataContext calculator = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), database, false);
+            INestedSession nestedSession = window.This.Session.GetSessionProvider().CreateNestedSession();
+            LazyDataContext dataContext = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), nestedSession, false);
 
             NewStockTicker dialog;
             DialogHelper.TryShowDialog<NewStockTicker>(() =>
             {
-                NewStockTicker tickerWindow = new NewStockTicker(window.This.PortfolioManagerState, calculator.GetTickerRepository().GetTickers(), valueArgs.DisplayText);
+                NewStockTicker tickerWindow = new NewStockTicker(window.This.PortfolioManagerState, dataContext.GetTickerRepository().GetTickers(), valueArgs.DisplayText);
                 if (window.SelectedMarketObject != null)
                 {
                     // The selected market belongs to the window's session and is re-fetched in the
                     // nested unit of work before it is assigned to the new ticker.
-                    MarketObject marketObject = database.CurrentUnitOfWork.GetNestedObject<MarketObject>(window.SelectedMarketObject);
+                    MarketObject marketObject = nestedSession.CurrentUnitOfWork.GetNestedObject<MarketObject>(window.SelectedMarketObject);
                     tickerWindow.StockTickerObject.MarketObject = marketObject;
                 }
                 return tickerWindow;
@@ -61,7 +61,7 @@ public sealed class MarginTradeWindowActions
             {
                 // The ticker is mapped back from the nested unit of work to the parent session
                 // before it goes into the ticker list and onto the trade.
-                StockTickerObject ticker = database.CurrentUnitOfWork.GetParentObject<StockTickerObject>(dialog.StockTickerObject);
+                StockTickerObject ticker = nestedSession.CurrentUnitOfWork.GetParentObject<StockTickerObject>(dialog.StockTickerObject);
                 window.StockTickerAsTickerController.GetTickers().AddToList(ticker);
                 window.OpenTradeBaseObject.TickerBaseObject = ticker;
             }

@@ -40,13 +40,13 @@ public sealed class OpenShareTradeActions
             // Work happens in a nested session so the new ticker becomes visible to the window
             // only once it is fetched back through GetParentObject below.
             INestedSession session = window.This.Session.GetSessionProvider().CreateNestedSession();
-            var stateContext = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), session, false);
+            var dataContext = new LazyDataContext(window.This.PortfolioManagerState.GetUserKey(), session, false);
 
             NewStockTicker tickerWindow;
             DialogHelper.TryShowDialog<NewStockTicker>(() =>
             {
                 var newWindow = new NewStockTicker(window.This.PortfolioManagerState,
-                    stateContext.GetTickerRepository().GetTickers(), e.DisplayText);
+                    dataContext.GetTickerRepository().GetTickers(), e.DisplayText);
 
                 if (window.SelectedMarketObject != null)
                 {
@@ -63,10 +63,10 @@ public sealed class OpenShareTradeActions
             // unchanged.
             if (!tickerWindow.CancelClicked)
             {
-                var newCreatedSt = session.CurrentUnitOfWork.GetParentObject<StockTickerObject>(tickerWindow.StockTickerObject);
-                window.StockTickerAsTickerController.GetTickers().AddToList(newCreatedSt);
+                var stockTicker = session.CurrentUnitOfWork.GetParentObject<StockTickerObject>(tickerWindow.StockTickerObject);
+                window.StockTickerAsTickerController.GetTickers().AddToList(stockTicker);
 
-                window.OpenTradeBaseObject.TickerBaseObject = newCreatedSt;
+                window.OpenTradeBaseObject.TickerBaseObject = stockTicker;
             }
 
             // Set only after a Yes answer; on No the event stays unhandled, so the typed text is
