@@ -11,26 +11,26 @@ using System.Windows.Threading;
 /// </summary>
 public abstract class LayoutGridViewModel<TModel, TObject> : ViewModelBase<TaggedList<TModel, TObject>>
 {
-    private readonly ViewContext2 portfolioManager;
+    private readonly ViewContext2 host;
     private readonly PortfolioGridView<TModel> grid;
     private readonly LayoutModule layout;
     private readonly IDataSource documentPreview;
 
-    protected LayoutGridViewModel(global::System.Windows.Window view, ViewContext2 portfolioManager, string layoutName)
-        : base(view, portfolioManager.BackgroundTaskQueue)
+    protected LayoutGridViewModel(global::System.Windows.Window view, ViewContext2 host, string layoutName)
+        : base(view, host.BackgroundTaskQueue)
     {
-        this.portfolioManager = portfolioManager;
+        this.host = host;
         this.grid = CreateStatementGrid();
         // The grid must exist before this line, because the layout module calls back into
         // SetLayoutInGrid and GetLayoutFromGrid, which read it.
-        this.layout = new LayoutModule(view, ViewPanelState(), portfolioManager, LayoutType.BasicGridView, layoutName, SetLayoutInGrid, GetLayoutFromGrid);
-        this.documentPreview = new IDataSource(view, ViewPanelState(), portfolioManager.GetUserKey());
+        this.layout = new LayoutModule(view, ViewPanelState(), host, LayoutType.BasicGridView, layoutName, SetLayoutInGrid, GetLayoutFromGrid);
+        this.documentPreview = new IDataSource(view, ViewPanelState(), host.GetUserKey());
         this.documentPreview.AddMenuOpeningHandler(OnLedgerGrid_MenuOpeningEvent);
     }
 
     protected ViewContext2 GetHost()
     {
-        return this.portfolioManager;
+        return this.host;
     }
 
     public PortfolioGridView<TModel> GetGridModel()

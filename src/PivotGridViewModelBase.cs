@@ -12,41 +12,41 @@ using PortfolioManager.UI.ViewPanel.Grid;
 /// </summary>
 public abstract class PivotGridViewModelBase<T0, T1> : ViewModelBase<TaggedList<T0, T1>>
 {
-    private readonly ViewContext2 _session;
-    private PivotGridBuilder<T0> _tradeGridDataControl;
+    private readonly ViewContext2 _host;
+    private PivotGridBuilder<T0> _gridContext;
     private readonly LayoutModule _layoutModule;
-    private readonly IDataSource _scrollableTextBlockDialogModule;
+    private readonly IDataSource _printModule;
 
     /// <summary>
     /// The grid builder has to be set before the layout and print modules are made, because the
     /// layout callbacks read it through GetGridContext.
     /// </summary>
-    protected PivotGridViewModelBase(Window window, ViewContext2 session, string filename)
-        : base(window, session.BackgroundTaskQueue)
+    protected PivotGridViewModelBase(Window window, ViewContext2 host, string filename)
+        : base(window, host.BackgroundTaskQueue)
     {
-        _session = session;
+        _host = host;
 
         SetGridContext(new PivotGridBuilder<T0>());
 
-        _layoutModule = new LayoutModule(window, ViewPanelState(), session, LayoutType.PivotGridView, filename, OnLayoutDeserialization, OnSerializeLayout);
+        _layoutModule = new LayoutModule(window, ViewPanelState(), host, LayoutType.PivotGridView, filename, OnLayoutDeserialization, OnSerializeLayout);
 
-        _scrollableTextBlockDialogModule = new IDataSource(window, ViewPanelState(), session.GetUserKey());
-        _scrollableTextBlockDialogModule.AddShowClickedHandler(OnShowClicked);
+        _printModule = new IDataSource(window, ViewPanelState(), host.GetUserKey());
+        _printModule.AddShowClickedHandler(OnShowClicked);
     }
 
     protected ViewContext2 GetHost()
     {
-        return _session;
+        return _host;
     }
 
     protected PivotGridBuilder<T0> GetGridContext()
     {
-        return _tradeGridDataControl;
+        return _gridContext;
     }
 
     protected void SetGridContext(PivotGridBuilder<T0> value)
     {
-        _tradeGridDataControl = value;
+        _gridContext = value;
     }
 
     private void OnLayoutDeserialization(byte[] layout)
