@@ -14,7 +14,7 @@ public sealed class ErrorReportModel {
     private readonly string _toEmail;
     private readonly bool _isSendEnabled;
     private readonly int _batchSize;
-    private readonly OptionalValue<Credentials> _recipients;
+    private readonly OptionalValue<Credentials> _credentials;
     private readonly string _signature;
     private readonly string _fromEmail;
     private readonly Exception _reportedException;
@@ -29,7 +29,7 @@ public sealed class ErrorReportModel {
         _toEmail = "PortfolioManager";
         _isSendEnabled = true;
         _batchSize = 25;
-        _recipients = ProviderHolder.Provider;
+        _credentials = ProviderHolder.Provider;
         _signature = "John Doe";
         _fromEmail = "requestor@test.com";
         _reportedException = exception;
@@ -68,8 +68,8 @@ public sealed class ErrorReportModel {
         return _batchSize;
     }
 
-    public OptionalValue<Credentials> GetRecipients() {
-        return _recipients;
+    public OptionalValue<Credentials> GetCredentials() {
+        return _credentials;
     }
 
     public string GetSignature() {

@@ -224,14 +224,14 @@ namespace PortfolioManager.Presenter.CrashReport
                     // XOAUTH2 is dropped so that Authenticate below uses a user name and password
                     // mechanism rather than attempting token-based login.
                     smtpClient.AuthenticationMechanisms.Remove("XOAUTH2");
-                    if (model.GetRecipients().HasValue())
+                    if (model.GetCredentials().HasValue())
                     {
                         // Credentials are only sent over an encrypted channel; on a plain
                         // connection the send fails here and the exception is returned to the
                         // caller instead of the password going out.
                         if (!smtpClient.IsSecure)
                             throw new InvalidOperationException("The SMTP server did not establish an encrypted connection; credentials were not sent.");
-                        smtpClient.Authenticate(model.GetRecipients().Value.UserName, model.GetRecipients().Value.GetPassword());
+                        smtpClient.Authenticate(model.GetCredentials().Value.UserName, model.GetCredentials().Value.GetPassword());
                     }
                     smtpClient.Send(mimeMessage);
                     smtpClient.Disconnect(true);
