@@ -68,7 +68,7 @@ public sealed class AlertScheduler
 					TradeAlert(executionContext, operationContext, alertObject);
 					break;
 				case AlertType.TradeGroup:
-					DistributionAlert(executionContext, operationContext, alertObject);
+					TradeGroupAlert(executionContext, operationContext, alertObject);
 					break;
 				case AlertType.Account:
 					AccountAlert(executionContext, operationContext, alertObject);
@@ -112,7 +112,7 @@ public sealed class AlertScheduler
 		operationContext.GetSessionProvider().GetUnitOfWork().CommitChanges();
 	}
 
-	private void DistributionAlert(ViewContext2 executionContext, LazyDataContext operationContext, AlertObject alertObject)
+	private void TradeGroupAlert(ViewContext2 executionContext, LazyDataContext operationContext, AlertObject alertObject)
 	{
 		BusinessModelContext businessModelContext = new BusinessModelContext(executionContext, operationContext.GetSessionProvider());
 		TradeGroupSelector tradeGroups = new TradeGroupSelector(businessModelContext);
@@ -168,7 +168,7 @@ public sealed class AlertScheduler
 		EvaluationResult<FormulaValue> alertConditionResult = evalConditionProcessor.Evaluate(evaluationContext);
 		if (alertConditionResult.GetKind() == ResultState.Failure)
 		{
-			AlertTradeError(operationContext, alertObject, alertConditionResult.GetError());
+			ReportEvaluationError(operationContext, alertObject, alertConditionResult.GetError());
 			return false;
 		}
 
@@ -183,12 +183,12 @@ public sealed class AlertScheduler
 
 				if (alertMessageResult.GetKind() == ResultState.Failure)
 				{
-					AlertTradeError(operationContext, alertObject, alertMessageResult.GetError());
+					ReportEvaluationError(operationContext, alertObject, alertMessageResult.GetError());
 					return false;
 				}
 				if (alertMessageResult.Value.IsString())
 				{
-					AlertOpenTrade(operationContext, alertObject, alertMessageResult.Value.AsString());
+					CreateAlertResult(operationContext, alertObject, alertMessageResult.Value.AsString());
 					return true;
 				}
 				// A message result that is not a string is reported under the condition runner's
@@ -207,13 +207,13 @@ public sealed class AlertScheduler
 	/// Each fired row creates a new result linked to the alert; nothing here removes duplicates
 	/// from earlier scans.
 	/// </summary>
-	private static void AlertOpenTrade(LazyDataContext operationContext, AlertObject alertObject, string message)
+	private static void CreateAlertResult(LazyDataContext operationContext, AlertObject alertObject, string message)
 	{
 		AlertResultObject alertResultObject = operationContext.GetAlertResultsModel().GetAlertResults().CreateObject<AlertResultObject>(new object[] { alertObject });
 		alertResultObject.Message = message;
 	}
 
-	private static void AlertTradeError(LazyDataContext operationContext, AlertObject alertObject, Failure failure)
+	private static void ReportEvaluationError(LazyDataContext operationContext, AlertObject alertObject, Failure failure)
 	{
 		StringBuilder errorMessage = new StringBuilder();
 		errorMessage.AppendLine(String.Format("An error occured trying to evaluate alert {0}.", alertObject.Name));
