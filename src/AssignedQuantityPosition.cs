@@ -60,12 +60,12 @@ public sealed class AssignedQuantityPosition : BusinessModelCollection<AssignedI
 
     private Money CalculateWeightedAverageCostBasisPrice()
     {
-        var weightedSum = BusinessModels.Select(assignedIncomeQuanity =>
+        var weightedSum = BusinessModels.Select(assignedIncome =>
         {
             // Nullable so that a null from the safe divides below falls back to zero for the lot.
             decimal? weightedAverageCostBasisPriceForAssigned = 0;
 
-            foreach (var trade in assignedIncomeQuanity.Trades.BusinessModels)
+            foreach (var trade in assignedIncome.Trades.BusinessModels)
             {
                 var closureCostBasisPrice = BusinessModelState.CurrencyConverter.Convert(trade.CostBasisPrice, BaseCurrency, trade.BuyDateTime);
                 // A trade whose converted cost price is NaN counts as zero but still counts toward
@@ -74,10 +74,10 @@ public sealed class AssignedQuantityPosition : BusinessModelCollection<AssignedI
                 weightedAverageCostBasisPriceForAssigned += closurePrice;
             }
 
-            var tradeCount = assignedIncomeQuanity.Trades.BusinessModels.Count;
+            var tradeCount = assignedIncome.Trades.BusinessModels.Count;
             // Each lot's quantity share of the total times the plain mean of its trades' converted
             // prices.
-            var weightedAarpForAssigned = DecimalMath.SafeDivideNullable(assignedIncomeQuanity.Quantity, TotalQuantityAssigned) * DecimalMath.SafeDivideNullable(weightedAverageCostBasisPriceForAssigned, tradeCount);
+            var weightedAarpForAssigned = DecimalMath.SafeDivideNullable(assignedIncome.Quantity, TotalQuantityAssigned) * DecimalMath.SafeDivideNullable(weightedAverageCostBasisPriceForAssigned, tradeCount);
             return weightedAarpForAssigned ?? 0;
         }).Sum();
 

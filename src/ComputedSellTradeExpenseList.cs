@@ -12,8 +12,8 @@ public sealed class ComputedSellTradeExpenseList : AssociatedTradeExpensesBaseLi
     /// <summary>
     /// In the currencies of the trade's buy rate, which an open trade's sell rate copies.
     /// </summary>
-    public ComputedSellTradeExpenseList(IBusinessModelState businessModelState, TradeBase trade, BrokerageFormulaObject bf)
-        : base(businessModelState, GetSellTradeExpense(businessModelState, trade, bf), trade.BuyCurrencyConversionRate.SourceCurrency, trade.BuyCurrencyConversionRate.TargetCurrency)
+    public ComputedSellTradeExpenseList(IBusinessModelState businessModelState, TradeBase trade, BrokerageFormulaObject brokerageFormula)
+        : base(businessModelState, GetSellTradeExpense(businessModelState, trade, brokerageFormula), trade.BuyCurrencyConversionRate.SourceCurrency, trade.BuyCurrencyConversionRate.TargetCurrency)
     {
     }
 
@@ -21,8 +21,8 @@ public sealed class ComputedSellTradeExpenseList : AssociatedTradeExpensesBaseLi
     /// builds one computed expense for each trade expense formula of the brokerage formula; the
     /// sequence is lazy, so the objects are created only when it is enumerated
     /// </summary>
-    private static IEnumerable<ComputedSellTradeExpense> GetSellTradeExpense(IBusinessModelState businessModelState, TradeBase trade, BrokerageFormulaObject bf)
-        => bf.TradeExpenseFormulaObjects.Select(tef => new ComputedSellTradeExpense(businessModelState, trade, tef));
+    private static IEnumerable<ComputedSellTradeExpense> GetSellTradeExpense(IBusinessModelState businessModelState, TradeBase trade, BrokerageFormulaObject brokerageFormula)
+        => brokerageFormula.TradeExpenseFormulaObjects.Select(tef => new ComputedSellTradeExpense(businessModelState, trade, tef));
 
     /// <summary>
     /// set the parameter's value of every object

@@ -52,21 +52,21 @@ public sealed class MarketHoursPeriodSplitter
     /// Sets the <see cref="MarketTradingHoursTemplateObject.TimeZoneID" /> to exactly one time zone.
     /// </summary>
     /// <param name="propertyChangedLinks">The <see cref="PropertyChangedLinks"/> to add the link to.</param>
-    /// <param name="holders">Anything that implements <see cref="IMarketTradingHoursTemplateWindow"/>.</param>
-    public static void BindTimeZone(PropertyChangedLinks propertyChangedLinks, IMarketTradingHoursTemplateWindow holders)
+    /// <param name="templateWindow">Anything that implements <see cref="IMarketTradingHoursTemplateWindow"/>.</param>
+    public static void BindTimeZone(PropertyChangedLinks propertyChangedLinks, IMarketTradingHoursTemplateWindow templateWindow)
     {
         // This runs whenever the window's selected time zone changes, and it keeps the template's
         // TimeZoneID equal to that zone's Id.
-        propertyChangedLinks.WatchShallow(holders, window => window.SelectedTimeZoneInfo, () =>
+        propertyChangedLinks.WatchShallow(templateWindow, window => window.SelectedTimeZoneInfo, () =>
         {
-            if (holders.SelectedTimeZoneInfo != null)
+            if (templateWindow.SelectedTimeZoneInfo != null)
             {
-                holders.MarketTradingHoursTemplateObject.TimeZoneID = holders.SelectedTimeZoneInfo.Id;
+                templateWindow.MarketTradingHoursTemplateObject.TimeZoneID = templateWindow.SelectedTimeZoneInfo.Id;
             }
             else
             {
                 // Clearing the selection stores an empty string rather than null in TimeZoneID.
-                holders.MarketTradingHoursTemplateObject.TimeZoneID = string.Empty;
+                templateWindow.MarketTradingHoursTemplateObject.TimeZoneID = string.Empty;
             }
         });
     }
