@@ -164,7 +164,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public static Money operator *(Money m1, Money m2)
         {
-            Currency localCurrency = GetCurrencyLikeMe(m1, m2);
+            Currency localCurrency = GetCommonCurrency(m1, m2);
 
             decimal? d1 = m1.Value;
             decimal? d2 = m2.Value;
@@ -342,7 +342,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public static Money operator /(Money m1, Money m2)
         {
-            Currency localCurrency = GetCurrencyLikeMe(m1, m2);
+            Currency localCurrency = GetCommonCurrency(m1, m2);
 
             Money m3 = new Money(localCurrency, DecimalMath.SafeDivideNullable(m1.Value, m2.Value));
 
@@ -571,7 +571,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public static Money operator +(Money m1, Money m2)
         {
-            Currency localCurrency = GetCurrencyLikeMe(m1, m2);
+            Currency localCurrency = GetCommonCurrency(m1, m2);
 
             decimal? d1 = m1.Value;
             decimal? d2 = m2.Value;
@@ -593,7 +593,7 @@ namespace PortfolioManager.BusinessModel
         /// </summary>
         public static Money operator -(Money m1, Money m2)
         {
-            Currency localCurrency = GetCurrencyLikeMe(m1, m2);
+            Currency localCurrency = GetCommonCurrency(m1, m2);
 
             decimal? d1 = m1.Value;
             decimal? d2 = m2.Value;
@@ -787,7 +787,7 @@ namespace PortfolioManager.BusinessModel
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        private static Currency GetCurrencyLikeMe(Money a, Money b)
+        private static Currency GetCommonCurrency(Money a, Money b)
         {
             // Currencies are matched by Code only, but the currency of the left operand is the one
             // returned. If two Currency objects share a code but differ in other fields, the
@@ -859,7 +859,7 @@ namespace PortfolioManager.BusinessModel
                 return false;
             }
 
-            // Uses Currency's own == operator, unlike GetCurrencyLikeMe, which compares only Code.
+            // Uses Currency's own == operator, unlike GetCommonCurrency, which compares only Code.
             // The two can disagree on when currencies count as the same.
             if (a.Currency == b.Currency)
             {
