@@ -18,9 +18,9 @@ namespace Views
             AttachClosedHandler();
         }
 
-        protected ModelWindowBase(ViewContext2 state, bool flag = false)
+        protected ModelWindowBase(ViewContext2 state, bool trackModifications = false)
         {
-            _session = new LazyDataContext(state.GetUserKey(), false, flag);
+            _session = new LazyDataContext(state.GetUserKey(), false, trackModifications);
             _state = state;
             AttachClosedHandler();
         }

@@ -19,9 +19,9 @@ namespace Views
             AttachClosedHandler();
         }
 
-        protected SessionWindowBase(ViewContext2 state, bool flag = false)
+        protected SessionWindowBase(ViewContext2 state, bool trackModifications = false)
         {
-            _session = new LazyDataContext(state.GetUserKey(), false, flag);
+            _session = new LazyDataContext(state.GetUserKey(), false, trackModifications);
             _state = state;
             AttachClosedHandler();
         }
