@@ -13,15 +13,15 @@ public interface IChartHost {
 }
 
 /// <summary>
-/// The Load methods return OptionalValue&lt;Failure&gt;, so a failure comes back as a value and not
+/// The series methods return OptionalValue&lt;Failure&gt;, so a failure comes back as a value and not
 /// as an exception.
 /// </summary>
 public interface IChartPresenter : IChartHost {
-	OptionalValue<Failure> LoadQuotesForSymbols(string name, IEnumerable<CategorizedValue<double>> values);
+	OptionalValue<Failure> AddSeries(string name, IEnumerable<CategorizedValue<double>> values);
 
-	OptionalValue<Failure> LoadQuotes(string name);
+	OptionalValue<Failure> RemoveSeries(string name);
 
-	OptionalValue<Failure> LoadAllQuotes();
+	OptionalValue<Failure> ClearSeries();
 }
 
 /// <summary>
@@ -29,11 +29,11 @@ public interface IChartPresenter : IChartHost {
 /// disposed.
 /// </summary>
 public interface IChartLoader : IChartHost {
-	OptionalValue<Failure> LoadQuotesForSymbols(string name, IEnumerable<TrackedValue<double>> values);
+	OptionalValue<Failure> AddSeries(string name, IEnumerable<TrackedValue<double>> values);
 
-	OptionalValue<Failure> LoadQuotes(string name);
+	OptionalValue<Failure> RemoveSeries(string name);
 
-	OptionalValue<Failure> LoadAllQuotes();
+	OptionalValue<Failure> ClearSeries();
 
 	IDisposable BeginLoad();
 }

@@ -59,7 +59,7 @@ public sealed class ChartPanel : SimpleBindableObject, IChartPresenter, IChartHo
 	/// <summary>
 	/// Removes the named series, failing if this panel never created it.
 	/// </summary>
-	public OptionalValue<Failure> LoadQuotes(string dataSeriesName)
+	public OptionalValue<Failure> RemoveSeries(string dataSeriesName)
 	{
 		if (_barSeries.ContainsKey(dataSeriesName))
 		{
@@ -77,7 +77,7 @@ public sealed class ChartPanel : SimpleBindableObject, IChartPresenter, IChartHo
 			dataSeriesName));
 	}
 
-	public OptionalValue<Failure> LoadAllQuotes()
+	public OptionalValue<Failure> ClearSeries()
 	{
 		_chartControl.BeginInit();
 
@@ -110,7 +110,7 @@ public sealed class ChartPanel : SimpleBindableObject, IChartPresenter, IChartHo
 	/// <summary>
 	/// Creates the series on first use, then rebinds its data.
 	/// </summary>
-	public OptionalValue<Failure> LoadQuotesForSymbols(string dataSeriesName,
+	public OptionalValue<Failure> AddSeries(string dataSeriesName,
 		IEnumerable<CategorizedValue<double>> data)
 	{
 		var series = GetSeriesFromCache(dataSeriesName);

@@ -90,7 +90,7 @@ public abstract class ChartPanelBase : ViewModelBase<IEnumerable<SeriesData>>
         base.SetViewState(result);
         using (m_Chart.BeginLoad())
         {
-            m_Chart.LoadAllQuotes();
+            m_Chart.ClearSeries();
             if (!result.HasValue())
             {
                 return;
@@ -98,7 +98,7 @@ public abstract class ChartPanelBase : ViewModelBase<IEnumerable<SeriesData>>
 
             foreach (SeriesData series in result.Value)
             {
-                OptionalValue<Failure> failure = m_Chart.LoadQuotesForSymbols(series.Label, series.Points);
+                OptionalValue<Failure> failure = m_Chart.AddSeries(series.Label, series.Points);
                 if (failure.HasValue())
                 {
                     LogMessage(MessageType.Error, failure.Value.ErrorMessage);

@@ -25,17 +25,17 @@ public sealed class LineChartPanel : IChartLoader, IChartHost {
     }
 
     /// <summary>
-    /// Despite the method names, these three add a named series, remove one, and clear all series.
+    /// These three add a named series, remove one, and clear all series.
     /// </summary>
-    public OptionalValue<Failure> LoadQuotesForSymbols(string name, System.Collections.Generic.IEnumerable<TrackedValue<double>> values) {
+    public OptionalValue<Failure> AddSeries(string name, System.Collections.Generic.IEnumerable<TrackedValue<double>> values) {
         return chartView.AddSeries(name, values);
     }
 
-    public OptionalValue<Failure> LoadQuotes(string name) {
+    public OptionalValue<Failure> RemoveSeries(string name) {
         return chartView.RemoveSeries(name);
     }
 
-    public OptionalValue<Failure> LoadAllQuotes() {
+    public OptionalValue<Failure> ClearSeries() {
         return chartView.ClearSeries();
     }
 

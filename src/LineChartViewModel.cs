@@ -77,7 +77,7 @@ public sealed class LineChartViewModel :
 
 	public UIElement Chart => this.chart;
 
-	public OptionalValue<Failure> LoadQuotes(String seriesName)
+	public OptionalValue<Failure> RemoveSeries(String seriesName)
 	{
 		if(this.lines.ContainsKey(seriesName))
 		{
@@ -92,7 +92,7 @@ public sealed class LineChartViewModel :
 		return new Failure(String.Format("Line series \"{0}\" doesn't exist.", seriesName));
 	}
 
-	public OptionalValue<Failure> LoadAllQuotes()
+	public OptionalValue<Failure> ClearSeries()
 	{
 		// Iterates a snapshot because entries are removed from lines inside the loop. On the first
 		// series the diagram does not hold, it returns, leaving that entry and any later ones in
@@ -111,7 +111,7 @@ public sealed class LineChartViewModel :
 		return ResultFactory.Empty();
 	}
 
-	public OptionalValue<Failure> LoadQuotesForSymbols(String seriesName, IEnumerable<TrackedValue<Double>> closeValues)
+	public OptionalValue<Failure> AddSeries(String seriesName, IEnumerable<TrackedValue<Double>> closeValues)
 	{
 		Int32 count = closeValues.Count();
 
