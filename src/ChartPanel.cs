@@ -147,8 +147,7 @@ public sealed class ChartPanel : SimpleBindableObject, IChartPresenter, IChartHo
 		foreach (var keyValuePair in _barSeries)
 		{
 			BarSeries2D barSeries = keyValuePair.Value;
-			bool labelsVisible = value;
-			SetBarSeriesLabelsVisibility(barSeries, labelsVisible);
+			SetBarSeriesLabelsVisibility(barSeries, value);
 		}
 	}
 

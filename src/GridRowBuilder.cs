@@ -31,9 +31,8 @@ public sealed class GridRowBuilder
         {
             Grid.SetColumn(uiElements[i], i);
             Grid.SetRow(uiElements[i], tabsGridRowCount);
-            int uiElementsLengthMinus1 = uiElements.Length - 1;
             // Let the last ui element span the remaining Grid columns
-            if (i == uiElementsLengthMinus1 && uiElements.Length < tabsGridColumnCount)
+            if (i == uiElements.Length - 1 && uiElements.Length < tabsGridColumnCount)
                 Grid.SetColumnSpan(uiElements[i],
                     tabsGridColumnCount - i);
 

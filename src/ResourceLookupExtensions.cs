@@ -14,8 +14,7 @@ public static class ResourceLookupExtensions
 			{
 				return obj;
 			}
-			FrameworkElement frameworkElement2 = frameworkElement.Parent as FrameworkElement;
-			frameworkElement = frameworkElement2;
+			frameworkElement = frameworkElement.Parent as FrameworkElement;
 		}
 		// Application resources are the last fallback. This requires Application.Current to be
 		// set.

@@ -118,7 +118,7 @@ public sealed class WindowLoader<TWindow> :
 
         // ContextIdle priority delays the close until the new window has finished loading and
         // rendering.
-        var task = window.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new Action(() => CloseLoadingWindow()));
+        window.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new Action(() => CloseLoadingWindow()));
 
         // Detached after the first Loaded, so a later reload does not close the loading window
         // again.
@@ -153,7 +153,7 @@ public sealed class WindowLoader<TWindow> :
 
     private void CloseLoadingWindow()
     {
-        var dispatcherOperation = loadingWindow.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => CloseLoadingWindow_UIThread()));
+        loadingWindow.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => CloseLoadingWindow_UIThread()));
     }
     
     private void UpdateMessageSet(string message)

@@ -69,7 +69,6 @@ namespace Views
 
         public bool ShowSaveFileDialog(string title, string fileName, out string filePath)
         {
-            bool saveFileStatus = true;
             var dialog = new SaveFileDialog
             {
                 Title = title,
@@ -81,7 +80,7 @@ namespace Views
 
             // ShowDialog returns a nullable bool, so comparing to true treats both Cancel (false)
             // and a closed dialog (null) as no choice.
-            if (result == saveFileStatus)
+            if (result == true)
             {
                 filePath = dialog.FileName;
                 return true;
@@ -95,7 +94,6 @@ namespace Views
 
         public bool ShowOpenFileDialog(string title, out string filePath)
         {
-            bool openFileDialogueResult = true;
             var dialog = new OpenFileDialog
             {
                 Title = title,
@@ -105,7 +103,7 @@ namespace Views
 
             // Only an explicit confirmation (true) counts; false and null both fall through to the
             // null path.
-            if (result == openFileDialogueResult)
+            if (result == true)
             {
                 filePath = dialog.FileName;
                 return true;

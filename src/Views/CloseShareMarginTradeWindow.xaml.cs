@@ -129,7 +129,7 @@ namespace Views
 
     private void BtnExpenseRemove(object sender, RoutedEventArgs e)
     {
-      var newTradeExpenseObject = _tradeExpensesControl.TradeExpensesSession.CreateObject<TradeExpenseObject>();
+      _tradeExpensesControl.TradeExpensesSession.CreateObject<TradeExpenseObject>();
     }
 
     private void BtnExpenseAdd(object sender, RoutedEventArgs e)

@@ -36,13 +36,9 @@ namespace Views
         [global::System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
         internal global::System.Delegate BindHandlerForDialog(global::System.Type delegateType, string handler)
         {
-            global::System.Type type = delegateType;
-            ConfirmationDialog dialog = this;
-            string methodName = handler;
             // The delegate is bound by method name on this instance. Renaming a handler without
             // updating the markup makes this throw when the markup loads.
-            System.Delegate d = global::System.Delegate.CreateDelegate(type, dialog, methodName);
-            return d;
+            return global::System.Delegate.CreateDelegate(delegateType, this, handler);
         }
 
         [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]

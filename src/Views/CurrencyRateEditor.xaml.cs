@@ -30,9 +30,8 @@ namespace Views
                 // Cancelling or closing the dialog leaves the rate untouched.
                 if (conversionView.GetPresenter().WasOkClicked)
                 {
-                    ICurrencyRateBinding rate = CurrencyConversionRate;
                     // An OK with no rate entered writes zero rather than null.
-                    rate.ConversionRate = conversionView.GetPresenter().ConversionRate ?? decimal.Zero;
+                    CurrencyConversionRate.ConversionRate = conversionView.GetPresenter().ConversionRate ?? decimal.Zero;
                 }
             }
         }

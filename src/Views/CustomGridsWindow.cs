@@ -60,7 +60,6 @@ namespace Views
 
         public bool TryResolveName(string title, string fileName, out string outputFileName)
         {
-            bool saveAs = true;
             SaveFileDialog dialog = new SaveFileDialog();
             dialog.Title = title;
             dialog.Filter = StringResolver.GetString(-997566057);
@@ -72,11 +71,11 @@ namespace Views
             if (dialogResult == true)
             {
                 outputFileName = dialog.FileName;
-                return saveAs;
+                return true;
             }
 
             outputFileName = (string)null;
-            return !saveAs;
+            return false;
         }
 
         public bool TryOpenFileName(string title, out string outputFileName)

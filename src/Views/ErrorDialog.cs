@@ -31,13 +31,12 @@ namespace Views {
         public void SetScreenshot(System.Windows.Media.Imaging.BitmapImage img) => screenshotImage.Source = img;
 
         public bool TryGetSavePath(string first, string second, out string path) {
-            bool accepted = true;
             Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog {
                 DefaultExt = StringResolver.GetString(-997567193),
                 Filter = StringResolver.GetString(-997567216),
                 FileName = string.Format(StringResolver.GetString(-997541136), first, second),
             };
-            if (dialog.ShowDialog() == accepted) {
+            if (dialog.ShowDialog() == true) {
                 path = dialog.FileName;
                 return true;
             }

@@ -23,11 +23,9 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
             // session's unit of work in OkButton_Click therefore saves the formula and its fields
             // together.
             this.outputFieldList = new InstrumentOutputFieldList(repository.GetUnitOfWorkProvider(), false, instrumentFormula);
-            ChangeLogWriter<InstrumentFormulaObject> log;
             // The change log is built from the new formula and its field collection before
             // InitializeComponent runs, so it already exists when the bindings first attach.
-            log = InstrumentFormulaCache.CreateFormulaRecordWithField(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)repository, this.instrumentFormula, this.outputFieldList.GetOutputFields());
-            changeLog = log;
+            changeLog = InstrumentFormulaCache.CreateFormulaRecordWithField(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)repository, this.instrumentFormula, this.outputFieldList.GetOutputFields());
 
             this.InitializeComponent();
         }
@@ -59,18 +57,13 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
         /// </summary>
         private void AddOutputFieldButton_Click(object sender, RoutedEventArgs e)
         {
-            FieldWindowContext context;
-            context = new FieldWindowContext();
+            FieldWindowContext context = new FieldWindowContext();
             context.owner = this;
 
-            IModelHolder<OutputFieldFormulaObject> fields;
-            fields = outputFieldList.GetOutputFieldsView();
-            context.fieldSelection = fields;
-            Func<Window> createWindow;
-            createWindow = new Func<Window>(context.CreateFieldWindow);
+            context.fieldSelection = outputFieldList.GetOutputFieldsView();
             // The window is built lazily by the factory, with this window as its owner, when
             // DialogHelper shows the dialog.
-            DialogHelper.ShowOwnedDialog(createWindow, this);
+            DialogHelper.ShowOwnedDialog(new Func<Window>(context.CreateFieldWindow), this);
         }
 
         private void RemoveOutputFieldButton_Click(object sender, RoutedEventArgs e)
@@ -91,13 +84,10 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
         {
             if (ValidationHelpers.ValidateOutputFieldFormula(this, this.SelectedOutputFieldFormulaObject))
             {
-              MappingWindowContext context;
-              context = new MappingWindowContext();
+              MappingWindowContext context = new MappingWindowContext();
               context.owner = this;
               context.mapping = this.outputFieldList.FindPreviousOutputField(this.SelectedOutputFieldFormulaObject);
-              Func<Window> createWindow;
-              createWindow = new Func<Window>(context.CreateMappingWindow);
-              DialogHelper.ShowOwnedDialog(createWindow, this);
+              DialogHelper.ShowOwnedDialog(new Func<Window>(context.CreateMappingWindow), this);
             }
         }
 
@@ -171,10 +161,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
 
         internal Window CreateFieldWindow()
         {
-          ViewContext2 state = this.owner.PortfolioManagerState;
-          IModelHolder<OutputFieldFormulaObject> selection = this.fieldSelection;
-          OutputFieldFormulaWindow window = new OutputFieldFormulaWindow(state, selection);
-          return window;
+          return new OutputFieldFormulaWindow(this.owner.PortfolioManagerState, this.fieldSelection);
         }}
     /// <summary>
     /// This holds the owner and the mapping collection for the same deferred creation of the
@@ -188,10 +175,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
 
        internal Window CreateMappingWindow()
        {
-          ViewContext2 state = this.owner.PortfolioManagerState;
-          IModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> selection = this.mapping;
-          EditOutputFieldFormulaWindow window = new EditOutputFieldFormulaWindow(state, selection);
-          return window;
+          return new EditOutputFieldFormulaWindow(this.owner.PortfolioManagerState, this.mapping);
        }}
 
     }

@@ -60,15 +60,13 @@ namespace Views
         {
             // ShowDialog returns a nullable bool. Comparing with true treats both false and null
             // as no file chosen.
-            const bool defaultDialogResult = true;
-
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
                 Filter = "Text Files (*.txt)|*.txt",
                 Title = @"Load Tickers Symbols"
             };
 
-            if (openFileDialog.ShowDialog() == defaultDialogResult)
+            if (openFileDialog.ShowDialog() == true)
             {
                 try
                 {

@@ -142,9 +142,6 @@ namespace Views
 
         private bool TrySelectExportPath(string title, string defaultFileName, out string path)
         {
-            // Names the dialog result that counts as accepted; the same value is returned on
-            // success.
-            const bool result = true;
             Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog
             {
                 Title = title,
@@ -156,10 +153,10 @@ namespace Views
             bool? dialogResult = dialog.ShowDialog();
             // ShowDialog returns a nullable bool, so comparing with true treats both false and
             // null as a cancel.
-            if (dialogResult == result)
+            if (dialogResult == true)
             {
                 path = dialog.FileName;
-                return result;
+                return true;
             }
 
             // On cancel the out path is null, so callers must check the return value before using
@@ -170,9 +167,6 @@ namespace Views
 
         private bool TryImportCSVFile(string title, out string path)
         {
-            // Names the dialog result that counts as a chosen file; the same value is returned on
-            // success.
-            const bool result = true;
             Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog
             {
                 Title = title,
@@ -182,10 +176,10 @@ namespace Views
             bool? dialogResult = dialog.ShowDialog();
             // Same check as the export dialog: only an explicit true counts as a chosen file;
             // false and null both count as cancelled.
-            if (dialogResult == result)
+            if (dialogResult == true)
             {
                 path = dialog.FileName;
-                return result;
+                return true;
             }
 
             path = null;

@@ -122,7 +122,7 @@ namespace Views {
         }
 
         private void addTradeExpense_Clicked(object sender, RoutedEventArgs e) {
-            var newTradeExpenseObject = tradeExpensesSession.TradeExpensesSession.CreateObject<TradeExpenseObject>();
+            tradeExpensesSession.TradeExpensesSession.CreateObject<TradeExpenseObject>();
         }
 
         private void removeTradeExpense_Clicked(object sender, RoutedEventArgs e) {

@@ -31,8 +31,7 @@ namespace Views
 
 		private void OkButton_Click(object sender, RoutedEventArgs e)
 		{
-			PortfolioManager.Validation.Validator.DatabaseModel.Formula.ParameterObjectValidator validator;
-			validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.ParameterObjectValidator(parameterRepository.DatabaseModelObjectCollection, ParameterObject);
+			PortfolioManager.Validation.Validator.DatabaseModel.Formula.ParameterObjectValidator validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.ParameterObjectValidator(parameterRepository.DatabaseModelObjectCollection, ParameterObject);
 			if (!validator.Errors.HasErrors)
 			{
 				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();

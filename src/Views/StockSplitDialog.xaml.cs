@@ -23,8 +23,7 @@ namespace Views
 
 		private void SaveButton_Click(object sender, RoutedEventArgs e)
 		{
-			PortfolioManager.Validation.Validator.UI.Window.Trade.Adjustment.StockSplit.StockSplitModelValidator validator;
-			validator = new PortfolioManager.Validation.Validator.UI.Window.Trade.Adjustment.StockSplit.StockSplitModelValidator(StockSplitModel);
+			PortfolioManager.Validation.Validator.UI.Window.Trade.Adjustment.StockSplit.StockSplitModelValidator validator = new PortfolioManager.Validation.Validator.UI.Window.Trade.Adjustment.StockSplit.StockSplitModelValidator(StockSplitModel);
 			if (!validator.Errors.HasErrors)
 			{
 				OpenTradeQueryBuilder.ApplyStockSplit(Session.UserObject.TypeSafeUserObjectID, (ModelKey<PortfolioManager.DatabaseModel.StockTickerObject>)StockSplitModel.SelectedStockTickerObject, StockSplitModel.EffectiveDateTime, StockSplitModel.OriginalQuantity, StockSplitModel.NewQuantity, StockSplitModel.RoundingType, StockSplitModel.ApplyToAllUsers);
