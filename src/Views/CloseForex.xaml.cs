@@ -49,11 +49,9 @@ namespace Views
             _tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseForexTradeObject);
 
             // Must run after both providers exist, since it takes their expense and note sessions.
-            // It casts the source to IObjectEvents, which throws InvalidCastException if the
-            // source does not implement that interface.
             _changeLogWriter = CloseTradesRepository.CreateTradeSelection(
                 Session.UserObject,
-                (IObjectEvents<CloseTradeBaseObject>)tradeObject,
+                tradeObject,
                 CloseTradeBaseObject,
                 _tradeExpenseSessions.TradeExpensesSession,
                 _tradingNoteListProvider.TradingNotesSession);

@@ -70,7 +70,7 @@ namespace Views {
             // The change log is given the expense and note sessions too, so changes to those lists
             // are tracked with the close trade itself.
             _closeTradeChangeLog = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject,
-                (IObjectEvents<CloseTradeBaseObject>)closeTradeRepository, CloseTradeBaseObject,
+                closeTradeRepository, CloseTradeBaseObject,
                 this._tradeExpenseObjectClone.TradeExpensesSession,
                 this._tradingNoteObjectClone.TradingNotesSession);
 

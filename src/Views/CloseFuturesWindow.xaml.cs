@@ -56,7 +56,7 @@ namespace Views
             _tradingNoteViewModelSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseFuturesTradeObject);
             // Must run after lines 48 and 49, because it takes the expense and note sessions those
             // providers created.
-            _collectionSessionCompanion = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, (IObjectEvents<CloseTradeBaseObject>)closeFuturesTradeObjectBindingSource, CloseTradeBaseObject, _tradeExpenseViewModelSession.TradeExpensesSession, _tradingNoteViewModelSession.TradingNotesSession);
+            _collectionSessionCompanion = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, closeFuturesTradeObjectBindingSource, CloseTradeBaseObject, _tradeExpenseViewModelSession.TradeExpensesSession, _tradingNoteViewModelSession.TradingNotesSession);
             _userInterfaceState = new TradeEntryState();
             _currencyState = new TradeCurrencyViewModel();
 

@@ -54,9 +54,8 @@ namespace Views
 			this.tradeExpenseViewController = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
 			this.iTradingNoteViewController = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
 			// Needs the expense and note sessions from lines 69 and 70, so those two lines must
-			// come first. The cast assumes the source passed in also implements IObjectEvents; if
-			// it does not, construction throws InvalidCastException.
-			this.createPortfolioAccountLogEntryAction = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, (IObjectEvents<CloseTradeBaseObject>) businessModelObjectPoolCollection, CloseTradeBaseObject, this.tradeExpenseViewController.TradeExpensesSession, this.iTradingNoteViewController.TradingNotesSession);
+			// come first.
+			this.createPortfolioAccountLogEntryAction = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, businessModelObjectPoolCollection, CloseTradeBaseObject, this.tradeExpenseViewController.TradeExpensesSession, this.iTradingNoteViewController.TradingNotesSession);
 			this.tradeInputState = new TradeEntryState();
 			this.currencyState = new TradeCurrencyViewModel();
 			TradeWindowHelper.UpdateTradeCurrencyState(CurrencyState.TradeState, TradeObject);

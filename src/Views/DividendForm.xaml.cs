@@ -124,9 +124,7 @@ namespace Views
         {
             if (!ValidationHelpers.ValidateOpenTradeBase(this, SelectedOpenTradeBaseObject) || !ValidationHelpers.ConfirmYesNo(this)) return;
 
-            // The collection is cast to IObjectEvents, and that cast throws if the runtime type
-            // does not implement it.
-            OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)_openTradeLogic.GetAllOpenTrades());
+            OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, _openTradeLogic.GetAllOpenTrades());
             // Uses the current selection, which was checked by the guard above.
             _openTradeLogic.GetAllOpenTrades().DeleteItem(SelectedOpenTradeBaseObject);
             _openTradeLogic.GetContext2().CommitChanges();

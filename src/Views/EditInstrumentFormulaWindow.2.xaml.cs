@@ -22,9 +22,7 @@ namespace Views
             formulaSource = source;
             outputFieldList = new InstrumentOutputFieldList(source.GetUnitOfWorkProvider(), false, source.SelectedItem());
             // This must run after outputFieldList is built because it takes that list's fields.
-            // The cast throws InvalidCastException unless the source also implements
-            // IObjectEvents.
-            changeLogWriter = InstrumentFormulaCache.CreateFormulaRecordWithField(Session.UserObject, (IObjectEvents<InstrumentFormulaObject>)source, source.SelectedItem(), outputFieldList.GetOutputFields());
+            changeLogWriter = InstrumentFormulaCache.CreateFormulaRecordWithField(Session.UserObject, source, source.SelectedItem(), outputFieldList.GetOutputFields());
             // This runs last so bindings find the field list and selection source already
             // assigned.
             InitializeComponent();

@@ -36,11 +36,9 @@ namespace Views
             _sessionBaseHandler = new TradingNoteListProvider(
                 Session.GetSessionProvider(), false, 
                 OpenShareTradeObject);
-            // The cast throws InvalidCastException unless the binding also implements
-            // IObjectEvents<OpenTradeBaseObject>.
             _objectSession = 
                 OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(
-                    Session.UserObject, (IObjectEvents<OpenTradeBaseObject>) objectBinding);
+                    Session.UserObject, objectBinding);
 
             // The links are set up before InitializeComponent so that property-changed
             // notifications are wired before the XAML bindings attach.

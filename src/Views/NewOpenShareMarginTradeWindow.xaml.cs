@@ -29,7 +29,7 @@ namespace Views
             m_TradeWindowTradeController = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
             // This needs the expense and note sessions, so it must come after both controllers are
             // built.
-            this.m_OpenShareMarginTradeController = OpenTradeQueryBuilder.CreateOpenTradeCriteria<PortfolioManager.DatabaseModel.OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<PortfolioManager.DatabaseModel.OpenTradeBaseObject>)session, OpenTradeBaseObject, m_OpenMarginTradeBaseController.TradeExpensesSession, m_TradeWindowTradeController.TradingNotesSession);
+            this.m_OpenShareMarginTradeController = OpenTradeQueryBuilder.CreateOpenTradeCriteria<PortfolioManager.DatabaseModel.OpenTradeBaseObject>(Session.UserObject, session, OpenTradeBaseObject, m_OpenMarginTradeBaseController.TradeExpensesSession, m_TradeWindowTradeController.TradingNotesSession);
             m_UserInterfaceState = new TradeEntryState();
             m_CurrencyState = new TradeCurrencyViewModel();
 

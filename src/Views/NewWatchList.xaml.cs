@@ -29,7 +29,7 @@ namespace Views
 
             // Takes the same symbol collection that SymbolObjects exposes, so the entry and the
             // grid share one list.
-            pm_WatchListObjectCollection = WatchListCache.CreateWatchListEntry(Session.UserObject, (IObjectEvents<WatchListObject>)metadataCollection, WatchListObject, pm_NewWatchListPresenter.GetSymbols());
+            pm_WatchListObjectCollection = WatchListCache.CreateWatchListEntry(Session.UserObject, metadataCollection, WatchListObject, pm_NewWatchListPresenter.GetSymbols());
 
             // Runs last so that bindings see the fields already set.
             InitializeComponent();

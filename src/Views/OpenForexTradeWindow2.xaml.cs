@@ -46,7 +46,7 @@ namespace Views {
             tradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenForexTradeObject);
             // Built after both child sessions, since it takes their repositories as well as the
             // trade.
-            masterContentLoader = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)businessModel, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);
+            masterContentLoader = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, businessModel, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);
             userInterfaceState = new TradeEntryState();
             currencyState = new TradeCurrencyViewModel();
             // Currency state is filled from the trade object before any links are attached, so the

@@ -52,7 +52,7 @@ namespace Views
             // writer is created.
             this.m_TradeExpensesController = new TradeExpenseSessions(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenShareTradeObject);
             this.m_TradingNotesController = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareTradeObject);
-            this.m_Controller = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)p_WindowHandler, p_WindowHandler.SelectedItem(), this.m_TradeExpensesController.TradeExpensesSession, this.m_TradingNotesController.TradingNotesSession);
+            this.m_Controller = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, p_WindowHandler, p_WindowHandler.SelectedItem(), this.m_TradeExpensesController.TradeExpensesSession, this.m_TradingNotesController.TradingNotesSession);
 
             this.m_UserInterfaceState = new TradeEntryState();
             this.m_CurrencyState = new TradeCurrencyViewModel();

@@ -95,7 +95,7 @@ namespace Views
             {
                 // Mirrors the payout delete: this call on the open-trade collection comes before
                 // the removal.
-                OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, (IObjectEvents<OpenTradeBaseObject>)viewModel.GetAllOpenTrades());
+                OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, viewModel.GetAllOpenTrades());
                 viewModel.GetAllOpenTrades().DeleteItem(SelectedOpenTradeBaseObject);
                 viewModel.GetContext2().CommitChanges();
             }
