@@ -197,17 +197,17 @@ internal sealed partial class DoubleConstantsProvider : ArgumentFunction, IExpre
         provider.SetExtensible(true);
         provider.SetPrototype(engine.GetFunctionObject().GetPrototype());
         provider.SetNode(NumberObject.Create(engine, provider));
-        provider.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)1d, false, false, false);
-        provider.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)provider.GetNode(), false, false, false);
+        provider.DefineProperty(StringResolver.GetString(-997473114), 1d, false, false, false);
+        provider.DefineProperty(StringResolver.GetString(-997472913), provider.GetNode(), false, false, false);
         return provider;
     }
 
     public void AddDoubleConstants() {
-        DefineProperty(StringResolver.GetString(-997469639), (FormulaValue)Double.MaxValue, false, false, false);
-        DefineProperty(StringResolver.GetString(-997469655), (FormulaValue)Double.Epsilon, false, false, false);
-        DefineProperty(StringResolver.GetString(-997470145), (FormulaValue)Double.NaN, false, false, false);
-        DefineProperty(StringResolver.GetString(-997467611), (FormulaValue)Double.NegativeInfinity, false, false, false);
-        DefineProperty(StringResolver.GetString(-997467635), (FormulaValue)Double.PositiveInfinity, false, false, false);
+        DefineProperty(StringResolver.GetString(-997469639), Double.MaxValue, false, false, false);
+        DefineProperty(StringResolver.GetString(-997469655), Double.Epsilon, false, false, false);
+        DefineProperty(StringResolver.GetString(-997470145), Double.NaN, false, false, false);
+        DefineProperty(StringResolver.GetString(-997467611), Double.NegativeInfinity, false, false, false);
+        DefineProperty(StringResolver.GetString(-997467635), Double.PositiveInfinity, false, false, false);
     }
 
     /// <summary>
@@ -215,9 +215,9 @@ internal sealed partial class DoubleConstantsProvider : ArgumentFunction, IExpre
     /// </summary>
     public override FormulaValue Invoke(FormulaValue thisValue, FormulaValue[] arguments) {
         if (arguments.Length == 0)
-            return (FormulaValue)0d;
+            return 0d;
 
-        return (FormulaValue)ValueConverter2.ToNumber(ArrayExtensions.GetAt(arguments, 0));
+        return ValueConverter2.ToNumber(ArrayExtensions.GetAt(arguments, 0));
     }
 
     /// <summary>
@@ -239,7 +239,7 @@ internal sealed partial class DoubleConstantsProvider : ArgumentFunction, IExpre
     public TickerSelection CreateFromNumber(Double number) {
         TickerSelection selection = new TickerSelection(GetEngine());
         selection.SetPrototype(GetNode());
-        selection.SetTicker((FormulaValue)number);
+        selection.SetTicker(number);
         selection.SetExtensible(true);
         return selection;
     }

@@ -79,7 +79,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 	public void AddRowCellMenuItem(string name, string content, string imagePath, IWeakEventListener commandBinding)
 	{
 		// The no-op action makes this overload a plain button with no extra bindings.
-		AddRowCellMenuItem(name, content, imagePath, commandBinding, (Action<BarButtonItem>)(_ => {}));
+		AddRowCellMenuItem(name, content, imagePath, commandBinding, _ => {});
 	}
 	
 	public void AddRowCellMenuItem<SourceT, PropertyT>(string name, string content, string imagePath, IWeakEventListener commandBinding, SourceT source, Expression<Func<SourceT, PropertyT>> propertyChangedPathSelector, Action<Binding> setupBinding)

@@ -6,7 +6,7 @@ public static class ResourceDictionaryExtensions
     {
         // Casts to the generic dictionary interface to use TryGetValue; a missing key yields null
         // rather than throwing.
-        System.Collections.Generic.IDictionary<object, object> entries = (System.Collections.Generic.IDictionary<object, object>)((object)dictionary);
+        System.Collections.Generic.IDictionary<object, object> entries = (System.Collections.Generic.IDictionary<object, object>)dictionary;
         object result;
         entries.TryGetValue(key, out result);
         return result;

@@ -23,7 +23,7 @@ public sealed class SearchResultHighlighter : DocumentColorizingTransformer {
     this.highlightRegex = ResultFactory.Empty();
     this.highlightWords = new ObservableList<string>();
     // Any change to the word list rebuilds the pattern, so the pattern never lags behind the list.
-    this.GetHighlightWords().CollectionChanged += (NotifyCollectionChangedEventHandler) ((a, b) => this.RebuildPattern());
+    this.GetHighlightWords().CollectionChanged += (a, b) => this.RebuildPattern();
   }
 
   public ObservableList<string> GetHighlightWords() {
@@ -60,7 +60,7 @@ public sealed class SearchResultHighlighter : DocumentColorizingTransformer {
     } else {
       // Words are escaped so characters like "." or "*" match literally instead of acting as regex
       // syntax.
-      var keywordStrings = this.GetHighlightWords().Select<string, string>((Func<string, string>) (k => Regex.Escape(k)));
+      var keywordStrings = this.GetHighlightWords().Select(k => Regex.Escape(k));
       var pattern = new StringBuilder(StringResolver.GetString(-997533125));
       pattern.Append(String.Join(StringResolver.GetString(-997467106), keywordStrings));
       pattern.Append(StringResolver.GetString(-997533161));
@@ -73,7 +73,7 @@ public sealed class SearchResultHighlighter : DocumentColorizingTransformer {
   protected override void ColorizeLine(DocumentLine line) {
     if (!this.highlightRegex.HasValue())
       return;
-    var instream = this.CurrentContext.Document.GetText((ISegment) line);
+    var instream = this.CurrentContext.Document.GetText(line);
     // Match indexes are relative to the line text, so the line's document offset is added to get
     // document positions.
     var blockguid = line.Offset;

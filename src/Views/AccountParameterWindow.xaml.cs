@@ -36,7 +36,7 @@ namespace Views
 		{
 			// Validation checks the new parameter against every parameter already in the
 			// repository.
-			var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>)_repository.DatabaseModelObjectCollection, ParameterObject);
+			var validator = new ParameterObjectValidator(_repository.DatabaseModelObjectCollection, ParameterObject);
 			if (!validator.Errors.HasErrors)
 			{
 				// Changes are committed only when validation reports no errors; the window then

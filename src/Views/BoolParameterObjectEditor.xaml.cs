@@ -28,7 +28,7 @@ namespace Views {
 		private void OnOkButtonClick(object sender, RoutedEventArgs e) {
 			// Validation compares the selected item against the collection's children, which the
 			// cast treats as parameter objects.
-			var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>) parameterCollection.GetChildren(), ParameterObject);
+			var validator = new ParameterObjectValidator(parameterCollection.GetChildren(), ParameterObject);
 			if (!validator.Errors.HasErrors) {
 				// Only a validated edit is committed; Cancel just closes without committing.
 				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();

@@ -300,7 +300,7 @@ namespace Views
 			{
 				// On failure nothing is committed and the window stays open with the user's edits
 				// intact.
-				ValidationHelpers.ShowValidationErrors(this, (IReadOnlyErrors) allErrors);
+				ValidationHelpers.ShowValidationErrors(this, allErrors);
 			}
 		}
 	}

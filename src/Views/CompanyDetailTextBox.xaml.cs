@@ -48,7 +48,7 @@ namespace Views
         {
             get
             {
-                return (object)GetValue(DecimalValueProperty);
+                return GetValue(DecimalValueProperty);
             }
             set
             {

@@ -74,7 +74,7 @@ namespace Views
                 return true;
             }
 
-            outputFileName = (string)null;
+            outputFileName = null;
             return false;
         }
 
@@ -92,7 +92,7 @@ namespace Views
                 return true;
             }
 
-            outputFileName = (string)null;
+            outputFileName = null;
             return false;
         }
 
@@ -219,7 +219,7 @@ namespace Views
 
         public static readonly DependencyProperty PayoutObjectsProperty = DependencyProperty.Register(StringResolver.GetString(-997508694), typeof(IEnumerable<PayoutObject>), typeof(PayoutSelectionControl));
 
-        public static readonly DependencyProperty SelectedPayoutObjectProperty = DependencyProperty.Register(StringResolver.GetString(-997556604), typeof(PayoutObject), typeof(PayoutSelectionControl), new FrameworkPropertyMetadata((object)null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+        public static readonly DependencyProperty SelectedPayoutObjectProperty = DependencyProperty.Register(StringResolver.GetString(-997556604), typeof(PayoutObject), typeof(PayoutSelectionControl), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public IEnumerable<PayoutObject> PayoutObjects
         {

@@ -29,7 +29,7 @@ namespace Views {
 		private void OnOkButtonClick(object sender, RoutedEventArgs e) {
 			// The candidate is checked against all existing parameters in the repository before
 			// anything is committed.
-			var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>) parameterRepository.DatabaseModelObjectCollection, ParameterObject);
+			var validator = new ParameterObjectValidator(parameterRepository.DatabaseModelObjectCollection, ParameterObject);
 			if (!validator.Errors.HasErrors) {
 				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				Close();

@@ -26,7 +26,7 @@ namespace Views {
         private void Save(object sender, System.Windows.RoutedEventArgs e) {
             // The selected parameter is validated against all children of the owning collection,
             // which include itself.
-            var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>)_owningObjectCollection.GetChildren(), ParameterObject);
+            var validator = new ParameterObjectValidator(_owningObjectCollection.GetChildren(), ParameterObject);
             if (!validator.Errors.HasErrors) {
                 // Commits the entire session only after validation passes; Cancel just closes
                 // without reverting edits.

@@ -10,7 +10,7 @@ namespace Views
     /// Changing the watched element runs OnElementPropertyChanged, which moves the SizeChanged
     /// subscription from the old element to the new one.
     /// </summary>
-    public static readonly System.Windows.DependencyProperty ElementProperty = System.Windows.DependencyProperty.Register(StringResolver.GetString(-997535928), typeof (System.Windows.FrameworkElement), typeof (ElementSizeWatcher), new System.Windows.PropertyMetadata((object) null, new System.Windows.PropertyChangedCallback(ElementSizeWatcher.OnElementPropertyChanged)));
+    public static readonly System.Windows.DependencyProperty ElementProperty = System.Windows.DependencyProperty.Register(StringResolver.GetString(-997535928), typeof (System.Windows.FrameworkElement), typeof (ElementSizeWatcher), new System.Windows.PropertyMetadata(null, new System.Windows.PropertyChangedCallback(ElementSizeWatcher.OnElementPropertyChanged)));
     private System.ComponentModel.PropertyChangedEventHandler propertyChanged;
 
     public System.Windows.FrameworkElement Element
@@ -21,7 +21,7 @@ namespace Views
       }
       set
       {
-        this.SetValue(ElementSizeWatcher.ElementProperty, (object) value);
+        this.SetValue(ElementSizeWatcher.ElementProperty, value);
       }
     }
 
@@ -61,7 +61,7 @@ namespace Views
         do
         {
           changedEventHandler2 = changedEventHandler1;
-          System.ComponentModel.PropertyChangedEventHandler changedEventHandler3 = (System.ComponentModel.PropertyChangedEventHandler) System.Delegate.Combine((System.Delegate) changedEventHandler2, (System.Delegate) value);
+          System.ComponentModel.PropertyChangedEventHandler changedEventHandler3 = (System.ComponentModel.PropertyChangedEventHandler) System.Delegate.Combine(changedEventHandler2, value);
           changedEventHandler1 = System.Threading.Interlocked.CompareExchange<System.ComponentModel.PropertyChangedEventHandler>(ref this.propertyChanged, changedEventHandler3, changedEventHandler2);
         }
         while (changedEventHandler1 != changedEventHandler2);
@@ -73,7 +73,7 @@ namespace Views
         do
         {
           changedEventHandler2 = changedEventHandler1;
-          System.ComponentModel.PropertyChangedEventHandler changedEventHandler3 = (System.ComponentModel.PropertyChangedEventHandler) System.Delegate.Remove((System.Delegate) changedEventHandler2, (System.Delegate) value);
+          System.ComponentModel.PropertyChangedEventHandler changedEventHandler3 = (System.ComponentModel.PropertyChangedEventHandler) System.Delegate.Remove(changedEventHandler2, value);
           changedEventHandler1 = System.Threading.Interlocked.CompareExchange<System.ComponentModel.PropertyChangedEventHandler>(ref this.propertyChanged, changedEventHandler3, changedEventHandler2);
         }
         while (changedEventHandler1 != changedEventHandler2);
@@ -82,7 +82,7 @@ namespace Views
 
     private static void OnElementPropertyChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
     {
-      ((ElementSizeWatcher) (object) d).HandleElementChanged(e);
+      ((ElementSizeWatcher) d).HandleElementChanged(e);
     }
 
     /// <summary>
@@ -116,8 +116,8 @@ namespace Views
       // a null delegate.
       if (this.propertyChanged == null)
         return;
-      this.propertyChanged((object) this, new System.ComponentModel.PropertyChangedEventArgs("ActualHeightValue"));
-      this.propertyChanged((object) this, new System.ComponentModel.PropertyChangedEventArgs("ActualWidthValue"));
+      this.propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("ActualHeightValue"));
+      this.propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("ActualWidthValue"));
     }
   }
 }

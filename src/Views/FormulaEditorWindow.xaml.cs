@@ -46,7 +46,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
             }
             else
             {
-              ValidationHelpers.ShowValidationErrors((FrameworkElement)this, validator.Errors);
+              ValidationHelpers.ShowValidationErrors(this, validator.Errors);
               return;
             }
         }

@@ -38,7 +38,7 @@ namespace Views {
             case 2:
                 saveButton = (System.Windows.Controls.Button)target;
                 saveButton.Click += new System.Windows.RoutedEventHandler((object sender, System.Windows.RoutedEventArgs e) => {
-                        var validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.ParameterObjectValidator((System.Collections.Generic.IEnumerable<PortfolioManager.DatabaseModel.Formula.ParameterObject>)parameters.GetChildren(), ParameterObject);
+                        var validator = new PortfolioManager.Validation.Validator.DatabaseModel.Formula.ParameterObjectValidator(parameters.GetChildren(), ParameterObject);
                         if (!validator.Errors.HasErrors) {
                             Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                             Close();

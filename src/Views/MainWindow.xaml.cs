@@ -248,7 +248,7 @@ namespace Views
             UsersView usersView;
             if (windowLoader.TryOpenWindowWithMessages(out usersView, null))
             {
-                Application.Current.MainWindow = (Window)usersView;
+                Application.Current.MainWindow = usersView;
                 Close();
             }
         }

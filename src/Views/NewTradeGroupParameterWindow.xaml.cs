@@ -29,7 +29,7 @@ namespace Views {
         private void Save(object sender, System.Windows.RoutedEventArgs e) {
             // The validator sees the whole collection, presumably to compare the new parameter
             // with its siblings, and that collection already holds the new object.
-            var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>)_owningObjectCollection.DatabaseModelObjectCollection, ParameterObject);
+            var validator = new ParameterObjectValidator(_owningObjectCollection.DatabaseModelObjectCollection, ParameterObject);
             if (!validator.Errors.HasErrors) {
                 // Persists the whole shared session, not just this parameter, and only when
                 // validation reported no errors; otherwise the window stays open.

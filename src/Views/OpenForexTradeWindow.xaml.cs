@@ -56,9 +56,9 @@ namespace Views
 
             // The expense and note providers share the window's database model session, so the
             // single ApplyChanges on save also writes their pending changes.
-            m_TradeExpensesSession = new TradeExpenseSessions(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenForexTradeObject);
+            m_TradeExpensesSession = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenForexTradeObject);
 
-            m_TradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenForexTradeObject);
+            m_TradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenForexTradeObject);
 
             // This needs the expense and note sessions, so it must run after both providers are
             // built.

@@ -42,8 +42,8 @@ namespace Views {
             // The trade object must exist before the expense and note sessions below, because both
             // are built around it.
             this.openForexTradeObject = businessModel.CreateObject<OpenForexTradeObject>();
-            tradeExpensesSession = new TradeExpenseSessions(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenForexTradeObject);
-            tradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenForexTradeObject);
+            tradeExpensesSession = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenForexTradeObject);
+            tradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenForexTradeObject);
             // Built after both child sessions, since it takes their repositories as well as the
             // trade.
             masterContentLoader = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, businessModel, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);

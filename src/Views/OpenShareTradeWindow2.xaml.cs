@@ -50,7 +50,7 @@ namespace Views
             // The expense and note controllers both use the session's model container, and their
             // sessions are handed to the change-log writer below. They must be built before that
             // writer is created.
-            this.m_TradeExpensesController = new TradeExpenseSessions(Session.GetSessionProvider(), false, (OpenTradeBaseObject)OpenShareTradeObject);
+            this.m_TradeExpensesController = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareTradeObject);
             this.m_TradingNotesController = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareTradeObject);
             this.m_Controller = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, p_WindowHandler, p_WindowHandler.SelectedItem(), this.m_TradeExpensesController.TradeExpensesSession, this.m_TradingNotesController.TradingNotesSession);
 

@@ -40,7 +40,7 @@ namespace Views
             // The validator checks the new parameter against the objects already in the
             // repository, which may include the new one itself.
             var parameterObjectValidator = new ParameterObjectValidator(
-                (IEnumerable<ParameterObject>)parameterObjectRepository.DatabaseModelObjectCollection,
+                parameterObjectRepository.DatabaseModelObjectCollection,
                 ParameterObject);
 
             // On errors the window stays open so the user can correct the input; nothing is

@@ -31,7 +31,7 @@ namespace Views {
 		private void OnOkButtonClick(object sender, RoutedEventArgs e) {
 			// Validation checks this object against every parameter in the repository collection;
 			// changes are committed only when it reports no errors.
-			var validator = new ParameterObjectValidator((IEnumerable<ParameterObject>) parameterRepository.DatabaseModelObjectCollection, ParameterObject);
+			var validator = new ParameterObjectValidator(parameterRepository.DatabaseModelObjectCollection, ParameterObject);
 			if (!validator.Errors.HasErrors) {
 				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				Close();
