@@ -90,7 +90,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new UserSellQuantitiesWindow(UserSellQuantitiesList), this);
         }
 
-        private void ExpandRecordButton_OnClick(object sender, RoutedEventArgs e)
+        private void SubmitCloseTradeButton_OnClick(object sender, RoutedEventArgs e)
         {
             TradeWindowService.SubmitCloseTrade(this);
         }

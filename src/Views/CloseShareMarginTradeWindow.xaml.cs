@@ -115,24 +115,24 @@ namespace Views
 
     #region Event handler
 
-    private void BtnTradeClick(object sender, RoutedEventArgs e)
+    private void BtnSellQuantitiesClick(object sender, RoutedEventArgs e)
     {
       // The dialog edits the shared UserSellQuantitiesList, which BtnOkClick later validates and
       // applies.
       DialogHelper.ShowOwnedDialog(() => new UserSellQuantitiesWindow(UserSellQuantitiesList), this);
     }
 
-    private void BtnOpenWindowClick(object sender, RoutedEventArgs e)
+    private void BtnSubmitCloseTradeClick(object sender, RoutedEventArgs e)
     {
       TradeWindowService.SubmitCloseTrade(this);
     }
 
-    private void BtnExpenseRemove(object sender, RoutedEventArgs e)
+    private void BtnExpenseAdd(object sender, RoutedEventArgs e)
     {
       _tradeExpensesControl.TradeExpensesSession.CreateObject<TradeExpenseObject>();
     }
 
-    private void BtnExpenseAdd(object sender, RoutedEventArgs e)
+    private void BtnExpenseRemove(object sender, RoutedEventArgs e)
     {
       // Validation comes before the confirmation, so the user is only asked about an expense that
       // passes validation.
@@ -162,7 +162,7 @@ namespace Views
       }
     }
 
-    private void BtnNoteOpen(object sender, RoutedEventArgs e)
+    private void BtnNoteRemove(object sender, RoutedEventArgs e)
     {
       if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
       {

@@ -213,7 +213,7 @@ namespace Views
 			DialogHelper.ShowOwnedDialog(() => new UserSellQuantitiesWindow(this.UserSellQuantitiesList), this);
 		}
 
-		private void OptionsButtonClick(object sender, RoutedEventArgs routedEventArgs)
+		private void SubmitCloseTradeButtonClick(object sender, RoutedEventArgs routedEventArgs)
 		{
 			TradeWindowService.SubmitCloseTrade(this);
 		}
@@ -223,7 +223,7 @@ namespace Views
 			this.tradeExpenseViewController.TradeExpensesSession.CreateObject<TradeExpenseObject>();
 		}
 
-		private void CloseTradeExpenseButton(object sender, RoutedEventArgs routedEventArgs)
+		private void RemoveTradeExpenseButton(object sender, RoutedEventArgs routedEventArgs)
 		{
 			// The validation call guards against acting with no expense selected before the user
 			// is asked to confirm.
@@ -254,7 +254,7 @@ namespace Views
 			}
 		}
 
-		private void CloseTradingNoteObject(object sender, RoutedEventArgs routedEventArgs)
+		private void RemoveTradingNoteObject(object sender, RoutedEventArgs routedEventArgs)
 		{
 			if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
 			{

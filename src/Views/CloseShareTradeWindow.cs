@@ -95,7 +95,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new UserSellQuantitiesWindow(UserSellQuantitiesList), this);
         }
 
-        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        private void SubmitCloseTradeButton_OnClick(object sender, RoutedEventArgs e)
         {
             TradeWindowService.SubmitCloseTrade(this);
         }

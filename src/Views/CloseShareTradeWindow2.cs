@@ -297,7 +297,7 @@ namespace Views
       }
     }
 
-    private void TradingNoteButton_Click(object sender, RoutedEventArgs e)
+    private void EditNoteButton_Click(object sender, RoutedEventArgs e)
     {
       // The edit dialog opens only for a note that passes the check. It gets a link to that note,
       // not the note list.
@@ -308,7 +308,7 @@ namespace Views
       }
     }
 
-    private void EditNoteButton_Click(object sender, RoutedEventArgs e)
+    private void AddNoteButton_Click(object sender, RoutedEventArgs e)
     {
       var tradingNotes = tradingNoteListProvider.CreateTradingNotesCollection();
       // This dialog gets a new collection from the provider each time it opens.

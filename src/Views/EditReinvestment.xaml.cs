@@ -72,7 +72,7 @@ namespace Views
             }
         }
 
-        private void EditNoteBtn_OnClick(object sender, RoutedEventArgs e)
+        private void AddNoteBtn_OnClick(object sender, RoutedEventArgs e)
         {
             // A fresh notes collection is built on each click, so the window sees the current
             // session state.
@@ -83,7 +83,7 @@ namespace Views
                 this);
         }
 
-        private void AssociateTradingNoteBtn_OnClick(object sender, RoutedEventArgs e)
+        private void EditNoteBtn_OnClick(object sender, RoutedEventArgs e)
         {
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 return;
@@ -95,7 +95,7 @@ namespace Views
                 this);
         }
 
-        private void AddBtn_OnClick(object sender, RoutedEventArgs e)
+        private void DeleteNoteBtn_OnClick(object sender, RoutedEventArgs e)
         {
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 return;

@@ -25,7 +25,7 @@ namespace Views
         {
             InitializeComponent();
         }
-        private void OpenAssociatedOptionsClicked(object sender, RoutedEventArgs e)
+        private void AddTickerClicked(object sender, RoutedEventArgs e)
         {
             var sessionTickers = Session.GetTickerRepository().GetSessionTickers();
             DialogHelper.ShowOwnedDialog(() =>
@@ -97,7 +97,7 @@ namespace Views
                 Session.GetSessionProvider().CommitChanges();
             }
         }
-        private void SaveChangesClicked(object sender, RoutedEventArgs e)
+        private void ClearQuotesClicked(object sender, RoutedEventArgs e)
         {
             var wmtdlg = DialogHelper.TryShowDialog(() => { return new SelectTickerQuotesTypeToDeleteView(); }, out SelectTickerQuotesTypeToDeleteView dlg, this);
             // Quotes are cleared only when the dialog was shown, not cancelled, and at least one

@@ -203,7 +203,7 @@ namespace Views
         /// Opens the sell-quantities editor as a dialog owned by this window, working on the same
         /// list that validation and saving use.
         /// </summary>
-        private void AccountNo_DefaultButtonClick(object aSender, RoutedEventArgs aE)
+        private void SellQuantities_DefaultButtonClick(object aSender, RoutedEventArgs aE)
         {
             DialogHelper.ShowOwnedDialog(() => new UserSellQuantitiesWindow(UserSellQuantitiesList), this);
         }
@@ -233,7 +233,7 @@ namespace Views
         /// A link for the selected note is made before the dialog opens, so the editor works
         /// through the note handler rather than on the bare object.
         /// </summary>
-        private void ExistingTradeQuantity_DefaultButtonClick(object aSender, RoutedEventArgs aE)
+        private void EditTradingNote_Click(object aSender, RoutedEventArgs aE)
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
@@ -252,7 +252,7 @@ namespace Views
         /// A fresh notes collection is created from the handler on each click and handed to the
         /// dialog.
         /// </summary>
-        private void AddExistingTradeQuantity_Click(object aSender, RoutedEventArgs e)
+        private void AddTradingNote_Click(object aSender, RoutedEventArgs e)
         {
             var tradingNotes = _existingTradeQuantityHandler.CreateTradingNotesCollection();
 
@@ -268,7 +268,7 @@ namespace Views
         /// As with expenses, the selected note must pass validation and the user must confirm
         /// before the session is changed.
         /// </summary>
-        private void ReduceExistingTradeQuantity_Click(object aSender, RoutedEventArgs e)
+        private void RemoveTradingNote_Click(object aSender, RoutedEventArgs e)
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 if (ValidationHelpers.ConfirmYesNo(this))
@@ -279,7 +279,7 @@ namespace Views
         /// Closing without saving asks first; any answer other than Yes keeps the window open and
         /// its changes pending.
         /// </summary>
-        private void CancelTradeExpense_Click(object aSender, RoutedEventArgs e)
+        private void Cancel_Click(object aSender, RoutedEventArgs e)
         {
             if (DXMessageBox.Show(this, Messages.txtExitNewWindow, Messages.txtCaptionExitNewWindow,
                     MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
@@ -291,7 +291,7 @@ namespace Views
         /// the close just as a failing sell quantity does; only when the merged result has no
         /// errors are quantities applied and the transaction committed.
         /// </summary>
-        private void SaveTradeExpense_Click(object aSender, RoutedEventArgs e)
+        private void Save_Click(object aSender, RoutedEventArgs e)
         {
             var closeForexTradeObjectValidator =
                 new CloseForexTradeObjectValidator(CloseForexTradeObject, UserSellQuantitiesList);

@@ -113,7 +113,7 @@ namespace Views
             ForexTradeHelper.ConfirmTickerChange(this, e);
         }
 
-        private void OnAddTradeQuantityClick(object sender, RoutedEventArgs e)
+        private void OnSaveTradeIfValidClick(object sender, RoutedEventArgs e)
         {
             TradeWindowBindings.SaveTradeIfValid(this);
         }
@@ -134,7 +134,7 @@ namespace Views
             }
         }
 
-        private void OnEditTradeNoteClick(object sender, RoutedEventArgs e)
+        private void OnAddTradeNoteClick(object sender, RoutedEventArgs e)
         {
             // A new notes collection is built on each click, so the dialog always starts from the
             // current session state.
@@ -143,7 +143,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
-        private void OnAddTradeNoteClick(object sender, RoutedEventArgs e)
+        private void OnEditTradeNoteClick(object sender, RoutedEventArgs e)
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
