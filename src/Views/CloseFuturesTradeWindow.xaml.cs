@@ -19,8 +19,8 @@ namespace Views {
         #region Fields
 
         private readonly IObjectRepository<CloseTradeBaseObject> _closeTradeRepository;
-        private readonly TradeExpenseSessions _tradeExpenseObjectClone;
-        private readonly TradingNoteListProvider _tradingNoteObjectClone;
+        private readonly TradeExpenseSessions _tradeExpenseSessions;
+        private readonly TradingNoteListProvider _tradingNoteListProvider;
         private readonly ChangeLogWriter<CloseTradeBaseObject> _closeTradeChangeLog;
         private readonly PropertyChangedLinks _propertyChangedLinks;
         private readonly IBusinessModelState _businessModelState;
@@ -62,17 +62,17 @@ namespace Views {
                     openFuturesTradeObject);
             // The expense and note lists are tied to the new close trade, so their edits belong to
             // it and are only committed by the Save in SaveButton_OnClick.
-            this._tradeExpenseObjectClone = new TradeExpenseSessions(
+            this._tradeExpenseSessions = new TradeExpenseSessions(
                 Session.GetSessionProvider(), false, CloseTradeBaseObject);
-            this._tradingNoteObjectClone = new TradingNoteListProvider(
+            this._tradingNoteListProvider = new TradingNoteListProvider(
                 Session.GetSessionProvider(), false, CloseTradeBaseObject);
 
             // The change log is given the expense and note sessions too, so changes to those lists
             // are tracked with the close trade itself.
             _closeTradeChangeLog = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject,
                 closeTradeRepository, CloseTradeBaseObject,
-                this._tradeExpenseObjectClone.TradeExpensesSession,
-                this._tradingNoteObjectClone.TradingNotesSession);
+                this._tradeExpenseSessions.TradeExpensesSession,
+                this._tradingNoteListProvider.TradingNotesSession);
 
             _userInterfaceState = new TradeEntryState();
             _currencyState = new TradeCurrencyViewModel();
@@ -116,7 +116,7 @@ namespace Views {
         }
 
         private void AddExpenseButton_OnClick(object sender, RoutedEventArgs e) {
-            _tradeExpenseObjectClone.TradeExpensesSession.CreateObject<TradeExpenseObject>();
+            _tradeExpenseSessions.TradeExpensesSession.CreateObject<TradeExpenseObject>();
         }
 
         private void RemoveExpenseButton_OnClick(object sender, RoutedEventArgs e) {
@@ -124,13 +124,13 @@ namespace Views {
             // No.
             if (!ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject)) return;
             if (!ValidationHelpers.ConfirmYesNo(this)) return;
-            _tradeExpenseObjectClone.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
+            _tradeExpenseSessions.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
         }
 
         private void LinkTradingNoteButton_OnClick(object sender, RoutedEventArgs e) {
             // A new note collection is made on every click, so each dialog starts from the current
             // note list.
-            IModelHolder<TradingNoteObject> tradingNotes = _tradingNoteObjectClone.CreateTradingNotesCollection();
+            IModelHolder<TradingNoteObject> tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
@@ -139,14 +139,14 @@ namespace Views {
             // selected does nothing.
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject)) return;
             IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink =
-                _tradingNoteObjectClone.CreateTradingNoteLink(SelectedTradingNoteObject);
+                _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
             DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
         }
 
         private void RemoveTradingNoteButton_OnClick(object sender, RoutedEventArgs e) {
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject)) return;
             if (!ValidationHelpers.ConfirmYesNo(this)) return;
-            _tradingNoteObjectClone.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
+            _tradingNoteListProvider.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace Views {
         }
 
         public IObjectRepository<TradeExpenseObject> TradeExpensesSession {
-            get { return _tradeExpenseObjectClone.TradeExpensesSession; }
+            get { return _tradeExpenseSessions.TradeExpensesSession; }
         }
 
         public TradeExpenseObject SelectedTradeExpenseObject {
@@ -320,7 +320,7 @@ namespace Views {
         }
 
         public IObjectRepository<TradingNoteObject> TradingNotesSession {
-            get { return _tradingNoteObjectClone.TradingNotesSession; }
+            get { return _tradingNoteListProvider.TradingNotesSession; }
         }
 
         public TradingNoteObject SelectedTradingNoteObject {

@@ -20,9 +20,9 @@ namespace Views
     public sealed partial class CloseFuturesWindow : SessionWindowBase, ICloseFuturesTradeWindow, IMarginTradeWindow, ICloseTradeWindow, ITradeWindow, INotifyPropertyChanged
     {
         private readonly IModelObjectSource<CloseTradeBaseObject> _closeFuturesTradeObjectBindingSource;
-        private readonly TradeExpenseSessions _tradeExpenseViewModelSession;
-        private readonly TradingNoteListProvider _tradingNoteViewModelSession;
-        private readonly ChangeLogWriter<CloseTradeBaseObject> _collectionSessionCompanion;
+        private readonly TradeExpenseSessions _tradeExpenseSessions;
+        private readonly TradingNoteListProvider _tradingNoteListProvider;
+        private readonly ChangeLogWriter<CloseTradeBaseObject> _changeLogWriter;
         private readonly PropertyChangedLinks _propertyChangedLinks;
         private readonly IBusinessModelState _businessModelState;
         private readonly TradeEntryState _userInterfaceState;
@@ -52,11 +52,11 @@ namespace Views
             // Needs _businessModelState from line 43 and the binding source from line 45, since
             // both BusinessModelState and CloseTradeBaseObject are read here.
             _userSellQuantitiesList = new UserSellQuantitiesList(BusinessModelState, AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType, CloseTradeBaseObject);
-            _tradeExpenseViewModelSession = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseFuturesTradeObject);
-            _tradingNoteViewModelSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseFuturesTradeObject);
+            _tradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseFuturesTradeObject);
+            _tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseFuturesTradeObject);
             // Must run after lines 48 and 49, because it takes the expense and note sessions those
             // providers created.
-            _collectionSessionCompanion = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, closeFuturesTradeObjectBindingSource, CloseTradeBaseObject, _tradeExpenseViewModelSession.TradeExpensesSession, _tradingNoteViewModelSession.TradingNotesSession);
+            _changeLogWriter = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, closeFuturesTradeObjectBindingSource, CloseTradeBaseObject, _tradeExpenseSessions.TradeExpensesSession, _tradingNoteListProvider.TradingNotesSession);
             _userInterfaceState = new TradeEntryState();
             _currencyState = new TradeCurrencyViewModel();
 
@@ -97,20 +97,20 @@ namespace Views
 
         private void AddTradingNote_OnClick(object sender, RoutedEventArgs e)
         {
-            var tradingNotes = _tradingNoteViewModelSession.CreateTradingNotesCollection();
+            var tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
         private void AddNewTradeExpenseObject_OnClick(object sender, RoutedEventArgs e)
         {
-            _tradeExpenseViewModelSession.TradeExpensesSession.CreateObject<TradeExpenseObject>();
+            _tradeExpenseSessions.TradeExpensesSession.CreateObject<TradeExpenseObject>();
         }
 
         private void RemoveTradeExpenseObject_OnClick(object sender, RoutedEventArgs e)
         {
             if (ValidationHelpers.ValidateTradeExpense(this, SelectedTradeExpenseObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                _tradeExpenseViewModelSession.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
+                _tradeExpenseSessions.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
             }
         }
 
@@ -118,7 +118,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                _tradingNoteViewModelSession.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
+                _tradingNoteListProvider.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
             }
         }
 
@@ -126,7 +126,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
-                var tradingNoteLink = _tradingNoteViewModelSession.CreateTradingNoteLink(SelectedTradingNoteObject);
+                var tradingNoteLink = _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
             }
         }
@@ -218,7 +218,7 @@ namespace Views
 
         public UserSellQuantitiesList UserSellQuantitiesList => _userSellQuantitiesList;
 
-        public IObjectRepository<TradeExpenseObject> TradeExpensesSession { get => _tradeExpenseViewModelSession.TradeExpensesSession; }
+        public IObjectRepository<TradeExpenseObject> TradeExpensesSession { get => _tradeExpenseSessions.TradeExpensesSession; }
 
         public TradeExpenseObject SelectedTradeExpenseObject { get => _selectedTradeExpenseObject; set => this.SetProperty(ref _selectedTradeExpenseObject, value, () => this.GetPropertyName(() => SelectedTradeExpenseObject), new TradeExpenseSelection<TradeExpenseObject>(SelectedTradeExpenseObject)); }
         /// <summary>
@@ -227,7 +227,7 @@ namespace Views
         /// </summary>
         public bool IsTradeExpenseObjectSelected { get => SelectedTradeExpenseObject != null; }
 
-        public IObjectRepository<TradingNoteObject> TradingNotesSession { get => _tradingNoteViewModelSession.TradingNotesSession; }
+        public IObjectRepository<TradingNoteObject> TradingNotesSession { get => _tradingNoteListProvider.TradingNotesSession; }
 
         public TradingNoteObject SelectedTradingNoteObject { get => _selectedTradingNoteObject; set => this.SetProperty(ref _selectedTradingNoteObject, value, () => this.GetPropertyName(() => SelectedTradingNoteObject), new TradingNoteSelection<TradingNoteObject>(SelectedTradingNoteObject)); }
 

@@ -27,8 +27,8 @@ namespace Views
     #region Private fields
 
     private readonly IObjectRepository<CloseTradeBaseObject> _closeTradesSession;
-    private readonly TradeExpenseSessions _tradeExpensesControl;
-    private readonly TradingNoteListProvider _tradingNotesControl;
+    private readonly TradeExpenseSessions _tradeExpenseSessions;
+    private readonly TradingNoteListProvider _tradingNoteListProvider;
     private readonly ChangeLogWriter<CloseTradeBaseObject> _changeLogWriter;
     private readonly PropertyChangedLinks changedLinks;
     private InstrumentFormulaObject _selectedInstrumentFormulaObject;
@@ -66,8 +66,8 @@ namespace Views
       // window.
       _userSellQuantitiesList = new UserSellQuantitiesList(BusinessModelState, AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType, openShareMarginTradeObject);
 
-      _tradeExpensesControl = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
-      _tradingNotesControl = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
+      _tradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
+      _tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
 
       // This needs the expense and note sessions, so it has to run after both providers are
       // constructed.
@@ -76,8 +76,8 @@ namespace Views
           Session.UserObject,
           closeTradesSession,
           CloseTradeBaseObject,
-          _tradeExpensesControl.TradeExpensesSession,
-          _tradingNotesControl.TradingNotesSession);
+          _tradeExpenseSessions.TradeExpensesSession,
+          _tradingNoteListProvider.TradingNotesSession);
 
       UserInterfaceState = new TradeEntryState();
       CurrencyState = new TradeCurrencyViewModel();
@@ -129,7 +129,7 @@ namespace Views
 
     private void BtnExpenseAdd(object sender, RoutedEventArgs e)
     {
-      _tradeExpensesControl.TradeExpensesSession.CreateObject<TradeExpenseObject>();
+      _tradeExpenseSessions.TradeExpensesSession.CreateObject<TradeExpenseObject>();
     }
 
     private void BtnExpenseRemove(object sender, RoutedEventArgs e)
@@ -140,14 +140,14 @@ namespace Views
       {
         if (ValidationHelpers.ConfirmYesNo(this))
         {
-          _tradeExpensesControl.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
+          _tradeExpenseSessions.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
         }
       }
     }
 
     private void BtnNoteAdd(object sender, RoutedEventArgs e)
     {
-      var tradingNotes = _tradingNotesControl.CreateTradingNotesCollection();
+      var tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
 
       DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
     }
@@ -156,7 +156,7 @@ namespace Views
     {
       if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
       {
-        var tradingNote = _tradingNotesControl.CreateTradingNoteLink(SelectedTradingNoteObject);
+        var tradingNote = _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
 
         DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNote), this);
       }
@@ -168,7 +168,7 @@ namespace Views
       {
         if (ValidationHelpers.ConfirmYesNo(this))
         {
-          _tradingNotesControl.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
+          _tradingNoteListProvider.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
         }
       }
     }
@@ -274,7 +274,7 @@ namespace Views
 
     public UserSellQuantitiesList UserSellQuantitiesList => _userSellQuantitiesList;
 
-    public IObjectRepository<TradeExpenseObject> TradeExpensesSession => _tradeExpensesControl.TradeExpensesSession;
+    public IObjectRepository<TradeExpenseObject> TradeExpensesSession => _tradeExpenseSessions.TradeExpensesSession;
 
     public TradeExpenseObject SelectedTradeExpenseObject
     {
@@ -288,7 +288,7 @@ namespace Views
     /// </summary>
     public bool IsTradeExpenseObjectSelected => SelectedTradeExpenseObject != null;
 
-    public IObjectRepository<TradingNoteObject> TradingNotesSession => _tradingNotesControl.TradingNotesSession;
+    public IObjectRepository<TradingNoteObject> TradingNotesSession => _tradingNoteListProvider.TradingNotesSession;
 
     public TradingNoteObject SelectedTradingNoteObject
     {

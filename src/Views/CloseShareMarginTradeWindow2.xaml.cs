@@ -21,9 +21,9 @@ namespace Views
 	{
 		private readonly IModelObjectSource<CloseTradeBaseObject> businessModelObjectPoolCollection;
 
-		private readonly TradeExpenseSessions tradeExpenseViewController;
-		private readonly TradingNoteListProvider iTradingNoteViewController;
-		private readonly ChangeLogWriter<CloseTradeBaseObject> createPortfolioAccountLogEntryAction;
+		private readonly TradeExpenseSessions tradeExpenseSessions;
+		private readonly TradingNoteListProvider tradingNoteListProvider;
+		private readonly ChangeLogWriter<CloseTradeBaseObject> changeLogWriter;
 		private readonly PropertyChangedLinks propertyChangedLinks;
 		private readonly IBusinessModelState businessModelState;
 		private readonly TradeEntryState tradeInputState;
@@ -51,11 +51,11 @@ namespace Views
 			// position, this field keeps the first one.
 			this.openShareMarginTradeObject = CloseShareMarginTradeObject.FirstOpenShareMarginTradeObject;
 			this.userSellQuantitiesList = new UserSellQuantitiesList(BusinessModelState, AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType, CloseTradeBaseObject);
-			this.tradeExpenseViewController = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
-			this.iTradingNoteViewController = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
+			this.tradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
+			this.tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
 			// Needs the expense and note sessions from lines 69 and 70, so those two lines must
 			// come first.
-			this.createPortfolioAccountLogEntryAction = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, businessModelObjectPoolCollection, CloseTradeBaseObject, this.tradeExpenseViewController.TradeExpensesSession, this.iTradingNoteViewController.TradingNotesSession);
+			this.changeLogWriter = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, businessModelObjectPoolCollection, CloseTradeBaseObject, this.tradeExpenseSessions.TradeExpensesSession, this.tradingNoteListProvider.TradingNotesSession);
 			this.tradeInputState = new TradeEntryState();
 			this.currencyState = new TradeCurrencyViewModel();
 			TradeWindowHelper.UpdateTradeCurrencyState(CurrencyState.TradeState, TradeObject);
@@ -176,7 +176,7 @@ namespace Views
 		/// <summary>
 		///     Gets all trade expenses.
 		/// </summary>
-		public IObjectRepository<TradeExpenseObject> TradeExpensesSession => this.tradeExpenseViewController.TradeExpensesSession;
+		public IObjectRepository<TradeExpenseObject> TradeExpensesSession => this.tradeExpenseSessions.TradeExpensesSession;
 
 		/// <summary>
 		///     Gets and sets the selected TradeExpenseObject.
@@ -195,7 +195,7 @@ namespace Views
 		/// <summary>
 		///     Gets all trading notes.
 		/// </summary>
-		public IObjectRepository<TradingNoteObject> TradingNotesSession => this.iTradingNoteViewController.TradingNotesSession;
+		public IObjectRepository<TradingNoteObject> TradingNotesSession => this.tradingNoteListProvider.TradingNotesSession;
 
 		/// <summary>
 		///     Gets and sets the selected TradingNoteObject.
@@ -220,7 +220,7 @@ namespace Views
 
 		private void AddTradeExpenseButton(object sender, RoutedEventArgs routedEventArgs)
 		{
-			this.tradeExpenseViewController.TradeExpensesSession.CreateObject<TradeExpenseObject>();
+			this.tradeExpenseSessions.TradeExpensesSession.CreateObject<TradeExpenseObject>();
 		}
 
 		private void RemoveTradeExpenseButton(object sender, RoutedEventArgs routedEventArgs)
@@ -231,7 +231,7 @@ namespace Views
 			{
 				if (ValidationHelpers.ConfirmYesNo(this))
 				{
-					this.tradeExpenseViewController.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
+					this.tradeExpenseSessions.TradeExpensesSession.DeleteItem(SelectedTradeExpenseObject);
 				}
 			}
 		}
@@ -239,7 +239,7 @@ namespace Views
 		private void AddTradingNoteObject(object sender, RoutedEventArgs routedEventArgs)
 		{
 			// A fresh holder is made on each click, so every add opens a dialog for a new note.
-			IModelHolder<TradingNoteObject> tradingNotes = this.iTradingNoteViewController.CreateTradingNotesCollection();
+			IModelHolder<TradingNoteObject> tradingNotes = this.tradingNoteListProvider.CreateTradingNotesCollection();
 			DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
 		}
 
@@ -249,7 +249,7 @@ namespace Views
 			// selected note, not a new note.
 			if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
 			{
-				IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = this.iTradingNoteViewController.CreateTradingNoteLink(SelectedTradingNoteObject);
+				IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = this.tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
 				DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
 			}
 		}
@@ -260,7 +260,7 @@ namespace Views
 			{
 				if (ValidationHelpers.ConfirmYesNo(this))
 				{
-					this.iTradingNoteViewController.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
+					this.tradingNoteListProvider.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
 				}
 			}
 		}

@@ -18,7 +18,7 @@ namespace Views
         private readonly IModelObjectSource<CloseTradeBaseObject> mCloseTradeBaseObjectsAction;
         private readonly TradeExpenseSessions mTradeExpensesSessionManager;
         private readonly TradingNoteListProvider mTradingNotesSessionManager;
-        private readonly ChangeLogWriter<CloseTradeBaseObject> mCloseTradeBaseObjectsObjectSession;
+        private readonly ChangeLogWriter<CloseTradeBaseObject> mChangeLogWriter;
         private readonly PropertyChangedLinks mPropertyChangedLinks;
         private readonly IBusinessModelState mBusinessModelState;
         private readonly TradeEntryState mUserInterfaceState;
@@ -53,7 +53,7 @@ namespace Views
             mTradingNotesSessionManager = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareTradeObject);
             // This needs both session managers created above, so their expense and note sessions
             // are tracked along with the close trade.
-            mCloseTradeBaseObjectsObjectSession = CloseTradesRepository.CreateTradeSelection(Session.UserObject, closeTradeBaseObjectsAction,
+            mChangeLogWriter = CloseTradesRepository.CreateTradeSelection(Session.UserObject, closeTradeBaseObjectsAction,
                 CloseTradeBaseObject, mTradeExpensesSessionManager.TradeExpensesSession, mTradingNotesSessionManager.TradingNotesSession);
             mUserInterfaceState = new TradeEntryState();
             mCurrencyState = new TradeCurrencyViewModel();

@@ -18,7 +18,7 @@ namespace Views
         /// Built from the session's user object; it is only assigned here and not read anywhere in
         /// this class.
         /// </summary>
-        private readonly ChangeLogWriter<TickerBaseObject> tickerSelector;
+        private readonly ChangeLogWriter<TickerBaseObject> changeLogWriter;
 
         public  CurrencyPairTickerDialog(
             ViewContext2 sessionBase, 
@@ -31,7 +31,7 @@ namespace Views
             // InitializeComponent so that bindings see both.
             CurrencyPairTickerObject = tickerBaseObjects.CreateObject<CurrencyPairTickerObject>();
             CurrencyPairTickerObject.Symbol = symbol;
-            tickerSelector = TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, tickerBaseObjects);
+            changeLogWriter = TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, tickerBaseObjects);
 
             InitializeComponent();
         }

@@ -20,8 +20,8 @@ namespace Views
 
         private readonly IModelObjectSource<OpenTradeBaseObject> _OpenTradeSession;
 
-        private readonly TradeExpenseSessions _BuyOpenTradeExpensesWorker;
-        private readonly TradingNoteListProvider _BuyCloseTradingNotesWorker;
+        private readonly TradeExpenseSessions _TradeExpenseSessions;
+        private readonly TradingNoteListProvider _TradingNoteListProvider;
         private readonly ChangeLogWriter<OpenTradeBaseObject> _OpenTradeChangeLog;
 
         private readonly PropertyChangedLinks _PropertyChangedLinks;
@@ -47,9 +47,9 @@ namespace Views
             _OpenTradeSession = openTradeSession;
             // The expense and note workers must exist before the change log is built, because it
             // takes their sessions.
-            _BuyOpenTradeExpensesWorker = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
-            _BuyCloseTradingNotesWorker = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
-            _OpenTradeChangeLog = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, openTradeSession, openTradeSession.SelectedItem(), _BuyOpenTradeExpensesWorker.TradeExpensesSession, _BuyCloseTradingNotesWorker.TradingNotesSession);
+            _TradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
+            _TradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
+            _OpenTradeChangeLog = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, openTradeSession, openTradeSession.SelectedItem(), _TradeExpenseSessions.TradeExpensesSession, _TradingNoteListProvider.TradingNotesSession);
 
             // The property links are registered before any selected value is set, so the
             // assignments below already reach the linked handlers.
@@ -117,7 +117,7 @@ namespace Views
         private void Button_OnClick_3(object sender, RoutedEventArgs e)
         {
             // A fresh notes collection is created on every click and handed to the dialog.
-            IModelHolder<TradingNoteObject> tradingNotes = _BuyCloseTradingNotesWorker.CreateTradingNotesCollection();
+            IModelHolder<TradingNoteObject> tradingNotes = _TradingNoteListProvider.CreateTradingNotesCollection();
 
             // The dialog is owned by this window, which keeps it tied to this window.
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
@@ -128,7 +128,7 @@ namespace Views
             // The editor opens only for a note that passes validation.
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
-                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNote = _BuyCloseTradingNotesWorker.CreateTradingNoteLink(SelectedTradingNoteObject);
+                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNote = _TradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
 
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNote), this);
             }
@@ -140,7 +140,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject) &&
                 ValidationHelpers.ConfirmYesNo(this))
             {
-                _BuyCloseTradingNotesWorker.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
+                _TradingNoteListProvider.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
             }
         }
 
@@ -280,7 +280,7 @@ namespace Views
 
         #region DependencyProperty
 
-        public IObjectRepository<TradeExpenseObject> TradeExpensesSession { get { return _BuyOpenTradeExpensesWorker.TradeExpensesSession; } }
+        public IObjectRepository<TradeExpenseObject> TradeExpensesSession { get { return _TradeExpenseSessions.TradeExpensesSession; } }
         public TradeExpenseObject SelectedTradeExpenseObject
         {
             get { return _SelectedTradeExpenseObject; }
@@ -295,7 +295,7 @@ namespace Views
 
         #region DependencyProperty
 
-        public IObjectRepository<TradingNoteObject> TradingNotesSession { get { return _BuyCloseTradingNotesWorker.TradingNotesSession; } }
+        public IObjectRepository<TradingNoteObject> TradingNotesSession { get { return _TradingNoteListProvider.TradingNotesSession; } }
 
         public TradingNoteObject SelectedTradingNoteObject
         {

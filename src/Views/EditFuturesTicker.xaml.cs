@@ -14,7 +14,7 @@ namespace Views
     public sealed partial class FuturesTickerEditWindow
     {
         private readonly IModelObjectSource<FuturesTickerObject> futuresTickerSource;
-        private readonly ChangeLogWriter<FuturesTickerObject> tickerSelector;
+        private readonly ChangeLogWriter<FuturesTickerObject> changeLogWriter;
 
         /// <summary>
         /// The session passed to the base constructor comes from the same source whose selected
@@ -24,7 +24,7 @@ namespace Views
             : base(context, fto.GetUnitOfWorkProvider())
         {
             this.futuresTickerSource = fto;
-            this.tickerSelector = TickerRepository.CreateTickerSelector<FuturesTickerObject>(Session.UserObject, fto);
+            this.changeLogWriter = TickerRepository.CreateTickerSelector<FuturesTickerObject>(Session.UserObject, fto);
             InitializeComponent();
         }
 

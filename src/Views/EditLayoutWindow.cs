@@ -11,7 +11,7 @@ namespace Views
         : SessionWindowBase
     {
         private readonly IModelObjectSource<LayoutObject> layoutObjectSource;
-        private readonly ChangeLogWriter<LayoutObject> layoutObjectList;
+        private readonly ChangeLogWriter<LayoutObject> changeLogWriter;
 
         public
             EditLayoutWindow(ViewContext2 parent,
@@ -19,7 +19,7 @@ namespace Views
             : base(parent, layoutObject.GetUnitOfWorkProvider())
         {
             layoutObjectSource = layoutObject;
-            layoutObjectList = LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutObject);
+            changeLogWriter = LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutObject);
             // Starts false, so closing through Cancel or the window frame leaves it false. Callers
             // can read it after the window closes to learn whether anything was committed.
             Saved = false;

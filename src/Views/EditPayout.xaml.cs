@@ -14,7 +14,7 @@ namespace Views
     public sealed partial class PayoutEditWindow2: SessionWindowBase, ICurrencyConversionView, INotifyPropertyChanged
     {
         private readonly IModelObjectSource<PayoutObject> payoutSource;
-        private readonly ChangeLogWriter<PayoutObject> payoutCollection;
+        private readonly ChangeLogWriter<PayoutObject> changeLogWriter;
         private readonly PropertyChangedLinks propertyLinks;
         private readonly FileLinker _fileLinker = new FileLinker();
 
@@ -31,7 +31,7 @@ namespace Views
             this.payoutSource = payoutSource;
             // Built from the session user and the same source whose SelectedItem() is edited, so
             // logged changes belong to that payout.
-            payoutCollection = PayoutCollection.CreatePayoutQuery(Session.UserObject, payoutSource);
+            changeLogWriter = PayoutCollection.CreatePayoutQuery(Session.UserObject, payoutSource);
             propertyLinks = new PropertyChangedLinks(RaisePropertyChanged);
             PayoutAccountLinker.LinkPayoutAccount(propertyLinks, this);
             CurrencyTextBox = _fileLinker.Get<LanguageFileLink, string>(LanguageFileLink.LanguageKey.CurrencyUnit);

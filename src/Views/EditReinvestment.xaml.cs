@@ -17,8 +17,8 @@ namespace Views
 
         private readonly PropertyChangedLinks _propertyChangedLinks;
         private readonly IModelObjectSource<OpenTradeBaseObject> _objectBinding;
-        private readonly TradingNoteListProvider _sessionBaseHandler;
-        private readonly ChangeLogWriter<OpenTradeBaseObject> _objectSession;
+        private readonly TradingNoteListProvider _tradingNoteListProvider;
+        private readonly ChangeLogWriter<OpenTradeBaseObject> _changeLogWriter;
 
         private bool _isCurrencyConversionRateEnabled;
         private TradingNoteObject _selectedTradingNoteObject;
@@ -33,10 +33,10 @@ namespace Views
             // Must be assigned before the trading-note provider is built, because
             // OpenShareTradeObject reads the selected item from this binding.
             _objectBinding = objectBinding;
-            _sessionBaseHandler = new TradingNoteListProvider(
+            _tradingNoteListProvider = new TradingNoteListProvider(
                 Session.GetSessionProvider(), false, 
                 OpenShareTradeObject);
-            _objectSession = 
+            _changeLogWriter = 
                 OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(
                     Session.UserObject, objectBinding);
 
@@ -76,7 +76,7 @@ namespace Views
         {
             // A fresh notes collection is built on each click, so the window sees the current
             // session state.
-            var tradingNotes = _sessionBaseHandler.CreateTradingNotesCollection();
+            var tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
 
             DialogHelper.ShowOwnedDialog(
                 () => new TradingNoteWindow(PortfolioManagerState, tradingNotes),
@@ -88,7 +88,7 @@ namespace Views
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 return;
 
-            var tradingNoteLink = _sessionBaseHandler.CreateTradingNoteLink(SelectedTradingNoteObject);
+            var tradingNoteLink = _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
 
             DialogHelper.ShowOwnedDialog(
                 () => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink),
@@ -161,7 +161,7 @@ namespace Views
 
         public IObjectRepository<TradingNoteObject> TradingNotesSession
         {
-            get { return _sessionBaseHandler.TradingNotesSession; }
+            get { return _tradingNoteListProvider.TradingNotesSession; }
         }
 
         public TradingNoteObject SelectedTradingNoteObject

@@ -19,7 +19,7 @@ namespace Views
     {
         readonly IModelObjectSource<WatchListObject> watchListObjectCollection;
         readonly WatchListSymbolLoader standardWatchList;
-        readonly ChangeLogWriter<WatchListObject> collectionViewSource;
+        readonly ChangeLogWriter<WatchListObject> changeLogWriter;
         SymbolObject selectedSymbolObject;
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Views
             // The loader and the cached entry are both tied to the item selected at construction;
             // a later change of selection is not followed by them.
             standardWatchList = new WatchListSymbolLoader(watchListObjectCollection.GetUnitOfWorkProvider(), false, watchListObjectCollection.SelectedItem());
-            collectionViewSource = WatchListCache.CreateWatchListEntry(Session.UserObject, watchListObjectCollection, watchListObjectCollection.SelectedItem(), standardWatchList.GetSymbols());
+            changeLogWriter = WatchListCache.CreateWatchListEntry(Session.UserObject, watchListObjectCollection, watchListObjectCollection.SelectedItem(), standardWatchList.GetSymbols());
             this.InitializeComponent();
         }
 

@@ -11,7 +11,7 @@ namespace Views
     {
         private readonly IObjectRepository<TickerBaseObject> _tickerCollection;
         private readonly FuturesTickerObject _futuresTickerObject;
-        private readonly ChangeLogWriter<TickerBaseObject> _tickerSelector;
+        private readonly ChangeLogWriter<TickerBaseObject> _changeLogWriter;
         /// <summary>
         /// Starts true so that any close other than a successful save, including the title bar
         /// button, reads as cancelled.
@@ -25,7 +25,7 @@ namespace Views
             _futuresTickerObject = tickerCollection.CreateObject<FuturesTickerObject>();
             // The symbol passed by the caller is preset on the new ticker.
             _futuresTickerObject.Symbol = symbol;
-            _tickerSelector = TickerRepository.CreateTickerSelector<TickerBaseObject>( Session.UserObject, tickerCollection );
+            _changeLogWriter = TickerRepository.CreateTickerSelector<TickerBaseObject>( Session.UserObject, tickerCollection );
             InitializeComponent();
         }
 

@@ -22,7 +22,7 @@ namespace Views {
         private readonly PropertyChangedLinks PropertyChangedLinks;
         private readonly IModelObjectSource<MarketTradingHoursTemplateObject> DatabaseModelObject;
         private readonly SessionProvider CommandHandler;
-        private readonly ChangeLogWriter<MarketTradingHoursTemplateObject> CommandCreator;
+        private readonly ChangeLogWriter<MarketTradingHoursTemplateObject> ChangeLog;
         private MarketTradingHoursPeriodObject FselectedMarketTradingHoursPeriodObject;
         private TimeZoneInfo FselectedTimeZoneInfo;
 
@@ -33,7 +33,7 @@ namespace Views {
         public MarketTradingHoursTemplateWindow(ViewContext2 viewContext, IModelObjectSource<MarketTradingHoursTemplateObject> databaseModelObject) : base(viewContext, databaseModelObject.GetUnitOfWorkProvider()) {
             DatabaseModelObject = databaseModelObject;
             CommandHandler = new SessionProvider(databaseModelObject.GetUnitOfWorkProvider(), false, databaseModelObject.SelectedItem());
-            CommandCreator = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, databaseModelObject, databaseModelObject.SelectedItem(), CommandHandler.GetPeriodRepository());
+            ChangeLog = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, databaseModelObject, databaseModelObject.SelectedItem(), CommandHandler.GetPeriodRepository());
             // An unknown id makes FindSystemTimeZoneById throw TimeZoneNotFoundException, and a
             // null id throws ArgumentNullException, so the window is never built for a template
             // with a bad time zone.

@@ -19,9 +19,9 @@ namespace Views
     public sealed partial class CloseForexTradeWindow : SessionWindowBase, IForexTradeWindow, IMarginTradeWindow, ICloseTradeWindow, ITradeWindow
     {
         private readonly IObjectRepository<CloseTradeBaseObject> _closeTradeBaseSession;
-        private readonly TradingNoteListProvider _existingTradeQuantityHandler;
-        private readonly TradeExpenseSessions _tradeExpenseEventHandler;
-        private readonly ChangeLogWriter<CloseTradeBaseObject> _closeTradeValidationErrors;
+        private readonly TradingNoteListProvider _tradingNoteListProvider;
+        private readonly TradeExpenseSessions _tradeExpenseSessions;
+        private readonly ChangeLogWriter<CloseTradeBaseObject> _changeLogWriter;
         private readonly PropertyChangedLinks _propertyChangeLinks;
         private readonly IBusinessModelState _businessModelState;
         private readonly TradeEntryState _tuserInterfaceState;
@@ -63,25 +63,25 @@ namespace Views
                 AppSettingsStore.Instance.UserPortfolioManagementSettings.CloseTradeAssignmentStrategyType,
                 aOpenForexTradeObject);
 
-            _tradeExpenseEventHandler = new TradeExpenseSessions(
+            _tradeExpenseSessions = new TradeExpenseSessions(
                 Session.GetSessionProvider(),
                 false,
                 CloseForexTradeObject);
 
-            _existingTradeQuantityHandler = new TradingNoteListProvider(
+            _tradingNoteListProvider = new TradingNoteListProvider(
                 Session.GetSessionProvider(),
                 false,
                 CloseForexTradeObject);
 
             // The selection ties together the close trade, its expenses and its notes, so it can
             // only be built after both handlers have created their sessions.
-            _closeTradeValidationErrors =
+            _changeLogWriter =
                 CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(
                     Session.UserObject,
                     aCloseTradeBaseSession,
                     CloseTradeBaseObject,
-                    _tradeExpenseEventHandler.TradeExpensesSession,
-                    _existingTradeQuantityHandler.TradingNotesSession);
+                    _tradeExpenseSessions.TradeExpensesSession,
+                    _tradingNoteListProvider.TradingNotesSession);
 
             _tuserInterfaceState = new TradeEntryState();
             _currencyState = new TradeCurrencyViewModel();
@@ -175,7 +175,7 @@ namespace Views
 
         public UserSellQuantitiesList UserSellQuantitiesList => _userSellQuantitiesList;
 
-        public IObjectRepository<TradeExpenseObject> TradeExpensesSession => _tradeExpenseEventHandler.TradeExpensesSession;
+        public IObjectRepository<TradeExpenseObject> TradeExpensesSession => _tradeExpenseSessions.TradeExpensesSession;
 
         public TradeExpenseObject SelectedTradeExpenseObject
         {
@@ -189,7 +189,7 @@ namespace Views
         /// </summary>
         public bool IsTradeExpenseObjectSelected => SelectedTradeExpenseObject != null;
 
-        public IObjectRepository<TradingNoteObject> TradingNotesSession => _existingTradeQuantityHandler.TradingNotesSession;
+        public IObjectRepository<TradingNoteObject> TradingNotesSession => _tradingNoteListProvider.TradingNotesSession;
 
         public TradingNoteObject SelectedTradingNoteObject
         {
@@ -237,7 +237,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
-                var tradingNoteLink = _existingTradeQuantityHandler.CreateTradingNoteLink(SelectedTradingNoteObject);
+                var tradingNoteLink = _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
 
                 DialogHelper.ShowOwnedDialog(
                     () =>
@@ -254,7 +254,7 @@ namespace Views
         /// </summary>
         private void AddTradingNote_Click(object aSender, RoutedEventArgs e)
         {
-            var tradingNotes = _existingTradeQuantityHandler.CreateTradingNotesCollection();
+            var tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
 
             DialogHelper.ShowOwnedDialog(
                 () =>

@@ -14,7 +14,7 @@ namespace Views
     {
 
         private readonly IObjectRepository<LayoutObject> layoutObjects;
-        private readonly ChangeLogWriter<LayoutObject> layoutObjectList;
+        private readonly ChangeLogWriter<LayoutObject> changeLogWriter;
         private readonly Func<byte[]> saveLayout;
         private readonly LayoutObject layoutObject;
 
@@ -28,7 +28,7 @@ namespace Views
         {
             this.layoutObjects = layoutObjects;
             this.saveLayout = saveLayout;
-            this.layoutObjectList = LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutObjects);
+            this.changeLogWriter = LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutObjects);
             // The new layout is created inside the repository's session, so the later commit
             // persists it.
             this.layoutObject = layoutObjects.CreateObject<LayoutObject>();

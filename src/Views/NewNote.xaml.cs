@@ -23,7 +23,7 @@ namespace Views
 
         private readonly OpenShareTradeObject openShareTradeObject;
 
-        private readonly ChangeLogWriter<OpenTradeBaseObject> openTradeCriteria;
+        private readonly ChangeLogWriter<OpenTradeBaseObject> changeLogWriter;
 
         private bool isCurrencyConversionRateEnabled;
 
@@ -82,7 +82,7 @@ namespace Views
             openTradeRepository = repository;
             openShareTradeObject = repository.CreateObject<OpenShareTradeObject>();
             tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), subscribeToMessages: false, OpenShareTradeObject);
-            openTradeCriteria = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, repository);
+            changeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, repository);
             propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
             WindowBinder.Initialize(propertyChangedLinks, this);
             WindowBinder.InitializeErrorHelperHelperWindow(this);

@@ -25,11 +25,11 @@ namespace Views
            // The trade object must be created before the two controllers and the criteria below,
            // because each of them is handed this object.
            OpenShareMarginTradeObject = session.CreateObject<OpenShareMarginTradeObject>();
-            m_OpenMarginTradeBaseController = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
-            m_TradeWindowTradeController = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
+            m_TradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
+            m_TradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
             // This needs the expense and note sessions, so it must come after both controllers are
             // built.
-            this.m_OpenShareMarginTradeController = OpenTradeQueryBuilder.CreateOpenTradeCriteria<PortfolioManager.DatabaseModel.OpenTradeBaseObject>(Session.UserObject, session, OpenTradeBaseObject, m_OpenMarginTradeBaseController.TradeExpensesSession, m_TradeWindowTradeController.TradingNotesSession);
+            this.m_ChangeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<PortfolioManager.DatabaseModel.OpenTradeBaseObject>(Session.UserObject, session, OpenTradeBaseObject, m_TradeExpenseSessions.TradeExpensesSession, m_TradingNoteListProvider.TradingNotesSession);
             m_UserInterfaceState = new TradeEntryState();
             m_CurrencyState = new TradeCurrencyViewModel();
 
@@ -140,7 +140,7 @@ namespace Views
         {
             // The expense is created in the expense session, and that session's controller was
             // built with this trade object.
-            this.m_OpenMarginTradeBaseController.TradeExpensesSession.CreateObject<TradeExpenseObject>();
+            this.m_TradeExpenseSessions.TradeExpensesSession.CreateObject<TradeExpenseObject>();
         }
 
         private void DeleteTradeExpenseButton_Click(object sender, RoutedEventArgs e)
@@ -156,7 +156,7 @@ namespace Views
         private void NewNoteButton_Click(object sender, RoutedEventArgs e)
         {
             // A new note collection is created for each dialog opened from here.
-            IModelHolder<TradingNoteObject> tradingNotes = m_TradeWindowTradeController.CreateTradingNotesCollection();
+            IModelHolder<TradingNoteObject> tradingNotes = m_TradingNoteListProvider.CreateTradingNotesCollection();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
@@ -166,7 +166,7 @@ namespace Views
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
                 if (ValidationHelpers.ConfirmYesNo(this))
-                    m_TradeWindowTradeController.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
+                    m_TradingNoteListProvider.TradingNotesSession.DeleteItem(SelectedTradingNoteObject);
             }
         }
 
@@ -176,7 +176,7 @@ namespace Views
             {
                 // The link is built from the note selected at the time of the click, so the edit
                 // dialog works on that note.
-                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = m_TradeWindowTradeController.CreateTradingNoteLink(SelectedTradingNoteObject);
+                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = m_TradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
             }
         }
@@ -346,7 +346,7 @@ namespace Views
 
         public IObjectRepository<PortfolioManager.DatabaseModel.TradeExpenseObject> TradeExpensesSession 
         {
-            get { return m_OpenMarginTradeBaseController.TradeExpensesSession; }
+            get { return m_TradeExpenseSessions.TradeExpensesSession; }
         }
 
         private PortfolioManager.DatabaseModel.TradeExpenseObject selectedTradeExpenseObject = null;
@@ -357,7 +357,7 @@ namespace Views
         }
         public bool IsTradeExpenseObjectSelected { get { return SelectedTradeExpenseObject != null; } }
 
-        public IObjectRepository<PortfolioManager.DatabaseModel.TradingNote.TradingNoteObject> TradingNotesSession { get { return this.m_TradeWindowTradeController.TradingNotesSession; } }
+        public IObjectRepository<PortfolioManager.DatabaseModel.TradingNote.TradingNoteObject> TradingNotesSession { get { return this.m_TradingNoteListProvider.TradingNotesSession; } }
 
         private PortfolioManager.DatabaseModel.TradingNote.TradingNoteObject selectedTradingNoteObject = null;
 
@@ -369,8 +369,8 @@ namespace Views
 
         #endregion
 
-        private ChangeLogWriter<PortfolioManager.DatabaseModel.OpenTradeBaseObject> m_OpenShareMarginTradeController;
-        private TradingNoteListProvider m_TradeWindowTradeController;
-        private TradeExpenseSessions m_OpenMarginTradeBaseController;
+        private ChangeLogWriter<PortfolioManager.DatabaseModel.OpenTradeBaseObject> m_ChangeLogWriter;
+        private TradingNoteListProvider m_TradingNoteListProvider;
+        private TradeExpenseSessions m_TradeExpenseSessions;
     }
 }

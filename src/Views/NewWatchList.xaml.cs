@@ -14,7 +14,7 @@ namespace Views
     {
         private readonly IObjectRepository<WatchListObject> pm_MetadataCollection;
         private readonly WatchListSymbolLoader pm_NewWatchListPresenter;
-        private readonly ChangeLogWriter<WatchListObject> pm_WatchListObjectCollection;
+        private readonly ChangeLogWriter<WatchListObject> pm_ChangeLogWriter;
 
         private SymbolObject pm_SelectedSymbolObject;
         private WatchListObject pm_WatchListObject;
@@ -29,7 +29,7 @@ namespace Views
 
             // Takes the same symbol collection that SymbolObjects exposes, so the entry and the
             // grid share one list.
-            pm_WatchListObjectCollection = WatchListCache.CreateWatchListEntry(Session.UserObject, metadataCollection, WatchListObject, pm_NewWatchListPresenter.GetSymbols());
+            pm_ChangeLogWriter = WatchListCache.CreateWatchListEntry(Session.UserObject, metadataCollection, WatchListObject, pm_NewWatchListPresenter.GetSymbols());
 
             // Runs last so that bindings see the fields already set.
             InitializeComponent();

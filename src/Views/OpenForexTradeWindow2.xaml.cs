@@ -19,7 +19,7 @@ namespace Views {
         private readonly IObjectRepository<OpenTradeBaseObject> businessModel;
         private readonly TradeExpenseSessions tradeExpensesSession;
         private readonly TradingNoteListProvider tradingNotesSession;
-        private readonly ChangeLogWriter<OpenTradeBaseObject> masterContentLoader;
+        private readonly ChangeLogWriter<OpenTradeBaseObject> changeLogWriter;
         private readonly PropertyChangedLinks links;
         private readonly IBusinessModelState businessModelState;
         private readonly TradeEntryState userInterfaceState;
@@ -46,7 +46,7 @@ namespace Views {
             tradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenForexTradeObject);
             // Built after both child sessions, since it takes their repositories as well as the
             // trade.
-            masterContentLoader = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, businessModel, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);
+            changeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, businessModel, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);
             userInterfaceState = new TradeEntryState();
             currencyState = new TradeCurrencyViewModel();
             // Currency state is filled from the trade object before any links are attached, so the

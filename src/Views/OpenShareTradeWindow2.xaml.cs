@@ -29,9 +29,9 @@ namespace Views
         private List<InstrumentFormulaObject> m_InstrumentFormulaObjects;
         private TradeExpenseObject m_SelectedTradeExpenseObject;
         private TradingNoteObject m_SelectedTradingNoteObject;
-        private readonly TradeExpenseSessions m_TradeExpensesController;
-        private readonly TradingNoteListProvider m_TradingNotesController;
-        private readonly ChangeLogWriter<OpenTradeBaseObject> m_Controller;
+        private readonly TradeExpenseSessions m_TradeExpenseSessions;
+        private readonly TradingNoteListProvider m_TradingNoteListProvider;
+        private readonly ChangeLogWriter<OpenTradeBaseObject> m_ChangeLogWriter;
         private readonly PropertyChangedLinks m_PropertyChangedLinks;
         private readonly TradeEntryState m_UserInterfaceState;
         private readonly TradeCurrencyViewModel m_CurrencyState;
@@ -50,9 +50,9 @@ namespace Views
             // The expense and note controllers both use the session's model container, and their
             // sessions are handed to the change-log writer below. They must be built before that
             // writer is created.
-            this.m_TradeExpensesController = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareTradeObject);
-            this.m_TradingNotesController = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareTradeObject);
-            this.m_Controller = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, p_WindowHandler, p_WindowHandler.SelectedItem(), this.m_TradeExpensesController.TradeExpensesSession, this.m_TradingNotesController.TradingNotesSession);
+            this.m_TradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareTradeObject);
+            this.m_TradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareTradeObject);
+            this.m_ChangeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, p_WindowHandler, p_WindowHandler.SelectedItem(), this.m_TradeExpenseSessions.TradeExpensesSession, this.m_TradingNoteListProvider.TradingNotesSession);
 
             this.m_UserInterfaceState = new TradeEntryState();
             this.m_CurrencyState = new TradeCurrencyViewModel();
@@ -111,7 +111,7 @@ namespace Views
         [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1404:CodeAnalysisSuppressionMustHaveJustification", Justification = "WPF")]
         private void NewTradeExpenseObjectBtn_OnClick(object p_Sender, RoutedEventArgs p_Args)
         {
-            this.m_TradeExpensesController.TradeExpensesSession.CreateObject<TradeExpenseObject>();
+            this.m_TradeExpenseSessions.TradeExpensesSession.CreateObject<TradeExpenseObject>();
         }
 
         [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1404:CodeAnalysisSuppressionMustHaveJustification", Justification = "WPF")]
@@ -121,7 +121,7 @@ namespace Views
             // answers Yes.
             if (ValidationHelpers.ValidateTradeExpense(this, this.SelectedTradeExpenseObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                this.m_TradeExpensesController.TradeExpensesSession.DeleteItem(this.SelectedTradeExpenseObject);
+                this.m_TradeExpenseSessions.TradeExpensesSession.DeleteItem(this.SelectedTradeExpenseObject);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Views
         private void OpenTradingNoteBtn_OnClick(object p_Sender, RoutedEventArgs p_Args)
         {
             // A fresh collection is created each time the dialog opens.
-            IModelHolder<TradingNoteObject> tradingNotes = this.m_TradingNotesController.CreateTradingNotesCollection();
+            IModelHolder<TradingNoteObject> tradingNotes = this.m_TradingNoteListProvider.CreateTradingNotesCollection();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(this.PortfolioManagerState, tradingNotes), this);
         }
 
@@ -140,7 +140,7 @@ namespace Views
             // The note editor opens only when validation of the selected note passes.
             if (ValidationHelpers.ValidateTradingNote(this, this.SelectedTradingNoteObject))
             {
-                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = this.m_TradingNotesController.CreateTradingNoteLink(this.SelectedTradingNoteObject);
+                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = this.m_TradingNoteListProvider.CreateTradingNoteLink(this.SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(this.PortfolioManagerState, tradingNoteLink), this);
             }
         }
@@ -152,7 +152,7 @@ namespace Views
             // answers Yes.
             if (ValidationHelpers.ValidateTradingNote(this, this.SelectedTradingNoteObject) && ValidationHelpers.ConfirmYesNo(this))
             {
-                this.m_TradingNotesController.TradingNotesSession.DeleteItem(this.SelectedTradingNoteObject);
+                this.m_TradingNoteListProvider.TradingNotesSession.DeleteItem(this.SelectedTradingNoteObject);
             }
         }
 
@@ -277,7 +277,7 @@ namespace Views
             }
         }
 
-        public IObjectRepository<TradeExpenseObject> TradeExpensesSession => this.m_TradeExpensesController.TradeExpensesSession;
+        public IObjectRepository<TradeExpenseObject> TradeExpensesSession => this.m_TradeExpenseSessions.TradeExpensesSession;
 
         public TradeExpenseObject SelectedTradeExpenseObject
         {
@@ -290,7 +290,7 @@ namespace Views
         /// </summary>
         public bool IsTradeExpenseObjectSelected => this.SelectedTradeExpenseObject != null;
 
-        public IObjectRepository<TradingNoteObject> TradingNotesSession => this.m_TradingNotesController.TradingNotesSession;
+        public IObjectRepository<TradingNoteObject> TradingNotesSession => this.m_TradingNoteListProvider.TradingNotesSession;
 
         public TradingNoteObject SelectedTradingNoteObject
         {

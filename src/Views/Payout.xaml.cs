@@ -12,7 +12,7 @@ namespace Views
     {
         private readonly PayoutObject _PayoutObject;
         private readonly IObjectRepository<PayoutObject> _PayoutRepository;
-        private readonly ChangeLogWriter<PayoutObject> _AccountPayout;
+        private readonly ChangeLogWriter<PayoutObject> _ChangeLogWriter;
         private readonly PropertyChangedLinks _PropertyChangedLinks;
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Views
             _PayoutObject = payoutRepository.CreateObject<PayoutObject>();
             // Change log of payouts for the session's user, built on the same repository as the
             // new payout object.
-            _AccountPayout = PayoutCollection.CreatePayoutQuery(Session.UserObject, payoutRepository);
+            _ChangeLogWriter = PayoutCollection.CreatePayoutQuery(Session.UserObject, payoutRepository);
             _PropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
             PayoutAccountLinker.LinkPayoutAccount(_PropertyChangedLinks, this);
             // Picks an initial account once the account links are in place.

@@ -11,12 +11,12 @@ namespace Views
     public sealed partial class StockTickerEditWindow : SessionWindowBase
     {
         private readonly IModelObjectSource<StockTickerObject> _command;
-        private readonly ChangeLogWriter<StockTickerObject> _waitableCommand;
+        private readonly ChangeLogWriter<StockTickerObject> _changeLogWriter;
         public StockTickerObject StockTickerObject => _command.SelectedItem();
         public StockTickerEditWindow(ViewContext2 command, IModelObjectSource<StockTickerObject> execution) : base(command, execution.GetUnitOfWorkProvider())
         {
             _command = execution;
-            _waitableCommand = TickerRepository.CreateTickerSelector<StockTickerObject>(Session.UserObject, execution);
+            _changeLogWriter = TickerRepository.CreateTickerSelector<StockTickerObject>(Session.UserObject, execution);
             InitializeComponent();
         }
 

@@ -9,7 +9,7 @@ namespace Views
 	[ViewName("EditDividend")]
 	public sealed partial class EditDividendWindow : SessionWindowBase, IDividendView, IIncomeWizardContext
 	{
-		private readonly ChangeLogWriter<DividendObject> _dividendObjectValueHolder;
+		private readonly ChangeLogWriter<DividendObject> _changeLogWriter;
 
 		private readonly IModelObjectSource<DividendObject> _incomeBaseObjectValueHolder;
 
@@ -52,7 +52,7 @@ namespace Views
 		public EditDividendWindow(ViewContext2 owner, IModelObjectSource<DividendObject> holder) : base(owner, holder.GetUnitOfWorkProvider())
 		{
 			_incomeBaseObjectValueHolder = holder;
-			_dividendObjectValueHolder = DividendQueryFactory.CreateDividendQuery(Session.UserObject, holder);
+			_changeLogWriter = DividendQueryFactory.CreateDividendQuery(Session.UserObject, holder);
 			_incomeWindowPageOneModel = new IncomeWindowPageOneModel(this);
 			// Page two is built from the dividend's assigned quantities and open share trades, so
 			// the holder must already have a selected item here, or this line throws.

@@ -14,7 +14,7 @@ namespace Views
 
         private readonly IObjectRepository<TickerBaseObject> tickerBaseObjectCollection;
         private readonly StockTickerObject stockTickerObject;
-        private readonly ChangeLogWriter<TickerBaseObject> tickerObservableCollection;
+        private readonly ChangeLogWriter<TickerBaseObject> changeLogWriter;
         /// <summary>
         /// Starts true so closing by any route other than a successful save reports a cancel.
         /// </summary>
@@ -32,7 +32,7 @@ namespace Views
             stockTickerObject = tickerBaseObjectCollection.CreateObject<StockTickerObject>();
             stockTickerObject.Symbol = symbol;
 
-            tickerObservableCollection = TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, tickerBaseObjectCollection);
+            changeLogWriter = TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, tickerBaseObjectCollection);
 
             InitializeComponent();
         }
