@@ -149,13 +149,13 @@ namespace Views
         public DocumentPreviewWindow5(bool readOnly, string viewName, FuturesMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
         private DocumentPreviewWindow5(
-                bool isPrintOnly,
-                string fileName, 
-                string tempPath,
-                IReadOnlyList<FuturesMarginTrade> badItems)
+                bool readOnly,
+                string reportTitle, 
+                string reportSubtitle,
+                IReadOnlyList<FuturesMarginTrade> trades)
         {
-            this.report = new ReportPrinter<FuturesMarginTrade>(fileName, tempPath, badItems);
-            this.isWatermarkBarItemEnabled = !isPrintOnly;
+            this.report = new ReportPrinter<FuturesMarginTrade>(reportTitle, reportSubtitle, trades);
+            this.isWatermarkBarItemEnabled = !readOnly;
             this.InitializeComponent();
             this.DataContext = this;
             this.report.ShowPreview(
@@ -165,7 +165,7 @@ namespace Views
                 StringResolver.GetString(-997587955),
                 StringResolver.GetString(-997587716)
                 );
-            if (isPrintOnly)
+            if (readOnly)
             {
                 this.report.SetTitle(StringResolver.GetString(-997587278));
             }

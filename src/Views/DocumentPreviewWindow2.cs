@@ -16,13 +16,13 @@ namespace Views {
         /// </summary>
         public DocumentPreviewWindow2(bool readOnly, string viewName, ShareMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
-        private DocumentPreviewWindow2(bool lockWatermark, string title, string gridDataSourceName, IReadOnlyList<ShareMarginTrade> columns) {
-            reportPrinter = new ReportPrinter<ShareMarginTrade>(title, gridDataSourceName, columns);
-            this.isWatermarkBarItemEnabled = !lockWatermark;
+        private DocumentPreviewWindow2(bool readOnly, string reportTitle, string reportSubtitle, IReadOnlyList<ShareMarginTrade> trades) {
+            reportPrinter = new ReportPrinter<ShareMarginTrade>(reportTitle, reportSubtitle, trades);
+            this.isWatermarkBarItemEnabled = !readOnly;
             this.InitializeComponent();
             this.DataContext = this;
             this.reportPrinter.ShowPreview(previewControl, this.Resources, StringResolver.GetString(-997587938), StringResolver.GetString(-997587955), StringResolver.GetString(-997587716));
-            if (lockWatermark) {
+            if (readOnly) {
                 this.reportPrinter.SetTitle(StringResolver.GetString(-997587278));
             }
             this.reportPrinter.BuildDocument();

@@ -28,18 +28,18 @@ namespace Views
         /// </summary>
         public DocumentPreviewWindow3(bool readOnly, string viewName, ForexMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
-        private DocumentPreviewWindow3(bool hasPollingStarted, string title, string barName, IReadOnlyList<ForexMarginTrade> fileBinaryObjects)
+        private DocumentPreviewWindow3(bool readOnly, string reportTitle, string reportSubtitle, IReadOnlyList<ForexMarginTrade> trades)
         {
-            _reportPrinter = new ReportPrinter<ForexMarginTrade>(title, barName, fileBinaryObjects);
+            _reportPrinter = new ReportPrinter<ForexMarginTrade>(reportTitle, reportSubtitle, trades);
             // The watermark bar item is enabled only while polling has not started.
-            IsWatermarkBarItemEnabled = !hasPollingStarted;
+            IsWatermarkBarItemEnabled = !readOnly;
 
             InitializeComponent();
             DataContext = this;
-            // The preview is attached before the title override and the document build, so both
+            // The preview is attached before the reportTitle override and the document build, so both
             // act on the control shown in this window.
             _reportPrinter.ShowPreview(PreviewControl, Resources, "DxWindow", "WatermarkBar", "WatermarkBarItem");
-            if (hasPollingStarted)
+            if (readOnly)
                 _reportPrinter.SetTitle("Preview");
             _reportPrinter.BuildDocument();
         }

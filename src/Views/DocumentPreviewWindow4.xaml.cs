@@ -4,14 +4,14 @@ namespace Views
 {
     public sealed partial class DocumentPreviewWindow4
     {
-        readonly ReportPrinter<ShareMarginTrade> mExportDataHandler;
+        readonly ReportPrinter<ShareMarginTrade> mReportPrinter;
 
-        readonly bool mIsWatermarkBarItemVisible;
+        readonly bool mReadOnly;
         /// <summary>
         /// Returns the inverse of the constructor flag, so the item is enabled exactly when it is
         /// not visible.
         /// </summary>
-        public bool IsWatermarkBarItemEnabled => !mIsWatermarkBarItemVisible;
+        public bool IsWatermarkBarItemEnabled => !mReadOnly;
 
         /// <summary>
         /// The preview of one trade (TradeWindowOpener.ShowTradeWindow), titled with the view name.
@@ -21,11 +21,11 @@ namespace Views
         /// <summary>
         /// Private, so the window can only be built from within this class.
         /// </summary>
-        private DocumentPreviewWindow4(bool isWatermarkBarItemVisible, string sqlQueryString, string resultType, IReadOnlyList<ShareMarginTrade> resultData)
+        private DocumentPreviewWindow4(bool readOnly, string reportTitle, string reportSubtitle, IReadOnlyList<ShareMarginTrade> trades)
         {
-            mExportDataHandler = new ReportPrinter<ShareMarginTrade>(sqlQueryString, resultType, resultData);
+            mReportPrinter = new ReportPrinter<ShareMarginTrade>(reportTitle, reportSubtitle, trades);
 
-            mIsWatermarkBarItemVisible = isWatermarkBarItemVisible;
+            mReadOnly = readOnly;
 
             // Must run before ShowPreview, which needs previewControl and Resources to be created
             // by InitializeComponent.
@@ -34,19 +34,19 @@ namespace Views
             // The window is its own DataContext so that XAML can bind IsWatermarkBarItemEnabled.
             DataContext = this;
 
-            mExportDataHandler.ShowPreview(previewControl, Resources,
+            mReportPrinter.ShowPreview(previewControl, Resources,
                 "NAME_COLUMN_NAME",
                 "PURCHASED_DATE_COLUMN_NAME", 
                 "TICKER_COLUMN_NAME");
 
-            if (isWatermarkBarItemVisible)
+            if (readOnly)
             {
-                mExportDataHandler.SetTitle(@"IdDisableWatermarksBarItem");
+                mReportPrinter.SetTitle(@"IdDisableWatermarksBarItem");
             }
 
             // Runs last so the preview setup and any title are applied before the document is
             // built.
-            mExportDataHandler.BuildDocument();
+            mReportPrinter.BuildDocument();
         }
     }
 }

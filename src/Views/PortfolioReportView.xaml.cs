@@ -13,7 +13,7 @@ namespace Views
     public sealed class ReportPreviewWindow : DXWindow, IComponentConnector
     {
         private readonly ReportPrinter<ForexMarginTrade> _reportPrinter;
-        private readonly bool _isPinning;
+        private readonly bool _isWatermarkBarItemEnabled;
         internal DocumentPreviewControl PreviewControl;
         private bool _contentLoaded;
 
@@ -22,17 +22,17 @@ namespace Views
         /// </summary>
         public ReportPreviewWindow(bool readOnly, string viewName, ForexMarginTrade trade) : this(readOnly, viewName, string.Empty, new[] { trade }) { }
 
-        private ReportPreviewWindow(bool isPinningReport, string reportSectionLiteral, string reportName,
-            IReadOnlyList<ForexMarginTrade> reportSectionDataSources)
+        private ReportPreviewWindow(bool readOnly, string reportTitle, string reportSubtitle,
+            IReadOnlyList<ForexMarginTrade> trades)
         {
-            _reportPrinter = new ReportPrinter<ForexMarginTrade>(reportSectionLiteral, reportName, reportSectionDataSources);
-            _isPinning = !isPinningReport;
+            _reportPrinter = new ReportPrinter<ForexMarginTrade>(reportTitle, reportSubtitle, trades);
+            _isWatermarkBarItemEnabled = !readOnly;
             InitializeComponent();
             base.DataContext = this;
 
-            _reportPrinter.ShowPreview(PreviewControl, base.Resources, reportSectionLiteral, reportName,
+            _reportPrinter.ShowPreview(PreviewControl, base.Resources, reportTitle, reportSubtitle,
                 UtilityFunc.currentDir + "/Reports");
-            if (isPinningReport)
+            if (readOnly)
             {
                 _reportPrinter.SetTitle("changeLog");
             }
@@ -42,7 +42,7 @@ namespace Views
 
         public bool IsWatermarkBarItemEnabled
         {
-            get { return _isPinning; }
+            get { return _isWatermarkBarItemEnabled; }
         }
 
         [DebuggerNonUserCode]

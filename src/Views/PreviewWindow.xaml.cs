@@ -5,7 +5,7 @@ namespace Views
 {
     public partial class ShareTradePreviewWindow : DevExpress.Xpf.Core.DXWindow
     {
-        private readonly ReportPrinter<ShareTrade> previewWindowViewModel;
+        private readonly ReportPrinter<ShareTrade> reportPrinter;
 
         private readonly bool isWatermarkBarItemEnabled;
 
@@ -16,13 +16,13 @@ namespace Views
 
         private ShareTradePreviewWindow(
             bool printSampleEnabled,
-            string parameterJsonString,
-            string reportJsonString,
+            string reportTitle,
+            string reportSubtitle,
             IReadOnlyList<ShareTrade> tradeCollection)
         {
-            previewWindowViewModel = new ReportPrinter<ShareTrade>(
-                parameterJsonString,
-                reportJsonString,
+            reportPrinter = new ReportPrinter<ShareTrade>(
+                reportTitle,
+                reportSubtitle,
                 tradeCollection);
 
             // The watermark bar item is offered only when the preview is not already a sample.
@@ -31,7 +31,7 @@ namespace Views
             InitializeComponent();
             DataContext = this;
 
-            previewWindowViewModel.ShowPreview(
+            reportPrinter.ShowPreview(
                 DocumentPreview,
                 this.Resources,
                 "Lock",
@@ -42,11 +42,11 @@ namespace Views
             {
                 // Sample mode replaces the title before the document is built, so the sample title
                 // appears in the output.
-                previewWindowViewModel.SetTitle("FAIR RallaNia.com - SAMPLE");
+                reportPrinter.SetTitle("FAIR RallaNia.com - SAMPLE");
             }
 
             // Built last, after the preview target and title are set.
-            previewWindowViewModel.BuildDocument();
+            reportPrinter.BuildDocument();
         }
 
         public bool IsWatermarkBarItemEnabled => isWatermarkBarItemEnabled;
