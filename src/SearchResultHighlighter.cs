@@ -73,12 +73,12 @@ public sealed class SearchResultHighlighter : DocumentColorizingTransformer {
   protected override void ColorizeLine(DocumentLine line) {
     if (!this.highlightRegex.HasValue())
       return;
-    var instream = this.CurrentContext.Document.GetText(line);
+    var lineText = this.CurrentContext.Document.GetText(line);
     // Match indexes are relative to the line text, so the line's document offset is added to get
     // document positions.
-    var blockguid = line.Offset;
-    for (var match = this.highlightRegex.Value.Match(instream); match.Success; match = match.NextMatch()) {
-      base.ChangeLinePart(blockguid + match.Index, blockguid + match.Index + match.Length, this.ApplyHighlight);
+    var lineOffset = line.Offset;
+    for (var match = this.highlightRegex.Value.Match(lineText); match.Success; match = match.NextMatch()) {
+      base.ChangeLinePart(lineOffset + match.Index, lineOffset + match.Index + match.Length, this.ApplyHighlight);
     }
   }
 

@@ -12,7 +12,7 @@ namespace Views
 {
     public sealed class CloseTradeBaseDetailView : NotifyingUserControl, IFinalTradeBaseDetailViewControl, INotifyPropertyChanged, IComponentConnector
     {
-        private readonly PropertyChangedLinks pc;
+        private readonly PropertyChangedLinks propertyChangedLinks;
         private readonly TradeCurrencyViewModel currencyState;
         private readonly TradeEntryState userInterfaceState;
         private bool _contentLoaded;
@@ -21,17 +21,17 @@ namespace Views
         {
             currencyState = new TradeCurrencyViewModel();
             userInterfaceState = new TradeEntryState();
-            pc = new PropertyChangedLinks(new Action<string>(RaisePropertyChanged));
-            TradeViewCurrencyBinder.BindTradeBaseDetail(pc, this);
+            propertyChangedLinks = new PropertyChangedLinks(new Action<string>(RaisePropertyChanged));
+            TradeViewCurrencyBinder.BindTradeBaseDetail(propertyChangedLinks, this);
             InitializeComponent();
         }
         
         public static readonly DependencyProperty CloseTradeBaseProperty = DependencyProperty.Register(StringResolver.GetString(-997559468), typeof(CloseTradeBase), typeof(CloseTradeBaseDetailView), new FrameworkPropertyMetadata(new PropertyChangedCallback(OnDependencyPropertyChanged)));
 
-        public override void InitializePropertyDependencyTree(PropertyDependencyTree<string, string> sym) 
+        public override void InitializePropertyDependencyTree(PropertyDependencyTree<string, string> dependencyTree) 
         {
-            base.InitializePropertyDependencyTree(sym);
-            AddPropertyDependency(sym, () => TradeBase, () => CloseTradeBase);
+            base.InitializePropertyDependencyTree(dependencyTree);
+            AddPropertyDependency(dependencyTree, () => TradeBase, () => CloseTradeBase);
         }
 
         public CloseTradeBase CloseTradeBase

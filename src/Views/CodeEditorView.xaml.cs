@@ -19,7 +19,7 @@ namespace Views
         private readonly WeakEventHandler<NotifyCollectionChangedEventArgs> _collectionChangedEventHandler;
         private FoldingManager _foldingManager;
         private readonly DispatcherTimer _timer;
-        private readonly FoldingUpdater _variablesearchStrategy;
+        private readonly FoldingUpdater _foldingUpdater;
         private readonly SearchResultHighlighter _parametersDocumentColorizingTransformer;
 
         public SearchResultHighlighter ParametersDocumentColorizingTransformer
@@ -38,7 +38,7 @@ namespace Views
 
             
             _parametersDocumentColorizingTransformer = new SearchResultHighlighter();
-            _variablesearchStrategy = new FoldingUpdater();
+            _foldingUpdater = new FoldingUpdater();
             _timer = new DispatcherTimer();
             // Foldings are recomputed every 2 seconds rather than on each keystroke, keeping
             // typing responsive in large documents.
@@ -52,7 +52,7 @@ namespace Views
         {
             // Runs only after Loaded has started the timer, so the folding manager has been
             // installed by then.
-            _variablesearchStrategy.GetFoldingsFromDocument(_foldingManager, editor.Document);
+            _foldingUpdater.GetFoldingsFromDocument(_foldingManager, editor.Document);
         }
         #endregion constructors
 

@@ -52,9 +52,9 @@
             /// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
             private void OnWizardFinished(object sender, System.Windows.RoutedEventArgs e)
             {
-                var tdov = new TrustDistributionObjectValidator(this.TrustDistributionObject, this.IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
+                var validator = new TrustDistributionObjectValidator(this.TrustDistributionObject, this.IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
 
-                if (!tdov.Errors.HasErrors)
+                if (!validator.Errors.HasErrors)
                 {
                     IncomeCollectionViewModel<TrustDistributionObject, TrustDistributionObject>.SyncAssignedQuantities(Session.GetSessionProvider().GetUnitOfWork(), this.TrustDistributionObject, this.IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
 
@@ -64,7 +64,7 @@
                 }
                 else
                 {
-                    ValidationHelpers.ShowValidationErrors(this, tdov.Errors);
+                    ValidationHelpers.ShowValidationErrors(this, validator.Errors);
                 }
             }
 

@@ -20,11 +20,11 @@ namespace Views
         /// The session passed to the base constructor comes from the same source whose selected
         /// item is edited, so saving commits that item's changes.
         /// </summary>
-        public FuturesTickerEditWindow(ViewContext2 context, IModelObjectSource<FuturesTickerObject> fto)
-            : base(context, fto.GetUnitOfWorkProvider())
+        public FuturesTickerEditWindow(ViewContext2 context, IModelObjectSource<FuturesTickerObject> source)
+            : base(context, source.GetUnitOfWorkProvider())
         {
-            this.futuresTickerSource = fto;
-            this.changeLogWriter = TickerRepository.CreateTickerSelector<FuturesTickerObject>(Session.UserObject, fto);
+            this.futuresTickerSource = source;
+            this.changeLogWriter = TickerRepository.CreateTickerSelector<FuturesTickerObject>(Session.UserObject, source);
             InitializeComponent();
         }
 
@@ -41,8 +41,8 @@ namespace Views
 
         private void SaveButton_Click(Object sender, RoutedEventArgs e)
         {
-            var fto = new FuturesTickerObjectValidator(this.FuturesTickerObject, true);
-            if (!fto.Errors.HasErrors)
+            var validator = new FuturesTickerObjectValidator(this.FuturesTickerObject, true);
+            if (!validator.Errors.HasErrors)
             {
                 // Commits only after validation finds no errors; on failure the window stays open
                 // with the edits uncommitted.
@@ -51,7 +51,7 @@ namespace Views
             }
             else
             {
-                ValidationHelpers.ShowValidationErrors(this, fto.Errors);
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
             }
         }
     }

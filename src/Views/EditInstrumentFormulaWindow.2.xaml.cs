@@ -34,10 +34,10 @@ namespace Views
         {
             // This validates the formula the source currently selects. Any error keeps the window
             // open.
-            var o = new InstrumentFormulaObjectValidator(InstrumentFormulaObject, true);
+            var validator = new InstrumentFormulaObjectValidator(InstrumentFormulaObject, true);
 
-            if (o.Errors.HasErrors)
-                ValidationHelpers.ShowValidationErrors(this, o.Errors);
+            if (validator.Errors.HasErrors)
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
             else
             {
                 // The unit of work is committed only after validation passes. Cancel closes

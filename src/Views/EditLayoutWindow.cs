@@ -46,8 +46,8 @@ namespace Views
         {
             // Validation runs before the commit. While errors exist nothing is committed and the
             // window stays open to show them.
-            var context = new LayoutObjectValidator(LayoutObject, true);
-            if (!context.Errors.HasErrors)
+            var validator = new LayoutObjectValidator(LayoutObject, true);
+            if (!validator.Errors.HasErrors)
             {
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 // Set before Close so anything observing Saved already sees true when the window
@@ -56,7 +56,7 @@ namespace Views
                 Close();
             }
             else
-                ValidationHelpers.ShowValidationErrors(this, context.Errors);
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
         }
     }
 }

@@ -13,18 +13,18 @@ namespace Views
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return ConvertFreeFonRecord(value, targetType);
+            return ConvertToList(value, targetType);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Uses the same copy logic in both directions, so the value written back is also a new
             // list.
-            return ConvertFreeFonRecord(value, targetType);
+            return ConvertToList(value, targetType);
         }
 
 #pragma warning disable RECS0163
-        private static object ConvertFreeFonRecord(object value, Type targetType)
+        private static object ConvertToList(object value, Type targetType)
         {
 #pragma warning disable RECS0183
             if (targetType == null) throw new ArgumentNullException(nameof(targetType), "Converter.Convert\'s First Parameter");
@@ -46,7 +46,7 @@ namespace Views
             // or IEnumerable<T>.
             if (isReceiveBothCollectionElement && (cannotinstanciate || isUnsupportedType))
                 throw new ArgumentException("Only IList, IEnumerable, IList<T> or IEnumerable<T> types are allowed", nameof(targetType));
-            IList o_newValue;
+            IList list;
 
             if (targetType.IsInterface)
             {
@@ -54,25 +54,25 @@ namespace Views
                 {
                     // For IList<T>, the element type is kept. For example, IList<AccountObject>
                     // yields List<AccountObject>.
-                    o_newValue = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(targetType.GenericTypeArguments));
+                    list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(targetType.GenericTypeArguments));
                 }
                 else
                 {
                     // For IList, IEnumerable or IEnumerable<T>, the elements are untyped, so the
                     // list holds object.
-                    o_newValue = (IList)Activator.CreateInstance(typeof(List<object>));
+                    list = (IList)Activator.CreateInstance(typeof(List<object>));
                 }
             }
 
             else
             {
-                o_newValue = (IList)Activator.CreateInstance(targetType);
+                list = (IList)Activator.CreateInstance(targetType);
             }
 
             // A null source gives an empty list instead of null, so the target always has a list
             // to bind to.
             if (value == null)
-                return o_newValue;  //return blank collection
+                return list;  //return blank collection
 
             //Get Old Value
             foreach (var v in (IEnumerable)value)
@@ -80,10 +80,10 @@ namespace Views
 
                 // Items are added in source order. Duplicates are kept, and the items themselves
                 // are the same instances.
-                o_newValue.Add(v);
+                list.Add(v);
             }
 
-            return o_newValue;
+            return list;
         }
 #pragma warning restore RECS0163
     }

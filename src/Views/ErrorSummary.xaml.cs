@@ -49,7 +49,7 @@ namespace Views
         public bool HideErrors
         {
             get { return _hideErrors; }
-            set { SetProperty(ref _hideErrors, value, ErrorSummaryTooltip, new ValueHolder26<bool>(HideErrors)); }
+            set { SetProperty(ref _hideErrors, value, GetHideErrorsPropertyName, new ValueHolder26<bool>(HideErrors)); }
         }
 
         public bool AreErrorsVisible
@@ -62,7 +62,7 @@ namespace Views
             HideErrors = true;
         }
 
-        private string ErrorSummaryTooltip()
+        private string GetHideErrorsPropertyName()
         {
             return nameof(HideErrors);
         }

@@ -47,8 +47,8 @@ namespace Views
             // window is actually garbage collected.
             Unloaded += (a, b) =>
             {
-                var c = string.Format("at ({0}) collected by GC.", windowTypeName);
-                GetLogger().LogInfo(c, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 54);
+                var message = string.Format("at ({0}) collected by GC.", windowTypeName);
+                GetLogger().LogInfo(message, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 54);
             };
         }
 
@@ -67,14 +67,14 @@ namespace Views
 
         private void OnWindowLoaded(object sender, RoutedEventArgs e)
         {
-            var o = string.Format("at ({0}) loaded.", windowTypeName);
-            GetLogger().LogInfo(o, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 42);
+            var message = string.Format("at ({0}) loaded.", windowTypeName);
+            GetLogger().LogInfo(message, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 42);
         }
 
         private void OnWindowClosed(object sender, EventArgs e)
         {
-            var o = string.Format("at ({0}) closed.", windowTypeName);
-            GetLogger().LogInfo(o, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 48);
+            var message = string.Format("at ({0}) closed.", windowTypeName);
+            GetLogger().LogInfo(message, "developer@example.com", "PortfolioManager/Resource/Logger/Log4netLogger.cs", 48);
         }
 
         void IDispatcherHost.Close()

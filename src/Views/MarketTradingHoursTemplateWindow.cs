@@ -118,14 +118,14 @@ namespace Views {
         private void OkButtonPressed(object sender, RoutedEventArgs e) {
             // A new validator is built on every press, so it checks the template as it stands now,
             // including periods added, edited or split in this window.
-            var Validator = new MarketTradingHoursTemplateObjectValidator(this.MarketTradingHoursTemplateObject, true);
-            if (!Validator.Errors.HasErrors) {
+            var validator = new MarketTradingHoursTemplateObjectValidator(this.MarketTradingHoursTemplateObject, true);
+            if (!validator.Errors.HasErrors) {
                 // The save happens only with no errors, and before Close. On errors the window
                 // stays open so the user can correct and retry.
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 Close();
             } else {
-                ValidationHelpers.ShowValidationErrors(this, Validator.Errors);
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
             }
         }
 

@@ -8,7 +8,7 @@ namespace Views
 {
     public sealed partial class OpenFuturesTradeView2 : NotifyingUserControl, IFinalTradeBaseDetailViewControl, INotifyPropertyChanged
     {
-        private readonly PropertyChangedLinks _contract;
+        private readonly PropertyChangedLinks _propertyChangedLinks;
 
         public static readonly DependencyProperty OpenFuturesTradeProperty =
             DependencyProperty.Register("OpenFuturesTrade", typeof(OpenFuturesTrade), typeof(OpenFuturesTradeView2), new FrameworkPropertyMetadata(NotifyingUserControl.OnDependencyPropertyChanged));
@@ -19,17 +19,17 @@ namespace Views
             UserInterfaceState = new TradeEntryState();
             // The links call RaisePropertyChanged. They must exist before the binder wires the
             // currency state and before InitializeComponent runs the bindings.
-            _contract = new PropertyChangedLinks(RaisePropertyChanged);
-            TradeViewCurrencyBinder.BindTradeBaseDetail(_contract, this);
+            _propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
+            TradeViewCurrencyBinder.BindTradeBaseDetail(_propertyChangedLinks, this);
             InitializeComponent();
         }
 
-        public override void InitializePropertyDependencyTree(PropertyDependencyTree<string, string> registry)
+        public override void InitializePropertyDependencyTree(PropertyDependencyTree<string, string> dependencyTree)
         {
-            base.InitializePropertyDependencyTree(registry);
+            base.InitializePropertyDependencyTree(dependencyTree);
             // A change to OpenFuturesTrade also raises a change for TradeBase, because TradeBase
             // only returns it.
-            this.AddPropertyDependency(registry, () => TradeBase, () => OpenFuturesTrade);
+            this.AddPropertyDependency(dependencyTree, () => TradeBase, () => OpenFuturesTrade);
         }
 
         public OpenFuturesTrade OpenFuturesTrade

@@ -36,17 +36,17 @@ namespace Views {
             if (!_isSettingSelectedTradeGroupObjects) {
                 _isSettingIntermediateSelectedTradeGroupObjects = true;
 
-                var moveableRows = (TradeGroupSelector2) d;
+                var selector = (TradeGroupSelector2) d;
 
                 // A null or empty list becomes a fresh empty collection instead of null, so
                 // bindings on the other side always see a list.
-                if (moveableRows.IntermediateSelectedTradeGroupObjects != null && moveableRows.IntermediateSelectedTradeGroupObjects.Count > 0) {
+                if (selector.IntermediateSelectedTradeGroupObjects != null && selector.IntermediateSelectedTradeGroupObjects.Count > 0) {
                     // Each element is cast to TradeGroupObject, so an item of any other type
                     // throws once the sequence is enumerated.
-                    moveableRows.SelectedTradeGroupObjects = CollectionExtensions.AsReusable(moveableRows.IntermediateSelectedTradeGroupObjects.Cast<TradeGroupObject>());
+                    selector.SelectedTradeGroupObjects = CollectionExtensions.AsReusable(selector.IntermediateSelectedTradeGroupObjects.Cast<TradeGroupObject>());
                 }
                 else {
-                    moveableRows.SelectedTradeGroupObjects = new List<TradeGroupObject>();
+                    selector.SelectedTradeGroupObjects = new List<TradeGroupObject>();
                 }
 
                 _isSettingIntermediateSelectedTradeGroupObjects = false;
@@ -72,15 +72,15 @@ namespace Views {
             if (!_isSettingIntermediateSelectedTradeGroupObjects) {
                 _isSettingSelectedTradeGroupObjects = true;
 
-                var moveableRows = (TradeGroupSelector2)d;
+                var selector = (TradeGroupSelector2)d;
 
-                if (moveableRows.SelectedTradeGroupObjects != null && moveableRows.SelectedTradeGroupObjects.Count > 0) {
+                if (selector.SelectedTradeGroupObjects != null && selector.SelectedTradeGroupObjects.Count > 0) {
                     // The cast to object always succeeds, so this direction cannot fail on element
                     // type.
-                    moveableRows.IntermediateSelectedTradeGroupObjects = CollectionExtensions.AsReusable(moveableRows.SelectedTradeGroupObjects.Cast<object>());
+                    selector.IntermediateSelectedTradeGroupObjects = CollectionExtensions.AsReusable(selector.SelectedTradeGroupObjects.Cast<object>());
                 }
                 else {
-                    moveableRows.IntermediateSelectedTradeGroupObjects = new List<object>();
+                    selector.IntermediateSelectedTradeGroupObjects = new List<object>();
                 }
 
                 _isSettingSelectedTradeGroupObjects = false;

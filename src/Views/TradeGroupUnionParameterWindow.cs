@@ -85,9 +85,9 @@
                         this.okButton = ((System.Windows.Controls.Button)(target));
                         this.okButton.Click += new System.Windows.RoutedEventHandler((s, e) =>
                         {
-                            var pov = new ParameterObjectValidator(this.parameterRepository.DatabaseModelObjectCollection, this.ParameterObject);
+                            var validator = new ParameterObjectValidator(this.parameterRepository.DatabaseModelObjectCollection, this.ParameterObject);
 
-                            if (!pov.Errors.HasErrors)
+                            if (!validator.Errors.HasErrors)
                             {
                                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 
@@ -95,7 +95,7 @@
                             }
                             else
                             {
-                                ValidationHelpers.ShowValidationErrors(this, pov.Errors);
+                                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
                             }
                         });
                         return;

@@ -47,9 +47,9 @@ namespace Views
         {
             // Validates the dividend together with the cached assigned quantities; nothing is
             // written unless both pass.
-            var errorContainer = new DividendObjectValidator(this.DividendObject, this.IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
+            var validator = new DividendObjectValidator(this.DividendObject, this.IncomeWindowPageTwoModel.AssignedIncomeQuantityModelsCache.Values);
 
-            if (!errorContainer.Errors.HasErrors)
+            if (!validator.Errors.HasErrors)
             {
                 // Assigned quantities are added to the same unit of work before the single commit,
                 // so the dividend and its links are saved together.
@@ -62,7 +62,7 @@ namespace Views
             }
             else
             {
-                ValidationHelpers.ShowValidationErrors(this, errorContainer.Errors);
+                ValidationHelpers.ShowValidationErrors(this, validator.Errors);
             }
         }
 
