@@ -6,11 +6,11 @@ using Views;
 public sealed class BrokerageFormulaWindow2 : ExpenseWindowBase, PageContext2, ITradeExpenseFormulaView, ICollectionView, IDispatcherHost
 {
     readonly BrokerageFormulaView windowModel;
-    public BrokerageFormulaWindow2(ViewContext2 parentModel, IModelObjectSource<BrokerageFormulaObject> primitiveSeriesObject)
+    public BrokerageFormulaWindow2(ViewContext2 context, IModelObjectSource<BrokerageFormulaObject> source)
     {
         // The view model needs this window as its host, so it is built before the DataContext is
         // bound to it.
-        windowModel = new BrokerageFormulaView(this, parentModel, primitiveSeriesObject);
+        windowModel = new BrokerageFormulaView(this, context, source);
         DataContext = GetViewModel();
     }
     public BrokerageFormulaView GetViewModel() => windowModel;

@@ -9,10 +9,10 @@ public sealed partial class TradeExpenseFormulaEditor : WindowLauncher, IViewLif
 	/// The view model is created before DataContext is set, so bindings resolve against it from the
 	/// start.
 	/// </summary>
-	public TradeExpenseFormulaEditor(ViewContext2 viewContext, IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> tradeExpenseFormulaViewFramework)
+	public TradeExpenseFormulaEditor(ViewContext2 viewContext, IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> formulas)
 	{
 		this.InitializeComponent();
-		this.tradeExpenseFormulaViewModel = new TradeExpenseFormulaEditor2(this, viewContext, tradeExpenseFormulaViewFramework);
+		this.tradeExpenseFormulaViewModel = new TradeExpenseFormulaEditor2(this, viewContext, formulas);
 		this.DataContext = this.GetViewModel();
 	}
 

@@ -9,9 +9,9 @@ public sealed class NewCustomGridColumnWindow : DialogWindowBase, ViewContext, I
     /// <summary>
     /// The view model is built before DataContext is set, so bindings see a ready editor.
     /// </summary>
-    public NewCustomGridColumnWindow(ViewContext2 window, IObjectRepository<CustomGridColumnObject> states)
+    public NewCustomGridColumnWindow(ViewContext2 context, IObjectRepository<CustomGridColumnObject> columns)
     {
-        viewModel = new CustomGridColumnEditor(this, window, states);
+        viewModel = new CustomGridColumnEditor(this, context, columns);
         DataContext = GetViewModel();
     }
 

@@ -19,10 +19,10 @@ public sealed partial class NewTradeGroupUnionWindow : WindowLauncher, IViewCont
 	/// The view model is built after InitializeComponent so that the window's elements exist when
 	/// it receives this window.
 	/// </summary>
-	public NewTradeGroupUnionWindow(ViewContext2 parent, IObjectRepository<PortfolioManager.DatabaseModel.TradeGroupUnionObject> controller)
+	public NewTradeGroupUnionWindow(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.TradeGroupUnionObject> repository)
 	{
 		this.InitializeComponent();
-		this.viewModel = new TradeGroupUnionPage(this, parent, controller);
+		this.viewModel = new TradeGroupUnionPage(this, context, repository);
 		// Binding goes through the same instance that GetViewModel returns.
 		this.DataContext = this.GetViewModel();
 	}

@@ -7,14 +7,14 @@ using Views;
 /// </summary>
 public abstract class WindowLauncher : LoggingWindowBase, ICollectionView, IDispatcherHost
 {
-    public void SetFormulaList(ViewContext2 window, IObjectRepository<FormulaObject> model)
+    public void SetFormulaList(ViewContext2 context, IObjectRepository<FormulaObject> formulas)
     {
-        DialogHelper.ShowOwnedDialog(() => new NewFormulaWindow(window, model), this);
+        DialogHelper.ShowOwnedDialog(() => new NewFormulaWindow(context, formulas), this);
     }
 
-    public void SetCurrencyList(IObjectRepository<CurrencyObject> model)
+    public void SetCurrencyList(IObjectRepository<CurrencyObject> currencies)
     {
-        DialogHelper.ShowOwnedDialog(() => new NewCurrencyWindow(model), this);
+        DialogHelper.ShowOwnedDialog(() => new NewCurrencyWindow(currencies), this);
     }
 
     System.Windows.Threading.Dispatcher IDispatcherHost.Dispatcher => Dispatcher;

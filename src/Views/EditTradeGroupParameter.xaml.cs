@@ -17,16 +17,16 @@ namespace Views
     [ViewName("EditTradeGroupParameter")]
     public sealed partial class EditTradeGroupParameter : SessionWindowBase
     {
-        private readonly IObjectCollection<ParameterObject, ParameterObject> _parameterResolver;
+        private readonly IObjectCollection<ParameterObject, ParameterObject> _parameters;
 
-        public EditTradeGroupParameter(ViewContext2 context, IObjectCollection<ParameterObject, ParameterObject> parameterResolver)
-            : base(context, parameterResolver.GetUnitOfWorkProvider())
+        public EditTradeGroupParameter(ViewContext2 context, IObjectCollection<ParameterObject, ParameterObject> parameters)
+            : base(context, parameters.GetUnitOfWorkProvider())
         {
-            _parameterResolver = parameterResolver;
+            _parameters = parameters;
             InitializeComponent();
         }
 
-        public TradeGroupParameterObject ParameterObject => (TradeGroupParameterObject)_parameterResolver.SelectedItem();
+        public TradeGroupParameterObject ParameterObject => (TradeGroupParameterObject)_parameters.SelectedItem();
 
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
@@ -35,7 +35,7 @@ namespace Views
 
         private void OkButton_Click(object sender, RoutedEventArgs e)
         {
-            var validator = new ParameterObjectValidator(_parameterResolver.GetChildren(), ParameterObject);
+            var validator = new ParameterObjectValidator(_parameters.GetChildren(), ParameterObject);
 
             if (!validator.Errors.HasErrors)
             {

@@ -18,7 +18,7 @@ namespace Views
     public sealed partial class EditWatchListWindow : SessionWindowBase
     {
         readonly IModelObjectSource<WatchListObject> watchListObjectCollection;
-        readonly WatchListSymbolLoader standardWatchList;
+        readonly WatchListSymbolLoader symbolLoader;
         readonly ChangeLogWriter<WatchListObject> changeLogWriter;
         SymbolObject selectedSymbolObject;
 
@@ -27,14 +27,14 @@ namespace Views
         /// loads the XAML; the order matters because the entry needs the loader's symbol collection
         /// and XAML bindings may read SymbolObjects while loading.
         /// </summary>
-        public EditWatchListWindow(ViewContext2 defaultMainWindowWorkspace, IModelObjectSource<WatchListObject> watchListObjectCollection)
-            : base(defaultMainWindowWorkspace, watchListObjectCollection.GetUnitOfWorkProvider())
+        public EditWatchListWindow(ViewContext2 context, IModelObjectSource<WatchListObject> watchListObjectCollection)
+            : base(context, watchListObjectCollection.GetUnitOfWorkProvider())
         {
             this.watchListObjectCollection = watchListObjectCollection;
             // The loader and the cached entry are both tied to the item selected at construction;
             // a later change of selection is not followed by them.
-            standardWatchList = new WatchListSymbolLoader(watchListObjectCollection.GetUnitOfWorkProvider(), false, watchListObjectCollection.SelectedItem());
-            changeLogWriter = WatchListCache.CreateWatchListEntry(Session.UserObject, watchListObjectCollection, watchListObjectCollection.SelectedItem(), standardWatchList.GetSymbols());
+            symbolLoader = new WatchListSymbolLoader(watchListObjectCollection.GetUnitOfWorkProvider(), false, watchListObjectCollection.SelectedItem());
+            changeLogWriter = WatchListCache.CreateWatchListEntry(Session.UserObject, watchListObjectCollection, watchListObjectCollection.SelectedItem(), symbolLoader.GetSymbols());
             this.InitializeComponent();
         }
 
@@ -42,7 +42,7 @@ namespace Views
         /// Exposes the loader's own collection, so removals through the loader show up in bound
         /// views.
         /// </summary>
-        public SortableBindingList<SymbolObject> SymbolObjects => standardWatchList.GetSymbols().DatabaseModelObjectCollection;
+        public SortableBindingList<SymbolObject> SymbolObjects => symbolLoader.GetSymbols().DatabaseModelObjectCollection;
         public SymbolObject SelectedSymbolObject
         {
             get
@@ -77,7 +77,7 @@ namespace Views
                     // token reports the message and nothing after the failure is
                     // applied.
                     var tickerSymbolArray = StaWindowHelper.ParseDelimitedValues(inputTickerSymbolsWindow.InputTickerSymbolsModel.TickerSymbols);
-                    standardWatchList.AddTickers(inputTickerSymbolsWindow.InputTickerSymbolsModel.SelectedMarketObject, tickerSymbolArray);
+                    symbolLoader.AddTickers(inputTickerSymbolsWindow.InputTickerSymbolsModel.SelectedMarketObject, tickerSymbolArray);
                 }
                 catch (System.FormatException exception)
                 {
@@ -92,7 +92,7 @@ namespace Views
             // or invalid selection from reaching Remove.
             if (ValidationHelpers.ValidateSymbol(this, this.SelectedSymbolObject))
             {
-                standardWatchList.GetSymbols().DeleteItem(SelectedSymbolObject);
+                symbolLoader.GetSymbols().DeleteItem(SelectedSymbolObject);
             }
         }
 

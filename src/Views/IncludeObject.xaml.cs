@@ -10,16 +10,16 @@ namespace Views
     {
         public IncludeObject IncludeObject { get; }
 
-        private readonly IObjectRepository<IncludeObject> _temporaryPropertyInformationCollection;
+        private readonly IObjectRepository<IncludeObject> _includes;
         private readonly IEnumerable<string> _names;
 
-        public NewInclude(ViewContext2 owner, IObjectRepository<IncludeObject> temporaryPropertyInformationCollection, IEnumerable<string> names) : base(owner, temporaryPropertyInformationCollection.GetUnitOfWorkProvider())
+        public NewInclude(ViewContext2 owner, IObjectRepository<IncludeObject> includes, IEnumerable<string> names) : base(owner, includes.GetUnitOfWorkProvider())
         {
             this._names = names;
-            this._temporaryPropertyInformationCollection = temporaryPropertyInformationCollection;
+            this._includes = includes;
             // The object is created through the repository before InitializeComponent, so bindings
             // in the XAML find it already present.
-            IncludeObject = temporaryPropertyInformationCollection.CreateObject<IncludeObject>();
+            IncludeObject = includes.CreateObject<IncludeObject>();
             InitializeComponent();
         }
 
@@ -42,7 +42,7 @@ namespace Views
             IncludeObject.Code = TimerScriptName.Code;
             // Validation runs against the whole collection, so the snippet is checked against its
             // siblings as well as itself.
-            var validator = new IncludeObjectValidator(_temporaryPropertyInformationCollection.DatabaseModelObjectCollection, IncludeObject);
+            var validator = new IncludeObjectValidator(_includes.DatabaseModelObjectCollection, IncludeObject);
             if (!validator.Errors.HasErrors)
             {
                 // The session is saved only when validation passes; Cancel leaves the object as

@@ -17,15 +17,15 @@ namespace Views
     [ViewName("NewDoubleParameter")]
     public sealed partial class NewDoubleParameter : SessionWindowBase
     {
-        private readonly IObjectRepository<ParameterObject> _parameterResolver;
+        private readonly IObjectRepository<ParameterObject> _parameters;
 
         private readonly DoubleParameterObject _parameterObject;
 
-        public NewDoubleParameter(ViewContext2 context, IObjectRepository<ParameterObject> parameterResolver)
-            : base(context, parameterResolver.GetUnitOfWorkProvider())
+        public NewDoubleParameter(ViewContext2 context, IObjectRepository<ParameterObject> parameters)
+            : base(context, parameters.GetUnitOfWorkProvider())
         {
-            _parameterResolver = parameterResolver;
-            _parameterObject   = parameterResolver.CreateObject<DoubleParameterObject>();
+            _parameters = parameters;
+            _parameterObject   = parameters.CreateObject<DoubleParameterObject>();
             InitializeComponent();
         }
 
@@ -38,7 +38,7 @@ namespace Views
 
         private void OkButton_Click(object sender, RoutedEventArgs e)
         {
-            var validator = new ParameterObjectValidator(_parameterResolver.DatabaseModelObjectCollection, ParameterObject);
+            var validator = new ParameterObjectValidator(_parameters.DatabaseModelObjectCollection, ParameterObject);
 
             if (!validator.Errors.HasErrors)
             {

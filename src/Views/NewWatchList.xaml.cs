@@ -13,7 +13,7 @@ namespace Views
     public sealed partial class NewWatchList : SessionWindowBase
     {
         private readonly IObjectRepository<WatchListObject> pm_MetadataCollection;
-        private readonly WatchListSymbolLoader pm_NewWatchListPresenter;
+        private readonly WatchListSymbolLoader pm_SymbolLoader;
         private readonly ChangeLogWriter<WatchListObject> pm_ChangeLogWriter;
 
         private SymbolObject pm_SelectedSymbolObject;
@@ -25,17 +25,17 @@ namespace Views
             // The watch list object must be created before the loader and the change log writer,
             // since both are given it.
             WatchListObject = metadataCollection.CreateObject<WatchListObject>();
-            pm_NewWatchListPresenter = new WatchListSymbolLoader(metadataCollection.GetUnitOfWorkProvider(), false, WatchListObject);
+            pm_SymbolLoader = new WatchListSymbolLoader(metadataCollection.GetUnitOfWorkProvider(), false, WatchListObject);
 
             // Takes the same symbol collection that SymbolObjects exposes, so the entry and the
             // grid share one list.
-            pm_ChangeLogWriter = WatchListCache.CreateWatchListEntry(Session.UserObject, metadataCollection, WatchListObject, pm_NewWatchListPresenter.GetSymbols());
+            pm_ChangeLogWriter = WatchListCache.CreateWatchListEntry(Session.UserObject, metadataCollection, WatchListObject, pm_SymbolLoader.GetSymbols());
 
             // Runs last so that bindings see the fields already set.
             InitializeComponent();
         }
 
-        public SortableBindingList<SymbolObject> SymbolObjects { get { return pm_NewWatchListPresenter.GetSymbols().DatabaseModelObjectCollection; } }
+        public SortableBindingList<SymbolObject> SymbolObjects { get { return pm_SymbolLoader.GetSymbols().DatabaseModelObjectCollection; } }
 
         public SymbolObject SelectedSymbolObject
         {
@@ -63,7 +63,7 @@ namespace Views
                 // stays unchanged.
                 var tickerSymbolsArray = StaWindowHelper.ParseDelimitedValues(tickerSymbolsDialog.InputTickerSymbolsModel.TickerSymbols);
 
-                pm_NewWatchListPresenter.AddTickers(tickerSymbolsDialog.InputTickerSymbolsModel.SelectedMarketObject, tickerSymbolsArray);
+                pm_SymbolLoader.AddTickers(tickerSymbolsDialog.InputTickerSymbolsModel.SelectedMarketObject, tickerSymbolsArray);
             }
             catch (FormatException ex)
             {
@@ -81,7 +81,7 @@ namespace Views
             // Stops here when the selection does not pass the symbol check.
             if (!ValidationHelpers.ValidateSymbol(this, SelectedSymbolObject)) return;
 
-            pm_NewWatchListPresenter.GetSymbols().DeleteItem(SelectedSymbolObject);
+            pm_SymbolLoader.GetSymbols().DeleteItem(SelectedSymbolObject);
         }
 
         private void CancelButton_Click(object sender, System.Windows.RoutedEventArgs e)

@@ -10,13 +10,13 @@ namespace Views
     [ViewName("EditStockTicker")]
     public sealed partial class StockTickerEditWindow : SessionWindowBase
     {
-        private readonly IModelObjectSource<StockTickerObject> _command;
+        private readonly IModelObjectSource<StockTickerObject> _source;
         private readonly ChangeLogWriter<StockTickerObject> _changeLogWriter;
-        public StockTickerObject StockTickerObject => _command.SelectedItem();
-        public StockTickerEditWindow(ViewContext2 command, IModelObjectSource<StockTickerObject> execution) : base(command, execution.GetUnitOfWorkProvider())
+        public StockTickerObject StockTickerObject => _source.SelectedItem();
+        public StockTickerEditWindow(ViewContext2 context, IModelObjectSource<StockTickerObject> source) : base(context, source.GetUnitOfWorkProvider())
         {
-            _command = execution;
-            _changeLogWriter = TickerRepository.CreateTickerSelector<StockTickerObject>(Session.UserObject, execution);
+            _source = source;
+            _changeLogWriter = TickerRepository.CreateTickerSelector<StockTickerObject>(Session.UserObject, source);
             InitializeComponent();
         }
 

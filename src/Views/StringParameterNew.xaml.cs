@@ -8,15 +8,15 @@ namespace Views
     [ViewNameAttribute("NewStringParameter")]
     public sealed partial class StringParameterDialog : SessionWindowBase
     {
-        private readonly IObjectRepository<ParameterObject> viewModel = null;
+        private readonly IObjectRepository<ParameterObject> repository = null;
         private readonly StringParameterObject parameterObject = null;
 
-        public StringParameterDialog(ViewContext2 uiElement, IObjectRepository<ParameterObject> viewModel) : base(uiElement, viewModel.GetUnitOfWorkProvider())
+        public StringParameterDialog(ViewContext2 context, IObjectRepository<ParameterObject> repository) : base(context, repository.GetUnitOfWorkProvider())
         {
-            this.viewModel = viewModel;
+            this.repository = repository;
             // The parameter object is created before InitializeComponent so it exists when the
             // view is built.
-            this.parameterObject = viewModel.CreateObject<StringParameterObject>();
+            this.parameterObject = repository.CreateObject<StringParameterObject>();
             InitializeComponent();
         }
 
@@ -38,7 +38,7 @@ namespace Views
 
             // The validator checks the new parameter against the repository's existing parameter
             // collection, so it must run before saving.
-            ParameterObjectValidator validator = new ParameterObjectValidator(viewModel.DatabaseModelObjectCollection, ParameterObject);
+            ParameterObjectValidator validator = new ParameterObjectValidator(repository.DatabaseModelObjectCollection, ParameterObject);
 
             if (!validator.Errors.HasErrors)
             {

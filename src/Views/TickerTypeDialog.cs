@@ -6,15 +6,15 @@ namespace Views {
     [DialogKey("SelectTickerType")]
     public sealed class TickerTypeDialog : SessionWindowBase, System.Windows.Markup.IComponentConnector {
         private readonly IObjectRepository<PortfolioManager.DatabaseModel.TickerBaseObject> tickerRepository;
-        private readonly string gridId;
+        private readonly string symbol;
         private PortfolioManager.DatabaseModel.TickerType tickerType;
         internal System.Windows.Controls.Button cancelButton;
         internal System.Windows.Controls.Button confirmButton;
         private bool contentLoaded;
 
-        public TickerTypeDialog(ViewContext2 state, IObjectRepository<PortfolioManager.DatabaseModel.TickerBaseObject> baseTickerList, string gridId) : base(state, baseTickerList.GetUnitOfWorkProvider()) {
+        public TickerTypeDialog(ViewContext2 state, IObjectRepository<PortfolioManager.DatabaseModel.TickerBaseObject> baseTickerList, string symbol) : base(state, baseTickerList.GetUnitOfWorkProvider()) {
             tickerRepository = baseTickerList;
-            this.gridId = gridId;
+            this.symbol = symbol;
             this.InitializeComponent();
         }
 
@@ -24,7 +24,7 @@ namespace Views {
                     DialogHelper.ShowOwnedDialog(CreateStockTickerDialog, this);
                     break;
                 case PortfolioManager.DatabaseModel.TickerType.CurrencyPair:
-                    DialogHelper.ShowOwnedDialog(() => new CurrencyPairTickerDialog(PortfolioManagerState, tickerRepository, gridId), this);
+                    DialogHelper.ShowOwnedDialog(() => new CurrencyPairTickerDialog(PortfolioManagerState, tickerRepository, symbol), this);
                     break;
                 case PortfolioManager.DatabaseModel.TickerType.Futures:
                     DialogHelper.ShowOwnedDialog(CreateFuturesTickerDialog, this);
@@ -81,11 +81,11 @@ namespace Views {
         }
 
         private Window CreateStockTickerDialog() {
-            return new NewStockTicker(PortfolioManagerState, tickerRepository, gridId);
+            return new NewStockTicker(PortfolioManagerState, tickerRepository, symbol);
         }
 
         private Window CreateFuturesTickerDialog() {
-            return new FuturesTickerWindow(PortfolioManagerState, tickerRepository, gridId);
+            return new FuturesTickerWindow(PortfolioManagerState, tickerRepository, symbol);
         }
     }
 }

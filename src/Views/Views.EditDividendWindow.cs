@@ -11,7 +11,7 @@ namespace Views
 	{
 		private readonly ChangeLogWriter<DividendObject> _changeLogWriter;
 
-		private readonly IModelObjectSource<DividendObject> _incomeBaseObjectValueHolder;
+		private readonly IModelObjectSource<DividendObject> _dividendSource;
 
 		private IncomeWindowPageOneModel _incomeWindowPageOneModel;
 
@@ -19,9 +19,9 @@ namespace Views
 
 		public SessionWindowBase This => this;
 
-		public IncomeBaseObject IncomeBaseObject => _incomeBaseObjectValueHolder.SelectedItem();
+		public IncomeBaseObject IncomeBaseObject => _dividendSource.SelectedItem();
 
-		public DividendObject DividendObject => _incomeBaseObjectValueHolder.SelectedItem();
+		public DividendObject DividendObject => _dividendSource.SelectedItem();
 
 		public IncomeWindowPageOneModel IncomeWindowPageOneModel
 		{
@@ -51,7 +51,7 @@ namespace Views
 
 		public EditDividendWindow(ViewContext2 owner, IModelObjectSource<DividendObject> holder) : base(owner, holder.GetUnitOfWorkProvider())
 		{
-			_incomeBaseObjectValueHolder = holder;
+			_dividendSource = holder;
 			_changeLogWriter = DividendQueryFactory.CreateDividendQuery(Session.UserObject, holder);
 			_incomeWindowPageOneModel = new IncomeWindowPageOneModel(this);
 			// Page two is built from the dividend's assigned quantities and open share trades, so
