@@ -16,7 +16,7 @@ using PortfolioManager.UI.PrintableControl;
 
 public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleBindableObject
 {
-	private readonly GridControl _tableView;
+	private readonly GridControl _grid;
 	private readonly DevExpress.Xpf.Grid.TableView _innerTableView;
 	private readonly Dictionary<string, BarItem> _rowCellMenuBarItems;
 	private T _selectedItem;
@@ -37,7 +37,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 			Grid.UpdateGroupSummary();
 			Grid.UpdateTotalSummary();
 		};
-		GridControl tableView = new GridControl {
+		GridControl grid = new GridControl {
 			ShowBorder = false,
 			AllowColumnMRUFilterList = true,
 			AllowMRUFilterList = true,
@@ -48,7 +48,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		// The fields are assigned only after both objects are fully configured. Every later use
 		// goes through the Grid and TableView properties, which read these fields.
 		_innerTableView = innerTableView;
-		_tableView = tableView;
+		_grid = grid;
 		
 		// Total summaries added by AddTotalSummary are only shown because this flag is switched on
 		// once here.
@@ -65,7 +65,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 			null);
 	}
 	
-	public GridControl Grid => _tableView;
+	public GridControl Grid => _grid;
 
 	public DevExpress.Xpf.Grid.TableView TableView => _innerTableView;
 

@@ -20,8 +20,8 @@ namespace Views {
         #region Private Fields
 
         private readonly PropertyChangedLinks PropertyChangedLinks;
-        private readonly IModelObjectSource<MarketTradingHoursTemplateObject> DatabaseModelObject;
-        private readonly SessionProvider CommandHandler;
+        private readonly IModelObjectSource<MarketTradingHoursTemplateObject> TemplateSource;
+        private readonly SessionProvider PeriodSessionProvider;
         private readonly ChangeLogWriter<MarketTradingHoursTemplateObject> ChangeLog;
         private MarketTradingHoursPeriodObject FselectedMarketTradingHoursPeriodObject;
         private TimeZoneInfo FselectedTimeZoneInfo;
@@ -31,9 +31,9 @@ namespace Views {
         #region Public Constructor
 
         public MarketTradingHoursTemplateWindow(ViewContext2 viewContext, IModelObjectSource<MarketTradingHoursTemplateObject> databaseModelObject) : base(viewContext, databaseModelObject.GetUnitOfWorkProvider()) {
-            DatabaseModelObject = databaseModelObject;
-            CommandHandler = new SessionProvider(databaseModelObject.GetUnitOfWorkProvider(), false, databaseModelObject.SelectedItem());
-            ChangeLog = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, databaseModelObject, databaseModelObject.SelectedItem(), CommandHandler.GetPeriodRepository());
+            TemplateSource = databaseModelObject;
+            PeriodSessionProvider = new SessionProvider(databaseModelObject.GetUnitOfWorkProvider(), false, databaseModelObject.SelectedItem());
+            ChangeLog = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, databaseModelObject, databaseModelObject.SelectedItem(), PeriodSessionProvider.GetPeriodRepository());
             // An unknown id makes FindSystemTimeZoneById throw TimeZoneNotFoundException, and a
             // null id throws ArgumentNullException, so the window is never built for a template
             // with a bad time zone.
@@ -55,7 +55,7 @@ namespace Views {
         /// source's current selection.
         /// </summary>
         public MarketTradingHoursTemplateObject MarketTradingHoursTemplateObject {
-            get { return DatabaseModelObject.SelectedItem(); }
+            get { return TemplateSource.SelectedItem(); }
         }
 
         #endregion
@@ -65,7 +65,7 @@ namespace Views {
         public SortableBindingList<MarketTradingHoursPeriodObject> MarketTradingHoursPeriodObjects {
             // The grid binds to the command factory's collection, so commands from the add, edit
             // and split actions work on the same list that is shown.
-            get { return CommandHandler.GetPeriodRepository().DatabaseModelObjectCollection; }
+            get { return PeriodSessionProvider.GetPeriodRepository().DatabaseModelObjectCollection; }
         }
 
         #endregion
@@ -86,7 +86,7 @@ namespace Views {
 
         #region Event Handlers
         private void btnAddMarketTradingHoursPeriodObjectButton_Click(object sender, RoutedEventArgs e) {
-            IModelHolder<MarketTradingHoursPeriodObject> NewPeriod = CommandHandler.CreatePeriodHolder();
+            IModelHolder<MarketTradingHoursPeriodObject> NewPeriod = PeriodSessionProvider.CreatePeriodHolder();
             DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursPeriodWindow(PortfolioManagerState, NewPeriod), this);
         }
 
@@ -94,7 +94,7 @@ namespace Views {
             // Editing needs a valid selected period. When the check fails, no update command is
             // created and no dialog opens.
             if (ValidationHelpers.ValidateMarketTradingHoursPeriod(this, this.SelectedMarketTradingHoursPeriodObject)) {
-                IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> EditedPeriod = CommandHandler.CreatePeriodEditor(this.SelectedMarketTradingHoursPeriodObject);
+                IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> EditedPeriod = PeriodSessionProvider.CreatePeriodEditor(this.SelectedMarketTradingHoursPeriodObject);
                 DialogHelper.ShowOwnedDialog(() => new EditMarketTradingHoursPeriod(PortfolioManagerState, EditedPeriod), this);
             }
         }
@@ -103,15 +103,15 @@ namespace Views {
             // The selection is checked before the Yes/No prompt, and && stops early, so the user
             // is never asked to confirm when nothing valid is selected.
             if (ValidationHelpers.ValidateMarketTradingHoursPeriod(this, this.SelectedMarketTradingHoursPeriodObject) && ValidationHelpers.ConfirmYesNo(this)) {
-                CommandHandler.GetPeriodRepository().DeleteItem(SelectedMarketTradingHoursPeriodObject);
+                PeriodSessionProvider.GetPeriodRepository().DeleteItem(SelectedMarketTradingHoursPeriodObject);
             }
         }
 
         private void btnApplySelectionButton_Click(object sender, RoutedEventArgs e) {
             // Splitting by day uses the same selection check as edit and delete. The split goes
-            // through the same CommandHandler as the other period changes.
+            // through the same PeriodSessionProvider as the other period changes.
             if (ValidationHelpers.ValidateMarketTradingHoursPeriod(this, this.SelectedMarketTradingHoursPeriodObject)) {
-                MarketHoursPeriodSplitter.SplitPeriodsByDay(this.SelectedMarketTradingHoursPeriodObject, CommandHandler);
+                MarketHoursPeriodSplitter.SplitPeriodsByDay(this.SelectedMarketTradingHoursPeriodObject, PeriodSessionProvider);
             }
         }
 
