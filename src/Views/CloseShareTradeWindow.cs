@@ -34,10 +34,10 @@ namespace Views
         private TradeExpenseObject mSelectedTradeExpenseObject;
         private TradingNoteObject mSelectedTradingNoteObject;
 
-        public CloseShareTradeWindow(ViewContext2 openWindowsState, IModelObjectSource<CloseTradeBaseObject> closeTradeBaseObjectsAction) :
-            base(openWindowsState, closeTradeBaseObjectsAction.GetUnitOfWorkProvider())
+        public CloseShareTradeWindow(ViewContext2 context, IModelObjectSource<CloseTradeBaseObject> closeTradeBaseObjectsAction) :
+            base(context, closeTradeBaseObjectsAction.GetUnitOfWorkProvider())
         {
-            mBusinessModelState = new BusinessModelContext(openWindowsState, Session.GetSessionProvider());
+            mBusinessModelState = new BusinessModelContext(context, Session.GetSessionProvider());
             mPropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
 
             // This is assigned before anything reads CloseShareTradeObject, because that property

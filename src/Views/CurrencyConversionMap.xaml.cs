@@ -10,12 +10,12 @@ namespace Views
     {
         private readonly CurrencyConversionMapsPresenter currencyConversionMapPresenter;
 
-        public CurrencyConversionMapsWindow(ViewContext2 inSession)
+        public CurrencyConversionMapsWindow(ViewContext2 context)
         {
             InitializeComponent();
             // The presenter is created after InitializeComponent and receives this window as its
             // loader, collection view and dispatcher host.
-            currencyConversionMapPresenter = new CurrencyConversionMapsPresenter(this, inSession);
+            currencyConversionMapPresenter = new CurrencyConversionMapsPresenter(this, context);
             // DataContext is assigned only once the presenter exists, so bindings never see a null
             // context.
             DataContext = GetPresenter();
@@ -27,11 +27,11 @@ namespace Views
         /// Each dialog is built through a factory and shown owned by this window, so construction
         /// waits until the dialog helper opens it.
         /// </summary>
-        public void InitializeFromSource(ViewContext2 inSession, IObjectRepository<CurrencyConversionMapObject> inConversionMapObjects) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapWindow(inSession, inConversionMapObjects), this);
+        public void InitializeFromSource(ViewContext2 context, IObjectRepository<CurrencyConversionMapObject> inConversionMapObjects) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapWindow(context, inConversionMapObjects), this);
 
-        public void InitializeFromObjectSource(ViewContext2 inSession, IModelObjectSource<CurrencyConversionMapObject> inConversionMapObject) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapEditor(inSession, inConversionMapObject), this);
+        public void InitializeFromObjectSource(ViewContext2 context, IModelObjectSource<CurrencyConversionMapObject> inConversionMapObject) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapEditor(context, inConversionMapObject), this);
 
-        public void InitializeFromStream(ViewContext2 inSession, ModelKey<CurrencyConversionMapObject> inConversionMapKey) => DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(inSession, inConversionMapKey), this);
+        public void InitializeFromStream(ViewContext2 context, ModelKey<CurrencyConversionMapObject> inConversionMapKey) => DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(context, inConversionMapKey), this);
 
         /// <summary>
         /// This is implemented explicitly so the presenter reaches the dispatcher and Close through

@@ -21,10 +21,10 @@ namespace Views
         private readonly ChangeLogWriter<TickerBaseObject> changeLogWriter;
 
         public  CurrencyPairTickerDialog(
-            ViewContext2 sessionBase, 
+            ViewContext2 context, 
             IObjectRepository<TickerBaseObject> tickerBaseObjects,
             string symbol)
-            : base(sessionBase, tickerBaseObjects.GetUnitOfWorkProvider())
+            : base(context, tickerBaseObjects.GetUnitOfWorkProvider())
         {
             this.tickerBaseObjects = tickerBaseObjects;
             // The ticker is created, and its symbol set from the constructor argument, before

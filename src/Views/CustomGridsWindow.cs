@@ -21,10 +21,10 @@ namespace Views
         private readonly CustomGridsPresenter presenter;
         private bool userContentLoaded;
 
-        public CustomGridsWindow(ViewContext2 window)
+        public CustomGridsWindow(ViewContext2 context)
         {
             this.InitializeComponent();
-            this.presenter = new CustomGridsPresenter(this, window);
+            this.presenter = new CustomGridsPresenter(this, context);
             this.DataContext = this.GetPresenter();
         }
 
@@ -33,19 +33,19 @@ namespace Views
             return this.presenter;
         }
 
-        public void SetCustomGridList(ViewContext2 window, IObjectRepository<CustomGridObject> repository)
+        public void SetCustomGridList(ViewContext2 context, IObjectRepository<CustomGridObject> repository)
         {
-            DialogHelper.ShowOwnedDialog(() => new NewCustomGridWindow(window, repository), this);
+            DialogHelper.ShowOwnedDialog(() => new NewCustomGridWindow(context, repository), this);
         }
 
-        public void SetCustomGridSet(ViewContext2 window, IModelObjectSource<CustomGridObject> source)
+        public void SetCustomGridSet(ViewContext2 context, IModelObjectSource<CustomGridObject> source)
         {
-            DialogHelper.ShowOwnedDialog(() => new CustomGridEditWindow(window, source), this);
+            DialogHelper.ShowOwnedDialog(() => new CustomGridEditWindow(context, source), this);
         }
 
-        public void SetCustomGridItem(ViewContext2 window, ModelKey<CustomGridObject> item)
+        public void SetCustomGridItem(ViewContext2 context, ModelKey<CustomGridObject> item)
         {
-            DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(window, item), this);
+            DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(context, item), this);
         }
 
         public void ShowErrors(PortfolioManager.Util.Errors errors)

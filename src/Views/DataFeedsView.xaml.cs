@@ -9,12 +9,12 @@ namespace Views
     {
         private readonly DataFeedsPresenter _presenter;
 
-        public DataFeedsWindow(ViewContext2 view)
+        public DataFeedsWindow(ViewContext2 context)
         {
             InitializeComponent();
             // The presenter is created after InitializeComponent and before DataContext is set, so
             // bindings in the XAML resolve against a live presenter.
-            _presenter = new DataFeedsPresenter(this, view);
+            _presenter = new DataFeedsPresenter(this, context);
             DataContext = GetPresenter();
         }
 
@@ -23,16 +23,16 @@ namespace Views
             return _presenter;
         }
 
-        public void ShowDataFeedWindow(ViewContext2 view, DataFeedManager2 manager)
+        public void ShowDataFeedWindow(ViewContext2 context, DataFeedManager2 manager)
         {
             // The dialog is built through a factory so the helper creates it and makes this window
             // its owner.
-            DialogHelper.ShowOwnedDialog(() => new NewDataFeed(view, manager), this);
+            DialogHelper.ShowOwnedDialog(() => new NewDataFeed(context, manager), this);
         }
 
-        public void ShowActiveFeedWindow(ViewContext2 view, DataFeedManager2 manager, ActiveDataFeed dataFeed)
+        public void ShowActiveFeedWindow(ViewContext2 context, DataFeedManager2 manager, ActiveDataFeed dataFeed)
         {
-            DialogHelper.ShowOwnedDialog(() => new ActiveFeedWindow(view, manager, dataFeed), this);
+            DialogHelper.ShowOwnedDialog(() => new ActiveFeedWindow(context, manager, dataFeed), this);
         }
 
         /// <summary>

@@ -16,10 +16,10 @@
             /// <summary>
             /// Initializes a new instance of the <see cref="DistributionEditorWindow" /> class.
             /// </summary>
-            /// <param name="mainWindow">The main window.</param>
+            /// <param name="context">The view context.</param>
             /// <param name="modelObjectSource">The source of the trust distribution object.</param>
-            public DistributionEditorWindow(ViewContext2 mainWindow, IModelObjectSource<TrustDistributionObject> modelObjectSource)
-                : base(mainWindow, modelObjectSource.GetUnitOfWorkProvider())
+            public DistributionEditorWindow(ViewContext2 context, IModelObjectSource<TrustDistributionObject> modelObjectSource)
+                : base(context, modelObjectSource.GetUnitOfWorkProvider())
             {
                 this.modelObjectSource = modelObjectSource;
                 this.changeLogWriter = TrustDistributionListFactory.CreateQuery(Session.UserObject, modelObjectSource);

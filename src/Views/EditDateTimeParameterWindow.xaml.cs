@@ -13,7 +13,7 @@ namespace Views
     {
         private readonly IObjectCollection<ParameterObject, ParameterObject> parameters;
 
-        public DateTimeParameterEditor(ViewContext2 viewContainer, IObjectCollection<ParameterObject, ParameterObject> collection) : base(viewContainer, collection.GetUnitOfWorkProvider())
+        public DateTimeParameterEditor(ViewContext2 context, IObjectCollection<ParameterObject, ParameterObject> collection) : base(context, collection.GetUnitOfWorkProvider())
         {
             this.parameters = collection;
             this.InitializeComponent();

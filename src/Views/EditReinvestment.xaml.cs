@@ -27,8 +27,8 @@ namespace Views
 
         #region Constructors
 
-        public EditReinvestment(ViewContext2 window, IModelObjectSource<OpenTradeBaseObject> objectBinding)
-            : base(window, objectBinding.GetUnitOfWorkProvider())
+        public EditReinvestment(ViewContext2 context, IModelObjectSource<OpenTradeBaseObject> objectBinding)
+            : base(context, objectBinding.GetUnitOfWorkProvider())
         {
             // Must be assigned before the trading-note provider is built, because
             // OpenShareTradeObject reads the selected item from this binding.

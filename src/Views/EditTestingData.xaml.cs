@@ -14,7 +14,7 @@ namespace Views
         /// The source is stored before InitializeComponent so that bindings resolved during
         /// initialization find TestingDataObject available.
         /// </summary>
-        public EditTestingData(ViewContext2 inSession, IModelObjectSource<TestingDataObject> inTestingDataObject) : base(inSession, inTestingDataObject.GetUnitOfWorkProvider())
+        public EditTestingData(ViewContext2 context, IModelObjectSource<TestingDataObject> inTestingDataObject) : base(context, inTestingDataObject.GetUnitOfWorkProvider())
         {
             this.inTestingDataObject=inTestingDataObject;
             InitializeComponent();

@@ -10,12 +10,12 @@ namespace Views
     {
         private readonly AccountListModel viewModel;
 
-        public NewAccount(ViewContext2 session, IObjectRepository<AccountObject> xpCollection)
+        public NewAccount(ViewContext2 context, IObjectRepository<AccountObject> xpCollection)
         {
             InitializeComponent();
             // The view model is built after InitializeComponent and passed this window, then set
             // as DataContext so bindings resolve against it.
-            viewModel = new AccountListModel(this, session, xpCollection);
+            viewModel = new AccountListModel(this, context, xpCollection);
             DataContext = GetViewModel();
         }
 

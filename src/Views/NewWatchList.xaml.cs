@@ -19,7 +19,7 @@ namespace Views
         private SymbolObject pm_SelectedSymbolObject;
         private WatchListObject pm_WatchListObject;
 
-        public NewWatchList(ViewContext2 pmsCurrent, IObjectRepository<WatchListObject> metadataCollection) : base(pmsCurrent, metadataCollection.GetUnitOfWorkProvider())
+        public NewWatchList(ViewContext2 context, IObjectRepository<WatchListObject> metadataCollection) : base(context, metadataCollection.GetUnitOfWorkProvider())
         {
             pm_MetadataCollection = metadataCollection;
             // The watch list object must be created before the loader and the change log writer,

@@ -20,7 +20,7 @@ namespace Views
 
         private readonly IntegerParameterObject parameterObject;
 
-        public ParameterObjectDialog(ViewContext2 sessionBase, IObjectRepository<ParameterObject> parameterObjectBaseObjects) : base(sessionBase, parameterObjectBaseObjects.GetUnitOfWorkProvider())
+        public ParameterObjectDialog(ViewContext2 context, IObjectRepository<ParameterObject> parameterObjectBaseObjects) : base(context, parameterObjectBaseObjects.GetUnitOfWorkProvider())
         {
             this.parameterObjectBaseObjects = parameterObjectBaseObjects;
             // The parameter is created in the repository's session before the view loads, so the

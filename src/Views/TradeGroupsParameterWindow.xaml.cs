@@ -21,7 +21,7 @@ namespace Views
         /// <summary>
         /// The base window is given the collection's selected object before the field is set.
         /// </summary>
-        public TradeGroupsParameterWindow(ViewContext2 formulaManagerState, IObjectCollection<ParameterObject, ParameterObject> parameterObjects) : base(formulaManagerState, parameterObjects.GetUnitOfWorkProvider())
+        public TradeGroupsParameterWindow(ViewContext2 context, IObjectCollection<ParameterObject, ParameterObject> parameterObjects) : base(context, parameterObjects.GetUnitOfWorkProvider())
         {
             _ParameterObjects = parameterObjects;
 

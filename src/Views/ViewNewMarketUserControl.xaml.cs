@@ -24,7 +24,7 @@ namespace Views
         /// Window for creating one new market; the object is created up front so its fields can be
         /// edited and bound before anything is saved.
         /// </summary>
-        public MarketObjectWindow(ViewContext2 viewContainer, IObjectRepository<MarketObject> collection) : base(viewContainer, collection.GetUnitOfWorkProvider())
+        public MarketObjectWindow(ViewContext2 context, IObjectRepository<MarketObject> collection) : base(context, collection.GetUnitOfWorkProvider())
         {
             this.repository = collection;
             this.marketObject = collection.CreateObject<MarketObject>();

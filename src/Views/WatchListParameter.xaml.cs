@@ -17,7 +17,7 @@ namespace Views
         /// The parameter object is created in the repository before InitializeComponent, so XAML
         /// bindings to ParameterObject find it already set.
         /// </summary>
-        public WatchListParameterWindow(ViewContext2 session, IObjectRepository<ParameterObject> parameterObjectCollection) : base(session, parameterObjectCollection.GetUnitOfWorkProvider())
+        public WatchListParameterWindow(ViewContext2 context, IObjectRepository<ParameterObject> parameterObjectCollection) : base(context, parameterObjectCollection.GetUnitOfWorkProvider())
         {
             this.parameterObjectCollection = parameterObjectCollection;
             parameterObject = parameterObjectCollection.CreateObject<WatchListParameterObject>();
