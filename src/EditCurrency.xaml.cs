@@ -40,9 +40,9 @@ public sealed partial class CurrencyEditView : BaseWindow, CurrencyOwner, IViewL
   /// The view model gets this window as its owner, so it can reach the dispatcher and close the
   /// window through the interface below.
   /// </summary>
-  public CurrencyEditView(IModelObjectSource<CurrencyObject> currencyObjectsCache)
+  public CurrencyEditView(IModelObjectSource<CurrencyObject> source)
   {
-    m_viewModel = new CurrencyItem(this, currencyObjectsCache);
+    m_viewModel = new CurrencyItem(this, source);
     DataContext = GetViewModel();
     InitializeComponent();
   }

@@ -9,18 +9,18 @@ using Views;
 [ViewName("NewCurrency")]
 public sealed partial class NewCurrencyWindow : BaseWindow, CurrencyPickerOwner, IViewLifecycle2, IDispatcherHost
 {
-	private readonly CurrencyPickerViewModel mContext;
+	private readonly CurrencyPickerViewModel mViewModel;
 
-	public NewCurrencyWindow(IObjectRepository<CurrencyObject> businessModels)
+	public NewCurrencyWindow(IObjectRepository<CurrencyObject> currencies)
 	{
-		this.mContext = new CurrencyPickerViewModel(this, businessModels);
+		this.mViewModel = new CurrencyPickerViewModel(this, currencies);
 		DataContext = this.GetViewModel();
 		InitializeComponent();
 	}
 
 	public CurrencyPickerViewModel GetViewModel()
 	{
-		return this.mContext;
+		return this.mViewModel;
 	}
 
 	Dispatcher IDispatcherHost.Dispatcher

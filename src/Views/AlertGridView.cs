@@ -52,13 +52,13 @@ namespace Views
         /// <summary>
         /// Print/Preview Handling
         /// </summary>
-        public void PrintGrid(Window w)
+        public void PrintGrid(Window owner)
         {
             // The cast throws if the grid view is ever switched to something other than a
             // TableView.
             var link = new DevExpress.Xpf.Printing.PrintableControlLink((DevExpress.Xpf.Grid.TableView)this.Grid.View);
             // Preview is modal, so the link is disposed only after the dialog closes.
-            link.ShowPrintPreviewDialog(w);
+            link.ShowPrintPreviewDialog(owner);
             link.Dispose();
         }
     }

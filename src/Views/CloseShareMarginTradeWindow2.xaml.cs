@@ -19,7 +19,7 @@ namespace Views
 	[ViewName("EditCloseShareMarginTrade")]
 	public sealed partial class CloseShareMarginTradeWindow2 : SessionWindowBase, IShareMarginTradeWindow, IMarginTradeWindow, ICloseTradeWindow, ITradeWindow, INotifyPropertyChanged
 	{
-		private readonly IModelObjectSource<CloseTradeBaseObject> businessModelObjectPoolCollection;
+		private readonly IModelObjectSource<CloseTradeBaseObject> closeTradeSource;
 
 		private readonly TradeExpenseSessions tradeExpenseSessions;
 		private readonly TradingNoteListProvider tradingNoteListProvider;
@@ -36,8 +36,8 @@ namespace Views
 		private TradeExpenseObject selectedTradeExpenseObject;
 		private TradingNoteObject selectedTradingNoteObject;
 
-		public CloseShareMarginTradeWindow2(ViewContext2 viewContext, IModelObjectSource<CloseTradeBaseObject> businessModelObjectPoolCollection)
-		 : base(viewContext, businessModelObjectPoolCollection.GetUnitOfWorkProvider())
+		public CloseShareMarginTradeWindow2(ViewContext2 viewContext, IModelObjectSource<CloseTradeBaseObject> closeTradeSource)
+		 : base(viewContext, closeTradeSource.GetUnitOfWorkProvider())
 		{
 			// Built first because line 68 reads BusinessModelState. It runs on the clone unit of
 			// work, so edits stay apart from the default unit of work until the commit in
@@ -46,7 +46,7 @@ namespace Views
 			this.propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
 			// Must be assigned before line 67, because the CloseShareMarginTradeObject property
 			// reads SelectedItem() from this field; lines 67 to 71 all go through that property.
-			this.businessModelObjectPoolCollection = businessModelObjectPoolCollection;
+			this.closeTradeSource = closeTradeSource;
 			// Taken once at construction. If the close trade later points at a different open
 			// position, this field keeps the first one.
 			this.openShareMarginTradeObject = CloseShareMarginTradeObject.FirstOpenShareMarginTradeObject;
@@ -55,7 +55,7 @@ namespace Views
 			this.tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
 			// Needs the expense and note sessions from lines 69 and 70, so those two lines must
 			// come first.
-			this.changeLogWriter = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, businessModelObjectPoolCollection, CloseTradeBaseObject, this.tradeExpenseSessions.TradeExpensesSession, this.tradingNoteListProvider.TradingNotesSession);
+			this.changeLogWriter = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, closeTradeSource, CloseTradeBaseObject, this.tradeExpenseSessions.TradeExpensesSession, this.tradingNoteListProvider.TradingNotesSession);
 			this.tradeInputState = new TradeEntryState();
 			this.currencyState = new TradeCurrencyViewModel();
 			TradeWindowHelper.UpdateTradeCurrencyState(CurrencyState.TradeState, TradeObject);
@@ -136,7 +136,7 @@ namespace Views
 		/// <summary>
 		///     Gets the share trade object.
 		/// </summary>
-		public CloseShareMarginTradeObject CloseShareMarginTradeObject => (CloseShareMarginTradeObject) this.businessModelObjectPoolCollection.SelectedItem();
+		public CloseShareMarginTradeObject CloseShareMarginTradeObject => (CloseShareMarginTradeObject) this.closeTradeSource.SelectedItem();
 
 		/// <summary>
 		///     Gets the margin trade base object.

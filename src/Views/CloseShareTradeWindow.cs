@@ -15,7 +15,7 @@ namespace Views
     [ViewName("EditCloseShareTrade")]
     public sealed partial class CloseShareTradeWindow : SessionWindowBase, ITradeEntryView, ICloseTradeWindow, ITradeWindow
     {
-        private readonly IModelObjectSource<CloseTradeBaseObject> mCloseTradeBaseObjectsAction;
+        private readonly IModelObjectSource<CloseTradeBaseObject> mCloseTradeSource;
         private readonly TradeExpenseSessions mTradeExpensesSessionManager;
         private readonly TradingNoteListProvider mTradingNotesSessionManager;
         private readonly ChangeLogWriter<CloseTradeBaseObject> mChangeLogWriter;
@@ -34,15 +34,15 @@ namespace Views
         private TradeExpenseObject mSelectedTradeExpenseObject;
         private TradingNoteObject mSelectedTradingNoteObject;
 
-        public CloseShareTradeWindow(ViewContext2 context, IModelObjectSource<CloseTradeBaseObject> closeTradeBaseObjectsAction) :
-            base(context, closeTradeBaseObjectsAction.GetUnitOfWorkProvider())
+        public CloseShareTradeWindow(ViewContext2 context, IModelObjectSource<CloseTradeBaseObject> closeTradeSource) :
+            base(context, closeTradeSource.GetUnitOfWorkProvider())
         {
             mBusinessModelState = new BusinessModelContext(context, Session.GetSessionProvider());
             mPropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
 
             // This is assigned before anything reads CloseShareTradeObject, because that property
             // resolves through this source's selected item. Lines 47 to 51 depend on it.
-            mCloseTradeBaseObjectsAction = closeTradeBaseObjectsAction;
+            mCloseTradeSource = closeTradeSource;
             // The open trade is captured once, here. It does not follow later changes to the close
             // trade's first open trade.
             mOpenShareTradeObject = CloseShareTradeObject.FirstOpenShareTradeObject;
@@ -53,7 +53,7 @@ namespace Views
             mTradingNotesSessionManager = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareTradeObject);
             // This needs both session managers created above, so their expense and note sessions
             // are tracked along with the close trade.
-            mChangeLogWriter = CloseTradesRepository.CreateTradeSelection(Session.UserObject, closeTradeBaseObjectsAction,
+            mChangeLogWriter = CloseTradesRepository.CreateTradeSelection(Session.UserObject, closeTradeSource,
                 CloseTradeBaseObject, mTradeExpensesSessionManager.TradeExpensesSession, mTradingNotesSessionManager.TradingNotesSession);
             mUserInterfaceState = new TradeEntryState();
             mCurrencyState = new TradeCurrencyViewModel();
@@ -180,7 +180,7 @@ namespace Views
         /// The cast throws if the selected item is not a CloseShareTradeObject. Every trade
         /// property of this window goes through it.
         /// </summary>
-        public CloseShareTradeObject CloseShareTradeObject => (CloseShareTradeObject) mCloseTradeBaseObjectsAction.SelectedItem();
+        public CloseShareTradeObject CloseShareTradeObject => (CloseShareTradeObject) mCloseTradeSource.SelectedItem();
         public CloseTradeBaseObject CloseTradeBaseObject => CloseShareTradeObject;
         public OpenShareTradeObject OpenShareTradeObject => mOpenShareTradeObject;
         public OpenTradeBaseObject OpenTradeBaseObject => OpenShareTradeObject;

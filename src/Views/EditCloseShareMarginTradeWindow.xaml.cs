@@ -87,7 +87,7 @@ namespace Views
 
         #region Event Consuming Methods
 
-        private void pmINClosedUnitsDateEditTransactionDate_OnProcessNewValue(DependencyObject sender, DevExpress.Xpf.Editors.ProcessNewValueEventArgs e)
+        private void TickerEdit_OnProcessNewValue(DependencyObject sender, DevExpress.Xpf.Editors.ProcessNewValueEventArgs e)
         {
             // A new value from this editor is passed on for confirmation before it is taken.
             MarginTradeWindowActions.ConfirmTickerChange(this, e);

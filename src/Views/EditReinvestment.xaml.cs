@@ -16,7 +16,7 @@ namespace Views
         #region Private Properties
 
         private readonly PropertyChangedLinks _propertyChangedLinks;
-        private readonly IModelObjectSource<OpenTradeBaseObject> _objectBinding;
+        private readonly IModelObjectSource<OpenTradeBaseObject> _openTradeSource;
         private readonly TradingNoteListProvider _tradingNoteListProvider;
         private readonly ChangeLogWriter<OpenTradeBaseObject> _changeLogWriter;
 
@@ -27,18 +27,18 @@ namespace Views
 
         #region Constructors
 
-        public EditReinvestment(ViewContext2 context, IModelObjectSource<OpenTradeBaseObject> objectBinding)
-            : base(context, objectBinding.GetUnitOfWorkProvider())
+        public EditReinvestment(ViewContext2 context, IModelObjectSource<OpenTradeBaseObject> openTradeSource)
+            : base(context, openTradeSource.GetUnitOfWorkProvider())
         {
             // Must be assigned before the trading-note provider is built, because
             // OpenShareTradeObject reads the selected item from this binding.
-            _objectBinding = objectBinding;
+            _openTradeSource = openTradeSource;
             _tradingNoteListProvider = new TradingNoteListProvider(
                 Session.GetSessionProvider(), false, 
                 OpenShareTradeObject);
             _changeLogWriter = 
                 OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(
-                    Session.UserObject, objectBinding);
+                    Session.UserObject, openTradeSource);
 
             // The links are set up before InitializeComponent so that property-changed
             // notifications are wired before the XAML bindings attach.
@@ -124,7 +124,7 @@ namespace Views
 
         public OpenShareTradeObject OpenShareTradeObject
         {
-            get { return (OpenShareTradeObject) _objectBinding.SelectedItem(); }
+            get { return (OpenShareTradeObject) _openTradeSource.SelectedItem(); }
         }
 
         public bool IsCurrencyConversionRateEnabled

@@ -24,7 +24,7 @@ namespace Views
         private readonly ChangeLogWriter<CloseTradeBaseObject> _changeLogWriter;
         private readonly PropertyChangedLinks _propertyChangeLinks;
         private readonly IBusinessModelState _businessModelState;
-        private readonly TradeEntryState _tuserInterfaceState;
+        private readonly TradeEntryState _userInterfaceState;
         private readonly TradeCurrencyViewModel _currencyState;
         private InstrumentFormulaObject _selectedInstrumentFormulaObject;
         private List<InstrumentFormulaObject> _instrumentFormulaObjects;
@@ -83,7 +83,7 @@ namespace Views
                     _tradeExpenseSessions.TradeExpensesSession,
                     _tradingNoteListProvider.TradingNotesSession);
 
-            _tuserInterfaceState = new TradeEntryState();
+            _userInterfaceState = new TradeEntryState();
             _currencyState = new TradeCurrencyViewModel();
 
             // The currency state is filled from the trade object before any links exist, so this
@@ -118,7 +118,7 @@ namespace Views
 
         public IBusinessModelState BusinessModelState => _businessModelState;
 
-        public TradeEntryState UserInterfaceState => _tuserInterfaceState;
+        public TradeEntryState UserInterfaceState => _userInterfaceState;
 
         public TradeCurrencyViewModel CurrencyState => _currencyState;
 

@@ -16,7 +16,7 @@ namespace Views {
     /// </summary>
     [ViewName("NewOpenForexTrade")]
     public sealed partial class OpenForexTradeWindow2 : SessionWindowBase, IOpenForexTradeWindow, IOpenTradeWindow2 {
-        private readonly IObjectRepository<OpenTradeBaseObject> businessModel;
+        private readonly IObjectRepository<OpenTradeBaseObject> repository;
         private readonly TradeExpenseSessions tradeExpensesSession;
         private readonly TradingNoteListProvider tradingNotesSession;
         private readonly ChangeLogWriter<OpenTradeBaseObject> changeLogWriter;
@@ -34,19 +34,19 @@ namespace Views {
         private TradeExpenseObject selectedTradeExpenseObject;
         private TradingNoteObject selectedTradingNoteObject;
 
-        public OpenForexTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<OpenTradeBaseObject> businessModel) : base(portfolioManagerState, businessModel.GetUnitOfWorkProvider())
+        public OpenForexTradeWindow2(ViewContext2 portfolioManagerState, IObjectRepository<OpenTradeBaseObject> repository) : base(portfolioManagerState, repository.GetUnitOfWorkProvider())
         {
             this.businessModelState = new BusinessModelContext(portfolioManagerState, Session.GetSessionProvider());
             this.links = new PropertyChangedLinks(x => RaisePropertyChanged(x));
-            this.businessModel = businessModel;
+            this.repository = repository;
             // The trade object must exist before the expense and note sessions below, because both
             // are built around it.
-            this.openForexTradeObject = businessModel.CreateObject<OpenForexTradeObject>();
+            this.openForexTradeObject = repository.CreateObject<OpenForexTradeObject>();
             tradeExpensesSession = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenForexTradeObject);
             tradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenForexTradeObject);
             // Built after both child sessions, since it takes their repositories as well as the
             // trade.
-            changeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, businessModel, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);
+            changeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, repository, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);
             userInterfaceState = new TradeEntryState();
             currencyState = new TradeCurrencyViewModel();
             // Currency state is filled from the trade object before any links are attached, so the
@@ -175,7 +175,7 @@ namespace Views {
         /// </summary>
         private void okButtonOnClicked(object sender, RoutedEventArgs e) {
             if(ObjectValidationAndHandling()) {
-                DialogHelper.ShowOwnedDialog(() => new OpenForexTradeWindow2(PortfolioManagerState, businessModel), this.Owner);
+                DialogHelper.ShowOwnedDialog(() => new OpenForexTradeWindow2(PortfolioManagerState, repository), this.Owner);
                 this.Close();
             }
         }

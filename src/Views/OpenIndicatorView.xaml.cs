@@ -87,10 +87,10 @@ namespace Views
         /// The dots are 0.2π apart on a radius of 50 around (50, 50). Step 0 puts the dot at (50,
         /// 0), the top of the circle.
         /// </summary>
-        private static void SetCircleAnimationSteps(Ellipse fe, double step)
+        private static void SetCircleAnimationSteps(Ellipse ellipse, double step)
         {
-            fe.SetValue(Canvas.LeftProperty, 50 + Math.Sin(Math.PI * (0.2 * step + 1)) * 50);
-            fe.SetValue(Canvas.TopProperty, 50 + Math.Cos(Math.PI * (0.2 * step + 1)) * 50);
+            ellipse.SetValue(Canvas.LeftProperty, 50 + Math.Sin(Math.PI * (0.2 * step + 1)) * 50);
+            ellipse.SetValue(Canvas.TopProperty, 50 + Math.Cos(Math.PI * (0.2 * step + 1)) * 50);
         }
 
         private void VisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -25,7 +25,7 @@ namespace Views
         private MarketObject m_SelectedMarketObject;
         private InstrumentFormulaObject m_SelectedInstrumentFormulaObject;
         private TickerCollection<StockTickerObject, TickerBaseObject> m_StockTickerAsTickerController;
-        private readonly IModelObjectSource<OpenTradeBaseObject> m_WindowHandler;
+        private readonly IModelObjectSource<OpenTradeBaseObject> m_OpenTradeSource;
         private List<InstrumentFormulaObject> m_InstrumentFormulaObjects;
         private TradeExpenseObject m_SelectedTradeExpenseObject;
         private TradingNoteObject m_SelectedTradingNoteObject;
@@ -40,19 +40,19 @@ namespace Views
         /// The base window receives the trade object before any field is set, so the base
         /// constructor never sees this window's own state.
         /// </summary>
-        public OpenShareTradeWindow2(ViewContext2 p_PortfolioManagerState, IModelObjectSource<OpenTradeBaseObject> p_WindowHandler)
-            : base(p_PortfolioManagerState, p_WindowHandler.GetUnitOfWorkProvider())
+        public OpenShareTradeWindow2(ViewContext2 p_PortfolioManagerState, IModelObjectSource<OpenTradeBaseObject> p_OpenTradeSource)
+            : base(p_PortfolioManagerState, p_OpenTradeSource.GetUnitOfWorkProvider())
         {
             this.m_BusinessModelState = new BusinessModelContext(p_PortfolioManagerState, Session.GetSessionProvider());
             this.m_PropertyChangedLinks = new PropertyChangedLinks(this.RaisePropertyChanged);
 
-            this.m_WindowHandler = p_WindowHandler;
+            this.m_OpenTradeSource = p_OpenTradeSource;
             // The expense and note controllers both use the session's model container, and their
             // sessions are handed to the change-log writer below. They must be built before that
             // writer is created.
             this.m_TradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareTradeObject);
             this.m_TradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareTradeObject);
-            this.m_ChangeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, p_WindowHandler, p_WindowHandler.SelectedItem(), this.m_TradeExpenseSessions.TradeExpensesSession, this.m_TradingNoteListProvider.TradingNotesSession);
+            this.m_ChangeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, p_OpenTradeSource, p_OpenTradeSource.SelectedItem(), this.m_TradeExpenseSessions.TradeExpensesSession, this.m_TradingNoteListProvider.TradingNotesSession);
 
             this.m_UserInterfaceState = new TradeEntryState();
             this.m_CurrencyState = new TradeCurrencyViewModel();
@@ -232,15 +232,15 @@ namespace Views
         /// The cast assumes the handler's selected item is a share trade. Any other open trade type
         /// throws InvalidCastException.
         /// </summary>
-        public OpenShareTradeObject OpenShareTradeObject => (OpenShareTradeObject)this.m_WindowHandler.SelectedItem();
+        public OpenShareTradeObject OpenShareTradeObject => (OpenShareTradeObject)this.m_OpenTradeSource.SelectedItem();
 
         /// <summary>
         /// This and the two properties around it read the same selected item through different
         /// types.
         /// </summary>
-        public OpenTradeBaseObject OpenTradeBaseObject => this.m_WindowHandler.SelectedItem();
+        public OpenTradeBaseObject OpenTradeBaseObject => this.m_OpenTradeSource.SelectedItem();
 
-        public ITradeObject TradeObject => this.m_WindowHandler.SelectedItem();
+        public ITradeObject TradeObject => this.m_OpenTradeSource.SelectedItem();
 
         public OutputFieldFormulasList OutputFieldFormulas
         {

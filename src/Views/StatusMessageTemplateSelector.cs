@@ -51,21 +51,21 @@ namespace Views
             {
                 // A direct cast, so any non-null item that is not a StatusMessageObject throws
                 // InvalidCastException instead of falling back.
-                var o = (StatusMessageObject)item;
+                var statusMessage = (StatusMessageObject)item;
 
-                if (o.MessageType == MessageType.Info)
+                if (statusMessage.MessageType == MessageType.Info)
                 {
                     // If a template property was never set, this returns null for that message
                     // type rather than the fallback.
                     return InfoTemplate;
                 }
 
-                if (o.MessageType == MessageType.Error)
+                if (statusMessage.MessageType == MessageType.Error)
                 {
                     return ErrorTemplate;
                 }
 
-                if (o.MessageType == MessageType.Warning)
+                if (statusMessage.MessageType == MessageType.Warning)
                 {
                     return WarningTemplate;
                 }
