@@ -13,31 +13,31 @@ namespace Views
     [DialogKey("CsvDataTemplates")]
     public sealed partial class CsvDataTemplate : WindowLauncher, ICsvTemplateView, ICollectionView, IDispatcherHost {
 
-        private readonly CsvDataTemplatesPresenter _mPresenter;
+        private readonly CsvDataTemplatesPresenter _presenter;
         /// <summary>
         /// Builds the presenter after InitializeComponent so the XAML elements exist, then binds
         /// the window to that same presenter as its data context.
         /// </summary>
-        public CsvDataTemplate(ViewContext2 dialogOwner) {
+        public CsvDataTemplate(ViewContext2 context) {
             InitializeComponent();
-            _mPresenter = new CsvDataTemplatesPresenter(this, dialogOwner);
-            DataContext = Vm();
+            _presenter = new CsvDataTemplatesPresenter(this, context);
+            DataContext = GetPresenter();
         }
 
-        public CsvDataTemplatesPresenter Vm() {
-            return _mPresenter;
+        public CsvDataTemplatesPresenter GetPresenter() {
+            return _presenter;
         }
 
-        public void AddDataTemplateDialog(ViewContext2 dialogOwner, IObjectRepository<CsvDataTemplateObject> repository)
+        public void AddDataTemplateDialog(ViewContext2 context, IObjectRepository<CsvDataTemplateObject> repository)
         {
             // The window is built inside a factory so the dialog service creates it only when it
             // shows the dialog, owned by this window.
-            DialogHelper.ShowOwnedDialog(() => new CsvDataTemplateWindow(dialogOwner, repository), this);
+            DialogHelper.ShowOwnedDialog(() => new CsvDataTemplateWindow(context, repository), this);
         }
 
-        public void EditDataTemplateDialog(ViewContext2 dialogOwner, IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> templates)
+        public void EditDataTemplateDialog(ViewContext2 context, IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> templates)
         {
-            DialogHelper.ShowOwnedDialog(() => new CsvDataTemplateEditor(dialogOwner, templates), this);
+            DialogHelper.ShowOwnedDialog(() => new CsvDataTemplateEditor(context, templates), this);
         }
 
         public void ShowErrorPopup(Errors errors) {
