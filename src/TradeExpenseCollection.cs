@@ -67,7 +67,6 @@ public sealed partial class TradeExpenseCollection : DataSourceBase
 
 	public void MoveDown(TradeExpenseFormulaObject item)
 	{
-		// Shifts the item down in the stored order.
 		OrderingHelper.MoveDown<TradeExpenseFormulaObject>(GetExpenses(), item);
 	}
 
