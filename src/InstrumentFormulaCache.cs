@@ -56,12 +56,12 @@ public sealed class InstrumentFormulaCache :
         return GetContext2().GetObjectSet<InstrumentFormulaObject>(GetFormulaSet());
     }
 
-    public IObjectCollection<InstrumentFormulaObject, InstrumentFormulaObject> PrepareFormulaUpdate(InstrumentFormulaObject instrumentFormula)
+    public IObjectCollection<InstrumentFormulaObject, InstrumentFormulaObject> GetChildFormulaCollection(InstrumentFormulaObject instrumentFormula)
     {
         return GetContext2().GetChildCollection<InstrumentFormulaObject, InstrumentFormulaObject>(GetFormulaSet(), instrumentFormula);
     }
 
-    public IModelCollection<InstrumentFormulaObject, InstrumentFormulaObject> PrepareFormulaDelete(InstrumentFormulaObject instrumentFormula)
+    public IModelCollection<InstrumentFormulaObject, InstrumentFormulaObject> GetNestedFormulaCollection(InstrumentFormulaObject instrumentFormula)
     {
         return GetContext2().GetNestedCollection<InstrumentFormulaObject, InstrumentFormulaObject>(GetFormulaSet(), instrumentFormula);
     }

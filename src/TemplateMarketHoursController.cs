@@ -86,10 +86,8 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// </summary>
     /// <param name="marketTradingHoursTemplateObject">The template.</param>
     /// <returns>The child collection.</returns>
-    public IObjectCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject> SaveTemplate(MarketTradingHoursTemplateObject marketTradingHoursTemplateObject)
+    public IObjectCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject> GetChildTemplateCollection(MarketTradingHoursTemplateObject marketTradingHoursTemplateObject)
     {
-        // Despite the method name, this only returns a child collection of the template; nothing
-        // is saved here.
         return this.GetContext2().GetChildCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject>(this.GetTemplates(), marketTradingHoursTemplateObject);
     }
 
@@ -98,10 +96,8 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// </summary>
     /// <param name="marketTradingHoursTemplateObject">The template.</param>
     /// <returns>The model collection.</returns>
-    public IModelCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject> DeleteTemplate(MarketTradingHoursTemplateObject marketTradingHoursTemplateObject)
+    public IModelCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject> GetNestedTemplateCollection(MarketTradingHoursTemplateObject marketTradingHoursTemplateObject)
     {
-        // Despite the method name, this only returns a model collection of the template; nothing
-        // is deleted here.
         return this.GetContext2().GetNestedCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject>(this.GetTemplates(), marketTradingHoursTemplateObject);
     }
 

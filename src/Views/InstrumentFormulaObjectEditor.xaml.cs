@@ -50,7 +50,7 @@ namespace Views
             // committed.
             if (ValidationHelpers.ValidateInstrumentFormula(this, SelectedInstrumentFormulaObject))
             {
-                DialogHelper.ShowOwnedDialog(() => new EditInstrumentFormulaWindow(PortfolioManagerState, Session.GetInstrumentFormulaCache().PrepareFormulaDelete(SelectedInstrumentFormulaObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditInstrumentFormulaWindow(PortfolioManagerState, Session.GetInstrumentFormulaCache().GetNestedFormulaCollection(SelectedInstrumentFormulaObject)), this);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }

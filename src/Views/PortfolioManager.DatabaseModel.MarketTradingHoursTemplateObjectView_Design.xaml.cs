@@ -48,7 +48,7 @@ namespace Views {
 			// Nothing happens, and nothing is committed, unless the selected template passes
 			// validation.
 			if (ValidationHelpers.ValidateMarketTradingHoursTemplate(this, SelectedMarketTradingHoursTemplateObject)) {
-				IModelCollection<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject, PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject> selection = Session.GetTemplateMarketHoursController().DeleteTemplate(SelectedMarketTradingHoursTemplateObject);
+				IModelCollection<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject, PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject> selection = Session.GetTemplateMarketHoursController().GetNestedTemplateCollection(SelectedMarketTradingHoursTemplateObject);
 				DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursTemplateWindow(this.PortfolioManagerState, selection), this);
 				// Commits after the owned dialog is shown, saving whatever the dialog changed.
 				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
