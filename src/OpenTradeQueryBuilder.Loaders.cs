@@ -319,7 +319,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
         public global::PortfolioManager.DatabaseModel.UserObject User;
 
-        public bool IncludeClosed;
+        public bool MarginTrade;
 
         public Func<UnitOfWork, XPQuery<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>, IQueryable<global::PortfolioManager.DatabaseModel.OpenTradeBaseObject>> QueryBuilder;
 #pragma warning restore 649
@@ -328,7 +328,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         /// The user's share margin trades when the flag is set, their forex trades otherwise.
         /// </summary>
         private IQueryable<OpenTradeBaseObject> BuildQuery(UnitOfWork session, XPQuery<OpenTradeBaseObject> query) =>
-            IncludeClosed
+            MarginTrade
                 ? query.Where(trade => trade.UserObject.Oid == User.Oid && trade is OpenShareMarginTradeObject)
                 : query.Where(trade => trade.UserObject.Oid == User.Oid && trade is OpenForexTradeObject);
 

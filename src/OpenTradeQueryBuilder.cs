@@ -147,7 +147,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     private void InitializeTradeLists(IUnitOfWorkProvider unitOfWorkProvider, UserObject user)
     {
         ShareTrades = CreateShareTradesLoader(unitOfWorkProvider, user);
-        // The same loader factory serves both lists; true becomes IncludeClosed for margin trades
+        // The same loader factory serves both lists; true becomes MarginTrade for margin trades
         // and false for the ForexTrades list.
         MarginTrades = CreateTradesLoader(unitOfWorkProvider, user, true);
         ForexTrades = CreateTradesLoader(unitOfWorkProvider, user, false);
@@ -161,7 +161,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
     private static DeferredValue<UnitOfWorkList<OpenTradeBaseObject>> CreateTradesLoader(IUnitOfWorkProvider unitOfWorkProvider, UserObject user, bool marginTrade)
     {
-        var state = new PriceFetchState { Session = unitOfWorkProvider, User = user, IncludeClosed = marginTrade };
+        var state = new PriceFetchState { Session = unitOfWorkProvider, User = user, MarginTrade = marginTrade };
         return new DeferredValue<UnitOfWorkList<OpenTradeBaseObject>>(state.GetTrades);
     }
 
@@ -214,7 +214,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         return MarginTrades.Value.GetBindingList();
     }
 
-    public SortableBindingList<OpenTradeBaseObject> GetFuturesTrades()
+    public SortableBindingList<OpenTradeBaseObject> GetForexTrades()
     {
         // This returns the ForexTrades loader, which holds either the non-margin PriceFetchState
         // query or the non-reinvestment income query, depending on the constructor used.
