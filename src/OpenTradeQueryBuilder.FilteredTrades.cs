@@ -25,7 +25,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase {
     /// <summary>
     /// Same filter as the ticker list, narrowed to one ticker and returning the trades themselves.
     /// </summary>
-    public static IEnumerable<OpenTradeBaseObject> GetTickers(Boolean forceReload, UserObject owner, TickerBaseObject tickerObject) {
+    public static IEnumerable<OpenTradeBaseObject> GetUnsoldTrades(Boolean forceReload, UserObject owner, TickerBaseObject tickerObject) {
         return (from trade in new XPQuery<OpenTradeBaseObject>(owner.UnitOfWork, forceReload)
                 where trade.UserObject == owner && trade.IsPending == false && trade.IsIncomePending == false
                 && trade.CurrentOpenTradeQuantityObject.SoldStatus == 0 && trade.TickerBaseObject == tickerObject

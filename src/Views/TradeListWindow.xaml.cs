@@ -122,7 +122,7 @@ namespace Views
         /// </summary>
         private void OnSelectedTickerBaseObjectChanged()
         {
-            OpenTradeBaseObjects = OpenTradeQueryBuilder.GetTickers(false, Session.UserObject, SelectedTickerBaseObject);
+            OpenTradeBaseObjects = OpenTradeQueryBuilder.GetUnsoldTrades(false, Session.UserObject, SelectedTickerBaseObject);
         }
     }
 }
