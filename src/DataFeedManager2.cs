@@ -217,7 +217,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         DataFeedObject dataFeedObject;
         if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
         {
-            GetCache().LogError("Unknown objectID!", "DataFeedController", "MoveUpActiveDataFeed", 304);
+            GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "MoveUpActiveDataFeed", 304);
             return;
         }
 
@@ -262,7 +262,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         DataFeedObject dataFeedObject;
         if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
         {
-            GetCache().LogError("Unknown objectID!", "DataFeedController", "MoveDownActiveDataFeed", 345);
+            GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "MoveDownActiveDataFeed", 345);
             return;
         }
 
@@ -309,7 +309,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         MarketObject marketObject;
         if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), (ModelKey<MarketObject>)dataFeedSettings.CommonSettings.MarketInfo.MarketKey, out marketObject))
         {
-            GetCache().LogError("Unknown objectID!", "DataFeedController", "AddDataFeed", 386);
+            GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "AddDataFeed", 386);
             return;
         }
 
@@ -353,14 +353,14 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         DataFeedObject dataFeedObject;
         if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
         {
-            GetCache().LogError("Unknown objectID!", "DataFeedController", "UpdateDataFeed", 438);
+            GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "UpdateDataFeed", 438);
             return;
         }
 
         MarketObject marketObject;
         if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), (ModelKey<MarketObject>)activeDataFeed.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, out marketObject))
         {
-            GetCache().LogError("Unknown objectID!", "DataFeedController", "UpdateDataFeed", 445);
+            GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "UpdateDataFeed", 445);
             return;
         }
 
@@ -398,7 +398,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         DataFeedObject dataFeedObject;
         if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
         {
-            GetCache().LogError("Unknown objectID!", "DataFeedController", "DeleteActiveDataFeed", 490);
+            GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "DeleteActiveDataFeed", 490);
             return;
         }
         

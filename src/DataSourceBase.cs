@@ -44,7 +44,7 @@ public abstract class DataSourceBase : ContextScopeBase
         return unitOfWorkProvider;
     }
 
-    protected ILogWriter GetCache()
+    protected ILogWriter GetLogWriter()
     {
         return logWriter;
     }
