@@ -272,11 +272,11 @@ public sealed partial class CloseTradesRepository : DataSourceBase
     #region Public Static Methods
 
     public static void AssignTickerToCloseTrades(
-        ModelKey<UserObject> eUserMasterDataSelection, 
-        ModelKey<TickerBaseObject> eTickerMasterDataSelection,
-        ModelKey<TickerBaseObject> eCurrenciesMasterDataSelection,
-        DateTime eDate,
-        bool bSwingTradeOnly)
+        ModelKey<UserObject> user, 
+        ModelKey<TickerBaseObject> fromTicker,
+        ModelKey<TickerBaseObject> toTicker,
+        DateTime effectiveDateTime,
+        bool allUsers)
     {
         // A separate unit of work keeps this bulk reassignment apart from any session the UI holds
         // open, so it commits on its own and other sessions see the change only after they reload.
@@ -287,20 +287,20 @@ public sealed partial class CloseTradesRepository : DataSourceBase
             // The trades are reassigned to the ticker picked by the third key, not the second; the
             // second key only selects which trades move. Nothing is changed when that ticker
             // cannot be found in this session.
-            if (LazyDataContext.TryGetObject(eSourceSession, eCurrenciesMasterDataSelection, out TickerBaseObject eTicker) == false)
+            if (LazyDataContext.TryGetObject(eSourceSession, toTicker, out TickerBaseObject eTicker) == false)
             {
                 throw new BusinessModelException(string.Format(StringResolver.GetString(-997521188), StringResolver.GetString(-997519024)));
             }
 
             var eCloseTrades = new XPQuery<CloseTradeBaseObject>(eSourceSession);
 
-            // The swing-trade flag widens the match to every user's trades for this ticker, so
+            // The all-users flag widens the match to every user's trades for this ticker, so
             // with it set the user key is ignored entirely; ticker and the date bound still apply,
             // and the date is inclusive.
             var eFilteredTrades = eCloseTrades.Where(testTradeBase =>
-                (testTradeBase.UserObject.Oid == eUserMasterDataSelection.Oid || bSwingTradeOnly == true)
-                && testTradeBase.TickerBaseObject.Oid == eTickerMasterDataSelection.Oid
-                && testTradeBase.TransactionDateTime >= eDate);
+                (testTradeBase.UserObject.Oid == user.Oid || allUsers == true)
+                && testTradeBase.TickerBaseObject.Oid == fromTicker.Oid
+                && testTradeBase.TransactionDateTime >= effectiveDateTime);
 
             foreach (var eFilterTrade in eFilteredTrades)
             {
