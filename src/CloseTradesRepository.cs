@@ -18,9 +18,9 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
     private readonly DeferredValue<IObjectRepository<CloseTradeBaseObject>> m_CloseTradeObjects;
 
-    private DeferredValue<UnitOfWorkList<CloseTradeBaseObject>> m_ActiveCloseTradeObjects;
+    private DeferredValue<UnitOfWorkList<CloseTradeBaseObject>> m_SettledCloseTradeObjects;
 
-    private DeferredValue<UnitOfWorkList<CloseTradeBaseObject>> m_TargetCloseTradeObjects;
+    private DeferredValue<UnitOfWorkList<CloseTradeBaseObject>> m_PendingCloseTradeObjects;
 
     #endregion
 
@@ -61,8 +61,8 @@ public sealed partial class CloseTradesRepository : DataSourceBase
     {
         // Both subsets are deferred and built only on first access, each with its own unit of work
         // taken from the provider.
-        m_ActiveCloseTradeObjects = CalculateCloseTradeObjectSubsetLazy(eUnitOfWork, eUser, true);
-        m_TargetCloseTradeObjects = CalculateCloseTradeObjectSubsetLazy(eUnitOfWork, eUser, false);
+        m_SettledCloseTradeObjects = CalculateCloseTradeObjectSubsetLazy(eUnitOfWork, eUser, true);
+        m_PendingCloseTradeObjects = CalculateCloseTradeObjectSubsetLazy(eUnitOfWork, eUser, false);
     }
 
     private static DeferredValue<UnitOfWorkList<CloseTradeBaseObject>> CalculateCloseTradeObjectSubsetLazy(
@@ -82,7 +82,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
     private static ModelObjectFactory<CloseTradeBaseObject> GetCloseTradeShareCreator(UserObject user)
     {
-        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (testUnitOfWork, key) =>
+        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (unitOfWork, key) =>
         {
             // The key must hold exactly the matching open trade type; any other argument is
             // rejected before a close trade is created in the unit of work.
@@ -91,17 +91,17 @@ public sealed partial class CloseTradesRepository : DataSourceBase
                 throw new ArgumentException(StringResolver.GetString(-997518449));
             }
 
-            var testCloseTradeShareObject = new CloseShareTradeObject(testUnitOfWork);
+            var closeTrade = new CloseShareTradeObject(unitOfWork);
 
             // The open trade is fetched into the factory's unit of work so the copied ticker,
             // account and rate objects belong to the same session as the new close trade.
-            var testOpenTradeShareObject = GetModelObject(testUnitOfWork, (OpenShareTradeObject) key[0]);
+            var openTrade = GetModelObject(unitOfWork, (OpenShareTradeObject) key[0]);
 
-            CloseTradeObjectsGetCloseTradeFunction(testUnitOfWork, user, testCloseTradeShareObject,
-                testOpenTradeShareObject);
+            InitializeCloseTrade(unitOfWork, user, closeTrade,
+                openTrade);
 
 
-            return testCloseTradeShareObject;
+            return closeTrade;
         };
 
         return eCloseTradeFactory;
@@ -109,21 +109,21 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
     private static ModelObjectFactory<CloseTradeBaseObject> GetCloseTradeShareMarginCreator(UserObject user)
     {
-        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (eTestUnitOfWork, eKey) =>
+        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (unitOfWork, key) =>
         {
-            if (StaWindowHelper.ArgumentsMatch(false, eKey, new Type[] { typeof(OpenShareMarginTradeObject) }) == false)
+            if (StaWindowHelper.ArgumentsMatch(false, key, new Type[] { typeof(OpenShareMarginTradeObject) }) == false)
             {
                 throw new ArgumentException(StringResolver.GetString(-997519317));
             }
 
-            var eTestCloseTradeShareObject = new CloseShareMarginTradeObject(eTestUnitOfWork);
+            var closeTrade = new CloseShareMarginTradeObject(unitOfWork);
 
-            var eTestOpenTradeShareObject = GetModelObject(eTestUnitOfWork, (OpenShareMarginTradeObject) eKey[0]);
+            var openTrade = GetModelObject(unitOfWork, (OpenShareMarginTradeObject) key[0]);
 
-            CloseTradeObjectsGetCloseTradeFunction(eTestUnitOfWork, user, eTestCloseTradeShareObject,
-                eTestOpenTradeShareObject);
+            InitializeCloseTrade(unitOfWork, user, closeTrade,
+                openTrade);
 
-            return eTestCloseTradeShareObject;
+            return closeTrade;
         };
 
         return eCloseTradeFactory;
@@ -131,21 +131,21 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
     private static ModelObjectFactory<CloseTradeBaseObject> GetCloseTradeFuturesCreator(UserObject user)
     {
-        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (testUnitOfWork, key) =>
+        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (unitOfWork, key) =>
         {
             if (StaWindowHelper.ArgumentsMatch(false, key, new Type[] { typeof(OpenFuturesTradeObject) }) == false)
             {
                 throw new ArgumentException(StringResolver.GetString(-997519155));
             }
 
-            var testCloseTradeShareObject = new CloseFuturesTradeObject(testUnitOfWork);
+            var closeTrade = new CloseFuturesTradeObject(unitOfWork);
 
-            var testOpenTradeShareObject = GetModelObject(testUnitOfWork, (OpenFuturesTradeObject) key[0]);
+            var openTrade = GetModelObject(unitOfWork, (OpenFuturesTradeObject) key[0]);
 
-            CloseTradeObjectsGetCloseTradeFunction(testUnitOfWork, user, testCloseTradeShareObject,
-                testOpenTradeShareObject);
+            InitializeCloseTrade(unitOfWork, user, closeTrade,
+                openTrade);
 
-            return testCloseTradeShareObject;
+            return closeTrade;
         };
 
         return eCloseTradeFactory;
@@ -153,39 +153,39 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
     private static ModelObjectFactory<CloseTradeBaseObject> GetCloseTradeForexCreator(UserObject user)
     {
-        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (testUnitOfWork, key) =>
+        ModelObjectFactory<CloseTradeBaseObject> eCloseTradeFactory = (unitOfWork, key) =>
         {
             if (StaWindowHelper.ArgumentsMatch(false, key, new Type[] { typeof(OpenForexTradeObject) }) == false)
             {
                 throw new ArgumentException(StringResolver.GetString(-997518340));
             }
 
-            var eTestCloseTradeForexObject = new CloseForexTradeObject(testUnitOfWork);
+            var closeTrade = new CloseForexTradeObject(unitOfWork);
 
-            var eTestOpenTradeForexObject = GetModelObject(testUnitOfWork, (OpenForexTradeObject) key[0]);
+            var openTrade = GetModelObject(unitOfWork, (OpenForexTradeObject) key[0]);
 
-            CloseTradeObjectsGetCloseTradeFunction(testUnitOfWork, user, eTestCloseTradeForexObject,
-                eTestOpenTradeForexObject);
+            InitializeCloseTrade(unitOfWork, user, closeTrade,
+                openTrade);
 
-            return eTestCloseTradeForexObject;
+            return closeTrade;
         };
 
         return eCloseTradeFactory;
     }
 
-    private static void CloseTradeObjectsGetCloseTradeFunction(UnitOfWork testUnitOfWork, UserObject user,
-        CloseTradeBaseObject testCloseTrade, OpenTradeBaseObject testOpenTrade)
+    private static void InitializeCloseTrade(UnitOfWork unitOfWork, UserObject user,
+        CloseTradeBaseObject closeTrade, OpenTradeBaseObject openTrade)
     {
-        testCloseTrade.UserObject = GetModelObject(testUnitOfWork, user);
-        testCloseTrade.TickerBaseObject = testOpenTrade.TickerBaseObject;
-        testCloseTrade.AccountObject = testOpenTrade.AccountObject;
+        closeTrade.UserObject = GetModelObject(unitOfWork, user);
+        closeTrade.TickerBaseObject = openTrade.TickerBaseObject;
+        closeTrade.AccountObject = openTrade.AccountObject;
 
         // The close trade gets its own conversion rate object copied field by field from the open
         // trade, so later edits to one rate never change the other.
-        testCloseTrade.CurrencyConversionRateObject = new CurrencyConversionRateObject(testUnitOfWork);
-        testCloseTrade.CurrencyConversionRateObject.SourceCurrencyObject = testOpenTrade.CurrencyConversionRateObject.SourceCurrencyObject;
-        testCloseTrade.CurrencyConversionRateObject.ConversionRate = testOpenTrade.CurrencyConversionRateObject.ConversionRate;
-        testCloseTrade.CurrencyConversionRateObject.TargetCurrencyObject = testOpenTrade.CurrencyConversionRateObject.TargetCurrencyObject;
+        closeTrade.CurrencyConversionRateObject = new CurrencyConversionRateObject(unitOfWork);
+        closeTrade.CurrencyConversionRateObject.SourceCurrencyObject = openTrade.CurrencyConversionRateObject.SourceCurrencyObject;
+        closeTrade.CurrencyConversionRateObject.ConversionRate = openTrade.CurrencyConversionRateObject.ConversionRate;
+        closeTrade.CurrencyConversionRateObject.TargetCurrencyObject = openTrade.CurrencyConversionRateObject.TargetCurrencyObject;
     }
 
     private void CloseTradeObjects_MasterDataChanged(object sender, ValueEventArgs<CloseTradeBaseObject> e)
@@ -219,12 +219,12 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
     public SortableBindingList<CloseTradeBaseObject> GetPrimaryTrades()
     {
-        return m_ActiveCloseTradeObjects.Value.GetBindingList();
+        return m_SettledCloseTradeObjects.Value.GetBindingList();
     }
 
     public SortableBindingList<CloseTradeBaseObject> GetSecondaryTrades()
     {
-        return m_TargetCloseTradeObjects.Value.GetBindingList();
+        return m_PendingCloseTradeObjects.Value.GetBindingList();
     }
 
     public IModelHolder<CloseTradeBaseObject> CreateCloseTradeQuery()
@@ -232,16 +232,16 @@ public sealed partial class CloseTradesRepository : DataSourceBase
         return GetContext2().GetObjectSet<CloseTradeBaseObject>(GetCloseTrades());
     }
 
-    public IObjectCollection<CloseTradeBaseObject, T> CreateTypedCloseTrades<T>(T testCloseTrade)
+    public IObjectCollection<CloseTradeBaseObject, T> CreateTypedCloseTrades<T>(T closeTrade)
         where T : CloseTradeBaseObject
     {
-        return GetContext2().GetChildCollection<CloseTradeBaseObject, T>(GetCloseTrades(), testCloseTrade);
+        return GetContext2().GetChildCollection<CloseTradeBaseObject, T>(GetCloseTrades(), closeTrade);
     }
 
-    public IModelCollection<CloseTradeBaseObject, T> CreateTypedCloseTradeSet<T>(T testCloseTrade)
+    public IModelCollection<CloseTradeBaseObject, T> CreateTypedCloseTradeSet<T>(T closeTrade)
         where T : CloseTradeBaseObject
     {
-        return GetContext2().GetNestedCollection<CloseTradeBaseObject, T>(GetCloseTrades(), testCloseTrade);
+        return GetContext2().GetNestedCollection<CloseTradeBaseObject, T>(GetCloseTrades(), closeTrade);
     }
 
     public override void OnRelevantChange()
@@ -253,14 +253,14 @@ public sealed partial class CloseTradesRepository : DataSourceBase
             GetCloseTrades().Refresh();
         }
 
-        if (m_ActiveCloseTradeObjects.HasValue())
+        if (m_SettledCloseTradeObjects.HasValue())
         {
-            m_ActiveCloseTradeObjects.Value.Refresh();
+            m_SettledCloseTradeObjects.Value.Refresh();
         }
 
-        if (m_TargetCloseTradeObjects.HasValue())
+        if (m_PendingCloseTradeObjects.HasValue())
         {
-            m_TargetCloseTradeObjects.Value.Refresh();
+            m_PendingCloseTradeObjects.Value.Refresh();
         }
 
         // Listeners are notified even when nothing had been loaded yet.
@@ -297,10 +297,10 @@ public sealed partial class CloseTradesRepository : DataSourceBase
             // The all-users flag widens the match to every user's trades for this ticker, so
             // with it set the user key is ignored entirely; ticker and the date bound still apply,
             // and the date is inclusive.
-            var eFilteredTrades = eCloseTrades.Where(testTradeBase =>
-                (testTradeBase.UserObject.Oid == user.Oid || allUsers == true)
-                && testTradeBase.TickerBaseObject.Oid == fromTicker.Oid
-                && testTradeBase.TransactionDateTime >= effectiveDateTime);
+            var eFilteredTrades = eCloseTrades.Where(trade =>
+                (trade.UserObject.Oid == user.Oid || allUsers == true)
+                && trade.TickerBaseObject.Oid == fromTicker.Oid
+                && trade.TransactionDateTime >= effectiveDateTime);
 
             foreach (var eFilterTrade in eFilteredTrades)
             {
@@ -317,7 +317,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
         }
     }
 
-    private static void ReloadCloseTradeQuantity(UnitOfWork eUnitOfWork, CloseTradeBaseObject testDbObject,
+    private static void UpdateCloseTradeQuantities(UnitOfWork eUnitOfWork, CloseTradeBaseObject closeTrade,
         UserSellQuantitiesList selectedData)
     {
         foreach (var eUserSellQuantity in selectedData.BusinessModels)
@@ -352,7 +352,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
                 // rows are created.
                 if (eUserSellQuantity.QuantityToSell > 0)
                 {
-                    var eNewCloseQuantityObject = new CloseTradeQuantityObject(eUnitOfWork) { Quantity = eUserSellQuantity.QuantityToSell, CloseTradeBaseObject = testDbObject };
+                    var eNewCloseQuantityObject = new CloseTradeQuantityObject(eUnitOfWork) { Quantity = eUserSellQuantity.QuantityToSell, CloseTradeBaseObject = closeTrade };
 
                     // The new row is attached on the open trade's side so it is linked to both the
                     // open quantity it covers and this close trade.
@@ -368,16 +368,16 @@ public sealed partial class CloseTradesRepository : DataSourceBase
         }
     }
 
-    public static void ApplySellQuantities(CloseTradeBaseObject testDbObject,
+    public static void ApplySellQuantities(CloseTradeBaseObject closeTrade,
         UserSellQuantitiesList selectedData)
     {
-        ReloadCloseTradeQuantity(testDbObject.UnitOfWork, testDbObject, selectedData);
+        UpdateCloseTradeQuantities(closeTrade.UnitOfWork, closeTrade, selectedData);
     }
 
     /// <summary>
     /// This overload takes no sell quantities and leaves the trade unchanged.
     /// </summary>
-    public static void ApplySellQuantities(CloseTradeBaseObject testDbObject)
+    public static void ApplySellQuantities(CloseTradeBaseObject closeTrade)
     {
     }
 
@@ -385,31 +385,31 @@ public sealed partial class CloseTradesRepository : DataSourceBase
     /// Runs the same update as ApplySellQuantities; both write the edited quantities into the close
     /// trade's own unit of work.
     /// </summary>
-    public static void RefreshSellQuantities(CloseTradeBaseObject testDbObject,
+    public static void RefreshSellQuantities(CloseTradeBaseObject closeTrade,
         UserSellQuantitiesList selectedData)
     {
-        ReloadCloseTradeQuantity(testDbObject.UnitOfWork, testDbObject, selectedData);
+        UpdateCloseTradeQuantities(closeTrade.UnitOfWork, closeTrade, selectedData);
     }
 
-    public static ChangeLogWriter<T> CreateTradeSelection<T>(UserObject user, IObjectEvents<T> testEvents)
+    public static ChangeLogWriter<T> CreateTradeSelection<T>(UserObject user, IObjectEvents<T> events)
         where T : CloseTradeBaseObject
     {
-        return new ChangeLogWriter<T>(user, false, StringResolver.GetString(-997519047), testEvents);
+        return new ChangeLogWriter<T>(user, false, StringResolver.GetString(-997519047), events);
     }
 
     /// <summary>
     /// Extends the basic change log writer with the trade's expenses and trading notes, so changes
     /// to those are logged against the close trade.
     /// </summary>
-    public static ChangeLogWriter<T> CreateTradeSelection<T>(UserObject user, IObjectEvents<T> testEvents,
-        T testCloseTrade, IObjectRepository<TradeExpenseObject> testExpenses,
-        IObjectRepository<TradingNoteObject> testTradingNotes)
+    public static ChangeLogWriter<T> CreateTradeSelection<T>(UserObject user, IObjectEvents<T> events,
+        T closeTrade, IObjectRepository<TradeExpenseObject> expenses,
+        IObjectRepository<TradingNoteObject> tradingNotes)
         where T : CloseTradeBaseObject
     {
-        var eChangeLogWriter = CreateTradeSelection(user, testEvents);
+        var eChangeLogWriter = CreateTradeSelection(user, events);
 
-        eChangeLogWriter.AddAssociation<TradeExpenseObject>(testCloseTrade, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), testExpenses);
-        eChangeLogWriter.AddAssociation<TradingNoteObject>(testCloseTrade, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), testTradingNotes);
+        eChangeLogWriter.AddAssociation<TradeExpenseObject>(closeTrade, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), expenses);
+        eChangeLogWriter.AddAssociation<TradingNoteObject>(closeTrade, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), tradingNotes);
 
         return eChangeLogWriter;
     }
@@ -422,26 +422,26 @@ public sealed partial class CloseTradesRepository : DataSourceBase
     /// The open trade is passed as the single key argument the registered share creator expects;
     /// the other typed helpers follow the same pattern for their trade types.
     /// </summary>
-    public static CloseShareTradeObject CreateCloseShareTrade(IObjectRepository<CloseTradeBaseObject> testCloseTrades,
-        OpenShareTradeObject testOpenTrade)
+    public static CloseShareTradeObject CreateCloseShareTrade(IObjectRepository<CloseTradeBaseObject> closeTrades,
+        OpenShareTradeObject openTrade)
     {
-        return testCloseTrades.CreateObject<CloseShareTradeObject>(new object[] { testOpenTrade });
+        return closeTrades.CreateObject<CloseShareTradeObject>(new object[] { openTrade });
     }
 
     public static CloseShareMarginTradeObject CreateCloseShareMarginTrade(
-        IObjectRepository<CloseTradeBaseObject> testCloseTrades, OpenShareMarginTradeObject testOpenTrade)
+        IObjectRepository<CloseTradeBaseObject> closeTrades, OpenShareMarginTradeObject openTrade)
     {
-        return testCloseTrades.CreateObject<CloseShareMarginTradeObject>(new object[] { testOpenTrade });
+        return closeTrades.CreateObject<CloseShareMarginTradeObject>(new object[] { openTrade });
     }
 
-    public static CloseFuturesTradeObject CreateCloseFuturesTrade(IObjectRepository<CloseTradeBaseObject> testCloseTrades, OpenFuturesTradeObject testOpenTrade)
+    public static CloseFuturesTradeObject CreateCloseFuturesTrade(IObjectRepository<CloseTradeBaseObject> closeTrades, OpenFuturesTradeObject openTrade)
     {
-        return testCloseTrades.CreateObject<CloseFuturesTradeObject>(new object[] { testOpenTrade });
+        return closeTrades.CreateObject<CloseFuturesTradeObject>(new object[] { openTrade });
     }
 
-    public static CloseForexTradeObject CreateCloseForexTrade(IObjectRepository<CloseTradeBaseObject> testCloseTrades, OpenForexTradeObject testOpenTrade)
+    public static CloseForexTradeObject CreateCloseForexTrade(IObjectRepository<CloseTradeBaseObject> closeTrades, OpenForexTradeObject openTrade)
     {
-        return testCloseTrades.CreateObject<CloseForexTradeObject>(new object[] { testOpenTrade });
+        return closeTrades.CreateObject<CloseForexTradeObject>(new object[] { openTrade });
     }
 
     #endregion Type-safe access to methods
