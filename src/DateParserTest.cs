@@ -6,14 +6,12 @@ public sealed class DateParserTest : MigrationBase
 {
     protected override void ExecuteUp()
     {
-        DateParserTest migration = this;
-
         // The typed null value is passed with the first script; the second script is first wrapped
         // by the formatter.
         int? value = null;
-        migration.ExecuteCommand(StringResolver.GetString(-997552500), value);
+        ExecuteCommand(StringResolver.GetString(-997552500), value);
 
-        migration.ExecuteCommand(StringFormatter.FormatWrapped(StringResolver.GetString(-997552923)), null);
+        ExecuteCommand(StringFormatter.FormatWrapped(StringResolver.GetString(-997552923)), null);
 
     }
 

@@ -144,8 +144,7 @@ public sealed class FormulaRepository : DataSourceBase
 
   public static bool HasFormulaWithName(UnitOfWork unitOfWork, bool inTransaction, string name)
   {
-    var formulaObject = TryGetFormulaByName(unitOfWork, inTransaction, name, out var _);
-    return formulaObject;
+    return TryGetFormulaByName(unitOfWork, inTransaction, name, out var _);
   }
 
   /// <summary>

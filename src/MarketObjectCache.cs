@@ -79,18 +79,15 @@ public sealed class MarketObjectCache : DataSourceBase {
     }
 
     public IModelHolder<MarketObject> CreateMarketQuery() {
-        var unitOfWork = this.GetContext2();
-        return unitOfWork.GetObjectSet<MarketObject>(this.GetAllMarkets());
+        return this.GetContext2().GetObjectSet<MarketObject>(this.GetAllMarkets());
     }
 
     public IObjectCollection<MarketObject, MarketObject> CreateMarketSelection(MarketObject market) {
-        var unitOfWork = this.GetContext2();
-        return unitOfWork.GetChildCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
+        return this.GetContext2().GetChildCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
     }
 
     public IModelCollection<MarketObject, MarketObject> CreateMarketLookup(MarketObject market) {
-        var unitOfWork = this.GetContext2();
-        return unitOfWork.GetNestedCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
+        return this.GetContext2().GetNestedCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
     }
 
     public static ChangeLogWriter<MarketObject> CreateMarketRequest(UserObject user, IObjectEvents<MarketObject> events) {

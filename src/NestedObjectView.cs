@@ -49,16 +49,12 @@ public sealed class NestedObjectView<T_collectionType, T_modelType> : EventedMod
         // Built on first read, so the nested copies of the whole collection are only made when
         // GetChildren is asked for.
         cachedOtherObjects = new DeferredValue<ReadOnlyCollection<T_collectionType>>(() => {
-            T_collectionType tempDatabaseModelObject = null;
-
             // Sized up front to the current count; items added to the collection after the first
             // read are not picked up.
             var tempCollection = new List<T_collectionType>(iDatabaseModelObjectCollection.DatabaseModelObjectCollection.Count);
 
             foreach(var databaseModelObject in iDatabaseModelObjectCollection.DatabaseModelObjectCollection) {
-                tempDatabaseModelObject = databaseModelObject;
-
-                tempCollection.Add(iDatabase.CurrentUnitOfWork.GetNestedObject(tempDatabaseModelObject));
+                tempCollection.Add(iDatabase.CurrentUnitOfWork.GetNestedObject(databaseModelObject));
             }
 
             return tempCollection.AsReadOnly();

@@ -476,15 +476,13 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
         internal IList<global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject> GetCloseTradeQuantities(global::PortfolioManager.DatabaseModel.OpenTradeQuantityObject quantity)
         {
-            var source = quantity;
-            var closeTrades = source.CloseTradeQuantityObjects;
+            var closeTrades = quantity.CloseTradeQuantityObjects;
             return closeTrades;
         }
 
         internal CloseTradeBaseObject GetCloseTradeBase(global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject quantity)
         {
-            var source = quantity;
-            var closeTrade = source.CloseTradeBaseObject;
+            var closeTrade = quantity.CloseTradeBaseObject;
             return closeTrade;
         }
 
@@ -493,22 +491,19 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         /// </summary>
         internal int GetOrder(global::PortfolioManager.DatabaseModel.OpenTradeQuantityObject quantity)
         {
-            var source = quantity;
-            var order = source.Order;
+            var order = quantity.Order;
             return order;
         }
 
         internal System.DateTime GetEffectiveDate(global::PortfolioManager.DatabaseModel.OpenTradeQuantityObject quantity)
         {
-            var source = quantity;
-            var effectiveDate = source.EffectiveDateTime;
+            var effectiveDate = quantity.EffectiveDateTime;
             return effectiveDate;
         }
 
         internal decimal GetCloseQuantity(global::PortfolioManager.DatabaseModel.CloseTradeQuantityObject quantity)
         {
-            var source = quantity;
-            var closeQuantity = source.Quantity;
+            var closeQuantity = quantity.Quantity;
             return closeQuantity;
         }
     }

@@ -102,11 +102,9 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     }
     #endregion
 
-    public IEnumerable<TickerBaseObject> GetTickers(bool a)
+    public IEnumerable<TickerBaseObject> GetTickers(bool forceReload)
     {
-        bool b = a;
-
         // Passes the flag on along with this instance's user.
-        return GetTickers(b, this.user);
+        return GetTickers(forceReload, this.user);
     }
 }

@@ -8,17 +8,13 @@ public sealed class SessionSaveHook : TypedWeakEventManager<SessionSaveHook, Dev
 {
     protected override void OnSourceDetached(DevExpress.Xpo.Session source)
     {
-        var session = source;
-        var manager = this;
         // Must detach the same DeliverEvent handler that attach added, or the session keeps a
         // reference to this manager.
-        session.ObjectSaving -= new DevExpress.Xpo.ObjectManipulationEventHandler(manager.DeliverEvent);
+        source.ObjectSaving -= new DevExpress.Xpo.ObjectManipulationEventHandler(DeliverEvent);
     }
 
     protected override void OnSourceAttached(DevExpress.Xpo.Session source)
     {
-        var session = source;
-        var manager = this;
-        session.ObjectSaving += new DevExpress.Xpo.ObjectManipulationEventHandler(manager.DeliverEvent);
+        source.ObjectSaving += new DevExpress.Xpo.ObjectManipulationEventHandler(DeliverEvent);
     }
 }

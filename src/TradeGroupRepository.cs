@@ -60,17 +60,16 @@ public sealed class TradeGroupRepository : DataSourceBase
         {
             // Restricts the loaded groups to those whose UserObject reference matches this user's
             // Oid.
-            Func<UnitOfWork, CriteriaOperator> criteriaOperatorMethodDelegate = foo => new BinaryOperator("UserObject.Oid", user.Oid);
+            Func<UnitOfWork, CriteriaOperator> criteriaOperatorMethodDelegate = unitOfWork => new BinaryOperator("UserObject.Oid", user.Oid);
 
-            var x = unitOfWorkProvider.GetObjectsByCriteria<TradeGroupObject>(criteriaOperatorMethodDelegate);
+            var groups = unitOfWorkProvider.GetObjectsByCriteria<TradeGroupObject>(criteriaOperatorMethodDelegate);
 
-            x.AddMapping(typeof(TradeGroupObject), ModelObjectMethodDelegate(user));
+            groups.AddMapping(typeof(TradeGroupObject), ModelObjectMethodDelegate(user));
 
-            var result = x;
             // The collection is bound to the same trigger as the repository, so a reload reaches
             // both.
-            BindRefresh(result, new[] { Views.ReloadRequestType.ReloadTradeGroups });
-            return result;
+            BindRefresh(groups, new[] { Views.ReloadRequestType.ReloadTradeGroups });
+            return groups;
         });
     }
 
