@@ -78,7 +78,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 		CurrencyConversionRateObject currencyConversionRateObject = args.GetValue().CurrencyConversionRateObject;
 		// Reference comparison on the model objects. The rate is reset only when both sides are
 		// the same currency instance, and otherwise left as entered.
-		if ((object)currencyConversionRateObject.SourceCurrencyObject == (object)currencyConversionRateObject.TargetCurrencyObject)
+		if (currencyConversionRateObject.SourceCurrencyObject == currencyConversionRateObject.TargetCurrencyObject)
 			currencyConversionRateObject.ConversionRate = decimal.One;
 	}
 

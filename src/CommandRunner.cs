@@ -21,7 +21,7 @@ internal sealed class CommandRunner : ConnectionCommand
         {
             // The server-side wait is the configured timeout in whole seconds, and the client
             // timeout is switched off so the server timeout is the only limit.
-            command.CommandText = string.Format(StringResolver.GetString(-997589993), (object)GetTableName(), (object)(int)GetCommandTimeout().TotalSeconds);
+            command.CommandText = string.Format(StringResolver.GetString(-997589993), GetTableName(), (int)GetCommandTimeout().TotalSeconds);
             command.CommandTimeout = 0;
             command.ExecuteNonQuery();
         }
@@ -32,14 +32,14 @@ internal sealed class CommandRunner : ConnectionCommand
         using (DbCommand dbCommand = GetConnection().CreateCommand())
         {
             // Ends the operation on the same table name that BeginOperation used.
-            dbCommand.CommandText = string.Format(StringResolver.GetString(-997589783), (object)GetTableName());
+            dbCommand.CommandText = string.Format(StringResolver.GetString(-997589783), GetTableName());
             dbCommand.ExecuteNonQuery();
         }
     }
 
-    protected override string BuildSelectQuery() => string.Format(StringResolver.GetString(-997589816), (object)pfa());
+    protected override string BuildSelectQuery() => string.Format(StringResolver.GetString(-997589816), pfa());
 
-    protected override string BuildInsertSql() => string.Format(StringResolver.GetString(-997589745), (object)pfa());
+    protected override string BuildInsertSql() => string.Format(StringResolver.GetString(-997589745), pfa());
 
-    protected override string BuildDeleteSql() => string.Format(StringResolver.GetString(-997589560), (object)pfa());
+    protected override string BuildDeleteSql() => string.Format(StringResolver.GetString(-997589560), pfa());
 }

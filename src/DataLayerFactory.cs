@@ -13,7 +13,7 @@ public sealed class DataLayerFactory
 
     static DataLayerFactory()
     {
-        connectionString = string.Format(StringResolver.GetString(-997591785), (object)StringResolver.GetString(-997604378), (object)StringResolver.GetString(-997604709), (object)FirebirdConnectionSettings.GetConnectionString());
+        connectionString = string.Format(StringResolver.GetString(-997591785), StringResolver.GetString(-997604378), StringResolver.GetString(-997604709), FirebirdConnectionSettings.GetConnectionString());
         // Built once and shared by every data layer, so table names are fixed for the life of the
         // process.
         dictionary = BuildDictionary(TableNameMode.None);

@@ -220,7 +220,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
 
     public override void DeleteItem(T databaseModelObject)
     {
-        ((LightModelObjectBase)databaseModelObject).DeleteFromSession();
+        databaseModelObject.DeleteFromSession();
     }
 
     /// <summary>

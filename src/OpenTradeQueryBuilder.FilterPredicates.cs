@@ -35,7 +35,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
     private static Expression<Func<OpenTradeBaseObject, bool>> FilterOpenTradesByPositionType(
         Expression<Func<OpenTradeBaseObject, bool>> predicateLeftPart, SourceDescriptor positionFilter)
-            => predicateLeftPart.And(m => (int)m.PositionType == (int)positionFilter.PositionType);
+            => predicateLeftPart.And(m => m.PositionType == positionFilter.PositionType);
 
     private static Expression<Func<CloseTradeQuantityObject, bool>> FilterCloseTradesByInstrumentType(
         Expression<Func<CloseTradeQuantityObject, bool>> predicateLeftPart, SourceDescriptor positionFilter)
@@ -71,7 +71,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     private static Expression<Func<CloseTradeQuantityObject, bool>> FilterCloseTradesByPositionType(
         Expression<Func<CloseTradeQuantityObject, bool>> predicateLeftPart, SourceDescriptor positionFilter)
             => predicateLeftPart.And(
-                m => (int)m.OpenTradeQuantityObject.OpenTradeBaseObject.PositionType == (int)positionFilter.PositionType);
+                m => m.OpenTradeQuantityObject.OpenTradeBaseObject.PositionType == positionFilter.PositionType);
 
     // Filters of one kind are joined with Or: a symbol, group or union matching any selected
     // entry passes. A null left part means no filter of that kind yet.

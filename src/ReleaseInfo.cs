@@ -18,7 +18,7 @@ public sealed class ReleaseInfo {
     this.description = description;
     this.typeInfo = typeInfo;
     // Blank or whitespace descriptions add nothing, so the name is then just the type name.
-    string suffix = string.IsNullOrWhiteSpace(Description) ? string.Empty : string.Format(StringResolver.GetString(-997652973), (object)Description);
+    string suffix = string.IsNullOrWhiteSpace(Description) ? string.Empty : string.Format(StringResolver.GetString(-997652973), Description);
     name = GetTypeInfo().Name + suffix;
   }
 

@@ -48,7 +48,7 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
         {
             // Deleted tickers are excluded and only instances of T0 are loaded, even though the
             // query runs over T1.
-            Func<UnitOfWork, CriteriaOperator> selector = uow => (new XPQuery<T1>((Session) uow)).TransformExpression(currency => currency.MarkedForDeletion == false && currency is T0);
+            Func<UnitOfWork, CriteriaOperator> selector = uow => (new XPQuery<T1>(uow)).TransformExpression(currency => currency.MarkedForDeletion == false && currency is T0);
             IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(selector);
             result.AddMapping(typeof(T0), new ModelObjectFactory<T1>(OnCreateViewModel));
             result.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerDeleted));
@@ -62,15 +62,15 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
         return new DeferredValue<IObjectRepository<T1>>(() =>
         {
             Func<UnitOfWork, CriteriaOperator> selector = uow =>
-                new XPQuery<T1>((Session) uow).TransformExpression(currency =>
+                new XPQuery<T1>(uow).TransformExpression(currency =>
                     currency.MarkedForDeletion == false && currency.MarketObject == market && currency is T0);
 
             IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(selector);
             // New tickers created through this collection are assigned the market, reloaded in the
             // unit of work in which the ticker is created.
-            result.AddMapping(typeof(T0), new ModelObjectFactory<T1>((uow, arguments) => { var tbo = (TickerBaseObject) (object) _selector(uow);
+            result.AddMapping(typeof(T0), new ModelObjectFactory<T1>((uow, arguments) => { var tbo = _selector(uow);
                                                    tbo.MarketObject = GetModelObject<MarketObject>(uow, market);
-                                                   return (T1) (object) tbo; }));
+                                                   return tbo; }));
             result.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerDeleted));
             BindRefresh(result, new[] { Views.ReloadRequestType.ReloadTickers });
             return result;
@@ -131,6 +131,6 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
 
     private T1 OnCreateViewModel(UnitOfWork unitOfWork, Object[] selector)
     {
-        return (T1) (object) _selector(unitOfWork);
+        return _selector(unitOfWork);
     }
 }

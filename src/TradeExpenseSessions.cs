@@ -155,7 +155,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		// When source and target currency of the to-trade rate are the same object, the rate is
 		// forced unavailable so it is reset to one below; the check is by reference, so two
 		// distinct objects for the same currency are not caught.
-		if ((Object)tradeExpenseObject.ToTradeCurrencyCurrencyConversionRateObject.SourceCurrencyObject == (Object)tradeExpenseObject.ToTradeCurrencyCurrencyConversionRateObject.TargetCurrencyObject)
+		if (tradeExpenseObject.ToTradeCurrencyCurrencyConversionRateObject.SourceCurrencyObject == tradeExpenseObject.ToTradeCurrencyCurrencyConversionRateObject.TargetCurrencyObject)
 		{
 			tradeExpenseObject.IsToTradeCurrencyCurrencyConversionRateAvailable = false;
 		}
@@ -185,7 +185,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		}
 		// This check runs after the copy above, so a same-currency pair still ends at one even if
 		// the trade's rate was just copied in.
-		if ((Object)tradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.SourceCurrencyObject == (Object)tradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.TargetCurrencyObject)
+		if (tradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.SourceCurrencyObject == tradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.TargetCurrencyObject)
 		{
 			tradeExpenseObject.IsToAccountCurrencyCurrencyConversionRateAvailable = false;
 			tradeExpenseObject.ToAccountCurrencyCurrencyConversionRateObject.ConversionRate = Decimal.One;

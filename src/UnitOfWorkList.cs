@@ -104,14 +104,14 @@ public sealed class UnitOfWorkList<T> : IDisposable
     {
         ThrowIfDisposed();
         var databaseQuery = new XpoQueryCache<T>(databaseQueryFunction);
-        SetDataSource((IObjectQuery<T>)databaseQuery);
+        SetDataSource(databaseQuery);
     }
 
     public void SetDataSource(Func<UnitOfWork, CriteriaOperator> databaseQueryFunction)
     {
         ThrowIfDisposed();
         var databaseQuery = new CriteriaObjectQuery<T>(databaseQueryFunction);
-        SetDataSource((IObjectQuery<T>)databaseQuery);
+        SetDataSource(databaseQuery);
     }
 
     public void SetDataSource(IObjectQuery<T> databaseQuery)
@@ -135,7 +135,7 @@ public sealed class UnitOfWorkList<T> : IDisposable
     {
         ThrowIfDisposed();
         var databaseQuery = new XpoQueryCache<T>(databaseQueryFunction);
-        RefreshDataSource((IObjectQuery<T>)databaseQuery);
+        RefreshDataSource(databaseQuery);
     }
 
     /// <summary>
@@ -145,7 +145,7 @@ public sealed class UnitOfWorkList<T> : IDisposable
     {
         ThrowIfDisposed();
         var databaseQuery = new CriteriaObjectQuery<T>(databaseQueryFunction);
-        RefreshDataSource((IObjectQuery<T>)databaseQuery);
+        RefreshDataSource(databaseQuery);
     }
 
     /// <summary>
