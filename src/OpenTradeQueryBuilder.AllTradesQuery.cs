@@ -66,7 +66,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                         predicateOpenTradeBase = ExpressionComposer.And<OpenTradeBaseObject>(predicateOpenTradeBase,
                             o =>
                                 o.TransactionDateTime <= toDate &&
-                                ((int)o.CurrentOpenTradeQuantityObject.SoldStatus != 1 ||
+                                (o.CurrentOpenTradeQuantityObject.SoldStatus != OpenTradeSoldStatus.Sold ||
                                  o.OpenTradeQuantityObjects.Any(
                                      m =>
                                          m.CloseTradeQuantityObjects.Any(

@@ -19,7 +19,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase {
         return (from ticker in new XPQuery<TickerBaseObject>(owner.UnitOfWork, forceReload)
                 join trade in new XPQuery<OpenTradeBaseObject>(owner.UnitOfWork, forceReload) on ticker equals trade.TickerBaseObject
                 where trade.UserObject == owner && trade.IsPending == false && trade.IsIncomePending == false
-                && trade.CurrentOpenTradeQuantityObject.SoldStatus == 0
+                && trade.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None
                 select ticker).Distinct();
     }
     /// <summary>
@@ -28,7 +28,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase {
     public static IEnumerable<OpenTradeBaseObject> GetUnsoldTrades(Boolean forceReload, UserObject owner, TickerBaseObject tickerObject) {
         return (from trade in new XPQuery<OpenTradeBaseObject>(owner.UnitOfWork, forceReload)
                 where trade.UserObject == owner && trade.IsPending == false && trade.IsIncomePending == false
-                && trade.CurrentOpenTradeQuantityObject.SoldStatus == 0 && trade.TickerBaseObject == tickerObject
+                && trade.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None && trade.TickerBaseObject == tickerObject
                 select trade).Distinct();
     }
     /// <summary>

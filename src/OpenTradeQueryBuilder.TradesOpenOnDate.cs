@@ -29,7 +29,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                   && otbo1.IsPending == false
                   && otbo1.IsIncomePending == false
                   && otbo1.TransactionDateTime.Date < lastSoldDateTime.Date
-                  && ((otbo1.CurrentOpenTradeQuantityObject.SoldStatus == 0) || (otbo1.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
+                  && ((otbo1.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None) || (otbo1.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
                   && (otbo1 is OpenShareTradeObject || otbo1 is OpenShareMarginTradeObject)
             select new { otbo = otbo1, tbo = tbo };
 
@@ -49,7 +49,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                   && otbo1.IsPending == false
                   && otbo1.IsIncomePending == false
                   && otbo1.TransactionDateTime.Date < lastSoldDateTime
-                  && ((otbo1.CurrentOpenTradeQuantityObject.SoldStatus == 0) || (otbo1.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
+                  && ((otbo1.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None) || (otbo1.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
                   && (otbo1 is OpenShareTradeObject || otbo1 is OpenShareMarginTradeObject)
                   && otbo1.TickerBaseObject == tickerBaseObject
             select otbo1;
