@@ -7,11 +7,11 @@ using PortfolioManager.DatabaseModel;
 public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 {
     private static Expression<Func<OpenTradeBaseObject, bool>> FilterOpenTradesByInstrumentType(
-        Expression<Func<OpenTradeBaseObject, bool>> predicateLeftPart, SourceDescriptor positionFilter)
+        Expression<Func<OpenTradeBaseObject, bool>> predicateLeftPart, SourceDescriptor instrumentFilter)
     {
         // Each case narrows the query to one trade subclass. Any other InstrumentType value throws
         // rather than leaving the filter unnarrowed.
-        switch (positionFilter.InstrumentType)
+        switch (instrumentFilter.InstrumentType)
         {
             case InstrumentType.Forex:
                 predicateLeftPart = predicateLeftPart.And(m => m is OpenForexTradeObject);
@@ -26,7 +26,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                 predicateLeftPart = predicateLeftPart.And(m => m is OpenShareMarginTradeObject);
                 break;
             default:
-                throw new InvalidEnumException(positionFilter.InstrumentType,
+                throw new InvalidEnumException(instrumentFilter.InstrumentType,
                     "Not supported instrument type.");
         }
 
@@ -38,11 +38,11 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
             => predicateLeftPart.And(m => m.PositionType == positionFilter.PositionType);
 
     private static Expression<Func<CloseTradeQuantityObject, bool>> FilterCloseTradesByInstrumentType(
-        Expression<Func<CloseTradeQuantityObject, bool>> predicateLeftPart, SourceDescriptor positionFilter)
+        Expression<Func<CloseTradeQuantityObject, bool>> predicateLeftPart, SourceDescriptor instrumentFilter)
     {
         // Matches on the closing trade's subclass and throws for an unsupported type, the same way
         // as the open-trade filter.
-        switch (positionFilter.InstrumentType)
+        switch (instrumentFilter.InstrumentType)
         {
             case InstrumentType.Forex:
                 predicateLeftPart = predicateLeftPart.And(
@@ -61,7 +61,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                     m => m.CloseTradeBaseObject is CloseShareMarginTradeObject);
                 break;
             default:
-                throw new InvalidEnumException(positionFilter.InstrumentType,
+                throw new InvalidEnumException(instrumentFilter.InstrumentType,
                     "Not supported instrument type.");
         }
 

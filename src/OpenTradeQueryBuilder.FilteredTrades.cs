@@ -45,10 +45,10 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase {
                 list.AddRange(BuildOpenTradeQuery(unitOfWork, forceReload, owner, filter));
                 break;
             case TradeFilterModeType.Closed:
-                list.AddRange(BuildSoldOpenTradeOids(unitOfWork, forceReload, owner, filter));
+                list.AddRange(BuildSoldOpenTradeQuery(unitOfWork, forceReload, owner, filter));
                 break;
             case TradeFilterModeType.All:
-                list.AddRange(BuildOpenTradeQuery2(unitOfWork, forceReload, owner, filter));
+                list.AddRange(BuildAllTradesQuery(unitOfWork, forceReload, owner, filter));
 
                 break;
             // Any mode without a case here throws instead of returning an empty list.

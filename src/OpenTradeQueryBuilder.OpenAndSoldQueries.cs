@@ -9,7 +9,7 @@ using PortfolioManager.DatabaseModel;
 public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 {
     // Builds the query for the open trades.
-    private static IEnumerable<OpenTradeBaseObject> BuildOpenTradeQuery(UnitOfWork u, bool IsHideFilterResult, UserObject CurrentUser, ITradeFilter TradeViewFilter)
+    private static IEnumerable<OpenTradeBaseObject> BuildOpenTradeQuery(UnitOfWork unitOfWork, bool forceReload, UserObject CurrentUser, ITradeFilter TradeViewFilter)
     {
         // The user is copied to a local so the expression trees capture that variable instead of
         // the parameter.
@@ -24,39 +24,39 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         Expression<Func<SymbolObject, bool>> SymbolFilterCriteria = null;
 
         // Filters the open trade based on modes and groups.
-        foreach (SourceDescriptor TradeViewObjectIndex in TradeViewFilter.AllFilters())
+        foreach (SourceDescriptor descriptor in TradeViewFilter.AllFilters())
         {
-            switch (TradeViewObjectIndex.GetKind())
+            switch (descriptor.GetKind())
             {
                 case SourceDescriptor.SourceKind.WatchList:
 
                     // Watch list criteria are kept in their own symbol expression and only applied
                     // when the query runs, because they filter symbols rather than trades.
-                    SymbolFilterCriteria = AddSymbolFilterCriteria(SymbolFilterCriteria, TradeViewObjectIndex);
+                    SymbolFilterCriteria = AddSymbolFilterCriteria(SymbolFilterCriteria, descriptor);
 
                     break;
 
                 case SourceDescriptor.SourceKind.TradeGroup:
 
                     // Build the criteria for the TradeGroup
-                    TradeGroupFilterCriteria = AddTradeGroupFilterCriteria(TradeGroupFilterCriteria, TradeViewObjectIndex);
+                    TradeGroupFilterCriteria = AddTradeGroupFilterCriteria(TradeGroupFilterCriteria, descriptor);
 
                     break;
 
                 case SourceDescriptor.SourceKind.TradeGroupUnion:
-                    TradeGroupUnionFilterCriteria = AddTradeGroupUnionFilterCriteria(TradeGroupUnionFilterCriteria, TradeViewObjectIndex);
+                    TradeGroupUnionFilterCriteria = AddTradeGroupUnionFilterCriteria(TradeGroupUnionFilterCriteria, descriptor);
                     break;
 
                 case SourceDescriptor.SourceKind.Position:
-                    OpenTradeFilterCriteria = FilterOpenTradesByPositionType(OpenTradeFilterCriteria, TradeViewObjectIndex);
+                    OpenTradeFilterCriteria = FilterOpenTradesByPositionType(OpenTradeFilterCriteria, descriptor);
                     break;
 
                 case SourceDescriptor.SourceKind.Instrument:
-                    OpenTradeFilterCriteria = FilterOpenTradesByInstrumentType(OpenTradeFilterCriteria, TradeViewObjectIndex);
+                    OpenTradeFilterCriteria = FilterOpenTradesByInstrumentType(OpenTradeFilterCriteria, descriptor);
                     break;
 
                 case SourceDescriptor.SourceKind.Ticker:
-                    OpenTradeFilterCriteria = FilterOpenTradesByTicker(OpenTradeFilterCriteria, TradeViewObjectIndex);
+                    OpenTradeFilterCriteria = FilterOpenTradesByTicker(OpenTradeFilterCriteria, descriptor);
                     break;
 
                 // The trade status source adds no criteria here. It is accepted so that it does
@@ -67,10 +67,10 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                 case SourceDescriptor.SourceKind.DataRange:
 
                     // Build the filter only if the from date has a value. 
-                    if (TradeViewObjectIndex.GetDataRange().IsOrdered(true) != true) { break; }
+                    if (descriptor.GetDataRange().IsOrdered(true) != true) { break; }
                     {
-                        DateTime? FromDate = TradeViewObjectIndex.GetDataRange().StartDate;
-                        DateTime? ToDate = TradeViewObjectIndex.GetDataRange().EndDate;
+                        DateTime? FromDate = descriptor.GetDataRange().StartDate;
+                        DateTime? ToDate = descriptor.GetDataRange().EndDate;
 
                         // In InitialOpen mode only trades whose own transaction date falls inside
                         // the range are kept, so both ends of the range apply to the opening date.
@@ -89,7 +89,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                                 ExpressionComposer.And(OpenTradeFilterCriteria, // Filter the date range for the Open Trade and,
                                     t => t.TransactionDateTime <= ToDate && // On or before the to date and not fully sold or closed after the to date.
                                     (t.CurrentOpenTradeQuantityObject.SoldStatus != OpenTradeSoldStatus.Sold
-                                      || t.OpenTradeQuantityObjects.Any(define => define.CloseTradeQuantityObjects.Any(cloc => cloc.CloseTradeBaseObject.TransactionDateTime > ToDate)))
+                                      || t.OpenTradeQuantityObjects.Any(quantity => quantity.CloseTradeQuantityObjects.Any(closeQuantity => closeQuantity.CloseTradeBaseObject.TransactionDateTime > ToDate)))
                                      );
                         }
                     }
@@ -98,7 +98,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                 default:
                     // Any source kind not handled above is an error and stops the whole query
                     // build.
-                    throw new InvalidEnumException(TradeViewObjectIndex.GetKind(), "TradeViewObjectIndex.ObjectType");
+                    throw new InvalidEnumException(descriptor.GetKind(), "TradeViewObjectIndex.ObjectType");
             }
         }
 
@@ -107,13 +107,13 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         TradeGroupFilterCriteria = ApplyTradeGroupUnionFilter(TradeGroupFilterCriteria, TradeGroupUnionFilterCriteria);
         OpenTradeFilterCriteria = ApplyTradeGroupFilter(OpenTradeFilterCriteria, TradeGroupFilterCriteria);
 
-        IEnumerable<OpenTradeBaseObject> CriteriaResult = QueryOpenTradesWithSymbols(u, IsHideFilterResult, OpenTradeFilterCriteria, SymbolFilterCriteria);
+        IEnumerable<OpenTradeBaseObject> CriteriaResult = QueryOpenTradesWithSymbols(unitOfWork, forceReload, OpenTradeFilterCriteria, SymbolFilterCriteria);
 
         return CriteriaResult;
     }
 
     // Builds the query for the open trades that were sold.
-    private static IEnumerable<OpenTradeBaseObject> BuildSoldOpenTradeOids(UnitOfWork u, Boolean IsHideFilterResult, UserObject CurrentUser, ITradeFilter TradeViewFilter)
+    private static IEnumerable<OpenTradeBaseObject> BuildSoldOpenTradeQuery(UnitOfWork unitOfWork, Boolean forceReload, UserObject CurrentUser, ITradeFilter TradeViewFilter)
     {
         var User = CurrentUser;
 
@@ -131,43 +131,43 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         Expression<Func<TradeGroupUnionObject, bool>> TradeGroupUnionFilterCriteria = null;
         Expression<Func<SymbolObject, bool>> SymbolFilterCriteria = null;
 
-        foreach (SourceDescriptor TradeViewObjectIndex in TradeViewFilter.AllFilters())
+        foreach (SourceDescriptor descriptor in TradeViewFilter.AllFilters())
         {
-            switch (TradeViewObjectIndex.GetKind())
+            switch (descriptor.GetKind())
             {
                 case SourceDescriptor.SourceKind.WatchList:
-                    SymbolFilterCriteria = AddSymbolFilterCriteria(SymbolFilterCriteria, TradeViewObjectIndex);
+                    SymbolFilterCriteria = AddSymbolFilterCriteria(SymbolFilterCriteria, descriptor);
                     break;
 
                 case SourceDescriptor.SourceKind.TradeGroup:
                     // Build the criteria for the TradeGroup
-                    TradeGroupFilterCriteria = AddTradeGroupFilterCriteria(TradeGroupFilterCriteria, TradeViewObjectIndex);
+                    TradeGroupFilterCriteria = AddTradeGroupFilterCriteria(TradeGroupFilterCriteria, descriptor);
 
                     break;
 
                 case SourceDescriptor.SourceKind.TradeGroupUnion:
-                    TradeGroupUnionFilterCriteria = AddTradeGroupUnionFilterCriteria(TradeGroupUnionFilterCriteria, TradeViewObjectIndex);
+                    TradeGroupUnionFilterCriteria = AddTradeGroupUnionFilterCriteria(TradeGroupUnionFilterCriteria, descriptor);
                     break;
 
                 case SourceDescriptor.SourceKind.Position:
-                    CloseTradeQuantityFilterCriteria = FilterCloseTradesByPositionType(CloseTradeQuantityFilterCriteria, TradeViewObjectIndex);
+                    CloseTradeQuantityFilterCriteria = FilterCloseTradesByPositionType(CloseTradeQuantityFilterCriteria, descriptor);
                     break;
 
                 case SourceDescriptor.SourceKind.Instrument:
-                    CloseTradeQuantityFilterCriteria = FilterCloseTradesByInstrumentType(CloseTradeQuantityFilterCriteria, TradeViewObjectIndex);
+                    CloseTradeQuantityFilterCriteria = FilterCloseTradesByInstrumentType(CloseTradeQuantityFilterCriteria, descriptor);
                     break;
 
                 case SourceDescriptor.SourceKind.Ticker:
-                    CloseTradeQuantityFilterCriteria = FilterCloseTradesByTicker(CloseTradeQuantityFilterCriteria, TradeViewObjectIndex);
+                    CloseTradeQuantityFilterCriteria = FilterCloseTradesByTicker(CloseTradeQuantityFilterCriteria, descriptor);
                     break;
 
                 case SourceDescriptor.SourceKind.DataRange:
 
                     // Build the filter only if the from date has a value. 
-                    if (TradeViewObjectIndex.GetDataRange().IsOrdered(true) != true) { break; }
+                    if (descriptor.GetDataRange().IsOrdered(true) != true) { break; }
 
-                    DateTime? BeginDate = TradeViewObjectIndex.GetDataRange().StartDate;
-                    DateTime? FinishDate = TradeViewObjectIndex.GetDataRange().EndDate;
+                    DateTime? BeginDate = descriptor.GetDataRange().StartDate;
+                    DateTime? FinishDate = descriptor.GetDataRange().EndDate;
                     // The date range here applies to the close transaction date, with both ends
                     // inclusive, not to when the trade was opened.
                     CloseTradeQuantityFilterCriteria =
@@ -179,7 +179,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
                     break;
 
                 default:
-                    throw new InvalidEnumException(TradeViewObjectIndex.GetKind(), "TradeViewObjectIndex.ObjectType");
+                    throw new InvalidEnumException(descriptor.GetKind(), "TradeViewObjectIndex.ObjectType");
             }
         }
 
@@ -190,6 +190,6 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
 
         // One open trade can have many close quantity rows that match, so the results are made
         // distinct by Oid and each open trade is returned once.
-        return CollectionExtensions.DistinctBy<OpenTradeBaseObject, long>(QueryOpenTrades(u, IsHideFilterResult, CloseTradeQuantityFilterCriteria, SymbolFilterCriteria), t => t.Oid);
+        return CollectionExtensions.DistinctBy<OpenTradeBaseObject, long>(QueryOpenTrades(unitOfWork, forceReload, CloseTradeQuantityFilterCriteria, SymbolFilterCriteria), t => t.Oid);
     }
 }

@@ -16,43 +16,43 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     /// before the day of lastSoldDateTime, which is either unsold (SoldStatus 0) or last sold on or
     /// after that day.
     /// </summary>
-    public static IEnumerable<StockTickerObject> GetTickersWithOpenTrades(bool a, UserObject user, DateTime lastSoldDateTime)
+    public static IEnumerable<StockTickerObject> GetTickersWithOpenTrades(bool forceReload, UserObject user, DateTime lastSoldDateTime)
     {
-        XPQuery<StockTickerObject> stbo = new XPQuery<StockTickerObject>(user.UnitOfWork, a);
-        XPQuery<OpenTradeBaseObject> otbo = new XPQuery<OpenTradeBaseObject>(user.UnitOfWork, a);
+        XPQuery<StockTickerObject> tickers = new XPQuery<StockTickerObject>(user.UnitOfWork, forceReload);
+        XPQuery<OpenTradeBaseObject> openTrades = new XPQuery<OpenTradeBaseObject>(user.UnitOfWork, forceReload);
 
         // The join gives one row per matching trade, so a ticker with three open trades appears
         // three times here.
-        var result = from otbo1 in otbo
-            join tbo in stbo on otbo1.TickerBaseObject equals tbo
-            where otbo1.UserObject == user
-                  && otbo1.IsPending == false
-                  && otbo1.IsIncomePending == false
-                  && otbo1.TransactionDateTime.Date < lastSoldDateTime.Date
-                  && ((otbo1.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None) || (otbo1.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
-                  && (otbo1 is OpenShareTradeObject || otbo1 is OpenShareMarginTradeObject)
-            select new { otbo = otbo1, tbo = tbo };
+        var result = from trade in openTrades
+            join ticker in tickers on trade.TickerBaseObject equals ticker
+            where trade.UserObject == user
+                  && trade.IsPending == false
+                  && trade.IsIncomePending == false
+                  && trade.TransactionDateTime.Date < lastSoldDateTime.Date
+                  && ((trade.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None) || (trade.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
+                  && (trade is OpenShareTradeObject || trade is OpenShareMarginTradeObject)
+            select new { trade, ticker };
 
         // Distinct collapses those repeated tickers into one entry each.
-        return result.Select(a1 => a1.tbo).Distinct();
+        return result.Select(row => row.ticker).Distinct();
     }
 
     /// <summary>
     /// Uses the same filter as above, limited to the given ticker.
     /// </summary>
-    public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool a, UserObject user, TickerBaseObject tickerBaseObject, DateTime lastSoldDateTime, bool includePending)
+    public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool forceReload, UserObject user, TickerBaseObject tickerBaseObject, DateTime lastSoldDateTime, bool includePending)
     {
-        XPQuery<OpenTradeBaseObject> otbo = new XPQuery<OpenTradeBaseObject>(user.UnitOfWork, a);
+        XPQuery<OpenTradeBaseObject> openTrades = new XPQuery<OpenTradeBaseObject>(user.UnitOfWork, forceReload);
 
-        var result = from otbo1 in otbo
-            where otbo1.UserObject == user
-                  && otbo1.IsPending == false
-                  && otbo1.IsIncomePending == false
-                  && otbo1.TransactionDateTime.Date < lastSoldDateTime
-                  && ((otbo1.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None) || (otbo1.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
-                  && (otbo1 is OpenShareTradeObject || otbo1 is OpenShareMarginTradeObject)
-                  && otbo1.TickerBaseObject == tickerBaseObject
-            select otbo1;
+        var result = from trade in openTrades
+            where trade.UserObject == user
+                  && trade.IsPending == false
+                  && trade.IsIncomePending == false
+                  && trade.TransactionDateTime.Date < lastSoldDateTime
+                  && ((trade.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None) || (trade.CurrentOpenTradeQuantityObject.LastSoldDateTime.Value.Date >= lastSoldDateTime.Date))
+                  && (trade is OpenShareTradeObject || trade is OpenShareMarginTradeObject)
+                  && trade.TickerBaseObject == tickerBaseObject
+            select trade;
 
         // The query is deferred and runs against the database only when enumerated.
         return result;
@@ -62,25 +62,25 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     /// The quantity of the ticker the user holds on the date: the unsold quantities of the open
     /// trades above, pending ones left out.
     /// </summary>
-    public static decimal GetOpenQuantity(bool a, UserObject user, TickerBaseObject tickerBaseObject, DateTime date)
+    public static decimal GetOpenQuantity(bool forceReload, UserObject user, TickerBaseObject tickerBaseObject, DateTime date)
     {
-        return GetOpenTrades(a, user, tickerBaseObject, date, false).ToList().Sum(t => t.CurrentOpenTradeQuantityObject.QuantityUnsold);
+        return GetOpenTrades(forceReload, user, tickerBaseObject, date, false).ToList().Sum(t => t.CurrentOpenTradeQuantityObject.QuantityUnsold);
     }
 
     /// <summary>
     /// The open trades a sale can draw from: the sale's ticker, opened before the sale's date.
     /// </summary>
-    public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool a, CloseTradeBaseObject closeTradeBaseObject)
+    public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool forceReload, CloseTradeBaseObject closeTradeBaseObject)
     {
-        return GetOpenTrades(a, closeTradeBaseObject.UserObject, closeTradeBaseObject.TickerBaseObject, closeTradeBaseObject.TransactionDateTime, false);
+        return GetOpenTrades(forceReload, closeTradeBaseObject.UserObject, closeTradeBaseObject.TickerBaseObject, closeTradeBaseObject.TransactionDateTime, false);
     }
 
     /// <summary>
     /// The open trades a new sale of this trade's ticker can draw from now.
     /// </summary>
-    public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool a, OpenTradeBaseObject openTradeBaseObject)
+    public static IEnumerable<OpenTradeBaseObject> GetOpenTrades(bool forceReload, OpenTradeBaseObject openTradeBaseObject)
     {
-        return GetOpenTrades(a, openTradeBaseObject.UserObject, openTradeBaseObject.TickerBaseObject, DateTime.Now, false);
+        return GetOpenTrades(forceReload, openTradeBaseObject.UserObject, openTradeBaseObject.TickerBaseObject, DateTime.Now, false);
     }
 
     /// <summary>

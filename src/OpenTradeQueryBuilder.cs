@@ -242,28 +242,28 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     /// close trade that is left with no quantities as a result; both deletes go through the trade's
     /// own unit of work, so nothing is persisted until that unit of work commits.
     /// </summary>
-    private static void DeleteClosedQuantities(OpenTradeBaseObject sender)
+    private static void DeleteClosedQuantities(OpenTradeBaseObject openTrade)
     {
         // Each open quantity yields its own set of close quantities; the Aggregate flattens them
         // into one collection, starting from an empty one, so a trade with no open quantities
         // produces an empty collection and both deletes get empty lists.
-        var closeTradeQuantityObjects = sender.OpenTradeQuantityObjects.Select(OidSelectorCache.Instance.GetCloseTradeQuantities)
-              .Aggregate(new List<CloseTradeQuantityObject>(), (ask, b) =>
+        var closeTradeQuantityObjects = openTrade.OpenTradeQuantityObjects.Select(OidSelectorCache.Instance.GetCloseTradeQuantities)
+              .Aggregate(new List<CloseTradeQuantityObject>(), (all, quantities) =>
               {
-                  ask.AddRange(b);
-                  return ask;
+                  all.AddRange(quantities);
+                  return all;
               });
 
         // The aggregated collection is copied with ToList before the delete, so the delete works
         // on a fixed list of the close quantities gathered above.
-        sender.UnitOfWork.Delete(closeTradeQuantityObjects.ToList());
+        openTrade.UnitOfWork.Delete(closeTradeQuantityObjects.ToList());
 
         // Retrieve all the closeTradeBaseObjects that are empty (no more closeTradeQuantityObject/s).
-        var lease = closeTradeQuantityObjects.Select(OidSelectorCache.Instance.GetCloseTradeBase)
-            .Where(let => let.CloseTradeQuantityObjects.Count == 0)
+        var emptyCloseTrades = closeTradeQuantityObjects.Select(OidSelectorCache.Instance.GetCloseTradeBase)
+            .Where(closeTrade => closeTrade.CloseTradeQuantityObjects.Count == 0)
             .ToList();
 
-        sender.UnitOfWork.Delete(lease);
+        openTrade.UnitOfWork.Delete(emptyCloseTrades);
     }
 
     public IModelHolder<OpenTradeBaseObject> GetOpenTradesQuery()
