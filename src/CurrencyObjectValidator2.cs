@@ -10,14 +10,14 @@ public sealed class CurrencyObjectValidator2 : AbstractValidator<CurrencyObject>
         RuleSet("Add", () =>
         {
             // WithName sets the display names used in error messages.
-            RuleFor(pageSetup => pageSetup.Name).NotNull().Length(1, 64).WithName("PageSetupWizardPageName");
+            RuleFor(currency => currency.Name).NotNull().Length(1, 64).WithName("PageSetupWizardPageName");
 
-            RuleFor(pageSetup => pageSetup.Code).NotNull().Length(1, 12).WithName("PageSetupWizardPageCode");
+            RuleFor(currency => currency.Code).NotNull().Length(1, 12).WithName("PageSetupWizardPageCode");
 
-            RuleFor(viewport => viewport.CultureName).NotNull().Length(2, 12).WithName("CultureLayoutWizardPageCultureName");
+            RuleFor(currency => currency.CultureName).NotNull().Length(2, 12).WithName("CultureLayoutWizardPageCultureName");
 
             // Zero precision is allowed and means no decimal places.
-            RuleFor(viewport => viewport.DisplayPrecision).GreaterThanOrEqualTo(0).WithName("Precision");
+            RuleFor(currency => currency.DisplayPrecision).GreaterThanOrEqualTo(0).WithName("Precision");
         });
     }
 }

@@ -15,27 +15,27 @@ internal sealed class NullListener : IStateTransitionHandler, IErrorReporter
         return instance;
     }
 
-    public void OnEnter(ReleaseInfo b, ReleaseInfo a)
+    public void OnEnter(ReleaseInfo current, ReleaseInfo next)
     {
     }
 
-    public void OnLeave(ReleaseInfo b, ReleaseInfo a)
+    public void OnLeave(ReleaseInfo current, ReleaseInfo next)
     {
     }
 
-    public void OnFailed(Exception c, ReleaseInfo b, ReleaseInfo a)
+    public void OnFailed(Exception exception, ReleaseInfo current, ReleaseInfo next)
     {
     }
 
-    public void OnEnterWith(ReleaseInfo b, ChangeEventArgs a)
+    public void OnEnterWith(ReleaseInfo current, ChangeEventArgs args)
     {
     }
 
-    public void OnLeaveWith(ReleaseInfo b, ChangeEventArgs a)
+    public void OnLeaveWith(ReleaseInfo current, ChangeEventArgs args)
     {
     }
 
-    public void OnFailedWith(Exception c, ReleaseInfo b, ChangeEventArgs a)
+    public void OnFailedWith(Exception exception, ReleaseInfo current, ChangeEventArgs args)
     {
     }
 

@@ -481,7 +481,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
             var closeTradeObject = (CloseTradeBaseObject)item;
             // The quantity is the sum over all close quantity objects, for example 30 + 20 gives
             // "(50 @ price) symbol". An empty collection gives 0.
-            return $"({closeTradeObject.CloseTradeQuantityObjects.Sum(end => end.Quantity)} @ {closeTradeObject.Price}) {closeTradeObject.TickerBaseObject.Symbol}";
+            return $"({closeTradeObject.CloseTradeQuantityObjects.Sum(quantity => quantity.Quantity)} @ {closeTradeObject.Price}) {closeTradeObject.TickerBaseObject.Symbol}";
         }
         else if (typeof(TradeExpenseObject).IsAssignableFrom(type))
         {
