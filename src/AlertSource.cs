@@ -28,7 +28,7 @@ public sealed partial class AlertSource : DataSourceBase
     /// Each new AlertObject is tied to the user as seen through the unit of work creating it, not
     /// to the instance passed in.
     /// </summary>
-    private static ModelObjectFactory<AlertObject> CreateXpcAlertObjectRepository(UserObject user) => new ModelObjectFactory<AlertObject>(
+    private static ModelObjectFactory<AlertObject> CreateAlertFactory(UserObject user) => new ModelObjectFactory<AlertObject>(
         (unitOfWork, args) => new AlertObject(unitOfWork) { UserObject = GetModelObject<UserObject>(unitOfWork, user) } );
 
     private static CriteriaOperator CreateCriteriaBySecurity(UnitOfWork unitOfWork, UserObject user) =>
@@ -39,7 +39,7 @@ public sealed partial class AlertSource : DataSourceBase
             () => {
                 IObjectRepository<AlertObject> alertObjectsRepository = unitOfWorkFactory.GetObjectsByCriteria<AlertObject>(
                     unitOfWork => CreateCriteriaBySecurity(unitOfWork, user));
-                alertObjectsRepository.AddMapping(typeof(AlertObject), CreateXpcAlertObjectRepository(user));
+                alertObjectsRepository.AddMapping(typeof(AlertObject), CreateAlertFactory(user));
                 // After a ReloadAlerts change the repository refreshes itself, on top of the weak
                 // listener registered in the constructor.
                 BindRefresh<AlertObject>(alertObjectsRepository, new[] { Views.ReloadRequestType.ReloadAlerts });
@@ -85,8 +85,8 @@ public sealed partial class AlertSource : DataSourceBase
     /// Returns false and sets alertObject to null when none match.
     /// </summary>
     public static Boolean TryGetUserAlert(UnitOfWork unitOfWork, Boolean noted, ModelKey<UserObject> user, String name, out AlertObject alertObject) {
-        IEnumerable<AlertObject> sources = QueryUserAlerts(unitOfWork, noted, user, name);
-        alertObject = sources.FirstOrDefault();
+        IEnumerable<AlertObject> alerts = QueryUserAlerts(unitOfWork, noted, user, name);
+        alertObject = alerts.FirstOrDefault();
         return alertObject != null;
     }
 
@@ -108,8 +108,8 @@ public sealed partial class AlertSource : DataSourceBase
     /// item get a stable result.
     /// </summary>
     public static IEnumerable<AlertObject> QueryUserAlerts(UnitOfWork unitOfWork, Boolean noted, ModelKey<UserObject> user, String name) {
-        XPQuery<AlertObject> sources = new XPQuery<AlertObject>(unitOfWork, noted);
-        return sources.Where(
+        XPQuery<AlertObject> alerts = new XPQuery<AlertObject>(unitOfWork, noted);
+        return alerts.Where(
                 source => source.UserObject.Oid == user.Oid && source.Name == name)
             .OrderBy(source => source.CreatedAt);
     }

@@ -77,9 +77,9 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
         BrokerageFormulaObject obj,
         IObjectRepository<TradeExpenseFormulaObject> formulas)
     {
-        ChangeLogWriter<BrokerageFormulaObject> list = CreateFormulaSession(user, events);
-        list.AddAssociation<TradeExpenseFormulaObject>(obj, "TradeExpenseFormulas", "Reference", formulas);
-        return list;
+        ChangeLogWriter<BrokerageFormulaObject> writer = CreateFormulaSession(user, events);
+        writer.AddAssociation<TradeExpenseFormulaObject>(obj, "TradeExpenseFormulas", "Reference", formulas);
+        return writer;
     }
 
     public static IEnumerable<BrokerageFormulaObject> QueryFormulasByName(

@@ -68,18 +68,18 @@ public sealed class CurrencySource : DataSourceBase {
 		return FindQuery;
 	}
 
-	public static bool TryGetByName(UnitOfWork session, bool inTransaction, string name, out CurrencyObject Yield) {
+	public static bool TryGetByName(UnitOfWork session, bool inTransaction, string name, out CurrencyObject currency) {
 		var query = QueryByName(session, inTransaction, name);
 		// When names or codes are duplicated, the oldest match is returned; when nothing matches,
-		// it returns false with Yield set to null.
-		Yield = query.FirstOrDefault();
-		return Yield != null;
+		// it returns false with currency set to null.
+		currency = query.FirstOrDefault();
+		return currency != null;
 	}
 
-	public static bool TryGetByCode(UnitOfWork session, bool inTransaction, string code, out CurrencyObject Yield) {
+	public static bool TryGetByCode(UnitOfWork session, bool inTransaction, string code, out CurrencyObject currency) {
 		var query = QueryByCode(session, inTransaction, code);
-		Yield = query.FirstOrDefault();
-		return Yield != null;
+		currency = query.FirstOrDefault();
+		return currency != null;
 	}
 
 	/// <summary>

@@ -21,14 +21,14 @@ public sealed class CustomGridViewController : DataSourceBase
 
 	#region ctor
 
-	public CustomGridViewController(IUnitOfWorkProvider w, bool subscribeToMessages, UserObject user)
-		: base(w, subscribeToMessages)
+	public CustomGridViewController(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, UserObject user)
+		: base(unitOfWorkProvider, subscribeToMessages)
 	{
 		// The user object is fetched through the base class rather than stored as passed in.
 		_user = GetModelObject<UserObject>(user);
 
 		// fetch data
-		_customGridObjects = LazyInitializerCreatedXpCollectionProvider(w);
+		_customGridObjects = CreateCustomGridObjectsLazy(unitOfWorkProvider);
 
 		// register for global update events
 		RegisterWeakListener(ReloadRequestType.ReloadCustomGridViews);
@@ -46,11 +46,11 @@ public sealed class CustomGridViewController : DataSourceBase
 	/// <summary>
 	/// Nothing is queried until GetCustomGridViews first reads the value.
 	/// </summary>
-	private DeferredValue<IObjectRepository<CustomGridObject>> LazyInitializerCreatedXpCollectionProvider(IUnitOfWorkProvider w)
+	private DeferredValue<IObjectRepository<CustomGridObject>> CreateCustomGridObjectsLazy(IUnitOfWorkProvider unitOfWorkProvider)
 	{
 		return new DeferredValue<IObjectRepository<CustomGridObject>>(() =>
 			{
-				var result = w.GetObjects<CustomGridObject>();
+				var result = unitOfWorkProvider.GetObjects<CustomGridObject>();
 
 				result.AddMapping(typeof(CustomGridObject), CreateCustomGridObject);
 
@@ -103,18 +103,18 @@ public sealed class CustomGridViewController : DataSourceBase
 	public static ChangeLogWriter<CustomGridObject> CreateGridViewState(UserObject user, IObjectEvents<CustomGridObject> objectEvents,
 		CustomGridObject currentValue, IObjectRepository<CustomGridColumnObject> customGridColumns)
 	{
-		var o = CreateGridViewState(user, objectEvents);
+		var writer = CreateGridViewState(user, objectEvents);
 
-		o.AddAssociation<CustomGridColumnObject>(currentValue, "CurrentCustomGridObject", "CurrentCustomGridObjectDataSource", customGridColumns);
+		writer.AddAssociation<CustomGridColumnObject>(currentValue, "CurrentCustomGridObject", "CurrentCustomGridObjectDataSource", customGridColumns);
 
-		return o;
+		return writer;
 	}
 
-	public static IEnumerable<CustomGridObject> QueryCustomGridObjects(UnitOfWork unitOfWork, bool inTransaction, string ownerAffected)
+	public static IEnumerable<CustomGridObject> QueryCustomGridObjects(UnitOfWork unitOfWork, bool inTransaction, string name)
 	{
 		return
 			new XPQuery<CustomGridObject>(unitOfWork, inTransaction)
-				.Where(o => o.Name == ownerAffected)
+				.Where(o => o.Name == name)
 				.OrderBy(o => o.CreatedAt);
 	}
 
@@ -122,9 +122,9 @@ public sealed class CustomGridViewController : DataSourceBase
 	/// Several views can share a name; the one with the earliest CreatedAt is returned, and false
 	/// means none matched.
 	/// </summary>
-	public static bool TryGetCustomGridObject(UnitOfWork unitOfWork, bool inTransaction, string ownerAffected, out CustomGridObject result)
+	public static bool TryGetCustomGridObject(UnitOfWork unitOfWork, bool inTransaction, string name, out CustomGridObject result)
 	{
-		var enumerable = QueryCustomGridObjects(unitOfWork, inTransaction, ownerAffected);
+		var enumerable = QueryCustomGridObjects(unitOfWork, inTransaction, name);
 		result = enumerable.FirstOrDefault();
 		return result != null;
 	}

@@ -49,27 +49,27 @@ public sealed class CustomGridXml
             var customGridObject = serializer.CustomGridObject;
             // Errors from the grid, every column and every formula are gathered together, so one
             // import reports all problems at once rather than stopping at the first.
-            var custerErrors = new Errors();
+            var errors = new Errors();
             var customGridObjectValidator = new CustomGridObjectValidator(customGridObject, true);
-            custerErrors.AddErrors(customGridObjectValidator.Errors);
+            errors.AddErrors(customGridObjectValidator.Errors);
             foreach (var customGridColumnObject in customGridObject.CustomGridColumnObjects)
             {
                 // Each column is checked against the full column list, so rules that span columns,
                 // such as duplicates, can be applied.
                 var customGridColumnObjectValidator = new CustomGridColumnObjectValidator(
                     customGridObject.CustomGridColumnObjects, customGridColumnObject);
-                custerErrors.AddErrors(customGridColumnObjectValidator.Errors);
+                errors.AddErrors(customGridColumnObjectValidator.Errors);
 
                 // validate expression
                 var formulaErrors = ImportHelper.CreateFormulaErrors(customGridColumnObject.FormulaObject);
-                custerErrors.AddErrors(formulaErrors);
+                errors.AddErrors(formulaErrors);
             }
 
             // On any error, the function returns before formulas are written or the session is
             // committed.
-            if (custerErrors.HasErrors)
+            if (errors.HasErrors)
             {
-                return Either.Left<Errors, IEnumerable<OperationOutcome>>(custerErrors);
+                return Either.Left<Errors, IEnumerable<OperationOutcome>>(errors);
             }
 
             var messages = new List<OperationOutcome>();

@@ -33,16 +33,16 @@ public sealed class DataLayerFactory
             // unmapped persistent classes get a name assigned.
             if (current.IsPersistent && !current.HasAttribute(typeof(PersistentAttribute)))
             {
-                string str;
+                string tableName;
                 if (mode == TableNameMode.None)
-                    str = current.ClassType.Name;
+                    tableName = current.ClassType.Name;
                 else if (mode == TableNameMode.Trim)
-                    str = TrimTableName(current);
+                    tableName = TrimTableName(current);
                 else if (mode == TableNameMode.AppendNamespace)
-                    str = BuildNamespacedName(current, type);
+                    tableName = BuildNamespacedName(current, type);
                 else
                     throw new InvalidEnumException(mode, StringResolver.GetString(-997591559));
-                current.AddAttribute(new PersistentAttribute(str));
+                current.AddAttribute(new PersistentAttribute(tableName));
             }
         }
         return result;

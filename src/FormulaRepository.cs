@@ -98,17 +98,17 @@ public sealed class FormulaRepository : DataSourceBase
                                                                 IObjectRepository<IncludeObject> listOfIncludesBeingEdited,
                                                                 IObjectRepository<ParameterObject> listOfParametersBeingEdited)
   {
-    var fvae = CreateFormulaSet(currentUserObject, listOfFormulasBeingEdited);
-    fvae.AddAssociation(child
+    var writer = CreateFormulaSet(currentUserObject, listOfFormulasBeingEdited);
+    writer.AddAssociation(child
                       , StringResolver.GetString(-997518093)
                       , StringResolver.GetString(-997518112)
                       , listOfIncludesBeingEdited);
-    fvae.AddAssociation(child
+    writer.AddAssociation(child
                       , StringResolver.GetString(-997518114)
                       , StringResolver.GetString(-997518143)
                       , listOfParametersBeingEdited);
 
-    return fvae;
+    return writer;
   }
 
   /// <summary>
@@ -137,8 +137,8 @@ public sealed class FormulaRepository : DataSourceBase
   /// </summary>
   public static bool TryGetFormulaByName(UnitOfWork unitOfWork, bool inTransaction, string name, out FormulaObject potentialFormulaObject)
   {
-    var iFormulaObject = QueryFormulasByName(unitOfWork, inTransaction, name);
-    potentialFormulaObject = iFormulaObject.FirstOrDefault();
+    var formulas = QueryFormulasByName(unitOfWork, inTransaction, name);
+    potentialFormulaObject = formulas.FirstOrDefault();
     return potentialFormulaObject != null;
   }
 

@@ -128,14 +128,14 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
     /// Adds one assigned quantity per model with no checks for duplicates or zero quantities; it
     /// suits an income that has no assignments yet.
     /// </summary>
-    public static void CreateAssignedQuantities(UnitOfWork unitOfWork, TIncomeBaseObject @this,
+    public static void CreateAssignedQuantities(UnitOfWork unitOfWork, TIncomeBaseObject income,
         IEnumerable<AssignedIncomeQuantityModel> assignedIncomeQuantityModels)
     {
         foreach (AssignedIncomeQuantityModel item in assignedIncomeQuantityModels)
         {
             var assignedIncomeQuantityObject = new AssignedIncomeQuantityObject(unitOfWork)
             {
-                IncomeBaseObject = @this,
+                IncomeBaseObject = income,
                 OpenTradeBaseObject = item.OpenTradeBaseObject,
                 Quantity = item.Quantity
             };
@@ -148,29 +148,29 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
     /// existing one. For example, with existing trade A at 5, the models A=0 and B=3 delete A and
     /// create B=3. Existing assignments with no matching model are left unchanged.
     /// </summary>
-    public static void SyncAssignedQuantities(UnitOfWork unitOfWork, TIncomeBaseObject @this,
+    public static void SyncAssignedQuantities(UnitOfWork unitOfWork, TIncomeBaseObject income,
         IEnumerable<AssignedIncomeQuantityModel> assignedIncomeQuantityModels)
     {
         AssignedIncomeQuantityObject assignedIncomeQuantityObject;
-        var dictonary = new Dictionary<ModelKey<OpenTradeBaseObject>, AssignedIncomeQuantityObject>();
-        foreach (AssignedIncomeQuantityObject item in @this.AssignedIncomeQuantityObjects)
+        var assignments = new Dictionary<ModelKey<OpenTradeBaseObject>, AssignedIncomeQuantityObject>();
+        foreach (AssignedIncomeQuantityObject item in income.AssignedIncomeQuantityObjects)
         {
             ModelKey<OpenTradeBaseObject> typeSafeId = item.OpenTradeBaseObject
                 .TypeSafeOpenTradeBaseObjectID;
             // Add throws if two existing assignments point at the same open trade.
-            dictonary.Add(typeSafeId, item);
+            assignments.Add(typeSafeId, item);
         }
         foreach (AssignedIncomeQuantityModel item in assignedIncomeQuantityModels)
         {
             ModelKey<OpenTradeBaseObject> typeSafeId = item.OpenTradeBaseObject.TypeSafeOpenTradeBaseObjectID;
-            if (!dictonary.TryGetValue(typeSafeId, out assignedIncomeQuantityObject))
+            if (!assignments.TryGetValue(typeSafeId, out assignedIncomeQuantityObject))
             {
                 // A non-positive quantity with no existing assignment is skipped, so a blank row
                 // creates nothing.
                 if (item.Quantity > 0.0m)
                 {
                     assignedIncomeQuantityObject = new AssignedIncomeQuantityObject(unitOfWork);
-                    assignedIncomeQuantityObject.IncomeBaseObject = @this;
+                    assignedIncomeQuantityObject.IncomeBaseObject = income;
                     assignedIncomeQuantityObject.OpenTradeBaseObject = item.OpenTradeBaseObject;
                     assignedIncomeQuantityObject.Quantity = item.Quantity;
                 }

@@ -21,7 +21,7 @@ public sealed partial class StatusMessageService : DataSourceBase
         RegisterWeakListener(ReloadRequestType.ReloadStatusMessages);
     }
     
-    private static ModelObjectFactory<StatusMessageObject> CreateGetNewObject(UserObject userObject)
+    private static ModelObjectFactory<StatusMessageObject> CreateStatusMessageFactory(UserObject userObject)
     {
         return new ModelObjectFactory<StatusMessageObject>((uow, pk) => new StatusMessageObject(uow)
         {
@@ -40,11 +40,11 @@ public sealed partial class StatusMessageService : DataSourceBase
     {
         return new DeferredValue<IObjectRepository<StatusMessageObject>>(() =>
             {
-                Func<UnitOfWork, CriteriaOperator> critaria = uow => CreateStatusMessageCriteria(uow, userObject);
-                var result = unitOfWorkProvider.GetObjectsByCriteria<StatusMessageObject>(critaria);
+                Func<UnitOfWork, CriteriaOperator> criteria = uow => CreateStatusMessageCriteria(uow, userObject);
+                var result = unitOfWorkProvider.GetObjectsByCriteria<StatusMessageObject>(criteria);
                 // Without this mapping, objects created through the repository would not be tied
                 // to the user whose messages are loaded.
-                result.AddMapping(typeof(StatusMessageObject), CreateGetNewObject(userObject));
+                result.AddMapping(typeof(StatusMessageObject), CreateStatusMessageFactory(userObject));
                 result.ApplySort(StringResolver.GetString(-997515693), ListSortDirection.Descending);
                 BindRefresh(result, new ReloadRequestType[1]);
                 return result;
@@ -61,11 +61,11 @@ public sealed partial class StatusMessageService : DataSourceBase
 
     public void MarkAllForDeletion()
     {
-        foreach (var progress in GetStatusMessages().DatabaseModelObjectCollection)
+        foreach (var statusMessageObject in GetStatusMessages().DatabaseModelObjectCollection)
         {
-            if(progress.IsMarkedForDeletion)
+            if(statusMessageObject.IsMarkedForDeletion)
                 continue;
-            progress.IsMarkedForDeletion = true;
+            statusMessageObject.IsMarkedForDeletion = true;
         }
     }
 
@@ -97,11 +97,11 @@ public sealed partial class StatusMessageService : DataSourceBase
 
     public void CreateStatusMessage(bool isPublic, MessageType messageType, string message, string data)
     {
-        var obj = GetStatusMessages().CreateObject<StatusMessageObject>(new object[0]);
-        obj.IsPublic = isPublic;
-        obj.MessageType = messageType;
-        obj.Message = message;
-        obj.Data = data;
+        var statusMessage = GetStatusMessages().CreateObject<StatusMessageObject>(new object[0]);
+        statusMessage.IsPublic = isPublic;
+        statusMessage.MessageType = messageType;
+        statusMessage.Message = message;
+        statusMessage.Data = data;
     }
 
     public override void OnRelevantChange()
@@ -133,8 +133,8 @@ public sealed class CurrencyConversionMapValidator : FluentValidation.AbstractVa
                     if (a == null)
                         return false;
                     // The formula's base domain entry must match the catalog's secondary entry.
-                    var be = DomainCatalog.GetInstance().GetSecondaryEntry();
-                    return DomainCatalog.IsSameDomain(be, a.BaseDomainEntry);
+                    var secondaryEntry = DomainCatalog.GetInstance().GetSecondaryEntry();
+                    return DomainCatalog.IsSameDomain(secondaryEntry, a.BaseDomainEntry);
                 }).WithMessage("CurrencyConversionFormulaObject");
                 RuleFor(x => x.CurrencyPairTickerObject).NotNull().WithName("CurrencyPairTickerObject");
             }

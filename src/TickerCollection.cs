@@ -17,15 +17,15 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
 {
     private readonly DeferredValue<IObjectRepository<T1>> _tickers;
 
-    private readonly Func<UnitOfWork, T0> _selector;
+    private readonly Func<UnitOfWork, T0> _createTicker;
 
     /// <summary>
     /// Initializes a new instance of the TickerCollection class.
     /// </summary>
-    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool subscribeToMessages, Func<UnitOfWork, T0> selector)
+    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool subscribeToMessages, Func<UnitOfWork, T0> createTicker)
         : base(unitOfWork, subscribeToMessages)
     {
-        _selector = selector;
+        _createTicker = createTicker;
         // The repository is built lazily on first access to GetTickers, not in the constructor.
         _tickers = CreateTickersLazy(unitOfWork);
         RegisterWeakListener(Views.ReloadRequestType.ReloadTickers);
@@ -34,10 +34,10 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
     /// <summary>
     /// Initializes a new instance of the TickerCollection class limited to the tickers of a market.
     /// </summary>
-    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool subscribeToMessages, MarketObject market, Func<UnitOfWork, T0> selector)
+    public TickerCollection(IUnitOfWorkProvider unitOfWork, bool subscribeToMessages, MarketObject market, Func<UnitOfWork, T0> createTicker)
         : base(unitOfWork, subscribeToMessages)
     {
-        _selector = selector;
+        _createTicker = createTicker;
         _tickers = CreateTickersByMarketLazy(unitOfWork, market);
         RegisterWeakListener(Views.ReloadRequestType.ReloadTickers);
     }
@@ -48,9 +48,9 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
         {
             // Deleted tickers are excluded and only instances of T0 are loaded, even though the
             // query runs over T1.
-            Func<UnitOfWork, CriteriaOperator> selector = uow => (new XPQuery<T1>(uow)).TransformExpression(currency => currency.MarkedForDeletion == false && currency is T0);
-            IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(selector);
-            result.AddMapping(typeof(T0), new ModelObjectFactory<T1>(OnCreateViewModel));
+            Func<UnitOfWork, CriteriaOperator> criteria = uow => (new XPQuery<T1>(uow)).TransformExpression(ticker => ticker.MarkedForDeletion == false && ticker is T0);
+            IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(criteria);
+            result.AddMapping(typeof(T0), new ModelObjectFactory<T1>(CreateTicker));
             result.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerDeleted));
             BindRefresh(result, new[] { Views.ReloadRequestType.ReloadTickers });
             return result;
@@ -61,14 +61,14 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
     {
         return new DeferredValue<IObjectRepository<T1>>(() =>
         {
-            Func<UnitOfWork, CriteriaOperator> selector = uow =>
-                new XPQuery<T1>(uow).TransformExpression(currency =>
-                    currency.MarkedForDeletion == false && currency.MarketObject == market && currency is T0);
+            Func<UnitOfWork, CriteriaOperator> criteria = uow =>
+                new XPQuery<T1>(uow).TransformExpression(ticker =>
+                    ticker.MarkedForDeletion == false && ticker.MarketObject == market && ticker is T0);
 
-            IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(selector);
+            IObjectRepository<T1> result = unitOfWork.GetObjectsByCriteria<T1>(criteria);
             // New tickers created through this collection are assigned the market, reloaded in the
             // unit of work in which the ticker is created.
-            result.AddMapping(typeof(T0), new ModelObjectFactory<T1>((uow, arguments) => { var tbo = _selector(uow);
+            result.AddMapping(typeof(T0), new ModelObjectFactory<T1>((uow, arguments) => { var tbo = _createTicker(uow);
                                                    tbo.MarketObject = GetModelObject<MarketObject>(uow, market);
                                                    return tbo; }));
             result.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T1>>(OnTickerDeleted));
@@ -93,14 +93,14 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
         return GetContext2().GetObjectSet<T1>(GetTickers());
     }
 
-    public IObjectCollection<T1, T1> LookupTicker(T1 viewModel)
+    public IObjectCollection<T1, T1> LookupTicker(T1 ticker)
     {
-        return GetContext2().GetChildCollection<T1, T1>(GetTickers(), viewModel);
+        return GetContext2().GetChildCollection<T1, T1>(GetTickers(), ticker);
     }
 
-    public IModelCollection<T1, T1> GetTickerEntry(T1 viewModel)
+    public IModelCollection<T1, T1> GetTickerEntry(T1 ticker)
     {
-        return GetContext2().GetNestedCollection<T1, T1>(GetTickers(), viewModel);
+        return GetContext2().GetNestedCollection<T1, T1>(GetTickers(), ticker);
     }
 
     /// <summary>
@@ -129,8 +129,8 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
         RaiseChanged(this, System.EventArgs.Empty);
     }
 
-    private T1 OnCreateViewModel(UnitOfWork unitOfWork, Object[] selector)
+    private T1 CreateTicker(UnitOfWork unitOfWork, Object[] args)
     {
-        return _selector(unitOfWork);
+        return _createTicker(unitOfWork);
     }
 }

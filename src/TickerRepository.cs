@@ -363,15 +363,15 @@ public sealed partial class TickerRepository : DataSourceBase
         // entry can match more than one ticker, and deleted tickers are not excluded here.
         var join = tickerBaseObjects.Join(
             symbolObjects,
-            tbo => new { Symbol = tbo.Symbol.ToUpper(), tbo.MarketObject },
-            so => new { Symbol = so.TickerSymbol.ToUpper(), so.MarketObject },
-            (tbo, so) => new { tbo, so });
+            ticker => new { Symbol = ticker.Symbol.ToUpper(), ticker.MarketObject },
+            symbol => new { Symbol = symbol.TickerSymbol.ToUpper(), symbol.MarketObject },
+            (ticker, symbol) => new { ticker, symbol });
 
         // The watch-list filter is applied after the join. The result is still a query that runs
         // when enumerated.
-        var join2 = join.Where(t => t.so.WatchListObject == watchListObject);
+        var watchListPairs = join.Where(t => t.symbol.WatchListObject == watchListObject);
 
-        return join2.Select(tst => tst.tbo);
+        return watchListPairs.Select(pair => pair.ticker);
     }
 
     /// <summary>

@@ -149,7 +149,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	/// two conversion rates of the affected expense; it assumes both rate objects are set, as every
 	/// factory here sets them.
 	/// </summary>
-	private void OnSequenceChanged(Object sender, ValueEventArgs<TradeExpenseObject> eventArgs)
+	private void NormalizeConversionRates(Object sender, ValueEventArgs<TradeExpenseObject> eventArgs)
 	{
 		var tradeExpenseObject = eventArgs.GetValue();
 		// When source and target currency of the to-trade rate are the same object, the rate is
@@ -310,8 +310,8 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			var criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
 			var proxyCollection = sessionProvider.GetObjectsByCriteria<TradeExpenseObject>(criteria);
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(openTradeBase));
-			proxyCollection.AddItemInsertedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
-			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
+			proxyCollection.AddItemInsertedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.NormalizeConversionRates));
+			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.NormalizeConversionRates));
 			// Binding here means the repository refreshes on ReloadTradeExpenses as well as
 			// through OnRelevantChange.
 			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
@@ -504,8 +504,8 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			var criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
 			var proxyCollection = sessionProvider.GetObjectsByCriteria<TradeExpenseObject>(criteria);
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(user));
-			proxyCollection.AddItemInsertedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
-			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
+			proxyCollection.AddItemInsertedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.NormalizeConversionRates));
+			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.NormalizeConversionRates));
 			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}
@@ -525,8 +525,8 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 			var criteria = new Func<UnitOfWork, CriteriaOperator>(CreateCriteria);
 			var proxyCollection = sessionProvider.GetObjectsByCriteria<TradeExpenseObject>(criteria);
 			proxyCollection.AddMapping(typeof(TradeExpenseObject), CreateNewTradeExpenseObjectDelegate(closeTradeBase));
-			proxyCollection.AddItemInsertedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
-			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.OnSequenceChanged));
+			proxyCollection.AddItemInsertedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.NormalizeConversionRates));
+			proxyCollection.AddItemChangedHandler(new EventHandler<ValueEventArgs<TradeExpenseObject>>(owner.NormalizeConversionRates));
 			owner.BindRefresh<TradeExpenseObject>(proxyCollection, new ReloadRequestType[] { ReloadRequestType.ReloadTradeExpenses });
 			return proxyCollection;
 		}

@@ -76,7 +76,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
             // The mapping makes rows added through the list come from the factory below, so a new
             // note is linked to this user and not left without an owner.
             sessionLinqBridge.AddMapping(typeof(TradingNoteObject),
-                CreateInlineObjectCreateNewFilter(userObject));
+                CreateNoteFactory(userObject));
             // Sorting by Oid descending shows the newest notes first, assuming Oid grows with each
             // insert.
             sessionLinqBridge.ApplySort(
@@ -92,7 +92,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
         });
     }
 
-    private static ModelObjectFactory<TradingNoteObject> CreateInlineObjectCreateNewFilter(
+    private static ModelObjectFactory<TradingNoteObject> CreateNoteFactory(
         UserObject userObject)
     {
         return new ModelObjectFactory<TradingNoteObject>(
@@ -122,7 +122,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
                 session.GetObjectsByCriteria<TradingNoteObject>(
                     work => IsUsedAtCloseTrade(work, closeTradeBaseObject));
             sessionLinqBridge.AddMapping(typeof(TradingNoteObject),
-                CreateInlineObjectCreateNewFilter(closeTradeBaseObject)
+                CreateNoteFactory(closeTradeBaseObject)
             );
             sessionLinqBridge.ApplySort(
                 nameof(TradingNoteObject.Oid),
@@ -135,7 +135,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
         });
     }
 
-    private static ModelObjectFactory<TradingNoteObject> CreateInlineObjectCreateNewFilter(
+    private static ModelObjectFactory<TradingNoteObject> CreateNoteFactory(
         CloseTradeBaseObject closeTradeBaseObject)
     {
         return new ModelObjectFactory<TradingNoteObject>(
@@ -167,7 +167,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
                 session.GetObjectsByCriteria<TradingNoteObject>(
                     work => IsUsedAtOpenTrade(work, openTradeBaseObject));
             sessionLinqBridge.AddMapping(typeof(TradingNoteObject),
-                CreateInlineObjectCreateNewFilter(openTradeBaseObject)
+                CreateNoteFactory(openTradeBaseObject)
             );
             sessionLinqBridge.ApplySort(
                 nameof(TradingNoteObject.Oid),
@@ -180,7 +180,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
         });
     }
 
-    private static ModelObjectFactory<TradingNoteObject> CreateInlineObjectCreateNewFilter(
+    private static ModelObjectFactory<TradingNoteObject> CreateNoteFactory(
         OpenTradeBaseObject openTradeBaseObject)
     {
         return new ModelObjectFactory<TradingNoteObject>(
