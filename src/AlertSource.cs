@@ -84,14 +84,14 @@ public sealed partial class AlertSource : DataSourceBase
     /// When several alerts share a user and name, the one with the earliest CreatedAt is returned.
     /// Returns false and sets alertObject to null when none match.
     /// </summary>
-    public static Boolean TryGetUserAlert(UnitOfWork unitOfWork, Boolean noted, ModelKey<UserObject> user, String name, out AlertObject alertObject) {
-        IEnumerable<AlertObject> alerts = QueryUserAlerts(unitOfWork, noted, user, name);
+    public static Boolean TryGetUserAlert(UnitOfWork unitOfWork, Boolean inTransaction, ModelKey<UserObject> user, String name, out AlertObject alertObject) {
+        IEnumerable<AlertObject> alerts = QueryUserAlerts(unitOfWork, inTransaction, user, name);
         alertObject = alerts.FirstOrDefault();
         return alertObject != null;
     }
 
-    public static Boolean HasUserAlert(UnitOfWork unitOfWork, Boolean noted, ModelKey<UserObject> user, String name) {
-        TryGetUserAlert(unitOfWork, noted, user, name, out AlertObject alertObject);
+    public static Boolean HasUserAlert(UnitOfWork unitOfWork, Boolean inTransaction, ModelKey<UserObject> user, String name) {
+        TryGetUserAlert(unitOfWork, inTransaction, user, name, out AlertObject alertObject);
         return alertObject != null;
     }
 
@@ -107,8 +107,8 @@ public sealed partial class AlertSource : DataSourceBase
     /// Matches on both user Oid and exact name, sorted oldest first so callers that take the first
     /// item get a stable result.
     /// </summary>
-    public static IEnumerable<AlertObject> QueryUserAlerts(UnitOfWork unitOfWork, Boolean noted, ModelKey<UserObject> user, String name) {
-        XPQuery<AlertObject> alerts = new XPQuery<AlertObject>(unitOfWork, noted);
+    public static IEnumerable<AlertObject> QueryUserAlerts(UnitOfWork unitOfWork, Boolean inTransaction, ModelKey<UserObject> user, String name) {
+        XPQuery<AlertObject> alerts = new XPQuery<AlertObject>(unitOfWork, inTransaction);
         return alerts.Where(
                 source => source.UserObject.Oid == user.Oid && source.Name == name)
             .OrderBy(source => source.CreatedAt);

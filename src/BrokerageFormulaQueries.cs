@@ -84,12 +84,12 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
 
     public static IEnumerable<BrokerageFormulaObject> QueryFormulasByName(
         UnitOfWork uow,
-        bool isLiveMode,
+        bool inTransaction,
         string name)
     {
         // Names are not treated as unique here. Sorting by CreatedAt puts the earliest-created
         // formula with this name first.
-        return new XPQuery<BrokerageFormulaObject>(uow, isLiveMode)
+        return new XPQuery<BrokerageFormulaObject>(uow, inTransaction)
             .Where(p => p.Name == name)
             .OrderBy(p => p.CreatedAt);
     }
@@ -98,21 +98,21 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
     /// Returns false and sets brokerageFormula to null when no formula has that name. If several
     /// match, the oldest one is returned.
     /// </summary>
-    public static bool TryFindFormulaByName(UnitOfWork uow, bool isLiveMode, string name, out BrokerageFormulaObject brokerageFormula)
+    public static bool TryFindFormulaByName(UnitOfWork uow, bool inTransaction, string name, out BrokerageFormulaObject brokerageFormula)
     {
         IEnumerable<BrokerageFormulaObject> collection = QueryFormulasByName(
             uow,
-            isLiveMode,
+            inTransaction,
             name);
 
         brokerageFormula = collection.FirstOrDefault();
         return brokerageFormula != null;
     }
 
-    public static bool FormulaExistsByName(UnitOfWork uow, bool isLiveMode, string name)
+    public static bool FormulaExistsByName(UnitOfWork uow, bool inTransaction, string name)
     {
         BrokerageFormulaObject formula;
-        return TryFindFormulaByName(uow, isLiveMode, name, out formula);
+        return TryFindFormulaByName(uow, inTransaction, name, out formula);
     }
 
     public override void OnRelevantChange()

@@ -88,10 +88,10 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
         return writer;
     }
 
-    public static IEnumerable<CsvDataTemplateObject> QueryTemplatesByName(UnitOfWork uow, bool isAdmin, string name)
+    public static IEnumerable<CsvDataTemplateObject> QueryTemplatesByName(UnitOfWork uow, bool inTransaction, string name)
     {
         // Create the XPQuery
-        var csvTemplates = new XPQuery<CsvDataTemplateObject>(uow, isAdmin);
+        var csvTemplates = new XPQuery<CsvDataTemplateObject>(uow, inTransaction);
 
         // return templates that match given name, could be 0, 1 or more
         return from csvTemplate in csvTemplates
@@ -100,9 +100,9 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
             select csvTemplate;
     }
 
-    public static bool TryFindTemplate(UnitOfWork uow, bool isAdmin, string name, out CsvDataTemplateObject csvTemplate)
+    public static bool TryFindTemplate(UnitOfWork uow, bool inTransaction, string name, out CsvDataTemplateObject csvTemplate)
     {
-        var allTemplates = QueryTemplatesByName(uow, isAdmin, name);
+        var allTemplates = QueryTemplatesByName(uow, inTransaction, name);
 
         // Templates are ordered by CreatedAt ascending, so when several share the name the oldest
         // one is returned.
@@ -118,10 +118,10 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
     /// <summary>
     /// Returns true when at least one template has the name; duplicates are allowed.
     /// </summary>
-    public static bool ExistsTemplate(UnitOfWork uow, bool isAdmin, string name)
+    public static bool ExistsTemplate(UnitOfWork uow, bool inTransaction, string name)
     {
         CsvDataTemplateObject csvTemplate;
-        return TryFindTemplate(uow, isAdmin, name, out csvTemplate);
+        return TryFindTemplate(uow, inTransaction, name, out csvTemplate);
     }
 
     #endregion

@@ -90,23 +90,23 @@ public sealed class InstrumentFormulaCache :
         return changeLog;
     }
 
-    public static IEnumerable<InstrumentFormulaObject> QueryByInstrumentType(UnitOfWork unitOfWork, bool readOnly, InstrumentType instrumentType)
+    public static IEnumerable<InstrumentFormulaObject> QueryByInstrumentType(UnitOfWork unitOfWork, bool inTransaction, InstrumentType instrumentType)
     {
         // The query is lazy; the database is hit only when the result is enumerated.
-        return new XPQuery<InstrumentFormulaObject>(unitOfWork, readOnly).Where(instrument => instrument.InstrumentType == instrumentType);
+        return new XPQuery<InstrumentFormulaObject>(unitOfWork, inTransaction).Where(instrument => instrument.InstrumentType == instrumentType);
     }
 
-    public static IEnumerable<InstrumentFormulaObject> QueryByName(UnitOfWork unitOfWork, bool readOnly, string name)
+    public static IEnumerable<InstrumentFormulaObject> QueryByName(UnitOfWork unitOfWork, bool inTransaction, string name)
     {
-        return new XPQuery<InstrumentFormulaObject>(unitOfWork, readOnly).Where(instrument => instrument.Name == name);
+        return new XPQuery<InstrumentFormulaObject>(unitOfWork, inTransaction).Where(instrument => instrument.Name == name);
     }
 
     /// <summary>
     /// When several formulas share the name, only the first one returned is handed back.
     /// </summary>
-    public static bool TryFindByName(UnitOfWork unitOfWork, bool readOnly, string name, out InstrumentFormulaObject instrumentFormula)
+    public static bool TryFindByName(UnitOfWork unitOfWork, bool inTransaction, string name, out InstrumentFormulaObject instrumentFormula)
     {
-        var result = QueryByName(unitOfWork, readOnly, name);
+        var result = QueryByName(unitOfWork, inTransaction, name);
 
         instrumentFormula = result.FirstOrDefault();
 

@@ -107,40 +107,40 @@ public sealed class MarketObjectCache : DataSourceBase {
         }
     }
 
-    public static IEnumerable<MarketObject> GetMarketsByNames(UnitOfWork unitOfWork, Boolean loadDeletedObjects, IReadOnlyCollection<string> names) {
+    public static IEnumerable<MarketObject> GetMarketsByNames(UnitOfWork unitOfWork, Boolean inTransaction, IReadOnlyCollection<string> names) {
         // Names are upper-cased before the query, so a market matches only if its stored Name
         // equals the upper-cased form. For example, "nyse" matches a stored "NYSE" but not "Nyse".
         var namesToUpper = names.Select(x => x.ToUpper());
-        var query = new XPQuery<MarketObject>(unitOfWork, loadDeletedObjects);
+        var query = new XPQuery<MarketObject>(unitOfWork, inTransaction);
         var xpObjects = query.Where(x => namesToUpper.Contains(x.Name) == true);
         // Ordered oldest first by CreatedAt, so duplicate names come back in a stable order.
         return xpObjects.OrderBy(x => x.CreatedAt);
     }
 
-    public static Boolean TryGetMarketByNameAndType(UnitOfWork unitOfWork, Boolean loadDeletedObjects, String marketName, MarketType marketType, out MarketObject market) {
-        var query = new XPQuery<MarketObject>(unitOfWork, loadDeletedObjects);
+    public static Boolean TryGetMarketByNameAndType(UnitOfWork unitOfWork, Boolean inTransaction, String marketName, MarketType marketType, out MarketObject market) {
+        var query = new XPQuery<MarketObject>(unitOfWork, inTransaction);
         var xpObjects = query.Where(x => x.Name == marketName && x.MarketType == marketType);
         // When several markets share a name and type, the oldest one is returned.
         market = xpObjects.OrderBy(x => x.CreatedAt).FirstOrDefault();
         return market != null;
     }
 
-    public static IEnumerable<MarketObject> GetMarketsByName(UnitOfWork unitOfWork, Boolean loadDeletedObjects, String marketName) {
-        var query = new XPQuery<MarketObject>(unitOfWork, loadDeletedObjects);
+    public static IEnumerable<MarketObject> GetMarketsByName(UnitOfWork unitOfWork, Boolean inTransaction, String marketName) {
+        var query = new XPQuery<MarketObject>(unitOfWork, inTransaction);
         var xpObjects = query.Where(x => x.Name == marketName);
         return xpObjects.OrderBy(x => x.CreatedAt);
     }
 
-    public static Boolean TryGetMarketByName(UnitOfWork unitOfWork, Boolean loadDeletedObjects, String marketName, out MarketObject market) {
+    public static Boolean TryGetMarketByName(UnitOfWork unitOfWork, Boolean inTransaction, String marketName, out MarketObject market) {
         // With duplicate names this returns the oldest match. It returns false when there is no
         // match, and also when marketName is null.
-        market = GetMarketsByName(unitOfWork, loadDeletedObjects, marketName).FirstOrDefault();
+        market = GetMarketsByName(unitOfWork, inTransaction, marketName).FirstOrDefault();
         return market != null;
     }
 
-    public static Boolean HasMarketNamed(UnitOfWork unitOfWork, Boolean loadDeletedObjects, String marketName) {
+    public static Boolean HasMarketNamed(UnitOfWork unitOfWork, Boolean inTransaction, String marketName) {
         MarketObject market;
-        return TryGetMarketByName(unitOfWork, loadDeletedObjects, marketName, out market);
+        return TryGetMarketByName(unitOfWork, inTransaction, marketName, out market);
     }
 
     public override void OnRelevantChange() {

@@ -139,14 +139,14 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// Get all <see cref="MarketTradingHoursTemplateObject" /> objects with a same name.
     /// </summary>
     /// <param name="session">The unit of work containing the object.</param>
-    /// <param name="onlyPersistent">The indicator whether to return only persited objects.</param>
+    /// <param name="inTransaction">Whether the objects created in the session and not yet committed are included.</param>
     /// <param name="name">The name of the <see cref="MarketTradingHoursTemplateObject" /> to get.</param>
     /// <returns>Enumerable of all <see cref="MarketTradingHoursTemplateObject" /> that have a name.</returns>
-    public static IEnumerable<MarketTradingHoursTemplateObject> QueryTemplatesByName(UnitOfWork session, bool onlyPersistent, string name)
+    public static IEnumerable<MarketTradingHoursTemplateObject> QueryTemplatesByName(UnitOfWork session, bool inTransaction, string name)
     {
         // Name matching is exact equality, and the results are sorted by CreatedAt so that the
         // oldest template with that name comes first.
-        var marketTradingHoursObjectsWithName = new XPQuery<MarketTradingHoursTemplateObject>(session, onlyPersistent).Where(m => m.Name == name).OrderBy(m => m.CreatedAt);
+        var marketTradingHoursObjectsWithName = new XPQuery<MarketTradingHoursTemplateObject>(session, inTransaction).Where(m => m.Name == name).OrderBy(m => m.CreatedAt);
         return marketTradingHoursObjectsWithName;
     }
 
@@ -154,14 +154,14 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// Tries to get the first occurence of the <see cref="MarketTradingHoursTemplateObject" /> with a name.
     /// </summary>
     /// <param name="session">The unit of work containing the object.</param>
-    /// <param name="onlyPersistent">The indicator whether to return only persited objects.</param>
+    /// <param name="inTransaction">Whether the objects created in the session and not yet committed are included.</param>
     /// <param name="name">The name of the <see cref="MarketTradingHoursTemplateObject" /> to get.</param>
     /// <param name="tradingHoursTemplateObject">Output parameter, null if no <see cref="MarketTradingHoursTemplateObject" /> is found, otherwise the first occurence.</param>
     /// <returns>True if an occurence is found, false otherwise.</returns>
-    public static bool TryFindTemplateByName(UnitOfWork session, bool onlyPersistent, string name, out MarketTradingHoursTemplateObject tradingHoursTemplateObject)
+    public static bool TryFindTemplateByName(UnitOfWork session, bool inTransaction, string name, out MarketTradingHoursTemplateObject tradingHoursTemplateObject)
     {
         // Duplicate names are allowed in the data; this method only picks one of them.
-        IEnumerable<MarketTradingHoursTemplateObject> marketTradingHoursObjectsWithName = QueryTemplatesByName(session, onlyPersistent, name);
+        IEnumerable<MarketTradingHoursTemplateObject> marketTradingHoursObjectsWithName = QueryTemplatesByName(session, inTransaction, name);
         // Because of the CreatedAt ordering, FirstOrDefault returns the earliest created match,
         // and it returns null when no template has that name.
         tradingHoursTemplateObject = marketTradingHoursObjectsWithName.FirstOrDefault();

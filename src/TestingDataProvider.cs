@@ -265,9 +265,9 @@ public sealed class TestingDataProvider : DataSourceBase
     /// <summary>
     /// Matches by exact name. Results are ordered by creation time, oldest first.
     /// </summary>
-    public static IEnumerable<TestingDataObject> QueryByName(UnitOfWork session, bool includeAlso, string name)
+    public static IEnumerable<TestingDataObject> QueryByName(UnitOfWork session, bool inTransaction, string name)
     {
-        var xpQuery = new XPQuery<TestingDataObject>(session, includeAlso);
+        var xpQuery = new XPQuery<TestingDataObject>(session, inTransaction);
 
         var linqIQueryable = xpQuery.Where(x => x.Name == name)
             .OrderBy(x => x.CreatedAt);
@@ -277,11 +277,11 @@ public sealed class TestingDataProvider : DataSourceBase
 
     public static bool TryGetFirstByName(
         UnitOfWork session,
-        bool includeAlso,
+        bool inTransaction,
         string name,
         out TestingDataObject testingDataObject)
     {
-        var qDomainVariable = QueryByName(session, includeAlso, name);
+        var qDomainVariable = QueryByName(session, inTransaction, name);
 
         // Picks the oldest object with this name when several exist.
         testingDataObject = (qDomainVariable).FirstOrDefault();

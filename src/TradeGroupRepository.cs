@@ -113,16 +113,16 @@ public sealed class TradeGroupRepository : DataSourceBase
     /// <summary>
     /// Queries the TradeGroupObjects of a user with the given name, ordered by creation time.
     /// </summary>
-    public static IEnumerable<TradeGroupObject> QueryGroupsByUser(UnitOfWork unitOfWork, bool isUnchanged, ModelKey<UserObject> user, string name)
-        => new XPQuery<TradeGroupObject>(unitOfWork, isUnchanged).Where(x => x.UserObject.Oid == user.Oid && x.Name == name).OrderBy(x => x.CreatedAt);
+    public static IEnumerable<TradeGroupObject> QueryGroupsByUser(UnitOfWork unitOfWork, bool inTransaction, ModelKey<UserObject> user, string name)
+        => new XPQuery<TradeGroupObject>(unitOfWork, inTransaction).Where(x => x.UserObject.Oid == user.Oid && x.Name == name).OrderBy(x => x.CreatedAt);
 
     /// <summary>
     /// Returns the earliest created group with the name; false with a null result when none exists
     /// or the user has none.
     /// </summary>
-    public static bool TryGetFirstGroup(UnitOfWork unitOfWork, bool isUnchanged, ModelKey<UserObject> user, string name, out TradeGroupObject result)
+    public static bool TryGetFirstGroup(UnitOfWork unitOfWork, bool inTransaction, ModelKey<UserObject> user, string name, out TradeGroupObject result)
     {
-        var possibleResults = QueryGroupsByUser(unitOfWork, isUnchanged, user, name);
+        var possibleResults = QueryGroupsByUser(unitOfWork, inTransaction, user, name);
         result = possibleResults.FirstOrDefault();
 
         return result != null;

@@ -118,9 +118,9 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
     /// Returns every union of the given owner with exactly this name, oldest first, so duplicates
     /// are still listed.
     /// </summary>
-    public static IEnumerable<TradeGroupUnionObject> QueryUnionsByOwnerAndName(UnitOfWork unitOfWork, bool internalConnection, ModelKey<UserObject> userObject, string name)
+    public static IEnumerable<TradeGroupUnionObject> QueryUnionsByOwnerAndName(UnitOfWork unitOfWork, bool inTransaction, ModelKey<UserObject> userObject, string name)
     {
-        return new XPQuery<TradeGroupUnionObject>(unitOfWork, internalConnection)
+        return new XPQuery<TradeGroupUnionObject>(unitOfWork, inTransaction)
                .Where(tradeGroupUnion => tradeGroupUnion.UserObject.Oid == userObject.Oid && tradeGroupUnion.Name == name)
                .OrderBy(tradeGroupUnion => tradeGroupUnion.CreatedAt);
     }
@@ -129,9 +129,9 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
     /// When duplicates exist, the earliest created one is returned; false with a null out value
     /// when none match.
     /// </summary>
-    public static bool TryGetUnionByOwnerAndName(UnitOfWork unitOfWork, bool internalConnection, ModelKey<UserObject> userObject, string name, out TradeGroupUnionObject tradeUnionObject)
+    public static bool TryGetUnionByOwnerAndName(UnitOfWork unitOfWork, bool inTransaction, ModelKey<UserObject> userObject, string name, out TradeGroupUnionObject tradeUnionObject)
     {
-        var tradeGroupUnionObjects = QueryUnionsByOwnerAndName(unitOfWork, internalConnection, userObject, name);
+        var tradeGroupUnionObjects = QueryUnionsByOwnerAndName(unitOfWork, inTransaction, userObject, name);
 
         tradeUnionObject = tradeGroupUnionObjects.FirstOrDefault();
 

@@ -326,18 +326,18 @@ public sealed class UserManager : DataSourceBase
 	/// Returns the first user with IsDefault set. If none has it, user is null and the result is
 	/// false.
 	/// </summary>
-	public static bool HasDefaultUser(UnitOfWork session, bool designMode, out UserObject user)
+	public static bool HasDefaultUser(UnitOfWork session, bool inTransaction, out UserObject user)
 	{
-		IQueryable<UserObject> users = new XPQuery<UserObject>(session, designMode);
+		IQueryable<UserObject> users = new XPQuery<UserObject>(session, inTransaction);
 		users = users.Where(p => p.IsDefault == true);
 
 		user = users.FirstOrDefault();
 		return user != null;
 	}
 
-	public static IEnumerable<UserObject> FindUsersByName(UnitOfWork session, bool designMode, string name)
+	public static IEnumerable<UserObject> FindUsersByName(UnitOfWork session, bool inTransaction, string name)
 	{
-		IQueryable<UserObject> users = new XPQuery<UserObject>(session, designMode);
+		IQueryable<UserObject> users = new XPQuery<UserObject>(session, inTransaction);
 		users = users.Where(p => p.Name == name);
 		// Users are sorted by CreatedAt, so among duplicate names TryFindUserByName gets the
 		// oldest. The query runs only when it is enumerated.
@@ -346,9 +346,9 @@ public sealed class UserManager : DataSourceBase
 		return users;
 	}
 
-	public static bool TryFindUserByName(UnitOfWork session, bool designMode, string name, out UserObject user)
+	public static bool TryFindUserByName(UnitOfWork session, bool inTransaction, string name, out UserObject user)
 	{
-		var users = FindUsersByName(session, designMode, name);
+		var users = FindUsersByName(session, inTransaction, name);
 
 		// With no match, user is null and the result is false.
 		user = users.FirstOrDefault();
