@@ -18,11 +18,11 @@ public sealed class UserManager : DataSourceBase
 
 	#region Constructors
 
-	public UserManager(IUnitOfWorkProvider application, bool subscribeToMessages) : base(application, subscribeToMessages)
+	public UserManager(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages) : base(unitOfWorkProvider, subscribeToMessages)
 	{
 		// The repository is built on the first GetUsers call, not here, so creating the manager
 		// costs no query.
-		_users = CreateUsersLazyPointer(application);
+		_users = CreateUsersLazyPointer(unitOfWorkProvider);
 
 		RegisterWeakListener(Views.ReloadRequestType.ReloadUsers);
 	}
@@ -31,11 +31,11 @@ public sealed class UserManager : DataSourceBase
 
 	#region Properties
 
-	private DeferredValue<IObjectRepository<UserObject>> CreateUsersLazyPointer(IUnitOfWorkProvider a)
+	private DeferredValue<IObjectRepository<UserObject>> CreateUsersLazyPointer(IUnitOfWorkProvider unitOfWorkProvider)
 	{
 		return new DeferredValue<IObjectRepository<UserObject>>(() =>
 		{
-			var users = a.GetObjects<UserObject>();
+			var users = unitOfWorkProvider.GetObjects<UserObject>();
 
 			// Objects that the repository creates are built as UserObject in the unit of work it
 			// passes in.
@@ -100,17 +100,17 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Сбросить стандартный рынок
 	/// </summary>
-	public static void ClearDefaultMarket(UserObject c, MarketObject item)
+	public static void ClearDefaultMarket(UserObject user, MarketObject item)
 	{
 		switch (item.MarketType)
 		{
 			case MarketType.Ordinary:
 
-				SetDefaultOrdinaryMarket(c, null);
+				SetDefaultOrdinaryMarket(user, null);
 				break;
 			case MarketType.FX:
 
-				SetDefaultFxMarket(c, null);
+				SetDefaultFxMarket(user, null);
 				break;
 			default:
 				throw new InvalidEnumException(item.MarketType, StringResolver.GetString(-997515356));
@@ -120,41 +120,41 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Сбросить стандартный счет
 	/// </summary>
-	public static void ClearDefaultAccount(UserObject c)
+	public static void ClearDefaultAccount(UserObject user)
 	{
-		SetDefaultAccount(c, null);
+		SetDefaultAccount(user, null);
 	}
 
 	/// <summary>
 	/// Сбросить стандартную формулу брокерской комиссии
 	/// </summary>
-	public static void ClearDefaultBrokerage(UserObject c)
+	public static void ClearDefaultBrokerage(UserObject user)
 	{
-		SetDefaultBrokerageFormula(c, null);
+		SetDefaultBrokerageFormula(user, null);
 	}
 
 	/// <summary>
 	/// Сбросить стандартную формулу инструмента
 	/// </summary>
-	public static void ClearDefaultInstrument(UserObject c, InstrumentFormulaObject item)
+	public static void ClearDefaultInstrument(UserObject user, InstrumentFormulaObject item)
 	{
 		switch (item.InstrumentType)
 		{
 			case InstrumentType.Share:
 
-				SetDefaultShareInstrument(c, null);
+				SetDefaultShareInstrument(user, null);
 				break;
 			case InstrumentType.ShareMargin:
 
-				SetDefaultShareMarginInstrument(c, null);
+				SetDefaultShareMarginInstrument(user, null);
 				break;
 			case InstrumentType.Futures:
 
-				SetDefaultFuturesInstrument(c, null);
+				SetDefaultFuturesInstrument(user, null);
 				break;
 			case InstrumentType.Forex:
 
-				SetDefaultForexInstrument(c, null);
+				SetDefaultForexInstrument(user, null);
 				break;
 			default:
 				throw new InvalidEnumException(item.InstrumentType, StringResolver.GetString(-997515387));
@@ -164,17 +164,17 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартный рынок
 	/// </summary>
-	public static void SetDefaultMarket(UserObject c, MarketObject item)
+	public static void SetDefaultMarket(UserObject user, MarketObject item)
 	{
 		switch (item.MarketType)
 		{
 			case MarketType.Ordinary:
 
-				SetDefaultOrdinaryMarket(c, item);
+				SetDefaultOrdinaryMarket(user, item);
 				break;
 			case MarketType.FX:
 
-				SetDefaultFxMarket(c, item);
+				SetDefaultFxMarket(user, item);
 				break;
 			default:
 				throw new InvalidEnumException(item.MarketType, StringResolver.GetString(-997516196));
@@ -184,15 +184,15 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартный рынок для вкладки Обычного рынка
 	/// </summary>
-	private static void SetDefaultOrdinaryMarket(UserObject c, MarketObject item)
+	private static void SetDefaultOrdinaryMarket(UserObject user, MarketObject item)
 	{
 		// Null is allowed and empties the slot. A market of another type is rejected so it cannot
 		// fill this slot.
 		if (item != null && item.MarketType != MarketType.Ordinary)
 			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516251), StringResolver.GetString(-997516266), StringResolver.GetString(-997516039)), StringResolver.GetString(-997516042));
 
-		var oldItem = c.DefaultOrdinaryMarketObject;
-		c.DefaultOrdinaryMarketObject = item;
+		var oldItem = user.DefaultOrdinaryMarketObject;
+		user.DefaultOrdinaryMarketObject = item;
 		// Both the new item and the replaced item are notified, so each can update its default
 		// state. Null is skipped on either side.
 		if (item != null) item.OnIsDefaultForCurrentUserChanged();
@@ -202,13 +202,13 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартный рынок для вкладки Форекс
 	/// </summary>
-	private static void SetDefaultFxMarket(UserObject c, MarketObject item)
+	private static void SetDefaultFxMarket(UserObject user, MarketObject item)
 	{
 		if (item != null && item.MarketType != MarketType.FX)
 			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516251), StringResolver.GetString(-997516266), StringResolver.GetString(-997516061)), StringResolver.GetString(-997516070));
 
-		var oldItem = c.DefaultFxMarketObject;
-		c.DefaultFxMarketObject = item;
+		var oldItem = user.DefaultFxMarketObject;
+		user.DefaultFxMarketObject = item;
 		if (item != null) item.OnIsDefaultForCurrentUserChanged();
 		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
 	}
@@ -216,11 +216,11 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартные счет
 	/// </summary>
-	public static void SetDefaultAccount(UserObject c, AccountObject item)
+	public static void SetDefaultAccount(UserObject user, AccountObject item)
 	{
 		// Null empties the slot. There is no type check because there is only one account slot.
-		var oldItem = c.DefaultAccountObject;
-		c.DefaultAccountObject = item;
+		var oldItem = user.DefaultAccountObject;
+		user.DefaultAccountObject = item;
 		if (item != null) item.OnIsDefaultForCurrentUserChanged();
 		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
 	}
@@ -228,10 +228,10 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартные формулы брокерской комиссии
 	/// </summary>
-	public static void SetDefaultBrokerageFormula(UserObject c, BrokerageFormulaObject item)
+	public static void SetDefaultBrokerageFormula(UserObject user, BrokerageFormulaObject item)
 	{
-		var oldItem = c.DefaultBrokerageFormulaObject;
-		c.DefaultBrokerageFormulaObject = item;
+		var oldItem = user.DefaultBrokerageFormulaObject;
+		user.DefaultBrokerageFormulaObject = item;
 		if (item != null) item.OnIsDefaultForCurrentUserChanged();
 		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
 	}
@@ -239,25 +239,25 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартные формулы инструментов
 	/// </summary>
-	public static void SetDefaultInstrument(UserObject c, InstrumentFormulaObject item)
+	public static void SetDefaultInstrument(UserObject user, InstrumentFormulaObject item)
 	{
 		switch (item.InstrumentType)
 		{
 			case InstrumentType.Share:
 
-				SetDefaultShareInstrument(c, item);
+				SetDefaultShareInstrument(user, item);
 				break;
 			case InstrumentType.ShareMargin:
 
-				SetDefaultShareMarginInstrument(c, item);
+				SetDefaultShareMarginInstrument(user, item);
 				break;
 			case InstrumentType.Futures:
 
-				SetDefaultFuturesInstrument(c, item);
+				SetDefaultFuturesInstrument(user, item);
 				break;
 			case InstrumentType.Forex:
 
-				SetDefaultForexInstrument(c, item);
+				SetDefaultForexInstrument(user, item);
 				break;
 			default:
 				throw new InvalidEnumException(item.InstrumentType, StringResolver.GetString(-997516073));
@@ -267,15 +267,15 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартные формулы инструментов для вкладки Акции
 	/// </summary>
-	public static void SetDefaultShareInstrument(UserObject c, InstrumentFormulaObject item)
+	public static void SetDefaultShareInstrument(UserObject user, InstrumentFormulaObject item)
 	{
 		// Null is allowed. An instrument formula of another type is rejected so it cannot fill the
 		// share slot.
 		if (item != null && item.InstrumentType != InstrumentType.Share)
 			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516113), StringResolver.GetString(-997516147), StringResolver.GetString(-997515920)), StringResolver.GetString(-997515924));
 
-		var oldItem = c.DefaultShareInstrumentFormulaObject;
-		c.DefaultShareInstrumentFormulaObject = item;
+		var oldItem = user.DefaultShareInstrumentFormulaObject;
+		user.DefaultShareInstrumentFormulaObject = item;
 		if (item != null) item.OnIsDefaultForCurrentUserChanged();
 		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
 	}
@@ -283,13 +283,13 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартные формулы инструментов для вкладки Акции в Марже
 	/// </summary>
-	public static void SetDefaultShareMarginInstrument(UserObject c, InstrumentFormulaObject item)
+	public static void SetDefaultShareMarginInstrument(UserObject user, InstrumentFormulaObject item)
 	{
 		if (item != null && item.InstrumentType != InstrumentType.ShareMargin)
 			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516113), StringResolver.GetString(-997516147), StringResolver.GetString(-997515943)), StringResolver.GetString(-997515957));
 
-		var oldItem = c.DefaultShareMarginInstrumentFormulaObject;
-		c.DefaultShareMarginInstrumentFormulaObject = item;
+		var oldItem = user.DefaultShareMarginInstrumentFormulaObject;
+		user.DefaultShareMarginInstrumentFormulaObject = item;
 		if (item != null) item.OnIsDefaultForCurrentUserChanged();
 		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
 	}
@@ -297,13 +297,13 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартные формулы инструментов для вкладки Фьючерсы
 	/// </summary>
-	public static void SetDefaultFuturesInstrument(UserObject c, InstrumentFormulaObject item)
+	public static void SetDefaultFuturesInstrument(UserObject user, InstrumentFormulaObject item)
 	{
 		if (item != null && item.InstrumentType != InstrumentType.Futures)
 			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516113), StringResolver.GetString(-997516147), StringResolver.GetString(-997515964)), StringResolver.GetString(-997515982));
 
-		var oldItem = c.DefaultFuturesInstrumentFormulaObject;
-		c.DefaultFuturesInstrumentFormulaObject = item;
+		var oldItem = user.DefaultFuturesInstrumentFormulaObject;
+		user.DefaultFuturesInstrumentFormulaObject = item;
 		if (item != null) item.OnIsDefaultForCurrentUserChanged();
 		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
 	}
@@ -311,13 +311,13 @@ public sealed class UserManager : DataSourceBase
 	/// <summary>
 	/// Задать стандартные формулы инструментов для вкладки Форекс
 	/// </summary>
-	public static void SetDefaultForexInstrument(UserObject c, InstrumentFormulaObject item)
+	public static void SetDefaultForexInstrument(UserObject user, InstrumentFormulaObject item)
 	{
 		if (item != null && item.InstrumentType != InstrumentType.Forex)
 			throw new ArgumentException(string.Format(StringResolver.GetString(-997516229), StringResolver.GetString(-997516113), StringResolver.GetString(-997516147), StringResolver.GetString(-997515985)), StringResolver.GetString(-997516005));
 
-		var oldItem = c.DefaultForexInstrumentFormulaObject;
-		c.DefaultForexInstrumentFormulaObject = item;
+		var oldItem = user.DefaultForexInstrumentFormulaObject;
+		user.DefaultForexInstrumentFormulaObject = item;
 		if (item != null) item.OnIsDefaultForCurrentUserChanged();
 		if (oldItem != null) oldItem.OnIsDefaultForCurrentUserChanged();
 	}
