@@ -37,7 +37,7 @@ public sealed class ChangeLogWriter<T> : ObjectTrackerBase<T> where T : ModelObj
     /// <summary>
     /// Starts the record of an object before any event about it, as an update.
     /// </summary>
-    public override void Attach2(T item)
+    public override void Attach(T item)
     {
         OnUpdated(this, new ValueEventArgs<T>(item));
     }
@@ -99,7 +99,7 @@ public sealed class ChildChangeLogWriter<T, AssociationT> : ObjectTrackerBase<As
         this.parent = parent;
     }
 
-    public override void Attach2(AssociationT item)
+    public override void Attach(AssociationT item)
     {
         OnUpdated(this, new ValueEventArgs<AssociationT>(item));
     }

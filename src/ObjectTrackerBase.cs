@@ -34,7 +34,7 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
 
     protected abstract void OnCommitting();
 
-    public abstract void Attach2(T item);
+    public abstract void Attach(T item);
 
     protected ObjectTrackerBase(string name, IObjectEvents<T> observableCollection)
     {
