@@ -41,9 +41,9 @@ public sealed partial class CsvDataColumnCollection : DataSourceBase
 
     public IModelHolder<CsvDataColumnObject> GetColumnsView() => GetContext2().GetObjectSet<CsvDataColumnObject>(GetColumns());
 
-    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject newCsvDataColumnObject) => GetContext2().GetNestedCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), newCsvDataColumnObject);
+    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject column) => GetContext2().GetNestedCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
 
-    public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnCriteria(CsvDataColumnObject deletedCsvDataColumnObject) => GetContext2().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), deletedCsvDataColumnObject);
+    public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnCriteria(CsvDataColumnObject column) => GetContext2().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
 
     /// <summary>
     /// Only refreshes the list if the columns were already loaded, so a change notice never forces a

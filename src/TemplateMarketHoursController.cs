@@ -21,13 +21,13 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// <summary>
     /// Initializes a new instance of the <see cref="TemplateMarketHoursController"/> class.
     /// </summary>
-    /// <param name="portfolioManagerManager"><see cref="IUnitOfWorkProvider"/> that holds all objects for this application.</param>
-    /// <param name="isBusy">An indicator that shows when this data source is doing work.</param>
-    public TemplateMarketHoursController(IUnitOfWorkProvider portfolioManagerManager, bool subscribeToMessages)
-        : base(portfolioManagerManager, subscribeToMessages)
+    /// <param name="unitOfWorkProvider"><see cref="IUnitOfWorkProvider"/> that holds all objects for this application.</param>
+    /// <param name="subscribeToMessages">Whether this data source subscribes to its reload message on the message bus.</param>
+    public TemplateMarketHoursController(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages)
+        : base(unitOfWorkProvider, subscribeToMessages)
     {
         // Lazy loaded
-        this._marketTradingHoursTemplates = CreateLazyMarketTradingHoursTemplates(portfolioManagerManager);
+        this._marketTradingHoursTemplates = CreateLazyMarketTradingHoursTemplates(unitOfWorkProvider);
 
         // Listening for the same reload command that the repository binds to means
         // OnRelevantChange runs on reload even before the templates were ever loaded.
@@ -38,14 +38,14 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// The repository is built only on the first read of the deferred value, so no query runs for
     /// screens that never ask for templates.
     /// </summary>
-    private DeferredValue<IObjectRepository<MarketTradingHoursTemplateObject>> CreateLazyMarketTradingHoursTemplates(IUnitOfWorkProvider portfolioManagerManager)
+    private DeferredValue<IObjectRepository<MarketTradingHoursTemplateObject>> CreateLazyMarketTradingHoursTemplates(IUnitOfWorkProvider unitOfWorkProvider)
     {
         // Everything in this factory runs once, on first access; the mapping and the refresh
         // binding are set up then, not in the constructor.
         return new DeferredValue<IObjectRepository<MarketTradingHoursTemplateObject>>(() =>
             {
                 // Create the XPO collection
-                var xpoCollection = portfolioManagerManager.GetObjects<MarketTradingHoursTemplateObject>();
+                var xpoCollection = unitOfWorkProvider.GetObjects<MarketTradingHoursTemplateObject>();
 
                 // Register how new objects are created
                 xpoCollection.AddMapping(typeof(MarketTradingHoursTemplateObject), new ModelObjectFactory<MarketTradingHoursTemplateObject>((unitOfWork, arguments) => new MarketTradingHoursTemplateObject(unitOfWork)));

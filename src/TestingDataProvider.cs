@@ -281,10 +281,10 @@ public sealed class TestingDataProvider : DataSourceBase
         string name,
         out TestingDataObject testingDataObject)
     {
-        var qDomainVariable = QueryByName(session, inTransaction, name);
+        var testingDataObjects = QueryByName(session, inTransaction, name);
 
         // Picks the oldest object with this name when several exist.
-        testingDataObject = (qDomainVariable).FirstOrDefault();
+        testingDataObject = testingDataObjects.FirstOrDefault();
 
         return testingDataObject != null;
     }
