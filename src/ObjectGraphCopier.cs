@@ -26,7 +26,7 @@ public sealed class ObjectGraphCopier {
 	}
 
 	public T Copy<T>(T xpSimpleObject, Boolean tryQueryDatabaseBeforeObjectCreation) where T : class, IXPSimpleObject {
-		return (T) AdaptObjectOrCreateNew( (IXPSimpleObject) xpSimpleObject, _sessionNew, tryQueryDatabaseBeforeObjectCreation );
+		return (T) AdaptObjectOrCreateNew( xpSimpleObject, _sessionNew, tryQueryDatabaseBeforeObjectCreation );
 	}
 
 	public Object Copy(IXPSimpleObject xpSimpleObject) {
@@ -38,7 +38,7 @@ public sealed class ObjectGraphCopier {
 	}
 
 	public T Copy<T>(T xpSimpleObject, Session sessionNew, Boolean tryQueryDatabaseBeforeObjectCreation) where T : class, IXPSimpleObject {
-		return (T) AdaptObjectOrCreateNew( (IXPSimpleObject) xpSimpleObject, sessionNew, tryQueryDatabaseBeforeObjectCreation );
+		return (T) AdaptObjectOrCreateNew( xpSimpleObject, sessionNew, tryQueryDatabaseBeforeObjectCreation );
 	}
 
 	private Object AdaptObjectOrCreateNew(IXPSimpleObject xpSimpleObject, Session sessionNew, Boolean tryQueryDatabaseBeforeObjectCreation) {
@@ -71,11 +71,11 @@ public sealed class ObjectGraphCopier {
 				continue;
 			Object newValue;
 			if (info.ReferenceType != null) {
-				var vaApply = info.GetValue( pendingClonedObject );
+				var currentValue = info.GetValue( pendingClonedObject );
 				// Without the query option, a reference the new object already holds is kept and
 				// the source reference is not followed.
-				if( vaApply != null && !tryQueryDatabaseBeforeObjectCreation ) {
-					newValue = vaApply;
+				if( currentValue != null && !tryQueryDatabaseBeforeObjectCreation ) {
+					newValue = currentValue;
 				} else {
 					newValue = AdaptObjectOrCreateNew( (IXPSimpleObject) info.GetValue( xpSimpleObject ), sessionNew, tryQueryDatabaseBeforeObjectCreation );
 				}

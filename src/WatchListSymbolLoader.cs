@@ -68,14 +68,13 @@ public sealed partial class WatchListSymbolLoader : DataSourceBase
         // Except is case-sensitive and drops duplicates, so a ticker passed twice is added once,
         // and one that differs only in case from a stored ticker is added again.
         var symbolObjectsToAdd = usedTickerSymbols.Except(databaseModelObjectCollection.DatabaseModelObjectCollection.Select(_ => _.TickerSymbol));
-        var tickerSymbolObjectToAdd = String.Empty;
         // The list is materialised first because creating objects changes the collection that
         // Except reads from.
         foreach (var tickerSymbolObject in symbolObjectsToAdd.ToList())
         {
             var symbolObject = databaseModelObjectCollection.CreateObject<SymbolObject>();
             symbolObject.MarketObject = marketObject;
-            symbolObject.TickerSymbol = tickerSymbolObjectToAdd = tickerSymbolObject;
+            symbolObject.TickerSymbol = tickerSymbolObject;
         }
     }
 
