@@ -13,7 +13,7 @@ using System;
 public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjectBase
 {
     private FileLabelFormatter labelFormatter;
-    private IUnitOfWorkProvider databaseConnectionPlugin;
+    private IUnitOfWorkProvider unitOfWorkProvider;
     private UnitOfWorkList<T> binder;
     /// <summary>
     /// Weak handlers keep the session and provider from holding this store alive.
@@ -24,40 +24,40 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
     private WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>> afterCommitEventDelegate;
     private Dictionary<Type, ModelObjectFactory<T>> alternateConstructors;
 
-    public DatabaseModelStore(IUnitOfWorkProvider databaseConnectionPlugin)
+    public DatabaseModelStore(IUnitOfWorkProvider unitOfWorkProvider)
     {
         // The default query takes every object of type T without filtering.
         XpoQueryCache<T> query = new XpoQueryCache<T>(
             (unitOfWork, source) => source.Select(result => result)
         );
-        Initialize(databaseConnectionPlugin, query);
+        Initialize(unitOfWorkProvider, query);
     }
 
     public DatabaseModelStore(
-        IUnitOfWorkProvider databaseConnectionPlugin,
+        IUnitOfWorkProvider unitOfWorkProvider,
         Func<UnitOfWork, XPQuery<T>, IQueryable<T>> constructor
     )
     {
         XpoQueryCache<T> query = new XpoQueryCache<T>(constructor);
-        Initialize(databaseConnectionPlugin, query);
+        Initialize(unitOfWorkProvider, query);
     }
 
     public DatabaseModelStore(
-        IUnitOfWorkProvider databaseConnectionPlugin,
+        IUnitOfWorkProvider unitOfWorkProvider,
         Func<UnitOfWork, CriteriaOperator> constructor
     )
     {
         CriteriaObjectQuery<T> query = new CriteriaObjectQuery<T>(constructor);
-        Initialize(databaseConnectionPlugin, query);
+        Initialize(unitOfWorkProvider, query);
     }
 
     protected DatabaseModelStore(
-        IUnitOfWorkProvider databaseConnectionPlugin,
+        IUnitOfWorkProvider unitOfWorkProvider,
         IObjectQuery<T> constructor,
         Dictionary<Type, ModelObjectFactory<T>> alternateConstructors
     )
     {
-        Initialize(databaseConnectionPlugin, constructor, alternateConstructors);
+        Initialize(unitOfWorkProvider, constructor, alternateConstructors);
     }
 
     public override IReadOnlyDictionary<Type, ModelObjectFactory<T>> GetFactories() =>
@@ -65,24 +65,24 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
 
     public override IObjectQuery<T> GetQueryBuilder() => this.binder.GetDataSource();
 
-    private void Initialize(IUnitOfWorkProvider databaseConnectionPlugin, IObjectQuery<T> constructor)
+    private void Initialize(IUnitOfWorkProvider unitOfWorkProvider, IObjectQuery<T> constructor)
     {
-        Initialize(databaseConnectionPlugin, constructor, new Dictionary<Type, ModelObjectFactory<T>>());
+        Initialize(unitOfWorkProvider, constructor, new Dictionary<Type, ModelObjectFactory<T>>());
     }
 
     private void Initialize(
-        IUnitOfWorkProvider databaseConnectionPlugin,
+        IUnitOfWorkProvider unitOfWorkProvider,
         IObjectQuery<T> constructor,
         Dictionary<Type, ModelObjectFactory<T>> alternateConstructors
     )
     {
         this.labelFormatter = new FileLabelFormatter();
-        this.databaseConnectionPlugin = databaseConnectionPlugin;
+        this.unitOfWorkProvider = unitOfWorkProvider;
         this.alternateConstructors = alternateConstructors;
         // The list is bound to the unit of work current at construction; later unit-of-work
         // changes are not picked up here.
         this.binder = new UnitOfWorkList<T>(
-            databaseConnectionPlugin.GetUnitOfWork(),
+            unitOfWorkProvider.GetUnitOfWork(),
             constructor
         );
         this.deletedObjectEventDelegate = new WeakEventHandler<ObjectManipulationEventArgs>(
@@ -167,7 +167,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
         {
             return;
         }
-        if (databaseConnectionPlugin.GetUnitOfWork().IsNewObject(value))
+        if (unitOfWorkProvider.GetUnitOfWork().IsNewObject(value))
         {
             OnItemInserted(value);
         }
@@ -261,7 +261,7 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
     )
     {
         // Objects are created in the provider's current unit of work, then added to the list.
-        T result = alternateConstructor(databaseConnectionPlugin.GetUnitOfWork(), parameters);
+        T result = alternateConstructor(unitOfWorkProvider.GetUnitOfWork(), parameters);
         this.binder.AddObject(result);
         return result;
     }
@@ -380,5 +380,5 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
     /// </summary>
     public override SortableBindingList<T> GetCollection() => this.binder.GetBindingList();
 
-    public override IUnitOfWorkProvider GetUnitOfWorkProvider() => this.databaseConnectionPlugin;
+    public override IUnitOfWorkProvider GetUnitOfWorkProvider() => this.unitOfWorkProvider;
 }
