@@ -19,7 +19,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	{
 		this.accountObject = GetModelObject<AccountObject>(accountObject);
 		// The repository is deferred, so no query runs until GetTransactions is first called.
-		this.accountTransactionObjectsLazy = _Create(unitOfWorkProvider, this.accountObject);
+		this.accountTransactionObjectsLazy = CreateTransactionsLazy(unitOfWorkProvider, this.accountObject);
 
 		RegisterWeakListener(ReloadRequestType.ReloadAccountTransactions);
 	}
@@ -53,11 +53,11 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 		GetTransactions().DatabaseModelObjectCollection.Where(transaction => transaction.AccountObject == accountObject
 			&& (includeAll || timeValidator.IsWithinRange(transaction.TransactionDate)));
 
-	private DeferredValue<IObjectRepository<AccountTransactionObject>> _Create(IUnitOfWorkProvider accountTransactionObjectManagerArgument, AccountObject accountObjectArgument)
+	private DeferredValue<IObjectRepository<AccountTransactionObject>> CreateTransactionsLazy(IUnitOfWorkProvider unitOfWorkProvider, AccountObject accountObjectArgument)
 	{
 		Func<IObjectRepository<AccountTransactionObject>> result = () =>
 		{
-			IObjectRepository<AccountTransactionObject> value = accountTransactionObjectManagerArgument.GetObjectsByCriteria<AccountTransactionObject>(session => _GetFilter(session, accountObjectArgument));
+			IObjectRepository<AccountTransactionObject> value = unitOfWorkProvider.GetObjectsByCriteria<AccountTransactionObject>(session => _GetFilter(session, accountObjectArgument));
 
 			value.AddMapping(typeof(AccountTransactionObject), _CreateFactory(accountObjectArgument));
 

@@ -20,7 +20,7 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
         this.RegisterWeakListener(Views.ReloadRequestType.ReloadBrokerageFormulas);
     }
 
-    private static ModelObjectFactory<BrokerageFormulaObject> GetLoaderFunc()
+    private static ModelObjectFactory<BrokerageFormulaObject> CreateFormulaFactory()
     {
         return (unitOfWork, arguments) => new BrokerageFormulaObject(unitOfWork);
     }
@@ -32,7 +32,7 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
             IObjectRepository<BrokerageFormulaObject> collection = provider.GetObjects<BrokerageFormulaObject>();
             // New items in this repository are built from the unit of work alone; the loader
             // ignores its arguments.
-            collection.AddMapping(typeof(BrokerageFormulaObject), GetLoaderFunc());
+            collection.AddMapping(typeof(BrokerageFormulaObject), CreateFormulaFactory());
             this.BindRefresh(collection, new[] { Views.ReloadRequestType.ReloadBrokerageFormulas });
             return collection;
         });

@@ -108,11 +108,11 @@ public sealed class CustomGridObjectSerializer : ObjectXmlSerializer
             // then fails if other content remains.
             while (reader.IsStartElement("CustomGridColumnObject"))
             {
-                CustomGridColumnSerializer vm = new CustomGridColumnSerializer(GetModelState());
-                vm.ReadXml(reader);
+                CustomGridColumnSerializer columnSerializer = new CustomGridColumnSerializer(GetModelState());
+                columnSerializer.ReadXml(reader);
                 // Columns are appended, so reading into an existing grid adds to its columns
                 // rather than replacing them.
-                CustomGridObject.CustomGridColumnObjects.Add(vm.CustomGridColumnObject);
+                CustomGridObject.CustomGridColumnObjects.Add(columnSerializer.CustomGridColumnObject);
             }
             reader.ReadEndElement();
         }
@@ -137,11 +137,11 @@ public sealed class CustomGridObjectSerializer : ObjectXmlSerializer
         writer.WriteStartElement("CustomGridColumnObjects");
         foreach (CustomGridColumnObject gridColumnObject in CustomGridObject.CustomGridColumnObjects)
         {
-            CustomGridColumnSerializer vm = new CustomGridColumnSerializer(GetModelState(), gridColumnObject);
+            CustomGridColumnSerializer columnSerializer = new CustomGridColumnSerializer(GetModelState(), gridColumnObject);
             // The wrapper element is written here, while the column serializer writes only its
             // content.
             writer.WriteStartElement("CustomGridColumnObject");
-            vm.WriteXml(writer);
+            columnSerializer.WriteXml(writer);
             writer.WriteEndElement();
         }
         writer.WriteEndElement();

@@ -11,8 +11,8 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	private readonly UserObject mUserObject;
 	private readonly DeferredValue<IObjectRepository<TradeExpenseObject>> mTradeExpensesSession;
 	
-	private DeferredValue<UnitOfWorkList<TradeExpenseObject>> mFirstTradeExpensesSubSession;
-	private DeferredValue<UnitOfWorkList<TradeExpenseObject>> mSecondTradeExpensesSubSession;
+	private DeferredValue<UnitOfWorkList<TradeExpenseObject>> mOwnedTradeExpensesSubSession;
+	private DeferredValue<UnitOfWorkList<TradeExpenseObject>> mRelatedTradeExpensesSubSession;
 	
 	/// <summary>
 	/// Every constructor builds only deferred values; no query runs until a list or the repository
@@ -69,8 +69,8 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	{
 		// Both user sub-lists are built on the provider from GetContext2 rather than the
 		// parameter, unlike the trade overloads which pass sessionProvider through.
-		mFirstTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(GetContext2(), userObject, true);
-		mSecondTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(GetContext2(), userObject, false);
+		mOwnedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(GetContext2(), userObject, true);
+		mRelatedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(GetContext2(), userObject, false);
 	}
 	
 	private static DeferredValue<UnitOfWorkList<TradeExpenseObject>> GetTradeExpensesSubSessionLazy(IUnitOfWorkProvider sessionProvider, UserObject userObject, Boolean isOwned)
@@ -100,8 +100,8 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	
 	private void InitializeSubSessionLazies(IUnitOfWorkProvider sessionProvider, CloseTradeBaseObject closeTradeBaseObject)
 	{
-		mFirstTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(sessionProvider, closeTradeBaseObject, true);
-		mSecondTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(sessionProvider, closeTradeBaseObject, false);
+		mOwnedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(sessionProvider, closeTradeBaseObject, true);
+		mRelatedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(sessionProvider, closeTradeBaseObject, false);
 	}
 	
 	private static DeferredValue<UnitOfWorkList<TradeExpenseObject>> GetTradeExpensesSubSessionLazy(IUnitOfWorkProvider sessionProvider, CloseTradeBaseObject closeTradeBaseObject, Boolean isOwned)
@@ -131,8 +131,8 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	
 	private void InitializeSubSessionLazies(IUnitOfWorkProvider sessionProvider, OpenTradeBaseObject openTradeBaseObject)
 	{
-		mFirstTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(sessionProvider, openTradeBaseObject, true);
-		mSecondTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(sessionProvider, openTradeBaseObject, false);
+		mOwnedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(sessionProvider, openTradeBaseObject, true);
+		mRelatedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(sessionProvider, openTradeBaseObject, false);
 	}
 	
 	private static DeferredValue<UnitOfWorkList<TradeExpenseObject>> GetTradeExpensesSubSessionLazy(IUnitOfWorkProvider sessionProvider, OpenTradeBaseObject openTradeBaseObject, Boolean isOwned)
@@ -208,12 +208,12 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	/// </summary>
 	public SortableBindingList<TradeExpenseObject> GetOwnedExpenses()
 	{
-		return mFirstTradeExpensesSubSession.Value.GetBindingList();
+		return mOwnedTradeExpensesSubSession.Value.GetBindingList();
 	}
 	
 	public SortableBindingList<TradeExpenseObject> GetRelatedExpenses()
 	{
-		return mSecondTradeExpensesSubSession.Value.GetBindingList();
+		return mRelatedTradeExpensesSubSession.Value.GetBindingList();
 	}
 	
 	/// <summary>
@@ -248,7 +248,7 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	{
 		IEnumerable<TradeExpenseObject> expenses = useStore
 			? (IEnumerable<TradeExpenseObject>)TradeExpensesSession.DatabaseModelObjectCollection
-			: mFirstTradeExpensesSubSession.Value.GetBindingList().Concat(mSecondTradeExpensesSubSession.Value.GetBindingList());
+			: mOwnedTradeExpensesSubSession.Value.GetBindingList().Concat(mRelatedTradeExpensesSubSession.Value.GetBindingList());
 		return expenses.Where(expense => (userObject == null || expense.UserObject == userObject)
 			&& timeValidator.IsWithinRange(expense.TransactionDateTime));
 	}
@@ -263,13 +263,13 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 		{
 			TradeExpensesSession.Refresh();
 		}
-		if (mFirstTradeExpensesSubSession.HasValue())
+		if (mOwnedTradeExpensesSubSession.HasValue())
 		{
-			mFirstTradeExpensesSubSession.Value.Refresh();
+			mOwnedTradeExpensesSubSession.Value.Refresh();
 		}
-		if (mSecondTradeExpensesSubSession.HasValue())
+		if (mRelatedTradeExpensesSubSession.HasValue())
 		{
-			mSecondTradeExpensesSubSession.Value.Refresh();
+			mRelatedTradeExpensesSubSession.Value.Refresh();
 		}
 		
 		// Raised even when nothing was loaded, so listeners still learn of the change.

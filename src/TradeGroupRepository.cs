@@ -49,7 +49,7 @@ public sealed class TradeGroupRepository : DataSourceBase
     /// New groups made through the repository are always tied to the given user, resolved within
     /// the unit of work that creates them.
     /// </summary>
-    private static ModelObjectFactory<TradeGroupObject> ModelObjectMethodDelegate(UserObject user) => new ModelObjectFactory<TradeGroupObject>((uow, objs) =>
+    private static ModelObjectFactory<TradeGroupObject> CreateGroupFactory(UserObject user) => new ModelObjectFactory<TradeGroupObject>((uow, objs) =>
     {
         return new TradeGroupObject(uow) { UserObject = GetModelObject(uow, user) };
     });
@@ -64,7 +64,7 @@ public sealed class TradeGroupRepository : DataSourceBase
 
             var groups = unitOfWorkProvider.GetObjectsByCriteria<TradeGroupObject>(criteriaOperatorMethodDelegate);
 
-            groups.AddMapping(typeof(TradeGroupObject), ModelObjectMethodDelegate(user));
+            groups.AddMapping(typeof(TradeGroupObject), CreateGroupFactory(user));
 
             // The collection is bound to the same trigger as the repository, so a reload reaches
             // both.
