@@ -55,7 +55,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
             }
             // Pending downloads are drained before any queued command is applied, and the engine
             // resumes only after the whole queue is empty.
-            DataFeedEngineMessages.PushTradeGroup(StringResolver.GetString(-997515173));
+            DataFeedEngineMessages.PushInfo(StringResolver.GetString(-997515173));
             ApplyPendingInstanceSettingsTasks();
             EngineCommand command;
             // Commands are applied in the order they were queued. Commands enqueued while this
@@ -110,7 +110,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                         }
                         else
                         {
-                            DataFeedEngineMessages.PushPosition(StringResolver.GetString(-997515243));
+                            DataFeedEngineMessages.PushError(StringResolver.GetString(-997515243));
                         }
                         break;
 
@@ -125,7 +125,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
             }
             // This is reached only when every command was applied without throwing.
             PublishEngineEventArgs();
-            DataFeedEngineMessages.PushTradeGroup(StringResolver.GetString(-997515057));
+            DataFeedEngineMessages.PushInfo(StringResolver.GetString(-997515057));
         }), AppSettingsStore.Instance.DeveloperDataFeedSettings.DataFeedEngineCommandExecutionInterval);
         dataFeedMap = new LazyDictionary();
         dataFeedCommands = new ConcurrentQueue<DownloadRequest>();
@@ -165,7 +165,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
             EngineCommand item = EngineCommand.CreateTickersUpdate();
             this.GetCommandQueue().Enqueue(item);
         }));
-        DataFeedEngineMessages.PushTradeGroup(StringResolver.GetString(-997514362));
+        DataFeedEngineMessages.PushInfo(StringResolver.GetString(-997514362));
     }
 
     public LazyDictionary GetDataFeedMap()
@@ -398,7 +398,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
             catch (Exception ex)
             {
                 str = string.Format(StringResolver.GetString(-997472489), dataFeedInstanceInfo.DataFeedPluginInfo.Name, ex.Message);
-                this.DataFeedEngineMessages.PushWatchList(str);
+                this.DataFeedEngineMessages.PushWarning(str);
                 this.log.LogError(ex.Message, StringResolver.GetString(-997514457), StringResolver.GetString(-997514314), 404);
                 // A failed download moves the instance to its next sequence before the request is
                 // marked unsuccessful.
@@ -415,13 +415,13 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
     {
         string name = a.DataFeedPluginInfo.Name;
         string message = string.Format(StringResolver.GetString(-997515125), name);
-        this.DataFeedEngineMessages.PushPosition(message);
+        this.DataFeedEngineMessages.PushError(message);
     }
 
     private void ProcessDataFeedInstanceScheduledToRunAgain(EventDrivenFeedManager a)
     {
         string message = string.Format(StringResolver.GetString(-997514940), a.DataFeedPluginInfo.Name);
-        this.DataFeedEngineMessages.PushTradeGroup(message);
+        this.DataFeedEngineMessages.PushInfo(message);
     }
 
     /// <summary>

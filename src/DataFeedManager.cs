@@ -224,7 +224,7 @@ public sealed class DataFeedManager : UserViewModelBase
 						"MigrateAutomatedEodAndIntraday",
 						179);
 
-					GetOptions().DataFeedEngineMessages.PushPosition(errorMessage);
+					GetOptions().DataFeedEngineMessages.PushError(errorMessage);
 					isSucceed = false;
 				}
 			}
@@ -261,7 +261,7 @@ public sealed class DataFeedManager : UserViewModelBase
 						"PopulateIfEventDrivenIntradayDataFeed",
 						209);
 
-					GetOptions().DataFeedEngineMessages.PushPosition(errorMessage);
+					GetOptions().DataFeedEngineMessages.PushError(errorMessage);
 					isSucceed = false;
 				}
 			}
@@ -320,7 +320,7 @@ public sealed class DataFeedManager : UserViewModelBase
 						StringResolver.GetString(-997512635),
 						254);
 
-					GetOptions().DataFeedEngineMessages.PushPosition(errorMessage);
+					GetOptions().DataFeedEngineMessages.PushError(errorMessage);
 					isSucceed = false;
 				}
 			}
@@ -363,7 +363,7 @@ public sealed class DataFeedManager : UserViewModelBase
 						StringResolver.GetString(-997514161),
 						290);
 
-					GetOptions().DataFeedEngineMessages.PushPosition(errorMessage);
+					GetOptions().DataFeedEngineMessages.PushError(errorMessage);
 					isSucceed = false;
 				}
 			}

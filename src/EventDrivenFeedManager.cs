@@ -75,7 +75,7 @@ public sealed class EventDrivenFeedManager : ContextBase
 		if(GetFeeds().Count == 0) {
 			EventDrivenFeedPlugin dataFeedBase = (EventDrivenFeedPlugin)dataFeedPluginInfo.CreateDataFeed<DataFeedBase>(dataFeedSettings);
 			dataFeedBase.AddErrorHandler((caller, e) => {
-				dataFeedHost.DataFeedEngineMessages.PushPosition(e.Message());
+				dataFeedHost.DataFeedEngineMessages.PushError(e.Message());
 				// Every error increments the shared counter. A re-request command is queued only
 				// while the error code is at least the new count.
 				int numberOfRequestAttempts = NextSequence();
@@ -85,7 +85,7 @@ public sealed class EventDrivenFeedManager : ContextBase
 				}
 			});
 			dataFeedBase.AddWarningHandler((caller, e) => {
-				dataFeedHost.DataFeedEngineMessages.PushWatchList(e.Message());
+				dataFeedHost.DataFeedEngineMessages.PushWarning(e.Message());
 				// A warning overwrites the counter with its code and always queues a re-request
 				// command.
 				SetDataFeedIdCounter(e.Code());

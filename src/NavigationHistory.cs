@@ -20,7 +20,7 @@ public sealed class NavigationHistory
     /// <summary>
     /// New entries go in at index 0, so the list stays newest-first. This method records a warning.
     /// </summary>
-    public void PushWatchList(string text)
+    public void PushWarning(string text)
     {
         StatusMessage message = StatusMessage.CreateWarning(text);
         GetEntries().Insert(0, message);
@@ -29,7 +29,7 @@ public sealed class NavigationHistory
     /// <summary>
     /// This records an info message at the top of the list.
     /// </summary>
-    public void PushTradeGroup(string text)
+    public void PushInfo(string text)
     {
         StatusMessage message = StatusMessage.CreateInfo(text);
         GetEntries().Insert(0, message);
@@ -38,7 +38,7 @@ public sealed class NavigationHistory
     /// <summary>
     /// This records an error message at the top of the list.
     /// </summary>
-    public void PushPosition(string text)
+    public void PushError(string text)
     {
         StatusMessage message = StatusMessage.CreateError(text);
         GetEntries().Insert(0, message);
