@@ -601,10 +601,9 @@ public sealed class FormulaRunner {
 	}
 
 	/// <summary>
-	/// Despite the name, this removes every key of the dictionary from the interpreter; the values
-	/// are ignored.
+	/// Removes every key of the dictionary from the interpreter; the values are ignored.
 	/// </summary>
-	void AddDlParameters(IReadOnlyDictionary<string, object> dictionary) {
+	void RemoveDlParameters(IReadOnlyDictionary<string, object> dictionary) {
 		foreach (var key in dictionary.Keys) {
 			interpreter.RemoveTemporaryVariable(key);
 		}
@@ -675,7 +674,7 @@ public sealed class FormulaRunner {
 			// Only the caller's names are removed after the run; domain defaults stay registered,
 			// and a caller name that shadowed a default is removed outright, so the default is not
 			// restored for that name.
-			AddDlParameters(readOnlyDictionary);
+			RemoveDlParameters(readOnlyDictionary);
 		}
 	}
 
