@@ -23,19 +23,19 @@ public sealed class PluginReflection
     /// Each reader fetches a static property and casts it directly, so a missing property ends in a
     /// null reference and a mismatched type in an invalid cast.
     /// </summary>
-    public static string ReadName(Type clazz) {
+    public static string ReadId(Type clazz) {
         return (string)clazz.GetProperty(StringResolver.GetString(-997511643), _BIND_FLAGS).GetValue(null, null);
     }
 
-    public static string ReadCategory(Type clazz) {
+    public static string ReadName(Type clazz) {
         return (string)clazz.GetProperty(StringResolver.GetString(-997511652), _BIND_FLAGS).GetValue(null, null);
     }
 
-    public static string ReadGroup(Type clazz) {
+    public static string ReadVersion(Type clazz) {
         return (string)clazz.GetProperty(StringResolver.GetString(-997511671), _BIND_FLAGS).GetValue(null, null);
     }
 
-    public static string ReadKey(Type clazz) {
+    public static string ReadAuthor(Type clazz) {
         return (string)clazz.GetProperty(StringResolver.GetString(-997511673), _BIND_FLAGS).GetValue(null, null);
     }
 
@@ -47,7 +47,7 @@ public sealed class PluginReflection
         return (DataFeedDataType)clazz.GetProperty(StringResolver.GetString(-997511476), _BIND_FLAGS).GetValue(null, null);
     }
 
-    public static ExecutionMode ReadFeedFactory(Type clazz) {
+    public static ExecutionMode ReadPluginType(Type clazz) {
         return (ExecutionMode)clazz.GetProperty(StringResolver.GetString(-997511499), _BIND_FLAGS).GetValue(null, null);
     }
 }

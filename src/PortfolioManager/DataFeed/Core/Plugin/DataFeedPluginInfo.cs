@@ -26,13 +26,13 @@ namespace PortfolioManager.DataFeed.Core.Plugin
     public DataFeedPluginInfo(Type type)
     {
       this.type = type;
-      this.id = PluginReflection.ReadName(type);
-      this.name = PluginReflection.ReadCategory(type);
-      this.version = PluginReflection.ReadGroup(type);
-      this.author = PluginReflection.ReadKey(type);
+      this.id = PluginReflection.ReadId(type);
+      this.name = PluginReflection.ReadName(type);
+      this.version = PluginReflection.ReadVersion(type);
+      this.author = PluginReflection.ReadAuthor(type);
       this.exactDataFeedType = PluginReflection.ReadFeedType(type);
       this.dataFeedDataType = PluginReflection.ReadDataType(type);
-      this.dataFeedPluginType = PluginReflection.ReadFeedFactory(type);
+      this.dataFeedPluginType = PluginReflection.ReadPluginType(type);
     }
 
     public string ID
