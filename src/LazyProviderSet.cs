@@ -24,31 +24,31 @@ public sealed class LazyProviderSet {
         feedDescriptor = new DeferredValue<FeedDescriptor>(() => createFeedDescriptor());
     }
 
-    public QuoteSnapshot<IOpenInterestQuote> GetAzCfz() {
+    public QuoteSnapshot<IOpenInterestQuote> GetEndOfDaySnapshot() {
         return openInterestSnapshot.Value;
     }
 
-    public QuoteSnapshot<IRealtimeQuote> GetAzHv() {
+    public QuoteSnapshot<IRealtimeQuote> GetRealtimeSnapshot() {
         return realtimeSnapshot.Value;
     }
 
-    public QuoteSnapshot<IQuote> GetAzBjp() {
+    public QuoteSnapshot<IQuote> GetTickSnapshot() {
         return quoteSnapshot.Value;
     }
 
-    public OptionalValue<IOpenInterestQuote> GetBnzCfz() {
+    public OptionalValue<IOpenInterestQuote> GetLatestEndOfDayQuote() {
         return openInterestOptional.Value;
     }
 
-    public OptionalValue<IRealtimeQuote> GetBnzHv() {
+    public OptionalValue<IRealtimeQuote> GetLatestRealtimeQuote() {
         return realtimeOptional.Value;
     }
 
-    public OptionalValue<IQuote> GetBnzBjp() {
+    public OptionalValue<IQuote> GetLatestTickQuote() {
         return quoteOptional.Value;
     }
 
-    public FeedDescriptor GetAqo() {
+    public FeedDescriptor GetFeedDescriptor() {
         return feedDescriptor.Value;
     }
 }

@@ -66,7 +66,7 @@ public sealed class QuoteLoader
             return false;
         }
 
-        tickerData = operationResult.Value.GetAqo().CreateBars();
+        tickerData = operationResult.Value.GetFeedDescriptor().CreateBars();
 
         return true;
     }
@@ -108,11 +108,11 @@ public sealed class QuoteLoader
         switch (tickerQuotesType)
         {
             case PortfolioManager.TickerDataUtil.TickerQuotesType.EndOfDay:
-                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetAzCfz().GetQuotes());
+                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetEndOfDaySnapshot().GetQuotes());
             case PortfolioManager.TickerDataUtil.TickerQuotesType.Realtime:
-                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetAzHv().GetQuotes());
+                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetRealtimeSnapshot().GetQuotes());
             case PortfolioManager.TickerDataUtil.TickerQuotesType.Tick:
-                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetAzBjp().GetQuotes());
+                return new QuoteSeries<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote>(providerSet.GetTickSnapshot().GetQuotes());
             default:
                 // Types other than the three handled cases throw instead of returning an empty
                 // series.
@@ -126,11 +126,11 @@ public sealed class QuoteLoader
         switch (tickerQuotesType)
         {
             case PortfolioManager.TickerDataUtil.TickerQuotesType.EndOfDay:
-                return ResultFactory.Upcast<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote, IOpenInterestQuote>(providerSet.GetBnzCfz());
+                return ResultFactory.Upcast<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote, IOpenInterestQuote>(providerSet.GetLatestEndOfDayQuote());
             case PortfolioManager.TickerDataUtil.TickerQuotesType.Realtime:
-                return ResultFactory.Upcast<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote, IRealtimeQuote>(providerSet.GetBnzHv());
+                return ResultFactory.Upcast<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote, IRealtimeQuote>(providerSet.GetLatestRealtimeQuote());
             case PortfolioManager.TickerDataUtil.TickerQuotesType.Tick:
-                return ResultFactory.Upcast<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote, IQuote>(providerSet.GetBnzBjp());
+                return ResultFactory.Upcast<PortfolioManager.TickerDataUtil.Quote.IReadOnlyQuote, IQuote>(providerSet.GetLatestTickQuote());
             default:
                 throw new Exception(StringResolver.GetString(-997538358) + tickerQuotesType);
         }
