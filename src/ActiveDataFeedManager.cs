@@ -208,13 +208,13 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		// only a change in the blocked flag triggers the manual handlers.
 		if (c == FeedState.RepeatPreviousSetting)
 		{
-			OnPreviousFeedFinished(a.GetDispatcher(), a.GetPreviousFeed());
-			OnCurrentFeedStarted(a.GetDispatcher(), b);
+			OnPreviousFeedFinished(a.GetGroupKey(), a.GetPreviousFeed());
+			OnCurrentFeedStarted(a.GetGroupKey(), b);
 		}
 		else if (!d && a.IsBlocked())
-			FeedingOnManualEnabled(a.GetDispatcher(), b);
+			FeedingOnManualEnabled(a.GetGroupKey(), b);
 		else if (d && !a.IsBlocked())
-			FeedingOnManualDisabled(a.GetDispatcher(), b);
+			FeedingOnManualDisabled(a.GetGroupKey(), b);
 
 		// Returns the blocked state after the step, not the one read at the start.
 		return a.IsBlocked();

@@ -105,7 +105,7 @@ public sealed class DataFeedScheduler2
     /// <returns>
     ///   The <see cref="DataFeedGroupKey" />.
     /// </returns>
-    public DataFeedGroupKey GetDispatcher()
+    public DataFeedGroupKey GetGroupKey()
     {
         return _dataFeed;
     }
