@@ -388,7 +388,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                 ClientContext clientContext;
                 // If the parser is not in the data feed map, the action is skipped and success is
                 // never set, so the provider is marked neither true nor false.
-                if (this.GetDataFeedMap().TryGetValue(dataFeedPartitionTaskSettings.GetParser(), out clientContext))
+                if (this.GetDataFeedMap().TryGetValue(dataFeedPartitionTaskSettings.GetTickerId(), out clientContext))
                 {
                     a(dataFeedPartitionTaskSettings, dataFeedBase, clientContext.GetChannel());
                     // Success is set only after the action returns without throwing.
@@ -460,11 +460,11 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
             bool isKnown;
             // When UpdateState returns true the request is not run and is marked unsuccessful. The
             // status becomes Disabled and a failure message is pushed only when isKnown is false.
-            if (this.GetDataFeedInstanceManager().UpdateState(dataFeedPartitionTaskSetings.GetSession(), out dataFeedInstanceInfo, out feedState, out isKnown))
+            if (this.GetDataFeedInstanceManager().UpdateState(dataFeedPartitionTaskSetings.GetGroupKey(), out dataFeedInstanceInfo, out feedState, out isKnown))
             {
                 if (!isKnown)
                 {
-                    this.UpdateDataFeedStatusTypeDisabled(dataFeedPartitionTaskSetings.GetSession());
+                    this.UpdateDataFeedStatusTypeDisabled(dataFeedPartitionTaskSetings.GetGroupKey());
                     this.ProcessDataFeedInstanceFailed(dataFeedInstanceInfo);
                 }
                 dataFeedPartitionTaskSetings.GetDataProvider().ReleaseReference(true);
@@ -516,7 +516,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                                     // quote up to the request's end date.
                                     IOpenInterestQuote[] quotes = ((EndOfDayDataFeedBase)b).GetQuotes(source.GetTickerSource(), source.GetEndOfDayQuotes().GetLatestQuote(), request.GetEndDate(), request.GetStartDate());
                                     source.GetEndOfDayQuotes().AddRange(quotes);
-                                    MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, request.GetParser().ToStringArray());
+                                    MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, request.GetTickerId().ToStringArray());
                                 };
                                 Task item = this.dataFeedCommandTaskFactory.StartNew(this.ActionWrapper(action), new object[]
                                 {
@@ -538,7 +538,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
                                     if (tickerInfoData.HasValue())
                                     {
                                         source.GetTickerSource().Apply(tickerInfoData.Value);
-                                        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, request.GetParser().ToStringArray());
+                                        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, request.GetTickerId().ToStringArray());
                                     }
                                 };
                                 Task item = this.dataFeedCommandTaskFactory.StartNew(this.ActionWrapper(action), new object[]
@@ -612,7 +612,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         IQuote[] ticks = tickDataFeedBase.GetTicks(assetInfo, result, dateTime, DateTime.Now);
 
         o.GetTickQuotes().AddRange(ticks);
-        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, a.GetParser().ToStringArray());
+        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, a.GetTickerId().ToStringArray());
     }
 
     private void DownloadRealtimeData(DownloadRequest a, DataFeedBase b, TickerDataSource o)
@@ -639,7 +639,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         IRealtimeQuote[] realtimeQuotes = realtimeDataFeedBase.GetQuotes(assetInfo, result, dateTime, DateTime.Now);
 
         o.GetRealtimeQuotes().AddRange(realtimeQuotes);
-        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, a.GetParser().ToStringArray());
+        MessageBus.GetInstance().Publish(Views.ReloadRequestType.ReloadTicker, a.GetTickerId().ToStringArray());
     }
 
     /// <summary>

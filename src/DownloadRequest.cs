@@ -11,8 +11,8 @@ public sealed class DownloadRequest
     /// </summary>
     private DownloadType mRequestKind;
     private readonly RefCountedScope mDataProvider;
-    private readonly DataFeedGroupKey mSession;
-    private readonly TickerObjectId mParser;
+    private readonly DataFeedGroupKey mGroupKey;
+    private readonly TickerObjectId mTickerId;
     /// <summary>
     /// Both dates stay default(DateTime) for every kind except end-of-day requests.
     /// </summary>
@@ -22,13 +22,13 @@ public sealed class DownloadRequest
     /// <summary>
     ///   Initialize a new instance
     /// </summary>
-    /// <param name="session">Data feed group key of the request</param>
-    /// <param name="parser">Ticker object to download data for</param>
+    /// <param name="groupKey">Data feed group key of the request</param>
+    /// <param name="tickerId">Ticker object to download data for</param>
     /// <param name="dataProvider">Scope the request belongs to</param>
-    private DownloadRequest(DataFeedGroupKey session, TickerObjectId parser, RefCountedScope dataProvider)
+    private DownloadRequest(DataFeedGroupKey groupKey, TickerObjectId tickerId, RefCountedScope dataProvider)
     {
-        mSession = session;
-        mParser = parser;
+        mGroupKey = groupKey;
+        mTickerId = tickerId;
         mDataProvider = dataProvider;
     }
 
@@ -56,17 +56,17 @@ public sealed class DownloadRequest
     /// <summary>
     ///   Get the data feed group key of the request
     /// </summary>
-    public DataFeedGroupKey GetSession()
+    public DataFeedGroupKey GetGroupKey()
     {
-        return mSession;
+        return mGroupKey;
     }
 
     /// <summary>
     ///   Get the ticker object to download data for
     /// </summary>
-    public TickerObjectId GetParser()
+    public TickerObjectId GetTickerId()
     {
-        return mParser;
+        return mTickerId;
     }
 
     /// <summary>
@@ -98,9 +98,9 @@ public sealed class DownloadRequest
     /// <summary>
     ///   Create a request for ticker information
     /// </summary>
-    public static DownloadRequest CreateTickerInfoRequest(DataFeedGroupKey session, TickerObjectId parser, RefCountedScope dataProvider)
+    public static DownloadRequest CreateTickerInfoRequest(DataFeedGroupKey groupKey, TickerObjectId tickerId, RefCountedScope dataProvider)
     {
-        DownloadRequest request = new DownloadRequest(session, parser, dataProvider);
+        DownloadRequest request = new DownloadRequest(groupKey, tickerId, dataProvider);
         request.SetRequestKind(DownloadType.DownloadTickerInfoData);
         return request;
     }
@@ -108,10 +108,10 @@ public sealed class DownloadRequest
     /// <summary>
     ///   Create a request for end-of-day data
     /// </summary>
-    public static DownloadRequest CreateEndOfDayRequest(DataFeedGroupKey session, TickerObjectId parser, RefCountedScope dataProvider,
+    public static DownloadRequest CreateEndOfDayRequest(DataFeedGroupKey groupKey, TickerObjectId tickerId, RefCountedScope dataProvider,
       DateTime endDate, DateTime startDate)
     {
-        DownloadRequest request = new DownloadRequest(session, parser, dataProvider);
+        DownloadRequest request = new DownloadRequest(groupKey, tickerId, dataProvider);
         request.SetRequestKind(DownloadType.DownloadEndOfDayData);
         // Dates are stored as given; nothing checks that the start date precedes the end date.
         request.SetStartDate(startDate);
@@ -122,9 +122,9 @@ public sealed class DownloadRequest
     /// <summary>
     ///   Create a request for real-time data
     /// </summary>
-    public static DownloadRequest CreateRealtimeRequest(DataFeedGroupKey session, TickerObjectId parser, RefCountedScope dataProvider)
+    public static DownloadRequest CreateRealtimeRequest(DataFeedGroupKey groupKey, TickerObjectId tickerId, RefCountedScope dataProvider)
     {
-        DownloadRequest request = new DownloadRequest(session, parser, dataProvider);
+        DownloadRequest request = new DownloadRequest(groupKey, tickerId, dataProvider);
         request.SetRequestKind(DownloadType.DownloadRealtimeData);
         return request;
     }
@@ -132,9 +132,9 @@ public sealed class DownloadRequest
     /// <summary>
     ///   Create a request for tick data
     /// </summary>
-    public static DownloadRequest CreateTickRequest(DataFeedGroupKey session, TickerObjectId parser, RefCountedScope dataProvider)
+    public static DownloadRequest CreateTickRequest(DataFeedGroupKey groupKey, TickerObjectId tickerId, RefCountedScope dataProvider)
     {
-        DownloadRequest request = new DownloadRequest(session, parser, dataProvider);
+        DownloadRequest request = new DownloadRequest(groupKey, tickerId, dataProvider);
         request.SetRequestKind(DownloadType.DownloadTickData);
         return request;
     }
