@@ -174,14 +174,14 @@ public sealed class BinaryFileReader : IDisposable
 
     public void Dispose()
     {
-        this.Dispose6(true);
+        this.Dispose(true);
         GC.SuppressFinalize(this);
     }
 
     /// <summary>
     /// Guarded by the flag so repeated Dispose or Close calls close the stream only once.
     /// </summary>
-    protected void Dispose6(bool disposing)
+    protected void Dispose(bool disposing)
     {
         if (!this.disposed)
         {

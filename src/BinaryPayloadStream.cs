@@ -24,7 +24,7 @@ public class BinaryPayloadStream : IBinaryReader, IChunkReader, IDisposable, IBi
         this.stream = stream;
         UTF8Encoding encoder = new UTF8Encoding();
         // The leaveOpen argument of true keeps the reader and writer from closing the stream; only
-        // Dispose10 closes it.
+        // Dispose closes it.
         binaryReader = new BinaryReader(this.stream, encoder, true);
         binaryWriter = new BinaryWriter(this.stream, encoder, true);
     }
@@ -269,11 +269,11 @@ public class BinaryPayloadStream : IBinaryReader, IChunkReader, IDisposable, IBi
 
     public void Dispose()
     {
-        Dispose10(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 
-    protected virtual void Dispose10(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         if (!disposed)
         {

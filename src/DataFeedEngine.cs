@@ -698,7 +698,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
 
     public void Dispose()
     {
-        this.Dispose8(true);
+        this.Dispose(true);
         GC.SuppressFinalize(this);
     }
 
@@ -706,11 +706,11 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
     /// Running it a second time does nothing. The write scope is opened before the managers and
     /// timers are disposed. The timers are disposed after the managers.
     /// </summary>
-    protected void Dispose8(bool a)
+    protected void Dispose(bool disposing)
     {
         if (!this.isDisposed)
         {
-            if (a)
+            if (disposing)
             {
                 // The write scope is taken before the managers are torn down.
                 this.BeginWriteScope();

@@ -115,7 +115,7 @@ public sealed class DataFeedFacade : IDisposable
 
     public void Dispose()
     {
-        this.Dispose7(true);
+        this.Dispose(true);
         // The class has no finalizer, so this call only has an effect for a derived finalizer, and
         // the class is sealed.
         GC.SuppressFinalize(this);
@@ -125,7 +125,7 @@ public sealed class DataFeedFacade : IDisposable
     /// Runs its body once; a second Dispose finds the flag set and does nothing, so the engine is
     /// disposed at most once.
     /// </summary>
-    protected void Dispose7(bool disposing)
+    protected void Dispose(bool disposing)
     {
         if (!this.disposed)
         {

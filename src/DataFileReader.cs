@@ -75,14 +75,14 @@ public sealed class DataFileReader : IDisposable
 
 	public void Dispose()
 	{
-		this.Dispose4(true);
+		this.Dispose(true);
 		GC.SuppressFinalize(this);
 	}
 
 	/// <summary>
 	/// Only a call from Dispose releases the reader; a second call does nothing.
 	/// </summary>
-	protected void Dispose4(bool disposing)
+	protected void Dispose(bool disposing)
 	{
 		if (this.disposed)
 			return;
