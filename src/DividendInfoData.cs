@@ -5,11 +5,11 @@ using System;
 /// </summary>
 public sealed class DividendInfoData : TickerInfoBase, IDividendTrade, IDescribedRecord, IDescribedTicker, IDividendStockInfo
 {
-	private DateTime? M2;
+	private DateTime? dividendPayDate;
 
-	private DateTime? R6;
+	private DateTime? exDividendDate;
 
-	private decimal? d9;
+	private decimal? dividendRatePerUnit;
 
 	public DividendInfoData()
 	{
@@ -25,11 +25,11 @@ public sealed class DividendInfoData : TickerInfoBase, IDividendTrade, IDescribe
 	{
 		get
 		{
-			return M2;
+			return dividendPayDate;
 		}
 		set
 		{
-			M2 = value;
+			dividendPayDate = value;
 		}
 	}
 
@@ -40,11 +40,11 @@ public sealed class DividendInfoData : TickerInfoBase, IDividendTrade, IDescribe
 	{
 		get
 		{
-			return R6;
+			return exDividendDate;
 		}
 		set
 		{
-			R6 = value;
+			exDividendDate = value;
 		}
 	}
 
@@ -55,11 +55,11 @@ public sealed class DividendInfoData : TickerInfoBase, IDividendTrade, IDescribe
 	{
 		get
 		{
-			return d9;
+			return dividendRatePerUnit;
 		}
 		set
 		{
-			d9 = value;
+			dividendRatePerUnit = value;
 		}
 	}
 
