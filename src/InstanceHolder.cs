@@ -3,15 +3,15 @@
 /// </summary>
 public sealed class InstanceHolder
 {
-    private static readonly InstanceHolder _transformationHelper;
+    private static readonly InstanceHolder _instance;
 
     static InstanceHolder()
     {
-        _transformationHelper = new InstanceHolder();
+        _instance = new InstanceHolder();
     }
 
     public static InstanceHolder GetInstance()
     {
-        return _transformationHelper;
+        return _instance;
     }
 }
