@@ -5,7 +5,7 @@
 public sealed class CurrencyPairModel : InstrumentBase
 {
     private readonly IEditableCurrencyPairInfo stateCurrencyPair;
-    private readonly ResettableLazy<CurrencyPairInfo> alert;
+    private readonly ResettableLazy<CurrencyPairInfo> pairInfo;
     private readonly ReadWriteLockManager valueLock;
 
     public CurrencyPairModel(string name, ICurrencyPairInfo scp) : base(name)
@@ -14,7 +14,7 @@ public sealed class CurrencyPairModel : InstrumentBase
         // state.
         stateCurrencyPair = scp.CreateCurrencyPairInfoDataCopy();
         valueLock = new ReadWriteLockManager();
-        alert = new ResettableLazy<CurrencyPairInfo>(valueLock, messageCount =>
+        pairInfo = new ResettableLazy<CurrencyPairInfo>(valueLock, messageCount =>
                                                                 {
                                                                     var state = new CurrencyPairInfo(messageCount, Symbol, stateCurrencyPair);
                                                                     return state;
@@ -23,7 +23,7 @@ public sealed class CurrencyPairModel : InstrumentBase
 
     public CurrencyPairInfo GetPair()
     {
-        return alert.GetValue();
+        return pairInfo.GetValue();
     }
 
     public override FeedDescriptor GetFeedDescriptor() => GetPair();
@@ -45,7 +45,7 @@ public sealed class CurrencyPairModel : InstrumentBase
         {
             stateCurrencyPair.Update(item);
 
-            alert.Invalidate(messageCount);
+            pairInfo.Invalidate(messageCount);
         }
     }
 
@@ -60,7 +60,7 @@ public sealed class CurrencyPairModel : InstrumentBase
         {
             stateCurrencyPair.Update(item);
 
-            alert.Invalidate();
+            pairInfo.Invalidate();
         }
     }
 }
