@@ -137,7 +137,7 @@ public class ModelKey<T> : IEquatable<ModelKey<T>>, IEqualityComparer<ModelKey<T
     /// <param name="left">Left.</param>
     /// <param name="right">Right.</param>
     /// <returns>Equality</returns>
-    private static bool XXX_SatisfiesEquals(ModelKey<T> left, ModelKey<T> right)
+    private static bool AreEqual(ModelKey<T> left, ModelKey<T> right)
     {
         // Checking references first makes two null keys equal and skips the Oid comparison for the
         // same instance.
@@ -164,7 +164,7 @@ public class ModelKey<T> : IEquatable<ModelKey<T>>, IEqualityComparer<ModelKey<T
     /// <param name="right">Right.</param>
     /// <returns>Equality</returns>
     public static bool operator ==(ModelKey<T> left, ModelKey<T> right) 
-        => XXX_SatisfiesEquals(left, right);
+        => AreEqual(left, right);
 
     /// <summary>
     /// Check if not equal.
@@ -173,7 +173,7 @@ public class ModelKey<T> : IEquatable<ModelKey<T>>, IEqualityComparer<ModelKey<T
     /// <param name="right">Right.</param>
     /// <returns>Equality</returns>
     public static bool operator !=(ModelKey<T> left, ModelKey<T> right) 
-        => !XXX_SatisfiesEquals(left, right);
+        => !AreEqual(left, right);
 
     /// <summary>
     /// Check if equal.
@@ -182,7 +182,7 @@ public class ModelKey<T> : IEquatable<ModelKey<T>>, IEqualityComparer<ModelKey<T
     /// <returns>Equality.</returns>
     public override bool Equals(object obj)
         => ((obj != null) && (GetType() == obj.GetType()))
-            ? XXX_SatisfiesEquals(this, (ModelKey<T>)obj)
+            ? AreEqual(this, (ModelKey<T>)obj)
             : false;
 
     /// <summary>
@@ -192,7 +192,7 @@ public class ModelKey<T> : IEquatable<ModelKey<T>>, IEqualityComparer<ModelKey<T
     /// <param name="y">Second object</param>
     /// <returns>True if equal, false otherwise</returns>
     public bool Equals(ModelKey<T> x, ModelKey<T> y)
-        => XXX_SatisfiesEquals(x, y);
+        => AreEqual(x, y);
 
     /// <summary>
     /// Get the hash code.
@@ -208,7 +208,7 @@ public class ModelKey<T> : IEquatable<ModelKey<T>>, IEqualityComparer<ModelKey<T
     /// <param name="other">Other object.</param>
     /// <returns>Equality.</returns>
     public bool Equals(ModelKey<T> other)
-        => XXX_SatisfiesEquals(this, other);
+        => AreEqual(this, other);
 
     /// <summary>
     /// Compare (IComparer).
