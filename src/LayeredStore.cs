@@ -11,10 +11,9 @@ internal sealed class LayeredStore : ScriptObject
     private readonly Action<LayeredStore> populateFunction;
     private bool hasPopulatedProperties;
     /// <summary>
-    /// Despite the name, true means read-only; IsReadOnly and SetReadOnly both use it in that
-    /// sense.
+    /// True means read-only; IsReadOnly and SetReadOnly both use it in that sense.
     /// </summary>
-    private bool allowLocalModification;
+    private bool isReadOnly;
     private ScriptObject parentProperties;
     public override string KindName => StringResolver.GetString(-997472897);
 
@@ -26,12 +25,12 @@ internal sealed class LayeredStore : ScriptObject
 
     public bool IsReadOnly()
     {
-        return this.allowLocalModification;
+        return this.isReadOnly;
     }
 
     public void SetReadOnly(bool val)
     {
-        this.allowLocalModification = val;
+        this.isReadOnly = val;
     }
 
     public ScriptObject GetFallback()
@@ -63,7 +62,7 @@ internal sealed class LayeredStore : ScriptObject
       bool readOnly)
     {
         int count = values.Length;
-        LayeredStore s = new LayeredStore(engine, target =>
+        LayeredStore store = new LayeredStore(engine, target =>
         {
             target.hur(StringResolver.GetString(-997473114), (FormulaValue)count, true, false, true);
             ScriptObject fallback = engine.pkl().__n89d144fa5e5711e53c3a3c18(ArrayExtensions.Empty);
@@ -107,10 +106,10 @@ internal sealed class LayeredStore : ScriptObject
             target.TrySetEntry(StringResolver.GetString(-997473152), new BindingBase((FormulaValue)(ScriptObject)inherited, (FormulaValue)(ScriptObject)inherited, new bool?(false), new bool?(false)), false);
             target.TrySetEntry(StringResolver.GetString(-997473131), new BindingBase((FormulaValue)(ScriptObject)inherited, (FormulaValue)(ScriptObject)inherited, new bool?(false), new bool?(false)), false);
         });
-        s.huh(engine.pkl().tki());
-        s.huf(true);
-        s.SetReadOnly(readOnly);
-        return s;
+        store.huh(engine.pkl().tki());
+        store.huf(true);
+        store.SetReadOnly(readOnly);
+        return store;
     }
 
     public override BindingBase GetById(uint index)
