@@ -7,11 +7,11 @@ public static class DependencyObjectExtensions
   /// Writes the value only while the property still has its default source, so a local, style or
   /// binding value is never overwritten; the return reports whether the write happened.
   /// </summary>
-  public static bool SetValueIfDefault<T>(this DependencyObject dependencyProperty, DependencyProperty source, T value)
+  public static bool SetValueIfDefault<T>(this DependencyObject target, DependencyProperty property, T value)
   {
-    if (DependencyPropertyHelper.GetValueSource(dependencyProperty, source).BaseValueSource == BaseValueSource.Default)
+    if (DependencyPropertyHelper.GetValueSource(target, property).BaseValueSource == BaseValueSource.Default)
     {
-      dependencyProperty.SetValue(source, value);
+      target.SetValue(property, value);
       return true;
     }
 
