@@ -2,18 +2,18 @@ using System;
 
 public sealed class CompletionNotifier : IStringCallback
 {
-    private readonly Action setStartingPoint;
+    private readonly Action action;
 
-    public CompletionNotifier(Action setStartingPoint)
+    public CompletionNotifier(Action action)
     {
-        this.setStartingPoint = setStartingPoint;
+        this.action = action;
     }
 
     /// <summary>
-    /// The continuation is ignored; only the stored action runs.
+    /// The callback is ignored; only the stored action runs.
     /// </summary>
-    public void Notify(Action<string> continuationFunction)
+    public void Notify(Action<string> callback)
     {
-        setStartingPoint.Invoke();
+        action.Invoke();
     }
 }

@@ -2,22 +2,22 @@ using System;
 
 public sealed class ConditionalAction : IStringCallback
 {
-    private readonly Func<bool> ExecutableFunc;
-    private readonly string StatusMessage;
+    private readonly Func<bool> Condition;
+    private readonly string PropertyName;
 
-    public ConditionalAction(Func<bool> executableFunc, string statusMessage)
+    public ConditionalAction(Func<bool> condition, string propertyName)
     {
-        StatusMessage = statusMessage;
-        ExecutableFunc = executableFunc;
+        PropertyName = propertyName;
+        Condition = condition;
     }
 
     /// <summary>
     /// The action runs only when the condition holds at call time, and it receives the stored
-    /// status message.
+    /// property name.
     /// </summary>
-    public void Notify(Action<string> action)
+    public void Notify(Action<string> callback)
     {
-        if (ExecutableFunc.Invoke())
-            action(StatusMessage);
+        if (Condition.Invoke())
+            callback(PropertyName);
     }
 }

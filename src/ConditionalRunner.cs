@@ -2,26 +2,27 @@ using System;
 
 public sealed class ConditionalRunner : IStringCallback
 {
-	private string _id;
-	private Func<bool> _isOpenFunc;
-	private Action _closeAction;
+	private string _propertyName;
+	private Func<bool> _condition;
+	private Action _action;
 
-	public ConditionalRunner(Func<bool> isOpenFunc, Action closeAction, string id)
+	public ConditionalRunner(Func<bool> condition, Action action, string propertyName)
 	{
-		_id = id;
-		_isOpenFunc = isOpenFunc;
-		_closeAction = closeAction;
+		_propertyName = propertyName;
+		_condition = condition;
+		_action = action;
 	}
 
 	/// <summary>
-	/// Does nothing when the item is not open; otherwise closes it first, then passes its id.
+	/// Does nothing when the condition is false; otherwise runs the action first, then passes the
+	/// property name.
 	/// </summary>
 	public void Notify(Action<string> callback)
 	{
-		if (_isOpenFunc())
+		if (_condition())
 		{
-			_closeAction();
-			callback(_id);
+			_action();
+			callback(_propertyName);
 		}
 	}
 }

@@ -2,21 +2,21 @@ using System;
 
 public sealed class DeferredCallback : IStringCallback
 {
-    readonly string _t;
+    readonly string _propertyName;
     readonly Action _action;
 
-    public DeferredCallback(Action action, string t)
+    public DeferredCallback(Action action, string propertyName)
     {
-        _t = t;
+        _propertyName = propertyName;
         _action = action;
     }
 
     /// <summary>
     /// Runs the stored action first, then hands the stored text to the callback.
     /// </summary>
-    public void Notify(Action<string> par)
+    public void Notify(Action<string> callback)
     {
         _action();
-        par(_t);
+        callback(_propertyName);
     }
 }
