@@ -50,9 +50,9 @@ internal abstract class ConnectionCommandBase
     /// <summary>
     /// The size of the name the statements store, set once by the subclass.
     /// </summary>
-    protected int pfc() => nameSize;
+    protected int GetNameSize() => nameSize;
 
-    protected void pfd(int size) => nameSize = size;
+    protected void SetNameSize(int size) => nameSize = size;
 
     /// <summary>
     /// Runs the select statement; its single value is the count.

@@ -14,7 +14,7 @@ internal sealed class PartitionCommandBuilder : ConnectionCommand
         : base(connection)
     {
         // This runs during construction, before either name can be changed by a setter.
-        pfd(256);
+        SetNameSize(256);
     }
 
     public string GetDatabaseName()
@@ -76,7 +76,7 @@ internal sealed class PartitionCommandBuilder : ConnectionCommand
         args[1] = pfa();
         args[2] = GetDatabaseName();
         args[3] = pfa();
-        args[4] = pfc();
+        args[4] = GetNameSize();
         return string.Format(StringResolver.GetString(-997589476), args);
     }
 
