@@ -6,7 +6,7 @@ using Views;
 
 public abstract class AlertResultsViewModel : ViewModelBase<IEnumerable<AlertResultObject>> {
     private readonly AlertGridView _gridView;
-    private readonly IDataSource _dataSource;
+    private readonly PrintModule _dataSource;
     private readonly ViewContext2 _host;
     private readonly ObservableList<AlertResultObject> _results;
 
@@ -19,7 +19,7 @@ public abstract class AlertResultsViewModel : ViewModelBase<IEnumerable<AlertRes
         _results = new ObservableList<AlertResultObject>();
         _gridView = new AlertGridView { AlertResultObjects = _results };
         ViewPanelState().ViewContent = _gridView;
-        _dataSource = new IDataSource(window, ViewPanelState(), host.GetUserKey());
+        _dataSource = new PrintModule(window, ViewPanelState(), host.GetUserKey());
         _dataSource.AddShowClickedHandler((sender, e) => _gridView.PrintGrid(GetWindow()));
     }
 

@@ -14,7 +14,7 @@ public abstract class LayoutGridViewModel<TModel, TObject> : ViewModelBase<Tagge
     private readonly ViewContext2 host;
     private readonly PortfolioGridView<TModel> grid;
     private readonly LayoutModule layout;
-    private readonly IDataSource documentPreview;
+    private readonly PrintModule documentPreview;
 
     protected LayoutGridViewModel(global::System.Windows.Window view, ViewContext2 host, string layoutName)
         : base(view, host.BackgroundTaskQueue)
@@ -24,7 +24,7 @@ public abstract class LayoutGridViewModel<TModel, TObject> : ViewModelBase<Tagge
         // The grid must exist before this line, because the layout module calls back into
         // SetLayoutInGrid and GetLayoutFromGrid, which read it.
         this.layout = new LayoutModule(view, ViewPanelState(), host, LayoutType.BasicGridView, layoutName, SetLayoutInGrid, GetLayoutFromGrid);
-        this.documentPreview = new IDataSource(view, ViewPanelState(), host.GetUserKey());
+        this.documentPreview = new PrintModule(view, ViewPanelState(), host.GetUserKey());
         this.documentPreview.AddMenuOpeningHandler(OnLedgerGrid_MenuOpeningEvent);
     }
 

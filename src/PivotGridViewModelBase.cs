@@ -15,7 +15,7 @@ public abstract class PivotGridViewModelBase<T0, T1> : ViewModelBase<TaggedList<
     private readonly ViewContext2 _host;
     private PivotGridBuilder<T0> _gridContext;
     private readonly LayoutModule _layoutModule;
-    private readonly IDataSource _printModule;
+    private readonly PrintModule _printModule;
 
     /// <summary>
     /// The grid builder has to be set before the layout and print modules are made, because the
@@ -30,7 +30,7 @@ public abstract class PivotGridViewModelBase<T0, T1> : ViewModelBase<TaggedList<
 
         _layoutModule = new LayoutModule(window, ViewPanelState(), host, LayoutType.PivotGridView, filename, OnLayoutDeserialization, OnSerializeLayout);
 
-        _printModule = new IDataSource(window, ViewPanelState(), host.GetUserKey());
+        _printModule = new PrintModule(window, ViewPanelState(), host.GetUserKey());
         _printModule.AddShowClickedHandler(OnShowClicked);
     }
 

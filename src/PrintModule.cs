@@ -10,13 +10,13 @@ using Views;
 /// print preview; the layout grids run their print menu). Built like LayoutModule, on the page's
 /// window, main bar and user.
 /// </summary>
-public sealed class IDataSource : ViewPanelBase
+public sealed class PrintModule : ViewPanelBase
 {
     private readonly WeakEventHandler<ItemClickEventArgs> printClickHandler;
     private EventHandler menuOpening;
     private EventHandler showClicked;
 
-    public IDataSource(Window ownerWindow, MainBarView viewPanel, ModelKey<UserObject> user)
+    public PrintModule(Window ownerWindow, MainBarView viewPanel, ModelKey<UserObject> user)
         : base(ownerWindow, viewPanel, user)
     {
         this.printClickHandler = new WeakEventHandler<ItemClickEventArgs>(this.OnPrintClick);
