@@ -17,7 +17,7 @@ public sealed class CustomGridViewModel2 {
 		LoadItems();
 		// Registered after the first load so the list is filled before any change notification can
 		// rebuild it.
-		TypedWeakEventManager<EventSubscriber4, DataSourceBase>.RegisterListener(myController, myChangedHandler);
+		TypedWeakEventManager<DataSourceChangedRelay, DataSourceBase>.RegisterListener(myController, myChangedHandler);
 	}
 
 	public ObservableList<IReportDefinition> Items {

@@ -121,11 +121,11 @@ public class DatabaseModelStore<T> : ModelCollectionBase<T> where T : ModelObjec
             savedObjectEventDelegate
         );
         TypedWeakEventManager<
-            EventSubscriber,
+            BeforeChangeRelay,
             IUnitOfWorkProvider
         >.RegisterListener(GetUnitOfWorkProvider(), beforeCommitEventDelegate);
         TypedWeakEventManager<
-            EventSubscriber3,
+            AfterChangeRelay,
             IUnitOfWorkProvider
         >.RegisterListener(GetUnitOfWorkProvider(), afterCommitEventDelegate);
     }

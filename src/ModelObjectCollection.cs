@@ -16,7 +16,7 @@ public sealed class ModelObjectCollection<T> : DatabaseModelStore<T>, IModelHold
         pendingItems = new List<T>();
         unitOfWorkChangedHandler = new WeakEventHandler<ValueEventArgs<IUnitOfWorkProvider>>(OnUnitOfWorkChanged);
         AddItemDeletedHandler(OnObjectDeleted);
-        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(session, unitOfWorkChangedHandler);
+        TypedWeakEventManager<AfterChangeRelay, IUnitOfWorkProvider>.RegisterListener(session, unitOfWorkChangedHandler);
     }
 
     public INestedSession GetModel() {

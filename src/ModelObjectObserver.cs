@@ -58,8 +58,8 @@ public sealed class ModelObjectObserver<T> : ModelEventSource<T> where T : Model
         TypedWeakEventManager<SessionSaveHook, Session>.RegisterListener(GetUnitOfWorkProvider().GetUnitOfWork(), _savedEventHandler);
         // Detach and attach requests only toggle the PropertyChanged subscription, so session
         // events keep arriving while detached.
-        TypedWeakEventManager<EventSubscriber, IUnitOfWorkProvider>.RegisterListener(GetUnitOfWorkProvider(), _detachRequestedEventHandler);
-        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(GetUnitOfWorkProvider(), _attachRequestedEventHandler);
+        TypedWeakEventManager<BeforeChangeRelay, IUnitOfWorkProvider>.RegisterListener(GetUnitOfWorkProvider(), _detachRequestedEventHandler);
+        TypedWeakEventManager<AfterChangeRelay, IUnitOfWorkProvider>.RegisterListener(GetUnitOfWorkProvider(), _attachRequestedEventHandler);
     }
 
     private void AttachEventHandlerOnPropertyChangedEvent() {

@@ -106,10 +106,10 @@ public sealed class NestedObjectView<T_collectionType, T_modelType> : EventedMod
         TypedWeakEventManager<SessionSaveHook, Session>.RegisterListener(
             iDatabase.CurrentUnitOfWork, saveObjectManipulationEventHandler);
 
-        TypedWeakEventManager<EventSubscriber, IUnitOfWorkProvider>.RegisterListener(
+        TypedWeakEventManager<BeforeChangeRelay, IUnitOfWorkProvider>.RegisterListener(
             GetUnitOfWorkProvider(), historyEventDisableEventHandler);
 
-        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(
+        TypedWeakEventManager<AfterChangeRelay, IUnitOfWorkProvider>.RegisterListener(
             GetUnitOfWorkProvider(), historyEventReEnableEventHandler);
     }
 

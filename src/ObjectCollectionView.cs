@@ -55,7 +55,7 @@ public sealed class ObjectCollectionView<__DerivedObjectT, __ParentDerivedObject
 	{
 		TypedWeakEventManager<EventForwarder<__DerivedObjectT>, IObjectEvents<__DerivedObjectT>>.RegisterListener(this.repository, this.deletedHandler);
 		TypedWeakEventManager<ModelEventForwarder<__DerivedObjectT>, IObjectEvents<__DerivedObjectT>>.RegisterListener(this.repository, this.insertedHandler);
-		TypedWeakEventManager<EventSubscriber2<__DerivedObjectT>, IObjectEvents<__DerivedObjectT>>.RegisterListener(this.repository, this.updatedHandler);
+		TypedWeakEventManager<ItemChangedRelay<__DerivedObjectT>, IObjectEvents<__DerivedObjectT>>.RegisterListener(this.repository, this.updatedHandler);
 	}
 
 	private void OnDeleted(object sender, ValueEventArgs<__DerivedObjectT> args)

@@ -64,18 +64,18 @@ public abstract class ObjectTrackerBase<T> where T : ModelObjectBase
     {
         TypedWeakEventManager<EventForwarder<T>, IObjectEvents<T>>.RegisterListener(this.observableCollection, this.collectionDeletedHandler);
         TypedWeakEventManager<ModelEventForwarder<T>, IObjectEvents<T>>.RegisterListener(this.observableCollection, this.collectionSavedHandler);
-        TypedWeakEventManager<EventSubscriber2<T>, IObjectEvents<T>>.RegisterListener(this.observableCollection, this.collectionModifiedHandler);
+        TypedWeakEventManager<ItemChangedRelay<T>, IObjectEvents<T>>.RegisterListener(this.observableCollection, this.collectionModifiedHandler);
         // The unit of work is fetched again at detach time, so GetUnitOfWork must return the same
         // instance for the unregister to match this register.
-        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.RegisterListener(this.observableCollection.GetUnitOfWorkProvider(), this.transactionCompleteHandler);
+        TypedWeakEventManager<AfterChangeRelay, IUnitOfWorkProvider>.RegisterListener(this.observableCollection.GetUnitOfWorkProvider(), this.transactionCompleteHandler);
     }
 
     private void detachEvents()
     {
         TypedWeakEventManager<EventForwarder<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionDeletedHandler);
         TypedWeakEventManager<ModelEventForwarder<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionSavedHandler);
-        TypedWeakEventManager<EventSubscriber2<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionModifiedHandler);
-        TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>.UnregisterListener(this.observableCollection.GetUnitOfWorkProvider(), this.transactionCompleteHandler);
+        TypedWeakEventManager<ItemChangedRelay<T>, IObjectEvents<T>>.UnregisterListener(this.observableCollection, this.collectionModifiedHandler);
+        TypedWeakEventManager<AfterChangeRelay, IUnitOfWorkProvider>.UnregisterListener(this.observableCollection.GetUnitOfWorkProvider(), this.transactionCompleteHandler);
     }
 
     private void transactionCompleteWeakEventHandler(object sender, ValueEventArgs<IUnitOfWorkProvider> e)

@@ -4,7 +4,7 @@ using PortfolioManager.DatabaseModel;
 /// <summary>
 /// Delivers item-changed events from an IObjectEvents source through the weak event manager.
 /// </summary>
-public sealed class EventSubscriber2<T> : TypedWeakEventManager<EventSubscriber2<T>, IObjectEvents<T>>
+public sealed class ItemChangedRelay<T> : TypedWeakEventManager<ItemChangedRelay<T>, IObjectEvents<T>>
     where T : ModelObjectBase
 {
     protected override void OnSourceAttached(IObjectEvents<T> source)

@@ -1,6 +1,6 @@
 using System;
 
-public sealed class EventSubscriber4 : TypedWeakEventManager<EventSubscriber4, DataSourceBase>
+public sealed class DataSourceChangedRelay : TypedWeakEventManager<DataSourceChangedRelay, DataSourceBase>
 {
     protected override void OnSourceAttached(DataSourceBase source)
     {

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Forwards the provider's before-change notifications to weakly held listeners.
 /// </summary>
-public sealed class EventSubscriber : TypedWeakEventManager<EventSubscriber, IUnitOfWorkProvider>
+public sealed class BeforeChangeRelay : TypedWeakEventManager<BeforeChangeRelay, IUnitOfWorkProvider>
 {
 	protected override void OnSourceAttached(IUnitOfWorkProvider source)
 	{

@@ -1,6 +1,6 @@
 using System;
 
-public sealed class EventSubscriber3 : TypedWeakEventManager<EventSubscriber3, IUnitOfWorkProvider>
+public sealed class AfterChangeRelay : TypedWeakEventManager<AfterChangeRelay, IUnitOfWorkProvider>
 {
 	/// <summary>
 	/// Forwards each after-change notification from the provider to the weak listeners via
