@@ -24,15 +24,15 @@ internal sealed class BooleanValue : ValueNode {
             case  3: SetValue(((BooleanValue)model).GetValue8());                                         break;
             // Convert.ToBoolean maps zero to false and any other number to true.
             case 21: SetValue(System.Convert.ToBoolean(((IntegerValue)model).GetValue9()));               break;
-            case  6: SetValue(System.Convert.ToBoolean(((Int64Value)model).GetValue5()));                 break;
+            case  6: SetValue(System.Convert.ToBoolean(((Int64Value)model).GetLong()));                 break;
             case 20: SetValue(System.Convert.ToBoolean(((Int16Value)model).GetShort()));                  break;
             case 22: SetValue(System.Convert.ToBoolean(((UnsignedIntegerValue)model).GetValue12()));      break;
             case  5: SetValue(System.Convert.ToBoolean(((UnsignedLongValue)model).GetValue10()));         break;
             case 18: SetValue(System.Convert.ToBoolean(((UShortValue)model).GetValue2()));                break;
             case 19: SetValue(System.Convert.ToBoolean((System.Object)((NativeHandleValue)model).GetHandle())); break;
-            case  4: SetValue(System.Convert.ToBoolean((System.Object)((NativeUIntHolder)model).GetValue4()));  break;
+            case  4: SetValue(System.Convert.ToBoolean((System.Object)((NativeUIntHolder)model).GetNativeUInt()));  break;
             case 16: SetValue(System.Convert.ToBoolean(((ArraySource)model).GetRawValue()));                break;
-            case 17: SetValue(System.Convert.ToBoolean(((CharValue)model).GetChar()));                    break;
+            case 17: SetValue(System.Convert.ToBoolean(((CharValue)model).GetSByte()));                    break;
             case  7: SetValue(System.Convert.ToBoolean(((ByteValue)model).GetByte()));                    break;
             case 12: SetValue(System.Convert.ToBoolean((System.Object)((EnumHolder)model).GetEnum()));    break;
             case 8:

@@ -8,7 +8,7 @@ internal sealed class BoxedValue : ValueNode
 
     public BoxedValue(object value)
     {
-        // Only null or value types are accepted, both here and in SetValue2.
+        // Only null or value types are accepted, both here and in SetBoxed.
         if (value != null && !(value is ValueType))
         {
             throw new ArgumentException();
@@ -16,12 +16,12 @@ internal sealed class BoxedValue : ValueNode
         this.value = value;
     }
 
-    public object GetValue3()
+    public object GetBoxed()
     {
         return value;
     }
 
-    public void SetValue2(object value)
+    public void SetBoxed(object value)
     {
         if (value != null && !(value is ValueType))
         {
@@ -32,12 +32,12 @@ internal sealed class BoxedValue : ValueNode
 
     public override object GetValue()
     {
-        return GetValue3();
+        return GetBoxed();
     }
 
     public override void SetValue(object value)
     {
-        SetValue2(value);
+        SetBoxed(value);
     }
 
     /// <summary>
@@ -55,10 +55,10 @@ internal sealed class BoxedValue : ValueNode
         switch (source.GetKind())
         {
             case 13:
-                if (GetValue3() != null)
+                if (GetBoxed() != null)
                 {
-                    object other = ((BoxedValue)source).GetValue3();
-                    Type type = GetValue3().GetType();
+                    object other = ((BoxedValue)source).GetBoxed();
+                    Type type = GetBoxed().GetType();
                     // For a compatible struct that is not an enum or primitive, fields are written
                     // into the existing box. Anyone holding this box sees the change. In every
                     // other case the box is replaced.
@@ -66,25 +66,25 @@ internal sealed class BoxedValue : ValueNode
                     {
                         foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy | BindingFlags.GetField | BindingFlags.SetField))
                         {
-                            field.SetValue(GetValue3(), field.GetValue(other));
+                            field.SetValue(GetBoxed(), field.GetValue(other));
                         }
                     }
                     else
                     {
-                        SetValue2(other);
+                        SetBoxed(other);
                     }
                 }
                 else
                 {
-                    SetValue2(((BoxedValue)source).GetValue3());
+                    SetBoxed(((BoxedValue)source).GetBoxed());
                 }
                 break;
             case 16:
                 // Kind 16 is cast to ArraySource.
-                SetValue2(((ArraySource)source).GetRawValue());
+                SetBoxed(((ArraySource)source).GetRawValue());
                 break;
             default:
-                SetValue2(source.GetValue());
+                SetBoxed(source.GetValue());
                 break;
         }
         return this;

@@ -89,10 +89,10 @@ internal sealed class ByteValue : ValueNode
                 SetByte((byte)((IntegerValue)other).GetValue9());
                 break;
             case 6:
-                SetByte((byte)((Int64Value)other).GetValue5());
+                SetByte((byte)((Int64Value)other).GetLong());
                 break;
             case 17:
-                SetByte((byte)((CharValue)other).GetChar());
+                SetByte((byte)((CharValue)other).GetSByte());
                 break;
             case 12:
                 SetByte(Convert.ToByte((object)((EnumHolder)other).GetEnum()));
@@ -108,7 +108,7 @@ internal sealed class ByteValue : ValueNode
                 SetByte((byte)(int)((NativeHandleValue)other).GetHandle());
                 break;
             case 4:
-                SetByte((byte)(uint)((NativeUIntHolder)other).GetValue4());
+                SetByte((byte)(uint)((NativeUIntHolder)other).GetNativeUInt());
                 break;
             case 18:
                 SetByte((byte)((UShortValue)other).GetValue2());

@@ -3,7 +3,7 @@ using System;
 internal sealed class CharItem : ValueNode {
   private char charValue;
 
-  public char GetValue7() {
+  public char GetChar() {
     return this.charValue;
   }
 
@@ -15,7 +15,7 @@ internal sealed class CharItem : ValueNode {
   /// Boxes the char, so callers of the object overload receive a boxed char.
   /// </summary>
   public override object GetValue() {
-    return this.GetValue7();
+    return this.GetChar();
   }
 
   public override void SetValue(object value) {
@@ -44,7 +44,7 @@ internal sealed class CharItem : ValueNode {
         this.SetValue((char) ((IntegerValue) source).GetValue9());
         break;
       case 6:
-        this.SetValue((char) ((Int64Value) source).GetValue5());
+        this.SetValue((char) ((Int64Value) source).GetLong());
         break;
       case 20:
         this.SetValue((char) ((Int16Value) source).GetShort());
@@ -63,19 +63,19 @@ internal sealed class CharItem : ValueNode {
         this.SetValue((char) (int) ((NativeHandleValue) source).GetHandle());
         break;
       case 4:
-        this.SetValue((char) (uint) ((NativeUIntHolder) source).GetValue4());
+        this.SetValue((char) (uint) ((NativeUIntHolder) source).GetNativeUInt());
         break;
       case 16:
         this.SetValue(Convert.ToChar(((ArraySource) source).GetRawValue()));
         break;
       case 17:
-        this.SetValue((char) ((CharValue) source).GetChar());
+        this.SetValue((char) ((CharValue) source).GetSByte());
         break;
       case 7:
         this.SetValue((char) ((ByteValue) source).GetByte());
         break;
       case 23:
-        this.SetValue(((CharItem) source).GetValue7());
+        this.SetValue(((CharItem) source).GetChar());
         break;
       case 12:
         this.SetValue(Convert.ToChar(((EnumHolder) source).GetEnum()));

@@ -7,7 +7,7 @@ internal sealed class CharValue : ValueNode
 {
     private sbyte value;
 
-    public sbyte GetChar()
+    public sbyte GetSByte()
     {
         return value;
     }
@@ -19,7 +19,7 @@ internal sealed class CharValue : ValueNode
 
     public override object GetValue()
     {
-        return GetChar();
+        return GetSByte();
     }
 
     public override void SetValue(object value)

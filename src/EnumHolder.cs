@@ -66,7 +66,7 @@ internal sealed class EnumHolder : ValueNode {
                 break;
             }
             case 6: {
-                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((Int64Value) other).GetValue5()));
+                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((Int64Value) other).GetLong()));
                 break;
             }
             case 18: {
@@ -82,7 +82,7 @@ internal sealed class EnumHolder : ValueNode {
                 break;
             }
             case 17: {
-                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((CharValue) other).GetChar()));
+                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((CharValue) other).GetSByte()));
                 break;
             }
             case 7: {

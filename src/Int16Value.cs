@@ -77,7 +77,7 @@ internal sealed class Int16Value : ValueNode
 				SetShort(((ByteValue)sourceSerializer).GetByte());
 				break;
 			case 17:
-				SetShort(((CharValue)sourceSerializer).GetChar());
+				SetShort(((CharValue)sourceSerializer).GetSByte());
 				break;
 			case 20:
 				SetShort(((Int16Value)sourceSerializer).GetShort());
@@ -86,7 +86,7 @@ internal sealed class Int16Value : ValueNode
 				SetShort((short)((IntegerValue)sourceSerializer).GetValue9());
 				break;
 			case 6:
-				SetShort((short)((Int64Value)sourceSerializer).GetValue5());
+				SetShort((short)((Int64Value)sourceSerializer).GetLong());
 				break;
 			case 12:
 				SetShort(System.Convert.ToInt16((object)((EnumHolder)sourceSerializer).GetEnum()));

@@ -7,7 +7,7 @@ internal sealed class Int64Value : ValueNode
 {
     private long longValue;
 
-    public long GetValue5()
+    public long GetLong()
     {
         return longValue;
     }
@@ -19,7 +19,7 @@ internal sealed class Int64Value : ValueNode
 
     public override object GetValue()
     {
-        return GetValue5();
+        return GetLong();
     }
 
     /// <summary>
@@ -86,7 +86,7 @@ internal sealed class Int64Value : ValueNode
                 SetValue(((IntegerValue)that).GetValue9());
                 break;
             case 17:
-                SetValue(((CharValue)that).GetChar());
+                SetValue(((CharValue)that).GetSByte());
                 break;
             case 18:
                 SetValue(((UShortValue)that).GetValue2());
@@ -95,7 +95,7 @@ internal sealed class Int64Value : ValueNode
                 SetValue(((UnsignedIntegerValue)that).GetValue12());
                 break;
             case 6:
-                SetValue(((Int64Value)that).GetValue5());
+                SetValue(((Int64Value)that).GetLong());
                 break;
             case 5:
                 // This cast is unchecked, so a value above long.MaxValue wraps to a negative
@@ -114,7 +114,7 @@ internal sealed class Int64Value : ValueNode
             case 4:
                 // The value is widened to ulong first and then reinterpreted as long, so high
                 // values wrap in the same way as a ulong.
-                SetValue((long)(ulong)((NativeUIntHolder)that).GetValue4());
+                SetValue((long)(ulong)((NativeUIntHolder)that).GetNativeUInt());
                 break;
             case 8:
                 // Casting a float or double truncates toward zero. A value outside the long range

@@ -52,15 +52,15 @@ internal sealed class IntegerValue : ValueNode {
             case  7: SetValue(((ByteValue)model).GetByte());                                          break;
             case 20: SetValue(((Int16Value)model).GetShort());                                        break;
             case 21: SetValue(((IntegerValue)model).GetValue9());                                     break;
-            case 17: SetValue(((CharValue)model).GetChar());                                          break;
+            case 17: SetValue(((CharValue)model).GetSByte());                                          break;
             case 18: SetValue(((UShortValue)model).GetValue2());                                      break;
             // Convert.ToInt32 throws OverflowException for an Int64 outside the Int32 range. The
             // cast on the UnsignedLongValue line does not throw.
-            case  6: SetValue(System.Convert.ToInt32(((Int64Value)model).GetValue5()));               break;
+            case  6: SetValue(System.Convert.ToInt32(((Int64Value)model).GetLong()));               break;
             case 12: SetValue(System.Convert.ToInt32((System.Object)((EnumHolder)model).GetEnum()));  break;
             case 16: SetValue(System.Convert.ToInt32(((ArraySource)model).GetRawValue()));              break;
             case 19: SetValue((Int32)(IntPtr)((NativeHandleValue)model).GetHandle());                 break;
-            case  4: SetValue((Int32)(UInt32)(UIntPtr)((NativeUIntHolder)model).GetValue4());         break;
+            case  4: SetValue((Int32)(UInt32)(UIntPtr)((NativeUIntHolder)model).GetNativeUInt());         break;
             case  8: SetValue((Int32)((SingleValue2)model).GetValue11());                             break;
             case  2: SetValue((Int32)((DoubleValueNode)model).GetValue6());                           break;
             case  5: SetValue((Int32)((UnsignedLongValue)model).GetValue10());                        break;

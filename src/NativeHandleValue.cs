@@ -71,7 +71,7 @@ sealed class NativeHandleValue : ValueNode
 	            SetHandle((IntPtr)((IntegerValue)source).GetValue9());
 	            break;
 	        case 17:
-	            SetHandle((IntPtr)(int)((CharValue)source).GetChar());
+	            SetHandle((IntPtr)(int)((CharValue)source).GetSByte());
 	            break;
 	        case 18:
 	            SetHandle((IntPtr)(int)((UShortValue)source).GetValue2());
@@ -80,7 +80,7 @@ sealed class NativeHandleValue : ValueNode
 	            SetHandle((IntPtr)(long)((UnsignedIntegerValue)source).GetValue12());
 	            break;
 	        case 6:
-	            SetHandle((IntPtr)((Int64Value)source).GetValue5());
+	            SetHandle((IntPtr)((Int64Value)source).GetLong());
 	            break;
 	        case 5:
 	            SetHandle((IntPtr)(long)((UnsignedLongValue)source).GetValue10());

@@ -4,7 +4,7 @@ internal sealed class NativeUIntHolder : ValueNode
 {
     private nuint itemsCount;
 
-    public nuint GetValue4()
+    public nuint GetNativeUInt()
     {
         return itemsCount;
     }
@@ -28,7 +28,7 @@ internal sealed class NativeUIntHolder : ValueNode
 
     public override object GetValue()
     {
-        return GetValue4();
+        return GetNativeUInt();
     }
 
     public override void SetValue(object value)
@@ -55,7 +55,7 @@ internal sealed class NativeUIntHolder : ValueNode
         switch (value.GetKind())
         {
             case 4:
-                SetValue(((NativeUIntHolder)value).GetValue4());
+                SetValue(((NativeUIntHolder)value).GetNativeUInt());
                 break;
             case 7:
                 SetValue((nuint)(uint)((ByteValue)value).GetByte());
@@ -70,7 +70,7 @@ internal sealed class NativeUIntHolder : ValueNode
                 SetValue((nuint)((UnsignedIntegerValue)value).GetValue12());
                 break;
             case 6:
-                SetValue((nuint)(ulong)((Int64Value)value).GetValue5());
+                SetValue((nuint)(ulong)((Int64Value)value).GetLong());
                 break;
             case 5:
                 SetValue((nuint)((UnsignedLongValue)value).GetValue10());

@@ -61,10 +61,10 @@ internal sealed class SingleValue2 : ValueNode
                 SetValue(((IntegerValue)source).GetValue9());
                 break;
             case 6:
-                SetValue(((Int64Value)source).GetValue5());
+                SetValue(((Int64Value)source).GetLong());
                 break;
             case 17:
-                SetValue(((CharValue)source).GetChar());
+                SetValue(((CharValue)source).GetSByte());
                 break;
             case 18:
                 SetValue(((UShortValue)source).GetValue2());

@@ -102,7 +102,7 @@ internal sealed class UShortValue : ValueNode
                 SetValue((ushort)((IntegerValue)source).GetValue9());
                 break;
             case 17:
-                SetValue((ushort)((CharValue)source).GetChar());
+                SetValue((ushort)((CharValue)source).GetSByte());
                 break;
             case 18:
                 SetValue(((UShortValue)source).GetValue2());
@@ -111,7 +111,7 @@ internal sealed class UShortValue : ValueNode
                 SetValue((ushort)((UnsignedIntegerValue)source).GetValue12());
                 break;
             case 6:
-                SetValue((ushort)((Int64Value)source).GetValue5());
+                SetValue((ushort)((Int64Value)source).GetLong());
                 break;
             case 5:
                 SetValue((ushort)((UnsignedLongValue)source).GetValue10());
@@ -130,7 +130,7 @@ internal sealed class UShortValue : ValueNode
                 SetValue((ushort)(int)((NativeHandleValue)source).GetHandle());
                 break;
             case 4:
-                SetValue((ushort)(uint)((NativeUIntHolder)source).GetValue4());
+                SetValue((ushort)(uint)((NativeUIntHolder)source).GetNativeUInt());
                 break;
             case 8:
                 SetValue((ushort)((SingleValue2)source).GetValue11());

@@ -112,7 +112,7 @@ internal sealed class UnsignedIntegerValue : ValueNode
                 SetValue((uint)((IntegerValue)valueNode).GetValue9());
                 break;
             case 17:
-                SetValue((uint)((CharValue)valueNode).GetChar());
+                SetValue((uint)((CharValue)valueNode).GetSByte());
                 break;
             case 18:
                 SetValue(((UShortValue)valueNode).GetValue2());
@@ -121,7 +121,7 @@ internal sealed class UnsignedIntegerValue : ValueNode
                 SetValue(((UnsignedIntegerValue)valueNode).GetValue12());
                 break;
             case 6:
-                SetValue((uint)((Int64Value)valueNode).GetValue5());
+                SetValue((uint)((Int64Value)valueNode).GetLong());
                 break;
             case 5:
                 SetValue((uint)((UnsignedLongValue)valueNode).GetValue10());
@@ -139,7 +139,7 @@ internal sealed class UnsignedIntegerValue : ValueNode
                 SetValue((uint)(int)((NativeHandleValue)valueNode).GetHandle());
                 break;
             case 4:
-                SetValue((uint)((NativeUIntHolder)valueNode).GetValue4());
+                SetValue((uint)((NativeUIntHolder)valueNode).GetNativeUInt());
                 break;
             case 8:
                 SetValue((uint)((SingleValue2)valueNode).GetValue11());

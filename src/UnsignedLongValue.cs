@@ -76,7 +76,7 @@ internal sealed class UnsignedLongValue : ValueNode {
             SetValue((ulong)((IntegerValue)source).GetValue9());
             break;
         case 17:
-            SetValue((ulong)((CharValue)source).GetChar());
+            SetValue((ulong)((CharValue)source).GetSByte());
             break;
         case 18:
             SetValue(((UShortValue)source).GetValue2());
@@ -85,7 +85,7 @@ internal sealed class UnsignedLongValue : ValueNode {
             SetValue(((UnsignedIntegerValue)source).GetValue12());
             break;
         case 6:
-            SetValue((ulong)((Int64Value)source).GetValue5());
+            SetValue((ulong)((Int64Value)source).GetLong());
             break;
         case 5:
             SetValue(((UnsignedLongValue)source).GetValue10());
@@ -102,7 +102,7 @@ internal sealed class UnsignedLongValue : ValueNode {
             SetValue((ulong)(long)(System.IntPtr)((NativeHandleValue)source).GetHandle());
             break;
         case 4:
-            SetValue((ulong)(System.UIntPtr)((NativeUIntHolder)source).GetValue4());
+            SetValue((ulong)(System.UIntPtr)((NativeUIntHolder)source).GetNativeUInt());
             break;
         case 8:
             // Floating sources lose their fraction, so 2.9 becomes 2.

@@ -78,7 +78,7 @@ using System.Runtime.CompilerServices;
                     this.SetValue(((UnsignedLongValue)source).GetValue10());
                     break;
                 case 6:
-                    this.SetValue(((Int64Value)source).GetValue5());
+                    this.SetValue(((Int64Value)source).GetLong());
                     break;
                 case 7:
                     this.SetValue(((ByteValue)source).GetByte());
@@ -93,7 +93,7 @@ using System.Runtime.CompilerServices;
                     break;
                 case 17:
                     // The character's numeric code is what gets stored.
-                    this.SetValue(((CharValue)source).GetChar());
+                    this.SetValue(((CharValue)source).GetSByte());
                     break;
                 case 18:
                     this.SetValue(((UShortValue)source).GetValue2());
