@@ -376,90 +376,90 @@ public sealed class FormulaRunner {
 	/// <summary>
 	/// Same type dispatch, with values resolved from an output field formula.
 	/// </summary>
-	static Dictionary<string, Object> CreateDlParameters(UserObject user, OutputFieldFormulaObject customGridColumnObject, IEnumerable<PortfolioManager.DatabaseModel.Formula.ParameterObject> paramObjects) {
+	static Dictionary<string, Object> CreateDlParameters(UserObject user, OutputFieldFormulaObject outputFieldFormulaObject, IEnumerable<PortfolioManager.DatabaseModel.Formula.ParameterObject> paramObjects) {
 		var map = new Dictionary<string, object>();
 		foreach (var t in paramObjects) {
 			var parameterObject = t as BoolParameterObject;
 			if (parameterObject != null) {
-				map[parameterObject.Name] = AlertFormulaResolver.ResolveBoolFromOutputField(user, parameterObject, customGridColumnObject);
+				map[parameterObject.Name] = AlertFormulaResolver.ResolveBoolFromOutputField(user, parameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var f = t as DateTimeParameterObject;
 			if (f != null) {
-				map[f.Name] = AlertFormulaResolver.ResolveDateTimeFromOutputField(user, f, customGridColumnObject);
+				map[f.Name] = AlertFormulaResolver.ResolveDateTimeFromOutputField(user, f, outputFieldFormulaObject);
 				continue;
 			}
 
 			var @object = t as StringParameterObject;
 			if (@object != null) {
-				map[@object.Name] = AlertFormulaResolver.ResolveStringFromOutputField(user, @object, customGridColumnObject);
+				map[@object.Name] = AlertFormulaResolver.ResolveStringFromOutputField(user, @object, outputFieldFormulaObject);
 				continue;
 			}
 
 			var integerParameterObject = t as IntegerParameterObject;
 			if (integerParameterObject != null) {
-				map[integerParameterObject.Name] = AlertFormulaResolver.ResolveIntegerFromOutputField(user, integerParameterObject, customGridColumnObject);
+				map[integerParameterObject.Name] = AlertFormulaResolver.ResolveIntegerFromOutputField(user, integerParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var doubleParameterObject = t as DoubleParameterObject;
 			if (doubleParameterObject != null) {
-				map[doubleParameterObject.Name] = AlertFormulaResolver.ResolveDoubleFromOutputField(user, doubleParameterObject, customGridColumnObject);
+				map[doubleParameterObject.Name] = AlertFormulaResolver.ResolveDoubleFromOutputField(user, doubleParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var decimalParameterObject = t as DecimalParameterObject;
 			if (decimalParameterObject != null) {
-				map[decimalParameterObject.Name] = AlertFormulaResolver.ResolveDecimalFromOutputField(user, decimalParameterObject, customGridColumnObject);
+				map[decimalParameterObject.Name] = AlertFormulaResolver.ResolveDecimalFromOutputField(user, decimalParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var accountParameterObject = t as AccountParameterObject;
 			if (accountParameterObject != null) {
-				map[accountParameterObject.Name] = AlertFormulaResolver.ResolveAccountFromOutputField(user, accountParameterObject, customGridColumnObject);
+				map[accountParameterObject.Name] = AlertFormulaResolver.ResolveAccountFromOutputField(user, accountParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var watchListParameterObject = t as WatchListParameterObject;
 			if (watchListParameterObject != null) {
-				map[watchListParameterObject.Name] = AlertFormulaResolver.ResolveWatchListFromOutputField(user, watchListParameterObject, customGridColumnObject);
+				map[watchListParameterObject.Name] = AlertFormulaResolver.ResolveWatchListFromOutputField(user, watchListParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var tradeGroupParameterObject = t as TradeGroupParameterObject;
 			if (tradeGroupParameterObject != null) {
-				map[tradeGroupParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupFromOutputField(user, tradeGroupParameterObject, customGridColumnObject);
+				map[tradeGroupParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupFromOutputField(user, tradeGroupParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var tradeGroupsParameterObject = t as TradeGroupsParameterObject;
 			if (tradeGroupsParameterObject != null) {
-				map[tradeGroupsParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupsFromOutputField(user, tradeGroupsParameterObject, customGridColumnObject);
+				map[tradeGroupsParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupsFromOutputField(user, tradeGroupsParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var tradeGroupUnionParameterObject = t as TradeGroupUnionParameterObject;
 			if (tradeGroupUnionParameterObject != null) {
-				map[tradeGroupUnionParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupUnionFromOutputField(user, tradeGroupUnionParameterObject, customGridColumnObject);
+				map[tradeGroupUnionParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupUnionFromOutputField(user, tradeGroupUnionParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var tradeGroupUnionsParameterObject = t as TradeGroupUnionsParameterObject;
 			if (tradeGroupUnionsParameterObject != null) {
-				map[tradeGroupUnionsParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupUnionsFromOutputField(user, tradeGroupUnionsParameterObject, customGridColumnObject);
+				map[tradeGroupUnionsParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupUnionsFromOutputField(user, tradeGroupUnionsParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var currencyParameterObject = t as CurrencyParameterObject;
 			if (currencyParameterObject != null) {
-				map[currencyParameterObject.Name] = AlertFormulaResolver.ResolveCurrencyFromOutputField(user, currencyParameterObject, customGridColumnObject);
+				map[currencyParameterObject.Name] = AlertFormulaResolver.ResolveCurrencyFromOutputField(user, currencyParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
 			var tickerParameterObject = t as TickerParameterObject;
 			if (tickerParameterObject != null) {
-				map[tickerParameterObject.Name] = AlertFormulaResolver.ResolveTickerFromOutputField(user, tickerParameterObject, customGridColumnObject);
+				map[tickerParameterObject.Name] = AlertFormulaResolver.ResolveTickerFromOutputField(user, tickerParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
@@ -474,90 +474,90 @@ public sealed class FormulaRunner {
 	/// <summary>
 	/// Same type dispatch, with values resolved from a trade expense formula.
 	/// </summary>
-	static Dictionary<string, Object> CreateDlParameters(UserObject user, TradeExpenseFormulaObject customGridColumnObject, IEnumerable<PortfolioManager.DatabaseModel.Formula.ParameterObject> paramObjects) {
+	static Dictionary<string, Object> CreateDlParameters(UserObject user, TradeExpenseFormulaObject tradeExpenseFormulaObject, IEnumerable<PortfolioManager.DatabaseModel.Formula.ParameterObject> paramObjects) {
 		var map = new Dictionary<string, object>();
 		foreach (var t in paramObjects) {
 			var parameterObject = t as BoolParameterObject;
 			if (parameterObject != null) {
-				map[parameterObject.Name] = AlertFormulaResolver.ResolveBoolFromTradeExpense(user, parameterObject, customGridColumnObject);
+				map[parameterObject.Name] = AlertFormulaResolver.ResolveBoolFromTradeExpense(user, parameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var f = t as DateTimeParameterObject;
 			if (f != null) {
-				map[f.Name] = AlertFormulaResolver.ResolveDateTimeFromTradeExpense(user, f, customGridColumnObject);
+				map[f.Name] = AlertFormulaResolver.ResolveDateTimeFromTradeExpense(user, f, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var @object = t as StringParameterObject;
 			if (@object != null) {
-				map[@object.Name] = AlertFormulaResolver.ResolveStringFromTradeExpense(user, @object, customGridColumnObject);
+				map[@object.Name] = AlertFormulaResolver.ResolveStringFromTradeExpense(user, @object, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var integerParameterObject = t as IntegerParameterObject;
 			if (integerParameterObject != null) {
-				map[integerParameterObject.Name] = AlertFormulaResolver.ResolveIntegerFromTradeExpense(user, integerParameterObject, customGridColumnObject);
+				map[integerParameterObject.Name] = AlertFormulaResolver.ResolveIntegerFromTradeExpense(user, integerParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var doubleParameterObject = t as DoubleParameterObject;
 			if (doubleParameterObject != null) {
-				map[doubleParameterObject.Name] = AlertFormulaResolver.ResolveDoubleFromTradeExpense(user, doubleParameterObject, customGridColumnObject);
+				map[doubleParameterObject.Name] = AlertFormulaResolver.ResolveDoubleFromTradeExpense(user, doubleParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var decimalParameterObject = t as DecimalParameterObject;
 			if (decimalParameterObject != null) {
-				map[decimalParameterObject.Name] = AlertFormulaResolver.ResolveDecimalFromTradeExpense(user, decimalParameterObject, customGridColumnObject);
+				map[decimalParameterObject.Name] = AlertFormulaResolver.ResolveDecimalFromTradeExpense(user, decimalParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var accountParameterObject = t as AccountParameterObject;
 			if (accountParameterObject != null) {
-				map[accountParameterObject.Name] = AlertFormulaResolver.ResolveAccountFromTradeExpense(user, accountParameterObject, customGridColumnObject);
+				map[accountParameterObject.Name] = AlertFormulaResolver.ResolveAccountFromTradeExpense(user, accountParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var watchListParameterObject = t as WatchListParameterObject;
 			if (watchListParameterObject != null) {
-				map[watchListParameterObject.Name] = AlertFormulaResolver.ResolveWatchListFromTradeExpense(user, watchListParameterObject, customGridColumnObject);
+				map[watchListParameterObject.Name] = AlertFormulaResolver.ResolveWatchListFromTradeExpense(user, watchListParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var tradeGroupParameterObject = t as TradeGroupParameterObject;
 			if (tradeGroupParameterObject != null) {
-				map[tradeGroupParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupFromTradeExpense(user, tradeGroupParameterObject, customGridColumnObject);
+				map[tradeGroupParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupFromTradeExpense(user, tradeGroupParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var tradeGroupsParameterObject = t as TradeGroupsParameterObject;
 			if (tradeGroupsParameterObject != null) {
-				map[tradeGroupsParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupsFromTradeExpense(user, tradeGroupsParameterObject, customGridColumnObject);
+				map[tradeGroupsParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupsFromTradeExpense(user, tradeGroupsParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var tradeGroupUnionParameterObject = t as TradeGroupUnionParameterObject;
 			if (tradeGroupUnionParameterObject != null) {
-				map[tradeGroupUnionParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupUnionFromTradeExpense(user, tradeGroupUnionParameterObject, customGridColumnObject);
+				map[tradeGroupUnionParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupUnionFromTradeExpense(user, tradeGroupUnionParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var tradeGroupUnionsParameterObject = t as TradeGroupUnionsParameterObject;
 			if (tradeGroupUnionsParameterObject != null) {
-				map[tradeGroupUnionsParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupUnionsFromTradeExpense(user, tradeGroupUnionsParameterObject, customGridColumnObject);
+				map[tradeGroupUnionsParameterObject.Name] = AlertFormulaResolver.ResolveTradeGroupUnionsFromTradeExpense(user, tradeGroupUnionsParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var currencyParameterObject = t as CurrencyParameterObject;
 			if (currencyParameterObject != null) {
-				map[currencyParameterObject.Name] = AlertFormulaResolver.ResolveCurrencyFromTradeExpense(user, currencyParameterObject, customGridColumnObject);
+				map[currencyParameterObject.Name] = AlertFormulaResolver.ResolveCurrencyFromTradeExpense(user, currencyParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
 			var tickerParameterObject = t as TickerParameterObject;
 			if (tickerParameterObject != null) {
-				map[tickerParameterObject.Name] = AlertFormulaResolver.ResolveTickerFromTradeExpense(user, tickerParameterObject, customGridColumnObject);
+				map[tickerParameterObject.Name] = AlertFormulaResolver.ResolveTickerFromTradeExpense(user, tickerParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
