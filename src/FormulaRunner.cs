@@ -92,15 +92,15 @@ public sealed class FormulaRunner {
 				continue;
 			}
 
-			var f = t as DateTimeParameterObject;
-			if (f != null) {
-				map[f.Name] = AlertFormulaResolver.ResolveDateTimeFromAlert(user, f, alertObject, issueKind);
+			var dateTimeParameterObject = t as DateTimeParameterObject;
+			if (dateTimeParameterObject != null) {
+				map[dateTimeParameterObject.Name] = AlertFormulaResolver.ResolveDateTimeFromAlert(user, dateTimeParameterObject, alertObject, issueKind);
 				continue;
 			}
 
-			var @object = t as StringParameterObject;
-			if (@object != null) {
-				map[@object.Name] = AlertFormulaResolver.ResolveStringFromAlert(user, @object, alertObject, issueKind);
+			var stringParameterObject = t as StringParameterObject;
+			if (stringParameterObject != null) {
+				map[stringParameterObject.Name] = AlertFormulaResolver.ResolveStringFromAlert(user, stringParameterObject, alertObject, issueKind);
 				continue;
 			}
 
@@ -191,15 +191,15 @@ public sealed class FormulaRunner {
 				continue;
 			}
 
-			var f = t as DateTimeParameterObject;
-			if (f != null) {
-				map[f.Name] = AlertFormulaResolver.ResolveDateTimeFromCurrencyMap(user, f, currencyConversionMapObject);
+			var dateTimeParameterObject = t as DateTimeParameterObject;
+			if (dateTimeParameterObject != null) {
+				map[dateTimeParameterObject.Name] = AlertFormulaResolver.ResolveDateTimeFromCurrencyMap(user, dateTimeParameterObject, currencyConversionMapObject);
 				continue;
 			}
 
-			var @object = t as StringParameterObject;
-			if (@object != null) {
-				map[@object.Name] = AlertFormulaResolver.ResolveStringFromCurrencyMap(user, @object, currencyConversionMapObject);
+			var stringParameterObject = t as StringParameterObject;
+			if (stringParameterObject != null) {
+				map[stringParameterObject.Name] = AlertFormulaResolver.ResolveStringFromCurrencyMap(user, stringParameterObject, currencyConversionMapObject);
 				continue;
 			}
 
@@ -287,15 +287,15 @@ public sealed class FormulaRunner {
 				continue;
 			}
 
-			var f = t as DateTimeParameterObject;
-			if (f != null) {
-				map[f.Name] = AlertFormulaResolver.ResolveDateTimeFromGridColumn(user, f, customGridColumnObject);
+			var dateTimeParameterObject = t as DateTimeParameterObject;
+			if (dateTimeParameterObject != null) {
+				map[dateTimeParameterObject.Name] = AlertFormulaResolver.ResolveDateTimeFromGridColumn(user, dateTimeParameterObject, customGridColumnObject);
 				continue;
 			}
 
-			var @object = t as StringParameterObject;
-			if (@object != null) {
-				map[@object.Name] = AlertFormulaResolver.ResolveStringFromGridColumn(user, @object, customGridColumnObject);
+			var stringParameterObject = t as StringParameterObject;
+			if (stringParameterObject != null) {
+				map[stringParameterObject.Name] = AlertFormulaResolver.ResolveStringFromGridColumn(user, stringParameterObject, customGridColumnObject);
 				continue;
 			}
 
@@ -385,15 +385,15 @@ public sealed class FormulaRunner {
 				continue;
 			}
 
-			var f = t as DateTimeParameterObject;
-			if (f != null) {
-				map[f.Name] = AlertFormulaResolver.ResolveDateTimeFromOutputField(user, f, outputFieldFormulaObject);
+			var dateTimeParameterObject = t as DateTimeParameterObject;
+			if (dateTimeParameterObject != null) {
+				map[dateTimeParameterObject.Name] = AlertFormulaResolver.ResolveDateTimeFromOutputField(user, dateTimeParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
-			var @object = t as StringParameterObject;
-			if (@object != null) {
-				map[@object.Name] = AlertFormulaResolver.ResolveStringFromOutputField(user, @object, outputFieldFormulaObject);
+			var stringParameterObject = t as StringParameterObject;
+			if (stringParameterObject != null) {
+				map[stringParameterObject.Name] = AlertFormulaResolver.ResolveStringFromOutputField(user, stringParameterObject, outputFieldFormulaObject);
 				continue;
 			}
 
@@ -483,15 +483,15 @@ public sealed class FormulaRunner {
 				continue;
 			}
 
-			var f = t as DateTimeParameterObject;
-			if (f != null) {
-				map[f.Name] = AlertFormulaResolver.ResolveDateTimeFromTradeExpense(user, f, tradeExpenseFormulaObject);
+			var dateTimeParameterObject = t as DateTimeParameterObject;
+			if (dateTimeParameterObject != null) {
+				map[dateTimeParameterObject.Name] = AlertFormulaResolver.ResolveDateTimeFromTradeExpense(user, dateTimeParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
-			var @object = t as StringParameterObject;
-			if (@object != null) {
-				map[@object.Name] = AlertFormulaResolver.ResolveStringFromTradeExpense(user, @object, tradeExpenseFormulaObject);
+			var stringParameterObject = t as StringParameterObject;
+			if (stringParameterObject != null) {
+				map[stringParameterObject.Name] = AlertFormulaResolver.ResolveStringFromTradeExpense(user, stringParameterObject, tradeExpenseFormulaObject);
 				continue;
 			}
 
