@@ -4,42 +4,41 @@ using FluentValidation;
 
 public static class StaWindowHelper
 {
-    public static OptionalValue<TWindow> ShowDialogOnStaThread<TParameter, TWindow>( Func<TParameter, TWindow> a, TParameter b ) where TWindow : System.Windows.Window
+    public static OptionalValue<TWindow> ShowDialogOnStaThread<TParameter, TWindow>( Func<TParameter, TWindow> createWindow, TParameter parameter ) where TWindow : System.Windows.Window
     {
         // STA is required for WPF
-        var o = new DialogWorker<TParameter, TWindow>{Factory = a, Window = ResultFactory.Empty()};
-        var t = new System.Threading.Thread(
-            o.CreateAndShow )
+        var worker = new DialogWorker<TParameter, TWindow>{Factory = createWindow, Window = ResultFactory.Empty()};
+        var thread = new System.Threading.Thread(
+            worker.CreateAndShow )
             {
                 IsBackground = false,
             };
-        t.SetApartmentState(System.Threading.ApartmentState.STA);
-        t.Start(b);
+        thread.SetApartmentState(System.Threading.ApartmentState.STA);
+        thread.Start(parameter);
         // Join blocks the calling thread until the dialog closes, so every call waits for the
         // user.
-        t.Join(); // We don't want to show the window as non-modal, so wait until it is closed
-        var @ref = o.Window;
-        return @ref;
+        thread.Join(); // We don't want to show the window as non-modal, so wait until it is closed
+        return worker.Window;
     }
 
-    public static void ShowErrorDialog( Exception a )
+    public static void ShowErrorDialog( Exception exception )
     {
-        var @out = ShowDialogOnStaThread(CreateErrorDialog, a);
+        ShowDialogOnStaThread(CreateErrorDialog, exception);
     }
 
-    private static System.Windows.Window CreateErrorDialog( Exception a ) => new Views.ErrorDialog(new ErrorReportModel(a), null);
+    private static System.Windows.Window CreateErrorDialog( Exception exception ) => new Views.ErrorDialog(new ErrorReportModel(exception), null);
 
-    public static bool TryGetLookupName( Type a, out string b )
+    public static bool TryGetLookupName( Type type, out string name )
     {
         // Inherited attributes are included, and the first ViewNameAttribute found wins.
-        var c = a.GetCustomAttributes(true);
+        var attributes = type.GetCustomAttributes(true);
         // The name stays empty whenever false is returned.
-        b = string.Empty;
-        foreach (var attribute in c)
+        name = string.Empty;
+        foreach (var attribute in attributes)
         {
-            if (attribute is ViewNameAttribute @as)
+            if (attribute is ViewNameAttribute viewName)
             {
-                b = @as.Name;
+                name = viewName.Name;
                 return true;
             }
         }
@@ -50,25 +49,24 @@ public static class StaWindowHelper
     /// <summary>
     /// Input is trimmed and runs of spaces are collapsed to one. A null string throws here.
     /// </summary>
-    public static string[] ParseList( string a ) => ParseDelimitedValues(System.Text.RegularExpressions.Regex.Replace(a.Trim(), @" +", " "));
+    public static string[] ParseList( string text ) => ParseDelimitedValues(System.Text.RegularExpressions.Regex.Replace(text.Trim(), @" +", " "));
 
-    public static string[] ParseDelimitedValues( string a )
+    public static string[] ParseDelimitedValues( string text )
     {
         // Every space is removed, so "a, b" and "a,b" give the same items.
-        string b = System.Text.RegularExpressions.Regex.Replace(a, "[ ]", string.Empty);
-        var c = new System.Text.RegularExpressions.Regex(@"^([^,]+)(\,([^,]+))*$");
-        if (c.Match(b).Length == b.Length)
+        string compact = System.Text.RegularExpressions.Regex.Replace(text, "[ ]", string.Empty);
+        var pattern = new System.Text.RegularExpressions.Regex(@"^([^,]+)(\,([^,]+))*$");
+        if (pattern.Match(compact).Length == compact.Length)
         {
-            if (b.Length > 0)
+            if (compact.Length > 0)
             {
-                var @string = b.Split(',');
+                var items = compact.Split(',');
                 // Duplicates are dropped, and the first occurrence keeps its position.
-                var @out = @string.Distinct().ToArray();
-                return @out;
+                return items.Distinct().ToArray();
             }
         }
 
-        if (b.Length > 0)
+        if (compact.Length > 0)
         {
             throw new FormatException("[{b}] is not an appropriate for comma separated strings");
         }
@@ -77,23 +75,23 @@ public static class StaWindowHelper
         return new string[0];
     }
     
-    public static bool ArgumentsMatch( bool a, object[] b, Type[] c )
+    public static bool ArgumentsMatch( bool allowNulls, object[] arguments, Type[] parameterTypes )
     {
         // A count mismatch fails at once. Two empty arrays match.
-        if (b.Length != c.Length)
+        if (arguments.Length != parameterTypes.Length)
         {
             return false;
         }
 
-        for (int i = 0; i < b.Length; i++)
+        for (int i = 0; i < arguments.Length; i++)
         {
-            if (b[i] == null)
+            if (arguments[i] == null)
             {
                 // A null argument fits only when nulls are allowed and the parameter is not a
                 // value type.
-                if (a)
+                if (allowNulls)
                 {
-                    if (c[i].IsValueType)
+                    if (parameterTypes[i].IsValueType)
                     {
                         return false;
                     }
@@ -105,15 +103,15 @@ public static class StaWindowHelper
             }
             else
             {
-                var type = b[i].GetType();
+                var type = arguments[i].GetType();
                 // Numeric and non-numeric must agree both ways. A numeric argument is rejected for
                 // a non-numeric parameter even when the assignment would succeed.
-                if (TypeNumericChecks.IsNumericType(c[i]) != TypeNumericChecks.IsNumeric(b[i]))
+                if (TypeNumericChecks.IsNumericType(parameterTypes[i]) != TypeNumericChecks.IsNumeric(arguments[i]))
                 {
                     return false;
                 }
 
-                if (!c[i].IsAssignableFrom(type))
+                if (!parameterTypes[i].IsAssignableFrom(type))
                 {
                     return false;
                 }
@@ -128,13 +126,13 @@ public static class StaWindowHelper
         public Func<T0, T1> Factory;
         public OptionalValue<T1> Window;
 
-        internal void CreateAndShow( object i )
+        internal void CreateAndShow( object parameter )
         {
-            var t = Factory((T0)i);
-            t.ShowDialog();
+            var window = Factory((T0)parameter);
+            window.ShowDialog();
             // This is set only after ShowDialog returns. Until then the result holds the empty
             // value it started with.
-            Window = t;
+            Window = window;
         }
     }
 }
@@ -165,8 +163,7 @@ public sealed class TrustDistributionValidator : FluentValidation.AbstractValida
         base.RuleFor(i => i.TotalGrossDistribution).GreaterThan(decimal.Zero).WithName("Gross Distribution");
         base.RuleFor(i => i.TotalNetDistribution).GreaterThan(decimal.Zero).WithName("Net Distribution");
         // Gross may equal net, for example 100 gross and 100 net with nothing withheld.
-        var @out = base.RuleFor(i => i.TotalGrossDistribution);
-        @out.GreaterThanOrEqualTo(i => i.TotalNetDistribution).WithMessage("The net distribution cannot be greater than the gross distribution");
+        base.RuleFor(i => i.TotalGrossDistribution).GreaterThanOrEqualTo(i => i.TotalNetDistribution).WithMessage("The net distribution cannot be greater than the gross distribution");
         // The tax components may be zero, unlike the amounts above, which must be strictly
         // positive.
         base.RuleFor(i => i.TaxAssessableIncome).GreaterThanOrEqualTo(decimal.Zero).WithName("Taxable");
@@ -183,22 +180,22 @@ internal sealed class TimeZoneSelection<T0>
     private readonly T0 selectedTimeZoneInfo;
 
     [System.Diagnostics.DebuggerHidden]
-    public TimeZoneSelection( T0 a ) => selectedTimeZoneInfo = a;
+    public TimeZoneSelection( T0 selectedTimeZoneInfo ) => this.selectedTimeZoneInfo = selectedTimeZoneInfo;
 
     public T0 SelectedTimeZoneInfo => selectedTimeZoneInfo;
 
     [System.Diagnostics.DebuggerHidden]
-    public override bool Equals( object a )
+    public override bool Equals( object obj )
     {
         // The other object must be exactly this generic type with the same type argument. Anything
         // else, including null, is not equal.
-        var b = a as TimeZoneSelection<T0>;
-        if (b == null)
+        var other = obj as TimeZoneSelection<T0>;
+        if (other == null)
         {
             return false;
         }
 
-        return System.Collections.Generic.EqualityComparer<T0>.Default.Equals(selectedTimeZoneInfo, b.selectedTimeZoneInfo);
+        return System.Collections.Generic.EqualityComparer<T0>.Default.Equals(selectedTimeZoneInfo, other.selectedTimeZoneInfo);
     }
 
     [System.Diagnostics.DebuggerHidden]
@@ -216,22 +213,22 @@ internal sealed class SingleValueHolder<T0>
     private readonly T0 value;
 
     [System.Diagnostics.DebuggerHidden]
-    public SingleValueHolder( T0 a ) => value = a;
+    public SingleValueHolder( T0 value ) => this.value = value;
 
     public T0 Value => value;
 
     [System.Diagnostics.DebuggerHidden]
-    public override bool Equals( object a )
+    public override bool Equals( object obj )
     {
         // Equality depends only on the held value, compared with the default comparer for that
         // type.
-        var b = a as SingleValueHolder<T0>;
-        if (b == null)
+        var other = obj as SingleValueHolder<T0>;
+        if (other == null)
         {
             return false;
         }
 
-        return System.Collections.Generic.EqualityComparer<T0>.Default.Equals(value, b.value);
+        return System.Collections.Generic.EqualityComparer<T0>.Default.Equals(value, other.value);
     }
 
     [System.Diagnostics.DebuggerHidden]
