@@ -23,20 +23,15 @@ public sealed class AccountFunction : IFunction
     /// </summary>
     public static Account Evaluate(IBusinessModelState state, ModelKey<AccountObject> obj)
     {
-        bool isNull = state == null;
-        if (isNull)
+        if (state == null)
             throw new System.ArgumentNullException(nameof(state), "The state cannot be null when evaluating the function Include!");
-        bool isNullSource = obj == null;
-        if (isNullSource)
+        if (obj == null)
             throw new System.ArgumentNullException(nameof(obj), "The account object cannot be null when evaluating the function Include!");
-        bool isValidSource = obj.IsValid;
-        if (!isValidSource)
+        if (!obj.IsValid)
             throw new System.Exception("The account object is not valid to be evaluated in the function Include!");
         // Only keys the current session can find are resolved; others throw rather than return
         // null.
-        bool result = state.Session.TryGetObject(obj, out AccountObject accountObject);
-
-        if (result)
+        if (state.Session.TryGetObject(obj, out AccountObject accountObject))
             return state.BusinessModelCache.GetOrCreateAccount(state, accountObject);
         throw new System.Exception($"For the accountObject network call no valid object for the id was found: {obj.Oid}");
     }

@@ -85,8 +85,7 @@ internal sealed class CharItem : ValueNode {
   }
 
   public override ValueNode Clone() {
-    CharItem copy;
-    copy = new CharItem();
+    CharItem copy = new CharItem();
     copy.SetValue(this.charValue);
     copy.SetValueType(this.GetValueType());
     return copy;

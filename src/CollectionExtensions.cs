@@ -111,9 +111,7 @@ public static class CollectionExtensions
 
     public static List<T> AsReusable<T>(this IEnumerable<T> enumerable)
     {
-        var nonNullEnumerable = enumerable;
-        var enumerator = new List<T>(nonNullEnumerable);
-        return enumerator;
+        return new List<T>(enumerable);
     }
 
     /// <summary>

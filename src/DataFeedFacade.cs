@@ -49,9 +49,8 @@ public sealed class DataFeedFacade : IDisposable
     {
         this.ThrowIfDisposed();
         SubscriptionPlanner planner = this.Engine.GetTickerManager();
-        string hostName1 = hostName;
 
-        return planner.ResolveRequest(hostName1, symbol);
+        return planner.ResolveRequest(hostName, symbol);
     }
 
     public EvaluationResult<LazyProviderSet> QueryByRequest(TickerObjectId query)

@@ -21,9 +21,7 @@ public static class DateTimeExtensions
     public static bool IsMinOrMax(this DateTime Me)
     {
         // Exact equality only, so a value one tick off either bound is false.
-        var b = Me == DateTime.MaxValue;
-        var d = Me == DateTime.MinValue;
-        if (b || d)
+        if (Me == DateTime.MaxValue || Me == DateTime.MinValue)
         {
             return true;
         }

@@ -54,8 +54,7 @@ public sealed class DecimalParameterXml : ParameterBase
             // Decimal values are parsed with XML invariant rules rather than the current culture.
             while (reader.IsStartElement())
             {
-                string name;
-                switch (name = reader.Name)
+                switch (reader.Name)
                 {
                     case nameof(DecimalParameterObject.Name):
                         this.DecimalParameterObject.Name = reader.ReadElementContentAsString();

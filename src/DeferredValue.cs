@@ -28,14 +28,12 @@ public class DeferredValue<T>
 
 	public bool HasValue()
 	{
-		bool result = m_lazy.HasValue();
-		return result;
+		return m_lazy.HasValue();
 	}
 
 	public bool IsInitialized()
 	{
-		bool isUpdated = m_isUpdated;
-		return isUpdated;
+		return m_isUpdated;
 	}
 
 	public T Value

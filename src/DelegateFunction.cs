@@ -18,9 +18,8 @@ internal sealed class DelegateFunction : ArgumentFunction
         // converted one by one, missing ones are defaulted, and surplus arguments go into a
         // trailing params array.
         ParameterInfo[] parameterInfos = this.Function.Method.GetParameters();
-        ParameterInfo[] piInfos = parameterInfos;
         Func<ParameterInfo, bool> isParamArray = parameterInfo => Attribute.IsDefined(parameterInfo, typeof(ParamArrayAttribute));
-        bool hasParamArrayAttribute = System.Linq.Enumerable.Any(piInfos, isParamArray);
+        bool hasParamArrayAttribute = System.Linq.Enumerable.Any(parameterInfos, isParamArray);
         int parametersLength = parameterInfos.Length;
         // With a params parameter, the last slot is not matched positionally. For example, with
         // (int a, params double[] rest) and 4 arguments, the required count is 1 and 3 values go

@@ -23,8 +23,7 @@ internal sealed class DoubleFloat
 
     public long GetMantissa()
     {
-        var l = this;
-        return l.mantissa;
+        return mantissa;
     }
 
     public void SetMantissa(long value)
@@ -34,8 +33,7 @@ internal sealed class DoubleFloat
 
     public int GetExponent()
     {
-        var l = this;
-        return l.exponent;
+        return exponent;
     }
 
     public void SetExponent(int value)
@@ -140,8 +138,7 @@ internal sealed class DoubleFloat
 
     public override string ToString()
     {
-        string nu = StringResolver.GetString(-997467555);
-        string result = String.Format(nu, GetMantissa(), GetExponent());
-        return result;
+        string format = StringResolver.GetString(-997467555);
+        return String.Format(format, GetMantissa(), GetExponent());
     }
 }

@@ -32,8 +32,7 @@ public sealed class EvaluationResult<T>
 
     public ResultState GetKind()
     {
-        ResultState result = state;
-        return result;
+        return state;
     }
 
     public Failure GetError()
@@ -42,8 +41,7 @@ public sealed class EvaluationResult<T>
         {
             throw new InvalidOperationException(StringResolver.GetString(-997649670));
         }
-        Failure result = error;
-        return result;
+        return error;
     }
 
     public T Value
@@ -54,14 +52,12 @@ public sealed class EvaluationResult<T>
             {
                 throw new InvalidOperationException(StringResolver.GetString(-997649697));
             }
-            T result = value;
-            return result;
+            return value;
         }
     }
 
     public static implicit operator EvaluationResult<T>(Failure error)
     {
-        EvaluationResult<T> result = new EvaluationResult<T>(error);
-        return result;
+        return new EvaluationResult<T>(error);
     }
 }

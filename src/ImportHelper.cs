@@ -29,20 +29,18 @@ public static class ImportHelper {
   }
 
   public static void ImportFormulas<T>(UnitOfWork uow, IList<OperationOutcome> messages, IEnumerable<T> modelObjects, Func<T, FormulaObject> f, Action<T, FormulaObject> updateReference) where T : ModelObjectBase {
-    T modelObject = default(T);
     Dictionary<string, FormulaObject> dict = new Dictionary<string, FormulaObject>();
 
     foreach (T current in modelObjects) {
       // Each object is handled on its own; a formula that already exists, by name or earlier in
       // the batch, is reused and its imported copy is left unsaved.
-      modelObject = current;
-      FormulaObject formulaSource = f(modelObject);
+      FormulaObject formulaSource = f(current);
       FormulaObject formulaDb;
 
       // A formula already stored under the same name takes priority; the reference is redirected
       // to it, the imported copy and its parts are dropped from saving, and a warning is recorded.
       if (FormulaRepository.TryGetFormulaByName(uow, false, formulaSource.Name, out formulaDb)) {
-        updateReference(modelObject, formulaDb);
+        updateReference(current, formulaDb);
         removeFormulaComponentsFromSaveList(uow, formulaSource);
         string logText = string.Format(StringResolver.GetString(-997495681), formulaDb.Name);
         OperationOutcome msg = new OperationOutcome(MessageType.Warning, logText);
@@ -53,7 +51,7 @@ public static class ImportHelper {
       // A name seen earlier in this batch points to the first imported instance, so only one copy
       // per name is saved; no warning is added for duplicates within the batch.
       if (dict.TryGetValue(formulaSource.Name, out formulaDb)) {
-        updateReference(modelObject, formulaDb);
+        updateReference(current, formulaDb);
         removeFormulaComponentsFromSaveList(uow, formulaSource);
       } else {
         dict.Add(formulaSource.Name, formulaSource);

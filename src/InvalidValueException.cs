@@ -16,8 +16,6 @@ internal sealed class InvalidValueException : PluginLoadException
 
     public Int64 GetCode()
     {
-        var value = this.exitCode;
-
-        return value;
+        return this.exitCode;
     }
 }

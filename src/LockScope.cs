@@ -11,8 +11,7 @@ public sealed class LockScope
     /// </summary>
     public System.IDisposable AcquireLock()
     {
-        var l = this;
-        return new LockScope.MonitorLock(l);
+        return new LockScope.MonitorLock(this);
     }
 
     /// <summary>
@@ -22,16 +21,15 @@ public sealed class LockScope
     /// <returns>True if the task was executed else false</returns>
     public bool TryRunLocked(Action task)
     {
-        bool rv = default;
+        bool lockTaken = default;
         // The task runs inside the constructor while the lock is held; disposal releases it, or
         // the constructor does if the task throws.
         using (LockScope.TryMonitorLock tryLock = new LockScope.TryMonitorLock(this, task))
         {
-            bool lockTaken = tryLock.GetLockTaken();
-            rv = lockTaken;
+            lockTaken = tryLock.GetLockTaken();
         }
 
-        return rv;
+        return lockTaken;
     }
 
     private struct MonitorLock : System.IDisposable

@@ -89,9 +89,7 @@ public class ModelKey<T> : IEquatable<ModelKey<T>>, IEqualityComparer<ModelKey<T
     /// <returns>Output array of strings.</returns>
     public string[] ToStringArray()
     {
-        long temp = Oid;
-
-        return new string[] { temp.ToString() };
+        return new string[] { Oid.ToString() };
     }
 
     /// <summary>

@@ -12,13 +12,11 @@ public sealed class NullableDecimalConverter
 	{
 		try
 		{
-			decimal? result = new decimal?(Convert.ToDecimal(value));
-			return result;
+			return Convert.ToDecimal(value);
 		}
 		catch (OverflowException)
 		{
-			decimal? result = null;
-			return result;
+			return null;
 		}
 	}
 
@@ -27,13 +25,11 @@ public sealed class NullableDecimalConverter
 	{
 		try
 		{
-			decimal? result = new decimal?(Convert.ToDecimal(value));
-			return result;
+			return Convert.ToDecimal(value);
 		}
 		catch (OverflowException)
 		{
-			decimal? result = null;
-			return result;
+			return null;
 		}
 	}
 }

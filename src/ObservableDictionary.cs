@@ -318,15 +318,14 @@ public sealed class ObservableDictionary<K, V> : SimpleBindableObject, IDictiona
        {
         foreach(var item in dictionary)
            {
-            KeyValuePair<K, V> boundItem = item;
             int index = this._list.Count;
             this._lookup.Add(item.Key, index);
-            this._list.Insert(index, boundItem);
+            this._list.Insert(index, item);
 
             if(!this._raisesItemChangedEvents)
                 continue;
 
-            HandleItemChange(boundItem.Value);
+            HandleItemChange(item.Value);
            }
        }
 
@@ -347,9 +346,7 @@ public sealed class ObservableDictionary<K, V> : SimpleBindableObject, IDictiona
 
     private static KeyValuePair<K, V> NewItem(K key, V value)
        {
-        var k = key;
-        var v = value;
-        return new KeyValuePair<K, V>(k, v);
+        return new KeyValuePair<K, V>(key, value);
        }
 
     private void HandleItemChange(V value)
