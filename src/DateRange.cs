@@ -16,10 +16,10 @@ public sealed class DateRange : ITimeValidator
         this.SetEndDate(null);
     }
 
-    public DateRange(DateTime? date1, DateTime? date2)
+    public DateRange(DateTime? startDate, DateTime? endDate)
     {
-        this.SetStartDate(date1);
-        this.SetEndDate(date2);
+        this.SetStartDate(startDate);
+        this.SetEndDate(endDate);
     }
 
     public DateTime? StartDate
@@ -30,9 +30,9 @@ public sealed class DateRange : ITimeValidator
         }
     }
 
-    public void SetStartDate(DateTime? sd)
+    public void SetStartDate(DateTime? value)
     {
-        this.startDate = sd;
+        this.startDate = value;
     }
 
     public DateTime? EndDate
@@ -43,9 +43,9 @@ public sealed class DateRange : ITimeValidator
         }
     }
 
-    public void SetEndDate(DateTime? sd)
+    public void SetEndDate(DateTime? value)
     {
-        this.endDate = sd;
+        this.endDate = value;
     }
 
     /// <summary>
@@ -71,13 +71,13 @@ public sealed class DateRange : ITimeValidator
     {
         if (IsUsableDate(includeAll, this.StartDate) && IsUsableDate(includeAll, this.EndDate))
         {
-            var left = this.EndDate;
-            var right = this.StartDate;
-            if (!left.HasValue || !right.HasValue)
+            var end = this.EndDate;
+            var start = this.StartDate;
+            if (!end.HasValue || !start.HasValue)
             {
                 return false;
             }
-            return left.GetValueOrDefault() >= right.GetValueOrDefault();
+            return end.GetValueOrDefault() >= start.GetValueOrDefault();
         }
         return false;
     }
@@ -88,16 +88,14 @@ public sealed class DateRange : ITimeValidator
     /// </summary>
     public bool IsWithinRange(DateTime dt)
     {
-        var test = dt;
-        if (test >= this.StartDate)
+        if (dt >= this.StartDate)
         {
-            test = dt;
             var end = this.EndDate;
             if (!end.HasValue)
             {
                 return false;
             }
-            return test <= end.GetValueOrDefault();
+            return dt <= end.GetValueOrDefault();
         }
         return false;
     }
@@ -150,9 +148,7 @@ public sealed class DateRange : ITimeValidator
     /// </summary>
     public DateRange Clone()
     {
-        var localDates1 = this.StartDate;
-        var localDates2 = this.EndDate;
-        return new DateRange(localDates1, localDates2);
+        return new DateRange(this.StartDate, this.EndDate);
     }
 
     /// <summary>

@@ -104,8 +104,8 @@ internal sealed class EnumHolder : ValueNode {
     public override ValueNode Clone() {
         // The same enum instance is shared, which is harmless because enum values are immutable
         // boxes.
-        EnumHolder var = new EnumHolder(_value);
-        var.SetValueType(GetValueType());
-        return var;
+        EnumHolder clone = new EnumHolder(_value);
+        clone.SetValueType(GetValueType());
+        return clone;
     }
 }
