@@ -8,7 +8,7 @@ public static class BinarySearchHelper
         // The value and target are unused here. The comparer receives only the list item, so it
         // must return the sign of item relative to the sought key. Indexes stay below items.Count,
         // so Convert.ToInt32 does not overflow.
-        return (int)BinarySearchRange<TItem>(default(TItem), 0L, (long)items.Count, true, false, index => items[Convert.ToInt32(index)], (item, target) => comparer(item));
+        return (int)BinarySearchRange<TItem>(default(TItem), 0L, items.Count, true, false, index => items[Convert.ToInt32(index)], (item, target) => comparer(item));
     }
 
     /// <summary>
@@ -21,11 +21,11 @@ public static class BinarySearchHelper
     {
         if (length < 0L)
         {
-            throw new ArgumentOutOfRangeException(StringResolver.GetString(-997605583), (object)length, StringResolver.GetString(-997605590));
+            throw new ArgumentOutOfRangeException(StringResolver.GetString(-997605583), length, StringResolver.GetString(-997605590));
         }
         if (start < 0L)
         {
-            throw new ArgumentOutOfRangeException(StringResolver.GetString(-997605606), (object)start, StringResolver.GetString(-997605609));
+            throw new ArgumentOutOfRangeException(StringResolver.GetString(-997605606), start, StringResolver.GetString(-997605609));
         }
         // end is inclusive. With length 0, end is start - 1, so the loop never runs and the result
         // is ~start.

@@ -95,7 +95,7 @@ internal sealed class ByteValue : ValueNode
                 SetByte((byte)((CharValue)other).GetSByte());
                 break;
             case 12:
-                SetByte(Convert.ToByte((object)((EnumHolder)other).GetEnum()));
+                SetByte(Convert.ToByte(((EnumHolder)other).GetEnum()));
                 break;
             case 2:
                 SetByte((byte)((DoubleValueNode)other).GetValue6());

@@ -32,7 +32,7 @@ public sealed class DateRangeCoverage : DateRangeBase
     /// </summary>
     public bool Covers(DateTime targetFromDate, DateTime targetToDate)
     {
-        ITimeValidator targetRange = new DateRange(new DateTime?(targetFromDate), new DateTime?(targetToDate));
+        ITimeValidator targetRange = new DateRange(targetFromDate, targetToDate);
         return Covers(targetRange);
     }
 
@@ -66,7 +66,7 @@ public sealed class DateRangeCoverage : DateRangeBase
 
     public IEnumerable<ITimeValidator> Subtract(DateTime fromDate, DateTime toDate)
     {
-        ITimeValidator targetRange = new DateRange(new DateTime?(fromDate), new DateTime?(toDate));
+        ITimeValidator targetRange = new DateRange(fromDate, toDate);
         return Subtract(targetRange);
     }
 }

@@ -77,7 +77,7 @@ internal sealed partial class DecimalMath
             if ((degreeOfE & degreePowerDecimalComponents[i]) != 0)
                 result *= eCountingWholeNumDecimalComponents[i];
         }
-        var fraction = Power2(a - (decimal)iPart);
+        var fraction = Power2(a - iPart);
 
         // For a negative whole part the power is divided out, since the loop used its absolute
         // value.
@@ -135,8 +135,8 @@ internal sealed partial class DecimalMath
             var hlpInt = decimal.Truncate(b);
 
             return b == hlpInt
-                ? (decimal)IntPow(a, (uint)b)
-                : (decimal)IntPow(a, (uint)hlpInt) * Power2((b - hlpInt) * Ln(a));
+                ? IntPow(a, (uint)b)
+                : IntPow(a, (uint)hlpInt) * Power2((b - hlpInt) * Ln(a));
         }
         // Negative or very large exponents go through e^(b·ln a).
         return Power2(b * Ln(a));

@@ -7,7 +7,7 @@ public sealed class FormattedMessage : ChartEngine
     /// </summary>
     public FormattedMessage(ChartLibrary library)
     {
-        _message = string.Format(StringResolver.GetString(-997537467), (object)library);
+        _message = string.Format(StringResolver.GetString(-997537467), library);
     }
 
     public string GetMessage()

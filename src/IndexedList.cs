@@ -100,7 +100,7 @@ public class IndexedList<T0> : IList<T0>, IList, IReadOnlyList<T0>
     }
     public IEnumerator<T0> GetEnumerator()
     {
-        return (IEnumerator<T0>)this.list.GetEnumerator();
+        return this.list.GetEnumerator();
     }
     public int IndexOf(T0 item)
     {

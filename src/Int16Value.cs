@@ -89,7 +89,7 @@ internal sealed class Int16Value : ValueNode
 				SetShort((short)((Int64Value)sourceSerializer).GetLong());
 				break;
 			case 12:
-				SetShort(System.Convert.ToInt16((object)((EnumHolder)sourceSerializer).GetEnum()));
+				SetShort(System.Convert.ToInt16(((EnumHolder)sourceSerializer).GetEnum()));
 				break;
 			case 18:
 				SetShort((short)((UShortValue)sourceSerializer).GetValue2());
@@ -107,7 +107,7 @@ internal sealed class Int16Value : ValueNode
 				SetShort((short)((SingleValue2)sourceSerializer).GetValue11());
 				break;
 			case 19:
-				SetShort((short)(int)(System.IntPtr)((NativeHandleValue)sourceSerializer).GetHandle());
+				SetShort((short)(int)((NativeHandleValue)sourceSerializer).GetHandle());
 				break;
 			case 16:
 				SetShort(System.Convert.ToInt16(((ArraySource)sourceSerializer).GetRawValue()));

@@ -96,7 +96,7 @@ sealed class NativeHandleValue : ValueNode
 	        case 12:
 	            // The enum is widened through Convert.ToInt64, so its underlying type does not
 	            // matter.
-	            SetHandle(new IntPtr(Convert.ToInt64((object)((EnumHolder)source).GetEnum())));
+	            SetHandle(new IntPtr(Convert.ToInt64(((EnumHolder)source).GetEnum())));
 	            break;
 	        case 2:
 	            SetHandle((IntPtr)(long)((DoubleValueNode)source).GetValue6());

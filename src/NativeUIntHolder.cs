@@ -84,7 +84,7 @@ internal sealed class NativeUIntHolder : ValueNode
                 SetValue((nuint)(ulong)((SingleValue2)value).GetValue11());
                 break;
             case 12:
-                SetValue((nuint)Convert.ToUInt64((object)((EnumHolder)value).GetEnum()));
+                SetValue((nuint)Convert.ToUInt64(((EnumHolder)value).GetEnum()));
                 break;
             case 2:
                 SetValue((nuint)(ulong)((DoubleValueNode)value).GetValue6());
