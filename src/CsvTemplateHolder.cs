@@ -21,19 +21,18 @@ internal sealed class CsvTemplateHolder<T0>
     {
         get
         {
-            var l = this;
-            return l.value;
+            return value;
         }
     }
 
     [DebuggerHidden]
     public override bool Equals(object other)
     {
-        CsvTemplateHolder<T0> l = default;
+        CsvTemplateHolder<T0> holder = other as CsvTemplateHolder<T0>;
         // Only another CsvTemplateHolder of the same T0 can match; null or other types give false.
-        if ((object)(l = other as CsvTemplateHolder<T0>) != null)
+        if (holder != null)
         {
-            return EqualityComparer<T0>.Default.Equals(value, l.value);
+            return EqualityComparer<T0>.Default.Equals(value, holder.value);
         }
 
         return false;
@@ -50,12 +49,9 @@ internal sealed class CsvTemplateHolder<T0>
     [DebuggerHidden]
     public override string ToString()
     {
-        IFormatProvider cs = null;
-        string nu = StringResolver.GetString(-997481523);
-        object[] pl = new object[1];
-        T0 l = value;
+        object[] args = new object[1];
         // Null value formatted as null instead of throwing.
-        pl[0] = l != null ? l.ToString() : null;
-        return String.Format(cs, nu, pl);
+        args[0] = value != null ? value.ToString() : null;
+        return String.Format(null, StringResolver.GetString(-997481523), args);
     }
 }

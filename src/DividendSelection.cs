@@ -10,17 +10,17 @@ internal sealed class DividendSelection<T>
     private readonly T selectedDividendObject;
 
     [System.Diagnostics.DebuggerHidden]
-    public DividendSelection(T a)
+    public DividendSelection(T selectedDividendObject)
     {
-        selectedDividendObject = a;
+        this.selectedDividendObject = selectedDividendObject;
     }
 
     public T SelectedDividendObject { get { return selectedDividendObject; } }
 
     [System.Diagnostics.DebuggerHidden]
-    public override bool Equals(object a)
+    public override bool Equals(object obj)
     {
-        DividendSelection<T> newItem = a as DividendSelection<T>;
+        DividendSelection<T> newItem = obj as DividendSelection<T>;
         if(newItem == null) 
         {
             return false;
@@ -32,19 +32,18 @@ internal sealed class DividendSelection<T>
     [System.Diagnostics.DebuggerHidden]
     public override int GetHashCode()
     {
-        int a = -1840498340;
-        System.Collections.Generic.EqualityComparer<T> b = System.Collections.Generic.EqualityComparer<T>.Default;
+        int seed = -1840498340;
+        System.Collections.Generic.EqualityComparer<T> comparer = System.Collections.Generic.EqualityComparer<T>.Default;
         // The fixed seed is added to the value's hash; with unchecked arithmetic the sum wraps and
         // never throws.
-        return a + b.GetHashCode(this.selectedDividendObject);
+        return seed + comparer.GetHashCode(this.selectedDividendObject);
     }
 
     [System.Diagnostics.DebuggerHidden]
     public override string ToString()
     {
-        T a = selectedDividendObject;
         // A null selection prints as an empty placeholder in the output.
-        string b = a != null ? a.ToString() : null;
-        return string.Format(null, "currentItem: {0}", new object[] { b });
+        string text = selectedDividendObject != null ? selectedDividendObject.ToString() : null;
+        return string.Format(null, "currentItem: {0}", new object[] { text });
     }
 }

@@ -21,20 +21,19 @@ internal sealed class EntryWrapper<T0>
     {
         get
         {
-            var l = this;
-            return l.value;
+            return value;
         }
     }
 
     [DebuggerHidden]
     public override bool Equals(object other)
     {
-        EntryWrapper<T0> l = default;
+        EntryWrapper<T0> holder = other as EntryWrapper<T0>;
         // Only another EntryWrapper of the same T0 can be equal; null or any other type gives
         // false.
-        if ((object)(l = other as EntryWrapper<T0>) != null)
+        if (holder != null)
         {
-            return EqualityComparer<T0>.Default.Equals(value, l.value);
+            return EqualityComparer<T0>.Default.Equals(value, holder.value);
         }
 
         return false;
@@ -52,12 +51,9 @@ internal sealed class EntryWrapper<T0>
     [DebuggerHidden]
     public override string ToString()
     {
-        IFormatProvider cs = null;
-        string nu = StringResolver.GetString(-997482554);
-        object[] pl = new object[1];
-        T0 l = value;
+        object[] args = new object[1];
         // A null value is passed as null, so the format still succeeds.
-        pl[0] = l != null ? l.ToString() : null;
-        return String.Format(cs, nu, pl);
+        args[0] = value != null ? value.ToString() : null;
+        return String.Format(null, StringResolver.GetString(-997482554), args);
     }
 }

@@ -21,21 +21,20 @@ internal sealed class KeyWrapper<T0>
     {
         get
         {
-            var l = this;
-            return l.key;
+            return key;
         }
     }
 
     [DebuggerHidden]
     public override bool Equals(object other)
     {
-        KeyWrapper<T0> l = default;
+        KeyWrapper<T0> holder = other as KeyWrapper<T0>;
         // Only another KeyWrapper of the same T0 compares equal; null or a different type is
         // false.
-        if ((object)(l = other as KeyWrapper<T0>) != null)
+        if (holder != null)
         {
             return EqualityComparer<T0>.Default.Equals(key
-                , l.key);
+                , holder.key);
         }
 
         return false;
@@ -52,13 +51,9 @@ internal sealed class KeyWrapper<T0>
     [DebuggerHidden]
     public override string ToString()
     {
-        IFormatProvider cs = null;
-        string nu = StringResolver.GetString(-997484825);
-        object[] pl = new object[1];
-        T0 po = key;
+        object[] args = new object[1];
         // A null key becomes a null argument so formatting does not throw.
-        pl[0] = po != null ? po.ToString() : null;
-        return System.String.Format(cs
-            , nu, pl);
+        args[0] = key != null ? key.ToString() : null;
+        return String.Format(null, StringResolver.GetString(-997484825), args);
     }
 }
