@@ -48,28 +48,28 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		// Routes are rebuilt from scratch, so groups from an earlier refresh do not survive.
 		map.GetEntries().Clear();
 
-		foreach (var o in group)
+		foreach (var feeds in group)
 		{
 			// GroupBy never yields empty groups, so First is safe; the first feed supplies the
 			// settings shared by the whole group.
-			var o2 = o.First();
+			var first = feeds.First();
 
 			// ObserverId keeps increasing across refreshes, so a group key is never reused within
 			// one manager.
 			var key = new DataFeedGroupKey(ObserverId++);
-			var scheduler = new DataFeedScheduler2(GetDispatcher(), key, o2.DataFeedSettings.CommonSettings.MarketInfo,
-				o2.DataFeedPluginInfo.DataFeedDataType, o2.DataFeedPluginInfo.ExactDataFeedType, o2.DataFeedSettings.CommonSettings.IsManual);
+			var scheduler = new DataFeedScheduler2(GetDispatcher(), key, first.DataFeedSettings.CommonSettings.MarketInfo,
+				first.DataFeedPluginInfo.DataFeedDataType, first.DataFeedPluginInfo.ExactDataFeedType, first.DataFeedSettings.CommonSettings.IsManual);
 
-			foreach (var o3 in o)
+			foreach (var feed in feeds)
 			{
-				var feed = new EventDrivenFeedManager
+				var feedManager = new EventDrivenFeedManager
 				(
 					GetOptions(),
 					key,
-					o3.DataFeedPluginInfo,
-					o3.DataFeedSettings
+					feed.DataFeedPluginInfo,
+					feed.DataFeedSettings
 				);
-				scheduler.Enqueue(feed);
+				scheduler.Enqueue(feedManager);
 			}
 
 			// Advances the scheduler to its first feed before the group becomes visible in the
@@ -95,19 +95,19 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		Scheduler.RegisterFeeds(DataFeedMap);
 	}
 
-	public void StopFeed(DataFeedGroupKey a)
+	public void StopFeed(DataFeedGroupKey key)
 	{
 		AssertIsNotDisposed();
 
 		DataFeedScheduler2 result;
 		// An unknown key is reported through Fatal rather than thrown.
-		if (GetRouteTable().TryGetValue(a, out result))
+		if (GetRouteTable().TryGetValue(key, out result))
 		{
 			var mode = result.GetCurrentFeed().DataFeedPluginInfo.DataFeedPluginType;
 			switch (mode)
 			{
 				case ExecutionMode.Standard:
-					Scheduler.RunAction(a);
+					Scheduler.RunAction(key);
 					break;
 				case ExecutionMode.EventDriven:
 					FeedManager.StartAllFeedPlugins(result.GetCurrentFeed());
@@ -118,7 +118,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		}
 		else
 		{
-			var msg = string.Format(StringResolver.GetString(-997514191), a);
+			var msg = string.Format(StringResolver.GetString(-997514191), key);
 			GetState().LogError(msg, StringResolver.GetString(-997514230), StringResolver.GetString(-997514161), 116);
 		}
 	}
@@ -147,12 +147,12 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		FeedManager.StopIntradayFeeds(DataFeedMap);
 	}
 
-	public bool TryStop(DataFeedGroupKey result)
+	public bool TryStop(DataFeedGroupKey key)
 	{
 		AssertIsNotDisposed();
 
 		DataFeedScheduler2 scheduler;
-		if (DataFeedMap.GetEntries().TryGetValue(result, out scheduler))
+		if (DataFeedMap.GetEntries().TryGetValue(key, out scheduler))
 		{
 			scheduler.Reset();
 			return UpdateState(scheduler, out EventDrivenFeedManager _, out FeedState _, out bool _);
@@ -162,105 +162,105 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		return true;
 	}
 
-	public bool QueryState(DataFeedGroupKey a)
+	public bool QueryState(DataFeedGroupKey key)
 	{
 		AssertIsNotDisposed();
 
-		return UpdateState(a, out EventDrivenFeedManager _, out FeedState _, out bool _);
+		return UpdateState(key, out EventDrivenFeedManager _, out FeedState _, out bool _);
 	}
 
-	public bool QueryState(DataFeedScheduler2 a)
+	public bool QueryState(DataFeedScheduler2 scheduler)
 	{
 		AssertIsNotDisposed();
 
-		return UpdateState(a, out EventDrivenFeedManager _, out FeedState _, out bool _);
+		return UpdateState(scheduler, out EventDrivenFeedManager _, out FeedState _, out bool _);
 	}
 
-	public bool UpdateState(DataFeedGroupKey result, out EventDrivenFeedManager a, out FeedState b, out bool c)
+	public bool UpdateState(DataFeedGroupKey key, out EventDrivenFeedManager feed, out FeedState state, out bool isBlocked)
 	{
 		AssertIsNotDisposed();
 
 		DataFeedScheduler2 scheduler;
-		if (DataFeedMap.GetEntries().TryGetValue(result, out scheduler))
+		if (DataFeedMap.GetEntries().TryGetValue(key, out scheduler))
 		{
-			return UpdateState(scheduler, out a, out b, out c);
+			return UpdateState(scheduler, out feed, out state, out isBlocked);
 		}
 
 		// With no scheduler for the key, the outputs report no feed, Enabled and blocked.
-		a = null;
-		b = FeedState.NoDataFeedFound;
-		c = true;
+		feed = null;
+		state = FeedState.NoDataFeedFound;
+		isBlocked = true;
 
 		return true;
 	}
 
-	public bool UpdateState(DataFeedScheduler2 a, out EventDrivenFeedManager b, out FeedState c, out bool d)
+	public bool UpdateState(DataFeedScheduler2 scheduler, out EventDrivenFeedManager feed, out FeedState state, out bool wasBlocked)
 	{
 		AssertIsNotDisposed();
 
 		// The blocked flag is read before NextFeedStatus so the change it causes can be detected
 		// below.
-		d = a.IsBlocked();
-		c = a.NextFeedStatus();
-		b = a.GetCurrentFeed();
+		wasBlocked = scheduler.IsBlocked();
+		state = scheduler.NextFeedStatus();
+		feed = scheduler.GetCurrentFeed();
 
 		// On Success the previous feed is handed back before the new one is started; otherwise
 		// only a change in the blocked flag triggers the manual handlers.
-		if (c == FeedState.RepeatPreviousSetting)
+		if (state == FeedState.RepeatPreviousSetting)
 		{
-			OnPreviousFeedFinished(a.GetGroupKey(), a.GetPreviousFeed());
-			OnCurrentFeedStarted(a.GetGroupKey(), b);
+			OnPreviousFeedFinished(scheduler.GetGroupKey(), scheduler.GetPreviousFeed());
+			OnCurrentFeedStarted(scheduler.GetGroupKey(), feed);
 		}
-		else if (!d && a.IsBlocked())
-			FeedingOnManualEnabled(a.GetGroupKey(), b);
-		else if (d && !a.IsBlocked())
-			FeedingOnManualDisabled(a.GetGroupKey(), b);
+		else if (!wasBlocked && scheduler.IsBlocked())
+			FeedingOnManualEnabled(scheduler.GetGroupKey(), feed);
+		else if (wasBlocked && !scheduler.IsBlocked())
+			FeedingOnManualDisabled(scheduler.GetGroupKey(), feed);
 
 		// Returns the blocked state after the step, not the one read at the start.
-		return a.IsBlocked();
+		return scheduler.IsBlocked();
 	}
 
-	void FeedingOnManualEnabled(DataFeedGroupKey a, EventDrivenFeedManager b)
+	void FeedingOnManualEnabled(DataFeedGroupKey key, EventDrivenFeedManager feed)
 	{
 		// Only intraday feeds react to manual toggling; daily feeds are left alone.
-		if (b.DataFeedPluginInfo.DataFeedDataType != DataFeedDataType.Intraday)
+		if (feed.DataFeedPluginInfo.DataFeedDataType != DataFeedDataType.Intraday)
 			return;
 
-		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven)
-			FeedManager.StartFeedPlugins(b);
-		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
-			Scheduler.ResumeTimer(a);
+		if (feed.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven)
+			FeedManager.StartFeedPlugins(feed);
+		else if (feed.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
+			Scheduler.ResumeTimer(key);
 	}
 
-	void FeedingOnManualDisabled(DataFeedGroupKey a, EventDrivenFeedManager b)
+	void FeedingOnManualDisabled(DataFeedGroupKey key, EventDrivenFeedManager feed)
 	{
-		if (b.DataFeedPluginInfo.DataFeedDataType != DataFeedDataType.Intraday)
+		if (feed.DataFeedPluginInfo.DataFeedDataType != DataFeedDataType.Intraday)
 			return;
 
-		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven)
-			FeedManager.StopFeedPlugins(b);
-		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
-			Scheduler.PauseTimer(a);
+		if (feed.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven)
+			FeedManager.StopFeedPlugins(feed);
+		else if (feed.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
+			Scheduler.PauseTimer(key);
 	}
 
-	void OnPreviousFeedFinished(DataFeedGroupKey a, EventDrivenFeedManager b)
+	void OnPreviousFeedFinished(DataFeedGroupKey key, EventDrivenFeedManager feed)
 	{
 		// Event-driven plugins are restarted only for intraday feeds; task-driven feeds are
 		// unregistered whatever their data type.
-		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven &&
-		    b.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.Intraday)
-			FeedManager.StartFeedPlugins(b);
-		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
-			Scheduler.Unregister(a);
+		if (feed.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven &&
+		    feed.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.Intraday)
+			FeedManager.StartFeedPlugins(feed);
+		else if (feed.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
+			Scheduler.Unregister(key);
 	}
 
-	void OnCurrentFeedStarted(DataFeedGroupKey a, EventDrivenFeedManager b)
+	void OnCurrentFeedStarted(DataFeedGroupKey key, EventDrivenFeedManager feed)
 	{
-		if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven &&
-		    b.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.Intraday)
-			FeedManager.StopFeedPlugins(b);
-		else if (b.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
-			Scheduler.Register(a, b);
+		if (feed.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.EventDriven &&
+		    feed.DataFeedPluginInfo.DataFeedDataType == DataFeedDataType.Intraday)
+			FeedManager.StopFeedPlugins(feed);
+		else if (feed.DataFeedPluginInfo.DataFeedPluginType == ExecutionMode.Standard)
+			Scheduler.Register(key, feed);
 	}
 
 	public Dictionary<DataFeedGroupKey, DataFeedScheduler2> GetRouteTable()
