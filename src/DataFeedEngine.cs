@@ -37,11 +37,11 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
     private readonly WeakEventHandler<EventArgs> dataFeedsUpdateEventHandler;
     private readonly WeakEventHandler<EventArgs> tickersUpdateEventHandler;
 
-    public DataFeedEngine(Dispatcher a, ModelKey<UserObject> b)
+    public DataFeedEngine(Dispatcher dispatcher, ModelKey<UserObject> currentUser)
     {
         log = new FileLabelFormatter();
-        dispatcher = a;
-        currentUser = b;
+        this.dispatcher = dispatcher;
+        this.currentUser = currentUser;
         dataFeedGroupKeysToDataFeedGroupInfos = new Dictionary<DataFeedGroupKey, DataFeedGroupInfo>();
         dataFeedCommandTaskFactory = new TaskFactory();
         tasks = new LinkedList<Task>();
@@ -234,15 +234,14 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
             DataFeedGroupKey key = keyValuePair.Key;
             DataFeedScheduler2 value = keyValuePair.Value;
             DataFeedGroupInfo dataFeedGroupInfo = new DataFeedGroupInfo(key);
-            DataFeedGroupInfo dataFeedGroupInfo2 = dataFeedGroupInfo;
-            dataFeedGroupInfo2.MarketName = value.GetMarket().Name;
-            dataFeedGroupInfo2.DataFeedDataType = value.DataFeedDataType;
-            dataFeedGroupInfo2.ExactDataFeedType = value.ExactDataFeedType;
+            dataFeedGroupInfo.MarketName = value.GetMarket().Name;
+            dataFeedGroupInfo.DataFeedDataType = value.DataFeedDataType;
+            dataFeedGroupInfo.ExactDataFeedType = value.ExactDataFeedType;
             // A blocked scheduler is shown as Disabled, and every other one as Enabled.
-            dataFeedGroupInfo2.DataFeedStatusType = ((value.IsBlocked() ? DataFeedStatusType.Disabled : DataFeedStatusType.Enabled));
-            dataFeedGroupInfo2.IsManual = value.IsManual;
+            dataFeedGroupInfo.DataFeedStatusType = ((value.IsBlocked() ? DataFeedStatusType.Disabled : DataFeedStatusType.Enabled));
+            dataFeedGroupInfo.IsManual = value.IsManual;
             // A scheduler without a current feed leaves the selected plugin info null.
-            dataFeedGroupInfo2.SelectedDataFeedPluginInfo = FunctionalExtensions.MapOrDefault(value.GetCurrentFeed(), (EventDrivenFeedManager a) => a.DataFeedPluginInfo, null);
+            dataFeedGroupInfo.SelectedDataFeedPluginInfo = FunctionalExtensions.MapOrDefault(value.GetCurrentFeed(), (EventDrivenFeedManager a) => a.DataFeedPluginInfo, null);
             this.DataFeedGroupInfos.Add(dataFeedGroupInfo);
             this.dataFeedGroupKeysToDataFeedGroupInfos.Add(keyValuePair.Key, dataFeedGroupInfo);
         }
@@ -594,19 +593,18 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         TickDataFeedBase tickDataFeedBase = (TickDataFeedBase)b;
         OptionalValue<IQuote> currentExtremeTick = o.GetTickQuotes().GetLatestQuote();
         InstrumentBase assetInfo = o.GetTickerSource();
-        OptionalValue<IQuote> currentExtremeTick2 = currentExtremeTick;
         DateTime dateTime;
         // With no stored tick, the download starts from DateTime.MinValue, which asks for the full
         // history. Otherwise it continues from the latest stored tick. The end of the range is
         // local time, not UTC.
         if (!currentExtremeTick.HasValue())
         {
-            result = currentExtremeTick2;
+            result = currentExtremeTick;
             dateTime = DateTime.MinValue;
         }
         else
         {
-            result = currentExtremeTick2;
+            result = currentExtremeTick;
             dateTime = currentExtremeTick.Value.DateTime;
         }
         IQuote[] ticks = tickDataFeedBase.GetTicks(assetInfo, result, dateTime, DateTime.Now);
@@ -622,18 +620,17 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
         RealtimeDataFeedBase realtimeDataFeedBase = (RealtimeDataFeedBase)b;
         OptionalValue<IRealtimeQuote> currentExtremeRealtimeQuote = o.GetRealtimeQuotes().GetLatestQuote();
         InstrumentBase assetInfo = o.GetTickerSource();
-        OptionalValue<IRealtimeQuote> currentExtremeRealtimeQuote2 = currentExtremeRealtimeQuote;
         DateTime dateTime;
         // This works like the tick case: MinValue when nothing is stored, otherwise the latest
         // quote's time, up to local now.
         if (!currentExtremeRealtimeQuote.HasValue())
         {
-            result = currentExtremeRealtimeQuote2;
+            result = currentExtremeRealtimeQuote;
             dateTime = DateTime.MinValue;
         }
         else
         {
-            result = currentExtremeRealtimeQuote2;
+            result = currentExtremeRealtimeQuote;
             dateTime = currentExtremeRealtimeQuote.Value.DateTime;
         }
         IRealtimeQuote[] realtimeQuotes = realtimeDataFeedBase.GetQuotes(assetInfo, result, dateTime, DateTime.Now);
