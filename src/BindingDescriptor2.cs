@@ -12,9 +12,9 @@ public sealed class BindingDescriptor2
 
     private string parameterName;
 
-    public BindingDescriptor2(NonBlankStringList a)
+    public BindingDescriptor2(NonBlankStringList values)
     {
-        values = a;
+        this.values = values;
         // Path and label start as empty strings rather than null, so Describe can always test them
         // without a null value set here.
         SetMode(BindingMode.Default);
@@ -32,9 +32,9 @@ public sealed class BindingDescriptor2
         return bindingMode;
     }
 
-    public void SetMode(BindingMode a)
+    public void SetMode(BindingMode mode)
     {
-        bindingMode = a;
+        bindingMode = mode;
     }
 
     public string GetPath()
@@ -42,9 +42,9 @@ public sealed class BindingDescriptor2
         return propertyPath;
     }
 
-    public void SetPath(string a)
+    public void SetPath(string path)
     {
-        propertyPath = a;
+        propertyPath = path;
     }
 
     public string GetLabel()
@@ -52,9 +52,9 @@ public sealed class BindingDescriptor2
         return parameterName;
     }
 
-    public void SetLabel(string a)
+    public void SetLabel(string label)
     {
-        parameterName = a;
+        parameterName = label;
     }
 
     /// <summary>
@@ -63,11 +63,11 @@ public sealed class BindingDescriptor2
     /// </summary>
     public string Describe()
     {
-        StringBuilder a = new StringBuilder();
-        a.AppendFormat("{{DynamicWhereFormWithValues Values={0}, Mode={1}", GetSource().Join(), GetMode());
-        if (!string.IsNullOrEmpty(GetLabel())) a.AppendFormat(", ParameterName={0}", SecurityElement.Escape(GetLabel()));
-        if (!string.IsNullOrWhiteSpace(GetPath())) a.AppendFormat(", PropertyPath={0}", SecurityElement.Escape(GetPath()));
-        a.Append('}');
-        return a.ToString();
+        StringBuilder builder = new StringBuilder();
+        builder.AppendFormat("{{DynamicWhereFormWithValues Values={0}, Mode={1}", GetSource().Join(), GetMode());
+        if (!string.IsNullOrEmpty(GetLabel())) builder.AppendFormat(", ParameterName={0}", SecurityElement.Escape(GetLabel()));
+        if (!string.IsNullOrWhiteSpace(GetPath())) builder.AppendFormat(", PropertyPath={0}", SecurityElement.Escape(GetPath()));
+        builder.Append('}');
+        return builder.ToString();
     }
 }

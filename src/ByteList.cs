@@ -40,29 +40,29 @@ internal sealed partial class ByteList : IByteStream, IDisposable
 	///<description>
 	///Reads From The Array
 	///</description>
-	public void TryReadByte(int index, out byte Str)
+	public void TryReadByte(int index, out byte value)
 	{
-		Str = Decode(Data[index], index);
+		value = Decode(Data[index], index);
 	}
 	
 	///<description>
 	///Writes To The Array
 	///</description>
-	public void ExchangeByte(int index, ref byte Str)
+	public void ExchangeByte(int index, ref byte value)
 	{
 		int size = Data.Count;
 		while (true)
 		{
 			if (size > index)
 			{
-				Data[index] = Encode(Str, index);
+				Data[index] = Encode(value, index);
 				return;
 			}
 			// Writing past the end pads the gap with encoded zero bytes, each encoded with its own
 			// index, before the value.
 			if (size == index)
 			{
-				Data.Add(Encode(Str, size));
+				Data.Add(Encode(value, size));
 				return;
 			}
 			Data.Add(Encode(0, size));

@@ -7,15 +7,15 @@ using PortfolioManager.DatabaseModel;
 /// </summary>
 public sealed class EventForwarder<T> : TypedWeakEventManager<EventForwarder<T>, IObjectEvents<T>> where T : ModelObjectBase
 {
-	protected override void OnSourceAttached(IObjectEvents<T> array)
+	protected override void OnSourceAttached(IObjectEvents<T> source)
 	{
-		array.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
+		source.AddItemDeletedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
 	}
 
-	protected override void OnSourceDetached(IObjectEvents<T> array)
+	protected override void OnSourceDetached(IObjectEvents<T> source)
 	{
 		// A fresh delegate still removes the attached one, because delegate equality compares
 		// target and method.
-		array.RemoveItemDeletedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
+		source.RemoveItemDeletedHandler(new EventHandler<ValueEventArgs<T>>(DeliverEvent));
 	}
 }

@@ -5,15 +5,15 @@ public sealed class EventSubscriberBinding : TypedWeakEventManager<
 	/// <summary>
 	/// The weak event manager holds the source without the listener keeping it alive.
 	/// </summary>
-	protected override void OnSourceAttached(ISettingChangeNotifier a)
+	protected override void OnSourceAttached(ISettingChangeNotifier source)
 	{
-		a.AddItemChanged(new SettingChangedHandler(DeliverEvent));
+		source.AddItemChanged(new SettingChangedHandler(DeliverEvent));
 	}
 
-	protected override void OnSourceDetached(ISettingChangeNotifier a)
+	protected override void OnSourceDetached(ISettingChangeNotifier source)
 	{
 		// A new delegate over the same method still matches for removal because delegates compare
 		// by target and method.
-		a.RemoveItemChanged(new SettingChangedHandler(DeliverEvent));
+		source.RemoveItemChanged(new SettingChangedHandler(DeliverEvent));
 	}
 }

@@ -42,7 +42,7 @@ public sealed class FunctionRegistry
         {
             string name = StaticPropertyReader2.GetStaticName(type);
             string description = StaticPropertyReader2.GetStaticDescription(type);
-            string[] array = StaticPropertyReader2.GetStaticStringArray(type);
+            string[] parameterNames = StaticPropertyReader2.GetStaticStringArray(type);
             // Each function type must declare public Evaluate and CreateEvaluateDelegate methods. If either is
             // missing, GetMethod returns null and registration fails with a
             // NullReferenceException.
@@ -56,7 +56,7 @@ public sealed class FunctionRegistry
                 select parameter.ParameterType);
             Type returnType = method.ReturnType;
             MethodInfo createMethod = type.GetMethod("CreateEvaluateDelegate");
-            FunctionInfo value = new FunctionInfo(name, description, returnType, parameterTypes, array, FunctionRegistry.CreateFactory(createMethod));
+            FunctionInfo value = new FunctionInfo(name, description, returnType, parameterTypes, parameterNames, FunctionRegistry.CreateFactory(createMethod));
             // Add throws on a duplicate name, so two function types with the same static name stop
             // startup.
             functions.Add(name, value);

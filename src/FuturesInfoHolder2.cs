@@ -2,7 +2,7 @@ public sealed class FuturesInfoHolder2 : FeedDescriptor
 {
     private readonly IFuturesInfo _futuresInfo;
 
-    public FuturesInfoHolder2(int id, string v, IFuturesInfo futuresInfo) : base(id, v)
+    public FuturesInfoHolder2(int version, string symbol, IFuturesInfo futuresInfo) : base(version, symbol)
     {
         _futuresInfo = futuresInfo.CreateFuturesInfoDataCopy();
     }

@@ -85,11 +85,11 @@ public sealed partial class LayoutStore : DataSourceBase
             var factory = new ModelObjectFactory<LayoutObject>(
                 (uow, args) =>
                 {
-                    var server = new LayoutObject(uow)
+                    var layoutObject = new LayoutObject(uow)
                     {
                         LayoutCategoryObject = GetModelObject(uow, parentLayoutCategoryObject)
                     };
-                    return server;
+                    return layoutObject;
                 }
             );
             Func<UnitOfWork, CriteriaOperator> criteria = uow => CreateLayoutCriteria(uow, parentLayoutCategoryObject);

@@ -24,10 +24,10 @@ sealed class NativeHandleValue : ValueNode
     /// </summary>
     public override ValueNode Clone()
     {
-        var ptrObj = new NativeHandleValue();
-        ptrObj.SetHandle(handle);
-        ptrObj.SetValueType(GetValueType());
-        return ptrObj;
+        var clone = new NativeHandleValue();
+        clone.SetHandle(handle);
+        clone.SetValueType(GetValueType());
+        return clone;
     }
 
 	public override object GetValue()
