@@ -46,11 +46,11 @@ internal sealed class Int16Value : ValueNode
 
 	public override ValueNode Clone()
 	{
-		Int16Value serializer = new Int16Value();
-		serializer.SetShort(_value);
-		serializer.SetValueType(GetValueType());
+		Int16Value clone = new Int16Value();
+		clone.SetShort(_value);
+		clone.SetValueType(GetValueType());
 
-		return serializer;
+		return clone;
 	}
 
 	public override int GetKind()
@@ -62,55 +62,55 @@ internal sealed class Int16Value : ValueNode
 	/// Copies the source's value type before reading its value, so when the type code is unknown
 	/// that value type has already been overwritten before the exception is thrown.
 	/// </summary>
-	public override ValueNode CopyFrom(ValueNode sourceSerializer)
+	public override ValueNode CopyFrom(ValueNode source)
 	{
-		SetValueType(sourceSerializer.GetValueType());
+		SetValueType(source.GetValueType());
 
 		// The cases are keyed on the source's GetKind; a new value class needs its code added
 		// here or copying from it throws.
-		switch (sourceSerializer.GetKind())
+		switch (source.GetKind())
 		{
 			case 3:
-				SetShort(System.Convert.ToByte(((BooleanValue)sourceSerializer).GetValue8()));
+				SetShort(System.Convert.ToByte(((BooleanValue)source).GetValue8()));
 				break;
 			case 7:
-				SetShort(((ByteValue)sourceSerializer).GetByte());
+				SetShort(((ByteValue)source).GetByte());
 				break;
 			case 17:
-				SetShort(((CharValue)sourceSerializer).GetSByte());
+				SetShort(((CharValue)source).GetSByte());
 				break;
 			case 20:
-				SetShort(((Int16Value)sourceSerializer).GetShort());
+				SetShort(((Int16Value)source).GetShort());
 				break;
 			case 21:
-				SetShort((short)((IntegerValue)sourceSerializer).GetValue9());
+				SetShort((short)((IntegerValue)source).GetValue9());
 				break;
 			case 6:
-				SetShort((short)((Int64Value)sourceSerializer).GetLong());
+				SetShort((short)((Int64Value)source).GetLong());
 				break;
 			case 12:
-				SetShort(System.Convert.ToInt16(((EnumHolder)sourceSerializer).GetEnum()));
+				SetShort(System.Convert.ToInt16(((EnumHolder)source).GetEnum()));
 				break;
 			case 18:
-				SetShort((short)((UShortValue)sourceSerializer).GetValue2());
+				SetShort((short)((UShortValue)source).GetValue2());
 				break;
 			case 22:
-				SetShort((short)((UnsignedIntegerValue)sourceSerializer).GetValue12());
+				SetShort((short)((UnsignedIntegerValue)source).GetValue12());
 				break;
 			case 5:
-				SetShort((short)((UnsignedLongValue)sourceSerializer).GetValue10());
+				SetShort((short)((UnsignedLongValue)source).GetValue10());
 				break;
 			case 2:
-				SetShort((short)((DoubleValueNode)sourceSerializer).GetValue6());
+				SetShort((short)((DoubleValueNode)source).GetValue6());
 				break;
 			case 8:
-				SetShort((short)((SingleValue2)sourceSerializer).GetValue11());
+				SetShort((short)((SingleValue2)source).GetValue11());
 				break;
 			case 19:
-				SetShort((short)(int)((NativeHandleValue)sourceSerializer).GetHandle());
+				SetShort((short)(int)((NativeHandleValue)source).GetHandle());
 				break;
 			case 16:
-				SetShort(System.Convert.ToInt16(((ArraySource)sourceSerializer).GetRawValue()));
+				SetShort(System.Convert.ToInt16(((ArraySource)source).GetRawValue()));
 				break;
 			default:
 				// Thrown for any type code that has no case above.
