@@ -2,16 +2,16 @@ using System;
 
 internal sealed class NativeUIntHolder : ValueNode
 {
-    private nuint itemsCount;
+    private nuint unsignedValue;
 
     public nuint GetNativeUInt()
     {
-        return itemsCount;
+        return unsignedValue;
     }
 
-    public void SetValue(nuint a)
+    public void SetValue(nuint value)
     {
-        itemsCount = a;
+        unsignedValue = value;
     }
 
     /// <summary>
@@ -20,10 +20,10 @@ internal sealed class NativeUIntHolder : ValueNode
     /// </summary>
     public override ValueNode Clone()
     {
-        NativeUIntHolder a = new NativeUIntHolder();
-        a.SetValue(itemsCount);
-        a.SetValueType(GetValueType());
-        return a;
+        NativeUIntHolder clone = new NativeUIntHolder();
+        clone.SetValue(unsignedValue);
+        clone.SetValueType(GetValueType());
+        return clone;
     }
 
     public override object GetValue()
