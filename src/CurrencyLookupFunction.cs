@@ -29,12 +29,12 @@ public sealed class CurrencyLookupFunction : IFunction
 			throw new ArgumentException("The fieldLabelStr may not be null or empty.", "fieldLabelStr");
 		}
 		//Look up the currency with the given name.
-		CurrencyObject paramrate;
+		CurrencyObject currencyObject;
 		// The false flag is passed to TryGetByName as shown; an unknown code throws rather than
 		// returning null.
-		if (CurrencySource.TryGetByName(businessModel.Session.GetSessionProvider().GetUnitOfWork(), false, fieldLabelStr, out paramrate))
+		if (CurrencySource.TryGetByName(businessModel.Session.GetSessionProvider().GetUnitOfWork(), false, fieldLabelStr, out currencyObject))
 		{
-			return businessModel.BusinessModelCache.GetOrCreateCurrency(paramrate);
+			return businessModel.BusinessModelCache.GetOrCreateCurrency(currencyObject);
 		}
 		else
 		{
