@@ -176,7 +176,7 @@ internal sealed class LayeredStore : ScriptObject
                     binding = current;
                 if (binding.fui())
                 {
-                    binding.fua().lgk<IExpressionEvaluator>().Invoke(new FormulaValue(this), new FormulaValue[1] { val });
+                    binding.fua().As<IExpressionEvaluator>().Invoke(new FormulaValue(this), new FormulaValue[1] { val });
                 }
                 else
                 {

@@ -92,6 +92,6 @@ internal class StringConstantNode : ScriptObject
     public override string ToString()
     {
         CompositeNameField nameField = hud().pkx().eam();
-        return nameField.ComputeDisplayValue((FormulaValue)this, ArrayExtensions.Empty).lgw().ToString();
+        return nameField.ComputeDisplayValue((FormulaValue)this, ArrayExtensions.Empty).GetValue().ToString();
     }
 }

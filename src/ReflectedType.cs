@@ -52,7 +52,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         if (args.Length == 0 && GetTargetType().IsValueType)
         {
             object target = Activator.CreateInstance(GetTargetType());
-            return ValueConverter2.hsp(hud(), FormulaValue.lgv(hud(), target));
+            return ValueConverter2.hsp(hud(), FormulaValue.FromObject(hud(), target));
         }
         // Candidates are tried in the order returned. The first one that converts and invokes
         // without throwing wins.
@@ -74,11 +74,11 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
                     else
                     {
                         IFormatConverter typeConverter = hud().pkg();
-                        invokeArguments[i] = typeConverter.ConvertValue(candidate.Arguments[i].lgw(), parameterType, CultureInfo.InvariantCulture);
+                        invokeArguments[i] = typeConverter.ConvertValue(candidate.Arguments[i].GetValue(), parameterType, CultureInfo.InvariantCulture);
                     }
                 }
                 object created = candidate.Method.mmp.qew(hud(), null, invokeArguments.ToArray());
-                return ValueConverter2.hsp(hud(), FormulaValue.lgv(hud(), created));
+                return ValueConverter2.hsp(hud(), FormulaValue.FromObject(hud(), created));
             }
             catch
             {

@@ -29,7 +29,7 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
                 resultType = target;
             else if (target == Defaults2.DefaultKind || target == Defaults3.DefaultSeverity)
                 resultType = (FormulaValue)(ScriptObject)hud().pkk();
-            else if (!target.lfz())
+            else if (!target.IsObject())
                 resultType = (FormulaValue)ValueConverter2.hsp(hud(), target);
             else
                 resultType = target;
@@ -60,11 +60,11 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
 
     public ScriptObject Resolve(FormulaValue[] arguments)
     {
-        ScriptObject session = __n19486bcce410bb5255cef56f(StringResolver.GetString(-997472913)).lgk<ScriptObject>();
+        ScriptObject session = __n19486bcce410bb5255cef56f(StringResolver.GetString(-997472913)).As<ScriptObject>();
         ScriptObject target = new ScriptObject(hud());
         target.huf(true);
         target.huh(session ?? hud().pkl().tki());
-        ScriptObject result = Invoke((FormulaValue)target, arguments).lgk<ScriptObject>();
+        ScriptObject result = Invoke((FormulaValue)target, arguments).As<ScriptObject>();
         // When the call yields no object, the target built here is returned.
         return result ?? target;
     }

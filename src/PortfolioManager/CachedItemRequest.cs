@@ -30,12 +30,12 @@ namespace PortfolioManager
 
         public bool IsReadOnly()
         {
-            return this.item.lgi();
+            return this.item.IsUndefined();
         }
 
         public bool IsExpired()
         {
-            return this.item.lgh();
+            return this.item.IsPrimitive();
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace PortfolioManager
         /// </summary>
         public bool ShouldReload()
         {
-            return (this.item.lfz() && !this.item.lgl<SettingsStoreBase>()) || this.IsReadOnly();
+            return (this.item.IsObject() && !this.item.Is<SettingsStoreBase>()) || this.IsReadOnly();
         }
 
         private readonly FormulaValue item;

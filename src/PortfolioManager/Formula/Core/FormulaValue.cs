@@ -175,15 +175,6 @@ public sealed class FormulaValue : IEquatable<FormulaValue>
     public bool IsEmpty() => IsUndefined();
     public decimal ToDecimal() => ValueConverter2.ToDecimal(this);
 
-    // Names the callers use for the members above.
-    public bool lfz() => IsObject();
-    public bool lgi() => IsUndefined();
-    public bool lgh() => IsPrimitive();
-    public T lgk<T>() where T : class => As<T>();
-    public bool lgl<T>() where T : class => Is<T>();
-    public object lgw() => GetValue();
-    public static FormulaValue lgv(FormulaEngine engine, object value) => FromObject(engine, value);
-
     /// <summary>The error messages of an error object (empty for other values).</summary>
     internal FormulaErrorList GetErrorList() => new FormulaErrorList(reference as ErrorObject);
 
