@@ -45,7 +45,7 @@ internal sealed class LayeredStore : ScriptObject
 
     protected override void EnsureLoaded()
     {
-        // The flag is set before populateFunction runs, so the populate step's own hur and
+        // The flag is set before populateFunction runs, so the populate step's own DefineProperty and
         // TrySetEntry calls return here instead of recursing.
         if (this.hasPopulatedProperties)
             return;
@@ -64,7 +64,7 @@ internal sealed class LayeredStore : ScriptObject
         int count = values.Length;
         LayeredStore store = new LayeredStore(engine, target =>
         {
-            target.hur(StringResolver.GetString(-997473114), (FormulaValue)count, true, false, true);
+            target.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)count, true, false, true);
             ScriptObject fallback = engine.pkl().__n89d144fa5e5711e53c3a3c18(ArrayExtensions.Empty);
             HashSet<string> boundNames = new HashSet<string>();
             // count is an int and index a uint, so with no values count - 1 is -1, and the
@@ -72,7 +72,7 @@ internal sealed class LayeredStore : ScriptObject
             for (uint index = 0U; index <= count - 1; index++)
             {
                 FormulaValue val = values[(int)index];
-                target.hur(index, val, true, true, true);
+                target.DefineProperty(index, val, true, true, true);
                 // Values beyond the names array get only an indexed entry, with no settings
                 // binding.
                 if (index < names.Length)
@@ -86,7 +86,7 @@ internal sealed class LayeredStore : ScriptObject
                         Func<FormulaValue, FormulaValue> read = unused => repository.GetObject(key, false);
                         Action<FormulaValue, FormulaValue> write = (unused, newValue) => repository.SetObject(key, newValue, true);
                         LazyBinding binding = new LazyBinding(engine, read, write);
-                        binding.fuh(new bool?(true));
+                        binding.SetConfigurable(new bool?(true));
                         fallback.TrySetById(index, binding, false);
                     }
                 }
@@ -97,7 +97,7 @@ internal sealed class LayeredStore : ScriptObject
                 target.SetFallback(fallback);
             if (!readOnly)
             {
-                target.hur(StringResolver.GetString(-997473131), (FormulaValue)(ScriptObject)function, true, false, true);
+                target.DefineProperty(StringResolver.GetString(-997473131), (FormulaValue)(ScriptObject)function, true, false, true);
                 return;
             }
             // In read-only mode both entries hold the same inherited function with both flags set
@@ -106,8 +106,8 @@ internal sealed class LayeredStore : ScriptObject
             target.TrySetEntry(StringResolver.GetString(-997473152), new BindingBase((FormulaValue)(ScriptObject)inherited, (FormulaValue)(ScriptObject)inherited, new bool?(false), new bool?(false)), false);
             target.TrySetEntry(StringResolver.GetString(-997473131), new BindingBase((FormulaValue)(ScriptObject)inherited, (FormulaValue)(ScriptObject)inherited, new bool?(false), new bool?(false)), false);
         });
-        store.huh(engine.pkl().tki());
-        store.huf(true);
+        store.SetPrototype(engine.pkl().tki());
+        store.SetExtensible(true);
         store.SetReadOnly(readOnly);
         return store;
     }
@@ -126,10 +126,10 @@ internal sealed class LayeredStore : ScriptObject
         if (!IsReadOnly() && GetFallback() != null)
         {
             BindingBase v = base.GetProperty(index);
-            if ((object)v == (object)BindingBase.ftr)
+            if ((object)v == (object)BindingBase.Undefined)
                 return v;
-            if ((object)GetFallback().GetProperty(index) != (object)BindingBase.ftr)
-                v.Value = GetFallback().__n19486bcce410bb5255cef56f(index);
+            if ((object)GetFallback().GetProperty(index) != (object)BindingBase.Undefined)
+                v.Value = GetFallback().GetMember(index);
             return v;
         }
         return base.GetProperty(index);
@@ -150,17 +150,17 @@ internal sealed class LayeredStore : ScriptObject
       bool throwOnFail)
     {
         EnsureLoaded();
-        if (!__n18212bff200f02b60fa7ed2e(indexString))
+        if (!CanPut(indexString))
         {
             if (throwOnFail)
-                throw new ValidationFailedException(hud().pla());
+                throw new ValidationFailedException(GetEngine().pla());
         }
         else
         {
             BindingBase current = GetProperty(indexString);
-            // Bindings where fuj is true are replaced by a plain binding with unset flags rather
+            // Bindings where IsData is true are replaced by a plain binding with unset flags rather
             // than being written through.
-            if (current.fuj())
+            if (current.IsData())
             {
                 BindingBase val1 = new BindingBase(val, default(bool?), default(bool?), default(bool?));
                 TrySetEntry(indexString, val1, throwOnFail);
@@ -168,15 +168,15 @@ internal sealed class LayeredStore : ScriptObject
             else
             {
                 BindingBase binding;
-                // A missing local entry falls back to the lookup through hug, so a setter found
+                // A missing local entry falls back to the lookup through GetPrototype, so a setter found
                 // there still runs.
-                if ((object)current == (object)BindingBase.ftr && hug() != null)
-                    binding = ScriptObject.hui(hug(), indexString);
+                if ((object)current == (object)BindingBase.Undefined && GetPrototype() != null)
+                    binding = GetPrototype().GetBinding(indexString);
                 else
                     binding = current;
-                if (binding.fui())
+                if (binding.IsAccessor())
                 {
-                    binding.fua().As<IExpressionEvaluator>().Invoke(new FormulaValue(this), new FormulaValue[1] { val });
+                    binding.GetSetter().As<IExpressionEvaluator>().Invoke(new FormulaValue(this), new FormulaValue[1] { val });
                 }
                 else
                 {
@@ -205,14 +205,14 @@ internal sealed class LayeredStore : ScriptObject
         if (!IsReadOnly() && GetFallback() != null)
         {
             ScriptObject getParentProperties = this.GetFallback();
-            bool flag = getParentProperties.__n83ef65af67354fca6c0698cd(indexString);
+            bool flag = getParentProperties.ContainsKey(indexString);
             if (!base.TrySetEntry(indexString, keyvalue, false) && bThrow)
-                throw new ValidationFailedException(hud().pla());
+                throw new ValidationFailedException(GetEngine().pla());
             // flag is read before the local write, so it reflects whether the fallback held the
             // key before this change.
             if (flag)
             {
-                if (keyvalue.fui())
+                if (keyvalue.IsAccessor())
                 {
                     getParentProperties.SetFlag(indexString, false);
                 }
@@ -222,7 +222,7 @@ internal sealed class LayeredStore : ScriptObject
                     // store keeps its last stored value.
                     if (keyvalue.Value != (FormulaValue)null && keyvalue.Value != Defaults2.DefaultKind)
                         getParentProperties.SetValue(indexString, keyvalue.Value, bThrow);
-                    bool? nullable = keyvalue.fue();
+                    bool? nullable = keyvalue.GetWritable();
                     if (nullable.HasValue && !nullable.Value)
                         getParentProperties.SetFlag(indexString, false);
                 }
@@ -248,7 +248,7 @@ internal sealed class LayeredStore : ScriptObject
         if (!IsReadOnly() && GetFallback() != null)
         {
             ScriptObject getParentProperties = this.GetFallback();
-            bool flag = getParentProperties.__n83ef65af67354fca6c0698cd(indexString);
+            bool flag = getParentProperties.ContainsKey(indexString);
             bool x = base.SetFlag(indexString, bSet);
             // Non-short-circuit &; both operands are already computed, so the result matches &&.
             if (x & flag)

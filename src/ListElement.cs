@@ -21,7 +21,7 @@ internal sealed class ListElement : ScriptObject, IObjectProvider
 
     public override void SetValue(string name, FormulaValue value, bool strict)
     {
-        if (__n18212bff200f02b60fa7ed2e(name))
+        if (CanPut(name))
         {
             GetProperty(name).Value = value;
             return;
@@ -29,7 +29,7 @@ internal sealed class ListElement : ScriptObject, IObjectProvider
         // Unknown names are silently ignored unless strict is set, in which case this throws.
         if (strict)
         {
-            throw new ValidationFailedException(this.hud().pla());
+            throw new ValidationFailedException(this.GetEngine().pla());
         }
     }
 
@@ -44,7 +44,7 @@ internal sealed class ListElement : ScriptObject, IObjectProvider
 
     public override BindingBase GetProperty(string name)
     {
-        BindingBase binding = binder.GetAccessor(this.hud(), name);
+        BindingBase binding = binder.GetAccessor(this.GetEngine(), name);
         IDataSink sink = binding as IDataSink;
         if (sink != null)
         {

@@ -81,7 +81,7 @@ internal class StringConstantNode : ScriptObject
 {
     public StringConstantNode(FormulaEngine engine, string value) : base(engine)
     {
-        hur(StringResolver.GetString(-997469487), (FormulaValue)value, true, false, true);
+        DefineProperty(StringResolver.GetString(-997469487), (FormulaValue)value, true, false, true);
     }
 
     public override string GetDisplayKind()
@@ -91,7 +91,7 @@ internal class StringConstantNode : ScriptObject
 
     public override string ToString()
     {
-        CompositeNameField nameField = hud().pkx().eam();
+        CompositeNameField nameField = GetEngine().pkx().eam();
         return nameField.ComputeDisplayValue((FormulaValue)this, ArrayExtensions.Empty).GetValue().ToString();
     }
 }

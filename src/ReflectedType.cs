@@ -33,10 +33,10 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         ReflectedType context = new ReflectedType(engine);
         context.SetTargetType(type);
         context.SetMemberProvider(engine.pmj(type));
-        context.huf(false);
-        context.huh(engine.pkm().uku());
-        context.hur(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
-        context.hur(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)engine.pkl().tki(), false, false, false);
+        context.SetExtensible(false);
+        context.SetPrototype(engine.pkm().uku());
+        context.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
+        context.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)engine.pkl().tki(), false, false, false);
         return context;
     }
 
@@ -52,11 +52,11 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         if (args.Length == 0 && GetTargetType().IsValueType)
         {
             object target = Activator.CreateInstance(GetTargetType());
-            return ValueConverter2.hsp(hud(), FormulaValue.FromObject(hud(), target));
+            return ValueConverter2.hsp(GetEngine(), FormulaValue.FromObject(GetEngine(), target));
         }
         // Candidates are tried in the order returned. The first one that converts and invokes
         // without throwing wins.
-        foreach (ExpressionState candidate in GetMemberProvider().GetConstructors2().GetCandidates(hud(), args))
+        foreach (ExpressionState candidate in GetMemberProvider().GetConstructors2().GetCandidates(GetEngine(), args))
         {
             object[] invokeArguments = new object[candidate.Arguments.Length];
             ParameterInfo[] parameters = candidate.Method.mmq;
@@ -73,12 +73,12 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
                     }
                     else
                     {
-                        IFormatConverter typeConverter = hud().pkg();
+                        IFormatConverter typeConverter = GetEngine().pkg();
                         invokeArguments[i] = typeConverter.ConvertValue(candidate.Arguments[i].GetValue(), parameterType, CultureInfo.InvariantCulture);
                     }
                 }
-                object created = candidate.Method.mmp.qew(hud(), null, invokeArguments.ToArray());
-                return ValueConverter2.hsp(hud(), FormulaValue.FromObject(hud(), created));
+                object created = candidate.Method.mmp.qew(GetEngine(), null, invokeArguments.ToArray());
+                return ValueConverter2.hsp(GetEngine(), FormulaValue.FromObject(GetEngine(), created));
             }
             catch
             {
@@ -88,7 +88,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
             }
         }
         // Reached when there are no candidates or every one threw.
-        throw new ValidationFailedException(hud().pla(), "cannot find candidates for calling member function");
+        throw new ValidationFailedException(GetEngine().pla(), "cannot find candidates for calling member function");
     }
 
     public override bool TrySetEntry(string name, BindingBase binding, bool strict)
@@ -96,7 +96,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         // Members can't be set or deleted. In strict mode that throws; otherwise it reports false.
         if (strict)
         {
-            throw new ValidationFailedException(hud().pla(), StringResolver.GetString(-997458231));
+            throw new ValidationFailedException(GetEngine().pla(), StringResolver.GetString(-997458231));
         }
         return false;
     }
@@ -105,28 +105,28 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
     {
         if (strict)
         {
-            throw new ValidationFailedException(hud().pla(), StringResolver.GetString(-997458280));
+            throw new ValidationFailedException(GetEngine().pla(), StringResolver.GetString(-997458280));
         }
         return false;
     }
 
     public override void SetValue(string name, FormulaValue value, bool strict)
     {
-        if (this.__n18212bff200f02b60fa7ed2e(name))
+        if (this.CanPut(name))
         {
             GetProperty(name).Value = value;
             return;
         }
         if (strict)
         {
-            throw new ValidationFailedException(hud().pla());
+            throw new ValidationFailedException(GetEngine().pla());
         }
     }
 
     public override BindingBase GetProperty(string name)
     {
         BindingBase binding;
-        if (GetMemberProvider().TryGetAccessor(hud(), name, out binding))
+        if (GetMemberProvider().TryGetAccessor(GetEngine(), name, out binding))
         {
             IDataSink sink = binding as IDataSink;
             if (sink != null)
@@ -156,7 +156,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
             }
         }
         // Unknown names return this binding rather than throwing.
-        return BindingBase.ftr;
+        return BindingBase.Undefined;
     }
 
     public override bool ContainsKey(string name)

@@ -2,14 +2,14 @@ internal sealed class UnsupportedFunction : ArgumentFunction
 {
 	public UnsupportedFunction(FormulaEngine engine) : base(engine, new string[0], engine.pjj, false)
 	{
-		huf(false);
-		__n86e5d8ee787c9b2fddda0aca(StringResolver.GetString(-997473114), new BindingBase((FormulaValue)0, new bool?(false), new bool?(false), new bool?(false)), false);
+		SetExtensible(false);
+		TrySetEntry(StringResolver.GetString(-997473114), new BindingBase((FormulaValue)0, new bool?(false), new bool?(false), new bool?(false)), false);
 	}
 
 	public override FormulaValue Invoke(FormulaValue target, FormulaValue[] arguments)
 	{
 		// Invoke always throws, whatever the target and arguments are, so every call reports the
 		// function as unsupported.
-		throw new ValidationFailedException(hud().pla());
+		throw new ValidationFailedException(GetEngine().pla());
 	}
 }

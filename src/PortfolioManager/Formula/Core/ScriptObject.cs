@@ -41,7 +41,6 @@ public class ScriptObject
     }
 
     public FormulaEngine GetEngine() => engine;
-    public FormulaEngine hud() => engine;
     public FormulaEngine Engine() => engine;
 
     /// <summary>The engine's current position, for errors raised by this object.</summary>
@@ -53,7 +52,6 @@ public class ScriptObject
     public ScriptObject GetPrototype() => prototype;
     public ScriptObject Parent() => prototype;
     public ScriptObject GetParent() => prototype;
-    public ScriptObject hug() => prototype;
 
     public void SetPrototype(ScriptObject value) => prototype = value;
 
@@ -78,11 +76,9 @@ public class ScriptObject
     public void SetOwner(ScriptObject value) => prototype = value;
     public void SetSource(ScriptObject value) => prototype = value;
     public void SetResultType(ScriptObject value) => prototype = value;
-    public void huh(ScriptObject value) => prototype = value;
 
     public bool IsExtensible() => extensible;
     public void SetExtensible(bool value) => extensible = value;
-    public void huf(bool value) => extensible = value;
     public void SetVariadic(bool value) => extensible = value;
     public void SetReadOnly(bool value) => extensible = value;
     public void SetInitialized(bool value) => extensible = value;
@@ -145,10 +141,7 @@ public class ScriptObject
         return BindingBase.Undefined;
     }
 
-    public static BindingBase hui(ScriptObject target, string name) => target.GetBinding(name);
-
     public virtual bool ContainsKey(string name) => !ReferenceEquals(GetProperty(name), BindingBase.Undefined);
-    public bool __n83ef65af67354fca6c0698cd(string name) => ContainsKey(name);
 
     public bool HasProperty(string name) => !ReferenceEquals(GetBinding(name), BindingBase.Undefined);
 
@@ -171,7 +164,6 @@ public class ScriptObject
     }
 
     public virtual FormulaValue GetMember(uint index) => GetMember(index.ToString(CultureInfo.InvariantCulture));
-    public FormulaValue __n19486bcce410bb5255cef56f(string name) => GetMember(name);
     public FormulaValue Get(string name) => GetMember(name);
 
     /// <summary>Whether a write of the name would be taken.</summary>
@@ -201,8 +193,6 @@ public class ScriptObject
 
         return extensible && inherited.IsWritable();
     }
-
-    public bool __n18212bff200f02b60fa7ed2e(string name) => CanPut(name);
 
     /// <summary>Writes a member; a refused write throws a type error when strict.</summary>
     public virtual void SetValue(string name, FormulaValue value, bool strict)
@@ -271,7 +261,6 @@ public class ScriptObject
     }
 
     public bool DefineOwnProperty(string name, BindingBase binding, bool strict) => TrySetEntry(name, binding, strict);
-    public bool __n86e5d8ee787c9b2fddda0aca(string name, BindingBase binding, bool strict) => TrySetEntry(name, binding, strict);
 
     public virtual bool TrySetById(uint index, BindingBase binding, bool strict) => TrySetEntry(index.ToString(CultureInfo.InvariantCulture), binding, strict);
 
@@ -313,8 +302,7 @@ public class ScriptObject
     public bool DefineOwnProperty(uint index, BindingBase binding, bool strict) => TrySetById(index, binding, strict);
     public void DefineConstant(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void SetMember(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
-    public void hur(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
-    public void hur(uint index, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(index.ToString(CultureInfo.InvariantCulture), value, writable, enumerable, configurable);
+    public void DefineProperty(uint index, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(index.ToString(CultureInfo.InvariantCulture), value, writable, enumerable, configurable);
     public void AddProperty(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
     public void AddParameter(string name, FormulaValue value, bool writable, bool enumerable, bool configurable) => DefineProperty(name, value, writable, enumerable, configurable);
 
@@ -327,14 +315,13 @@ public class ScriptObject
 
 /// <summary>
 /// A binding of a script object's member: a value with writable, enumerable and configurable
-/// flags, or a getter and setter pair. Undefined (also NotFound, Empty, ftr) stands for no binding.
+/// flags, or a getter and setter pair. Undefined (also NotFound, Empty) stands for no binding.
 /// </summary>
 public class BindingBase
 {
     public static readonly BindingBase Undefined = new BindingBase(null, (bool?)null, null, null);
     public static readonly BindingBase NotFound = Undefined;
     public static readonly BindingBase Empty = Undefined;
-    public static readonly BindingBase ftr = Undefined;
 
     private FormulaValue value;
     private readonly FormulaValue getter;
@@ -371,15 +358,11 @@ public class BindingBase
 
     public FormulaValue GetGetter() => getter;
     public FormulaValue GetSetter() => setter;
-    public FormulaValue fua() => setter;
 
     public bool IsAccessor() => getter != null || setter != null;
-    public bool fui() => IsAccessor();
     public bool IsData() => !IsAccessor();
-    public bool fuj() => IsData();
 
     public bool? GetWritable() => writable;
-    public bool? fue() => writable;
     public bool IsWritable() => writable.HasValue && writable.Value;
     public void SetCanWrite(bool? value) => writable = value;
     public void SetWritable(bool? value) => writable = value;
@@ -389,7 +372,7 @@ public class BindingBase
     public bool? GetBoolean() => enumerable;
 
     public bool IsConfigurable() => configurable.HasValue && configurable.Value;
-    public void fuh(bool? value) => configurable = value;
+    public void SetConfigurable(bool? value) => configurable = value;
 
     /// <summary>Converts a formula value to a .NET type for a CLR member.</summary>
     public static object ConvertValue(FormulaEngine engine, FormulaValue value, Type type)
