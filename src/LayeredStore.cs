@@ -65,7 +65,7 @@ internal sealed class LayeredStore : ScriptObject
         LayeredStore store = new LayeredStore(engine, target =>
         {
             target.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)count, true, false, true);
-            ScriptObject fallback = engine.pkl().__n89d144fa5e5711e53c3a3c18(ArrayExtensions.Empty);
+            ScriptObject fallback = engine.GetObjectConstructor().Construct(ArrayExtensions.Empty);
             HashSet<string> boundNames = new HashSet<string>();
             // count is an int and index a uint, so with no values count - 1 is -1, and the
             // comparison is made as long, so the loop runs zero times.
@@ -102,11 +102,11 @@ internal sealed class LayeredStore : ScriptObject
             }
             // In read-only mode both entries hold the same inherited function with both flags set
             // to false.
-            ArgumentFunction inherited = engine.pkm().uky();
+            ArgumentFunction inherited = engine.GetFunctionConstructor().GetTypeErrorThrower();
             target.TrySetEntry(StringResolver.GetString(-997473152), new BindingBase((FormulaValue)(ScriptObject)inherited, (FormulaValue)(ScriptObject)inherited, new bool?(false), new bool?(false)), false);
             target.TrySetEntry(StringResolver.GetString(-997473131), new BindingBase((FormulaValue)(ScriptObject)inherited, (FormulaValue)(ScriptObject)inherited, new bool?(false), new bool?(false)), false);
         });
-        store.SetPrototype(engine.pkl().tki());
+        store.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
         store.SetExtensible(true);
         store.SetReadOnly(readOnly);
         return store;
@@ -153,7 +153,7 @@ internal sealed class LayeredStore : ScriptObject
         if (!CanPut(indexString))
         {
             if (throwOnFail)
-                throw new ValidationFailedException(GetEngine().pla());
+                throw new ValidationFailedException(GetEngine().GetTypeError());
         }
         else
         {
@@ -207,7 +207,7 @@ internal sealed class LayeredStore : ScriptObject
             ScriptObject getParentProperties = this.GetFallback();
             bool flag = getParentProperties.ContainsKey(indexString);
             if (!base.TrySetEntry(indexString, keyvalue, false) && bThrow)
-                throw new ValidationFailedException(GetEngine().pla());
+                throw new ValidationFailedException(GetEngine().GetTypeError());
             // flag is read before the local write, so it reflects whether the fallback held the
             // key before this change.
             if (flag)

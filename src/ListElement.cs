@@ -11,7 +11,7 @@ internal sealed class ListElement : ScriptObject, IObjectProvider
         : base(engine)
     {
         this.target = target;
-        binder = engine.pmj(target.GetType());
+        binder = engine.GetTypeBinder(target.GetType());
     }
 
     public object GetContext()
@@ -29,7 +29,7 @@ internal sealed class ListElement : ScriptObject, IObjectProvider
         // Unknown names are silently ignored unless strict is set, in which case this throws.
         if (strict)
         {
-            throw new ValidationFailedException(this.GetEngine().pla());
+            throw new ValidationFailedException(this.GetEngine().GetTypeError());
         }
     }
 

@@ -91,7 +91,7 @@ internal class StringConstantNode : ScriptObject
 
     public override string ToString()
     {
-        CompositeNameField nameField = GetEngine().pkx().eam();
+        CompositeNameField nameField = GetEngine().GetErrorConstructor().GetPrototypeObject();
         return nameField.ComputeDisplayValue((FormulaValue)this, ArrayExtensions.Empty).GetValue().ToString();
     }
 }

@@ -32,11 +32,11 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
     {
         ReflectedType context = new ReflectedType(engine);
         context.SetTargetType(type);
-        context.SetMemberProvider(engine.pmj(type));
+        context.SetMemberProvider(engine.GetTypeBinder(type));
         context.SetExtensible(false);
-        context.SetPrototype(engine.pkm().uku());
+        context.SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
         context.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
-        context.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)engine.pkl().tki(), false, false, false);
+        context.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)engine.GetObjectConstructor().GetPrototypeObject(), false, false, false);
         return context;
     }
 
@@ -73,7 +73,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
                     }
                     else
                     {
-                        IFormatConverter typeConverter = GetEngine().pkg();
+                        IFormatConverter typeConverter = GetEngine().GetFormatConverter();
                         invokeArguments[i] = typeConverter.ConvertValue(candidate.Arguments[i].GetValue(), parameterType, CultureInfo.InvariantCulture);
                     }
                 }
@@ -88,7 +88,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
             }
         }
         // Reached when there are no candidates or every one threw.
-        throw new ValidationFailedException(GetEngine().pla(), "cannot find candidates for calling member function");
+        throw new ValidationFailedException(GetEngine().GetTypeError(), "cannot find candidates for calling member function");
     }
 
     public override bool TrySetEntry(string name, BindingBase binding, bool strict)
@@ -96,7 +96,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         // Members can't be set or deleted. In strict mode that throws; otherwise it reports false.
         if (strict)
         {
-            throw new ValidationFailedException(GetEngine().pla(), StringResolver.GetString(-997458231));
+            throw new ValidationFailedException(GetEngine().GetTypeError(), StringResolver.GetString(-997458231));
         }
         return false;
     }
@@ -105,7 +105,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
     {
         if (strict)
         {
-            throw new ValidationFailedException(GetEngine().pla(), StringResolver.GetString(-997458280));
+            throw new ValidationFailedException(GetEngine().GetTypeError(), StringResolver.GetString(-997458280));
         }
         return false;
     }
@@ -119,7 +119,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         }
         if (strict)
         {
-            throw new ValidationFailedException(GetEngine().pla());
+            throw new ValidationFailedException(GetEngine().GetTypeError());
         }
     }
 

@@ -28,7 +28,7 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
             if (ThreadBoundScope.IsActive())
                 resultType = target;
             else if (target == Defaults2.DefaultKind || target == Defaults3.DefaultSeverity)
-                resultType = (FormulaValue)(ScriptObject)GetEngine().pkk();
+                resultType = (FormulaValue)(ScriptObject)GetEngine().GetGlobalObject();
             else if (!target.IsObject())
                 resultType = (FormulaValue)ValueConverter2.hsp(GetEngine(), target);
             else
@@ -36,11 +36,11 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
             ProviderChain chain = ProviderChain.CreateRoot(GetEngine(), Category());
             string name = positionSource.Document != null ? positionSource.Document.label : StringResolver.GetString(-997469293);
             // Every call set up here is torn down in the finally block, whatever the outcome.
-            GetEngine().plh(chain, chain, resultType, name);
+            GetEngine().PushScope(chain, chain, resultType, name);
             try
             {
-                GetEngine().pmi((bov)1, positionSource.GetItems(), positionSource.__n13f3025bbaad31c20d160e50(), this, arguments);
-                ex outcome = GetEngine().pmb(positionSource.__n761c18d269d2bc3eda94ccec());
+                GetEngine().PrepareInvocation((bov)1, positionSource.GetItems(), positionSource.__n13f3025bbaad31c20d160e50(), this, arguments);
+                ex outcome = GetEngine().Execute(positionSource.__n761c18d269d2bc3eda94ccec());
                 // Outcome 4 becomes a validation exception, 5 rethrows the captured exception, and
                 // 3 returns a value. Any other outcome falls through to the default kind.
                 if (outcome.ece() == (bds)4)
@@ -52,7 +52,7 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
             }
             finally
             {
-                GetEngine().pli();
+                GetEngine().PopScope();
             }
             return Defaults2.DefaultKind;
         }
@@ -63,7 +63,7 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
         ScriptObject session = GetMember(StringResolver.GetString(-997472913)).As<ScriptObject>();
         ScriptObject target = new ScriptObject(GetEngine());
         target.SetExtensible(true);
-        target.SetPrototype(session ?? GetEngine().pkl().tki());
+        target.SetPrototype(session ?? GetEngine().GetObjectConstructor().GetPrototypeObject());
         ScriptObject result = Invoke((FormulaValue)target, arguments).As<ScriptObject>();
         // When the call yields no object, the target built here is returned.
         return result ?? target;

@@ -1,6 +1,6 @@
 internal sealed class UnsupportedFunction : ArgumentFunction
 {
-	public UnsupportedFunction(FormulaEngine engine) : base(engine, new string[0], engine.pjj, false)
+	public UnsupportedFunction(FormulaEngine engine) : base(engine, new string[0], engine.RootScope, false)
 	{
 		SetExtensible(false);
 		TrySetEntry(StringResolver.GetString(-997473114), new BindingBase((FormulaValue)0, new bool?(false), new bool?(false), new bool?(false)), false);
@@ -10,6 +10,6 @@ internal sealed class UnsupportedFunction : ArgumentFunction
 	{
 		// Invoke always throws, whatever the target and arguments are, so every call reports the
 		// function as unsupported.
-		throw new ValidationFailedException(GetEngine().pla());
+		throw new ValidationFailedException(GetEngine().GetTypeError());
 	}
 }

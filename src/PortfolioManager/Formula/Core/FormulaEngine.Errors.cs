@@ -3,7 +3,7 @@ public sealed partial class FormulaEngine
 {
     private ErrorFunction errorConstructor;
 
-    internal ErrorFunction pkx()
+    internal ErrorFunction GetErrorConstructor()
     {
         if (errorConstructor == null)
         {
@@ -22,7 +22,7 @@ internal sealed partial class ErrorFunction
     /// The prototype of the errors this constructor makes; its display function joins an error's
     /// name and message parts.
     /// </summary>
-    public CompositeNameField eam()
+    public CompositeNameField GetPrototypeObject()
     {
         if (prototypeObject == null)
         {

@@ -43,7 +43,7 @@ public sealed partial class FormulaEngine
         functionSet = new FunctionSet(this);
         arraySet = new ArraySet(this);
         globalObject = new ScriptObject(this);
-        globalObject.SetPrototype(objectSet.tki());
+        globalObject.SetPrototype(objectSet.GetPrototypeObject());
         globalObject.SetExtensible(true);
         globalScope = ProviderChain.CreateWrapped(this, globalObject, null, false);
         contexts.Push(new ScopeContext(globalScope, globalScope, FormulaValue.FromObject(this, globalObject)));
@@ -55,10 +55,7 @@ public sealed partial class FormulaEngine
 
     internal ScopeContext Scopes() => contexts.Peek();
 
-    internal ScriptObject pkk() => globalObject;
     internal ScriptObject GetGlobalObject() => globalObject;
-    internal ProviderChain pjj => globalScope;
-    internal ScriptScope pkl() => objectSet;
     internal ScriptScope GetObjectConstructor() => objectSet;
     internal ScriptScope ObjectConstructor() => objectSet;
     internal ScriptScope GetObjectTypes() => objectSet;
@@ -84,24 +81,19 @@ public sealed partial class FormulaEngine
     internal ProviderChain RootScope => globalScope;
     internal ScopeContext GetProviders() => Scopes();
     internal ScopeContext GetGlobalScope() => contexts.Last();
-    internal void PushScope(ProviderChain scope, ProviderChain variables, FormulaValue thisValue, string name) => plh(scope, variables, thisValue, name);
-    internal void PopScope() => pli();
-    internal void PrepareInvocation(DeclarationKind kind, IList<ChartSeriesNode> functions, IList<ItemGroup2> variables, ArgumentFunction function, FormulaValue[] arguments) => pmi(kind, functions, variables, function, arguments);
-    internal FunctionSet pkm() => functionSet;
     internal FunctionSet GetSettings() => functionSet;
     internal FunctionSet GetFunctions() => functionSet;
     internal FunctionSet GetTypeRegistry() => functionSet;
     internal ArraySet GetRuntime() => arraySet;
     internal IExpressionFactory ToDisplayString() => GetTypeError();
     internal FormulaTypeConverter GetConverter() => converter;
-    internal IFormatConverter pkg() => converter;
     internal IFormatConverter GetFormatConverter() => converter;
 
     /// <summary>The node being run now, for positions in errors.</summary>
     internal ModelBase GetModel() => currentNode;
 
     /// <summary>The members of a .NET type as the engine binds them, made once per type.</summary>
-    internal TypeBinder pmj(Type type)
+    internal TypeBinder GetTypeBinder(Type type)
     {
         TypeBinder binder;
         if (!typeBinders.TryGetValue(type, out binder))
@@ -121,7 +113,6 @@ public sealed partial class FormulaEngine
     internal IExpressionFactory TypeError() => GetTypeError();
     internal IExpressionFactory GetErrorMessage() => GetTypeError();
     internal IExpressionFactory CreateTypeError() => GetTypeError();
-    internal IExpressionFactory pla() => GetTypeError();
     internal IExpressionFactory GetContext() => GetTypeError();
     internal IExpressionFactory GetErrorContext() => GetTypeError();
     internal IExpressionFactory GetSyntaxError() => new ErrorFunction(this, "SyntaxError");
@@ -207,7 +198,7 @@ public sealed partial class FormulaEngine
         contexts.Push(new ScopeContext(globalScope, globalScope, FormulaValue.FromObject(this, globalObject), strict));
         try
         {
-            pmi(DeclarationKind.Global, program.GetItems(), program.GetSecondaryItems(), null, ArrayExtensions.Empty);
+            PrepareInvocation(DeclarationKind.Global, program.GetItems(), program.GetSecondaryItems(), null, ArrayExtensions.Empty);
             EvaluationResult2 completion = statements.EvaluateBlock(program);
             if (completion.Kind() == ResultKind.Throw)
             {
@@ -265,8 +256,6 @@ public sealed partial class FormulaEngine
         if (node is ChartSeriesNode) return EvaluationResult2.Normal();
         throw new ArgumentOutOfRangeException(nameof(node), node.GetType().Name);
     }
-
-    internal EvaluationResult2 pmb(Expression2 node) => Execute(node);
 
     /// <summary>
     /// Evaluates an expression. The result is a FormulaValue or, for a name or member, a
@@ -679,19 +668,19 @@ public sealed partial class FormulaEngine
     internal ScriptObject CreateFunction(IPositionSource function, ProviderChain scope)
     {
         RemoteCallInvoker created = new RemoteCallInvoker(this, function, scope, Scopes().IsStrict() || function.IsEnabled);
-        created.SetPrototype(functionSet.uku());
+        created.SetPrototype(functionSet.GetPrototypeObject());
         created.SetExtensible(true);
         return created;
     }
 
     /// <summary>Enters the scope a function body runs in.</summary>
-    internal void plh(ProviderChain scope, ProviderChain variables, FormulaValue thisValue, string name)
+    internal void PushScope(ProviderChain scope, ProviderChain variables, FormulaValue thisValue, string name)
     {
         contexts.Push(new ScopeContext(scope, variables, thisValue, contexts.Peek().IsStrict()));
     }
 
     /// <summary>Leaves the scope entered last.</summary>
-    internal void pli()
+    internal void PopScope()
     {
         contexts.Pop();
     }
@@ -701,7 +690,7 @@ public sealed partial class FormulaEngine
     /// arguments to the parameters, the declared functions, then each declared variable still
     /// unbound (as undefined).
     /// </summary>
-    internal void pmi(DeclarationKind kind, IList<ChartSeriesNode> functions, IList<ItemGroup2> variables, ArgumentFunction function, FormulaValue[] arguments)
+    internal void PrepareInvocation(DeclarationKind kind, IList<ChartSeriesNode> functions, IList<ItemGroup2> variables, ArgumentFunction function, FormulaValue[] arguments)
     {
         SettingsStoreBase store = Scopes().Variables().GetItem();
         bool strict = Scopes().IsStrict();
@@ -829,7 +818,6 @@ internal sealed class ScriptScope : ArgumentFunction, IExpressionFactory
 
     public ScriptObject Resolve(FormulaValue[] arguments) => Construct(arguments);
 
-    public ScriptObject tki() => prototype;
     public ScriptObject GetPrototype() => prototype;
     public ScriptObject GetPrototypeObject() => prototype;
     public ScriptObject GetLocation() => prototype;
@@ -851,8 +839,6 @@ internal sealed class ScriptScope : ArgumentFunction, IExpressionFactory
         if (value.IsUndefined() || value.IsNull()) return CreateObject();
         return ValueConverter2.ToScriptObject(engine, value);
     }
-
-    public ScriptObject __n89d144fa5e5711e53c3a3c18(FormulaValue[] arguments) => Construct(arguments);
 }
 
 /// <summary>The engine's function constructor: the prototype of functions and the type-error thrower.</summary>
@@ -869,7 +855,6 @@ internal sealed class FunctionSet
         prototype.SetExtensible(true);
     }
 
-    public ScriptObject uku() => prototype;
     public ScriptObject GetPrototype() => prototype;
     public ScriptObject GetPrototypeObject() => prototype;
     public ScriptObject GetResultType() => prototype;
@@ -881,7 +866,7 @@ internal sealed class FunctionSet
     public System.Globalization.NumberFormatInfo GetNumberFormat() => System.Globalization.CultureInfo.InvariantCulture.NumberFormat;
 
     /// <summary>The function that throws a type error whenever it is called.</summary>
-    public UnsupportedFunction uky()
+    public UnsupportedFunction GetTypeErrorThrower()
     {
         if (thrower == null)
         {
