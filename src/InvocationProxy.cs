@@ -53,7 +53,7 @@ internal sealed class InvocationProxy : ArgumentFunction {
                     GetEngine().PrepareInvocation(InvocationMode.Function, models.GetItems(), models.GetSecondaryItems(), this, arguments);
                     ExecutionResult result = GetEngine().Execute(models);
                     if (result.GetStatus() == ExecutionStatus.Failed)
-                        throw new ValidationFailedException(result.GetValue(), result.GetMessage());
+                        throw new ValidationFailedException(result.GetValue(), result.GetOptionalLocation());
                     // For a faulted run, the captured exception is rethrown; the
                     // InvalidOperationException only satisfies the compiler in case Throw returns.
                     if (result.GetStatus() == ExecutionStatus.Faulted) {

@@ -52,14 +52,14 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         if (args.Length == 0 && GetTargetType().IsValueType)
         {
             object target = Activator.CreateInstance(GetTargetType());
-            return ValueConverter2.hsp(GetEngine(), FormulaValue.FromObject(GetEngine(), target));
+            return ValueConverter2.ToScriptObject(GetEngine(), FormulaValue.FromObject(GetEngine(), target));
         }
         // Candidates are tried in the order returned. The first one that converts and invokes
         // without throwing wins.
         foreach (ExpressionState candidate in GetMemberProvider().GetConstructors2().GetCandidates(GetEngine(), args))
         {
             object[] invokeArguments = new object[candidate.Arguments.Length];
-            ParameterInfo[] parameters = candidate.Method.mmq;
+            ParameterInfo[] parameters = candidate.Method.Parameters;
             try
             {
                 for (int i = 0; i < candidate.Arguments.Length; i++)
@@ -77,8 +77,8 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
                         invokeArguments[i] = typeConverter.ConvertValue(candidate.Arguments[i].GetValue(), parameterType, CultureInfo.InvariantCulture);
                     }
                 }
-                object created = candidate.Method.mmp.qew(GetEngine(), null, invokeArguments.ToArray());
-                return ValueConverter2.hsp(GetEngine(), FormulaValue.FromObject(GetEngine(), created));
+                object created = candidate.Method.Method.Invoke(GetEngine(), null, invokeArguments.ToArray());
+                return ValueConverter2.ToScriptObject(GetEngine(), FormulaValue.FromObject(GetEngine(), created));
             }
             catch
             {

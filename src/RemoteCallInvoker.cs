@@ -1,7 +1,4 @@
 using System.Linq;
-using bds = ResultKind;
-using bov = DeclarationKind;
-using ex = EvaluationResult2;
 
 internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
 {
@@ -30,7 +27,7 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
             else if (target == Defaults2.DefaultKind || target == Defaults3.DefaultSeverity)
                 resultType = (FormulaValue)(ScriptObject)GetEngine().GetGlobalObject();
             else if (!target.IsObject())
-                resultType = (FormulaValue)ValueConverter2.hsp(GetEngine(), target);
+                resultType = (FormulaValue)ValueConverter2.ToScriptObject(GetEngine(), target);
             else
                 resultType = target;
             ProviderChain chain = ProviderChain.CreateRoot(GetEngine(), Category());
@@ -39,16 +36,16 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
             GetEngine().PushScope(chain, chain, resultType, name);
             try
             {
-                GetEngine().PrepareInvocation((bov)1, positionSource.GetItems(), positionSource.__n13f3025bbaad31c20d160e50(), this, arguments);
-                ex outcome = GetEngine().Execute(positionSource.__n761c18d269d2bc3eda94ccec());
-                // Outcome 4 becomes a validation exception, 5 rethrows the captured exception, and
-                // 3 returns a value. Any other outcome falls through to the default kind.
-                if (outcome.ece() == (bds)4)
-                    throw new ValidationFailedException(outcome.eci(), outcome.ecg());
-                else if (outcome.ece() == (bds)5)
-                    outcome.ech().Throw();
-                else if (outcome.ece() == (bds)3)
-                    return outcome.eci();
+                GetEngine().PrepareInvocation(DeclarationKind.Function, positionSource.GetItems(), positionSource.GetSecondaryItems(), this, arguments);
+                EvaluationResult2 outcome = GetEngine().Execute(positionSource.GetBody());
+                // Outcome Throw becomes a validation exception, Error rethrows the captured exception, and
+                // Return returns a value. Any other outcome falls through to the default kind.
+                if (outcome.Kind() == ResultKind.Throw)
+                    throw new ValidationFailedException(outcome.GetValue(), outcome.GetOptionalLocation());
+                else if (outcome.Kind() == ResultKind.Error)
+                    outcome.ErrorInfo().Throw();
+                else if (outcome.Kind() == ResultKind.Return)
+                    return outcome.GetValue();
             }
             finally
             {

@@ -26,8 +26,6 @@ internal sealed class MethodInvoker2
 
         return method.Invoke(method.IsStatic ? null : target, arguments);
     }
-
-    public object qew(FormulaEngine engine, object target, object[] arguments) => Invoke(engine, target, arguments);
 }
 
 /// <summary>One overload of a .NET method: its invoker, parameters and whether it takes params.</summary>
@@ -36,9 +34,6 @@ internal sealed class MethodInfoHolder
     public MethodInvoker2 Method;
     public ParameterInfo[] Parameters;
     public bool IsVarArgs;
-
-    public ParameterInfo[] mmq => Parameters;
-    public MethodInvoker2 mmp => Method;
 }
 
 /// <summary>An overload chosen for a call, with the arguments arranged for it.</summary>

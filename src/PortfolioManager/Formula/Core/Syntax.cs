@@ -143,12 +143,10 @@ public interface IPositionSource : IItemList
     bool IsEnabled { get; }
 }
 
-/// <summary>The declarations and body of a function node, under the names its callers use.</summary>
+/// <summary>The body of a function node.</summary>
 internal static class PositionSourceExtensions
 {
-    public static IList<ItemGroup2> __n13f3025bbaad31c20d160e50(this IPositionSource function) => function.GetSecondaryItems();
-
-    public static Expression2 __n761c18d269d2bc3eda94ccec(this IPositionSource function)
+    public static Expression2 GetBody(this IPositionSource function)
     {
         ChartSeriesNode declaration = function as ChartSeriesNode;
         return declaration != null ? declaration.Target : ((QueryContext)function).Filter;
@@ -380,14 +378,10 @@ internal sealed class EvaluationResult2
     public ExceptionDispatchInfo ErrorInfo() => errorInfo;
 
     public FormulaValue GetValue() => Value ?? FormulaValue.Undefined;
+    public OptionalValue<CurrencyPair2> GetOptionalLocation() => location != null ? location : default(OptionalValue<CurrencyPair2>);
 
     // Names the callers use for the members above.
-    public ResultKind ece() => kind;
-    public FormulaValue eci() => GetValue();
-    public OptionalValue<CurrencyPair2> ecg() => location != null ? location : default(OptionalValue<CurrencyPair2>);
-    public ExceptionDispatchInfo ech() => errorInfo;
     public ResultKind GetStatus() => kind;
-    public OptionalValue<CurrencyPair2> GetMessage() => ecg();
     public ExceptionDispatchInfo GetDispatchInfo() => errorInfo;
 
     public static EvaluationResult2 Normal() => new EvaluationResult2(ResultKind.Normal, null, null);

@@ -191,7 +191,6 @@ internal static class ValueConverter2
     }
 
     public static ScriptObject ToObject(FormulaEngine engine, FormulaValue value) => ToScriptObject(engine, value);
-    public static ScriptObject hsp(FormulaEngine engine, FormulaValue value) => ToScriptObject(engine, value);
 }
 
 /// <summary>A boolean, number, decimal or string held as an object; it converts back to its value.</summary>
