@@ -23,7 +23,7 @@ namespace PortfolioManager.DataFeed.Core.Plugin.Setting.Common
       {
         MaxErrors = 10,
         MaxThreads = 1,
-        UpdateIntervalInSeconds2 = 5,
+        UpdateIntervalInSeconds = 5,
         Priority = 1,
         ThrottleRequests = false,
         MaximumNumberOfRequests = 1,
@@ -108,13 +108,13 @@ namespace PortfolioManager.DataFeed.Core.Plugin.Setting.Common
     {
       get
       {
-        return this.data.UpdateIntervalInSeconds2;
+        return this.data.UpdateIntervalInSeconds;
       }
 
       set
       {
         this.SetProperty(
-          ref this.data.UpdateIntervalInSeconds2,
+          ref this.data.UpdateIntervalInSeconds,
           value,
           () => this.GetPropertyName(() => this.UpdateIntervalInSeconds),
           new { this.UpdateIntervalInSeconds });
@@ -238,7 +238,7 @@ namespace PortfolioManager.DataFeed.Core.Plugin.Setting.Common
       public int MaxErrors;
       public int MaxThreads;
       public int Priority;
-      public int UpdateIntervalInSeconds2;
+      public int UpdateIntervalInSeconds;
       public bool IsManual;
       public bool ThrottleRequests;
       public int MaximumNumberOfRequests;
