@@ -198,7 +198,7 @@ namespace PortfolioManager
     /// <summary>
     /// Same single-value holder pattern; equality needs the same closed generic type.
     /// </summary>
-    internal sealed class ItemHolder4<T0>
+    internal sealed class ItemHolder<T0>
     {
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 
@@ -208,7 +208,7 @@ namespace PortfolioManager
 
         [System.Diagnostics.DebuggerHidden]
 
-        public ItemHolder4(T0 value)
+        public ItemHolder(T0 value)
 
         {
 
@@ -240,9 +240,9 @@ namespace PortfolioManager
 
         {
 
-            ItemHolder4<T0> other;
+            ItemHolder<T0> other;
 
-            return obj is ItemHolder4<T0> && (other = (obj as ItemHolder4<T0>)) != null && System.Collections.Generic.EqualityComparer<T0>.Default.Equals(this.item, other.item);
+            return obj is ItemHolder<T0> && (other = (obj as ItemHolder<T0>)) != null && System.Collections.Generic.EqualityComparer<T0>.Default.Equals(this.item, other.item);
 
         }
 
