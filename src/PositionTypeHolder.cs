@@ -5,13 +5,13 @@ using System.Diagnostics;
 /// <summary>
 /// Wraps one value and compares holders by that value.
 /// </summary>
-internal sealed class ValueHolder18<T0>
+internal sealed class PositionTypeHolder<T0>
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly T0 _positionType;
 
     [DebuggerHidden]
-    public ValueHolder18(T0 positionType)
+    public PositionTypeHolder(T0 positionType)
     {
         _positionType = positionType;
     }
@@ -23,7 +23,7 @@ internal sealed class ValueHolder18<T0>
     {
         // Equal only to another holder of the same T0. The default comparer treats two null values
         // as equal.
-        ValueHolder18<T0> other = obj as ValueHolder18<T0>;
+        PositionTypeHolder<T0> other = obj as PositionTypeHolder<T0>;
         if (other != null)
         {
             return EqualityComparer<T0>.Default.Equals(_positionType, other._positionType);
