@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-internal sealed class ValueBox3<T0>
+internal sealed class ActiveDataFeedHolder<T0>
 {
     private readonly T0 selectedActiveDataFeed;
 
-    public ValueBox3(T0 selectedActiveDataFeed)
+    public ActiveDataFeedHolder(T0 selectedActiveDataFeed)
     {
         this.selectedActiveDataFeed = selectedActiveDataFeed;
     }
@@ -20,7 +20,7 @@ internal sealed class ValueBox3<T0>
 
     public override bool Equals(object obj)
     {
-        ValueBox3<T0> other = obj as ValueBox3<T0>;
+        ActiveDataFeedHolder<T0> other = obj as ActiveDataFeedHolder<T0>;
         return other != null && EqualityComparer<T0>.Default.Equals(this.selectedActiveDataFeed, other.selectedActiveDataFeed);
     }
 

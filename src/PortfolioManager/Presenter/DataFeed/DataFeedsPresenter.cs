@@ -46,7 +46,7 @@ namespace PortfolioManager.Presenter.DataFeed
         {
             get { return _selectedActiveDataFeed; }
             // The box wraps the value read before assignment, that is, the old selection.
-            set { SetProperty(ref _selectedActiveDataFeed, value, PropertyOfSelectedActiveDataFeed, new ValueBox3<ActiveDataFeed>(SelectedActiveDataFeed)); }
+            set { SetProperty(ref _selectedActiveDataFeed, value, PropertyOfSelectedActiveDataFeed, new ActiveDataFeedHolder<ActiveDataFeed>(SelectedActiveDataFeed)); }
         }
         public ObservableList<ActiveDataFeed> ActiveDataFeeds
         {
