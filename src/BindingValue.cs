@@ -4,10 +4,10 @@
 internal sealed class BindingValue : BindingBase, IDataSink
 {
     private readonly FormulaEngine engine;
-    private readonly PropertyAccessor2 accessor;
+    private readonly PropertyAccessor accessor;
     private object target;
 
-    public BindingValue(FormulaEngine engine, PropertyAccessor2 accessor)
+    public BindingValue(FormulaEngine engine, PropertyAccessor accessor)
     {
         this.engine = engine;
         this.accessor = accessor;

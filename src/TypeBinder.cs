@@ -140,7 +140,7 @@ internal sealed class TypeBinder
 		{
 			BindingEntry propertyEntry = new BindingEntry();
 			propertyEntry.Kind = BindingKind.Property;
-			propertyEntry.Property = new PropertyAccessor2(propertyInfo);
+			propertyEntry.Property = new PropertyAccessor(propertyInfo);
 			entry = propertyEntry;
 			entries[name] = entry;
 			return entry;
@@ -186,7 +186,7 @@ internal sealed class TypeBinder
 		{
 			BindingEntry interfacePropertyEntry = new BindingEntry();
 			interfacePropertyEntry.Kind = BindingKind.Property;
-			interfacePropertyEntry.Property = new PropertyAccessor2(propertyInfo2);
+			interfacePropertyEntry.Property = new PropertyAccessor(propertyInfo2);
 			entry = interfacePropertyEntry;
 			entries[name] = entry;
 			return entry;
@@ -270,7 +270,7 @@ internal sealed class TypeBinder
 	{
 		public BindingKind Kind;
 
-		public PropertyAccessor2 Property;
+		public PropertyAccessor Property;
 
 		public FieldAccessor Field;
 

@@ -6,7 +6,7 @@ using System.Reflection;
 /// Wraps one reflected property with compiled getter and setter delegates, built on first use and
 /// then reused.
 /// </summary>
-internal sealed class PropertyAccessor2
+internal sealed class PropertyAccessor
 {
 	private readonly PropertyInfo m_property;
 	private readonly MethodInfo m_getMethod;
@@ -14,7 +14,7 @@ internal sealed class PropertyAccessor2
 	private Func<object, object> m_getter;
 	private Action<object, object> m_setter;
 
-	public PropertyAccessor2(PropertyInfo property)
+	public PropertyAccessor(PropertyInfo property)
 	{
 		m_property = property;
 		m_getMethod = property.GetGetMethod();
