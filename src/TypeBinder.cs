@@ -191,7 +191,7 @@ internal sealed class TypeBinder
 			entries[name] = entry;
 			return entry;
 		}
-		MethodInfo[] array2 = (from pair in interfaces.SelectMany((Type t) => t.GetMethods(), (Type t, MethodInfo m) => new Pair3<Type, MethodInfo>(t, m))
+		MethodInfo[] array2 = (from pair in interfaces.SelectMany((Type t) => t.GetMethods(), (Type t, MethodInfo m) => new Pair<Type, MethodInfo>(t, m))
 		where MatchesIgnoringFirstLetterCase(name, pair.Second.Name)
 		select pair.Second).ToArray<MethodInfo>();
 		if (array2.Length != 0)
@@ -203,7 +203,7 @@ internal sealed class TypeBinder
 			entries[name] = entry;
 			return entry;
 		}
-		PropertyInfo[] array3 = (from pair in interfaces.SelectMany((Type t) => t.GetProperties(), (Type t, PropertyInfo p) => new Pair2<Type, PropertyInfo>(t, p))
+		PropertyInfo[] array3 = (from pair in interfaces.SelectMany((Type t) => t.GetProperties(), (Type t, PropertyInfo p) => new Pair<Type, PropertyInfo>(t, p))
 		where pair.Second.GetIndexParameters().Length != 0
 		select pair.Second).ToArray<PropertyInfo>();
 		// An interface indexer is used only when exactly one exists; with none or several the name

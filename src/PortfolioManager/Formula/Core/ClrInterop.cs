@@ -93,22 +93,9 @@ internal sealed class ExpressionInvoker : ArgumentFunction
 }
 
 /// <summary>A pair of values (a type and one of its members).</summary>
-internal sealed class Pair2<T1, T2>
+internal sealed class Pair<T1, T2>
 {
-    public Pair2(T1 first, T2 second)
-    {
-        First = first;
-        Second = second;
-    }
-
-    public T1 First { get; }
-    public T2 Second { get; }
-}
-
-/// <summary>A pair of values (a type and one of its methods).</summary>
-internal sealed class Pair3<T1, T2>
-{
-    public Pair3(T1 first, T2 second)
+    public Pair(T1 first, T2 second)
     {
         First = first;
         Second = second;
