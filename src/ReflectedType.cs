@@ -56,7 +56,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         }
         // Candidates are tried in the order returned. The first one that converts and invokes
         // without throwing wins.
-        foreach (ExpressionState candidate in GetMemberProvider().GetConstructors2().GetCandidates(GetEngine(), args))
+        foreach (ExpressionState candidate in GetMemberProvider().GetConstructors().GetCandidates(GetEngine(), args))
         {
             object[] invokeArguments = new object[candidate.Arguments.Length];
             ParameterInfo[] parameters = candidate.Method.Parameters;

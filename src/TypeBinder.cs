@@ -19,7 +19,7 @@ internal sealed class TypeBinder
 	/// <summary>
 	/// Gets the resolver for the public instance constructors of the type.
 	/// </summary>
-	public OverloadResolver GetConstructors2()
+	public OverloadResolver GetConstructors()
 	{
 		return constructors;
 	}
@@ -105,7 +105,7 @@ internal sealed class TypeBinder
 			accessors.Add(name, binding);
 			return true;
 		case BindingKind.Method:
-			binding = new BindingBase((FormulaValue)(ScriptObject)new ExpressionInvoker(engine, entry.Methods), false, true, false);
+			binding = new BindingBase((FormulaValue)new ExpressionInvoker(engine, entry.Methods), false, true, false);
 			accessors.Add(name, binding);
 			return true;
 		case BindingKind.Indexer:
@@ -157,12 +157,12 @@ internal sealed class TypeBinder
 		}
 		// Methods are matched only by first-letter-insensitive comparison, which also covers an
 		// exact match; every overload with that spelling is gathered into one resolver.
-		MethodInfo[] array = methods.Where((MethodInfo m) => MatchesIgnoringFirstLetterCase(name, m.Name)).ToArray<MethodInfo>();
-		if (array.Length != 0)
+		MethodInfo[] matchingMethods = methods.Where((MethodInfo m) => MatchesIgnoringFirstLetterCase(name, m.Name)).ToArray<MethodInfo>();
+		if (matchingMethods.Length != 0)
 		{
 			BindingEntry methodEntry = new BindingEntry();
 			methodEntry.Kind = BindingKind.Method;
-			methodEntry.Methods = new OverloadResolver(array);
+			methodEntry.Methods = new OverloadResolver(matchingMethods);
 			entry = methodEntry;
 			entries[name] = entry;
 			return entry;
@@ -180,40 +180,40 @@ internal sealed class TypeBinder
 		}
 		// Interface members are searched only after the type's own members fail, so a member on
 		// the class hides one with the same name on an interface.
-		IEnumerable<PropertyInfo> enumerable = interfaces.SelectMany((Type t) => t.GetProperties(), (Type t, PropertyInfo p) => p);
-		PropertyInfo propertyInfo2 = enumerable.Where((PropertyInfo p) => object.Equals(p.Name, name)).Concat(enumerable.Where((PropertyInfo p) => MatchesIgnoringFirstLetterCase(name, p.Name))).FirstOrDefault<PropertyInfo>();
-		if (propertyInfo2 != null)
+		IEnumerable<PropertyInfo> interfaceProperties = interfaces.SelectMany((Type t) => t.GetProperties(), (Type t, PropertyInfo p) => p);
+		PropertyInfo interfacePropertyInfo = interfaceProperties.Where((PropertyInfo p) => object.Equals(p.Name, name)).Concat(interfaceProperties.Where((PropertyInfo p) => MatchesIgnoringFirstLetterCase(name, p.Name))).FirstOrDefault<PropertyInfo>();
+		if (interfacePropertyInfo != null)
 		{
 			BindingEntry interfacePropertyEntry = new BindingEntry();
 			interfacePropertyEntry.Kind = BindingKind.Property;
-			interfacePropertyEntry.Property = new PropertyAccessor(propertyInfo2);
+			interfacePropertyEntry.Property = new PropertyAccessor(interfacePropertyInfo);
 			entry = interfacePropertyEntry;
 			entries[name] = entry;
 			return entry;
 		}
-		MethodInfo[] array2 = (from pair in interfaces.SelectMany((Type t) => t.GetMethods(), (Type t, MethodInfo m) => new Pair<Type, MethodInfo>(t, m))
+		MethodInfo[] interfaceMethods = (from pair in interfaces.SelectMany((Type t) => t.GetMethods(), (Type t, MethodInfo m) => new Pair<Type, MethodInfo>(t, m))
 		where MatchesIgnoringFirstLetterCase(name, pair.Second.Name)
 		select pair.Second).ToArray<MethodInfo>();
-		if (array2.Length != 0)
+		if (interfaceMethods.Length != 0)
 		{
 			BindingEntry interfaceMethodEntry = new BindingEntry();
 			interfaceMethodEntry.Kind = BindingKind.Method;
-			interfaceMethodEntry.Methods = new OverloadResolver(array2);
+			interfaceMethodEntry.Methods = new OverloadResolver(interfaceMethods);
 			entry = interfaceMethodEntry;
 			entries[name] = entry;
 			return entry;
 		}
-		PropertyInfo[] array3 = (from pair in interfaces.SelectMany((Type t) => t.GetProperties(), (Type t, PropertyInfo p) => new Pair<Type, PropertyInfo>(t, p))
+		PropertyInfo[] interfaceIndexers = (from pair in interfaces.SelectMany((Type t) => t.GetProperties(), (Type t, PropertyInfo p) => new Pair<Type, PropertyInfo>(t, p))
 		where pair.Second.GetIndexParameters().Length != 0
 		select pair.Second).ToArray<PropertyInfo>();
 		// An interface indexer is used only when exactly one exists; with none or several the name
 		// falls through to an error entry.
-		if (array3.Length == 1)
+		if (interfaceIndexers.Length == 1)
 		{
 			entry = new BindingEntry
 			{
 				Kind = BindingKind.Indexer,
-				IndexerOwner = array3[0].DeclaringType
+				IndexerOwner = interfaceIndexers[0].DeclaringType
 			};
 			entries[name] = entry;
 			return entry;
