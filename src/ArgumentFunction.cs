@@ -58,12 +58,12 @@ internal abstract class ArgumentFunction : ScriptObject, IExpressionEvaluator
         if (!parentValue.IsObject())
         {
             string message = string.Format(StringResolver.GetString(-997469390), ValueConverter2.ToText(parentValue));
-            throw new ValidationFailedException(Context().Location(), message);
+            throw new ValidationFailedException(GetEngine().Location(), message);
         }
         ScriptObject parent = parentValue.AsObject();
         if (parent == null)
         {
-            throw new ValidationFailedException(Context().Location());
+            throw new ValidationFailedException(GetEngine().Location());
         }
         // Steps up at least once before comparing, then stops at the root with false.
         do
@@ -95,7 +95,7 @@ internal abstract class ArgumentFunction : ScriptObject, IExpressionEvaluator
         // comes back unchanged.
         if (name == StringResolver.GetString(-997473152) && function != null && function.IsAggregate())
         {
-            throw new ValidationFailedException(Context().Location());
+            throw new ValidationFailedException(GetEngine().Location());
         }
         return result;
     }

@@ -74,16 +74,16 @@ internal sealed class CompositeFilter : ArgumentFunction, IExpressionFactory
 
     private void OnFunctionMismatch(FormulaValue value)
     {
-        throw new ValidationFailedException(GetContext().GetErrorMessage());
+        throw new ValidationFailedException(GetEngine().GetErrorMessage());
     }
 
     private void OnFactoryMismatch(FormulaValue value)
     {
-        throw new ValidationFailedException(GetContext().GetErrorMessage());
+        throw new ValidationFailedException(GetEngine().GetErrorMessage());
     }
 
     private void OnNestingMismatch(FormulaValue value)
     {
-        throw new ValidationFailedException(GetContext().GetErrorMessage());
+        throw new ValidationFailedException(GetEngine().GetErrorMessage());
     }
 }

@@ -14,7 +14,7 @@ internal sealed partial class CompositeNameField : StringConstantNode
     public static CompositeNameField Create(FormulaEngine engine, ScriptObject source, string name)
     {
         CompositeNameField field = new CompositeNameField(engine, name);
-        field.SetReadOnly(true);
+        field.SetExtensible(true);
         if (name != StringResolver.GetString(-997472284))
         {
             field.SetPrototype(engine.GetObjectTypes().GetDefaultPrototype());

@@ -12,9 +12,9 @@ internal sealed class DelegateFormulaFunction : ArgumentFunction
 		: base(engine, null, null, false)
 	{
 		this.function = function;
-		SetResultType(engine.GetTypeRegistry().GetAnyType());
+		SetPrototype(engine.GetTypeRegistry().GetAnyType());
 		AddParameter(StringResolver.GetString(-997473114), (FormulaValue)argumentCount, false, false, false);
-		SetVariadic(true);
+		SetExtensible(true);
 	}
 
 	public override FormulaValue Invoke(FormulaValue context, FormulaValue[] arguments)
@@ -25,7 +25,7 @@ internal sealed class DelegateFormulaFunction : ArgumentFunction
 		}
 		catch (InvalidCastException)
 		{
-			throw new ValidationFailedException(GetSignature().ToDisplayString());
+			throw new ValidationFailedException(GetEngine().ToDisplayString());
 		}
 	}
 }

@@ -9,7 +9,7 @@ internal sealed class DelegateFunction : ArgumentFunction
         : base(engine, null, null, false)
     {
         this.Function = function;
-        this.Initialize(engine.GetSettings().GetResultType());
+        this.SetPrototype(engine.GetSettings().GetResultType());
     }
 
     public override FormulaValue Invoke(FormulaValue target, FormulaValue[] parameters)

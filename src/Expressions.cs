@@ -29,7 +29,7 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
     public static SequenceFunction Create(FormulaEngine engine)
     {
         SequenceFunction function = new SequenceFunction(engine);
-        function.SetReadOnly(true);
+        function.SetExtensible(true);
         function.SetPrototype(engine.GetPrototypes().GetFunctionPrototype());
         function.SetDefinition(Scope.Create(engine, function));
         function.SetMember(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
@@ -63,7 +63,7 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
     {
         FunctionBuilder builder = new FunctionBuilder(GetEngine());
         builder.SetPrototype(GetDefinition());
-        builder.SetReadOnly(true);
+        builder.SetExtensible(true);
 
         // A single number is taken as a length, creating an empty sequence of that size.
         if (arguments.Length == 1 && ArrayExtensions.GetAt(arguments, 0).IsNumber())

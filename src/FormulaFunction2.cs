@@ -19,7 +19,7 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 	public static FormulaFunction2 Create(FormulaEngine engine)
 	{
 		FormulaFunction2 function = new FormulaFunction2(engine);
-		function.SetReadOnly(true);
+		function.SetExtensible(true);
 		function.SetLibrary(FunctionLibrary.Create(engine));
 		function.SetPrototype(function.GetBinding());
 		function.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)function.GetBinding(), false, false, false);
@@ -113,14 +113,14 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 		node.SetSecondaryItems(query.GetSecondaryItems());
 
 		RemoteCallInvoker invoker = new RemoteCallInvoker(engine, node, ProviderChain.CreateRoot(GetEngine(), GetEngine().GetGlobalScope().GetProviders()), query.IsEnabled);
-		invoker.SetReadOnly(true);
+		invoker.SetExtensible(true);
 		return invoker;
 	}
 
 	public ArgumentFunction CreateCall(ChartSeriesNode node)
 	{
 		RemoteCallInvoker invoker = new RemoteCallInvoker(GetEngine(), node, ProviderChain.CreateRoot(GetEngine(), GetEngine().GetGlobalScope().GetProviders()), node.IsEnabled);
-		invoker.SetReadOnly(true);
+		invoker.SetExtensible(true);
 		return invoker;
 	}
 

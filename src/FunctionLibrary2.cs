@@ -11,9 +11,9 @@ internal sealed partial class FunctionLibrary2 : DetailedItemEntry
 	public static FunctionLibrary2 Create(FormulaEngine engine, FormulaOptions options)
 	{
 		var express = new FunctionLibrary2(engine);
-		express.SetSource(engine.GetSource().GetLocation());
+		express.SetPrototype(engine.GetSource().GetLocation());
 		express.WriteDetail(decimal.Zero);
-		express.SetInitialized(true);
+		express.SetExtensible(true);
 		express.SetValue("Expression", options, true, false, true);
 
 		return express;

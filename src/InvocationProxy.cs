@@ -10,7 +10,7 @@ using InvocationMode = DeclarationKind;
 internal sealed class InvocationProxy : ArgumentFunction {
     public InvocationProxy(FormulaEngine engine, string[] aliases, ProviderChain category, bool isAggregate)
         : base(engine, aliases, category, isAggregate) {
-        SetOwner(GetEngine().GetSession().GetUser());
+        SetPrototype(GetEngine().GetSession().GetUser());
         DefineConstant(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
     }
 

@@ -26,7 +26,7 @@ internal sealed partial class ReportElementBuilder : ArgumentFunction, IExpressi
 
     public void AddJoinFunction()
     {
-        DefineProperty(StringResolver.GetString(-997466391), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(GetContentHandle(), new Func<FormulaValue, FormulaValue[], FormulaValue>(CharCodesToText), 1), true, false, true);
+        DefineProperty(StringResolver.GetString(-997466391), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>(CharCodesToText), 1), true, false, true);
     }
 
     /// <summary>
@@ -93,7 +93,7 @@ internal sealed partial class ReportElementBuilder : ArgumentFunction, IExpressi
     /// </summary>
     public TextObject CreateTextNode(string text)
     {
-        TextObject node = new TextObject(GetContentHandle());
+        TextObject node = new TextObject(GetEngine());
         node.SetPrototype(GetRootElement());
         node.SetPrimitiveValue((FormulaValue)text);
         node.SetExtensible(true);

@@ -43,11 +43,6 @@ public class ScriptObject
     public FormulaEngine GetEngine() => engine;
     public FormulaEngine Engine() => engine;
 
-    /// <summary>The engine's current position, for errors raised by this object.</summary>
-    public FormulaEngine Context() => engine;
-    public FormulaEngine GetContext() => engine;
-    public FormulaEngine GetContentHandle() => engine;
-
     public ScriptObject Prototype() => prototype;
     public ScriptObject GetPrototype() => prototype;
     public ScriptObject Parent() => prototype;
@@ -72,19 +67,9 @@ public class ScriptObject
         prototype = next;
         return true;
     }
-    public void Initialize(ScriptObject value) => prototype = value;
-    public void SetOwner(ScriptObject value) => prototype = value;
-    public void SetSource(ScriptObject value) => prototype = value;
-    public void SetResultType(ScriptObject value) => prototype = value;
 
     public bool IsExtensible() => extensible;
     public void SetExtensible(bool value) => extensible = value;
-    public void SetVariadic(bool value) => extensible = value;
-    public void SetReadOnly(bool value) => extensible = value;
-    public void SetInitialized(bool value) => extensible = value;
-
-    /// <summary>The engine, whose type error a failed conversion of arguments raises.</summary>
-    public FormulaEngine GetSignature() => engine;
 
     public bool IsBuiltIn() => builtIn;
     public void SetIsBuiltIn(bool value) => builtIn = value;
