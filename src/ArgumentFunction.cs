@@ -58,12 +58,12 @@ internal abstract class ArgumentFunction : ScriptObject, IExpressionEvaluator
         if (!parentValue.IsObject())
         {
             string message = string.Format(StringResolver.GetString(-997469390), ValueConverter2.ToText(parentValue));
-            throw new ValidationFailedException(GetEngine().Location(), message);
+            throw new ValidationFailedException(GetEngine().CreateError(), message);
         }
         ScriptObject parent = parentValue.AsObject();
         if (parent == null)
         {
-            throw new ValidationFailedException(GetEngine().Location());
+            throw new ValidationFailedException(GetEngine().CreateError());
         }
         // Steps up at least once before comparing, then stops at the root with false.
         do
@@ -95,7 +95,7 @@ internal abstract class ArgumentFunction : ScriptObject, IExpressionEvaluator
         // comes back unchanged.
         if (name == StringResolver.GetString(-997473152) && function != null && function.IsAggregate())
         {
-            throw new ValidationFailedException(GetEngine().Location());
+            throw new ValidationFailedException(GetEngine().CreateError());
         }
         return result;
     }

@@ -74,16 +74,16 @@ internal sealed class CompositeFilter : ArgumentFunction, IExpressionFactory
 
     private void OnFunctionMismatch(FormulaValue value)
     {
-        throw new ValidationFailedException(GetEngine().GetErrorMessage());
+        throw new ValidationFailedException(GetEngine().GetTypeError());
     }
 
     private void OnFactoryMismatch(FormulaValue value)
     {
-        throw new ValidationFailedException(GetEngine().GetErrorMessage());
+        throw new ValidationFailedException(GetEngine().GetTypeError());
     }
 
     private void OnNestingMismatch(FormulaValue value)
     {
-        throw new ValidationFailedException(GetEngine().GetErrorMessage());
+        throw new ValidationFailedException(GetEngine().GetTypeError());
     }
 }

@@ -17,7 +17,7 @@ internal sealed partial class CompositeNameField : StringConstantNode
         field.SetExtensible(true);
         if (name != StringResolver.GetString(-997472284))
         {
-            field.SetPrototype(engine.GetObjectTypes().GetDefaultPrototype());
+            field.SetPrototype(engine.GetObjectConstructor().GetDefaultPrototype());
         }
         else
         {
@@ -45,7 +45,7 @@ internal sealed partial class CompositeNameField : StringConstantNode
         // a value.
         ScriptObject target = thisValue.As<ScriptObject>(new Action<FormulaValue>(value =>
         {
-            throw new ValidationFailedException(GetEngine().GetNotAnObjectMessage());
+            throw new ValidationFailedException(GetEngine().GetTypeError());
         }));
 
         FormulaValue firstValue = target.GetMember(StringResolver.GetString(-997469487));

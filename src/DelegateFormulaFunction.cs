@@ -12,7 +12,7 @@ internal sealed class DelegateFormulaFunction : ArgumentFunction
 		: base(engine, null, null, false)
 	{
 		this.function = function;
-		SetPrototype(engine.GetTypeRegistry().GetAnyType());
+		SetPrototype(engine.GetFunctionConstructor().GetAnyType());
 		AddParameter(StringResolver.GetString(-997473114), (FormulaValue)argumentCount, false, false, false);
 		SetExtensible(true);
 	}
@@ -25,7 +25,7 @@ internal sealed class DelegateFormulaFunction : ArgumentFunction
 		}
 		catch (InvalidCastException)
 		{
-			throw new ValidationFailedException(GetEngine().ToDisplayString());
+			throw new ValidationFailedException(GetEngine().GetTypeError());
 		}
 	}
 }

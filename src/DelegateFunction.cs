@@ -9,7 +9,7 @@ internal sealed class DelegateFunction : ArgumentFunction
         : base(engine, null, null, false)
     {
         this.Function = function;
-        this.SetPrototype(engine.GetSettings().GetResultType());
+        this.SetPrototype(engine.GetFunctionConstructor().GetResultType());
     }
 
     public override FormulaValue Invoke(FormulaValue target, FormulaValue[] parameters)
@@ -56,7 +56,7 @@ internal sealed class DelegateFunction : ArgumentFunction
                         StringResolver.GetString(-997459597),
                         p.Name,
                         pType.Name);
-                    throw new ValidationFailedException(this.GetEngine().GetContext(), exceptionMessage);
+                    throw new ValidationFailedException(this.GetEngine().GetTypeError(), exceptionMessage);
                 }
             }
         }
@@ -109,7 +109,7 @@ internal sealed class DelegateFunction : ArgumentFunction
                     StringResolver.GetString(-997459597),
                     paramsParameterInfo.Name,
                     paramsArrayType.Name);
-                throw new ValidationFailedException(this.GetEngine().GetContext(), exceptionMessage);
+                throw new ValidationFailedException(this.GetEngine().GetTypeError(), exceptionMessage);
             }
 
             edgeParameters[paramsArrayIndex] = paramsArrayExpressions;

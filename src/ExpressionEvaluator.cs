@@ -568,7 +568,7 @@ internal sealed class ExpressionEvaluator
             {
                 if (target.GetName() == StringResolver.GetString(-997473178) || target.GetName() == StringResolver.GetString(-997473098))
                 {
-                    throw new ValidationFailedException(_engine.ReadOnlyViolation(), node.Position);
+                    throw new ValidationFailedException(_engine.GetSyntaxError(), node.Position);
                 }
             }
 

@@ -30,7 +30,7 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
     {
         SequenceFunction function = new SequenceFunction(engine);
         function.SetExtensible(true);
-        function.SetPrototype(engine.GetPrototypes().GetFunctionPrototype());
+        function.SetPrototype(engine.GetFunctionConstructor().GetFunctionPrototype());
         function.SetDefinition(Scope.Create(engine, function));
         function.SetMember(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
         function.SetMember(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)function.GetDefinition(), false, false, false);
@@ -73,7 +73,7 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
             // or -1 become different numbers and fail.
             if (!ValueConverter2.ToDouble(ArrayExtensions.GetAt(arguments, 0)).Equals((double)size))
             {
-                throw new ValidationFailedException(GetEngine().GetContext(), StringResolver.GetString(-997472947));
+                throw new ValidationFailedException(GetEngine().GetTypeError(), StringResolver.GetString(-997472947));
             }
             builder.SetMember(StringResolver.GetString(-997473114), (FormulaValue)size, true, false, false);
             return builder;

@@ -97,7 +97,7 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 		}
 		catch (ParseException)
 		{
-			throw new ValidationFailedException(GetEngine().GetSyntaxErrorMessage());
+			throw new ValidationFailedException(GetEngine().GetSyntaxError());
 		}
 
 		FormulaEngine engine = GetEngine();
@@ -168,11 +168,11 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 
 	private void OnInvalidTarget(FormulaValue value)
 	{
-		throw new ValidationFailedException(GetEngine().GetTypeErrorMessage());
+		throw new ValidationFailedException(GetEngine().GetTypeError());
 	}
 
 	private void OnInvalidArguments(FormulaValue value)
 	{
-		throw new ValidationFailedException(GetEngine().GetTypeErrorMessage());
+		throw new ValidationFailedException(GetEngine().GetTypeError());
 	}
 }

@@ -11,7 +11,7 @@ internal sealed partial class FunctionLibrary2 : DetailedItemEntry
 	public static FunctionLibrary2 Create(FormulaEngine engine, FormulaOptions options)
 	{
 		var express = new FunctionLibrary2(engine);
-		express.SetPrototype(engine.GetSource().GetLocation());
+		express.SetPrototype(engine.GetObjectConstructor().GetLocation());
 		express.WriteDetail(decimal.Zero);
 		express.SetExtensible(true);
 		express.SetValue("Expression", options, true, false, true);
@@ -32,7 +32,7 @@ internal sealed partial class FunctionLibrary2 : DetailedItemEntry
 			// current location.
 			if (!term.IsEmpty() && !term.Is<DetailedItemEntry>())
 			{
-				throw new ValidationFailedException(GetEngine().GetLocation());
+				throw new ValidationFailedException(GetEngine().CreateError());
 			}
 
 			var value = ValueConverter2.ToDecimal(term);
@@ -46,7 +46,7 @@ internal sealed partial class FunctionLibrary2 : DetailedItemEntry
 				return "-" + ToInvariantString(-value);
 			}
 
-			return value.ToString("#,##0.00", GetEngine().GetSettings().GetNumberFormat());
+			return value.ToString("#,##0.00", GetEngine().GetFunctionConstructor().GetNumberFormat());
 		})), true, false, true);
 
 		SetValue("ToText", new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>(ValueToString)), true, false, true);
@@ -79,6 +79,6 @@ internal sealed partial class FunctionLibrary2 : DetailedItemEntry
 
 	private void DontAllowParameter(FormulaValue _)
 	{
-		throw new ValidationFailedException(GetEngine().GetLocation());
+		throw new ValidationFailedException(GetEngine().CreateError());
 	}
 }

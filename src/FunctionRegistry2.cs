@@ -32,7 +32,7 @@ internal sealed partial class FunctionRegistry2 : ScriptObject {
             // script object can override it; if that property is not an evaluator, validation
             // fails.
             return target.Get(StringResolver.GetString(-997472990)).As<IExpressionEvaluator>(new Action<FormulaValue>(value => {
-                throw new ValidationFailedException(GetEngine().GetErrorContext());
+                throw new ValidationFailedException(GetEngine().GetTypeError());
             })).Invoke(target, ArrayExtensions.Empty);
         })), true, false, true);
         DefineProperty(StringResolver.GetString(-997472158), new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>(GetSelf)), true, false, true);
@@ -93,7 +93,7 @@ internal sealed partial class FunctionRegistry2 : ScriptObject {
         // An object fails if the condition, evaluated on it, is not true, including when the
         // condition is undefined.
         if (!value.AsObject().Evaluate(condition).IsTrue()) {
-            throw new ValidationFailedException(GetEngine().GetErrorContext());
+            throw new ValidationFailedException(GetEngine().GetTypeError());
         }
         return value;
     }

@@ -122,8 +122,8 @@ internal sealed class OverloadResolver
 
         // Example: F(a, params b) called with (1, 2, 3) becomes (1, [2, 3]); called with (1) it
         // becomes (1, []).
-        var array = engine.GetRuntime().CreateArray(ArrayExtensions.Empty);
-        engine.GetRuntime().GetArrayOperations().Push(array, rest.ToArray());
+        var array = engine.GetArrayConstructor().CreateArray(ArrayExtensions.Empty);
+        engine.GetArrayConstructor().GetArrayOperations().Push(array, rest.ToArray());
         packed.Add(array);
         return packed.ToArray();
     }

@@ -37,7 +37,7 @@ internal sealed class SettingsStore : SettingsStoreBase {
             return;
         }
         if (aThrowIfReadOnly)
-            throw new ValidationFailedException(GetEngine().GetAssignLocation(), StringResolver.GetString(-997459254));
+            throw new ValidationFailedException(GetEngine().GetTypeError(), StringResolver.GetString(-997459254));
     }
 
     public override FormulaValue GetObject(string aKey, bool aThrowIfUnset) {
@@ -46,7 +46,7 @@ internal sealed class SettingsStore : SettingsStoreBase {
         // its value even if it is the default.
         if (!entry.IsClosed && entry.Ticker == Defaults2.DefaultKind) {
             if (aThrowIfUnset)
-                throw new ValidationFailedException(GetEngine().GetReadLocation(), StringResolver.GetString(-997459312));
+                throw new ValidationFailedException(GetEngine().GetReferenceError(), StringResolver.GetString(-997459312));
             return Defaults2.DefaultKind;
         }
         return entry.Ticker;

@@ -35,7 +35,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
     {
         if (throwOnError)
         {
-            throw new ValidationFailedException(GetEngine().GetErrorPrototype(), StringResolver.GetString(-997459493));
+            throw new ValidationFailedException(GetEngine().GetTypeError(), StringResolver.GetString(-997459493));
         }
         return false;
     }
@@ -44,7 +44,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
     {
         if (throwOnError)
         {
-            throw new ValidationFailedException(GetEngine().GetErrorPrototype(), StringResolver.GetString(-997459551));
+            throw new ValidationFailedException(GetEngine().GetTypeError(), StringResolver.GetString(-997459551));
         }
         return false;
     }
@@ -62,7 +62,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
             FormulaValue argument = ArrayExtensions.GetAt(arguments, i);
             if (argument == Defaults2.DefaultKind || !argument.IsObject() || argument.AsObject().GetClassName() != StringResolver.GetString(-997458313))
             {
-                throw new ValidationFailedException(GetEngine().GetErrorPrototype(), StringResolver.GetString(-997458341));
+                throw new ValidationFailedException(GetEngine().GetTypeError(), StringResolver.GetString(-997458341));
             }
             genericArguments[i] = ArrayExtensions.GetAt(arguments, i).As<ReflectedType>().GetTargetType();
         }

@@ -58,7 +58,6 @@ public sealed partial class FormulaEngine
     internal ScriptObject GetGlobalObject() => globalObject;
     internal ScriptScope GetObjectConstructor() => objectSet;
     internal ScriptScope ObjectConstructor() => objectSet;
-    internal ScriptScope GetObjectTypes() => objectSet;
 
     /// <summary>The engine's String constructor, made on first use.</summary>
     internal ReportElementBuilder GetStringTypes()
@@ -70,22 +69,13 @@ public sealed partial class FormulaEngine
 
         return stringConstructor;
     }
-    internal ScriptScope GetObjectType() => objectSet;
-    internal ScriptScope GetSource() => objectSet;
     internal ArraySet GetArrayConstructor() => arraySet;
     internal FunctionSet GetFunction() => functionSet;
     internal FunctionSet GetFunctionObject() => functionSet;
     internal FunctionSet GetFunctionConstructor() => functionSet;
-    internal FunctionSet GetPrototypes() => functionSet;
-    internal FunctionSet GetSession() => functionSet;
     internal ProviderChain RootScope => globalScope;
-    internal ScopeContext GetProviders() => Scopes();
     internal ScopeContext GetGlobalScope() => contexts.Last();
-    internal FunctionSet GetSettings() => functionSet;
     internal FunctionSet GetFunctions() => functionSet;
-    internal FunctionSet GetTypeRegistry() => functionSet;
-    internal ArraySet GetRuntime() => arraySet;
-    internal IExpressionFactory ToDisplayString() => GetTypeError();
     internal FormulaTypeConverter GetConverter() => converter;
     internal IFormatConverter GetFormatConverter() => converter;
 
@@ -111,23 +101,11 @@ public sealed partial class FormulaEngine
     // The error functions: each makes an error object of its kind.
     internal IExpressionFactory GetTypeError() => new ErrorFunction(this, "TypeError");
     internal IExpressionFactory TypeError() => GetTypeError();
-    internal IExpressionFactory GetErrorMessage() => GetTypeError();
     internal IExpressionFactory CreateTypeError() => GetTypeError();
-    internal IExpressionFactory GetContext() => GetTypeError();
-    internal IExpressionFactory GetErrorContext() => GetTypeError();
     internal IExpressionFactory GetSyntaxError() => new ErrorFunction(this, "SyntaxError");
-    internal IExpressionFactory GetSyntaxErrorMessage() => GetSyntaxError();
-    internal IExpressionFactory GetTypeErrorMessage() => GetTypeError();
-    internal IExpressionFactory GetNotAnObjectMessage() => GetTypeError();
-    internal IExpressionFactory ReadOnlyViolation() => GetSyntaxError();
     internal IExpressionFactory GetRangeError() => new ErrorFunction(this, "RangeError");
     internal IExpressionFactory GetReferenceError() => new ErrorFunction(this, "ReferenceError");
-    internal IExpressionFactory GetAssignLocation() => GetTypeError();
-    internal IExpressionFactory GetReadLocation() => GetReferenceError();
-    internal IExpressionFactory GetLocation() => new ErrorFunction(this, "Error");
-    internal IExpressionFactory CreateError() => GetLocation();
-    internal IExpressionFactory GetErrorPrototype() => GetTypeError();
-    internal IExpressionFactory Location() => GetLocation();
+    internal IExpressionFactory CreateError() => new ErrorFunction(this, "Error");
 
     /// <summary>Registers a .NET type (its constructors, static members or enum names) under a name.</summary>
     public void AddFunction(string name, Type type)
