@@ -107,7 +107,7 @@ internal sealed partial class NumberObject : TickerSelection
 	public static NumberObject Create(FormulaEngine engine, DoubleConstantsProvider constants)
 	{
 		NumberObject number = new NumberObject(engine);
-		number.SetPrototype(engine.GetObjectConstructor().GetPrototype());
+		number.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
 		number.SetTicker((FormulaValue)0d);
 		number.SetExtensible(true);
 		number.DefineProperty(StringResolver.GetString(-997473005), (FormulaValue)(ScriptObject)constants, true, false, true);

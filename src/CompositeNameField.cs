@@ -17,7 +17,7 @@ internal sealed partial class CompositeNameField : StringConstantNode
         field.SetExtensible(true);
         if (name != StringResolver.GetString(-997472284))
         {
-            field.SetPrototype(engine.GetObjectConstructor().GetDefaultPrototype());
+            field.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
         }
         else
         {

@@ -12,7 +12,7 @@ internal sealed class DelegateFormulaFunction : ArgumentFunction
 		: base(engine, null, null, false)
 	{
 		this.function = function;
-		SetPrototype(engine.GetFunctionConstructor().GetAnyType());
+		SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
 		AddParameter(StringResolver.GetString(-997473114), (FormulaValue)argumentCount, false, false, false);
 		SetExtensible(true);
 	}

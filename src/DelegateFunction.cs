@@ -9,7 +9,7 @@ internal sealed class DelegateFunction : ArgumentFunction
         : base(engine, null, null, false)
     {
         this.Function = function;
-        this.SetPrototype(engine.GetFunctionConstructor().GetResultType());
+        this.SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
     }
 
     public override FormulaValue Invoke(FormulaValue target, FormulaValue[] parameters)

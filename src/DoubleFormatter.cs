@@ -195,7 +195,7 @@ internal sealed partial class DoubleConstantsProvider : ArgumentFunction, IExpre
     public static DoubleConstantsProvider Create(FormulaEngine engine) {
         DoubleConstantsProvider provider = new DoubleConstantsProvider(engine);
         provider.SetExtensible(true);
-        provider.SetPrototype(engine.GetFunctionObject().GetPrototype());
+        provider.SetPrototype(engine.GetFunctionObject().GetPrototypeObject());
         provider.SetNode(NumberObject.Create(engine, provider));
         provider.DefineProperty(StringResolver.GetString(-997473114), 1d, false, false, false);
         provider.DefineProperty(StringResolver.GetString(-997472913), provider.GetNode(), false, false, false);

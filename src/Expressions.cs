@@ -30,7 +30,7 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
     {
         SequenceFunction function = new SequenceFunction(engine);
         function.SetExtensible(true);
-        function.SetPrototype(engine.GetFunctionConstructor().GetFunctionPrototype());
+        function.SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
         function.SetDefinition(Scope.Create(engine, function));
         function.SetMember(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
         function.SetMember(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)function.GetDefinition(), false, false, false);

@@ -18,7 +18,7 @@ internal sealed partial class FormulaFunction : ArgumentFunction, IExpressionFac
     {
         var function = new FormulaFunction(engine);
         function.SetExtensible(true);
-        function.SetPrototype(engine.GetFunctions().GetPrototype());
+        function.SetPrototype(engine.GetFunctions().GetPrototypeObject());
         function.SetModel(FormulaFunctionSet.Create(engine, function));
         function.AddProperty(StringResolver.GetString(-997473114), 1, false, false, false);
         function.AddProperty(StringResolver.GetString(-997472913), function.GetModel(), false, false, false);

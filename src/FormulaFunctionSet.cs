@@ -13,7 +13,7 @@ internal sealed partial class FormulaFunctionSet : ResultProvider
     {
         var functionSet = new FormulaFunctionSet(engine);
 
-        functionSet.SetPrototype(engine.GetObjectConstructor().GetPrototype());
+        functionSet.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
         functionSet.SetState((FormulaValue)false);
         functionSet.SetExtensible(true);
         functionSet.AddProperty(StringResolver.GetString(-997473005), (FormulaValue)function, true, false, true);

@@ -16,7 +16,7 @@ internal sealed partial class FormulaFunctions : ScriptObject
         // The object is extensible and inherits from the engine's object prototype, so the usual
         // object members stay reachable.
         functions.SetExtensible(true);
-        functions.SetPrototype(engine.GetObjectConstructor().GetPrototype());
+        functions.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
         return functions;
     }
 

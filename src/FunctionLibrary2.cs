@@ -11,7 +11,7 @@ internal sealed partial class FunctionLibrary2 : DetailedItemEntry
 	public static FunctionLibrary2 Create(FormulaEngine engine, FormulaOptions options)
 	{
 		var express = new FunctionLibrary2(engine);
-		express.SetPrototype(engine.GetObjectConstructor().GetLocation());
+		express.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
 		express.WriteDetail(decimal.Zero);
 		express.SetExtensible(true);
 		express.SetValue("Expression", options, true, false, true);

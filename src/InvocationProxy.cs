@@ -10,7 +10,7 @@ using InvocationMode = DeclarationKind;
 internal sealed class InvocationProxy : ArgumentFunction {
     public InvocationProxy(FormulaEngine aModel, string[] aCode, ProviderChain aFunctionsDescriptor, bool aIsDebug)
         : base(aModel, aCode, aFunctionsDescriptor, aIsDebug) {
-        SetPrototype(GetEngine().GetFunctionConstructor().GetUser());
+        SetPrototype(GetEngine().GetFunctionConstructor().GetPrototypeObject());
         DefineConstant(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
     }
 

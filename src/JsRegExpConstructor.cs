@@ -14,7 +14,7 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 	{
 		JsRegExpConstructor regExpConstructor = new JsRegExpConstructor(engine);
 		regExpConstructor.SetExtensible(true);
-		regExpConstructor.SetPrototype(engine.GetFunction().GetPrototype());
+		regExpConstructor.SetPrototype(engine.GetFunction().GetPrototypeObject());
 		regExpConstructor.SetContext(FormulaFunctionLibrary.CreateLibrary(engine, regExpConstructor));
 		regExpConstructor.DefineProperty(StringResolver.GetString(-997473114), 2, false, false, false);
 		regExpConstructor.DefineProperty(StringResolver.GetString(-997472913), regExpConstructor.GetContext(), false, false, false);

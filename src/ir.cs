@@ -16,7 +16,7 @@ internal sealed partial class FunctionLibrary : ArgumentFunction
         // prototype. Its count property is fixed at 0 and is read-only, hidden and not
         // configurable.
         library.SetExtensible(true);
-        library.SetPrototype(engine.ObjectConstructor().PrototypeObject());
+        library.SetPrototype(engine.ObjectConstructor().GetPrototypeObject());
         library.AddProperty(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
         return library;
     }

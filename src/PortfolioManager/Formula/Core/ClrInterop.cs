@@ -55,7 +55,7 @@ internal sealed class ExpressionInvoker : ArgumentFunction
         : base(engine, null, null, false)
     {
         this.methods = methods;
-        SetPrototype(engine.GetFunctions().GetPrototype());
+        SetPrototype(engine.GetFunctions().GetPrototypeObject());
     }
 
     public override FormulaValue Invoke(FormulaValue thisObject, FormulaValue[] arguments)

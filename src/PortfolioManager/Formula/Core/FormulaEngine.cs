@@ -796,11 +796,7 @@ internal sealed class ScriptScope : ArgumentFunction, IExpressionFactory
 
     public ScriptObject Resolve(FormulaValue[] arguments) => Construct(arguments);
 
-    public ScriptObject GetPrototype() => prototype;
     public ScriptObject GetPrototypeObject() => prototype;
-    public ScriptObject GetLocation() => prototype;
-    public ScriptObject PrototypeObject() => prototype;
-    public ScriptObject GetDefaultPrototype() => prototype;
 
     public ScriptObject CreateObject()
     {
@@ -833,12 +829,7 @@ internal sealed class FunctionSet
         prototype.SetExtensible(true);
     }
 
-    public ScriptObject GetPrototype() => prototype;
     public ScriptObject GetPrototypeObject() => prototype;
-    public ScriptObject GetResultType() => prototype;
-    public ScriptObject GetAnyType() => prototype;
-    public ScriptObject GetUser() => prototype;
-    public ScriptObject GetFunctionPrototype() => prototype;
 
     /// <summary>The number format decimal text is written with: invariant.</summary>
     public System.Globalization.NumberFormatInfo GetNumberFormat() => System.Globalization.CultureInfo.InvariantCulture.NumberFormat;

@@ -15,7 +15,7 @@ internal sealed class FormulaOptions : ArgumentFunction, IExpressionFactory
     {
         FormulaOptions constructor = new FormulaOptions(engine);
         constructor.SetExtensible(true);
-        constructor.SetPrototype(engine.GetFunctions().GetPrototype());
+        constructor.SetPrototype(engine.GetFunctions().GetPrototypeObject());
         constructor.prototype = FunctionLibrary2.Create(engine, constructor);
         return constructor;
     }

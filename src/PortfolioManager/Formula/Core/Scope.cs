@@ -12,7 +12,7 @@ internal sealed class Scope : ScriptObject
     public static Scope Create(FormulaEngine engine, SequenceFunction constructor)
     {
         Scope prototype = new Scope(engine);
-        prototype.SetPrototype(engine.GetObjectConstructor().GetPrototype());
+        prototype.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
         prototype.SetExtensible(true);
         prototype.DefineProperty(StringResolver.GetString(-997473005), (FormulaValue)(ScriptObject)constructor, true, false, true);
         return prototype;

@@ -30,7 +30,7 @@ internal sealed class TextNormalizer : TextObject
     public static TextNormalizer CreatePrototype(FormulaEngine engine, ScriptObject constructor)
     {
         TextNormalizer prototype = new TextNormalizer(engine);
-        prototype.SetPrototype(engine.GetObjectConstructor().GetPrototype());
+        prototype.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
         prototype.SetPrimitiveValue(string.Empty);
         prototype.SetExtensible(true);
         return prototype;
