@@ -214,7 +214,7 @@ internal sealed class LayeredStore : ScriptObject
             {
                 if (keyvalue.IsAccessor())
                 {
-                    getParentProperties.SetFlag(indexString, false);
+                    getParentProperties.Delete(indexString, false);
                 }
                 else
                 {
@@ -224,7 +224,7 @@ internal sealed class LayeredStore : ScriptObject
                         getParentProperties.SetValue(indexString, keyvalue.Value, bThrow);
                     bool? nullable = keyvalue.GetWritable();
                     if (nullable.HasValue && !nullable.Value)
-                        getParentProperties.SetFlag(indexString, false);
+                        getParentProperties.Delete(indexString, false);
                 }
             }
             // Once the local write has been attempted, this path always reports success, even if
@@ -234,27 +234,27 @@ internal sealed class LayeredStore : ScriptObject
         return base.TrySetEntry(indexString, keyvalue, bThrow);
     }
 
-    public override bool SetFlagById(
+    public override bool DeleteById(
       uint index,
       bool bSet)
     {
         EnsureLoaded();
-        return SetFlag(index.ToString(CultureInfo.InvariantCulture), bSet);
+        return Delete(index.ToString(CultureInfo.InvariantCulture), bSet);
     }
 
-    public override bool SetFlag(string indexString, bool bSet)
+    public override bool Delete(string indexString, bool bSet)
     {
         EnsureLoaded();
         if (!IsReadOnly() && GetFallback() != null)
         {
             ScriptObject getParentProperties = this.GetFallback();
             bool flag = getParentProperties.ContainsKey(indexString);
-            bool x = base.SetFlag(indexString, bSet);
+            bool x = base.Delete(indexString, bSet);
             // Non-short-circuit &; both operands are already computed, so the result matches &&.
             if (x & flag)
-                getParentProperties.SetFlag(indexString, false);
+                getParentProperties.Delete(indexString, false);
             return x;
         }
-        return base.SetFlag(indexString, bSet);
+        return base.Delete(indexString, bSet);
     }
 }

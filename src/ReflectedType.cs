@@ -101,7 +101,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         return false;
     }
 
-    public override bool SetFlag(string name, bool strict)
+    public override bool Delete(string name, bool strict)
     {
         if (strict)
         {

@@ -40,7 +40,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
         return false;
     }
 
-    public override bool SetFlag(string propertyName, bool throwOnError)
+    public override bool Delete(string propertyName, bool throwOnError)
     {
         if (throwOnError)
         {

@@ -250,7 +250,7 @@ public class ScriptObject
     public virtual bool TrySetById(uint index, BindingBase binding, bool strict) => TrySetEntry(index.ToString(CultureInfo.InvariantCulture), binding, strict);
 
     /// <summary>Removes an own binding; a fixed one is kept (and throws when strict).</summary>
-    public virtual bool SetFlag(string name, bool strict)
+    public virtual bool Delete(string name, bool strict)
     {
         BindingBase current = GetProperty(name);
         if (ReferenceEquals(current, BindingBase.Undefined))
@@ -272,9 +272,7 @@ public class ScriptObject
         return false;
     }
 
-    public bool Delete(string name, bool strict) => SetFlag(name, strict);
-
-    public virtual bool SetFlagById(uint index, bool strict) => SetFlag(index.ToString(CultureInfo.InvariantCulture), strict);
+    public virtual bool DeleteById(uint index, bool strict) => Delete(index.ToString(CultureInfo.InvariantCulture), strict);
 
     /// <summary>Adds a data binding directly, with no checks.</summary>
     public void DefineProperty(string name, FormulaValue value, bool writable, bool enumerable, bool configurable)
