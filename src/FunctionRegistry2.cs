@@ -92,7 +92,7 @@ internal sealed partial class FunctionRegistry2 : ScriptObject {
         }
         // An object fails if the condition, evaluated on it, is not true, including when the
         // condition is undefined.
-        if (!value.AsObject().Evaluate(condition).IsTrue()) {
+        if (!value.AsObject().TrySetPrototype(condition).IsTrue()) {
             throw new ValidationFailedException(GetEngine().GetTypeError());
         }
         return value;

@@ -54,7 +54,7 @@ public class ScriptObject
     /// Gives the object a new parent (null for none). Refused (false) when the object is closed
     /// or the new parent would have the object above itself.
     /// </summary>
-    public FormulaValue Evaluate(FormulaValue parent)
+    public FormulaValue TrySetPrototype(FormulaValue parent)
     {
         ScriptObject next = parent.IsObject() ? parent.AsObject() : null;
         if (ReferenceEquals(next, prototype)) return true;
