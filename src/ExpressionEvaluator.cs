@@ -564,7 +564,7 @@ internal sealed class ExpressionEvaluator
 
             // Assigning either reserved name on a settings store raises a read-only violation
             // before the right side is evaluated.
-            if (target.GetFlag() && target.GetItem().Is<SettingsStoreBase>())
+            if (target.IsStrict() && target.GetItem().Is<SettingsStoreBase>())
             {
                 if (target.GetName() == StringResolver.GetString(-997473178) || target.GetName() == StringResolver.GetString(-997473098))
                 {

@@ -6,11 +6,11 @@ namespace PortfolioManager
     /// </summary>
     internal sealed class CachedItemRequest
     {
-        public CachedItemRequest(FormulaValue Operator, string acessor, bool forQonsistencyCheck)
+        public CachedItemRequest(FormulaValue item, string name, bool strict)
         {
-            this.item = Operator;
-            this.name = acessor;
-            this.flag = forQonsistencyCheck;
+            this.item = item;
+            this.name = name;
+            this.strict = strict;
         }
 
         public FormulaValue GetItem()
@@ -23,12 +23,12 @@ namespace PortfolioManager
             return this.name;
         }
 
-        public bool GetFlag()
+        public bool IsStrict()
         {
-            return this.flag;
+            return this.strict;
         }
 
-        public bool IsReadOnly()
+        public bool IsUnresolvable()
         {
             return this.item.IsUndefined();
         }
@@ -39,18 +39,18 @@ namespace PortfolioManager
         }
 
         /// <summary>
-        /// A read-only item is always reported as needing reload, whatever the other two checks
+        /// An unresolvable item is always reported as needing reload, whatever the other two checks
         /// return.
         /// </summary>
         public bool ShouldReload()
         {
-            return (this.item.IsObject() && !this.item.Is<SettingsStoreBase>()) || this.IsReadOnly();
+            return (this.item.IsObject() && !this.item.Is<SettingsStoreBase>()) || this.IsUnresolvable();
         }
 
         private readonly FormulaValue item;
 
         private readonly string name;
 
-        private readonly bool flag;
+        private readonly bool strict;
     }
 }

@@ -354,7 +354,7 @@ public sealed partial class FormulaEngine
             return FormulaValue.Undefined;
         }
 
-        if (reference.IsReadOnly())
+        if (reference.IsUnresolvable())
         {
             throw new ValidationFailedException(GetReferenceError(), reference.GetName() + " is not defined");
         }
@@ -368,7 +368,7 @@ public sealed partial class FormulaEngine
         SettingsStoreBase store = baseValue.As<SettingsStoreBase>();
         if (store != null)
         {
-            return store.GetObject(reference.GetName(), reference.GetFlag());
+            return store.GetObject(reference.GetName(), reference.IsStrict());
         }
 
         return baseValue.AsObject().GetMember(reference.GetName());
@@ -377,9 +377,9 @@ public sealed partial class FormulaEngine
     /// <summary>Writes a value to a name or member.</summary>
     internal void Assign(PortfolioManager.CachedItemRequest reference, FormulaValue value)
     {
-        if (reference.IsReadOnly())
+        if (reference.IsUnresolvable())
         {
-            if (reference.GetFlag())
+            if (reference.IsStrict())
             {
                 throw new ValidationFailedException(GetReferenceError(), reference.GetName() + " is not defined");
             }
@@ -391,7 +391,7 @@ public sealed partial class FormulaEngine
         FormulaValue baseValue = reference.GetItem();
         if (baseValue.IsPrimitive())
         {
-            if (reference.GetFlag())
+            if (reference.IsStrict())
             {
                 throw new ValidationFailedException(GetTypeError());
             }
@@ -402,11 +402,11 @@ public sealed partial class FormulaEngine
         SettingsStoreBase store = baseValue.As<SettingsStoreBase>();
         if (store != null)
         {
-            store.SetObject(reference.GetName(), value, reference.GetFlag());
+            store.SetObject(reference.GetName(), value, reference.IsStrict());
             return;
         }
 
-        baseValue.AsObject().SetValue(reference.GetName(), value, reference.GetFlag());
+        baseValue.AsObject().SetValue(reference.GetName(), value, reference.IsStrict());
     }
 
     /// <summary>The value of a binding: its value, or its getter's result.</summary>
@@ -557,7 +557,7 @@ public sealed partial class FormulaEngine
         {
             object operand = Evaluate(node.Parent);
             PortfolioManager.CachedItemRequest reference = operand as PortfolioManager.CachedItemRequest;
-            if (reference != null && reference.IsReadOnly())
+            if (reference != null && reference.IsUnresolvable())
             {
                 return (FormulaValue)"undefined";
             }
@@ -568,7 +568,7 @@ public sealed partial class FormulaEngine
         if (node.Kind == ValueKind.OrderedPair)
         {
             PortfolioManager.CachedItemRequest reference = Evaluate(node.Parent) as PortfolioManager.CachedItemRequest;
-            if (reference == null || reference.IsReadOnly())
+            if (reference == null || reference.IsUnresolvable())
             {
                 return (FormulaValue)true;
             }
@@ -579,7 +579,7 @@ public sealed partial class FormulaEngine
                 return (FormulaValue)store.RemoveKey(reference.GetName());
             }
 
-            return (FormulaValue)ValueConverter2.ToScriptObject(this, reference.GetItem()).Delete(reference.GetName(), reference.GetFlag());
+            return (FormulaValue)ValueConverter2.ToScriptObject(this, reference.GetItem()).Delete(reference.GetName(), reference.IsStrict());
         }
 
         FormulaValue value = Resolve(Evaluate(node.Parent));
