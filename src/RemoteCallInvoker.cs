@@ -15,7 +15,7 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
 
     public override FormulaValue Invoke(FormulaValue target, FormulaValue[] arguments)
     {
-        FormulaValue resultType;
+        FormulaValue thisValue;
         // The scope is disposed on every path, including the early return and the rethrow.
         using (new ThreadBoundScope(IsAggregate(), true))
         {
@@ -23,17 +23,17 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
             // target is replaced by the engine's object, and an unconverted target is converted
             // first.
             if (ThreadBoundScope.IsActive())
-                resultType = target;
+                thisValue = target;
             else if (target == Defaults2.DefaultKind || target == Defaults3.DefaultSeverity)
-                resultType = (FormulaValue)(ScriptObject)GetEngine().GetGlobalObject();
+                thisValue = GetEngine().GetGlobalObject();
             else if (!target.IsObject())
-                resultType = (FormulaValue)ValueConverter2.ToScriptObject(GetEngine(), target);
+                thisValue = ValueConverter2.ToScriptObject(GetEngine(), target);
             else
-                resultType = target;
+                thisValue = target;
             ProviderChain chain = ProviderChain.CreateRoot(GetEngine(), Category());
             string name = positionSource.Document != null ? positionSource.Document.label : StringResolver.GetString(-997469293);
             // Every call set up here is torn down in the finally block, whatever the outcome.
-            GetEngine().PushScope(chain, chain, resultType, name);
+            GetEngine().PushScope(chain, chain, thisValue, name);
             try
             {
                 GetEngine().PrepareInvocation(DeclarationKind.Function, positionSource.GetItems(), positionSource.GetSecondaryItems(), this, arguments);
@@ -57,11 +57,11 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
 
     public ScriptObject Resolve(FormulaValue[] arguments)
     {
-        ScriptObject session = GetMember(StringResolver.GetString(-997472913)).As<ScriptObject>();
+        ScriptObject prototype = GetMember(StringResolver.GetString(-997472913)).As<ScriptObject>();
         ScriptObject target = new ScriptObject(GetEngine());
         target.SetExtensible(true);
-        target.SetPrototype(session ?? GetEngine().GetObjectConstructor().GetPrototypeObject());
-        ScriptObject result = Invoke((FormulaValue)target, arguments).As<ScriptObject>();
+        target.SetPrototype(prototype ?? GetEngine().GetObjectConstructor().GetPrototypeObject());
+        ScriptObject result = Invoke(target, arguments).As<ScriptObject>();
         // When the call yields no object, the target built here is returned.
         return result ?? target;
     }
