@@ -66,10 +66,10 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private readonly Dictionary<IReferenceHolder<object>, SessionState> PropertyNodes;
 		private readonly Dictionary<IReferenceHolder<IEnumerable>, ChangeTracker> EnumerablePropertyNodes;
-		private readonly Action<string> ItemRemover;
-		private readonly Action<string> RemoveItemSilent;
-		private readonly HashSet<string>[] stopBlocks;
-		private int currentStopBlock;
+		private readonly Action<string> RaisePropertyChanged;
+		private readonly Action<string> QueuePropertyChanged;
+		private readonly HashSet<string>[] pendingNames;
+		private int currentLevel;
 
 		public int EnumerablePropertyNodeCount
 		{
@@ -87,7 +87,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			}
 		}
 
-		public PropertyChangedLinks(Action<string> onItemRemove)
+		public PropertyChangedLinks(Action<string> raisePropertyChanged)
 		{
 			this.CollectionChangedDelegate = new WeakEventHandler<NotifyCollectionChangedEventArgs>(new EventHandler<NotifyCollectionChangedEventArgs>(this.OnCollectionChanged));
 			// This handles PropertyChanged for any object this instance has retained. The handler
@@ -106,7 +106,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				}
 				foreach (IStringCallback current in node.GetItems())
 				{
-					current.Notify(this.RemoveItemSilent);
+					current.Notify(this.QueuePropertyChanged);
 				}
 				// By the common INotifyPropertyChanged convention, a null or blank property name
 				// means all properties may have changed, so every watched property on the node is
@@ -118,7 +118,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 						PropertyEntry value = current2.Value;
 						foreach (IStringCallback current3 in value.GetCallbacks())
 						{
-							current3.Notify(this.RemoveItemSilent);
+							current3.Notify(this.QueuePropertyChanged);
 						}
 						foreach (ColumnMap current4 in value.GetPropertyLinks())
 						{
@@ -145,7 +145,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					{
 						foreach (IStringCallback current6 in value2.GetCallbacks())
 						{
-							current6.Notify(this.RemoveItemSilent);
+							current6.Notify(this.QueuePropertyChanged);
 						}
 						foreach (ColumnMap current7 in value2.GetPropertyLinks())
 						{
@@ -161,92 +161,92 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 						}
 					}
 				}
-				this.StopBlock();
+				this.DeliverPendingNames();
 			}));
 			this.PropertyGetters = new Dictionary<Tuple<Type, string>, Func<object, object>>();
 			this.PropertyNodes = new Dictionary<IReferenceHolder<object>, SessionState>();
 			this.EnumerablePropertyNodes = new Dictionary<IReferenceHolder<IEnumerable>, ChangeTracker>();
-			this.currentStopBlock = 0;
+			this.currentLevel = 0;
 			// There is one pending-name set per nesting level of change handling. The limit of ten
-			// is enforced in RemoveItemRange.
-			this.stopBlocks = new HashSet<string>[10];
+			// is enforced in AddPendingName.
+			this.pendingNames = new HashSet<string>[10];
 			for (int i = 0; i < 10; i++)
 			{
-				this.stopBlocks[i] = new HashSet<string>();
+				this.pendingNames[i] = new HashSet<string>();
 			}
-			this.RemoveItemSilent = new Action<string>(this.RemoveItemRange);
-			this.ItemRemover = onItemRemove;
+			this.QueuePropertyChanged = new Action<string>(this.AddPendingName);
+			this.RaisePropertyChanged = raisePropertyChanged;
 		}
 		/// <summary>
 		/// Instead of raising right away, a callback hands over its name here. The name is stored
-		/// in the set for the current nesting level, and StopBlock delivers it once the change has
+		/// in the set for the current nesting level, and DeliverPendingNames delivers it once the change has
 		/// been fully propagated. At most ten levels are supported, and going deeper throws.
 		/// </summary>
-		private void RemoveItemRange(string item)
+		private void AddPendingName(string item)
 		{
-			if (this.currentStopBlock >= 10)
+			if (this.currentLevel >= 10)
 			{
 				throw new Exception(StringResolver.GetString(-997606466));
 			}
-			this.stopBlocks[this.currentStopBlock].Add(item);
+			this.pendingNames[this.currentLevel].Add(item);
 		}
 		/// <summary>
 		/// This runs after each change event has been handled. Raising the level first means that
-		/// any events triggered by ItemRemover while the collected names are being delivered record
+		/// any events triggered by RaisePropertyChanged while the collected names are being delivered record
 		/// into the next set, not into the one being drained. The level is restored afterwards.
 		/// Level 0 is the outermost event.
 		/// </summary>
-		private void StopBlock()
+		private void DeliverPendingNames()
 		{
-			int stopBlockLevel = this.currentStopBlock++;
-			if (stopBlockLevel > 0)
+			int level = this.currentLevel++;
+			if (level > 0)
 			{
-				this.ResolveStopRangeNested(stopBlockLevel);
+				this.DeliverNestedPendingNames(level);
 			}
 			else
 			{
-				this.ResolveStopRangeUpper();
+				this.DeliverOutermostPendingNames();
 			}
-			this.currentStopBlock--;
+			this.currentLevel--;
 		}
 		/// <summary>
 		/// A nested level delivers only the names that no outer level still holds, so the outermost
 		/// delivery sends each name once. For example, if level 0 holds {"Total"} and level 1 holds
 		/// {"Total","Count"}, then only "Count" is delivered here, and "Total" stays in level 1.
 		/// </summary>
-		private void ResolveStopRangeNested(int cl)
+		private void DeliverNestedPendingNames(int level)
 		{
-			HashSet<string> hashSet = this.stopBlocks[cl];
+			HashSet<string> hashSet = this.pendingNames[level];
 			foreach (string item in hashSet.ToList<string>())
 			{
-				bool flag = false;
-				for (int i = 0; i < cl; i++)
+				bool heldByOuterLevel = false;
+				for (int i = 0; i < level; i++)
 				{
-					if (this.stopBlocks[i].Contains(item))
+					if (this.pendingNames[i].Contains(item))
 					{
-						flag = true;
+						heldByOuterLevel = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!heldByOuterLevel)
 				{
 					hashSet.Remove(item);
-					this.ItemRemover.Invoke(item);
+					this.RaisePropertyChanged.Invoke(item);
 				}
 			}
 		}
 		/// <summary>
 		/// The outermost level delivers everything it holds. Each name is removed before
-		/// ItemRemover runs, so that nested events raised by the caller do not treat it as still
+		/// RaisePropertyChanged runs, so that nested events raised by the caller do not treat it as still
 		/// pending.
 		/// </summary>
-		private void ResolveStopRangeUpper()
+		private void DeliverOutermostPendingNames()
 		{
-			HashSet<string> hashSet = this.stopBlocks[0];
+			HashSet<string> hashSet = this.pendingNames[0];
 			foreach (string s in hashSet.ToList<string>())
 			{
 				hashSet.Remove(s);
-				this.ItemRemover.Invoke(s);
+				this.RaisePropertyChanged.Invoke(s);
 			}
 		}
 		/// <summary>
@@ -865,14 +865,14 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			{
 				while (enumerator.MoveNext())
 				{
-					enumerator.Current.Notify(this.RemoveItemSilent);
+					enumerator.Current.Notify(this.QueuePropertyChanged);
 				}
 			}
 			foreach (IReadOnlyCollection<IStringCallback> current in node.Bindings.Values)
 			{
 				foreach (IStringCallback current2 in current)
 				{
-					current2.Notify(this.RemoveItemSilent);
+					current2.Notify(this.QueuePropertyChanged);
 				}
 			}
 			foreach (ColumnMap current3 in node.ColumnsByName.Values)
@@ -935,7 +935,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		/// <summary>
 		/// If the collection has no node, nothing is updated, but pending names are still delivered
-		/// by StopBlock.
+		/// by DeliverPendingNames.
 		/// </summary>
 		private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
 		{
@@ -968,7 +968,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					this.SignalChanged(current);
 				}
 			}
-			this.StopBlock();
+			this.DeliverPendingNames();
 		}
 		private static PropertyPathStep ParsePath(Expression expr)
 		{
