@@ -73,7 +73,7 @@ public sealed class PropertyEntry
 public sealed class ObjectNodeRef
 {
     private readonly IReferenceHolder<object> reference;
-    private SessionState state;
+    private PropertyNode state;
 
     public ObjectNodeRef(IReferenceHolder<object> reference)
     {
@@ -90,12 +90,12 @@ public sealed class ObjectNodeRef
         return reference;
     }
 
-    public SessionState GetState()
+    public PropertyNode GetState()
     {
         return state;
     }
 
-    public void SetState(SessionState value)
+    public void SetState(PropertyNode value)
     {
         state = value;
     }

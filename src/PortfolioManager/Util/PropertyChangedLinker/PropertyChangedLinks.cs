@@ -64,7 +64,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// Nodes are keyed by weak reference holders. One node exists per live watched object or
 		/// collection, however many paths reach it.
 		/// </summary>
-		private readonly Dictionary<IReferenceHolder<object>, SessionState> PropertyNodes;
+		private readonly Dictionary<IReferenceHolder<object>, PropertyNode> PropertyNodes;
 		private readonly Dictionary<IReferenceHolder<IEnumerable>, ChangeTracker> EnumerablePropertyNodes;
 		private readonly Action<string> RaisePropertyChanged;
 		private readonly Action<string> QueuePropertyChanged;
@@ -97,7 +97,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			{
 				WeakItemReference<object> weak = new WeakItemReference<object>(sender);
 				ObjectNodeRef nodeRef = new ObjectNodeRef((IReferenceHolder<object>)weak);
-				SessionState node;
+				PropertyNode node;
 				// Every object that raises here was retained by RetainNode, which creates its node
 				// before subscribing. A missing node therefore throws.
 				if (!this.TryGetNode(nodeRef, out node))
@@ -164,7 +164,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				this.DeliverPendingNames();
 			}));
 			this.PropertyGetters = new Dictionary<Tuple<Type, string>, Func<object, object>>();
-			this.PropertyNodes = new Dictionary<IReferenceHolder<object>, SessionState>();
+			this.PropertyNodes = new Dictionary<IReferenceHolder<object>, PropertyNode>();
 			this.EnumerablePropertyNodes = new Dictionary<IReferenceHolder<IEnumerable>, ChangeTracker>();
 			this.currentLevel = 0;
 			// There is one pending-name set per nesting level of change handling. The limit of ten
@@ -253,7 +253,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// The node found is cached on the reference wrapper, so later lookups through the same
 		/// wrapper skip the dictionary.
 		/// </summary>
-		private bool TryGetNode(ObjectNodeRef wo, out SessionState pcn)
+		private bool TryGetNode(ObjectNodeRef wo, out PropertyNode pcn)
 		{
 			if (wo.GetState() != null)
 			{
@@ -298,22 +298,22 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			wo.SetSelectedItem(changeTracker);
 			return changeTracker;
 		}
-		private SessionState GetOrCreateNode(ObjectNodeRef wo)
+		private PropertyNode GetOrCreateNode(ObjectNodeRef wo)
 		{
 			if (wo.GetState() != null)
 			{
 				return wo.GetState();
 			}
-			SessionState sessionState;
-			if (!this.PropertyNodes.TryGetValue(wo.GetReference(), out sessionState))
+			PropertyNode propertyNode;
+			if (!this.PropertyNodes.TryGetValue(wo.GetReference(), out propertyNode))
 			{
-				sessionState = new SessionState();
-				this.PropertyNodes.Add(wo.GetReference(), sessionState);
+				propertyNode = new PropertyNode();
+				this.PropertyNodes.Add(wo.GetReference(), propertyNode);
 			}
-			wo.SetState(sessionState);
-			return sessionState;
+			wo.SetState(propertyNode);
+			return propertyNode;
 		}
-		private static PropertyEntry GetOrCreateLinkCollection(SessionState node, string PropertyName)
+		private static PropertyEntry GetOrCreateLinkCollection(PropertyNode node, string PropertyName)
 		{
 			PropertyEntry propertyEntry;
 			if (!node.GetEntries().TryGetValue(PropertyName, out propertyEntry))
@@ -386,26 +386,26 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private bool RemoveLink(ObjectNodeRef node, CollectionCache link)
 		{
-			SessionState sessionState;
+			PropertyNode propertyNode;
 			PropertyEntry propertyEntry;
-			return this.TryGetNode(node, out sessionState) && sessionState.GetEntries().TryGetValue(link.TableName, out propertyEntry) && propertyEntry.GetEnumerableLinks().Remove(link);
+			return this.TryGetNode(node, out propertyNode) && propertyNode.GetEntries().TryGetValue(link.TableName, out propertyEntry) && propertyEntry.GetEnumerableLinks().Remove(link);
 		}
 		private bool RemoveLink(ObjectNodeRef node, ColumnMap link)
 		{
-			SessionState sessionState;
+			PropertyNode propertyNode;
 			PropertyEntry propertyEntry;
-			return this.TryGetNode(node, out sessionState) && sessionState.GetEntries().TryGetValue(link.TableName, out propertyEntry) && propertyEntry.GetPropertyLinks().Remove(link);
+			return this.TryGetNode(node, out propertyNode) && propertyNode.GetEntries().TryGetValue(link.TableName, out propertyEntry) && propertyEntry.GetPropertyLinks().Remove(link);
 		}
 		private bool RemoveCallback(ObjectNodeRef node, string PropertyName, IStringCallback callback)
 		{
-			SessionState sessionState;
+			PropertyNode propertyNode;
 			PropertyEntry propertyEntry;
-			return this.TryGetNode(node, out sessionState) && sessionState.GetEntries().TryGetValue(PropertyName, out propertyEntry) && propertyEntry.GetCallbacks().Remove(callback);
+			return this.TryGetNode(node, out propertyNode) && propertyNode.GetEntries().TryGetValue(PropertyName, out propertyEntry) && propertyEntry.GetCallbacks().Remove(callback);
 		}
 		private bool RemoveCallback(ObjectNodeRef node, IStringCallback callback)
 		{
-			SessionState sessionState;
-			return this.TryGetNode(node, out sessionState) && sessionState.GetItems().Remove(callback);
+			PropertyNode propertyNode;
+			return this.TryGetNode(node, out propertyNode) && propertyNode.GetItems().Remove(callback);
 		}
 		private Func<object, object> GetPropertyGetter(Type tWhere, string PropertyName)
 		{
@@ -699,30 +699,30 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			}
 		}
 		/// <summary>
-		/// This is the same reference counting as for collections, counted in SessionState's value.
+		/// This is the same reference counting as for collections, counted in PropertyNode's value.
 		/// The object is subscribed on the first retain, and only if it implements
 		/// INotifyPropertyChanged.
 		/// </summary>
 		private void RetainNode(ObjectNodeRef nodeRef)
 		{
-			SessionState sessionState = this.GetOrCreateNode(nodeRef);
+			PropertyNode propertyNode = this.GetOrCreateNode(nodeRef);
 			object target;
-			if (sessionState.GetValue() == 0 && nodeRef.GetReference().TryGetItem(out target) && target is INotifyPropertyChanged)
+			if (propertyNode.GetValue() == 0 && nodeRef.GetReference().TryGetItem(out target) && target is INotifyPropertyChanged)
 			{
 				INotifyPropertyChanged notifyPropertyChanged = (INotifyPropertyChanged)target;
 				TypedWeakEventManager<PropertyChangedSubscriber, INotifyPropertyChanged>.RegisterListener(notifyPropertyChanged, this.PropertyChangedDelegate);
 			}
-			int count = sessionState.GetValue();
-			sessionState.SetValue(count + 1);
+			int count = propertyNode.GetValue();
+			propertyNode.SetValue(count + 1);
 		}
 		private bool ReleaseNode(ObjectNodeRef nodeRef)
 		{
-			SessionState sessionState;
-			if (!this.TryGetNode(nodeRef, out sessionState))
+			PropertyNode propertyNode;
+			if (!this.TryGetNode(nodeRef, out propertyNode))
 			{
 				return false;
 			}
-			if (sessionState.GetValue() == 1)
+			if (propertyNode.GetValue() == 1)
 			{
 				object target;
 				if (nodeRef.GetReference().TryGetItem(out target) && target is INotifyPropertyChanged)
@@ -731,8 +731,8 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				}
 				return this.PropertyNodes.Remove(nodeRef.GetReference());
 			}
-			int count = sessionState.GetValue();
-			sessionState.SetValue(count - 1);
+			int count = propertyNode.GetValue();
+			propertyNode.SetValue(count - 1);
 			return true;
 		}
 		/// <summary>

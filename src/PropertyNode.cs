@@ -1,20 +1,20 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Holds the next margin trade number plus per-session entry and callback collections; nothing here
-/// synchronizes access.
+/// The node of one watched object: its retain count plus its property entry and callback
+/// collections; nothing here synchronizes access.
 /// </summary>
-public sealed class SessionState {
-	private int myNextMarginTradeNumber = 0;
+public sealed class PropertyNode {
+	private int myRetainCount = 0;
 	private readonly Dictionary<string, PropertyEntry> myEntries = new Dictionary<string, PropertyEntry>();
 	private readonly HashSet<IStringCallback> myCallbacks = new HashSet<IStringCallback>();
 
 	public int GetValue() {
-		return myNextMarginTradeNumber;
+		return myRetainCount;
 	}
 
-	public void SetValue(int nextMarginTradeNumber) {
-		myNextMarginTradeNumber = nextMarginTradeNumber;
+	public void SetValue(int retainCount) {
+		myRetainCount = retainCount;
 	}
 
 	public Dictionary<string, PropertyEntry> GetEntries() { return myEntries; }
