@@ -43,21 +43,21 @@ namespace PortfolioManager.Collection
         /// Creates a new instance of the <see cref="SynchronizedGroupedObjectsView{GroupT, ObjectT}"/> class.
         /// </summary>
         /// <param name="groupDelegate">Groups the <see cref="SortableBindingList{ObjectT}"/>.</param>
-        /// <param name="fireAssetCashflowResultList">The <see cref="SortableBindingList{ObjectT}"/> to group.</param>
-        public SynchronizedGroupedObjectsView(Func<ObjectT, GroupT> groupDelegate, SortableBindingList<ObjectT> fireAssetCashflowResultList)
+        /// <param name="objects">The <see cref="SortableBindingList{ObjectT}"/> to group.</param>
+        public SynchronizedGroupedObjectsView(Func<ObjectT, GroupT> groupDelegate, SortableBindingList<ObjectT> objects)
         {
             // init
             m_groupDelegate = groupDelegate;
-            m_objects = fireAssetCashflowResultList;
+            m_objects = objects;
             
             m_objectsByGroup = new ObservableMultiValueDictionary<GroupT, ObjectT>();
             // Both indexes are filled from the same list with the same delegate, so they start
             // consistent.
-            AddObjects(m_objectsByGroup, fireAssetCashflowResultList);
+            AddObjects(m_objectsByGroup, objects);
             m_groupByObject = new Dictionary<TemporaryKey, GroupT>();
             // Dictionary.Add throws on a duplicate key, so two objects in the list with the same
             // TemporaryKey make the constructor throw.
-            AddGroups(m_groupByObject, fireAssetCashflowResultList);
+            AddGroups(m_groupByObject, objects);
 
             // register changed event based on model object list changed
             m_weakEventHandler = new WeakEventHandler<ObjectListChangedEventArgs>(
@@ -117,7 +117,7 @@ namespace PortfolioManager.Collection
                 }
             );
 
-            TypedWeakEventManager<EventSubscriberBinding, ISettingChangeNotifier>.RegisterListener(fireAssetCashflowResultList, m_weakEventHandler);
+            TypedWeakEventManager<EventSubscriberBinding, ISettingChangeNotifier>.RegisterListener(objects, m_weakEventHandler);
         }
 
         private void AddObjects(ObservableMultiValueDictionary<GroupT, ObjectT> objectsByGroup, IEnumerable<ObjectT> modelObjects)
