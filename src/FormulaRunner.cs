@@ -55,7 +55,7 @@ public sealed class FormulaRunner {
 		// exported functions act on the state given at construction.
 		foreach (var kvp in FunctionRegistry.FunctionInfos) {
 			var fxInfo = kvp.Value;
-			interpreter.AddFunction(fxInfo.Name, fxInfo.CreateExportExporterFuntion(businessModelState));
+			interpreter.AddFunction(fxInfo.Name, fxInfo.CreateFunction(businessModelState));
 		}
 
 		// Parameters start at their declared default values; any Apply method called later adds

@@ -33,6 +33,6 @@ namespace PortfolioManager.Formula.Core
         public string[] ParameterNames { get; }
 
         /// <summary>The function's Evaluate bound to the given state, for registering on an engine.</summary>
-        public Delegate CreateExportExporterFuntion(IBusinessModelState state) => factory(state);
+        public Delegate CreateFunction(IBusinessModelState state) => factory(state);
     }
 }
