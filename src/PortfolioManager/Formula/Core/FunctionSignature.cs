@@ -9,11 +9,11 @@ internal sealed class FunctionSignature
     private readonly string name;
     private readonly FormulaValue[] arguments;
 
-    public FunctionSignature(FormulaValue caption, string name, FormulaValue[] tokens)
+    public FunctionSignature(FormulaValue head, string name, FormulaValue[] arguments)
     {
-        this.head = caption;
+        this.head = head;
         this.name = name;
-        this.arguments = tokens;
+        this.arguments = arguments;
     }
 
     public FormulaValue GetHead() { return head; }
