@@ -145,9 +145,9 @@ namespace PortfolioManager.TickerDataUtil.Quote
             return CloneTo(DateTime);
         }
 
-        IReadOnlyQuote IReadOnlyQuote.CloneTo(DateTime a)
+        IReadOnlyQuote IReadOnlyQuote.CloneTo(DateTime newDateTime)
         {
-            return CloneTo(a);
+            return CloneTo(newDateTime);
         }
 
         public RealtimeQuote Clone()
