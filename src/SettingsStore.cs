@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// Each entry uses IsClosed as "writable" and IsShort as "removable"; Ticker holds the value.
+/// Each entry uses IsMutable as "writable" and IsDeletable as "removable"; Value holds the value.
 /// </summary>
 internal sealed class SettingsStore : SettingsStoreBase {
-    private readonly IDictionary<string, TaxLot> entries = new Dictionary<string, TaxLot>();
+    private readonly IDictionary<string, ScopeEntry> entries = new Dictionary<string, ScopeEntry>();
 
     public SettingsStore(FormulaEngine aModel) : base(aModel) { }
 
@@ -18,10 +18,10 @@ internal sealed class SettingsStore : SettingsStoreBase {
     /// the key already exists.
     /// </summary>
     public override void SetBool(string aKey, bool aRemovable = false) {
-        TaxLot entry = new TaxLot();
-        entry.Ticker = Defaults2.DefaultKind;
-        entry.IsShort = aRemovable;
-        entry.IsClosed = true;
+        ScopeEntry entry = new ScopeEntry();
+        entry.Value = Defaults2.DefaultKind;
+        entry.IsDeletable = aRemovable;
+        entry.IsMutable = true;
         entries.Add(aKey, entry);
     }
 
@@ -31,9 +31,9 @@ internal sealed class SettingsStore : SettingsStoreBase {
     public override void SetObject(string aKey, FormulaValue aValue, bool aThrowIfReadOnly) {
         // The indexer throws KeyNotFoundException for an unknown key, here and in GetObject and
         // UpdateValue.
-        TaxLot entry = entries[aKey];
-        if (entry.IsClosed) {
-            entry.Ticker = aValue;
+        ScopeEntry entry = entries[aKey];
+        if (entry.IsMutable) {
+            entry.Value = aValue;
             return;
         }
         if (aThrowIfReadOnly)
@@ -41,23 +41,23 @@ internal sealed class SettingsStore : SettingsStoreBase {
     }
 
     public override FormulaValue GetObject(string aKey, bool aThrowIfUnset) {
-        TaxLot entry = entries[aKey];
+        ScopeEntry entry = entries[aKey];
         // Only a non-writable entry still at the default counts as unset; a writable entry returns
         // its value even if it is the default.
-        if (!entry.IsClosed && entry.Ticker == Defaults2.DefaultKind) {
+        if (!entry.IsMutable && entry.Value == Defaults2.DefaultKind) {
             if (aThrowIfUnset)
                 throw new ValidationFailedException(GetEngine().GetReferenceError(), StringResolver.GetString(-997459312));
             return Defaults2.DefaultKind;
         }
-        return entry.Ticker;
+        return entry.Value;
     }
 
     public override bool RemoveKey(string aKey) {
-        TaxLot entry;
+        ScopeEntry entry;
         // A missing key reports success, as if already removed.
         if (!entries.TryGetValue(aKey, out entry))
             return true;
-        if (!entry.IsShort)
+        if (!entry.IsDeletable)
             return false;
         entries.Remove(aKey);
         return true;
@@ -72,15 +72,15 @@ internal sealed class SettingsStore : SettingsStoreBase {
     /// one.
     /// </summary>
     public void AddUnsetEntry(string aKey) {
-        TaxLot entry = new TaxLot();
-        entry.Ticker = Defaults2.DefaultKind;
-        entry.IsClosed = false;
-        entry.IsShort = false;
+        ScopeEntry entry = new ScopeEntry();
+        entry.Value = Defaults2.DefaultKind;
+        entry.IsMutable = false;
+        entry.IsDeletable = false;
         entries.Add(aKey, entry);
     }
 
     public void UpdateValue(string aKey, FormulaValue aValue) {
-        entries[aKey].Ticker = aValue;
+        entries[aKey].Value = aValue;
     }
 
     public override string[] GetKeys() {

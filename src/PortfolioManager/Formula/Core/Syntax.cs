@@ -393,13 +393,13 @@ internal sealed class EvaluationResult2
     public static EvaluationResult2 Error(ExceptionDispatchInfo errorInfo) => new EvaluationResult2(ResultKind.Error, null, null, null, errorInfo);
 }
 
-/// <summary>One entry of a declarative scope: its value (Ticker), whether it may be written
-/// (IsClosed) and whether it may be removed (IsShort).</summary>
-internal sealed class TaxLot
+/// <summary>One entry of a declarative scope: its value (Value), whether it may be written
+/// (IsMutable) and whether it may be removed (IsDeletable).</summary>
+internal sealed class ScopeEntry
 {
-    public FormulaValue Ticker;
-    public bool IsShort;
-    public bool IsClosed;
+    public FormulaValue Value;
+    public bool IsDeletable;
+    public bool IsMutable;
 }
 
 /// <summary>Whether the region being stepped through is included (RuleResolver).</summary>
