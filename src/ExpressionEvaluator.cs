@@ -513,7 +513,7 @@ internal sealed class ExpressionEvaluator
                     // original.
                     ProviderChain scope = ProviderChain.CreateRoot(_engine, previous);
 
-                    scope.GetItem().SetBool(handler.Key.label, false);
+                    scope.GetItem().CreateBinding(handler.Key.label, false);
                     scope.GetItem().SetObject(handler.Key.label, thrown, false);
 
                     _engine.Scopes().SetCurrent(scope);

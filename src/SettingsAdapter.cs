@@ -21,11 +21,11 @@ internal sealed class SettingsAdapter : SettingsStoreBase
         return this.property.HasProperty(key);
     }
 
-    public override void SetBool(string key, bool value = true)
+    public override void CreateBinding(string key, bool deletable = true)
     {
         // The new property is defined on the object itself and replaces any earlier value under
         // that key.
-        this.property.DefineOwnProperty(key, new BindingBase(Defaults2.DefaultKind, true, true, value), true);
+        this.property.DefineOwnProperty(key, new BindingBase(Defaults2.DefaultKind, true, true, deletable), true);
     }
 
     public override void SetObject(string key, FormulaValue newValue, bool throwOnError)

@@ -14,10 +14,10 @@ internal sealed class SettingsStore : SettingsStoreBase {
     }
 
     /// <summary>
-    /// Despite its name, this adds a new writable entry holding the default value; Add throws if
+    /// Adds a new writable entry holding the default value; Add throws if
     /// the key already exists.
     /// </summary>
-    public override void SetBool(string aKey, bool aRemovable = false) {
+    public override void CreateBinding(string aKey, bool aRemovable = false) {
         ScopeEntry entry = new ScopeEntry();
         entry.Value = Defaults2.DefaultKind;
         entry.IsDeletable = aRemovable;

@@ -8,7 +8,7 @@ internal abstract class SettingsStoreBase : ScriptObject {
 
 	public abstract bool ContainsKey(string key);
 
-	public abstract void SetBool(string key, bool value);
+	public abstract void CreateBinding(string key, bool deletable);
 
 	public abstract void SetObject(string key, FormulaValue value, bool overwrite);
 

@@ -680,7 +680,7 @@ public sealed partial class FormulaEngine
             {
                 if (!store.ContainsKey(names[i]))
                 {
-                    store.SetBool(names[i], false);
+                    store.CreateBinding(names[i], false);
                 }
 
                 store.SetObject(names[i], ArrayExtensions.GetAt(arguments, i), strict);
@@ -694,7 +694,7 @@ public sealed partial class FormulaEngine
                 string name = declaration.Document.label;
                 if (!store.ContainsKey(name))
                 {
-                    store.SetBool(name, kind == DeclarationKind.Eval);
+                    store.CreateBinding(name, kind == DeclarationKind.Eval);
                 }
 
                 store.SetObject(name, (FormulaValue)CreateFunction(declaration, Scopes().Current()), strict);
@@ -710,7 +710,7 @@ public sealed partial class FormulaEngine
                     string name = declarator.Key.label;
                     if (!store.ContainsKey(name))
                     {
-                        store.SetBool(name, kind == DeclarationKind.Eval);
+                        store.CreateBinding(name, kind == DeclarationKind.Eval);
                         store.SetObject(name, FormulaValue.Undefined, strict);
                     }
                 }
