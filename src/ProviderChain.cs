@@ -2,16 +2,16 @@ using PortfolioManager;
 
 internal sealed class ProviderChain
 {
-    private readonly SettingsStoreBase descriptor;
+    private readonly SettingsStoreBase store;
     private readonly ProviderChain parent;
 
-    public ProviderChain(SettingsStoreBase descriptor, ProviderChain parent)
+    public ProviderChain(SettingsStoreBase store, ProviderChain parent)
     {
-        this.descriptor = descriptor;
+        this.store = store;
         this.parent = parent;
     }
 
-    public SettingsStoreBase GetItem() => descriptor;
+    public SettingsStoreBase GetItem() => store;
 
     public ProviderChain GetNext() => parent;
 
@@ -19,18 +19,18 @@ internal sealed class ProviderChain
     /// Walks from this link towards the root and uses the first store that has the property. If no
     /// store has it, or the chain is null, the request falls back to the default kind.
     /// </summary>
-    public static CachedItemRequest ResolveType(ProviderChain chain, string propertyName, bool loadForUpdating)
+    public static CachedItemRequest ResolveReference(ProviderChain chain, string propertyName, bool strict)
     {
         if (chain == null)
-            return new CachedItemRequest(Defaults2.DefaultKind, propertyName, loadForUpdating);
+            return new CachedItemRequest(Defaults2.DefaultKind, propertyName, strict);
         if (chain.GetItem().ContainsKey(propertyName))
-            return new CachedItemRequest((FormulaValue)(ScriptObject)chain.GetItem(), propertyName, loadForUpdating);
+            return new CachedItemRequest((FormulaValue)chain.GetItem(), propertyName, strict);
         if (chain.GetNext() == null)
-            return new CachedItemRequest(Defaults2.DefaultKind, propertyName, loadForUpdating);
-        return ResolveType(chain.GetNext(), propertyName, loadForUpdating);
+            return new CachedItemRequest(Defaults2.DefaultKind, propertyName, strict);
+        return ResolveReference(chain.GetNext(), propertyName, strict);
     }
 
-    public static ProviderChain CreateRoot(FormulaEngine resolver, ProviderChain parent) => new ProviderChain(new SettingsStore(resolver), parent);
+    public static ProviderChain CreateRoot(FormulaEngine engine, ProviderChain parent) => new ProviderChain(new SettingsStore(engine), parent);
 
-    public static ProviderChain CreateWrapped(FormulaEngine resolver, ScriptObject session, ProviderChain parent, bool loadForUpdating) => new ProviderChain(new SettingsAdapter(resolver, session, loadForUpdating), parent);
+    public static ProviderChain CreateWrapped(FormulaEngine engine, ScriptObject scriptObject, ProviderChain parent, bool provideRootObject) => new ProviderChain(new SettingsAdapter(engine, scriptObject, provideRootObject), parent);
 }

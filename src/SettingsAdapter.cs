@@ -5,32 +5,32 @@ using System.Linq;
 /// </summary>
 internal sealed class SettingsAdapter : SettingsStoreBase
 {
-    private readonly ScriptObject property;
+    private readonly ScriptObject scriptObject;
 
-    private readonly bool isEqual;
+    private readonly bool provideRootObject;
 
-    public SettingsAdapter(FormulaEngine engine, ScriptObject property, bool editedCheck) : base(engine)
+    public SettingsAdapter(FormulaEngine engine, ScriptObject scriptObject, bool provideRootObject) : base(engine)
     {
-        this.property = property;
+        this.scriptObject = scriptObject;
 
-        isEqual = editedCheck;
+        this.provideRootObject = provideRootObject;
     }
 
     public override bool ContainsKey(string key)
     {
-        return this.property.HasProperty(key);
+        return this.scriptObject.HasProperty(key);
     }
 
     public override void CreateBinding(string key, bool deletable = true)
     {
         // The new property is defined on the object itself and replaces any earlier value under
         // that key.
-        this.property.DefineOwnProperty(key, new BindingBase(Defaults2.DefaultKind, true, true, deletable), true);
+        this.scriptObject.DefineOwnProperty(key, new BindingBase(Defaults2.DefaultKind, true, true, deletable), true);
     }
 
     public override void SetObject(string key, FormulaValue newValue, bool throwOnError)
     {
-        this.property.Put(key, newValue, throwOnError);
+        this.scriptObject.Put(key, newValue, throwOnError);
     }
 
     /// <summary>
@@ -39,9 +39,9 @@ internal sealed class SettingsAdapter : SettingsStoreBase
     /// </summary>
     public override FormulaValue GetObject(string key, bool throwIfMissing)
     {
-        if (this.property.HasProperty(key))
+        if (this.scriptObject.HasProperty(key))
         {
-            return this.property.Get(key);
+            return this.scriptObject.Get(key);
         }
 
         if (throwIfMissing)
@@ -54,15 +54,15 @@ internal sealed class SettingsAdapter : SettingsStoreBase
 
     public override bool RemoveKey(string key)
     {
-        return this.property.Delete(key, false);
+        return this.scriptObject.Delete(key, false);
     }
 
     public override FormulaValue GetRootObject()
     {
         // The wrapped object is handed out as the root only when the constructor flag was true.
-        if (isEqual)
+        if (provideRootObject)
         {
-            return new FormulaValue(this.property);
+            return new FormulaValue(this.scriptObject);
         }
 
         return Defaults2.DefaultKind;
@@ -71,9 +71,9 @@ internal sealed class SettingsAdapter : SettingsStoreBase
     public override string[] GetKeys()
     {
         // With no property object the key list is empty rather than an error.
-        if (this.property != null)
+        if (this.scriptObject != null)
         {
-            return this.property.GetOwnProperties().Select(pair => pair.Key).ToArray();
+            return this.scriptObject.GetOwnProperties().Select(pair => pair.Key).ToArray();
         }
 
         return new string[0];

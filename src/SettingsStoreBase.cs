@@ -1,6 +1,6 @@
 /// <summary>
-/// An abstract key-value store. The create flag of GetObject and the overwrite flag of SetObject
-/// control whether missing keys are added and existing keys replaced.
+/// An abstract key-value store. The throwIfMissing flag of GetObject and the throwOnError flag of
+/// SetObject control whether a missing key and a refused write throw.
 /// </summary>
 internal abstract class SettingsStoreBase : ScriptObject {
 	protected SettingsStoreBase(FormulaEngine engine) : base(engine) {
@@ -10,9 +10,9 @@ internal abstract class SettingsStoreBase : ScriptObject {
 
 	public abstract void CreateBinding(string key, bool deletable);
 
-	public abstract void SetObject(string key, FormulaValue value, bool overwrite);
+	public abstract void SetObject(string key, FormulaValue value, bool throwOnError);
 
-	public abstract FormulaValue GetObject(string key, bool create);
+	public abstract FormulaValue GetObject(string key, bool throwIfMissing);
 
 	public abstract bool RemoveKey(string key);
 

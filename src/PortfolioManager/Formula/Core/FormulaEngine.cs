@@ -246,7 +246,7 @@ public sealed partial class FormulaEngine
         LabelledItem identifier = node as LabelledItem;
         if (identifier != null)
         {
-            return ProviderChain.ResolveType(Scopes().Current(), identifier.label, Scopes().IsStrict());
+            return ProviderChain.ResolveReference(Scopes().Current(), identifier.label, Scopes().IsStrict());
         }
 
         ValueCell literal = node as ValueCell;
