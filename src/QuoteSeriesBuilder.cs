@@ -27,12 +27,10 @@ public sealed class QuoteSeriesBuilder
                 {
                     // The projection is lazy, so the field switch and any invalid enum exception
                     // run only when the table enumerates the series.
-                    IEnumerable<TrackedValue<double>> range = q.AsReadOnlyList().Select(p =>
+                    IEnumerable<TrackedValue<double>> range = q.AsReadOnlyList().Select(quote =>
                     {
-                        IReadOnlyQuote quote = p;
-                        PriceField pType = priceType;
                         double price;
-                        switch (pType)
+                        switch (priceType)
                         {
                             case PriceField.High:
                                 price = quote.High;
@@ -47,9 +45,9 @@ public sealed class QuoteSeriesBuilder
                                 price = quote.Open;
                                 break;
                             default:
-                                throw new InvalidEnumException(pType, StringResolver.GetString(-997538318));
+                                throw new InvalidEnumException(priceType, StringResolver.GetString(-997538318));
                         }
-                        return new TrackedValue<double>(p.DateTime, price);
+                        return new TrackedValue<double>(quote.DateTime, price);
                     });
                     map.Add(s, range);
                 } else
