@@ -36,7 +36,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         context.SetExtensible(false);
         context.SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
         context.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
-        context.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)engine.GetObjectConstructor().GetPrototypeObject(), false, false, false);
+        context.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)engine.GetObjectConstructor().GetPrototypeObject(), false, false, false);
         return context;
     }
 

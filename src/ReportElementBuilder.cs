@@ -20,13 +20,13 @@ internal sealed partial class ReportElementBuilder : ArgumentFunction, IExpressi
         builder.SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
         builder.SetRootElement(TextNormalizer.CreatePrototype(engine, builder));
         builder.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
-        builder.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)builder.GetRootElement(), false, false, false);
+        builder.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)builder.GetRootElement(), false, false, false);
         return builder;
     }
 
     public void AddJoinFunction()
     {
-        DefineProperty(StringResolver.GetString(-997466391), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>(CharCodesToText), 1), true, false, true);
+        DefineProperty(StringResolver.GetString(-997466391), (FormulaValue)new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>(CharCodesToText), 1), true, false, true);
     }
 
     /// <summary>

@@ -25,11 +25,11 @@ internal sealed partial class FunctionLibrary : ArgumentFunction
     {
         // The methods are writable and configurable but not enumerable. The second number passed
         // to the delegates for apply, call and bind is their declared argument count.
-        AddProperty(StringResolver.GetString(-997473005), (FormulaValue)(ScriptObject)Engine().FunctionConstructor(), true, false, true);
-        AddProperty(StringResolver.GetString(-997472990), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(Engine(), FunctionToString), true, false, true);
-        AddProperty(StringResolver.GetString(-997469196), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(Engine(), Apply, 2), true, false, true);
-        AddProperty(StringResolver.GetString(-997469216), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(Engine(), Call, 1), true, false, true);
-        AddProperty(StringResolver.GetString(-997469219), (FormulaValue)(ScriptObject)new DelegateFormulaFunction(Engine(), Bind, 1), true, false, true);
+        AddProperty(StringResolver.GetString(-997473005), (FormulaValue)Engine().FunctionConstructor(), true, false, true);
+        AddProperty(StringResolver.GetString(-997472990), (FormulaValue)new DelegateFormulaFunction(Engine(), FunctionToString), true, false, true);
+        AddProperty(StringResolver.GetString(-997469196), (FormulaValue)new DelegateFormulaFunction(Engine(), Apply, 2), true, false, true);
+        AddProperty(StringResolver.GetString(-997469216), (FormulaValue)new DelegateFormulaFunction(Engine(), Call, 1), true, false, true);
+        AddProperty(StringResolver.GetString(-997469219), (FormulaValue)new DelegateFormulaFunction(Engine(), Bind, 1), true, false, true);
     }
 
     private FormulaValue Bind(FormulaValue thisValue, FormulaValue[] arguments)
@@ -64,9 +64,9 @@ internal sealed partial class FunctionLibrary : ArgumentFunction
         // Both accessors of these two properties are the engine's throw-type-error function and
         // are not configurable. Reading or writing them on a bound function always raises a type
         // error.
-        bound.DefineOwnProperty(StringResolver.GetString(-997473152), new BindingBase((FormulaValue)(ScriptObject)thrower, (FormulaValue)(ScriptObject)thrower, false, false), false);
-        bound.DefineOwnProperty(StringResolver.GetString(-997473098), new BindingBase((FormulaValue)(ScriptObject)thrower, (FormulaValue)(ScriptObject)thrower, false, false), false);
-        return (FormulaValue)(ScriptObject)bound;
+        bound.DefineOwnProperty(StringResolver.GetString(-997473152), new BindingBase((FormulaValue)thrower, (FormulaValue)thrower, false, false), false);
+        bound.DefineOwnProperty(StringResolver.GetString(-997473098), new BindingBase((FormulaValue)thrower, (FormulaValue)thrower, false, false), false);
+        return (FormulaValue)bound;
     }
 
     private FormulaValue FunctionToString(FormulaValue thisValue, FormulaValue[] arguments)
