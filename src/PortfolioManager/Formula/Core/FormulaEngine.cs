@@ -263,9 +263,9 @@ public sealed partial class FormulaEngine
         if (node is BinaryNode) return EvaluateBinary((BinaryNode)node);
         if (node is MemberNode) return EvaluateMember((MemberNode)node);
         if (node is ItemSequence) return EvaluateCall((ItemSequence)node);
-        if (node is ResultCodeMap) return EvaluateAssignment((ResultCodeMap)node);
-        if (node is StatusParser) return EvaluateLogical((StatusParser)node);
-        if (node is ValueKindParser) return EvaluateUnary((ValueKindParser)node);
+        if (node is AssignmentNode) return EvaluateAssignment((AssignmentNode)node);
+        if (node is LogicalNode) return EvaluateLogical((LogicalNode)node);
+        if (node is UnaryNode) return EvaluateUnary((UnaryNode)node);
         if (node is UpdateNode) return EvaluateUpdate((UpdateNode)node);
 
         ReferenceTriple conditional = node as ReferenceTriple;
@@ -466,24 +466,24 @@ public sealed partial class FormulaEngine
         }
     }
 
-    private object EvaluateAssignment(ResultCodeMap node)
+    private object EvaluateAssignment(AssignmentNode node)
     {
-        PortfolioManager.CachedItemRequest target = Evaluate(node.retry) as PortfolioManager.CachedItemRequest;
+        PortfolioManager.CachedItemRequest target = Evaluate(node.Target) as PortfolioManager.CachedItemRequest;
         if (target == null)
         {
             throw new ValidationFailedException(GetReferenceError(), "Invalid left-hand side in assignment");
         }
 
         FormulaValue value;
-        if (node.result == ResultCode.Code0)
+        if (node.Operator == AssignmentOperatorKind.Assign)
         {
-            value = Resolve(Evaluate(node.fallback));
+            value = Resolve(Evaluate(node.Value));
         }
         else
         {
             FormulaValue current = Resolve(target);
-            FormulaValue operand = Resolve(Evaluate(node.fallback));
-            value = ApplyBinary(CompoundOperators[(int)node.result], current, operand);
+            FormulaValue operand = Resolve(Evaluate(node.Value));
+            value = ApplyBinary(CompoundOperators[(int)node.Operator], current, operand);
         }
 
         Assign(target, value);
@@ -492,16 +492,16 @@ public sealed partial class FormulaEngine
 
     private static readonly string[] CompoundOperators = { "=", "+", "-", "*", "/", "%", "&", "|", "^", "<<", ">>", ">>>" };
 
-    private object EvaluateLogical(StatusParser node)
+    private object EvaluateLogical(LogicalNode node)
     {
-        FormulaValue left = Resolve(Evaluate(node.secondary));
+        FormulaValue left = Resolve(Evaluate(node.Left));
         bool truthy = ValueConverter2.IsTruthy(left);
-        if (node.primary == TypeStatus.Active ? !truthy : truthy)
+        if (node.Operator == LogicalOperatorKind.And ? !truthy : truthy)
         {
             return left;
         }
 
-        return Resolve(Evaluate(node.tertiary));
+        return Resolve(Evaluate(node.Right));
     }
 
     private object EvaluateBinary(BinaryNode node)
@@ -551,11 +551,11 @@ public sealed partial class FormulaEngine
         }
     }
 
-    private object EvaluateUnary(ValueKindParser node)
+    private object EvaluateUnary(UnaryNode node)
     {
-        if (node.Kind == ValueKind.TimeSpan)
+        if (node.Operator == UnaryOperatorKind.TypeOf)
         {
-            object operand = Evaluate(node.Parent);
+            object operand = Evaluate(node.Operand);
             PortfolioManager.CachedItemRequest reference = operand as PortfolioManager.CachedItemRequest;
             if (reference != null && reference.IsUnresolvable())
             {
@@ -565,9 +565,9 @@ public sealed partial class FormulaEngine
             return TypeName(Resolve(operand));
         }
 
-        if (node.Kind == ValueKind.OrderedPair)
+        if (node.Operator == UnaryOperatorKind.Delete)
         {
-            PortfolioManager.CachedItemRequest reference = Evaluate(node.Parent) as PortfolioManager.CachedItemRequest;
+            PortfolioManager.CachedItemRequest reference = Evaluate(node.Operand) as PortfolioManager.CachedItemRequest;
             if (reference == null || reference.IsUnresolvable())
             {
                 return (FormulaValue)true;
@@ -582,19 +582,19 @@ public sealed partial class FormulaEngine
             return (FormulaValue)ValueConverter2.ToScriptObject(this, reference.GetItem()).Delete(reference.GetName(), reference.IsStrict());
         }
 
-        FormulaValue value = Resolve(Evaluate(node.Parent));
-        switch (node.Kind)
+        FormulaValue value = Resolve(Evaluate(node.Operand));
+        switch (node.Operator)
         {
-            case ValueKind.Void:
+            case UnaryOperatorKind.Plus:
                 return value.IsDecimal() ? value : (FormulaValue)ValueConverter2.ToNumber(value);
-            case ValueKind.Number:
+            case UnaryOperatorKind.Minus:
                 if (value.IsDecimal()) return (FormulaValue)(-value.GetDecimal());
                 return (FormulaValue)(-ValueConverter2.ToNumber(value));
-            case ValueKind.DateTime:
+            case UnaryOperatorKind.BitwiseNot:
                 return (FormulaValue)(double)~ValueConverter2.ToInt32(value);
-            case ValueKind.String:
+            case UnaryOperatorKind.Not:
                 return (FormulaValue)!ValueConverter2.IsTruthy(value);
-            case ValueKind.Boolean:
+            case UnaryOperatorKind.Void:
                 return FormulaValue.Undefined;
             default:
                 throw new ValidationFailedException(GetSyntaxError(), "Unsupported unary operator");

@@ -753,10 +753,10 @@ public sealed class FormulaParser
         }
 
         Next();
-        ResultCodeMap assignment = new ResultCodeMap { Context = FormulaNodeKind.AssignmentExpression, Config = left.Config };
-        assignment.result = (ResultCode)op;
-        assignment.retry = left;
-        assignment.fallback = ParseAssignment();
+        AssignmentNode assignment = new AssignmentNode { Context = FormulaNodeKind.AssignmentExpression, Config = left.Config };
+        assignment.Operator = (AssignmentOperatorKind)op;
+        assignment.Target = left;
+        assignment.Value = ParseAssignment();
         return assignment;
     }
 
@@ -795,10 +795,10 @@ public sealed class FormulaParser
             ComponentBase right = ParseBinary(precedence + 1);
             if (token.Label == "&&" || token.Label == "||")
             {
-                StatusParser logical = new StatusParser { Context = FormulaNodeKind.LogicalExpression, Config = left.Config };
-                logical.primary = token.Label == "&&" ? TypeStatus.Active : TypeStatus.Inactive;
-                logical.secondary = left;
-                logical.tertiary = right;
+                LogicalNode logical = new LogicalNode { Context = FormulaNodeKind.LogicalExpression, Config = left.Config };
+                logical.Operator = token.Label == "&&" ? LogicalOperatorKind.And : LogicalOperatorKind.Or;
+                logical.Left = left;
+                logical.Right = right;
                 left = logical;
             }
             else
@@ -819,14 +819,14 @@ public sealed class FormulaParser
             return new UpdateNode { Context = FormulaNodeKind.UpdateExpression, Config = operand.Config, Increment = token.Label == "++", Prefix = true, Operand = operand };
         }
 
-        ValueKind kind;
+        UnaryOperatorKind kind;
         if (UnaryKind(token, out kind))
         {
-            ValueKindParser unary = Start<ValueKindParser>(FormulaNodeKind.UnaryExpression);
+            UnaryNode unary = Start<UnaryNode>(FormulaNodeKind.UnaryExpression);
             Next();
-            unary.Kind = kind;
-            unary.IsResolved = true;
-            unary.Parent = ParseUnary();
+            unary.Operator = kind;
+            unary.Prefix = true;
+            unary.Operand = ParseUnary();
             return unary;
         }
 
@@ -834,19 +834,19 @@ public sealed class FormulaParser
         return expression;
     }
 
-    private static bool UnaryKind(ExportOptions token, out ValueKind kind)
+    private static bool UnaryKind(ExportOptions token, out UnaryOperatorKind kind)
     {
-        kind = ValueKind.Void;
+        kind = UnaryOperatorKind.Plus;
         if (token.Source != ExportSource.Punctuator && token.Source != ExportSource.Keyword) return false;
         switch (token.Label)
         {
-            case "+": kind = ValueKind.Void; return true;
-            case "-": kind = ValueKind.Number; return true;
-            case "~": kind = ValueKind.DateTime; return true;
-            case "!": kind = ValueKind.String; return true;
-            case "delete": kind = ValueKind.OrderedPair; return true;
-            case "void": kind = ValueKind.Boolean; return true;
-            case "typeof": kind = ValueKind.TimeSpan; return true;
+            case "+": kind = UnaryOperatorKind.Plus; return true;
+            case "-": kind = UnaryOperatorKind.Minus; return true;
+            case "~": kind = UnaryOperatorKind.BitwiseNot; return true;
+            case "!": kind = UnaryOperatorKind.Not; return true;
+            case "delete": kind = UnaryOperatorKind.Delete; return true;
+            case "void": kind = UnaryOperatorKind.Void; return true;
+            case "typeof": kind = UnaryOperatorKind.TypeOf; return true;
             default: return false;
         }
     }

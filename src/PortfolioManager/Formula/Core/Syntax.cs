@@ -48,44 +48,44 @@ public enum FormulaNodeKind
 }
 
 /// <summary>Assignment operators, in the order =, +=, -=, *=, /=, %=, &amp;=, |=, ^=, &lt;&lt;=, &gt;&gt;=, &gt;&gt;&gt;=.</summary>
-internal enum ResultCode
+internal enum AssignmentOperatorKind
 {
-    Code0,
-    Code1,
-    Code2,
-    Code3,
-    Code4,
-    Code5,
-    Code6,
-    Code7,
-    Code8,
-    Code9,
-    Code10,
-    Code11
+    Assign,
+    AddAssign,
+    SubtractAssign,
+    MultiplyAssign,
+    DivideAssign,
+    ModuloAssign,
+    BitwiseAndAssign,
+    BitwiseOrAssign,
+    BitwiseXorAssign,
+    LeftShiftAssign,
+    RightShiftAssign,
+    UnsignedRightShiftAssign
 }
 
-/// <summary>Logical operators: Active is &amp;&amp;, Inactive is ||.</summary>
-internal enum TypeStatus
+/// <summary>Logical operators: And is &amp;&amp;, Or is ||.</summary>
+internal enum LogicalOperatorKind
 {
-    Active,
-    Inactive
+    And,
+    Or
 }
 
 /// <summary>
-/// Unary operators, in the order the parser reads them: Void +, Number -, List ++, Dictionary --,
-/// DateTime ~, String !, OrderedPair delete, Boolean void, TimeSpan typeof.
+/// Unary operators, in the order the parser reads them: Plus +, Minus -, Increment ++, Decrement --,
+/// BitwiseNot ~, Not !, Delete delete, Void void, TypeOf typeof.
 /// </summary>
-internal enum ValueKind
+internal enum UnaryOperatorKind
 {
+    Plus,
+    Minus,
+    Increment,
+    Decrement,
+    BitwiseNot,
+    Not,
+    Delete,
     Void,
-    Number,
-    List,
-    Dictionary,
-    DateTime,
-    String,
-    OrderedPair,
-    Boolean,
-    TimeSpan
+    TypeOf
 }
 
 /// <summary>A line and column in formula text: Code is the line, Name the column.</summary>

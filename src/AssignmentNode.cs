@@ -1,51 +1,51 @@
 using System;
 
-internal sealed class ResultCodeMap : ComponentBase {
-  public ResultCode result;
-  public ComponentBase retry;
-  public ComponentBase fallback;
+internal sealed class AssignmentNode : ComponentBase {
+  public AssignmentOperatorKind Operator;
+  public ComponentBase Target;
+  public ComponentBase Value;
 
   /// <summary>
-  /// Maps result text to a ResultCode by exact, case-sensitive comparison against resolved strings,
+  /// Maps result text to an AssignmentOperatorKind by exact, case-sensitive comparison against resolved strings,
   /// checked in order; the first match wins. Any unmatched text, including null, throws
   /// ArgumentOutOfRangeException with the text appended to the message.
   /// </summary>
-  public static ResultCode ParseResultCode(string text) {
+  public static AssignmentOperatorKind ParseResultCode(string text) {
     if (text == StringResolver.GetString(-997466115)) {
-      return ResultCode.Code0;
+      return AssignmentOperatorKind.Assign;
     }
     if (text == StringResolver.GetString(-997466123)) {
-      return ResultCode.Code1;
+      return AssignmentOperatorKind.AddAssign;
     }
     if (text == StringResolver.GetString(-997466132)) {
-      return ResultCode.Code2;
+      return AssignmentOperatorKind.SubtractAssign;
     }
     if (text == StringResolver.GetString(-997466137)) {
-      return ResultCode.Code3;
+      return AssignmentOperatorKind.MultiplyAssign;
     }
     if (text == StringResolver.GetString(-997466146)) {
-      return ResultCode.Code4;
+      return AssignmentOperatorKind.DivideAssign;
     }
     if (text == StringResolver.GetString(-997466167)) {
-      return ResultCode.Code5;
+      return AssignmentOperatorKind.ModuloAssign;
     }
     if (text == StringResolver.GetString(-997466176)) {
-      return ResultCode.Code6;
+      return AssignmentOperatorKind.BitwiseAndAssign;
     }
     if (text == StringResolver.GetString(-997466181)) {
-      return ResultCode.Code7;
+      return AssignmentOperatorKind.BitwiseOrAssign;
     }
     if (text == StringResolver.GetString(-997466190)) {
-      return ResultCode.Code8;
+      return AssignmentOperatorKind.BitwiseXorAssign;
     }
     if (text == StringResolver.GetString(-997466195)) {
-      return ResultCode.Code9;
+      return AssignmentOperatorKind.LeftShiftAssign;
     }
     if (text == StringResolver.GetString(-997466201)) {
-      return ResultCode.Code10;
+      return AssignmentOperatorKind.RightShiftAssign;
     }
     if (text == StringResolver.GetString(-997466223)) {
-      return ResultCode.Code11;
+      return AssignmentOperatorKind.UnsignedRightShiftAssign;
     }
     throw new ArgumentOutOfRangeException(StringResolver.GetString(-997466230) + text);
   }

@@ -1,24 +1,24 @@
 using System;
 
-internal sealed class StatusParser : ComponentBase
+internal sealed class LogicalNode : ComponentBase
 {
-    public TypeStatus primary;
-    public ComponentBase secondary;
-    public ComponentBase tertiary;
+    public LogicalOperatorKind Operator;
+    public ComponentBase Left;
+    public ComponentBase Right;
 
     /// <summary>
     /// The comparison is exact and case-sensitive.
     /// </summary>
-    public static TypeStatus ParseStatus(string value)
+    public static LogicalOperatorKind ParseStatus(string value)
     {
         if (value == "Active")
         {
-            return TypeStatus.Active;
+            return LogicalOperatorKind.And;
         }
 
         if (value == "Inactive")
         {
-            return TypeStatus.Inactive;
+            return LogicalOperatorKind.Or;
         }
 
         // Any other value throws, and so does null.

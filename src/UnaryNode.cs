@@ -1,51 +1,51 @@
 using System;
 
-internal class ValueKindParser : ComponentBase
+internal class UnaryNode : ComponentBase
 {
-    public ValueKind Kind;
-    public ComponentBase Parent;
-    public bool IsResolved;
+    public UnaryOperatorKind Operator;
+    public ComponentBase Operand;
+    public bool Prefix;
 
     /// <summary>
     /// The comparison is exact and case-sensitive; any unmatched text, including null, throws.
     /// </summary>
-    public static ValueKind ParseKind(string text)
+    public static UnaryOperatorKind ParseKind(string text)
     {
         if (text == StringResolver.GetString(-997467258))
         {
-            return ValueKind.Void;
+            return UnaryOperatorKind.Plus;
         }
         if (text == StringResolver.GetString(-997469681))
         {
-            return ValueKind.Number;
+            return UnaryOperatorKind.Minus;
         }
         if (text == StringResolver.GetString(-997466970))
         {
-            return ValueKind.List;
+            return UnaryOperatorKind.Increment;
         }
         if (text == StringResolver.GetString(-997466991))
         {
-            return ValueKind.Dictionary;
+            return UnaryOperatorKind.Decrement;
         }
         if (text == StringResolver.GetString(-997467000))
         {
-            return ValueKind.DateTime;
+            return UnaryOperatorKind.BitwiseNot;
         }
         if (text == StringResolver.GetString(-997467008))
         {
-            return ValueKind.String;
+            return UnaryOperatorKind.Not;
         }
         if (text == StringResolver.GetString(-997466760))
         {
-            return ValueKind.OrderedPair;
+            return UnaryOperatorKind.Delete;
         }
         if (text == StringResolver.GetString(-997466761))
         {
-            return ValueKind.Boolean;
+            return UnaryOperatorKind.Void;
         }
         if (text == StringResolver.GetString(-997466784))
         {
-            return ValueKind.TimeSpan;
+            return UnaryOperatorKind.TypeOf;
         }
         throw new ArgumentOutOfRangeException(StringResolver.GetString(-997466785) + text);
     }
