@@ -14,6 +14,6 @@ public sealed class ExportOptions
     public Nullable<int> OptionalId;
     public int Position;
     public bool IsActive;
-    public CurrencyPair2 Mode;
+    public SourceRange Mode;
     public int Limit;
 }

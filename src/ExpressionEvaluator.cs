@@ -452,7 +452,7 @@ internal sealed class ExpressionEvaluator
             {
                 // The position carried by the exception is used when it has one; otherwise this
                 // statement's position is used.
-                CurrencyPair2 position = exception.GetErrors().HasValue() ? exception.GetErrors().Value : node.Position;
+                SourceRange position = exception.GetLocation().HasValue() ? exception.GetLocation().Value : node.Position;
                 return EvaluationResult2.Throw(exception.GetResult(), position);
             }
             catch (DivideByZeroException exception)

@@ -5,7 +5,7 @@ public class ModelBase
 {
     public FormulaNodeKind Context;
     public int[] Codes;
-    public CurrencyPair2 Config;
+    public SourceRange Config;
 
     public FormulaNodeKind NodeKind => Context;
 

@@ -9,7 +9,7 @@ internal sealed class TickerDescriptor
 {
     private string name;
 
-    private CurrencyPair2 feed;
+    private SourceRange feed;
 
     /// <summary>
     /// Open and close stay null until set; the constructor never assigns them.
@@ -46,12 +46,12 @@ internal sealed class TickerDescriptor
         }
     }
 
-    public CurrencyPair2 GetFeed()
+    public SourceRange GetFeed()
     {
         return feed;
     }
 
-    public void SetFeed(CurrencyPair2 value)
+    public void SetFeed(SourceRange value)
     {
         feed = value;
     }

@@ -1,59 +1,59 @@
 using System;
 
 /// <summary>
-/// Carries the formula result and the optional currency pair that a validation failure reports.
+/// Carries the formula result and the optional location that a validation failure reports.
 /// </summary>
 internal sealed class ValidationFailedException : Exception
 {
 	private readonly FormulaValue result;
 
-	private readonly OptionalValue<CurrencyPair2> currencyPair;
+	private readonly OptionalValue<SourceRange> location;
 
 	internal ValidationFailedException(IExpressionFactory function)
-		: this(function, default(OptionalValue<CurrencyPair2>))
+		: this(function, default(OptionalValue<SourceRange>))
 	{
 	}
 
 	internal ValidationFailedException(IExpressionFactory function, string message)
-		: this(function, default(OptionalValue<CurrencyPair2>), message)
+		: this(function, default(OptionalValue<SourceRange>), message)
 	{
 	}
 
-	internal ValidationFailedException(IExpressionFactory function, OptionalValue<CurrencyPair2> currencyPair)
+	internal ValidationFailedException(IExpressionFactory function, OptionalValue<SourceRange> location)
 		: base(string.Empty)
 	{
 		// The result comes from invoking the function with no arguments, while the exception
 		// message stays empty.
 		this.result = (FormulaValue)function.Resolve(ArrayExtensions.Empty);
-		this.currencyPair = currencyPair;
+		this.location = location;
 	}
 
-	internal ValidationFailedException(IExpressionFactory function, OptionalValue<CurrencyPair2> currencyPair, string message)
+	internal ValidationFailedException(IExpressionFactory function, OptionalValue<SourceRange> location, string message)
 		: base(message)
 	{
 		this.result = (FormulaValue)function.Resolve(new FormulaValue[] { (FormulaValue)message });
-		this.currencyPair = currencyPair;
+		this.location = location;
 	}
 
-	internal ValidationFailedException(FormulaValue result, OptionalValue<CurrencyPair2> currencyPair)
-		: base(BuildMessage(result, currencyPair))
+	internal ValidationFailedException(FormulaValue result, OptionalValue<SourceRange> location)
+		: base(BuildMessage(result, location))
 	{
 		this.result = result;
-		this.currencyPair = currencyPair;
+		this.location = location;
 	}
 
-	private static string BuildMessage(FormulaValue result, OptionalValue<CurrencyPair2> currencyPair)
+	private static string BuildMessage(FormulaValue result, OptionalValue<SourceRange> location)
 	{
 		// A result that is not an error gives an empty message.
 		if (!result.IsError())
 			return string.Empty;
 
 		string text = result.GetErrorList().Join(StringResolver.GetString(-997469449)).GetText();
-		// When a currency pair is present, the base currency's code and name are formatted into
-		// the message.
-		if (currencyPair.HasValue())
+		// When a location is present, its start's line and column are formatted into the
+		// message.
+		if (location.HasValue())
 		{
-			return string.Format(StringResolver.GetString(-997458069), text, currencyPair.Value.BaseCurrency.Code, currencyPair.Value.BaseCurrency.Name);
+			return string.Format(StringResolver.GetString(-997458069), text, location.Value.Start.Line, location.Value.Start.Column);
 		}
 
 		return text;
@@ -64,9 +64,9 @@ internal sealed class ValidationFailedException : Exception
 		return this.result;
 	}
 
-	public OptionalValue<CurrencyPair2> GetErrors()
+	public OptionalValue<SourceRange> GetLocation()
 	{
-		return this.currencyPair;
+		return this.location;
 	}
 
 	public override string ToString()

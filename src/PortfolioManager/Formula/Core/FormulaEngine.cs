@@ -180,7 +180,7 @@ public sealed partial class FormulaEngine
             EvaluationResult2 completion = statements.EvaluateBlock(program);
             if (completion.Kind() == ResultKind.Throw)
             {
-                throw new ValidationFailedException(completion.GetValue(), completion.Location() != null ? completion.Location() : default(OptionalValue<CurrencyPair2>));
+                throw new ValidationFailedException(completion.GetValue(), completion.Location() != null ? completion.Location() : default(OptionalValue<SourceRange>));
             }
 
             if (completion.Kind() == ResultKind.Error)

@@ -349,9 +349,9 @@ public sealed class FormulaParser
         T node = new T();
         node.Context = kind;
         node.Codes = new[] { token.Position, token.Position };
-        node.Config = new CurrencyPair2
+        node.Config = new SourceRange
         {
-            BaseCurrency = new SourcePosition(token.Limit, (token.OptionalId ?? 0) + 1),
+            Start = new SourcePosition(token.Limit, (token.OptionalId ?? 0) + 1),
             Source = sourceName
         };
         return node;
@@ -362,7 +362,7 @@ public sealed class FormulaParser
         LabelledItem node = new LabelledItem();
         node.Context = FormulaNodeKind.Identifier;
         node.label = name;
-        node.Config = new CurrencyPair2 { BaseCurrency = new SourcePosition(token.Limit, (token.OptionalId ?? 0) + 1), Source = sourceName };
+        node.Config = new SourceRange { Start = new SourcePosition(token.Limit, (token.OptionalId ?? 0) + 1), Source = sourceName };
         return node;
     }
 
@@ -555,7 +555,7 @@ public sealed class FormulaParser
             if (Accept("in"))
             {
                 ExpressionNode forIn = Start<ExpressionNode>(FormulaNodeKind.ForInStatement);
-                forIn.Config.BaseCurrency = new SourcePosition(start.Limit, (start.OptionalId ?? 0) + 1);
+                forIn.Config.Start = new SourcePosition(start.Limit, (start.OptionalId ?? 0) + 1);
                 forIn.Operand = init;
                 forIn.Left = ParseExpression();
                 Expect(")");
@@ -565,7 +565,7 @@ public sealed class FormulaParser
         }
 
         QueryNode node = Start<QueryNode>(FormulaNodeKind.ForStatement);
-        node.Config.BaseCurrency = new SourcePosition(start.Limit, (start.OptionalId ?? 0) + 1);
+        node.Config.Start = new SourcePosition(start.Limit, (start.OptionalId ?? 0) + 1);
         node.Owner = init;
         Expect(";");
         if (!Match(";")) node.Condition = ParseExpression();
@@ -615,12 +615,12 @@ public sealed class FormulaParser
         if (isBreak)
         {
             LinkedItem node = new LinkedItem { Reference = label, Context = FormulaNodeKind.BreakStatement };
-            node.Config = new CurrencyPair2 { BaseCurrency = new SourcePosition(start.Limit, (start.OptionalId ?? 0) + 1), Source = sourceName };
+            node.Config = new SourceRange { Start = new SourcePosition(start.Limit, (start.OptionalId ?? 0) + 1), Source = sourceName };
             return node;
         }
 
         ValueBinding2 next = new ValueBinding2 { Source = label, Context = FormulaNodeKind.ContinueStatement };
-        next.Config = new CurrencyPair2 { BaseCurrency = new SourcePosition(start.Limit, (start.OptionalId ?? 0) + 1), Source = sourceName };
+        next.Config = new SourceRange { Start = new SourcePosition(start.Limit, (start.OptionalId ?? 0) + 1), Source = sourceName };
         return next;
     }
 

@@ -88,32 +88,29 @@ internal enum UnaryOperatorKind
     TypeOf
 }
 
-/// <summary>A line and column in formula text: Code is the line, Name the column.</summary>
+/// <summary>A line and column in formula text.</summary>
 public sealed class SourcePosition
 {
     public SourcePosition(int line, int column)
     {
-        Code = line;
-        Name = column;
+        Line = line;
+        Column = column;
     }
 
-    public int Code { get; }
-    public int Name { get; }
-
-    public int Line => Code;
-    public int Column => Name;
+    public int Line { get; }
+    public int Column { get; }
 }
 
 /// <summary>Where a syntax node stands in the formula text.</summary>
-public sealed class CurrencyPair2
+public sealed class SourceRange
 {
-    public SourcePosition BaseCurrency;
-    public SourcePosition QuoteCurrency;
+    public SourcePosition Start;
+    public SourcePosition End;
     public string Source;
 
     /// <summary>The start and end, under the names the step hooks use.</summary>
-    public SourcePosition From => BaseCurrency;
-    public SourcePosition To => QuoteCurrency ?? BaseCurrency;
+    public SourcePosition From => Start;
+    public SourcePosition To => End ?? Start;
 }
 
 /// <summary>A node that has a text value (an identifier's name or a literal's text).</summary>
@@ -169,9 +166,9 @@ public class Expression2 : ModelBase
 {
     public string Text;
 
-    public CurrencyPair2 Position => Config;
+    public SourceRange Position => Config;
 
-    public CurrencyPair2 Range => Config;
+    public SourceRange Range => Config;
 }
 
 /// <summary>A comment found in the formula text.</summary>
@@ -358,10 +355,10 @@ internal sealed class EvaluationResult2
 {
     private readonly ResultKind kind;
     private readonly string label;
-    private readonly CurrencyPair2 location;
+    private readonly SourceRange location;
     private readonly ExceptionDispatchInfo errorInfo;
 
-    public EvaluationResult2(ResultKind kind, FormulaValue value, string label, CurrencyPair2 location = null, ExceptionDispatchInfo errorInfo = null)
+    public EvaluationResult2(ResultKind kind, FormulaValue value, string label, SourceRange location = null, ExceptionDispatchInfo errorInfo = null)
     {
         this.kind = kind;
         Value = value;
@@ -374,11 +371,11 @@ internal sealed class EvaluationResult2
 
     public ResultKind Kind() => kind;
     public string Label() => label;
-    public CurrencyPair2 Location() => location;
+    public SourceRange Location() => location;
     public ExceptionDispatchInfo ErrorInfo() => errorInfo;
 
     public FormulaValue GetValue() => Value ?? FormulaValue.Undefined;
-    public OptionalValue<CurrencyPair2> GetOptionalLocation() => location != null ? location : default(OptionalValue<CurrencyPair2>);
+    public OptionalValue<SourceRange> GetOptionalLocation() => location != null ? location : default(OptionalValue<SourceRange>);
 
     // Names the callers use for the members above.
     public ResultKind GetStatus() => kind;
@@ -389,7 +386,7 @@ internal sealed class EvaluationResult2
     public static EvaluationResult2 Break(string label) => new EvaluationResult2(ResultKind.Break, null, label);
     public static EvaluationResult2 Continue(string label) => new EvaluationResult2(ResultKind.Continue, null, label);
     public static EvaluationResult2 Return(FormulaValue value) => new EvaluationResult2(ResultKind.Return, value, null);
-    public static EvaluationResult2 Throw(FormulaValue value, CurrencyPair2 location) => new EvaluationResult2(ResultKind.Throw, value, null, location);
+    public static EvaluationResult2 Throw(FormulaValue value, SourceRange location) => new EvaluationResult2(ResultKind.Throw, value, null, location);
     public static EvaluationResult2 Error(ExceptionDispatchInfo errorInfo) => new EvaluationResult2(ResultKind.Error, null, null, null, errorInfo);
 }
 
