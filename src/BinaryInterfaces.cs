@@ -13,16 +13,16 @@ public interface IChunkReader : IDisposable {
 	byte[] ReadBlock();
 }
 
-public interface IPerformanceCounters {
-	void RecordEvent(IBinaryReader reader);
+public interface IStoredSection {
+	void Read(IBinaryReader reader);
 
-	void SaveEvents(IBinaryWriter writer);
+	void Write(IBinaryWriter writer);
 
-	long GetTotalBytes();
+	long GetBegin();
 
-	long GetPeakCount();
+	long GetEnd();
 
-	long GetElapsedTicks();
+	long GetLength();
 }
 
 /// <summary>

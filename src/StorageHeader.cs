@@ -6,7 +6,7 @@ using System.Text;
 /// Fixed header of a stored file: identifier, version, count and created and modified times,
 /// written as one checksummed block.
 /// </summary>
-public sealed class StorageHeader<T0> : IPerformanceCounters
+public sealed class StorageHeader<T0> : IStoredSection
 {
     private readonly IVersionedRecord<T0> record;
     
@@ -20,18 +20,18 @@ public sealed class StorageHeader<T0> : IPerformanceCounters
     
     private DateTime modifiedTime;
     
-    private long totalBytes;
+    private long begin;
     
-    private long peakCount;
+    private long end;
     
     /// <summary>
     /// Identifier and version start as the record's own, so a new header written right away matches
-    /// what RecordEvent expects.
+    /// what Read expects.
     /// </summary>
-    public StorageHeader(IVersionedRecord<T0> query) {
-        record = query;
-        SetIdentifier(query.GetIdentifier());
-        SetVersion(query.Version);
+    public StorageHeader(IVersionedRecord<T0> recordFormat) {
+        record = recordFormat;
+        SetIdentifier(recordFormat.GetIdentifier());
+        SetVersion(recordFormat.Version);
         Reset();
     }
 
@@ -69,21 +69,21 @@ public sealed class StorageHeader<T0> : IPerformanceCounters
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public long GetTotalBytes() => totalBytes;
+    public long GetBegin() => begin;
 
-    private void SetTotalBytes(long value) {
-        totalBytes = value;
+    private void SetBegin(long value) {
+        begin = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public long GetPeakCount() => peakCount;
+    public long GetEnd() => end;
 
-    private void SetPeakCount(long value) {
-        peakCount = value;
+    private void SetEnd(long value) {
+        end = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public long GetElapsedTicks() => GetPeakCount() - GetTotalBytes();
+    public long GetLength() => GetEnd() - GetBegin();
 
     /// <summary>
     /// Identifier and version are kept; only the counters and times go back to empty.
@@ -94,10 +94,10 @@ public sealed class StorageHeader<T0> : IPerformanceCounters
         SetModifiedTime(DateTime.MinValue);
     }
 
-    public void RecordEvent(IBinaryReader reader) {
+    public void Read(IBinaryReader reader) {
         // Start position is saved before reading so the header's size can be worked out
         // afterwards.
-        SetTotalBytes(reader.GetPosition());
+        SetBegin(reader.GetPosition());
 		using (IBinaryReader querySummaryReader = reader.ReadChecksummedPayload())
         {
             SetIdentifier(querySummaryReader.ReadGuid());
@@ -119,13 +119,13 @@ public sealed class StorageHeader<T0> : IPerformanceCounters
             SetCreatedTime(DateTime.FromBinary(querySummaryReader.ReadLong()));
             SetModifiedTime(DateTime.FromBinary(querySummaryReader.ReadLong()));
         }
-        SetPeakCount(reader.GetPosition());
+        SetEnd(reader.GetPosition());
     }
 
-    public void SaveEvents(IBinaryWriter writer) {
-        SetTotalBytes(writer.GetPosition());
+    public void Write(IBinaryWriter writer) {
+        SetBegin(writer.GetPosition());
 		// Fields are gathered in a memory buffer first so they can be written as one checksummed
-		// block; the order must match RecordEvent.
+		// block; the order must match Read.
 		using (var querySummaryWriter = new BinaryPayloadStream(new System.IO.MemoryStream()))
         {
             querySummaryWriter.WriteGuid(GetIdentifier());
@@ -136,6 +136,6 @@ public sealed class StorageHeader<T0> : IPerformanceCounters
             querySummaryWriter.Flush();
             writer.WriteChecksummedPayload(querySummaryWriter.ReadBlock());
         }
-        SetPeakCount(writer.GetPosition());
+        SetEnd(writer.GetPosition());
     }
 }

@@ -117,21 +117,21 @@ public sealed class TimeSeries<T> : IDisposable
 
     private void WriteHeaders()
     {
-        versionRecord.SaveEvents(store);
-        header.SaveEvents(store);
+        versionRecord.Write(store);
+        header.Write(store);
     }
 
     private void ReadHeaders()
     {
-        versionRecord.RecordEvent(store);
-        header.RecordEvent(store);
+        versionRecord.Read(store);
+        header.Read(store);
     }
 
     private void FlushHeader()
     {
         // Seeks past the version record so only the storage header is rewritten in place.
-        store.SetPosition(header.GetTotalBytes());
-        header.SaveEvents(store);
+        store.SetPosition(header.GetBegin());
+        header.Write(store);
     }
 
     private int CompareByTimestamp(T x, T y)
@@ -176,7 +176,7 @@ public sealed class TimeSeries<T> : IDisposable
     {
         // Offset of record index: header size plus fixed record size times index; records must all
         // have the same size.
-        return header.GetPeakCount() + recordFormat.GetSize() * index;
+        return header.GetEnd() + recordFormat.GetSize() * index;
     }
 
     private void SeekToIndex(long index)

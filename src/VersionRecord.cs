@@ -4,7 +4,7 @@ using System.IO;
 /// <summary>
 /// Reads and writes the workspace version, recording the stream positions before and after it.
 /// </summary>
-public sealed class VersionRecord : IPerformanceCounters
+public sealed class VersionRecord : IStoredSection
 {
     #region fields
 
@@ -32,14 +32,14 @@ public sealed class VersionRecord : IPerformanceCounters
 
     #region methods
 
-    public long GetTotalBytes() => _begin;
+    public long GetBegin() => _begin;
 
     private void SetBegin(long begin)
     {
         _begin = begin;
     }
 
-    public long GetPeakCount() => _end;
+    public long GetEnd() => _end;
 
     private void SetEnd(long end)
     {
@@ -49,9 +49,9 @@ public sealed class VersionRecord : IPerformanceCounters
     /// <summary>
     /// Bytes taken by the record: end position minus start position, e.g. 100 and 112 give 12.
     /// </summary>
-    public long GetElapsedTicks() => GetPeakCount() - GetTotalBytes();
+    public long GetLength() => GetEnd() - GetBegin();
 
-    public void SaveEvents(IBinaryWriter writer)
+    public void Write(IBinaryWriter writer)
     {
         SetBegin(writer.GetPosition());
         writer.WriteInt(WorkspaceVersionSignature);
@@ -59,7 +59,7 @@ public sealed class VersionRecord : IPerformanceCounters
         SetEnd(writer.GetPosition());
     }
 
-    public void RecordEvent(IBinaryReader reader)
+    public void Read(IBinaryReader reader)
     {
         SetBegin(reader.GetPosition());
         // The marker is read before the version, so a file lacking it fails before any version is

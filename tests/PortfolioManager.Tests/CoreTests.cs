@@ -210,23 +210,23 @@ namespace PortfolioManager.Tests
         {
             var file = new System.IO.MemoryStream();
             var store = new BinaryPayloadStream(file);
-            new VersionRecord(new Version(2, 1)).SaveEvents(store);
+            new VersionRecord(new Version(2, 1)).Write(store);
             store.WriteChecksummedPayload(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
 
             store.SetPosition(0);
             var read = new VersionRecord(null);
-            read.RecordEvent(store);
+            read.Read(store);
             Assert.Equal(new Version(2, 1), read.Version);
-            Assert.Equal(file.Length - 16, read.GetPeakCount());
+            Assert.Equal(file.Length - 16, read.GetEnd());
             var block = store.ReadChecksummedPayload();
             Assert.Equal(0x04030201, block.ReadInt());
 
             file.GetBuffer()[file.Length - 1] ^= 0xFF;
-            store.SetPosition(read.GetPeakCount());
+            store.SetPosition(read.GetEnd());
             Assert.Throws<System.IO.InvalidDataException>(() => store.ReadChecksummedPayload());
 
             var other = new BinaryPayloadStream(new System.IO.MemoryStream(new byte[16]));
-            Assert.Throws<System.IO.FileFormatException>(() => new VersionRecord(null).RecordEvent(other));
+            Assert.Throws<System.IO.FileFormatException>(() => new VersionRecord(null).Read(other));
         }
     }
 }

@@ -248,23 +248,23 @@ namespace PortfolioManager.Tests
             using (var stream = new BinaryPayloadStream(memory))
             {
                 stream.WriteInt(7);
-                written.SaveEvents(stream);
+                written.Write(stream);
                 stream.SetPosition(4);
                 var read = new StorageHeader<IQuote>(new QuoteRecordSerializer());
-                read.RecordEvent(stream);
+                read.Read(stream);
 
                 Assert.Equal(3, read.Count);
                 Assert.Equal(written.GetCreatedTime(), read.GetCreatedTime());
                 Assert.Equal(DateTimeKind.Local, read.GetModifiedTime().Kind);
                 Assert.Equal(new Version(1, 0), read.GetVersion());
                 // The header spans from where it starts to where the stream is left.
-                Assert.Equal(4, read.GetTotalBytes());
-                Assert.Equal(memory.Length, read.GetPeakCount());
+                Assert.Equal(4, read.GetBegin());
+                Assert.Equal(memory.Length, read.GetEnd());
 
                 // A changed byte in the block fails its checksum.
                 memory.GetBuffer()[20] ^= 1;
                 stream.SetPosition(4);
-                Assert.Throws<InvalidDataException>(() => read.RecordEvent(stream));
+                Assert.Throws<InvalidDataException>(() => read.Read(stream));
             }
         }
 
