@@ -73,8 +73,8 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     private static void SetCore(ServiceContainer serviceContainer, OpenTradeBaseObject openTradeBaseObject)
     {
         var now = DateTime.UtcNow;
-        var end = now.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfRealtimeDataToDownload);
-        var from = now.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfTickDataToDownload);
+        var realtimeFrom = now.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfRealtimeDataToDownload);
+        var tickFrom = now.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfTickDataToDownload);
 
         SubscriptionPlanner.SetEndOfDayCore(serviceContainer);
 
@@ -82,10 +82,10 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         if (openTradeBaseObject.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None)
         {
             serviceContainer.GetUserService().SetFlagged(true);
-            serviceContainer.GetUserService().SetPeriod(new DateTime[] { MathHelpers.Max(from, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
+            serviceContainer.GetUserService().SetPeriod(new DateTime[] { MathHelpers.Max(tickFrom, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
 
             serviceContainer.GetImportService().SetFlagged(true);
-            serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(end, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
+            serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(realtimeFrom, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
 
             return;
         }
@@ -93,13 +93,13 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         // For a sold trade, import gets single-point periods at the open time and at each close
         // time, each clamped to the realtime limit. These calls may run more than once on the same
         // container when a symbol has several trades.
-        serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(end, openTradeBaseObject.TransactionDateTime) });
+        serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(realtimeFrom, openTradeBaseObject.TransactionDateTime) });
 
         foreach (var openTradeQuantityObject in openTradeBaseObject.OpenTradeQuantityObjects)
         {
             foreach (var closeTradeQuantityObject in openTradeQuantityObject.CloseTradeQuantityObjects)
             {
-                serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(end, closeTradeQuantityObject.CloseTradeBaseObject.TransactionDateTime) });
+                serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(realtimeFrom, closeTradeQuantityObject.CloseTradeBaseObject.TransactionDateTime) });
             }
         }
     }
@@ -155,43 +155,43 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     {
         var db = new LazyDataContext(this.GetUserObjects(), false, false);
         var symbolSet = new HashSet<TickerObjectId>();
-        var otbo = db.GetOpenTradeQueryBuilder().GetAllOpenTrades().DatabaseModelObjectCollection;
+        var openTrades = db.GetOpenTradeQueryBuilder().GetAllOpenTrades().DatabaseModelObjectCollection;
         var unitOfWork = db.GetSessionProvider().GetUnitOfWork();
         // Prefetches tickers, quantities, close quantities and close trades in one pass, so the
         // loop below does not load each relation lazily row by row.
         var expressionList = new Expression<Func<OpenTradeBaseObject, object>>[4];
-        expressionList[0] = (otbo_1) => otbo_1.TickerBaseObject;
-        expressionList[1] = (otbo_1) => otbo_1.OpenTradeQuantityObjects;
-        expressionList[2] = (otbo_1) => CollectionExtensions.Each(otbo_1.OpenTradeQuantityObjects).CloseTradeQuantityObjects;
-        expressionList[3] = (otbo_1) => CollectionExtensions.Each(CollectionExtensions.Each(otbo_1.OpenTradeQuantityObjects).CloseTradeQuantityObjects).CloseTradeBaseObject;
-        UnitOfWorkExtensions.PreFetchWithPaths<OpenTradeBaseObject>(unitOfWork, otbo, expressionList);
+        expressionList[0] = (openTrade) => openTrade.TickerBaseObject;
+        expressionList[1] = (openTrade) => openTrade.OpenTradeQuantityObjects;
+        expressionList[2] = (openTrade) => CollectionExtensions.Each(openTrade.OpenTradeQuantityObjects).CloseTradeQuantityObjects;
+        expressionList[3] = (openTrade) => CollectionExtensions.Each(CollectionExtensions.Each(openTrade.OpenTradeQuantityObjects).CloseTradeQuantityObjects).CloseTradeBaseObject;
+        UnitOfWorkExtensions.PreFetchWithPaths<OpenTradeBaseObject>(unitOfWork, openTrades, expressionList);
 
-        foreach (var otbo_1 in otbo)
+        foreach (var openTrade in openTrades)
         {
-            var tickerObject = otbo_1.TickerBaseObject;
+            var tickerObject = openTrade.TickerBaseObject;
             var symbol = (TickerObjectId)tickerObject;
             var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
             {
                 clientContext.SetChannel(SubscriptionPlanner.DetermineDataSource(tickerObject));
-                clientContext.SetSession(SubscriptionPlanner.DetermineRealTimeIndicatorData(otbo_1));
+                clientContext.SetSession(SubscriptionPlanner.DetermineRealTimeIndicatorData(openTrade));
             }
             else
             {
-                SubscriptionPlanner.SetCore(clientContext.GetSession(), otbo_1);
+                SubscriptionPlanner.SetCore(clientContext.GetSession(), openTrade);
             }
             symbolSet.Add(symbol);
         }
 
-        var ccmo = db.GetCurrencyConversionMapProvider().GetMaps().DatabaseModelObjectCollection;
+        var conversionMaps = db.GetCurrencyConversionMapProvider().GetMaps().DatabaseModelObjectCollection;
         unitOfWork = db.GetSessionProvider().GetUnitOfWork();
         var currencyExpressionList = new Expression<Func<CurrencyConversionMapObject, object>>[1];
-        currencyExpressionList[0] = (ccmo_1) => ccmo_1.CurrencyPairTickerObject;
-        UnitOfWorkExtensions.PreFetchWithPaths<CurrencyConversionMapObject>(unitOfWork, ccmo, currencyExpressionList);
+        currencyExpressionList[0] = (conversionMap) => conversionMap.CurrencyPairTickerObject;
+        UnitOfWorkExtensions.PreFetchWithPaths<CurrencyConversionMapObject>(unitOfWork, conversionMaps, currencyExpressionList);
 
-        foreach (var ccmo_1 in ccmo)
+        foreach (var conversionMap in conversionMaps)
         {
-            var currencyPairTickerObject = ccmo_1.CurrencyPairTickerObject;
+            var currencyPairTickerObject = conversionMap.CurrencyPairTickerObject;
             var symbol = (TickerObjectId)(TickerBaseObject)currencyPairTickerObject;
             var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)currencyPairTickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
