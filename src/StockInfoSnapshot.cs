@@ -4,11 +4,11 @@
 /// </summary>
 public sealed class StockInfoSnapshot : FeedDescriptor
 {
-    private readonly IDividendStockInfo _customGridObject;
+    private readonly IDividendStockInfo _stockInfo;
 
-    public StockInfoSnapshot(int dataIndex, string message, IDividendStockInfo customGridObject) : base(dataIndex, message)
+    public StockInfoSnapshot(int dataIndex, string symbol, IDividendStockInfo stockInfo) : base(dataIndex, symbol)
     {
-        _customGridObject = customGridObject.CreateStockInfoDataCopy();
+        _stockInfo = stockInfo.CreateStockInfoDataCopy();
     }
 
     public override IDescribedTicker CreateBars()
@@ -18,6 +18,6 @@ public sealed class StockInfoSnapshot : FeedDescriptor
 
     public IDividendStockInfo GetStockInfo()
     {
-        return _customGridObject;
+        return _stockInfo;
     }
 }
