@@ -8,30 +8,30 @@ using InvocationMode = DeclarationKind;
 /// 1 a label, and returns that script's value.
 /// </summary>
 internal sealed class InvocationProxy : ArgumentFunction {
-    public InvocationProxy(FormulaEngine aModel, string[] aCode, ProviderChain aFunctionsDescriptor, bool aIsDebug)
-        : base(aModel, aCode, aFunctionsDescriptor, aIsDebug) {
+    public InvocationProxy(FormulaEngine engine, string[] aliases, ProviderChain category, bool isAggregate)
+        : base(engine, aliases, category, isAggregate) {
         SetPrototype(GetEngine().GetFunctionConstructor().GetPrototypeObject());
         DefineConstant(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
     }
 
-    public override FormulaValue Invoke(FormulaValue aValue, FormulaValue[] aArgument) {
-        FormulaValue result = InvokeCore(aValue, aArgument, false);
+    public override FormulaValue Invoke(FormulaValue thisValue, FormulaValue[] arguments) {
+        FormulaValue result = InvokeCore(thisValue, arguments, false);
         return result;
     }
 
     /// <summary>
-    /// aIsNested skips pushing and popping the root scope, so a call made from inside a running
+    /// isNested skips pushing and popping the root scope, so a call made from inside a running
     /// script reuses the caller's root scope.
     /// </summary>
-    public FormulaValue InvokeCore(FormulaValue aValue, FormulaValue[] aArgument, bool aIsNested) {
+    public FormulaValue InvokeCore(FormulaValue thisValue, FormulaValue[] arguments, bool isNested) {
         // An undefined file name is returned as the result instead of raising an error.
-        if (!ArrayExtensions.GetAt(aArgument, 0).IsDefined())
-            return ArrayExtensions.GetAt(aArgument, 0);
+        if (!ArrayExtensions.GetAt(arguments, 0).IsDefined())
+            return ArrayExtensions.GetAt(arguments, 0);
 
-        string fileName = ArrayExtensions.GetAt(aArgument, 0).AsString();
+        string fileName = ArrayExtensions.GetAt(arguments, 0).AsString();
         SessionFlags flags = new SessionFlags();
-        if (ArrayExtensions.GetAt(aArgument, 1).IsDefined())
-            flags.SetLabel(ArrayExtensions.GetAt(aArgument, 1).AsString());
+        if (ArrayExtensions.GetAt(arguments, 1).IsDefined())
+            flags.SetLabel(ArrayExtensions.GetAt(arguments, 1).AsString());
 
         try {
             // The parser is created before the new ThreadBoundScope, so it sees whether the
@@ -42,7 +42,7 @@ internal sealed class InvocationProxy : ArgumentFunction {
             using (new ScopeGuard(true, false)) {
                 ProviderChain providers = null;
                 try {
-                    if (!aIsNested)
+                    if (!isNested)
                         GetEngine().PushScope(GetEngine().RootScope, GetEngine().RootScope, (FormulaValue)(ScriptObject)GetEngine().GetGlobalObject(), StringResolver.GetString(-997473178));
                     // Only when a thread-bound scope is active does a separate provider root get
                     // pushed over the root scope, and it is popped first in the finally block.
@@ -50,7 +50,7 @@ internal sealed class InvocationProxy : ArgumentFunction {
                         providers = ProviderChain.CreateRoot(GetEngine(), GetEngine().Scopes().GetRoot());
                         GetEngine().PushScope(providers, providers, GetEngine().Scopes().GetScopeObject(), StringResolver.GetString(-997473178));
                     }
-                    GetEngine().PrepareInvocation(InvocationMode.Function, models.GetItems(), models.GetSecondaryItems(), this, aArgument);
+                    GetEngine().PrepareInvocation(InvocationMode.Function, models.GetItems(), models.GetSecondaryItems(), this, arguments);
                     ExecutionResult result = GetEngine().Execute(models);
                     if (result.GetStatus() == ExecutionStatus.Failed)
                         throw new ValidationFailedException(result.GetValue(), result.GetOptionalLocation());
@@ -67,7 +67,7 @@ internal sealed class InvocationProxy : ArgumentFunction {
                     // a throw during setup leaves the engine stack balanced.
                     if (providers != null)
                         GetEngine().PopScope();
-                    if (!aIsNested)
+                    if (!isNested)
                         GetEngine().PopScope();
                 }
             }
