@@ -13,6 +13,6 @@ public sealed class AccountDataSource : AccountEditViewModel<IValidatable>
 	{
 		accountSource = source;
 		// The change log is bound to the session user and to this same source.
-		changeLog = AccountListModel2.CreateAccountSet(Session.UserObject, accountSource);
+		changeLog = AccountListModel2.CreateChangeLogWriter(Session.UserObject, accountSource);
 	}
 }

@@ -24,7 +24,7 @@ public sealed class AccountListModel : AccountEditViewModel<IDataBindable>
     {
         _accounts = accounts;
         // The change log is bound to the current session user and to this same repository.
-        _changeLog = AccountListModel2.CreateAccountSet(Session.UserObject, _accounts);
+        _changeLog = AccountListModel2.CreateChangeLogWriter(Session.UserObject, _accounts);
     }
     #endregion
 

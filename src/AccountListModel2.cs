@@ -104,7 +104,7 @@ public sealed class AccountListModel2 : DataSourceBase
       account);
   }
   [NotNull]
-  public static ChangeLogWriter<AccountObject> CreateAccountSet([NotNull] UserObject user,
+  public static ChangeLogWriter<AccountObject> CreateChangeLogWriter([NotNull] UserObject user,
     [NotNull] IObjectEvents<AccountObject> events)
   {
     return new ChangeLogWriter<AccountObject>(user, false, StringResolver.GetString(-997518613), events);

@@ -22,7 +22,7 @@ public sealed class AccountTransactionsPage : AccountTransactionViewModel<Tab>
         _accountTransactionObjects = accountTransactionObjects;
         // The change log writer is built for the signed-in user over the same object source the
         // page lists.
-        _changeLogWriter = AccountTransactionsView.CreateUserTransactionList(Session.UserObject, _accountTransactionObjects);
+        _changeLogWriter = AccountTransactionsView.CreateChangeLogWriter(Session.UserObject, _accountTransactionObjects);
     }
 
     public override string Title => StringResolver.GetString(-997544092);

@@ -98,7 +98,7 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	{
 		return GetContext2().GetChildCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
 	}
-	public static ChangeLogWriter<AccountTransactionObject> CreateUserTransactionList(UserObject userObject, IObjectEvents<AccountTransactionObject> objectEvents)
+	public static ChangeLogWriter<AccountTransactionObject> CreateChangeLogWriter(UserObject userObject, IObjectEvents<AccountTransactionObject> objectEvents)
 	{
 		return new ChangeLogWriter<AccountTransactionObject>(userObject, false, StringResolver.GetString(-997518631), objectEvents);
 	}

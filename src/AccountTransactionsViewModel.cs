@@ -14,7 +14,7 @@ public sealed class AccountTransactionsViewModel : AccountTransactionViewModel<A
         this.repository = repository;
         // The change log writer is built after the base constructor, because it reads
         // Session.UserObject, which is only there once the base has taken the session.
-        changeLogWriter = AccountTransactionsView.CreateUserTransactionList(Session.UserObject, this.repository);
+        changeLogWriter = AccountTransactionsView.CreateChangeLogWriter(Session.UserObject, this.repository);
     }
 
     public override string Title => LocalizationStrings.TransactionWindow;

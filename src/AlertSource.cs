@@ -69,7 +69,7 @@ public sealed partial class AlertSource : DataSourceBase
     public IModelCollection<AlertObject, AlertObject> SelectAlerts(AlertObject alertObject) =>
         GetContext2().GetNestedCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
 
-    public static ChangeLogWriter<AlertObject> CreateAlertRequest(UserObject user, IObjectEvents<AlertObject> events) =>
+    public static ChangeLogWriter<AlertObject> CreateChangeLogWriter(UserObject user, IObjectEvents<AlertObject> events) =>
         new ChangeLogWriter<AlertObject>(user, false, StringResolver.GetString(-997518659), events);
 
     public void Activate(AlertObject alertObject) {

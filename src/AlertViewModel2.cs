@@ -14,7 +14,7 @@ public sealed class AlertViewModel2 : AlertViewModelBase<IAlertPresenter> {
         this.alerts = alerts;
         // The change log is bound to the session's user and the same repository the alert came
         // from.
-        changeLog = AlertSource.CreateAlertRequest(Session.UserObject, this.alerts);
+        changeLog = AlertSource.CreateChangeLogWriter(Session.UserObject, this.alerts);
     }
 
     public override string Title {

@@ -21,7 +21,7 @@ public sealed class BrokerageFormulaPage : FormulaEditorBase<buj>
         this.formulas = formulas;
         // This runs after the base constructor, so it can use Session, BrokerageFormulaObject and
         // GetFormulaService, which are available from the base type.
-        this.changeLog = BrokerageFormulaQueries.CreateFormulaSessionWithValue(Session.UserObject,
+        this.changeLog = BrokerageFormulaQueries.CreateChangeLogWriter(Session.UserObject,
                                                                           this.formulas,
                                                                           BrokerageFormulaObject,
                                                                           GetFormulaService().GetExpenses());

@@ -58,7 +58,7 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
         return this.GetContext2().GetNestedCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
     }
 
-    public static ChangeLogWriter<BrokerageFormulaObject> CreateFormulaSession(UserObject user, IObjectEvents<BrokerageFormulaObject> events)
+    public static ChangeLogWriter<BrokerageFormulaObject> CreateChangeLogWriter(UserObject user, IObjectEvents<BrokerageFormulaObject> events)
     {
         return new ChangeLogWriter<BrokerageFormulaObject>(
             user,
@@ -68,16 +68,16 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
     }
 
     /// <summary>
-    /// This is the same session as CreateFormulaSession, but it also records a new-item event that
+    /// This is the same writer as CreateChangeLogWriter(user, events), but it also records a new-item event that
     /// links obj to the TradeExpenseFormulas through "Reference".
     /// </summary>
-    public static ChangeLogWriter<BrokerageFormulaObject> CreateFormulaSessionWithValue(
+    public static ChangeLogWriter<BrokerageFormulaObject> CreateChangeLogWriter(
         UserObject user,
         IObjectEvents<BrokerageFormulaObject> events,
         BrokerageFormulaObject obj,
         IObjectRepository<TradeExpenseFormulaObject> formulas)
     {
-        ChangeLogWriter<BrokerageFormulaObject> writer = CreateFormulaSession(user, events);
+        ChangeLogWriter<BrokerageFormulaObject> writer = CreateChangeLogWriter(user, events);
         writer.AddAssociation<TradeExpenseFormulaObject>(obj, "TradeExpenseFormulas", "Reference", formulas);
         return writer;
     }

@@ -15,7 +15,7 @@ public sealed class BrokerageFormulaView : FormulaEditorBase<PageContext2>
         // The writer is built from the selected item taken at construction time and records
         // changes through the source's object events, so the source must implement IObjectEvents
         // or the cast throws.
-        this.changeLog = BrokerageFormulaQueries.CreateFormulaSessionWithValue(
+        this.changeLog = BrokerageFormulaQueries.CreateChangeLogWriter(
             Session.UserObject,
             (IObjectEvents<DatabaseModel.BrokerageFormulaObject>)this.source,
             BrokerageFormulaObject,

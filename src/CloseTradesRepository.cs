@@ -391,7 +391,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
         UpdateCloseTradeQuantities(closeTrade.UnitOfWork, closeTrade, selectedData);
     }
 
-    public static ChangeLogWriter<T> CreateTradeSelection<T>(UserObject user, IObjectEvents<T> events)
+    public static ChangeLogWriter<T> CreateChangeLogWriter<T>(UserObject user, IObjectEvents<T> events)
         where T : CloseTradeBaseObject
     {
         return new ChangeLogWriter<T>(user, false, StringResolver.GetString(-997519047), events);
@@ -401,12 +401,12 @@ public sealed partial class CloseTradesRepository : DataSourceBase
     /// Extends the basic change log writer with the trade's expenses and trading notes, so changes
     /// to those are logged against the close trade.
     /// </summary>
-    public static ChangeLogWriter<T> CreateTradeSelection<T>(UserObject user, IObjectEvents<T> events,
+    public static ChangeLogWriter<T> CreateChangeLogWriter<T>(UserObject user, IObjectEvents<T> events,
         T closeTrade, IObjectRepository<TradeExpenseObject> expenses,
         IObjectRepository<TradingNoteObject> tradingNotes)
         where T : CloseTradeBaseObject
     {
-        var eChangeLogWriter = CreateTradeSelection(user, events);
+        var eChangeLogWriter = CreateChangeLogWriter(user, events);
 
         eChangeLogWriter.AddAssociation<TradeExpenseObject>(closeTrade, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), expenses);
         eChangeLogWriter.AddAssociation<TradingNoteObject>(closeTrade, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), tradingNotes);

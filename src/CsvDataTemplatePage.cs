@@ -18,7 +18,7 @@ public sealed class CsvDataTemplatePage : CsvDataTemplateEditor2<IViewContract>
 	public CsvDataTemplatePage(IViewContract view, ViewContext2 context, IObjectRepository<CsvDataTemplateObject> repository) : base(view, context, repository.GetUnitOfWorkProvider(), CreateCsvDataTemplate(repository))
 	{
 		_repository = repository;
-		_changeLogWriter = CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, repository, CsvDataTemplateObject, GetColumnCollection().GetColumns());
+		_changeLogWriter = CsvDataTemplateProvider.CreateChangeLogWriter(Session.UserObject, repository, CsvDataTemplateObject, GetColumnCollection().GetColumns());
 	}
 
 	public override string Title => StringResolver.GetString(-997538996);

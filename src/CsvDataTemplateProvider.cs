@@ -72,7 +72,7 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
         return GetContext2().GetNestedCollection<CsvDataTemplateObject, CsvDataTemplateObject>(GetTemplates(), template);
     }
 
-    public static ChangeLogWriter<CsvDataTemplateObject> CreateTemplateTransaction(UserObject loggedInUser, IObjectEvents<CsvDataTemplateObject> events)
+    public static ChangeLogWriter<CsvDataTemplateObject> CreateChangeLogWriter(UserObject loggedInUser, IObjectEvents<CsvDataTemplateObject> events)
     {
         return new ChangeLogWriter<CsvDataTemplateObject>(loggedInUser, true, StringResolver.GetString(-997517720), events);
     }
@@ -81,9 +81,9 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
     /// Builds the basic template writer and also attaches the column repository as an association
     /// of the given template.
     /// </summary>
-    public static ChangeLogWriter<CsvDataTemplateObject> CreateTemplateTransaction(UserObject loggedInUser, IObjectEvents<CsvDataTemplateObject> events, CsvDataTemplateObject template, IObjectRepository<CsvDataColumnObject> columns)
+    public static ChangeLogWriter<CsvDataTemplateObject> CreateChangeLogWriter(UserObject loggedInUser, IObjectEvents<CsvDataTemplateObject> events, CsvDataTemplateObject template, IObjectRepository<CsvDataColumnObject> columns)
     {
-        var writer = CreateTemplateTransaction(loggedInUser, events);
+        var writer = CreateChangeLogWriter(loggedInUser, events);
         writer.AddAssociation<CsvDataColumnObject>(template, StringResolver.GetString(-997517730), StringResolver.GetString(-997517720), columns);
         return writer;
     }

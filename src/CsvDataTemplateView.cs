@@ -16,7 +16,7 @@ public sealed class CsvDataTemplateView : CsvDataTemplateEditor2<IEditorView>
         this.projectionCollection = projectionCollection;
         // The cast requires the collection to also implement IObjectEvents, otherwise construction
         // throws InvalidCastException.
-        this.changeLogWriter = CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, (IObjectEvents<CsvDataTemplateObject>)this.projectionCollection, CsvDataTemplateObject, GetColumnCollection().GetColumns());
+        this.changeLogWriter = CsvDataTemplateProvider.CreateChangeLogWriter(Session.UserObject, (IObjectEvents<CsvDataTemplateObject>)this.projectionCollection, CsvDataTemplateObject, GetColumnCollection().GetColumns());
     }
 
     public override string Title

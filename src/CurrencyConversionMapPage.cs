@@ -12,7 +12,7 @@ public sealed class CurrencyConversionMapPage : CurrencyMapViewModelBase<Currenc
 	public CurrencyConversionMapPage(CurrencyMapView view, ViewContext2 context, IObjectRepository<CurrencyConversionMapObject> repository) : base(view, context, repository.GetUnitOfWorkProvider(), CurrencyConversionMapPage.CreateMap(repository))
 	{
 		this.repository = repository;
-		this.changeLogWriter = CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, this.repository);
+		this.changeLogWriter = CurrencyConversionMapProvider.CreateChangeLogWriter(Session.UserObject, this.repository);
 	}
 
 	public override string Title

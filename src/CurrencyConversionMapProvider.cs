@@ -74,7 +74,7 @@ public sealed class CurrencyConversionMapProvider : DataSourceBase
 			.GetNestedCollection<CurrencyConversionMapObject, CurrencyConversionMapObject>(GetMaps(), map);
 	}
 
-	public static ChangeLogWriter<CurrencyConversionMapObject> CreateUserMapView(UserObject user,
+	public static ChangeLogWriter<CurrencyConversionMapObject> CreateChangeLogWriter(UserObject user,
 		IObjectEvents<CurrencyConversionMapObject> objectEvents)
 	{
 		return new ChangeLogWriter<CurrencyConversionMapObject>(user, true,

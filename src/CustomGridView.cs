@@ -15,7 +15,7 @@ public sealed class CustomGridView : CustomGridViewModel<GridOwner> {
       // IObjectEvents and throws InvalidCastException if the source does not implement it.
       this.source = source;
 
-      this.changeLog = CustomGridViewController.CreateGridViewState(
+      this.changeLog = CustomGridViewController.CreateChangeLogWriter(
         this.Session.UserObject,
         (IObjectEvents<CustomGridObject>) this.source,
         this.CustomGridObject,

@@ -95,15 +95,15 @@ public sealed class CustomGridViewController : DataSourceBase
 
 	#region Selection
 
-	public static ChangeLogWriter<CustomGridObject> CreateGridViewState(UserObject user, IObjectEvents<CustomGridObject> objectEvents)
+	public static ChangeLogWriter<CustomGridObject> CreateChangeLogWriter(UserObject user, IObjectEvents<CustomGridObject> objectEvents)
 	{
 		return new ChangeLogWriter<CustomGridObject>(user, false, "SelectedCustomGridObject", objectEvents);
 	}
 
-	public static ChangeLogWriter<CustomGridObject> CreateGridViewState(UserObject user, IObjectEvents<CustomGridObject> objectEvents,
+	public static ChangeLogWriter<CustomGridObject> CreateChangeLogWriter(UserObject user, IObjectEvents<CustomGridObject> objectEvents,
 		CustomGridObject currentValue, IObjectRepository<CustomGridColumnObject> customGridColumns)
 	{
-		var writer = CreateGridViewState(user, objectEvents);
+		var writer = CreateChangeLogWriter(user, objectEvents);
 
 		writer.AddAssociation<CustomGridColumnObject>(currentValue, "CurrentCustomGridObject", "CurrentCustomGridObjectDataSource", customGridColumns);
 

@@ -7,7 +7,7 @@ public sealed class DividendQueryFactory : IncomeCollectionViewModel<DividendObj
         : base(unitOfWorkProvider, subscribeToMessages, userObject, unitOfWork => new DividendObject(unitOfWork)) {
     }
 
-    public static ChangeLogWriter<DividendObject> CreateDividendQuery(UserObject user,
+    public static ChangeLogWriter<DividendObject> CreateChangeLogWriter(UserObject user,
         IObjectEvents<DividendObject> objectEvents) {
         // The changes are logged under the "DividendObject.CreateOrUpdate" operation name.
         return new ChangeLogWriter<DividendObject>(user, false, "DividendObject.CreateOrUpdate", objectEvents);

@@ -11,7 +11,7 @@ public sealed class CustomGridViewModel : CustomGridViewModel<INewCustomGrid>
     public CustomGridViewModel(INewCustomGrid view, ViewContext2 context, IObjectRepository<CustomGridObject> repository)
         : base(view, context, repository.GetUnitOfWorkProvider(), repository.CreateObject<CustomGridObject>(Array.Empty<object>()))
     {
-        changeLog = CustomGridViewController.CreateGridViewState(Session.UserObject, repository);
+        changeLog = CustomGridViewController.CreateChangeLogWriter(Session.UserObject, repository);
     }
 
     public override string Title

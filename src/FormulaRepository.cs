@@ -84,7 +84,7 @@ public sealed class FormulaRepository : DataSourceBase
     return GetContext2().GetNestedCollection<FormulaObject, FormulaObject>(Formulas(), formulaObject);
   }
 
-  public static ChangeLogWriter<FormulaObject> CreateFormulaSet(UserObject currentUserObject, IObjectEvents<FormulaObject> listOfFormulasBeingEdited)
+  public static ChangeLogWriter<FormulaObject> CreateChangeLogWriter(UserObject currentUserObject, IObjectEvents<FormulaObject> listOfFormulasBeingEdited)
   {
     return new ChangeLogWriter<FormulaObject>(currentUserObject, true, StringResolver.GetString(-997518331), listOfFormulasBeingEdited);
   }
@@ -93,12 +93,12 @@ public sealed class FormulaRepository : DataSourceBase
   /// Adds tracking of includes and parameters belonging to the given formula on top of the basic
   /// writer.
   /// </summary>
-  public static ChangeLogWriter<FormulaObject> CreateFormulaSet(UserObject currentUserObject, IObjectEvents<FormulaObject> listOfFormulasBeingEdited,
+  public static ChangeLogWriter<FormulaObject> CreateChangeLogWriter(UserObject currentUserObject, IObjectEvents<FormulaObject> listOfFormulasBeingEdited,
                                                                 FormulaObject child,
                                                                 IObjectRepository<IncludeObject> listOfIncludesBeingEdited,
                                                                 IObjectRepository<ParameterObject> listOfParametersBeingEdited)
   {
-    var writer = CreateFormulaSet(currentUserObject, listOfFormulasBeingEdited);
+    var writer = CreateChangeLogWriter(currentUserObject, listOfFormulasBeingEdited);
     writer.AddAssociation(child
                       , StringResolver.GetString(-997518093)
                       , StringResolver.GetString(-997518112)

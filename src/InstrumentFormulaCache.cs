@@ -66,14 +66,14 @@ public sealed class InstrumentFormulaCache :
         return GetContext2().GetNestedCollection<InstrumentFormulaObject, InstrumentFormulaObject>(GetFormulaSet(), instrumentFormula);
     }
 
-    public static ChangeLogWriter<InstrumentFormulaObject> CreateFormulaRecord(UserObject user, IObjectEvents<InstrumentFormulaObject> provider)
+    public static ChangeLogWriter<InstrumentFormulaObject> CreateChangeLogWriter(UserObject user, IObjectEvents<InstrumentFormulaObject> provider)
     {
         // The true argument and the resolved string are handed to ChangeLogWriter as they stand;
         // their meaning lies in that type.
         return new ChangeLogWriter<InstrumentFormulaObject>(user, true, StringResolver.GetString(-997518181), provider);
     }
 
-    public static ChangeLogWriter<InstrumentFormulaObject> CreateFormulaRecordWithField
+    public static ChangeLogWriter<InstrumentFormulaObject> CreateChangeLogWriter
     (
         UserObject user,
         IObjectEvents<InstrumentFormulaObject> provider,
@@ -81,7 +81,7 @@ public sealed class InstrumentFormulaCache :
         IObjectRepository<OutputFieldFormulaObject> outputFieldFormulas
     )
     {
-        var changeLog = CreateFormulaRecord(user, provider);
+        var changeLog = CreateChangeLogWriter(user, provider);
 
         // Adds the output field formulas, under two resolved strings, to the change log for this
         // formula.

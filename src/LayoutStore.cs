@@ -185,7 +185,7 @@ public sealed partial class LayoutStore : DataSourceBase
         return collection;
     }
 
-    public static ChangeLogWriter<LayoutObject> CreateLayoutObjectList(UserObject sessionUserObject, IObjectEvents<LayoutObject> objectEvents)
+    public static ChangeLogWriter<LayoutObject> CreateChangeLogWriter(UserObject sessionUserObject, IObjectEvents<LayoutObject> objectEvents)
     {
         var writer = new ChangeLogWriter<LayoutObject>(sessionUserObject, false, "userObject", objectEvents);
         return writer;

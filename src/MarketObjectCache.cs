@@ -90,7 +90,7 @@ public sealed class MarketObjectCache : DataSourceBase {
         return this.GetContext2().GetNestedCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
     }
 
-    public static ChangeLogWriter<MarketObject> CreateMarketRequest(UserObject user, IObjectEvents<MarketObject> events) {
+    public static ChangeLogWriter<MarketObject> CreateChangeLogWriter(UserObject user, IObjectEvents<MarketObject> events) {
         return new ChangeLogWriter<MarketObject>(user, true, StringResolver.GetString(-997518054), events);
     }
 

@@ -287,7 +287,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     /// Builds a change log writer for the user's OpenTrades and maps the original and current
     /// quantity references of a trade back to the trade that owns them.
     /// </summary>
-    public static ChangeLogWriter<T> CreateOpenTradeCriteria<T>(UserObject user, IObjectEvents<T> objectEvents)
+    public static ChangeLogWriter<T> CreateChangeLogWriter<T>(UserObject user, IObjectEvents<T> objectEvents)
         where T : OpenTradeBaseObject
     {
         var changeLogWriter = new ChangeLogWriter<T>(user,
@@ -397,12 +397,12 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     /// Extends the basic change log writer with the trade's expenses and trading notes, so changes
     /// to those are logged against the open trade.
     /// </summary>
-    public static ChangeLogWriter<T> CreateOpenTradeCriteria<T>(UserObject user, IObjectEvents<T> objectEvents,
+    public static ChangeLogWriter<T> CreateChangeLogWriter<T>(UserObject user, IObjectEvents<T> objectEvents,
         T openTrade, IObjectRepository<TradeExpenseObject> tradeExpenses,
         IObjectRepository<TradingNoteObject> tradingNotes)
         where T : OpenTradeBaseObject
     {
-        var changeLogWriter = CreateOpenTradeCriteria(user, objectEvents);
+        var changeLogWriter = CreateChangeLogWriter(user, objectEvents);
 
         changeLogWriter.AddAssociation<TradeExpenseObject>(openTrade, StringResolver.GetString(-997519061), StringResolver.GetString(-997519073), tradeExpenses);
         changeLogWriter.AddAssociation<TradingNoteObject>(openTrade, StringResolver.GetString(-997519101), StringResolver.GetString(-997518860), tradingNotes);

@@ -62,7 +62,7 @@ public sealed partial class PayoutCollection : DataSourceBase
 		return this.GetContext2().GetChildCollection<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
 	}
 
-	public static ChangeLogWriter<PayoutObject> CreatePayoutQuery(UserObject user, IObjectEvents<PayoutObject> events)
+	public static ChangeLogWriter<PayoutObject> CreateChangeLogWriter(UserObject user, IObjectEvents<PayoutObject> events)
 	{
 		return new ChangeLogWriter<PayoutObject>(user, false, "Payouts", events);
 	}

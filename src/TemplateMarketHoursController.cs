@@ -107,7 +107,7 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// <param name="userObject">The current <see cref="UserObject"/>.</param>
     /// <param name="objectEvents">The events of the object.</param>
     /// <returns>The writer.</returns>
-    public static ChangeLogWriter<MarketTradingHoursTemplateObject> CreateTemplateObject(UserObject userObject, IObjectEvents<MarketTradingHoursTemplateObject> objectEvents)
+    public static ChangeLogWriter<MarketTradingHoursTemplateObject> CreateChangeLogWriter(UserObject userObject, IObjectEvents<MarketTradingHoursTemplateObject> objectEvents)
     {
         // The flag passed as true and the resolved caption are fixed for every template writer
         // this method creates.
@@ -122,11 +122,11 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// <param name="marketTradingHoursTemplateObject">The template that holds the periods.</param>
     /// <param name="marketTradingHoursPeriodObjects">The child elements.</param>
     /// <returns>The writer.</returns>
-    public static ChangeLogWriter<MarketTradingHoursTemplateObject> CreateTemplateObjectWithPeriod(UserObject userObject, IObjectEvents<MarketTradingHoursTemplateObject> objectEvents, MarketTradingHoursTemplateObject marketTradingHoursTemplateObject, IObjectRepository<MarketTradingHoursPeriodObject> marketTradingHoursPeriodObjects)
+    public static ChangeLogWriter<MarketTradingHoursTemplateObject> CreateChangeLogWriter(UserObject userObject, IObjectEvents<MarketTradingHoursTemplateObject> objectEvents, MarketTradingHoursTemplateObject marketTradingHoursTemplateObject, IObjectRepository<MarketTradingHoursPeriodObject> marketTradingHoursPeriodObjects)
     {
         // The period association is added on top of the plain template writer, so both writers
         // share the same base settings.
-        var writer = CreateTemplateObject(userObject, objectEvents);
+        var writer = CreateChangeLogWriter(userObject, objectEvents);
 
         // The association links the template to its periods, so changes to the periods are
         // recorded together with the template.

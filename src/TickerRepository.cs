@@ -214,7 +214,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <param name="userObject">The user object.</param>
     /// <param name="tickerEvents">The ticker events.</param>
     /// <returns>The <see cref="ChangeLogWriter{T}"/>.</returns>
-    public static ChangeLogWriter<T> CreateTickerSelector<T>(UserObject userObject, IObjectEvents<T> tickerEvents) where T : TickerBaseObject
+    public static ChangeLogWriter<T> CreateChangeLogWriter<T>(UserObject userObject, IObjectEvents<T> tickerEvents) where T : TickerBaseObject
     {
         return new ChangeLogWriter<T>(userObject, true, StringResolver.GetString(-997515402), tickerEvents);
     }

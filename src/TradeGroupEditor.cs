@@ -17,7 +17,7 @@ public sealed class TradeGroupEditor
     : base(view, viewContext, repository.GetUnitOfWorkProvider(), CreateNew(repository))
   {
     this.repository = repository;
-    this.changeLog = TradeGroupRepository.CreateGroupSearch(Session.UserObject, repository);
+    this.changeLog = TradeGroupRepository.CreateChangeLogWriter(Session.UserObject, repository);
   }
 
   #endregion

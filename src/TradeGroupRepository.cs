@@ -107,7 +107,7 @@ public sealed class TradeGroupRepository : DataSourceBase
     public IModelCollection<TradeGroupObject, TradeGroupObject> CreateGroupChain(TradeGroupObject dataObject) => GetContext2().GetNestedCollection<TradeGroupObject, TradeGroupObject>(GetGroups(), dataObject);
 
 
-    public static ChangeLogWriter<TradeGroupObject> CreateGroupSearch(UserObject userObject, IObjectEvents<TradeGroupObject> items) =>
+    public static ChangeLogWriter<TradeGroupObject> CreateChangeLogWriter(UserObject userObject, IObjectEvents<TradeGroupObject> items) =>
        new ChangeLogWriter<TradeGroupObject>(userObject, false, "TradeGroup deletion", items);
 
     /// <summary>

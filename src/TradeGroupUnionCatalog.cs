@@ -109,7 +109,7 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
         return unitOfWorkProvider.GetChildCollection(GetAllUnions(), tradeGroupUnionObject);
     }
 
-    public static ChangeLogWriter<TradeGroupUnionObject> CreateUnionRequest(UserObject userObject, IObjectEvents<TradeGroupUnionObject> viewable)
+    public static ChangeLogWriter<TradeGroupUnionObject> CreateChangeLogWriter(UserObject userObject, IObjectEvents<TradeGroupUnionObject> viewable)
     {
         return new ChangeLogWriter<TradeGroupUnionObject>(userObject, false, "TradeGroupUnion already exists", viewable);
     }

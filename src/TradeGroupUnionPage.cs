@@ -18,7 +18,7 @@ public sealed class TradeGroupUnionPage : TradeGroupEditorBase<IViewContent>
         _repository = repository;
         // The change log writer is tied to the session user and the repository, so it has to be
         // created after the base constructor has set Session.
-        _changeLogWriter = TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, repository);
+        _changeLogWriter = TradeGroupUnionCatalog.CreateChangeLogWriter(Session.UserObject, repository);
     }
 
     /// <inheritdoc />

@@ -11,8 +11,8 @@ public sealed class TradeImportWriter
 {
     public static void ImportTrades(LazyDataContext dataContext, CloseTradeAssignmentStrategyType assignmentStrategy, IEnumerable<OpenTradeBase> openTrades, IEnumerable<CloseTradeBase> closeTrades)
     {
-        var openTradeLog = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(dataContext.UserObject, dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades());
-        var closeTradeLog = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(dataContext.UserObject, dataContext.GetCloseTradesRepository().GetCloseTrades());
+        var openTradeLog = OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(dataContext.UserObject, dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades());
+        var closeTradeLog = CloseTradesRepository.CreateChangeLogWriter<CloseTradeBaseObject>(dataContext.UserObject, dataContext.GetCloseTradesRepository().GetCloseTrades());
 
         // Paired trades are written first, so their closes already reduce open quantities before
         // unpaired close trades are matched against open positions.

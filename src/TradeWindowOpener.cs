@@ -102,7 +102,7 @@ public sealed class TradeWindowOpener {
     if (dataContext.TryGetObject(Open, out open_trade_base)) {
       // The criteria are built against the same collection the trade is put in and deleted from next,
       // and that collection is cast to IObjectEvents for this call.
-      OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(dataContext.UserObject, (IObjectEvents<OpenTradeBaseObject>)dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades());
+      OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(dataContext.UserObject, (IObjectEvents<OpenTradeBaseObject>)dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades());
       dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(open_trade_base);
       dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().DeleteItem(open_trade_base);
       // The provider's commit runs last, after the add and delete, so it writes the collection state
@@ -121,7 +121,7 @@ public sealed class TradeWindowOpener {
     if (dataContext.TryGetObject(Close, out close_trade_base)) {
       // Mirrors DeleteOpenTrade for closed trades, using the contact manager collection and its
       // own selection helper.
-      CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(dataContext.UserObject, (IObjectEvents<CloseTradeBaseObject>)dataContext.GetCloseTradesRepository().GetCloseTrades());
+      CloseTradesRepository.CreateChangeLogWriter<CloseTradeBaseObject>(dataContext.UserObject, (IObjectEvents<CloseTradeBaseObject>)dataContext.GetCloseTradesRepository().GetCloseTrades());
       dataContext.GetCloseTradesRepository().GetCloseTrades().AddToList(close_trade_base);
       dataContext.GetCloseTradesRepository().GetCloseTrades().DeleteItem(close_trade_base);
       dataContext.GetSessionProvider().CommitChanges();

@@ -19,7 +19,7 @@ public sealed class TradingNoteDetailsPage : TradingNoteEditor2<PageContext>
 		// Only user-owned notes get a change log. For any other owner type, changeLog stays null.
 		if (TradingNoteObject.TradingNoteOwnerType == TradingNoteOwnerType.None)
 		{
-			changeLog = TradingNoteListProvider.CreateTradingNoteSnapshot(Session.UserObject, repository);
+			changeLog = TradingNoteListProvider.CreateChangeLogWriter(Session.UserObject, repository);
 		}
 	}
 

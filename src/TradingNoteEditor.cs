@@ -13,7 +13,7 @@ public sealed class TradingNoteEditor : TradingNoteEditor2<IRenamable>
 		// null.
 		if (TradingNoteObject.TradingNoteOwnerType == TradingNoteOwnerType.None)
 		{
-			changeLog = TradingNoteListProvider.CreateTradingNoteSnapshot(Session.UserObject, this.source);
+			changeLog = TradingNoteListProvider.CreateChangeLogWriter(Session.UserObject, this.source);
 		}
 		// Loads the note text into the editor after the snapshot, so the log captures the state
 		// before editing.

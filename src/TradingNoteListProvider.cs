@@ -222,7 +222,7 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
 
 
     public static ChangeLogWriter<TradingNoteObject>
-        CreateTradingNoteSnapshot(UserObject userObject,
+        CreateChangeLogWriter(UserObject userObject,
             IObjectEvents<TradingNoteObject> tradingNoteEvents
         )
     {

@@ -11,7 +11,7 @@ public sealed class TrustDistributionListFactory : IncomeCollectionViewModel<Tru
     /// The false flag and "Trust Distribution" label are passed through to the change log writer as
     /// given.
     /// </summary>
-    public static ChangeLogWriter<TrustDistributionObject> CreateQuery(UserObject userObject, IObjectEvents<TrustDistributionObject> objectEvents)
+    public static ChangeLogWriter<TrustDistributionObject> CreateChangeLogWriter(UserObject userObject, IObjectEvents<TrustDistributionObject> objectEvents)
     {
         return new ChangeLogWriter<TrustDistributionObject>(userObject, false, "Trust Distribution", objectEvents);
     }

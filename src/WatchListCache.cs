@@ -100,19 +100,19 @@ public sealed class WatchListCache : DataSourceBase
 
     #region Change log
 
-    public static ChangeLogWriter<WatchListObject> CreateWatchListEntry(UserObject userObject,
+    public static ChangeLogWriter<WatchListObject> CreateChangeLogWriter(UserObject userObject,
                                                                         IObjectEvents<WatchListObject> events)
     {
         return new ChangeLogWriter<WatchListObject>(userObject, true, StringResolver.GetString(-997516017), events);
     }
 
-    public static ChangeLogWriter<WatchListObject> CreateWatchListEntry(UserObject userObject,
+    public static ChangeLogWriter<WatchListObject> CreateChangeLogWriter(UserObject userObject,
                                                                         IObjectEvents<WatchListObject> events,
                                                                         WatchListObject watchListObject,
                                                                         IObjectRepository<SymbolObject> symbols)
     {
         // Builds the plain entry first, then records the symbol association of this watch list.
-        var entry = CreateWatchListEntry(userObject, events);
+        var entry = CreateChangeLogWriter(userObject, events);
         entry.AddAssociation<SymbolObject>(watchListObject, StringResolver.GetString(-997515778),
                                            StringResolver.GetString(-997515796), symbols);
 

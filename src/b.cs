@@ -236,7 +236,7 @@ public sealed class TradeGroupUnionPage2 : TradeGroupEditorBase<TradeGroupUnionP
     public TradeGroupUnionPage2(TradeGroupUnionPageModel model, ViewContext2 context, IModelObjectSource<TradeGroupUnionObject> source) : base(model, context, source.GetUnitOfWorkProvider(), source.SelectedItem())
     {
         this.source = source;
-        changeLogWriter = TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, source);
+        changeLogWriter = TradeGroupUnionCatalog.CreateChangeLogWriter(Session.UserObject, source);
     }
 
     public override string Title
@@ -264,7 +264,7 @@ public sealed class TradeGroupPage : TradeGroupObjectEditorBase<TradeGroupPageMo
     public TradeGroupPage(TradeGroupPageModel model, ViewContext2 context, IModelObjectSource<TradeGroupObject> source) : base(model, context, source.GetUnitOfWorkProvider(), source.SelectedItem())
     {
         this.source = source;
-        changeLogWriter = TradeGroupRepository.CreateGroupSearch(Session.UserObject, source);
+        changeLogWriter = TradeGroupRepository.CreateChangeLogWriter(Session.UserObject, source);
     }
 
     public override string Title

@@ -260,7 +260,7 @@ public sealed class AlertViewModel : AlertViewModelBase<IEditAlertView>
     {
         this.source = source;
         // The change log is tied to the current session user and to this source.
-        changeLog = AlertSource.CreateAlertRequest(Session.UserObject, this.source);
+        changeLog = AlertSource.CreateChangeLogWriter(Session.UserObject, this.source);
     }
 
     public override string Title => StringResolver.GetString(-997544123);

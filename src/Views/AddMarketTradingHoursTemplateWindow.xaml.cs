@@ -45,7 +45,7 @@ namespace Views {
             // provider, so periods added through child dialogs land in the same collection the
             // grid shows.
             _sessionProvider = new SessionProvider(dataModelObjectCollection.GetUnitOfWorkProvider(), false, _marketTradingHoursTemplateObject);
-            _changeLogWriter = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, dataModelObjectCollection, _marketTradingHoursTemplateObject, _sessionProvider.GetPeriodRepository());
+            _changeLogWriter = TemplateMarketHoursController.CreateChangeLogWriter(Session.UserObject, dataModelObjectCollection, _marketTradingHoursTemplateObject, _sessionProvider.GetPeriodRepository());
 
             // The links must exist before the time-zone binding uses them, and both run before
             // InitializeComponent so the XAML bindings attach to a fully wired window.

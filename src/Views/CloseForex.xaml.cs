@@ -49,7 +49,7 @@ namespace Views
             _tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseForexTradeObject);
 
             // Must run after both providers exist, since it takes their expense and note sessions.
-            _changeLogWriter = CloseTradesRepository.CreateTradeSelection(
+            _changeLogWriter = CloseTradesRepository.CreateChangeLogWriter(
                 Session.UserObject,
                 tradeObject,
                 CloseTradeBaseObject,

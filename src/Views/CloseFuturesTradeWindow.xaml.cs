@@ -69,7 +69,7 @@ namespace Views {
 
             // The change log is given the expense and note sessions too, so changes to those lists
             // are tracked with the close trade itself.
-            _closeTradeChangeLog = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject,
+            _closeTradeChangeLog = CloseTradesRepository.CreateChangeLogWriter<CloseTradeBaseObject>(Session.UserObject,
                 closeTradeRepository, CloseTradeBaseObject,
                 this._tradeExpenseSessions.TradeExpensesSession,
                 this._tradingNoteListProvider.TradingNotesSession);

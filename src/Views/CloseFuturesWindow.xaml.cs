@@ -56,7 +56,7 @@ namespace Views
             _tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseFuturesTradeObject);
             // Must run after lines 48 and 49, because it takes the expense and note sessions those
             // providers created.
-            _changeLogWriter = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, closeFuturesTradeObjectBindingSource, CloseTradeBaseObject, _tradeExpenseSessions.TradeExpensesSession, _tradingNoteListProvider.TradingNotesSession);
+            _changeLogWriter = CloseTradesRepository.CreateChangeLogWriter<CloseTradeBaseObject>(Session.UserObject, closeFuturesTradeObjectBindingSource, CloseTradeBaseObject, _tradeExpenseSessions.TradeExpensesSession, _tradingNoteListProvider.TradingNotesSession);
             _userInterfaceState = new TradeEntryState();
             _currencyState = new TradeCurrencyViewModel();
 

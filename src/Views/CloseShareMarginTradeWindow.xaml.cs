@@ -72,7 +72,7 @@ namespace Views
       // This needs the expense and note sessions, so it has to run after both providers are
       // constructed.
       _changeLogWriter =
-        CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(
+        CloseTradesRepository.CreateChangeLogWriter<CloseTradeBaseObject>(
           Session.UserObject,
           closeTradesSession,
           CloseTradeBaseObject,

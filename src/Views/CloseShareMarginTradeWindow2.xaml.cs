@@ -55,7 +55,7 @@ namespace Views
 			this.tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareMarginTradeObject);
 			// Needs the expense and note sessions from lines 69 and 70, so those two lines must
 			// come first.
-			this.changeLogWriter = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, closeTradeSource, CloseTradeBaseObject, this.tradeExpenseSessions.TradeExpensesSession, this.tradingNoteListProvider.TradingNotesSession);
+			this.changeLogWriter = CloseTradesRepository.CreateChangeLogWriter<CloseTradeBaseObject>(Session.UserObject, closeTradeSource, CloseTradeBaseObject, this.tradeExpenseSessions.TradeExpensesSession, this.tradingNoteListProvider.TradingNotesSession);
 			this.tradeInputState = new TradeEntryState();
 			this.currencyState = new TradeCurrencyViewModel();
 			TradeWindowHelper.UpdateTradeCurrencyState(CurrencyState.TradeState, TradeObject);

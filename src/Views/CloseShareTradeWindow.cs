@@ -53,7 +53,7 @@ namespace Views
             mTradingNotesSessionManager = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareTradeObject);
             // This needs both session managers created above, so their expense and note sessions
             // are tracked along with the close trade.
-            mChangeLogWriter = CloseTradesRepository.CreateTradeSelection(Session.UserObject, closeTradeSource,
+            mChangeLogWriter = CloseTradesRepository.CreateChangeLogWriter(Session.UserObject, closeTradeSource,
                 CloseTradeBaseObject, mTradeExpensesSessionManager.TradeExpensesSession, mTradingNotesSessionManager.TradingNotesSession);
             mUserInterfaceState = new TradeEntryState();
             mCurrencyState = new TradeCurrencyViewModel();

@@ -107,7 +107,7 @@ namespace Views
       tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, CloseShareTradeObject);
       // This needs both the expense and the note sessions, so it must come after the two providers
       // above. It also reads CloseTradeBaseObject, which returns the trade created above.
-      changeLogWriter = CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(Session.UserObject, closeShareTradeObjectsSession, CloseTradeBaseObject, tradeExpenseSessions.TradeExpensesSession, tradingNoteListProvider.TradingNotesSession);
+      changeLogWriter = CloseTradesRepository.CreateChangeLogWriter<CloseTradeBaseObject>(Session.UserObject, closeShareTradeObjectsSession, CloseTradeBaseObject, tradeExpenseSessions.TradeExpensesSession, tradingNoteListProvider.TradingNotesSession);
       userInterfaceState = new TradeEntryState();
       currencyState = new TradeCurrencyViewModel();
       // The currency state is filled from the trade object before the property links are set up,

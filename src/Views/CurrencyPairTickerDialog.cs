@@ -31,7 +31,7 @@ namespace Views
             // InitializeComponent so that bindings see both.
             CurrencyPairTickerObject = tickerBaseObjects.CreateObject<CurrencyPairTickerObject>();
             CurrencyPairTickerObject.Symbol = symbol;
-            changeLogWriter = TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, tickerBaseObjects);
+            changeLogWriter = TickerRepository.CreateChangeLogWriter<TickerBaseObject>(Session.UserObject, tickerBaseObjects);
 
             InitializeComponent();
         }

@@ -22,7 +22,7 @@
                 : base(context, modelObjectSource.GetUnitOfWorkProvider())
             {
                 this.modelObjectSource = modelObjectSource;
-                this.changeLogWriter = TrustDistributionListFactory.CreateQuery(Session.UserObject, modelObjectSource);
+                this.changeLogWriter = TrustDistributionListFactory.CreateChangeLogWriter(Session.UserObject, modelObjectSource);
 
                 this.incomeWindowPageOneModel = new IncomeWindowPageOneModel(this);
                 this.incomeWindowPageTwoModel = new IncomeWindowPageTwoModel(this, this.TrustDistributionObject.AssignedIncomeQuantityObjects, this.TrustDistributionObject.OpenShareTradeObjects);

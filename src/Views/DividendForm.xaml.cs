@@ -77,7 +77,7 @@ namespace Views
             // in that case nothing is removed.
             if (!ValidationHelpers.ValidatePayout(this, SelectedPayoutObject) || !ValidationHelpers.ConfirmYesNo(this)) return;
 
-            PayoutCollection.CreatePayoutQuery(Session.UserObject, _payoutLogic.GetPayouts());
+            PayoutCollection.CreateChangeLogWriter(Session.UserObject, _payoutLogic.GetPayouts());
             // Deletes the selected object through the same collection that PayoutObjects exposes, and
             // then the commit below runs.
             _payoutLogic.GetPayouts().DeleteItem(SelectedPayoutObject);
@@ -124,7 +124,7 @@ namespace Views
         {
             if (!ValidationHelpers.ValidateOpenTradeBase(this, SelectedOpenTradeBaseObject) || !ValidationHelpers.ConfirmYesNo(this)) return;
 
-            OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, _openTradeLogic.GetAllOpenTrades());
+            OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, _openTradeLogic.GetAllOpenTrades());
             // Uses the current selection, which was checked by the guard above.
             _openTradeLogic.GetAllOpenTrades().DeleteItem(SelectedOpenTradeBaseObject);
             _openTradeLogic.GetContext2().CommitChanges();

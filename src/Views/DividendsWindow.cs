@@ -40,7 +40,7 @@ namespace Views
             if (ValidationHelpers.ValidateDividend(this, SelectedDividendObject))
             if (ValidationHelpers.ConfirmYesNo(this))
             {
-                DividendQueryFactory.CreateDividendQuery(Session.UserObject, Session.GetDividendQueryFactory().GetIncomes());
+                DividendQueryFactory.CreateChangeLogWriter(Session.UserObject, Session.GetDividendQueryFactory().GetIncomes());
                 Session.GetDividendQueryFactory().GetIncomes().DeleteItem(SelectedDividendObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }

@@ -49,7 +49,7 @@ namespace Views
             // takes their sessions.
             _TradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
             _TradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
-            _OpenTradeChangeLog = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, openTradeSession, openTradeSession.SelectedItem(), _TradeExpenseSessions.TradeExpensesSession, _TradingNoteListProvider.TradingNotesSession);
+            _OpenTradeChangeLog = OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, openTradeSession, openTradeSession.SelectedItem(), _TradeExpenseSessions.TradeExpensesSession, _TradingNoteListProvider.TradingNotesSession);
 
             // The property links are registered before any selected value is set, so the
             // assignments below already reach the linked handlers.

@@ -19,7 +19,7 @@ namespace Views {
             this.source = source;
             // The change log is built from the same source the window edits, so it tracks the
             // ticker shown here.
-            this.tickerChangeLog = TickerRepository.CreateTickerSelector<CurrencyPairTickerObject>(Session.UserObject, source);
+            this.tickerChangeLog = TickerRepository.CreateChangeLogWriter<CurrencyPairTickerObject>(Session.UserObject, source);
             this.InitializeComponent();
         }
 

@@ -24,7 +24,7 @@ namespace Views
             : base(context, source.GetUnitOfWorkProvider())
         {
             this.futuresTickerSource = source;
-            this.changeLogWriter = TickerRepository.CreateTickerSelector<FuturesTickerObject>(Session.UserObject, source);
+            this.changeLogWriter = TickerRepository.CreateChangeLogWriter<FuturesTickerObject>(Session.UserObject, source);
             InitializeComponent();
         }
 

@@ -22,7 +22,7 @@ namespace Views
             formulaSource = source;
             outputFieldList = new InstrumentOutputFieldList(source.GetUnitOfWorkProvider(), false, source.SelectedItem());
             // This must run after outputFieldList is built because it takes that list's fields.
-            changeLogWriter = InstrumentFormulaCache.CreateFormulaRecordWithField(Session.UserObject, source, source.SelectedItem(), outputFieldList.GetOutputFields());
+            changeLogWriter = InstrumentFormulaCache.CreateChangeLogWriter(Session.UserObject, source, source.SelectedItem(), outputFieldList.GetOutputFields());
             // This runs last so bindings find the field list and selection source already
             // assigned.
             InitializeComponent();

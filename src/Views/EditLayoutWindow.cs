@@ -19,7 +19,7 @@ namespace Views
             : base(parent, layoutObject.GetUnitOfWorkProvider())
         {
             layoutObjectSource = layoutObject;
-            changeLogWriter = LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutObject);
+            changeLogWriter = LayoutStore.CreateChangeLogWriter(Session.UserObject, layoutObject);
             // Starts false, so closing through Cancel or the window frame leaves it false. Callers
             // can read it after the window closes to learn whether anything was committed.
             Saved = false;

@@ -86,7 +86,7 @@ namespace Views
                 !this.SelectedMarketObject.MarkedForDeletion &&
                 ValidationHelpers.ConfirmYesNo(this))
             {
-                MarketObjectCache.CreateMarketRequest(Session.UserObject, Session.GetMarketObjectCache().GetAllMarkets());
+                MarketObjectCache.CreateChangeLogWriter(Session.UserObject, Session.GetMarketObjectCache().GetAllMarkets());
                 // Deletion is only marked within the unit of work; nothing is removed until the
                 // commit on the next line.
                 Session.GetMarketObjectCache().MarkForDeletion(Session.GetSessionProvider(), this.SelectedMarketObject);

@@ -31,7 +31,7 @@ namespace Views
             this.payoutSource = payoutSource;
             // Built from the session user and the same source whose SelectedItem() is edited, so
             // logged changes belong to that payout.
-            changeLogWriter = PayoutCollection.CreatePayoutQuery(Session.UserObject, payoutSource);
+            changeLogWriter = PayoutCollection.CreateChangeLogWriter(Session.UserObject, payoutSource);
             propertyLinks = new PropertyChangedLinks(RaisePropertyChanged);
             PayoutAccountLinker.LinkPayoutAccount(propertyLinks, this);
             CurrencyTextBox = _fileLinker.Get<LanguageFileLink, string>(LanguageFileLink.LanguageKey.CurrencyUnit);

@@ -37,7 +37,7 @@ namespace Views
                 Session.GetSessionProvider(), false, 
                 OpenShareTradeObject);
             _changeLogWriter = 
-                OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(
+                OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(
                     Session.UserObject, openTradeSource);
 
             // The links are set up before InitializeComponent so that property-changed

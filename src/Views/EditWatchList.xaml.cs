@@ -34,7 +34,7 @@ namespace Views
             // The loader and the cached entry are both tied to the item selected at construction;
             // a later change of selection is not followed by them.
             symbolLoader = new WatchListSymbolLoader(watchListObjectCollection.GetUnitOfWorkProvider(), false, watchListObjectCollection.SelectedItem());
-            changeLogWriter = WatchListCache.CreateWatchListEntry(Session.UserObject, watchListObjectCollection, watchListObjectCollection.SelectedItem(), symbolLoader.GetSymbols());
+            changeLogWriter = WatchListCache.CreateChangeLogWriter(Session.UserObject, watchListObjectCollection, watchListObjectCollection.SelectedItem(), symbolLoader.GetSymbols());
             this.InitializeComponent();
         }
 

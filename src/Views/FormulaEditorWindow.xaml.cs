@@ -25,7 +25,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
             this.outputFieldList = new InstrumentOutputFieldList(repository.GetUnitOfWorkProvider(), false, instrumentFormula);
             // The change log is built from the new formula and its field collection before
             // InitializeComponent runs, so it already exists when the bindings first attach.
-            changeLog = InstrumentFormulaCache.CreateFormulaRecordWithField(Session.UserObject, repository, this.instrumentFormula, this.outputFieldList.GetOutputFields());
+            changeLog = InstrumentFormulaCache.CreateChangeLogWriter(Session.UserObject, repository, this.instrumentFormula, this.outputFieldList.GetOutputFields());
 
             this.InitializeComponent();
         }

@@ -55,7 +55,7 @@ namespace Views
 			{
 				if (ValidationHelpers.ConfirmYesNo(this))
 				{
-					FormulaRepository.CreateFormulaSet(Session.UserObject, Session.GetFormulaRepository().Formulas());
+					FormulaRepository.CreateChangeLogWriter(Session.UserObject, Session.GetFormulaRepository().Formulas());
 					Session.GetFormulaRepository().Formulas().DeleteItem(SelectedFormulaObject);
 					Session.GetSessionProvider().CommitChanges();
 				}

@@ -25,7 +25,7 @@ namespace Views
             _futuresTickerObject = tickerCollection.CreateObject<FuturesTickerObject>();
             // The symbol passed by the caller is preset on the new ticker.
             _futuresTickerObject.Symbol = symbol;
-            _changeLogWriter = TickerRepository.CreateTickerSelector<TickerBaseObject>( Session.UserObject, tickerCollection );
+            _changeLogWriter = TickerRepository.CreateChangeLogWriter<TickerBaseObject>( Session.UserObject, tickerCollection );
             InitializeComponent();
         }
 

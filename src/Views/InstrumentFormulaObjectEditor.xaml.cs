@@ -62,7 +62,7 @@ namespace Views
                 // Nothing is changed or committed unless the user answers yes.
                 if (ValidationHelpers.ConfirmYesNo(this))
                 {
-                    InstrumentFormulaCache.CreateFormulaRecord(Session.UserObject, Session.GetInstrumentFormulaCache().GetFormulaSet());
+                    InstrumentFormulaCache.CreateChangeLogWriter(Session.UserObject, Session.GetInstrumentFormulaCache().GetFormulaSet());
                     Session.GetInstrumentFormulaCache().GetFormulaSet().DeleteItem(SelectedInstrumentFormulaObject);
                     Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
                 }

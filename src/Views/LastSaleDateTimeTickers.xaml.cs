@@ -92,7 +92,7 @@ namespace Views
             {                
                 // Builds the selector over the full ticker collection before marking, since the
                 // marking call takes no arguments and acts on the current selection.
-                TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, Session.GetTickerRepository().GetTickers());
+                TickerRepository.CreateChangeLogWriter<TickerBaseObject>(Session.UserObject, Session.GetTickerRepository().GetTickers());
                 Session.GetTickerRepository().MarkSelectedForDeletion();
                 Session.GetSessionProvider().CommitChanges();
             }

@@ -34,7 +34,7 @@ namespace Views
             {
                 // The layout list is rebuilt for the session user before the store is changed, so
                 // the mark applies to the current collection.
-                LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutStore.GetLayoutCollection());
+                LayoutStore.CreateChangeLogWriter(Session.UserObject, layoutStore.GetLayoutCollection());
                 layoutStore.MarkLayoutForDeletion(SelectedLayoutObject);
                 // Marking only changes the context; nothing is persisted until the commit below runs.
                 layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
@@ -128,7 +128,7 @@ namespace Views
                     {
                         if (ValidationHelpers.ValidateLayout(this, SelectedLayoutObject) && !SelectedLayoutObject.MarkedForDeletion)
                         {
-                            LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutStore.GetLayoutCollection());
+                            LayoutStore.CreateChangeLogWriter(Session.UserObject, layoutStore.GetLayoutCollection());
                             // Same order as deletion: rebuild the list, apply the change, then
                             // save.
                             layoutStore.SetDefaultLayout(SelectedLayoutObject);

@@ -18,7 +18,7 @@ namespace Views
         {
             this.marketSource = marketSource;
             // Created after the source is stored and before the XAML loads.
-            changeLog = MarketObjectCache.CreateMarketRequest(Session.UserObject, marketSource);
+            changeLog = MarketObjectCache.CreateChangeLogWriter(Session.UserObject, marketSource);
             InitializeComponent();
         }
 

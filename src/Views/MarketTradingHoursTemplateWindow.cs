@@ -33,7 +33,7 @@ namespace Views {
         public MarketTradingHoursTemplateWindow(ViewContext2 viewContext, IModelObjectSource<MarketTradingHoursTemplateObject> databaseModelObject) : base(viewContext, databaseModelObject.GetUnitOfWorkProvider()) {
             TemplateSource = databaseModelObject;
             PeriodSessionProvider = new SessionProvider(databaseModelObject.GetUnitOfWorkProvider(), false, databaseModelObject.SelectedItem());
-            ChangeLog = TemplateMarketHoursController.CreateTemplateObjectWithPeriod(Session.UserObject, databaseModelObject, databaseModelObject.SelectedItem(), PeriodSessionProvider.GetPeriodRepository());
+            ChangeLog = TemplateMarketHoursController.CreateChangeLogWriter(Session.UserObject, databaseModelObject, databaseModelObject.SelectedItem(), PeriodSessionProvider.GetPeriodRepository());
             // An unknown id makes FindSystemTimeZoneById throw TimeZoneNotFoundException, and a
             // null id throws ArgumentNullException, so the window is never built for a template
             // with a bad time zone.

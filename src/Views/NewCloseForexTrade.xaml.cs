@@ -76,7 +76,7 @@ namespace Views
             // The selection ties together the close trade, its expenses and its notes, so it can
             // only be built after both handlers have created their sessions.
             _changeLogWriter =
-                CloseTradesRepository.CreateTradeSelection<CloseTradeBaseObject>(
+                CloseTradesRepository.CreateChangeLogWriter<CloseTradeBaseObject>(
                     Session.UserObject,
                     aCloseTradeBaseSession,
                     CloseTradeBaseObject,

@@ -41,7 +41,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
             // The formula's includes; a new include is created in this unit of work, linked to it.
             includes = provider.GetObjectsByCriteria<IncludeObject>(unitOfWork => new BinaryOperator("FormulaObject.Oid", formula.Oid));
             includes.AddMapping(typeof(IncludeObject), (unitOfWork, args) => new IncludeObject(unitOfWork) { FormulaObject = formula });
-            changeLog = FormulaRepository.CreateFormulaSet(Session.UserObject, formulas, formula, includes, parameters.GetParameters());
+            changeLog = FormulaRepository.CreateChangeLogWriter(Session.UserObject, formulas, formula, includes, parameters.GetParameters());
             links = new PropertyChangedLinks(RaisePropertyChanged);
 
             InitializeComponent();

@@ -28,7 +28,7 @@ namespace Views
         {
             this.layoutObjects = layoutObjects;
             this.saveLayout = saveLayout;
-            this.changeLogWriter = LayoutStore.CreateLayoutObjectList(Session.UserObject, layoutObjects);
+            this.changeLogWriter = LayoutStore.CreateChangeLogWriter(Session.UserObject, layoutObjects);
             // The new layout is created inside the repository's session, so the later commit
             // persists it.
             this.layoutObject = layoutObjects.CreateObject<LayoutObject>();

@@ -82,7 +82,7 @@ namespace Views
             openTradeRepository = repository;
             openShareTradeObject = repository.CreateObject<OpenShareTradeObject>();
             tradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), subscribeToMessages: false, OpenShareTradeObject);
-            changeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, repository);
+            changeLogWriter = OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, repository);
             propertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
             WindowBinder.Initialize(propertyChangedLinks, this);
             WindowBinder.InitializeErrorHelperHelperWindow(this);

@@ -29,7 +29,7 @@ namespace Views
             m_TradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareMarginTradeObject);
             // This needs the expense and note sessions, so it must come after both controllers are
             // built.
-            this.m_ChangeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<PortfolioManager.DatabaseModel.OpenTradeBaseObject>(Session.UserObject, session, OpenTradeBaseObject, m_TradeExpenseSessions.TradeExpensesSession, m_TradingNoteListProvider.TradingNotesSession);
+            this.m_ChangeLogWriter = OpenTradeQueryBuilder.CreateChangeLogWriter<PortfolioManager.DatabaseModel.OpenTradeBaseObject>(Session.UserObject, session, OpenTradeBaseObject, m_TradeExpenseSessions.TradeExpensesSession, m_TradingNoteListProvider.TradingNotesSession);
             m_UserInterfaceState = new TradeEntryState();
             m_CurrencyState = new TradeCurrencyViewModel();
 

@@ -29,7 +29,7 @@ namespace Views
 
             // Takes the same symbol collection that SymbolObjects exposes, so the entry and the
             // grid share one list.
-            pm_ChangeLogWriter = WatchListCache.CreateWatchListEntry(Session.UserObject, metadataCollection, WatchListObject, pm_SymbolLoader.GetSymbols());
+            pm_ChangeLogWriter = WatchListCache.CreateChangeLogWriter(Session.UserObject, metadataCollection, WatchListObject, pm_SymbolLoader.GetSymbols());
 
             // Runs last so that bindings see the fields already set.
             InitializeComponent();

@@ -62,7 +62,7 @@ namespace Views
 
             // This needs the expense and note sessions, so it must run after both providers are
             // built.
-            m_ChangeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, openTradeBaseObjectSessionSearchable, openTradeBaseObjectSessionSearchable.SelectedItem(), m_TradeExpensesSession.TradeExpensesSession, m_TradingNotesSession.TradingNotesSession);
+            m_ChangeLogWriter = OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, openTradeBaseObjectSessionSearchable, openTradeBaseObjectSessionSearchable.SelectedItem(), m_TradeExpensesSession.TradeExpensesSession, m_TradingNotesSession.TradingNotesSession);
 
             // Both state objects must exist before the next line, because it reads CurrencyState.
             m_UserInterfaceState = new TradeEntryState();

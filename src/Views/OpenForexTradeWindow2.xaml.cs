@@ -46,7 +46,7 @@ namespace Views {
             tradingNotesSession = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenForexTradeObject);
             // Built after both child sessions, since it takes their repositories as well as the
             // trade.
-            changeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, repository, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);
+            changeLogWriter = OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, repository, OpenTradeBaseObject, tradeExpensesSession.TradeExpensesSession, tradingNotesSession.TradingNotesSession);
             userInterfaceState = new TradeEntryState();
             currencyState = new TradeCurrencyViewModel();
             // Currency state is filled from the trade object before any links are attached, so the

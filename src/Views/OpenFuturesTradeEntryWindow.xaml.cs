@@ -77,7 +77,7 @@ namespace Views {
             moTradeExpenseEditorHandler = new TradeExpenseSessions( Session.GetSessionProvider(), false, OpenFuturesTradeObject );
             moTradingNoteEditorHandler = new TradingNoteListProvider( Session.GetSessionProvider(), false, OpenFuturesTradeObject );
 
-            moChangeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>( Session.UserObject, aoOpenTradeEvents, OpenTradeBaseObject, moTradeExpenseEditorHandler.TradeExpensesSession, moTradingNoteEditorHandler.TradingNotesSession );
+            moChangeLogWriter = OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>( Session.UserObject, aoOpenTradeEvents, OpenTradeBaseObject, moTradeExpenseEditorHandler.TradeExpensesSession, moTradingNoteEditorHandler.TradingNotesSession );
 
             // Seeds the currency view model from the new trade before the links are registered.
             // Setting it there does not go through those links.

@@ -47,7 +47,7 @@ namespace Views
             tradingNotesSetup = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareTradeObject);
             // Receives the expense and note sessions created just above, so it can only be built
             // after both providers exist.
-            this.changeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, tradeRepository, OpenTradeBaseObject, tradeExpensesSetup.TradeExpensesSession, tradingNotesSetup.TradingNotesSession);
+            this.changeLogWriter = OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, tradeRepository, OpenTradeBaseObject, tradeExpensesSetup.TradeExpensesSession, tradingNotesSetup.TradingNotesSession);
             this.userInterfaceState = new TradeEntryState();
             this.currencyState = new TradeCurrencyViewModel();
 

@@ -52,7 +52,7 @@ namespace Views
             // writer is created.
             this.m_TradeExpenseSessions = new TradeExpenseSessions(Session.GetSessionProvider(), false, OpenShareTradeObject);
             this.m_TradingNoteListProvider = new TradingNoteListProvider(Session.GetSessionProvider(), false, OpenShareTradeObject);
-            this.m_ChangeLogWriter = OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, p_OpenTradeSource, p_OpenTradeSource.SelectedItem(), this.m_TradeExpenseSessions.TradeExpensesSession, this.m_TradingNoteListProvider.TradingNotesSession);
+            this.m_ChangeLogWriter = OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, p_OpenTradeSource, p_OpenTradeSource.SelectedItem(), this.m_TradeExpenseSessions.TradeExpensesSession, this.m_TradingNoteListProvider.TradingNotesSession);
 
             this.m_UserInterfaceState = new TradeEntryState();
             this.m_CurrencyState = new TradeCurrencyViewModel();

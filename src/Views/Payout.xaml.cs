@@ -26,7 +26,7 @@ namespace Views
             _PayoutObject = payoutRepository.CreateObject<PayoutObject>();
             // Change log of payouts for the session's user, built on the same repository as the
             // new payout object.
-            _ChangeLogWriter = PayoutCollection.CreatePayoutQuery(Session.UserObject, payoutRepository);
+            _ChangeLogWriter = PayoutCollection.CreateChangeLogWriter(Session.UserObject, payoutRepository);
             _PropertyChangedLinks = new PropertyChangedLinks(RaisePropertyChanged);
             PayoutAccountLinker.LinkPayoutAccount(_PropertyChangedLinks, this);
             // Picks an initial account once the account links are in place.

@@ -37,7 +37,7 @@ namespace Views {
 			// yes; otherwise nothing is changed or committed.
 			if (ValidationHelpers.ValidateMarketTradingHoursTemplate(this, SelectedMarketTradingHoursTemplateObject)) {
 				if (ValidationHelpers.ConfirmYesNo(this)) {
-					TemplateMarketHoursController.CreateTemplateObject(Session.UserObject, Session.GetTemplateMarketHoursController().GetTemplates());
+					TemplateMarketHoursController.CreateChangeLogWriter(Session.UserObject, Session.GetTemplateMarketHoursController().GetTemplates());
 					Session.GetTemplateMarketHoursController().GetTemplates().DeleteItem(SelectedMarketTradingHoursTemplateObject);
 					Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 				}

@@ -16,7 +16,7 @@ namespace Views
         public StockTickerEditWindow(ViewContext2 context, IModelObjectSource<StockTickerObject> source) : base(context, source.GetUnitOfWorkProvider())
         {
             _source = source;
-            _changeLogWriter = TickerRepository.CreateTickerSelector<StockTickerObject>(Session.UserObject, source);
+            _changeLogWriter = TickerRepository.CreateChangeLogWriter<StockTickerObject>(Session.UserObject, source);
             InitializeComponent();
         }
 

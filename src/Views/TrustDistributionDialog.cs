@@ -65,7 +65,7 @@ namespace Views
             {
                 // Runs before the removal from the same payout collection; keep this order when
                 // changing the delete step.
-                PayoutCollection.CreatePayoutQuery(Session.UserObject, trustDistributionPayoutViewModel.GetPayouts());
+                PayoutCollection.CreateChangeLogWriter(Session.UserObject, trustDistributionPayoutViewModel.GetPayouts());
                 trustDistributionPayoutViewModel.GetPayouts().DeleteItem(SelectedPayoutObject);
                 // Commits after the delete, so the deleted payout is stored as deleted.
                 trustDistributionPayoutViewModel.GetContext2().CommitChanges();
@@ -95,7 +95,7 @@ namespace Views
             {
                 // Mirrors the payout delete: this call on the open-trade collection comes before
                 // the removal.
-                OpenTradeQueryBuilder.CreateOpenTradeCriteria<OpenTradeBaseObject>(Session.UserObject, viewModel.GetAllOpenTrades());
+                OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, viewModel.GetAllOpenTrades());
                 viewModel.GetAllOpenTrades().DeleteItem(SelectedOpenTradeBaseObject);
                 viewModel.GetContext2().CommitChanges();
             }

@@ -23,7 +23,7 @@ namespace Views
             _trustDistributionObject = trustDistributionCollection.CreateObject<TrustDistributionObject>();
             // The change log writer is built from the tracked repository, the same one the new
             // distribution was created on.
-            _changeLogWriter = TrustDistributionListFactory.CreateQuery(Session.UserObject, trustDistributionCollection);
+            _changeLogWriter = TrustDistributionListFactory.CreateChangeLogWriter(Session.UserObject, trustDistributionCollection);
 
             // Init wizard page one/non-securities data model
             _incomeWindowPageOneModel = new IncomeWindowPageOneModel(this);

@@ -47,7 +47,7 @@ namespace Views
             if (ValidationHelpers.ValidateTrustDistribution(this, SelectedTrustDistributionObject))
             {
                 // The query result is discarded; removal uses the factory collection directly.
-                TrustDistributionListFactory.CreateQuery(Session.UserObject, Session.GetTrustDistributionListFactory().GetIncomes());
+                TrustDistributionListFactory.CreateChangeLogWriter(Session.UserObject, Session.GetTrustDistributionListFactory().GetIncomes());
                 Session.GetTrustDistributionListFactory().GetIncomes().DeleteItem(SelectedTrustDistributionObject);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }

@@ -28,7 +28,7 @@ namespace Views
         {
             this.repository = collection;
             this.marketObject = collection.CreateObject<MarketObject>();
-            this.changeLogWriter = MarketObjectCache.CreateMarketRequest(Session.UserObject, collection);
+            this.changeLogWriter = MarketObjectCache.CreateChangeLogWriter(Session.UserObject, collection);
             this.propertyChangedLinker = new PropertyChangedLinks(o => this.RaisePropertyChanged(o));
             // Re-raises IsSelectCurrencyObjectEnabled whenever MarketType changes, so the currency
             // selector enables or disables as the type is switched.

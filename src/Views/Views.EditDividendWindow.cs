@@ -52,7 +52,7 @@ namespace Views
 		public EditDividendWindow(ViewContext2 owner, IModelObjectSource<DividendObject> holder) : base(owner, holder.GetUnitOfWorkProvider())
 		{
 			_dividendSource = holder;
-			_changeLogWriter = DividendQueryFactory.CreateDividendQuery(Session.UserObject, holder);
+			_changeLogWriter = DividendQueryFactory.CreateChangeLogWriter(Session.UserObject, holder);
 			_incomeWindowPageOneModel = new IncomeWindowPageOneModel(this);
 			// Page two is built from the dividend's assigned quantities and open share trades, so
 			// the holder must already have a selected item here, or this line throws.

@@ -51,7 +51,7 @@ namespace Views
 			}
 			if (ValidationHelpers.ConfirmYesNo(this))
 			{
-				WatchListCache.CreateWatchListEntry(Session.UserObject, Session.GetWatchListCache().GetWatchLists());
+				WatchListCache.CreateChangeLogWriter(Session.UserObject, Session.GetWatchListCache().GetWatchLists());
 				Session.GetWatchListCache().GetWatchLists().DeleteItem(SelectedWatchListObject);
 				Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 			}

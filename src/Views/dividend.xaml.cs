@@ -26,7 +26,7 @@ namespace Views
         {
             this.dataSource = dataSource;
             this.dividendObject = dataSource.CreateObject<DividendObject>(Array.Empty<object>());
-            this.dividendChangeLog = DividendQueryFactory.CreateDividendQuery(this.Session.UserObject, dataSource);
+            this.dividendChangeLog = DividendQueryFactory.CreateChangeLogWriter(this.Session.UserObject, dataSource);
 
             this.incomeWindowPageOneModel = new IncomeWindowPageOneModel(this);
             // Page two works on the dividend's own assigned quantity and open share trade

@@ -32,7 +32,7 @@ namespace Views
             stockTickerObject = tickerBaseObjectCollection.CreateObject<StockTickerObject>();
             stockTickerObject.Symbol = symbol;
 
-            changeLogWriter = TickerRepository.CreateTickerSelector<TickerBaseObject>(Session.UserObject, tickerBaseObjectCollection);
+            changeLogWriter = TickerRepository.CreateChangeLogWriter<TickerBaseObject>(Session.UserObject, tickerBaseObjectCollection);
 
             InitializeComponent();
         }

@@ -52,7 +52,7 @@ namespace PortfolioManager.Presenter.Account
                     return;
                 // The user transaction list is created before the selected item is passed to the
                 // transaction collection, and this order is kept.
-                AccountTransactionsView.CreateUserTransactionList(
+                AccountTransactionsView.CreateChangeLogWriter(
                     Session.UserObject, this.accountTransactionObjectOperations.GetTransactions());
                 this.accountTransactionObjectOperations.GetTransactions().DeleteItem(this.SelectedAccountTransactionObject);
                 this.accountTransactionObjectOperations.GetContext2().CommitChanges();

@@ -97,7 +97,7 @@ namespace PortfolioManager.Presenter.Account
                 return;
             // The account set is created for the current user before the selected account is
             // passed to the shared list.
-            AccountListModel2.CreateAccountSet(
+            AccountListModel2.CreateChangeLogWriter(
                 Session.UserObject, Session.GetAccountListModel().GetAllAccounts());
             Session.GetAccountListModel().GetAllAccounts().DeleteItem(this.SelectedAccountObject);
             Session.GetAccountListModel().GetContext2().CommitChanges();

@@ -29,7 +29,7 @@ namespace PortfolioManager.Presenter.Alert
                     return;
                 if (!ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                     return;
-                AlertSource.CreateAlertRequest(
+                AlertSource.CreateChangeLogWriter(
                     Session.UserObject, Session.GetAlertSource().GetAlertCollection());
                 Session.GetAlertSource().GetAlertCollection().DeleteItem(this.SelectedAlertObject);
                 Session.GetAlertSource().GetContext2().CommitChanges();

@@ -137,7 +137,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 // The selected formula is not passed here; deciding whether the default needs
                 // clearing is left to the query, using the user and the collection.
-                BrokerageFormulaQueries.CreateFormulaSession(this.Session.UserObject, this.Session.GetBrokerageFormulaQueries().GetFormulaList());
+                BrokerageFormulaQueries.CreateChangeLogWriter(this.Session.UserObject, this.Session.GetBrokerageFormulaQueries().GetFormulaList());
                 this.Session.GetBrokerageFormulaQueries().GetFormulaList().DeleteItem(this.SelectedBrokerageFormulaObject);
                 this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
             }

@@ -53,7 +53,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 {
                     // This call runs before DeleteItem, with the provider's template collection
                     // passed as its events source.
-                    CsvDataTemplateProvider.CreateTemplateTransaction(Session.UserObject, Session.GetCsvDataTemplateProvider().GetTemplates());
+                    CsvDataTemplateProvider.CreateChangeLogWriter(Session.UserObject, Session.GetCsvDataTemplateProvider().GetTemplates());
                     // Only reached when a template is selected and the user confirmed the action.
                     Session.GetCsvDataTemplateProvider().GetTemplates().DeleteItem(SelectedCsvDataTemplateObject);
                     Session.GetSessionProvider().CommitChanges();

@@ -38,7 +38,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 // selected record has passed validation.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    CurrencyConversionMapProvider.CreateUserMapView(Session.UserObject, Session.GetCurrencyConversionMapProvider().GetMaps());
+                    CurrencyConversionMapProvider.CreateChangeLogWriter(Session.UserObject, Session.GetCurrencyConversionMapProvider().GetMaps());
                     Session.GetCurrencyConversionMapProvider().GetMaps().DeleteItem(SelectedCurrencyConversionMapObject);
                     Session.GetCurrencyConversionMapProvider().GetContext2().CommitChanges();
                 }

@@ -74,7 +74,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             // Confirmation is asked only when validation passes, because && short-circuits.
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
             {
-                CustomGridViewController.CreateGridViewState(Session.UserObject, Session.GetCustomGridViewController().GetCustomGridViews());
+                CustomGridViewController.CreateChangeLogWriter(Session.UserObject, Session.GetCustomGridViewController().GetCustomGridViews());
                 Session.GetCustomGridViewController().GetCustomGridViews().DeleteItem(SelectedCustomGridObject);
                 Session.GetCustomGridViewController().GetContext2().CommitChanges();
             }

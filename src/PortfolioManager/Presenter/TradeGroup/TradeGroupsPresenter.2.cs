@@ -34,7 +34,7 @@ namespace PortfolioManager.Presenter.TradeGroup
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    TradeGroupRepository.CreateGroupSearch(Session.UserObject, Session.GetTradeGroupRepository().GetGroups());
+                    TradeGroupRepository.CreateChangeLogWriter(Session.UserObject, Session.GetTradeGroupRepository().GetGroups());
                     Session.GetTradeGroupRepository().GetGroups().DeleteItem(SelectedTradeGroupObject);
                     Session.GetTradeGroupRepository().GetContext2().CommitChanges();
                 }

@@ -34,7 +34,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
-                    TradeGroupUnionCatalog.CreateUnionRequest(Session.UserObject, Session.GetTradeGroupUnionCatalog().GetAllUnions());
+                    TradeGroupUnionCatalog.CreateChangeLogWriter(Session.UserObject, Session.GetTradeGroupUnionCatalog().GetAllUnions());
                     Session.GetTradeGroupUnionCatalog().GetAllUnions().DeleteItem(SelectedTradeGroupUnionObject);
                     Session.GetTradeGroupUnionCatalog().GetContext2().CommitChanges();
                 }
