@@ -90,17 +90,17 @@ public sealed class AccountListModel2 : DataSourceBase
   [NotNull]
   public IModelHolder<AccountObject> GetAccountDataSource()
   {
-    return GetContext2().GetObjectSet<AccountObject>(GetAllAccounts());
+    return GetUnitOfWorkProvider().GetObjectSet<AccountObject>(GetAllAccounts());
   }
   [NotNull]
   public IObjectCollection<AccountObject, AccountObject> ResolveAccount(AccountObject account)
   {
-    return GetContext2().GetChildCollection<AccountObject, AccountObject>(GetAllAccounts(), account);
+    return GetUnitOfWorkProvider().GetChildCollection<AccountObject, AccountObject>(GetAllAccounts(), account);
   }
   [NotNull]
   public IModelCollection<AccountObject, AccountObject> ResolveAccountPair(AccountObject account)
   {
-    return GetContext2().GetNestedCollection<AccountObject, AccountObject>(GetAllAccounts(),
+    return GetUnitOfWorkProvider().GetNestedCollection<AccountObject, AccountObject>(GetAllAccounts(),
       account);
   }
   [NotNull]

@@ -88,15 +88,15 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	}
 	public IModelHolder<AccountTransactionObject> CreateTransactionQuery()
 	{
-		return GetContext2().GetObjectSet<AccountTransactionObject>(GetTransactions());
+		return GetUnitOfWorkProvider().GetObjectSet<AccountTransactionObject>(GetTransactions());
 	}
 	public IModelCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionView(AccountTransactionObject fromObject)
 	{
-		return GetContext2().GetNestedCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
+		return GetUnitOfWorkProvider().GetNestedCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
 	}
 	public IObjectCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionReader(AccountTransactionObject fromObject)
 	{
-		return GetContext2().GetChildCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
+		return GetUnitOfWorkProvider().GetChildCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
 	}
 	public static ChangeLogWriter<AccountTransactionObject> CreateChangeLogWriter(UserObject userObject, IObjectEvents<AccountTransactionObject> objectEvents)
 	{

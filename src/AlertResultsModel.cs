@@ -53,7 +53,7 @@ public sealed partial class AlertResultsModel : DataSourceBase
     }
 
     public IObjectCollection<AlertResultObject, AlertResultObject> ResolveAlertResult(AlertResultObject alertResult) => 
-        GetContext2().GetChildCollection<AlertResultObject, AlertResultObject>(GetAlertResults(), alertResult);
+        GetUnitOfWorkProvider().GetChildCollection<AlertResultObject, AlertResultObject>(GetAlertResults(), alertResult);
 
     /// <summary>
     /// The list is refreshed only if the results were already loaded, so a change never forces a

@@ -61,13 +61,13 @@ public sealed partial class AlertSource : DataSourceBase
     /// </summary>
     public SortableBindingList<AlertObject> ActiveAlertObjects => _activeAlertObjectsRepository.Value.GetFiltered();
 
-    public IModelHolder<AlertObject> QueryAlerts() => GetContext2().GetObjectSet<AlertObject>(GetAlertCollection());
+    public IModelHolder<AlertObject> QueryAlerts() => GetUnitOfWorkProvider().GetObjectSet<AlertObject>(GetAlertCollection());
 
     public IObjectCollection<AlertObject, AlertObject> ProjectAlerts(AlertObject alertObject) =>
-        GetContext2().GetChildCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
+        GetUnitOfWorkProvider().GetChildCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
 
     public IModelCollection<AlertObject, AlertObject> SelectAlerts(AlertObject alertObject) =>
-        GetContext2().GetNestedCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
+        GetUnitOfWorkProvider().GetNestedCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
 
     public static ChangeLogWriter<AlertObject> CreateChangeLogWriter(UserObject user, IObjectEvents<AlertObject> events) =>
         new ChangeLogWriter<AlertObject>(user, false, StringResolver.GetString(-997518659), events);

@@ -45,17 +45,17 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
 
     public IModelHolder<BrokerageFormulaObject> CreateFormulaQuery()
     {
-        return this.GetContext2().GetObjectSet<BrokerageFormulaObject>(this.GetFormulaList());
+        return this.GetUnitOfWorkProvider().GetObjectSet<BrokerageFormulaObject>(this.GetFormulaList());
     }
 
     public IObjectCollection<BrokerageFormulaObject, BrokerageFormulaObject> ResolveFormula(BrokerageFormulaObject obj)
     {
-        return this.GetContext2().GetChildCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
+        return this.GetUnitOfWorkProvider().GetChildCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
     }
 
     public IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> ResolveFormulaMapping(BrokerageFormulaObject obj)
     {
-        return this.GetContext2().GetNestedCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
+        return this.GetUnitOfWorkProvider().GetNestedCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
     }
 
     public static ChangeLogWriter<BrokerageFormulaObject> CreateChangeLogWriter(UserObject user, IObjectEvents<BrokerageFormulaObject> events)

@@ -229,19 +229,19 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
     public IModelHolder<CloseTradeBaseObject> CreateCloseTradeQuery()
     {
-        return GetContext2().GetObjectSet<CloseTradeBaseObject>(GetCloseTrades());
+        return GetUnitOfWorkProvider().GetObjectSet<CloseTradeBaseObject>(GetCloseTrades());
     }
 
     public IObjectCollection<CloseTradeBaseObject, T> CreateTypedCloseTrades<T>(T closeTrade)
         where T : CloseTradeBaseObject
     {
-        return GetContext2().GetChildCollection<CloseTradeBaseObject, T>(GetCloseTrades(), closeTrade);
+        return GetUnitOfWorkProvider().GetChildCollection<CloseTradeBaseObject, T>(GetCloseTrades(), closeTrade);
     }
 
     public IModelCollection<CloseTradeBaseObject, T> CreateTypedCloseTradeSet<T>(T closeTrade)
         where T : CloseTradeBaseObject
     {
-        return GetContext2().GetNestedCollection<CloseTradeBaseObject, T>(GetCloseTrades(), closeTrade);
+        return GetUnitOfWorkProvider().GetNestedCollection<CloseTradeBaseObject, T>(GetCloseTrades(), closeTrade);
     }
 
     public override void OnRelevantChange()

@@ -39,11 +39,11 @@ public sealed partial class CsvDataColumnCollection : DataSourceBase
     /// </summary>
     public IObjectRepository<CsvDataColumnObject> GetColumns() => columns.Value;
 
-    public IModelHolder<CsvDataColumnObject> GetColumnsView() => GetContext2().GetObjectSet<CsvDataColumnObject>(GetColumns());
+    public IModelHolder<CsvDataColumnObject> GetColumnsView() => GetUnitOfWorkProvider().GetObjectSet<CsvDataColumnObject>(GetColumns());
 
-    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject column) => GetContext2().GetNestedCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
+    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject column) => GetUnitOfWorkProvider().GetNestedCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
 
-    public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnCriteria(CsvDataColumnObject column) => GetContext2().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
+    public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnCriteria(CsvDataColumnObject column) => GetUnitOfWorkProvider().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
 
     /// <summary>
     /// Only refreshes the list if the columns were already loaded, so a change notice never forces a

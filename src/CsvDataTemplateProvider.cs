@@ -29,7 +29,7 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
         return new DeferredValue<IObjectRepository<CsvDataTemplateObject>>(() =>
 
         {
-            var repository = GetContext2().GetObjects<CsvDataTemplateObject>();
+            var repository = GetUnitOfWorkProvider().GetObjects<CsvDataTemplateObject>();
 
             // Registers a factory so new template objects created through the repository are
             // constructed with its unit of work.
@@ -59,17 +59,17 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
 
     public IModelHolder<CsvDataTemplateObject> CreateTemplateCollection()
     {
-        return GetContext2().GetObjectSet<CsvDataTemplateObject>(GetTemplates());
+        return GetUnitOfWorkProvider().GetObjectSet<CsvDataTemplateObject>(GetTemplates());
     }
 
     public IObjectCollection<CsvDataTemplateObject, CsvDataTemplateObject> CreateTemplateLookup(CsvDataTemplateObject template)
     {
-        return GetContext2().GetChildCollection<CsvDataTemplateObject, CsvDataTemplateObject>(GetTemplates(), template);
+        return GetUnitOfWorkProvider().GetChildCollection<CsvDataTemplateObject, CsvDataTemplateObject>(GetTemplates(), template);
     }
 
     public IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> CreateTemplateResolver(CsvDataTemplateObject template)
     {
-        return GetContext2().GetNestedCollection<CsvDataTemplateObject, CsvDataTemplateObject>(GetTemplates(), template);
+        return GetUnitOfWorkProvider().GetNestedCollection<CsvDataTemplateObject, CsvDataTemplateObject>(GetTemplates(), template);
     }
 
     public static ChangeLogWriter<CsvDataTemplateObject> CreateChangeLogWriter(UserObject loggedInUser, IObjectEvents<CsvDataTemplateObject> events)

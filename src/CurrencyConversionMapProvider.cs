@@ -57,20 +57,20 @@ public sealed class CurrencyConversionMapProvider : DataSourceBase
 
 	public IModelHolder<CurrencyConversionMapObject> GetMapRepository()
 	{
-		return GetContext2().GetObjectSet<CurrencyConversionMapObject>(GetMaps());
+		return GetUnitOfWorkProvider().GetObjectSet<CurrencyConversionMapObject>(GetMaps());
 	}
 
 	public IObjectCollection<CurrencyConversionMapObject, CurrencyConversionMapObject> FindMap(
 		CurrencyConversionMapObject map)
 	{
-		return GetContext2()
+		return GetUnitOfWorkProvider()
 			.GetChildCollection<CurrencyConversionMapObject, CurrencyConversionMapObject>(GetMaps(), map);
 	}
 
 	public IModelCollection<CurrencyConversionMapObject, CurrencyConversionMapObject> QueryMap(
 		CurrencyConversionMapObject map)
 	{
-		return GetContext2()
+		return GetUnitOfWorkProvider()
 			.GetNestedCollection<CurrencyConversionMapObject, CurrencyConversionMapObject>(GetMaps(), map);
 	}
 

@@ -37,15 +37,15 @@ public sealed class CurrencySource : DataSourceBase {
 
 	//Function to fetch the entities of CurrencyObject.
 	public IModelHolder<CurrencyObject> GetCurrencies() {
-		return GetContext2().GetObjectSet<CurrencyObject>(GetCurrencyHolder());
+		return GetUnitOfWorkProvider().GetObjectSet<CurrencyObject>(GetCurrencyHolder());
 	}
 
 	public IObjectCollection<CurrencyObject, CurrencyObject> GetCurrencyRelation(CurrencyObject currency) {
-		return GetContext2().GetChildCollection<CurrencyObject, CurrencyObject>(GetCurrencyHolder(), currency);
+		return GetUnitOfWorkProvider().GetChildCollection<CurrencyObject, CurrencyObject>(GetCurrencyHolder(), currency);
 	}
 
 	public IModelCollection<CurrencyObject, CurrencyObject> GetCurrencyCollection(CurrencyObject currency) {
-		return GetContext2().GetNestedCollection<CurrencyObject, CurrencyObject>(GetCurrencyHolder(), currency);
+		return GetUnitOfWorkProvider().GetNestedCollection<CurrencyObject, CurrencyObject>(GetCurrencyHolder(), currency);
 	}
 
 	public IObjectRepository<CurrencyObject> GetCurrencyHolder() {

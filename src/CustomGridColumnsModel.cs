@@ -11,7 +11,7 @@ public sealed partial class CustomGridColumnsModel : DataSourceBase
         : base(session, subscribeToMessages)
     {
         // The columns are loaded lazily; only the loader state is captured here.
-        this.columns = this.CreateLazyColumns(this.GetContext2(), customGridObject);
+        this.columns = this.CreateLazyColumns(this.GetUnitOfWorkProvider(), customGridObject);
     }
 
     private static ObjectFactory<PortfolioManager.DatabaseModel.CustomGridColumnObject> CreateColumnFactory(PortfolioManager.DatabaseModel.CustomGridObject customGridObject)
@@ -42,18 +42,18 @@ public sealed partial class CustomGridColumnsModel : DataSourceBase
 
     public IModelHolder<PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnList()
     {
-        return this.GetContext2().GetObjectSet<PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns());
+        return this.GetUnitOfWorkProvider().GetObjectSet<PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns());
     }
 
     public IModelCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject, PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnLookup(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
     {
-        return this.GetContext2().GetNestedCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject,
+        return this.GetUnitOfWorkProvider().GetNestedCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject,
             PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
     }
 
     public IObjectCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject, PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnSource(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
     {
-        return this.GetContext2().GetChildCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject,
+        return this.GetUnitOfWorkProvider().GetChildCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject,
             PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
     }
 

@@ -59,7 +59,7 @@ public sealed class CustomGridViewController : DataSourceBase
 				// its view.
 				result.AddItemDeletedHandler((sender, changedEventArg) =>
 				{
-					var layoutStore = new LayoutStore(GetContext2(), false, _user, LayoutType.BasicGridView,
+					var layoutStore = new LayoutStore(GetUnitOfWorkProvider(), false, _user, LayoutType.BasicGridView,
 						string.Format("CustomGridObject {0}", changedEventArg.GetValue().TypeSafeCustomGridObjectID.Oid));
 					layoutStore.MarkCurrentForDeletion();
 				});
@@ -78,17 +78,17 @@ public sealed class CustomGridViewController : DataSourceBase
 
 	public IModelHolder<CustomGridObject> GetCustomGridObjectView()
 	{
-		return GetContext2().GetObjectSet<CustomGridObject>(GetCustomGridViews());
+		return GetUnitOfWorkProvider().GetObjectSet<CustomGridObject>(GetCustomGridViews());
 	}
 
 	public IObjectCollection<CustomGridObject, CustomGridObject> LookupCustomGridObject(CustomGridObject customGridObject)
 	{
-		return GetContext2().GetChildCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
+		return GetUnitOfWorkProvider().GetChildCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
 	}
 
 	public IModelCollection<CustomGridObject, CustomGridObject> RelateCustomGridObject(CustomGridObject customGridObject)
 	{
-		return GetContext2().GetNestedCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
+		return GetUnitOfWorkProvider().GetNestedCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
 	}
 
 	#endregion

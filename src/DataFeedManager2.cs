@@ -110,7 +110,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
                 // Settings are created from the plug-in type first so the stored values can be
                 // read into the right plug-in specific settings object.
                 IDataFeedSettings dataFeedSettings = PluginReflection.CreateSettings(dataFeedPluginInfo.Type);
-                ReadDataFeedSettings(GetContext2(), dataFeedObject, dataFeedSettings);
+                ReadDataFeedSettings(GetUnitOfWorkProvider(), dataFeedObject, dataFeedSettings);
 
                 ActiveDataFeed activeDataFeed = new ActiveDataFeed(dataFeedObject.TypeSafeDataFeedObjectID, dataFeedPluginInfo, dataFeedSettings);
                 activeDataFeeds2.Add(activeDataFeed);
@@ -121,7 +121,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
                 // built for it.
                 GetDataFeedObjects().DeleteItem(dataFeedObject);
             }
-            GetContext2().CommitChanges();
+            GetUnitOfWorkProvider().CommitChanges();
         }
     }
 
@@ -215,7 +215,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
     public void MoveFeedUp(ActiveDataFeed activeDataFeed)
     {
         DataFeedObject dataFeedObject;
-        if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
+        if (!LazyDataContext.TryGetObject(GetUnitOfWorkProvider().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
         {
             GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "MoveUpActiveDataFeed", 304);
             return;
@@ -260,7 +260,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
     public void MoveFeedDown(ActiveDataFeed activeDataFeed)
     {
         DataFeedObject dataFeedObject;
-        if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
+        if (!LazyDataContext.TryGetObject(GetUnitOfWorkProvider().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
         {
             GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "MoveDownActiveDataFeed", 345);
             return;
@@ -307,7 +307,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
     public void AddDataFeed(DataFeedPluginInfo dataFeedPluginInfo, IDataFeedSettings dataFeedSettings)
     {
         MarketObject marketObject;
-        if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), (ModelKey<MarketObject>)dataFeedSettings.CommonSettings.MarketInfo.MarketKey, out marketObject))
+        if (!LazyDataContext.TryGetObject(GetUnitOfWorkProvider().GetUnitOfWork(), (ModelKey<MarketObject>)dataFeedSettings.CommonSettings.MarketInfo.MarketKey, out marketObject))
         {
             GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "AddDataFeed", 386);
             return;
@@ -334,13 +334,13 @@ public sealed partial class DataFeedManager2 : DataSourceBase
         dataFeedObject.Priority = dataFeedSettings.CommonSettings.Priority;
         // The feed object is committed before its plug-in settings are written, since those
         // settings are keyed by a label built from this object.
-        GetContext2().CommitChanges();
+        GetUnitOfWorkProvider().CommitChanges();
 
         var customDataFeed = new FeedLabel(dataFeedObject);
 
-        var simplePluginWrapper = new PluginSettingsWriter(GetContext2(), customDataFeed, false);
+        var simplePluginWrapper = new PluginSettingsWriter(GetUnitOfWorkProvider(), customDataFeed, false);
         simplePluginWrapper.AssignSettings(dataFeedSettings.SimplePluginSettings.Settings);
-        simplePluginWrapper.GetContext2().CommitChanges();
+        simplePluginWrapper.GetUnitOfWorkProvider().CommitChanges();
 
         // The new feed is added to the in-memory list last, only after the stored object and its
         // settings have been written.
@@ -351,14 +351,14 @@ public sealed partial class DataFeedManager2 : DataSourceBase
     public void UpdateDataFeed(ActiveDataFeed activeDataFeed)
     {
         DataFeedObject dataFeedObject;
-        if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
+        if (!LazyDataContext.TryGetObject(GetUnitOfWorkProvider().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
         {
             GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "UpdateDataFeed", 438);
             return;
         }
 
         MarketObject marketObject;
-        if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), (ModelKey<MarketObject>)activeDataFeed.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, out marketObject))
+        if (!LazyDataContext.TryGetObject(GetUnitOfWorkProvider().GetUnitOfWork(), (ModelKey<MarketObject>)activeDataFeed.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, out marketObject))
         {
             GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "UpdateDataFeed", 445);
             return;
@@ -385,18 +385,18 @@ public sealed partial class DataFeedManager2 : DataSourceBase
 
         var customDataFeed = new FeedLabel(dataFeedObject);
 
-        var simplePluginWrapper = new PluginSettingsWriter(GetContext2(), customDataFeed, false);
+        var simplePluginWrapper = new PluginSettingsWriter(GetUnitOfWorkProvider(), customDataFeed, false);
         simplePluginWrapper.AssignSettings(activeDataFeed.DataFeedSettings.SimplePluginSettings.Settings);
 
         // Other listeners of ReloadDataFeeds are told to refresh before the context commits.
         MarkForRefresh(ReloadRequestType.ReloadDataFeeds);
-        GetContext2().CommitChanges();
+        GetUnitOfWorkProvider().CommitChanges();
     }
 
     public void RemoveDataFeed(ActiveDataFeed activeDataFeed)
     {
         DataFeedObject dataFeedObject;
-        if (!LazyDataContext.TryGetObject(GetContext2().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
+        if (!LazyDataContext.TryGetObject(GetUnitOfWorkProvider().GetUnitOfWork(), activeDataFeed.DataFeedObjectID, out dataFeedObject))
         {
             GetLogWriter().LogError("Unknown objectID!", "DataFeedController", "DeleteActiveDataFeed", 490);
             return;
@@ -411,7 +411,7 @@ public sealed partial class DataFeedManager2 : DataSourceBase
 
         var customDataFeed = new FeedLabel(dataFeedObject);
 
-        var simplePluginWrapper = new PluginSettingsWriter(GetContext2(), customDataFeed, false);
+        var simplePluginWrapper = new PluginSettingsWriter(GetUnitOfWorkProvider(), customDataFeed, false);
         simplePluginWrapper.Delete();
 
         GetDataFeedObjects().GetUnitOfWorkProvider().CommitChanges();

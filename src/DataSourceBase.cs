@@ -39,7 +39,7 @@ public abstract class DataSourceBase : ContextScopeBase
         notificationsEnabled = true;
     }
 
-    public IUnitOfWorkProvider GetContext2()
+    public IUnitOfWorkProvider GetUnitOfWorkProvider()
     {
         return unitOfWorkProvider;
     }
@@ -51,12 +51,12 @@ public abstract class DataSourceBase : ContextScopeBase
 
     protected T GetModelObject<T>(T obj) where T : ModelObjectBase
     {
-        return GetModelObject(GetContext2().GetUnitOfWork(), obj);
+        return GetModelObject(GetUnitOfWorkProvider().GetUnitOfWork(), obj);
     }
 
     protected T GetModelObject<T>(ModelKey<T> key) where T : ModelObjectBase
     {
-        return GetModelObject(GetContext2().GetUnitOfWork(), key);
+        return GetModelObject(GetUnitOfWorkProvider().GetUnitOfWork(), key);
     }
 
     protected static T GetModelObject<T>(UnitOfWork unitOfWork, ModelKey<T> key) where T : ModelObjectBase

@@ -70,21 +70,21 @@ public sealed class FormulaParameterCache : DataSourceBase
 
     public IModelHolder<ParameterObject> GetParameterList()
     {
-        var unitOfWorkProvider = GetContext2();
+        var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetObjectSet(GetParameters());
     }
 
     public IModelCollection<ParameterObject, TParameterObject> GetParameterSelection<TParameterObject>(TParameterObject parameterObject) where TParameterObject : ParameterObject
     {
-        var unitOfWorkProvider = GetContext2();
+        var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetNestedCollection(GetParameters(), parameterObject);
     }
 
     public IObjectCollection<ParameterObject, TParameterObject> GetParameterMapping<TParameterObject>(TParameterObject parameterObject) where TParameterObject : ParameterObject
     {
-        var unitOfWorkProvider = GetContext2();
+        var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetChildCollection(GetParameters(), parameterObject);
     }

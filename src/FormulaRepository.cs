@@ -73,15 +73,15 @@ public sealed class FormulaRepository : DataSourceBase
   }
 
   public IModelHolder<FormulaObject> GetFormulaQuery() {
-    return GetContext2().GetObjectSet<FormulaObject>(Formulas());
+    return GetUnitOfWorkProvider().GetObjectSet<FormulaObject>(Formulas());
   }
 
   public IObjectCollection<FormulaObject, FormulaObject> GetFormulaLinks(FormulaObject formulaObject) {
-    return GetContext2().GetChildCollection<FormulaObject, FormulaObject>(Formulas(), formulaObject);
+    return GetUnitOfWorkProvider().GetChildCollection<FormulaObject, FormulaObject>(Formulas(), formulaObject);
   }
 
   public IModelCollection<FormulaObject, FormulaObject> GetFormulaLinkQuery(FormulaObject formulaObject) {
-    return GetContext2().GetNestedCollection<FormulaObject, FormulaObject>(Formulas(), formulaObject);
+    return GetUnitOfWorkProvider().GetNestedCollection<FormulaObject, FormulaObject>(Formulas(), formulaObject);
   }
 
   public static ChangeLogWriter<FormulaObject> CreateChangeLogWriter(UserObject currentUserObject, IObjectEvents<FormulaObject> listOfFormulasBeingEdited)
@@ -117,8 +117,8 @@ public sealed class FormulaRepository : DataSourceBase
   /// </summary>
   public ICollection GetFormulasByKeys(IEnumerable<int> keys)
   {
-    XPClassInfo classInfo = GetContext2().GetUnitOfWork().GetClassInfo<FormulaObject>();
-    return GetContext2().GetUnitOfWork().GetObjectsByKey(classInfo, keys.ToArray(), false);
+    XPClassInfo classInfo = GetUnitOfWorkProvider().GetUnitOfWork().GetClassInfo<FormulaObject>();
+    return GetUnitOfWorkProvider().GetUnitOfWork().GetObjectsByKey(classInfo, keys.ToArray(), false);
   }
 
   /// <summary>

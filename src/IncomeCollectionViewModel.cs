@@ -188,17 +188,17 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
 
     public IModelHolder<TIncomeBaseObject> CreateCriteriaQuery()
     {
-        return GetContext2().GetObjectSet<TIncomeBaseObject>(GetIncomes());
+        return GetUnitOfWorkProvider().GetObjectSet<TIncomeBaseObject>(GetIncomes());
     }
 
     public IObjectCollection<TIncomeBaseObject, TIncomeBaseObject> CreateLookup(TIncomeBaseObject selectedItem)
     {
-        return GetContext2().GetChildCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
+        return GetUnitOfWorkProvider().GetChildCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
     }
 
     public IModelCollection<TIncomeBaseObject, TIncomeBaseObject> CreateIndex(TIncomeBaseObject selectedItem)
     {
-        return GetContext2().GetNestedCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
+        return GetUnitOfWorkProvider().GetNestedCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
     }
 
     public IEnumerable<TIncomeBaseObject> GetFilteredIncomes(bool isFilteredByIsPending, ITimeValidator timeValidator)

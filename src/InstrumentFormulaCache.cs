@@ -53,17 +53,17 @@ public sealed class InstrumentFormulaCache :
     /// </summary>
     public IModelHolder<InstrumentFormulaObject> CreateFormulaView()
     {
-        return GetContext2().GetObjectSet<InstrumentFormulaObject>(GetFormulaSet());
+        return GetUnitOfWorkProvider().GetObjectSet<InstrumentFormulaObject>(GetFormulaSet());
     }
 
     public IObjectCollection<InstrumentFormulaObject, InstrumentFormulaObject> GetChildFormulaCollection(InstrumentFormulaObject instrumentFormula)
     {
-        return GetContext2().GetChildCollection<InstrumentFormulaObject, InstrumentFormulaObject>(GetFormulaSet(), instrumentFormula);
+        return GetUnitOfWorkProvider().GetChildCollection<InstrumentFormulaObject, InstrumentFormulaObject>(GetFormulaSet(), instrumentFormula);
     }
 
     public IModelCollection<InstrumentFormulaObject, InstrumentFormulaObject> GetNestedFormulaCollection(InstrumentFormulaObject instrumentFormula)
     {
-        return GetContext2().GetNestedCollection<InstrumentFormulaObject, InstrumentFormulaObject>(GetFormulaSet(), instrumentFormula);
+        return GetUnitOfWorkProvider().GetNestedCollection<InstrumentFormulaObject, InstrumentFormulaObject>(GetFormulaSet(), instrumentFormula);
     }
 
     public static ChangeLogWriter<InstrumentFormulaObject> CreateChangeLogWriter(UserObject user, IObjectEvents<InstrumentFormulaObject> provider)

@@ -14,7 +14,7 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
 
     public InstrumentOutputFieldList(IUnitOfWorkProvider unitOfWorkProvider, bool subscribeToMessages, InstrumentFormulaObject o) :
         base(unitOfWorkProvider, subscribeToMessages) {
-        outputFields = CreateList(GetContext2(), o);
+        outputFields = CreateList(GetUnitOfWorkProvider(), o);
     }
 
     /// <summary>
@@ -47,15 +47,15 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
     }
 
     public IModelHolder<OutputFieldFormulaObject> GetOutputFieldsView() {
-        return GetContext2().GetObjectSet<OutputFieldFormulaObject>(GetOutputFields());
+        return GetUnitOfWorkProvider().GetObjectSet<OutputFieldFormulaObject>(GetOutputFields());
     }
 
     public IModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindPreviousOutputField(OutputFieldFormulaObject item) {
-        return GetContext2().GetNestedCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
+        return GetUnitOfWorkProvider().GetNestedCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
     }
 
     public IObjectCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindNextOutputField(OutputFieldFormulaObject item) {
-        return GetContext2().GetChildCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
+        return GetUnitOfWorkProvider().GetChildCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
     }
 
     public void AddOutputField(OutputFieldFormulaObject item) {

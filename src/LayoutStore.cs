@@ -161,7 +161,7 @@ public sealed partial class LayoutStore : DataSourceBase
 
     IObjectCollection<LayoutCategoryObject, LayoutCategoryObject> GetCategoryAccessor(LayoutCategoryObject source)
     {
-        return GetContext2().GetChildCollection<LayoutCategoryObject, LayoutCategoryObject>(GetLayoutCategoryCollection(), source);
+        return GetUnitOfWorkProvider().GetChildCollection<LayoutCategoryObject, LayoutCategoryObject>(GetLayoutCategoryCollection(), source);
     }
 
     public IObjectCollection<LayoutCategoryObject, LayoutCategoryObject> GetCategoryAccessor()
@@ -171,17 +171,17 @@ public sealed partial class LayoutStore : DataSourceBase
 
     public IModelHolder<LayoutObject> CreateLayoutAccessor()
     {
-        return GetContext2().GetObjectSet<LayoutObject>(GetLayoutCollection());
+        return GetUnitOfWorkProvider().GetObjectSet<LayoutObject>(GetLayoutCollection());
     }
 
     public IObjectCollection<LayoutObject, LayoutObject> GetLayoutBinding(LayoutObject source)
     {
-        return GetContext2().GetChildCollection<LayoutObject, LayoutObject>(GetLayoutCollection(), source);
+        return GetUnitOfWorkProvider().GetChildCollection<LayoutObject, LayoutObject>(GetLayoutCollection(), source);
     }
 
     public IObjectCollection<LayoutObject, LayoutObject> GetLayoutLink(LayoutObject source)
     {
-        IModelCollection<LayoutObject, LayoutObject> collection = GetContext2().GetNestedCollection<LayoutObject, LayoutObject>(GetLayoutCollection(), source);
+        IModelCollection<LayoutObject, LayoutObject> collection = GetUnitOfWorkProvider().GetNestedCollection<LayoutObject, LayoutObject>(GetLayoutCollection(), source);
         return collection;
     }
 

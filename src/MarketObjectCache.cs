@@ -79,15 +79,15 @@ public sealed class MarketObjectCache : DataSourceBase {
     }
 
     public IModelHolder<MarketObject> CreateMarketQuery() {
-        return this.GetContext2().GetObjectSet<MarketObject>(this.GetAllMarkets());
+        return this.GetUnitOfWorkProvider().GetObjectSet<MarketObject>(this.GetAllMarkets());
     }
 
     public IObjectCollection<MarketObject, MarketObject> CreateMarketSelection(MarketObject market) {
-        return this.GetContext2().GetChildCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
+        return this.GetUnitOfWorkProvider().GetChildCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
     }
 
     public IModelCollection<MarketObject, MarketObject> CreateMarketLookup(MarketObject market) {
-        return this.GetContext2().GetNestedCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
+        return this.GetUnitOfWorkProvider().GetNestedCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
     }
 
     public static ChangeLogWriter<MarketObject> CreateChangeLogWriter(UserObject user, IObjectEvents<MarketObject> events) {

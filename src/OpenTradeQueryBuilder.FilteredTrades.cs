@@ -34,7 +34,7 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase {
     /// <summary>
     /// Uses the instance's own context unit of work and user.
     /// </summary>
-    public IEnumerable<OpenTradeBaseObject> GetOpenTrades(Boolean forceReload, ITradeFilter filter) { return GetOpenTrades(GetContext2().GetUnitOfWork(), forceReload, user, filter); }
+    public IEnumerable<OpenTradeBaseObject> GetOpenTrades(Boolean forceReload, ITradeFilter filter) { return GetOpenTrades(GetUnitOfWorkProvider().GetUnitOfWork(), forceReload, user, filter); }
     public static List<OpenTradeBaseObject> GetOpenTrades(DevExpress.Xpo.UnitOfWork unitOfWork, Boolean forceReload, UserObject owner, ITradeFilter filter) {
         List<OpenTradeBaseObject> list = new List<OpenTradeBaseObject>();
         // InitialOpen and CurrentlyOpen share one query; the filter itself carries the difference

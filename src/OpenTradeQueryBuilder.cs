@@ -270,17 +270,17 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
     {
         // Each of these views is built over GetAllOpenTrades, so the first call to any of them
         // triggers loading of all open trades.
-        return GetContext2().GetObjectSet<OpenTradeBaseObject>(GetAllOpenTrades());
+        return GetUnitOfWorkProvider().GetObjectSet<OpenTradeBaseObject>(GetAllOpenTrades());
     }
 
     public IModelCollection<OpenTradeBaseObject, T> GetTypedOpenTrades<T>(T openTrade) where T : OpenTradeBaseObject
     {
-        return GetContext2().GetNestedCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
+        return GetUnitOfWorkProvider().GetNestedCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
     }
 
     public IObjectCollection<OpenTradeBaseObject, T> GetTypedOpenTradeView<T>(T openTrade) where T : OpenTradeBaseObject
     {
-        return GetContext2().GetChildCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
+        return GetUnitOfWorkProvider().GetChildCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
     }
 
     /// <summary>

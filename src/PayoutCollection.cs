@@ -49,17 +49,17 @@ public sealed partial class PayoutCollection : DataSourceBase
 
 	public IModelHolder<PayoutObject> GetPayoutCollection()
 	{
-		return this.GetContext2().GetObjectSet<PayoutObject>(this.GetPayouts());
+		return this.GetUnitOfWorkProvider().GetObjectSet<PayoutObject>(this.GetPayouts());
 	}
 
 	public IModelCollection<PayoutObject, PayoutObject> QueryPayoutItems(PayoutObject payout)
 	{
-		return this.GetContext2().GetNestedCollection<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
+		return this.GetUnitOfWorkProvider().GetNestedCollection<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
 	}
 
 	public IObjectCollection<PayoutObject, PayoutObject> QueryPayoutValues(PayoutObject payout)
 	{
-		return this.GetContext2().GetChildCollection<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
+		return this.GetUnitOfWorkProvider().GetChildCollection<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
 	}
 
 	public static ChangeLogWriter<PayoutObject> CreateChangeLogWriter(UserObject user, IObjectEvents<PayoutObject> events)
@@ -95,7 +95,7 @@ public sealed partial class PayoutCollection : DataSourceBase
 		internal IObjectRepository<PayoutObject> LoadPayouts()
 		{
 			Func<UnitOfWork, CriteriaOperator> criteria = new Func<UnitOfWork, CriteriaOperator>(this.CreateCriteria);
-			IObjectRepository<PayoutObject> repository = this.Owner.GetContext2().GetObjectsByCriteria<PayoutObject>(criteria);
+			IObjectRepository<PayoutObject> repository = this.Owner.GetUnitOfWorkProvider().GetObjectsByCriteria<PayoutObject>(criteria);
 			repository.AddMapping(typeof(PayoutObject), PayoutCollection.CreatePayoutFactory(this.Income));
 			repository.AddItemInsertedHandler(new EventHandler<ValueEventArgs<PayoutObject>>(this.Owner.OnPayoutChanged));
 			repository.AddItemChangedHandler(new EventHandler<ValueEventArgs<PayoutObject>>(this.Owner.OnPayoutChanged));

@@ -27,7 +27,7 @@ public sealed class PluginSettingsWriter
         this.commitChanges = commitChanges;
     }
 
-    public IUnitOfWorkProvider GetContext2()
+    public IUnitOfWorkProvider GetUnitOfWorkProvider()
     {
         return provider;
     }

@@ -24,7 +24,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
             // held by this view model, so the two can differ.
             LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
             GetModel().SetFormulaList(PortfolioManagerState, session.GetFormulaRepository().Formulas());
-            Session.GetFormulaRepository().GetContext2().CommitChanges();
+            Session.GetFormulaRepository().GetUnitOfWorkProvider().CommitChanges();
         });
 
         this.showNewCurrencyViewCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(showNewCurrencyView);
@@ -90,7 +90,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     {
         LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
         GetModel().SetCurrencyList(session.GetCurrencySource().GetCurrencyHolder());
-        Session.GetCurrencySource().GetContext2().CommitChanges();
+        Session.GetCurrencySource().GetUnitOfWorkProvider().CommitChanges();
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ public sealed class SessionProvider : DataSourceBase
 
 	private IObjectRepository<MarketTradingHoursPeriodObject> LoadPeriods()
 	{
-		IObjectRepository<MarketTradingHoursPeriodObject> repository = GetContext2().GetObjectsByCriteria<MarketTradingHoursPeriodObject>(
+		IObjectRepository<MarketTradingHoursPeriodObject> repository = GetUnitOfWorkProvider().GetObjectsByCriteria<MarketTradingHoursPeriodObject>(
 			unitOfWork => new BinaryOperator("MarketTradingHoursTemplateObject.Oid", template.Oid));
 		repository.AddMapping(typeof(MarketTradingHoursPeriodObject), new ModelObjectFactory<MarketTradingHoursPeriodObject>(CreatePeriod));
 		return repository;
@@ -41,7 +41,7 @@ public sealed class SessionProvider : DataSourceBase
 
 	public IUnitOfWorkProvider GetSession()
 	{
-		return GetContext2();
+		return GetUnitOfWorkProvider();
 	}
 
 	public IObjectRepository<MarketTradingHoursPeriodObject> GetPeriodRepository()
@@ -51,12 +51,12 @@ public sealed class SessionProvider : DataSourceBase
 
 	public IModelHolder<MarketTradingHoursPeriodObject> CreatePeriodHolder()
 	{
-		return GetContext2().GetObjectSet<MarketTradingHoursPeriodObject>(GetPeriodRepository());
+		return GetUnitOfWorkProvider().GetObjectSet<MarketTradingHoursPeriodObject>(GetPeriodRepository());
 	}
 
 	public IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> CreatePeriodEditor(MarketTradingHoursPeriodObject period)
 	{
-		return GetContext2().GetNestedCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject>(GetPeriodRepository(), period);
+		return GetUnitOfWorkProvider().GetNestedCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject>(GetPeriodRepository(), period);
 	}
 
 	public override void OnRelevantChange()

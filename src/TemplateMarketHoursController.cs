@@ -78,7 +78,7 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     {
         // The object set is built over the shared template repository, so it sees the same loaded
         // objects as other callers of GetTemplates.
-        return this.GetContext2().GetObjectSet<MarketTradingHoursTemplateObject>(this.GetTemplates());
+        return this.GetUnitOfWorkProvider().GetObjectSet<MarketTradingHoursTemplateObject>(this.GetTemplates());
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// <returns>The child collection.</returns>
     public IObjectCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject> GetChildTemplateCollection(MarketTradingHoursTemplateObject marketTradingHoursTemplateObject)
     {
-        return this.GetContext2().GetChildCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject>(this.GetTemplates(), marketTradingHoursTemplateObject);
+        return this.GetUnitOfWorkProvider().GetChildCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject>(this.GetTemplates(), marketTradingHoursTemplateObject);
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// <returns>The model collection.</returns>
     public IModelCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject> GetNestedTemplateCollection(MarketTradingHoursTemplateObject marketTradingHoursTemplateObject)
     {
-        return this.GetContext2().GetNestedCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject>(this.GetTemplates(), marketTradingHoursTemplateObject);
+        return this.GetUnitOfWorkProvider().GetNestedCollection<MarketTradingHoursTemplateObject, MarketTradingHoursTemplateObject>(this.GetTemplates(), marketTradingHoursTemplateObject);
     }
 
     /// <summary>

@@ -228,7 +228,7 @@ public sealed class TestingDataProvider : DataSourceBase
 
     public IModelHolder<TestingDataObject> CreateDataAccess()
     {
-        var context = GetContext2();
+        var context = GetUnitOfWorkProvider();
         var dataAccess = context.GetObjectSet<TestingDataObject>(GetDataCollection());
 
         return dataAccess;
@@ -236,7 +236,7 @@ public sealed class TestingDataProvider : DataSourceBase
 
     public IObjectCollection<TestingDataObject, TestingDataObject> Resolve(IObjectRepository<TestingDataObject> repository, TestingDataObject test)
     {
-        var testingDataObjects = GetContext2().GetChildCollection<TestingDataObject, TestingDataObject>(repository, test);
+        var testingDataObjects = GetUnitOfWorkProvider().GetChildCollection<TestingDataObject, TestingDataObject>(repository, test);
 
         return testingDataObjects;
     }
@@ -251,7 +251,7 @@ public sealed class TestingDataProvider : DataSourceBase
 
     public IModelCollection<TestingDataObject, TestingDataObject> Lookup(TestingDataObject test)
     {
-        var context = GetContext2();
+        var context = GetUnitOfWorkProvider();
         var testingDataObjects = context.GetNestedCollection<TestingDataObject, TestingDataObject>(GetDataCollection(), test);
 
         return testingDataObjects;

@@ -90,17 +90,17 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
 
     public IModelHolder<T1> CreateView()
     {
-        return GetContext2().GetObjectSet<T1>(GetTickers());
+        return GetUnitOfWorkProvider().GetObjectSet<T1>(GetTickers());
     }
 
     public IObjectCollection<T1, T1> LookupTicker(T1 ticker)
     {
-        return GetContext2().GetChildCollection<T1, T1>(GetTickers(), ticker);
+        return GetUnitOfWorkProvider().GetChildCollection<T1, T1>(GetTickers(), ticker);
     }
 
     public IModelCollection<T1, T1> GetTickerEntry(T1 ticker)
     {
-        return GetContext2().GetNestedCollection<T1, T1>(GetTickers(), ticker);
+        return GetUnitOfWorkProvider().GetNestedCollection<T1, T1>(GetTickers(), ticker);
     }
 
     /// <summary>

@@ -188,7 +188,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <returns>The session ticker holder.</returns>
     public IModelHolder<TickerBaseObject> GetSessionTickers()
     {
-        return this.GetContext2().GetObjectSet<TickerBaseObject>(this.GetTickers());
+        return this.GetUnitOfWorkProvider().GetObjectSet<TickerBaseObject>(this.GetTickers());
     }
 
     /// <summary>Queries the tickers as a child collection of the given ticker.</summary>
@@ -197,7 +197,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <returns>The ticker collection.</returns>
     public IObjectCollection<TickerBaseObject, T> QueryTickers<T>(T ticker) where T : TickerBaseObject
     {
-        return this.GetContext2().GetChildCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
+        return this.GetUnitOfWorkProvider().GetChildCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
     }
 
     /// <summary>Queries the tickers as a model collection of the given ticker.</summary>
@@ -206,7 +206,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <returns>The ticker collection.</returns>
     public IModelCollection<TickerBaseObject, T> QueryTickerSet<T>(T ticker) where T : TickerBaseObject
     {
-        return this.GetContext2().GetNestedCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
+        return this.GetUnitOfWorkProvider().GetNestedCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
     }
 
     /// <summary>Creates the change log writer for tickers.</summary>

@@ -46,17 +46,17 @@ public sealed partial class TradeExpenseCollection : DataSourceBase
 
 	public IModelHolder<TradeExpenseFormulaObject> GetCollection()
 	{
-		return GetContext2().GetObjectSet<TradeExpenseFormulaObject>(GetExpenses());
+		return GetUnitOfWorkProvider().GetObjectSet<TradeExpenseFormulaObject>(GetExpenses());
 	}
 
 	public IModelCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> CreateFilteredView(TradeExpenseFormulaObject item)
 	{
-		return GetContext2().GetNestedCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject>(GetExpenses(), item);
+		return GetUnitOfWorkProvider().GetNestedCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject>(GetExpenses(), item);
 	}
 
 	public IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> CreateSortedView(TradeExpenseFormulaObject item)
 	{
-		return GetContext2().GetChildCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject>(GetExpenses(), item);
+		return GetUnitOfWorkProvider().GetChildCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject>(GetExpenses(), item);
 	}
 
 	public void MoveUp(TradeExpenseFormulaObject item)

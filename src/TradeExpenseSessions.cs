@@ -67,10 +67,10 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	
 	private void InitializeSubSessionLazies(IUnitOfWorkProvider sessionProvider, UserObject userObject)
 	{
-		// Both user sub-lists are built on the provider from GetContext2 rather than the
+		// Both user sub-lists are built on the provider from GetUnitOfWorkProvider rather than the
 		// parameter, unlike the trade overloads which pass sessionProvider through.
-		mOwnedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(GetContext2(), userObject, true);
-		mRelatedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(GetContext2(), userObject, false);
+		mOwnedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(GetUnitOfWorkProvider(), userObject, true);
+		mRelatedTradeExpensesSubSession = GetTradeExpensesSubSessionLazy(GetUnitOfWorkProvider(), userObject, false);
 	}
 	
 	private static DeferredValue<UnitOfWorkList<TradeExpenseObject>> GetTradeExpensesSubSessionLazy(IUnitOfWorkProvider sessionProvider, UserObject userObject, Boolean isOwned)
@@ -217,22 +217,22 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	}
 	
 	/// <summary>
-	/// These three views are all taken from GetContext2 over the main repository, which loads it if
+	/// These three views are all taken from GetUnitOfWorkProvider over the main repository, which loads it if
 	/// not loaded yet.
 	/// </summary>
 	public IModelHolder<TradeExpenseObject> CreateExpenseCollection()
 	{
-		return GetContext2().GetObjectSet<TradeExpenseObject>(TradeExpensesSession);
+		return GetUnitOfWorkProvider().GetObjectSet<TradeExpenseObject>(TradeExpensesSession);
 	}
 	
 	public IModelCollection<TradeExpenseObject, TradeExpenseObject> CreateExpenseView(TradeExpenseObject tradeExpenseObject)
 	{
-		return GetContext2().GetNestedCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
+		return GetUnitOfWorkProvider().GetNestedCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
 	}
 	
 	public IObjectCollection<TradeExpenseObject, TradeExpenseObject> CreateExpenseProjection(TradeExpenseObject tradeExpenseObject)
 	{
-		return GetContext2().GetChildCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
+		return GetUnitOfWorkProvider().GetChildCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
 	}
 	
 	public IEnumerable<TradeExpenseObject> EnumerateExpenses(Boolean useStore, ITimeValidator timeValidator)

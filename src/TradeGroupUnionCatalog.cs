@@ -90,21 +90,21 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
 
     public IModelHolder<TradeGroupUnionObject> GetUnionSource()
     {
-        var unitOfWorkProvider = GetContext2();
+        var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetObjectSet(GetAllUnions());
     }
 
     public IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> GetUnionProjection(TradeGroupUnionObject tradeGroupUnionObject)
     {
-        var unitOfWorkProvider = GetContext2();
+        var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetNestedCollection(GetAllUnions(), tradeGroupUnionObject);
     }
 
     public IObjectCollection<TradeGroupUnionObject, TradeGroupUnionObject> GetUnionLookup(TradeGroupUnionObject tradeGroupUnionObject)
     {
-        var unitOfWorkProvider = GetContext2();
+        var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetChildCollection(GetAllUnions(), tradeGroupUnionObject);
     }

@@ -225,7 +225,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 			dataContext.GetCloseTradesRepository().GetCloseTrades().AddToList(trade);
 			dataContext.GetCloseTradesRepository().GetCloseTrades().DeleteItem(trade);
 			// The changes are persisted here, after the trade is put in the list and deleted.
-			dataContext.GetCloseTradesRepository().GetContext2().CommitChanges();
+			dataContext.GetCloseTradesRepository().GetUnitOfWorkProvider().CommitChanges();
 			return;
 		}
 		LogMessage(MessageType.Error, string.Format(StringResolver.GetString(-997575592), key.Oid));
@@ -280,7 +280,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 			dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(trade);
 			dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().DeleteItem(trade);
 			// This is committed through the session provider, whereas RemoveCloseTrade commits
-			// through GetContext2.
+			// through GetUnitOfWorkProvider.
 			dataContext.GetSessionProvider().CommitChanges();
 			return;
 		}

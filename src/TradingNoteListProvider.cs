@@ -203,20 +203,20 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
 
     public IModelHolder<TradingNoteObject> CreateTradingNotesCollection()
     {
-        return GetContext2().GetObjectSet<TradingNoteObject>(TradingNotesSession);
+        return GetUnitOfWorkProvider().GetObjectSet<TradingNoteObject>(TradingNotesSession);
     }
 
     public IModelCollection<TradingNoteObject, TradingNoteObject> CreateTradingNoteLink(
         TradingNoteObject tradingNoteObject)
     {
-        return GetContext2().GetNestedCollection<TradingNoteObject, TradingNoteObject>(
+        return GetUnitOfWorkProvider().GetNestedCollection<TradingNoteObject, TradingNoteObject>(
             TradingNotesSession, tradingNoteObject);
     }
 
     public IObjectCollection<TradingNoteObject, TradingNoteObject> CreateTradingNoteView(
         TradingNoteObject tradingNoteObject)
     {
-        return GetContext2().GetChildCollection<TradingNoteObject, TradingNoteObject>(
+        return GetUnitOfWorkProvider().GetChildCollection<TradingNoteObject, TradingNoteObject>(
             TradingNotesSession, tradingNoteObject);
     }
 

@@ -79,17 +79,17 @@ public sealed class UserManager : DataSourceBase
 
 	public IModelHolder<UserObject> QueryUsers()
 	{
-		return GetContext2().GetObjectSet<UserObject>(GetUsers());
+		return GetUnitOfWorkProvider().GetObjectSet<UserObject>(GetUsers());
 	}
 
 	public IObjectCollection<UserObject, UserObject> ResolveUser(UserObject user)
 	{
-		return GetContext2().GetChildCollection<UserObject, UserObject>(GetUsers(), user);
+		return GetUnitOfWorkProvider().GetChildCollection<UserObject, UserObject>(GetUsers(), user);
 	}
 
 	public IModelCollection<UserObject, UserObject> ResolveUserItems(UserObject user)
 	{
-		return GetContext2().GetNestedCollection<UserObject, UserObject>(GetUsers(), user);
+		return GetUnitOfWorkProvider().GetNestedCollection<UserObject, UserObject>(GetUsers(), user);
 	}
 
 	public IObjectRepository<UserObject> GetUsers()

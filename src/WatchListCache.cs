@@ -69,17 +69,17 @@ public sealed class WatchListCache : DataSourceBase
 
     public IModelHolder<WatchListObject> GetWatchListQuery()
     {
-        return GetContext2().GetObjectSet<WatchListObject>(GetWatchLists());
+        return GetUnitOfWorkProvider().GetObjectSet<WatchListObject>(GetWatchLists());
     }
 
     public IObjectCollection<WatchListObject, WatchListObject> ProjectWatchList(WatchListObject exampleObject)
     {
-        return GetContext2().GetChildCollection<WatchListObject, WatchListObject>(GetWatchLists(), exampleObject);
+        return GetUnitOfWorkProvider().GetChildCollection<WatchListObject, WatchListObject>(GetWatchLists(), exampleObject);
     }
 
     public IModelCollection<WatchListObject, WatchListObject> ProjectWatchListSet(WatchListObject exampleObject)
     {
-        return GetContext2().GetNestedCollection<WatchListObject, WatchListObject>(GetWatchLists(), exampleObject);
+        return GetUnitOfWorkProvider().GetNestedCollection<WatchListObject, WatchListObject>(GetWatchLists(), exampleObject);
     }
 
     /// <summary>

@@ -47,7 +47,7 @@ namespace Views
             }, this);
             // Commits once the dialog has closed, whether the user saved or cancelled, so the
             // store matches whatever the editor wrote.
-            _payoutLogic.GetContext2().CommitChanges();
+            _payoutLogic.GetUnitOfWorkProvider().CommitChanges();
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Views
                     var payoutForm = new PayoutEditWindow2(this.PortfolioManagerState, payoutEditor);
                     return payoutForm;
                 }, this);
-                _payoutLogic.GetContext2().CommitChanges();
+                _payoutLogic.GetUnitOfWorkProvider().CommitChanges();
             }
         }
 
@@ -81,7 +81,7 @@ namespace Views
             // Deletes the selected object through the same collection that PayoutObjects exposes, and
             // then the commit below runs.
             _payoutLogic.GetPayouts().DeleteItem(SelectedPayoutObject);
-            _payoutLogic.GetContext2().CommitChanges();
+            _payoutLogic.GetUnitOfWorkProvider().CommitChanges();
         }
         #endregion Manage Payout
 
@@ -97,7 +97,7 @@ namespace Views
                 var form = new NewReinvestmentWindow(this.PortfolioManagerState, openTrades);
                 return form;
             }, this);
-            _openTradeLogic.GetContext2().CommitChanges();
+            _openTradeLogic.GetUnitOfWorkProvider().CommitChanges();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Views
                     var payoutForm = new EditReinvestment(this.PortfolioManagerState, openTradeEditor);
                     return payoutForm;
                 }, this);
-                _openTradeLogic.GetContext2().CommitChanges();
+                _openTradeLogic.GetUnitOfWorkProvider().CommitChanges();
             }
         }
 
@@ -127,7 +127,7 @@ namespace Views
             OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, _openTradeLogic.GetAllOpenTrades());
             // Uses the current selection, which was checked by the guard above.
             _openTradeLogic.GetAllOpenTrades().DeleteItem(SelectedOpenTradeBaseObject);
-            _openTradeLogic.GetContext2().CommitChanges();
+            _openTradeLogic.GetUnitOfWorkProvider().CommitChanges();
         }
         #endregion Manage Open Trade Objects
 

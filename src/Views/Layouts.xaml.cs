@@ -19,7 +19,7 @@ namespace Views
         internal Button unmarkButton;
         private bool contentLoaded;
 
-        public LayoutSelectionWindow(ViewContext2 viewContext, LayoutStore store) : base(viewContext, store.GetContext2())
+        public LayoutSelectionWindow(ViewContext2 viewContext, LayoutStore store) : base(viewContext, store.GetUnitOfWorkProvider())
         {
             layoutStore = store;
             InitializeComponent();
@@ -37,7 +37,7 @@ namespace Views
                 LayoutStore.CreateChangeLogWriter(Session.UserObject, layoutStore.GetLayoutCollection());
                 layoutStore.MarkLayoutForDeletion(SelectedLayoutObject);
                 // Marking only changes the context; nothing is persisted until the commit below runs.
-                layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
+                layoutStore.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
             }
         }
 
@@ -118,7 +118,7 @@ namespace Views
                             DialogHelper.ShowOwnedDialog(() => new EditLayoutWindow(PortfolioManagerState, layoutLink), this);
                             // Saves after the owned dialog returns, committing whatever the dialog
                             // changed through the link.
-                            layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
+                            layoutStore.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
                         }
                     };
                     return;
@@ -132,7 +132,7 @@ namespace Views
                             // Same order as deletion: rebuild the list, apply the change, then
                             // save.
                             layoutStore.SetDefaultLayout(SelectedLayoutObject);
-                            layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
+                            layoutStore.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
                         }
                     };
                     return;

@@ -42,7 +42,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new PayoutEditWindow(PortfolioManagerState, payouts), this);
             // Runs after the modal sub-dialog closes, so the list shows whatever the user saved or
             // cancelled.
-            trustDistributionPayoutViewModel.GetContext2().CommitChanges();
+            trustDistributionPayoutViewModel.GetUnitOfWorkProvider().CommitChanges();
         }
 
         private void EditPayoutButton_Click(object sender, RoutedEventArgs e)
@@ -53,7 +53,7 @@ namespace Views
             {
                 IModelCollection<PayoutObject, PayoutObject> payoutItems = trustDistributionPayoutViewModel.QueryPayoutItems(SelectedPayoutObject);
                 DialogHelper.ShowOwnedDialog(() => new PayoutEditWindow2(PortfolioManagerState, payoutItems), this);
-                trustDistributionPayoutViewModel.GetContext2().CommitChanges();
+                trustDistributionPayoutViewModel.GetUnitOfWorkProvider().CommitChanges();
             }
         }
 
@@ -68,7 +68,7 @@ namespace Views
                 PayoutCollection.CreateChangeLogWriter(Session.UserObject, trustDistributionPayoutViewModel.GetPayouts());
                 trustDistributionPayoutViewModel.GetPayouts().DeleteItem(SelectedPayoutObject);
                 // Commits after the delete, so the deleted payout is stored as deleted.
-                trustDistributionPayoutViewModel.GetContext2().CommitChanges();
+                trustDistributionPayoutViewModel.GetUnitOfWorkProvider().CommitChanges();
             }
         }
 
@@ -76,7 +76,7 @@ namespace Views
         {
             IModelHolder<OpenTradeBaseObject> openTrades = viewModel.GetOpenTradesQuery();
             DialogHelper.ShowOwnedDialog(() => new NewReinvestmentWindow(PortfolioManagerState, openTrades), this);
-            viewModel.GetContext2().CommitChanges();
+            viewModel.GetUnitOfWorkProvider().CommitChanges();
         }
 
         private void EditOpenTradeButton_Click(object sender, RoutedEventArgs e)
@@ -85,7 +85,7 @@ namespace Views
             {
                 IModelCollection<OpenTradeBaseObject, OpenTradeBaseObject> openTradeItems = viewModel.GetTypedOpenTrades<OpenTradeBaseObject>(SelectedOpenTradeBaseObject);
                 DialogHelper.ShowOwnedDialog(() => new EditReinvestment(PortfolioManagerState, openTradeItems), this);
-                viewModel.GetContext2().CommitChanges();
+                viewModel.GetUnitOfWorkProvider().CommitChanges();
             }
         }
 
@@ -97,7 +97,7 @@ namespace Views
                 // the removal.
                 OpenTradeQueryBuilder.CreateChangeLogWriter<OpenTradeBaseObject>(Session.UserObject, viewModel.GetAllOpenTrades());
                 viewModel.GetAllOpenTrades().DeleteItem(SelectedOpenTradeBaseObject);
-                viewModel.GetContext2().CommitChanges();
+                viewModel.GetUnitOfWorkProvider().CommitChanges();
             }
         }
 

@@ -40,7 +40,7 @@ namespace PortfolioManager.Presenter.Account
                     this.accountTransactionObjectOperations.CreateTransactionView(
                         this.SelectedAccountTransactionObject);
                 GetModel().ShowBulkTransactionWindow(this.PortfolioManagerState, operation);
-                this.accountTransactionObjectOperations.GetContext2().CommitChanges();
+                this.accountTransactionObjectOperations.GetUnitOfWorkProvider().CommitChanges();
             });
             // Deletion first checks the selection and then asks for confirmation; leaving either
             // check unconfirmed makes the command do nothing.
@@ -55,7 +55,7 @@ namespace PortfolioManager.Presenter.Account
                 AccountTransactionsView.CreateChangeLogWriter(
                     Session.UserObject, this.accountTransactionObjectOperations.GetTransactions());
                 this.accountTransactionObjectOperations.GetTransactions().DeleteItem(this.SelectedAccountTransactionObject);
-                this.accountTransactionObjectOperations.GetContext2().CommitChanges();
+                this.accountTransactionObjectOperations.GetUnitOfWorkProvider().CommitChanges();
             });
             this.CloseCommand =
                 new RelayCommand(() => GetModel().Close());
@@ -99,7 +99,7 @@ namespace PortfolioManager.Presenter.Account
         {
             var operation = this.accountTransactionObjectOperations.CreateTransactionQuery();
             GetModel().ShowTransactionWindow(this.PortfolioManagerState, operation);
-            this.accountTransactionObjectOperations.GetContext2().CommitChanges();
+            this.accountTransactionObjectOperations.GetUnitOfWorkProvider().CommitChanges();
         }
 
         private string GetSelectedAccountTransactionObjectPropertyName()

@@ -31,13 +31,13 @@ namespace PortfolioManager.Presenter.Account
                     this.SelectedAccountObject.IsDefaultForCurrentUser)
                     return;
                 UserManager.SetDefaultAccount(Session.UserObject, this.SelectedAccountObject);
-                Session.GetAccountListModel().GetContext2().CommitChanges();
+                Session.GetAccountListModel().GetUnitOfWorkProvider().CommitChanges();
             });
             // Runs without a selection and clears the default even when none is set.
             this.ClearDefaultAccountCommand = new RelayCommand(() =>
             {
                 UserManager.ClearDefaultAccount(Session.UserObject);
-                Session.GetAccountListModel().GetContext2().CommitChanges();
+                Session.GetAccountListModel().GetUnitOfWorkProvider().CommitChanges();
             });
         }
 
@@ -83,7 +83,7 @@ namespace PortfolioManager.Presenter.Account
         {
             var operation = Session.GetAccountListModel().GetAccountDataSource();
             GetModel().ShowAccountHistory(this.PortfolioManagerState, operation);
-            Session.GetAccountListModel().GetContext2().CommitChanges();
+            Session.GetAccountListModel().GetUnitOfWorkProvider().CommitChanges();
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace PortfolioManager.Presenter.Account
             AccountListModel2.CreateChangeLogWriter(
                 Session.UserObject, Session.GetAccountListModel().GetAllAccounts());
             Session.GetAccountListModel().GetAllAccounts().DeleteItem(this.SelectedAccountObject);
-            Session.GetAccountListModel().GetContext2().CommitChanges();
+            Session.GetAccountListModel().GetUnitOfWorkProvider().CommitChanges();
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace PortfolioManager.Presenter.Account
             var operation =
                 Session.GetAccountListModel().ResolveAccountPair(this.SelectedAccountObject);
             GetModel().ShowAccountSet(this.PortfolioManagerState, operation);
-            Session.GetAccountListModel().GetContext2().CommitChanges();
+            Session.GetAccountListModel().GetUnitOfWorkProvider().CommitChanges();
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace PortfolioManager.Presenter.Alert
                 AlertSource.CreateChangeLogWriter(
                     Session.UserObject, Session.GetAlertSource().GetAlertCollection());
                 Session.GetAlertSource().GetAlertCollection().DeleteItem(this.SelectedAlertObject);
-                Session.GetAlertSource().GetContext2().CommitChanges();
+                Session.GetAlertSource().GetUnitOfWorkProvider().CommitChanges();
             });
             // Activate and Deactivate are sent without checking the alert's current state, so a
             // repeated toggle still commits.
@@ -41,14 +41,14 @@ namespace PortfolioManager.Presenter.Alert
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
                 Session.GetAlertSource().Activate(this.SelectedAlertObject);
-                Session.GetAlertSource().GetContext2().CommitChanges();
+                Session.GetAlertSource().GetUnitOfWorkProvider().CommitChanges();
             });
             this.DeactivateAlertCommand = new RelayCommand(() =>
             {
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                     return;
                 Session.GetAlertSource().Deactivate(this.SelectedAlertObject);
-                Session.GetAlertSource().GetContext2().CommitChanges();
+                Session.GetAlertSource().GetUnitOfWorkProvider().CommitChanges();
             });
             // Opening parameter setup changes no data here, so nothing is committed.
             this.SetupParametersCommand = new RelayCommand(() =>
@@ -100,7 +100,7 @@ namespace PortfolioManager.Presenter.Alert
         {
             var operation = Session.GetAlertSource().QueryAlerts();
             GetModel().ShowAlertWindow(this.PortfolioManagerState, operation);
-            Session.GetAlertSource().GetContext2().CommitChanges();
+            Session.GetAlertSource().GetUnitOfWorkProvider().CommitChanges();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace PortfolioManager.Presenter.Alert
                 return;
             var operation = Session.GetAlertSource().SelectAlerts(this.SelectedAlertObject);
             GetModel().ShowAlertSet(this.PortfolioManagerState, operation);
-            Session.GetAlertSource().GetContext2().CommitChanges();
+            Session.GetAlertSource().GetUnitOfWorkProvider().CommitChanges();
         }
 
         private string GetSelectedAlertObjectPropertyName()

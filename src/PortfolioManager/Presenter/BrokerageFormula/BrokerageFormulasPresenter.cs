@@ -35,7 +35,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                 // even if the editor is dismissed.
                 IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetBrokerageFormulaQueries().CreateFormulaQuery();
                 this.GetModel().ShowFormulaEditor(this.PortfolioManagerState, brokerageFormulaHolder);
-                this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
+                this.Session.GetBrokerageFormulaQueries().GetUnitOfWorkProvider().CommitChanges();
             });
             this.editBrokerageFormulaCommand = new RelayCommand(this.EditSelectedBrokerageFormula);
             this.deleteBrokerageFormulaCommand = new RelayCommand(DeleteBrokerageFormula);
@@ -47,7 +47,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                     !this.SelectedBrokerageFormulaObject.IsDefaultForCurrentUser)
                 {
                     UserManager.SetDefaultBrokerageFormula(this.Session.UserObject, this.SelectedBrokerageFormulaObject);
-                    this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
+                    this.Session.GetBrokerageFormulaQueries().GetUnitOfWorkProvider().CommitChanges();
                 }                
             });
             this.clearDefaultCommand = new RelayCommand(ClearDefault);
@@ -139,7 +139,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                 // clearing is left to the query, using the user and the collection.
                 BrokerageFormulaQueries.CreateChangeLogWriter(this.Session.UserObject, this.Session.GetBrokerageFormulaQueries().GetFormulaList());
                 this.Session.GetBrokerageFormulaQueries().GetFormulaList().DeleteItem(this.SelectedBrokerageFormulaObject);
-                this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
+                this.Session.GetBrokerageFormulaQueries().GetUnitOfWorkProvider().CommitChanges();
             }
         }
 
@@ -153,7 +153,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetBrokerageFormulaQueries().ResolveFormulaMapping(this.SelectedBrokerageFormulaObject);
                 this.GetModel().ShowShareMarginEditor(this.PortfolioManagerState, editableBrokerageFormula);
-                this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
+                this.Session.GetBrokerageFormulaQueries().GetUnitOfWorkProvider().CommitChanges();
             }
         }
 
@@ -163,7 +163,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         private void ClearDefault()
         {
             UserManager.ClearDefaultBrokerage(this.Session.UserObject);
-            this.Session.GetBrokerageFormulaQueries().GetContext2().CommitChanges();
+            this.Session.GetBrokerageFormulaQueries().GetUnitOfWorkProvider().CommitChanges();
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace PortfolioManager.Presenter.Currency
                 IModelHolder<CurrencyObject> currencyHolder = _currencySource.GetCurrencies();
                 GetModel().SetCurrencyList(currencyHolder);
                 // Commits once the dialog returns, so the saved changes are stored.
-                _currencySource.GetContext2().CommitChanges();
+                _currencySource.GetUnitOfWorkProvider().CommitChanges();
             });
             _editCurrencyCommand = new RelayCommand(() =>
             {
@@ -41,7 +41,7 @@ namespace PortfolioManager.Presenter.Currency
                 {
                     IModelCollection<CurrencyObject, CurrencyObject> editableCurrency = _currencySource.GetCurrencyCollection(SelectedCurrencyObject);
                     GetModel().SetCurrencyMap(editableCurrency);
-                    _currencySource.GetContext2().CommitChanges();
+                    _currencySource.GetUnitOfWorkProvider().CommitChanges();
                 }
             });
             _deleteCurrencyCommand = new RelayCommand(() =>
@@ -53,7 +53,7 @@ namespace PortfolioManager.Presenter.Currency
                     // The selected currency is deleted through the holder's DeleteItem; a commit follows
                     // right after.
                     _currencySource.GetCurrencyHolder().DeleteItem(SelectedCurrencyObject);
-                    _currencySource.GetContext2().CommitChanges();
+                    _currencySource.GetUnitOfWorkProvider().CommitChanges();
                 }
             });
         }

@@ -29,7 +29,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
                 {
                     GetModel().InitializeFromObjectSource(PortfolioManagerState, Session.GetCurrencyConversionMapProvider().QueryMap(SelectedCurrencyConversionMapObject));
-                    Session.GetCurrencyConversionMapProvider().GetContext2().CommitChanges();
+                    Session.GetCurrencyConversionMapProvider().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
             _deleteCurrencyConversionMapCommand = new RelayCommand(() =>
@@ -40,7 +40,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 {
                     CurrencyConversionMapProvider.CreateChangeLogWriter(Session.UserObject, Session.GetCurrencyConversionMapProvider().GetMaps());
                     Session.GetCurrencyConversionMapProvider().GetMaps().DeleteItem(SelectedCurrencyConversionMapObject);
-                    Session.GetCurrencyConversionMapProvider().GetContext2().CommitChanges();
+                    Session.GetCurrencyConversionMapProvider().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
             _setupParametersCommand = new RelayCommand(SetupParametersCommandImplementation);
@@ -105,7 +105,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
             // added to the bound list here.
             var newCurrencyConversionMapObject = Session.GetCurrencyConversionMapProvider().GetMapRepository();
             GetModel().InitializeFromSource(PortfolioManagerState, newCurrencyConversionMapObject);
-            Session.GetCurrencyConversionMapProvider().GetContext2().CommitChanges();
+            Session.GetCurrencyConversionMapProvider().GetUnitOfWorkProvider().CommitChanges();
         }
 
         private void SetupParametersCommandImplementation()

@@ -29,7 +29,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 var customGridObject = Session.GetCustomGridViewController().GetCustomGridObjectView();
                 GetModel().SetCustomGridList(PortfolioManagerState, customGridObject);
-                Session.GetCustomGridViewController().GetContext2().CommitChanges();
+                Session.GetCustomGridViewController().GetUnitOfWorkProvider().CommitChanges();
             });
             _editCustomGridCommand = new RelayCommand(() =>
             {
@@ -39,7 +39,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                 {
                     var customGridObject = Session.GetCustomGridViewController().RelateCustomGridObject(SelectedCustomGridObject);
                     GetModel().SetCustomGridSet(PortfolioManagerState, customGridObject);
-                    Session.GetCustomGridViewController().GetContext2().CommitChanges();
+                    Session.GetCustomGridViewController().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
             _deleteCustomGridCommand = new RelayCommand(DeleteCustomGridExecute);
@@ -76,7 +76,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             {
                 CustomGridViewController.CreateChangeLogWriter(Session.UserObject, Session.GetCustomGridViewController().GetCustomGridViews());
                 Session.GetCustomGridViewController().GetCustomGridViews().DeleteItem(SelectedCustomGridObject);
-                Session.GetCustomGridViewController().GetContext2().CommitChanges();
+                Session.GetCustomGridViewController().GetUnitOfWorkProvider().CommitChanges();
             }
         }
 

@@ -30,7 +30,7 @@ namespace PortfolioManager.Presenter.DataFeed
             ViewContext2 portfolioManagerState,
             DataFeedManager2 dataFeedController,
             ActiveDataFeed activeDataFeed)
-            : base(view, portfolioManagerState, dataFeedController.GetContext2(), false)
+            : base(view, portfolioManagerState, dataFeedController.GetUnitOfWorkProvider(), false)
         {
             _dataFeedController = dataFeedController;
             _dataFeedSettingsSaved = false;

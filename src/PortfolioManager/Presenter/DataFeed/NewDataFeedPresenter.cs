@@ -28,7 +28,7 @@ namespace PortfolioManager.Presenter.DataFeed
         public NewDataFeedPresenter(IObjectSettingsPageView view,
             ViewContext2 portfolioManagerState,
             DataFeedManager2 dataFeedController)
-            : base(view, portfolioManagerState, dataFeedController.GetContext2(), false)
+            : base(view, portfolioManagerState, dataFeedController.GetUnitOfWorkProvider(), false)
         {
             _dataFeedController = dataFeedController;
             _marketObjects = Session.GetMarketObjectCache().GetAllMarkets().DatabaseModelObjectCollection;

@@ -17,7 +17,7 @@ namespace PortfolioManager.Presenter.TradeGroup
             {
                 IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateTradeGroupQuery();
                 GetModel().SetTradeGroups(PortfolioManagerState, tuoSynchronizer);
-                Session.GetTradeGroupRepository().GetContext2().CommitChanges();
+                Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
             });
 
             _EditCommand = new RelayCommand(() =>
@@ -26,7 +26,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 {
                     IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateGroupChain(SelectedTradeGroupObject);
                     GetModel().SetTradeGroupMap(PortfolioManagerState, tuoSynchronizer);
-                    Session.GetTradeGroupRepository().GetContext2().CommitChanges();
+                    Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
 
@@ -36,7 +36,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 {
                     TradeGroupRepository.CreateChangeLogWriter(Session.UserObject, Session.GetTradeGroupRepository().GetGroups());
                     Session.GetTradeGroupRepository().GetGroups().DeleteItem(SelectedTradeGroupObject);
-                    Session.GetTradeGroupRepository().GetContext2().CommitChanges();
+                    Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
         }

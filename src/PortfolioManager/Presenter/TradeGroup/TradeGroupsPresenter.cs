@@ -17,7 +17,7 @@ namespace PortfolioManager.Presenter.TradeGroup
             {
                 IModelHolder<TradeGroupObject> tradeGroupHolder = Session.GetTradeGroupRepository().CreateTradeGroupQuery();
                 GetModel().SetTradeGroups(PortfolioManagerState, tradeGroupHolder);
-                Session.GetTradeGroupRepository().GetContext2().CommitChanges();
+                Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
             });
 
             _EditCommand = new RelayCommand(() =>
@@ -26,7 +26,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 {
                     IModelCollection<TradeGroupObject, TradeGroupObject> editableTradeGroup = Session.GetTradeGroupRepository().CreateGroupChain(SelectedTradeGroupObject);
                     GetModel().SetTradeGroupMap(PortfolioManagerState, editableTradeGroup);
-                    Session.GetTradeGroupRepository().GetContext2().CommitChanges();
+                    Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
 
@@ -36,7 +36,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 {
                     TradeGroupRepository.CreateChangeLogWriter(Session.UserObject, Session.GetTradeGroupRepository().GetGroups());
                     Session.GetTradeGroupRepository().GetGroups().DeleteItem(SelectedTradeGroupObject);
-                    Session.GetTradeGroupRepository().GetContext2().CommitChanges();
+                    Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
         }

@@ -17,7 +17,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
             {
                 IModelHolder<TradeGroupUnionObject> tradeGroupUnionHolder = Session.GetTradeGroupUnionCatalog().GetUnionSource();
                 GetModel().ShowNewTradeGroupUnion(PortfolioManagerState, tradeGroupUnionHolder);
-                Session.GetTradeGroupUnionCatalog().GetContext2().CommitChanges();
+                Session.GetTradeGroupUnionCatalog().GetUnitOfWorkProvider().CommitChanges();
             });
 
             _EditCommand = new RelayCommand(() =>
@@ -26,7 +26,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
                 {
                     IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> editableTradeGroupUnion = Session.GetTradeGroupUnionCatalog().GetUnionProjection(SelectedTradeGroupUnionObject);
                     GetModel().BindUnionCollection(PortfolioManagerState, editableTradeGroupUnion);
-                    Session.GetTradeGroupUnionCatalog().GetContext2().CommitChanges();
+                    Session.GetTradeGroupUnionCatalog().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
 
@@ -36,7 +36,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
                 {
                     TradeGroupUnionCatalog.CreateChangeLogWriter(Session.UserObject, Session.GetTradeGroupUnionCatalog().GetAllUnions());
                     Session.GetTradeGroupUnionCatalog().GetAllUnions().DeleteItem(SelectedTradeGroupUnionObject);
-                    Session.GetTradeGroupUnionCatalog().GetContext2().CommitChanges();
+                    Session.GetTradeGroupUnionCatalog().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
         }

@@ -37,7 +37,7 @@ namespace PortfolioManager.Presenter.User
                 {
                     IModelCollection<UserObject, UserObject> userSynchronizer = _UserDataModel.ResolveUserItems(SelectedUserObject);
                     GetModel().SetUserSource(userSynchronizer);
-                    _UserDataModel.GetContext2().CommitChanges();
+                    _UserDataModel.GetUnitOfWorkProvider().CommitChanges();
                 }
             });
 
@@ -46,7 +46,7 @@ namespace PortfolioManager.Presenter.User
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedUserObject) && ValidationHelper.ConfirmAction(GetModel().GetSelectionState()))
                 {
                     _UserDataModel.GetUsers().DeleteItem(SelectedUserObject);
-                    _UserDataModel.GetContext2().CommitChanges();
+                    _UserDataModel.GetUnitOfWorkProvider().CommitChanges();
                 }
             });
 
@@ -54,7 +54,7 @@ namespace PortfolioManager.Presenter.User
             {
                 IModelHolder<UserObject> tuoSynchronizer = _UserDataModel.QueryUsers();
                 GetModel().SetUserList(tuoSynchronizer);
-                _UserDataModel.GetContext2().CommitChanges();
+                _UserDataModel.GetUnitOfWorkProvider().CommitChanges();
             });
             
             _MakeUserDefaultCommand = new RelayCommand(() =>
@@ -62,7 +62,7 @@ namespace PortfolioManager.Presenter.User
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedUserObject))
                 {
                     _UserDataModel.SetDefaultUser(SelectedUserObject);
-                    _UserDataModel.GetContext2().CommitChanges();
+                    _UserDataModel.GetUnitOfWorkProvider().CommitChanges();
                 }
             });
 
@@ -71,7 +71,7 @@ namespace PortfolioManager.Presenter.User
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedUserObject))
                 {
                     _UserDataModel.ResetDefaultFlag(SelectedUserObject); 
-                    _UserDataModel.GetContext2().CommitChanges(); 
+                    _UserDataModel.GetUnitOfWorkProvider().CommitChanges(); 
                 }
             });
         }

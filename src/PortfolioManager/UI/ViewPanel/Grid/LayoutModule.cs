@@ -136,7 +136,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
                 this.saveLayout), this.GetOwnerWindow());
 
             // Changes made in the manager window are submitted once, after the dialog closes.
-            this.layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
+            this.layoutStore.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
         private void OnUpdateLayoutClick(object sender, RoutedEventArgs e) {
             this.CurrentLayoutObject.LayoutData = this.saveLayout();
             
-            this.layoutStore.GetContext2().GetUnitOfWork().CommitChanges();
+            this.layoutStore.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
         }
 
         private void OnDefaultLayoutClick(object sender, RoutedEventArgs e) {
