@@ -64,7 +64,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 			{
 				var feedManager = new EventDrivenFeedManager
 				(
-					GetOptions(),
+					GetHost(),
 					key,
 					feed.DataFeedPluginInfo,
 					feed.DataFeedSettings
@@ -119,7 +119,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		else
 		{
 			var msg = string.Format(StringResolver.GetString(-997514191), key);
-			GetState().LogError(msg, StringResolver.GetString(-997514230), StringResolver.GetString(-997514161), 116);
+			GetLogWriter().LogError(msg, StringResolver.GetString(-997514230), StringResolver.GetString(-997514161), 116);
 		}
 	}
 

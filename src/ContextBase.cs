@@ -1,5 +1,5 @@
 /// <summary>
-/// Base of the parts of the data feed engine: GetOptions gives the engine hosting them, GetState
+/// Base of the parts of the data feed engine: GetHost gives the engine hosting them, GetLogWriter
 /// the log they write to.
 /// </summary>
 public abstract class ContextBase
@@ -13,12 +13,12 @@ public abstract class ContextBase
         log = new FileLabelFormatter();
     }
 
-    protected IDataFeedHost GetOptions()
+    protected IDataFeedHost GetHost()
     {
         return host;
     }
 
-    protected FileLabelFormatter GetState()
+    protected FileLabelFormatter GetLogWriter()
     {
         return log;
     }

@@ -59,12 +59,12 @@ public sealed class DataFeedManager : UserViewModelBase
 		// market key; otherwise every ticker in the map is fetched.
 		if (eventDrivenFeed.MarketInfo.HasValue())
 		{
-			a0s = GetOptions().GetDataFeedMap().
+			a0s = GetHost().GetDataFeedMap().
 				Where(a => (ModelKey<MarketObject>)a.Value.GetContext() == (ModelKey<MarketObject>)eventDrivenFeed.MarketInfo.Value.MarketKey);
 		}
 		else
 		{
-			a0s = GetOptions().GetDataFeedMap();
+			a0s = GetHost().GetDataFeedMap();
 		}
 
 		foreach (KeyValuePair<TickerObjectId, ClientContext> item in a0s)
@@ -217,14 +217,14 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to migrate automated intraday: {0}",
 						dataFeedPluginName);
 
-					GetState().LogError(
+					GetLogWriter().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
 						"MigrateAutomatedEodAndIntraday",
 						179);
 
-					GetOptions().DataFeedEngineMessages.PushError(errorMessage);
+					GetHost().DataFeedEngineMessages.PushError(errorMessage);
 					isSucceed = false;
 				}
 			}
@@ -254,14 +254,14 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to populate if event driven intraday: {0}",
 						dataFeedPluginName);
 
-					GetState().LogError(
+					GetLogWriter().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
 						"PopulateIfEventDrivenIntradayDataFeed",
 						209);
 
-					GetOptions().DataFeedEngineMessages.PushError(errorMessage);
+					GetHost().DataFeedEngineMessages.PushError(errorMessage);
 					isSucceed = false;
 				}
 			}
@@ -313,14 +313,14 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to populate event and intraday data feed: {0}",
 						dataFeedPluginName);
 
-					GetState().LogError(
+					GetLogWriter().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
 						StringResolver.GetString(-997512635),
 						254);
 
-					GetOptions().DataFeedEngineMessages.PushError(errorMessage);
+					GetHost().DataFeedEngineMessages.PushError(errorMessage);
 					isSucceed = false;
 				}
 			}
@@ -356,14 +356,14 @@ public sealed class DataFeedManager : UserViewModelBase
 					string errorMessage = string.Format("Data feed engine failed to populate event and intraday data feed: {0}",
 						dataFeedPluginName);
 
-					GetState().LogError(
+					GetLogWriter().LogError(
 						errorMessage,
 						ex,
 						GetType().ToString(),
 						StringResolver.GetString(-997514161),
 						290);
 
-					GetOptions().DataFeedEngineMessages.PushError(errorMessage);
+					GetHost().DataFeedEngineMessages.PushError(errorMessage);
 					isSucceed = false;
 				}
 			}

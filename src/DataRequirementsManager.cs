@@ -34,7 +34,7 @@ public sealed class DataRequirementsManager : UserViewModelBase, IDisposable
     public void ClearTickerInfosAndDownloadedDataRecords()
     {
         ThrowIfDisposed();
-        foreach (KeyValuePair<TickerObjectId, ClientContext> pair in GetOptions().GetDataFeedMap())
+        foreach (KeyValuePair<TickerObjectId, ClientContext> pair in GetHost().GetDataFeedMap())
         {
             pair.Value.GetChannel().GetEndOfDayQuotes().TrimCache();
             pair.Value.GetChannel().GetRealtimeQuotes().TrimCache();
@@ -48,7 +48,7 @@ public sealed class DataRequirementsManager : UserViewModelBase, IDisposable
     public void ClearAllDownloadedPriceRecords()
     {
         ThrowIfDisposed();
-        foreach (KeyValuePair<TickerObjectId, ClientContext> pair in GetOptions().GetDataFeedMap())
+        foreach (KeyValuePair<TickerObjectId, ClientContext> pair in GetHost().GetDataFeedMap())
         {
             pair.Value.GetChannel().GetEndOfDayQuotes().Refresh();
             pair.Value.GetChannel().GetRealtimeQuotes().Refresh();

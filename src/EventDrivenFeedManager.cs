@@ -17,8 +17,8 @@ public sealed class EventDrivenFeedManager : ContextBase
 	public EventDrivenFeedManager(IDataFeedHost dataFeedHost, DataFeedGroupKey dataFeedGroupKey, DataFeedPluginInfo dataFeedPluginInfo, IDataFeedSettings dataFeedSettings) : base(dataFeedHost) {
 		m_DataFeedGroupKey = dataFeedGroupKey;
 		m_DataFeedsInUse = new ConcurrentBag<DataFeedBase>();
-		// GetOptions() is passed to UpdateDataFeed as the host that the event handlers capture.
-		UpdateDataFeed(GetOptions(), dataFeedPluginInfo, dataFeedSettings);
+		// GetHost() is passed to UpdateDataFeed as the host that the event handlers capture.
+		UpdateDataFeed(GetHost(), dataFeedPluginInfo, dataFeedSettings);
 	}
 
 	public DataFeedPluginInfo DataFeedPluginInfo {
@@ -122,7 +122,7 @@ public sealed class EventDrivenFeedManager : ContextBase
 			for(int i = 0 ; i < GetFeeds().Count ; i++) {
 				DataFeedBase d;
 				if(!GetFeeds().TryTake(out d)) {
-					GetState().LogInfo("Error", "Error: Dispose method failed", "DataFeedRequester", 152);
+					GetLogWriter().LogInfo("Error", "Error: Dispose method failed", "DataFeedRequester", 152);
 				}
 			}
 		}

@@ -133,7 +133,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             switch (feedManager.DataFeedPluginInfo.ExactDataFeedType)
             {
                 case ExactDataFeedType.EndOfDay:
-                    Action endOfDayAction = CreateEndOfDayAction(key, feedManager.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, GetOptions().GetDataFeedMap(), GetOptions().GetRequestQueue());
+                    Action endOfDayAction = CreateEndOfDayAction(key, feedManager.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, GetHost().GetDataFeedMap(), GetHost().GetRequestQueue());
                     if (!feedManager.DataFeedSettings.CommonSettings.IsManual)
                     {
                         // Non-manual end-of-day feeds have no timer; they run only when
@@ -144,7 +144,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
                     actions[key] = endOfDayAction;
                     return;
                 case ExactDataFeedType.Realtime:
-                    TimerCallback realtimeCallback = CreateRealtimeCallback(key, feedManager.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, GetOptions().GetDataFeedMap(), GetOptions().GetRequestQueue());
+                    TimerCallback realtimeCallback = CreateRealtimeCallback(key, feedManager.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, GetHost().GetDataFeedMap(), GetHost().GetRequestQueue());
                     if (!feedManager.DataFeedSettings.CommonSettings.IsManual)
                     {
                         StartTimer(key, feedManager.DataFeedSettings, realtimeCallback);
@@ -154,7 +154,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
                     actions[key] = () => realtimeCallback(null);
                     return;
                 case ExactDataFeedType.Tick:
-                    TimerCallback tickCallback = CreateTickCallback(key, feedManager.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, GetOptions().GetDataFeedMap(), GetOptions().GetRequestQueue());
+                    TimerCallback tickCallback = CreateTickCallback(key, feedManager.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, GetHost().GetDataFeedMap(), GetHost().GetRequestQueue());
                     if (!feedManager.DataFeedSettings.CommonSettings.IsManual)
                     {
                         StartTimer(key, feedManager.DataFeedSettings, tickCallback);
@@ -162,7 +162,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
                     actions[key] = () => tickCallback(null);
                     return;
                 case ExactDataFeedType.TickerInfoData:
-                    Action tickerInfoAction = CreateTickerInfoAction(key, feedManager.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, GetOptions().GetDataFeedMap(), GetOptions().GetRequestQueue());
+                    Action tickerInfoAction = CreateTickerInfoAction(key, feedManager.DataFeedSettings.CommonSettings.MarketInfo.MarketKey, GetHost().GetDataFeedMap(), GetHost().GetRequestQueue());
                     if (!feedManager.DataFeedSettings.CommonSettings.IsManual)
                     {
                         automaticActions[key] = tickerInfoAction;
@@ -267,7 +267,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
         }
         // An unknown key is logged rather than thrown, so callers get no signal that nothing ran.
         string message = string.Format(StringResolver.GetString(-997512471), key);
-        GetState().LogInfo(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997514161), 348);
+        GetLogWriter().LogInfo(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997514161), 348);
     }
 
     public bool ResumeTimer(DataFeedGroupKey key)
@@ -280,7 +280,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             return true;
         }
         string message = string.Format(StringResolver.GetString(-997512408), key);
-        GetState().LogInfo(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997513790), 365);
+        GetLogWriter().LogInfo(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997513790), 365);
         // Returns false and logs when the key has no timer, which is always the case for
         // end-of-day, ticker info and manual feeds.
         return false;
@@ -296,7 +296,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             return true;
         }
         string message = string.Format(StringResolver.GetString(-997512408), key);
-        GetState().LogInfo(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997513851), 383);
+        GetLogWriter().LogInfo(message, StringResolver.GetString(-997512536), StringResolver.GetString(-997513851), 383);
         return false;
     }
 

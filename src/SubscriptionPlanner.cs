@@ -140,9 +140,9 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         else { throw new InvalidEnumException(dataFeedEngineModeType, StringResolver.GetString(-997512264)); }
 
         // The ToArray takes a snapshot so that entries can be removed while the loop runs.
-        foreach (var symbol in ((IEnumerable<TickerObjectId>)this.GetOptions().GetDataFeedMap().Keys).Except(symbolSet).ToArray())
+        foreach (var symbol in ((IEnumerable<TickerObjectId>)this.GetHost().GetDataFeedMap().Keys).Except(symbolSet).ToArray())
         {
-            if (!(this.GetOptions().GetDataFeedMap().Remove(symbol))) { this.GetState().LogError(StringResolver.GetString(-997512283), StringResolver.GetString(-997513117), StringResolver.GetString(-997512264), 147); }
+            if (!(this.GetHost().GetDataFeedMap().Remove(symbol))) { this.GetLogWriter().LogError(StringResolver.GetString(-997512283), StringResolver.GetString(-997513117), StringResolver.GetString(-997512264), 147); }
         }
     }
 
@@ -170,7 +170,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         {
             var tickerObject = openTrade.TickerBaseObject;
             var symbol = (TickerObjectId)tickerObject;
-            var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
+            var clientContext = this.GetHost().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
             {
                 clientContext.SetChannel(SubscriptionPlanner.DetermineDataSource(tickerObject));
@@ -193,7 +193,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         {
             var currencyPairTickerObject = conversionMap.CurrencyPairTickerObject;
             var symbol = (TickerObjectId)(TickerBaseObject)currencyPairTickerObject;
-            var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)currencyPairTickerObject.MarketObject);
+            var clientContext = this.GetHost().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)currencyPairTickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
             {
                 clientContext.SetChannel(SubscriptionPlanner.DetermineDataSource(currencyPairTickerObject));
@@ -204,7 +204,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         foreach (var tickerObject in db.GetTickerRepository().GetTickers().DatabaseModelObjectCollection)
         {
             var symbol = (TickerObjectId)tickerObject;
-            var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
+            var clientContext = this.GetHost().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
             {
                 clientContext.SetChannel(SubscriptionPlanner.DetermineDataSource(tickerObject));
@@ -228,7 +228,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         foreach (var tickerObject in db.GetTickerRepository().GetTickers().DatabaseModelObjectCollection)
         {
             var symbol = (TickerObjectId)tickerObject;
-            var clientContext = this.GetOptions().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
+            var clientContext = this.GetHost().GetDataFeedMap().GetOrCreate(symbol, (MarketObjectWrapper)tickerObject.MarketObject);
             if (!(symbolSet.Contains(symbol)))
             {
                 clientContext.SetChannel(SubscriptionPlanner.DetermineDataSource(tickerObject));
@@ -294,7 +294,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     {
         EvaluationResult<LazyProviderSet> result;
         ClientContext clientContext;
-        if (this.GetOptions().GetDataFeedMap().TryGetValue(symbol, out clientContext))
+        if (this.GetHost().GetDataFeedMap().TryGetValue(symbol, out clientContext))
         {
             clientContext.GetChannel().GetEndOfDayQuotes().Refresh();
             clientContext.GetChannel().GetRealtimeQuotes().Refresh();
@@ -316,7 +316,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     public EvaluationResult<LazyProviderSet> ResolveRequest(TickerObjectId symbol, ITimeValidator timeValidator)
     {
         ClientContext clientContext;
-        if (this.GetOptions().GetDataFeedMap().TryGetValue(symbol, out clientContext))
+        if (this.GetHost().GetDataFeedMap().TryGetValue(symbol, out clientContext))
         {
             var ratePair = clientContext.GetChannel().GetEndOfDayQuotes().GetDateRange();
             var baseGap = SubscriptionPlanner.DetermineGap(timeValidator, ratePair.GetBaseRate());
