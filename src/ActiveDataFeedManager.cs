@@ -88,7 +88,7 @@ public sealed class ActiveDataFeedManager : UserViewModelBase, IDisposable
 		Scheduler.ClearAll();
 		FeedManager.StartIntradayFeeds(DataFeedMap);
 
-		var context = new LazyDataContext(GetUserObjects(), false, false);
+		var context = new LazyDataContext(GetUserKey(), false, false);
 		SetupRequestedDataFeeds(context, DataFeedMap);
 
 		FeedManager.InitializeFeeds(DataFeedMap);

@@ -153,7 +153,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     /// </summary>
     private HashSet<TickerObjectId> LoadBackTestSymbolSet()
     {
-        var db = new LazyDataContext(this.GetUserObjects(), false, false);
+        var db = new LazyDataContext(this.GetUserKey(), false, false);
         var symbolSet = new HashSet<TickerObjectId>();
         var openTrades = db.GetOpenTradeQueryBuilder().GetAllOpenTrades().DatabaseModelObjectCollection;
         var unitOfWork = db.GetSessionProvider().GetUnitOfWork();
@@ -222,7 +222,7 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     /// </summary>
     private HashSet<TickerObjectId> LoadNormalSymbolSet()
     {
-        var db = new LazyDataContext(this.GetUserObjects(), false, false);
+        var db = new LazyDataContext(this.GetUserKey(), false, false);
         var symbolSet = new HashSet<TickerObjectId>();
 
         foreach (var tickerObject in db.GetTickerRepository().GetTickers().DatabaseModelObjectCollection)

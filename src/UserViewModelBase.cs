@@ -20,7 +20,7 @@ public abstract class UserViewModelBase : ContextBase
     /// <summary>
     /// Returns the key passed to the constructor.
     /// </summary>
-    protected ModelKey<UserObject> GetUserObjects()
+    protected ModelKey<UserObject> GetUserKey()
     {
         return userKey;
     }
