@@ -7,29 +7,29 @@ using System.Windows.Threading;
 /// </summary>
 public sealed class DispatchedWorkItem
 {
-    private readonly StringKey owner;
+    private readonly StringKey key;
     private readonly string description;
     private readonly DateTime createdAt;
-    private readonly int priority;
+    private readonly int secondsDelay;
     private readonly Func<object> valueFactory;
     private readonly Action<object> callback;
     private readonly Dispatcher dispatcher;
 
-    public DispatchedWorkItem(Dispatcher dispatcher, StringKey owner, string description, int priority, Func<object> valueFactory, Action<object> callback)
+    public DispatchedWorkItem(Dispatcher dispatcher, StringKey key, string description, int secondsDelay, Func<object> valueFactory, Action<object> callback)
     {
         this.dispatcher = dispatcher;
-        this.owner = owner;
+        this.key = key;
         this.description = description;
         this.valueFactory = valueFactory;
         this.callback = callback;
         // Local time of construction, not time of queueing or of running.
         this.createdAt = DateTime.Now;
-        this.priority = priority;
+        this.secondsDelay = secondsDelay;
     }
 
-    public StringKey GetOwner()
+    public StringKey GetKey()
     {
-        return this.owner;
+        return this.key;
     }
 
     public string Description
@@ -42,9 +42,9 @@ public sealed class DispatchedWorkItem
         get { return this.createdAt; }
     }
 
-    public int GetPriority()
+    public int GetSecondsDelay()
     {
-        return this.priority;
+        return this.secondsDelay;
     }
 
     public Func<object> GetValueFactory()

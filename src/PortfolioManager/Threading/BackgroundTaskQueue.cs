@@ -18,14 +18,14 @@ namespace PortfolioManager.Threading {
         private readonly MarketHoursTimer taskQueueTimer;
         private readonly TaskFactory taskFactory;
         private readonly ConcurrentQueue<DispatchedWorkItem> backgroundTasksQueue;
-        private readonly HashSet<StringKey> backgroundTaskDescriptions;
+        private readonly HashSet<StringKey> backgroundTaskKeys;
         private readonly DispatchedList<DispatchedWorkItem> backgroundTasksObservableCollection;
         private string statusMessage;
 
         public BackgroundTaskQueue() {
             dispatcher = Dispatcher.CurrentDispatcher;
             backgroundTasksQueue = new ConcurrentQueue<DispatchedWorkItem>();
-            backgroundTaskDescriptions = new HashSet<StringKey>();
+            backgroundTaskKeys = new HashSet<StringKey>();
             backgroundTasksObservableCollection = new DispatchedList<DispatchedWorkItem>();
             taskFactory = new TaskFactory();
             // Polls once a second, so a job's delay is honoured only to within about a second of
@@ -147,8 +147,8 @@ namespace PortfolioManager.Threading {
             while (backgroundTasksQueue.TryDequeue(out backgroundTask)) {
                 // A job whose key is already waiting is dropped, so the first one added wins and
                 // later duplicates and their callbacks never run.
-                if (!backgroundTaskDescriptions.Contains(backgroundTask.GetOwner())) {
-                    backgroundTaskDescriptions.Add(backgroundTask.GetOwner());
+                if (!backgroundTaskKeys.Contains(backgroundTask.GetKey())) {
+                    backgroundTaskKeys.Add(backgroundTask.GetKey());
                     backgroundTasksObservableCollection.Add(backgroundTask);
                 }
             }
@@ -157,11 +157,11 @@ namespace PortfolioManager.Threading {
             foreach (var bkgTask in backgroundTasksObservableCollection.ToList()) {
                 // Runs once more than the delay in seconds has passed since the job was created; a
                 // zero delay runs on the next tick.
-                if (now > bkgTask.CreatedAt.AddSeconds(bkgTask.GetPriority())) {
+                if (now > bkgTask.CreatedAt.AddSeconds(bkgTask.GetSecondsDelay())) {
                     // The key is freed as the job starts, so the same key can be queued again
                     // while the earlier job is still running.
                     backgroundTasksObservableCollection.Remove(bkgTask);
-                    backgroundTaskDescriptions.Remove(bkgTask.GetOwner());
+                    backgroundTaskKeys.Remove(bkgTask.GetKey());
                     ExecuteBackgroundTask(bkgTask);
                 }
             }
