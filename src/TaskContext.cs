@@ -3,18 +3,18 @@
 /// </summary>
 public sealed class TaskContext
 {
-    private readonly DispatchedWorkItem owner;
+    private readonly DispatchedWorkItem workItem;
     private readonly DispatchedList<DispatchedWorkItem> tasks;
 
-    public TaskContext(DispatchedList<DispatchedWorkItem> tasks, DispatchedWorkItem owner)
+    public TaskContext(DispatchedList<DispatchedWorkItem> tasks, DispatchedWorkItem workItem)
     {
         this.tasks = tasks;
-        this.owner = owner;
+        this.workItem = workItem;
     }
 
-    public DispatchedWorkItem GetOwner()
+    public DispatchedWorkItem GetWorkItem()
     {
-        return this.owner;
+        return this.workItem;
     }
 
     public DispatchedList<DispatchedWorkItem> Tasks

@@ -175,7 +175,7 @@ namespace PortfolioManager.Threading {
                 var context = (TaskContext)state;
                 StatusMessage = ConstructStatusMessage(backgroundTask.Description, context.Tasks.Count);
                 try {
-                    var result = context.GetOwner().GetValueFactory().Invoke();
+                    var result = context.GetWorkItem().GetValueFactory().Invoke();
                     if (backgroundTask.GetCallback() != null) {
                         // Invoke is synchronous, so the pool thread waits for the callback to finish
                         // before the status returns to "Ready".
