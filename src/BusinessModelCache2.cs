@@ -42,7 +42,7 @@ public sealed class BusinessModelCache2
 
     /// <summary>
     /// All caches start empty. Objects are created lazily through the GetOrCreate and TryGet
-    /// methods, or stored through RegisterCloseTradeQuantity.
+    /// methods, or stored through RegisterTrade.
     /// </summary>
     public BusinessModelCache2(LazyDataContext databaseState)
     {
@@ -155,7 +155,7 @@ public sealed class BusinessModelCache2
     }
 
     /// <summary>
-    /// Filled only by the close quantity overload of RegisterCloseTradeQuantity.
+    /// Filled only by the close quantity overload of RegisterTrade.
     /// </summary>
     public IReadOnlyDictionary<ModelKey<CloseTradeQuantityObject>, TradeBase> GetCloseTradeQuantities()
     {
@@ -163,7 +163,7 @@ public sealed class BusinessModelCache2
     }
 
     /// <summary>
-    /// Filled only by RegisterCloseTradeQuantity, never by a GetOrCreate method.
+    /// Filled only by RegisterTrade, never by a GetOrCreate method.
     /// </summary>
     public IReadOnlyDictionary<ModelKey<OpenTradeBaseObject>, TradeBase> GetOpenTrades()
     {
@@ -171,7 +171,7 @@ public sealed class BusinessModelCache2
     }
 
     /// <summary>
-    /// A view of the per-ticker open trade index that RegisterCloseTradeQuantity fills. Close
+    /// A view of the per-ticker open trade index that RegisterTrade fills. Close
     /// quantities never appear here.
     /// </summary>
     public IReadOnlyDictionary<TickerObjectId, IReadOnlyCollection<TradeBase>> GetTickerTrades()
@@ -900,7 +900,7 @@ public sealed class BusinessModelCache2
     /// first, so a duplicate key throws before the ticker index is touched. value.Ticker must be
     /// non-null, or the second line throws after the first has already stored the trade.
     /// </summary>
-    public void RegisterCloseTradeQuantity(ModelKey<OpenTradeBaseObject> key, TradeBase value)
+    public void RegisterTrade(ModelKey<OpenTradeBaseObject> key, TradeBase value)
     {					
         _openTradeBases.Add(key, value);
         // Indexes the trade under its ticker key so GetTickerTrades can list all open trades for
@@ -912,7 +912,7 @@ public sealed class BusinessModelCache2
     /// The close quantity overload stores into _closeTradeQuantities only and is not added to the
     /// per-ticker index. A duplicate key throws ArgumentException.
     /// </summary>
-    public void RegisterCloseTradeQuantity(ModelKey<CloseTradeQuantityObject> key, TradeBase value)
+    public void RegisterTrade(ModelKey<CloseTradeQuantityObject> key, TradeBase value)
     {					
         _closeTradeQuantities.Add(key, value);
     }

@@ -319,7 +319,7 @@ public sealed class TradeCollector
             tradeBases.Add(tradeBase);
 
             // The cache key is the opening's ID, matching the lookup at the top of this method.
-            businessModelState.BusinessModelCache.RegisterCloseTradeQuantity(openTradeBaseObject.TypeSafeOpenTradeBaseObjectID, tradeBase);
+            businessModelState.BusinessModelCache.RegisterTrade(openTradeBaseObject.TypeSafeOpenTradeBaseObjectID, tradeBase);
         }
     }
 
@@ -406,7 +406,7 @@ public sealed class TradeCollector
 
             tradeBases.Add(tradeBase);
 
-            businessModelState.BusinessModelCache.RegisterCloseTradeQuantity(closeTradeQuantityObject.TypeSafeCloseTradeQuantityObjectID, tradeBase);
+            businessModelState.BusinessModelCache.RegisterTrade(closeTradeQuantityObject.TypeSafeCloseTradeQuantityObjectID, tradeBase);
         }
     }
 
