@@ -88,17 +88,17 @@ public sealed class AccountListModel2 : DataSourceBase
   }
 
   [NotNull]
-  public IModelHolder<AccountObject> GetAccountDataSource()
+  public IModelHolder<AccountObject> GetAccountObjectSet()
   {
     return GetUnitOfWorkProvider().GetObjectSet<AccountObject>(GetAllAccounts());
   }
   [NotNull]
-  public IObjectCollection<AccountObject, AccountObject> ResolveAccount(AccountObject account)
+  public IObjectCollection<AccountObject, AccountObject> GetChildAccountCollection(AccountObject account)
   {
     return GetUnitOfWorkProvider().GetChildCollection<AccountObject, AccountObject>(GetAllAccounts(), account);
   }
   [NotNull]
-  public IModelCollection<AccountObject, AccountObject> ResolveAccountPair(AccountObject account)
+  public IModelCollection<AccountObject, AccountObject> GetNestedAccountCollection(AccountObject account)
   {
     return GetUnitOfWorkProvider().GetNestedCollection<AccountObject, AccountObject>(GetAllAccounts(),
       account);

@@ -86,15 +86,15 @@ public sealed partial class AccountTransactionsView : DataSourceBase
 	{
 		return accountTransactionObjectsLazy.Value;
 	}
-	public IModelHolder<AccountTransactionObject> CreateTransactionQuery()
+	public IModelHolder<AccountTransactionObject> GetTransactionObjectSet()
 	{
 		return GetUnitOfWorkProvider().GetObjectSet<AccountTransactionObject>(GetTransactions());
 	}
-	public IModelCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionView(AccountTransactionObject fromObject)
+	public IModelCollection<AccountTransactionObject, AccountTransactionObject> GetNestedTransactionCollection(AccountTransactionObject fromObject)
 	{
 		return GetUnitOfWorkProvider().GetNestedCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
 	}
-	public IObjectCollection<AccountTransactionObject, AccountTransactionObject> CreateTransactionReader(AccountTransactionObject fromObject)
+	public IObjectCollection<AccountTransactionObject, AccountTransactionObject> GetChildTransactionCollection(AccountTransactionObject fromObject)
 	{
 		return GetUnitOfWorkProvider().GetChildCollection<AccountTransactionObject, AccountTransactionObject>(GetTransactions(), fromObject);
 	}

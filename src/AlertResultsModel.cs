@@ -52,7 +52,7 @@ public sealed partial class AlertResultsModel : DataSourceBase
         return _lazyAlertResults.Value;
     }
 
-    public IObjectCollection<AlertResultObject, AlertResultObject> ResolveAlertResult(AlertResultObject alertResult) => 
+    public IObjectCollection<AlertResultObject, AlertResultObject> GetChildAlertResultCollection(AlertResultObject alertResult) => 
         GetUnitOfWorkProvider().GetChildCollection<AlertResultObject, AlertResultObject>(GetAlertResults(), alertResult);
 
     /// <summary>

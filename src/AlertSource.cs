@@ -61,12 +61,12 @@ public sealed partial class AlertSource : DataSourceBase
     /// </summary>
     public SortableBindingList<AlertObject> ActiveAlertObjects => _activeAlertObjectsRepository.Value.GetFiltered();
 
-    public IModelHolder<AlertObject> QueryAlerts() => GetUnitOfWorkProvider().GetObjectSet<AlertObject>(GetAlertCollection());
+    public IModelHolder<AlertObject> GetAlertObjectSet() => GetUnitOfWorkProvider().GetObjectSet<AlertObject>(GetAlertCollection());
 
-    public IObjectCollection<AlertObject, AlertObject> ProjectAlerts(AlertObject alertObject) =>
+    public IObjectCollection<AlertObject, AlertObject> GetChildAlertCollection(AlertObject alertObject) =>
         GetUnitOfWorkProvider().GetChildCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
 
-    public IModelCollection<AlertObject, AlertObject> SelectAlerts(AlertObject alertObject) =>
+    public IModelCollection<AlertObject, AlertObject> GetNestedAlertCollection(AlertObject alertObject) =>
         GetUnitOfWorkProvider().GetNestedCollection<AlertObject, AlertObject>(GetAlertCollection(), alertObject);
 
     public static ChangeLogWriter<AlertObject> CreateChangeLogWriter(UserObject user, IObjectEvents<AlertObject> events) =>

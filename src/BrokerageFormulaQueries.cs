@@ -43,17 +43,17 @@ public sealed class BrokerageFormulaQueries : DataSourceBase
         return this.lazyAllBrokerageFormulas.Value;
     }
 
-    public IModelHolder<BrokerageFormulaObject> CreateFormulaQuery()
+    public IModelHolder<BrokerageFormulaObject> GetFormulaObjectSet()
     {
         return this.GetUnitOfWorkProvider().GetObjectSet<BrokerageFormulaObject>(this.GetFormulaList());
     }
 
-    public IObjectCollection<BrokerageFormulaObject, BrokerageFormulaObject> ResolveFormula(BrokerageFormulaObject obj)
+    public IObjectCollection<BrokerageFormulaObject, BrokerageFormulaObject> GetChildFormulaCollection(BrokerageFormulaObject obj)
     {
         return this.GetUnitOfWorkProvider().GetChildCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
     }
 
-    public IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> ResolveFormulaMapping(BrokerageFormulaObject obj)
+    public IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> GetNestedFormulaCollection(BrokerageFormulaObject obj)
     {
         return this.GetUnitOfWorkProvider().GetNestedCollection<BrokerageFormulaObject, BrokerageFormulaObject>(this.GetFormulaList(), obj);
     }

@@ -227,18 +227,18 @@ public sealed partial class CloseTradesRepository : DataSourceBase
         return m_PendingCloseTradeObjects.Value.GetBindingList();
     }
 
-    public IModelHolder<CloseTradeBaseObject> CreateCloseTradeQuery()
+    public IModelHolder<CloseTradeBaseObject> GetCloseTradeObjectSet()
     {
         return GetUnitOfWorkProvider().GetObjectSet<CloseTradeBaseObject>(GetCloseTrades());
     }
 
-    public IObjectCollection<CloseTradeBaseObject, T> CreateTypedCloseTrades<T>(T closeTrade)
+    public IObjectCollection<CloseTradeBaseObject, T> GetChildCloseTradeCollection<T>(T closeTrade)
         where T : CloseTradeBaseObject
     {
         return GetUnitOfWorkProvider().GetChildCollection<CloseTradeBaseObject, T>(GetCloseTrades(), closeTrade);
     }
 
-    public IModelCollection<CloseTradeBaseObject, T> CreateTypedCloseTradeSet<T>(T closeTrade)
+    public IModelCollection<CloseTradeBaseObject, T> GetNestedCloseTradeCollection<T>(T closeTrade)
         where T : CloseTradeBaseObject
     {
         return GetUnitOfWorkProvider().GetNestedCollection<CloseTradeBaseObject, T>(GetCloseTrades(), closeTrade);

@@ -39,11 +39,11 @@ public sealed partial class CsvDataColumnCollection : DataSourceBase
     /// </summary>
     public IObjectRepository<CsvDataColumnObject> GetColumns() => columns.Value;
 
-    public IModelHolder<CsvDataColumnObject> GetColumnsView() => GetUnitOfWorkProvider().GetObjectSet<CsvDataColumnObject>(GetColumns());
+    public IModelHolder<CsvDataColumnObject> GetColumnObjectSet() => GetUnitOfWorkProvider().GetObjectSet<CsvDataColumnObject>(GetColumns());
 
-    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnReferences(CsvDataColumnObject column) => GetUnitOfWorkProvider().GetNestedCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
+    public IModelCollection<CsvDataColumnObject, CsvDataColumnObject> GetNestedColumnCollection(CsvDataColumnObject column) => GetUnitOfWorkProvider().GetNestedCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
 
-    public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> LoadColumnCriteria(CsvDataColumnObject column) => GetUnitOfWorkProvider().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
+    public IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> GetChildColumnCollection(CsvDataColumnObject column) => GetUnitOfWorkProvider().GetChildCollection<CsvDataColumnObject, CsvDataColumnObject>(GetColumns(), column);
 
     /// <summary>
     /// Only refreshes the list if the columns were already loaded, so a change notice never forces a

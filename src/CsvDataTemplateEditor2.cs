@@ -231,7 +231,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
     {
         // The columns view comes from this template's column collection, so the source-column
         // dialog works on the same columns.
-        var columnsView = this.GetColumnCollection().GetColumnsView();
+        var columnsView = this.GetColumnCollection().GetColumnObjectSet();
         this.GetModel().ShowSourceColumns(this.PortfolioManagerState, columnsView);
     }
 
@@ -246,7 +246,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
         {
             // The references are loaded only for the selected column, on demand, each time the
             // edit command runs.
-            var columnReferences = this.GetColumnCollection().LoadColumnReferences(this.SelectedCsvDataColumnObject);
+            var columnReferences = this.GetColumnCollection().GetNestedColumnCollection(this.SelectedCsvDataColumnObject);
             this.GetModel().ShowMappingColumns(this.PortfolioManagerState, columnReferences);
         }
     }

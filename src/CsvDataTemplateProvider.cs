@@ -57,17 +57,17 @@ public sealed class CsvDataTemplateProvider : DataSourceBase
         return _allCsvDataTemplates.Value;
     }
 
-    public IModelHolder<CsvDataTemplateObject> CreateTemplateCollection()
+    public IModelHolder<CsvDataTemplateObject> GetTemplateObjectSet()
     {
         return GetUnitOfWorkProvider().GetObjectSet<CsvDataTemplateObject>(GetTemplates());
     }
 
-    public IObjectCollection<CsvDataTemplateObject, CsvDataTemplateObject> CreateTemplateLookup(CsvDataTemplateObject template)
+    public IObjectCollection<CsvDataTemplateObject, CsvDataTemplateObject> GetChildTemplateCollection(CsvDataTemplateObject template)
     {
         return GetUnitOfWorkProvider().GetChildCollection<CsvDataTemplateObject, CsvDataTemplateObject>(GetTemplates(), template);
     }
 
-    public IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> CreateTemplateResolver(CsvDataTemplateObject template)
+    public IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> GetNestedTemplateCollection(CsvDataTemplateObject template)
     {
         return GetUnitOfWorkProvider().GetNestedCollection<CsvDataTemplateObject, CsvDataTemplateObject>(GetTemplates(), template);
     }

@@ -55,19 +55,19 @@ public sealed class CurrencyConversionMapProvider : DataSourceBase
 		return CurrencyConversionMapsLazyAccessObject.Value;
 	}
 
-	public IModelHolder<CurrencyConversionMapObject> GetMapRepository()
+	public IModelHolder<CurrencyConversionMapObject> GetMapObjectSet()
 	{
 		return GetUnitOfWorkProvider().GetObjectSet<CurrencyConversionMapObject>(GetMaps());
 	}
 
-	public IObjectCollection<CurrencyConversionMapObject, CurrencyConversionMapObject> FindMap(
+	public IObjectCollection<CurrencyConversionMapObject, CurrencyConversionMapObject> GetChildMapCollection(
 		CurrencyConversionMapObject map)
 	{
 		return GetUnitOfWorkProvider()
 			.GetChildCollection<CurrencyConversionMapObject, CurrencyConversionMapObject>(GetMaps(), map);
 	}
 
-	public IModelCollection<CurrencyConversionMapObject, CurrencyConversionMapObject> QueryMap(
+	public IModelCollection<CurrencyConversionMapObject, CurrencyConversionMapObject> GetNestedMapCollection(
 		CurrencyConversionMapObject map)
 	{
 		return GetUnitOfWorkProvider()

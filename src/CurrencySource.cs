@@ -36,15 +36,15 @@ public sealed class CurrencySource : DataSourceBase {
 	}
 
 	//Function to fetch the entities of CurrencyObject.
-	public IModelHolder<CurrencyObject> GetCurrencies() {
+	public IModelHolder<CurrencyObject> GetCurrencyObjectSet() {
 		return GetUnitOfWorkProvider().GetObjectSet<CurrencyObject>(GetCurrencyHolder());
 	}
 
-	public IObjectCollection<CurrencyObject, CurrencyObject> GetCurrencyRelation(CurrencyObject currency) {
+	public IObjectCollection<CurrencyObject, CurrencyObject> GetChildCurrencyCollection(CurrencyObject currency) {
 		return GetUnitOfWorkProvider().GetChildCollection<CurrencyObject, CurrencyObject>(GetCurrencyHolder(), currency);
 	}
 
-	public IModelCollection<CurrencyObject, CurrencyObject> GetCurrencyCollection(CurrencyObject currency) {
+	public IModelCollection<CurrencyObject, CurrencyObject> GetNestedCurrencyCollection(CurrencyObject currency) {
 		return GetUnitOfWorkProvider().GetNestedCollection<CurrencyObject, CurrencyObject>(GetCurrencyHolder(), currency);
 	}
 

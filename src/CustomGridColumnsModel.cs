@@ -40,18 +40,18 @@ public sealed partial class CustomGridColumnsModel : DataSourceBase
         return this.columns.Value;
     }
 
-    public IModelHolder<PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnList()
+    public IModelHolder<PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnObjectSet()
     {
         return this.GetUnitOfWorkProvider().GetObjectSet<PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns());
     }
 
-    public IModelCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject, PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnLookup(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
+    public IModelCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject, PortfolioManager.DatabaseModel.CustomGridColumnObject> GetNestedColumnCollection(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
     {
         return this.GetUnitOfWorkProvider().GetNestedCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject,
             PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
     }
 
-    public IObjectCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject, PortfolioManager.DatabaseModel.CustomGridColumnObject> GetColumnSource(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
+    public IObjectCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject, PortfolioManager.DatabaseModel.CustomGridColumnObject> GetChildColumnCollection(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
     {
         return this.GetUnitOfWorkProvider().GetChildCollection<PortfolioManager.DatabaseModel.CustomGridColumnObject,
             PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);

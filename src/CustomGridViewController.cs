@@ -76,17 +76,17 @@ public sealed class CustomGridViewController : DataSourceBase
 		return _customGridObjects.Value;
 	}
 
-	public IModelHolder<CustomGridObject> GetCustomGridObjectView()
+	public IModelHolder<CustomGridObject> GetCustomGridObjectSet()
 	{
 		return GetUnitOfWorkProvider().GetObjectSet<CustomGridObject>(GetCustomGridViews());
 	}
 
-	public IObjectCollection<CustomGridObject, CustomGridObject> LookupCustomGridObject(CustomGridObject customGridObject)
+	public IObjectCollection<CustomGridObject, CustomGridObject> GetChildCustomGridCollection(CustomGridObject customGridObject)
 	{
 		return GetUnitOfWorkProvider().GetChildCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
 	}
 
-	public IModelCollection<CustomGridObject, CustomGridObject> RelateCustomGridObject(CustomGridObject customGridObject)
+	public IModelCollection<CustomGridObject, CustomGridObject> GetNestedCustomGridCollection(CustomGridObject customGridObject)
 	{
 		return GetUnitOfWorkProvider().GetNestedCollection<CustomGridObject, CustomGridObject>(GetCustomGridViews(), customGridObject);
 	}

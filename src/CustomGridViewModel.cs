@@ -130,7 +130,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                                        // Each run asks the columns model for a fresh column
                                                                        // list and hands it to the model together with the
                                                                        // current portfolio manager state.
-                                                                       IModelHolder<CustomGridColumnObject> customGridColumnObject = this.GetColumnManager().GetColumnList();
+                                                                       IModelHolder<CustomGridColumnObject> customGridColumnObject = this.GetColumnManager().GetColumnObjectSet();
                                                                        this.GetModel().SetColumnItems(this.PortfolioManagerState, customGridColumnObject);
                                                                    });
 
@@ -142,7 +142,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                                         // is looked up and no editor is opened.
                                                                         if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedCustomGridColumnObject))
                                                                         {
-                                                                            IModelCollection<CustomGridColumnObject, CustomGridColumnObject> editObject = this.GetColumnManager().GetColumnLookup(this.SelectedCustomGridColumnObject);
+                                                                            IModelCollection<CustomGridColumnObject, CustomGridColumnObject> editObject = this.GetColumnManager().GetNestedColumnCollection(this.SelectedCustomGridColumnObject);
                                                                             this.GetModel().SetColumnMap(this.PortfolioManagerState, editObject);
                                                                         }
                                                                     });

@@ -163,7 +163,7 @@ public sealed class DividendsGridViewPanel : GridWindowBase<Dividend, InstanceHo
                 // The dividend is taken into the incomes before the lookup is built, as for the
                 // trust distributions grid, so the editor's changes are tracked.
                 dataContext.GetDividendQueryFactory().GetIncomes().AddToList(incomeObject);
-                var dividendPair = dataContext.GetDividendQueryFactory().CreateLookup(incomeObject);
+                var dividendPair = dataContext.GetDividendQueryFactory().GetChildIncomeCollection(incomeObject);
                 DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(this.GetHost(), dividendPair), this.GetWindow());
             }
         }

@@ -33,7 +33,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 			new RelayCommand(execute: () =>
 			                          {
 				                          IModelHolder<TradeExpenseFormulaObject> tradeExpenseFormulaObjectSet =
-					                          this.GetFormulaService().GetCollection();
+					                          this.GetFormulaService().GetExpenseObjectSet();
 				                          this.GetModel().SetTradeExpenseFormulas(this.PortfolioManagerState, tradeExpenseFormulaObjectSet);
 			                          });
 
@@ -48,7 +48,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 				                          {
 					                          IModelCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> viewModelAndResultsHolder =
 						                          this.GetFormulaService()
-						                          .CreateFilteredView(this.SelectedTradeExpenseFormulaObject);
+						                          .GetNestedExpenseCollection(this.SelectedTradeExpenseFormulaObject);
 
 					                          this.GetModel().SetTradeExpenseFormulaMap(this.PortfolioManagerState, viewModelAndResultsHolder);
 				                          }

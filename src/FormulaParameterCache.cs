@@ -68,21 +68,21 @@ public sealed class FormulaParameterCache : DataSourceBase
         return _parameterObjectsLazy.Value;
     }
 
-    public IModelHolder<ParameterObject> GetParameterList()
+    public IModelHolder<ParameterObject> GetParameterObjectSet()
     {
         var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetObjectSet(GetParameters());
     }
 
-    public IModelCollection<ParameterObject, TParameterObject> GetParameterSelection<TParameterObject>(TParameterObject parameterObject) where TParameterObject : ParameterObject
+    public IModelCollection<ParameterObject, TParameterObject> GetNestedParameterCollection<TParameterObject>(TParameterObject parameterObject) where TParameterObject : ParameterObject
     {
         var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetNestedCollection(GetParameters(), parameterObject);
     }
 
-    public IObjectCollection<ParameterObject, TParameterObject> GetParameterMapping<TParameterObject>(TParameterObject parameterObject) where TParameterObject : ParameterObject
+    public IObjectCollection<ParameterObject, TParameterObject> GetChildParameterCollection<TParameterObject>(TParameterObject parameterObject) where TParameterObject : ParameterObject
     {
         var unitOfWorkProvider = GetUnitOfWorkProvider();
 

@@ -72,15 +72,15 @@ public sealed class FormulaRepository : DataSourceBase
     return values.TryGetValue(baseDomainEntry, out var v) ? v : new NotifyingReadOnlyCollection<FormulaObject>(new ObservableList<FormulaObject>());
   }
 
-  public IModelHolder<FormulaObject> GetFormulaQuery() {
+  public IModelHolder<FormulaObject> GetFormulaObjectSet() {
     return GetUnitOfWorkProvider().GetObjectSet<FormulaObject>(Formulas());
   }
 
-  public IObjectCollection<FormulaObject, FormulaObject> GetFormulaLinks(FormulaObject formulaObject) {
+  public IObjectCollection<FormulaObject, FormulaObject> GetChildFormulaCollection(FormulaObject formulaObject) {
     return GetUnitOfWorkProvider().GetChildCollection<FormulaObject, FormulaObject>(Formulas(), formulaObject);
   }
 
-  public IModelCollection<FormulaObject, FormulaObject> GetFormulaLinkQuery(FormulaObject formulaObject) {
+  public IModelCollection<FormulaObject, FormulaObject> GetNestedFormulaCollection(FormulaObject formulaObject) {
     return GetUnitOfWorkProvider().GetNestedCollection<FormulaObject, FormulaObject>(Formulas(), formulaObject);
   }
 

@@ -186,17 +186,17 @@ public partial class IncomeCollectionViewModel<TIncomeObject, TIncomeBaseObject>
         }
     }
 
-    public IModelHolder<TIncomeBaseObject> CreateCriteriaQuery()
+    public IModelHolder<TIncomeBaseObject> GetIncomeObjectSet()
     {
         return GetUnitOfWorkProvider().GetObjectSet<TIncomeBaseObject>(GetIncomes());
     }
 
-    public IObjectCollection<TIncomeBaseObject, TIncomeBaseObject> CreateLookup(TIncomeBaseObject selectedItem)
+    public IObjectCollection<TIncomeBaseObject, TIncomeBaseObject> GetChildIncomeCollection(TIncomeBaseObject selectedItem)
     {
         return GetUnitOfWorkProvider().GetChildCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
     }
 
-    public IModelCollection<TIncomeBaseObject, TIncomeBaseObject> CreateIndex(TIncomeBaseObject selectedItem)
+    public IModelCollection<TIncomeBaseObject, TIncomeBaseObject> GetNestedIncomeCollection(TIncomeBaseObject selectedItem)
     {
         return GetUnitOfWorkProvider().GetNestedCollection<TIncomeBaseObject, TIncomeBaseObject>(GetIncomes(), selectedItem);
     }

@@ -51,7 +51,7 @@ public sealed class InstrumentFormulaCache :
     /// Every view, update and delete collection is built over the one shared formula set, so all of
     /// them first force the load.
     /// </summary>
-    public IModelHolder<InstrumentFormulaObject> CreateFormulaView()
+    public IModelHolder<InstrumentFormulaObject> GetFormulaObjectSet()
     {
         return GetUnitOfWorkProvider().GetObjectSet<InstrumentFormulaObject>(GetFormulaSet());
     }

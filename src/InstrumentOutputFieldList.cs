@@ -46,15 +46,15 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
         return outputFields.Value;
     }
 
-    public IModelHolder<OutputFieldFormulaObject> GetOutputFieldsView() {
+    public IModelHolder<OutputFieldFormulaObject> GetOutputFieldObjectSet() {
         return GetUnitOfWorkProvider().GetObjectSet<OutputFieldFormulaObject>(GetOutputFields());
     }
 
-    public IModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindPreviousOutputField(OutputFieldFormulaObject item) {
+    public IModelCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> GetNestedOutputFieldCollection(OutputFieldFormulaObject item) {
         return GetUnitOfWorkProvider().GetNestedCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
     }
 
-    public IObjectCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> FindNextOutputField(OutputFieldFormulaObject item) {
+    public IObjectCollection<OutputFieldFormulaObject, OutputFieldFormulaObject> GetChildOutputFieldCollection(OutputFieldFormulaObject item) {
         return GetUnitOfWorkProvider().GetChildCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
     }
 

@@ -159,27 +159,27 @@ public sealed partial class LayoutStore : DataSourceBase
         return layoutCategoryObject.Value;
     }
 
-    IObjectCollection<LayoutCategoryObject, LayoutCategoryObject> GetCategoryAccessor(LayoutCategoryObject source)
+    IObjectCollection<LayoutCategoryObject, LayoutCategoryObject> GetChildCategoryCollection(LayoutCategoryObject source)
     {
         return GetUnitOfWorkProvider().GetChildCollection<LayoutCategoryObject, LayoutCategoryObject>(GetLayoutCategoryCollection(), source);
     }
 
-    public IObjectCollection<LayoutCategoryObject, LayoutCategoryObject> GetCategoryAccessor()
+    public IObjectCollection<LayoutCategoryObject, LayoutCategoryObject> GetChildCategoryCollection()
     {
-        return GetCategoryAccessor(GetCategory());
+        return GetChildCategoryCollection(GetCategory());
     }
 
-    public IModelHolder<LayoutObject> CreateLayoutAccessor()
+    public IModelHolder<LayoutObject> GetLayoutObjectSet()
     {
         return GetUnitOfWorkProvider().GetObjectSet<LayoutObject>(GetLayoutCollection());
     }
 
-    public IObjectCollection<LayoutObject, LayoutObject> GetLayoutBinding(LayoutObject source)
+    public IObjectCollection<LayoutObject, LayoutObject> GetChildLayoutCollection(LayoutObject source)
     {
         return GetUnitOfWorkProvider().GetChildCollection<LayoutObject, LayoutObject>(GetLayoutCollection(), source);
     }
 
-    public IObjectCollection<LayoutObject, LayoutObject> GetLayoutLink(LayoutObject source)
+    public IObjectCollection<LayoutObject, LayoutObject> GetNestedLayoutCollection(LayoutObject source)
     {
         IModelCollection<LayoutObject, LayoutObject> collection = GetUnitOfWorkProvider().GetNestedCollection<LayoutObject, LayoutObject>(GetLayoutCollection(), source);
         return collection;

@@ -78,15 +78,15 @@ public sealed class MarketObjectCache : DataSourceBase {
         }
     }
 
-    public IModelHolder<MarketObject> CreateMarketQuery() {
+    public IModelHolder<MarketObject> GetMarketObjectSet() {
         return this.GetUnitOfWorkProvider().GetObjectSet<MarketObject>(this.GetAllMarkets());
     }
 
-    public IObjectCollection<MarketObject, MarketObject> CreateMarketSelection(MarketObject market) {
+    public IObjectCollection<MarketObject, MarketObject> GetChildMarketCollection(MarketObject market) {
         return this.GetUnitOfWorkProvider().GetChildCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
     }
 
-    public IModelCollection<MarketObject, MarketObject> CreateMarketLookup(MarketObject market) {
+    public IModelCollection<MarketObject, MarketObject> GetNestedMarketCollection(MarketObject market) {
         return this.GetUnitOfWorkProvider().GetNestedCollection<MarketObject, MarketObject>(this.GetAllMarkets(), market);
     }
 

@@ -266,19 +266,19 @@ public sealed partial class OpenTradeQueryBuilder : DataSourceBase
         openTrade.UnitOfWork.Delete(emptyCloseTrades);
     }
 
-    public IModelHolder<OpenTradeBaseObject> GetOpenTradesQuery()
+    public IModelHolder<OpenTradeBaseObject> GetOpenTradeObjectSet()
     {
         // Each of these views is built over GetAllOpenTrades, so the first call to any of them
         // triggers loading of all open trades.
         return GetUnitOfWorkProvider().GetObjectSet<OpenTradeBaseObject>(GetAllOpenTrades());
     }
 
-    public IModelCollection<OpenTradeBaseObject, T> GetTypedOpenTrades<T>(T openTrade) where T : OpenTradeBaseObject
+    public IModelCollection<OpenTradeBaseObject, T> GetNestedOpenTradeCollection<T>(T openTrade) where T : OpenTradeBaseObject
     {
         return GetUnitOfWorkProvider().GetNestedCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
     }
 
-    public IObjectCollection<OpenTradeBaseObject, T> GetTypedOpenTradeView<T>(T openTrade) where T : OpenTradeBaseObject
+    public IObjectCollection<OpenTradeBaseObject, T> GetChildOpenTradeCollection<T>(T openTrade) where T : OpenTradeBaseObject
     {
         return GetUnitOfWorkProvider().GetChildCollection<OpenTradeBaseObject, T>(GetAllOpenTrades(), openTrade);
     }

@@ -47,17 +47,17 @@ public sealed partial class PayoutCollection : DataSourceBase
 		return this.payouts.Value;
 	}
 
-	public IModelHolder<PayoutObject> GetPayoutCollection()
+	public IModelHolder<PayoutObject> GetPayoutObjectSet()
 	{
 		return this.GetUnitOfWorkProvider().GetObjectSet<PayoutObject>(this.GetPayouts());
 	}
 
-	public IModelCollection<PayoutObject, PayoutObject> QueryPayoutItems(PayoutObject payout)
+	public IModelCollection<PayoutObject, PayoutObject> GetNestedPayoutCollection(PayoutObject payout)
 	{
 		return this.GetUnitOfWorkProvider().GetNestedCollection<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
 	}
 
-	public IObjectCollection<PayoutObject, PayoutObject> QueryPayoutValues(PayoutObject payout)
+	public IObjectCollection<PayoutObject, PayoutObject> GetChildPayoutCollection(PayoutObject payout)
 	{
 		return this.GetUnitOfWorkProvider().GetChildCollection<PayoutObject, PayoutObject>(this.GetPayouts(), payout);
 	}

@@ -49,12 +49,12 @@ public sealed class SessionProvider : DataSourceBase
 		return periods.Value;
 	}
 
-	public IModelHolder<MarketTradingHoursPeriodObject> CreatePeriodHolder()
+	public IModelHolder<MarketTradingHoursPeriodObject> GetPeriodObjectSet()
 	{
 		return GetUnitOfWorkProvider().GetObjectSet<MarketTradingHoursPeriodObject>(GetPeriodRepository());
 	}
 
-	public IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> CreatePeriodEditor(MarketTradingHoursPeriodObject period)
+	public IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> GetNestedPeriodCollection(MarketTradingHoursPeriodObject period)
 	{
 		return GetUnitOfWorkProvider().GetNestedCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject>(GetPeriodRepository(), period);
 	}

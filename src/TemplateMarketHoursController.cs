@@ -74,7 +74,7 @@ public sealed class TemplateMarketHoursController : DataSourceBase
     /// Creates the object set of the templates.
     /// </summary>
     /// <returns>The object set.</returns>
-    public IModelHolder<MarketTradingHoursTemplateObject> CreateObjectLoader()
+    public IModelHolder<MarketTradingHoursTemplateObject> GetTemplateObjectSet()
     {
         // The object set is built over the shared template repository, so it sees the same loaded
         // objects as other callers of GetTemplates.

@@ -226,7 +226,7 @@ public sealed class TestingDataProvider : DataSourceBase
         }
     }
 
-    public IModelHolder<TestingDataObject> CreateDataAccess()
+    public IModelHolder<TestingDataObject> GetTestingDataObjectSet()
     {
         var context = GetUnitOfWorkProvider();
         var dataAccess = context.GetObjectSet<TestingDataObject>(GetDataCollection());
@@ -234,22 +234,22 @@ public sealed class TestingDataProvider : DataSourceBase
         return dataAccess;
     }
 
-    public IObjectCollection<TestingDataObject, TestingDataObject> Resolve(IObjectRepository<TestingDataObject> repository, TestingDataObject test)
+    public IObjectCollection<TestingDataObject, TestingDataObject> GetChildTestingDataCollection(IObjectRepository<TestingDataObject> repository, TestingDataObject test)
     {
         var testingDataObjects = GetUnitOfWorkProvider().GetChildCollection<TestingDataObject, TestingDataObject>(repository, test);
 
         return testingDataObjects;
     }
 
-    public IObjectCollection<TestingDataObject, TestingDataObject> Resolve(TestingDataObject test)
+    public IObjectCollection<TestingDataObject, TestingDataObject> GetChildTestingDataCollection(TestingDataObject test)
     {
         var repository = GetDataCollection();
-        var testingDataObjects = Resolve(repository, test);
+        var testingDataObjects = GetChildTestingDataCollection(repository, test);
 
         return testingDataObjects;
     }
 
-    public IModelCollection<TestingDataObject, TestingDataObject> Lookup(TestingDataObject test)
+    public IModelCollection<TestingDataObject, TestingDataObject> GetNestedTestingDataCollection(TestingDataObject test)
     {
         var context = GetUnitOfWorkProvider();
         var testingDataObjects = context.GetNestedCollection<TestingDataObject, TestingDataObject>(GetDataCollection(), test);

@@ -88,17 +88,17 @@ public sealed class TickerCollection<T0, T1> : DataSourceBase
         return this._tickers.Value;
     }
 
-    public IModelHolder<T1> CreateView()
+    public IModelHolder<T1> GetTickerObjectSet()
     {
         return GetUnitOfWorkProvider().GetObjectSet<T1>(GetTickers());
     }
 
-    public IObjectCollection<T1, T1> LookupTicker(T1 ticker)
+    public IObjectCollection<T1, T1> GetChildTickerCollection(T1 ticker)
     {
         return GetUnitOfWorkProvider().GetChildCollection<T1, T1>(GetTickers(), ticker);
     }
 
-    public IModelCollection<T1, T1> GetTickerEntry(T1 ticker)
+    public IModelCollection<T1, T1> GetNestedTickerCollection(T1 ticker)
     {
         return GetUnitOfWorkProvider().GetNestedCollection<T1, T1>(GetTickers(), ticker);
     }

@@ -186,7 +186,7 @@ public sealed partial class TickerRepository : DataSourceBase
 
     /// <summary>Gets the tickers bound to the current session.</summary>
     /// <returns>The session ticker holder.</returns>
-    public IModelHolder<TickerBaseObject> GetSessionTickers()
+    public IModelHolder<TickerBaseObject> GetTickerObjectSet()
     {
         return this.GetUnitOfWorkProvider().GetObjectSet<TickerBaseObject>(this.GetTickers());
     }
@@ -195,7 +195,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <typeparam name="T">The ticker type.</typeparam>
     /// <param name="ticker">The ticker.</param>
     /// <returns>The ticker collection.</returns>
-    public IObjectCollection<TickerBaseObject, T> QueryTickers<T>(T ticker) where T : TickerBaseObject
+    public IObjectCollection<TickerBaseObject, T> GetChildTickerCollection<T>(T ticker) where T : TickerBaseObject
     {
         return this.GetUnitOfWorkProvider().GetChildCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
     }
@@ -204,7 +204,7 @@ public sealed partial class TickerRepository : DataSourceBase
     /// <typeparam name="T">The ticker type.</typeparam>
     /// <param name="ticker">The ticker.</param>
     /// <returns>The ticker collection.</returns>
-    public IModelCollection<TickerBaseObject, T> QueryTickerSet<T>(T ticker) where T : TickerBaseObject
+    public IModelCollection<TickerBaseObject, T> GetNestedTickerCollection<T>(T ticker) where T : TickerBaseObject
     {
         return this.GetUnitOfWorkProvider().GetNestedCollection<TickerBaseObject, T>(this.GetTickers(), ticker);
     }

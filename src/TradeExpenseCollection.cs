@@ -44,17 +44,17 @@ public sealed partial class TradeExpenseCollection : DataSourceBase
 		return expenses.Value;
 	}
 
-	public IModelHolder<TradeExpenseFormulaObject> GetCollection()
+	public IModelHolder<TradeExpenseFormulaObject> GetExpenseObjectSet()
 	{
 		return GetUnitOfWorkProvider().GetObjectSet<TradeExpenseFormulaObject>(GetExpenses());
 	}
 
-	public IModelCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> CreateFilteredView(TradeExpenseFormulaObject item)
+	public IModelCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> GetNestedExpenseCollection(TradeExpenseFormulaObject item)
 	{
 		return GetUnitOfWorkProvider().GetNestedCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject>(GetExpenses(), item);
 	}
 
-	public IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> CreateSortedView(TradeExpenseFormulaObject item)
+	public IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> GetChildExpenseCollection(TradeExpenseFormulaObject item)
 	{
 		return GetUnitOfWorkProvider().GetChildCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject>(GetExpenses(), item);
 	}

@@ -220,17 +220,17 @@ public sealed partial class TradeExpenseSessions : DataSourceBase
 	/// These three views are all taken from GetUnitOfWorkProvider over the main repository, which loads it if
 	/// not loaded yet.
 	/// </summary>
-	public IModelHolder<TradeExpenseObject> CreateExpenseCollection()
+	public IModelHolder<TradeExpenseObject> GetTradeExpenseObjectSet()
 	{
 		return GetUnitOfWorkProvider().GetObjectSet<TradeExpenseObject>(TradeExpensesSession);
 	}
 	
-	public IModelCollection<TradeExpenseObject, TradeExpenseObject> CreateExpenseView(TradeExpenseObject tradeExpenseObject)
+	public IModelCollection<TradeExpenseObject, TradeExpenseObject> GetNestedTradeExpenseCollection(TradeExpenseObject tradeExpenseObject)
 	{
 		return GetUnitOfWorkProvider().GetNestedCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
 	}
 	
-	public IObjectCollection<TradeExpenseObject, TradeExpenseObject> CreateExpenseProjection(TradeExpenseObject tradeExpenseObject)
+	public IObjectCollection<TradeExpenseObject, TradeExpenseObject> GetChildTradeExpenseCollection(TradeExpenseObject tradeExpenseObject)
 	{
 		return GetUnitOfWorkProvider().GetChildCollection<TradeExpenseObject, TradeExpenseObject>(TradeExpensesSession, tradeExpenseObject);
 	}

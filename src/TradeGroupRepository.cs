@@ -102,9 +102,9 @@ public sealed class TradeGroupRepository : DataSourceBase
     /// <summary>
     /// Each call builds a new object set over the shared group collection.
     /// </summary>
-    public IModelHolder<TradeGroupObject> CreateTradeGroupQuery() => GetUnitOfWorkProvider().GetObjectSet<TradeGroupObject>(GetGroups());
-    public IObjectCollection<TradeGroupObject, TradeGroupObject> CreateGroupLink(TradeGroupObject dataObject) => GetUnitOfWorkProvider().GetChildCollection<TradeGroupObject, TradeGroupObject>(GetGroups(), dataObject);
-    public IModelCollection<TradeGroupObject, TradeGroupObject> CreateGroupChain(TradeGroupObject dataObject) => GetUnitOfWorkProvider().GetNestedCollection<TradeGroupObject, TradeGroupObject>(GetGroups(), dataObject);
+    public IModelHolder<TradeGroupObject> GetTradeGroupObjectSet() => GetUnitOfWorkProvider().GetObjectSet<TradeGroupObject>(GetGroups());
+    public IObjectCollection<TradeGroupObject, TradeGroupObject> GetChildTradeGroupCollection(TradeGroupObject dataObject) => GetUnitOfWorkProvider().GetChildCollection<TradeGroupObject, TradeGroupObject>(GetGroups(), dataObject);
+    public IModelCollection<TradeGroupObject, TradeGroupObject> GetNestedTradeGroupCollection(TradeGroupObject dataObject) => GetUnitOfWorkProvider().GetNestedCollection<TradeGroupObject, TradeGroupObject>(GetGroups(), dataObject);
 
 
     public static ChangeLogWriter<TradeGroupObject> CreateChangeLogWriter(UserObject userObject, IObjectEvents<TradeGroupObject> items) =>

@@ -88,21 +88,21 @@ public sealed class TradeGroupUnionCatalog : DataSourceBase
         });
     }
 
-    public IModelHolder<TradeGroupUnionObject> GetUnionSource()
+    public IModelHolder<TradeGroupUnionObject> GetUnionObjectSet()
     {
         var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetObjectSet(GetAllUnions());
     }
 
-    public IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> GetUnionProjection(TradeGroupUnionObject tradeGroupUnionObject)
+    public IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> GetNestedUnionCollection(TradeGroupUnionObject tradeGroupUnionObject)
     {
         var unitOfWorkProvider = GetUnitOfWorkProvider();
 
         return unitOfWorkProvider.GetNestedCollection(GetAllUnions(), tradeGroupUnionObject);
     }
 
-    public IObjectCollection<TradeGroupUnionObject, TradeGroupUnionObject> GetUnionLookup(TradeGroupUnionObject tradeGroupUnionObject)
+    public IObjectCollection<TradeGroupUnionObject, TradeGroupUnionObject> GetChildUnionCollection(TradeGroupUnionObject tradeGroupUnionObject)
     {
         var unitOfWorkProvider = GetUnitOfWorkProvider();
 

@@ -260,14 +260,14 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		// The window is built inside a factory lambda and shown as a dialog owned by this view's
 		// window.
 		DialogHelper.ShowOwnedDialog(
-			() => new CloseShareTradeWindow(GetViewContext(), dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
+			() => new CloseShareTradeWindow(GetViewContext(), dataContext.GetCloseTradesRepository().GetChildCloseTradeCollection<CloseTradeBaseObject>(trade)),
 			GetWindow());
 	}
 
 	private void EditCloseShareMarginTrade(LazyDataContext dataContext, CloseShareMarginTradeObject trade)
 	{
 		DialogHelper.ShowOwnedDialog(
-			() => new CloseShareMarginTradeWindow2(GetViewContext(), dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(trade)),
+			() => new CloseShareMarginTradeWindow2(GetViewContext(), dataContext.GetCloseTradesRepository().GetChildCloseTradeCollection<CloseTradeBaseObject>(trade)),
 			GetWindow());
 	}
 
@@ -313,7 +313,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditOpenShareTrade(LazyDataContext dataContext, OpenTradeBaseObject trade)
 	{
-		var tradeEntry = dataContext.GetOpenTradeQueryBuilder().GetTypedOpenTradeView<OpenTradeBaseObject>(trade);
+		var tradeEntry = dataContext.GetOpenTradeQueryBuilder().GetChildOpenTradeCollection<OpenTradeBaseObject>(trade);
 		// Share trades flagged as income reinvestment open a separate dialog from ordinary share
 		// purchases.
 		if (trade.IsIncomeReinvestment)
@@ -326,7 +326,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 
 	private void EditOpenShareMarginTrade(LazyDataContext dataContext, OpenTradeBaseObject trade)
 	{
-		var tradeEntry = dataContext.GetOpenTradeQueryBuilder().GetTypedOpenTradeView<OpenTradeBaseObject>(trade);
+		var tradeEntry = dataContext.GetOpenTradeQueryBuilder().GetChildOpenTradeCollection<OpenTradeBaseObject>(trade);
 		DialogHelper.ShowOwnedDialog(() => new OpenShareMarginTradeWindow(GetViewContext(), tradeEntry), GetWindow());
 	}
 
@@ -353,7 +353,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		if (dataContext.TryGetObject<DividendObject>(key, out dividend))
 		{
 			dataContext.GetDividendQueryFactory().GetIncomes().AddToList(dividend);
-			var dividendEntry = dataContext.GetDividendQueryFactory().CreateLookup(dividend);
+			var dividendEntry = dataContext.GetDividendQueryFactory().GetChildIncomeCollection(dividend);
 			DialogHelper.ShowOwnedDialog(() => new EditDividendWindow(GetViewContext(), dividendEntry), GetWindow());
 			return;
 		}
@@ -381,7 +381,7 @@ public abstract class TradeListPage : ViewModelBase<IEnumerable<object>>
 		if (dataContext.TryGetObject<TrustDistributionObject>(key, out distribution))
 		{
 			dataContext.GetTrustDistributionListFactory().GetIncomes().AddToList(distribution);
-			var distributionEntry = dataContext.GetTrustDistributionListFactory().CreateLookup(distribution);
+			var distributionEntry = dataContext.GetTrustDistributionListFactory().GetChildIncomeCollection(distribution);
 			DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(GetViewContext(), distributionEntry), GetWindow());
 			return;
 		}

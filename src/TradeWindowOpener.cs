@@ -52,7 +52,7 @@ public sealed class TradeWindowOpener {
       // The trade is put in the open-trade list before the view is built, so the list reports the
       // trade's saves and deletes to the view.
       dataContext.GetOpenTradeQueryBuilder().GetAllOpenTrades().AddToList(open_trade_base);
-      var trade_view = dataContext.GetOpenTradeQueryBuilder().GetTypedOpenTradeView<OpenTradeBaseObject>(open_trade_base);
+      var trade_view = dataContext.GetOpenTradeQueryBuilder().GetChildOpenTradeCollection<OpenTradeBaseObject>(open_trade_base);
       if (open_trade_base is OpenShareTradeObject) {
         // Only an explicit true selects the income reinvestment window; every other share trade
         // opens the normal share editor.
@@ -79,7 +79,7 @@ public sealed class TradeWindowOpener {
       // Closed trades come from GetCloseTradesRepository, while open trades come from
       // GetOpenTradeQueryBuilder; the two must not be swapped.
       dataContext.GetCloseTradesRepository().GetCloseTrades().AddToList(close_trade_base);
-      var trade_view = dataContext.GetCloseTradesRepository().CreateTypedCloseTrades<CloseTradeBaseObject>(close_trade_base);
+      var trade_view = dataContext.GetCloseTradesRepository().GetChildCloseTradeCollection<CloseTradeBaseObject>(close_trade_base);
       if (close_trade_base is CloseShareTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareTradeWindow(viewContext, trade_view), this_window);
       else if (close_trade_base is CloseShareMarginTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseShareMarginTradeWindow2(viewContext, trade_view), this_window);
       else if (close_trade_base is CloseFuturesTradeObject) DialogHelper.ShowOwnedDialog(() => new CloseFuturesWindow(viewContext, trade_view), this_window);

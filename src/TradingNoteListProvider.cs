@@ -201,19 +201,19 @@ public sealed partial class TradingNoteListProvider : DataSourceBase
             });
     }
 
-    public IModelHolder<TradingNoteObject> CreateTradingNotesCollection()
+    public IModelHolder<TradingNoteObject> GetTradingNoteObjectSet()
     {
         return GetUnitOfWorkProvider().GetObjectSet<TradingNoteObject>(TradingNotesSession);
     }
 
-    public IModelCollection<TradingNoteObject, TradingNoteObject> CreateTradingNoteLink(
+    public IModelCollection<TradingNoteObject, TradingNoteObject> GetNestedTradingNoteCollection(
         TradingNoteObject tradingNoteObject)
     {
         return GetUnitOfWorkProvider().GetNestedCollection<TradingNoteObject, TradingNoteObject>(
             TradingNotesSession, tradingNoteObject);
     }
 
-    public IObjectCollection<TradingNoteObject, TradingNoteObject> CreateTradingNoteView(
+    public IObjectCollection<TradingNoteObject, TradingNoteObject> GetChildTradingNoteCollection(
         TradingNoteObject tradingNoteObject)
     {
         return GetUnitOfWorkProvider().GetChildCollection<TradingNoteObject, TradingNoteObject>(

@@ -221,7 +221,7 @@ public sealed class TrustDistributionsGridPanel : GridWindowBase<PortfolioManage
                 context.GetTrustDistributionListFactory().GetIncomes().AddToList(distributionObject);
 
                 IObjectCollection<TrustDistributionObject, TrustDistributionObject> distributionEditSession =
-                    context.GetTrustDistributionListFactory().CreateLookup(distributionObject);
+                    context.GetTrustDistributionListFactory().GetChildIncomeCollection(distributionObject);
 
                 // The window is built lazily by the factory and shown as a dialog owned by this
                 // panel's window.

@@ -77,17 +77,17 @@ public sealed class UserManager : DataSourceBase
 		user.IsDefault = false;
 	}
 
-	public IModelHolder<UserObject> QueryUsers()
+	public IModelHolder<UserObject> GetUserObjectSet()
 	{
 		return GetUnitOfWorkProvider().GetObjectSet<UserObject>(GetUsers());
 	}
 
-	public IObjectCollection<UserObject, UserObject> ResolveUser(UserObject user)
+	public IObjectCollection<UserObject, UserObject> GetChildUserCollection(UserObject user)
 	{
 		return GetUnitOfWorkProvider().GetChildCollection<UserObject, UserObject>(GetUsers(), user);
 	}
 
-	public IModelCollection<UserObject, UserObject> ResolveUserItems(UserObject user)
+	public IModelCollection<UserObject, UserObject> GetNestedUserCollection(UserObject user)
 	{
 		return GetUnitOfWorkProvider().GetNestedCollection<UserObject, UserObject>(GetUsers(), user);
 	}

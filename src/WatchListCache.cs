@@ -67,17 +67,17 @@ public sealed class WatchListCache : DataSourceBase
         return m_WatchListsQueryLazy.Value;
     }
 
-    public IModelHolder<WatchListObject> GetWatchListQuery()
+    public IModelHolder<WatchListObject> GetWatchListObjectSet()
     {
         return GetUnitOfWorkProvider().GetObjectSet<WatchListObject>(GetWatchLists());
     }
 
-    public IObjectCollection<WatchListObject, WatchListObject> ProjectWatchList(WatchListObject exampleObject)
+    public IObjectCollection<WatchListObject, WatchListObject> GetChildWatchListCollection(WatchListObject exampleObject)
     {
         return GetUnitOfWorkProvider().GetChildCollection<WatchListObject, WatchListObject>(GetWatchLists(), exampleObject);
     }
 
-    public IModelCollection<WatchListObject, WatchListObject> ProjectWatchListSet(WatchListObject exampleObject)
+    public IModelCollection<WatchListObject, WatchListObject> GetNestedWatchListCollection(WatchListObject exampleObject)
     {
         return GetUnitOfWorkProvider().GetNestedCollection<WatchListObject, WatchListObject>(GetWatchLists(), exampleObject);
     }

@@ -60,7 +60,7 @@ namespace Views {
         #region Methods
 
         private void AddMarketTradingHoursPeriodObjectButton_Click(object sender, RoutedEventArgs e) {
-            IModelHolder<MarketTradingHoursPeriodObject> marketTradingHoursPeriodObjects = _sessionProvider.CreatePeriodHolder();
+            IModelHolder<MarketTradingHoursPeriodObject> marketTradingHoursPeriodObjects = _sessionProvider.GetPeriodObjectSet();
             DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursPeriodWindow(PortfolioManagerState, marketTradingHoursPeriodObjects), this);
         }
 
@@ -71,7 +71,7 @@ namespace Views {
                 return;
             }
             IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> marketTradingHoursPeriodObjectSelector =
-                _sessionProvider.CreatePeriodEditor(SelectedMarketTradingHoursPeriodObject);
+                _sessionProvider.GetNestedPeriodCollection(SelectedMarketTradingHoursPeriodObject);
             DialogHelper.ShowOwnedDialog(() => new EditMarketTradingHoursPeriod(PortfolioManagerState, marketTradingHoursPeriodObjectSelector), this);
         }
 

@@ -230,7 +230,7 @@ namespace Views
 
         private void AddTradingNoteObjectButton_OnClick(object sender, RoutedEventArgs e)
         {
-            var tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
+            var tradingNotes = _tradingNoteListProvider.GetTradingNoteObjectSet();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
@@ -239,7 +239,7 @@ namespace Views
             // A dialog opens only when the selected note passes validation.
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
-                var tradingNoteLink = _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+                var tradingNoteLink = _tradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
             }
         }

@@ -130,7 +130,7 @@ namespace Views {
         private void LinkTradingNoteButton_OnClick(object sender, RoutedEventArgs e) {
             // A new note collection is made on every click, so each dialog starts from the current
             // note list.
-            IModelHolder<TradingNoteObject> tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
+            IModelHolder<TradingNoteObject> tradingNotes = _tradingNoteListProvider.GetTradingNoteObjectSet();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
@@ -139,7 +139,7 @@ namespace Views {
             // selected does nothing.
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject)) return;
             IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink =
-                _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+                _tradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
             DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
         }
 

@@ -97,7 +97,7 @@ namespace Views
 
         private void AddTradingNote_OnClick(object sender, RoutedEventArgs e)
         {
-            var tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
+            var tradingNotes = _tradingNoteListProvider.GetTradingNoteObjectSet();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
@@ -126,7 +126,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
-                var tradingNoteLink = _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+                var tradingNoteLink = _tradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
             }
         }

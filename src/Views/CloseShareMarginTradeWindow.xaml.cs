@@ -147,7 +147,7 @@ namespace Views
 
     private void BtnNoteAdd(object sender, RoutedEventArgs e)
     {
-      var tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
+      var tradingNotes = _tradingNoteListProvider.GetTradingNoteObjectSet();
 
       DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
     }
@@ -156,7 +156,7 @@ namespace Views
     {
       if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
       {
-        var tradingNote = _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+        var tradingNote = _tradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
 
         DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNote), this);
       }

@@ -239,7 +239,7 @@ namespace Views
 		private void AddTradingNoteObject(object sender, RoutedEventArgs routedEventArgs)
 		{
 			// A fresh holder is made on each click, so every add opens a dialog for a new note.
-			IModelHolder<TradingNoteObject> tradingNotes = this.tradingNoteListProvider.CreateTradingNotesCollection();
+			IModelHolder<TradingNoteObject> tradingNotes = this.tradingNoteListProvider.GetTradingNoteObjectSet();
 			DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
 		}
 
@@ -249,7 +249,7 @@ namespace Views
 			// selected note, not a new note.
 			if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
 			{
-				IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = this.tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+				IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = this.tradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
 				DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
 			}
 		}

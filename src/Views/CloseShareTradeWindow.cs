@@ -123,7 +123,7 @@ namespace Views
         private void TradingNoteCreate_OnClick(object sender, RoutedEventArgs e)
         {
             // A new notes collection is created for each dialog opened from here.
-            var tradingNotes = mTradingNotesSessionManager.CreateTradingNotesCollection();
+            var tradingNotes = mTradingNotesSessionManager.GetTradingNoteObjectSet();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
@@ -133,7 +133,7 @@ namespace Views
             {
                 // The edit dialog works on a link to the selected note, created only after the
                 // selection is validated.
-                var noteSelection = mTradingNotesSessionManager.CreateTradingNoteLink(SelectedTradingNoteObject);
+                var noteSelection = mTradingNotesSessionManager.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, noteSelection), this);
             }
         }

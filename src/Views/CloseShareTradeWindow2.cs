@@ -303,14 +303,14 @@ namespace Views
       // not the note list.
       if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
       {
-        var noteSelector = tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+        var noteSelector = tradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
         DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, noteSelector), this);
       }
     }
 
     private void AddNoteButton_Click(object sender, RoutedEventArgs e)
     {
-      var tradingNotes = tradingNoteListProvider.CreateTradingNotesCollection();
+      var tradingNotes = tradingNoteListProvider.GetTradingNoteObjectSet();
       // This dialog gets a new collection from the provider each time it opens.
       DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
     }

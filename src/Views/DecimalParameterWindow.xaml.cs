@@ -9,7 +9,7 @@ namespace Views
 		private readonly IObjectCollection<ParameterObject, ParameterObject> _parameters;
 
 		/// <summary>
-		/// The session is built from parameters.CreateView(), so the view must exist before the
+		/// The session is built from parameters.GetTickerObjectSet(), so the view must exist before the
 		/// base constructor runs.
 		/// </summary>
 		public DecimalParameterDialog(ViewContext2 state, IObjectCollection<ParameterObject, ParameterObject> parameters) : base(state, parameters.GetUnitOfWorkProvider())

@@ -39,7 +39,7 @@ namespace Views
         /// </summary>
         private void AddPayout_Click(object sender, RoutedEventArgs e)
         {
-            var payoutCollection = _payoutLogic.GetPayoutCollection();
+            var payoutCollection = _payoutLogic.GetPayoutObjectSet();
             DialogHelper.ShowOwnedDialog(() =>
             {
                 var payoutForm = new PayoutEditWindow(this.PortfolioManagerState, payoutCollection);
@@ -58,7 +58,7 @@ namespace Views
             // Nothing opens when validation fails, and no commit happens either.
             if (ValidationHelpers.ValidatePayout(this, SelectedPayoutObject))
             {
-                var payoutEditor = _payoutLogic.QueryPayoutItems(SelectedPayoutObject);
+                var payoutEditor = _payoutLogic.GetNestedPayoutCollection(SelectedPayoutObject);
                 DialogHelper.ShowOwnedDialog(() =>
                 {
                     var payoutForm = new PayoutEditWindow2(this.PortfolioManagerState, payoutEditor);
@@ -91,7 +91,7 @@ namespace Views
         /// </summary>
         private void AddOpenTradeObject_Click(object sender, RoutedEventArgs e)
         {
-            var openTrades = _openTradeLogic.GetOpenTradesQuery();
+            var openTrades = _openTradeLogic.GetOpenTradeObjectSet();
             DialogHelper.ShowOwnedDialog(() =>
             {
                 var form = new NewReinvestmentWindow(this.PortfolioManagerState, openTrades);
@@ -107,7 +107,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateOpenTradeBase(this, SelectedOpenTradeBaseObject))
             {
-                var openTradeEditor = _openTradeLogic.GetTypedOpenTrades<OpenTradeBaseObject>(SelectedOpenTradeBaseObject);
+                var openTradeEditor = _openTradeLogic.GetNestedOpenTradeCollection<OpenTradeBaseObject>(SelectedOpenTradeBaseObject);
                 DialogHelper.ShowOwnedDialog(() =>
                 {
                     var payoutForm = new EditReinvestment(this.PortfolioManagerState, openTradeEditor);

@@ -30,7 +30,7 @@ namespace Views
         {
             AddDividendContext context = new AddDividendContext();
             context.owner = this;
-            context.dividendObjectQuery = Session.GetDividendQueryFactory().CreateCriteriaQuery();
+            context.dividendObjectQuery = Session.GetDividendQueryFactory().GetIncomeObjectSet();
             DialogHelper.ShowOwnedDialog(new Func<Window>(context.CreateWindow), this);
             Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         }
@@ -84,7 +84,7 @@ namespace Views
 
         private Window createEditDividendWindow()
         {
-            return new EditDividendWindow(PortfolioManagerState, Session.GetDividendQueryFactory().CreateIndex(SelectedDividendObject));
+            return new EditDividendWindow(PortfolioManagerState, Session.GetDividendQueryFactory().GetNestedIncomeCollection(SelectedDividendObject));
         }
 
         private string selectedDividendObjectPropertyName()

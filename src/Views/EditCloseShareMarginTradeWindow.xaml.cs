@@ -117,7 +117,7 @@ namespace Views
         private void Button_OnClick_3(object sender, RoutedEventArgs e)
         {
             // A fresh notes collection is created on every click and handed to the dialog.
-            IModelHolder<TradingNoteObject> tradingNotes = _TradingNoteListProvider.CreateTradingNotesCollection();
+            IModelHolder<TradingNoteObject> tradingNotes = _TradingNoteListProvider.GetTradingNoteObjectSet();
 
             // The dialog is owned by this window, which keeps it tied to this window.
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
@@ -128,7 +128,7 @@ namespace Views
             // The editor opens only for a note that passes validation.
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
-                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNote = _TradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNote = _TradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
 
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNote), this);
             }

@@ -51,7 +51,7 @@ namespace Views
         {
             // The view is fetched before the dialog is built, so the editor gets the list as it
             // stands at the click.
-            var outputFields = outputFieldList.GetOutputFieldsView();
+            var outputFields = outputFieldList.GetOutputFieldObjectSet();
             DialogHelper.ShowOwnedDialog(() => new OutputFieldFormulaWindow(PortfolioManagerState, outputFields), this);
         }
 
@@ -68,7 +68,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateOutputFieldFormula(this, SelectedOutputFieldFormulaObject))
             {
-                var previousField = outputFieldList.FindPreviousOutputField(SelectedOutputFieldFormulaObject);
+                var previousField = outputFieldList.GetNestedOutputFieldCollection(SelectedOutputFieldFormulaObject);
                 DialogHelper.ShowOwnedDialog(() => new EditOutputFieldFormulaWindow(PortfolioManagerState, previousField), this);
             }
         }

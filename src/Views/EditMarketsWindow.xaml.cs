@@ -67,7 +67,7 @@ namespace Views
         {
             // Created before the dialog opens so the add window fills this source rather than the
             // cache directly.
-            IModelHolder<MarketObject> marketSource = Session.GetMarketObjectCache().CreateMarketQuery();
+            IModelHolder<MarketObject> marketSource = Session.GetMarketObjectCache().GetMarketObjectSet();
 
             // The dialog is owned by this window; the commit below runs only after it closes,
             // whatever the user chose there.
@@ -156,7 +156,7 @@ namespace Views
         {
             // Wraps the selected market in a lookup from the cache rather than passing the object
             // itself to the editor.
-            return new MarketEditor(this.PortfolioManagerState, Session.GetMarketObjectCache().CreateMarketLookup(this.SelectedMarketObject));
+            return new MarketEditor(this.PortfolioManagerState, Session.GetMarketObjectCache().GetNestedMarketCollection(this.SelectedMarketObject));
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace Views
         {
             // A fresh notes collection is built on each click, so the window sees the current
             // session state.
-            var tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
+            var tradingNotes = _tradingNoteListProvider.GetTradingNoteObjectSet();
 
             DialogHelper.ShowOwnedDialog(
                 () => new TradingNoteWindow(PortfolioManagerState, tradingNotes),
@@ -88,7 +88,7 @@ namespace Views
             if (!ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
                 return;
 
-            var tradingNoteLink = _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+            var tradingNoteLink = _tradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
 
             DialogHelper.ShowOwnedDialog(
                 () => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink),

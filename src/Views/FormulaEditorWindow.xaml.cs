@@ -60,7 +60,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
             FieldWindowContext context = new FieldWindowContext();
             context.owner = this;
 
-            context.fieldSelection = outputFieldList.GetOutputFieldsView();
+            context.fieldSelection = outputFieldList.GetOutputFieldObjectSet();
             // The window is built lazily by the factory, with this window as its owner, when
             // DialogHelper shows the dialog.
             DialogHelper.ShowOwnedDialog(new Func<Window>(context.CreateFieldWindow), this);
@@ -86,7 +86,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
             {
               MappingWindowContext context = new MappingWindowContext();
               context.owner = this;
-              context.mapping = this.outputFieldList.FindPreviousOutputField(this.SelectedOutputFieldFormulaObject);
+              context.mapping = this.outputFieldList.GetNestedOutputFieldCollection(this.SelectedOutputFieldFormulaObject);
               DialogHelper.ShowOwnedDialog(new Func<Window>(context.CreateMappingWindow), this);
             }
         }

@@ -43,7 +43,7 @@ namespace Views
 
 		private void addButton_Click(object sender, RoutedEventArgs e)
 		{
-			IModelHolder<FormulaObject> formulaQuery = Session.GetFormulaRepository().GetFormulaQuery();
+			IModelHolder<FormulaObject> formulaQuery = Session.GetFormulaRepository().GetFormulaObjectSet();
 			DialogHelper.ShowOwnedDialog(() => new NewFormulaWindow(this.PortfolioManagerState, formulaQuery), this);
 			// Runs once ShowOwnedDialog returns, so the dialog's work is committed.
 			Session.GetSessionProvider().CommitChanges();
@@ -68,7 +68,7 @@ namespace Views
 			// can be null.
 			if (ValidationHelpers.ValidateFormula(this, SelectedFormulaObject))
 			{
-				IModelCollection<FormulaObject, FormulaObject> formulaLinkQuery = Session.GetFormulaRepository().GetFormulaLinkQuery(SelectedFormulaObject);
+				IModelCollection<FormulaObject, FormulaObject> formulaLinkQuery = Session.GetFormulaRepository().GetNestedFormulaCollection(SelectedFormulaObject);
 				DialogHelper.ShowOwnedDialog(() => new EditFormulaObjectWindow(this.PortfolioManagerState, formulaLinkQuery), this);
 				Session.GetSessionProvider().CommitChanges();
 			}

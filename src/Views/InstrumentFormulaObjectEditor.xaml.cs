@@ -37,7 +37,7 @@ namespace Views
 
         private void buttonAdd_Click(object sender, RoutedEventArgs e)
         {
-            var formulaView = Session.GetInstrumentFormulaCache().CreateFormulaView();
+            var formulaView = Session.GetInstrumentFormulaCache().GetFormulaObjectSet();
             DialogHelper.ShowOwnedDialog(() => new FormulaEditorWindow(PortfolioManagerState, formulaView), this);
             // The commit runs once the dialog call returns, with no check of how the dialog was
             // closed.

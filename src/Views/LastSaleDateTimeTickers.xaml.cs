@@ -27,7 +27,7 @@ namespace Views
         }
         private void AddTickerClicked(object sender, RoutedEventArgs e)
         {
-            var sessionTickers = Session.GetTickerRepository().GetSessionTickers();
+            var sessionTickers = Session.GetTickerRepository().GetTickerObjectSet();
             DialogHelper.ShowOwnedDialog(() =>
             {
                 return new TickerTypeDialog(PortfolioManagerState, sessionTickers, string.Empty);
@@ -46,7 +46,7 @@ namespace Views
                 {
                     DialogHelper.ShowOwnedDialog(() =>
                     {
-                        return new StockTickerEditWindow(PortfolioManagerState, Session.GetTickerRepository().QueryTickerSet(stockTicker));
+                        return new StockTickerEditWindow(PortfolioManagerState, Session.GetTickerRepository().GetNestedTickerCollection(stockTicker));
                     }, this);
                     Session.GetSessionProvider().CommitChanges();
                     return;
@@ -55,7 +55,7 @@ namespace Views
                 {
                     DialogHelper.ShowOwnedDialog(() =>
                     {
-                        return new EditCurrencyPairTickerWindow(PortfolioManagerState, Session.GetTickerRepository().QueryTickerSet(currencyPairTicker));
+                        return new EditCurrencyPairTickerWindow(PortfolioManagerState, Session.GetTickerRepository().GetNestedTickerCollection(currencyPairTicker));
                     }, this);
                     Session.GetSessionProvider().CommitChanges();
                     return;
@@ -64,7 +64,7 @@ namespace Views
                 {
                     DialogHelper.ShowOwnedDialog(() =>
                     {
-                        return new FuturesTickerEditWindow(PortfolioManagerState, Session.GetTickerRepository().QueryTickerSet(futuresTicker));
+                        return new FuturesTickerEditWindow(PortfolioManagerState, Session.GetTickerRepository().GetNestedTickerCollection(futuresTicker));
                     }, this);
                     Session.GetSessionProvider().CommitChanges();
                     return;

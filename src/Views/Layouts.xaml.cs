@@ -114,7 +114,7 @@ namespace Views
                         // making a layout the default.
                         if (ValidationHelpers.ValidateLayout(this, SelectedLayoutObject) && !SelectedLayoutObject.MarkedForDeletion)
                         {
-                            IObjectCollection<LayoutObject, LayoutObject> layoutLink = layoutStore.GetLayoutLink(SelectedLayoutObject);
+                            IObjectCollection<LayoutObject, LayoutObject> layoutLink = layoutStore.GetNestedLayoutCollection(SelectedLayoutObject);
                             DialogHelper.ShowOwnedDialog(() => new EditLayoutWindow(PortfolioManagerState, layoutLink), this);
                             // Saves after the owned dialog returns, committing whatever the dialog
                             // changed through the link.

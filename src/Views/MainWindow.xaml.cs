@@ -157,7 +157,7 @@ namespace Views
                     ( w ) =>
                     {
                         var session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, true);
-                        var brokerageFormula = session.GetBrokerageFormulaQueries().CreateFormulaQuery();
+                        var brokerageFormula = session.GetBrokerageFormulaQueries().GetFormulaObjectSet();
                         DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow(PortfolioManagerState, brokerageFormula), w);
                         session.GetSessionProvider().CommitChanges();
                     }
@@ -174,7 +174,7 @@ namespace Views
                     (w) =>
                     {
                         var session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, true);
-                        var account = session.GetAccountListModel().GetAccountDataSource();
+                        var account = session.GetAccountListModel().GetAccountObjectSet();
                         DialogHelper.ShowOwnedDialog(() => new NewAccount(PortfolioManagerState, account), w);
                         session.GetSessionProvider().CommitChanges();
                     }

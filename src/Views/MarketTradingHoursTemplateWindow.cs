@@ -86,7 +86,7 @@ namespace Views {
 
         #region Event Handlers
         private void btnAddMarketTradingHoursPeriodObjectButton_Click(object sender, RoutedEventArgs e) {
-            IModelHolder<MarketTradingHoursPeriodObject> NewPeriod = PeriodSessionProvider.CreatePeriodHolder();
+            IModelHolder<MarketTradingHoursPeriodObject> NewPeriod = PeriodSessionProvider.GetPeriodObjectSet();
             DialogHelper.ShowOwnedDialog(() => new MarketTradingHoursPeriodWindow(PortfolioManagerState, NewPeriod), this);
         }
 
@@ -94,7 +94,7 @@ namespace Views {
             // Editing needs a valid selected period. When the check fails, no update command is
             // created and no dialog opens.
             if (ValidationHelpers.ValidateMarketTradingHoursPeriod(this, this.SelectedMarketTradingHoursPeriodObject)) {
-                IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> EditedPeriod = PeriodSessionProvider.CreatePeriodEditor(this.SelectedMarketTradingHoursPeriodObject);
+                IModelCollection<MarketTradingHoursPeriodObject, MarketTradingHoursPeriodObject> EditedPeriod = PeriodSessionProvider.GetNestedPeriodCollection(this.SelectedMarketTradingHoursPeriodObject);
                 DialogHelper.ShowOwnedDialog(() => new EditMarketTradingHoursPeriod(PortfolioManagerState, EditedPeriod), this);
             }
         }

@@ -237,7 +237,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
-                var tradingNoteLink = _tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+                var tradingNoteLink = _tradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
 
                 DialogHelper.ShowOwnedDialog(
                     () =>
@@ -254,7 +254,7 @@ namespace Views
         /// </summary>
         private void AddTradingNote_Click(object aSender, RoutedEventArgs e)
         {
-            var tradingNotes = _tradingNoteListProvider.CreateTradingNotesCollection();
+            var tradingNotes = _tradingNoteListProvider.GetTradingNoteObjectSet();
 
             DialogHelper.ShowOwnedDialog(
                 () =>

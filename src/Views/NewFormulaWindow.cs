@@ -137,7 +137,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
         {
             if (!ValidationHelpers.ValidateParameter(this, SelectedParameterObject))
                 return;
-            FormulaWindowBinder.ShowParameterEditor(this, PortfolioManagerState, parameters.GetParameterSelection(SelectedParameterObject));
+            FormulaWindowBinder.ShowParameterEditor(this, PortfolioManagerState, parameters.GetNestedParameterCollection(SelectedParameterObject));
             FormulaWindowBinder.PushParameterNames(this);
         }
 

@@ -113,7 +113,7 @@ namespace Views
                 return;
             }
 
-            IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = tradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+            IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = tradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
             DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
         }
 
@@ -147,7 +147,7 @@ namespace Views
                     showTradingNotesButton = (Button)target;
                     showTradingNotesButton.Click += (sender, e) =>
                     {
-                        IModelHolder<TradingNoteObject> tradingNotes = tradingNoteListProvider.CreateTradingNotesCollection();
+                        IModelHolder<TradingNoteObject> tradingNotes = tradingNoteListProvider.GetTradingNoteObjectSet();
                         DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
                     };
                     break;

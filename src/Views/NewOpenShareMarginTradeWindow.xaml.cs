@@ -156,7 +156,7 @@ namespace Views
         private void NewNoteButton_Click(object sender, RoutedEventArgs e)
         {
             // A new note collection is created for each dialog opened from here.
-            IModelHolder<TradingNoteObject> tradingNotes = m_TradingNoteListProvider.CreateTradingNotesCollection();
+            IModelHolder<TradingNoteObject> tradingNotes = m_TradingNoteListProvider.GetTradingNoteObjectSet();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
@@ -176,7 +176,7 @@ namespace Views
             {
                 // The link is built from the note selected at the time of the click, so the edit
                 // dialog works on that note.
-                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = m_TradingNoteListProvider.CreateTradingNoteLink(SelectedTradingNoteObject);
+                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = m_TradingNoteListProvider.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
             }
         }

@@ -138,7 +138,7 @@ namespace Views
         {
             // A new notes collection is built on each click, so the dialog always starts from the
             // current session state.
-            var tradingNotes = m_TradingNotesSession.CreateTradingNotesCollection();
+            var tradingNotes = m_TradingNotesSession.GetTradingNoteObjectSet();
 
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
@@ -147,7 +147,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject))
             {
-                var tradingNoteLink = m_TradingNotesSession.CreateTradingNoteLink(SelectedTradingNoteObject);
+                var tradingNoteLink = m_TradingNotesSession.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
 
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
             }

@@ -137,7 +137,7 @@ namespace Views {
         /// A fresh notes collection is created each time the dialog is opened.
         /// </summary>
         private void addTradingNote_OnClicked(object sender, RoutedEventArgs e) {
-            var tradingNotes = tradingNotesSession.CreateTradingNotesCollection();
+            var tradingNotes = tradingNotesSession.GetTradingNoteObjectSet();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 
@@ -145,7 +145,7 @@ namespace Views {
             // Editing goes ahead only when the selected note passes validation; the edit dialog is
             // owned by this window.
             if(ValidationHelpers.ValidateTradingNote(this, SelectedTradingNoteObject)) {
-                var tradingNoteLink = tradingNotesSession.CreateTradingNoteLink(SelectedTradingNoteObject);
+                var tradingNoteLink = tradingNotesSession.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
             }
         }

@@ -190,7 +190,7 @@ namespace Views {
         }
 
         private void OnClickAddTradingNote( object aoSender, RoutedEventArgs aoRoutedEventArgs ) {
-            var loTradingNotes = moTradingNoteEditorHandler.CreateTradingNotesCollection();
+            var loTradingNotes = moTradingNoteEditorHandler.GetTradingNoteObjectSet();
             DialogHelper.ShowOwnedDialog( () => new TradingNoteWindow( PortfolioManagerState, loTradingNotes ), this );
         }
 
@@ -200,7 +200,7 @@ namespace Views {
         /// </summary>
         private void OnClickUpdateTradingNote( object aoSender, RoutedEventArgs aoRoutedEventArgs ) {
             if ( ValidationHelpers.ValidateTradingNote( this, SelectedTradingNoteObject ) ) {
-                var loTradingNoteLink = moTradingNoteEditorHandler.CreateTradingNoteLink( SelectedTradingNoteObject );
+                var loTradingNoteLink = moTradingNoteEditorHandler.GetNestedTradingNoteCollection( SelectedTradingNoteObject );
                 DialogHelper.ShowOwnedDialog( () => new EditTradingNoteWindow( PortfolioManagerState, loTradingNoteLink ), this );
             }
         }

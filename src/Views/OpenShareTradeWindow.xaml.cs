@@ -169,14 +169,14 @@ namespace Views
             {
                 // The link is created before the dialog opens, so the edit window works on the
                 // note as it belongs to this trade.
-                var tradingNoteLink = tradingNotesSetup.CreateTradingNoteLink(SelectedTradingNoteObject);
+                var tradingNoteLink = tradingNotesSetup.GetNestedTradingNoteCollection(SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(PortfolioManagerState, tradingNoteLink), this);
             }
         }
 
         private void NewTradingNote(object sender, RoutedEventArgs e)
         {
-            var tradingNotes = tradingNotesSetup.CreateTradingNotesCollection();
+            var tradingNotes = tradingNotesSetup.GetTradingNoteObjectSet();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(PortfolioManagerState, tradingNotes), this);
         }
 

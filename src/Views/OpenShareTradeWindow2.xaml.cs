@@ -129,7 +129,7 @@ namespace Views
         private void OpenTradingNoteBtn_OnClick(object p_Sender, RoutedEventArgs p_Args)
         {
             // A fresh collection is created each time the dialog opens.
-            IModelHolder<TradingNoteObject> tradingNotes = this.m_TradingNoteListProvider.CreateTradingNotesCollection();
+            IModelHolder<TradingNoteObject> tradingNotes = this.m_TradingNoteListProvider.GetTradingNoteObjectSet();
             DialogHelper.ShowOwnedDialog(() => new TradingNoteWindow(this.PortfolioManagerState, tradingNotes), this);
         }
 
@@ -140,7 +140,7 @@ namespace Views
             // The note editor opens only when validation of the selected note passes.
             if (ValidationHelpers.ValidateTradingNote(this, this.SelectedTradingNoteObject))
             {
-                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = this.m_TradingNoteListProvider.CreateTradingNoteLink(this.SelectedTradingNoteObject);
+                IModelCollection<TradingNoteObject, TradingNoteObject> tradingNoteLink = this.m_TradingNoteListProvider.GetNestedTradingNoteCollection(this.SelectedTradingNoteObject);
                 DialogHelper.ShowOwnedDialog(() => new EditTradingNoteWindow(this.PortfolioManagerState, tradingNoteLink), this);
             }
         }

@@ -25,7 +25,7 @@ namespace Views {
 		private void NewButton_Click(object sender, System.Windows.RoutedEventArgs e) {
 			// Obtains a fresh object loader, which is handed to the edit window as its model
 			// source.
-			IModelHolder<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject> templateSource = Session.GetTemplateMarketHoursController().CreateObjectLoader();
+			IModelHolder<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject> templateSource = Session.GetTemplateMarketHoursController().GetTemplateObjectSet();
 			DialogHelper.ShowOwnedDialog(() => new AddMarketTradingHoursTemplateWindow(this.PortfolioManagerState, templateSource), this);
 			// Commits after the owned dialog is shown, so whatever the dialog left in the unit of
 			// work is saved, even if it was cancelled.

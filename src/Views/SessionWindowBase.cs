@@ -72,7 +72,7 @@ namespace Views
             // manager is refreshed afterwards so it sees what the dialog changed.
             LazyDataContext session = new LazyDataContext(Session.UserObject.TypeSafeUserObjectID, false, false);
 
-            Func<Window> func = () => new NewFormulaWindow(PortfolioManagerState, session.GetFormulaRepository().GetFormulaQuery());
+            Func<Window> func = () => new NewFormulaWindow(PortfolioManagerState, session.GetFormulaRepository().GetFormulaObjectSet());
 
             DialogHelper.ShowOwnedDialog(func, this);
 
@@ -84,7 +84,7 @@ namespace Views
         {
             LazyDataContext session = new LazyDataContext(Session.UserObject.TypeSafeUserObjectID, false, false);
 
-            Func<Window> func = () => new NewCurrencyWindow(session.GetCurrencySource().GetCurrencies());
+            Func<Window> func = () => new NewCurrencyWindow(session.GetCurrencySource().GetCurrencyObjectSet());
 
             DialogHelper.ShowOwnedDialog(func, this);
 

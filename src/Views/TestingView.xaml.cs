@@ -34,7 +34,7 @@ namespace Views
             SelectDomainWindow selectionWindow;
             if (DialogHelper.TryShowDialog(() => new SelectDomainWindow(), out selectionWindow, this) && selectionWindow.WasOkClicked)
             {
-                var repository = Session.GetTestingDataProvider().CreateDataAccess();
+                var repository = Session.GetTestingDataProvider().GetTestingDataObjectSet();
                 DialogHelper.ShowOwnedDialog(() => new TestingDataEditWindow(PortfolioManagerState, repository, selectionWindow.SelectedDomainEntry), this);
 
                 // Runs after the entry dialog closes, whatever the user did there; it is reached
@@ -49,13 +49,13 @@ namespace Views
             // A null or invalid selection stops here, before any data access is created.
             if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject))
             {
-                IModelHolder<TestingDataObject> editEntity = Session.GetTestingDataProvider().CreateDataAccess();
+                IModelHolder<TestingDataObject> editEntity = Session.GetTestingDataProvider().GetTestingDataObjectSet();
                 // Work on a copy held in a nested unit of work so that edits made in the dialog
                 // stay apart from the parent session until that nested work is committed.
                 clonedTestingDataObject = editEntity.GetModel().CurrentUnitOfWork.GetNestedObject<TestingDataObject>(SelectedTestingDataObject);
                 var targetObject = TestingDataProvider.LoadTestingData(editEntity, clonedTestingDataObject);
 
-                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.GetTestingDataProvider().Resolve((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.GetTestingDataProvider().GetChildTestingDataCollection((IObjectRepository<TestingDataObject>)editEntity, targetObject)), this);
 
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
@@ -75,7 +75,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateTestingData(this, SelectedTestingDataObject))
             {
-                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.GetTestingDataProvider().Lookup(SelectedTestingDataObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new EditTestingData(PortfolioManagerState, Session.GetTestingDataProvider().GetNestedTestingDataCollection(SelectedTestingDataObject)), this);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }

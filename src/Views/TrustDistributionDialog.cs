@@ -38,7 +38,7 @@ namespace Views
 
         private void OpenPayoutButton_Click(object sender, RoutedEventArgs e)
         {
-            IModelHolder<PayoutObject> payouts = trustDistributionPayoutViewModel.GetPayoutCollection();
+            IModelHolder<PayoutObject> payouts = trustDistributionPayoutViewModel.GetPayoutObjectSet();
             DialogHelper.ShowOwnedDialog(() => new PayoutEditWindow(PortfolioManagerState, payouts), this);
             // Runs after the modal sub-dialog closes, so the list shows whatever the user saved or
             // cancelled.
@@ -51,7 +51,7 @@ namespace Views
             // only opens with a selection that passed the check.
             if (ValidationHelpers.ValidatePayout(this, SelectedPayoutObject))
             {
-                IModelCollection<PayoutObject, PayoutObject> payoutItems = trustDistributionPayoutViewModel.QueryPayoutItems(SelectedPayoutObject);
+                IModelCollection<PayoutObject, PayoutObject> payoutItems = trustDistributionPayoutViewModel.GetNestedPayoutCollection(SelectedPayoutObject);
                 DialogHelper.ShowOwnedDialog(() => new PayoutEditWindow2(PortfolioManagerState, payoutItems), this);
                 trustDistributionPayoutViewModel.GetUnitOfWorkProvider().CommitChanges();
             }
@@ -74,7 +74,7 @@ namespace Views
 
         private void AddOpenTradeButton_Click(object sender, RoutedEventArgs e)
         {
-            IModelHolder<OpenTradeBaseObject> openTrades = viewModel.GetOpenTradesQuery();
+            IModelHolder<OpenTradeBaseObject> openTrades = viewModel.GetOpenTradeObjectSet();
             DialogHelper.ShowOwnedDialog(() => new NewReinvestmentWindow(PortfolioManagerState, openTrades), this);
             viewModel.GetUnitOfWorkProvider().CommitChanges();
         }
@@ -83,7 +83,7 @@ namespace Views
         {
             if (ValidationHelpers.ValidateOpenTradeBase(this, SelectedOpenTradeBaseObject))
             {
-                IModelCollection<OpenTradeBaseObject, OpenTradeBaseObject> openTradeItems = viewModel.GetTypedOpenTrades<OpenTradeBaseObject>(SelectedOpenTradeBaseObject);
+                IModelCollection<OpenTradeBaseObject, OpenTradeBaseObject> openTradeItems = viewModel.GetNestedOpenTradeCollection<OpenTradeBaseObject>(SelectedOpenTradeBaseObject);
                 DialogHelper.ShowOwnedDialog(() => new EditReinvestment(PortfolioManagerState, openTradeItems), this);
                 viewModel.GetUnitOfWorkProvider().CommitChanges();
             }

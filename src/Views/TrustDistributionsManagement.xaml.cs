@@ -35,7 +35,7 @@ namespace Views
         {
             // The new model is created before the dialog opens, and the save below runs however
             // the dialog was closed, including cancel.
-            var model = Session.GetTrustDistributionListFactory().CreateCriteriaQuery();
+            var model = Session.GetTrustDistributionListFactory().GetIncomeObjectSet();
             DialogHelper.ShowOwnedDialog(() => new TrustDistributionWindow(PortfolioManagerState, model), this);
             Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
         }
@@ -59,7 +59,7 @@ namespace Views
             {
                 // The editor gets a model built from the selected object rather than the object
                 // itself; changes are saved once the dialog returns.
-                DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(PortfolioManagerState, Session.GetTrustDistributionListFactory().CreateIndex(SelectedTrustDistributionObject)), this);
+                DialogHelper.ShowOwnedDialog(() => new DistributionEditorWindow(PortfolioManagerState, Session.GetTrustDistributionListFactory().GetNestedIncomeCollection(SelectedTrustDistributionObject)), this);
                 Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
             }
         }

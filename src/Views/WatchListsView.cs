@@ -38,7 +38,7 @@ namespace Views
 
 		private void newButton_Click(object sender, RoutedEventArgs e)
 		{
-			IModelHolder<WatchListObject> selector = Session.GetWatchListCache().GetWatchListQuery();
+			IModelHolder<WatchListObject> selector = Session.GetWatchListCache().GetWatchListObjectSet();
 			DialogHelper.ShowOwnedDialog(() => new NewWatchList(PortfolioManagerState, selector), this);
 			Session.GetSessionProvider().GetUnitOfWork().CommitChanges();
 		}
@@ -59,7 +59,7 @@ namespace Views
 
 		private Window CreateEditWindow()
 		{
-			return new EditWatchListWindow(PortfolioManagerState, Session.GetWatchListCache().ProjectWatchListSet(SelectedWatchListObject));
+			return new EditWatchListWindow(PortfolioManagerState, Session.GetWatchListCache().GetNestedWatchListCollection(SelectedWatchListObject));
 		}
 
 		private string GetSelectedWatchListObjectPropertyName()

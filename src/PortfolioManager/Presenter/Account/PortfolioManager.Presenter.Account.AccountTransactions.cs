@@ -37,7 +37,7 @@ namespace PortfolioManager.Presenter.Account
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAccountTransactionObject))
                     return;
                 var operation =
-                    this.accountTransactionObjectOperations.CreateTransactionView(
+                    this.accountTransactionObjectOperations.GetNestedTransactionCollection(
                         this.SelectedAccountTransactionObject);
                 GetModel().ShowBulkTransactionWindow(this.PortfolioManagerState, operation);
                 this.accountTransactionObjectOperations.GetUnitOfWorkProvider().CommitChanges();
@@ -97,7 +97,7 @@ namespace PortfolioManager.Presenter.Account
         /// </summary>
         private void OnAccountTransactionCommandExecute()
         {
-            var operation = this.accountTransactionObjectOperations.CreateTransactionQuery();
+            var operation = this.accountTransactionObjectOperations.GetTransactionObjectSet();
             GetModel().ShowTransactionWindow(this.PortfolioManagerState, operation);
             this.accountTransactionObjectOperations.GetUnitOfWorkProvider().CommitChanges();
         }

@@ -81,7 +81,7 @@ namespace PortfolioManager.Presenter.Account
         /// </summary>
         private void OnNewAccountCommandExecute()
         {
-            var operation = Session.GetAccountListModel().GetAccountDataSource();
+            var operation = Session.GetAccountListModel().GetAccountObjectSet();
             GetModel().ShowAccountHistory(this.PortfolioManagerState, operation);
             Session.GetAccountListModel().GetUnitOfWorkProvider().CommitChanges();
         }
@@ -112,7 +112,7 @@ namespace PortfolioManager.Presenter.Account
             if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAccountObject))
                 return;
             var operation =
-                Session.GetAccountListModel().ResolveAccountPair(this.SelectedAccountObject);
+                Session.GetAccountListModel().GetNestedAccountCollection(this.SelectedAccountObject);
             GetModel().ShowAccountSet(this.PortfolioManagerState, operation);
             Session.GetAccountListModel().GetUnitOfWorkProvider().CommitChanges();
         }

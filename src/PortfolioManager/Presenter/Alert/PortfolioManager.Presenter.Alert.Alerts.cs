@@ -98,7 +98,7 @@ namespace PortfolioManager.Presenter.Alert
         /// </summary>
         private void OnNewAlertCommandExecute()
         {
-            var operation = Session.GetAlertSource().QueryAlerts();
+            var operation = Session.GetAlertSource().GetAlertObjectSet();
             GetModel().ShowAlertWindow(this.PortfolioManagerState, operation);
             Session.GetAlertSource().GetUnitOfWorkProvider().CommitChanges();
         }
@@ -111,7 +111,7 @@ namespace PortfolioManager.Presenter.Alert
         {
             if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                 return;
-            var operation = Session.GetAlertSource().SelectAlerts(this.SelectedAlertObject);
+            var operation = Session.GetAlertSource().GetNestedAlertCollection(this.SelectedAlertObject);
             GetModel().ShowAlertSet(this.PortfolioManagerState, operation);
             Session.GetAlertSource().GetUnitOfWorkProvider().CommitChanges();
         }

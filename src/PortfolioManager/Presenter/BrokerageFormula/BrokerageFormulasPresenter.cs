@@ -33,7 +33,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             {
                 // Creates the new formula before the editor opens, so the session is committed
                 // even if the editor is dismissed.
-                IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetBrokerageFormulaQueries().CreateFormulaQuery();
+                IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetBrokerageFormulaQueries().GetFormulaObjectSet();
                 this.GetModel().ShowFormulaEditor(this.PortfolioManagerState, brokerageFormulaHolder);
                 this.Session.GetBrokerageFormulaQueries().GetUnitOfWorkProvider().CommitChanges();
             });
@@ -151,7 +151,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         {
             if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedBrokerageFormulaObject))
             {
-                IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetBrokerageFormulaQueries().ResolveFormulaMapping(this.SelectedBrokerageFormulaObject);
+                IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetBrokerageFormulaQueries().GetNestedFormulaCollection(this.SelectedBrokerageFormulaObject);
                 this.GetModel().ShowShareMarginEditor(this.PortfolioManagerState, editableBrokerageFormula);
                 this.Session.GetBrokerageFormulaQueries().GetUnitOfWorkProvider().CommitChanges();
             }

@@ -28,7 +28,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
             {
                 // A fresh holder is created for each dialog so the new template does not touch the
                 // list until the dialog saves it.
-                IModelHolder<CsvDataTemplateObject> value = Session.GetCsvDataTemplateProvider().CreateTemplateCollection();
+                IModelHolder<CsvDataTemplateObject> value = Session.GetCsvDataTemplateProvider().GetTemplateObjectSet();
                 GetModel().AddDataTemplateDialog(PortfolioManagerState, value);
                 // The commit runs after the modal dialog returns, so it writes whatever the
                 // dialog saved or dropped.
@@ -41,7 +41,7 @@ namespace PortfolioManager.Presenter.CsvDataTemplate
                 if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCsvDataTemplateObject)) return;
                 // The resolver is built from the selected template before editing, so the dialog
                 // works on that snapshot.
-                IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> csvDataTemplateObjectBeforeEdit = Session.GetCsvDataTemplateProvider().CreateTemplateResolver(SelectedCsvDataTemplateObject);
+                IModelCollection<CsvDataTemplateObject, CsvDataTemplateObject> csvDataTemplateObjectBeforeEdit = Session.GetCsvDataTemplateProvider().GetNestedTemplateCollection(SelectedCsvDataTemplateObject);
                 GetModel().EditDataTemplateDialog(PortfolioManagerState, csvDataTemplateObjectBeforeEdit);
                 Session.GetSessionProvider().CommitChanges();
             });

@@ -29,7 +29,7 @@ namespace PortfolioManager.Presenter.Currency
             {
                 // The holder goes to the view before the commit, so the dialog runs against
                 // uncommitted data.
-                IModelHolder<CurrencyObject> currencyHolder = _currencySource.GetCurrencies();
+                IModelHolder<CurrencyObject> currencyHolder = _currencySource.GetCurrencyObjectSet();
                 GetModel().SetCurrencyList(currencyHolder);
                 // Commits once the dialog returns, so the saved changes are stored.
                 _currencySource.GetUnitOfWorkProvider().CommitChanges();
@@ -39,7 +39,7 @@ namespace PortfolioManager.Presenter.Currency
                 // Does nothing when no currency is selected.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyObject))
                 {
-                    IModelCollection<CurrencyObject, CurrencyObject> editableCurrency = _currencySource.GetCurrencyCollection(SelectedCurrencyObject);
+                    IModelCollection<CurrencyObject, CurrencyObject> editableCurrency = _currencySource.GetNestedCurrencyCollection(SelectedCurrencyObject);
                     GetModel().SetCurrencyMap(editableCurrency);
                     _currencySource.GetUnitOfWorkProvider().CommitChanges();
                 }

@@ -28,7 +28,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 // committed afterwards.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
                 {
-                    GetModel().InitializeFromObjectSource(PortfolioManagerState, Session.GetCurrencyConversionMapProvider().QueryMap(SelectedCurrencyConversionMapObject));
+                    GetModel().InitializeFromObjectSource(PortfolioManagerState, Session.GetCurrencyConversionMapProvider().GetNestedMapCollection(SelectedCurrencyConversionMapObject));
                     Session.GetCurrencyConversionMapProvider().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
@@ -103,7 +103,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
         {
             // The object comes from the provider and is handed straight to the model. Nothing is
             // added to the bound list here.
-            var newCurrencyConversionMapObject = Session.GetCurrencyConversionMapProvider().GetMapRepository();
+            var newCurrencyConversionMapObject = Session.GetCurrencyConversionMapProvider().GetMapObjectSet();
             GetModel().InitializeFromSource(PortfolioManagerState, newCurrencyConversionMapObject);
             Session.GetCurrencyConversionMapProvider().GetUnitOfWorkProvider().CommitChanges();
         }

@@ -27,7 +27,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             _setupParametersCommand = new RelayCommand(SetupParametersExecute);
             _newCustomGridCommand = new RelayCommand(() =>
             {
-                var customGridObject = Session.GetCustomGridViewController().GetCustomGridObjectView();
+                var customGridObject = Session.GetCustomGridViewController().GetCustomGridObjectSet();
                 GetModel().SetCustomGridList(PortfolioManagerState, customGridObject);
                 Session.GetCustomGridViewController().GetUnitOfWorkProvider().CommitChanges();
             });
@@ -37,7 +37,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                 // object before the model receives it, and the list's session is then committed.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject))
                 {
-                    var customGridObject = Session.GetCustomGridViewController().RelateCustomGridObject(SelectedCustomGridObject);
+                    var customGridObject = Session.GetCustomGridViewController().GetNestedCustomGridCollection(SelectedCustomGridObject);
                     GetModel().SetCustomGridSet(PortfolioManagerState, customGridObject);
                     Session.GetCustomGridViewController().GetUnitOfWorkProvider().CommitChanges();
                 }

@@ -15,7 +15,7 @@ namespace PortfolioManager.Presenter.TradeGroup
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateTradeGroupQuery();
+                IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().GetTradeGroupObjectSet();
                 GetModel().SetTradeGroups(PortfolioManagerState, tuoSynchronizer);
                 Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
             });
@@ -24,7 +24,7 @@ namespace PortfolioManager.Presenter.TradeGroup
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject))
                 {
-                    IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().CreateGroupChain(SelectedTradeGroupObject);
+                    IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().GetNestedTradeGroupCollection(SelectedTradeGroupObject);
                     GetModel().SetTradeGroupMap(PortfolioManagerState, tuoSynchronizer);
                     Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
                 }

@@ -15,7 +15,7 @@ namespace PortfolioManager.Presenter.TradeGroup
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupObject> tradeGroupHolder = Session.GetTradeGroupRepository().CreateTradeGroupQuery();
+                IModelHolder<TradeGroupObject> tradeGroupHolder = Session.GetTradeGroupRepository().GetTradeGroupObjectSet();
                 GetModel().SetTradeGroups(PortfolioManagerState, tradeGroupHolder);
                 Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
             });
@@ -24,7 +24,7 @@ namespace PortfolioManager.Presenter.TradeGroup
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject))
                 {
-                    IModelCollection<TradeGroupObject, TradeGroupObject> editableTradeGroup = Session.GetTradeGroupRepository().CreateGroupChain(SelectedTradeGroupObject);
+                    IModelCollection<TradeGroupObject, TradeGroupObject> editableTradeGroup = Session.GetTradeGroupRepository().GetNestedTradeGroupCollection(SelectedTradeGroupObject);
                     GetModel().SetTradeGroupMap(PortfolioManagerState, editableTradeGroup);
                     Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
                 }

@@ -15,7 +15,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetUnionSource();
+                IModelHolder<TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetUnionObjectSet();
                 GetModel().ShowNewTradeGroupUnion(PortfolioManagerState, tuoSynchronizer);
                 Session.GetTradeGroupUnionCatalog().GetUnitOfWorkProvider().CommitChanges();
             });
@@ -24,7 +24,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject))
                 {
-                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetUnionProjection(SelectedTradeGroupUnionObject);
+                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetNestedUnionCollection(SelectedTradeGroupUnionObject);
                     GetModel().BindUnionCollection(PortfolioManagerState, tuoSynchronizer);
                     Session.GetTradeGroupUnionCatalog().GetUnitOfWorkProvider().CommitChanges();
                 }

@@ -15,7 +15,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
         {
             _NewCommand = new RelayCommand(() =>
             {
-                IModelHolder<TradeGroupUnionObject> tradeGroupUnionHolder = Session.GetTradeGroupUnionCatalog().GetUnionSource();
+                IModelHolder<TradeGroupUnionObject> tradeGroupUnionHolder = Session.GetTradeGroupUnionCatalog().GetUnionObjectSet();
                 GetModel().ShowNewTradeGroupUnion(PortfolioManagerState, tradeGroupUnionHolder);
                 Session.GetTradeGroupUnionCatalog().GetUnitOfWorkProvider().CommitChanges();
             });
@@ -24,7 +24,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject))
                 {
-                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> editableTradeGroupUnion = Session.GetTradeGroupUnionCatalog().GetUnionProjection(SelectedTradeGroupUnionObject);
+                    IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> editableTradeGroupUnion = Session.GetTradeGroupUnionCatalog().GetNestedUnionCollection(SelectedTradeGroupUnionObject);
                     GetModel().BindUnionCollection(PortfolioManagerState, editableTradeGroupUnion);
                     Session.GetTradeGroupUnionCatalog().GetUnitOfWorkProvider().CommitChanges();
                 }

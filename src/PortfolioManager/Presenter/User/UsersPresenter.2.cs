@@ -35,7 +35,7 @@ namespace PortfolioManager.Presenter.User
             {
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedUserObject))
                 {
-                    IModelCollection<UserObject, UserObject> userSynchronizer = _UserDataModel.ResolveUserItems(SelectedUserObject);
+                    IModelCollection<UserObject, UserObject> userSynchronizer = _UserDataModel.GetNestedUserCollection(SelectedUserObject);
                     GetModel().SetUserSource(userSynchronizer);
                     _UserDataModel.GetUnitOfWorkProvider().CommitChanges();
                 }
@@ -52,7 +52,7 @@ namespace PortfolioManager.Presenter.User
 
             _NewUserCommand = new RelayCommand(() =>
             {
-                IModelHolder<UserObject> tuoSynchronizer = _UserDataModel.QueryUsers();
+                IModelHolder<UserObject> tuoSynchronizer = _UserDataModel.GetUserObjectSet();
                 GetModel().ShowNewUser(tuoSynchronizer);
                 _UserDataModel.GetUnitOfWorkProvider().CommitChanges();
             });

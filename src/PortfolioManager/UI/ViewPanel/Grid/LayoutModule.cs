@@ -96,7 +96,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
                 return;
             }
 
-            IObjectCollection<LayoutCategoryObject, LayoutCategoryObject> accessor = this.layoutStore.GetCategoryAccessor();
+            IObjectCollection<LayoutCategoryObject, LayoutCategoryObject> accessor = this.layoutStore.GetChildCategoryCollection();
             LayoutCategoryObject category = accessor.SelectedItem();
             category.OriginalLayoutData = this.saveLayout();
             accessor.GetUnitOfWorkProvider().GetUnitOfWork().CommitChanges();
@@ -132,7 +132,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
 
         private void OnManageLayoutsClick(object sender, RoutedEventArgs e) {
             DialogHelper.ShowOwnedDialog(() => new Views.NewLayout(this.viewContext, 
-                this.layoutStore.CreateLayoutAccessor(),
+                this.layoutStore.GetLayoutObjectSet(),
                 this.saveLayout), this.GetOwnerWindow());
 
             // Changes made in the manager window are submitted once, after the dialog closes.
