@@ -68,13 +68,13 @@ public sealed partial class CloseTradesRepository : DataSourceBase
     private static DeferredValue<UnitOfWorkList<CloseTradeBaseObject>> CalculateCloseTradeObjectSubsetLazy(
         IUnitOfWorkProvider eUnitOfWork,
         UserObject eUser,
-        bool bIsPrimary)
+        bool bIsSettled)
     {
         var eTradeSetFactory = new TradeSetFactory
         {
             dataSource = eUnitOfWork,
             user = eUser,
-            isPrimary = bIsPrimary
+            isSettled = bIsSettled
         };
 
         return new DeferredValue<UnitOfWorkList<CloseTradeBaseObject>>(eTradeSetFactory.CreateTradeSet);
@@ -217,12 +217,12 @@ public sealed partial class CloseTradesRepository : DataSourceBase
         return GetCloseTrades().DatabaseModelObjectCollection;
     }
 
-    public SortableBindingList<CloseTradeBaseObject> GetPrimaryTrades()
+    public SortableBindingList<CloseTradeBaseObject> GetSettledCloseTrades()
     {
         return m_SettledCloseTradeObjects.Value.GetBindingList();
     }
 
-    public SortableBindingList<CloseTradeBaseObject> GetSecondaryTrades()
+    public SortableBindingList<CloseTradeBaseObject> GetPendingCloseTrades()
     {
         return m_PendingCloseTradeObjects.Value.GetBindingList();
     }
@@ -454,13 +454,13 @@ public sealed partial class CloseTradesRepository : DataSourceBase
 
         public UserObject user;
 
-        public bool isPrimary;
+        public bool isSettled;
 
         /// <summary>
         /// The user's settled close trades for the primary set, the pending ones for the other.
         /// </summary>
         private IQueryable<CloseTradeBaseObject> FilterTrades(UnitOfWork unitOfWork, XPQuery<CloseTradeBaseObject> query) =>
-            query.Where(trade => trade.UserObject.Oid == user.Oid && trade.IsPending != isPrimary);
+            query.Where(trade => trade.UserObject.Oid == user.Oid && trade.IsPending != isSettled);
 
         internal UnitOfWorkList<CloseTradeBaseObject> CreateTradeSet()
         {

@@ -72,7 +72,7 @@ namespace Views
             PortfolioManagerState.GetDataFeedEngine().DataFeedGroupInfos;
 
         public SortableBindingList<CloseTradeBaseObject> PendingCloseTradeBaseObjects =>
-            Session.GetCloseTradesRepository().GetSecondaryTrades();
+            Session.GetCloseTradesRepository().GetPendingCloseTrades();
 
         public SortableBindingList<OpenTradeBaseObject> PendingOpenTradeBaseObjects =>
             Session.GetOpenTradeQueryBuilder().GetPendingOpenTradeBaseObjects();

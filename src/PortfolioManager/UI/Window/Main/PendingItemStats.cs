@@ -19,7 +19,7 @@ namespace PortfolioManager.UI.Window.Main
 
             // One watch per list, because a change to any single count alters the total.
             GetPropertyChangedLinks().WatchShallow(_session.GetOpenTradeQueryBuilder().GetMarginTrades(), list => list.Count, () => Count);
-            GetPropertyChangedLinks().WatchShallow(_session.GetCloseTradesRepository().GetSecondaryTrades(), list => list.Count, () => Count);
+            GetPropertyChangedLinks().WatchShallow(_session.GetCloseTradesRepository().GetPendingCloseTrades(), list => list.Count, () => Count);
             GetPropertyChangedLinks().WatchShallow(_session.GetTradeExpenseSessions().GetRelatedExpenses(), list => list.Count, () => Count);
             GetPropertyChangedLinks().WatchShallow(_session.GetTrustDistributionListFactory().GetInactiveIncomes(), list => list.Count, () => Count);
             GetPropertyChangedLinks().WatchShallow(_session.GetDividendQueryFactory().GetInactiveIncomes(), list => list.Count, () => Count);
@@ -31,7 +31,7 @@ namespace PortfolioManager.UI.Window.Main
             {
                 // Each list is read again on every get, so the total always reflects the current
                 // counts rather than a stored sum.
-                return _session.GetCloseTradesRepository().GetSecondaryTrades().Count + _session.GetOpenTradeQueryBuilder().GetMarginTrades().Count +
+                return _session.GetCloseTradesRepository().GetPendingCloseTrades().Count + _session.GetOpenTradeQueryBuilder().GetMarginTrades().Count +
                        _session.GetTradeExpenseSessions().GetRelatedExpenses().Count + _session.GetTrustDistributionListFactory().GetInactiveIncomes().Count +
                        _session.GetDividendQueryFactory().GetInactiveIncomes().Count;
             }
