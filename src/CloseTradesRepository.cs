@@ -457,7 +457,7 @@ public sealed partial class CloseTradesRepository : DataSourceBase
         public bool isSettled;
 
         /// <summary>
-        /// The user's settled close trades for the primary set, the pending ones for the other.
+        /// The user's settled close trades when isSettled is set, the pending ones otherwise.
         /// </summary>
         private IQueryable<CloseTradeBaseObject> FilterTrades(UnitOfWork unitOfWork, XPQuery<CloseTradeBaseObject> query) =>
             query.Where(trade => trade.UserObject.Oid == user.Oid && trade.IsPending != isSettled);
