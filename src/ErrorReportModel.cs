@@ -11,11 +11,11 @@ public sealed class ErrorReportModel {
     private readonly FileLabelFormatter _formatter;
     private readonly string _subject;
     private readonly string _template;
-    private readonly string _toEmail;
+    private readonly string _smtpHost;
     private readonly bool _isSendEnabled;
-    private readonly int _batchSize;
+    private readonly int _smtpPort;
     private readonly OptionalValue<Credentials> _credentials;
-    private readonly string _signature;
+    private readonly string _recipientAddress;
     private readonly string _fromEmail;
     private readonly Exception _reportedException;
     private readonly string _logText;
@@ -26,11 +26,11 @@ public sealed class ErrorReportModel {
         // Format string: {0} takes the image source and {1} the text body.
         _subject = "<h1>Email Subject</h1>\r\n            <p>Test</p>\r\n            <p><img src=\'{0}\'/></p>\r\n            <p>{1}</p>";
         _template = AppInfo.ApplicationTitle;
-        _toEmail = "PortfolioManager";
+        _smtpHost = "PortfolioManager";
         _isSendEnabled = true;
-        _batchSize = 25;
+        _smtpPort = 25;
         _credentials = ProviderHolder.Provider;
-        _signature = "John Doe";
+        _recipientAddress = "John Doe";
         _fromEmail = "requestor@test.com";
         _reportedException = exception;
         _logText = FileLabelFormatter.FormatStatus(AppSettingsStore.Instance.DeveloperGeneralSettings.MaxLogEntries);
@@ -56,24 +56,24 @@ public sealed class ErrorReportModel {
         get { return _template; }
     }
 
-    public string GetToEmail() {
-        return _toEmail;
+    public string GetSmtpHost() {
+        return _smtpHost;
     }
 
     public bool GetSendEnabled() {
         return _isSendEnabled;
     }
 
-    public int GetBatchSize() {
-        return _batchSize;
+    public int GetSmtpPort() {
+        return _smtpPort;
     }
 
     public OptionalValue<Credentials> GetCredentials() {
         return _credentials;
     }
 
-    public string GetSignature() {
-        return _signature;
+    public string GetRecipientAddress() {
+        return _recipientAddress;
     }
 
     public string FromEmail {

@@ -63,8 +63,8 @@ namespace PortfolioManager.Presenter.CrashReport
                     subject = string.Format("{0} {1} Crash Report", this.CrashReportDetails.Subject, this.CrashReportDetails.Template);
                 }
 
-                // The recipient address comes from the model's signature value.
-                var toMailboxAddress = new MailboxAddress(string.Empty, this.CrashReportDetails.GetSignature());
+                // The recipient address comes from the model.
+                var toMailboxAddress = new MailboxAddress(string.Empty, this.CrashReportDetails.GetRecipientAddress());
 
                 var mimeMessage = new MimeMessage();
                 var builder = new BodyBuilder();
@@ -220,7 +220,7 @@ namespace PortfolioManager.Presenter.CrashReport
             {
                 using (var smtpClient = new SmtpClient())
                 {
-                    smtpClient.Connect(model.GetToEmail(), model.GetBatchSize(), SecureSocketOptions.Auto);
+                    smtpClient.Connect(model.GetSmtpHost(), model.GetSmtpPort(), SecureSocketOptions.Auto);
                     // XOAUTH2 is dropped so that Authenticate below uses a user name and password
                     // mechanism rather than attempting token-based login.
                     smtpClient.AuthenticationMechanisms.Remove("XOAUTH2");
