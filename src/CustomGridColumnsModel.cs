@@ -57,15 +57,13 @@ public sealed partial class CustomGridColumnsModel : DataSourceBase
             PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
     }
 
-    public void AddColumn(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
+    public void MoveUp(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
     {
-        // AddColumn only calls MoveUp on the existing column; it does not create one.
         OrderingHelper.MoveUp<PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
     }
 
-    public void RemoveColumn(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
+    public void MoveDown(PortfolioManager.DatabaseModel.CustomGridColumnObject customGridColumnObject)
     {
-        // RemoveColumn only calls MoveDown; it does not delete the column.
         OrderingHelper.MoveDown<PortfolioManager.DatabaseModel.CustomGridColumnObject>(this.GetColumns(), customGridColumnObject);
     }
     #endregion

@@ -172,7 +172,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                                           // selection check fails, the command does nothing.
                                                                           if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedCustomGridColumnObject)) 
                                                                           {
-                                                                              this.GetColumnManager().AddColumn(this.SelectedCustomGridColumnObject);
+                                                                              this.GetColumnManager().MoveUp(this.SelectedCustomGridColumnObject);
                                                                           }
                                                                       });
 
@@ -183,7 +183,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                                             // when no column passes the selection check.
                                                                             if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedCustomGridColumnObject)) 
                                                                             {
-                                                                               this.GetColumnManager().RemoveColumn(this.SelectedCustomGridColumnObject);
+                                                                               this.GetColumnManager().MoveDown(this.SelectedCustomGridColumnObject);
                                                                            }
                                                                         });
 
