@@ -58,11 +58,11 @@ public sealed partial class InstrumentOutputFieldList : DataSourceBase {
         return GetUnitOfWorkProvider().GetChildCollection<OutputFieldFormulaObject, OutputFieldFormulaObject>(GetOutputFields(), item);
     }
 
-    public void AddOutputField(OutputFieldFormulaObject item) {
+    public void MoveUp(OutputFieldFormulaObject item) {
         OrderingHelper.MoveUp<OutputFieldFormulaObject>(GetOutputFields(), item);
     }
 
-    public void RemoveOutputField(OutputFieldFormulaObject item) {
+    public void MoveDown(OutputFieldFormulaObject item) {
         OrderingHelper.MoveDown<OutputFieldFormulaObject>(GetOutputFields(), item);
     }
 

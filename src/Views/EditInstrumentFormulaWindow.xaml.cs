@@ -76,13 +76,13 @@ namespace Views
         private void AddButtonClick(object sender, RoutedEventArgs e)
         {
             if (ValidationHelpers.ValidateOutputFieldFormula(this, SelectedOutputFieldFormulaObject))
-                outputFieldList.AddOutputField(SelectedOutputFieldFormulaObject);
+                outputFieldList.MoveUp(SelectedOutputFieldFormulaObject);
         }
 
         private void DeleteButtonClick(object sender, RoutedEventArgs e)
         {
             if (ValidationHelpers.ValidateOutputFieldFormula(this, SelectedOutputFieldFormulaObject))
-                outputFieldList.RemoveOutputField(SelectedOutputFieldFormulaObject);
+                outputFieldList.MoveDown(SelectedOutputFieldFormulaObject);
         }
 
         private void CancelButtonClick(object sender, RoutedEventArgs e)

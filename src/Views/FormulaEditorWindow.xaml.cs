@@ -95,7 +95,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
         {
             if (ValidationHelpers.ValidateOutputFieldFormula(this, this.SelectedOutputFieldFormulaObject))
             {
-              this.outputFieldList.AddOutputField(this.SelectedOutputFieldFormulaObject);
+              this.outputFieldList.MoveUp(this.SelectedOutputFieldFormulaObject);
             }
         }
 
@@ -103,7 +103,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
         {
             if (ValidationHelpers.ValidateOutputFieldFormula(this, this.SelectedOutputFieldFormulaObject))
             {
-              this.outputFieldList.RemoveOutputField(this.SelectedOutputFieldFormulaObject);
+              this.outputFieldList.MoveDown(this.SelectedOutputFieldFormulaObject);
             }
         }
 
