@@ -47,7 +47,7 @@ namespace Views
             }
         }
 
-        private void EditButtonClick(object sender, RoutedEventArgs e)
+        private void AddOutputFieldButtonClick(object sender, RoutedEventArgs e)
         {
             // The view is fetched before the dialog is built, so the editor gets the list as it
             // stands at the click.
@@ -64,7 +64,7 @@ namespace Views
                     outputFieldList.GetOutputFields().DeleteItem(SelectedOutputFieldFormulaObject);
         }
 
-        private void ViewFieldButtonClick(object sender, RoutedEventArgs e)
+        private void EditOutputFieldButtonClick(object sender, RoutedEventArgs e)
         {
             if (ValidationHelpers.ValidateOutputFieldFormula(this, SelectedOutputFieldFormulaObject))
             {
@@ -73,13 +73,13 @@ namespace Views
             }
         }
 
-        private void AddButtonClick(object sender, RoutedEventArgs e)
+        private void MoveUpButtonClick(object sender, RoutedEventArgs e)
         {
             if (ValidationHelpers.ValidateOutputFieldFormula(this, SelectedOutputFieldFormulaObject))
                 outputFieldList.MoveUp(SelectedOutputFieldFormulaObject);
         }
 
-        private void DeleteButtonClick(object sender, RoutedEventArgs e)
+        private void MoveDownButtonClick(object sender, RoutedEventArgs e)
         {
             if (ValidationHelpers.ValidateOutputFieldFormula(this, SelectedOutputFieldFormulaObject))
                 outputFieldList.MoveDown(SelectedOutputFieldFormulaObject);
