@@ -27,7 +27,7 @@ public abstract class CurrencyEditorViewModelBase<T> : ModelHolderBase<T> where 
 		cancel = new RelayCommand(() => GetModel().Close());
 		// Each run loads the current currency holder into the model, not a copy taken at
 		// construction.
-		addCurrency = new RelayCommand(() => GetModel().LoadCurrencies(currencySource.GetCurrencyHolder()));
+		addCurrency = new RelayCommand(() => GetModel().ShowNewCurrencyWindow(currencySource.GetCurrencyHolder()));
 	}
 
 	protected IUnitOfWorkProvider GetSession()

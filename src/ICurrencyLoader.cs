@@ -5,5 +5,5 @@ using PortfolioManager.DatabaseModel;
 /// </summary>
 public interface ICurrencyLoader : IDispatcherHost
 {
-    void LoadCurrencies(IObjectRepository<CurrencyObject> currencies);
+    void ShowNewCurrencyWindow(IObjectRepository<CurrencyObject> currencies);
 }

@@ -23,7 +23,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
             // The list is read through a new session, but the save runs on Session, the session
             // held by this view model, so the two can differ.
             LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
-            GetModel().SetFormulaList(PortfolioManagerState, session.GetFormulaRepository().Formulas());
+            GetModel().ShowNewFormulaWindow(PortfolioManagerState, session.GetFormulaRepository().Formulas());
             Session.GetFormulaRepository().GetUnitOfWorkProvider().CommitChanges();
         });
 
@@ -89,7 +89,7 @@ public abstract class PortfolioViewModelBase<T> : ModelHolderBase<T> where T : I
     private void showNewCurrencyView()
     {
         LazyDataContext session = new LazyDataContext(PortfolioManagerState.GetUserKey(), false, false);
-        GetModel().SetCurrencyList(session.GetCurrencySource().GetCurrencyHolder());
+        GetModel().ShowNewCurrencyWindow(session.GetCurrencySource().GetCurrencyHolder());
         Session.GetCurrencySource().GetUnitOfWorkProvider().CommitChanges();
     }
 

@@ -23,9 +23,9 @@ public interface IDispatcherHost {
 /// The base of the collection views. Derived views add their own lists and maps.
 /// </summary>
 public interface ICollectionView : IDispatcherHost {
-	void SetFormulaList(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.Formula.FormulaObject> formulas);
+	void ShowNewFormulaWindow(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.Formula.FormulaObject> formulas);
 
-	void SetCurrencyList(IObjectRepository<CurrencyObject> currencies);
+	void ShowNewCurrencyWindow(IObjectRepository<CurrencyObject> currencies);
 }
 
 public interface IFormulaCollectionView : ICollectionView, IDispatcherHost {
@@ -86,9 +86,9 @@ public interface IImportErrorView : ICollectionView, IDispatcherHost {
 }
 
 public interface ICurrencyCollectionView : IDispatcherHost {
-	void SetCurrencyList(IObjectRepository<CurrencyObject> currencies);
+	void ShowNewCurrencyWindow(IObjectRepository<CurrencyObject> currencies);
 
-	void SetCurrencyMap(IModelObjectSource<CurrencyObject> currencySource);
+	void ShowEditCurrencyWindow(IModelObjectSource<CurrencyObject> currencySource);
 }
 
 public interface IUserCollectionView : IDispatcherHost {

@@ -7,12 +7,12 @@ using Views;
 /// </summary>
 public abstract class WindowLauncher : LoggingWindowBase, ICollectionView, IDispatcherHost
 {
-    public void SetFormulaList(ViewContext2 context, IObjectRepository<FormulaObject> formulas)
+    public void ShowNewFormulaWindow(ViewContext2 context, IObjectRepository<FormulaObject> formulas)
     {
         DialogHelper.ShowOwnedDialog(() => new NewFormulaWindow(context, formulas), this);
     }
 
-    public void SetCurrencyList(IObjectRepository<CurrencyObject> currencies)
+    public void ShowNewCurrencyWindow(IObjectRepository<CurrencyObject> currencies)
     {
         DialogHelper.ShowOwnedDialog(() => new NewCurrencyWindow(currencies), this);
     }

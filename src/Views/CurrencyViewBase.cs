@@ -11,7 +11,7 @@ namespace Views {
             this.InitializeComponent();
         }
 
-        public void LoadCurrencies(IObjectRepository<CurrencyObject> repository) {
+        public void ShowNewCurrencyWindow(IObjectRepository<CurrencyObject> repository) {
             // The dialog is created lazily and owned by this view, so it opens over it for the
             // given repository.
             DialogHelper.ShowOwnedDialog(() => new

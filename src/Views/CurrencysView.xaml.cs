@@ -13,8 +13,8 @@ namespace Views
         public CurrencysView()
         {
             InitializeComponent();
-            // The presenter receives this view and calls back into SetCurrencyList or
-            // SetCurrencyMap to open dialogs.
+            // The presenter receives this view and calls back into ShowNewCurrencyWindow or
+            // ShowEditCurrencyWindow to open dialogs.
             _presenter = new CurrencysPresenter(this);
             DataContext = GetPresenter();
         }
@@ -24,14 +24,14 @@ namespace Views
             return _presenter;
         }
 
-        public void SetCurrencyList(IObjectRepository<CurrencyObject> currencies)
+        public void ShowNewCurrencyWindow(IObjectRepository<CurrencyObject> currencies)
         {
             // The dialog is created lazily by the factory and owned by this window, so it stays
             // above it and closes with it.
             DialogHelper.ShowOwnedDialog(() => new NewCurrencyWindow(currencies), this);
         }
 
-        public void SetCurrencyMap(IModelObjectSource<CurrencyObject> currencies)
+        public void ShowEditCurrencyWindow(IModelObjectSource<CurrencyObject> currencies)
         {
             // Editing uses a model object source rather than a repository, unlike the add dialog
             // above.

@@ -189,7 +189,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
 
     /// <summary>
     /// Creates a formula in the given repository. Opened from the formula pickers' buttons: by
-    /// WindowLauncher.SetFormulaList, which the view models' ShowNewFormulaViewCommand calls, and
+    /// WindowLauncher.ShowNewFormulaWindow, which the view models' ShowNewFormulaViewCommand calls, and
     /// by SessionWindowBase.OnOpenManagerClick; also by the formulas view's Add (nothing opens
     /// that view).
     /// </summary>

@@ -30,7 +30,7 @@ namespace PortfolioManager.Presenter.Currency
                 // The holder goes to the view before the commit, so the dialog runs against
                 // uncommitted data.
                 IModelHolder<CurrencyObject> currencyHolder = _currencySource.GetCurrencyObjectSet();
-                GetModel().SetCurrencyList(currencyHolder);
+                GetModel().ShowNewCurrencyWindow(currencyHolder);
                 // Commits once the dialog returns, so the saved changes are stored.
                 _currencySource.GetUnitOfWorkProvider().CommitChanges();
             });
@@ -40,7 +40,7 @@ namespace PortfolioManager.Presenter.Currency
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyObject))
                 {
                     IModelCollection<CurrencyObject, CurrencyObject> editableCurrency = _currencySource.GetNestedCurrencyCollection(SelectedCurrencyObject);
-                    GetModel().SetCurrencyMap(editableCurrency);
+                    GetModel().ShowEditCurrencyWindow(editableCurrency);
                     _currencySource.GetUnitOfWorkProvider().CommitChanges();
                 }
             });
