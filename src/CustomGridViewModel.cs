@@ -131,7 +131,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                                        // list and hands it to the model together with the
                                                                        // current portfolio manager state.
                                                                        IModelHolder<CustomGridColumnObject> customGridColumnObject = this.GetColumnManager().GetColumnObjectSet();
-                                                                       this.GetModel().SetColumnItems(this.PortfolioManagerState, customGridColumnObject);
+                                                                       this.GetModel().ShowNewCustomGridColumnWindow(this.PortfolioManagerState, customGridColumnObject);
                                                                    });
 
                 // edit custom column command
@@ -143,7 +143,7 @@ public abstract class CustomGridViewModel<TView> : PortfolioViewModelBase<TView>
                                                                         if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedCustomGridColumnObject))
                                                                         {
                                                                             IModelCollection<CustomGridColumnObject, CustomGridColumnObject> editObject = this.GetColumnManager().GetNestedColumnCollection(this.SelectedCustomGridColumnObject);
-                                                                            this.GetModel().SetColumnMap(this.PortfolioManagerState, editObject);
+                                                                            this.GetModel().ShowEditCustomGridColumnWindow(this.PortfolioManagerState, editObject);
                                                                         }
                                                                     });
 

@@ -36,9 +36,9 @@ public interface IFormulaCollectionView : ICollectionView, IDispatcherHost {
 /// Each view takes a repository of items and a map or source built over the same item type.
 /// </summary>
 public interface IGridColumnView : ICollectionView, IDispatcherHost {
-	void SetColumnItems(ViewContext2 context, IObjectRepository<CustomGridColumnObject> columns);
+	void ShowNewCustomGridColumnWindow(ViewContext2 context, IObjectRepository<CustomGridColumnObject> columns);
 
-	void SetColumnMap(ViewContext2 context, IObjectCollection<CustomGridColumnObject, CustomGridColumnObject> columnMap);
+	void ShowEditCustomGridColumnWindow(ViewContext2 context, IObjectCollection<CustomGridColumnObject, CustomGridColumnObject> columnMap);
 }
 
 public interface IObjectSettingsDialogView : ICollectionView, IDispatcherHost {

@@ -13,13 +13,13 @@ namespace Views
       InitializeComponent();
     }
 
-    public void SetColumnItems(ViewContext2 owner, IObjectRepository<CustomGridColumnObject> columns)
+    public void ShowNewCustomGridColumnWindow(ViewContext2 owner, IObjectRepository<CustomGridColumnObject> columns)
     {
       // The window is built by a factory and shown owned by this one.
       DialogHelper.ShowOwnedDialog(() => new NewCustomGridColumnWindow(owner, columns), this);
     }
 
-    public void SetColumnMap(ViewContext2 owner, IObjectCollection<CustomGridColumnObject, CustomGridColumnObject> columnMap)
+    public void ShowEditCustomGridColumnWindow(ViewContext2 owner, IObjectCollection<CustomGridColumnObject, CustomGridColumnObject> columnMap)
     {
       DialogHelper.ShowOwnedDialog(() => new CustomGridColumnEditor2(owner, columnMap), this);
     }
