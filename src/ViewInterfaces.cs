@@ -42,15 +42,15 @@ public interface IGridColumnView : ICollectionView, IDispatcherHost {
 }
 
 public interface IObjectSettingsDialogView : ICollectionView, IDispatcherHost {
-	void SetObjectSettings(PortfolioManager.ObjectSetting.IObjectSettings settings);
+	void ShowObjectSettingsDialog(PortfolioManager.ObjectSetting.IObjectSettings settings);
 
-	void SetPluginSettings(PortfolioManager.DataFeed.Core.Plugin.Setting.ICustomPluginSettings settings);
+	void ShowPluginSettingsDialog(PortfolioManager.DataFeed.Core.Plugin.Setting.ICustomPluginSettings settings);
 }
 
 public interface IObjectSettingsPageView : ICollectionView, IDispatcherHost {
-	void SetObjectSettingsEditor(PortfolioManager.ObjectSetting.IObjectSettings settings);
+	void ShowObjectSettingsDialog(PortfolioManager.ObjectSetting.IObjectSettings settings);
 
-	void SetPluginSettingsEditor(PortfolioManager.DataFeed.Core.Plugin.Setting.ICustomPluginSettings settings);
+	void ShowPluginSettingsDialog(PortfolioManager.DataFeed.Core.Plugin.Setting.ICustomPluginSettings settings);
 }
 
 public interface ITradeExpenseFormulaView : ICollectionView, IDispatcherHost {

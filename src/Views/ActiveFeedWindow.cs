@@ -11,10 +11,10 @@ namespace Views {
         public PortfolioManager.Presenter.DataFeed.EditDataFeedPresenter GetPresenter() {
             return presenter;
         }
-        public void SetObjectSettings(PortfolioManager.ObjectSetting.IObjectSettings settings) {
+        public void ShowObjectSettingsDialog(PortfolioManager.ObjectSetting.IObjectSettings settings) {
             DialogHelper.ShowOwnedDialog(new System.Func<System.Windows.Window>(() => new ObjectSettingsDialog(settings)), this);
         }
-        public void SetPluginSettings(PortfolioManager.DataFeed.Core.Plugin.Setting.ICustomPluginSettings settings) {
+        public void ShowPluginSettingsDialog(PortfolioManager.DataFeed.Core.Plugin.Setting.ICustomPluginSettings settings) {
             settings.ShowDialog();
         }
         [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]

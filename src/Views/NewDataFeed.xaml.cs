@@ -32,13 +32,13 @@ namespace Views
         /// </summary>
         public NewDataFeedPresenter Model { get { return pm_PresenterObject; } }
 
-        public void SetObjectSettingsEditor(IObjectSettings item)
+        public void ShowObjectSettingsDialog(IObjectSettings item)
         {
             // The settings dialog is owned by this window, so it stays above it.
             DialogHelper.ShowOwnedDialog(() => new ObjectSettingsDialog(item), this);
         }
 
-        public void SetPluginSettingsEditor(ICustomPluginSettings item)
+        public void ShowPluginSettingsDialog(ICustomPluginSettings item)
         {
             // The plugin settings object shows its own dialog, so this window only triggers it.
             item.ShowDialog();

@@ -182,11 +182,11 @@ namespace PortfolioManager.Presenter.DataFeed
         {
             if (ActiveDataFeed.DataFeedSettings.PluginSettingsType == CustomizationKind.Simple)
             {
-                GetModel().SetObjectSettings(ActiveDataFeed.DataFeedSettings.SimplePluginSettings);
+                GetModel().ShowObjectSettingsDialog(ActiveDataFeed.DataFeedSettings.SimplePluginSettings);
             }
             else if (ActiveDataFeed.DataFeedSettings.PluginSettingsType == CustomizationKind.Custom)
             {
-                GetModel().SetPluginSettings(ActiveDataFeed.DataFeedSettings.CustomPluginSettings);
+                GetModel().ShowPluginSettingsDialog(ActiveDataFeed.DataFeedSettings.CustomPluginSettings);
             }
             else
             {

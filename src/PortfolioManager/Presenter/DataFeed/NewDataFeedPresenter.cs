@@ -205,7 +205,7 @@ namespace PortfolioManager.Presenter.DataFeed
             {
                 if (DataFeedSettings.PluginSettingsType == CustomizationKind.Simple)
                 {
-                    GetModel().SetObjectSettingsEditor(DataFeedSettings.SimplePluginSettings);
+                    GetModel().ShowObjectSettingsDialog(DataFeedSettings.SimplePluginSettings);
                 }
                 else if (DataFeedSettings.PluginSettingsType == CustomizationKind.Custom)
                 {
@@ -215,7 +215,7 @@ namespace PortfolioManager.Presenter.DataFeed
                     {
                         DataFeedSettings.CustomPluginSettings.Settings = DataFeedSettings.CustomPluginSettings.DefaultSettings;
                     }
-                    GetModel().SetPluginSettingsEditor(DataFeedSettings.CustomPluginSettings);
+                    GetModel().ShowPluginSettingsDialog(DataFeedSettings.CustomPluginSettings);
                 }
                 else
                 {
