@@ -34,7 +34,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 			                          {
 				                          IModelHolder<TradeExpenseFormulaObject> tradeExpenseFormulaObjectSet =
 					                          this.GetFormulaService().GetExpenseObjectSet();
-				                          this.GetModel().SetTradeExpenseFormulas(this.PortfolioManagerState, tradeExpenseFormulaObjectSet);
+				                          this.GetModel().ShowNewTradeExpenseFormulaWindow(this.PortfolioManagerState, tradeExpenseFormulaObjectSet);
 			                          });
 
 		this.editTradeExpenseFormulaCommand =
@@ -50,7 +50,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 						                          this.GetFormulaService()
 						                          .GetNestedExpenseCollection(this.SelectedTradeExpenseFormulaObject);
 
-					                          this.GetModel().SetTradeExpenseFormulaMap(this.PortfolioManagerState, viewModelAndResultsHolder);
+					                          this.GetModel().ShowEditTradeExpenseFormulaWindow(this.PortfolioManagerState, viewModelAndResultsHolder);
 				                          }
 			                          });
 

@@ -54,9 +54,9 @@ public interface IObjectSettingsPageView : ICollectionView, IDispatcherHost {
 }
 
 public interface ITradeExpenseFormulaView : ICollectionView, IDispatcherHost {
-	void SetTradeExpenseFormulas(ViewContext2 context, IObjectRepository<TradeExpenseFormulaObject> formulas);
+	void ShowNewTradeExpenseFormulaWindow(ViewContext2 context, IObjectRepository<TradeExpenseFormulaObject> formulas);
 
-	void SetTradeExpenseFormulaMap(ViewContext2 context, IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> formulaMap);
+	void ShowEditTradeExpenseFormulaWindow(ViewContext2 context, IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> formulaMap);
 }
 
 public interface ITradeGroupView2 : ICollectionView, IDispatcherHost {

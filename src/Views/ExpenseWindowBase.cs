@@ -11,14 +11,14 @@ namespace Views
             InitializeComponent();
         }
 
-        public void SetTradeExpenseFormulas(ViewContext2 context, IObjectRepository<TradeExpenseFormulaObject> repository)
+        public void ShowNewTradeExpenseFormulaWindow(ViewContext2 context, IObjectRepository<TradeExpenseFormulaObject> repository)
         {
             // The factory defers creating the window until the helper shows it, owned by this
             // window.
             DialogHelper.ShowOwnedDialog(() => new TradeExpenseFormulaWindow(context, repository), this);
         }
 
-        public void SetTradeExpenseFormulaMap(ViewContext2 context, IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> map)
+        public void ShowEditTradeExpenseFormulaWindow(ViewContext2 context, IObjectCollection<TradeExpenseFormulaObject, TradeExpenseFormulaObject> map)
         {
             DialogHelper.ShowOwnedDialog(() => new TradeExpenseFormulaEditor(context, map), this);
         }
