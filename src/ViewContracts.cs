@@ -116,7 +116,7 @@ public interface GridOwner : IGridColumnView, ICollectionView, IDispatcherHost {
 public interface ITradeGroupView : ICollectionView, IDispatcherHost {
 	void ShowNewTradeGroupUnion(ViewContext2 context, IModelHolder<TradeGroupUnionObject> unions);
 
-	void BindUnionCollection(ViewContext2 context, IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> unionSource);
+	void ShowEditTradeGroupUnion(ViewContext2 context, IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> unionSource);
 }
 
 public interface IAccountView : ICollectionView, IDispatcherHost {

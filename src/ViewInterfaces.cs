@@ -60,9 +60,9 @@ public interface ITradeExpenseFormulaView : ICollectionView, IDispatcherHost {
 }
 
 public interface ITradeGroupView2 : ICollectionView, IDispatcherHost {
-	void SetTradeGroups(ViewContext2 context, IObjectRepository<TradeGroupObject> tradeGroups);
+	void ShowNewTradeGroupWindow(ViewContext2 context, IObjectRepository<TradeGroupObject> tradeGroups);
 
-	void SetTradeGroupMap(ViewContext2 context, IModelObjectSource<TradeGroupObject> tradeGroupSource);
+	void ShowEditTradeGroupWindow(ViewContext2 context, IModelObjectSource<TradeGroupObject> tradeGroupSource);
 }
 
 /// <summary>

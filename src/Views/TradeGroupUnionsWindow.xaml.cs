@@ -30,7 +30,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog(new Func<Window>(() => new NewTradeGroupUnionWindow(context, unions)), this);
         }
 
-        public void BindUnionCollection(ViewContext2 context, IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> unionSource)
+        public void ShowEditTradeGroupUnion(ViewContext2 context, IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> unionSource)
         {
             DialogHelper.ShowOwnedDialog(new Func<Window>(() => new TradeGroupUnionEditor(context, unionSource)), this);
         }

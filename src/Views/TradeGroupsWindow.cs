@@ -11,10 +11,10 @@ namespace Views {
         public PortfolioManager.Presenter.TradeGroup.TradeGroupsPresenter GetPresenter() {
             return presenter;
         }
-        public void SetTradeGroups(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.TradeGroupObject> repository) {
+        public void ShowNewTradeGroupWindow(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.TradeGroupObject> repository) {
             DialogHelper.ShowOwnedDialog(new System.Func<System.Windows.Window>(() => new TradeGroupWindow(context, repository)), this);
         }
-        public void SetTradeGroupMap(ViewContext2 context, IModelObjectSource<PortfolioManager.DatabaseModel.TradeGroupObject> source) {
+        public void ShowEditTradeGroupWindow(ViewContext2 context, IModelObjectSource<PortfolioManager.DatabaseModel.TradeGroupObject> source) {
             DialogHelper.ShowOwnedDialog(new System.Func<System.Windows.Window>(() => new EditTradeGroupWindow(context, source)), this);
         }
         [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]

@@ -16,7 +16,7 @@ namespace PortfolioManager.Presenter.TradeGroup
             _NewCommand = new RelayCommand(() =>
             {
                 IModelHolder<TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().GetTradeGroupObjectSet();
-                GetModel().SetTradeGroups(PortfolioManagerState, tuoSynchronizer);
+                GetModel().ShowNewTradeGroupWindow(PortfolioManagerState, tuoSynchronizer);
                 Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
             });
 
@@ -25,7 +25,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject))
                 {
                     IModelCollection<TradeGroupObject, TradeGroupObject> tuoSynchronizer = Session.GetTradeGroupRepository().GetNestedTradeGroupCollection(SelectedTradeGroupObject);
-                    GetModel().SetTradeGroupMap(PortfolioManagerState, tuoSynchronizer);
+                    GetModel().ShowEditTradeGroupWindow(PortfolioManagerState, tuoSynchronizer);
                     Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
                 }
             });

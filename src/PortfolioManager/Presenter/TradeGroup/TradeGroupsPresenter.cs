@@ -16,7 +16,7 @@ namespace PortfolioManager.Presenter.TradeGroup
             _NewCommand = new RelayCommand(() =>
             {
                 IModelHolder<TradeGroupObject> tradeGroupHolder = Session.GetTradeGroupRepository().GetTradeGroupObjectSet();
-                GetModel().SetTradeGroups(PortfolioManagerState, tradeGroupHolder);
+                GetModel().ShowNewTradeGroupWindow(PortfolioManagerState, tradeGroupHolder);
                 Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
             });
 
@@ -25,7 +25,7 @@ namespace PortfolioManager.Presenter.TradeGroup
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupObject))
                 {
                     IModelCollection<TradeGroupObject, TradeGroupObject> editableTradeGroup = Session.GetTradeGroupRepository().GetNestedTradeGroupCollection(SelectedTradeGroupObject);
-                    GetModel().SetTradeGroupMap(PortfolioManagerState, editableTradeGroup);
+                    GetModel().ShowEditTradeGroupWindow(PortfolioManagerState, editableTradeGroup);
                     Session.GetTradeGroupRepository().GetUnitOfWorkProvider().CommitChanges();
                 }
             });

@@ -25,7 +25,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject))
                 {
                     IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> tuoSynchronizer = Session.GetTradeGroupUnionCatalog().GetNestedUnionCollection(SelectedTradeGroupUnionObject);
-                    GetModel().BindUnionCollection(PortfolioManagerState, tuoSynchronizer);
+                    GetModel().ShowEditTradeGroupUnion(PortfolioManagerState, tuoSynchronizer);
                     Session.GetTradeGroupUnionCatalog().GetUnitOfWorkProvider().CommitChanges();
                 }
             });

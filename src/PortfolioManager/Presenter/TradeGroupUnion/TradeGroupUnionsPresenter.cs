@@ -25,7 +25,7 @@ namespace PortfolioManager.Presenter.TradeGroupUnion
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedTradeGroupUnionObject))
                 {
                     IModelCollection<TradeGroupUnionObject, TradeGroupUnionObject> editableTradeGroupUnion = Session.GetTradeGroupUnionCatalog().GetNestedUnionCollection(SelectedTradeGroupUnionObject);
-                    GetModel().BindUnionCollection(PortfolioManagerState, editableTradeGroupUnion);
+                    GetModel().ShowEditTradeGroupUnion(PortfolioManagerState, editableTradeGroupUnion);
                     Session.GetTradeGroupUnionCatalog().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
