@@ -70,11 +70,11 @@ public interface ITradeGroupView2 : ICollectionView, IDispatcherHost {
 /// to the out-parameter rules.
 /// </summary>
 public interface IImportErrorView : ICollectionView, IDispatcherHost {
-	void SetCustomGridList(ViewContext2 context, IObjectRepository<CustomGridObject> customGrids);
+	void ShowNewCustomGridWindow(ViewContext2 context, IObjectRepository<CustomGridObject> customGrids);
 
-	void SetCustomGridSet(ViewContext2 context, IModelObjectSource<CustomGridObject> customGridSource);
+	void ShowEditCustomGridWindow(ViewContext2 context, IModelObjectSource<CustomGridObject> customGridSource);
 
-	void SetCustomGridItem(ViewContext2 context, ModelKey<CustomGridObject> customGridKey);
+	void ShowSetupParametersWindow(ViewContext2 context, ModelKey<CustomGridObject> customGridKey);
 
 	void ShowErrors(PortfolioManager.Util.Errors errors);
 

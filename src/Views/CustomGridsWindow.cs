@@ -33,17 +33,17 @@ namespace Views
             return this.presenter;
         }
 
-        public void SetCustomGridList(ViewContext2 context, IObjectRepository<CustomGridObject> repository)
+        public void ShowNewCustomGridWindow(ViewContext2 context, IObjectRepository<CustomGridObject> repository)
         {
             DialogHelper.ShowOwnedDialog(() => new NewCustomGridWindow(context, repository), this);
         }
 
-        public void SetCustomGridSet(ViewContext2 context, IModelObjectSource<CustomGridObject> source)
+        public void ShowEditCustomGridWindow(ViewContext2 context, IModelObjectSource<CustomGridObject> source)
         {
             DialogHelper.ShowOwnedDialog(() => new CustomGridEditWindow(context, source), this);
         }
 
-        public void SetCustomGridItem(ViewContext2 context, ModelKey<CustomGridObject> item)
+        public void ShowSetupParametersWindow(ViewContext2 context, ModelKey<CustomGridObject> item)
         {
             DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(context, item), this);
         }

@@ -28,7 +28,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             _newCustomGridCommand = new RelayCommand(() =>
             {
                 var customGridObject = Session.GetCustomGridViewController().GetCustomGridObjectSet();
-                GetModel().SetCustomGridList(PortfolioManagerState, customGridObject);
+                GetModel().ShowNewCustomGridWindow(PortfolioManagerState, customGridObject);
                 Session.GetCustomGridViewController().GetUnitOfWorkProvider().CommitChanges();
             });
             _editCustomGridCommand = new RelayCommand(() =>
@@ -38,7 +38,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject))
                 {
                     var customGridObject = Session.GetCustomGridViewController().GetNestedCustomGridCollection(SelectedCustomGridObject);
-                    GetModel().SetCustomGridSet(PortfolioManagerState, customGridObject);
+                    GetModel().ShowEditCustomGridWindow(PortfolioManagerState, customGridObject);
                     Session.GetCustomGridViewController().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
@@ -84,7 +84,7 @@ namespace PortfolioManager.Presenter.CustomGrid
         {
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCustomGridObject))
             {
-                GetModel().SetCustomGridItem(PortfolioManagerState, SelectedCustomGridObject);
+                GetModel().ShowSetupParametersWindow(PortfolioManagerState, SelectedCustomGridObject);
             }
         }
 
