@@ -94,9 +94,9 @@ public interface ICurrencyCollectionView : IDispatcherHost {
 public interface IUserCollectionView : IDispatcherHost {
 	void ShowCurrencies();
 
-	void SetUserList(IObjectRepository<UserObject> users);
+	void ShowNewUserWindow(IObjectRepository<UserObject> users);
 
-	void SetUserSource(IModelObjectSource<UserObject> userSource);
+	void ShowEditUserWindow(IModelObjectSource<UserObject> userSource);
 
 	/// <summary>
 	/// Checks the given user against the supplied license information.

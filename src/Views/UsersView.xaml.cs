@@ -64,12 +64,12 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new CurrencysView(), this);
         }
 
-        public void SetUserList(IObjectRepository<UserObject> userList)
+        public void ShowNewUserWindow(IObjectRepository<UserObject> userList)
         {
             DialogHelper.ShowOwnedDialog(() => new NewUserView(userList), this);
         }
 
-        public void SetUserSource(IModelObjectSource<UserObject> user)
+        public void ShowEditUserWindow(IModelObjectSource<UserObject> user)
         {
             DialogHelper.ShowOwnedDialog(() => new EditUserWindow(user), this);
         }

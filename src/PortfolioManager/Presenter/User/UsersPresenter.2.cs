@@ -36,7 +36,7 @@ namespace PortfolioManager.Presenter.User
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedUserObject))
                 {
                     IModelCollection<UserObject, UserObject> userSynchronizer = _UserDataModel.GetNestedUserCollection(SelectedUserObject);
-                    GetModel().SetUserSource(userSynchronizer);
+                    GetModel().ShowEditUserWindow(userSynchronizer);
                     _UserDataModel.GetUnitOfWorkProvider().CommitChanges();
                 }
             });

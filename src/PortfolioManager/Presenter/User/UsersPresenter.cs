@@ -36,7 +36,7 @@ namespace PortfolioManager.Presenter.User
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedUserObject))
                 {
                     IModelCollection<UserObject, UserObject> userSynchronizer = _UserDataModel.GetNestedUserCollection(SelectedUserObject);
-                    GetModel().SetUserSource(userSynchronizer);
+                    GetModel().ShowEditUserWindow(userSynchronizer);
                     _UserDataModel.GetUnitOfWorkProvider().CommitChanges();
                 }
             });
@@ -53,7 +53,7 @@ namespace PortfolioManager.Presenter.User
             _NewUserCommand = new RelayCommand(() =>
             {
                 IModelHolder<UserObject> tuoSynchronizer = _UserDataModel.GetUserObjectSet();
-                GetModel().SetUserList(tuoSynchronizer);
+                GetModel().ShowNewUserWindow(tuoSynchronizer);
                 _UserDataModel.GetUnitOfWorkProvider().CommitChanges();
             });
             
