@@ -5,9 +5,9 @@ using PortfolioManager.DatabaseModel;
 /// </summary>
 public interface IConversionMapLoader : ICollectionView, IDispatcherHost
 {
-    void InitializeFromSource(ViewContext2 context, IObjectRepository<CurrencyConversionMapObject> repository);
+    void ShowNewCurrencyConversionMapWindow(ViewContext2 context, IObjectRepository<CurrencyConversionMapObject> repository);
 
-    void InitializeFromObjectSource(ViewContext2 context, IModelObjectSource<CurrencyConversionMapObject> source);
+    void ShowEditCurrencyConversionMapWindow(ViewContext2 context, IModelObjectSource<CurrencyConversionMapObject> source);
 
-    void InitializeFromStream(ViewContext2 context, ModelKey<CurrencyConversionMapObject> key);
+    void ShowSetupParametersWindow(ViewContext2 context, ModelKey<CurrencyConversionMapObject> key);
 }

@@ -27,11 +27,11 @@ namespace Views
         /// Each dialog is built through a factory and shown owned by this window, so construction
         /// waits until the dialog helper opens it.
         /// </summary>
-        public void InitializeFromSource(ViewContext2 context, IObjectRepository<CurrencyConversionMapObject> inConversionMapObjects) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapWindow(context, inConversionMapObjects), this);
+        public void ShowNewCurrencyConversionMapWindow(ViewContext2 context, IObjectRepository<CurrencyConversionMapObject> inConversionMapObjects) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapWindow(context, inConversionMapObjects), this);
 
-        public void InitializeFromObjectSource(ViewContext2 context, IModelObjectSource<CurrencyConversionMapObject> inConversionMapObject) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapEditor(context, inConversionMapObject), this);
+        public void ShowEditCurrencyConversionMapWindow(ViewContext2 context, IModelObjectSource<CurrencyConversionMapObject> inConversionMapObject) => DialogHelper.ShowOwnedDialog(() => new CurrencyConversionMapEditor(context, inConversionMapObject), this);
 
-        public void InitializeFromStream(ViewContext2 context, ModelKey<CurrencyConversionMapObject> inConversionMapKey) => DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(context, inConversionMapKey), this);
+        public void ShowSetupParametersWindow(ViewContext2 context, ModelKey<CurrencyConversionMapObject> inConversionMapKey) => DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(context, inConversionMapKey), this);
 
         /// <summary>
         /// This is implemented explicitly so the presenter reaches the dispatcher and Close through

@@ -28,7 +28,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
                 // committed afterwards.
                 if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
                 {
-                    GetModel().InitializeFromObjectSource(PortfolioManagerState, Session.GetCurrencyConversionMapProvider().GetNestedMapCollection(SelectedCurrencyConversionMapObject));
+                    GetModel().ShowEditCurrencyConversionMapWindow(PortfolioManagerState, Session.GetCurrencyConversionMapProvider().GetNestedMapCollection(SelectedCurrencyConversionMapObject));
                     Session.GetCurrencyConversionMapProvider().GetUnitOfWorkProvider().CommitChanges();
                 }
             });
@@ -104,7 +104,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
             // The object comes from the provider and is handed straight to the model. Nothing is
             // added to the bound list here.
             var newCurrencyConversionMapObject = Session.GetCurrencyConversionMapProvider().GetMapObjectSet();
-            GetModel().InitializeFromSource(PortfolioManagerState, newCurrencyConversionMapObject);
+            GetModel().ShowNewCurrencyConversionMapWindow(PortfolioManagerState, newCurrencyConversionMapObject);
             Session.GetCurrencyConversionMapProvider().GetUnitOfWorkProvider().CommitChanges();
         }
 
@@ -113,7 +113,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
             // Unlike edit, this path never commits the session after the model call.
             if (ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), SelectedCurrencyConversionMapObject))
             {
-                GetModel().InitializeFromStream(PortfolioManagerState, SelectedCurrencyConversionMapObject);
+                GetModel().ShowSetupParametersWindow(PortfolioManagerState, SelectedCurrencyConversionMapObject);
             }
         }
 
