@@ -120,17 +120,17 @@ public interface ITradeGroupView : ICollectionView, IDispatcherHost {
 }
 
 public interface IAccountView : ICollectionView, IDispatcherHost {
-	void ShowAccountHistory(ViewContext2 context, IObjectRepository<AccountObject> accountCollection);
+	void ShowNewAccountWindow(ViewContext2 context, IObjectRepository<AccountObject> accountCollection);
 
-	void ShowAccountSet(ViewContext2 context, IModelObjectSource<AccountObject> accountSet);
+	void ShowEditAccountWindow(ViewContext2 context, IModelObjectSource<AccountObject> accountSet);
 
-	void ShowAccount(ViewContext2 context, AccountObject account);
+	void ShowAccountTransactions(ViewContext2 context, AccountObject account);
 }
 
 public interface IAccountTransactionView : ICollectionView, IDispatcherHost {
 	void ShowTransactionWindow(ViewContext2 viewContext, IObjectRepository<AccountTransactionObject> repository);
 
-	void ShowBulkTransactionWindow(ViewContext2 viewContext, IModelObjectSource<AccountTransactionObject> source);
+	void ShowEditTransactionWindow(ViewContext2 viewContext, IModelObjectSource<AccountTransactionObject> source);
 }
 
 public interface IBrokerageFormulaView : ICollectionView, IDispatcherHost {

@@ -38,7 +38,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog((() => new NewAccountTransactionWindow(viewContext, repository)), this);
         }
 
-        public void ShowBulkTransactionWindow(ViewContext2 viewContext,
+        public void ShowEditTransactionWindow(ViewContext2 viewContext,
             IModelObjectSource<AccountTransactionObject> source)
         {
             DialogHelper.ShowOwnedDialog((() => new EditAccountTransactionWindow(viewContext, source)), this);

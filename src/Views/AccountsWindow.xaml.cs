@@ -21,17 +21,17 @@ namespace Views
 			return presenter;
 		}
 
-		public void ShowAccountHistory(ViewContext2 context, IObjectRepository<AccountObject> accountCollection)
+		public void ShowNewAccountWindow(ViewContext2 context, IObjectRepository<AccountObject> accountCollection)
 		{
 			DialogHelper.ShowOwnedDialog(() => new NewAccount(context, accountCollection), this);
 		}
 
-		public void ShowAccountSet(ViewContext2 context, IModelObjectSource<AccountObject> accountSet)
+		public void ShowEditAccountWindow(ViewContext2 context, IModelObjectSource<AccountObject> accountSet)
 		{
 			DialogHelper.ShowOwnedDialog(() => new EditAccountWindow(context, accountSet), this);
 		}
 
-		public void ShowAccount(ViewContext2 context, AccountObject account)
+		public void ShowAccountTransactions(ViewContext2 context, AccountObject account)
 		{
 			DialogHelper.ShowOwnedDialog(() => new AccountTransactions(context, account), this);
 		}

@@ -39,7 +39,7 @@ namespace PortfolioManager.Presenter.Account
                 var operation =
                     this.accountTransactionObjectOperations.GetNestedTransactionCollection(
                         this.SelectedAccountTransactionObject);
-                GetModel().ShowBulkTransactionWindow(this.PortfolioManagerState, operation);
+                GetModel().ShowEditTransactionWindow(this.PortfolioManagerState, operation);
                 this.accountTransactionObjectOperations.GetUnitOfWorkProvider().CommitChanges();
             });
             // Deletion first checks the selection and then asks for confirmation; leaving either

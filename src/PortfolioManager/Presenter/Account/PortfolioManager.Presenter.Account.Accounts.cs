@@ -82,7 +82,7 @@ namespace PortfolioManager.Presenter.Account
         private void OnNewAccountCommandExecute()
         {
             var operation = Session.GetAccountListModel().GetAccountObjectSet();
-            GetModel().ShowAccountHistory(this.PortfolioManagerState, operation);
+            GetModel().ShowNewAccountWindow(this.PortfolioManagerState, operation);
             Session.GetAccountListModel().GetUnitOfWorkProvider().CommitChanges();
         }
 
@@ -113,7 +113,7 @@ namespace PortfolioManager.Presenter.Account
                 return;
             var operation =
                 Session.GetAccountListModel().GetNestedAccountCollection(this.SelectedAccountObject);
-            GetModel().ShowAccountSet(this.PortfolioManagerState, operation);
+            GetModel().ShowEditAccountWindow(this.PortfolioManagerState, operation);
             Session.GetAccountListModel().GetUnitOfWorkProvider().CommitChanges();
         }
 
@@ -124,7 +124,7 @@ namespace PortfolioManager.Presenter.Account
         {
             if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAccountObject))
                 return;
-            GetModel().ShowAccount(this.PortfolioManagerState, this.SelectedAccountObject);
+            GetModel().ShowAccountTransactions(this.PortfolioManagerState, this.SelectedAccountObject);
         }
 
         private string GetSelectedAccountObjectPropertyName()
