@@ -134,15 +134,15 @@ public interface IAccountTransactionView : ICollectionView, IDispatcherHost {
 }
 
 public interface IBrokerageFormulaView : ICollectionView, IDispatcherHost {
-	void ShowFormulaEditor(ViewContext2 viewContext, IObjectRepository<BrokerageFormulaObject> repository);
+	void ShowNewBrokerageFormulaWindow(ViewContext2 viewContext, IObjectRepository<BrokerageFormulaObject> repository);
 
-	void ShowShareMarginEditor(ViewContext2 viewContext, IModelObjectSource<BrokerageFormulaObject> shareMargins);
+	void ShowEditBrokerageFormulaWindow(ViewContext2 viewContext, IModelObjectSource<BrokerageFormulaObject> shareMargins);
 
-	void ShowBrokerageEditor(ViewContext2 viewContext, ModelKey<BrokerageFormulaObject> key);
+	void ShowSetupParametersWindow(ViewContext2 viewContext, ModelKey<BrokerageFormulaObject> key);
 
 	void ShowErrors(PortfolioManager.Util.Errors errors);
 
-	void ShowTrades(IEnumerable<OperationOutcome> items);
+	void ShowMessages(IEnumerable<OperationOutcome> items);
 
 	bool ShowSaveFileDialog(string title, string fileName, out string filePath);
 

@@ -33,18 +33,18 @@ namespace Views
 
         #region Editors
 
-        public void ShowFormulaEditor(ViewContext2 viewContext, IObjectRepository<BrokerageFormulaObject> repository)
+        public void ShowNewBrokerageFormulaWindow(ViewContext2 viewContext, IObjectRepository<BrokerageFormulaObject> repository)
         {
             // Each dialog is created through a factory lambda and owned by this window.
             DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow(viewContext, repository), this);
         }
 
-        public void ShowShareMarginEditor(ViewContext2 viewContext, IModelObjectSource<BrokerageFormulaObject> shareMargins)
+        public void ShowEditBrokerageFormulaWindow(ViewContext2 viewContext, IModelObjectSource<BrokerageFormulaObject> shareMargins)
         {
             DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow2(viewContext, shareMargins), this);
         }
 
-        public void ShowBrokerageEditor(ViewContext2 viewContext, ModelKey<BrokerageFormulaObject> key)
+        public void ShowSetupParametersWindow(ViewContext2 viewContext, ModelKey<BrokerageFormulaObject> key)
         {
             DialogHelper.ShowOwnedDialog(() => new ObjectEditorWindow(viewContext, key), this);
         }
@@ -58,7 +58,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new ErrorsView2(errors), this);
         }
 
-        public void ShowTrades(IEnumerable<OperationOutcome> items)
+        public void ShowMessages(IEnumerable<OperationOutcome> items)
         {
             DialogHelper.ShowOwnedDialog(() => new StatusReportWindow(items), this);
         }

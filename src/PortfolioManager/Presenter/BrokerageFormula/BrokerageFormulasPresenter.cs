@@ -34,7 +34,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                 // Creates the new formula before the editor opens, so the session is committed
                 // even if the editor is dismissed.
                 IModelHolder<BrokerageFormulaObject> brokerageFormulaHolder = this.Session.GetBrokerageFormulaQueries().GetFormulaObjectSet();
-                this.GetModel().ShowFormulaEditor(this.PortfolioManagerState, brokerageFormulaHolder);
+                this.GetModel().ShowNewBrokerageFormulaWindow(this.PortfolioManagerState, brokerageFormulaHolder);
                 this.Session.GetBrokerageFormulaQueries().GetUnitOfWorkProvider().CommitChanges();
             });
             this.editBrokerageFormulaCommand = new RelayCommand(this.EditSelectedBrokerageFormula);
@@ -152,7 +152,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
             if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedBrokerageFormulaObject))
             {
                 IModelCollection<BrokerageFormulaObject, BrokerageFormulaObject> editableBrokerageFormula = this.Session.GetBrokerageFormulaQueries().GetNestedFormulaCollection(this.SelectedBrokerageFormulaObject);
-                this.GetModel().ShowShareMarginEditor(this.PortfolioManagerState, editableBrokerageFormula);
+                this.GetModel().ShowEditBrokerageFormulaWindow(this.PortfolioManagerState, editableBrokerageFormula);
                 this.Session.GetBrokerageFormulaQueries().GetUnitOfWorkProvider().CommitChanges();
             }
         }
@@ -174,7 +174,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
         {
             if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedBrokerageFormulaObject))
             {
-                this.GetModel().ShowBrokerageEditor(this.PortfolioManagerState, this.SelectedBrokerageFormulaObject.TypeSafeBrokerageFormulaObjectID);
+                this.GetModel().ShowSetupParametersWindow(this.PortfolioManagerState, this.SelectedBrokerageFormulaObject.TypeSafeBrokerageFormulaObjectID);
             }
         }
 
@@ -200,7 +200,7 @@ namespace PortfolioManager.Presenter.BrokerageFormula
                         {
                             if (outcomes.Any())
                             {
-                                this.GetModel().ShowTrades(outcomes);
+                                this.GetModel().ShowMessages(outcomes);
                             }
                         });
 
