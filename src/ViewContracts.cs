@@ -158,7 +158,7 @@ public interface IJournalView : ICollectionView, IDispatcherHost {
 public interface IAlertView : ICollectionView, IDispatcherHost {
 	void ShowAlertWindow(ViewContext2 context, IModelHolder<AlertObject> alerts);
 
-	void ShowAlertSet(ViewContext2 context, IModelCollection<AlertObject, AlertObject> alertSource);
+	void ShowEditAlertWindow(ViewContext2 context, IModelCollection<AlertObject, AlertObject> alertSource);
 
 	void OpenSetupAlertParametersView(ViewContext2 context, AlertObject alert);
 }

@@ -30,7 +30,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog(new Func<Window>(() => new global::AlertWindow(context, alerts)), this);
         }
 
-        public void ShowAlertSet(ViewContext2 context, IModelCollection<AlertObject, AlertObject> alertSource)
+        public void ShowEditAlertWindow(ViewContext2 context, IModelCollection<AlertObject, AlertObject> alertSource)
         {
             DialogHelper.ShowOwnedDialog(new Func<Window>(() => new EditAlertWindow(context, alertSource)), this);
         }

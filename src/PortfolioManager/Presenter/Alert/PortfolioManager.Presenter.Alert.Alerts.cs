@@ -112,7 +112,7 @@ namespace PortfolioManager.Presenter.Alert
             if (!ValidationHelper.ValidateRecord(GetModel().GetSelectionState(), this.SelectedAlertObject))
                 return;
             var operation = Session.GetAlertSource().GetNestedAlertCollection(this.SelectedAlertObject);
-            GetModel().ShowAlertSet(this.PortfolioManagerState, operation);
+            GetModel().ShowEditAlertWindow(this.PortfolioManagerState, operation);
             Session.GetAlertSource().GetUnitOfWorkProvider().CommitChanges();
         }
 
