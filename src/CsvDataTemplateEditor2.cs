@@ -232,7 +232,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
         // The columns view comes from this template's column collection, so the source-column
         // dialog works on the same columns.
         var columnsView = this.GetColumnCollection().GetColumnObjectSet();
-        this.GetModel().ShowSourceColumns(this.PortfolioManagerState, columnsView);
+        this.GetModel().ShowNewCsvDataColumnWindow(this.PortfolioManagerState, columnsView);
     }
 
     /// <summary>
@@ -247,7 +247,7 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
             // The references are loaded only for the selected column, on demand, each time the
             // edit command runs.
             var columnReferences = this.GetColumnCollection().GetNestedColumnCollection(this.SelectedCsvDataColumnObject);
-            this.GetModel().ShowMappingColumns(this.PortfolioManagerState, columnReferences);
+            this.GetModel().ShowEditCsvDataColumnWindow(this.PortfolioManagerState, columnReferences);
         }
     }
 }

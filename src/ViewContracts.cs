@@ -38,9 +38,9 @@ public interface CsvImportWizardModel : IStringSetting, ICollectionView, IDispat
 }
 
 public interface ICsvColumnView : ICollectionView, IDispatcherHost {
-	void ShowSourceColumns(ViewContext2 context, IObjectRepository<CsvDataColumnObject> source);
+	void ShowNewCsvDataColumnWindow(ViewContext2 context, IObjectRepository<CsvDataColumnObject> source);
 
-	void ShowMappingColumns(ViewContext2 context, IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> mapping);
+	void ShowEditCsvDataColumnWindow(ViewContext2 context, IObjectCollection<CsvDataColumnObject, CsvDataColumnObject> mapping);
 }
 
 public interface IEditorView : ICsvColumnView, ICollectionView, IDispatcherHost {

@@ -3,12 +3,12 @@ namespace Views {
         protected ImportColumnDialogBase() {
             InitializeComponent();
         }
-        public void ShowSourceColumns(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.ImportTransaction.CsvDataColumnObject> source) {
+        public void ShowNewCsvDataColumnWindow(ViewContext2 context, IObjectRepository<PortfolioManager.DatabaseModel.ImportTransaction.CsvDataColumnObject> source) {
             // The window is built by a factory so that the helper creates it and shows it as owned
             // by this dialog.
             DialogHelper.ShowOwnedDialog(() => new NewCsvDataColumnWindow(context, source), this);
         }
-        public void ShowMappingColumns(ViewContext2 context, IObjectCollection<PortfolioManager.DatabaseModel.ImportTransaction.CsvDataColumnObject, PortfolioManager.DatabaseModel.ImportTransaction.CsvDataColumnObject> mapping) {
+        public void ShowEditCsvDataColumnWindow(ViewContext2 context, IObjectCollection<PortfolioManager.DatabaseModel.ImportTransaction.CsvDataColumnObject, PortfolioManager.DatabaseModel.ImportTransaction.CsvDataColumnObject> mapping) {
             DialogHelper.ShowOwnedDialog(() => new CsvDataColumnEditWindow(context, mapping), this);
         }
         /// <summary>
