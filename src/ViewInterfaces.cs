@@ -66,7 +66,7 @@ public interface ITradeGroupView2 : ICollectionView, IDispatcherHost {
 }
 
 /// <summary>
-/// TryResolveName and TryOpenFileName return false when nothing is found. The result is then left
+/// ShowSaveFileDialog and ShowOpenFileDialog return false when nothing is found. The result is then left
 /// to the out-parameter rules.
 /// </summary>
 public interface IImportErrorView : ICollectionView, IDispatcherHost {
@@ -80,9 +80,9 @@ public interface IImportErrorView : ICollectionView, IDispatcherHost {
 
 	void ShowMessages(IEnumerable<OperationOutcome> outcomes);
 
-	bool TryResolveName(string first, string second, out string result);
+	bool ShowSaveFileDialog(string title, string fileName, out string filePath);
 
-	bool TryOpenFileName(string name, out string result);
+	bool ShowOpenFileDialog(string title, out string filePath);
 }
 
 public interface ICurrencyCollectionView : IDispatcherHost {

@@ -58,7 +58,7 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new StatusReportWindow(rows), this);
         }
 
-        public bool TryResolveName(string title, string fileName, out string outputFileName)
+        public bool ShowSaveFileDialog(string title, string fileName, out string outputFileName)
         {
             SaveFileDialog dialog = new SaveFileDialog();
             dialog.Title = title;
@@ -78,7 +78,7 @@ namespace Views
             return false;
         }
 
-        public bool TryOpenFileName(string title, out string outputFileName)
+        public bool ShowOpenFileDialog(string title, out string outputFileName)
         {
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Title = title;

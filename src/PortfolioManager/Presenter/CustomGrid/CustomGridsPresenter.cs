@@ -93,7 +93,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             string path;
             // Nothing happens unless the user picks a file; the path is valid only when this
             // returns true.
-            if (GetModel().TryOpenFileName(Strings.CustomGrid, out path))
+            if (GetModel().ShowOpenFileDialog(Strings.CustomGrid, out path))
             {
                 // ReadAllText is not wrapped here, so a missing or locked file throws out of the
                 // command.
@@ -127,7 +127,7 @@ namespace PortfolioManager.Presenter.CustomGrid
                 // "Equities" gives "Equities" plus that suffix.
                 string initialFileName = SelectedCustomGridObject.Name + Strings.Json;
                 string filename;
-                if (GetModel().TryResolveName(Strings.CustomGrid, initialFileName, out filename))
+                if (GetModel().ShowSaveFileDialog(Strings.CustomGrid, initialFileName, out filename))
                 {
                     // WriteAllText creates the file or overwrites an existing one with the same
                     // name.
