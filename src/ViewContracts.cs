@@ -136,7 +136,7 @@ public interface IAccountTransactionView : ICollectionView, IDispatcherHost {
 public interface IBrokerageFormulaView : ICollectionView, IDispatcherHost {
 	void ShowNewBrokerageFormulaWindow(ViewContext2 viewContext, IObjectRepository<BrokerageFormulaObject> repository);
 
-	void ShowEditBrokerageFormulaWindow(ViewContext2 viewContext, IModelObjectSource<BrokerageFormulaObject> shareMargins);
+	void ShowEditBrokerageFormulaWindow(ViewContext2 viewContext, IModelObjectSource<BrokerageFormulaObject> source);
 
 	void ShowSetupParametersWindow(ViewContext2 viewContext, ModelKey<BrokerageFormulaObject> key);
 

@@ -39,9 +39,9 @@ namespace Views
             DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow(viewContext, repository), this);
         }
 
-        public void ShowEditBrokerageFormulaWindow(ViewContext2 viewContext, IModelObjectSource<BrokerageFormulaObject> shareMargins)
+        public void ShowEditBrokerageFormulaWindow(ViewContext2 viewContext, IModelObjectSource<BrokerageFormulaObject> source)
         {
-            DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow2(viewContext, shareMargins), this);
+            DialogHelper.ShowOwnedDialog(() => new BrokerageFormulaWindow2(viewContext, source), this);
         }
 
         public void ShowSetupParametersWindow(ViewContext2 viewContext, ModelKey<BrokerageFormulaObject> key)
