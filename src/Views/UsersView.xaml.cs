@@ -18,7 +18,7 @@ namespace Views
         /// The presenter is built once here and lives as long as the window; it is also the
         /// DataContext.
         /// </summary>
-        private readonly UsersPresenter _testPresenter;
+        private readonly UsersPresenter _presenter;
 
         public UsersView(LicenseInfo licenseInfo)
         {
@@ -26,17 +26,17 @@ namespace Views
 
             // The presenter must exist before DataContext is set, since GetPresenter returns this
             // field.
-            _testPresenter = new UsersPresenter(this, licenseInfo);
+            _presenter = new UsersPresenter(this, licenseInfo);
             DataContext = GetPresenter();
         }
 
         public UsersPresenter GetPresenter()
         {
-            return _testPresenter;
+            return _presenter;
         }
 
 
-        private void FrmTest_OnLoaded(object sender, RoutedEventArgs e)
+        private void CloseSplash_OnLoaded(object sender, RoutedEventArgs e)
         {
             if (DXSplashScreen.IsActive)
             {
@@ -48,7 +48,7 @@ namespace Views
         /// Despite the button name, this opens the application settings window, not a new-user
         /// dialog.
         /// </summary>
-        private void AddUserButton_OnItemClick(object sender, ItemClickEventArgs e)
+        private void OpenAppSettings_OnItemClick(object sender, ItemClickEventArgs e)
         {
             DialogHelper.ShowOwnedDialog(() => new AppSettingsWindow(), this);
         }
@@ -91,7 +91,7 @@ namespace Views
             return false;
         }
 
-        private void SaveLog_Click(object sender, ItemClickEventArgs e)
+        private void OpenLog_Click(object sender, ItemClickEventArgs e)
         {
             // The path is checked first so a missing file shows an error box instead of a failed
             // shell launch.
