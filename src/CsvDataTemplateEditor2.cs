@@ -225,23 +225,23 @@ public abstract class CsvDataTemplateEditor2<T0> : PortfolioViewModelBase<T0>
     }
 
     /// <summary>
-    /// Shows the source columns.
+    /// Opens the new-column window over the template's columns.
     /// </summary>
     private void ExecuteNewCsvDataColumn()
     {
-        // The columns view comes from this template's column collection, so the source-column
+        // The columns view comes from this template's column collection, so the new-column
         // dialog works on the same columns.
         var columnsView = this.GetColumnCollection().GetColumnObjectSet();
         this.GetModel().ShowNewCsvDataColumnWindow(this.PortfolioManagerState, columnsView);
     }
 
     /// <summary>
-    /// Shows the mapping of the selected column.
+    /// Opens the edit window of the selected column.
     /// </summary>
     private void ExecuteEditCsvDataColumn()
     {
         // Editing requires a column to be selected and to pass the record check; otherwise no
-        // mapping dialog opens.
+        // edit dialog opens.
         if (ValidationHelper.ValidateRecord(this.GetModel().GetSelectionState(), this.SelectedCsvDataColumnObject))
         {
             // The references are loaded only for the selected column, on demand, each time the

@@ -1,7 +1,7 @@
 using PortfolioManager.DatabaseModel;
 
 /// <summary>
-/// Collection view of conversion maps, filled from a repository, a source or a key.
+/// Collection view of conversion maps: opens the new, edit and setup-parameters windows.
 /// </summary>
 public interface IConversionMapLoader : ICollectionView, IDispatcherHost
 {

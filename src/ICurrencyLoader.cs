@@ -1,7 +1,7 @@
 using PortfolioManager.DatabaseModel;
 
 /// <summary>
-/// Fills a repository with currency objects.
+/// Opens the new-currency window over a repository of currency objects.
 /// </summary>
 public interface ICurrencyLoader : IDispatcherHost
 {
