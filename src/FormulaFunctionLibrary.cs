@@ -79,7 +79,7 @@ internal sealed partial class FormulaFunctionLibrary : RegexMatcher
         // The stored index is read for every call, but it is only used in global mode. Otherwise
         // it is reset to 0.
         double lastIndex = ValueConverter2.ToInteger(matcher.Get(lastIndexName));
-        bool global = matcher.GetIsActive();
+        bool global = matcher.GetGlobal();
 
         // This one name matches at once with an empty first element, no matter what the input is.
         if (matcher.GetName() == StringResolver.GetString(-997467699))

@@ -95,9 +95,9 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 		}
 		regex.SetCode(flagText);
 		regex.SetName(name);
-		regex.DefineProperty(StringResolver.GetString(-997467706), regex.GetIsActive(), false, false, false);
-		regex.DefineProperty(StringResolver.GetString(-997467723), regex.GetIsVisible(), false, false, false);
-		regex.DefineProperty(StringResolver.GetString(-997467740), regex.GetIsEnabled(), false, false, false);
+		regex.DefineProperty(StringResolver.GetString(-997467706), regex.GetGlobal(), false, false, false);
+		regex.DefineProperty(StringResolver.GetString(-997467723), regex.GetIgnoreCase(), false, false, false);
+		regex.DefineProperty(StringResolver.GetString(-997467740), regex.GetMultiline(), false, false, false);
 		regex.DefineProperty(StringResolver.GetString(-997467756), regex.GetName(), false, false, false);
 		// Four properties are read-only; this one is defined writable and starts at zero.
 		regex.DefineProperty(StringResolver.GetString(-997467773), 0, true, false, false);
@@ -159,9 +159,9 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 		}
 		regex.SetCode(flags);
 		regex.SetName(string.IsNullOrEmpty(pattern) ? StringResolver.GetString(-997467699) : pattern);
-		regex.DefineProperty(StringResolver.GetString(-997467706), regex.GetIsActive(), false, false, false);
-		regex.DefineProperty(StringResolver.GetString(-997467723), regex.GetIsVisible(), false, false, false);
-		regex.DefineProperty(StringResolver.GetString(-997467740), regex.GetIsEnabled(), false, false, false);
+		regex.DefineProperty(StringResolver.GetString(-997467706), regex.GetGlobal(), false, false, false);
+		regex.DefineProperty(StringResolver.GetString(-997467723), regex.GetIgnoreCase(), false, false, false);
+		regex.DefineProperty(StringResolver.GetString(-997467740), regex.GetMultiline(), false, false, false);
 		regex.DefineProperty(StringResolver.GetString(-997467756), regex.GetName(), false, false, false);
 		regex.DefineProperty(StringResolver.GetString(-997467773), 0, true, false, false);
 		return regex;
@@ -178,27 +178,27 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 			char c = flags[num];
 			if (c == 'g')
 			{
-				if (regex.GetIsActive())
+				if (regex.GetGlobal())
 				{
 					throw new ValidationFailedException(GetEngine().GetSyntaxError());
 				}
-				regex.SetIsActive(true);
+				regex.SetGlobal(true);
 			}
 			else if (c == 'i')
 			{
-				if (regex.GetIsVisible())
+				if (regex.GetIgnoreCase())
 				{
 					throw new ValidationFailedException(GetEngine().GetSyntaxError());
 				}
-				regex.SetIsVisible(true);
+				regex.SetIgnoreCase(true);
 			}
 			else if (c == 'm')
 			{
-				if (regex.GetIsEnabled())
+				if (regex.GetMultiline())
 				{
 					throw new ValidationFailedException(GetEngine().GetSyntaxError());
 				}
-				regex.SetIsEnabled(true);
+				regex.SetMultiline(true);
 			}
 			else
 			{
@@ -207,11 +207,11 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 		}
 		RegexOptions regexOptions = RegexOptions.ECMAScript;
 		// The g flag only sets a state bit and adds no RegexOptions.
-		if (regex.GetIsEnabled())
+		if (regex.GetMultiline())
 		{
 			regexOptions |= RegexOptions.Multiline;
 		}
-		if (regex.GetIsVisible())
+		if (regex.GetIgnoreCase())
 		{
 			regexOptions |= RegexOptions.IgnoreCase;
 		}

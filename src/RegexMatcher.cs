@@ -10,9 +10,9 @@ internal class RegexMatcher : ScriptObject
     private Regex regex;
     private string name;
     private string code;
-    private bool isActive;
-    private bool isVisible;
-    private bool isEnabled;
+    private bool global;
+    private bool ignoreCase;
+    private bool multiline;
 
     public override string Label
     {
@@ -45,34 +45,34 @@ internal class RegexMatcher : ScriptObject
         code = value;
     }
 
-    public bool GetIsActive()
+    public bool GetGlobal()
     {
-        return isActive;
+        return global;
     }
 
-    public void SetIsActive(bool value)
+    public void SetGlobal(bool value)
     {
-        isActive = value;
+        global = value;
     }
 
-    public bool GetIsVisible()
+    public bool GetIgnoreCase()
     {
-        return isVisible;
+        return ignoreCase;
     }
 
-    public void SetIsVisible(bool value)
+    public void SetIgnoreCase(bool value)
     {
-        isVisible = value;
+        ignoreCase = value;
     }
 
-    public bool GetIsEnabled()
+    public bool GetMultiline()
     {
-        return isEnabled;
+        return multiline;
     }
 
-    public void SetIsEnabled(bool value)
+    public void SetMultiline(bool value)
     {
-        isEnabled = value;
+        multiline = value;
     }
 
     /// <summary>
