@@ -47,12 +47,12 @@ internal sealed partial class FormulaFunctionLibrary : RegexMatcher
         var secondFlag = StringResolver.GetString(-997466607);
         var thirdFlag = StringResolver.GetString(-997466615);
 
-        // Output is the name between delimiters, then each flag that appears in the code, always
-        // in this set order whatever order the code had.
-        return delimiter + matcher.GetName() + delimiter
-            + (matcher.GetCode().Contains(firstFlag) ? firstFlag : string.Empty)
-            + (matcher.GetCode().Contains(secondFlag) ? secondFlag : string.Empty)
-            + (matcher.GetCode().Contains(thirdFlag) ? thirdFlag : string.Empty);
+        // Output is the source between delimiters, then each flag that appears in the flags, always
+        // in this set order whatever order the flags had.
+        return delimiter + matcher.GetSource() + delimiter
+            + (matcher.GetFlags().Contains(firstFlag) ? firstFlag : string.Empty)
+            + (matcher.GetFlags().Contains(secondFlag) ? secondFlag : string.Empty)
+            + (matcher.GetFlags().Contains(thirdFlag) ? thirdFlag : string.Empty);
     }
 
     private FormulaValue Test(FormulaValue thisObject, FormulaValue[] arguments)
@@ -81,8 +81,8 @@ internal sealed partial class FormulaFunctionLibrary : RegexMatcher
         double lastIndex = ValueConverter2.ToInteger(matcher.Get(lastIndexName));
         bool global = matcher.GetGlobal();
 
-        // This one name matches at once with an empty first element, no matter what the input is.
-        if (matcher.GetName() == StringResolver.GetString(-997467699))
+        // This one source matches at once with an empty first element, no matter what the input is.
+        if (matcher.GetSource() == StringResolver.GetString(-997467699))
         {
             ScriptObject emptyResult = InitializeResultArray(GetEngine().GetArrayConstructor().Resolve(ArrayExtensions.Empty), input, 1, 0);
             emptyResult.DefineOwnProperty(0u, new BindingBase(string.Empty, true, true, true), true);

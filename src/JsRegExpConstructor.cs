@@ -93,12 +93,12 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 		{
 			name = StringResolver.GetString(-997467699);
 		}
-		regex.SetCode(flagText);
-		regex.SetName(name);
+		regex.SetFlags(flagText);
+		regex.SetSource(name);
 		regex.DefineProperty(StringResolver.GetString(-997467706), regex.GetGlobal(), false, false, false);
 		regex.DefineProperty(StringResolver.GetString(-997467723), regex.GetIgnoreCase(), false, false, false);
 		regex.DefineProperty(StringResolver.GetString(-997467740), regex.GetMultiline(), false, false, false);
-		regex.DefineProperty(StringResolver.GetString(-997467756), regex.GetName(), false, false, false);
+		regex.DefineProperty(StringResolver.GetString(-997467756), regex.GetSource(), false, false, false);
 		// Four properties are read-only; this one is defined writable and starts at zero.
 		regex.DefineProperty(StringResolver.GetString(-997467773), 0, true, false, false);
 		return regex;
@@ -157,12 +157,12 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 		{
 			throw new ValidationFailedException(GetEngine().GetSyntaxError(), ex.Message);
 		}
-		regex.SetCode(flags);
-		regex.SetName(string.IsNullOrEmpty(pattern) ? StringResolver.GetString(-997467699) : pattern);
+		regex.SetFlags(flags);
+		regex.SetSource(string.IsNullOrEmpty(pattern) ? StringResolver.GetString(-997467699) : pattern);
 		regex.DefineProperty(StringResolver.GetString(-997467706), regex.GetGlobal(), false, false, false);
 		regex.DefineProperty(StringResolver.GetString(-997467723), regex.GetIgnoreCase(), false, false, false);
 		regex.DefineProperty(StringResolver.GetString(-997467740), regex.GetMultiline(), false, false, false);
-		regex.DefineProperty(StringResolver.GetString(-997467756), regex.GetName(), false, false, false);
+		regex.DefineProperty(StringResolver.GetString(-997467756), regex.GetSource(), false, false, false);
 		regex.DefineProperty(StringResolver.GetString(-997467773), 0, true, false, false);
 		return regex;
 	}

@@ -8,8 +8,8 @@ internal class RegexMatcher : ScriptObject
     }
 
     private Regex regex;
-    private string name;
-    private string code;
+    private string source;
+    private string flags;
     private bool global;
     private bool ignoreCase;
     private bool multiline;
@@ -25,24 +25,24 @@ internal class RegexMatcher : ScriptObject
         set { regex = value; }
     }
 
-    public string GetName()
+    public string GetSource()
     {
-        return name;
+        return source;
     }
 
-    public void SetName(string value)
+    public void SetSource(string value)
     {
-        name = value;
+        source = value;
     }
 
-    public string GetCode()
+    public string GetFlags()
     {
-        return code;
+        return flags;
     }
 
-    public void SetCode(string value)
+    public void SetFlags(string value)
     {
-        code = value;
+        flags = value;
     }
 
     public bool GetGlobal()
