@@ -19,7 +19,7 @@ public interface IObservableObject : INotifyPropertyChanged, IEventSenderOverrid
 
     bool SetProperty<PropertyT, AnonymousT>(ref PropertyT field, PropertyT value, Func<string> propertyNameGetter, AnonymousT anonymous);
 
-    bool SetProperty2<T>(Func<T> getter, Action<T> setter, T value, string propertyName);
+    bool SetPropertyWithAccessors<T>(Func<T> getter, Action<T> setter, T value, string propertyName);
 
     bool SetProperty<PropertyT, AnonymousT>(Func<PropertyT> getter, Action<PropertyT> setter, PropertyT value, Func<string> propertyNameGetter, AnonymousT anonymous);
 

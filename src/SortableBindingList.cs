@@ -1006,7 +1006,7 @@ public sealed class SortableBindingList<T> : IndexedList<T>, IBindingList, IList
         return observableModel.SetPropertyWithNameProvider(ref field, value, nameProvider, property);
     }
 
-    public bool SetProperty2<PropertyT>(Func<PropertyT> getter, Action<PropertyT> setter, PropertyT value, string propertyName)
+    public bool SetPropertyWithAccessors<PropertyT>(Func<PropertyT> getter, Action<PropertyT> setter, PropertyT value, string propertyName)
     {
         return observableModel.SetPropertyWithAccessors(getter, setter, value, propertyName);
     }

@@ -71,7 +71,7 @@
             /// For values that live outside a field: the getter and setter stand in for the ref
             /// field.
             /// </summary>
-            public bool SetProperty2<T>(
+            public bool SetPropertyWithAccessors<T>(
                 Func<T> propertyGetter,
                 Action<T> propertySetter,
                 T newValue,

@@ -127,7 +127,7 @@ namespace Views
             return observableModel.SetPropertyWithNameProvider(ref field, value, propertyNameGetter, anonymous);
         }
 
-        public bool SetProperty2<T>(Func<T> getter, Action<T> setter, T value, string propertyName)
+        public bool SetPropertyWithAccessors<T>(Func<T> getter, Action<T> setter, T value, string propertyName)
         {
             return observableModel.SetPropertyWithAccessors(getter, setter, value, propertyName);
         }

@@ -45,7 +45,7 @@ namespace Views
             return _eventSenderHelper.SetPropertyWithNameProvider(ref oldValue, newValue, propertyName, anonymousArgumentType);
         }
 
-        public Boolean SetProperty2<T>(Func<T> getMethod, Action<T> setMethod, T newValue, string propertyName)
+        public Boolean SetPropertyWithAccessors<T>(Func<T> getMethod, Action<T> setMethod, T newValue, string propertyName)
         {
             return _eventSenderHelper.SetPropertyWithAccessors(getMethod, setMethod, newValue, propertyName);
         }

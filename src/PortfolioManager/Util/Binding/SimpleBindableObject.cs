@@ -107,7 +107,7 @@ namespace PortfolioManager.Util.Binding
     /// <param name="newValue">The new value for the field.</param>
     /// <param name="propertyNameExpression">The property name</param>
     /// <returns><c>true</c>, if the change event is raised and the backing field was changed; otherwise <c>false</c>.</returns>
-    public bool SetProperty2<T>(Func<T> fieldSelector, Action<T> fieldSetter, T newValue, string propertyNameExpression)
+    public bool SetPropertyWithAccessors<T>(Func<T> fieldSelector, Action<T> fieldSetter, T newValue, string propertyNameExpression)
     {
       // For values not held in a field of this object, such as a property of a wrapped model.
       return _observableModel.SetPropertyWithAccessors(fieldSelector, fieldSetter, newValue, propertyNameExpression);
