@@ -15,7 +15,7 @@ public interface IObservableObject : INotifyPropertyChanged, IEventSenderOverrid
     /// <summary>
     /// The SetProperty variants return true when the value changed and the change was raised.
     /// </summary>
-    bool SetProperty3<T>(ref T field, T value, string propertyName);
+    bool SetProperty<T>(ref T field, T value, string propertyName);
 
     bool SetProperty<PropertyT, AnonymousT>(ref PropertyT field, PropertyT value, Func<string> propertyNameGetter, AnonymousT anonymous);
 

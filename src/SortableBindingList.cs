@@ -996,7 +996,7 @@ public sealed class SortableBindingList<T> : IndexedList<T>, IBindingList, IList
         observableModel.RegisterDependency(tree, dependentProperty, property);
     }
 
-    public bool SetProperty3<PropertyT>(ref PropertyT field, PropertyT value, string propertyName)
+    public bool SetProperty<PropertyT>(ref PropertyT field, PropertyT value, string propertyName)
     {
         return observableModel.SetProperty(ref field, value, propertyName);
     }

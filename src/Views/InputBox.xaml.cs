@@ -19,7 +19,7 @@ namespace Views {
 		}
 
 		public string Message => message;
-		public string Input { get => input; set => this.SetProperty3(ref input, value, nameof(Input)); }
+		public string Input { get => input; set => this.SetProperty(ref input, value, nameof(Input)); }
 		public bool CancelClicked { get; private set; }
 
 		private void okButton_Click(object sender, RoutedEventArgs e) {

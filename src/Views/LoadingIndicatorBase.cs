@@ -49,7 +49,7 @@
             /// <summary>
             /// Returns the model's result, which callers use to tell whether the value changed.
             /// </summary>
-            public bool SetProperty3<T>(ref T fieldReference, T newValue, string propertyName)
+            public bool SetProperty<T>(ref T fieldReference, T newValue, string propertyName)
             {
                 return this.observableModel.SetProperty(ref fieldReference, newValue, propertyName);
             }

@@ -27,7 +27,7 @@ namespace Views
         public string LoadingMessage
         {
             get { return loadingMessage; }
-            set { SetProperty3(ref loadingMessage, value, nameof(LoadingMessage)); }
+            set { SetProperty(ref loadingMessage, value, nameof(LoadingMessage)); }
         }
     }
 }

@@ -117,7 +117,7 @@ namespace Views
             observableModel.RegisterDependency(tree, dependentProperty, property);
         }
 
-        public bool SetProperty3<T>(ref T field, T value, string propertyName)
+        public bool SetProperty<T>(ref T field, T value, string propertyName)
         {
             return observableModel.SetProperty(ref field, value, propertyName);
         }

@@ -67,13 +67,13 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
         public IncludeObject SelectedIncludeObject
         {
             get { return selectedIncludeObject; }
-            set { SetProperty3(ref selectedIncludeObject, value, nameof(SelectedIncludeObject)); }
+            set { SetProperty(ref selectedIncludeObject, value, nameof(SelectedIncludeObject)); }
         }
 
         public ParameterObject SelectedParameterObject
         {
             get { return selectedParameterObject; }
-            set { SetProperty3(ref selectedParameterObject, value, nameof(SelectedParameterObject)); }
+            set { SetProperty(ref selectedParameterObject, value, nameof(SelectedParameterObject)); }
         }
 
         public IReadOnlyList<BaseDomainEntry> BaseDomainEntries => DomainCatalog.GetInstance().GetBaseEntries();
@@ -81,31 +81,31 @@ using PortfolioManager.Validation.Validator.DatabaseModel.Formula;
         public BaseDomainEntry SelectedBaseDomainEntry
         {
             get { return selectedBaseDomainEntry; }
-            set { SetProperty3(ref selectedBaseDomainEntry, value, nameof(SelectedBaseDomainEntry)); }
+            set { SetProperty(ref selectedBaseDomainEntry, value, nameof(SelectedBaseDomainEntry)); }
         }
 
         public IReadOnlyList<DomainEntryBase> CompatibleDomainEntries
         {
             get { return compatibleDomainEntries; }
-            set { SetProperty3(ref compatibleDomainEntries, value, nameof(CompatibleDomainEntries)); }
+            set { SetProperty(ref compatibleDomainEntries, value, nameof(CompatibleDomainEntries)); }
         }
 
         public DomainEntryBase SelectedCompatibleDomainEntry
         {
             get { return selectedCompatibleDomainEntry; }
-            set { SetProperty3(ref selectedCompatibleDomainEntry, value, nameof(SelectedCompatibleDomainEntry)); }
+            set { SetProperty(ref selectedCompatibleDomainEntry, value, nameof(SelectedCompatibleDomainEntry)); }
         }
 
         public IReadOnlyCollection<VariableEntryBase> SelectedCompatibleDomainEntryVariables
         {
             get { return selectedCompatibleDomainEntryVariables; }
-            set { SetProperty3(ref selectedCompatibleDomainEntryVariables, value, nameof(SelectedCompatibleDomainEntryVariables)); }
+            set { SetProperty(ref selectedCompatibleDomainEntryVariables, value, nameof(SelectedCompatibleDomainEntryVariables)); }
         }
 
         public VariableEntryBase SelectedDomainEntryVariable
         {
             get { return selectedDomainEntryVariable; }
-            set { SetProperty3(ref selectedDomainEntryVariable, value, nameof(SelectedDomainEntryVariable)); }
+            set { SetProperty(ref selectedDomainEntryVariable, value, nameof(SelectedDomainEntryVariable)); }
         }
 
         private IEnumerable<string> ParameterNames => ParameterObjects.Select(p => p.Name);

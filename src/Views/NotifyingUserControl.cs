@@ -35,7 +35,7 @@ namespace Views
         /// <summary>
         /// Returns the helper's result, which callers use to tell whether the value changed.
         /// </summary>
-        public Boolean SetProperty3<T>(ref T oldValue, T newValue, string propertyName)
+        public Boolean SetProperty<T>(ref T oldValue, T newValue, string propertyName)
         {
             return _eventSenderHelper.SetProperty(ref oldValue, newValue, propertyName);
         }

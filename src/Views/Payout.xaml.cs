@@ -32,7 +32,7 @@ namespace Views
             // Picks an initial account once the account links are in place.
             PayoutAccountLinker.SetDefaultAccount(this);
 
-            // USD is the starting currency shown; this goes through SetProperty3 before any
+            // USD is the starting currency shown; this goes through SetProperty before any
             // binding exists.
             CurrencyTextBox = "USD";
             InitializeComponent();
@@ -77,7 +77,7 @@ namespace Views
         public string CurrencyTextBox
         {
             get { return _CurrencyTextBox; }
-            set { this.SetProperty3(ref _CurrencyTextBox, value, nameof(CurrencyTextBox)); }
+            set { this.SetProperty(ref _CurrencyTextBox, value, nameof(CurrencyTextBox)); }
         }
 
         private bool _IsCurrencyConversionRateTextBoxEnabled;
@@ -85,7 +85,7 @@ namespace Views
         public bool IsCurrencyConversionRateTextBoxEnabled
         {
             get { return _IsCurrencyConversionRateTextBoxEnabled; }
-            set { this.SetProperty3(ref _IsCurrencyConversionRateTextBoxEnabled, value, nameof(IsCurrencyConversionRateTextBoxEnabled)); }
+            set { this.SetProperty(ref _IsCurrencyConversionRateTextBoxEnabled, value, nameof(IsCurrencyConversionRateTextBoxEnabled)); }
         }
         #endregion
     }

@@ -19,9 +19,9 @@ namespace PortfolioManager.Tests
             private decimal price;
             private int quantity;
 
-            public decimal Price { get { return price; } set { SetProperty3(ref price, value, nameof(Price)); } }
+            public decimal Price { get { return price; } set { SetProperty(ref price, value, nameof(Price)); } }
 
-            public int Quantity { get { return quantity; } set { SetProperty3(ref quantity, value, nameof(Quantity)); } }
+            public int Quantity { get { return quantity; } set { SetProperty(ref quantity, value, nameof(Quantity)); } }
 
             public decimal Value => Price * Quantity;
 

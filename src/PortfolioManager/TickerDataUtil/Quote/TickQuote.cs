@@ -22,63 +22,63 @@ namespace PortfolioManager.TickerDataUtil.Quote
         public double Last
         {
             get => last;
-            set => SetProperty3(ref last, value, nameof(Last));
+            set => SetProperty(ref last, value, nameof(Last));
         }
 
         private double lastSize;
         public double LastSize
         {
             get => lastSize;
-            set => SetProperty3(ref lastSize, value, nameof(LastSize));
+            set => SetProperty(ref lastSize, value, nameof(LastSize));
         }
 
         private double bid;
         public double Bid
         {
             get => bid;
-            set => SetProperty3(ref bid, value, nameof(Bid));
+            set => SetProperty(ref bid, value, nameof(Bid));
         }
 
         private double bidSize;
         public double BidSize
         {
             get => bidSize;
-            set => SetProperty3(ref bidSize, value, nameof(BidSize));
+            set => SetProperty(ref bidSize, value, nameof(BidSize));
         }
 
         private double ask;
         public double Ask
         {
             get => ask;
-            set => SetProperty3(ref ask, value, nameof(Ask));
+            set => SetProperty(ref ask, value, nameof(Ask));
         }
 
         private double askSize;
         public double AskSize
         {
             get => askSize;
-            set => SetProperty3(ref askSize, value, nameof(AskSize));
+            set => SetProperty(ref askSize, value, nameof(AskSize));
         }
 
         private double volume;
         public double Volume
         {
             get => volume;
-            set => SetProperty3(ref volume, value, nameof(Volume));
+            set => SetProperty(ref volume, value, nameof(Volume));
         }
 
         private DateTime dateTime;
         public DateTime DateTime
         {
             get => dateTime;
-            set => SetProperty3(ref dateTime, value, nameof(DateTime));
+            set => SetProperty(ref dateTime, value, nameof(DateTime));
         }
 
         private double aux1;
         public double Aux1
         {
             get => aux1;
-            set => SetProperty3(ref aux1, value, nameof(Aux1));
+            set => SetProperty(ref aux1, value, nameof(Aux1));
 
         }
 
@@ -86,14 +86,14 @@ namespace PortfolioManager.TickerDataUtil.Quote
         public double Aux2
         {
             get => aux2;
-            set => SetProperty3(ref aux2, value, nameof(Aux2));
+            set => SetProperty(ref aux2, value, nameof(Aux2));
         }
 
         private QuoteStatus quoteStatus;
         public QuoteStatus QuoteStatus
         {
             get => quoteStatus;
-            set => SetProperty3(ref quoteStatus, value, nameof(QuoteStatus));
+            set => SetProperty(ref quoteStatus, value, nameof(QuoteStatus));
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace PortfolioManager.Util.Binding
     /// <param name="newValue">The new value for the field.</param>
     /// <param name="propertyNameExpression">The property name</param>
     /// <returns><c>true</c>, if the change event is raised and the backing field was changed; otherwise <c>false</c>.</returns>
-    public bool SetProperty3<T>(ref T field, T newValue, string propertyNameExpression)
+    public bool SetProperty<T>(ref T field, T newValue, string propertyNameExpression)
     {
       // Takes a plain property name string, so no name caching by anonymous type applies.
       return _observableModel.SetProperty(ref field, newValue, propertyNameExpression);
@@ -78,7 +78,7 @@ namespace PortfolioManager.Util.Binding
     /// <param name="propertyExpression">Expression tree to the property, e.g. () => Price.</param>
     public bool SetProperty<T>(ref T field, T newValue, Expression<Func<T>> propertyExpression)
     {
-      return SetProperty3(ref field, newValue, GetPropertyName(propertyExpression));
+      return SetProperty(ref field, newValue, GetPropertyName(propertyExpression));
     }
 
     /// <summary>
