@@ -2,11 +2,11 @@ using System;
 
 internal sealed class BooleanValue : ValueNode {
     private Boolean value;
-    public Boolean GetValue8() => value;
+    public Boolean GetBool() => value;
     public void SetValue(Boolean value) => this.value = value;
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override System.Object GetValue() => GetValue8();
+    public override System.Object GetValue() => GetBool();
 
     [System.Runtime.CompilerServices.SpecialName]
     public override void SetValue(System.Object value) => SetValue(System.Convert.ToBoolean(value));
@@ -21,14 +21,14 @@ internal sealed class BooleanValue : ValueNode {
         SetValueType(model.GetValueType());
 
         switch (model.GetKind()) {
-            case  3: SetValue(((BooleanValue)model).GetValue8());                                         break;
+            case  3: SetValue(((BooleanValue)model).GetBool());                                         break;
             // Convert.ToBoolean maps zero to false and any other number to true.
-            case 21: SetValue(System.Convert.ToBoolean(((IntegerValue)model).GetValue9()));               break;
+            case 21: SetValue(System.Convert.ToBoolean(((IntegerValue)model).GetInt()));               break;
             case  6: SetValue(System.Convert.ToBoolean(((Int64Value)model).GetLong()));                 break;
             case 20: SetValue(System.Convert.ToBoolean(((Int16Value)model).GetShort()));                  break;
-            case 22: SetValue(System.Convert.ToBoolean(((UnsignedIntegerValue)model).GetValue12()));      break;
-            case  5: SetValue(System.Convert.ToBoolean(((UnsignedLongValue)model).GetValue10()));         break;
-            case 18: SetValue(System.Convert.ToBoolean(((UShortValue)model).GetValue2()));                break;
+            case 22: SetValue(System.Convert.ToBoolean(((UnsignedIntegerValue)model).GetUInt()));      break;
+            case  5: SetValue(System.Convert.ToBoolean(((UnsignedLongValue)model).GetULong()));         break;
+            case 18: SetValue(System.Convert.ToBoolean(((UShortValue)model).GetUShort()));                break;
             case 19: SetValue(System.Convert.ToBoolean((System.Object)((NativeHandleValue)model).GetHandle())); break;
             case  4: SetValue(System.Convert.ToBoolean((System.Object)((NativeUIntHolder)model).GetNativeUInt()));  break;
             case 16: SetValue(System.Convert.ToBoolean(((ArraySource)model).GetRawValue()));                break;

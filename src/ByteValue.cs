@@ -77,7 +77,7 @@ internal sealed class ByteValue : ValueNode
             case 3:
                 // Convert.ToByte throws when the value is outside 0 to 255, unlike the casts
                 // below.
-                SetByte(Convert.ToByte(((BooleanValue)other).GetValue8()));
+                SetByte(Convert.ToByte(((BooleanValue)other).GetBool()));
                 break;
             case 7:
                 SetByte(((ByteValue)other).GetByte());
@@ -86,7 +86,7 @@ internal sealed class ByteValue : ValueNode
                 SetByte((byte)((Int16Value)other).GetShort());
                 break;
             case 21:
-                SetByte((byte)((IntegerValue)other).GetValue9());
+                SetByte((byte)((IntegerValue)other).GetInt());
                 break;
             case 6:
                 SetByte((byte)((Int64Value)other).GetLong());
@@ -98,10 +98,10 @@ internal sealed class ByteValue : ValueNode
                 SetByte(Convert.ToByte(((EnumHolder)other).GetEnum()));
                 break;
             case 2:
-                SetByte((byte)((DoubleValueNode)other).GetValue6());
+                SetByte((byte)((DoubleValueNode)other).GetDouble());
                 break;
             case 8:
-                SetByte((byte)((SingleValue2)other).GetValue11());
+                SetByte((byte)((SingleValue2)other).GetFloat());
                 break;
             case 19:
                 // The handle is narrowed to int first, then to byte.
@@ -111,13 +111,13 @@ internal sealed class ByteValue : ValueNode
                 SetByte((byte)(uint)((NativeUIntHolder)other).GetNativeUInt());
                 break;
             case 18:
-                SetByte((byte)((UShortValue)other).GetValue2());
+                SetByte((byte)((UShortValue)other).GetUShort());
                 break;
             case 22:
-                SetByte((byte)((UnsignedIntegerValue)other).GetValue12());
+                SetByte((byte)((UnsignedIntegerValue)other).GetUInt());
                 break;
             case 5:
-                SetByte((byte)((UnsignedLongValue)other).GetValue10());
+                SetByte((byte)((UnsignedLongValue)other).GetULong());
                 break;
             case 16:
                 // Convert.ToByte throws when the data cannot be converted to a byte.

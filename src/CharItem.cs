@@ -38,10 +38,10 @@ internal sealed class CharItem : ValueNode {
       default:
         throw new ArgumentOutOfRangeException();
       case 3:
-        this.SetValue(Convert.ToChar(((BooleanValue) source).GetValue8()));
+        this.SetValue(Convert.ToChar(((BooleanValue) source).GetBool()));
         break;
       case 21:
-        this.SetValue((char) ((IntegerValue) source).GetValue9());
+        this.SetValue((char) ((IntegerValue) source).GetInt());
         break;
       case 6:
         this.SetValue((char) ((Int64Value) source).GetLong());
@@ -50,13 +50,13 @@ internal sealed class CharItem : ValueNode {
         this.SetValue((char) ((Int16Value) source).GetShort());
         break;
       case 22:
-        this.SetValue((char) ((UnsignedIntegerValue) source).GetValue12());
+        this.SetValue((char) ((UnsignedIntegerValue) source).GetUInt());
         break;
       case 5:
-        this.SetValue((char) ((UnsignedLongValue) source).GetValue10());
+        this.SetValue((char) ((UnsignedLongValue) source).GetULong());
         break;
       case 18:
-        this.SetValue((char) ((UShortValue) source).GetValue2());
+        this.SetValue((char) ((UShortValue) source).GetUShort());
         break;
       case 19:
         // The handle is narrowed to int before char, so only its low 16 bits survive.

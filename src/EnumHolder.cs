@@ -62,7 +62,7 @@ internal sealed class EnumHolder : ValueNode {
                 break;
             }
             case 21: {
-                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((IntegerValue) other).GetValue9()));
+                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((IntegerValue) other).GetInt()));
                 break;
             }
             case 6: {
@@ -70,15 +70,15 @@ internal sealed class EnumHolder : ValueNode {
                 break;
             }
             case 18: {
-                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((UShortValue) other).GetValue2()));
+                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((UShortValue) other).GetUShort()));
                 break;
             }
             case 22: {
-                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((UnsignedIntegerValue) other).GetValue12()));
+                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((UnsignedIntegerValue) other).GetUInt()));
                 break;
             }
             case 5: {
-                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((UnsignedLongValue) other).GetValue10()));
+                SetEnum((Enum) Enum.ToObject(_value.GetType(), ((UnsignedLongValue) other).GetULong()));
                 break;
             }
             case 17: {

@@ -71,7 +71,7 @@ internal sealed class Int16Value : ValueNode
 		switch (source.GetKind())
 		{
 			case 3:
-				SetShort(System.Convert.ToByte(((BooleanValue)source).GetValue8()));
+				SetShort(System.Convert.ToByte(((BooleanValue)source).GetBool()));
 				break;
 			case 7:
 				SetShort(((ByteValue)source).GetByte());
@@ -83,7 +83,7 @@ internal sealed class Int16Value : ValueNode
 				SetShort(((Int16Value)source).GetShort());
 				break;
 			case 21:
-				SetShort((short)((IntegerValue)source).GetValue9());
+				SetShort((short)((IntegerValue)source).GetInt());
 				break;
 			case 6:
 				SetShort((short)((Int64Value)source).GetLong());
@@ -92,19 +92,19 @@ internal sealed class Int16Value : ValueNode
 				SetShort(System.Convert.ToInt16(((EnumHolder)source).GetEnum()));
 				break;
 			case 18:
-				SetShort((short)((UShortValue)source).GetValue2());
+				SetShort((short)((UShortValue)source).GetUShort());
 				break;
 			case 22:
-				SetShort((short)((UnsignedIntegerValue)source).GetValue12());
+				SetShort((short)((UnsignedIntegerValue)source).GetUInt());
 				break;
 			case 5:
-				SetShort((short)((UnsignedLongValue)source).GetValue10());
+				SetShort((short)((UnsignedLongValue)source).GetULong());
 				break;
 			case 2:
-				SetShort((short)((DoubleValueNode)source).GetValue6());
+				SetShort((short)((DoubleValueNode)source).GetDouble());
 				break;
 			case 8:
-				SetShort((short)((SingleValue2)source).GetValue11());
+				SetShort((short)((SingleValue2)source).GetFloat());
 				break;
 			case 19:
 				SetShort((short)(int)((NativeHandleValue)source).GetHandle());

@@ -74,7 +74,7 @@ internal sealed class Int64Value : ValueNode
         {
             case 3:
                 // A boolean becomes 1 or 0.
-                SetValue(Convert.ToByte(((BooleanValue)that).GetValue8()));
+                SetValue(Convert.ToByte(((BooleanValue)that).GetBool()));
                 break;
             case 7:
                 SetValue(((ByteValue)that).GetByte());
@@ -83,16 +83,16 @@ internal sealed class Int64Value : ValueNode
                 SetValue(((Int16Value)that).GetShort());
                 break;
             case 21:
-                SetValue(((IntegerValue)that).GetValue9());
+                SetValue(((IntegerValue)that).GetInt());
                 break;
             case 17:
                 SetValue(((CharValue)that).GetSByte());
                 break;
             case 18:
-                SetValue(((UShortValue)that).GetValue2());
+                SetValue(((UShortValue)that).GetUShort());
                 break;
             case 22:
-                SetValue(((UnsignedIntegerValue)that).GetValue12());
+                SetValue(((UnsignedIntegerValue)that).GetUInt());
                 break;
             case 6:
                 SetValue(((Int64Value)that).GetLong());
@@ -100,7 +100,7 @@ internal sealed class Int64Value : ValueNode
             case 5:
                 // This cast is unchecked, so a value above long.MaxValue wraps to a negative
                 // number.
-                SetValue((long)((UnsignedLongValue)that).GetValue10());
+                SetValue((long)((UnsignedLongValue)that).GetULong());
                 break;
             case 12:
                 SetValue(Convert.ToInt64(((EnumHolder)that).GetEnum()));
@@ -119,10 +119,10 @@ internal sealed class Int64Value : ValueNode
             case 8:
                 // Casting a float or double truncates toward zero. A value outside the long range
                 // gives an unspecified result.
-                SetValue((long)((SingleValue2)that).GetValue11());
+                SetValue((long)((SingleValue2)that).GetFloat());
                 break;
             case 2:
-                SetValue((long)((DoubleValueNode)that).GetValue6());
+                SetValue((long)((DoubleValueNode)that).GetDouble());
                 break;
             case 9:
             case 10:

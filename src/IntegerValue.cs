@@ -2,11 +2,11 @@ using System;
 
 internal sealed class IntegerValue : ValueNode {
     private Int32 value;
-    public Int32 GetValue9() => value;
+    public Int32 GetInt() => value;
     public void SetValue(Int32 value) => this.value = value;
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override System.Object GetValue() => GetValue9();
+    public override System.Object GetValue() => GetInt();
 
     [System.Runtime.CompilerServices.SpecialName]
     public override void SetValue(System.Object value)
@@ -48,12 +48,12 @@ internal sealed class IntegerValue : ValueNode {
 
         switch (model.GetKind()) {
             // true becomes 1 and false becomes 0.
-            case  3: SetValue(System.Convert.ToByte(((BooleanValue)model).GetValue8()));              break;
+            case  3: SetValue(System.Convert.ToByte(((BooleanValue)model).GetBool()));              break;
             case  7: SetValue(((ByteValue)model).GetByte());                                          break;
             case 20: SetValue(((Int16Value)model).GetShort());                                        break;
-            case 21: SetValue(((IntegerValue)model).GetValue9());                                     break;
+            case 21: SetValue(((IntegerValue)model).GetInt());                                     break;
             case 17: SetValue(((CharValue)model).GetSByte());                                          break;
-            case 18: SetValue(((UShortValue)model).GetValue2());                                      break;
+            case 18: SetValue(((UShortValue)model).GetUShort());                                      break;
             // Convert.ToInt32 throws OverflowException for an Int64 outside the Int32 range. The
             // cast on the UnsignedLongValue line does not throw.
             case  6: SetValue(System.Convert.ToInt32(((Int64Value)model).GetLong()));               break;
@@ -61,10 +61,10 @@ internal sealed class IntegerValue : ValueNode {
             case 16: SetValue(System.Convert.ToInt32(((ArraySource)model).GetRawValue()));              break;
             case 19: SetValue((Int32)(IntPtr)((NativeHandleValue)model).GetHandle());                 break;
             case  4: SetValue((Int32)(UInt32)(UIntPtr)((NativeUIntHolder)model).GetNativeUInt());         break;
-            case  8: SetValue((Int32)((SingleValue2)model).GetValue11());                             break;
-            case  2: SetValue((Int32)((DoubleValueNode)model).GetValue6());                           break;
-            case  5: SetValue((Int32)((UnsignedLongValue)model).GetValue10());                        break;
-            case 22: SetValue((Int32)((UnsignedIntegerValue)model).GetValue12());                     break;
+            case  8: SetValue((Int32)((SingleValue2)model).GetFloat());                             break;
+            case  2: SetValue((Int32)((DoubleValueNode)model).GetDouble());                           break;
+            case  5: SetValue((Int32)((UnsignedLongValue)model).GetULong());                        break;
+            case 22: SetValue((Int32)((UnsignedIntegerValue)model).GetUInt());                     break;
             case  9:
             case 10:
             case 11:

@@ -68,22 +68,22 @@ sealed class NativeHandleValue : ValueNode
 	        case 21:
 	            // On a 32-bit process a long that does not fit in 32 bits throws OverflowException
 	            // from the IntPtr conversion.
-	            SetHandle((IntPtr)((IntegerValue)source).GetValue9());
+	            SetHandle((IntPtr)((IntegerValue)source).GetInt());
 	            break;
 	        case 17:
 	            SetHandle((IntPtr)(int)((CharValue)source).GetSByte());
 	            break;
 	        case 18:
-	            SetHandle((IntPtr)(int)((UShortValue)source).GetValue2());
+	            SetHandle((IntPtr)(int)((UShortValue)source).GetUShort());
 	            break;
 	        case 22:
-	            SetHandle((IntPtr)(long)((UnsignedIntegerValue)source).GetValue12());
+	            SetHandle((IntPtr)(long)((UnsignedIntegerValue)source).GetUInt());
 	            break;
 	        case 6:
 	            SetHandle((IntPtr)((Int64Value)source).GetLong());
 	            break;
 	        case 5:
-	            SetHandle((IntPtr)(long)((UnsignedLongValue)source).GetValue10());
+	            SetHandle((IntPtr)(long)((UnsignedLongValue)source).GetULong());
 	            break;
 	        case 16:
 	            SetHandle((IntPtr)((ArraySource)source).GetRawValue());
@@ -91,7 +91,7 @@ sealed class NativeHandleValue : ValueNode
 	        case 8:
 	            // Floating values are truncated toward zero through long before they become a
 	            // handle.
-	            SetHandle((IntPtr)(long)((SingleValue2)source).GetValue11());
+	            SetHandle((IntPtr)(long)((SingleValue2)source).GetFloat());
 	            break;
 	        case 12:
 	            // The enum is widened through Convert.ToInt64, so its underlying type does not
@@ -99,7 +99,7 @@ sealed class NativeHandleValue : ValueNode
 	            SetHandle(new IntPtr(Convert.ToInt64(((EnumHolder)source).GetEnum())));
 	            break;
 	        case 2:
-	            SetHandle((IntPtr)(long)((DoubleValueNode)source).GetValue6());
+	            SetHandle((IntPtr)(long)((DoubleValueNode)source).GetDouble());
 	            break;
 	        case 1:
 	            var target = (MethodTarget)source;

@@ -61,19 +61,19 @@ internal sealed class NativeUIntHolder : ValueNode
                 SetValue((nuint)(uint)((ByteValue)value).GetByte());
                 break;
             case 21:
-                SetValue((nuint)(ulong)((IntegerValue)value).GetValue9());
+                SetValue((nuint)(ulong)((IntegerValue)value).GetInt());
                 break;
             case 18:
-                SetValue((nuint)(uint)((UShortValue)value).GetValue2());
+                SetValue((nuint)(uint)((UShortValue)value).GetUShort());
                 break;
             case 22:
-                SetValue((nuint)((UnsignedIntegerValue)value).GetValue12());
+                SetValue((nuint)((UnsignedIntegerValue)value).GetUInt());
                 break;
             case 6:
                 SetValue((nuint)(ulong)((Int64Value)value).GetLong());
                 break;
             case 5:
-                SetValue((nuint)((UnsignedLongValue)value).GetValue10());
+                SetValue((nuint)((UnsignedLongValue)value).GetULong());
                 break;
             case 16:
                 SetValue((nuint)((ArraySource)value).GetRawValue());
@@ -81,13 +81,13 @@ internal sealed class NativeUIntHolder : ValueNode
             case 8:
                 // Floating values are truncated toward zero by the cast to ulong, so 3.9 becomes
                 // 3.
-                SetValue((nuint)(ulong)((SingleValue2)value).GetValue11());
+                SetValue((nuint)(ulong)((SingleValue2)value).GetFloat());
                 break;
             case 12:
                 SetValue((nuint)Convert.ToUInt64(((EnumHolder)value).GetEnum()));
                 break;
             case 2:
-                SetValue((nuint)(ulong)((DoubleValueNode)value).GetValue6());
+                SetValue((nuint)(ulong)((DoubleValueNode)value).GetDouble());
                 break;
             default:
                 // Any kind not listed throws, although the value type has already been copied from

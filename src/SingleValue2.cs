@@ -4,7 +4,7 @@ internal sealed class SingleValue2 : ValueNode
 {
     private float _value;
 
-    public float GetValue11()
+    public float GetFloat()
     {
         return _value;
     }
@@ -16,7 +16,7 @@ internal sealed class SingleValue2 : ValueNode
 
     public override object GetValue()
     {
-        return GetValue11();
+        return GetFloat();
     }
 
     public override void SetValue(object value)
@@ -49,7 +49,7 @@ internal sealed class SingleValue2 : ValueNode
         switch (source.GetKind())
         {
             case 8:
-                SetValue(((SingleValue2)source).GetValue11());
+                SetValue(((SingleValue2)source).GetFloat());
                 break;
             case 7:
                 SetValue(((ByteValue)source).GetByte());
@@ -58,7 +58,7 @@ internal sealed class SingleValue2 : ValueNode
                 SetValue(((Int16Value)source).GetShort());
                 break;
             case 21:
-                SetValue(((IntegerValue)source).GetValue9());
+                SetValue(((IntegerValue)source).GetInt());
                 break;
             case 6:
                 SetValue(((Int64Value)source).GetLong());
@@ -67,17 +67,17 @@ internal sealed class SingleValue2 : ValueNode
                 SetValue(((CharValue)source).GetSByte());
                 break;
             case 18:
-                SetValue(((UShortValue)source).GetValue2());
+                SetValue(((UShortValue)source).GetUShort());
                 break;
             case 22:
                 // Large integer and double sources lose precision when stored as float.
-                SetValue((float)((UnsignedIntegerValue)source).GetValue12());
+                SetValue((float)((UnsignedIntegerValue)source).GetUInt());
                 break;
             case 5:
-                SetValue((float)((UnsignedLongValue)source).GetValue10());
+                SetValue((float)((UnsignedLongValue)source).GetULong());
                 break;
             case 2:
-                SetValue((float)((DoubleValueNode)source).GetValue6());
+                SetValue((float)((DoubleValueNode)source).GetDouble());
                 break;
             case 12:
                 // Convert.ToSingle turns the enum into its underlying numeric value.

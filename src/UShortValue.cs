@@ -4,7 +4,7 @@ internal sealed class UShortValue : ValueNode
 {
     private ushort storedValue;
 
-    public ushort GetValue2()
+    public ushort GetUShort()
     {
         return storedValue;
     }
@@ -16,7 +16,7 @@ internal sealed class UShortValue : ValueNode
 
     public override object GetValue()
     {
-        return GetValue2();
+        return GetUShort();
     }
 
     /// <summary>
@@ -90,7 +90,7 @@ internal sealed class UShortValue : ValueNode
         {
             case 3:
                 // The boolean maps to 1 or 0.
-                SetValue(Convert.ToByte(((BooleanValue)source).GetValue8()));
+                SetValue(Convert.ToByte(((BooleanValue)source).GetBool()));
                 break;
             case 7:
                 SetValue(((ByteValue)source).GetByte());
@@ -99,22 +99,22 @@ internal sealed class UShortValue : ValueNode
                 SetValue((ushort)((Int16Value)source).GetShort());
                 break;
             case 21:
-                SetValue((ushort)((IntegerValue)source).GetValue9());
+                SetValue((ushort)((IntegerValue)source).GetInt());
                 break;
             case 17:
                 SetValue((ushort)((CharValue)source).GetSByte());
                 break;
             case 18:
-                SetValue(((UShortValue)source).GetValue2());
+                SetValue(((UShortValue)source).GetUShort());
                 break;
             case 22:
-                SetValue((ushort)((UnsignedIntegerValue)source).GetValue12());
+                SetValue((ushort)((UnsignedIntegerValue)source).GetUInt());
                 break;
             case 6:
                 SetValue((ushort)((Int64Value)source).GetLong());
                 break;
             case 5:
-                SetValue((ushort)((UnsignedLongValue)source).GetValue10());
+                SetValue((ushort)((UnsignedLongValue)source).GetULong());
                 break;
             case 12:
                 // The enum and array-length cases use Convert and therefore throw on overflow. The
@@ -133,10 +133,10 @@ internal sealed class UShortValue : ValueNode
                 SetValue((ushort)(uint)((NativeUIntHolder)source).GetNativeUInt());
                 break;
             case 8:
-                SetValue((ushort)((SingleValue2)source).GetValue11());
+                SetValue((ushort)((SingleValue2)source).GetFloat());
                 break;
             case 2:
-                SetValue((ushort)((DoubleValueNode)source).GetValue6());
+                SetValue((ushort)((DoubleValueNode)source).GetDouble());
                 break;
             default:
                 throw new ArgumentOutOfRangeException();

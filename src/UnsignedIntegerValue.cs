@@ -9,7 +9,7 @@ internal sealed class UnsignedIntegerValue : ValueNode
 
     private uint _id;
 
-    public uint GetValue12()
+    public uint GetUInt()
     {
         return _id;
     }
@@ -21,7 +21,7 @@ internal sealed class UnsignedIntegerValue : ValueNode
 
     public override object GetValue()
     {
-        return GetValue12();
+        return GetUInt();
     }
 
     /// <summary>
@@ -100,7 +100,7 @@ internal sealed class UnsignedIntegerValue : ValueNode
         {
             case 3:
                 // A boolean becomes 1 or 0.
-                SetValue(Convert.ToByte(((BooleanValue)valueNode).GetValue8()));
+                SetValue(Convert.ToByte(((BooleanValue)valueNode).GetBool()));
                 break;
             case 7:
                 SetValue(((ByteValue)valueNode).GetByte());
@@ -109,22 +109,22 @@ internal sealed class UnsignedIntegerValue : ValueNode
                 SetValue((uint)((Int16Value)valueNode).GetShort());
                 break;
             case 21:
-                SetValue((uint)((IntegerValue)valueNode).GetValue9());
+                SetValue((uint)((IntegerValue)valueNode).GetInt());
                 break;
             case 17:
                 SetValue((uint)((CharValue)valueNode).GetSByte());
                 break;
             case 18:
-                SetValue(((UShortValue)valueNode).GetValue2());
+                SetValue(((UShortValue)valueNode).GetUShort());
                 break;
             case 22:
-                SetValue(((UnsignedIntegerValue)valueNode).GetValue12());
+                SetValue(((UnsignedIntegerValue)valueNode).GetUInt());
                 break;
             case 6:
                 SetValue((uint)((Int64Value)valueNode).GetLong());
                 break;
             case 5:
-                SetValue((uint)((UnsignedLongValue)valueNode).GetValue10());
+                SetValue((uint)((UnsignedLongValue)valueNode).GetULong());
                 break;
             case 12:
                 SetValue(Convert.ToUInt32(((EnumHolder)valueNode).GetEnum()));
@@ -142,10 +142,10 @@ internal sealed class UnsignedIntegerValue : ValueNode
                 SetValue((uint)((NativeUIntHolder)valueNode).GetNativeUInt());
                 break;
             case 8:
-                SetValue((uint)((SingleValue2)valueNode).GetValue11());
+                SetValue((uint)((SingleValue2)valueNode).GetFloat());
                 break;
             case 2:
-                SetValue((uint)((DoubleValueNode)valueNode).GetValue6());
+                SetValue((uint)((DoubleValueNode)valueNode).GetDouble());
                 break;
             case 9:
             case 10:

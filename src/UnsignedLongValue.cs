@@ -4,7 +4,7 @@
 internal sealed class UnsignedLongValue : ValueNode {
     private ulong value;
 
-    public ulong GetValue10() {
+    public ulong GetULong() {
         return value;
     }
 
@@ -14,7 +14,7 @@ internal sealed class UnsignedLongValue : ValueNode {
 
     [System.Runtime.CompilerServices.SpecialName]
     public override object GetValue() {
-        return GetValue10();
+        return GetULong();
     }
 
     /// <summary>
@@ -64,7 +64,7 @@ internal sealed class UnsignedLongValue : ValueNode {
         switch (source.GetKind()) {
         case 3:
             // The bool goes through Convert.ToByte, so true becomes 1 and false becomes 0.
-            SetValue(System.Convert.ToByte(((BooleanValue)source).GetValue8()));
+            SetValue(System.Convert.ToByte(((BooleanValue)source).GetBool()));
             break;
         case 7:
             SetValue(((ByteValue)source).GetByte());
@@ -73,22 +73,22 @@ internal sealed class UnsignedLongValue : ValueNode {
             SetValue((ulong)((Int16Value)source).GetShort());
             break;
         case 21:
-            SetValue((ulong)((IntegerValue)source).GetValue9());
+            SetValue((ulong)((IntegerValue)source).GetInt());
             break;
         case 17:
             SetValue((ulong)((CharValue)source).GetSByte());
             break;
         case 18:
-            SetValue(((UShortValue)source).GetValue2());
+            SetValue(((UShortValue)source).GetUShort());
             break;
         case 22:
-            SetValue(((UnsignedIntegerValue)source).GetValue12());
+            SetValue(((UnsignedIntegerValue)source).GetUInt());
             break;
         case 6:
             SetValue((ulong)((Int64Value)source).GetLong());
             break;
         case 5:
-            SetValue(((UnsignedLongValue)source).GetValue10());
+            SetValue(((UnsignedLongValue)source).GetULong());
             break;
         case 12:
             SetValue(System.Convert.ToUInt64(((EnumHolder)source).GetEnum()));
@@ -106,10 +106,10 @@ internal sealed class UnsignedLongValue : ValueNode {
             break;
         case 8:
             // Floating sources lose their fraction, so 2.9 becomes 2.
-            SetValue((ulong)((SingleValue2)source).GetValue11());
+            SetValue((ulong)((SingleValue2)source).GetFloat());
             break;
         case 2:
-            SetValue((ulong)((DoubleValueNode)source).GetValue6());
+            SetValue((ulong)((DoubleValueNode)source).GetDouble());
             break;
         default:
             // Thrown for any kind without a case here, including strings and arrays.

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
     /// </summary>
     internal sealed class DoubleValueNode : ValueNode
     {
-        public double GetValue6()
+        public double GetDouble()
         {
             return this.value;
         }
@@ -19,7 +19,7 @@ using System.Runtime.CompilerServices;
         [SpecialName]
         public override object GetValue()
         {
-            return this.GetValue6();
+            return this.GetDouble();
         }
 
         [SpecialName]
@@ -58,7 +58,7 @@ using System.Runtime.CompilerServices;
             {
                 case 2:
                     // Same kind, so the double is copied with no conversion.
-                    this.SetValue(((DoubleValueNode)source).GetValue6());
+                    this.SetValue(((DoubleValueNode)source).GetDouble());
                     break;
                 case 3:
                 case 4:
@@ -75,7 +75,7 @@ using System.Runtime.CompilerServices;
                 case 5:
                     // Large unsigned and signed 64-bit values may lose low digits, since a double
                     // holds only 53 bits of precision.
-                    this.SetValue(((UnsignedLongValue)source).GetValue10());
+                    this.SetValue(((UnsignedLongValue)source).GetULong());
                     break;
                 case 6:
                     this.SetValue(((Int64Value)source).GetLong());
@@ -84,7 +84,7 @@ using System.Runtime.CompilerServices;
                     this.SetValue(((ByteValue)source).GetByte());
                     break;
                 case 8:
-                    this.SetValue(((SingleValue2)source).GetValue11());
+                    this.SetValue(((SingleValue2)source).GetFloat());
                     break;
                 case 16:
                     // The explicit cast converts whatever numeric type this returns into the
@@ -96,16 +96,16 @@ using System.Runtime.CompilerServices;
                     this.SetValue(((CharValue)source).GetSByte());
                     break;
                 case 18:
-                    this.SetValue(((UShortValue)source).GetValue2());
+                    this.SetValue(((UShortValue)source).GetUShort());
                     break;
                 case 20:
                     this.SetValue(((Int16Value)source).GetShort());
                     break;
                 case 21:
-                    this.SetValue(((IntegerValue)source).GetValue9());
+                    this.SetValue(((IntegerValue)source).GetInt());
                     break;
                 case 22:
-                    this.SetValue(((UnsignedIntegerValue)source).GetValue12());
+                    this.SetValue(((UnsignedIntegerValue)source).GetUInt());
                     break;
             }
             return this;
