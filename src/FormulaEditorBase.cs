@@ -147,7 +147,7 @@ public abstract class FormulaEditorBase<TView> : PortfolioViewModelBase<TView>
 		{
 			// The holder captures the current selection before assignment, so it carries the
 			// previous value.
-			this.SetProperty(ref this.selectedTradeExpenseFormulaObject, value, this.GetSelectedTradeExpenseFormulaObjectPropertyName, new ValueHolder26<TradeExpenseFormulaObject>(this.SelectedTradeExpenseFormulaObject));
+			this.SetProperty(ref this.selectedTradeExpenseFormulaObject, value, this.GetSelectedTradeExpenseFormulaObjectPropertyName, new ValueHolder<TradeExpenseFormulaObject>(this.SelectedTradeExpenseFormulaObject));
 		}
 	}
 

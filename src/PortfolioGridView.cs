@@ -129,7 +129,7 @@ public sealed class PortfolioGridView<T> : PortfolioManager.Util.Binding.SimpleB
 		// SetProperty receives a wrapper around the current SelectedItem before the field is
 		// overwritten, so the previous value can travel with the change. The getter is read here,
 		// which means the wrapper holds the old item, not the new one.
-		set => SetProperty(ref _selectedItem, value, GetSelectedItemPropertyName, new ValueHolder26<T>(SelectedItem));
+		set => SetProperty(ref _selectedItem, value, GetSelectedItemPropertyName, new ValueHolder<T>(SelectedItem));
 	}
 
 	public void AddTotalSummary(Expression<Func<T, object>> modelPathSelector, SummaryItemType sumaryItemType, string displayFormat)

@@ -107,7 +107,7 @@ namespace Views
             {
                 this.SetProperty(ref _selectedInstrumentFormulaObject, value,
                     () => this.GetPropertyName(() => SelectedInstrumentFormulaObject),
-                    new ValueHolder26<InstrumentFormulaObject>(SelectedInstrumentFormulaObject));
+                    new ValueHolder<InstrumentFormulaObject>(SelectedInstrumentFormulaObject));
             }
         }
 
@@ -135,7 +135,7 @@ namespace Views
             {
                 this.SetProperty(ref _outputFieldFormulas, value,
                     () => this.GetPropertyName(() => OutputFieldFormulas),
-                    new ValueHolder26<OutputFieldFormulasList>(OutputFieldFormulas));
+                    new ValueHolder<OutputFieldFormulasList>(OutputFieldFormulas));
             }
         }
 

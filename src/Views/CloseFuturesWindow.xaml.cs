@@ -184,7 +184,7 @@ namespace Views
         /// The box wraps the value read before the assignment, so SetProperty receives the previous
         /// selection together with the new one.
         /// </summary>
-        public InstrumentFormulaObject SelectedInstrumentFormulaObject { get => _selectedInstrumentFormulaObject; set => this.SetProperty(ref _selectedInstrumentFormulaObject, value, () => this.GetPropertyName(() => SelectedInstrumentFormulaObject), new ValueHolder26<InstrumentFormulaObject>(SelectedInstrumentFormulaObject)); }
+        public InstrumentFormulaObject SelectedInstrumentFormulaObject { get => _selectedInstrumentFormulaObject; set => this.SetProperty(ref _selectedInstrumentFormulaObject, value, () => this.GetPropertyName(() => SelectedInstrumentFormulaObject), new ValueHolder<InstrumentFormulaObject>(SelectedInstrumentFormulaObject)); }
 
         /// <summary>
         /// Built on first read and cached in _instrumentFormulaObjects, so the futures formula
@@ -195,7 +195,7 @@ namespace Views
         public OutputFieldFormulasList OutputFieldFormulas
         {
             get => _outputFieldFormulas;
-            set => this.SetProperty(ref _outputFieldFormulas, value, () => this.GetPropertyName(() => OutputFieldFormulas), new ValueHolder26<OutputFieldFormulasList>(OutputFieldFormulas));
+            set => this.SetProperty(ref _outputFieldFormulas, value, () => this.GetPropertyName(() => OutputFieldFormulas), new ValueHolder<OutputFieldFormulasList>(OutputFieldFormulas));
         }
 
         /// <summary>

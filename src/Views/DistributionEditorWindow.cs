@@ -117,7 +117,7 @@
 
                 set
                 {
-                    this.SetProperty(ref this.incomeWindowPageOneModel, value, this.GetIncomeWindowPageOneModelName, new ValueHolder26<IncomeWindowPageOneModel>(this.IncomeWindowPageOneModel));
+                    this.SetProperty(ref this.incomeWindowPageOneModel, value, this.GetIncomeWindowPageOneModelName, new ValueHolder<IncomeWindowPageOneModel>(this.IncomeWindowPageOneModel));
                 }
             }
 
@@ -134,7 +134,7 @@
 
                 set
                 {
-                    this.SetProperty(ref this.incomeWindowPageTwoModel, value, this.GetIncomeWindowPageTwoModelName, new ValueHolder26<IncomeWindowPageTwoModel>(this.IncomeWindowPageTwoModel));
+                    this.SetProperty(ref this.incomeWindowPageTwoModel, value, this.GetIncomeWindowPageTwoModelName, new ValueHolder<IncomeWindowPageTwoModel>(this.IncomeWindowPageTwoModel));
                 }
             }
 

@@ -40,7 +40,7 @@ namespace Views
             get { return this.selectedMarketObject; }
             // The holder is built from the getter before the field changes, so it wraps the
             // previously selected market, not the new value.
-            set { this.SetProperty(ref this.selectedMarketObject, value, this.SelectedMarketObjectPropertyName, new ValueHolder26<MarketObject>(this.SelectedMarketObject)); }
+            set { this.SetProperty(ref this.selectedMarketObject, value, this.SelectedMarketObjectPropertyName, new ValueHolder<MarketObject>(this.SelectedMarketObject)); }
         }
 
         #endregion

@@ -46,7 +46,7 @@ namespace Views
             get { return enumMembers; }
             // SetProperty receives the old value and the property name so it can raise change
             // notification for this CLR property.
-            private set { SetProperty(ref enumMembers, value, new Func<string>(GetEnumMembersPropertyName), new ValueHolder26<IReadOnlyList<EnumDisplayInfo>>(EnumMembers)); }
+            private set { SetProperty(ref enumMembers, value, new Func<string>(GetEnumMembersPropertyName), new ValueHolder<IReadOnlyList<EnumDisplayInfo>>(EnumMembers)); }
         }
 
         private static void OnEnumTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -49,7 +49,7 @@ namespace Views
         public bool HideErrors
         {
             get { return _hideErrors; }
-            set { SetProperty(ref _hideErrors, value, GetHideErrorsPropertyName, new ValueHolder26<bool>(HideErrors)); }
+            set { SetProperty(ref _hideErrors, value, GetHideErrorsPropertyName, new ValueHolder<bool>(HideErrors)); }
         }
 
         public bool AreErrorsVisible

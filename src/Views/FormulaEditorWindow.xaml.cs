@@ -123,7 +123,7 @@ using PortfolioManager.Validation.Validator.DatabaseModel;
           // The holder is built from the current getter value, which is evaluated before
           // SetProperty assigns it. It therefore wraps the previous selection, not the new value.
           // The property name is passed as a delegate and resolved on demand.
-          this.SetProperty(ref this.selectedOutputFieldFormulaObject, value, new Func<string>(this.GetSelectedOutputFieldPropertyName), new ValueHolder26<OutputFieldFormulaObject>(this.SelectedOutputFieldFormulaObject));
+          this.SetProperty(ref this.selectedOutputFieldFormulaObject, value, new Func<string>(this.GetSelectedOutputFieldPropertyName), new ValueHolder<OutputFieldFormulaObject>(this.SelectedOutputFieldFormulaObject));
         }
         }
 

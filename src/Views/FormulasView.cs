@@ -32,7 +32,7 @@ namespace Views
 			{
 				// The holder is built from SelectedFormulaObject before the field is assigned, so
 				// it carries the previous selection.
-				this.SetProperty<FormulaObject, ValueHolder26<FormulaObject>>(ref this.selectedFormulaObject, value, new Func<string>(this.GetSelectedFormulaObjectPropertyName), new ValueHolder26<FormulaObject>(SelectedFormulaObject));
+				this.SetProperty<FormulaObject, ValueHolder<FormulaObject>>(ref this.selectedFormulaObject, value, new Func<string>(this.GetSelectedFormulaObjectPropertyName), new ValueHolder<FormulaObject>(SelectedFormulaObject));
 			}
 		}
 

@@ -47,11 +47,11 @@ namespace Views {
 			}
 			set {
 				this.SetProperty<FunctionInfo,
-							ValueHolder26<FunctionInfo>>(
+							ValueHolder<FunctionInfo>>(
 							ref this.selectedFunctionInfo,
 							value,
 							new System.Func<string>(this.GetSelectedFunctionInfoPropertyName),
-								new ValueHolder26<FunctionInfo>(this.SelectedFunctionInfo)
+								new ValueHolder<FunctionInfo>(this.SelectedFunctionInfo)
 							);
 			}
 		}

@@ -33,7 +33,7 @@ namespace Views
         /// <summary>
         /// Gets/sets the currently selected object.
         /// </summary>
-        public InstrumentFormulaObject SelectedInstrumentFormulaObject { get => _selectedInstrumentFormulaObject; set => this.SetProperty(ref _selectedInstrumentFormulaObject, value, () => this.GetPropertyName(() => SelectedInstrumentFormulaObject), new ValueHolder26<InstrumentFormulaObject>(SelectedInstrumentFormulaObject)); }
+        public InstrumentFormulaObject SelectedInstrumentFormulaObject { get => _selectedInstrumentFormulaObject; set => this.SetProperty(ref _selectedInstrumentFormulaObject, value, () => this.GetPropertyName(() => SelectedInstrumentFormulaObject), new ValueHolder<InstrumentFormulaObject>(SelectedInstrumentFormulaObject)); }
 
         private void buttonAdd_Click(object sender, RoutedEventArgs e)
         {

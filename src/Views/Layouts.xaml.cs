@@ -57,7 +57,7 @@ namespace Views
             {
                 // The last argument captures the value held before the assignment, since
                 // SelectedLayoutObject is read before the field changes.
-                this.SetProperty(ref selectedLayoutObject, value, () => this.GetPropertyName(() => SelectedLayoutObject), new ValueHolder26<LayoutObject>(SelectedLayoutObject));
+                this.SetProperty(ref selectedLayoutObject, value, () => this.GetPropertyName(() => SelectedLayoutObject), new ValueHolder<LayoutObject>(SelectedLayoutObject));
             }
         }
 

@@ -42,13 +42,13 @@ namespace Views
             get { return pm_SelectedSymbolObject; }
             // The holder is built from the getter before assignment, so it carries the previous
             // selection, not the new value.
-            set { SetProperty(ref pm_SelectedSymbolObject, value, () => this.GetPropertyName(() => SelectedSymbolObject), new ValueHolder26<SymbolObject>(SelectedSymbolObject)); }
+            set { SetProperty(ref pm_SelectedSymbolObject, value, () => this.GetPropertyName(() => SelectedSymbolObject), new ValueHolder<SymbolObject>(SelectedSymbolObject)); }
         }
 
         public WatchListObject WatchListObject
         {
             get { return pm_WatchListObject; }
-            set { SetProperty(ref pm_WatchListObject, value, () => this.GetPropertyName(() => WatchListObject), new ValueHolder26<WatchListObject>(WatchListObject)); }
+            set { SetProperty(ref pm_WatchListObject, value, () => this.GetPropertyName(() => WatchListObject), new ValueHolder<WatchListObject>(WatchListObject)); }
         }
 
         private void AddSymbolButton_Click(object sender, System.Windows.RoutedEventArgs e)

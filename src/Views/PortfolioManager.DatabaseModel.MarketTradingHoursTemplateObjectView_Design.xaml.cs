@@ -70,7 +70,7 @@ namespace Views {
 			set {
 				// Raises a change notification for this property, using a name taken from the
 				// lambda rather than a string literal.
-				this.SetProperty(ref _SelectedMarketTradingHoursTemplateObject, value, () => this.GetPropertyName(() => this.SelectedMarketTradingHoursTemplateObject), new ValueHolder26<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject>(SelectedMarketTradingHoursTemplateObject));
+				this.SetProperty(ref _SelectedMarketTradingHoursTemplateObject, value, () => this.GetPropertyName(() => this.SelectedMarketTradingHoursTemplateObject), new ValueHolder<PortfolioManager.DatabaseModel.MarketTradingHoursTemplateObject>(SelectedMarketTradingHoursTemplateObject));
 			}
 		}
 	}

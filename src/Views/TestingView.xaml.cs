@@ -26,7 +26,7 @@ namespace Views
             get { return _selectedTestingDataObject; }
             // The holder is built from the getter before assignment, so it carries the previous
             // selection, not the new value.
-            set { this.SetProperty(ref _selectedTestingDataObject, value, () => this.GetPropertyName(() => SelectedTestingDataObject), new ValueHolder26<TestingDataObject>(SelectedTestingDataObject)); }
+            set { this.SetProperty(ref _selectedTestingDataObject, value, () => this.GetPropertyName(() => SelectedTestingDataObject), new ValueHolder<TestingDataObject>(SelectedTestingDataObject)); }
         }
         
         private void Add(object sender, RoutedEventArgs e)

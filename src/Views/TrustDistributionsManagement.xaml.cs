@@ -27,7 +27,7 @@ namespace Views
             get => _SelectedTrustDistributionObject;
             // The holder is built from the getter before the new value is assigned, so
             // it wraps the previous selection.
-            set => this.SetProperty(ref _SelectedTrustDistributionObject, value, () => this.GetPropertyName(() => SelectedTrustDistributionObject), new ValueHolder26<TrustDistributionObject>(SelectedTrustDistributionObject));
+            set => this.SetProperty(ref _SelectedTrustDistributionObject, value, () => this.GetPropertyName(() => SelectedTrustDistributionObject), new ValueHolder<TrustDistributionObject>(SelectedTrustDistributionObject));
         }
         private TrustDistributionObject _SelectedTrustDistributionObject;
 

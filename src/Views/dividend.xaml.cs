@@ -102,7 +102,7 @@ namespace Views
             {
                 // SetProperty receives the previous model wrapped, so change notification can
                 // carry the old value alongside the new one.
-                this.SetProperty<IncomeWindowPageOneModel, ValueHolder26<IncomeWindowPageOneModel>>(ref this.incomeWindowPageOneModel, value, new Func<string>(this.GetIncomeWindowPageOneModelName), new ValueHolder26<IncomeWindowPageOneModel>(this.IncomeWindowPageOneModel));
+                this.SetProperty<IncomeWindowPageOneModel, ValueHolder<IncomeWindowPageOneModel>>(ref this.incomeWindowPageOneModel, value, new Func<string>(this.GetIncomeWindowPageOneModelName), new ValueHolder<IncomeWindowPageOneModel>(this.IncomeWindowPageOneModel));
             }
         }
 
@@ -117,7 +117,7 @@ namespace Views
             {
                 // Same pattern as page one, but the old value is held in an
                 // IncomeWindowPageTwoHolder instead of WrappedValue.
-                this.SetProperty<IncomeWindowPageTwoModel, ValueHolder26<IncomeWindowPageTwoModel>>(ref this.incomeWindowPageTwoModel, value, new Func<string>(this.GetIncomeWindowPageTwoModelName), new ValueHolder26<IncomeWindowPageTwoModel>(this.IncomeWindowPageTwoModel));
+                this.SetProperty<IncomeWindowPageTwoModel, ValueHolder<IncomeWindowPageTwoModel>>(ref this.incomeWindowPageTwoModel, value, new Func<string>(this.GetIncomeWindowPageTwoModelName), new ValueHolder<IncomeWindowPageTwoModel>(this.IncomeWindowPageTwoModel));
             }
         }
 

@@ -85,13 +85,13 @@ namespace PortfolioManager.Tests
             Assert.Contains("ItemChanged@2", changes);
         }
 
-        // Modelled on the error summary's HideErrors, which passes a ValueHolder26<bool> as the
+        // Modelled on the error summary's HideErrors, which passes a ValueHolder<bool> as the
         // pivot panels' ShowAll does.
         private sealed class ErrorFlags : SimpleBindableObject
         {
             private bool hideErrors;
 
-            public bool HideErrors { get { return hideErrors; } set { SetProperty(ref hideErrors, value, () => GetPropertyName(() => HideErrors), new ValueHolder26<bool>(HideErrors)); } }
+            public bool HideErrors { get { return hideErrors; } set { SetProperty(ref hideErrors, value, () => GetPropertyName(() => HideErrors), new ValueHolder<bool>(HideErrors)); } }
         }
 
         private sealed class Spread : BindableObject
@@ -99,9 +99,9 @@ namespace PortfolioManager.Tests
             private double bid;
             private double ask;
 
-            public double Bid { get { return bid; } set { SetProperty(ref bid, value, () => NameOf(() => Bid), new ValueHolder26<double>(Bid)); } }
+            public double Bid { get { return bid; } set { SetProperty(ref bid, value, () => NameOf(() => Bid), new ValueHolder<double>(Bid)); } }
 
-            public double Ask { get { return ask; } set { SetProperty(ref ask, value, () => NameOf(() => Ask), new ValueHolder26<double>(Ask)); } }
+            public double Ask { get { return ask; } set { SetProperty(ref ask, value, () => NameOf(() => Ask), new ValueHolder<double>(Ask)); } }
         }
 
         // Properties that pass the same closure type along with their name each announce their

@@ -79,7 +79,7 @@ namespace PortfolioManager.Presenter.Account
                 // Passes the previous selection in a holder alongside the new value.
                 this.SetProperty(ref this.selectedAccountTransactionObject, value,
                     new Func<string>(this.GetSelectedAccountTransactionObjectPropertyName),
-                    new ValueHolder26<AccountTransactionObject>(this.SelectedAccountTransactionObject));
+                    new ValueHolder<AccountTransactionObject>(this.SelectedAccountTransactionObject));
             }
         }
 

@@ -59,7 +59,7 @@ namespace PortfolioManager.Presenter.Account
                 // Passes the previous selection in a holder alongside the new value.
                 this.SetProperty(ref this.selectedAccountObject, value,
                     new Func<string>(this.GetSelectedAccountObjectPropertyName),
-                    new ValueHolder26<AccountObject>(this.SelectedAccountObject));
+                    new ValueHolder<AccountObject>(this.SelectedAccountObject));
             }
         }
 

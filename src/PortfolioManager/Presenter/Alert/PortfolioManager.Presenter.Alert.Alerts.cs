@@ -89,7 +89,7 @@ namespace PortfolioManager.Presenter.Alert
                 // Passes the previous selection in a holder alongside the new value.
                 this.SetProperty(ref this.selectedAlertObject, value,
                     new Func<string>(this.GetSelectedAlertObjectPropertyName),
-                    new ValueHolder26<AlertObject>(this.SelectedAlertObject));
+                    new ValueHolder<AlertObject>(this.SelectedAlertObject));
             }
         }
 

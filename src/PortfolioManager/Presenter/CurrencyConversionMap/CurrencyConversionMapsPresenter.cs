@@ -67,7 +67,7 @@ namespace PortfolioManager.Presenter.CurrencyConversionMap
             {
                 // The accessor is built from the getter before the assignment, so it wraps the
                 // previous selection, not the incoming value.
-                SetProperty(ref _selectedCurrencyConversionMapObject, value, PropertyOfSelectedCurrencyConversionMapObject, new ValueHolder26<CurrencyConversionMapObject>(SelectedCurrencyConversionMapObject));
+                SetProperty(ref _selectedCurrencyConversionMapObject, value, PropertyOfSelectedCurrencyConversionMapObject, new ValueHolder<CurrencyConversionMapObject>(SelectedCurrencyConversionMapObject));
             }
         }
         public ICommand NewCurrencyConversionMapCommand

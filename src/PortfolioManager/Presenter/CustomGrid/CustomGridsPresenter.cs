@@ -51,7 +51,7 @@ namespace PortfolioManager.Presenter.CustomGrid
             get { return _selectedCustomGridObject; }
             // The holder is created from the getter before the assignment, so it carries the
             // previous selection.
-            set { SetProperty(ref _selectedCustomGridObject, value, PropertyOfSelectedCustomGridObject, new ValueHolder26<CustomGridObject>(SelectedCustomGridObject)); }
+            set { SetProperty(ref _selectedCustomGridObject, value, PropertyOfSelectedCustomGridObject, new ValueHolder<CustomGridObject>(SelectedCustomGridObject)); }
         }
         public SortableBindingList<CustomGridObject> CustomGridObjects
         {

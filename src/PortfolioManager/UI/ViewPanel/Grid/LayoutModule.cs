@@ -77,7 +77,7 @@ namespace PortfolioManager.UI.ViewPanel.Grid {
 
         public LayoutObject CurrentLayoutObject {
             get => this.currentLayoutObject;
-            set => this.SetProperty(ref this.currentLayoutObject, value, new Func<string>(this.GetCurrentLayoutObjectPropertyName), new ValueHolder26<LayoutObject>(this.CurrentLayoutObject));
+            set => this.SetProperty(ref this.currentLayoutObject, value, new Func<string>(this.GetCurrentLayoutObjectPropertyName), new ValueHolder<LayoutObject>(this.CurrentLayoutObject));
         }
 
         /// <summary>

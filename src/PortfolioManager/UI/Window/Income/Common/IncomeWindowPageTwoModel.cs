@@ -149,7 +149,7 @@ namespace PortfolioManager.UI.Window.Income.Common
                     ref _exIncomeDate,
                     value,
                     GetExIncomeDatePropertyName,
-                    new ValueHolder26<DateTime?>(ExIncomeDate));
+                    new ValueHolder<DateTime?>(ExIncomeDate));
             }
         }
 

@@ -26,12 +26,12 @@ namespace PortfolioManager.UI.ViewPanel.Grid.Pivot.Trade {
 
         public bool ShowAll {
             get => this.showAll;
-            set => this.SetProperty(ref this.showAll, value, new Func<string>(this.GetShowAllPropertyName), new ValueHolder26<bool>(this.ShowAll));
+            set => this.SetProperty(ref this.showAll, value, new Func<string>(this.GetShowAllPropertyName), new ValueHolder<bool>(this.ShowAll));
         }
 
         public DateTime BeginDateTime {
             get => this.beginDateTime;
-            set => this.SetProperty(ref this.beginDateTime, value, new Func<string>(this.GetBeginDateTimePropertyName), new ValueHolder26<DateTime>(this.BeginDateTime));
+            set => this.SetProperty(ref this.beginDateTime, value, new Func<string>(this.GetBeginDateTimePropertyName), new ValueHolder<DateTime>(this.BeginDateTime));
         }
 
         public DateTime EndDateTime {

@@ -6,14 +6,14 @@ using System.Collections.Generic;
 /// GetHashCode that work on that value.
 /// </summary>
 /// <typeparam name="T">Type of the stored value</typeparam>
-internal sealed class ValueHolder26<T>
+internal sealed class ValueHolder<T>
 {
     private readonly T _value;
 
     /// <summary>
     /// Constructor. Stores the given value.
     /// </summary>
-    public ValueHolder26(T value)
+    public ValueHolder(T value)
     {
         _value = value;
     }
@@ -32,8 +32,8 @@ internal sealed class ValueHolder26<T>
         if (obj == null)
             return false;
 
-        // If parameter cannot be cast to ValueHolder26 return false.
-        ValueHolder26<T> p = obj as ValueHolder26<T>;
+        // If parameter cannot be cast to ValueHolder return false.
+        ValueHolder<T> p = obj as ValueHolder<T>;
         if ((object)p == null)
             return false;
 
