@@ -10,7 +10,7 @@ public sealed class ClipboardCsvSource : ICsvSourcePlugin
         // Non-text clipboard content, such as files or images, is treated the same as an empty
         // clipboard.
         if(Clipboard.ContainsText()) {
-            return ValueWrapper21.Wrap(Clipboard.GetText());
+            return EvaluationResultFactory.Wrap(Clipboard.GetText());
         } else { 
             return new Failure(@"Clipboard Empty");
         }

@@ -19,7 +19,7 @@ public sealed class CsvFileSourcePlugin2 : ICsvSourcePlugin
 	{
 		if (File.Exists(_filePath))
 		{
-			return ValueWrapper21.Wrap(File.ReadAllText(_filePath));
+			return EvaluationResultFactory.Wrap(File.ReadAllText(_filePath));
 		}
 		else
 		{

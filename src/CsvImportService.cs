@@ -145,7 +145,7 @@ public sealed class CsvImportService
                 dataTable.LoadDataRow(csvReader.Context.Record, LoadOption.Upsert);
             } while (csvReader.Read());
 
-            output = ValueWrapper21.Wrap(dataTable);
+            output = EvaluationResultFactory.Wrap(dataTable);
         }
         catch (Exception ex)
         {

@@ -296,7 +296,7 @@ public abstract class CustomGridBase<T> : LayoutGridViewModel<RowBinding<T>, Ins
         if (valueError.HasValue())
             return new Failure(valueError.Value);
 
-        return ValueWrapper21.Wrap(row);
+        return EvaluationResultFactory.Wrap(row);
     }
 
     /// <summary>

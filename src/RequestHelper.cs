@@ -17,7 +17,7 @@ public static class RequestHelper
             return new Failure(exception);
         }
 
-        return ValueWrapper21.Wrap<FormulaValue>(formulaEngine.GetResult());
+        return EvaluationResultFactory.Wrap<FormulaValue>(formulaEngine.GetResult());
     }
 
     public static EvaluationResult<FormulaValue> Execute(
@@ -61,7 +61,7 @@ public static class RequestHelper
 
         if (value.IsText())
         {
-            return ValueWrapper21.Wrap<string>(value.GetText());
+            return EvaluationResultFactory.Wrap<string>(value.GetText());
         }
 
         return new Failure(StringResolver.GetString(-997606616));
@@ -93,7 +93,7 @@ public static class RequestHelper
 
         if (value.IsDecimal())
         {
-            return ValueWrapper21.Wrap<decimal>(value.GetDecimal());
+            return EvaluationResultFactory.Wrap<decimal>(value.GetDecimal());
         }
 
         // A double result is converted to decimal; when the conversion yields null, the result is
@@ -103,7 +103,7 @@ public static class RequestHelper
             decimal? converted =
                 NullableDecimalConverter.TryToNullableDecimal(value.GetDouble());
 
-            return ValueWrapper21.Wrap<decimal>(converted ?? decimal.Zero);
+            return EvaluationResultFactory.Wrap<decimal>(converted ?? decimal.Zero);
         }
 
         return new Failure(StringResolver.GetString(-997606644));

@@ -10,7 +10,7 @@ internal static class SafeInvoker
         EvaluationResult<T> result;
         try
         {
-            result = ValueWrapper21.Wrap<T>(func());
+            result = EvaluationResultFactory.Wrap<T>(func());
         }
         catch (Exception ex)
         {

@@ -590,7 +590,7 @@ public sealed class TradeRowImporter
 			{
 				var result = parse(valueStr, columnToFieldMap.ParameterValue);
 				if (result.HasValue())
-					return ValueWrapper21.Wrap<T>(result.Value);
+					return EvaluationResultFactory.Wrap<T>(result.Value);
 
 				var errorMessage1 = StringResolver.GetString(-997494057);
 
@@ -633,7 +633,7 @@ public sealed class TradeRowImporter
 			{
 				var result = parse(valueStr, columnToFieldMap.ParameterValue);
 				if (result.HasValue())
-					return ValueWrapper21.Wrap<OptionalValue<T>>(result);
+					return EvaluationResultFactory.Wrap<OptionalValue<T>>(result);
 
 				var errorMessage1 = StringResolver.GetString(-997494057);
 

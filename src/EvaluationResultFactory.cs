@@ -1,4 +1,4 @@
-internal sealed class ValueWrapper21
+internal sealed class EvaluationResultFactory
 {
     /// <summary>
     /// Wraps a plain value in an EvaluationResult&lt;T&gt;.
