@@ -101,7 +101,7 @@ internal sealed class ByteValue : ValueNode
                 SetByte((byte)((DoubleValueNode)other).GetDouble());
                 break;
             case 8:
-                SetByte((byte)((SingleValue2)other).GetFloat());
+                SetByte((byte)((SingleValue)other).GetFloat());
                 break;
             case 19:
                 // The handle is narrowed to int first, then to byte.

@@ -104,7 +104,7 @@ internal sealed class Int16Value : ValueNode
 				SetShort((short)((DoubleValueNode)source).GetDouble());
 				break;
 			case 8:
-				SetShort((short)((SingleValue2)source).GetFloat());
+				SetShort((short)((SingleValue)source).GetFloat());
 				break;
 			case 19:
 				SetShort((short)(int)((NativeHandleValue)source).GetHandle());

@@ -119,7 +119,7 @@ internal sealed class Int64Value : ValueNode
             case 8:
                 // Casting a float or double truncates toward zero. A value outside the long range
                 // gives an unspecified result.
-                SetValue((long)((SingleValue2)that).GetFloat());
+                SetValue((long)((SingleValue)that).GetFloat());
                 break;
             case 2:
                 SetValue((long)((DoubleValueNode)that).GetDouble());

@@ -61,7 +61,7 @@ internal sealed class IntegerValue : ValueNode {
             case 16: SetValue(System.Convert.ToInt32(((ArraySource)model).GetRawValue()));              break;
             case 19: SetValue((Int32)(IntPtr)((NativeHandleValue)model).GetHandle());                 break;
             case  4: SetValue((Int32)(UInt32)(UIntPtr)((NativeUIntHolder)model).GetNativeUInt());         break;
-            case  8: SetValue((Int32)((SingleValue2)model).GetFloat());                             break;
+            case  8: SetValue((Int32)((SingleValue)model).GetFloat());                             break;
             case  2: SetValue((Int32)((DoubleValueNode)model).GetDouble());                           break;
             case  5: SetValue((Int32)((UnsignedLongValue)model).GetULong());                        break;
             case 22: SetValue((Int32)((UnsignedIntegerValue)model).GetUInt());                     break;

@@ -91,7 +91,7 @@ sealed class NativeHandleValue : ValueNode
 	        case 8:
 	            // Floating values are truncated toward zero through long before they become a
 	            // handle.
-	            SetHandle((IntPtr)(long)((SingleValue2)source).GetFloat());
+	            SetHandle((IntPtr)(long)((SingleValue)source).GetFloat());
 	            break;
 	        case 12:
 	            // The enum is widened through Convert.ToInt64, so its underlying type does not

@@ -81,7 +81,7 @@ internal sealed class NativeUIntHolder : ValueNode
             case 8:
                 // Floating values are truncated toward zero by the cast to ulong, so 3.9 becomes
                 // 3.
-                SetValue((nuint)(ulong)((SingleValue2)value).GetFloat());
+                SetValue((nuint)(ulong)((SingleValue)value).GetFloat());
                 break;
             case 12:
                 SetValue((nuint)Convert.ToUInt64(((EnumHolder)value).GetEnum()));

@@ -49,7 +49,7 @@ internal static class NodeFactory {
         } else if (IsTypeOrSubclass<double>(type)) {
             node = new DoubleValueNode();
         } else if (IsTypeOrSubclass<float>(type)) {
-            node = new SingleValue2();
+            node = new SingleValue();
         } else if (IsTypeOrSubclass<bool>(type)) {
             node = new BooleanValue();
         } else if (IsTypeOrSubclass<char>(type)) {

@@ -133,7 +133,7 @@ internal sealed class UShortValue : ValueNode
                 SetValue((ushort)(uint)((NativeUIntHolder)source).GetNativeUInt());
                 break;
             case 8:
-                SetValue((ushort)((SingleValue2)source).GetFloat());
+                SetValue((ushort)((SingleValue)source).GetFloat());
                 break;
             case 2:
                 SetValue((ushort)((DoubleValueNode)source).GetDouble());

@@ -142,7 +142,7 @@ internal sealed class UnsignedIntegerValue : ValueNode
                 SetValue((uint)((NativeUIntHolder)valueNode).GetNativeUInt());
                 break;
             case 8:
-                SetValue((uint)((SingleValue2)valueNode).GetFloat());
+                SetValue((uint)((SingleValue)valueNode).GetFloat());
                 break;
             case 2:
                 SetValue((uint)((DoubleValueNode)valueNode).GetDouble());

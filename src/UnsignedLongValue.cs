@@ -106,7 +106,7 @@ internal sealed class UnsignedLongValue : ValueNode {
             break;
         case 8:
             // Floating sources lose their fraction, so 2.9 becomes 2.
-            SetValue((ulong)((SingleValue2)source).GetFloat());
+            SetValue((ulong)((SingleValue)source).GetFloat());
             break;
         case 2:
             SetValue((ulong)((DoubleValueNode)source).GetDouble());

@@ -84,7 +84,7 @@ using System.Runtime.CompilerServices;
                     this.SetValue(((ByteValue)source).GetByte());
                     break;
                 case 8:
-                    this.SetValue(((SingleValue2)source).GetFloat());
+                    this.SetValue(((SingleValue)source).GetFloat());
                     break;
                 case 16:
                     // The explicit cast converts whatever numeric type this returns into the

@@ -1,6 +1,6 @@
 using System;
 
-internal sealed class SingleValue2 : ValueNode
+internal sealed class SingleValue : ValueNode
 {
     private float _value;
 
@@ -26,7 +26,7 @@ internal sealed class SingleValue2 : ValueNode
 
     public override ValueNode Clone()
     {
-        var copy = new SingleValue2();
+        var copy = new SingleValue();
         copy.SetValue(_value);
         copy.SetValueType(GetValueType());
         return copy;
@@ -49,7 +49,7 @@ internal sealed class SingleValue2 : ValueNode
         switch (source.GetKind())
         {
             case 8:
-                SetValue(((SingleValue2)source).GetFloat());
+                SetValue(((SingleValue)source).GetFloat());
                 break;
             case 7:
                 SetValue(((ByteValue)source).GetByte());
