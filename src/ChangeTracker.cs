@@ -14,7 +14,7 @@ public sealed class ChangeTracker
     {
         // The set is created once and GetItems hands out this same instance, so callers change it
         // in place.
-        this.loaders = new HashSet<CollectionCache>();
+        this.loaders = new HashSet<EnumerablePropertyLink>();
     }
 
     #endregion
@@ -31,7 +31,7 @@ public sealed class ChangeTracker
         this.changes = changes;
     }
 
-    public HashSet<CollectionCache> GetItems()
+    public HashSet<EnumerablePropertyLink> GetItems()
     {
         return this.loaders;
     }
@@ -44,7 +44,7 @@ public sealed class ChangeTracker
     /// The version starts at zero and is only ever replaced by SetVersion, never incremented here.
     /// </summary>
     private int changes = 0;
-    private readonly HashSet<CollectionCache> loaders;
+    private readonly HashSet<EnumerablePropertyLink> loaders;
 
     #endregion
 }

@@ -18,8 +18,8 @@ public abstract class EntityMapBase<TSource> : IMetadataProvider where TSource :
         EntityType = entityType;
         TableName = tableName;
 
-        ColumnsByName = new Dictionary<string, ColumnMap>();
-        RelationsByName = new Dictionary<string, CollectionCache>();
+        ColumnsByName = new Dictionary<string, PropertyLink>();
+        RelationsByName = new Dictionary<string, EnumerablePropertyLink>();
         Bindings = new PropertyDependencyTree<string, IStringCallback>();
         PendingItems = new List<IStringCallback>();
     }
@@ -43,11 +43,11 @@ public abstract class EntityMapBase<TSource> : IMetadataProvider where TSource :
         mapping = value;
     }
 
-    public IPairMapper<ColumnMap, CollectionCache> Lookup { get; set; }
+    public IPairMapper<PropertyLink, EnumerablePropertyLink> Lookup { get; set; }
 
-    public Dictionary<string, ColumnMap> ColumnsByName { get; }
+    public Dictionary<string, PropertyLink> ColumnsByName { get; }
 
-    public Dictionary<string, CollectionCache> RelationsByName { get; }
+    public Dictionary<string, EnumerablePropertyLink> RelationsByName { get; }
 
     public PropertyDependencyTree<string, IStringCallback> Bindings { get; }
 

@@ -20,9 +20,9 @@ public interface IMetadataProvider
 {
     Func<object, object> KeyAccessor { get; set; }
 
-    Dictionary<string, ColumnMap> ColumnsByName { get; }
+    Dictionary<string, PropertyLink> ColumnsByName { get; }
 
-    Dictionary<string, CollectionCache> RelationsByName { get; }
+    Dictionary<string, EnumerablePropertyLink> RelationsByName { get; }
 
     PropertyDependencyTree<string, IStringCallback> Bindings { get; }
 
@@ -32,9 +32,9 @@ public interface IMetadataProvider
 /// <summary>
 /// A link of the PropertyChangedLinks graph to a property holding one object (not a collection).
 /// </summary>
-public sealed class ColumnMap : EntityMapBase<object>
+public sealed class PropertyLink : EntityMapBase<object>
 {
-    public ColumnMap(Type entityType, string propertyName)
+    public PropertyLink(Type entityType, string propertyName)
         : base(entityType, propertyName)
     {
     }
@@ -47,20 +47,20 @@ public sealed class ColumnMap : EntityMapBase<object>
 public sealed class PropertyEntry
 {
     private readonly HashSet<IStringCallback> callbacks = new HashSet<IStringCallback>();
-    private readonly HashSet<ColumnMap> propertyLinks = new HashSet<ColumnMap>();
-    private readonly HashSet<CollectionCache> enumerableLinks = new HashSet<CollectionCache>();
+    private readonly HashSet<PropertyLink> propertyLinks = new HashSet<PropertyLink>();
+    private readonly HashSet<EnumerablePropertyLink> enumerableLinks = new HashSet<EnumerablePropertyLink>();
 
     public HashSet<IStringCallback> GetCallbacks()
     {
         return callbacks;
     }
 
-    public HashSet<ColumnMap> GetPropertyLinks()
+    public HashSet<PropertyLink> GetPropertyLinks()
     {
         return propertyLinks;
     }
 
-    public HashSet<CollectionCache> GetEnumerableLinks()
+    public HashSet<EnumerablePropertyLink> GetEnumerableLinks()
     {
         return enumerableLinks;
     }

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 public sealed class Registry
 {
     private int revision;
-    private readonly Dictionary<string, ColumnMap> variables;
-    private readonly Dictionary<string, CollectionCache> functions;
+    private readonly Dictionary<string, PropertyLink> variables;
+    private readonly Dictionary<string, EnumerablePropertyLink> functions;
 
     public Registry()
     {
         SetRevision(0);
-        variables = new Dictionary<string, ColumnMap>();
-        functions = new Dictionary<string, CollectionCache>();
+        variables = new Dictionary<string, PropertyLink>();
+        functions = new Dictionary<string, EnumerablePropertyLink>();
     }
 
     public int GetRevision()
@@ -23,12 +23,12 @@ public sealed class Registry
         revision = value;
     }
 
-    public Dictionary<string, ColumnMap> GetVariables()
+    public Dictionary<string, PropertyLink> GetVariables()
     {
         return variables;
     }
 
-    public Dictionary<string, CollectionCache> GetFunctions()
+    public Dictionary<string, EnumerablePropertyLink> GetFunctions()
     {
         return functions;
     }

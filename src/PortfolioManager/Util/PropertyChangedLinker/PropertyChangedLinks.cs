@@ -120,7 +120,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 						{
 							current3.Notify(this.QueuePropertyChanged);
 						}
-						foreach (ColumnMap current4 in value.GetPropertyLinks())
+						foreach (PropertyLink current4 in value.GetPropertyLinks())
 						{
 							// The property may now hold a different object. The link is therefore
 							// detached from its old target, reattached by reading the property
@@ -130,7 +130,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 							this.AttachProperty<object>(nodeRef.GetReference(), current4);
 							this.SignalChanged(current4);
 						}
-						foreach (CollectionCache current5 in value.GetEnumerableLinks())
+						foreach (EnumerablePropertyLink current5 in value.GetEnumerableLinks())
 						{
 							this.DetachEnumerable(current5);
 							this.AttachEnumerable(weak, current5);
@@ -147,13 +147,13 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 						{
 							current6.Notify(this.QueuePropertyChanged);
 						}
-						foreach (ColumnMap current7 in value2.GetPropertyLinks())
+						foreach (PropertyLink current7 in value2.GetPropertyLinks())
 						{
 							this.DetachProperty(current7);
 							this.AttachProperty<object>(nodeRef.GetReference(), current7);
 							this.SignalChanged(current7);
 						}
-						foreach (CollectionCache current8 in value2.GetEnumerableLinks())
+						foreach (EnumerablePropertyLink current8 in value2.GetEnumerableLinks())
 						{
 							this.DetachEnumerable(current8);
 							this.AttachEnumerable(weak, current8);
@@ -331,19 +331,19 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		{
 			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), PropertyName).GetCallbacks().Add(callback);
 		}
-		private void AddLink(ObjectNodeRef node, ColumnMap link)
+		private void AddLink(ObjectNodeRef node, PropertyLink link)
 		{
 			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), link.TableName).GetPropertyLinks().Add(link);
 		}
-		private void AddLink(ObjectNodeRef node, CollectionCache link)
+		private void AddLink(ObjectNodeRef node, EnumerablePropertyLink link)
 		{
 			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), link.TableName).GetEnumerableLinks().Add(link);
 		}
-		private void AddLink(DataSourceHolder node, CollectionCache link)
+		private void AddLink(DataSourceHolder node, EnumerablePropertyLink link)
 		{
 			this.GetOrCreateNode(node).GetItems().Add(link);
 		}
-		private void AddCallback(ColumnMap link, IStringCallback callback)
+		private void AddCallback(PropertyLink link, IStringCallback callback)
 		{
 			link.PendingItems.Add(callback);
 			if (link.GetMapping() != null)
@@ -352,7 +352,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				this.AddCallback(linkedNode, callback);
 			}
 		}
-		private void AddCallback(CollectionCache link, IStringCallback callback)
+		private void AddCallback(EnumerablePropertyLink link, IStringCallback callback)
 		{
 			link.PendingItems.Add(callback);
 			foreach (IReferenceHolder<object> current in link.GetEntries().Keys)
@@ -361,7 +361,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				this.AddCallback(linkedNode, callback);
 			}
 		}
-		private void AddBinding(ColumnMap link, string PropertyName, IStringCallback callback)
+		private void AddBinding(PropertyLink link, string PropertyName, IStringCallback callback)
 		{
 			link.Bindings.Add(PropertyName, callback);
 			if (link.GetMapping() != null)
@@ -370,7 +370,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				this.AddCallback(linkedNode, PropertyName, callback);
 			}
 		}
-		private void AddBinding(CollectionCache link, string PropertyName, IStringCallback callback)
+		private void AddBinding(EnumerablePropertyLink link, string PropertyName, IStringCallback callback)
 		{
 			link.Bindings.Add(PropertyName, callback);
 			foreach (IReferenceHolder<object> current in link.GetEntries().Keys)
@@ -379,18 +379,18 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				this.AddCallback(linkedNode, PropertyName, callback);
 			}
 		}
-		private bool RemoveLink(DataSourceHolder node, CollectionCache link)
+		private bool RemoveLink(DataSourceHolder node, EnumerablePropertyLink link)
 		{
 			ChangeTracker changeTracker;
 			return this.TryGetNode(node, out changeTracker) && changeTracker.GetItems().Remove(link);
 		}
-		private bool RemoveLink(ObjectNodeRef node, CollectionCache link)
+		private bool RemoveLink(ObjectNodeRef node, EnumerablePropertyLink link)
 		{
 			PropertyNode propertyNode;
 			PropertyEntry propertyEntry;
 			return this.TryGetNode(node, out propertyNode) && propertyNode.GetEntries().TryGetValue(link.TableName, out propertyEntry) && propertyEntry.GetEnumerableLinks().Remove(link);
 		}
-		private bool RemoveLink(ObjectNodeRef node, ColumnMap link)
+		private bool RemoveLink(ObjectNodeRef node, PropertyLink link)
 		{
 			PropertyNode propertyNode;
 			PropertyEntry propertyEntry;
@@ -448,31 +448,31 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// value is true when an existing link was reused, which tells the caller that it is
 		/// already attached.
 		/// </summary>
-		private bool TryGetOrCreateNextNode(ObjectNodeRef node, Type tWhere, string PropertyName, out CollectionCache child)
+		private bool TryGetOrCreateNextNode(ObjectNodeRef node, Type tWhere, string PropertyName, out EnumerablePropertyLink child)
 		{
 			PropertyEntry orCreateLinkCollection = PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), PropertyName);
-			HashSet<CollectionCache> enumerableLinks = orCreateLinkCollection.GetEnumerableLinks();
-			child = enumerableLinks.Where((CollectionCache w) => w.Lookup == null).FirstOrDefault<CollectionCache>();
+			HashSet<EnumerablePropertyLink> enumerableLinks = orCreateLinkCollection.GetEnumerableLinks();
+			child = enumerableLinks.Where((EnumerablePropertyLink w) => w.Lookup == null).FirstOrDefault<EnumerablePropertyLink>();
 			if (child != null)
 			{
 				return true;
 			}
-			child = new CollectionCache(tWhere, PropertyName);
+			child = new EnumerablePropertyLink(tWhere, PropertyName);
 			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
 			orCreateLinkCollection.GetEnumerableLinks().Add(child);
 			return false;
 		}
-		private bool TryGetOrCreateNextNode(ColumnMap node, Type tWhere, string PropertyName, out CollectionCache child)
+		private bool TryGetOrCreateNextNode(PropertyLink node, Type tWhere, string PropertyName, out EnumerablePropertyLink child)
 		{
 			bool existed = this.TryGetOrCreateRelation(node, tWhere, PropertyName, out child);
-			child.Lookup = Either.Left<ColumnMap, CollectionCache>(node);
+			child.Lookup = Either.Left<PropertyLink, EnumerablePropertyLink>(node);
 			return existed;
 		}
-		private bool TryGetOrCreateNextNode(CollectionCache node, Type tWhere, string PropertyName, out CollectionCache child)
+		private bool TryGetOrCreateNextNode(EnumerablePropertyLink node, Type tWhere, string PropertyName, out EnumerablePropertyLink child)
 		{
 			if (this.TryGetOrCreateRelation(node, tWhere, PropertyName, out child))
 			{
-				child.Lookup = Either.Right<ColumnMap, CollectionCache>(node);
+				child.Lookup = Either.Right<PropertyLink, EnumerablePropertyLink>(node);
 				return true;
 			}
 			return false;
@@ -481,52 +481,52 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// A child relation under a parent link is shared by name. A false result means it was just
 		/// created and still has to be attached.
 		/// </summary>
-		private bool TryGetOrCreateRelation(IMetadataProvider node, Type tWhere, string PropertyName, out CollectionCache child)
+		private bool TryGetOrCreateRelation(IMetadataProvider node, Type tWhere, string PropertyName, out EnumerablePropertyLink child)
 		{
 			if (node.RelationsByName.TryGetValue(PropertyName, out child))
 			{
 				return true;
 			}
-			child = new CollectionCache(tWhere, PropertyName);
+			child = new EnumerablePropertyLink(tWhere, PropertyName);
 			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
 			node.RelationsByName.Add(PropertyName, child);
 			return false;
 		}
-		private bool TryGetOrCreateNextNode(ObjectNodeRef node, Type tWhere, string PropertyName, out ColumnMap child)
+		private bool TryGetOrCreateNextNode(ObjectNodeRef node, Type tWhere, string PropertyName, out PropertyLink child)
 		{
 			PropertyEntry orCreateLinkCollection = PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), PropertyName);
-			HashSet<ColumnMap> propertyLinks = orCreateLinkCollection.GetPropertyLinks();
-			child = propertyLinks.Where((ColumnMap w) => w.Lookup == null).FirstOrDefault<ColumnMap>();
+			HashSet<PropertyLink> propertyLinks = orCreateLinkCollection.GetPropertyLinks();
+			child = propertyLinks.Where((PropertyLink w) => w.Lookup == null).FirstOrDefault<PropertyLink>();
 			if (child != null)
 			{
 				return true;
 			}
-			child = new ColumnMap(tWhere, PropertyName);
+			child = new PropertyLink(tWhere, PropertyName);
 			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
 			orCreateLinkCollection.GetPropertyLinks().Add(child);
 			return false;
 		}
-		private bool TryGetOrCreateNextNode(ColumnMap node, Type tWhere, string PropertyName, out ColumnMap child)
+		private bool TryGetOrCreateNextNode(PropertyLink node, Type tWhere, string PropertyName, out PropertyLink child)
 		{
 			if (node.ColumnsByName.TryGetValue(PropertyName, out child))
 			{
 				return true;
 			}
-			child = new ColumnMap(tWhere, PropertyName);
+			child = new PropertyLink(tWhere, PropertyName);
 			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
-			child.Lookup = Either.Left<ColumnMap, CollectionCache>(node);
+			child.Lookup = Either.Left<PropertyLink, EnumerablePropertyLink>(node);
 			node.ColumnsByName.Add(child.TableName, child);
 			return false;
 		}
-		private bool TryGetOrCreateNextNode(CollectionCache node, Type tWhere, string PropertyName, out ColumnMap child)
+		private bool TryGetOrCreateNextNode(EnumerablePropertyLink node, Type tWhere, string PropertyName, out PropertyLink child)
 		{
 			if (node.ColumnsByName.TryGetValue(PropertyName, out child))
 			{
 				return true;
 			}
-			child = new ColumnMap(tWhere, PropertyName);
+			child = new PropertyLink(tWhere, PropertyName);
 			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
-			child.Lookup = Either.Right<ColumnMap, CollectionCache>(node);
+			child.Lookup = Either.Right<PropertyLink, EnumerablePropertyLink>(node);
 			node.ColumnsByName.Add(child.TableName, child);
 			return false;
 		}
@@ -535,7 +535,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// bindings from the item, detaches each per-item clone, and drops the retain count taken
 		/// on the item.
 		/// </summary>
-		private void DetachEntry(CollectionCache cache, ObjectNodeRef nodeRef, Registry registry)
+		private void DetachEntry(EnumerablePropertyLink cache, ObjectNodeRef nodeRef, Registry registry)
 		{
 			using (List<IStringCallback>.Enumerator enumerator = cache.PendingItems.GetEnumerator())
 			{
@@ -551,12 +551,12 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					this.RemoveCallback(nodeRef, current.Key, current2);
 				}
 			}
-			foreach (KeyValuePair<string, ColumnMap> current3 in registry.GetVariables())
+			foreach (KeyValuePair<string, PropertyLink> current3 in registry.GetVariables())
 			{
 				this.RemoveLink(nodeRef, current3.Value);
 				this.DetachProperty(current3.Value);
 			}
-			foreach (KeyValuePair<string, CollectionCache> current4 in registry.GetFunctions())
+			foreach (KeyValuePair<string, EnumerablePropertyLink> current4 in registry.GetFunctions())
 			{
 				this.RemoveLink(nodeRef, current4.Value);
 				this.DetachEnumerable(current4.Value);
@@ -569,7 +569,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// such as a duplicate in the list, only has its revision raised. Revision therefore counts
 		/// extra occurrences: 0 means the item appears once.
 		/// </summary>
-		private void AttachItems(CollectionCache cache, IEnumerable items)
+		private void AttachItems(EnumerablePropertyLink cache, IEnumerable items)
 		{
 			foreach (object current in items)
 			{
@@ -583,19 +583,19 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				}
 				registry = new Registry();
 				this.RetainNode(nodeRef);
-				foreach (KeyValuePair<string, ColumnMap> current2 in cache.ColumnsByName)
+				foreach (KeyValuePair<string, PropertyLink> current2 in cache.ColumnsByName)
 				{
-					ColumnMap columnMap = this.ClonePropertyNode(current2.Value);
-					registry.GetVariables().Add(current2.Key, columnMap);
-					this.AddLink(nodeRef, columnMap);
-					this.AttachProperty<object>(nodeRef.GetReference(), columnMap);
+					PropertyLink propertyLink = this.ClonePropertyNode(current2.Value);
+					registry.GetVariables().Add(current2.Key, propertyLink);
+					this.AddLink(nodeRef, propertyLink);
+					this.AttachProperty<object>(nodeRef.GetReference(), propertyLink);
 				}
-				foreach (KeyValuePair<string, CollectionCache> current3 in cache.RelationsByName)
+				foreach (KeyValuePair<string, EnumerablePropertyLink> current3 in cache.RelationsByName)
 				{
-					CollectionCache collectionCache = this.CloneEnumerable(current3.Value);
-					registry.GetFunctions().Add(current3.Key, collectionCache);
-					this.AddLink(nodeRef, collectionCache);
-					this.AttachEnumerable(nodeRef.GetReference(), collectionCache);
+					EnumerablePropertyLink enumerableLink = this.CloneEnumerable(current3.Value);
+					registry.GetFunctions().Add(current3.Key, enumerableLink);
+					this.AddLink(nodeRef, enumerableLink);
+					this.AttachEnumerable(nodeRef.GetReference(), enumerableLink);
 				}
 				using (List<IStringCallback>.Enumerator enumerator = cache.PendingItems.GetEnumerator())
 				{
@@ -658,7 +658,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// Entries are detached before the collection itself is released and the mapping cleared.
 		/// This order matters because each entry has its own retains to undo.
 		/// </summary>
-		private void DetachEnumerable(CollectionCache link)
+		private void DetachEnumerable(EnumerablePropertyLink link)
 		{
 			if (link.GetMapping() != null)
 			{
@@ -674,20 +674,20 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				link.SetMapping(null);
 			}
 		}
-		private void AttachEnumerableToEntries(CollectionCache parent, CollectionCache link)
+		private void AttachEnumerableToEntries(EnumerablePropertyLink parent, EnumerablePropertyLink link)
 		{
 			foreach (KeyValuePair<IReferenceHolder<object>, Registry> current in parent.GetEntries())
 			{
-				CollectionCache collectionCache = this.CloneEnumerable(link);
-				current.Value.GetFunctions().Add(collectionCache.TableName, collectionCache);
-				this.AttachEnumerable(current.Key, collectionCache);
+				EnumerablePropertyLink enumerableLink = this.CloneEnumerable(link);
+				current.Value.GetFunctions().Add(enumerableLink.TableName, enumerableLink);
+				this.AttachEnumerable(current.Key, enumerableLink);
 			}
 		}
 		/// <summary>
 		/// The link registers on the collection's node before the items are attached. This way
 		/// later Add, Remove or Reset events on the collection find this link.
 		/// </summary>
-		private void AttachEnumerable(IReferenceHolder<object> source, CollectionCache link)
+		private void AttachEnumerable(IReferenceHolder<object> source, EnumerablePropertyLink link)
 		{
 			IEnumerable enumerable = this.GetFromSource<object, IEnumerable>(source, link);
 			if (link.GetMapping() != null)
@@ -740,7 +740,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// before the target is released, and the mapping is cleared last. A link with no mapping
 		/// is left unchanged.
 		/// </summary>
-		private void DetachProperty(ColumnMap link)
+		private void DetachProperty(PropertyLink link)
 		{
 			if (link.GetMapping() != null)
 			{
@@ -759,12 +759,12 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 						this.RemoveCallback(nodeRef, current.Key, current2);
 					}
 				}
-				foreach (ColumnMap current3 in link.ColumnsByName.Values)
+				foreach (PropertyLink current3 in link.ColumnsByName.Values)
 				{
 					this.RemoveLink(nodeRef, current3);
 					this.DetachProperty(current3);
 				}
-				foreach (CollectionCache current4 in link.RelationsByName.Values)
+				foreach (EnumerablePropertyLink current4 in link.RelationsByName.Values)
 				{
 					this.RemoveLink(nodeRef, current4);
 					this.DetachEnumerable(current4);
@@ -773,13 +773,13 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				link.SetMapping(null);
 			}
 		}
-		private void AttachPropertyToEntries(CollectionCache parent, ColumnMap link)
+		private void AttachPropertyToEntries(EnumerablePropertyLink parent, PropertyLink link)
 		{
 			foreach (KeyValuePair<IReferenceHolder<object>, Registry> current in parent.GetEntries())
 			{
-				ColumnMap columnMap = this.ClonePropertyNode(link);
-				current.Value.GetVariables().Add(columnMap.TableName, columnMap);
-				this.AttachProperty<object>(current.Key, columnMap);
+				PropertyLink propertyLink = this.ClonePropertyNode(link);
+				current.Value.GetVariables().Add(propertyLink.TableName, propertyLink);
+				this.AttachProperty<object>(current.Key, propertyLink);
 			}
 		}
 		/// <summary>
@@ -787,7 +787,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// callbacks, bindings and child links onto it, recursing down the path. If the value is
 		/// null or of the wrong type, nothing is attached.
 		/// </summary>
-		private void AttachProperty<T>(IReferenceHolder<T> source, ColumnMap link) where T : class
+		private void AttachProperty<T>(IReferenceHolder<T> source, PropertyLink link) where T : class
 		{
 			this.GetFromSource<T, object>(source, link);
 			if (link.GetMapping() != null)
@@ -808,29 +808,29 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 						this.AddCallback(nodeRef, current.Key, current2);
 					}
 				}
-				foreach (ColumnMap current3 in link.ColumnsByName.Values)
+				foreach (PropertyLink current3 in link.ColumnsByName.Values)
 				{
 					this.AddLink(nodeRef, current3);
 					this.AttachProperty<object>(nodeRef.GetReference(), current3);
 				}
-				foreach (CollectionCache current4 in link.RelationsByName.Values)
+				foreach (EnumerablePropertyLink current4 in link.RelationsByName.Values)
 				{
 					this.AddLink(nodeRef, current4);
 					this.AttachEnumerable(link.GetMapping(), current4);
 				}
 			}
 		}
-		private ColumnMap ClonePropertyNode(ColumnMap origin)
+		private PropertyLink ClonePropertyNode(PropertyLink origin)
 		{
-			ColumnMap columnMap = new ColumnMap(origin.EntityType, origin.TableName);
-			this.CloneLinks(columnMap, origin);
-			return columnMap;
+			PropertyLink propertyLink = new PropertyLink(origin.EntityType, origin.TableName);
+			this.CloneLinks(propertyLink, origin);
+			return propertyLink;
 		}
-		private CollectionCache CloneEnumerable(CollectionCache origin)
+		private EnumerablePropertyLink CloneEnumerable(EnumerablePropertyLink origin)
 		{
-			CollectionCache collectionCache = new CollectionCache(origin.EntityType, origin.TableName);
-			this.CloneLinks(collectionCache, origin);
-			return collectionCache;
+			EnumerablePropertyLink enumerableLink = new EnumerablePropertyLink(origin.EntityType, origin.TableName);
+			this.CloneLinks(enumerableLink, origin);
+			return enumerableLink;
 		}
 		/// <summary>
 		/// This copies the accessor, the callbacks and the bindings, and deep-clones the child
@@ -844,14 +844,14 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			{
 				node.Bindings.AddRange(current.Key, current.Value);
 			}
-			foreach (KeyValuePair<string, ColumnMap> current2 in origin.ColumnsByName)
+			foreach (KeyValuePair<string, PropertyLink> current2 in origin.ColumnsByName)
 			{
-				ColumnMap value = this.ClonePropertyNode(current2.Value);
+				PropertyLink value = this.ClonePropertyNode(current2.Value);
 				node.ColumnsByName.Add(current2.Key, value);
 			}
-			foreach (KeyValuePair<string, CollectionCache> current3 in origin.RelationsByName)
+			foreach (KeyValuePair<string, EnumerablePropertyLink> current3 in origin.RelationsByName)
 			{
-				CollectionCache value2 = this.CloneEnumerable(current3.Value);
+				EnumerablePropertyLink value2 = this.CloneEnumerable(current3.Value);
 				node.RelationsByName.Add(current3.Key, value2);
 			}
 		}
@@ -875,11 +875,11 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					current2.Notify(this.QueuePropertyChanged);
 				}
 			}
-			foreach (ColumnMap current3 in node.ColumnsByName.Values)
+			foreach (PropertyLink current3 in node.ColumnsByName.Values)
 			{
 				this.SignalChanged(current3);
 			}
-			foreach (CollectionCache current4 in node.RelationsByName.Values)
+			foreach (EnumerablePropertyLink current4 in node.RelationsByName.Values)
 			{
 				this.SignalChanged(current4);
 			}
@@ -891,7 +891,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private void HandleEnumerableRemove(ChangeTracker node, IEnumerable items)
 		{
-			foreach (CollectionCache current in node.GetItems())
+			foreach (EnumerablePropertyLink current in node.GetItems())
 			{
 				foreach (object current2 in items)
 				{
@@ -916,7 +916,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private void HandleEnumerableReset(ChangeTracker node)
 		{
-			foreach (CollectionCache current in node.GetItems())
+			foreach (EnumerablePropertyLink current in node.GetItems())
 			{
 				foreach (KeyValuePair<IReferenceHolder<object>, Registry> current2 in current.GetEntries())
 				{
@@ -928,7 +928,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private void HandleEnumerableAdd(ChangeTracker node, IEnumerable items)
 		{
-			foreach (CollectionCache current in node.GetItems())
+			foreach (EnumerablePropertyLink current in node.GetItems())
 			{
 				this.AttachItems(current, items);
 			}
@@ -963,7 +963,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					this.HandleEnumerableAdd(changeTracker, enumerable);
 				}
 				// Every link on the collection is signalled once, whatever the action was.
-				foreach (CollectionCache current in changeTracker.GetItems())
+				foreach (EnumerablePropertyLink current in changeTracker.GetItems())
 				{
 					this.SignalChanged(current);
 				}
@@ -1049,7 +1049,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			}
 			if (step.Kind() == PathStepKind.Property)
 			{
-				ColumnMap child;
+				PropertyLink child;
 				bool existed = this.TryGetOrCreateNextNode(nodeRef, step.DeclaringType(), step.PropertyName(), out child);
 				// The rest of the path is built before a newly created link is attached, so the
 				// attach pushes the complete subtree onto the target at once. A reused link is
@@ -1062,7 +1062,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			}
 			else if (step.Kind() == PathStepKind.EnumerableProperty)
 			{
-				CollectionCache child2;
+				EnumerablePropertyLink child2;
 				bool existed2 = this.TryGetOrCreateNextNode(nodeRef, step.DeclaringType(), step.PropertyName(), out child2);
 				this.AddPath(child2, step.Next(), deep, callback);
 				if (!existed2)
@@ -1075,7 +1075,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				throw new InvalidEnumException((Enum)step.Kind(), StringResolver.GetString(-997607261));
 			}
 		}
-		private void AddPath(ColumnMap parent, PropertyPathStep step, bool deep, IStringCallback callback)
+		private void AddPath(PropertyLink parent, PropertyPathStep step, bool deep, IStringCallback callback)
 		{
 			if (step == null)
 			{
@@ -1089,7 +1089,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			}
 			if (step.Kind() == PathStepKind.Property)
 			{
-				ColumnMap child;
+				PropertyLink child;
 				bool existed = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child);
 				this.AddPath(child, step.Next(), deep, callback);
 				// If the parent currently points at nothing, the new child is only recorded in the
@@ -1104,7 +1104,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			}
 			else if (step.Kind() == PathStepKind.EnumerableProperty)
 			{
-				CollectionCache child2;
+				EnumerablePropertyLink child2;
 				bool existed2 = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child2);
 				this.AddPath(child2, step.Next(), deep, callback);
 				if (!existed2 && parent.GetMapping() != null)
@@ -1119,7 +1119,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				throw new InvalidEnumException((Enum)step.Kind(), StringResolver.GetString(-997607261));
 			}
 		}
-		private void AddPath(CollectionCache parent, PropertyPathStep step, bool deep, IStringCallback callback)
+		private void AddPath(EnumerablePropertyLink parent, PropertyPathStep step, bool deep, IStringCallback callback)
 		{
 			if (step == null)
 			{
@@ -1133,7 +1133,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			}
 			if (step.Kind() == PathStepKind.Property)
 			{
-				ColumnMap child;
+				PropertyLink child;
 				bool existed = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child);
 				this.AddPath(child, step.Next(), deep, callback);
 				// Under a collection, the new child is cloned into each current item entry rather
@@ -1146,7 +1146,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			}
 			else if (step.Kind() == PathStepKind.EnumerableProperty)
 			{
-				CollectionCache child2;
+				EnumerablePropertyLink child2;
 				bool existed2 = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child2);
 				this.AddPath(child2, step.Next(), deep, callback);
 				if (!existed2 && parent.GetMapping() != null)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-public sealed class CollectionCache : EntityMapBase<System.Collections.IEnumerable>
+public sealed class EnumerablePropertyLink : EntityMapBase<System.Collections.IEnumerable>
 {
     /// <summary>
     /// Keys are reference holders, so lookups depend on how IReferenceHolder implements equality
@@ -9,7 +9,7 @@ public sealed class CollectionCache : EntityMapBase<System.Collections.IEnumerab
     /// </summary>
     private readonly Dictionary<IReferenceHolder<object>, Registry> _associationDictionary;
 
-    public CollectionCache(Type objectType, string command) : base(objectType, command)
+    public EnumerablePropertyLink(Type objectType, string command) : base(objectType, command)
     {
         _associationDictionary = new Dictionary<IReferenceHolder<object>, Registry>();
     }
