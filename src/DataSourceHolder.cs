@@ -3,7 +3,7 @@ using System.Collections;
 public sealed class DataSourceHolder
 {
     readonly IReferenceHolder<IEnumerable> objectsView;
-    ChangeTracker selectedItem;
+    EnumerablePropertyNode selectedItem;
 
     public DataSourceHolder(IReferenceHolder<IEnumerable> objectsView)
     {
@@ -21,12 +21,12 @@ public sealed class DataSourceHolder
 
     public IReferenceHolder<IEnumerable> GetSource() => objectsView;
 
-    public ChangeTracker GetSelectedItem() => selectedItem;
+    public EnumerablePropertyNode GetSelectedItem() => selectedItem;
 
     /// <summary>
     /// Null clears the selection; no check is made.
     /// </summary>
-    public void SetSelectedItem(ChangeTracker item)
+    public void SetSelectedItem(EnumerablePropertyNode item)
     {
         selectedItem = item;
     }

@@ -1,39 +1,39 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Keeps a version number together with a set of collection caches.
+/// Keeps a retain count together with a set of enumerable property links.
 /// </summary>
-public sealed class ChangeTracker
+public sealed class EnumerablePropertyNode
 {
     #region Constructors and destructors
 
     /// <summary>
-    /// Initializes a new instance of the <see cref="ChangeTracker"/> class.
+    /// Initializes a new instance of the <see cref="EnumerablePropertyNode"/> class.
     /// </summary>
-    public ChangeTracker()
+    public EnumerablePropertyNode()
     {
-        // The set is created once and GetItems hands out this same instance, so callers change it
+        // The set is created once and GetLinks hands out this same instance, so callers change it
         // in place.
-        this.loaders = new HashSet<EnumerablePropertyLink>();
+        this.links = new HashSet<EnumerablePropertyLink>();
     }
 
     #endregion
 
     #region Methods
 
-    public int GetVersion()
+    public int GetRetainCount()
     {
-        return this.changes;
+        return this.retainCount;
     }
 
-    public void SetVersion(int changes)
+    public void SetRetainCount(int retainCount)
     {
-        this.changes = changes;
+        this.retainCount = retainCount;
     }
 
-    public HashSet<EnumerablePropertyLink> GetItems()
+    public HashSet<EnumerablePropertyLink> GetLinks()
     {
-        return this.loaders;
+        return this.links;
     }
 
     #endregion
@@ -41,10 +41,10 @@ public sealed class ChangeTracker
     #region Fields
 
     /// <summary>
-    /// The version starts at zero and is only ever replaced by SetVersion, never incremented here.
+    /// The retain count starts at zero and is only ever replaced by SetRetainCount, never incremented here.
     /// </summary>
-    private int changes = 0;
-    private readonly HashSet<EnumerablePropertyLink> loaders;
+    private int retainCount = 0;
+    private readonly HashSet<EnumerablePropertyLink> links;
 
     #endregion
 }

@@ -65,7 +65,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// collection, however many paths reach it.
 		/// </summary>
 		private readonly Dictionary<IReferenceHolder<object>, PropertyNode> PropertyNodes;
-		private readonly Dictionary<IReferenceHolder<IEnumerable>, ChangeTracker> EnumerablePropertyNodes;
+		private readonly Dictionary<IReferenceHolder<IEnumerable>, EnumerablePropertyNode> EnumerablePropertyNodes;
 		private readonly Action<string> RaisePropertyChanged;
 		private readonly Action<string> QueuePropertyChanged;
 		private readonly HashSet<string>[] pendingNames;
@@ -165,7 +165,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			}));
 			this.PropertyGetters = new Dictionary<Tuple<Type, string>, Func<object, object>>();
 			this.PropertyNodes = new Dictionary<IReferenceHolder<object>, PropertyNode>();
-			this.EnumerablePropertyNodes = new Dictionary<IReferenceHolder<IEnumerable>, ChangeTracker>();
+			this.EnumerablePropertyNodes = new Dictionary<IReferenceHolder<IEnumerable>, EnumerablePropertyNode>();
 			this.currentLevel = 0;
 			// There is one pending-name set per nesting level of change handling. The limit of ten
 			// is enforced in AddPendingName.
@@ -268,7 +268,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			pcn = null;
 			return false;
 		}
-		private bool TryGetNode(DataSourceHolder wo, out ChangeTracker enpcn)
+		private bool TryGetNode(DataSourceHolder wo, out EnumerablePropertyNode enpcn)
 		{
 			if (wo.GetSelectedItem() != null)
 			{
@@ -283,20 +283,20 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			enpcn = null;
 			return false;
 		}
-		private ChangeTracker GetOrCreateNode(DataSourceHolder wo)
+		private EnumerablePropertyNode GetOrCreateNode(DataSourceHolder wo)
 		{
 			if (wo.GetSelectedItem() != null)
 			{
 				return wo.GetSelectedItem();
 			}
-			ChangeTracker changeTracker;
-			if (!this.EnumerablePropertyNodes.TryGetValue(wo.GetSource(), out changeTracker))
+			EnumerablePropertyNode enumerablePropertyNode;
+			if (!this.EnumerablePropertyNodes.TryGetValue(wo.GetSource(), out enumerablePropertyNode))
 			{
-				changeTracker = new ChangeTracker();
-				this.EnumerablePropertyNodes.Add(wo.GetSource(), changeTracker);
+				enumerablePropertyNode = new EnumerablePropertyNode();
+				this.EnumerablePropertyNodes.Add(wo.GetSource(), enumerablePropertyNode);
 			}
-			wo.SetSelectedItem(changeTracker);
-			return changeTracker;
+			wo.SetSelectedItem(enumerablePropertyNode);
+			return enumerablePropertyNode;
 		}
 		private PropertyNode GetOrCreateNode(ObjectNodeRef wo)
 		{
@@ -341,7 +341,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private void AddLink(DataSourceHolder node, EnumerablePropertyLink link)
 		{
-			this.GetOrCreateNode(node).GetItems().Add(link);
+			this.GetOrCreateNode(node).GetLinks().Add(link);
 		}
 		private void AddCallback(PropertyLink link, IStringCallback callback)
 		{
@@ -381,8 +381,8 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private bool RemoveLink(DataSourceHolder node, EnumerablePropertyLink link)
 		{
-			ChangeTracker changeTracker;
-			return this.TryGetNode(node, out changeTracker) && changeTracker.GetItems().Remove(link);
+			EnumerablePropertyNode enumerablePropertyNode;
+			return this.TryGetNode(node, out enumerablePropertyNode) && enumerablePropertyNode.GetLinks().Remove(link);
 		}
 		private bool RemoveLink(ObjectNodeRef node, EnumerablePropertyLink link)
 		{
@@ -616,19 +616,19 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		/// <summary>
 		/// This is a reference count. The collection is subscribed on the first retain, when the
-		/// version is 0, and each retain adds one. ReleaseNode must be called once for each retain.
+		/// retain count is 0, and each retain adds one. ReleaseNode must be called once for each retain.
 		/// </summary>
 		private void RetainNode(DataSourceHolder holder)
 		{
-			ChangeTracker changeTracker = this.GetOrCreateNode(holder);
+			EnumerablePropertyNode enumerablePropertyNode = this.GetOrCreateNode(holder);
 			IEnumerable target;
-			if (changeTracker.GetVersion() == 0 && holder.GetSource().TryGetItem(out target) && target is INotifyCollectionChanged)
+			if (enumerablePropertyNode.GetRetainCount() == 0 && holder.GetSource().TryGetItem(out target) && target is INotifyCollectionChanged)
 			{
 				INotifyCollectionChanged notifyCollectionChanged = (INotifyCollectionChanged)target;
 				TypedWeakEventManager<SubscriptionForwarder, INotifyCollectionChanged>.RegisterListener(notifyCollectionChanged, this.CollectionChangedDelegate);
 			}
-			int count = changeTracker.GetVersion();
-			changeTracker.SetVersion(count + 1);
+			int count = enumerablePropertyNode.GetRetainCount();
+			enumerablePropertyNode.SetRetainCount(count + 1);
 		}
 		/// <summary>
 		/// On the last release the listener is removed and the node dropped. Otherwise the count is
@@ -636,12 +636,12 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private bool ReleaseNode(DataSourceHolder holder)
 		{
-			ChangeTracker changeTracker;
-			if (!this.TryGetNode(holder, out changeTracker))
+			EnumerablePropertyNode enumerablePropertyNode;
+			if (!this.TryGetNode(holder, out enumerablePropertyNode))
 			{
 				return false;
 			}
-			if (changeTracker.GetVersion() == 1)
+			if (enumerablePropertyNode.GetRetainCount() == 1)
 			{
 				IEnumerable target;
 				if (holder.GetSource().TryGetItem(out target) && target is INotifyCollectionChanged)
@@ -650,8 +650,8 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				}
 				return this.EnumerablePropertyNodes.Remove(holder.GetSource());
 			}
-			int count = changeTracker.GetVersion();
-			changeTracker.SetVersion(count - 1);
+			int count = enumerablePropertyNode.GetRetainCount();
+			enumerablePropertyNode.SetRetainCount(count - 1);
 			return true;
 		}
 		/// <summary>
@@ -889,9 +889,9 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// still has duplicates (revision above 0), only the count is lowered. The entry is
 		/// detached only when its last occurrence leaves.
 		/// </summary>
-		private void HandleEnumerableRemove(ChangeTracker node, IEnumerable items)
+		private void HandleEnumerableRemove(EnumerablePropertyNode node, IEnumerable items)
 		{
-			foreach (EnumerablePropertyLink current in node.GetItems())
+			foreach (EnumerablePropertyLink current in node.GetLinks())
 			{
 				foreach (object current2 in items)
 				{
@@ -914,9 +914,9 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				}
 			}
 		}
-		private void HandleEnumerableReset(ChangeTracker node)
+		private void HandleEnumerableReset(EnumerablePropertyNode node)
 		{
-			foreach (EnumerablePropertyLink current in node.GetItems())
+			foreach (EnumerablePropertyLink current in node.GetLinks())
 			{
 				foreach (KeyValuePair<IReferenceHolder<object>, Registry> current2 in current.GetEntries())
 				{
@@ -926,9 +926,9 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				current.GetEntries().Clear();
 			}
 		}
-		private void HandleEnumerableAdd(ChangeTracker node, IEnumerable items)
+		private void HandleEnumerableAdd(EnumerablePropertyNode node, IEnumerable items)
 		{
-			foreach (EnumerablePropertyLink current in node.GetItems())
+			foreach (EnumerablePropertyLink current in node.GetLinks())
 			{
 				this.AttachItems(current, items);
 			}
@@ -941,29 +941,29 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		{
 			IEnumerable enumerable = (IEnumerable)sender;
 			WeakItemReference<IEnumerable> key = new WeakItemReference<IEnumerable>(enumerable);
-			ChangeTracker changeTracker;
-			if (this.EnumerablePropertyNodes.TryGetValue((IReferenceHolder<IEnumerable>)key, out changeTracker))
+			EnumerablePropertyNode enumerablePropertyNode;
+			if (this.EnumerablePropertyNodes.TryGetValue((IReferenceHolder<IEnumerable>)key, out enumerablePropertyNode))
 			{
 				if (args.Action == NotifyCollectionChangedAction.Add)
 				{
-					this.HandleEnumerableAdd(changeTracker, args.NewItems);
+					this.HandleEnumerableAdd(enumerablePropertyNode, args.NewItems);
 				}
 				else if (args.Action == NotifyCollectionChangedAction.Remove)
 				{
-					this.HandleEnumerableRemove(changeTracker, args.OldItems);
+					this.HandleEnumerableRemove(enumerablePropertyNode, args.OldItems);
 				}
 				else if (args.Action == NotifyCollectionChangedAction.Replace)
 				{
-					this.HandleEnumerableRemove(changeTracker, args.OldItems);
-					this.HandleEnumerableAdd(changeTracker, args.NewItems);
+					this.HandleEnumerableRemove(enumerablePropertyNode, args.OldItems);
+					this.HandleEnumerableAdd(enumerablePropertyNode, args.NewItems);
 				}
 				else if (args.Action == NotifyCollectionChangedAction.Reset)
 				{
-					this.HandleEnumerableReset(changeTracker);
-					this.HandleEnumerableAdd(changeTracker, enumerable);
+					this.HandleEnumerableReset(enumerablePropertyNode);
+					this.HandleEnumerableAdd(enumerablePropertyNode, enumerable);
 				}
 				// Every link on the collection is signalled once, whatever the action was.
-				foreach (EnumerablePropertyLink current in changeTracker.GetItems())
+				foreach (EnumerablePropertyLink current in enumerablePropertyNode.GetLinks())
 				{
 					this.SignalChanged(current);
 				}
