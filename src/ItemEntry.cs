@@ -1,35 +1,35 @@
 using System.Collections.Generic;
 
-public sealed class Registry
+public sealed class ItemEntry
 {
-    private int revision;
-    private readonly Dictionary<string, PropertyLink> variables;
-    private readonly Dictionary<string, EnumerablePropertyLink> functions;
+    private int duplicateCount;
+    private readonly Dictionary<string, PropertyLink> propertyLinks;
+    private readonly Dictionary<string, EnumerablePropertyLink> enumerableLinks;
 
-    public Registry()
+    public ItemEntry()
     {
-        SetRevision(0);
-        variables = new Dictionary<string, PropertyLink>();
-        functions = new Dictionary<string, EnumerablePropertyLink>();
+        SetDuplicateCount(0);
+        propertyLinks = new Dictionary<string, PropertyLink>();
+        enumerableLinks = new Dictionary<string, EnumerablePropertyLink>();
     }
 
-    public int GetRevision()
+    public int GetDuplicateCount()
     {
-        return revision;
+        return duplicateCount;
     }
 
-    public void SetRevision(int value)
+    public void SetDuplicateCount(int value)
     {
-        revision = value;
+        duplicateCount = value;
     }
 
-    public Dictionary<string, PropertyLink> GetVariables()
+    public Dictionary<string, PropertyLink> GetPropertyLinks()
     {
-        return variables;
+        return propertyLinks;
     }
 
-    public Dictionary<string, EnumerablePropertyLink> GetFunctions()
+    public Dictionary<string, EnumerablePropertyLink> GetEnumerableLinks()
     {
-        return functions;
+        return enumerableLinks;
     }
 }

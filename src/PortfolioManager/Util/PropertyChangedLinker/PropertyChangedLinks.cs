@@ -535,7 +535,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// bindings from the item, detaches each per-item clone, and drops the retain count taken
 		/// on the item.
 		/// </summary>
-		private void DetachEntry(EnumerablePropertyLink cache, ObjectNodeRef nodeRef, Registry registry)
+		private void DetachEntry(EnumerablePropertyLink cache, ObjectNodeRef nodeRef, ItemEntry itemEntry)
 		{
 			using (List<IStringCallback>.Enumerator enumerator = cache.PendingItems.GetEnumerator())
 			{
@@ -551,12 +551,12 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					this.RemoveCallback(nodeRef, current.Key, current2);
 				}
 			}
-			foreach (KeyValuePair<string, PropertyLink> current3 in registry.GetVariables())
+			foreach (KeyValuePair<string, PropertyLink> current3 in itemEntry.GetPropertyLinks())
 			{
 				this.RemoveLink(nodeRef, current3.Value);
 				this.DetachProperty(current3.Value);
 			}
-			foreach (KeyValuePair<string, EnumerablePropertyLink> current4 in registry.GetFunctions())
+			foreach (KeyValuePair<string, EnumerablePropertyLink> current4 in itemEntry.GetEnumerableLinks())
 			{
 				this.RemoveLink(nodeRef, current4.Value);
 				this.DetachEnumerable(current4.Value);
@@ -566,7 +566,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// <summary>
 		/// Each item gets its own clones of the collection link's children, because each item holds
 		/// different nested objects and so needs its own mappings. An item that is already present,
-		/// such as a duplicate in the list, only has its revision raised. Revision therefore counts
+		/// such as a duplicate in the list, only has its duplicate count raised. The duplicate count therefore counts
 		/// extra occurrences: 0 means the item appears once.
 		/// </summary>
 		private void AttachItems(EnumerablePropertyLink cache, IEnumerable items)
@@ -574,26 +574,26 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			foreach (object current in items)
 			{
 				ObjectNodeRef nodeRef = new ObjectNodeRef(current);
-				Registry registry;
-				if (cache.GetEntries().TryGetValue(nodeRef.GetReference(), out registry))
+				ItemEntry itemEntry;
+				if (cache.GetEntries().TryGetValue(nodeRef.GetReference(), out itemEntry))
 				{
-					int count = registry.GetRevision();
-					registry.SetRevision(count + 1);
+					int count = itemEntry.GetDuplicateCount();
+					itemEntry.SetDuplicateCount(count + 1);
 					continue;
 				}
-				registry = new Registry();
+				itemEntry = new ItemEntry();
 				this.RetainNode(nodeRef);
 				foreach (KeyValuePair<string, PropertyLink> current2 in cache.ColumnsByName)
 				{
 					PropertyLink propertyLink = this.ClonePropertyNode(current2.Value);
-					registry.GetVariables().Add(current2.Key, propertyLink);
+					itemEntry.GetPropertyLinks().Add(current2.Key, propertyLink);
 					this.AddLink(nodeRef, propertyLink);
 					this.AttachProperty<object>(nodeRef.GetReference(), propertyLink);
 				}
 				foreach (KeyValuePair<string, EnumerablePropertyLink> current3 in cache.RelationsByName)
 				{
 					EnumerablePropertyLink enumerableLink = this.CloneEnumerable(current3.Value);
-					registry.GetFunctions().Add(current3.Key, enumerableLink);
+					itemEntry.GetEnumerableLinks().Add(current3.Key, enumerableLink);
 					this.AddLink(nodeRef, enumerableLink);
 					this.AttachEnumerable(nodeRef.GetReference(), enumerableLink);
 				}
@@ -611,7 +611,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 						this.AddCallback(nodeRef, current4.Key, current5);
 					}
 				}
-				cache.GetEntries().Add(nodeRef.GetReference(), registry);
+				cache.GetEntries().Add(nodeRef.GetReference(), itemEntry);
 			}
 		}
 		/// <summary>
@@ -663,7 +663,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			if (link.GetMapping() != null)
 			{
 				DataSourceHolder holder = new DataSourceHolder(link.GetMapping());
-				foreach (KeyValuePair<IReferenceHolder<object>, Registry> current in link.GetEntries())
+				foreach (KeyValuePair<IReferenceHolder<object>, ItemEntry> current in link.GetEntries())
 				{
 					ObjectNodeRef nodeRef = new ObjectNodeRef(current.Key);
 					this.DetachEntry(link, nodeRef, current.Value);
@@ -676,10 +676,10 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private void AttachEnumerableToEntries(EnumerablePropertyLink parent, EnumerablePropertyLink link)
 		{
-			foreach (KeyValuePair<IReferenceHolder<object>, Registry> current in parent.GetEntries())
+			foreach (KeyValuePair<IReferenceHolder<object>, ItemEntry> current in parent.GetEntries())
 			{
 				EnumerablePropertyLink enumerableLink = this.CloneEnumerable(link);
-				current.Value.GetFunctions().Add(enumerableLink.TableName, enumerableLink);
+				current.Value.GetEnumerableLinks().Add(enumerableLink.TableName, enumerableLink);
 				this.AttachEnumerable(current.Key, enumerableLink);
 			}
 		}
@@ -775,10 +775,10 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private void AttachPropertyToEntries(EnumerablePropertyLink parent, PropertyLink link)
 		{
-			foreach (KeyValuePair<IReferenceHolder<object>, Registry> current in parent.GetEntries())
+			foreach (KeyValuePair<IReferenceHolder<object>, ItemEntry> current in parent.GetEntries())
 			{
 				PropertyLink propertyLink = this.ClonePropertyNode(link);
-				current.Value.GetVariables().Add(propertyLink.TableName, propertyLink);
+				current.Value.GetPropertyLinks().Add(propertyLink.TableName, propertyLink);
 				this.AttachProperty<object>(current.Key, propertyLink);
 			}
 		}
@@ -886,7 +886,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		/// <summary>
 		/// Every item removed must have been attached before. An unknown item throws. If the item
-		/// still has duplicates (revision above 0), only the count is lowered. The entry is
+		/// still has duplicates (duplicate count above 0), only the count is lowered. The entry is
 		/// detached only when its last occurrence leaves.
 		/// </summary>
 		private void HandleEnumerableRemove(EnumerablePropertyNode node, IEnumerable items)
@@ -896,20 +896,20 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				foreach (object current2 in items)
 				{
 					ObjectNodeRef nodeRef = new ObjectNodeRef(current2);
-					Registry registry;
-					if (!current.GetEntries().TryGetValue(nodeRef.GetReference(), out registry))
+					ItemEntry itemEntry;
+					if (!current.GetEntries().TryGetValue(nodeRef.GetReference(), out itemEntry))
 					{
 						throw new Exception(StringResolver.GetString(-997607335));
 					}
-					if (registry.GetRevision() == 0)
+					if (itemEntry.GetDuplicateCount() == 0)
 					{
-						this.DetachEntry(current, nodeRef, registry);
+						this.DetachEntry(current, nodeRef, itemEntry);
 						current.GetEntries().Remove(nodeRef.GetReference());
 					}
 					else
 					{
-						int count = registry.GetRevision();
-						registry.SetRevision(count - 1);
+						int count = itemEntry.GetDuplicateCount();
+						itemEntry.SetDuplicateCount(count - 1);
 					}
 				}
 			}
@@ -918,7 +918,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		{
 			foreach (EnumerablePropertyLink current in node.GetLinks())
 			{
-				foreach (KeyValuePair<IReferenceHolder<object>, Registry> current2 in current.GetEntries())
+				foreach (KeyValuePair<IReferenceHolder<object>, ItemEntry> current2 in current.GetEntries())
 				{
 					ObjectNodeRef nodeRef = new ObjectNodeRef(current2.Key);
 					this.DetachEntry(current, nodeRef, current2.Value);
