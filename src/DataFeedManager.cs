@@ -73,16 +73,15 @@ public sealed class DataFeedManager : UserViewModelBase
 			var serviceContainer = item.Value.GetSession();
 
 			// The feed's subclass picks which service gates it and which quote set supplies the
-			// base rate: quote service for end-of-day, import service for realtime, user service
-			// for tick.
+			// base rate: the end-of-day, realtime or tick service and quotes alike.
 			if (dataFeedBaseType.IsSubclassOf(typeof(EndOfDayDataFeedBase)) == true)
 			{
-				if (serviceContainer.GetQuoteService().IsFlagged())
+				if (serviceContainer.GetEndOfDayService().IsFlagged())
 				{
 					var ratePair = tickerDataSource.GetEndOfDayQuotes().GetDateRange();
 
 					foreach (ITimeValidator subscribedEventItem in
-						serviceContainer.GetQuoteService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
+						serviceContainer.GetEndOfDayService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
 					{
 						// Only subscriptions reporting ordered are fetched; the scheduled local
 						// and UTC times must both have values here or the Value access throws.
@@ -99,12 +98,12 @@ public sealed class DataFeedManager : UserViewModelBase
 			}
 			else if (dataFeedBaseType.IsSubclassOf(typeof(RealtimeDataFeedBase)) == true)
 			{
-				if (serviceContainer.GetImportService().IsFlagged())
+				if (serviceContainer.GetRealtimeService().IsFlagged())
 				{
 					var ratePair = tickerDataSource.GetRealtimeQuotes().GetDateRange();
 
 					foreach (ITimeValidator subscribedEventItem in
-						serviceContainer.GetImportService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
+						serviceContainer.GetRealtimeService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
 					{
 						if (subscribedEventItem.IsOrdered(true) == true)
 						{
@@ -119,12 +118,12 @@ public sealed class DataFeedManager : UserViewModelBase
 			}
 			else if (dataFeedBaseType.IsSubclassOf(typeof(TickDataFeedBase)) == true)
 			{
-				if (serviceContainer.GetUserService().IsFlagged())
+				if (serviceContainer.GetTickService().IsFlagged())
 				{
 					var ratePair = tickerDataSource.GetTickQuotes().GetDateRange();
 
 					foreach (ITimeValidator subscribedEventItem in
-						serviceContainer.GetUserService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
+						serviceContainer.GetTickService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
 					{
 						if (subscribedEventItem.IsOrdered(true) == true)
 						{

@@ -38,19 +38,19 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
                 // A request is built only when quote downloads are enabled, the base rate is not
                 // yet current and the scope is active; if any check fails, the instrument adds
                 // nothing to the queue.
-                if (services.GetQuoteService().IsFlagged() && !services.GetQuoteService().IsUpToDate((ITimeValidator)ratePair.GetBaseRate()) && services.GetQuoteService().GetTracker().IsActive())
+                if (services.GetEndOfDayService().IsFlagged() && !services.GetEndOfDayService().IsUpToDate((ITimeValidator)ratePair.GetBaseRate()) && services.GetEndOfDayService().GetTracker().IsActive())
                 {
-                    foreach (ITimeValidator range in services.GetQuoteService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
+                    foreach (ITimeValidator range in services.GetEndOfDayService().GetMissingRanges((ITimeValidator)ratePair.GetBaseRate()))
                     {
                         // Only ranges accepted by IsOrdered(true) become requests, so each
                         // enqueued request has both Start and End read through .Value.
                         if (range.IsOrdered(true))
                         {
-                            DownloadRequest request = DownloadRequest.CreateEndOfDayRequest(feedKey, pair.Key, services.GetQuoteService().GetTracker(), range.StartDate.Value, range.EndDate.Value);
+                            DownloadRequest request = DownloadRequest.CreateEndOfDayRequest(feedKey, pair.Key, services.GetEndOfDayService().GetTracker(), range.StartDate.Value, range.EndDate.Value);
                             // Each queued request takes one reference on the quote scope, taken
                             // alongside the enqueue; whoever dequeues the request is left to
                             // release it.
-                            services.GetQuoteService().GetTracker().AddReference();
+                            services.GetEndOfDayService().GetTracker().AddReference();
                             pendingUpdates.Enqueue(request);
                         }
                     }
@@ -66,10 +66,10 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             foreach (KeyValuePair<TickerObjectId, ClientContext> pair in instruments.Where(item => (ModelKey<MarketObject>)item.Value.GetContext() == (ModelKey<MarketObject>)market))
             {
                 ServiceContainer services = pair.Value.GetSession();
-                if (services.GetTradeService().IsFlagged() && services.GetTradeService().GetTracker().IsActive())
+                if (services.GetTickerInfoService().IsFlagged() && services.GetTickerInfoService().GetTracker().IsActive())
                 {
-                    DownloadRequest request = DownloadRequest.CreateTickerInfoRequest(feedKey, pair.Key, services.GetTradeService().GetTracker());
-                    services.GetTradeService().GetTracker().AddReference();
+                    DownloadRequest request = DownloadRequest.CreateTickerInfoRequest(feedKey, pair.Key, services.GetTickerInfoService().GetTracker());
+                    services.GetTickerInfoService().GetTracker().AddReference();
                     pendingUpdates.Enqueue(request);
                 }
             }
@@ -83,10 +83,10 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             foreach (KeyValuePair<TickerObjectId, ClientContext> pair in instruments.Where(item => (ModelKey<MarketObject>)item.Value.GetContext() == (ModelKey<MarketObject>)market))
             {
                 ServiceContainer services = pair.Value.GetSession();
-                if (services.GetImportService().IsFlagged() && services.GetImportService().GetTracker().IsActive())
+                if (services.GetRealtimeService().IsFlagged() && services.GetRealtimeService().GetTracker().IsActive())
                 {
-                    DownloadRequest request = DownloadRequest.CreateRealtimeRequest(feedKey, pair.Key, services.GetImportService().GetTracker());
-                    services.GetImportService().GetTracker().AddReference();
+                    DownloadRequest request = DownloadRequest.CreateRealtimeRequest(feedKey, pair.Key, services.GetRealtimeService().GetTracker());
+                    services.GetRealtimeService().GetTracker().AddReference();
                     pendingUpdates.Enqueue(request);
                 }
             }
@@ -100,10 +100,10 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
             foreach (KeyValuePair<TickerObjectId, ClientContext> pair in instruments.Where(item => (ModelKey<MarketObject>)item.Value.GetContext() == (ModelKey<MarketObject>)market))
             {
                 ServiceContainer services = pair.Value.GetSession();
-                if (services.GetUserService().IsFlagged() && services.GetUserService().GetTracker().IsActive())
+                if (services.GetTickService().IsFlagged() && services.GetTickService().GetTracker().IsActive())
                 {
-                    DownloadRequest request = DownloadRequest.CreateTickRequest(feedKey, pair.Key, services.GetUserService().GetTracker());
-                    services.GetUserService().GetTracker().AddReference();
+                    DownloadRequest request = DownloadRequest.CreateTickRequest(feedKey, pair.Key, services.GetTickService().GetTracker());
+                    services.GetTickService().GetTracker().AddReference();
                     pendingUpdates.Enqueue(request);
                 }
             }

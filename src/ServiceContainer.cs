@@ -1,41 +1,41 @@
 /// <summary>
-/// The downloads one instrument takes part in: end-of-day quotes (quote service), ticker
-/// information (trade service), realtime quotes (import service) and tick quotes (user service).
+/// The downloads one instrument takes part in: end-of-day quotes, ticker
+/// information, realtime quotes and tick quotes, one service each.
 /// SubscriptionPlanner turns them on and sets their periods; the schedulers ask them what is
 /// missing.
 /// </summary>
 public sealed class ServiceContainer
 {
-    private readonly DataService quoteService;
-    private readonly DataService tradeService;
-    private readonly DataService importService;
-    private readonly DataService userService;
+    private readonly DataService endOfDayService;
+    private readonly DataService tickerInfoService;
+    private readonly DataService realtimeService;
+    private readonly DataService tickService;
 
     public ServiceContainer()
     {
-        quoteService = new DataService();
-        tradeService = new DataService();
-        importService = new DataService();
-        userService = new DataService();
+        endOfDayService = new DataService();
+        tickerInfoService = new DataService();
+        realtimeService = new DataService();
+        tickService = new DataService();
     }
 
-    public DataService GetQuoteService()
+    public DataService GetEndOfDayService()
     {
-        return quoteService;
+        return endOfDayService;
     }
 
-    public DataService GetTradeService()
+    public DataService GetTickerInfoService()
     {
-        return tradeService;
+        return tickerInfoService;
     }
 
-    public DataService GetImportService()
+    public DataService GetRealtimeService()
     {
-        return importService;
+        return realtimeService;
     }
 
-    public DataService GetUserService()
+    public DataService GetTickService()
     {
-        return userService;
+        return tickService;
     }
 }

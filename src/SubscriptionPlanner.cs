@@ -19,15 +19,15 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     #region Private Method
 
     /// <summary>
-    /// Turns on the trade and quote services and sets the quote period to start the configured
+    /// Turns on the ticker-info and end-of-day services and sets the end-of-day period to start the configured
     /// number of years before now, open-ended. Other settings on the container stay as they were.
     /// </summary>
     private static void SetEndOfDayCore(ServiceContainer serviceContainer)
     {
         var utcNow = DateTime.UtcNow;
-        serviceContainer.GetTradeService().SetFlagged(true);
-        serviceContainer.GetQuoteService().SetFlagged(true);
-        serviceContainer.GetQuoteService().SetPeriod(new DateTime[] { utcNow.AddYears(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfYearsOfEndOfDayDataToDownload), DateTime.MaxValue });
+        serviceContainer.GetTickerInfoService().SetFlagged(true);
+        serviceContainer.GetEndOfDayService().SetFlagged(true);
+        serviceContainer.GetEndOfDayService().SetPeriod(new DateTime[] { utcNow.AddYears(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfYearsOfEndOfDayDataToDownload), DateTime.MaxValue });
     }
 
     /// <summary>
@@ -51,11 +51,11 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         var utcNow = DateTime.UtcNow;
         SubscriptionPlanner.SetEndOfDayCore(serviceContainer);
 
-        serviceContainer.GetImportService().SetFlagged(true);
-        serviceContainer.GetImportService().SetPeriod(new DateTime[] { utcNow.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfRealtimeDataToDownload), DateTime.MaxValue });
+        serviceContainer.GetRealtimeService().SetFlagged(true);
+        serviceContainer.GetRealtimeService().SetPeriod(new DateTime[] { utcNow.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfRealtimeDataToDownload), DateTime.MaxValue });
 
-        serviceContainer.GetUserService().SetFlagged(true);
-        serviceContainer.GetUserService().SetPeriod(new DateTime[] { utcNow.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfTickDataToDownload), DateTime.MaxValue });
+        serviceContainer.GetTickService().SetFlagged(true);
+        serviceContainer.GetTickService().SetPeriod(new DateTime[] { utcNow.AddDays(-AppSettingsStore.Instance.UserDataFeedSettings.MaximumNumberOfDaysOfTickDataToDownload), DateTime.MaxValue });
     }
 
     private static ServiceContainer DetermineRealTimeIndicatorData()
@@ -81,11 +81,11 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         // An unsold trade gets open-ended windows and skips the per-close periods below.
         if (openTradeBaseObject.CurrentOpenTradeQuantityObject.SoldStatus == OpenTradeSoldStatus.None)
         {
-            serviceContainer.GetUserService().SetFlagged(true);
-            serviceContainer.GetUserService().SetPeriod(new DateTime[] { MathHelpers.Max(tickFrom, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
+            serviceContainer.GetTickService().SetFlagged(true);
+            serviceContainer.GetTickService().SetPeriod(new DateTime[] { MathHelpers.Max(tickFrom, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
 
-            serviceContainer.GetImportService().SetFlagged(true);
-            serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(realtimeFrom, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
+            serviceContainer.GetRealtimeService().SetFlagged(true);
+            serviceContainer.GetRealtimeService().SetPeriod(new DateTime[] { MathHelpers.Max(realtimeFrom, openTradeBaseObject.TransactionDateTime), DateTime.MaxValue });
 
             return;
         }
@@ -93,13 +93,13 @@ public sealed class SubscriptionPlanner : UserViewModelBase
         // For a sold trade, import gets single-point periods at the open time and at each close
         // time, each clamped to the realtime limit. These calls may run more than once on the same
         // container when a symbol has several trades.
-        serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(realtimeFrom, openTradeBaseObject.TransactionDateTime) });
+        serviceContainer.GetRealtimeService().SetPeriod(new DateTime[] { MathHelpers.Max(realtimeFrom, openTradeBaseObject.TransactionDateTime) });
 
         foreach (var openTradeQuantityObject in openTradeBaseObject.OpenTradeQuantityObjects)
         {
             foreach (var closeTradeQuantityObject in openTradeQuantityObject.CloseTradeQuantityObjects)
             {
-                serviceContainer.GetImportService().SetPeriod(new DateTime[] { MathHelpers.Max(realtimeFrom, closeTradeQuantityObject.CloseTradeBaseObject.TransactionDateTime) });
+                serviceContainer.GetRealtimeService().SetPeriod(new DateTime[] { MathHelpers.Max(realtimeFrom, closeTradeQuantityObject.CloseTradeBaseObject.TransactionDateTime) });
             }
         }
     }
