@@ -108,7 +108,7 @@ internal sealed partial class NumberObject : TickerSelection
 	{
 		NumberObject number = new NumberObject(engine);
 		number.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
-		number.SetTicker((FormulaValue)0d);
+		number.SetTicker(0d);
 		number.SetExtensible(true);
 		number.DefineProperty(StringResolver.GetString(-997473005), (FormulaValue)(ScriptObject)constants, true, false, true);
 		return number;
@@ -140,25 +140,25 @@ internal sealed partial class NumberObject : TickerSelection
 		double value = ValueConverter2.ToNumber(thisValue);
 		if (double.IsNaN(value))
 		{
-			return (FormulaValue)StringResolver.GetString(-997470145);
+			return StringResolver.GetString(-997470145);
 		}
 		if (value.Equals(0d))
 		{
-			return (FormulaValue)StringResolver.GetString(-997469673);
+			return StringResolver.GetString(-997469673);
 		}
 		if (value < 0d)
 		{
-			return (FormulaValue)string.Concat((object)StringResolver.GetString(-997469681), (object)this.FormatLocalized((FormulaValue)(-value), arguments));
+			return string.Concat((object)StringResolver.GetString(-997469681), (object)this.FormatLocalized(-value, arguments));
 		}
 		if (double.IsPositiveInfinity(value) || value >= double.MaxValue)
 		{
-			return (FormulaValue)StringResolver.GetString(-997470167);
+			return StringResolver.GetString(-997470167);
 		}
 		if (double.IsNegativeInfinity(value) || value <= double.MinValue)
 		{
-			return (FormulaValue)StringResolver.GetString(-997467463);
+			return StringResolver.GetString(-997467463);
 		}
-		return (FormulaValue)value.ToString(StringResolver.GetString(-997469689), this.GetEngine().GetOptions().GetCulture());
+		return value.ToString(StringResolver.GetString(-997469689), this.GetEngine().GetOptions().GetCulture());
 	}
 
 	private FormulaValue GetNumberValue(FormulaValue thisValue, FormulaValue[] arguments)
@@ -179,7 +179,7 @@ internal sealed partial class NumberObject : TickerSelection
 			throw new ValidationFailedException(this.GetEngine().GetTypeError());
 		}
 		// Digits default to 0 and must stay within 0..20, or a range error is thrown.
-		int digits = (int)ValueConverter2.ToInteger(ArrayExtensions.GetOrDefault(arguments, 0, (FormulaValue)0));
+		int digits = (int)ValueConverter2.ToInteger(ArrayExtensions.GetOrDefault(arguments, 0, 0));
 		if (digits < 0 || digits > 20)
 		{
 			throw new ValidationFailedException(this.GetEngine().GetRangeError(), StringResolver.GetString(-997467479));
@@ -187,14 +187,14 @@ internal sealed partial class NumberObject : TickerSelection
 		double value = ValueConverter2.ToNumber(thisValue);
 		if (double.IsNaN(value))
 		{
-			return (FormulaValue)StringResolver.GetString(-997470145);
+			return StringResolver.GetString(-997470145);
 		}
 		// Values of 1e21 or more ignore digits and use the general number-to-text rules.
 		if (value >= 1e+21)
 		{
-			return (FormulaValue)NumberObject.NumberToString(value);
+			return NumberObject.NumberToString(value);
 		}
-		return (FormulaValue)value.ToString(StringResolver.GetString(-997467266) + digits, CultureInfo.InvariantCulture);
+		return value.ToString(StringResolver.GetString(-997467266) + digits, CultureInfo.InvariantCulture);
 	}
 
 	private FormulaValue FormatExponential(FormulaValue thisValue, FormulaValue[] arguments)
@@ -205,7 +205,7 @@ internal sealed partial class NumberObject : TickerSelection
 		}
 		// Without an argument, 16 digits are used. The format is built as prefix, then that many
 		// '0' characters, then suffix.
-		int digits = (int)ValueConverter2.ToInteger(ArrayExtensions.GetOrDefault(arguments, 0, (FormulaValue)16));
+		int digits = (int)ValueConverter2.ToInteger(ArrayExtensions.GetOrDefault(arguments, 0, 16));
 		if (digits < 0 || digits > 20)
 		{
 			throw new ValidationFailedException(this.GetEngine().GetRangeError(), StringResolver.GetString(-997467479));
@@ -213,10 +213,10 @@ internal sealed partial class NumberObject : TickerSelection
 		double value = ValueConverter2.ToNumber(thisValue);
 		if (double.IsNaN(value))
 		{
-			return (FormulaValue)StringResolver.GetString(-997470145);
+			return StringResolver.GetString(-997470145);
 		}
 		string format = StringResolver.GetString(-997467274) + new string('0', digits) + StringResolver.GetString(-997467295);
-		return (FormulaValue)value.ToString(format, CultureInfo.InvariantCulture);
+		return value.ToString(format, CultureInfo.InvariantCulture);
 	}
 
 	private FormulaValue FormatPrecision(FormulaValue thisValue, FormulaValue[] arguments)
@@ -229,12 +229,12 @@ internal sealed partial class NumberObject : TickerSelection
 		// With no precision argument, the plain text form of the number is returned.
 		if (ArrayExtensions.GetAt(arguments, 0) == Defaults2.DefaultKind)
 		{
-			return (FormulaValue)ValueConverter2.ToText((FormulaValue)value);
+			return ValueConverter2.ToText((FormulaValue)value);
 		}
 		double precision = ValueConverter2.ToInteger(ArrayExtensions.GetAt(arguments, 0));
 		if (double.IsInfinity(value) || double.IsNaN(value))
 		{
-			return (FormulaValue)ValueConverter2.ToText((FormulaValue)value);
+			return ValueConverter2.ToText((FormulaValue)value);
 		}
 		// Precision must be within 1..21. NaN and infinity are handled before this range check.
 		if (precision < 1d || precision > 21d)
@@ -253,7 +253,7 @@ internal sealed partial class NumberObject : TickerSelection
 		}
 		precision -= integerLength;
 		precision = precision < 1d ? 1d : precision;
-		return (FormulaValue)value.ToString(StringResolver.GetString(-997467266) + precision, CultureInfo.InvariantCulture);
+		return value.ToString(StringResolver.GetString(-997467266) + precision, CultureInfo.InvariantCulture);
 	}
 
 	private FormulaValue FormatRadix(FormulaValue thisValue, FormulaValue[] arguments)
@@ -268,24 +268,24 @@ internal sealed partial class NumberObject : TickerSelection
 		}
 		if (double.IsNaN(value))
 		{
-			return (FormulaValue)StringResolver.GetString(-997470145);
+			return StringResolver.GetString(-997470145);
 		}
 		if (value.Equals(0d))
 		{
-			return (FormulaValue)StringResolver.GetString(-997469673);
+			return StringResolver.GetString(-997469673);
 		}
 		if (double.IsPositiveInfinity(value) || value >= double.MaxValue)
 		{
-			return (FormulaValue)StringResolver.GetString(-997470167);
+			return StringResolver.GetString(-997470167);
 		}
 		if (value < 0d)
 		{
-			return (FormulaValue)string.Concat((object)StringResolver.GetString(-997469681), (object)this.FormatRadix((FormulaValue)(-value), arguments));
+			return string.Concat((object)StringResolver.GetString(-997469681), (object)this.FormatRadix(-value, arguments));
 		}
 		// Base 10 goes through NumberToString, so output matches the default number formatting.
 		if (radix == 10)
 		{
-			return (FormulaValue)NumberObject.NumberToString(value);
+			return NumberObject.NumberToString(value);
 		}
 		long integerPart = (long)value;
 		double fraction = value - integerPart;
@@ -294,7 +294,7 @@ internal sealed partial class NumberObject : TickerSelection
 		{
 			result = result + StringResolver.GetString(-997478917) + NumberObject.FractionToRadix(fraction, radix);
 		}
-		return (FormulaValue)result;
+		return result;
 	}
 
 	/// <summary>

@@ -23,10 +23,10 @@ internal sealed partial class CompositeNameField : StringConstantNode
         {
             field.SetPrototype(engine.GetStringTypes().GetDefaultPrototype());
         }
-        field.DefineProperty(StringResolver.GetString(-997473005), (FormulaValue)source, true, false, true);
-        field.DefineProperty(StringResolver.GetString(-997469449), (FormulaValue)string.Empty, true, false, true);
+        field.DefineProperty(StringResolver.GetString(-997473005), source, true, false, true);
+        field.DefineProperty(StringResolver.GetString(-997469449), string.Empty, true, false, true);
         // Unlike the slot above it, this one is defined with the second flag set to true.
-        field.DefineProperty(StringResolver.GetString(-997469467), (FormulaValue)string.Empty, true, true, true);
+        field.DefineProperty(StringResolver.GetString(-997469467), string.Empty, true, true, true);
         return field;
     }
 
@@ -59,21 +59,21 @@ internal sealed partial class CompositeNameField : StringConstantNode
 
         // Exactly one non-blank part is returned unformatted, and all blank gives an empty string.
         if (string.IsNullOrWhiteSpace(first) && string.IsNullOrWhiteSpace(second) && string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)string.Empty;
+            return string.Empty;
         if (!string.IsNullOrWhiteSpace(first) && string.IsNullOrWhiteSpace(second) && string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)first;
+            return first;
         if (string.IsNullOrWhiteSpace(first) && !string.IsNullOrWhiteSpace(second) && string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)second;
+            return second;
         if (string.IsNullOrWhiteSpace(first) && string.IsNullOrWhiteSpace(second) && !string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)third;
+            return third;
         if (!string.IsNullOrWhiteSpace(first) && !string.IsNullOrWhiteSpace(second) && string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)string.Format(StringResolver.GetString(-997472489), first, second);
+            return string.Format(StringResolver.GetString(-997472489), first, second);
         if (string.IsNullOrWhiteSpace(first) && !string.IsNullOrWhiteSpace(second) && !string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)string.Format(StringResolver.GetString(-997469494), second, third);
+            return string.Format(StringResolver.GetString(-997469494), second, third);
         if (!string.IsNullOrWhiteSpace(first) && string.IsNullOrWhiteSpace(second) && !string.IsNullOrWhiteSpace(third))
-            return (FormulaValue)string.Format(StringResolver.GetString(-997469494), first, third);
+            return string.Format(StringResolver.GetString(-997469494), first, third);
         // Reached only when all three parts are non-blank, since every other combination returned
         // above.
-        return (FormulaValue)string.Format(StringResolver.GetString(-997469512), first, second, third);
+        return string.Format(StringResolver.GetString(-997469512), first, second, third);
     }
 }

@@ -13,7 +13,7 @@ internal sealed class DelegateFormulaFunction : ArgumentFunction
 	{
 		this.function = function;
 		SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
-		AddParameter(StringResolver.GetString(-997473114), (FormulaValue)argumentCount, false, false, false);
+		AddParameter(StringResolver.GetString(-997473114), argumentCount, false, false, false);
 		SetExtensible(true);
 	}
 

@@ -283,7 +283,7 @@ internal sealed class ExpressionEvaluator
                 // A null enumerable flag counts as not enumerable.
                 if (binding.IsEnumerable().HasValue && binding.IsEnumerable().Value)
                 {
-                    _engine.Assign(target, (FormulaValue)key);
+                    _engine.Assign(target, key);
 
                     EvaluationResult2 result = Execute(node.Right);
 

@@ -10,14 +10,14 @@ using System;
       FormulaValue y = ValueConverter2.ToPrimitive(right, ConversionHint.None);
 
       if (x.IsString() || y.IsString()) {
-        return (FormulaValue)(ValueConverter2.ToStringValue(x) + ValueConverter2.ToStringValue(y));
+        return ValueConverter2.ToStringValue(x) + ValueConverter2.ToStringValue(y);
       }
       // Decimal wins over double when either side is decimal, keeping exact money arithmetic; 0.1m
       // + 0.2 gives 0.3m.
       if (x.IsDecimal() || y.IsDecimal()) {
-        return (FormulaValue)(ValueConverter2.ToDecimal(x) + ValueConverter2.ToDecimal(y));
+        return ValueConverter2.ToDecimal(x) + ValueConverter2.ToDecimal(y);
       }
-      return (FormulaValue)(ValueConverter2.ToNumber(x) + ValueConverter2.ToNumber(y));
+      return ValueConverter2.ToNumber(x) + ValueConverter2.ToNumber(y);
     }
 
     public static FormulaValue Subtract(FormulaValue left, FormulaValue right) {
@@ -25,9 +25,9 @@ using System;
       FormulaValue y = ValueConverter2.ToPrimitive(right, ConversionHint.None);
 
       if (x.IsDecimal() || y.IsDecimal()) {
-        return (FormulaValue)(ValueConverter2.ToDecimal(x) - ValueConverter2.ToDecimal(y));
+        return ValueConverter2.ToDecimal(x) - ValueConverter2.ToDecimal(y);
       }
-      return (FormulaValue)(ValueConverter2.ToNumber(x) - ValueConverter2.ToNumber(y));
+      return ValueConverter2.ToNumber(x) - ValueConverter2.ToNumber(y);
     }
 
     public static FormulaValue Multiply(FormulaValue left, FormulaValue right) {
@@ -40,9 +40,9 @@ using System;
       FormulaValue y = ValueConverter2.ToPrimitive(right, ConversionHint.None);
 
       if (x.IsDecimal() || y.IsDecimal()) {
-        return (FormulaValue)(ValueConverter2.ToDecimal(x) * ValueConverter2.ToDecimal(y));
+        return ValueConverter2.ToDecimal(x) * ValueConverter2.ToDecimal(y);
       }
-      return (FormulaValue)(ValueConverter2.ToNumber(x) * ValueConverter2.ToNumber(y));
+      return ValueConverter2.ToNumber(x) * ValueConverter2.ToNumber(y);
     }
 
     public static FormulaValue Divide(FormulaValue left, FormulaValue right) {
@@ -56,44 +56,44 @@ using System;
       // Decimal division by zero is not special-cased here, so the decimal operator's exception
       // applies.
       if (x.IsDecimal() || y.IsDecimal()) {
-        return (FormulaValue)(ValueConverter2.ToDecimal(x) / ValueConverter2.ToDecimal(y));
+        return ValueConverter2.ToDecimal(x) / ValueConverter2.ToDecimal(y);
       }
 
       double dividend = ValueConverter2.ToNumber(x);
       double divisor = ValueConverter2.ToNumber(y);
 
       if (double.IsNaN(divisor) || double.IsNaN(dividend)) {
-        return (FormulaValue)double.NaN;
+        return double.NaN;
       }
 
       // Double rules follow IEEE-style results: infinity/infinity and 0/0 give NaN, and dividing
       // by a signed zero picks an infinity by the signs.
       if (double.IsInfinity(dividend) && double.IsInfinity(divisor)) {
-        return (FormulaValue)double.NaN;
+        return double.NaN;
       }
 
       // Infinity over zero keeps the infinity, flipped by a negative zero: +Inf / -0 gives -Inf.
       if (double.IsInfinity(dividend) && divisor.Equals(0d)) {
         if (TickerSelection.IsNegativeZero(divisor)) {
-          return (FormulaValue)(-dividend);
+          return -dividend;
         }
-        return (FormulaValue)dividend;
+        return dividend;
       }
 
       if (dividend.Equals(0d) && divisor.Equals(0d)) {
-        return (FormulaValue)double.NaN;
+        return double.NaN;
       }
 
       // Here the dividend is finite and not zero together with the divisor; 5 / -0 gives -Inf, -5
       // / 0 gives -Inf.
       if (divisor.Equals(0d)) {
         if (TickerSelection.IsNegativeZero(divisor)) {
-          return (FormulaValue)(dividend > 0d ? double.NegativeInfinity : double.PositiveInfinity);
+          return dividend > 0d ? double.NegativeInfinity : double.PositiveInfinity;
         }
-        return (FormulaValue)(dividend > 0d ? double.PositiveInfinity : double.NegativeInfinity);
+        return dividend > 0d ? double.PositiveInfinity : double.NegativeInfinity;
       }
 
-      return (FormulaValue)(dividend / divisor);
+      return dividend / divisor;
     }
 
     public static FormulaValue Modulo(FormulaValue left, FormulaValue right) {
@@ -105,9 +105,9 @@ using System;
       FormulaValue y = ValueConverter2.ToPrimitive(right, ConversionHint.None);
 
       if (x.IsDecimal() || y.IsDecimal()) {
-        return (FormulaValue)(ValueConverter2.ToDecimal(x) % ValueConverter2.ToDecimal(y));
+        return ValueConverter2.ToDecimal(x) % ValueConverter2.ToDecimal(y);
       }
-      return (FormulaValue)(ValueConverter2.ToNumber(x) % ValueConverter2.ToNumber(y));
+      return ValueConverter2.ToNumber(x) % ValueConverter2.ToNumber(y);
     }
 
     public static bool LooseEquals(FormulaValue left, FormulaValue right) {
@@ -131,33 +131,33 @@ using System;
 
       // Mixed number and decimal compare as decimal, so 0.5 == 0.5m is true.
       if (leftKind == DataKind.Number && rightKind == DataKind.Decimal || leftKind == DataKind.Decimal && rightKind == DataKind.Number) {
-        return LooseEquals((FormulaValue)ValueConverter2.ToDecimal(left), (FormulaValue)ValueConverter2.ToDecimal(right));
+        return LooseEquals(ValueConverter2.ToDecimal(left), ValueConverter2.ToDecimal(right));
       }
 
       if (leftKind == DataKind.Number && rightKind == DataKind.String) {
-        return LooseEquals(left, (FormulaValue)ValueConverter2.ToNumber(right));
+        return LooseEquals(left, ValueConverter2.ToNumber(right));
       }
 
       if (leftKind == DataKind.Decimal && rightKind == DataKind.String) {
-        return LooseEquals(left, (FormulaValue)ValueConverter2.ToDecimal(right));
+        return LooseEquals(left, ValueConverter2.ToDecimal(right));
       }
 
       if (leftKind == DataKind.String && rightKind == DataKind.Number) {
-        return LooseEquals((FormulaValue)ValueConverter2.ToNumber(left), right);
+        return LooseEquals(ValueConverter2.ToNumber(left), right);
       }
 
       if (leftKind == DataKind.String && rightKind == DataKind.Decimal) {
-        return LooseEquals((FormulaValue)ValueConverter2.ToDecimal(left), right);
+        return LooseEquals(ValueConverter2.ToDecimal(left), right);
       }
 
       // Booleans become numbers first, then compare again; true == "1" is true through number
       // conversion.
       if (leftKind == DataKind.Boolean) {
-        return LooseEquals((FormulaValue)ValueConverter2.ToNumber(left), right);
+        return LooseEquals(ValueConverter2.ToNumber(left), right);
       }
 
       if (rightKind == DataKind.Boolean) {
-        return LooseEquals(left, (FormulaValue)ValueConverter2.ToNumber(right));
+        return LooseEquals(left, ValueConverter2.ToNumber(right));
       }
 
       // Objects are reduced to primitives only when compared with a string, number or decimal.
@@ -280,7 +280,7 @@ using System;
           decimal dx = ValueConverter2.ToDecimal(x);
           decimal dy = ValueConverter2.ToDecimal(y);
           // Decimal comparison never yields the sentinel, unlike the NaN path.
-          return (FormulaValue)(!dx.Equals(dy) && dx < dy);
+          return !dx.Equals(dy) && dx < dy;
         }
 
         double nx = ValueConverter2.ToNumber(x);
@@ -292,24 +292,24 @@ using System;
           return Defaults2.DefaultKind;
         }
         if (nx.Equals(ny)) {
-          return (FormulaValue)false;
+          return false;
         }
         if (double.IsPositiveInfinity(nx)) {
-          return (FormulaValue)false;
+          return false;
         }
         if (double.IsPositiveInfinity(ny)) {
-          return (FormulaValue)true;
+          return true;
         }
         if (double.IsNegativeInfinity(ny)) {
-          return (FormulaValue)false;
+          return false;
         }
         if (double.IsNegativeInfinity(nx)) {
-          return (FormulaValue)true;
+          return true;
         }
-        return (FormulaValue)(nx < ny);
+        return nx < ny;
       }
 
       // Both strings compare by ordinal code units, so "B" < "a" is true.
-      return (FormulaValue)(string.CompareOrdinal(ValueConverter2.ToStringValue(left), ValueConverter2.ToStringValue(right)) < 0);
+      return string.CompareOrdinal(ValueConverter2.ToStringValue(left), ValueConverter2.ToStringValue(right)) < 0;
     }
   }

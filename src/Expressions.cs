@@ -32,7 +32,7 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
         function.SetExtensible(true);
         function.SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
         function.SetDefinition(Scope.Create(engine, function));
-        function.SetMember(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
+        function.SetMember(StringResolver.GetString(-997473114), 1, false, false, false);
         function.SetMember(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)function.GetDefinition(), false, false, false);
         return function;
     }
@@ -49,14 +49,14 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
     {
         if (arguments.Length == 0)
         {
-            return (FormulaValue)false;
+            return false;
         }
-        return (FormulaValue)ArrayExtensions.GetAt(arguments, 0).ToBoolean();
+        return ArrayExtensions.GetAt(arguments, 0).ToBoolean();
     }
 
     public override FormulaValue Invoke(FormulaValue self, FormulaValue[] arguments)
     {
-        return (FormulaValue)Resolve(arguments);
+        return Resolve(arguments);
     }
 
     public ScriptObject Resolve(FormulaValue[] arguments)
@@ -75,7 +75,7 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
             {
                 throw new ValidationFailedException(GetEngine().GetTypeError(), StringResolver.GetString(-997472947));
             }
-            builder.SetMember(StringResolver.GetString(-997473114), (FormulaValue)size, true, false, false);
+            builder.SetMember(StringResolver.GetString(-997473114), size, true, false, false);
             return builder;
         }
 
@@ -92,13 +92,13 @@ internal sealed partial class SequenceFunction : ArgumentFunction, IExpressionFa
             foreach (object item in items)
             {
                 FormulaValue element = FormulaValue.FromObject(GetEngine(), item);
-                GetEngine().GetSequenceFunction().GetDefinition().Populate((FormulaValue)result, ArrayExtensions.Identity(new FormulaValue[] { element }));
+                GetEngine().GetSequenceFunction().GetDefinition().Populate(result, ArrayExtensions.Identity(new FormulaValue[] { element }));
             }
             return result;
         }
 
         // Any other arguments become the elements, starting from a length of zero.
-        builder.SetMember(StringResolver.GetString(-997473114), (FormulaValue)0, true, false, false);
+        builder.SetMember(StringResolver.GetString(-997473114), 0, true, false, false);
         GetDefinition().Populate((FormulaValue)(ScriptObject)builder, arguments);
         return builder;
     }

@@ -23,7 +23,7 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 		function.SetLibrary(FunctionLibrary.Create(engine));
 		function.SetPrototype(function.GetBinding());
 		function.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)(ScriptObject)function.GetBinding(), false, false, false);
-		function.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
+		function.DefineProperty(StringResolver.GetString(-997473114), 1, false, false, false);
 		return function;
 	}
 
@@ -47,7 +47,7 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 
 	public override FormulaValue Invoke(FormulaValue thisValue, FormulaValue[] args)
 	{
-		return (FormulaValue)Resolve(args);
+		return Resolve(args);
 	}
 
 	private string[] SplitNames(string text)

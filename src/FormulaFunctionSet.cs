@@ -14,17 +14,17 @@ internal sealed partial class FormulaFunctionSet : ResultProvider
         var functionSet = new FormulaFunctionSet(engine);
 
         functionSet.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
-        functionSet.SetState((FormulaValue)false);
+        functionSet.SetState(false);
         functionSet.SetExtensible(true);
-        functionSet.AddProperty(StringResolver.GetString(-997473005), (FormulaValue)function, true, false, true);
+        functionSet.AddProperty(StringResolver.GetString(-997473005), function, true, false, true);
 
         return functionSet;
     }
 
     public void RegisterFunctions()
     {
-        AddProperty(StringResolver.GetString(-997472990), (FormulaValue)new DelegateFormulaFunction(GetEngine(), ToText), true, false, true);
-        AddProperty(StringResolver.GetString(-997472158), (FormulaValue)new DelegateFormulaFunction(GetEngine(), ValueOf), true, false, true);
+        AddProperty(StringResolver.GetString(-997472990), new DelegateFormulaFunction(GetEngine(), ToText), true, false, true);
+        AddProperty(StringResolver.GetString(-997472158), new DelegateFormulaFunction(GetEngine(), ValueOf), true, false, true);
     }
 
     /// <summary>
@@ -51,6 +51,6 @@ internal sealed partial class FormulaFunctionSet : ResultProvider
             ? StringResolver.GetString(-997472180)
             : StringResolver.GetString(-997472176);
 
-        return (FormulaValue)text;
+        return text;
     }
 }

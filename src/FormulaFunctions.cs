@@ -29,7 +29,7 @@ internal sealed partial class FormulaFunctions : ScriptObject
             return parser.Parse(ValueConverter2.ToText(ArrayExtensions.GetAt(arguments, 0)));
         }, 2), true, false, true);
         // This function takes a value, a filter and a format and serializes them.
-        AddProperty(StringResolver.GetString(-997468669), (FormulaValue)new DelegateFormulaFunction(GetEngine(), Evaluate, 3), true, false, true);
+        AddProperty(StringResolver.GetString(-997468669), new DelegateFormulaFunction(GetEngine(), Evaluate, 3), true, false, true);
     }
 
     public FormulaValue Evaluate(FormulaValue thisValue, FormulaValue[] arguments)

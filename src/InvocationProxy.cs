@@ -11,7 +11,7 @@ internal sealed class InvocationProxy : ArgumentFunction {
     public InvocationProxy(FormulaEngine engine, string[] aliases, ProviderChain category, bool isAggregate)
         : base(engine, aliases, category, isAggregate) {
         SetPrototype(GetEngine().GetFunctionConstructor().GetPrototypeObject());
-        DefineConstant(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
+        DefineConstant(StringResolver.GetString(-997473114), 1, false, false, false);
     }
 
     public override FormulaValue Invoke(FormulaValue thisValue, FormulaValue[] arguments) {

@@ -64,7 +64,7 @@ internal sealed class LayeredStore : ScriptObject
         int count = values.Length;
         LayeredStore store = new LayeredStore(engine, target =>
         {
-            target.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)count, true, false, true);
+            target.DefineProperty(StringResolver.GetString(-997473114), count, true, false, true);
             ScriptObject fallback = engine.GetObjectConstructor().Construct(ArrayExtensions.Empty);
             HashSet<string> boundNames = new HashSet<string>();
             // count is an int and index a uint, so with no values count - 1 is -1, and the

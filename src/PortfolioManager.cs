@@ -81,7 +81,7 @@ internal class StringConstantNode : ScriptObject
 {
     public StringConstantNode(FormulaEngine engine, string value) : base(engine)
     {
-        DefineProperty(StringResolver.GetString(-997469487), (FormulaValue)value, true, false, true);
+        DefineProperty(StringResolver.GetString(-997469487), value, true, false, true);
     }
 
     public override string GetDisplayKind()
@@ -92,6 +92,6 @@ internal class StringConstantNode : ScriptObject
     public override string ToString()
     {
         CompositeNameField nameField = GetEngine().GetErrorConstructor().GetPrototypeObject();
-        return nameField.ComputeDisplayValue((FormulaValue)this, ArrayExtensions.Empty).GetValue().ToString();
+        return nameField.ComputeDisplayValue(this, ArrayExtensions.Empty).GetValue().ToString();
     }
 }

@@ -24,7 +24,7 @@ internal sealed class ProviderChain
         if (chain == null)
             return new CachedItemRequest(Defaults2.DefaultKind, propertyName, strict);
         if (chain.GetItem().ContainsKey(propertyName))
-            return new CachedItemRequest((FormulaValue)chain.GetItem(), propertyName, strict);
+            return new CachedItemRequest(chain.GetItem(), propertyName, strict);
         if (chain.GetNext() == null)
             return new CachedItemRequest(Defaults2.DefaultKind, propertyName, strict);
         return ResolveReference(chain.GetNext(), propertyName, strict);

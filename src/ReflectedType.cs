@@ -35,14 +35,14 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
         context.SetMemberProvider(engine.GetTypeBinder(type));
         context.SetExtensible(false);
         context.SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
-        context.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
-        context.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)engine.GetObjectConstructor().GetPrototypeObject(), false, false, false);
+        context.DefineProperty(StringResolver.GetString(-997473114), 0, false, false, false);
+        context.DefineProperty(StringResolver.GetString(-997472913), engine.GetObjectConstructor().GetPrototypeObject(), false, false, false);
         return context;
     }
 
     public override FormulaValue Invoke(FormulaValue self, FormulaValue[] args)
     {
-        return (FormulaValue)this.Resolve(args);
+        return this.Resolve(args);
     }
 
     public ScriptObject Resolve(FormulaValue[] args)
@@ -150,7 +150,7 @@ internal sealed class ReflectedType : ArgumentFunction, IExpressionFactory, IObj
                 if (((string) names.GetValue(i)) == name)
                 {
                     // Converting to int accepts any integral underlying type whose value fits in int.
-                    binding = new BindingBase((FormulaValue)Convert.ToInt32(values.GetValue(i), CultureInfo.InvariantCulture), false, false, false);
+                    binding = new BindingBase(Convert.ToInt32(values.GetValue(i), CultureInfo.InvariantCulture), false, false, false);
                     return AddMember(name, binding);
                 }
             }

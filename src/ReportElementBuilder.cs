@@ -19,14 +19,14 @@ internal sealed partial class ReportElementBuilder : ArgumentFunction, IExpressi
         builder.SetExtensible(true);
         builder.SetPrototype(engine.GetFunctionConstructor().GetPrototypeObject());
         builder.SetRootElement(TextNormalizer.CreatePrototype(engine, builder));
-        builder.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)1, false, false, false);
-        builder.DefineProperty(StringResolver.GetString(-997472913), (FormulaValue)builder.GetRootElement(), false, false, false);
+        builder.DefineProperty(StringResolver.GetString(-997473114), 1, false, false, false);
+        builder.DefineProperty(StringResolver.GetString(-997472913), builder.GetRootElement(), false, false, false);
         return builder;
     }
 
     public void AddJoinFunction()
     {
-        DefineProperty(StringResolver.GetString(-997466391), (FormulaValue)new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>(CharCodesToText), 1), true, false, true);
+        DefineProperty(StringResolver.GetString(-997466391), new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>(CharCodesToText), 1), true, false, true);
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ internal sealed partial class ReportElementBuilder : ArgumentFunction, IExpressi
             // in the 0 to 65535 range.
             chars[i] = (char)ValueConverter2.ToUInt16(ArrayExtensions.GetAt(arguments, i));
         }
-        return (FormulaValue)new string(chars);
+        return new string(chars);
     }
 
     /// <summary>
@@ -52,9 +52,9 @@ internal sealed partial class ReportElementBuilder : ArgumentFunction, IExpressi
     {
         if (arguments.Length == 0)
         {
-            return (FormulaValue)string.Empty;
+            return string.Empty;
         }
-        return (FormulaValue)ValueConverter2.ToText(ArrayExtensions.GetAt(arguments, 0));
+        return ValueConverter2.ToText(ArrayExtensions.GetAt(arguments, 0));
     }
 
     /// <summary>
@@ -95,9 +95,9 @@ internal sealed partial class ReportElementBuilder : ArgumentFunction, IExpressi
     {
         TextObject node = new TextObject(GetEngine());
         node.SetPrototype(GetRootElement());
-        node.SetPrimitiveValue((FormulaValue)text);
+        node.SetPrimitiveValue(text);
         node.SetExtensible(true);
-        node.DefineProperty(StringResolver.GetString(-997473114), (FormulaValue)text.Length, false, false, false);
+        node.DefineProperty(StringResolver.GetString(-997473114), text.Length, false, false, false);
         return node;
     }
 }

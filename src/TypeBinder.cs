@@ -105,7 +105,7 @@ internal sealed class TypeBinder
 			accessors.Add(name, binding);
 			return true;
 		case BindingKind.Method:
-			binding = new BindingBase((FormulaValue)new ExpressionInvoker(engine, entry.Methods), false, true, false);
+			binding = new BindingBase(new ExpressionInvoker(engine, entry.Methods), false, true, false);
 			accessors.Add(name, binding);
 			return true;
 		case BindingKind.Indexer:

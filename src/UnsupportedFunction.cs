@@ -3,7 +3,7 @@ internal sealed class UnsupportedFunction : ArgumentFunction
 	public UnsupportedFunction(FormulaEngine engine) : base(engine, new string[0], engine.RootScope, false)
 	{
 		SetExtensible(false);
-		TrySetEntry(StringResolver.GetString(-997473114), new BindingBase((FormulaValue)0, new bool?(false), new bool?(false), new bool?(false)), false);
+		TrySetEntry(StringResolver.GetString(-997473114), new BindingBase(0, new bool?(false), new bool?(false), new bool?(false)), false);
 	}
 
 	public override FormulaValue Invoke(FormulaValue target, FormulaValue[] arguments)

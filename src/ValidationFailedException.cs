@@ -24,14 +24,14 @@ internal sealed class ValidationFailedException : Exception
 	{
 		// The result comes from invoking the function with no arguments, while the exception
 		// message stays empty.
-		this.result = (FormulaValue)function.Resolve(ArrayExtensions.Empty);
+		this.result = function.Resolve(ArrayExtensions.Empty);
 		this.location = location;
 	}
 
 	internal ValidationFailedException(IExpressionFactory function, OptionalValue<SourceRange> location, string message)
 		: base(message)
 	{
-		this.result = (FormulaValue)function.Resolve(new FormulaValue[] { (FormulaValue)message });
+		this.result = function.Resolve(new FormulaValue[] { (FormulaValue)message });
 		this.location = location;
 	}
 

@@ -102,15 +102,15 @@ internal sealed class ValueSerializer
             var spaceObject = space.AsObject();
             if (spaceObject.GetClassName() == StringResolver.GetString(-997470118))
             {
-                space = (FormulaValue)ValueConverter2.ToNumber((FormulaValue)spaceObject);
+                space = ValueConverter2.ToNumber((FormulaValue)spaceObject);
             }
             else if (spaceObject.GetClassName() == StringResolver.GetString(-997469671))
             {
-                space = (FormulaValue)ValueConverter2.ToDecimal((FormulaValue)spaceObject);
+                space = ValueConverter2.ToDecimal((FormulaValue)spaceObject);
             }
             else if (spaceObject.GetClassName() == StringResolver.GetString(-997470096))
             {
-                space = (FormulaValue)ValueConverter2.ToString((FormulaValue)spaceObject);
+                space = ValueConverter2.ToString((FormulaValue)spaceObject);
             }
         }
         if (space.IsNumber())
@@ -179,22 +179,22 @@ internal sealed class ValueSerializer
         // value) as arguments.
         if (_replacerFunction != Defaults2.DefaultKind)
         {
-            value = _replacerFunction.As<IExpressionEvaluator>().Invoke((FormulaValue)holder, ArrayExtensions.Identity(new FormulaValue[] { (FormulaValue)key, value }));
+            value = _replacerFunction.As<IExpressionEvaluator>().Invoke(holder, ArrayExtensions.Identity(new FormulaValue[] { (FormulaValue)key, value }));
         }
         if (value.IsObject())
         {
             var className = value.AsObject().GetClassName();
             if (className == StringResolver.GetString(-997470118))
             {
-                value = (FormulaValue)ValueConverter2.ToNumber(value);
+                value = ValueConverter2.ToNumber(value);
             }
             else if (className == StringResolver.GetString(-997469671))
             {
-                value = (FormulaValue)ValueConverter2.ToDecimal(value);
+                value = ValueConverter2.ToDecimal(value);
             }
             else if (className == StringResolver.GetString(-997470096))
             {
-                value = (FormulaValue)ValueConverter2.ToString(value);
+                value = ValueConverter2.ToString(value);
             }
             else if (className == StringResolver.GetString(-997472140))
             {
@@ -202,29 +202,29 @@ internal sealed class ValueSerializer
             }
             else if (className == StringResolver.GetString(-997472970))
             {
-                return (FormulaValue)SerializeArray(value.As<FunctionBuilder>());
+                return SerializeArray(value.As<FunctionBuilder>());
             }
             else if (className == StringResolver.GetString(-997469307))
             {
-                return (FormulaValue)SerializeObject(value.AsObject());
+                return SerializeObject(value.AsObject());
             }
         }
         // Checked only after wrapper unwrapping, so a wrapped value is matched by what it holds.
         if (value == Defaults3.DefaultSeverity)
         {
-            return (FormulaValue)StringResolver.GetString(-997469879);
+            return StringResolver.GetString(-997469879);
         }
         if (value.IsBoolean() && value.AsBoolean())
         {
-            return (FormulaValue)StringResolver.GetString(-997472180);
+            return StringResolver.GetString(-997472180);
         }
         if (value.IsBoolean() && !value.AsBoolean())
         {
-            return (FormulaValue)StringResolver.GetString(-997472176);
+            return StringResolver.GetString(-997472176);
         }
         if (value.IsString())
         {
-            return (FormulaValue)EscapeString(value.AsString());
+            return EscapeString(value.AsString());
         }
         if (value.IsNumber())
         {
@@ -232,13 +232,13 @@ internal sealed class ValueSerializer
             // value.
             if (GlobalFunctions.IsFinite(Defaults2.DefaultKind, ArrayExtensions.Identity(new FormulaValue[] { value })).AsBoolean())
             {
-                return (FormulaValue)ValueConverter2.ToString(value);
+                return ValueConverter2.ToString(value);
             }
-            return (FormulaValue)StringResolver.GetString(-997469879);
+            return StringResolver.GetString(-997469879);
         }
         if (value.IsDecimal())
         {
-            return (FormulaValue)(ValueConverter2.ToString(value) + StringResolver.GetString(-997469081));
+            return ValueConverter2.ToString(value) + StringResolver.GetString(-997469081);
         }
         // Callables fall through to Undefined: object members are skipped and array slots are
         // filled instead.
@@ -247,9 +247,9 @@ internal sealed class ValueSerializer
         {
             if (value.AsObject().GetClassName() == StringResolver.GetString(-997472970))
             {
-                return (FormulaValue)SerializeArray(value.As<FunctionBuilder>());
+                return SerializeArray(value.As<FunctionBuilder>());
             }
-            return (FormulaValue)SerializeObject(value.AsObject());
+            return SerializeObject(value.AsObject());
         }
         return FormulaValue.Undefined;
     }
@@ -321,10 +321,10 @@ internal sealed class ValueSerializer
         var length = ValueConverter2.ToUint32(array.Get(StringResolver.GetString(-997473114)));
         for (var index = 0; index < length; index++)
         {
-            var item = SerializeProperty(ValueConverter2.ToString((FormulaValue)index), array);
+            var item = SerializeProperty(ValueConverter2.ToString(index), array);
             if (item == FormulaValue.Undefined)
             {
-                item = (FormulaValue)StringResolver.GetString(-997469879);
+                item = StringResolver.GetString(-997469879);
             }
             partial.Add(item.AsString());
         }

@@ -17,7 +17,7 @@ internal sealed partial class FunctionLibrary : ArgumentFunction
         // configurable.
         library.SetExtensible(true);
         library.SetPrototype(engine.ObjectConstructor().GetPrototypeObject());
-        library.AddProperty(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
+        library.AddProperty(StringResolver.GetString(-997473114), 0, false, false, false);
         return library;
     }
 
@@ -25,11 +25,11 @@ internal sealed partial class FunctionLibrary : ArgumentFunction
     {
         // The methods are writable and configurable but not enumerable. The second number passed
         // to the delegates for apply, call and bind is their declared argument count.
-        AddProperty(StringResolver.GetString(-997473005), (FormulaValue)Engine().FunctionConstructor(), true, false, true);
-        AddProperty(StringResolver.GetString(-997472990), (FormulaValue)new DelegateFormulaFunction(Engine(), FunctionToString), true, false, true);
-        AddProperty(StringResolver.GetString(-997469196), (FormulaValue)new DelegateFormulaFunction(Engine(), Apply, 2), true, false, true);
-        AddProperty(StringResolver.GetString(-997469216), (FormulaValue)new DelegateFormulaFunction(Engine(), Call, 1), true, false, true);
-        AddProperty(StringResolver.GetString(-997469219), (FormulaValue)new DelegateFormulaFunction(Engine(), Bind, 1), true, false, true);
+        AddProperty(StringResolver.GetString(-997473005), Engine().FunctionConstructor(), true, false, true);
+        AddProperty(StringResolver.GetString(-997472990), new DelegateFormulaFunction(Engine(), FunctionToString), true, false, true);
+        AddProperty(StringResolver.GetString(-997469196), new DelegateFormulaFunction(Engine(), Apply, 2), true, false, true);
+        AddProperty(StringResolver.GetString(-997469216), new DelegateFormulaFunction(Engine(), Call, 1), true, false, true);
+        AddProperty(StringResolver.GetString(-997469219), new DelegateFormulaFunction(Engine(), Bind, 1), true, false, true);
     }
 
     private FormulaValue Bind(FormulaValue thisValue, FormulaValue[] arguments)
@@ -54,19 +54,19 @@ internal sealed partial class FunctionLibrary : ArgumentFunction
             // target bound with this plus one argument gives 3 - (2 - 1) = 2. Math.Max keeps the
             // result from going below zero.
             double length = ValueConverter2.ToNumber(targetFunction.Get(StringResolver.GetString(-997473114))) - (arguments.Length - 1);
-            bound.AddProperty(StringResolver.GetString(-997473114), (FormulaValue)Math.Max(length, 0d), false, false, false);
+            bound.AddProperty(StringResolver.GetString(-997473114), Math.Max(length, 0d), false, false, false);
         }
         else
         {
-            bound.AddProperty(StringResolver.GetString(-997473114), (FormulaValue)0, false, false, false);
+            bound.AddProperty(StringResolver.GetString(-997473114), 0, false, false, false);
         }
         ArgumentFunction thrower = Engine().FunctionConstructor().ThrowTypeErrorFunction();
         // Both accessors of these two properties are the engine's throw-type-error function and
         // are not configurable. Reading or writing them on a bound function always raises a type
         // error.
-        bound.DefineOwnProperty(StringResolver.GetString(-997473152), new BindingBase((FormulaValue)thrower, (FormulaValue)thrower, false, false), false);
-        bound.DefineOwnProperty(StringResolver.GetString(-997473098), new BindingBase((FormulaValue)thrower, (FormulaValue)thrower, false, false), false);
-        return (FormulaValue)bound;
+        bound.DefineOwnProperty(StringResolver.GetString(-997473152), new BindingBase(thrower, thrower, false, false), false);
+        bound.DefineOwnProperty(StringResolver.GetString(-997473098), new BindingBase(thrower, thrower, false, false), false);
+        return bound;
     }
 
     private FormulaValue FunctionToString(FormulaValue thisValue, FormulaValue[] arguments)
@@ -74,7 +74,7 @@ internal sealed partial class FunctionLibrary : ArgumentFunction
         // Only function objects have a text form here. Any other this value is a TypeError.
         if (!thisValue.Is<ArgumentFunction>())
             throw new ValidationFailedException(Engine().TypeError(), StringResolver.GetString(-997469226));
-        return (FormulaValue)string.Format(StringResolver.GetString(-997469258), Array.Empty<object>());
+        return string.Format(StringResolver.GetString(-997469258), Array.Empty<object>());
     }
 
     private FormulaValue Apply(FormulaValue thisValue, FormulaValue[] arguments)

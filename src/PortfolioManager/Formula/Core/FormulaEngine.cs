@@ -110,13 +110,13 @@ public sealed partial class FormulaEngine
     /// <summary>Registers a .NET type (its constructors, static members or enum names) under a name.</summary>
     public void AddFunction(string name, Type type)
     {
-        globalObject.DefineProperty(name, (FormulaValue)ReflectedType.Create(this, type), true, false, true);
+        globalObject.DefineProperty(name, ReflectedType.Create(this, type), true, false, true);
     }
 
     /// <summary>Registers a .NET delegate as a function under a name.</summary>
     public void AddFunction(string name, Delegate function)
     {
-        globalObject.DefineProperty(name, (FormulaValue)new DelegateFunction(this, function), true, false, true);
+        globalObject.DefineProperty(name, new DelegateFunction(this, function), true, false, true);
     }
 
     /// <summary>Sets a global variable; a later call with the same name replaces the value.</summary>
@@ -697,7 +697,7 @@ public sealed partial class FormulaEngine
                     store.CreateBinding(name, kind == DeclarationKind.Eval);
                 }
 
-                store.SetObject(name, (FormulaValue)CreateFunction(declaration, Scopes().Current()), strict);
+                store.SetObject(name, CreateFunction(declaration, Scopes().Current()), strict);
             }
         }
 
@@ -792,7 +792,7 @@ internal sealed class ScriptScope : ArgumentFunction, IExpressionFactory
         prototype.SetExtensible(true);
     }
 
-    public override FormulaValue Invoke(FormulaValue thisObject, FormulaValue[] arguments) => (FormulaValue)Construct(arguments);
+    public override FormulaValue Invoke(FormulaValue thisObject, FormulaValue[] arguments) => Construct(arguments);
 
     public ScriptObject Resolve(FormulaValue[] arguments) => Construct(arguments);
 
@@ -859,7 +859,7 @@ internal sealed partial class ErrorFunction : ArgumentFunction, IExpressionFacto
 
     public string GetKind() => kind;
 
-    public override FormulaValue Invoke(FormulaValue thisObject, FormulaValue[] arguments) => (FormulaValue)Resolve(arguments);
+    public override FormulaValue Invoke(FormulaValue thisObject, FormulaValue[] arguments) => Resolve(arguments);
 
     public ScriptObject Resolve(FormulaValue[] arguments)
     {
@@ -907,7 +907,7 @@ internal sealed class ArraySet
     {
         FunctionBuilder array = new FunctionBuilder(engine);
         array.SetPrototype(prototype);
-        FormulaValue value = (FormulaValue)array;
+        FormulaValue value = array;
         Push(value, items);
         return value;
     }

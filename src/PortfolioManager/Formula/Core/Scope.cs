@@ -14,7 +14,7 @@ internal sealed class Scope : ScriptObject
         Scope prototype = new Scope(engine);
         prototype.SetPrototype(engine.GetObjectConstructor().GetPrototypeObject());
         prototype.SetExtensible(true);
-        prototype.DefineProperty(StringResolver.GetString(-997473005), (FormulaValue)constructor, true, false, true);
+        prototype.DefineProperty(StringResolver.GetString(-997473005), constructor, true, false, true);
         return prototype;
     }
 
