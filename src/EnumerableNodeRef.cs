@@ -1,33 +1,33 @@
 using System.Collections;
 
-public sealed class DataSourceHolder
+public sealed class EnumerableNodeRef
 {
-    readonly IReferenceHolder<IEnumerable> objectsView;
-    EnumerablePropertyNode selectedItem;
+    readonly IReferenceHolder<IEnumerable> reference;
+    EnumerablePropertyNode state;
 
-    public DataSourceHolder(IReferenceHolder<IEnumerable> objectsView)
+    public EnumerableNodeRef(IReferenceHolder<IEnumerable> reference)
     {
-        this.objectsView = objectsView;
+        this.reference = reference;
     }
 
     /// <summary>
     /// A plain sequence is wrapped in a WeakHolder, so this holder alone does not keep the sequence
     /// alive.
     /// </summary>
-    public DataSourceHolder(IEnumerable objectsView)
+    public EnumerableNodeRef(IEnumerable enumerable)
     {
-        this.objectsView = new WeakHolder<IEnumerable>(objectsView);
+        this.reference = new WeakHolder<IEnumerable>(enumerable);
     }
 
-    public IReferenceHolder<IEnumerable> GetSource() => objectsView;
+    public IReferenceHolder<IEnumerable> GetReference() => reference;
 
-    public EnumerablePropertyNode GetSelectedItem() => selectedItem;
+    public EnumerablePropertyNode GetState() => state;
 
     /// <summary>
-    /// Null clears the selection; no check is made.
+    /// Null clears the cached node; no check is made.
     /// </summary>
-    public void SetSelectedItem(EnumerablePropertyNode item)
+    public void SetState(EnumerablePropertyNode item)
     {
-        selectedItem = item;
+        state = item;
     }
 }

@@ -268,34 +268,34 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			pcn = null;
 			return false;
 		}
-		private bool TryGetNode(DataSourceHolder wo, out EnumerablePropertyNode enpcn)
+		private bool TryGetNode(EnumerableNodeRef wo, out EnumerablePropertyNode enpcn)
 		{
-			if (wo.GetSelectedItem() != null)
+			if (wo.GetState() != null)
 			{
-				enpcn = wo.GetSelectedItem();
+				enpcn = wo.GetState();
 				return true;
 			}
-			if (this.EnumerablePropertyNodes.TryGetValue(wo.GetSource(), out enpcn))
+			if (this.EnumerablePropertyNodes.TryGetValue(wo.GetReference(), out enpcn))
 			{
-				wo.SetSelectedItem(enpcn);
+				wo.SetState(enpcn);
 				return true;
 			}
 			enpcn = null;
 			return false;
 		}
-		private EnumerablePropertyNode GetOrCreateNode(DataSourceHolder wo)
+		private EnumerablePropertyNode GetOrCreateNode(EnumerableNodeRef wo)
 		{
-			if (wo.GetSelectedItem() != null)
+			if (wo.GetState() != null)
 			{
-				return wo.GetSelectedItem();
+				return wo.GetState();
 			}
 			EnumerablePropertyNode enumerablePropertyNode;
-			if (!this.EnumerablePropertyNodes.TryGetValue(wo.GetSource(), out enumerablePropertyNode))
+			if (!this.EnumerablePropertyNodes.TryGetValue(wo.GetReference(), out enumerablePropertyNode))
 			{
 				enumerablePropertyNode = new EnumerablePropertyNode();
-				this.EnumerablePropertyNodes.Add(wo.GetSource(), enumerablePropertyNode);
+				this.EnumerablePropertyNodes.Add(wo.GetReference(), enumerablePropertyNode);
 			}
-			wo.SetSelectedItem(enumerablePropertyNode);
+			wo.SetState(enumerablePropertyNode);
 			return enumerablePropertyNode;
 		}
 		private PropertyNode GetOrCreateNode(ObjectNodeRef wo)
@@ -339,7 +339,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		{
 			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), link.TableName).GetEnumerableLinks().Add(link);
 		}
-		private void AddLink(DataSourceHolder node, EnumerablePropertyLink link)
+		private void AddLink(EnumerableNodeRef node, EnumerablePropertyLink link)
 		{
 			this.GetOrCreateNode(node).GetLinks().Add(link);
 		}
@@ -379,7 +379,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				this.AddCallback(linkedNode, PropertyName, callback);
 			}
 		}
-		private bool RemoveLink(DataSourceHolder node, EnumerablePropertyLink link)
+		private bool RemoveLink(EnumerableNodeRef node, EnumerablePropertyLink link)
 		{
 			EnumerablePropertyNode enumerablePropertyNode;
 			return this.TryGetNode(node, out enumerablePropertyNode) && enumerablePropertyNode.GetLinks().Remove(link);
@@ -618,11 +618,11 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// This is a reference count. The collection is subscribed on the first retain, when the
 		/// retain count is 0, and each retain adds one. ReleaseNode must be called once for each retain.
 		/// </summary>
-		private void RetainNode(DataSourceHolder holder)
+		private void RetainNode(EnumerableNodeRef holder)
 		{
 			EnumerablePropertyNode enumerablePropertyNode = this.GetOrCreateNode(holder);
 			IEnumerable target;
-			if (enumerablePropertyNode.GetRetainCount() == 0 && holder.GetSource().TryGetItem(out target) && target is INotifyCollectionChanged)
+			if (enumerablePropertyNode.GetRetainCount() == 0 && holder.GetReference().TryGetItem(out target) && target is INotifyCollectionChanged)
 			{
 				INotifyCollectionChanged notifyCollectionChanged = (INotifyCollectionChanged)target;
 				TypedWeakEventManager<SubscriptionForwarder, INotifyCollectionChanged>.RegisterListener(notifyCollectionChanged, this.CollectionChangedDelegate);
@@ -634,7 +634,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// On the last release the listener is removed and the node dropped. Otherwise the count is
 		/// lowered by one. The return value is false if no node exists.
 		/// </summary>
-		private bool ReleaseNode(DataSourceHolder holder)
+		private bool ReleaseNode(EnumerableNodeRef holder)
 		{
 			EnumerablePropertyNode enumerablePropertyNode;
 			if (!this.TryGetNode(holder, out enumerablePropertyNode))
@@ -644,11 +644,11 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			if (enumerablePropertyNode.GetRetainCount() == 1)
 			{
 				IEnumerable target;
-				if (holder.GetSource().TryGetItem(out target) && target is INotifyCollectionChanged)
+				if (holder.GetReference().TryGetItem(out target) && target is INotifyCollectionChanged)
 				{
 					TypedWeakEventManager<SubscriptionForwarder, INotifyCollectionChanged>.UnregisterListener((INotifyCollectionChanged)target, this.CollectionChangedDelegate);
 				}
-				return this.EnumerablePropertyNodes.Remove(holder.GetSource());
+				return this.EnumerablePropertyNodes.Remove(holder.GetReference());
 			}
 			int count = enumerablePropertyNode.GetRetainCount();
 			enumerablePropertyNode.SetRetainCount(count - 1);
@@ -662,7 +662,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		{
 			if (link.GetMapping() != null)
 			{
-				DataSourceHolder holder = new DataSourceHolder(link.GetMapping());
+				EnumerableNodeRef holder = new EnumerableNodeRef(link.GetMapping());
 				foreach (KeyValuePair<IReferenceHolder<object>, ItemEntry> current in link.GetEntries())
 				{
 					ObjectNodeRef nodeRef = new ObjectNodeRef(current.Key);
@@ -692,7 +692,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			IEnumerable enumerable = this.GetFromSource<object, IEnumerable>(source, link);
 			if (link.GetMapping() != null)
 			{
-				DataSourceHolder holder = new DataSourceHolder(link.GetMapping());
+				EnumerableNodeRef holder = new EnumerableNodeRef(link.GetMapping());
 				this.AddLink(holder, link);
 				this.RetainNode(holder);
 				this.AttachItems(link, enumerable);
