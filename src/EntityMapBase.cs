@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Describes how a mapped type maps to a table: its columns and relations by name, plus property
-/// bindings and items still waiting to be processed.
+/// A link of the PropertyChangedLinks graph to one property of a declaring type: its child property
+/// and enumerable links by name, plus property bindings and the link's own callbacks.
 /// </summary>
 public abstract class EntityMapBase<TSource> : IMetadataProvider where TSource : class
 {
@@ -13,25 +13,25 @@ public abstract class EntityMapBase<TSource> : IMetadataProvider where TSource :
     /// The collections are created empty here and are only filled by callers; the getters never
     /// replace them.
     /// </summary>
-    protected EntityMapBase(Type entityType, string tableName)
+    protected EntityMapBase(Type declaringType, string propertyName)
     {
-        EntityType = entityType;
-        TableName = tableName;
+        DeclaringType = declaringType;
+        PropertyName = propertyName;
 
-        ColumnsByName = new Dictionary<string, PropertyLink>();
-        RelationsByName = new Dictionary<string, EnumerablePropertyLink>();
+        PropertyLinks = new Dictionary<string, PropertyLink>();
+        EnumerableLinks = new Dictionary<string, EnumerablePropertyLink>();
         Bindings = new PropertyDependencyTree<string, IStringCallback>();
-        PendingItems = new List<IStringCallback>();
+        Callbacks = new List<IStringCallback>();
     }
 
-    public Type EntityType { get; }
+    public Type DeclaringType { get; }
 
-    public string TableName { get; }
+    public string PropertyName { get; }
 
     /// <summary>
-    /// Left unset by the constructor; callers must assign it before reading keys.
+    /// Left unset by the constructor; callers must assign it before reading the property.
     /// </summary>
-    public Func<object, object> KeyAccessor { get; set; }
+    public Func<object, object> PropertyGetter { get; set; }
 
     public IReferenceHolder<TSource> GetMapping()
     {
@@ -43,13 +43,13 @@ public abstract class EntityMapBase<TSource> : IMetadataProvider where TSource :
         mapping = value;
     }
 
-    public IPairMapper<PropertyLink, EnumerablePropertyLink> Lookup { get; set; }
+    public IPairMapper<PropertyLink, EnumerablePropertyLink> Parent { get; set; }
 
-    public Dictionary<string, PropertyLink> ColumnsByName { get; }
+    public Dictionary<string, PropertyLink> PropertyLinks { get; }
 
-    public Dictionary<string, EnumerablePropertyLink> RelationsByName { get; }
+    public Dictionary<string, EnumerablePropertyLink> EnumerableLinks { get; }
 
     public PropertyDependencyTree<string, IStringCallback> Bindings { get; }
 
-    public List<IStringCallback> PendingItems { get; }
+    public List<IStringCallback> Callbacks { get; }
 }

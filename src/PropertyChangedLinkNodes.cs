@@ -18,15 +18,15 @@ public interface IReferenceHolder<T> where T : class
 /// </summary>
 public interface IMetadataProvider
 {
-    Func<object, object> KeyAccessor { get; set; }
+    Func<object, object> PropertyGetter { get; set; }
 
-    Dictionary<string, PropertyLink> ColumnsByName { get; }
+    Dictionary<string, PropertyLink> PropertyLinks { get; }
 
-    Dictionary<string, EnumerablePropertyLink> RelationsByName { get; }
+    Dictionary<string, EnumerablePropertyLink> EnumerableLinks { get; }
 
     PropertyDependencyTree<string, IStringCallback> Bindings { get; }
 
-    List<IStringCallback> PendingItems { get; }
+    List<IStringCallback> Callbacks { get; }
 }
 
 /// <summary>
@@ -34,8 +34,8 @@ public interface IMetadataProvider
 /// </summary>
 public sealed class PropertyLink : EntityMapBase<object>
 {
-    public PropertyLink(Type entityType, string propertyName)
-        : base(entityType, propertyName)
+    public PropertyLink(Type declaringType, string propertyName)
+        : base(declaringType, propertyName)
     {
     }
 }

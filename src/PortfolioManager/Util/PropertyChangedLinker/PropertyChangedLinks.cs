@@ -333,11 +333,11 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private void AddLink(ObjectNodeRef node, PropertyLink link)
 		{
-			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), link.TableName).GetPropertyLinks().Add(link);
+			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), link.PropertyName).GetPropertyLinks().Add(link);
 		}
 		private void AddLink(ObjectNodeRef node, EnumerablePropertyLink link)
 		{
-			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), link.TableName).GetEnumerableLinks().Add(link);
+			PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), link.PropertyName).GetEnumerableLinks().Add(link);
 		}
 		private void AddLink(EnumerableNodeRef node, EnumerablePropertyLink link)
 		{
@@ -345,7 +345,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private void AddCallback(PropertyLink link, IStringCallback callback)
 		{
-			link.PendingItems.Add(callback);
+			link.Callbacks.Add(callback);
 			if (link.GetMapping() != null)
 			{
 				ObjectNodeRef linkedNode = new ObjectNodeRef(link.GetMapping());
@@ -354,7 +354,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private void AddCallback(EnumerablePropertyLink link, IStringCallback callback)
 		{
-			link.PendingItems.Add(callback);
+			link.Callbacks.Add(callback);
 			foreach (IReferenceHolder<object> current in link.GetEntries().Keys)
 			{
 				ObjectNodeRef linkedNode = new ObjectNodeRef(current);
@@ -388,13 +388,13 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		{
 			PropertyNode propertyNode;
 			PropertyEntry propertyEntry;
-			return this.TryGetNode(node, out propertyNode) && propertyNode.GetEntries().TryGetValue(link.TableName, out propertyEntry) && propertyEntry.GetEnumerableLinks().Remove(link);
+			return this.TryGetNode(node, out propertyNode) && propertyNode.GetEntries().TryGetValue(link.PropertyName, out propertyEntry) && propertyEntry.GetEnumerableLinks().Remove(link);
 		}
 		private bool RemoveLink(ObjectNodeRef node, PropertyLink link)
 		{
 			PropertyNode propertyNode;
 			PropertyEntry propertyEntry;
-			return this.TryGetNode(node, out propertyNode) && propertyNode.GetEntries().TryGetValue(link.TableName, out propertyEntry) && propertyEntry.GetPropertyLinks().Remove(link);
+			return this.TryGetNode(node, out propertyNode) && propertyNode.GetEntries().TryGetValue(link.PropertyName, out propertyEntry) && propertyEntry.GetPropertyLinks().Remove(link);
 		}
 		private bool RemoveCallback(ObjectNodeRef node, string PropertyName, IStringCallback callback)
 		{
@@ -432,7 +432,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				link.SetMapping(null);
 				return default(PathLinkT);
 			}
-			object obj = link.KeyAccessor.Invoke((object)target);
+			object obj = link.PropertyGetter.Invoke((object)target);
 			if (obj != null && obj is PathLinkT)
 			{
 				PathLinkT pathLinkT = (PathLinkT)obj;
@@ -444,7 +444,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		/// <summary>
 		/// At the root only one enumerable link per property name is shared, and it is the one with
-		/// no parent (Lookup is null). Links with a parent belong to a nested path. The return
+		/// no parent (Parent is null). Links with a parent belong to a nested path. The return
 		/// value is true when an existing link was reused, which tells the caller that it is
 		/// already attached.
 		/// </summary>
@@ -452,27 +452,27 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		{
 			PropertyEntry orCreateLinkCollection = PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), PropertyName);
 			HashSet<EnumerablePropertyLink> enumerableLinks = orCreateLinkCollection.GetEnumerableLinks();
-			child = enumerableLinks.Where((EnumerablePropertyLink w) => w.Lookup == null).FirstOrDefault<EnumerablePropertyLink>();
+			child = enumerableLinks.Where((EnumerablePropertyLink w) => w.Parent == null).FirstOrDefault<EnumerablePropertyLink>();
 			if (child != null)
 			{
 				return true;
 			}
 			child = new EnumerablePropertyLink(tWhere, PropertyName);
-			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
+			child.PropertyGetter = this.GetPropertyGetter(tWhere, PropertyName);
 			orCreateLinkCollection.GetEnumerableLinks().Add(child);
 			return false;
 		}
 		private bool TryGetOrCreateNextNode(PropertyLink node, Type tWhere, string PropertyName, out EnumerablePropertyLink child)
 		{
 			bool existed = this.TryGetOrCreateRelation(node, tWhere, PropertyName, out child);
-			child.Lookup = Either.Left<PropertyLink, EnumerablePropertyLink>(node);
+			child.Parent = Either.Left<PropertyLink, EnumerablePropertyLink>(node);
 			return existed;
 		}
 		private bool TryGetOrCreateNextNode(EnumerablePropertyLink node, Type tWhere, string PropertyName, out EnumerablePropertyLink child)
 		{
 			if (this.TryGetOrCreateRelation(node, tWhere, PropertyName, out child))
 			{
-				child.Lookup = Either.Right<PropertyLink, EnumerablePropertyLink>(node);
+				child.Parent = Either.Right<PropertyLink, EnumerablePropertyLink>(node);
 				return true;
 			}
 			return false;
@@ -483,51 +483,51 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private bool TryGetOrCreateRelation(IMetadataProvider node, Type tWhere, string PropertyName, out EnumerablePropertyLink child)
 		{
-			if (node.RelationsByName.TryGetValue(PropertyName, out child))
+			if (node.EnumerableLinks.TryGetValue(PropertyName, out child))
 			{
 				return true;
 			}
 			child = new EnumerablePropertyLink(tWhere, PropertyName);
-			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
-			node.RelationsByName.Add(PropertyName, child);
+			child.PropertyGetter = this.GetPropertyGetter(tWhere, PropertyName);
+			node.EnumerableLinks.Add(PropertyName, child);
 			return false;
 		}
 		private bool TryGetOrCreateNextNode(ObjectNodeRef node, Type tWhere, string PropertyName, out PropertyLink child)
 		{
 			PropertyEntry orCreateLinkCollection = PropertyChangedLinks.GetOrCreateLinkCollection(this.GetOrCreateNode(node), PropertyName);
 			HashSet<PropertyLink> propertyLinks = orCreateLinkCollection.GetPropertyLinks();
-			child = propertyLinks.Where((PropertyLink w) => w.Lookup == null).FirstOrDefault<PropertyLink>();
+			child = propertyLinks.Where((PropertyLink w) => w.Parent == null).FirstOrDefault<PropertyLink>();
 			if (child != null)
 			{
 				return true;
 			}
 			child = new PropertyLink(tWhere, PropertyName);
-			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
+			child.PropertyGetter = this.GetPropertyGetter(tWhere, PropertyName);
 			orCreateLinkCollection.GetPropertyLinks().Add(child);
 			return false;
 		}
 		private bool TryGetOrCreateNextNode(PropertyLink node, Type tWhere, string PropertyName, out PropertyLink child)
 		{
-			if (node.ColumnsByName.TryGetValue(PropertyName, out child))
+			if (node.PropertyLinks.TryGetValue(PropertyName, out child))
 			{
 				return true;
 			}
 			child = new PropertyLink(tWhere, PropertyName);
-			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
-			child.Lookup = Either.Left<PropertyLink, EnumerablePropertyLink>(node);
-			node.ColumnsByName.Add(child.TableName, child);
+			child.PropertyGetter = this.GetPropertyGetter(tWhere, PropertyName);
+			child.Parent = Either.Left<PropertyLink, EnumerablePropertyLink>(node);
+			node.PropertyLinks.Add(child.PropertyName, child);
 			return false;
 		}
 		private bool TryGetOrCreateNextNode(EnumerablePropertyLink node, Type tWhere, string PropertyName, out PropertyLink child)
 		{
-			if (node.ColumnsByName.TryGetValue(PropertyName, out child))
+			if (node.PropertyLinks.TryGetValue(PropertyName, out child))
 			{
 				return true;
 			}
 			child = new PropertyLink(tWhere, PropertyName);
-			child.KeyAccessor = this.GetPropertyGetter(tWhere, PropertyName);
-			child.Lookup = Either.Right<PropertyLink, EnumerablePropertyLink>(node);
-			node.ColumnsByName.Add(child.TableName, child);
+			child.PropertyGetter = this.GetPropertyGetter(tWhere, PropertyName);
+			child.Parent = Either.Right<PropertyLink, EnumerablePropertyLink>(node);
+			node.PropertyLinks.Add(child.PropertyName, child);
 			return false;
 		}
 		/// <summary>
@@ -537,7 +537,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private void DetachEntry(EnumerablePropertyLink cache, ObjectNodeRef nodeRef, ItemEntry itemEntry)
 		{
-			using (List<IStringCallback>.Enumerator enumerator = cache.PendingItems.GetEnumerator())
+			using (List<IStringCallback>.Enumerator enumerator = cache.Callbacks.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -583,21 +583,21 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				}
 				itemEntry = new ItemEntry();
 				this.RetainNode(nodeRef);
-				foreach (KeyValuePair<string, PropertyLink> current2 in cache.ColumnsByName)
+				foreach (KeyValuePair<string, PropertyLink> current2 in cache.PropertyLinks)
 				{
 					PropertyLink propertyLink = this.ClonePropertyNode(current2.Value);
 					itemEntry.GetPropertyLinks().Add(current2.Key, propertyLink);
 					this.AddLink(nodeRef, propertyLink);
 					this.AttachProperty<object>(nodeRef.GetReference(), propertyLink);
 				}
-				foreach (KeyValuePair<string, EnumerablePropertyLink> current3 in cache.RelationsByName)
+				foreach (KeyValuePair<string, EnumerablePropertyLink> current3 in cache.EnumerableLinks)
 				{
 					EnumerablePropertyLink enumerableLink = this.CloneEnumerable(current3.Value);
 					itemEntry.GetEnumerableLinks().Add(current3.Key, enumerableLink);
 					this.AddLink(nodeRef, enumerableLink);
 					this.AttachEnumerable(nodeRef.GetReference(), enumerableLink);
 				}
-				using (List<IStringCallback>.Enumerator enumerator = cache.PendingItems.GetEnumerator())
+				using (List<IStringCallback>.Enumerator enumerator = cache.Callbacks.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -679,7 +679,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			foreach (KeyValuePair<IReferenceHolder<object>, ItemEntry> current in parent.GetEntries())
 			{
 				EnumerablePropertyLink enumerableLink = this.CloneEnumerable(link);
-				current.Value.GetEnumerableLinks().Add(enumerableLink.TableName, enumerableLink);
+				current.Value.GetEnumerableLinks().Add(enumerableLink.PropertyName, enumerableLink);
 				this.AttachEnumerable(current.Key, enumerableLink);
 			}
 		}
@@ -745,7 +745,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			if (link.GetMapping() != null)
 			{
 				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
-				using (List<IStringCallback>.Enumerator enumerator = link.PendingItems.GetEnumerator())
+				using (List<IStringCallback>.Enumerator enumerator = link.Callbacks.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -759,12 +759,12 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 						this.RemoveCallback(nodeRef, current.Key, current2);
 					}
 				}
-				foreach (PropertyLink current3 in link.ColumnsByName.Values)
+				foreach (PropertyLink current3 in link.PropertyLinks.Values)
 				{
 					this.RemoveLink(nodeRef, current3);
 					this.DetachProperty(current3);
 				}
-				foreach (EnumerablePropertyLink current4 in link.RelationsByName.Values)
+				foreach (EnumerablePropertyLink current4 in link.EnumerableLinks.Values)
 				{
 					this.RemoveLink(nodeRef, current4);
 					this.DetachEnumerable(current4);
@@ -778,7 +778,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			foreach (KeyValuePair<IReferenceHolder<object>, ItemEntry> current in parent.GetEntries())
 			{
 				PropertyLink propertyLink = this.ClonePropertyNode(link);
-				current.Value.GetPropertyLinks().Add(propertyLink.TableName, propertyLink);
+				current.Value.GetPropertyLinks().Add(propertyLink.PropertyName, propertyLink);
 				this.AttachProperty<object>(current.Key, propertyLink);
 			}
 		}
@@ -794,7 +794,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			{
 				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
 				this.RetainNode(nodeRef);
-				using (List<IStringCallback>.Enumerator enumerator = link.PendingItems.GetEnumerator())
+				using (List<IStringCallback>.Enumerator enumerator = link.Callbacks.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -808,12 +808,12 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 						this.AddCallback(nodeRef, current.Key, current2);
 					}
 				}
-				foreach (PropertyLink current3 in link.ColumnsByName.Values)
+				foreach (PropertyLink current3 in link.PropertyLinks.Values)
 				{
 					this.AddLink(nodeRef, current3);
 					this.AttachProperty<object>(nodeRef.GetReference(), current3);
 				}
-				foreach (EnumerablePropertyLink current4 in link.RelationsByName.Values)
+				foreach (EnumerablePropertyLink current4 in link.EnumerableLinks.Values)
 				{
 					this.AddLink(nodeRef, current4);
 					this.AttachEnumerable(link.GetMapping(), current4);
@@ -822,13 +822,13 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		private PropertyLink ClonePropertyNode(PropertyLink origin)
 		{
-			PropertyLink propertyLink = new PropertyLink(origin.EntityType, origin.TableName);
+			PropertyLink propertyLink = new PropertyLink(origin.DeclaringType, origin.PropertyName);
 			this.CloneLinks(propertyLink, origin);
 			return propertyLink;
 		}
 		private EnumerablePropertyLink CloneEnumerable(EnumerablePropertyLink origin)
 		{
-			EnumerablePropertyLink enumerableLink = new EnumerablePropertyLink(origin.EntityType, origin.TableName);
+			EnumerablePropertyLink enumerableLink = new EnumerablePropertyLink(origin.DeclaringType, origin.PropertyName);
 			this.CloneLinks(enumerableLink, origin);
 			return enumerableLink;
 		}
@@ -838,21 +838,21 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private void CloneLinks(IMetadataProvider node, IMetadataProvider origin)
 		{
-			node.KeyAccessor = origin.KeyAccessor;
-			node.PendingItems.AddRange(origin.PendingItems);
+			node.PropertyGetter = origin.PropertyGetter;
+			node.Callbacks.AddRange(origin.Callbacks);
 			foreach (KeyValuePair<string, IReadOnlyCollection<IStringCallback>> current in origin.Bindings)
 			{
 				node.Bindings.AddRange(current.Key, current.Value);
 			}
-			foreach (KeyValuePair<string, PropertyLink> current2 in origin.ColumnsByName)
+			foreach (KeyValuePair<string, PropertyLink> current2 in origin.PropertyLinks)
 			{
 				PropertyLink value = this.ClonePropertyNode(current2.Value);
-				node.ColumnsByName.Add(current2.Key, value);
+				node.PropertyLinks.Add(current2.Key, value);
 			}
-			foreach (KeyValuePair<string, EnumerablePropertyLink> current3 in origin.RelationsByName)
+			foreach (KeyValuePair<string, EnumerablePropertyLink> current3 in origin.EnumerableLinks)
 			{
 				EnumerablePropertyLink value2 = this.CloneEnumerable(current3.Value);
-				node.RelationsByName.Add(current3.Key, value2);
+				node.EnumerableLinks.Add(current3.Key, value2);
 			}
 		}
 		/// <summary>
@@ -861,7 +861,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// </summary>
 		private void SignalChanged(IMetadataProvider node)
 		{
-			using (List<IStringCallback>.Enumerator enumerator = node.PendingItems.GetEnumerator())
+			using (List<IStringCallback>.Enumerator enumerator = node.Callbacks.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -875,11 +875,11 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					current2.Notify(this.QueuePropertyChanged);
 				}
 			}
-			foreach (PropertyLink current3 in node.ColumnsByName.Values)
+			foreach (PropertyLink current3 in node.PropertyLinks.Values)
 			{
 				this.SignalChanged(current3);
 			}
-			foreach (EnumerablePropertyLink current4 in node.RelationsByName.Values)
+			foreach (EnumerablePropertyLink current4 in node.EnumerableLinks.Values)
 			{
 				this.SignalChanged(current4);
 			}
