@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-public sealed class EnumerablePropertyLink : EntityMapBase<System.Collections.IEnumerable>
+public sealed class EnumerablePropertyLink : PropertyLinkBase<System.Collections.IEnumerable>
 {
     /// <summary>
     /// Keys are reference holders, so lookups depend on how IReferenceHolder implements equality

@@ -16,7 +16,7 @@ public interface IReferenceHolder<T> where T : class
 /// What the PropertyChangedLinks graph reads of a link: the property getter, the child property
 /// and collection links, the bindings per property name and the callbacks of the link itself.
 /// </summary>
-public interface IMetadataProvider
+public interface IPropertyLink
 {
     Func<object, object> PropertyGetter { get; set; }
 
@@ -32,7 +32,7 @@ public interface IMetadataProvider
 /// <summary>
 /// A link of the PropertyChangedLinks graph to a property holding one object (not a collection).
 /// </summary>
-public sealed class PropertyLink : EntityMapBase<object>
+public sealed class PropertyLink : PropertyLinkBase<object>
 {
     public PropertyLink(Type declaringType, string propertyName)
         : base(declaringType, propertyName)

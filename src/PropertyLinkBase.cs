@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// A link of the PropertyChangedLinks graph to one property of a declaring type: its child property
 /// and enumerable links by name, plus property bindings and the link's own callbacks.
 /// </summary>
-public abstract class EntityMapBase<TSource> : IMetadataProvider where TSource : class
+public abstract class PropertyLinkBase<TSource> : IPropertyLink where TSource : class
 {
     private IReferenceHolder<TSource> mapping;
 
@@ -13,7 +13,7 @@ public abstract class EntityMapBase<TSource> : IMetadataProvider where TSource :
     /// The collections are created empty here and are only filled by callers; the getters never
     /// replace them.
     /// </summary>
-    protected EntityMapBase(Type declaringType, string propertyName)
+    protected PropertyLinkBase(Type declaringType, string propertyName)
     {
         DeclaringType = declaringType;
         PropertyName = propertyName;

@@ -424,7 +424,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// value is null, or when the value is not a PathLinkT. Callers test GetMapping()
 		/// afterwards to decide whether anything was attached.
 		/// </summary>
-		private PathLinkT GetFromSource<ParentValueT, PathLinkT>(IReferenceHolder<ParentValueT> source, EntityMapBase<PathLinkT> link) where ParentValueT : class where PathLinkT : class
+		private PathLinkT GetFromSource<ParentValueT, PathLinkT>(IReferenceHolder<ParentValueT> source, PropertyLinkBase<PathLinkT> link) where ParentValueT : class where PathLinkT : class
 		{
 			ParentValueT target;
 			if (!source.TryGetItem(out target))
@@ -481,7 +481,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// A child relation under a parent link is shared by name. A false result means it was just
 		/// created and still has to be attached.
 		/// </summary>
-		private bool TryGetOrCreateRelation(IMetadataProvider node, Type tWhere, string PropertyName, out EnumerablePropertyLink child)
+		private bool TryGetOrCreateRelation(IPropertyLink node, Type tWhere, string PropertyName, out EnumerablePropertyLink child)
 		{
 			if (node.EnumerableLinks.TryGetValue(PropertyName, out child))
 			{
@@ -836,7 +836,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// This copies the accessor, the callbacks and the bindings, and deep-clones the child
 		/// links. The clones start with no mapping and are attached separately.
 		/// </summary>
-		private void CloneLinks(IMetadataProvider node, IMetadataProvider origin)
+		private void CloneLinks(IPropertyLink node, IPropertyLink origin)
 		{
 			node.PropertyGetter = origin.PropertyGetter;
 			node.Callbacks.AddRange(origin.Callbacks);
@@ -859,7 +859,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		/// This notifies this link's callbacks and bindings, then every descendant's, because a
 		/// change at this level can change any value further down the path.
 		/// </summary>
-		private void SignalChanged(IMetadataProvider node)
+		private void SignalChanged(IPropertyLink node)
 		{
 			using (List<IStringCallback>.Enumerator enumerator = node.Callbacks.GetEnumerator())
 			{
