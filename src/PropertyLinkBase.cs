@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public abstract class PropertyLinkBase<TSource> : IPropertyLink where TSource : class
 {
-    private IReferenceHolder<TSource> mapping;
+    private IReferenceHolder<TSource> target;
 
     /// <summary>
     /// The collections are created empty here and are only filled by callers; the getters never
@@ -33,14 +33,14 @@ public abstract class PropertyLinkBase<TSource> : IPropertyLink where TSource : 
     /// </summary>
     public Func<object, object> PropertyGetter { get; set; }
 
-    public IReferenceHolder<TSource> GetMapping()
+    public IReferenceHolder<TSource> GetTarget()
     {
-        return mapping;
+        return target;
     }
 
-    public void SetMapping(IReferenceHolder<TSource> value)
+    public void SetTarget(IReferenceHolder<TSource> value)
     {
-        mapping = value;
+        target = value;
     }
 
     public IPairMapper<PropertyLink, EnumerablePropertyLink> Parent { get; set; }

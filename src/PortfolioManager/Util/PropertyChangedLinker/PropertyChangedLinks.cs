@@ -346,9 +346,9 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		private void AddCallback(PropertyLink link, IStringCallback callback)
 		{
 			link.Callbacks.Add(callback);
-			if (link.GetMapping() != null)
+			if (link.GetTarget() != null)
 			{
-				ObjectNodeRef linkedNode = new ObjectNodeRef(link.GetMapping());
+				ObjectNodeRef linkedNode = new ObjectNodeRef(link.GetTarget());
 				this.AddCallback(linkedNode, callback);
 			}
 		}
@@ -364,9 +364,9 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		private void AddBinding(PropertyLink link, string PropertyName, IStringCallback callback)
 		{
 			link.Bindings.Add(PropertyName, callback);
-			if (link.GetMapping() != null)
+			if (link.GetTarget() != null)
 			{
-				ObjectNodeRef linkedNode = new ObjectNodeRef(link.GetMapping());
+				ObjectNodeRef linkedNode = new ObjectNodeRef(link.GetTarget());
 				this.AddCallback(linkedNode, PropertyName, callback);
 			}
 		}
@@ -420,8 +420,8 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		/// <summary>
 		/// This reads the link's property from the source and records a weak reference to the
-		/// result as the link's mapping. The mapping is cleared when the source is gone, when the
-		/// value is null, or when the value is not a PathLinkT. Callers test GetMapping()
+		/// result as the link's target. The target is cleared when the source is gone, when the
+		/// value is null, or when the value is not a PathLinkT. Callers test GetTarget()
 		/// afterwards to decide whether anything was attached.
 		/// </summary>
 		private PathLinkT GetFromSource<ParentValueT, PathLinkT>(IReferenceHolder<ParentValueT> source, PropertyLinkBase<PathLinkT> link) where ParentValueT : class where PathLinkT : class
@@ -429,17 +429,17 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			ParentValueT target;
 			if (!source.TryGetItem(out target))
 			{
-				link.SetMapping(null);
+				link.SetTarget(null);
 				return default(PathLinkT);
 			}
 			object obj = link.PropertyGetter.Invoke((object)target);
 			if (obj != null && obj is PathLinkT)
 			{
 				PathLinkT pathLinkT = (PathLinkT)obj;
-				link.SetMapping(new WeakHolder<PathLinkT>(pathLinkT));
+				link.SetTarget(new WeakHolder<PathLinkT>(pathLinkT));
 				return pathLinkT;
 			}
-			link.SetMapping(null);
+			link.SetTarget(null);
 			return default(PathLinkT);
 		}
 		/// <summary>
@@ -565,7 +565,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		/// <summary>
 		/// Each item gets its own clones of the collection link's children, because each item holds
-		/// different nested objects and so needs its own mappings. An item that is already present,
+		/// different nested objects and so needs its own targets. An item that is already present,
 		/// such as a duplicate in the list, only has its duplicate count raised. The duplicate count therefore counts
 		/// extra occurrences: 0 means the item appears once.
 		/// </summary>
@@ -655,14 +655,14 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 			return true;
 		}
 		/// <summary>
-		/// Entries are detached before the collection itself is released and the mapping cleared.
+		/// Entries are detached before the collection itself is released and the target cleared.
 		/// This order matters because each entry has its own retains to undo.
 		/// </summary>
 		private void DetachEnumerable(EnumerablePropertyLink link)
 		{
-			if (link.GetMapping() != null)
+			if (link.GetTarget() != null)
 			{
-				EnumerableNodeRef holder = new EnumerableNodeRef(link.GetMapping());
+				EnumerableNodeRef holder = new EnumerableNodeRef(link.GetTarget());
 				foreach (KeyValuePair<IReferenceHolder<object>, ItemEntry> current in link.GetEntries())
 				{
 					ObjectNodeRef nodeRef = new ObjectNodeRef(current.Key);
@@ -671,7 +671,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				this.RemoveLink(holder, link);
 				this.ReleaseNode(holder);
 				link.GetEntries().Clear();
-				link.SetMapping(null);
+				link.SetTarget(null);
 			}
 		}
 		private void AttachEnumerableToEntries(EnumerablePropertyLink parent, EnumerablePropertyLink link)
@@ -690,9 +690,9 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		private void AttachEnumerable(IReferenceHolder<object> source, EnumerablePropertyLink link)
 		{
 			IEnumerable enumerable = this.GetFromSource<object, IEnumerable>(source, link);
-			if (link.GetMapping() != null)
+			if (link.GetTarget() != null)
 			{
-				EnumerableNodeRef holder = new EnumerableNodeRef(link.GetMapping());
+				EnumerableNodeRef holder = new EnumerableNodeRef(link.GetTarget());
 				this.AddLink(holder, link);
 				this.RetainNode(holder);
 				this.AttachItems(link, enumerable);
@@ -737,14 +737,14 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		/// <summary>
 		/// This recursively undoes AttachProperty on the current target. Children are detached
-		/// before the target is released, and the mapping is cleared last. A link with no mapping
+		/// before the target is released, and the link's target is cleared last. A link with no target
 		/// is left unchanged.
 		/// </summary>
 		private void DetachProperty(PropertyLink link)
 		{
-			if (link.GetMapping() != null)
+			if (link.GetTarget() != null)
 			{
-				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
+				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetTarget());
 				using (List<IStringCallback>.Enumerator enumerator = link.Callbacks.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
@@ -770,7 +770,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 					this.DetachEnumerable(current4);
 				}
 				this.ReleaseNode(nodeRef);
-				link.SetMapping(null);
+				link.SetTarget(null);
 			}
 		}
 		private void AttachPropertyToEntries(EnumerablePropertyLink parent, PropertyLink link)
@@ -790,9 +790,9 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		private void AttachProperty<T>(IReferenceHolder<T> source, PropertyLink link) where T : class
 		{
 			this.GetFromSource<T, object>(source, link);
-			if (link.GetMapping() != null)
+			if (link.GetTarget() != null)
 			{
-				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetMapping());
+				ObjectNodeRef nodeRef = new ObjectNodeRef(link.GetTarget());
 				this.RetainNode(nodeRef);
 				using (List<IStringCallback>.Enumerator enumerator = link.Callbacks.GetEnumerator())
 				{
@@ -816,7 +816,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				foreach (EnumerablePropertyLink current4 in link.EnumerableLinks.Values)
 				{
 					this.AddLink(nodeRef, current4);
-					this.AttachEnumerable(link.GetMapping(), current4);
+					this.AttachEnumerable(link.GetTarget(), current4);
 				}
 			}
 		}
@@ -834,7 +834,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 		}
 		/// <summary>
 		/// This copies the accessor, the callbacks and the bindings, and deep-clones the child
-		/// links. The clones start with no mapping and are attached separately.
+		/// links. The clones start with no target and are attached separately.
 		/// </summary>
 		private void CloneLinks(IPropertyLink node, IPropertyLink origin)
 		{
@@ -1094,24 +1094,24 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				this.AddPath(child, step.Next(), deep, callback);
 				// If the parent currently points at nothing, the new child is only recorded in the
 				// tree. It is attached later, when the parent is attached.
-				if (existed || parent.GetMapping() == null)
+				if (existed || parent.GetTarget() == null)
 				{
 					return;
 				}
-				ObjectNodeRef nodeRef = new ObjectNodeRef(parent.GetMapping());
+				ObjectNodeRef nodeRef = new ObjectNodeRef(parent.GetTarget());
 				this.AddLink(nodeRef, child);
-				this.AttachProperty<object>(parent.GetMapping(), child);
+				this.AttachProperty<object>(parent.GetTarget(), child);
 			}
 			else if (step.Kind() == PathStepKind.EnumerableProperty)
 			{
 				EnumerablePropertyLink child2;
 				bool existed2 = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child2);
 				this.AddPath(child2, step.Next(), deep, callback);
-				if (!existed2 && parent.GetMapping() != null)
+				if (!existed2 && parent.GetTarget() != null)
 				{
-					ObjectNodeRef nodeRef2 = new ObjectNodeRef(parent.GetMapping());
+					ObjectNodeRef nodeRef2 = new ObjectNodeRef(parent.GetTarget());
 					this.AddLink(nodeRef2, child2);
-					this.AttachEnumerable(parent.GetMapping(), child2);
+					this.AttachEnumerable(parent.GetTarget(), child2);
 				}
 			}
 			else
@@ -1139,7 +1139,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				// Under a collection, the new child is cloned into each current item entry rather
 				// than attached once. The template itself stays unattached and serves for items
 				// added later.
-				if (!existed && parent.GetMapping() != null)
+				if (!existed && parent.GetTarget() != null)
 				{
 					this.AttachPropertyToEntries(parent, child);
 				}
@@ -1149,7 +1149,7 @@ namespace PortfolioManager.Util.PropertyChangedLinker
 				EnumerablePropertyLink child2;
 				bool existed2 = this.TryGetOrCreateNextNode(parent, step.DeclaringType(), step.PropertyName(), out child2);
 				this.AddPath(child2, step.Next(), deep, callback);
-				if (!existed2 && parent.GetMapping() != null)
+				if (!existed2 && parent.GetTarget() != null)
 				{
 					this.AttachEnumerableToEntries(parent, child2);
 				}
