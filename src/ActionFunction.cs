@@ -11,6 +11,6 @@ internal sealed class ActionFunction : ArgumentFunction {
         // A missing first argument is passed as whatever GetAt yields for an out-of-range index.
         action(thisValue, ArrayExtensions.GetAt(args, 0));
         // The action's result is not used; callers always get the same fixed value.
-        return Defaults3.DefaultSeverity;
+        return Defaults3.Null;
     }
 }

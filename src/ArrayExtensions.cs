@@ -21,10 +21,10 @@ internal static class ArrayExtensions {
   }
 
   public static FormulaValue GetAt(this FormulaValue[] values, int index) {
-    return values.GetOrDefault(index, Defaults2.DefaultKind);
+    return values.GetOrDefault(index, Defaults2.Undefined);
   }
 
   public static FormulaValue GetAt(this FormulaValue[] values, uint index) {
-    return values.GetOrDefault(index, Defaults2.DefaultKind);
+    return values.GetOrDefault(index, Defaults2.Undefined);
   }
 }

@@ -227,7 +227,7 @@ internal sealed partial class NumberObject : TickerSelection
 		}
 		double value = ValueConverter2.ToNumber(thisValue);
 		// With no precision argument, the plain text form of the number is returned.
-		if (ArrayExtensions.GetAt(arguments, 0) == Defaults2.DefaultKind)
+		if (ArrayExtensions.GetAt(arguments, 0) == Defaults2.Undefined)
 		{
 			return ValueConverter2.ToText((FormulaValue)value);
 		}

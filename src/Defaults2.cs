@@ -3,6 +3,6 @@
 /// </summary>
 internal static class Defaults2
 {
-    public static readonly FormulaValue DefaultKind = FormulaValue.Default;
+    public static readonly FormulaValue Undefined = FormulaValue.Default;
     public static string DefaultLabel => StringResolver.GetString(-997470170);
 }

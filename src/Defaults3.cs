@@ -1,6 +1,6 @@
 internal static class Defaults3
 {
-    public static readonly FormulaValue DefaultSeverity = FormulaValue.Null;
+    public static readonly FormulaValue Null = FormulaValue.Null;
 
     /// <summary>
     /// The same resolved text is used by ExceptionDetails for null items in a list.

@@ -73,7 +73,7 @@ internal sealed class ExpressionEvaluator
 
     public EvaluationResult2 EvaluateRepeat(ReferenceGroup node)
     {
-        FormulaValue lastValue = Defaults2.DefaultKind;
+        FormulaValue lastValue = Defaults2.Undefined;
         EvaluationResult2 result;
         bool repeat;
 
@@ -120,7 +120,7 @@ internal sealed class ExpressionEvaluator
 
     public EvaluationResult2 EvaluateWhileLoop(OrNode node)
     {
-        FormulaValue lastValue = Defaults2.DefaultKind;
+        FormulaValue lastValue = Defaults2.Undefined;
         EvaluationResult2 result;
 
         // The condition is tested before each pass. If it is false on entry, the result is the
@@ -183,7 +183,7 @@ internal sealed class ExpressionEvaluator
             }
         }
 
-        FormulaValue lastValue = Defaults2.DefaultKind;
+        FormulaValue lastValue = Defaults2.Undefined;
 
         while (true)
         {
@@ -248,13 +248,13 @@ internal sealed class ExpressionEvaluator
         FormulaValue collection = _engine.Resolve(source);
 
         // If the source resolves to either default value, the body never runs.
-        if (collection == Defaults2.DefaultKind || collection == Defaults3.DefaultSeverity)
+        if (collection == Defaults2.Undefined || collection == Defaults3.Null)
         {
             return EvaluationResult2.Normal();
         }
 
         ScriptObject current = ValueConverter2.ToScriptObject(_engine, collection);
-        FormulaValue lastValue = Defaults3.DefaultSeverity;
+        FormulaValue lastValue = Defaults3.Null;
         // A key seen on a nearer object hides the same key further up the prototype chain, so each
         // name is assigned at most once.
         HashSet<string> visited = new HashSet<string>();
@@ -327,7 +327,7 @@ internal sealed class ExpressionEvaluator
         // A missing operand returns the default value.
         if (node.Operand == null)
         {
-            return EvaluationResult2.Return(Defaults2.DefaultKind);
+            return EvaluationResult2.Return(Defaults2.Undefined);
         }
 
         object value = _engine.Evaluate(node.Operand);
@@ -380,7 +380,7 @@ internal sealed class ExpressionEvaluator
 
     public EvaluationResult2 EvaluateBranches(IEnumerable<SeriesCollection> branches, FormulaValue value)
     {
-        FormulaValue lastValue = Defaults2.DefaultKind;
+        FormulaValue lastValue = Defaults2.Undefined;
         SeriesCollection defaultBranch = null;
         bool matched = false;
 
@@ -577,7 +577,7 @@ internal sealed class ExpressionEvaluator
         }
 
         // The statement's value is the default value, not the assigned value.
-        return EvaluationResult2.Normal(Defaults2.DefaultKind);
+        return EvaluationResult2.Normal(Defaults2.Undefined);
     }
 
     public EvaluationResult2 EvaluateGroup(GroupNode node)

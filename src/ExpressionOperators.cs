@@ -31,9 +31,9 @@ using System;
     }
 
     public static FormulaValue Multiply(FormulaValue left, FormulaValue right) {
-      // The DefaultKind sentinel propagates: any operand equal to it yields it without conversion.
-      if (left == Defaults2.DefaultKind || right == Defaults2.DefaultKind) {
-        return Defaults2.DefaultKind;
+      // The Undefined sentinel propagates: any operand equal to it yields it without conversion.
+      if (left == Defaults2.Undefined || right == Defaults2.Undefined) {
+        return Defaults2.Undefined;
       }
 
       FormulaValue x = ValueConverter2.ToPrimitive(left, ConversionHint.None);
@@ -46,8 +46,8 @@ using System;
     }
 
     public static FormulaValue Divide(FormulaValue left, FormulaValue right) {
-      if (left == Defaults2.DefaultKind || right == Defaults2.DefaultKind) {
-        return Defaults2.DefaultKind;
+      if (left == Defaults2.Undefined || right == Defaults2.Undefined) {
+        return Defaults2.Undefined;
       }
 
       FormulaValue x = ValueConverter2.ToPrimitive(left, ConversionHint.None);
@@ -97,8 +97,8 @@ using System;
     }
 
     public static FormulaValue Modulo(FormulaValue left, FormulaValue right) {
-      if (left == Defaults2.DefaultKind || right == Defaults2.DefaultKind) {
-        return Defaults2.DefaultKind;
+      if (left == Defaults2.Undefined || right == Defaults2.Undefined) {
+        return Defaults2.Undefined;
       }
 
       FormulaValue x = ValueConverter2.ToPrimitive(left, ConversionHint.None);
@@ -121,11 +121,11 @@ using System;
 
       // The two sentinels count as loosely equal to each other in either order, and to nothing
       // else of another kind.
-      if (left == Defaults3.DefaultSeverity && right == Defaults2.DefaultKind) {
+      if (left == Defaults3.Null && right == Defaults2.Undefined) {
         return true;
       }
 
-      if (left == Defaults2.DefaultKind && right == Defaults3.DefaultSeverity) {
+      if (left == Defaults2.Undefined && right == Defaults3.Null) {
         return true;
       }
 
@@ -287,9 +287,9 @@ using System;
         double ny = ValueConverter2.ToNumber(y);
 
         if (double.IsNaN(nx) || double.IsNaN(ny)) {
-          // A NaN operand gives DefaultKind instead of false, so callers can tell an undefined
+          // A NaN operand gives Undefined instead of false, so callers can tell an undefined
           // comparison from a false one.
-          return Defaults2.DefaultKind;
+          return Defaults2.Undefined;
         }
         if (nx.Equals(ny)) {
           return false;

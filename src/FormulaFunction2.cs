@@ -149,7 +149,7 @@ internal sealed partial class FormulaFunction2 : ArgumentFunction, IExpressionFa
 		FormulaValue target = ArrayExtensions.GetAt(args, 0);
 		FormulaValue argumentsValue = ArrayExtensions.GetAt(args, 1);
 		// Either default value means no arguments, so the call gets an empty array.
-		if (argumentsValue == Defaults3.DefaultSeverity || argumentsValue == Defaults2.DefaultKind)
+		if (argumentsValue == Defaults3.Null || argumentsValue == Defaults2.Undefined)
 		{
 			return evaluator.Invoke(target, ArrayExtensions.Empty);
 		}

@@ -63,7 +63,7 @@ internal sealed partial class FormulaFunctionLibrary : RegexMatcher
         }
 
         // True when a match array came back. No match returns the shared sentinel.
-        return RegexMatchFunction(thisObject, arguments) != Defaults3.DefaultSeverity;
+        return RegexMatchFunction(thisObject, arguments) != Defaults3.Null;
     }
 
     internal FormulaValue RegexMatchFunction(FormulaValue thisObject, FormulaValue[] arguments)
@@ -96,7 +96,7 @@ internal sealed partial class FormulaFunctionLibrary : RegexMatcher
             if (lastIndex < 0d || lastIndex > length)
             {
                 matcher.Put(lastIndexName, 0d, true);
-                return Defaults3.DefaultSeverity;
+                return Defaults3.Null;
             }
         }
         else
@@ -114,7 +114,7 @@ internal sealed partial class FormulaFunctionLibrary : RegexMatcher
                 matcher.Put(lastIndexName, 0d, true);
             }
 
-            return Defaults3.DefaultSeverity;
+            return Defaults3.Null;
         }
 
         if (global)
@@ -132,7 +132,7 @@ internal sealed partial class FormulaFunctionLibrary : RegexMatcher
             Group group = match.Groups[i];
             // Groups that did not take part in the match get the default value, not an empty
             // string.
-            FormulaValue groupValue = group.Success ? group.Value : Defaults2.DefaultKind;
+            FormulaValue groupValue = group.Success ? group.Value : Defaults2.Undefined;
             result.DefineOwnProperty((uint)i, new BindingBase(groupValue, true, true, true), true);
         }
 

@@ -40,9 +40,9 @@ internal sealed partial class FormulaFunctions : ScriptObject
         var serializer = new ValueSerializer(GetEngine());
         // When both value and filter are the default kind, the default kind comes back and nothing
         // is serialized.
-        if (value == Defaults2.DefaultKind && filter == Defaults2.DefaultKind)
+        if (value == Defaults2.Undefined && filter == Defaults2.Undefined)
         {
-            return Defaults2.DefaultKind;
+            return Defaults2.Undefined;
         }
         return serializer.Serialize(value, filter, format);
     }

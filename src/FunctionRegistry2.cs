@@ -17,10 +17,10 @@ internal sealed partial class FunctionRegistry2 : ScriptObject {
         DefineProperty(StringResolver.GetString(-997472990), new DelegateFormulaFunction(GetEngine(), new Func<FormulaValue, FormulaValue[], FormulaValue>((thisValue, args) => {
             // The two default values are answered with fixed strings before any conversion to a
             // script object.
-            if (thisValue == Defaults2.DefaultKind) {
+            if (thisValue == Defaults2.Undefined) {
                 return StringResolver.GetString(-997467887);
             }
-            if (thisValue == Defaults3.DefaultSeverity) {
+            if (thisValue == Defaults3.Null) {
                 return StringResolver.GetString(-997467656);
             }
             ScriptObject target = ValueConverter2.ToScriptObject(GetEngine(), thisValue);

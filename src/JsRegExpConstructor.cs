@@ -31,9 +31,9 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 		FormulaValue flags = ArrayExtensions.GetAt(arguments, 1);
 		// With a pattern and no flags, an object of that type name is returned as is instead of
 		// being copied.
-		if (pattern != Defaults2.DefaultKind)
+		if (pattern != Defaults2.Undefined)
 		{
-			if (flags == Defaults2.DefaultKind && ValueConverter2.ToObject(GetEngine(), pattern).GetTypeName() == StringResolver.GetString(-997467695))
+			if (flags == Defaults2.Undefined && ValueConverter2.ToObject(GetEngine(), pattern).GetTypeName() == StringResolver.GetString(-997467695))
 			{
 				return pattern;
 			}
@@ -50,7 +50,7 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 		FormulaValue pattern = ArrayExtensions.GetAt(arguments, 0);
 		FormulaValue flags = ArrayExtensions.GetAt(arguments, 1);
 		RegexMatcher regex = pattern.TryCast<RegexMatcher>();
-		if (flags == Defaults2.DefaultKind)
+		if (flags == Defaults2.Undefined)
 		{
 			if (regex != null)
 			{
@@ -59,12 +59,12 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 		}
 		// Flags given together with an existing regex object are a type error rather than being
 		// merged.
-		if (flags != Defaults2.DefaultKind && regex != null)
+		if (flags != Defaults2.Undefined && regex != null)
 		{
 			throw new ValidationFailedException(GetEngine().GetTypeError());
 		}
 		string source;
-		if (pattern == Defaults2.DefaultKind)
+		if (pattern == Defaults2.Undefined)
 		{
 			source = string.Empty;
 		}
@@ -72,7 +72,7 @@ internal sealed partial class JsRegExpConstructor : ArgumentFunction, IExpressio
 		{
 			source = ValueConverter2.ToText(pattern);
 		}
-		string flagText = (flags != Defaults2.DefaultKind) ? ValueConverter2.ToText(flags) : string.Empty;
+		string flagText = (flags != Defaults2.Undefined) ? ValueConverter2.ToText(flags) : string.Empty;
 		regex = new RegexMatcher(GetEngine());
 		regex.SetPrototype(GetContext());
 		regex.SetExtensible(true);

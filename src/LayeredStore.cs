@@ -220,7 +220,7 @@ internal sealed class LayeredStore : ScriptObject
                 {
                     // Null and default-kind values are not pushed to the fallback, so the settings
                     // store keeps its last stored value.
-                    if (keyvalue.Value != (FormulaValue)null && keyvalue.Value != Defaults2.DefaultKind)
+                    if (keyvalue.Value != (FormulaValue)null && keyvalue.Value != Defaults2.Undefined)
                         getParentProperties.SetValue(indexString, keyvalue.Value, bThrow);
                     bool? nullable = keyvalue.GetWritable();
                     if (nullable.HasValue && !nullable.Value)

@@ -22,11 +22,11 @@ internal sealed class ProviderChain
     public static CachedItemRequest ResolveReference(ProviderChain chain, string propertyName, bool strict)
     {
         if (chain == null)
-            return new CachedItemRequest(Defaults2.DefaultKind, propertyName, strict);
+            return new CachedItemRequest(Defaults2.Undefined, propertyName, strict);
         if (chain.GetItem().ContainsKey(propertyName))
             return new CachedItemRequest(chain.GetItem(), propertyName, strict);
         if (chain.GetNext() == null)
-            return new CachedItemRequest(Defaults2.DefaultKind, propertyName, strict);
+            return new CachedItemRequest(Defaults2.Undefined, propertyName, strict);
         return ResolveReference(chain.GetNext(), propertyName, strict);
     }
 

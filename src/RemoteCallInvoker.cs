@@ -24,7 +24,7 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
             // first.
             if (ThreadBoundScope.IsActive())
                 thisValue = target;
-            else if (target == Defaults2.DefaultKind || target == Defaults3.DefaultSeverity)
+            else if (target == Defaults2.Undefined || target == Defaults3.Null)
                 thisValue = GetEngine().GetGlobalObject();
             else if (!target.IsObject())
                 thisValue = ValueConverter2.ToScriptObject(GetEngine(), target);
@@ -51,7 +51,7 @@ internal sealed class RemoteCallInvoker : ArgumentFunction, IExpressionFactory
             {
                 GetEngine().PopScope();
             }
-            return Defaults2.DefaultKind;
+            return Defaults2.Undefined;
         }
     }
 

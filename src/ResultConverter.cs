@@ -6,6 +6,6 @@ internal sealed class ResultConverter : ArgumentFunction {
 	}
 
 	public override FormulaValue Invoke(FormulaValue target, FormulaValue[] arguments) {
-		return Defaults2.DefaultKind;
+		return Defaults2.Undefined;
 	}
 }

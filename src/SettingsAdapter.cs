@@ -25,7 +25,7 @@ internal sealed class SettingsAdapter : SettingsStoreBase
     {
         // The new property is defined on the object itself and replaces any earlier value under
         // that key.
-        this.scriptObject.DefineOwnProperty(key, new BindingBase(Defaults2.DefaultKind, true, true, deletable), true);
+        this.scriptObject.DefineOwnProperty(key, new BindingBase(Defaults2.Undefined, true, true, deletable), true);
     }
 
     public override void SetObject(string key, FormulaValue newValue, bool throwOnError)
@@ -49,7 +49,7 @@ internal sealed class SettingsAdapter : SettingsStoreBase
             throw new ValidationFailedException(GetEngine().CreateError());
         }
 
-        return Defaults2.DefaultKind;
+        return Defaults2.Undefined;
     }
 
     public override bool RemoveKey(string key)
@@ -65,7 +65,7 @@ internal sealed class SettingsAdapter : SettingsStoreBase
             return new FormulaValue(this.scriptObject);
         }
 
-        return Defaults2.DefaultKind;
+        return Defaults2.Undefined;
     }
 
     public override string[] GetKeys()

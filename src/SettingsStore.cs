@@ -19,7 +19,7 @@ internal sealed class SettingsStore : SettingsStoreBase {
     /// </summary>
     public override void CreateBinding(string aKey, bool aRemovable = false) {
         ScopeEntry entry = new ScopeEntry();
-        entry.Value = Defaults2.DefaultKind;
+        entry.Value = Defaults2.Undefined;
         entry.IsDeletable = aRemovable;
         entry.IsMutable = true;
         entries.Add(aKey, entry);
@@ -44,10 +44,10 @@ internal sealed class SettingsStore : SettingsStoreBase {
         ScopeEntry entry = entries[aKey];
         // Only a non-writable entry still at the default counts as unset; a writable entry returns
         // its value even if it is the default.
-        if (!entry.IsMutable && entry.Value == Defaults2.DefaultKind) {
+        if (!entry.IsMutable && entry.Value == Defaults2.Undefined) {
             if (aThrowIfUnset)
                 throw new ValidationFailedException(GetEngine().GetReferenceError(), StringResolver.GetString(-997459312));
-            return Defaults2.DefaultKind;
+            return Defaults2.Undefined;
         }
         return entry.Value;
     }
@@ -64,7 +64,7 @@ internal sealed class SettingsStore : SettingsStoreBase {
     }
 
     public override FormulaValue GetRootObject() {
-        return Defaults2.DefaultKind;
+        return Defaults2.Undefined;
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ internal sealed class SettingsStore : SettingsStoreBase {
     /// </summary>
     public void AddUnsetEntry(string aKey) {
         ScopeEntry entry = new ScopeEntry();
-        entry.Value = Defaults2.DefaultKind;
+        entry.Value = Defaults2.Undefined;
         entry.IsMutable = false;
         entry.IsDeletable = false;
         entries.Add(aKey, entry);

@@ -60,7 +60,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
         for (int i = 0; i < arguments.Length; i++)
         {
             FormulaValue argument = ArrayExtensions.GetAt(arguments, i);
-            if (argument == Defaults2.DefaultKind || !argument.IsObject() || argument.AsObject().GetClassName() != StringResolver.GetString(-997458313))
+            if (argument == Defaults2.Undefined || !argument.IsObject() || argument.AsObject().GetClassName() != StringResolver.GetString(-997458313))
             {
                 throw new ValidationFailedException(GetEngine().GetTypeError(), StringResolver.GetString(-997458341));
             }
@@ -71,7 +71,7 @@ internal sealed class UnresolvedType : ScriptObject, IExpressionEvaluator
         ReflectedType genericDefinition = FindType(genericTypeName).As<ReflectedType>();
         if (genericDefinition == null)
         {
-            return Defaults2.DefaultKind;
+            return Defaults2.Undefined;
         }
 
         Type constructedType = genericDefinition.GetTargetType().MakeGenericType(genericArguments);

@@ -15,7 +15,7 @@ internal sealed class ValueSerializer
     private string _indent;
     private string _gap;
     private List<string> _propertyList;
-    private FormulaValue _replacerFunction = Defaults2.DefaultKind;
+    private FormulaValue _replacerFunction = Defaults2.Undefined;
 
     public ValueSerializer(FormulaEngine engine)
     {
@@ -30,14 +30,14 @@ internal sealed class ValueSerializer
     {
         // A fresh stack per call so cycle detection never sees entries left by an earlier call.
         _stack = new Stack<object>();
-        _replacerFunction = Defaults2.DefaultKind;
+        _replacerFunction = Defaults2.Undefined;
         _propertyList = null;
         if (value.Is<IExpressionEvaluator>())
         {
             // A callable value with no replacer yields the default result at once instead of text.
-            if (replacer == Defaults2.DefaultKind)
+            if (replacer == Defaults2.Undefined)
             {
-                return Defaults2.DefaultKind;
+                return Defaults2.Undefined;
             }
         }
         if (replacer.IsObject())
@@ -177,7 +177,7 @@ internal sealed class ValueSerializer
         }
         // The replacer runs after that hook and is called with the holder as receiver and (key,
         // value) as arguments.
-        if (_replacerFunction != Defaults2.DefaultKind)
+        if (_replacerFunction != Defaults2.Undefined)
         {
             value = _replacerFunction.As<IExpressionEvaluator>().Invoke(holder, ArrayExtensions.Identity(new FormulaValue[] { (FormulaValue)key, value }));
         }
@@ -210,7 +210,7 @@ internal sealed class ValueSerializer
             }
         }
         // Checked only after wrapper unwrapping, so a wrapped value is matched by what it holds.
-        if (value == Defaults3.DefaultSeverity)
+        if (value == Defaults3.Null)
         {
             return StringResolver.GetString(-997469879);
         }
@@ -230,7 +230,7 @@ internal sealed class ValueSerializer
         {
             // Non-finite numbers are written with the same text used for the default-severity
             // value.
-            if (GlobalFunctions.IsFinite(Defaults2.DefaultKind, ArrayExtensions.Identity(new FormulaValue[] { value })).AsBoolean())
+            if (GlobalFunctions.IsFinite(Defaults2.Undefined, ArrayExtensions.Identity(new FormulaValue[] { value })).AsBoolean())
             {
                 return ValueConverter2.ToString(value);
             }

@@ -84,7 +84,7 @@ internal sealed partial class FunctionLibrary : ArgumentFunction
         FormulaValue argumentArray = ArrayExtensions.GetAt(arguments, 1);
         // Either of the two default values as the argument array means "no arguments". In that
         // case the function is invoked with an empty list, and the array type check is not run.
-        if (argumentArray == Defaults3.DefaultSeverity || argumentArray == Defaults2.DefaultKind)
+        if (argumentArray == Defaults3.Null || argumentArray == Defaults2.Undefined)
             return function.Invoke(thisArgument, ArrayExtensions.Empty);
         ScriptObject arrayObject = argumentArray.TryCast<ScriptObject>(ThrowArrayTypeError);
         // The item count is read from the object's property and converted to UInt32, so a
@@ -115,7 +115,7 @@ internal sealed partial class FunctionLibrary : ArgumentFunction
     /// </summary>
     public override FormulaValue Invoke(FormulaValue thisValue, FormulaValue[] arguments)
     {
-        return Defaults2.DefaultKind;
+        return Defaults2.Undefined;
     }
 
     private void ThrowBindTypeError(FormulaValue value)
