@@ -478,7 +478,7 @@ internal sealed class ExpressionEvaluator
         return new EvaluationResult2(result.Kind(), result.GetValue(), result.Label(), result.Location(), result.ErrorInfo());
     }
 
-    public EvaluationResult2 EvaluateThrow(ValueNode2 node)
+    public EvaluationResult2 EvaluateThrow(ThrowNode node)
     {
         object value = _engine.Evaluate(node.Value);
         return EvaluationResult2.Throw(_engine.Resolve(value), node.Position);

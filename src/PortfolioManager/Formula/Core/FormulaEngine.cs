@@ -226,7 +226,7 @@ public sealed partial class FormulaEngine
         if (node is ReferencedTag) return statements.EvaluateWithTarget((ReferencedTag)node);
         if (node is ChainedReferenceNode) return statements.EvaluateScoped((ChainedReferenceNode)node);
         if (node is BetweenNode) return statements.EvaluateSelect((BetweenNode)node);
-        if (node is ValueNode2) return statements.EvaluateThrow((ValueNode2)node);
+        if (node is ThrowNode) return statements.EvaluateThrow((ThrowNode)node);
         if (node is ComparisonNode) return statements.EvaluateWithHandlers((ComparisonNode)node);
         if (node is LinkedModelSet) return statements.EvaluateBlock((LinkedModelSet)node);
         if (node is DebugNode) return statements.EvaluateDebugBreak((DebugNode)node);

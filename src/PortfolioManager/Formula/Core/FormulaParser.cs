@@ -639,7 +639,7 @@ public sealed class FormulaParser
 
     private Expression2 ParseThrow()
     {
-        ValueNode2 node = Start<ValueNode2>(FormulaNodeKind.ThrowStatement);
+        ThrowNode node = Start<ThrowNode>(FormulaNodeKind.ThrowStatement);
         Expect("throw");
         node.Value = ParseExpression();
         ConsumeSemicolon();

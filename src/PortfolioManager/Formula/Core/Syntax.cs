@@ -282,7 +282,7 @@ internal sealed class DebugNode : Expression2
 }
 
 /// <summary>throw with its value.</summary>
-internal sealed class ValueNode2 : Expression2
+internal sealed class ThrowNode : Expression2
 {
     public ComponentBase Value;
 }
