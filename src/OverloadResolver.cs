@@ -14,7 +14,7 @@ internal sealed class OverloadResolver
             ParameterInfo[] parameters = method.GetParameters();
             return new MethodInfoHolder
             {
-                Method = new MethodInvoker2(method),
+                Method = new ClrMethodInvoker(method),
                 Parameters = parameters,
                 IsVarArgs = IsParamsMethod(parameters)
             };

@@ -4,11 +4,11 @@ using System.Linq;
 using System.Reflection;
 
 /// <summary>A .NET method or constructor, invoked with .NET arguments.</summary>
-internal sealed class MethodInvoker2
+internal sealed class ClrMethodInvoker
 {
     private readonly MethodBase method;
 
-    public MethodInvoker2(MethodBase method)
+    public ClrMethodInvoker(MethodBase method)
     {
         this.method = method;
     }
@@ -31,7 +31,7 @@ internal sealed class MethodInvoker2
 /// <summary>One overload of a .NET method: its invoker, parameters and whether it takes params.</summary>
 internal sealed class MethodInfoHolder
 {
-    public MethodInvoker2 Method;
+    public ClrMethodInvoker Method;
     public ParameterInfo[] Parameters;
     public bool IsVarArgs;
 }
