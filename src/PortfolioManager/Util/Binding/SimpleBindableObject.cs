@@ -93,8 +93,7 @@ namespace PortfolioManager.Util.Binding
     /// <returns><c>true</c>, if the change event is raised and the backing field was changed; otherwise <c>false</c>.</returns>
     public bool SetProperty<PropertyT, AnonymousT>(ref PropertyT field, PropertyT newValue, Func<string> propertyNameExpression, AnonymousT anonymousType)
     {
-      // The anonymous object's type is the key for caching the resolved name, so it must name the
-      // same property that the lambda returns.
+      // The resolved name is cached per name provider, so each property keeps its own name.
       return _observableModel.SetPropertyWithNameProvider(ref field, newValue, propertyNameExpression, anonymousType);
     }
 
@@ -137,7 +136,7 @@ namespace PortfolioManager.Util.Binding
     /// <param name="closureParameters">Local variables included in the property name expression.</param>
     public void RaisePropertyChanged<AnonymousT>(Func<string> propertyNameExpression, AnonymousT closureParameters)
     {
-      // Resolves the name through the same cache as the setters, keyed by the anonymous type.
+      // Resolves the name through the same cache as the setters, keyed by the name provider.
       this._observableModel.RaisePropertyChanged(propertyNameExpression, closureParameters);
     }
 
