@@ -53,12 +53,12 @@ public sealed class DateRangeCoverage : DateRangeBase
 
         if (targetRange.StartDate < Buffer().StartDate)
         {
-            ranges.Add(new DateRange(targetRange.StartDate, Buffer().StartDate));
+            ranges.Add(new DateRange(targetRange.StartDate, targetRange.EndDate < Buffer().StartDate ? targetRange.EndDate : Buffer().StartDate));
         }
 
         if (targetRange.EndDate > Buffer().EndDate)
         {
-            ranges.Add(new DateRange(Buffer().EndDate, targetRange.EndDate));
+            ranges.Add(new DateRange(targetRange.StartDate > Buffer().EndDate ? targetRange.StartDate : Buffer().EndDate, targetRange.EndDate));
         }
 
         return ranges;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using PortfolioManager.Util.Binding;
 using Xunit;
 
@@ -158,6 +159,21 @@ namespace PortfolioManager.Tests
             empty.ApplyDates(false, new[] { new DateTime(2020, 2, 1), new DateTime(2020, 1, 1) });
             Assert.Equal(new DateTime(2020, 1, 1), empty.StartDate);
             Assert.Equal(new DateTime(2020, 2, 1), empty.EndDate);
+        }
+
+        [Fact]
+        public void SubtractingFromACoverageKeepsOnlyTheTargetsOwnDates()
+        {
+            var coverage = new DateRangeCoverage();
+            coverage.AddDates(new[] { new DateTime(2020, 5, 1), new DateTime(2020, 10, 1) });
+
+            var before = coverage.Subtract(new DateTime(2020, 1, 1), new DateTime(2020, 3, 1)).Single();
+            Assert.Equal(new DateTime(2020, 1, 1), before.StartDate);
+            Assert.Equal(new DateTime(2020, 3, 1), before.EndDate);
+
+            var after = coverage.Subtract(new DateTime(2020, 11, 1), new DateTime(2020, 12, 1)).Single();
+            Assert.Equal(new DateTime(2020, 11, 1), after.StartDate);
+            Assert.Equal(new DateTime(2020, 12, 1), after.EndDate);
         }
     
 
