@@ -40,7 +40,7 @@ namespace PortfolioManager.BusinessModel
                     dateRange.ApplyDates(false, new[] { enumerator.Current.BuyDateTime });
                 }
                 return dateRange;
-            });
+            }, LinkBuyDateTimeRange);
 
             LazySellDateRange = new DeferredValue<ITimeValidator>(CollectSelectedSellDateTimes, LinkSellDateTimeRange);
 

@@ -82,6 +82,11 @@ namespace PortfolioManager.BusinessModel
             return orderedList;
         }
 
+        private void LinkBuyDateTimeRange()
+        {
+            this.GetPropertyChangedLinks().WatchShallow<TradesList, DateTime, ITimeValidator>(this, x => x.BusinessModels.Each().BuyDateTime, () => this.LazyBuyDateRange.Reset(), () => this.BuyDateTimeRange);
+        }
+
         private void LinkSellDateTimeRange()
         {
             // SellDateTimeRange is recomputed only when some trade's SelectedSellDateTime changes.
