@@ -141,6 +141,20 @@ namespace PortfolioManager.Tests
         }
 
         [Fact]
+        public void AnExpensesRateObjectsAnnounceTheirOwnPropertyWhenReplaced()
+        {
+            var uow = NewStore().GetUnitOfWork();
+            var expense = new TradeExpenseObject(uow);
+            var names = new System.Collections.Generic.List<string>();
+            expense.PropertyChanged += (sender, e) => names.Add(e.PropertyName);
+
+            expense.ToTradeCurrencyCurrencyConversionRateObject = new CurrencyConversionRateObject(uow);
+            expense.ToAccountCurrencyCurrencyConversionRateObject = new CurrencyConversionRateObject(uow);
+
+            Assert.Equal(new[] { "ToTradeCurrencyCurrencyConversionRateObject", "ToAccountCurrencyCurrencyConversionRateObject" }, names);
+        }
+
+        [Fact]
         public void SessionRulesAndErrorPaths()
         {
             var session = NewStore();

@@ -191,7 +191,7 @@ namespace PortfolioManager.DatabaseModel
                     // change notification can report both old and new.
                     var oldValue = toTradeCurrencyCurrencyConversionRateObject;
                     PersistenceHelper.SetReference(this, ref toTradeCurrencyCurrencyConversionRateObject, nameof(CurrencyConversionRateObject.ToTradeCurrencyTradeExpenseObject), value);
-                    OnChanged(nameof(TradeExpenseObject), oldValue, value);
+                    OnChanged(nameof(ToTradeCurrencyCurrencyConversionRateObject), oldValue, value);
                 }
             }
         }
@@ -225,7 +225,7 @@ namespace PortfolioManager.DatabaseModel
                 {
                     var oldValue = toAccountCurrencyCurrencyConversionRateObject;
                     PersistenceHelper.SetReference(this, ref toAccountCurrencyCurrencyConversionRateObject, nameof(CurrencyConversionRateObject.ToAccountCurrencyTradeExpenseObject), value);
-                    OnChanged(nameof(TradeExpenseObject), oldValue, value);
+                    OnChanged(nameof(ToAccountCurrencyCurrencyConversionRateObject), oldValue, value);
                 }
             }
         }
