@@ -39,7 +39,7 @@ public sealed class CurrencyConverter2 : ICurrencyConverter
                     {
                         decimal? amount = money.Value;
                         // Uses the close of the quote nearest to the date as the rate.
-                        return converter.Convert(rate.Value, amount.Value);
+                        return converter.Convert(amount.Value, rate.Value);
                     }
                 }
             }
