@@ -56,10 +56,10 @@ public sealed class ComputedSellTradeExpenseList : AssociatedTradeExpensesBaseLi
     {
         foreach (ComputedSellTradeExpense sellTradeExpense in BusinessModels.Cast<ComputedSellTradeExpense>())
         {
-            // the same rate is used for both the account currency and the trade currency
-            // conversions
+            // the rate converts to the account currency; its source, the trade currency, is kept
+            // at 1 for the trade currency conversion
             sellTradeExpense.ToAccountCurrencyCurrencyConversionRate = conversionRate;
-            sellTradeExpense.ToTradeCurrencyCurrencyConversionRate = conversionRate;
+            sellTradeExpense.ToTradeCurrencyCurrencyConversionRate = new CustomCurrencyConversionRate(BusinessModelState, conversionRate.SourceCurrency, decimal.One, conversionRate.SourceCurrency);
         }
     }
 }

@@ -32,11 +32,11 @@ namespace PortfolioManager.BusinessModel
         {
             _tradeExpenseFormulaObject = tradeExpenseFormulaObject;
             _tradeBase = tradeBase;
-            // Date, account rate and trade rate are all taken from the trade's sell side, so both
-            // conversions start from the same rate until a setter replaces one.
+            // Date and account rate are taken from the trade's sell side; the sell rate runs from
+            // the trade currency, so the trade rate keeps the fee in that currency at 1.
             _transactionDateTime = tradeBase.SelectedSellDateTime;
             _toAccountCurrencyCurrencyConversionRate = tradeBase.SelectedSellCurrencyConversionRate;
-            _toTradeCurrencyCurrencyConversionRate = tradeBase.SelectedSellCurrencyConversionRate;
+            _toTradeCurrencyCurrencyConversionRate = new CustomCurrencyConversionRate(businessModelState, tradeBase.SelectedSellCurrencyConversionRate.SourceCurrency, decimal.One, tradeBase.SelectedSellCurrencyConversionRate.SourceCurrency);
             // Must run after _tradeBase is set, because Initialize fills the parameters from the
             // trade.
             Initialize(tradeExpenseFormulaObject);
@@ -122,7 +122,7 @@ namespace PortfolioManager.BusinessModel
                                                    }
             );
 
-            // Without a separate fee currency the known sell rate is applied directly, e.g. 10 at
+            // Without a separate fee currency the known trade rate is applied directly, e.g. 10 at
             // rate 1.2 gives 12 in the target currency; with one, the converter looks up the rate
             // for the transaction date.
             _amountInTradeCurrency = new DeferredValue<Money>(() =>
