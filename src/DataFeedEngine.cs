@@ -292,7 +292,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
     /// </summary>
     private void ApplyPendingInstanceSettingsTasks()
     {
-        this.GetDataFeedInstanceManager().ResumeFeeds();
+        this.GetDataFeedInstanceManager().SuspendFeeds();
         this.GetDataRequirementsManager().SuspendUpdates();
         this.dataFeedCommandExecutionTimer.Pause();
         // This blocks the calling timer thread until every tracked download task has finished.
@@ -318,7 +318,7 @@ public sealed class DataFeedEngine : ContextScopeBase, IDataFeedHost, IDisposabl
     {
         this.dataFeedCommandExecutionTimer.Resume();
         this.GetDataRequirementsManager().ResumeUpdates();
-        this.GetDataFeedInstanceManager().SuspendFeeds();
+        this.GetDataFeedInstanceManager().ResumeFeeds();
     }
 
     private void ResumeCommandExecution()

@@ -232,7 +232,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
         ThrowIfDisposed();
         foreach (MarketHoursTimer timer in timers.Values)
         {
-            timer.Resume();
+            timer.Pause();
         }
     }
 
@@ -241,7 +241,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
         ThrowIfDisposed();
         foreach (MarketHoursTimer timer in timers.Values)
         {
-            timer.Pause();
+            timer.Resume();
         }
     }
 

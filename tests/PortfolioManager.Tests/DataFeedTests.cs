@@ -288,5 +288,31 @@ namespace PortfolioManager.Tests
             Assert.Null(before.GetStockInfo().DividendPayDate);
             Assert.Null(stored.DividendPayDate);
         }
+
+        // The polling scheduler's PauseAll holds back every feed timer until ResumeAll. (Its
+        // timers are made by Register from a feed's market settings, so the test puts one in.)
+        [Fact]
+        public void SchedulerPauseAllHoldsBackTheFeedTimersUntilResumeAll()
+        {
+            int ticks = 0;
+            var scheduler = new DataFeedScheduler(null, null, null);
+            var timers = (Dictionary<DataFeedGroupKey, MarketHoursTimer>)typeof(DataFeedScheduler)
+                .GetField("timers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scheduler);
+            timers[new DataFeedGroupKey(1)] = new MarketHoursTimer(state => System.Threading.Interlocked.Increment(ref ticks), 10);
+            try
+            {
+                scheduler.PauseAll();
+                System.Threading.Thread.Sleep(300);
+                Assert.Equal(0, System.Threading.Volatile.Read(ref ticks));
+
+                scheduler.ResumeAll();
+                System.Threading.Thread.Sleep(300);
+                Assert.NotEqual(0, System.Threading.Volatile.Read(ref ticks));
+            }
+            finally
+            {
+                scheduler.Dispose();
+            }
+        }
     }
 }
