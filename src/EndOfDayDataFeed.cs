@@ -60,6 +60,7 @@ public sealed class EndOfDayDataFeed : EndOfDayDataFeedBase
 					return ValidationResult2.CreateEmpty();
 				}
 			}
+			return new ValidationResult2(StringResolver.GetString(-997511351));
 		}
 		else if (!EntryFolder.IsValidDataFolder(path))
 		{
