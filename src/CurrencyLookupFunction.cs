@@ -28,11 +28,11 @@ public sealed class CurrencyLookupFunction : IFunction
 		{
 			throw new ArgumentException("The fieldLabelStr may not be null or empty.", "fieldLabelStr");
 		}
-		//Look up the currency with the given name.
+		//Look up the currency with the given code.
 		CurrencyObject currencyObject;
-		// The false flag is passed to TryGetByName as shown; an unknown code throws rather than
+		// The false flag is passed to TryGetByCode as shown; an unknown code throws rather than
 		// returning null.
-		if (CurrencySource.TryGetByName(businessModel.Session.GetSessionProvider().GetUnitOfWork(), false, fieldLabelStr, out currencyObject))
+		if (CurrencySource.TryGetByCode(businessModel.Session.GetSessionProvider().GetUnitOfWork(), false, fieldLabelStr, out currencyObject))
 		{
 			return businessModel.BusinessModelCache.GetOrCreateCurrency(currencyObject);
 		}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using PortfolioManager.BusinessModel;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
 using PortfolioManager.TickerDataUtil.Quote;
@@ -22,6 +23,24 @@ namespace PortfolioManager.Tests
     // file paths and the formula limits) and the validators' captions read hidden strings.
     public class MarketFormulasAlertsTests
     {
+        // The business state a formula function is given, with only its session and cache.
+        private sealed class State : IBusinessModelState
+        {
+            public State(LazyDataContext session)
+            {
+                Session = session;
+                BusinessModelCache = new BusinessModelCache2(session);
+            }
+
+            public ViewContext2 PortfolioManagerState => null;
+            public LazyDataContext Session { get; }
+            public BusinessModelCache2 BusinessModelCache { get; }
+            public ICurrencyConverter CurrencyConverter => null;
+            public ITickerQuotesOptions Options => null;
+            public TradeFilter TradeFilterList => null;
+            public DateRange DataRange => null;
+        }
+
         private static SessionCommitter NewStore()
         {
             XpoDefault.DataLayer = new SimpleDataLayer(
@@ -168,6 +187,21 @@ namespace PortfolioManager.Tests
             Assert.False(CurrencyConversionMapProvider.TryFindByCurrencyPair(reader, false, "USD", "AUD", out map));
             Assert.True(CurrencyConversionMapProvider.TryFindByCurrencyPair(reader, false, "AUD", "USD", out map));
             Assert.Equal("AUD to USD", map.CurrencyConversionFormulaObject.Name);
+        }
+
+        // A formula's currency function finds the currency by its code.
+        [Fact]
+        public void CurrencyFunctionFindsTheCurrencyByItsCode()
+        {
+            var session = NewStore();
+            var unitOfWork = session.GetUnitOfWork();
+            var user = CreateUser(unitOfWork);
+            new CurrencyObject(unitOfWork) { Code = "USD", Name = "US Dollar" };
+            session.CommitChanges();
+
+            var state = new State(new LazyDataContext(user.TypeSafeUserObjectID, session, false));
+            Assert.Equal("USD", CurrencyLookupFunction.Evaluate(state, "USD").Code);
+            Assert.Throws<Exception>(() => CurrencyLookupFunction.Evaluate(state, "US Dollar"));
         }
 
         // Watch lists: a watch list shows the tickers its symbols name in their market,
