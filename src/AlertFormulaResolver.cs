@@ -975,7 +975,8 @@ public sealed class AlertFormulaResolver
 
     /// <summary>
     /// Returns the typed key of the stored account rather than the object itself. When nothing is
-    /// saved, the default key comes straight from the parameter.
+    /// saved, or the saved record holds no account yet, the default key comes straight from the
+    /// parameter.
     /// </summary>
     public static ModelKey<AccountObject> ResolveAccountSavedValue(UserObject userObject, AccountParameterObject formulaParameterObject
         , Func<SavedValueObject, bool> ownerFilter, SavedValueOwnerType savedValueOwnerType)
@@ -983,7 +984,7 @@ public sealed class AlertFormulaResolver
         var defaultFilteredSavedValueObjects = GetFilteredSavedValueObjects(userObject, formulaParameterObject.AccountSavedValueObjects, ownerFilter, savedValueOwnerType);
         if (defaultFilteredSavedValueObjects.Count() == 0)
             return formulaParameterObject.DefaultValue;
-        return defaultFilteredSavedValueObjects.First().Value.TypeSafeAccountObjectID;
+        return defaultFilteredSavedValueObjects.First().Value?.TypeSafeAccountObjectID ?? formulaParameterObject.DefaultValue;
     }
 
     public static ModelKey<WatchListObject> ResolveWatchListSavedValue(UserObject userObject, WatchListParameterObject formulaParameterObject
@@ -992,7 +993,7 @@ public sealed class AlertFormulaResolver
         var defaultFilteredSavedValueObjects = GetFilteredSavedValueObjects(userObject, formulaParameterObject.WatchListSavedValueObjects, ownerFilter, savedValueOwnerType);
         if (defaultFilteredSavedValueObjects.Count() == 0)
             return formulaParameterObject.DefaultValue;
-        return defaultFilteredSavedValueObjects.First().Value.TypeSafeWatchListObjectID;
+        return defaultFilteredSavedValueObjects.First().Value?.TypeSafeWatchListObjectID ?? formulaParameterObject.DefaultValue;
     }
 
     public static ModelKey<TradeGroupObject> ResolveTradeGroupSavedValue(UserObject userObject, TradeGroupParameterObject formulaParameterObject
@@ -1001,7 +1002,7 @@ public sealed class AlertFormulaResolver
         var defaultFilteredSavedValueObjects = GetFilteredSavedValueObjects(userObject, formulaParameterObject.TradeGroupSavedValueObjects, ownerFilter, savedValueOwnerType);
         if (defaultFilteredSavedValueObjects.Count() == 0)
             return formulaParameterObject.DefaultValue;
-        return defaultFilteredSavedValueObjects.First().Value.TypeSafeTradeGroupObjectID;
+        return defaultFilteredSavedValueObjects.First().Value?.TypeSafeTradeGroupObjectID ?? formulaParameterObject.DefaultValue;
     }
 
     /// <summary>
@@ -1024,7 +1025,7 @@ public sealed class AlertFormulaResolver
         var defaultFilteredSavedValueObjects = GetFilteredSavedValueObjects(userObject, formulaParameterObject.TradeGroupUnionSavedValueObjects, ownerFilter, savedValueOwnerType);
         if (defaultFilteredSavedValueObjects.Count() == 0)
             return formulaParameterObject.DefaultValue;
-        return defaultFilteredSavedValueObjects.First().Value.TypeSafeTradeGroupUnionObjectID;
+        return defaultFilteredSavedValueObjects.First().Value?.TypeSafeTradeGroupUnionObjectID ?? formulaParameterObject.DefaultValue;
     }
 
     /// <summary>
@@ -1046,7 +1047,7 @@ public sealed class AlertFormulaResolver
         var defaultFilteredSavedValueObjects = GetFilteredSavedValueObjects(userObject, formulaParameterObject.CurrencySavedValueObjects, ownerFilter, savedValueOwnerType);
         if (defaultFilteredSavedValueObjects.Count() == 0)
             return formulaParameterObject.DefaultValue;
-        return defaultFilteredSavedValueObjects.First().Value.TypeSafeCurrencyObjectID;
+        return defaultFilteredSavedValueObjects.First().Value?.TypeSafeCurrencyObjectID ?? formulaParameterObject.DefaultValue;
     }
 
     public static ModelKey<TickerBaseObject> ResolveTickerSavedValue(UserObject userObject, TickerParameterObject formulaParameterObject
@@ -1055,7 +1056,7 @@ public sealed class AlertFormulaResolver
         var defaultFilteredSavedValueObjects = GetFilteredSavedValueObjects(userObject, formulaParameterObject.TickerSavedValueObjects, ownerFilter, savedValueOwnerType);
         if (defaultFilteredSavedValueObjects.Count() == 0)
             return formulaParameterObject.DefaultValue;
-        return defaultFilteredSavedValueObjects.First().Value.TypeSafeTickerBaseObjectID;
+        return defaultFilteredSavedValueObjects.First().Value?.TypeSafeTickerBaseObjectID ?? formulaParameterObject.DefaultValue;
     }
 
     /// <summary>

@@ -252,5 +252,25 @@ namespace PortfolioManager.Tests
             Assert.Equal(5, AlertFormulaResolver.ResolveIntegerFromAlert(user, days, alert, ValidationIssueKind.Message));
             Assert.Equal(7, AlertFormulaResolver.ResolveIntegerFromAlert(other, days, alert, ValidationIssueKind.Message));
         }
+
+        // Opening the alert adds the user's saved value for a trade group parameter with no group
+        // chosen yet: the formula is given the parameter's default until one is.
+        [Fact]
+        public void NewSavedTradeGroupReadsAsTheDefaultUntilAGroupIsChosen()
+        {
+            DevExpress.Xpo.XpoDefault.DataLayer = new DevExpress.Xpo.SimpleDataLayer(DevExpress.Xpo.XpoDefault.GetConnectionProvider(
+                "formula-" + Guid.NewGuid(), DevExpress.Xpo.DB.AutoCreateOption.DatabaseAndSchema));
+            var unitOfWork = new DevExpress.Xpo.UnitOfWork();
+            var user = new PortfolioManager.DatabaseModel.UserObject(unitOfWork) { Name = "Owner" };
+            var alert = new PortfolioManager.DatabaseModel.AlertObject(unitOfWork);
+            var group = new PortfolioManager.DatabaseModel.Formula.TradeGroupParameterObject(unitOfWork) { Name = "group" };
+
+            PortfolioManager.DatabaseModel.Formula.SavedValueObject saved;
+            Assert.False(AlertFormulaResolver.ResolveAnyFromAlert(user, group, alert, ValidationIssueKind.Condition, out saved));
+            Assert.Equal(group.DefaultValue, AlertFormulaResolver.ResolveTradeGroupFromAlert(user, group, alert, ValidationIssueKind.Condition));
+            var chosen = new PortfolioManager.DatabaseModel.TradeGroupObject(unitOfWork) { Name = "Income" };
+            ((PortfolioManager.DatabaseModel.Formula.TradeGroupSavedValueObject)saved).Value = chosen;
+            Assert.Equal(chosen.TypeSafeTradeGroupObjectID, AlertFormulaResolver.ResolveTradeGroupFromAlert(user, group, alert, ValidationIssueKind.Condition));
+        }
     }
 }
