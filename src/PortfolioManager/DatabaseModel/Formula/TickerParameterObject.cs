@@ -74,9 +74,8 @@ namespace PortfolioManager.DatabaseModel.Formula
       {
          get
          {
-            // Every ticker parameter returns the instance held by SharedInstanceHolder, cast to a
-            // ticker ID; the cast throws InvalidCastException when that instance is of another
-            // type.
+            // Every ticker parameter returns the instance held by SharedInstanceHolder, converted to
+            // the "no object" ticker key (Oid -1).
             return (ModelKey<TickerBaseObject>)SharedInstanceHolder.GetInstance();
          }
       }

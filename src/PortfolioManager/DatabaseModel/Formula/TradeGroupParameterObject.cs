@@ -61,8 +61,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         [NonPersistent]
         public ModelKey<TradeGroupObject> DefaultValue
         {
-            // The cast throws InvalidCastException if the shared instance is not a TypeSafeId of
-            // TradeGroupObject.
+            // The shared instance converts to the "no object" key (Oid -1) of TradeGroupObject.
             get { return (ModelKey<TradeGroupObject>)SharedInstanceHolder.GetInstance(); }
         }
 

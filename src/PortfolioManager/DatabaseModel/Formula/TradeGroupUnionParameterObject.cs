@@ -61,8 +61,7 @@ namespace PortfolioManager.DatabaseModel.Formula
         [NonPersistent]
         public ModelKey<TradeGroupUnionObject> DefaultValue
         {
-            // The cast throws InvalidCastException if the shared instance is not a TypeSafeId of
-            // TradeGroupUnionObject.
+            // The shared instance converts to the "no object" key (Oid -1) of TradeGroupUnionObject.
             get { return (ModelKey<TradeGroupUnionObject>)SharedInstanceHolder.GetInstance(); }
         }
 
