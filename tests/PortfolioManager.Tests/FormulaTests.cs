@@ -226,12 +226,17 @@ namespace PortfolioManager.Tests
     // hidden string: FunctionRegistry's type initializer reads FormulaRegistration's rules.)
     public class FormulaParameterTests
     {
-        [Fact]
-        public void AlertParametersTakeTheUsersSavedValueOfTheirFormulaElseTheDefault()
+        private static DevExpress.Xpo.UnitOfWork NewUnitOfWork()
         {
             DevExpress.Xpo.XpoDefault.DataLayer = new DevExpress.Xpo.SimpleDataLayer(DevExpress.Xpo.XpoDefault.GetConnectionProvider(
                 "formula-" + Guid.NewGuid(), DevExpress.Xpo.DB.AutoCreateOption.DatabaseAndSchema));
-            var unitOfWork = new DevExpress.Xpo.UnitOfWork();
+            return new DevExpress.Xpo.UnitOfWork();
+        }
+
+        [Fact]
+        public void AlertParametersTakeTheUsersSavedValueOfTheirFormulaElseTheDefault()
+        {
+            var unitOfWork = NewUnitOfWork();
             var user = new PortfolioManager.DatabaseModel.UserObject(unitOfWork) { Name = "Owner" };
             var other = new PortfolioManager.DatabaseModel.UserObject(unitOfWork) { Name = "Other" };
             var alert = new PortfolioManager.DatabaseModel.AlertObject(unitOfWork);
@@ -258,9 +263,7 @@ namespace PortfolioManager.Tests
         [Fact]
         public void NewSavedTradeGroupReadsAsTheDefaultUntilAGroupIsChosen()
         {
-            DevExpress.Xpo.XpoDefault.DataLayer = new DevExpress.Xpo.SimpleDataLayer(DevExpress.Xpo.XpoDefault.GetConnectionProvider(
-                "formula-" + Guid.NewGuid(), DevExpress.Xpo.DB.AutoCreateOption.DatabaseAndSchema));
-            var unitOfWork = new DevExpress.Xpo.UnitOfWork();
+            var unitOfWork = NewUnitOfWork();
             var user = new PortfolioManager.DatabaseModel.UserObject(unitOfWork) { Name = "Owner" };
             var alert = new PortfolioManager.DatabaseModel.AlertObject(unitOfWork);
             var group = new PortfolioManager.DatabaseModel.Formula.TradeGroupParameterObject(unitOfWork) { Name = "group" };

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using PortfolioManager.BusinessModel;
 using PortfolioManager.DatabaseModel;
 using PortfolioManager.DatabaseModel.Formula;
 using PortfolioManager.TickerDataUtil.Quote;
@@ -23,24 +22,6 @@ namespace PortfolioManager.Tests
     // file paths and the formula limits) and the validators' captions read hidden strings.
     public class MarketFormulasAlertsTests
     {
-        // The business state a formula function is given, with only its session and cache.
-        private sealed class State : IBusinessModelState
-        {
-            public State(LazyDataContext session)
-            {
-                Session = session;
-                BusinessModelCache = new BusinessModelCache2(session);
-            }
-
-            public ViewContext2 PortfolioManagerState => null;
-            public LazyDataContext Session { get; }
-            public BusinessModelCache2 BusinessModelCache { get; }
-            public ICurrencyConverter CurrencyConverter => null;
-            public ITickerQuotesOptions Options => null;
-            public TradeFilter TradeFilterList => null;
-            public DateRange DataRange => null;
-        }
-
         private static SessionCommitter NewStore()
         {
             XpoDefault.DataLayer = new SimpleDataLayer(
@@ -199,7 +180,7 @@ namespace PortfolioManager.Tests
             new CurrencyObject(unitOfWork) { Code = "USD", Name = "US Dollar" };
             session.CommitChanges();
 
-            var state = new State(new LazyDataContext(user.TypeSafeUserObjectID, session, false));
+            var state = new PortfolioViewsTests.State(new LazyDataContext(user.TypeSafeUserObjectID, session, false));
             Assert.Equal("USD", CurrencyLookupFunction.Evaluate(state, "USD").Code);
             Assert.Throws<Exception>(() => CurrencyLookupFunction.Evaluate(state, "US Dollar"));
         }

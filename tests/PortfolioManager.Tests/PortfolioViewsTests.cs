@@ -26,7 +26,7 @@ namespace PortfolioManager.Tests
     {
         // The business state a panel hands to its lists, as BusinessModelState2 builds it, with
         // fixed quote options in place of the settings store.
-        private sealed class State : IBusinessModelState
+        internal sealed class State : IBusinessModelState
         {
             private sealed class Quotes : ITickerQuotesOptions
             {
