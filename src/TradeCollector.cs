@@ -162,12 +162,9 @@ public sealed class TradeCollector
             // of 20.
             var quantity = openTradeBaseObject.OpenTradeQuantityObjects.SelectMany(a => a.CloseTradeQuantityObjects).Where(a => !a.CloseTradeBaseObject.IsPending).Where(a => Get(businessModelState, tradeFilterEvaluator, a.CloseTradeBaseObject, alreadyUsedOpingTradeObjectsIDs, alreadyUsedClosingTradeBases, tradeBases)).Sum(a => a.Quantity);
 
-            // In InitialOpen mode no trade is built from the opening itself. Closings were still
-            // recorded by the call above.
-            if (tradeFilterEvaluator.GetFilterMode() != TradeFilterModeType.InitialOpen)
-            {
-                GetFromOpenTradeBaseObject(businessModelState, openTradeBaseObject, quantity, tradeBases);
-            }
+            // In InitialOpen mode every closing counts above, so the trade carries the whole
+            // initial quantity.
+            GetFromOpenTradeBaseObject(businessModelState, openTradeBaseObject, quantity, tradeBases);
         }
     }
 
