@@ -165,8 +165,9 @@ public sealed class TradeFilterEvaluator
                     {
                         var tickerBaseObject = transactionObject.TickerBaseObject;
 
-                        // On a cache miss the list is loaded, stored and read back, so this call
-                        // already tests against it.
+                        // On a cache miss the list is loaded and stored, and this call already
+                        // tests against the loaded members; an empty list stores no key but still
+                        // has no members, so it keeps no trade.
                         if (!filterWatchListMembers.TryGetValue(tradeManagementFilterObject.WatchLists, out var watchListMembers))
                         {
                             if (LazyDataContext.TryGetObject<WatchListObject>(unitOfWork, tradeManagementFilterObject.WatchLists, out var watchListObject))
@@ -174,8 +175,9 @@ public sealed class TradeFilterEvaluator
                                 // Prefetching market objects avoids one lazy load per symbol when
                                 // building the member tuples.
                                 UnitOfWorkExtensions.PreFetchWithPaths<SymbolObject>(unitOfWork, watchListObject.SymbolObjects, new Expression<Func<SymbolObject, object>>[] { dbObject => dbObject.MarketObject });
-                                filterWatchListMembers.AddRange(tradeManagementFilterObject.WatchLists, watchListObject.SymbolObjects.Select(symbolObject => Tuple.Create(symbolObject.TickerSymbol, symbolObject.MarketObject.TypeSafeMarketObjectID)));
-                                filterWatchListMembers.TryGetValue(tradeManagementFilterObject.WatchLists, out watchListMembers);
+                                var members = watchListObject.SymbolObjects.Select(symbolObject => Tuple.Create(symbolObject.TickerSymbol, symbolObject.MarketObject.TypeSafeMarketObjectID)).ToList();
+                                filterWatchListMembers.AddRange(tradeManagementFilterObject.WatchLists, members);
+                                watchListMembers = members;
                             }
                         }
 
