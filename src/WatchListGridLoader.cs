@@ -165,9 +165,9 @@ public sealed class WatchListGridLoader : GridWindowBase<WatchListGridViewItem, 
         var k = TickerObjectId.FromStringArray(a.Data);
         if (itemsByTicker != null) {
             if (itemsByTicker.TryGetValue(k, out var b2) == true) {
-                // Uses the panel's current type, not the copy the grid was loaded with; if no
-                // quote is found the row keeps its old quote.
-                if (QuoteLoader.TryGetQuote(GetHost().GetDataFeedEngine(), k, panelModel.TickerQuotesType, out var i)) {
+                // Uses the type the grid was loaded with, not the panel's current one, so the row
+                // matches the rest of the grid; if no quote is found the row keeps its old quote.
+                if (QuoteLoader.TryGetQuote(GetHost().GetDataFeedEngine(), k, quotesSource.GetQuotesType(), out var i)) {
                     b2.Quote = i;
                 }
             }
