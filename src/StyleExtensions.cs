@@ -17,12 +17,16 @@ public static class StyleExtensions
 
         if (!style.TargetType.IsAssignableFrom(other.TargetType))
             return false;
+        // The BasedOn chain is merged first, so its setters are added before other's own setters;
+        // it is merged under its own (base) target type, so the recursive call's check lets it through.
+        if (other.BasedOn != null)
+        {
+            style.TargetType = other.BasedOn.TargetType;
+            MergeStyle(style, other.BasedOn);
+        }
+
         // The target type narrows to the more derived type of the two.
         style.TargetType = other.TargetType;
-
-        // The BasedOn chain is merged first, so its setters are added before other's own setters.
-        if (other.BasedOn != null)
-            MergeStyle(style, other.BasedOn);
 
         // Only the first setter for each property is kept; event setters are kept once per event.
         foreach (Setter setter in CollectionExtensions.DistinctBy(other.Setters.OfType<Setter>(), setter => setter.Property))
