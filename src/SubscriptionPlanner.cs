@@ -310,8 +310,9 @@ public sealed class SubscriptionPlanner : UserViewModelBase
     }
 
     /// <summary>
-    /// Purges a cache only when its coverage is worse than the requested coverage, or when the
-    /// requested range is not ordered. Caches that cover the range stay as they are.
+    /// Purges a cache only when its in-memory quotes cover less of the requested range than its
+    /// stored range does, or when its in-memory range is not ordered. Caches that cover the range
+    /// stay as they are.
     /// </summary>
     public EvaluationResult<LazyProviderSet> ResolveRequest(TickerObjectId symbol, ITimeValidator timeValidator)
     {
@@ -321,9 +322,9 @@ public sealed class SubscriptionPlanner : UserViewModelBase
             var ratePair = clientContext.GetChannel().GetEndOfDayQuotes().GetDateRange();
             var baseGap = SubscriptionPlanner.DetermineGap(timeValidator, ratePair.GetBaseRate());
             var quoteGap = SubscriptionPlanner.DetermineGap(timeValidator, ratePair.GetQuoteRate());
-            // baseGap measures the cache's coverage and quoteGap the requested coverage, each
-            // against the validator. If the cache falls short by less than the request does, the
-            // cache is purged.
+            // baseGap is how far the stored range (database and memory) falls short of the
+            // validator, quoteGap how far the in-memory range does. If memory falls short by more
+            // than the stored range does, the cache is purged so the next load brings the rest in.
             if (baseGap < quoteGap || !ratePair.GetQuoteRate().IsOrdered(false))
             {
                 clientContext.GetChannel().GetEndOfDayQuotes().Refresh();
