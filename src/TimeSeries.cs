@@ -499,7 +499,8 @@ public sealed class TimeSeries<T> : IDisposable
     public ITimeValidator GetLatestRange(long count)
     {
         ThrowIfDisposed();
-        using (lockManager.EnterReadScope())
+        // Reads seek the one shared store, so they take the write lock like the writers do.
+        using (lockManager.EnterWriteScope())
         {
             if (header.Count == 0L)
             {
@@ -519,7 +520,7 @@ public sealed class TimeSeries<T> : IDisposable
     public List<SubT> GetLatestItems<SubT>(long count) where SubT : T
     {
         ThrowIfDisposed();
-        using (lockManager.EnterReadScope())
+        using (lockManager.EnterWriteScope())
         {
             if (header.Count == 0L)
             {
@@ -538,7 +539,7 @@ public sealed class TimeSeries<T> : IDisposable
     public List<SubT> GetAllItems<SubT>() where SubT : T
     {
         ThrowIfDisposed();
-        using (lockManager.EnterReadScope())
+        using (lockManager.EnterWriteScope())
         {
             if (header.Count == 0L)
             {
@@ -552,7 +553,7 @@ public sealed class TimeSeries<T> : IDisposable
     public List<SubT> GetItemsFrom<SubT>(DateTime from) where SubT : T
     {
         ThrowIfDisposed();
-        using (lockManager.EnterReadScope())
+        using (lockManager.EnterWriteScope())
         {
             if (header.Count == 0L)
             {
