@@ -512,8 +512,8 @@ public sealed class TimeSeries<T> : IDisposable
                 return CreateRange(0L, header.Count - 1L);
             }
 
-            // Example: Count 10 and count 3 give indices 6 to 9, a range spanning four records.
-            return CreateRange(header.Count - count - 1L, header.Count - 1L);
+            // Example: Count 10 and count 3 give indices 7 to 9, the records GetLatestItems reads.
+            return CreateRange(header.Count - count, header.Count - 1L);
         }
     }
 
