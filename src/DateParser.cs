@@ -431,12 +431,12 @@ public static class DateParser
             }
             else
             {
-                // For a time with no date, the offset is applied to the time of day alone; a
-                // negative sum wraps by adding it to 2 January of year 1, so 01:00 plus -05:00
-                // becomes 1/1/0001 20:00.
+                // For a time with no date, the offset is taken from the time of day alone; a
+                // negative result wraps by adding it to 2 January of year 1, so 01:00 with -05:00
+                // gives 06:00 and 01:00 with +05:00 becomes 1/1/0001 20:00.
                 if (iBeginIndex < 0)
                 {
-                    var ts = localDate.TimeOfDay + offset;
+                    var ts = localDate.TimeOfDay - offset;
                     if (ts < new TimeSpan(0))
                     {
                         utcDateTime = new DateTime(1, 1, 2) + ts;
@@ -448,7 +448,7 @@ public static class DateParser
                 }
                 else
                 {
-                    utcDateTime = localDate + offset;
+                    utcDateTime = localDate - offset;
                 }
             }
         }

@@ -175,6 +175,14 @@ namespace PortfolioManager.Tests
             Assert.Equal(new DateTime(2020, 11, 1), after.StartDate);
             Assert.Equal(new DateTime(2020, 12, 1), after.EndDate);
         }
+
+        [Fact]
+        public void AParsedTimeWithAnOffsetIsTakenBackToUtc()
+        {
+            var behind = TimeSpan.FromHours(-5);
+            Assert.Equal(new DateTime(2020, 1, 1, 14, 0, 0), new DateParser.ParseResult(0, 10, 11, 6, new DateTime(2020, 1, 1, 9, 0, 0), behind).AdjustedDateTime());
+            Assert.Equal(new DateTime(1, 1, 1, 6, 0, 0), new DateParser.ParseResult(-1, -1, 0, 11, new DateTime(2020, 1, 1, 1, 0, 0), behind).AdjustedDateTime());
+        }
     
 
         private static SortableKey At(DayOfWeek day, int hour)
