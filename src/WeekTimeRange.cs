@@ -133,12 +133,17 @@ public sealed class WeekTimeRange : IComparable<WeekTimeRange>
     }
 
     /// <summary>
-    /// Tests only whether this range holds the other range's ends, excluding the borders; ranges
-    /// that merely touch do not overlap.
+    /// True when this range holds the other's start or end, or the other holds this one's start,
+    /// borders excluded, or both start together; so identical and enclosing ranges overlap, while
+    /// ranges that merely touch do not.
     /// </summary>
     public bool Overlaps(WeekTimeRange value)
     {
         if (value.HasStart() && ContainsOpen(value.Start()))
+        {
+            return true;
+        }
+        if (HasStart() && (value.ContainsOpen(Start()) || value.HasStart() && Start() == value.Start()))
         {
             return true;
         }

@@ -206,6 +206,11 @@ namespace PortfolioManager.Tests
             Assert.False(hours.ContainsOpen(At(DayOfWeek.Friday, 22)));
             Assert.True(hours.Contains(At(DayOfWeek.Monday, 6)));
             Assert.False(hours.ContainsOpen(At(DayOfWeek.Monday, 6)));
+
+            // Identical and enclosing ranges overlap; ranges that only touch at a border do not.
+            Assert.True(hours.Overlaps(new WeekTimeRange(DayOfWeek.Friday, TimeSpan.FromHours(22), DayOfWeek.Monday, TimeSpan.FromHours(6))));
+            Assert.True(hours.Overlaps(new WeekTimeRange(DayOfWeek.Friday, TimeSpan.FromHours(20), DayOfWeek.Monday, TimeSpan.FromHours(8))));
+            Assert.False(hours.Overlaps(new WeekTimeRange(DayOfWeek.Monday, TimeSpan.FromHours(6), DayOfWeek.Monday, TimeSpan.FromHours(9))));
         }
     
 
