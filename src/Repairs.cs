@@ -276,7 +276,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
         MarketHoursTimer timer;
         if (timers.TryGetValue(key, out timer))
         {
-            timer.Pause();
+            timer.Resume();
             return true;
         }
         string message = string.Format(StringResolver.GetString(-997512408), key);
@@ -292,7 +292,7 @@ public sealed class DataFeedScheduler : UserViewModelBase, IDisposable
         MarketHoursTimer timer;
         if (timers.TryGetValue(key, out timer))
         {
-            timer.Resume();
+            timer.Pause();
             return true;
         }
         string message = string.Format(StringResolver.GetString(-997512408), key);

@@ -289,10 +289,11 @@ namespace PortfolioManager.Tests
             Assert.Null(stored.DividendPayDate);
         }
 
-        // The polling scheduler's PauseAll holds back every feed timer until ResumeAll. (Its
-        // timers are made by Register from a feed's market settings, so the test puts one in.)
+        // The polling scheduler's PauseAll holds back every feed timer until ResumeAll, and
+        // PauseTimer holds back one feed's timer until ResumeTimer. (Its timers are made by
+        // Register from a feed's market settings, so the test puts one in.)
         [Fact]
-        public void SchedulerPauseAllHoldsBackTheFeedTimersUntilResumeAll()
+        public void SchedulerPausingHoldsBackTheFeedTimersUntilResumed()
         {
             int ticks = 0;
             var scheduler = new DataFeedScheduler(null, null, null);
@@ -308,6 +309,15 @@ namespace PortfolioManager.Tests
                 scheduler.ResumeAll();
                 System.Threading.Thread.Sleep(300);
                 Assert.NotEqual(0, System.Threading.Volatile.Read(ref ticks));
+
+                Assert.True(scheduler.PauseTimer(new DataFeedGroupKey(1)));
+                int pausedTicks = System.Threading.Volatile.Read(ref ticks);
+                System.Threading.Thread.Sleep(100);
+                Assert.Equal(pausedTicks, System.Threading.Volatile.Read(ref ticks));
+
+                Assert.True(scheduler.ResumeTimer(new DataFeedGroupKey(1)));
+                System.Threading.Thread.Sleep(100);
+                Assert.NotEqual(pausedTicks, System.Threading.Volatile.Read(ref ticks));
             }
             finally
             {
