@@ -62,8 +62,8 @@ public class BinaryPayloadStream : IBinaryReader, IChunkReader, IDisposable, IBi
     public void Flush()
     {
         EnsureNotDisposed();
-        // Flush moves the position back to the start and writes nothing to the underlying stream.
-        stream.Seek(0, SeekOrigin.Begin);
+        // Flush writes out the underlying stream and leaves the position; Reset is the rewind.
+        stream.Flush();
     }
 
     public void Reset()

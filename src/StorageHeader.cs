@@ -133,7 +133,7 @@ public sealed class StorageHeader<T0> : IStoredSection
             querySummaryWriter.WriteLong(Count);
             querySummaryWriter.WriteLong(GetCreatedTime().ToBinary());
             querySummaryWriter.WriteLong(GetModifiedTime().ToBinary());
-            querySummaryWriter.Flush();
+            querySummaryWriter.Reset();
             writer.WriteChecksummedPayload(querySummaryWriter.ReadBlock());
         }
         SetEnd(writer.GetPosition());

@@ -240,6 +240,10 @@ namespace PortfolioManager.Tests
             var file = new System.IO.MemoryStream();
             var store = new BinaryPayloadStream(file);
             new VersionRecord(new Version(2, 1)).Write(store);
+            // Flush leaves the position, so the block follows the version record.
+            var afterVersion = store.GetPosition();
+            store.Flush();
+            Assert.Equal(afterVersion, store.GetPosition());
             store.WriteChecksummedPayload(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
 
             store.SetPosition(0);
