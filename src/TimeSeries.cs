@@ -22,7 +22,8 @@ public sealed class TimeSeries<T> : IDisposable
 
     /// <summary>
     /// Opens or creates the file; an unreadable header or a length that does not match the record
-    /// count wipes the file and starts a fresh one rather than failing.
+    /// count wipes the file and starts a fresh one rather than failing, while a file of a newer
+    /// format version is refused with a VersionMismatchException and left as it is.
     /// </summary>
     public TimeSeries(string path, IVersionedRecord<T> recordFormat)
     {
@@ -32,13 +33,6 @@ public sealed class TimeSeries<T> : IDisposable
         this.path = path;
         this.recordFormat = recordFormat;
         versionRecord = new VersionRecord(CurrentVersion);
-        // A file written by a newer format version is rejected instead of being read with the
-        // wrong layout.
-        if (versionRecord.Version > CurrentVersion)
-        {
-            throw new VersionMismatchException(StringResolver.GetString(-997537137));
-        }
-
         header = new StorageHeader<T>(recordFormat);
         PathValidator.EnsurePath(path);
         store = new BinaryPayloadStream(new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read));
@@ -52,7 +46,7 @@ public sealed class TimeSeries<T> : IDisposable
         {
             ReadHeaders();
         }
-        catch (Exception ex)
+        catch (Exception ex) when (!(ex is VersionMismatchException))
         {
             string message = string.Format(StringResolver.GetString(-997536956), path, ex.Message);
             formatter.LogError(message, StringResolver.GetString(-997536782), StringResolver.GetString(-997479237), 99);
@@ -124,6 +118,12 @@ public sealed class TimeSeries<T> : IDisposable
     private void ReadHeaders()
     {
         versionRecord.Read(store);
+        // A file written by a newer format version is rejected before its storage header is read
+        // with the current layout; the constructor lets this through rather than wiping the file.
+        if (versionRecord.Version > CurrentVersion)
+        {
+            throw new VersionMismatchException(StringResolver.GetString(-997537137));
+        }
         header.Read(store);
     }
 
