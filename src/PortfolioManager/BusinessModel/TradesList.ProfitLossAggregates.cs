@@ -280,16 +280,19 @@ namespace PortfolioManager.BusinessModel
 
         /// <summary>
         /// Annualizes compound growth as (1 + total)^(365 / days) - 1. For example, a total of 0.21
-        /// over 730 days gives 1.21^0.5 - 1 = 0.10. Both range ends must have values here, since
-        /// .Value is read without a check.
+        /// over 730 days gives 1.21^0.5 - 1 = 0.10. Without both range ends, or over a term of no
+        /// days, there is no rate and the result is null.
         /// </summary>
         private decimal? ComputeAnnualizedTotalPercentProfitLoss()
         {
+            if (!BuyDateTimeRange.StartDate.HasValue || !SellDateTimeRange.EndDate.HasValue)
+                return null;
+
             var tradeTerm = SellDateTimeRange.EndDate.Value - BuyDateTimeRange.StartDate.Value;
             var totalDays = tradeTerm.TotalDays;
 
             if (TotalPercentProfitLoss.HasValue)
-                return DecimalMath.Power(1 + TotalPercentProfitLoss.Value, 365m / Convert.ToDecimal(totalDays)) - 1;
+                return MathHelpers.InvokeOrFallback<decimal>(() => DecimalMath.Power(1 + TotalPercentProfitLoss.Value, 365m / Convert.ToDecimal(totalDays)) - 1, null);
 
             return null;
         }
